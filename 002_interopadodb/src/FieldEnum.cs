@@ -1,0 +1,15 @@
+using System.Security;
+using System.Security.Permissions;
+
+namespace interop.adodb
+{
+  /// <summary>
+  /// Negative sentinels used in place of a field name or index.
+  /// </summary>
+  [SuppressUnmanagedCodeSecurity]
+public enum FieldEnum
+{
+  adDefaultStream = -1,
+  adRecordURL = -2,
+}
+}

@@ -1,0 +1,374 @@
+namespace Ralvatix.Clients.OPCClient.Design
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Globalization;
+    using System.IO;
+    using System.Text;
+    using System.Windows.Forms;
+    using System.Xml;
+    using Ralvatix.Clients.OPCClient.Resources;
+    using Ralvatix.Tools.HostFramework;
+    using Ralvatix.Tools.Logging;
+    using Ralvatix.Tools.Utilities;
+
+    /// <summary>
+    /// ValidateOPCItemErrorsDialog.
+    /// </summary>
+    public class ValidateOPCItemErrorsDialog : Form
+    {
+        #region Fields
+
+        /// <summary>
+        /// Pairs of item id and error code, shown in list order and used unchanged by copy and
+        /// send.
+        /// </summary>
+        private readonly IList<KeyValuePair<string, int>> m_errors;
+        private readonly OPCErrors m_opcErrors;
+
+        #endregion Fields
+
+        #region Ctors / finalizer
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ValidateOPCItemErrorsDialog"/> class.
+        /// </summary>
+        /// <param name="errors">The errors.</param>
+        public ValidateOPCItemErrorsDialog(IList<KeyValuePair<string, int>> errors)
+        {
+            Constraints.CheckNotNull(errors, "errors");
+            m_errors = errors;
+
+            InitializeComponent();
+
+            // The list view is virtual, so no rows are stored. It must be told the row count, and
+            // each row is built on demand in OnRetrieveVirtualItem. This runs after
+            // InitializeComponent, which creates the list view.
+            m_listView.VirtualListSize = errors.Count;
+            m_opcErrors = new OPCErrors();
+        }
+
+        #endregion Ctors / finalizer
+
+        private void OnRetrieveVirtualItem(object sender,
+            System.Windows.Forms.RetrieveVirtualItemEventArgs e)
+        {
+            if (e.ItemIndex < m_errors.Count)
+            {
+                string itemId = m_errors[e.ItemIndex].Key;
+                int code = m_errors[e.ItemIndex].Value;
+                string description = m_opcErrors.GetOPCErrorDescriprion(code);
+
+                // Codes are shown as hex of the int. Negative codes come out as eight digits of
+                // two's complement, so -1 becomes "0xFFFFFFFF" and 255 becomes "0xFF". Image index
+                // 0 is the critical icon.
+                e.Item = new ListViewItem(new string[] { 
+                    itemId,
+                    "0x" + code.ToString("X", CultureInfo.CurrentUICulture), 
+                    description }, 0);
+            }
+        }
+
+        /// <summary>
+        /// The toolbar raises a single event, so the clicked button is found by comparing
+        /// references.
+        /// </summary>
+        private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        {
+            if (e.Button == m_copyToolBarButton)
+            {
+                this.CopyToClipboard();
+            }
+            else if (e.Button == m_sendToolBarButton)
+            {
+                this.SendInformation();
+            }
+        }
+
+        private void CopyToClipboard()
+        {
+            try
+            {
+                StringBuilder builder = new StringBuilder();
+
+                foreach (KeyValuePair<string, int> error in m_errors)
+                {
+                    string description = m_opcErrors.GetOPCErrorDescriprion(error.Value);
+
+                    // One tab-separated line per error (id, hex code, description), so the text
+                    // pastes as columns.
+                    builder.AppendFormat(
+                        CultureInfo.CurrentUICulture,
+                        "{0}\t0x{1}\t{2}",
+                        error.Key,
+                        error.Value.ToString("X", CultureInfo.CurrentUICulture),
+                        description);
+                    builder.AppendLine();
+                }
+
+                // With an empty error list the text is empty, and Clipboard.SetText rejects an
+                // empty string. The catch below logs that case.
+                Clipboard.SetText(builder.ToString());
+            }
+            catch (Exception exception)
+            {
+                Log.TraceWarning(Log.System, exception, null);
+            }
+        }
+
+        private void SendInformation()
+        {
+            try
+            {
+                // The file name is fixed, so each send overwrites the file from the last one.
+                string path = System.IO.Path.Combine(
+                    HostConfiguration.Instance.LocalSettingsPath,
+                    "ValidateOPCItemErrors.xml");
+
+                // The writer must be disposed before Send so the file is complete and closed when
+                // it is sent. The file is written in UTF-8.
+                using (XmlTextWriter writer = new XmlTextWriter(path, Encoding.UTF8))
+                {
+                    writer.WriteStartDocument();
+                    writer.WriteStartElement("ValidateOPCItemErrors");
+
+                    foreach (KeyValuePair<string, int> error in m_errors)
+                    {
+                        writer.WriteStartElement("Error");
+
+                        writer.WriteElementString("ItemId", error.Key);
+                        writer.WriteElementString(
+                            "Code",
+                            "0x" + error.Value.ToString("X", CultureInfo.CurrentUICulture));
+                        string description = m_opcErrors.GetOPCErrorDescriprion(error.Value);
+                        writer.WriteElementString("Description", description);
+
+                        writer.WriteEndElement();
+                    }
+
+                    writer.WriteEndElement();
+                    writer.WriteEndDocument();
+                }
+
+                // Send information
+
+                TechnicalSupportUtilities.Send(path);
+            }
+            catch (Exception exception)
+            {
+                Log.TraceWarning(Log.System, exception, null, false);
+            }
+        }
+
+        #region User generated code
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ValidateOPCItemErrorsDialog));
+            this.m_OKButton = new System.Windows.Forms.Button();
+            this.m_bottomLabel = new System.Windows.Forms.Label();
+            this.m_warningLabel = new System.Windows.Forms.Label();
+            this.m_listView = new System.Windows.Forms.ListView();
+            this.m_nameColumn = new System.Windows.Forms.ColumnHeader();
+            this.m_errorCodeColumn = new System.Windows.Forms.ColumnHeader();
+            this.m_errorDescriptionColumn = new System.Windows.Forms.ColumnHeader();
+            this.m_listViewImageList = new System.Windows.Forms.ImageList(this.components);
+            this.m_commandsToolBar = new System.Windows.Forms.ToolBar();
+            this.m_copyToolBarButton = new System.Windows.Forms.ToolBarButton();
+            this.m_sendToolBarButton = new System.Windows.Forms.ToolBarButton();
+            this.m_toolbarImageList = new System.Windows.Forms.ImageList(this.components);
+            this.m_ignoreButton = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // m_OKButton
+            // 
+            this.m_OKButton.AccessibleDescription = null;
+            this.m_OKButton.AccessibleName = null;
+            resources.ApplyResources(this.m_OKButton, "m_OKButton");
+            this.m_OKButton.BackgroundImage = null;
+            this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.m_OKButton.Font = null;
+            this.m_OKButton.Name = "m_OKButton";
+            this.m_OKButton.UseVisualStyleBackColor = true;
+            // 
+            // m_bottomLabel
+            // 
+            this.m_bottomLabel.AccessibleDescription = null;
+            this.m_bottomLabel.AccessibleName = null;
+            resources.ApplyResources(this.m_bottomLabel, "m_bottomLabel");
+            this.m_bottomLabel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.m_bottomLabel.Font = null;
+            this.m_bottomLabel.Name = "m_bottomLabel";
+            // 
+            // m_warningLabel
+            // 
+            this.m_warningLabel.AccessibleDescription = null;
+            this.m_warningLabel.AccessibleName = null;
+            resources.ApplyResources(this.m_warningLabel, "m_warningLabel");
+            this.m_warningLabel.Font = null;
+            this.m_warningLabel.Name = "m_warningLabel";
+            // 
+            // m_listView
+            // 
+            this.m_listView.AccessibleDescription = null;
+            this.m_listView.AccessibleName = null;
+            resources.ApplyResources(this.m_listView, "m_listView");
+            this.m_listView.BackgroundImage = null;
+            this.m_listView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.m_nameColumn,
+            this.m_errorCodeColumn,
+            this.m_errorDescriptionColumn});
+            this.m_listView.Font = null;
+            this.m_listView.GridLines = true;
+            this.m_listView.Name = "m_listView";
+            this.m_listView.SmallImageList = this.m_listViewImageList;
+            this.m_listView.UseCompatibleStateImageBehavior = false;
+            this.m_listView.View = System.Windows.Forms.View.Details;
+            this.m_listView.VirtualMode = true;
+            this.m_listView.RetrieveVirtualItem += new System.Windows.Forms.RetrieveVirtualItemEventHandler(this.OnRetrieveVirtualItem);
+            // 
+            // m_nameColumn
+            // 
+            resources.ApplyResources(this.m_nameColumn, "m_nameColumn");
+            // 
+            // m_errorCodeColumn
+            // 
+            resources.ApplyResources(this.m_errorCodeColumn, "m_errorCodeColumn");
+            // 
+            // m_errorDescriptionColumn
+            // 
+            resources.ApplyResources(this.m_errorDescriptionColumn, "m_errorDescriptionColumn");
+            // 
+            // m_listViewImageList
+            // 
+            this.m_listViewImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("m_listViewImageList.ImageStream")));
+            this.m_listViewImageList.TransparentColor = System.Drawing.Color.Transparent;
+            this.m_listViewImageList.Images.SetKeyName(0, "critical.ico");
+            // 
+            // m_commandsToolBar
+            // 
+            this.m_commandsToolBar.AccessibleDescription = null;
+            this.m_commandsToolBar.AccessibleName = null;
+            resources.ApplyResources(this.m_commandsToolBar, "m_commandsToolBar");
+            this.m_commandsToolBar.BackgroundImage = null;
+            this.m_commandsToolBar.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
+            this.m_copyToolBarButton,
+            this.m_sendToolBarButton});
+            this.m_commandsToolBar.Divider = false;
+            this.m_commandsToolBar.Font = null;
+            this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
+            this.m_commandsToolBar.Name = "m_commandsToolBar";
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            // 
+            // m_copyToolBarButton
+            // 
+            resources.ApplyResources(this.m_copyToolBarButton, "m_copyToolBarButton");
+            this.m_copyToolBarButton.Name = "m_copyToolBarButton";
+            // 
+            // m_sendToolBarButton
+            // 
+            resources.ApplyResources(this.m_sendToolBarButton, "m_sendToolBarButton");
+            this.m_sendToolBarButton.Name = "m_sendToolBarButton";
+            // 
+            // m_toolbarImageList
+            // 
+            this.m_toolbarImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("m_toolbarImageList.ImageStream")));
+            this.m_toolbarImageList.TransparentColor = System.Drawing.Color.Transparent;
+            this.m_toolbarImageList.Images.SetKeyName(0, "Copy.ico");
+            this.m_toolbarImageList.Images.SetKeyName(1, "Mail.ico");
+            // 
+            // m_ignoreButton
+            // 
+            this.m_ignoreButton.AccessibleDescription = null;
+            this.m_ignoreButton.AccessibleName = null;
+            resources.ApplyResources(this.m_ignoreButton, "m_ignoreButton");
+            this.m_ignoreButton.BackgroundImage = null;
+            this.m_ignoreButton.DialogResult = System.Windows.Forms.DialogResult.Ignore;
+            this.m_ignoreButton.Font = null;
+            this.m_ignoreButton.Name = "m_ignoreButton";
+            this.m_ignoreButton.UseVisualStyleBackColor = true;
+            // 
+            // ValidateOPCItemErrorsDialog
+            // 
+            this.AcceptButton = this.m_OKButton;
+            this.AccessibleDescription = null;
+            this.AccessibleName = null;
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackgroundImage = null;
+            this.Controls.Add(this.m_commandsToolBar);
+            this.Controls.Add(this.m_listView);
+            this.Controls.Add(this.m_warningLabel);
+            this.Controls.Add(this.m_bottomLabel);
+            this.Controls.Add(this.m_ignoreButton);
+            this.Controls.Add(this.m_OKButton);
+            this.Font = null;
+            this.MinimizeBox = false;
+            this.Name = "ValidateOPCItemErrorsDialog";
+            this.ShowInTaskbar = false;
+            this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Show;
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion Windows Form Designer generated code
+
+        /// <summary>
+        /// OK button.
+        /// </summary>
+        private Button m_OKButton;
+
+        /// <summary>
+        /// Bottom label.
+        /// </summary>
+        private Label m_bottomLabel;
+
+        /// <summary>
+        /// Warning label.
+        /// </summary>
+        private Label m_warningLabel;
+
+        /// <summary>
+        /// List view.
+        /// </summary>
+        private ListView m_listView;
+
+        /// <summary>
+        /// Name column.
+        /// </summary>
+        private ColumnHeader m_nameColumn;
+
+        private ColumnHeader m_errorCodeColumn;
+        private ColumnHeader m_errorDescriptionColumn;
+        private ToolBar m_commandsToolBar;
+        private ToolBarButton m_copyToolBarButton;
+        private ToolBarButton m_sendToolBarButton;
+        private ImageList m_listViewImageList;
+        private ImageList m_toolbarImageList;
+        private IContainer components;
+        private Button m_ignoreButton;
+
+        #endregion User generated code
+    }
+}

@@ -1,0 +1,465 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using Ralvatix.Tools.Utilities;
+using Resources = Ralvatix.DataBase.Resources.Strings;
+
+namespace Ralvatix.DataBase.ColumnTypes
+{
+    /// <summary>
+    /// Keeps one double per table row in a strip, with an optional value-to-row index that enforces
+    /// unique values when the column description asks for it.
+    /// </summary>
+    public class ColumnDouble : Column
+    {
+        private List<double> m_strip;
+        private DescriptorDirtySections m_descSections;
+        /// <summary>
+        /// Null unless the column is indexed; only paths through SetStripValue keep it in step with
+        /// the strip.
+        /// </summary>
+        private Dictionary<double, int> m_valueToIndexMap;
+
+        public ColumnDouble(Table table, ColumnDescription description, double defaultValue) : base(table, description)
+        {
+            // Every existing row starts with the given default, so an indexed column with several
+            // rows holds duplicate defaults not yet in the map.
+            m_strip = new List<double>(Table.Rows);
+            m_descSections = new DescriptorDirtySections(Table.Rows);
+            if (description.IsCreateIndex)
+                m_valueToIndexMap = new Dictionary<double, int>(Table.Rows);
+
+            for (int i = 0; i < Table.Rows; i++)
+            {
+                m_strip.Add(defaultValue);
+            }
+        }
+
+        public List<double> Strip
+        {
+            get { return m_strip; }
+        }
+
+        public override void AddCell()
+        {
+            // New cells start at zero rather than the constructor default.
+            m_strip.Add(0);
+            IsDirty = true;
+            m_descSections.AddCellToColumn();
+        }
+
+        public override void ChangeRows(int value)
+        {
+            if (value == m_strip.Count)
+                return;
+
+            if (value > m_strip.Count)
+            {
+                for (int i = m_strip.Count; i < value; i++)
+                    m_strip.Add(0);
+            }
+            else if (value < m_strip.Count)
+            {
+                // Shrinking drops trailing rows, so the index is rebuilt to forget keys past the
+                // new end.
+                m_strip.RemoveRange(value, m_strip.Count - value);
+                BuildValueToIndexMap();
+            }
+            // Row count changed, so section layout is recomputed.
+            m_descSections.Init(m_strip.Count);
+            IsDirty = true;
+        }
+
+        /// <summary>
+        /// Rebuilds the index from the strip; throws through AddKeyValue if two rows share a value.
+        /// </summary>
+        void BuildValueToIndexMap()
+        {
+            if (m_valueToIndexMap == null)
+                return;
+
+            int rows = m_strip.Count;
+            m_valueToIndexMap.Clear();
+            for (int nRow = 0; nRow < rows; nRow++)
+                AddKeyValue(m_strip[nRow], nRow);
+        }
+
+        #region Set value
+
+        public override bool Set(int index, bool value)
+        {
+            // True is stored as 1 and false as 0; GetBoolean treats any nonzero, including NaN, as
+            // true.
+            double val = value ? 1 : 0;
+
+            // With an index, an unseen value is always written; a seen value is written only when
+            // it differs from the cell, and then AddKeyValue throws if another row owns it.
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            // NaN never equals itself, so setting NaN over NaN still reports a change.
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override bool GetBoolean(int index)
+        {
+            return m_strip[index] != 0;
+        }
+
+        public override bool Set(int index, DateTime value)
+        {
+            double val = 0;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override DateTime GetDateTime(int index)
+        {
+            return (DateTime.MinValue);
+        }
+
+        public override bool Set(int index, decimal value)
+        {
+            double val = (double)value;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override decimal GetDecimal(int index)
+        {
+            decimal ret = 0;
+            try
+            {
+                // NaN, infinities and values beyond the decimal range throw, and zero is returned
+                // instead.
+                ret = (decimal) m_strip[index];
+            }
+            catch (Exception ex)
+            {
+                DataBaseLog.Trace.TraceData(TraceEventType.Error, 0, ex);
+            }
+            return ret;
+        }
+
+        public override bool Set(int index, double value)
+        {
+            double val = value;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override double GetDouble(int index)
+        {
+            return m_strip[index];
+        }
+
+        public override bool Set(int index, Guid value)
+        {
+            double val = 0;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override Guid GetGuid(int index)
+        {
+            return (Guid.Empty);
+        }
+
+        public override bool Set(int index, int value)
+        {
+            double val = value;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override int GetInt32(int index)
+        {
+            return (int) m_strip[index];
+        }
+
+        public override bool Set(int index, long value)
+        {
+            // Longs above 2^53 in magnitude may round, e.g. 2^53 + 1 becomes 2^53.
+            double val = value;
+
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override long GetInt64(int index)
+        {
+            return (long) m_strip[index];
+        }
+
+        public override bool Set(int index, string value)
+        {
+            // A failed parse leaves val at zero, which is then stored.
+            double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var val);
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            if (m_strip[index] != val)
+            {
+                SetStripValue(val, index);
+                return true;
+            }
+            return false;
+        }
+
+        public override string GetString(int index)
+        {
+            return m_strip[index].ToString(CultureInfo.InvariantCulture);
+        }
+
+        public override bool Set(int index, object value)
+        {
+            // This overload writes the strip directly and never touches the index, so uniqueness
+            // is not checked.
+            double val = 0;
+            if (value is IConvertible convertible)
+            {
+                try
+                {
+                    val = convertible.ToDouble(CultureInfo.InvariantCulture);
+                }
+                catch (Exception ex)
+                {
+                    DataBaseLog.Trace.TraceData(TraceEventType.Warning, 0, ex);
+                }
+            }
+            // Recovers a double value whose conversion failed and left zero.
+            if (val == 0 && value is double)
+                val = (double) value;
+
+            if (m_strip[index] != val)
+            {
+                m_strip[index] = val;
+                m_descSections.SetSectionDirtyByCellIndex(index);
+                IsDirty = true;
+                return true;
+            }
+            return false;
+        }
+
+        public override object GetObject(int index)
+        {
+            return m_strip[index];
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The clone gets the rows not marked deleted; the dirty state moves to the clone and this
+        /// column's sections are reset.
+        /// </summary>
+        public override Column CloneChanges(List<bool> deleteStates)
+        {
+            ColumnDouble column = (ColumnDouble)base.CloneChanges(deleteStates);
+            int rows = column.m_strip.Count;
+            column.m_strip = Utilities.CloneStrip(m_strip, deleteStates);
+            column.m_descSections = column.m_descSections.Clone();
+            m_descSections.Reset();
+            // When rows were removed, section boundaries no longer match, so the clone's sections
+            // are rebuilt.
+            if (column.m_strip.Count != rows)
+                column.m_descSections.Init(column.m_strip.Count);
+
+            // The copied index maps values to the original row numbers, not the compacted ones.
+            if (m_valueToIndexMap != null)
+                column.m_valueToIndexMap = new Dictionary<double, int>(m_valueToIndexMap);
+            return column;
+        }
+
+        public override void ImportData(Column sourceColumn)
+        {
+            if (!(sourceColumn is ColumnDouble srcCol))
+                throw new ArgumentException(StringUtilities.Format(Resources.SourceMustBeValidColumnType, GetType().FullName), nameof(sourceColumn));
+
+            m_strip = new List<double>(srcCol.m_strip);
+            m_descSections.Init(m_strip.Count);
+
+            BuildValueToIndexMap();
+        }
+
+        protected override void LoadDataImpl(BinaryReader reader, int version)
+        {
+            int rows = Table.Rows;
+            m_strip = new List<double>(rows);
+            for (int i = 0; i < rows; i++)
+            {
+                m_strip.Add(reader.ReadDouble());
+            }
+            BuildValueToIndexMap();
+            // After load all sections match the stream, so nothing is dirty.
+            m_descSections.Init(rows);
+            m_descSections.Reset();
+        }
+
+        protected override void SaveDataImpl(BinaryWriter writer)
+        {
+            // When every section is dirty, all cells are written in order without seeking.
+            if (m_descSections.AllDirty)
+            {
+                for (int i = 0; i < m_strip.Count; i++)
+                    writer.Write(m_strip[i]);
+            }
+            else
+            {
+                // Otherwise each 512-cell section is written or skipped, so the stream must
+                // already hold this column at the current position.
+                for (int i = 0; i < m_descSections.SectionCount; i++)
+                {
+                    if (m_descSections.IsDirtySection(i))
+                        WriteSection(writer, i);
+                    else
+                        SeekToNextSection(writer, i);
+                }
+            }
+            m_descSections.Reset();
+        }
+
+        /// <summary>
+        /// The index is updated before the strip, so a duplicate key throws before the cell
+        /// changes.
+        /// </summary>
+        void SetStripValue(double value, int index)
+        {
+            AddKeyValue(value, index);
+            m_strip[index] = value;
+            m_descSections.SetSectionDirtyByCellIndex(index);
+            IsDirty = true;
+        }
+
+        void WriteSection(BinaryWriter writer, int index)
+        {
+            int startpos = index * 512;
+            int restSize = m_strip.Count - startpos;
+            int writeSize = Math.Min(512, restSize);
+            for (int i = 0; i < writeSize; i++)
+            {
+                int k = startpos + i;
+                writer.Write(m_strip[k]);
+            }
+        }
+
+        void SeekToNextSection(BinaryWriter writer, int index)
+        {
+            int startpos = index * 512;
+            int restSize = m_strip.Count - startpos;
+            int used = Math.Min(512, restSize);
+            // Skips the section's bytes, e.g. 512 cells of 8 bytes give 4096 if DataType.Size is
+            // 8.
+            int seekTo = DataType.Size*used;
+            writer.Seek(seekTo, SeekOrigin.Current);
+        }
+
+        void AddKeyValue(double key, int index)
+        {
+            if (m_valueToIndexMap != null)
+            {
+                // Re-adding a value at its own row is allowed; the same value at another row
+                // throws.
+                if (m_valueToIndexMap.TryGetValue(key, out var i))
+                {
+                    if (i != index)
+                        throw new DataBaseException(Utilities.PrepareColumnTraceEvent(this, Resources.NotUniqKeyAdded));
+                }
+                // The old key for this row is not removed, so a replaced value stays mapped to
+                // this row.
+                m_valueToIndexMap[key] = index;
+            }
+        }
+
+        /// <summary>
+        /// Returns -1 when the value is absent; throws when the column has no index.
+        /// </summary>
+        public int FindIndexByValue(double value)
+        {
+            if (m_valueToIndexMap == null)
+                throw new InvalidOperationException(Resources.ColumnIsNotIndexed);
+            if (!m_valueToIndexMap.TryGetValue(value, out var index))
+                return -1;
+
+            return index;
+        }
+
+        bool ValueExistInHashtable(double value)
+        {
+            bool exist = false;
+            if (m_valueToIndexMap == null)
+                return exist;
+            exist = m_valueToIndexMap.ContainsKey(value);            
+            return exist;
+        }
+    }
+}

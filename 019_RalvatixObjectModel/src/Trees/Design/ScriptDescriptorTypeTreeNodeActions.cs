@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+
+using Ralvatix.ObjectModel.Resources;
+using Ralvatix.Tools.Collections;
+using Ralvatix.Tools.ViewControllers.Trees;
+
+
+
+namespace Ralvatix.ObjectModel.Trees.Design
+{
+	/// <summary>
+	/// No members are added; all the behavior comes from the base TreeNodeActions.
+	/// </summary>
+	public class ScriptDescriptorTypeTreeNodeActions : Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions
+	{
+	}
+}

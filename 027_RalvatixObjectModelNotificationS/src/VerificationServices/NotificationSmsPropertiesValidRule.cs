@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationSms;
+using Ralvatix.ObjectModel.NotificationService.Resources;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
+using Ralvatix.ObjectModel.VerificationServices;
+using Ralvatix.Tools.VerificationServices;
+
+namespace Ralvatix.ObjectModel.NotificationService.VerificationServices
+{
+    /// <summary>
+    /// Reports each SMS subscription whose settings group name matches no SMS setting in the
+    /// service.
+    /// </summary>
+    internal sealed class NotificationSmsPropertiesValidRule : Rule
+    {
+        protected override void Check(object target, TroubleGroup group)
+        {
+            var notificationEmail = target as INotificationSms;
+            if(notificationEmail == null)
+                return;
+
+            // If no SMS service is registered, subscriptions cannot be resolved and nothing is
+            // reported.
+            var smsNotificationService = (ISmsNotificationService)notificationEmail.ProjectItem.GetService(typeof(ISmsNotificationService));
+            if(smsNotificationService == null)
+                return;
+
+            // The match is case-sensitive on SettingsGroupName. Each subscription is checked on
+            // its own, so duplicates are reported separately.
+            var notExistedSmsServiceSettings = notificationEmail.SMSsettings.Where(sms => smsNotificationService.Settings.Any(settings => settings.Name.Equals(sms.SettingsGroupName)) == false);
+            foreach (var notExistedSetting in notExistedSmsServiceSettings)
+            {
+                group.Troubles.Add(new NotificationPropertyNotValidTrouble(string.Format(Strings.NotificationSMSsettingsNotFound, notExistedSetting.SettingsGroupName), Strings.NotificationSMSsettingsNotFoundDescription, notificationEmail, Strings.NotificationSubscribe));
+            }
+        }
+    }
+}

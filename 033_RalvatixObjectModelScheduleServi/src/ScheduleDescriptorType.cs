@@ -1,0 +1,38 @@
+using System;
+using Ralvatix.ObjectModel.ScheduleService.Trees;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tools;
+
+namespace Ralvatix.ObjectModel.ScheduleService
+{
+    /// <summary>
+    /// A library entry holding only a name; it may live only in schedule type trees and their
+    /// nodes.
+    /// </summary>
+    [Serializable]
+    [ValidParent(typeof(ScheduleTypeTree))]
+    [ValidParent(typeof(ScheduleTypeTreeNode))]
+    public class ScheduleDescriptorType : ProjectItemBoundObject, INamed
+    {
+        private string _name;
+        
+        #region INamed Members
+
+        public string Name
+        {
+            get { return _name; }
+            // No undo or dirty tracking here, unlike ScheduleDescriptor.Schedule.
+            set { _name = value; }
+        }
+
+        public bool IsVisibleName
+        {
+            get { return true; }
+        }
+        #endregion
+
+        public ScheduleDescriptorType()
+        {
+        }
+    }
+}

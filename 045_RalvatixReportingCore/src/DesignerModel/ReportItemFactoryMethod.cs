@@ -1,0 +1,7 @@
+namespace Ralvatix.Reporting.Core.DesignerModel
+{
+    /// <summary>
+    /// Creates a new report item
+    /// </summary>
+    internal delegate ReportItem ReportItemFactoryMethod();
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Windows.Forms;
+
+namespace Ralvatix.Reporting.Designer.ControlDesigners
+{
+    internal class TableDesignerHelper
+    {
+        /// <summary>
+        /// Copies dragged components by serializing and deserializing them, and returns only the
+        /// top-level copies; null when an argument or a required service is missing.
+        /// </summary>
+        public static ICollection CopyDragObjects(ICollection objects, IServiceProvider svcProvider)
+        {
+            if (objects == null || svcProvider == null)
+                return null;
+
+            // The previous cursor is restored in finally, even when serialization throws.
+            Cursor current = Cursor.Current;
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+                ComponentSerializationService service
+                    = svcProvider.GetService(typeof(ComponentSerializationService)) as ComponentSerializationService;
+
+                var host = svcProvider.GetService(typeof(IDesignerHost)) as IDesignerHost;
+
+                if (service == null || host == null)
+                    return null;
+
+                // The store must be closed before it can be deserialized.
+                SerializationStore store = service.CreateStore();
+                ICollection copySelection = GetCopySelection(objects, host);
+                foreach (object obj2 in copySelection)
+                {
+                    service.Serialize(store, obj2);
+                }
+
+                store.Close();
+                ICollection composedComponents = service.Deserialize(store);
+                var objects2 = new ArrayList(objects.Count);
+                // Copies that still have a parent were children of other copied components and
+                // come along with them, so only copies without a parent are returned.
+                foreach (var obj2 in composedComponents)
+                {
+                    if (obj2 is Control)
+                    {
+                        var control = (Control)obj2;
+                        if (control.Parent == null)
+                        {
+                            objects2.Add(obj2);
+                        }
+                    }
+                    else if (obj2 is ToolStripItem)
+                    {
+                        var item = (ToolStripItem)obj2;
+                        if (item.GetCurrentParent() == null)
+                        {
+                            objects2.Add(obj2);
+                        }
+                    }
+                }
+
+                return objects2;
+            }
+            finally
+            {
+                Cursor.Current = current;
+            }
+        }
+        /// <summary>
+        /// Each object is followed by its associated components, so they are serialized together
+        /// with it.
+        /// </summary>
+        private static ICollection GetCopySelection(ICollection objects, IDesignerHost host)
+        {
+            if (objects == null || host == null)
+                return null;
+
+            var list = new ArrayList();
+            foreach (var obj2 in objects)
+            {
+                list.Add(obj2);
+                GetAssociatedComponents(obj2, host, list);
+            }
+
+            return list;
+        }
+
+        private static void GetAssociatedComponents(object component, IDesignerHost host, ArrayList list)
+        {
+            if (host != null)
+            {
+                // Cast to IComponent, so passing a non-component object throws.
+                var designer = host.GetDesigner((IComponent)component) as ComponentDesigner;
+                if (designer != null)
+                {
+                    foreach (IComponent component2 in designer.AssociatedComponents)
+                    {
+                        // Only sited components are included; recursion also picks up associated
+                        // components of associated components, with no cycle check.
+                        if (component2.Site != null)
+                        {
+                            list.Add(component2);
+                            GetAssociatedComponents(component2, host, list);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ralvatix.SCADA.WebControl.Site.Controls
+{
+    public partial class SelectedComboBox
+    {
+        protected global::System.Web.UI.WebControls.DropDownList DropDownListValues;
+    }
+}

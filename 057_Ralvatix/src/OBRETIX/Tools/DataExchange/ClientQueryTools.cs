@@ -1,0 +1,108 @@
+using System;
+using Ralvatix.WT.Tools;
+using Ralvatix.WT.Tools.XMLDataLoadAndSave;
+
+namespace OBRETIX.Tools.DataExchange
+{
+    public static class ClientQueryTools
+    {
+        public static ISavedData PrepareRquest(IWideTrackServers pServer, int nModule, int nCommand, CreateRequestDelegete pFunc)
+        {
+            int nSubID = 0;
+            ISavedData pIData;
+            using (IDataSaver oSaver = pServer.CreateDataSaver(out pIData))
+            {
+                oSaver.WriteStartElement(7);
+                oSaver.WriteAttribute(104, nModule);
+                oSaver.WriteAttribute(105, nSubID);
+                oSaver.WriteAttribute(70, nCommand);
+
+                if (pFunc != null)
+                {
+                    pFunc(oSaver);
+                }
+
+                oSaver.WriteEndElement();
+            }
+            return pIData;
+        }
+
+        public static ISavedData PrepareRquest(IWideTrackServers pServer, int nModule, CreateRequestDelegete pFunc)
+        {
+            int nSubID = 0;
+            ISavedData pIData;
+            using (IDataSaver oSaver = pServer.CreateDataSaver(out pIData))
+            {
+                oSaver.WriteStartElement(7);
+                oSaver.WriteAttribute(104, nModule);
+                oSaver.WriteAttribute(105, nSubID);
+
+                if (pFunc != null)
+                {
+                    pFunc(oSaver);
+                }
+
+                oSaver.WriteEndElement();
+            }
+            return pIData;
+        }
+
+        public static void DoRequest(IWideTrackServers pServer, Guid vServer, ISavedData iData, DoRequestDelegete pFunc)
+        {
+            using (ISavedData pOData = pServer.GetProjectServer(vServer).RequestData(iData))
+            {
+                using (IDataLoader pLoader = pServer.CreateDataLoader(pOData))
+                {
+                    foreach (IDataLoadTag oTag in pLoader.RootTag.Tags)
+                    {
+                        if (oTag.Name == 7)
+                        {
+                            int nSubID;
+                            oTag.GetAttribute(105, out nSubID);
+                            if (pFunc != null)
+                            {
+                                pFunc(oTag);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public static void DoRequest(IWideTrackServers pServer, ISavedData iData, DoRequestDelegete pFunc)
+        {
+            using (ISavedData pOData = pServer.WTServer.RequestData(iData))
+            {
+                using (IDataLoader pLoader = pServer.CreateDataLoader(pOData))
+                {
+                    foreach (IDataLoadTag oTag in pLoader.RootTag.Tags)
+                    {
+                        if (oTag.Name == 7)
+                        {
+                            int nSubID;
+                            oTag.GetAttribute(105, out nSubID);
+                            if (pFunc != null)
+                            {
+                                pFunc(oTag);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public static IDataLoader CreateDataLoader(ISavedData savedData)
+        {
+            if (savedData.GetDataType() == ESavedDataType.XMLData)
+            {
+                IDataLoader pLoader = new Ralvatix.WT.Tools.XMLDataLoader(savedData);
+                return pLoader;
+            }
+            else
+            {
+                IDataLoader pLoader = new Ralvatix.WT.Tools.BinaryLoadAndSave.BINDataLoader(savedData);
+                return pLoader;
+            }
+        }
+    }
+}

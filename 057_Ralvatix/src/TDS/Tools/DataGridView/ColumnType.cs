@@ -1,0 +1,8 @@
+namespace Ralvatix.TDS.Tools.DataGridView
+{
+    public enum ColumnType
+    {
+        Unknown,
+        ComboBoxDropDownList
+    }
+}

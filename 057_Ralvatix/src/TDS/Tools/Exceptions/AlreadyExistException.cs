@@ -1,0 +1,17 @@
+using System;
+
+namespace Ralvatix.TDS.Tools.Exceptions
+{
+	[Serializable]
+	public class AlreadyExistException: Exception
+	{
+		public AlreadyExistException()
+		{
+		}
+
+		public AlreadyExistException(string sMsg)
+			: base(sMsg)
+		{
+		}
+	}
+}

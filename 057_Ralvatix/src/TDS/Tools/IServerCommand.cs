@@ -1,0 +1,7 @@
+namespace Ralvatix.TDS.Tools
+{
+    public interface IServerCommand
+    {
+        void DoCommand();
+    }
+}

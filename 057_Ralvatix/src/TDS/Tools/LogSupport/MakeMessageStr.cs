@@ -1,0 +1,8 @@
+namespace Ralvatix.TDS.Tools.LogSupport
+{
+	/// <summary>
+	/// Делегат для создания сообщения содержащего простую строку.
+	/// </summary>
+	/// <returns>Номер созданного в логе сообщения</returns>
+	public delegate string MakeMessageStr();
+}

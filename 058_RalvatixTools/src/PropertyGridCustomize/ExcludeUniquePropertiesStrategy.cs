@@ -1,0 +1,29 @@
+using System;
+using System.ComponentModel;
+
+namespace Ralvatix.Tools.PropertyGridCustomize
+{
+    public class ExcludeUniquePropertiesStrategy : PropertiesStrategyBase
+    {
+        private Attribute[] _excludedAttributes = new Attribute[0];
+
+        /// <summary>
+        /// Returns the base properties minus any carrying UniqueMemberAttribute, keeping their
+        /// order. An empty base set gives an empty result.
+        /// </summary>
+        public override PropertyDescriptorCollection GetFilteredProperties(Attribute[] filter)
+        {
+            var result = new PropertyDescriptorCollection(new PropertyDescriptor[0]);
+            PropertyDescriptorCollection properties = base.GetFilteredProperties(filter);
+            foreach (PropertyDescriptor pd in properties)
+            {
+                if (pd.Attributes[typeof (UniqueMemberAttribute)] == null)
+                {
+                    result.Add(pd);
+                }
+            }
+
+            return result;
+        }
+    }
+}

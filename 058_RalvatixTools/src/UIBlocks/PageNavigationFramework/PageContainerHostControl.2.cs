@@ -1,0 +1,3 @@
+namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
+{
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.Collections.Generic;
+using Ralvatix.Debugger.ManagedDebugger.corapi;
+using Ralvatix.Tools.Scripting.Resources;
+
+namespace Ralvatix.Tools.Scripting.DebugScript
+{
+    public static class AttachUtilities
+    {
+        /// <summary>
+        /// Запоминает в буфере процессы, выполняемые на данный момент в системе
+        /// </summary>
+        public static Dictionary<string, ProcessInfo> GetProcesses()
+        {
+            // Keyed by process name, so a second client process with the same name makes Add
+            // throw; the catch then returns the processes gathered so far.
+            var processes = new Dictionary<string, ProcessInfo>();
+
+            CorPublish pub = null;
+
+            // The current process is skipped so the debugger never lists itself.
+            int pidSelf = Process.GetCurrentProcess().Id;
+
+            try
+            {
+                int procCount = 0;
+
+                pub = new CorPublish();
+
+                //Массив всех процессов запущенных в Windows
+                Process[] procss = Process.GetProcesses();
+
+                foreach (var process in procss)
+                {
+                    if (pidSelf != process.Id)
+                    {
+                        //Если процесс Процесс клиента
+                        if (process.ProcessName.Contains("Ralvatix.SCADA"))
+                        {
+                            string name = process.ProcessName;
+                            var info = new ProcessInfo(process.Id, process.ProcessName);
+                            processes.Add(name, info);
+                            procCount++;
+                        }
+                    }
+                }
+
+                if (procCount == 0)
+                {
+                    ScriptDebuggerLog.Trace.TraceData(TraceEventType.Information, 0, Strings.DebuggerNotProcToAttach);
+                }
+                
+            } // try
+            catch (Exception ex)
+            {
+                // Errors are logged only when CorPublish could not be created; later failures are
+                // swallowed silently.
+                if (pub == null)
+                {
+                    ScriptDebuggerLog.Trace.TraceData(TraceEventType.Information, 0, ex);
+                }
+            } // catch
+
+            return processes;
+        }
+
+    }
+}

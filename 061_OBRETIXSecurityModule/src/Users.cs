@@ -1,0 +1,29 @@
+using Ralvatix.Tools;
+using WT.Configurator.Tools;
+using Ralvatix.TDS.Tools.LogSupport;
+using Ralvatix.TDS.Tools.ComponentModel;
+
+namespace OBRETIX.SecurityModule
+{
+    public class Users : ClientModule
+    {
+        public Users(IClientModule owner) : base(owner)
+        {
+        }
+
+        public override bool CanHaveChildern
+        {
+            get { return false; }
+        }
+
+        public override string Name
+        {
+            get { return Properties.Resources.Users; }
+        }
+
+        public override string NameForShow
+        {
+            get { return Name; }
+        }
+    }
+}

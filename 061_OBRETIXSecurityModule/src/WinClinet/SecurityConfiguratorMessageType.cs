@@ -1,0 +1,7 @@
+namespace OBRETIX.SecurityModule.WinClinet
+{
+    public enum SecurityConfiguratorMessageType
+    {
+        ErrorApply, AccessDenied
+    }
+}
