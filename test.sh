@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Builds the solution and runs the xunit tests under Mono (windows under Xvfb).
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build Ralvatix.sln -nologo -v:q
+packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
+runner="${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+set +e
+xvfb-run -a mono "$runner" bin/Ralvatix.Tests.dll -noshadow | tee TestResults.log
+status=${PIPESTATUS[0]}
+set -e
+summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log | tail -1 || true)
+rm -f TestResults.log
+if [ -n "$summary" ]; then
+  total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
+  failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
+  skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
+  echo "$((total - failed - skipped)) passed, $failed failed, $skipped skipped"
+fi
+exit "$status"
