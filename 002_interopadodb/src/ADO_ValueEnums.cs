@@ -5,7 +5,6 @@ using System.Security;
 #pragma warning disable SA1300 // Element should begin with upper-case letter
 namespace interop.adodb
 {
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000528-0000-0010-8000-00AA006D2EA4")]
 	public enum PositionEnum
 	{
@@ -21,7 +20,6 @@ namespace interop.adodb
 	/// Same values as PositionEnum under a separate GUID, so the two enums are not interchangeable
 	/// by type.
 	/// </summary>
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("A56187C5-D690-4037-AE32-A00EDC376AC3")]
 	public enum PositionEnum_Param
 	{
@@ -30,7 +28,6 @@ namespace interop.adodb
 		adPosEOF = -3,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000570-0000-0010-8000-00AA006D2EA4")]
 	public enum RecordCreateOptionsEnum
 	{
@@ -49,7 +46,6 @@ namespace interop.adodb
 		adFailIfNotExists = -1,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000571-0000-0010-8000-00AA006D2EA4")]
 	public enum RecordOpenOptionsEnum
 	{
@@ -71,7 +67,6 @@ namespace interop.adodb
 		adOpenExecuteCommand = 65536,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("0000052C-0000-0010-8000-00AA006D2EA4")]
 	public enum ParameterDirectionEnum
 	{
@@ -85,7 +80,6 @@ namespace interop.adodb
 		adParamReturnValue = 4,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("0000052B-0000-0010-8000-00AA006D2EA4")]
 	public enum ParameterAttributesEnum
 	{
@@ -97,7 +91,6 @@ namespace interop.adodb
 		adParamLong = 128,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000540-0000-0010-8000-00AA006D2EA4")]
 	public enum MarshalOptionsEnum
 	{
@@ -105,7 +98,6 @@ namespace interop.adodb
 		adMarshalModifiedOnly = 1,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000573-0000-0010-8000-00AA006D2EA4")]
 	public enum MoveRecordOptionsEnum
 	{
@@ -118,7 +110,6 @@ namespace interop.adodb
 		adMoveAllowEmulation = 4,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("0000051D-0000-0010-8000-00AA006D2EA4")]
 	public enum LockTypeEnum
 	{
@@ -133,7 +124,6 @@ namespace interop.adodb
 		adLockBatchOptimistic = 4,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000529-0000-0010-8000-00AA006D2EA4")]
 	public enum PropertyAttributesEnum
 	{

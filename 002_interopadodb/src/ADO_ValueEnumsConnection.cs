@@ -8,7 +8,6 @@ using System.Security;
 namespace interop.adodb
 {
 	[Guid("00000577-0000-0010-8000-00AA006D2EA4")]
-	[SuppressUnmanagedCodeSecurity]
 	public enum LineSeparatorEnum
 	{
 		adLF = 10,
@@ -19,7 +18,6 @@ namespace interop.adodb
 		adCRLF = -1,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000523-0000-0010-8000-00AA006D2EA4")]
 	public enum IsolationLevelEnum
 	{
@@ -38,7 +36,6 @@ namespace interop.adodb
 		adXactIsolated = 1048576,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000542-0000-0010-8000-00AA006D2EA4")]
 	public enum GetRowsOptionEnum
 	{
@@ -48,7 +45,6 @@ namespace interop.adodb
 		adGetRowsRest = -1,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000548-0000-0010-8000-00AA006D2EA4")]
 	public enum PersistFormatEnum
 	{
@@ -56,7 +52,6 @@ namespace interop.adodb
 		adPersistXML = 1,
 	}
 
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000532-0000-0010-8000-00AA006D2EA4")]
 	public enum ObjectStateEnum
 	{
@@ -71,7 +66,6 @@ namespace interop.adodb
 	}
 
 	[Guid("00000527-0000-0010-8000-00AA006D2EA4")]
-	[SuppressUnmanagedCodeSecurity]
 	public enum RecordStatusEnum
 	{
 		/// <summary>

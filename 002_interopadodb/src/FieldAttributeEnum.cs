@@ -9,7 +9,6 @@ namespace interop.adodb
   /// Bit flags describing a field; values other than adFldUnspecified can be OR-ed, e.g. 4 | 32 =
   /// 36 for updatable and nullable.
   /// </summary>
-  [SuppressUnmanagedCodeSecurity]
 [Guid("00000525-0000-0010-8000-00AA006D2EA4")]
 public enum FieldAttributeEnum
 {

@@ -6,7 +6,6 @@ namespace interop.adodb
   /// <summary>
   /// Negative sentinels used in place of a field name or index.
   /// </summary>
-  [SuppressUnmanagedCodeSecurity]
 public enum FieldEnum
 {
   adDefaultStream = -1,

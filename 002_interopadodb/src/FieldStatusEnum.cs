@@ -10,7 +10,6 @@ namespace interop.adodb
 /// pending operations.
 /// </summary>
 [Guid("0000057E-0000-0010-8000-00AA006D2EA4")]
-[SuppressUnmanagedCodeSecurity]
 public enum FieldStatusEnum
 {
   adFieldOK = 0,

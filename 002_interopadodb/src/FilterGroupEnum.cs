@@ -5,7 +5,6 @@ using System.Security;
 #pragma warning disable SA1300 // Element should begin with upper-case letter
 namespace interop.adodb
 {
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("00000546-0000-0010-8000-00AA006D2EA4")]
 	public enum FilterGroupEnum
 	{

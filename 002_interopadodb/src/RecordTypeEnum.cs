@@ -5,7 +5,6 @@ using System.Security;
 #pragma warning disable SA1300 // Element should begin with upper-case letter
 namespace interop.adodb
 {
-	[SuppressUnmanagedCodeSecurity]
 	[Guid("0000057D-0000-0010-8000-00AA006D2EA4")]
 	public enum RecordTypeEnum
 	{

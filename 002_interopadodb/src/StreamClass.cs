@@ -158,7 +158,7 @@ namespace interop.adodb
     /// <summary>
     ///   <para>Specifies options for opening the Stream</para>
     /// </summary>
-    [System.Runtime.InteropServices.Guid("0000057A-0000-0010-8000-00AA006D2EA4"), SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.Guid("0000057A-0000-0010-8000-00AA006D2EA4")]
     public enum StreamOpenOptionsEnum
     {
         /// <summary>
@@ -180,7 +180,6 @@ namespace interop.adodb
     /// entry. Its values are passed as plain integers where a count of bytes or characters is
     /// expected.
     /// </summary>
-    [SuppressUnmanagedCodeSecurity]
     public enum StreamReadEnum
     {
         /// <summary>
@@ -198,7 +197,7 @@ namespace interop.adodb
     /// <summary>
     /// Stream values are numbered from 1, so a zero value of this enum is not a valid stream type.
     /// </summary>
-    [System.Runtime.InteropServices.Guid("00000576-0000-0010-8000-00AA006D2EA4"), SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.Guid("00000576-0000-0010-8000-00AA006D2EA4")]
     public enum StreamTypeEnum
     {
         adTypeBinary = 1,
@@ -210,7 +209,7 @@ namespace interop.adodb
     /// (0 and 1). Both names map to one value, so comparing or switching on them cannot tell them
     /// apart.
     /// </summary>
-    [System.Runtime.InteropServices.Guid("0000057B-0000-0010-8000-00AA006D2EA4"), SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.Guid("0000057B-0000-0010-8000-00AA006D2EA4")]
     public enum StreamWriteEnum
     {
         /// <summary>
@@ -227,7 +226,7 @@ namespace interop.adodb
     /// <summary>
     /// This enum has a single member with value 2. Its zero value is not a defined member.
     /// </summary>
-    [System.Runtime.InteropServices.Guid("00000549-0000-0010-8000-00AA006D2EA4"), SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.Guid("00000549-0000-0010-8000-00AA006D2EA4")]
     public enum StringFormatEnum
     {
         adClipString = 2
@@ -237,7 +236,7 @@ namespace interop.adodb
     /// The values are single bits (1 &lt;&lt; 17, 1 &lt;&lt; 18, 1 &lt;&lt; 19, 1 &lt;&lt; 20), so
     /// they can be ORed together. For example, CommitRetaining | AbortRetaining is 393216.
     /// </summary>
-    [System.Runtime.InteropServices.Guid("00000524-0000-0010-8000-00AA006D2EA4"), SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.Guid("00000524-0000-0010-8000-00AA006D2EA4")]
     public enum XactAttributeEnum
     {
         /// <summary>

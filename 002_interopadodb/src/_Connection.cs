@@ -15,6 +15,20 @@ namespace interop.adodb
     public interface _Connection:Connection15
     {
         /// <summary>
+        ///   <para> The string that holds the information used to open the connection (default member).</para>
+        /// </summary>
+        [DispId(0)]
+        string ConnectionString
+        {
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(0)]
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+
+        /// <summary>
         ///   <para> Closes an open connection.</para>
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime), DispId(5)]
