@@ -143,13 +143,13 @@ namespace Ralvatix.SCADA.WebControl.Site
 
             switch (item.NodeType)
             {
-                case AlarmNodeType.Branch:
+                case AlarmNodeType.Project:
                     e.Node.ImageUrl = "Images/Project.ico";
                     break;
-                case AlarmNodeType.Node:
+                case AlarmNodeType.ProjectItem:
                     e.Node.ImageUrl = "Images/ProjectItem.ico";
                     break;
-                case AlarmNodeType.TaggedObject:
+                case AlarmNodeType.ObjectTreeNode:
                     e.Node.ImageUrl = "Images/TaggedObject.ico";
                     break;
                 case AlarmNodeType.Tag:

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.Alarms;
-using Ralvatix.SCADA.WebControl.Lib.AvailableConfigElement;
 using ActiveConfigData = System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>;
 
 namespace Ralvatix.SCADA.WebControl.Site

@@ -47,7 +47,7 @@ namespace Ralvatix.SCADA.WebControl.Site
 		{
 			// The first argument is passed as an empty string; the server session is keyed by the
 			// ASP.NET session id.
-			if (WebControlApplication.ApplicationServer.Authenticate("", UserNameTextBox.Text, Session.SessionID, PasswordTextBox.Text))
+			if (WebControlApplication.ApplicationServer.Authenticate("", Session.SessionID, UserNameTextBox.Text, Request.UserHostAddress, PasswordTextBox.Text))
 			{
 				// Authenticated
 				LoginFormErrorLabel.Text = string.Empty;

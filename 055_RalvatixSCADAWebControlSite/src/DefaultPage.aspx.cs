@@ -31,7 +31,7 @@ namespace Ralvatix.SCADA.WebControl.Site
                 }
                 catch (Exception ex)
                 {
-                    Trace.TraceError(ex.Message);
+                    System.Diagnostics.Trace.TraceError(ex.Message);
                 }
             }
             // Called on every first load, including after Logout has already issued its redirect.

@@ -21,7 +21,7 @@ namespace Ralvatix.SCADA.WebControl.Site
                 }
                 catch (Exception ex)
                 {
-                    Trace.TraceError(ex.Message);
+                    System.Diagnostics.Trace.TraceError(ex.Message);
                 }
                 return string.Empty;
             }

@@ -43,7 +43,7 @@ namespace Ralvatix.SCADA.WebControl.Site
                 catch (Exception ex)
                 {
                     // Errors are only traced; the page itself shows nothing about them.
-                    Trace.TraceError(ex.Message);
+                    System.Diagnostics.Trace.TraceError(ex.Message);
                 }
             }
             else

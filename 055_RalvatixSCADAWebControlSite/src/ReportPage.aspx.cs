@@ -13,7 +13,6 @@ using System.Web.UI.WebControls.WebParts;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.Parameters;
 using Ralvatix.SCADA.WebControl.Site.Code;
-using Ralvatix.SCADA.WebControl.Lib.Extensions;
 using Microsoft.Reporting.WebForms;
 using System.Diagnostics;
 using Ralvatix.SCADA.WebControl.Site.Controls;

@@ -64,7 +64,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             if (baseNode == null)
                 return null;
 
-            if (baseNode.NodeType!= AlarmNodeType.ActiveAlarm)
+            if (baseNode.NodeType!= AlarmNodeType.Alarm)
                 return null;
 
             return baseNode;
@@ -98,7 +98,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 if (WebNode == null)
                     continue;
 
-                if (WebNode.NodeType == AlarmNodeType.ActiveAlarm)
+                if (WebNode.NodeType == AlarmNodeType.Alarm)
                 {
                     yield return node;
                 }

@@ -56,7 +56,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             int axisTimeOrientation = trendInfo.AxisTimeOrientation;
             // The orientation is a bit mask, so Top and Bottom can both be set. perenniallyEnable
             // forces both time axes on whatever the mask holds.
-            if ((axisTimeOrientation & (int)AxisTimeOrientation.Top) == (int)AxisTimeOrientation.Top || perenniallyEnable)
+            if ((axisTimeOrientation & (int)AxisXOrientation.Top) == (int)AxisXOrientation.Top || perenniallyEnable)
             {
                 chartArea.AxisX.Enabled = AxisEnabled.True;
             }
@@ -65,7 +65,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 chartArea.AxisX.Enabled = AxisEnabled.False;
             }
 
-            if ((axisTimeOrientation & (int)AxisTimeOrientation.Botton) == (int)AxisTimeOrientation.Botton || perenniallyEnable)
+            if ((axisTimeOrientation & (int)AxisXOrientation.Bottom) == (int)AxisXOrientation.Bottom || perenniallyEnable)
             {
                 chartArea.AxisX2.Enabled = AxisEnabled.True;
             }
@@ -82,7 +82,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
         public static void UpdateValueAxisEnable(ChartArea chartArea, TrendInfo trendInfo, bool perenniallyEnable)
         {
             int axisValueOrientation = trendInfo.AxisValueOrientation;
-            if ((axisValueOrientation & (int)AxisValueOrientation.Left) == (int)AxisValueOrientation.Left || perenniallyEnable)
+            if ((axisValueOrientation & (int)AxisYOrientation.Left) == (int)AxisYOrientation.Left || perenniallyEnable)
             {
                 chartArea.AxisY.Enabled = AxisEnabled.True;
             }
@@ -91,7 +91,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 chartArea.AxisY.Enabled = AxisEnabled.False;
             }
 
-            if ((axisValueOrientation & (int)AxisValueOrientation.Right) == (int)AxisValueOrientation.Right || perenniallyEnable)
+            if ((axisValueOrientation & (int)AxisYOrientation.Right) == (int)AxisYOrientation.Right || perenniallyEnable)
             {
                 chartArea.AxisY2.Enabled = AxisEnabled.True;
             }
@@ -297,10 +297,10 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 chartArea.CursorX.SelectionColor = trendInfo.LightPenZoomColor;
                 // Vertical style allows only a time (X) selection; the Y selection is hidden and
                 // cleared.
-                chartArea.CursorY.SelectionColor = trendInfo.LightPenStyle != (int)LightPenStyle.Vertical
+                chartArea.CursorY.SelectionColor = trendInfo.LightPenStyle != (int)LightPenStyle.Line
                     ? trendInfo.LightPenZoomColor
                     : Color.Empty;
-                if (trendInfo.LightPenStyle == (int)LightPenStyle.Vertical)
+                if (trendInfo.LightPenStyle == (int)LightPenStyle.Line)
                 {
                     chartArea.CursorY.SelectionColor = Color.Empty;
                     chartArea.CursorY.SelectionStart = double.NaN;
@@ -330,7 +330,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             var cursorXEnabled = trendInfo.LightPenZoom;
             var cursorYEnabled = trendInfo.LightPenZoom;
 
-            if (trendInfo.LightPenStyle != (int)LightPenStyle.Vertical)
+            if (trendInfo.LightPenStyle != (int)LightPenStyle.Line)
             {
                 chartArea.CursorY.UserSelection = true;
             }

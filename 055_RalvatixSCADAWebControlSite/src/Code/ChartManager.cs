@@ -52,7 +52,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				{
 					// At paint time only the Document mode text is refreshed; other modes keep
 					// what UpdateChartTitle set.
-					if (trendInfo.TrendTitleMode == (int)TrendTitleMode.Document)
+					if (trendInfo.TrendTitleMode == (int)TrendTitleMode.Attribute)
 					{
 						title.Text = trendInfo.TrendTitleValue;
 					} 
@@ -70,13 +70,13 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				{
 					switch ((TrendTitleMode)trendInfo.TrendTitleMode)
 					{
-						case TrendTitleMode.Disable:
+						case TrendTitleMode.None:
 							title.Text = string.Empty;
 							break;
-						case TrendTitleMode.Custom:
+						case TrendTitleMode.Constant:
 							title.Text = trendInfo.TrendTitleValue;
 							break;
-						case TrendTitleMode.Document:
+						case TrendTitleMode.Attribute:
 							title.Text = trendInfo.TrendTitleValue;
 							break;
 					}
@@ -101,14 +101,14 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				// TrendInfo is used without a null check, unlike the methods above.
 				switch ((TrendTitleMode)trendInfo.TrendTitleMode)
 				{
-                    case TrendTitleMode.Custom:
+                    case TrendTitleMode.Constant:
 						title.Text = trendInfo.TrendTitleValue;
 						break;
-					case TrendTitleMode.Document:
+					case TrendTitleMode.Attribute:
 						title.Text = trendInfo.TrendTitleValue;
 						break;
 				}
-				if ((TrendTitleMode)trendInfo.TrendTitleMode != TrendTitleMode.Disable)
+				if ((TrendTitleMode)trendInfo.TrendTitleMode != TrendTitleMode.None)
 				{
 					title.Font = FontHelper.CreateFont(trendInfo.TrendTitleFont.Name, trendInfo.TrendTitleFont.Size, trendInfo.TrendTitleFont.Style);
 					title.Color = trendInfo.TrendTitleColor;
@@ -545,7 +545,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
 		private AxisInfo FindAxis(PenInfo penInfo)
 		{
-			if (penInfo.DrawingTimeDrawingStartMode == (int)LegendDrawingStartTimeMode.Automatic)
+			if (penInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic)
 			{
 				return m_axisInfos[0];
 			}
@@ -643,7 +643,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private void UpdateChartRulers()
 		{
 			m_trendChartArea.BorderStyle = ChartDashStyle.Solid;
-			if (TrendInfo.LightPenStyle == (int)LightPenStyle.Static)
+			if (TrendInfo.LightPenStyle == (int)LightPenStyle.Crosshair)
 			{
 				ChartAreaHelper.SetYLightPenStyle(m_trendChartArea);
 			}
@@ -929,8 +929,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			double yMinimum = GetMinimum(trendSeriesInfo, min);
 			double yMaximum = GetMaximum(trendSeriesInfo, max);
 
-			ChartAreaHelper.UpdateTimeAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisTimeOrientation == (int)OrientationType.Both);
-			ChartAreaHelper.UpdateValueAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisValueOrientation == (int)OrientationType.Both);
+			ChartAreaHelper.UpdateTimeAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisTimeOrientation == (int)AxisXOrientation.TwoSides);
+			ChartAreaHelper.UpdateValueAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisValueOrientation == (int)AxisYOrientation.TwoSides);
 
 			CheckAxisMinMaxValues(ref yMinimum, ref yMaximum);
 
@@ -1259,11 +1259,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			PenInfo penInfo = trendSeriesInfo.PenDataRangeInfo.PenInfo;
 			// Scale priority: the pen's manual limits, then the trend-wide manual limits, then the
 			// largest assigned limit value together with the data maximum.
-			if (penInfo.LimitMode == (int)LegendLimitMode.Manual)
+			if (penInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return penInfo.HiLimitValue;
 			}
-			if (TrendInfo.LimitMode == (int)LegendLimitMode.Manual)
+			if (TrendInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return TrendInfo.HiLimitValue;
 			}
@@ -1284,11 +1284,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private double GetMinimum(SeriesInfo trendSeriesInfo, double min)
 		{
 			PenInfo penInfo = trendSeriesInfo.PenDataRangeInfo.PenInfo;
-			if (penInfo.LimitMode == (int)LegendLimitMode.Manual)
+			if (penInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return penInfo.LoLimitValue;
 			}
-			if (TrendInfo.LimitMode == (int)LegendLimitMode.Manual)
+			if (TrendInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return TrendInfo.LoLimitValue;
 			}
@@ -1503,8 +1503,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private SeriesInfo[] GetSeriesWithDefaultProperties()
 		{
 			return m_trendSeries.
-				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)LegendDrawingStartTimeMode.Automatic
-				&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LegendLimitMode.Automatic).
+				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic
+				&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LimitMode.Automatic).
 				FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).
 				ToArray();
 		}
@@ -1517,8 +1517,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private SeriesInfo[] GetSeriesWithDifferentStartTimesAndLimits()
 		{
 			return m_trendSeries.
-				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)LegendDrawingStartTimeMode.Automatic
-				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LegendLimitMode.Automatic).
+				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingStartTimeMode.Automatic
+				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LimitMode.Automatic).
 				FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).
 				ToArray();
 		}
@@ -1531,8 +1531,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private SeriesInfo[] GetSeriesWithDifferentStartTimesAndWithoutLimits()
 		{
 			return m_trendSeries.
-				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)LegendDrawingStartTimeMode.Automatic
-				&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LegendLimitMode.Automatic).
+				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingStartTimeMode.Automatic
+				&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LimitMode.Automatic).
 				FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).
 				ToArray();
 		}
@@ -1545,8 +1545,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		private SeriesInfo[] GetSeriesWithLimitsAndWithoutStartTime()
 		{
 			return m_trendSeries.
-				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)LegendDrawingStartTimeMode.Automatic
-				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LegendLimitMode.Automatic).
+				FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic
+				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LimitMode.Automatic).
 				FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).
 				ToArray();
 		}
@@ -1564,7 +1564,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 					if (seriesInfos.Count > 0)
 					{
 						SeriesInfo info =
-							seriesInfos.Find(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int) LegendDrawingStartTimeMode.Automatic) ??
+							seriesInfos.Find(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int) DrawingStartTimeMode.Automatic) ??
 							seriesInfos[0];
 						m_trendManager.SetDrawingTimePen(penAlarm, info.PenDataRangeInfo.PenInfo);
 						string name = info.Series.XSubAxisName;
@@ -1777,15 +1777,15 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			DateTime timepoint = m_trendManager.RestorePenProperties(m_currentTimePoint);
 			switch (type)
 			{
-				case SynchronizeType.Move:
+				case SynchronizeType.ForBounds:
 					m_trendManager.PensLimitScaleModeToAutomatic(true);
 					break;
-				case SynchronizeType.Rotation:
+				case SynchronizeType.ForTime:
 					m_trendManager.PensDrawingTimeToAutomatic(true,
 					                                          timepoint,
 					                                          DateTimeNearestToNow(timepoint));
 					break;
-				case SynchronizeType.Synchronization:
+				case SynchronizeType.All:
 					m_trendManager.PensLimitScaleModeToAutomatic(true);
 					m_trendManager.PensDrawingTimeToAutomatic(false,
 					                                          timepoint,
@@ -1794,7 +1794,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			}
 			// Restore takes the time returned by RestorePenProperties; every other mode stays at
 			// the current time.
-			UpdateChart(type == SynchronizeType.Restore ? timepoint : m_currentTimePoint);
+			UpdateChart(type == SynchronizeType.Mistiming ? timepoint : m_currentTimePoint);
 		}
 
 		public void SetBackColor(Color backColor)

@@ -293,14 +293,14 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		{
 			return string.Format("NavigateTo('{0}', '{1}');",
 				ActiveAlarmsPresentationHandler.Create(System.Web.HttpContext.Current).NavigateUrl,
-				Lib.HotSpots.NavigateTarget.Popup);
+				Lib.HotSpots.NavigateTarget._blank);
 		}
 
 		private static string BuildShowEventsProtocolHotSpot()
 		{
 			return string.Format("NavigateTo('{0}', '{1}');",
 								 EventProtocolPresentationHandler.GetNavigateUrl(System.Web.HttpContext.Current),
-								 Lib.HotSpots.NavigateTarget.Popup);
+								 Lib.HotSpots.NavigateTarget._blank);
 		}
 		#endregion
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Web;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
-using Ralvatix.SCADA.WebControl.Lib.Mnemoscheme;
 using Ralvatix.SCADA.WebControl.Lib.Parameters;
 using System.Text;
 using Action = Ralvatix.SCADA.WebControl.Lib.HotSpots.Action;
@@ -109,6 +108,9 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			var cookie = context.Request.Cookies.Get(GetRefreshRateCookieName(context));
 			if (cookie != null) m_refreshRate = cookie.Value ?? m_refreshRate;
 			else m_refreshRate = context.Request["RefreshRate"] ?? m_refreshRate;
+			bool showToolBar;
+			var toolbarCookie = context.Request.Cookies.Get(GetShowToolbarCookieName(context));
+			if (toolbarCookie != null && bool.TryParse(toolbarCookie.Value, out showToolBar)) ShowToolBar = showToolBar;
         }
 
         public string GetRefreshRateCookieName(HttpContext context)
@@ -124,6 +126,21 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             }
 
             return base.CreateCookieName(context, ":RefreshRate:");
+        }
+
+        public string GetShowToolbarCookieName(HttpContext context)
+        {
+            if (context == null)
+            {
+                throw new WebControlException("Context not provided!");
+            }
+
+            if (!IfRequestValid(context.Request))
+            {
+                throw new WebControlException("Request not valid!");
+            }
+
+            return base.CreateCookieName(context, ":ShowToolbar:");
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			{
 				// Stairs become fixed-width columns: min and max pixel width are both LineWidth,
 				// so bars stay LineWidth pixels wide at any zoom.
-				case PenStyle.Stairs:
+				case PenStyle.Histogram:
 					series.Type = SeriesChartType.Column;
 					series["PointWidth"] = "0.8";
 					series["MinPixelPointWidth"] = penInfo.LineWidth.ToString();
@@ -65,20 +65,20 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 					else
 						series.Type = SeriesChartType.Line;
 					break;
-				case PenStyle.NoPen:
+				case PenStyle.Dotted:
 					series.Type = SeriesChartType.Point;
 					break;
 				// The Bar pen style is drawn as a spline, not as columns.
-				case PenStyle.Bar:
+				case PenStyle.Spline:
 					if (penInfo.ShowFilling)
 						series.Type = SeriesChartType.SplineArea;
 					else
 						series.Type = SeriesChartType.Spline;
 					break;
-				case PenStyle.Cluster:
+				case PenStyle.Stepped:
 					series.Type = SeriesChartType.StepLine;
 					break;
-				case PenStyle.Roll:
+				case PenStyle.Broken:
 					series.Type = SeriesChartType.StepLine;
 					break;
 				// A PenStyle value with no case here throws, so new pen styles must be added to

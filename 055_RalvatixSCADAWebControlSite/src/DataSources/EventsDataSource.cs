@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Collections;
-using Ralvatix.SCADA.WebControl.Lib.Localization;
 using Ralvatix.SCADA.WebControl.Lib.Events;
 using Ralvatix.SCADA.WebControl.Site.Code;
 using System.Web.UI;

@@ -5,7 +5,6 @@ using Ralvatix.SCADA.WebControl.Lib;
 using System.Web.UI;
 using System.Web.UI.MobileControls;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
-using Ralvatix.SCADA.WebControl.Lib.HotSpots.Drawings;
 
 namespace Ralvatix.SCADA.WebControl.Site.Mobile
 {

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="Ralvatix.SCADA.WebControl.Site.Code.DesktopHandler" %>

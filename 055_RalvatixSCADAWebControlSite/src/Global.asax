@@ -1,0 +1,1 @@
+<%@ Application Inherits="Ralvatix.SCADA.WebControl.Site.Code.WebControlApplication" Language="C#" %>
