@@ -122,13 +122,10 @@ namespace Dundas.Charting.WebControl
             {
                 target.Scale.Max = axis.Maximum;
             }
-            if (!double.IsNaN(axis.Interval) && axis.Interval > 0)
+            // A time axis keeps the steps ZedGraph picks for its range.
+            if (!double.IsNaN(axis.Interval) && axis.Interval > 0 && target.Type != Zed.AxisType.Date)
             {
-                // Date axes count their steps in days, as the OLE dates of the values do.
-                target.Scale.MajorUnit = Zed.DateUnit.Day;
-                target.Scale.MinorUnit = Zed.DateUnit.Day;
                 target.Scale.MajorStep = axis.Interval;
-                target.Scale.MinorStep = axis.Interval / 5;
             }
             target.Scale.IsVisible = axis.LabelStyle.Enabled;
             if (!axis.LabelStyle.FontColor.IsEmpty)

@@ -11,13 +11,19 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls {
   /// по параметру: множественный выбор, выбор из допустимых значений, логическое значение,
   /// дата и время, иначе текстовое поле.
   /// </summary>
-  public class ParametersControl : System.Web.UI.WebControls.WebControl {
+  public class ParametersControl : CompositeControl {
     private const string ParametersKey = "Parameters";
 
     private readonly List<ParameterEditor> _editors = new List<ParameterEditor>();
 
-    public ParametersControl()
-      : base(HtmlTextWriterTag.Table) {
+    protected override HtmlTextWriterTag TagKey {
+      get { return HtmlTextWriterTag.Table; }
+    }
+
+    protected override void LoadViewState(object savedState) {
+      base.LoadViewState(savedState);
+      // The editors are rebuilt from the parameters kept in the view state, so that they take their posted values.
+      ChildControlsCreated = false;
     }
 
     public IEnumerable<IWebParameter> Parameters {
