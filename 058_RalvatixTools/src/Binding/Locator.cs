@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Remindering;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.Utilities;
 using System.Diagnostics;

@@ -47,10 +47,18 @@ namespace Ralvatix.Tools.BrushXDialog
     /// </summary>
     public BrushXEditor(BrushX brush, bool isReadOnly) : this()
     {
-      _oldBrushX = brush;
-      m_selectedBrushX = brush;
       _isReadOnly = isReadOnly;
       buttonOk.Enabled = !_isReadOnly;
+      SelectBrushX(brush);
+    }
+
+    /// <summary>
+    /// Shows the brush on the tab of its kind, as both the old and the selected fill.
+    /// </summary>
+    protected void SelectBrushX(BrushX brush)
+    {
+      _oldBrushX = brush;
+      m_selectedBrushX = brush;
       // A null brush opens the solid tab with no selection, replacing the Silver default set by
       // the parameterless constructor.
       if (brush == null)

@@ -1,4 +1,5 @@
 using Ralvatix.Tools.Colors;
+using Ralvatix.Tools.UIBlocks.ColorCustomize.Colors;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -451,11 +452,12 @@ namespace Ralvatix.Tools.BrushXDialog
 		}
 		private static Color GetColor2(Color color, int brightness)
 		{
-			HsvColor hsvColor = ColorTransform.ColorToHsvColor(color);
-			hsvColor.Value = brightness;
+			// Brightness runs 0...255 here and 0...100 in HsbColor.
+			HsbColor hsbColor = ColorConvert.RGBtoHSB(color.R, color.G, color.B);
+			hsbColor.B = brightness * 100 / 255;
 
-			RgbColor rgbColor = ColorTransform.HsvColorToRgbColor(hsvColor);
-			return System.Drawing.Color.FromArgb(rgbColor.Red, rgbColor.Green, rgbColor.Blue);
+			RgbColor rgbColor = ColorConvert.HSBtoRGB(hsbColor);
+			return System.Drawing.Color.FromArgb(rgbColor.R, rgbColor.G, rgbColor.B);
 		}
 
 		private void radioOneColor_Click(object sender, System.EventArgs e)

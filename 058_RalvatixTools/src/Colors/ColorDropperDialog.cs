@@ -232,20 +232,12 @@ namespace Ralvatix.Tools.Colors
 		/// </summary>
 		public Bitmap GetScreenShot(Point point, Size size)
 			{
-				IntPtr hDC = GetDC(IntPtr.Zero);
-				IntPtr hMainDC = CreateCompatibleDC(hDC);
-				IntPtr hBmp = CreateCompatibleBitmap(hDC, size.Width, size.Height);
-
-				SelectObject(hMainDC, hBmp);
-
-				// take screenshot of the given size at given position
-				BitBlt(hMainDC, 0, 0, size.Width, size.Height, hDC, point.X, point.Y, SRCCOPY);
-				// FromHbitmap copies the pixels, so hBmp can be deleted right after.
-				Bitmap bmp = System.Drawing.Image.FromHbitmap(hBmp);
-
-				DeleteDC(hMainDC);
-				DeleteObject(hBmp);
-				ReleaseDC(IntPtr.Zero, hDC);
+				// The screen is read through GDI+ (user32/gdi32 are missing under Mono).
+				Bitmap bmp = new Bitmap(size.Width, size.Height);
+				using (Graphics graphics = Graphics.FromImage(bmp))
+				{
+					graphics.CopyFromScreen(point, Point.Empty, size);
+				}
 
 				return bmp;
 			}

@@ -167,12 +167,12 @@ namespace Ralvatix.Tools.DateTimeTools {
 
             switch (m_intervalUnit) {
                 case DateTimeUnit.Year:
-                    // ToHead keeps the end as given and rounds the start down, counting the
+                    // FromBegin keeps the end as given and rounds the start down, counting the
                     // partial current unit as one of the interval. FromEnd rounds the end down and
                     // goes back the full interval. None subtracts the interval with no rounding.
-                    // Example for Year, interval 3, end inside year Y: ToHead gives 1 Jan of Y-2
+                    // Example for Year, interval 3, end inside year Y: FromBegin gives 1 Jan of Y-2
                     // to the end, and FromEnd gives 1 Jan of Y-3 to 1 Jan of Y.
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year - interval + 1,
                                              1, 1,
@@ -192,7 +192,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Month:
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year,
                                              end.Month,
@@ -215,7 +215,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Week:
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         // The first day of the week comes from the current thread culture, so
                         // results differ between cultures.
@@ -259,7 +259,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Day:
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year,
                                              end.Month,
@@ -282,9 +282,9 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Hour:
-                    // Example for Hour, interval 3, end 14:35: ToHead gives 12:00 to 14:35,
+                    // Example for Hour, interval 3, end 14:35: FromBegin gives 12:00 to 14:35,
                     // FromEnd gives 11:00 to 14:00, and None gives 11:35 to 14:35.
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year,
                                              end.Month,
@@ -309,7 +309,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Minute:
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year,
                                              end.Month,
@@ -336,7 +336,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                     }
                     break;
                 case DateTimeUnit.Second:
-                    if (m_intervalRouding == DateTimeRounding.ToHead) {
+                    if (m_intervalRouding == DateTimeRounding.FromBegin) {
                         end = intervalEnd;
                         start = new DateTime(end.Year,
                                              end.Month,
@@ -497,7 +497,7 @@ namespace Ralvatix.Tools.DateTimeTools {
                 start = GetNextInterval(start);
                 bool isRounded =
                    m_intervalRouding == DateTimeRounding.FromEnd ||
-                   m_intervalRouding == DateTimeRounding.ToHead;
+                   m_intervalRouding == DateTimeRounding.FromBegin;
                 if (isRounded && start < end) continue;
                 if (!isRounded && start <= end) continue;
                 break;
@@ -517,7 +517,7 @@ namespace Ralvatix.Tools.DateTimeTools {
             if (correctOPCData) {
                 if (m_intervalRouding == DateTimeRounding.FromEnd
                     || m_intervalRouding ==
-                    DateTimeRounding.ToHead) {
+                    DateTimeRounding.FromBegin) {
                     for (int i = 0; i < list.Count; i++) {
                         list[i] = list[i].AddMilliseconds(-1);
                     }

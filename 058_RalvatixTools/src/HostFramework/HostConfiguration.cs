@@ -8,7 +8,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
-using StringsTools = Ralvatix.Tools.Utilities.Strings;
 using System.Diagnostics;
 using Ralvatix.Tools.Logging;
 using System.IO;
@@ -699,6 +698,14 @@ namespace Ralvatix.Tools.HostFramework
 		/// </summary>
 		public static string GetModuleName()
 		{
+			// Under Mono the main module is the runtime itself, so the entry assembly (the
+			// program's exe) names the module when there is one.
+			System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
+			if (entryAssembly != null && !string.IsNullOrEmpty(entryAssembly.Location))
+			{
+				return entryAssembly.Location;
+			}
+
 			// MainModule can be null. The empty name then leads to a config file named just
 			// ".config".
 			if (System.Diagnostics.Process.GetCurrentProcess().MainModule == null)

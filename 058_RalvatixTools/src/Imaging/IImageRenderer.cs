@@ -1,5 +1,4 @@
 using System.IO;
-using SvgImaging = SharpVectors.Converters;
 using System.Drawing;
 
 namespace Ralvatix.Tools.Imaging

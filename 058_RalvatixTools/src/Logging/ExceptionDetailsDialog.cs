@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Ralvatix.Tools.Globalization;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Utilities.CheckSum;
 using System.Drawing;
-using Ralvatix.Tools.Dialogs;
 
 namespace Ralvatix.Tools.Logging
 {

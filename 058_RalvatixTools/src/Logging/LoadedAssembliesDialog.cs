@@ -10,7 +10,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.HostFramework;
 using System.Collections.Generic;
-using Ralvatix.Tools.Dialogs;
 
 namespace Ralvatix.Tools.Logging
 {

@@ -173,6 +173,24 @@ namespace Ralvatix.Tools.Logging
 		}
 
 		/// <summary>
+		/// Tracks exceptions without showing a dialog.
+		/// </summary>
+		public static void TraceException(TraceSource source, TraceEventType eventType, Exception exception)
+		{
+			TraceException(source, eventType, exception, null, false);
+		}
+
+		public static void TraceWarning(TraceSource source, Exception exception)
+		{
+			TraceException(source, TraceEventType.Warning, exception, null, false);
+		}
+
+		public static void TraceError(TraceSource source, Exception exception)
+		{
+			TraceException(source, TraceEventType.Error, exception, null, false);
+		}
+
+		/// <summary>
 		/// Tracks exceptions and displays an error dialog.
 		/// </summary>
 		public static void TraceException(TraceSource source, TraceEventType eventType, Exception exception, IWin32Window parentWindow)

@@ -154,9 +154,9 @@ namespace Ralvatix.Tools.Logging
 					flags|=RichTextBoxFinds.WholeWord;
 				}
 
-				// Searching "Up" starts at position 0, which scans forward from the beginning; the
+				// "Find" (Start) starts at position 0, which scans forward from the beginning; the
 				// other mode searches from the current selection.
-				int	pos=(m_findDialog.Mode==FindModes.Up)
+				int	pos=(m_findDialog.Mode==FindDialog.FindMode.Start)
 					? m_textBox.Find(m_findDialog.FindText,0,flags)
 					: m_textBox.Find(m_findDialog.FindText,flags);
 				if (pos==-1)

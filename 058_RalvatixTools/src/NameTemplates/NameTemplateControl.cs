@@ -434,7 +434,7 @@ namespace Ralvatix.Tools.NameTemplates
             {
                 if (visibleOnlyProject.Contains(_selectedTemplate.Name))
                 {
-                    using (var dlg = new ConflictNameTemplateDialog(_selectedTemplate, _chbxVisibility.Checked, visibleOnlyProject, visibleInConfiguration))
+                    using (var dlg = new SaveTemplateDialog(_selectedTemplate, _chbxVisibility.Checked, visibleOnlyProject, visibleInConfiguration))
                     {
                         if (dlg.ShowDialog() == DialogResult.OK)
                         {
@@ -460,7 +460,7 @@ namespace Ralvatix.Tools.NameTemplates
             {
                 if (visibleInConfiguration.Contains(_selectedTemplate.Name))
                 {
-                    using (var dlg = new ConflictNameTemplateDialog(_selectedTemplate, _chbxVisibility.Checked, visibleOnlyProject, visibleInConfiguration))
+                    using (var dlg = new SaveTemplateDialog(_selectedTemplate, _chbxVisibility.Checked, visibleOnlyProject, visibleInConfiguration))
                     {
                         if (dlg.ShowDialog() == DialogResult.OK)
                         {

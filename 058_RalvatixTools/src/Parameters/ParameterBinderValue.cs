@@ -5,7 +5,6 @@ using Ralvatix.Tools.Utilities;
 using System.Drawing.Design;
 using System.Resources;
 using Ralvatix.Tools.Resources;
-using Ralvatix.Tools.Editors;
 
 namespace Ralvatix.Tools.Parameters
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace Ralvatix.Tools.Resources
+namespace Ralvatix.Tools
 {
 	/// <summary>
 	/// Представляет элементарные операций по манипуляции с шрифтами.

@@ -323,7 +323,7 @@ namespace Ralvatix.Tools.ScheduleManaging
         {
             get
             {
-                if (DailyFrequency != DailyFrequencyType.OnceDay)
+                if (DailyFrequency != DailyFrequencyType.Once)
                 {
                     throw new InvalidOperationException(Strings.OnceADayProperty);
                 }

@@ -215,10 +215,10 @@ namespace Ralvatix.Tools.Security
             // a new number and a branch there. The four collections must stay in the same order as
             // in Deserialize.
             serializer.Write(1); // версия
-            CustomSerializerHelper.WriteCollection(serializer, m_allowedRolesId);
-            CustomSerializerHelper.WriteCollection(serializer, m_allowedRolesGroupsId);
-            CustomSerializerHelper.WriteCollection(serializer, m_unallowedRolesId);
-            CustomSerializerHelper.WriteCollection(serializer, m_unallowedRolesGroupsId);
+            CustomSerializerHelper.WriteCollection(serializer, (IList<Guid>)m_allowedRolesId);
+            CustomSerializerHelper.WriteCollection(serializer, (IList<Guid>)m_allowedRolesGroupsId);
+            CustomSerializerHelper.WriteCollection(serializer, (IList<Guid>)m_unallowedRolesId);
+            CustomSerializerHelper.WriteCollection(serializer, (IList<Guid>)m_unallowedRolesGroupsId);
         }
 
         /// <summary>
@@ -234,10 +234,10 @@ namespace Ralvatix.Tools.Security
             if (version != 1) throw new System.NotImplementedException();
 
             // Reads into the lists built by the constructor, in the order Serialize wrote them.
-            CustomSerializerHelper.ReadCollection(deserializer, m_allowedRolesId);
-            CustomSerializerHelper.ReadCollection(deserializer, m_allowedRolesGroupsId);
-            CustomSerializerHelper.ReadCollection(deserializer, m_unallowedRolesId);
-            CustomSerializerHelper.ReadCollection(deserializer, m_unallowedRolesGroupsId);
+            CustomSerializerHelper.ReadCollection(deserializer, (IList<Guid>)m_allowedRolesId);
+            CustomSerializerHelper.ReadCollection(deserializer, (IList<Guid>)m_allowedRolesGroupsId);
+            CustomSerializerHelper.ReadCollection(deserializer, (IList<Guid>)m_unallowedRolesId);
+            CustomSerializerHelper.ReadCollection(deserializer, (IList<Guid>)m_unallowedRolesGroupsId);
         }
 
         #endregion

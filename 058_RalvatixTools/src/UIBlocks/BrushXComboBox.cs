@@ -48,7 +48,7 @@ namespace Ralvatix.Tools.UIBlocks
         {
             // Recover the brush being edited
             BrushX b = editor.SelectedBrush;
-            if ((b != null) && (b.BrushXType != BrushXType.None))
+            if ((b != null) && (b.BrushXType != BrushXTypes.None))
             {
                 using (Brush brush = b.GetBrush(boundingBox))
                 {
@@ -82,8 +82,11 @@ namespace Ralvatix.Tools.UIBlocks
             {
                 BrushXChanged(this, EventArgs.Empty);
             }
-            // A new editor is built after every close and becomes the drop-down control.
+            // A new editor is built after every close and becomes the drop-down control; it
+            // keeps the brush picked.
+            BrushX brushX = editor.SelectedBrush;
             CreateEditor();
+            editor.SelectedBrush = brushX;
         }
     }
 }

@@ -2,10 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ralvatix.Tools.CollectionChangedMembers;
+using static Ralvatix.Tools.CollectionChangedMembers;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.Tools.Render;
 using Ralvatix.Tools.Resources;
 
 namespace Ralvatix.Tools.UITypeEditors

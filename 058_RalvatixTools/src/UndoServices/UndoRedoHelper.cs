@@ -272,5 +272,37 @@ namespace Ralvatix.Tools.UndoServices
 					tr.Commit();
 			}
 		}
+			/// <summary>
+		/// Swaps the item at <paramref name="index"/> with its upper (<paramref name="isUp"/>) or
+		/// lower neighbour through the list's indexer, as one undoable move.
+		/// </summary>
+		/// <param name="index">Index of the item to move.</param>
+		/// <param name="list">The list; it must also be an <see cref="IReorderingCollection"/>, which undo calls.</param>
+		/// <param name="isUp">true to move the item up, false to move it down.</param>
+		/// <param name="undoPolicy">The undo policy.</param>
+		/// <param name="handlerBefore">Called with the moved item and its neighbour before the swap.</param>
+		/// <param name="handlerAfter">Called with the moved item and its neighbour after the swap.</param>
+		public static void ReorderingUndoCollection<T>(int index, IList<T> list, bool isUp, UndoPolicy undoPolicy,
+		                                               Action<T, T> handlerBefore, Action<T, T> handlerAfter)
+		{
+			int newIndex = isUp ? index - 1 : index + 1;
+			if (index < 0 || index >= list.Count || newIndex < 0 || newIndex >= list.Count)
+				throw new ArgumentOutOfRangeException("index");
+
+			T changedItem = list[index];
+			T newItem = list[newIndex];
+
+			handlerBefore(changedItem, newItem);
+			using (UndoServices.Transaction tr = ReorderingCollectionCommand.CreateTransaction(undoPolicy,
+				StringUtilities.FormatString(isUp ? Strings.DataSourceUp : Strings.DataSourceDown, changedItem),
+				(IReorderingCollection)list, newIndex, isUp))
+			{
+				list[newIndex] = changedItem;
+				list[index] = newItem;
+				handlerAfter(changedItem, newItem);
+				if (tr != null)
+					tr.Commit();
+			}
+		}
 	}
 }

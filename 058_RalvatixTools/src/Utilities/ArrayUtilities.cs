@@ -183,7 +183,7 @@ namespace Ralvatix.Tools.Utilities
 		/// </summary>
 		/// <param name="listToClone">The list to clone.</param>
 		/// <returns>A new list containing clones of each object in the orginal.</returns>
-		public static List<T> DeepClone<T>(List<T> listToClone)
+		public static List<T> DeepClone<T>(this List<T> listToClone)
 		{
 			if (listToClone == null)
 				throw new ArgumentNullException(nameof(listToClone), Strings.ArgumentNull);
@@ -438,7 +438,7 @@ namespace Ralvatix.Tools.Utilities
 			while (true)
 			{
 				bool isContain = false;
-				for (int i = 0; i < collection.Count; i++)
+				for (int i = 0; i < ((ICollection)collection).Count; i++)
 				{
 					if (res.Equals(collection.NameByIndex(i)))
 					{

@@ -154,4 +154,145 @@ namespace Ralvatix.Tools.Utilities
 			return 0;
 		}
 	}
+
+	/// <summary>
+	/// Операции над строками: форматирование, имена для идентификаторов, хеши.
+	/// </summary>
+	public static class StringUtilities
+	{
+		private const string Base32Alphabet = "abcdefghijklmnopqrstuvwxyz234567";
+
+		public static string Format(this string format, params object[] args)
+		{
+			return string.Format(System.Globalization.CultureInfo.CurrentCulture, format, args);
+		}
+
+		public static string FormatString(string format, params object[] args)
+		{
+			return string.Format(System.Globalization.CultureInfo.CurrentCulture, format, args);
+		}
+
+		/// <summary>
+		/// True for null, empty or white-space text.
+		/// </summary>
+		public static bool IsEmpty(string value)
+		{
+			return value == null || value.Trim().Length == 0;
+		}
+
+		/// <summary>
+		/// Name made of the Guid's 16 bytes in base 32: 26 lower-case letters and digits, short
+		/// enough for a compound-file stream name and the same whatever the letter case.
+		/// </summary>
+		public static string GuidToName(Guid id)
+		{
+			byte[] bytes = id.ToByteArray();
+			var result = new StringBuilder(26);
+			int buffer = 0, bits = 0;
+			foreach (byte b in bytes)
+			{
+				buffer = (buffer << 8) | b;
+				bits += 8;
+				while (bits >= 5)
+				{
+					result.Append(Base32Alphabet[(buffer >> (bits - 5)) & 31]);
+					bits -= 5;
+				}
+			}
+			if (bits > 0)
+				result.Append(Base32Alphabet[(buffer << (5 - bits)) & 31]);
+			return result.ToString();
+		}
+
+		/// <summary>
+		/// True when the name is a valid identifier of the script language.
+		/// </summary>
+		public static bool IsValidNameForIdentifier(string name)
+		{
+			return IsValidCLSName(name);
+		}
+
+		/// <summary>
+		/// True when the name is a language-independent (CLS) identifier.
+		/// </summary>
+		public static bool IsValidCLSName(string name)
+		{
+			return !string.IsNullOrEmpty(name) && System.CodeDom.Compiler.CodeGenerator.IsValidLanguageIndependentIdentifier(name);
+		}
+
+		/// <summary>
+		/// The name with each character that an identifier cannot hold replaced by '_', and '_' put
+		/// before a leading digit.
+		/// </summary>
+		public static string ConvertNameToIdentifier(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+				return "_";
+			var result = new StringBuilder(name.Length + 1);
+			foreach (char c in name)
+				result.Append(char.IsLetterOrDigit(c) || c == '_' ? c : '_');
+			if (!char.IsLetter(result[0]) && result[0] != '_')
+				result.Insert(0, '_');
+			return result.ToString();
+		}
+
+		public static string MakeCLSCompliantName(string name)
+		{
+			return ConvertNameToIdentifier(name);
+		}
+
+		/// <summary>
+		/// The name made fit to stand as an identifier in generated code.
+		/// </summary>
+		public static string AdaptName(this string name)
+		{
+			return ConvertNameToIdentifier(name);
+		}
+
+		/// <summary>
+		/// A CLS-compliant form of the name that is not among <paramref name="names"/>, numbered
+		/// when needed.
+		/// </summary>
+		public static string MakeUniqueCLSCompliantName(this string name, ICollection names)
+		{
+			string baseName = MakeCLSCompliantName(name);
+			var taken = new HashSet<string>();
+			foreach (object item in names)
+			{
+				if (item != null)
+					taken.Add(item.ToString());
+			}
+			string result = baseName;
+			for (int i = 1; taken.Contains(result); i++)
+				result = baseName + i;
+			return result;
+		}
+
+		/// <summary>
+		/// Base64 text of the SHA-1 hash of the UTF-8 bytes of the text.
+		/// </summary>
+		public static string ComputeSHA1Hash(string value)
+		{
+			using (var sha1 = System.Security.Cryptography.SHA1.Create())
+			{
+				return Convert.ToBase64String(sha1.ComputeHash(Encoding.UTF8.GetBytes(value ?? string.Empty)));
+			}
+		}
+
+		/// <summary>
+		/// The lines of the text.
+		/// </summary>
+		public static string[] StringToStringArray(string text)
+		{
+			return (text ?? string.Empty).Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
+		}
+
+		/// <summary>
+		/// True for an IP address or a DNS host name.
+		/// </summary>
+		public static bool CheckIpDnsAddress(string address)
+		{
+			return !IsEmpty(address) && Uri.CheckHostName(address.Trim()) != UriHostNameType.Unknown;
+		}
+	}
 }

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.TypeConverters;
-using Ralvatix.Tools.Utilities.Design;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -8,6 +8,6 @@ namespace Ralvatix.Tools.VerificationServices
 		/// objectsToVisit is passed by ref so the check can change what the visitor goes on to
 		/// visit.
 		/// </summary>
-		bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects);
+		bool CheckIsLibraryPart(TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects);
 	}
 }

@@ -82,9 +82,9 @@ namespace Ralvatix.Tools.VerificationServices
 		///	</remarks>
 		private TroubleManager()
 		{
-			// The collection is given this manager so its edits can be routed back through the
-			// Internal* methods.
-			this.m_troubleGroups = new TroubleGroupCollection(this, this.m_troubleGroupList);
+			// The groups are those of the VerificationManager, whose Internal* methods the collection
+			// routes its edits through.
+			this.m_troubleGroups = VerificationManager.Instance.TroubleGroups;
 			this.RegisterEditableProperties();
 		}
 
@@ -475,7 +475,7 @@ namespace Ralvatix.Tools.VerificationServices
 			// Each property added here is shown in the options dialog and must also be handled in
 			// the get and set methods.
 			this.m_editableProperties.Add(this.m_doCompilationPropertyId,
-				new PropertyDescriptor(PropertyType.Boolean, Strings.PerformCompilation));
+				new PropertyDescriptor(PropertyType.Boolean, Strings.PerformCompilation, DoScriptsCompilation));
 		}
 	}
 }

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Resources;
-using Ralvatix.Tools.Service;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;

@@ -73,7 +73,7 @@ namespace Ralvatix.Tools.VerificationServices
                 // Only Bool properties get a control; any other type stores null in the map.
                 switch (entry.Value.Type)
                 {
-                    case PropertyType.Bool:
+                    case PropertyType.Boolean:
                         control = CreateCheckBox(entry);
                         break;
                 }
@@ -112,7 +112,7 @@ namespace Ralvatix.Tools.VerificationServices
                 var controlsPair = dynamicControlsMapEnumerator.Current;
                 switch (descriptor.Value.Type)
                 {
-                    case PropertyType.Bool:
+                    case PropertyType.Boolean:
                         {
                             var checkBox = controlsPair.Value as CheckBox;
                             // A null or non-checkbox control is skipped, and that property keeps

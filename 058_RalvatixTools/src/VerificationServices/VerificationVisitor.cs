@@ -13,7 +13,7 @@ namespace Ralvatix.Tools.VerificationServices
     /// themselves are not collected, and their children are registered so that each is walked only
     /// once.
     /// </summary>
-    public class VerificationVisitor:Visitor
+    public class VerificationVisitor:TreeWalking.Visitor
     {
         /// <summary>
         /// Shared by all visitors; RegisterExtention replaces any earlier entry for the same type.

@@ -95,7 +95,7 @@ namespace Ralvatix.Tools.ViewControllers
 
             Filter? result = null;
 
-            var foundFilters = TypeUtilities.FindAppropriateTypesInMap(filteredType, Filters);
+            var foundFilters = TypeUtilities.FindAppropriateTypesInMap(filteredType, (IDictionary<Type, Filter>)Filters);
 
             // When several entries match, the result is the first one in the order the returned
             // map enumerates. If nothing matches, the result stays null.
@@ -194,7 +194,7 @@ namespace Ralvatix.Tools.ViewControllers
             var registered = false;
             foreach (var type in types)
             {
-                var foundFilters = TypeUtilities.FindAppropriateTypesInMap(type, Filters);
+                var foundFilters = TypeUtilities.FindAppropriateTypesInMap(type, (IDictionary<Type, Filter>)Filters);
                 // Each type overwrites the previous result, and the loop stops at the first type
                 // whose matches include the filter. An empty array yields false.
                 registered = foundFilters.Values.Contains(filter);
@@ -206,7 +206,7 @@ namespace Ralvatix.Tools.ViewControllers
         /// <summary>
         /// Возвращает все зарегистрированные фильтры.
         /// </summary>
-        public static IDictionary<Type, Filter> GetRegisteredFilters() => ArrayUtilities.DeepClone(Filters);
+        public static IDictionary<Type, Filter> GetRegisteredFilters() => ArrayUtilities.DeepClone((IDictionary<Type, Filter>)Filters);
         /// <summary>
         /// Возвращает наименование фильтра.
         /// </summary>

@@ -549,7 +549,7 @@ namespace Ralvatix.Tools.ViewControllers
             var result = new List<Verb>(m_extensions.Count);
             foreach (ViewControllerExtension viewControllerExtension in m_extensions)
             {
-                viewControllerExtension.UpdateTasksCommandVerbs(this, result, forExtention: true);
+                viewControllerExtension.UpdateTasksCommandVerbs(this, result, true);
             }
 
             return result.ToArray();

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.UIBlocks.CustomUIControls;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
@@ -105,7 +104,7 @@ namespace Ralvatix.Tools.Security.Design
                             if (securityObjectEditor.IsResetChildProtection)
                             {
                                 if (MessageBox.Show(Strings.QuestionToResetChildProtection, HostConfiguration.Instance.Name, MessageBoxButtons.YesNo,
-                                                            MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, propsSheetsDialog.CreateMessageBoxOptions()) == DialogResult.Yes)
+                                                            MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(propsSheetsDialog)) == DialogResult.Yes)
                                 {
                                     resetChildProtection = true;
                                     break;

@@ -143,6 +143,11 @@ namespace Ralvatix.Tools.Security.TerminalManaging
 	public enum RemoteMessageBoxResult
 	{
 		/// <summary>
+		/// No answer was returned.
+		/// </summary>
+		None = 0,
+
+		/// <summary>
 		/// The dialog box return value is OK (usually sent from a button labeled OK).
 		/// </summary>
 		Ok = 1,

@@ -2,9 +2,6 @@ namespace Ralvatix.Tools.UIBlocks.ScheduleManaging
 {
     using System.Collections.Generic;
     using System.IO;
-    using Ralvatix.Tools.Database.Entities;
-    using Ralvatix.Tools.Entities;
-    using Ralvatix.Tools.Entities.Schedule;
     using Ralvatix.Tools.Resources;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using Ralvatix.Tools.UIBlocks.Controls;
 namespace Ralvatix.Tools.UIBlocks.Wizard
 {
     partial class WizardBaseForm

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Ralvatix.Tools.UIBlocks.Controls;
 using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.UIManager;
 

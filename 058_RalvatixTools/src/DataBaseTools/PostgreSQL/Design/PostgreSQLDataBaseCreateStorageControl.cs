@@ -545,6 +545,46 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
         #region Other
 
         /// <summary>
+        /// Checks the database name as typed: not empty and at most 128 characters.
+        /// </summary>
+        bool CheckDataBaseName(out KeyValuePair<Control, string>? error)
+        {
+            error = null;
+            if (DataBaseName.Length == 0)
+                error = new KeyValuePair<Control, string>(m_dataBaseNameEdit, Strings.EnterDataBaserName);
+            else if (DataBaseName.Length > 128)
+                error = new KeyValuePair<Control, string>(m_dataBaseNameEdit, Strings.DataBaseNameIsTooLong);
+            return error == null;
+        }
+
+        /// <summary>
+        /// Checks the storage user name as typed: given unless Windows authentication is used, and
+        /// at most 128 characters.
+        /// </summary>
+        bool CheckUserLogin(out KeyValuePair<Control, string>? error)
+        {
+            error = null;
+            if (!IsUseWindowsAuth && StorageUserName.Length == 0)
+                error = new KeyValuePair<Control, string>(m_userLoginTextBox, Strings.EnterUserName);
+            else if (StorageUserName.Length > 128)
+                error = new KeyValuePair<Control, string>(m_userLoginTextBox, Strings.UserNameIsTooLong);
+            return error == null;
+        }
+
+        /// <summary>
+        /// Checks the storage user password as typed: at most 128 characters and not the user name.
+        /// </summary>
+        bool CheckUserPassword(out KeyValuePair<Control, string>? error)
+        {
+            error = null;
+            if (StorageUserPassword.Length > 128)
+                error = new KeyValuePair<Control, string>(m_userPassword, Strings.UserPasswordIsTooLong);
+            else if (StorageUserPassword.Equals(StorageUserName))
+                error = new KeyValuePair<Control, string>(m_userPassword, Strings.StorageUserPasswordIsEquals);
+            return error == null;
+        }
+
+        /// <summary>
         /// Checks the superuser credentials by connecting to the server without a database name.
         /// Returns true only when the connection opens.
         /// </summary>

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Ralvatix.Tools.HistoryDataStorage.OPCHDA;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
-using Resources = Ralvatix.Tools.Resources.Strings;
+using Ralvatix.Tools.Resources;
 
 namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
 {
@@ -122,7 +122,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                 return points;
 
             if (storageLastTimeStamp >= points[points.Count - 1].TimeStamp)
-                throw new HistoryDataTrendException(string.Format(Resources.TryWriteWrongDataList, ID, points.Count));
+                throw new HistoryDataTrendException(string.Format(Strings.TryWriteWrongDataList, ID, points.Count));
 
             int correctedIndex;
             // When a point equals the stored tail exactly, it is skipped too, so only strictly
@@ -130,7 +130,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
             if (points.FindNearestPoint(storageLastTimeStamp, false, out correctedIndex)) correctedIndex++;
 
             for (int i = 0; i < correctedIndex; i++)
-                errors.Add(new HistoryDataTrendException(string.Format(Resources.PointTimeStampError, ID, points[i].TimeStamp)));
+                errors.Add(new HistoryDataTrendException(string.Format(Strings.PointTimeStampError, ID, points[i].TimeStamp)));
 
             // Example: stored tail 10:00, points 09:00, 10:00, 11:00 gives correctedIndex 2; two
             // errors are recorded and only 11:00 is written.
@@ -182,7 +182,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
         {
             // Replace needs existing data; Count comes from Open or the last write.
             if (Count < 1)
-                throw new HistoryDataTrendException(Resources.AbsentReplacingPoints);
+                throw new HistoryDataTrendException(Strings.AbsentReplacingPoints);
 
             IList<Exception> writingErrors;
             if (!TryGetPoints(ref points, out writingErrors))
@@ -207,7 +207,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                     (item1, item2) => item1.TimeStamp.CompareTo(item2.TimeStamp));
 
                 if (timeStampErrorsExists)
-                    throw new HistoryDataTrendException(Resources.AbsentReplacingPoints);
+                    throw new HistoryDataTrendException(Strings.AbsentReplacingPoints);
 
                 trendStream.Position = startRemovePos;
                 // Points overwrite the range in place, so the stream length does not change.
@@ -490,7 +490,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                 // Points must be strictly increasing in time; equal or descending neighbours
                 // reject the whole list.
                 if (points[i - 1].TimeStamp >= points[i].TimeStamp)
-                    throw new HistoryDataTrendException(string.Format(Resources.WrongPointList, ID));
+                    throw new HistoryDataTrendException(string.Format(Strings.WrongPointList, ID));
             }
             return points;
         }
@@ -519,7 +519,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                     result.Add(second);
                 else
                     if (throwException)
-                        throw new HistoryDataTrendException(string.Format(Resources.PointAlreadyExist, second.TimeStamp));
+                        throw new HistoryDataTrendException(string.Format(Strings.PointAlreadyExist, second.TimeStamp));
 
             }
 
@@ -694,7 +694,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
             if (points.Count < 1)
             {
                 if (errors.Count > 0)
-                    throw new CompoundException(string.Format(Resources.WrongPointList, ID), errors);
+                    throw new CompoundException(string.Format(Strings.WrongPointList, ID), errors);
                 return false;
             }
 
@@ -705,7 +705,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
         {
             // All collected errors are raised together in one exception.
             if (errors.Count > 0)
-                throw new CompoundException(string.Format(Resources.WritePointsListError, ID), errors);
+                throw new CompoundException(string.Format(Strings.WritePointsListError, ID), errors);
         }
 
         private static void ClearStream(ITrendStream<T> trendStream)

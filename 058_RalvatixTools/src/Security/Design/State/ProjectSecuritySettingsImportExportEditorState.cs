@@ -232,6 +232,48 @@ namespace Ralvatix.Tools.Security.Design.State
         /// When the imported user's name now occurs more than once, every occurrence after the
         /// first is given a unique name; the first one keeps its name.
         /// </summary>
+        /// <summary>
+        /// Adds the imported users, roles and groups; an imported item that is already present
+        /// replaces the present one.
+        /// </summary>
+        public bool MergeWithReplaceSettings(ProjectSecuritySettings newSettings)
+        {
+            return MergeSettings(newSettings, true);
+        }
+
+        /// <summary>
+        /// Adds the imported users, roles and groups that are not present yet; present ones are
+        /// kept as they are.
+        /// </summary>
+        public bool MergeWithoutReplaceSettings(ProjectSecuritySettings newSettings)
+        {
+            return MergeSettings(newSettings, false);
+        }
+
+        private bool MergeSettings(ProjectSecuritySettings newSettings, bool replace)
+        {
+            m_settings.Users = Merge(m_settings.Users, newSettings.Users, replace);
+            m_settings.Roles = Merge(m_settings.Roles, newSettings.Roles, replace);
+            m_settings.RolesGroups = Merge(m_settings.RolesGroups, newSettings.RolesGroups, replace);
+
+            string message;
+            return Validate(out message);
+        }
+
+        private static List<T> Merge<T>(List<T> present, List<T> imported, bool replace)
+        {
+            List<T> result = new List<T>(present);
+            foreach (T item in imported)
+            {
+                int index = result.IndexOf(item);
+                if (index < 0)
+                    result.Add(item);
+                else if (replace)
+                    result[index] = item;
+            }
+            return result;
+        }
+
         private void CheckAndChangeUserName(List<ProjectUser> resultUsers, ProjectUser importUser)
         {
             List<int> findIndexses = new List<int>();

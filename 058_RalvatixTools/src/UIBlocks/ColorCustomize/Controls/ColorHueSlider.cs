@@ -272,7 +272,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             InitializeTransformForHueBar(grfx);
 
             PointF[] pts = new PointF[] { new PointF((float)0, (float)h) };
-            grfx.TransformPoints(CoordinateSpace.Device, CoordinateSpace.World, pts);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (Matrix matrix = grfx.Transform) { matrix.TransformPoints(pts); }
 
             grfx.Dispose();
 
@@ -289,7 +290,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             InitializeTransformForHueBar(grfx);
 
             PointF[] pts = new PointF[] { new PointF((float)0, (float)ypos) };
-            grfx.TransformPoints(CoordinateSpace.World, CoordinateSpace.Device, pts);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (Matrix matrix = grfx.Transform) { matrix.Invert(); matrix.TransformPoints(pts); }
 
             grfx.Dispose();
 

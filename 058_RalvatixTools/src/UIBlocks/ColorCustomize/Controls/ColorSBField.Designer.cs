@@ -225,7 +225,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             for (int S = 0; S <= 100; S++)
             {
                 var brush = new LinearGradientBrush(new Point(0, S), new Point(100, S),
-                    hue.HSBtoRGB(0, S), hue.HSBtoRGB(100, S));
+                    ColorConvert.HSBtoRGB(hue, 0, S), ColorConvert.HSBtoRGB(hue, 100, S));
                 grfx.FillRectangle(brush, 0, S, 100, 1);
                 brush.Dispose();
             }
@@ -258,7 +258,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
                 InitializeTransformForSBMatrix(grfx);
                 
                 var points = new[] { new PointF(s, b) };
-                grfx.TransformPoints(CoordinateSpace.Device, CoordinateSpace.World, points);
+                // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+                using (Matrix matrix = grfx.Transform) { matrix.TransformPoints(points); }
 
                 return new Point((int)points[0].X, (int)points[0].Y);
             }
@@ -271,7 +272,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
                 InitializeTransformForSBMatrix(grfx);
 
                 var points = new[] { new PointF(point.X, point.Y) };
-                grfx.TransformPoints(CoordinateSpace.World, CoordinateSpace.Device, points);
+                // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+                using (Matrix matrix = grfx.Transform) { matrix.Invert(); matrix.TransformPoints(points); }
 
                 s = (int)points[0].X;
                 b = (int)points[0].Y;                

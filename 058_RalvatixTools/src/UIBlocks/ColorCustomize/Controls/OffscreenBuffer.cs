@@ -6,13 +6,6 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
     using System.Drawing;
 
     /// <summary>
-    /// Offscreen Buffering 이벤트를 처리하는 데 사용합니다.
-    /// </summary>
-    /// <param name="sender">이벤트를 발생시킨 개체</param>
-    /// <param name="e">이벤트 데이터</param>
-    internal delegate void UpdateGraphicsEventHandler(object sender, UpdateGraphicsEventArgs e);
-
-    /// <summary>
     /// 오프 스크린 버퍼 (Double Buffering)
     /// </summary>
     internal class OffscreenBuffer : IDisposable

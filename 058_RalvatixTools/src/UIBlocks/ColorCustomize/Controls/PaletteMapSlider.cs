@@ -337,7 +337,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             PointF[] pts = new PointF[1] { new PointF(0, colorNum) };
 
             // Maps world (color index) to device pixels; MapYPosToColorNum does the reverse.
-            expGrfx.TransformPoints(CoordinateSpace.Device, CoordinateSpace.World, pts);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (Matrix matrix = expGrfx.Transform) { matrix.TransformPoints(pts); }
             expGrfx.Dispose();
             return (int)pts[0].Y;
         }
@@ -349,7 +350,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
             PointF[] pts = new PointF[1] { new PointF(0, ypos) };
 
-            expGrfx.TransformPoints(CoordinateSpace.World, CoordinateSpace.Device, pts);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (Matrix matrix = expGrfx.Transform) { matrix.Invert(); matrix.TransformPoints(pts); }
             expGrfx.Dispose();
             return (int)pts[0].Y;
         }

@@ -207,6 +207,9 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
         private void PaletteView_Resize(object sender, EventArgs e)
         {
+            // Mono scales the control inside InitializeComponent, before the constructor has made
+            // the graphics; the constructor sets the transform itself.
+            if (transformedGrfx == null) return;
             InitializeTransformForPaletteGrid(transformedGrfx);
             Redraw();
         }
@@ -401,16 +404,16 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         private Point MapCellPosToPoint(int row, int col)
         {
             PointF[] transPoint = new PointF[] { new PointF(col, row - topVisibleRow) };
-            transformedGrfx.TransformPoints(System.Drawing.Drawing2D.CoordinateSpace.Device,
-                                            System.Drawing.Drawing2D.CoordinateSpace.World, transPoint);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (System.Drawing.Drawing2D.Matrix matrix = transformedGrfx.Transform) { matrix.TransformPoints(transPoint); }
             return new Point((int)transPoint[0].X, (int)transPoint[0].Y);
         }
 
         private void MapPointToCellPos(Point point, out int row, out int col)
         {
             PointF[] transPoint = new PointF[] { new PointF(point.X, point.Y) };
-            transformedGrfx.TransformPoints(System.Drawing.Drawing2D.CoordinateSpace.World,
-                                            System.Drawing.Drawing2D.CoordinateSpace.Device, transPoint);
+            // libgdiplus leaves Graphics.TransformPoints undone; the world matrix maps the same.
+            using (System.Drawing.Drawing2D.Matrix matrix = transformedGrfx.Transform) { matrix.Invert(); matrix.TransformPoints(transPoint); }
             row = topVisibleRow + (int)Math.Floor(transPoint[0].Y);
             col = (int)Math.Floor(transPoint[0].X);
         }

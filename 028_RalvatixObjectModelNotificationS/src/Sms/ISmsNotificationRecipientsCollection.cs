@@ -1,0 +1,11 @@
+using Ralvatix.Tools.Collections;
+
+namespace Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms
+{
+    /// <summary>
+    /// The recipients of SMS notification settings.
+    /// </summary>
+    public interface ISmsNotificationRecipientsCollection : IDirtyList<ISmsNotificationRecipient>
+    {
+    }
+}

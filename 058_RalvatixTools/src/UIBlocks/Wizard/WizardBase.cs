@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Ralvatix.Tools.UIManager;
+
+namespace Ralvatix.Tools.UIBlocks.Wizard
+{
+    /// <summary>
+    /// Мастер: набор страниц, описанных <see cref="PageInfo"/>, которые показывает
+    /// <see cref="WizardBaseForm"/>, начиная со страницы, которую возвращает <see cref="Init"/>.
+    /// </summary>
+    public abstract class WizardBase : IDisposable
+    {
+        #region Delegates
+
+        public delegate IWizardPage CreatePageDelegate();
+
+        public delegate string NextPageDelegate(IWizardPage page);
+
+        public delegate ButtonsState ButtonsStateDelegate(IWizardPage page);
+
+        public delegate void ApplyChangesDelegate(IWizardPage page, WizardAction action);
+
+        public delegate void ShowHelpDelegate(IWizardPage page);
+
+        #endregion Delegates
+
+        #region Nested types
+
+        /// <summary>
+        /// State of a wizard button; the second names are the same states under the names some
+        /// pages use.
+        /// </summary>
+        public enum ButtonStateEnum
+        {
+            Enable,
+            Disable,
+            Unvisible,
+            Unchanged,
+            Enabled = Enable,
+            Disabled = Disable,
+            Invisible = Unvisible,
+        }
+
+        /// <summary>
+        /// State and action of the Back, Next, OK and Cancel buttons.
+        /// </summary>
+        public class ButtonsState
+        {
+            public ButtonsState(ButtonStateEnum backButton, ButtonStateEnum nextButton, ButtonStateEnum okButton, ButtonStateEnum cancelButton)
+            {
+                BackButton = new KeyValuePair<ButtonStateEnum, WizardAction>(backButton, WizardAction.Back);
+                NextButton = new KeyValuePair<ButtonStateEnum, WizardAction>(nextButton, WizardAction.Next);
+                OkButton = new KeyValuePair<ButtonStateEnum, WizardAction>(okButton, WizardAction.Ok);
+                CancelButton = new KeyValuePair<ButtonStateEnum, WizardAction>(cancelButton, WizardAction.Cancel);
+            }
+
+            /// <summary>
+            /// The buttons from left to right: Back, Next, OK, Cancel; missing ones are hidden.
+            /// </summary>
+            public ButtonsState(IList<KeyValuePair<ButtonStateEnum, WizardAction>> buttons)
+            {
+                var hidden = new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Unvisible, WizardAction.Cancel);
+                BackButton = buttons.Count > 0 ? buttons[0] : hidden;
+                NextButton = buttons.Count > 1 ? buttons[1] : hidden;
+                OkButton = buttons.Count > 2 ? buttons[2] : hidden;
+                CancelButton = buttons.Count > 3 ? buttons[3] : hidden;
+            }
+
+            public KeyValuePair<ButtonStateEnum, WizardAction> BackButton { get; private set; }
+
+            public KeyValuePair<ButtonStateEnum, WizardAction> NextButton { get; private set; }
+
+            public KeyValuePair<ButtonStateEnum, WizardAction> OkButton { get; private set; }
+
+            public KeyValuePair<ButtonStateEnum, WizardAction> CancelButton { get; private set; }
+        }
+
+        /// <summary>
+        /// Описание страницы мастера: как ее создать, куда перейти, какие кнопки доступны.
+        /// </summary>
+        public class PageInfo
+        {
+            private readonly CreatePageDelegate m_create;
+            private readonly NextPageDelegate m_nextPage;
+            private readonly ButtonsStateDelegate m_buttonsState;
+            private readonly ApplyChangesDelegate m_applyChanges;
+            private readonly ShowHelpDelegate m_showHelp;
+            private readonly ToolStripPageDelegate m_toolBar;
+
+            public PageInfo(string id, CreatePageDelegate create, NextPageDelegate nextPage, ButtonsStateDelegate buttonsState, ApplyChangesDelegate applyChanges)
+                : this(id, create, nextPage, buttonsState, applyChanges, null, null)
+            {
+            }
+
+            public PageInfo(string id, CreatePageDelegate create, NextPageDelegate nextPage, ButtonsStateDelegate buttonsState, ApplyChangesDelegate applyChanges,
+                ShowHelpDelegate showHelp)
+                : this(id, create, nextPage, buttonsState, applyChanges, showHelp, null)
+            {
+            }
+
+            public PageInfo(string id, CreatePageDelegate create, NextPageDelegate nextPage, ButtonsStateDelegate buttonsState, ApplyChangesDelegate applyChanges,
+                ShowHelpDelegate showHelp, ToolStripPageDelegate toolBar)
+            {
+                ID = id;
+                m_create = create;
+                m_nextPage = nextPage;
+                m_buttonsState = buttonsState;
+                m_applyChanges = applyChanges;
+                m_showHelp = showHelp;
+                m_toolBar = toolBar;
+            }
+
+            public string ID { get; private set; }
+
+            public bool IsShowHelp
+            {
+                get { return m_showHelp != null; }
+            }
+
+            public bool IsShowToolBar
+            {
+                get { return m_toolBar != null; }
+            }
+
+            public IWizardPage Create()
+            {
+                return m_create();
+            }
+
+            public string GetNextPage(IWizardPage page)
+            {
+                return m_nextPage(page);
+            }
+
+            public ButtonsState GetButtonsState(IWizardPage page)
+            {
+                return m_buttonsState(page);
+            }
+
+            public void ApplyChanges(IWizardPage page, WizardAction action)
+            {
+                if (m_applyChanges != null)
+                    m_applyChanges(page, action);
+            }
+
+            public void ShowHep(IWizardPage page)
+            {
+                if (m_showHelp != null)
+                    m_showHelp(page);
+            }
+
+            public void DoToolBarAction(IWizardPage page, IToolStripUIManager manager, ToolStripWizardAction action)
+            {
+                if (m_toolBar != null)
+                    m_toolBar(page, manager, action);
+            }
+        }
+
+        #endregion Nested types
+
+        private readonly string m_caption;
+        private readonly Dictionary<string, PageInfo> m_pages = new Dictionary<string, PageInfo>();
+        private WizardBaseForm m_form;
+
+        protected WizardBase(string caption)
+        {
+            m_caption = caption;
+            ShowConfirmationWindow = true;
+        }
+
+        #region Properties
+
+        public string Caption
+        {
+            get { return m_caption; }
+        }
+
+        /// <summary>
+        /// Ask before a cancel drops the entered data.
+        /// </summary>
+        public bool ShowConfirmationWindow { get; set; }
+
+        public IWin32Window FormOwner { get; set; }
+
+        public Icon WizardIcon { get; set; }
+
+        public DialogResult Result { get; private set; }
+
+        protected virtual bool ShowMaximizeButton
+        {
+            get { return false; }
+        }
+
+        #endregion Properties
+
+        #region Methods
+
+        /// <summary>
+        /// Регистрирует страницы; возвращает идентификатор первой страницы.
+        /// </summary>
+        protected abstract string Init();
+
+        /// <summary>
+        /// Called before the form opens; false cancels the wizard.
+        /// </summary>
+        protected virtual bool OnBeforeShow()
+        {
+            return true;
+        }
+
+        public void AddPages(Dictionary<string, PageInfo> pages)
+        {
+            foreach (var page in pages)
+                m_pages[page.Key] = page.Value;
+        }
+
+        /// <summary>
+        /// Shows the wizard as a dialog; Cancel when it does not start.
+        /// </summary>
+        public DialogResult Show()
+        {
+            m_pages.Clear();
+            string firstPage = Init();
+            if (!OnBeforeShow())
+                return DialogResult.Cancel;
+
+            using (m_form = new WizardBaseForm(m_pages, firstPage))
+            {
+                m_form.Text = m_caption;
+                m_form.ShowConfirmationWindow = ShowConfirmationWindow;
+                m_form.MaximizeBox = ShowMaximizeButton;
+                if (WizardIcon != null)
+                    m_form.Icon = WizardIcon;
+                DialogResult result = FormOwner != null ? m_form.ShowDialog(FormOwner) : m_form.ShowDialog();
+                m_form = null;
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Shows the wizard and keeps its outcome in <see cref="Result"/>.
+        /// </summary>
+        public void Activate()
+        {
+            Result = Show();
+        }
+
+        /// <summary>
+        /// Marks the entered data as saved, so that a cancel asks nothing.
+        /// </summary>
+        protected void ResetDirty()
+        {
+            if (m_form != null)
+                m_form.ResetDirty();
+        }
+
+        public virtual void Dispose()
+        {
+        }
+
+        #endregion Methods
+    }
+}
