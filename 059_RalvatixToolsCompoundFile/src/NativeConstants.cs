@@ -115,4 +115,14 @@ internal static class NativeConstants
     public const uint STG_E_MEDIUMFULL = 0x80030070;
     public const uint STG_E_CANTSAVE = 0x80030103;
     public const uint STG_E_WRITEFAULT = 0x8003001D;
+
+    /// <summary>
+    /// The result codes that Storage and StreamOnCOMStream compare against, as an enum.
+    /// </summary>
+    public enum HR : uint
+    {
+        S_OK = NativeConstants.S_OK,
+        S_FALSE = NativeConstants.S_FALSE,
+        STG_E_FILENOTFOUND = NativeConstants.STG_E_FILENOTFOUND
+    }
 }

@@ -633,7 +633,15 @@ namespace Ralvatix.Tools.CompoundFile
             // The field is cleared after release, so calls after the first do nothing.
             if (m_COMStorage != null)
             {
-                Marshal.ReleaseComObject(m_COMStorage);
+                if (Marshal.IsComObject(m_COMStorage))
+                {
+                    Marshal.ReleaseComObject(m_COMStorage);
+                }
+                else if (dispose)
+                {
+                    // ole32's managed stand-in (ManagedStructuredStorage.cs) is disposed instead; a finalizer leaves it to its own.
+                    ((IDisposable)m_COMStorage).Dispose();
+                }
                 m_COMStorage = null;
             }
 
@@ -793,7 +801,11 @@ namespace Ralvatix.Tools.CompoundFile
             {
                 if (m_COMEnum != null)
                 {
-                    Marshal.ReleaseComObject(m_COMEnum);
+                    // ole32's managed stand-in (ManagedStructuredStorage.cs) holds nothing to release.
+                    if (Marshal.IsComObject(m_COMEnum))
+                    {
+                        Marshal.ReleaseComObject(m_COMEnum);
+                    }
                     m_COMEnum = null;
                 }
 

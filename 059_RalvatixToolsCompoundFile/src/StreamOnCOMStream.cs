@@ -342,7 +342,15 @@ namespace Ralvatix.Tools.CompoundFile
             base.Dispose(dispose);
             if (m_COMStream != null)
             {
-                Marshal.ReleaseComObject(m_COMStream);
+                if (Marshal.IsComObject(m_COMStream))
+                {
+                    Marshal.ReleaseComObject(m_COMStream);
+                }
+                else if (dispose)
+                {
+                    // ole32's managed stand-in (ManagedStructuredStorage.cs) is disposed instead; a finalizer leaves it to its own.
+                    ((IDisposable)m_COMStream).Dispose();
+                }
                 m_COMStream = null;
             }
 

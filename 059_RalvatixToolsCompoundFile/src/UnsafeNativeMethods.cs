@@ -161,7 +161,8 @@ namespace Ralvatix.Tools.CompoundFile
             // STG_E_FILENOTFOUND themselves, and the create fallback depends on seeing that second
             // code. STGFMT_DOCFILE limits the call to compound files, grfAttrs is 0, the reserved
             // pointer is zero, and the Guid asks for an IStorage interface back.
-            return UnsafeNativeMethods.StgOpenStorageEx(name, mode, NativeConstants.STGFMT.STGFMT_DOCFILE, 0, ref stgOptions, IntPtr.Zero, ref iidStorage, out rootStorage);
+            // ole32 does not exist under Mono: ManagedStorage does the same work on the OpenMcdf package.
+            return ManagedStorage.Open(name, mode, out rootStorage);
         } // Open
 
         /// <summary>
@@ -186,7 +187,8 @@ namespace Ralvatix.Tools.CompoundFile
             // The arguments follow the same pattern as the open call, and the raw HRESULT is
             // returned. Whether an existing file is overwritten or makes the call fail depends
             // only on the mode flags the caller passes, such as STGM.CREATE.
-            return UnsafeNativeMethods.StgCreateStorageEx(name, mode, NativeConstants.STGFMT.STGFMT_DOCFILE, 0, ref stgOptions, IntPtr.Zero, ref iidStorage, out rootStorage);
+            // ole32 does not exist under Mono: ManagedStorage does the same work on the OpenMcdf package.
+            return ManagedStorage.Create(name, mode, stgOptions, out rootStorage);
         } // Create
 
         #endregion Members
