@@ -214,7 +214,7 @@ namespace Ralvatix.InterfaceProvider {
 
             // The floating and docked slots change only when this window is a new occupant of its
             // own type.
-            bool isFloatingEditor=(wnd.WindowType==WindowType.Floating && !(wnd==_floatingEditor));
+            bool isFloatingEditor=(wnd.WindowType==WindowType.Float && !(wnd==_floatingEditor));
             bool isDocumentEditor=(wnd.WindowType==WindowType.Document && !(wnd==_documentEditor));
 
             IWnd oldEditor=_editor;

@@ -321,6 +321,7 @@ namespace Ralvatix.InterfaceProvider
 
         public void DisplayProperty(object newObject, bool usePropertyChangedHandler)
         {
+            DisplayPropertyInternal(new[] { new ComplexObject(new[] { newObject }) }, usePropertyChangedHandler);
         }
 
         /// <summary>
@@ -355,6 +356,8 @@ namespace Ralvatix.InterfaceProvider
         }
 
         public event EventHandler SelectedObjectChanged;
+
+        public event EventHandler AddObjectInvoked;
 
         #endregion
 
@@ -705,6 +708,7 @@ namespace Ralvatix.InterfaceProvider
             if (usePropertyChangedHandler && currentObject != null)
                 AdvisePropertyChangedHandler(currentObject);
             _oldOject = currentObject;
+            RaiseAddObjectInvoked(currentObject);
         }
 
         /// <summary>
@@ -902,7 +906,13 @@ namespace Ralvatix.InterfaceProvider
                 AdvisePropertyChangedHandler(obj);
             CreateTabs(obj);
             SetSelectedObject(obj);
-            
+            RaiseAddObjectInvoked(obj);
+        }
+
+        private void RaiseAddObjectInvoked(object obj)
+        {
+            if (AddObjectInvoked != null)
+                AddObjectInvoked(obj, EventArgs.Empty);
         }
 
         #endregion

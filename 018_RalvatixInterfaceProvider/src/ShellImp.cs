@@ -9,9 +9,9 @@ using Ralvatix.Tools.ViewControllers;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.InterfaceProvider.Settings;
 using Ralvatix.InterfaceProvider.Customize;
-using Ralvatix.InterfaceProvider.Utils;
 using TD.SandBar;
 using TD.SandDock;
+using ToolBar = TD.SandBar.ToolBar;
 using System.Collections.Generic;
 using Ralvatix.Tools.HostFramework;
 
@@ -581,7 +581,8 @@ namespace Ralvatix.InterfaceProvider
 		void IShell.ActiveteDocument()
 		{
 			IWnd wnd = _mainFrame.SandDockManager.ActiveTabbedDocument as IWnd;
-
+			if ( wnd != null )
+				wnd.Activate();
 		}
 
 

@@ -5,6 +5,7 @@ using System.IO;
 
 using TD.SandBar;
 using TD.SandDock;
+using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Synchronization;
 
@@ -188,7 +189,7 @@ namespace Ralvatix.InterfaceProvider.Customize
     #region HotKeys
         /// <summary>
         /// Only commands with at least one hotkey are written; each hotkey is stored as its string
-        /// form and read back through the Hotkey string constructor.
+        /// form and read back through the HotKeys string constructor.
         /// </summary>
         static void SaveHotKeys(XmlDocument xmlDocument, XmlNode root)
 		{
@@ -208,7 +209,7 @@ namespace Ralvatix.InterfaceProvider.Customize
 					XmlAttribute itemsId = xmlDocument.CreateAttribute(_cmdIdAttrName);
 					itemsId.Value = command.GUID.ToString();
 					node.Attributes.Append(itemsId);
-					foreach(Hotkey hotKey in command.HotKeys)
+					foreach(HotKeys hotKey in command.HotKeys)
 					{
 						XmlElement hkEelement = xmlDocument.CreateElement("HotKey");
 						hkEelement.InnerText = hotKey.ToString();
@@ -255,7 +256,7 @@ namespace Ralvatix.InterfaceProvider.Customize
 				{
 				    foreach(XmlNode ch in n.ChildNodes)
 				    {
-					    command.HotKeys.Add(new Hotkey(ch.InnerText));
+					    command.HotKeys.Add(new HotKeys(ch.InnerText));
 					}
 				}
 			}

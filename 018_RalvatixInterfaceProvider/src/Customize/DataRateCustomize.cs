@@ -5,6 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
+using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using TD.SandBar;
 
@@ -430,10 +431,10 @@ namespace Ralvatix.InterfaceProvider.Customize
                     {
                         if (item.Value.GUID == cmdGUID)
                         {
-                            Hotkey hotKey;
+                            HotKeys hotKey;
                             try
                             {
-                                hotKey = new Hotkey((string)row["HOTKEY"]);
+                                hotKey = new HotKeys((string)row["HOTKEY"]);
                             }
                             catch (Exception ex)
                             {

@@ -13,6 +13,11 @@ using Ralvatix.InterfaceProvider.Interfaces;
 		/// </summary>
 		event System.EventHandler SelectedObjectChanged;
 
+		/// <summary>
+		/// An object was put in the window; sender is the object.
+		/// </summary>
+		event System.EventHandler AddObjectInvoked;
+
 	    /// <summary>
 	    /// Displays the Properties window.
 	    /// </summary>

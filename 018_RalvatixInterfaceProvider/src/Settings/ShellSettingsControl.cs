@@ -48,7 +48,7 @@ namespace Ralvatix.InterfaceProvider.Settings
     private TreeView _treeCommands;
     private readonly System.ComponentModel.Container components;
     ImageList _imageListTree;
-    HotKeyBox oHotKeyBox;
+    HotKeysBox oHotKeyBox;
     TreeNode NodeBars;
     GroupBox groupBox1;
     private System.Windows.Forms.ToolBarButton tbbtnReset;
@@ -115,7 +115,7 @@ namespace Ralvatix.InterfaceProvider.Settings
       this.label3.Text = Resources.Strings.S7;
       
       // HotKeyBox конфигурация
-      this.oHotKeyBox = new HotKeyBox();
+      this.oHotKeyBox = new HotKeysBox();
       grboxHotKey.Controls.Add(this.oHotKeyBox);
       this.oHotKeyBox.Location = new System.Drawing.Point(216, 32);
       this.oHotKeyBox.Size = new System.Drawing.Size(165,20);
@@ -1399,7 +1399,7 @@ namespace Ralvatix.InterfaceProvider.Settings
       lstboxCurHotKey.Items.Clear();
       if (command == null) 
         return;
-      foreach (Hotkey var in ((Command)command).HotKeys)
+      foreach (HotKeys var in ((Command)command).HotKeys)
       {
         lstboxCurHotKey.Items.Add(var);
       }
@@ -1417,7 +1417,7 @@ namespace Ralvatix.InterfaceProvider.Settings
 
       // A copy is taken so that resetting the hotkey box afterwards does not change the stored
       // key.
-      Hotkey hotkey = (Hotkey) this.oHotKeyBox.HotKey.Clone();
+      HotKeys hotkey = (HotKeys) this.oHotKeyBox.HotKeys.Clone();
       bool flag     = true;
 
       // Every command is scanned for the same key, including the selected one. For each clash the
@@ -1475,7 +1475,7 @@ namespace Ralvatix.InterfaceProvider.Settings
 
       // The delete button is enabled only while an item is selected, so SelectedItem is normally
       // not null here.
-      Hotkey hotkey = (Hotkey) lstboxCurHotKey.SelectedItem;
+      HotKeys hotkey = (HotKeys) lstboxCurHotKey.SelectedItem;
       comand.HotKeys.Remove(hotkey);
       lstboxCurHotKey.Items.Remove(hotkey);
       ShellSettingsGroup.IsDirty = true;
@@ -1489,7 +1489,7 @@ namespace Ralvatix.InterfaceProvider.Settings
     {
       // The accept button needs both a key with a KeyCode and a node that resolves to a command.
       // Toolbar, menu and group nodes resolve to none.
-      if (this.oHotKeyBox.HotKey.KeyCode == Keys.None)
+      if (this.oHotKeyBox.HotKeys.KeyCode == Keys.None)
       {
         this.btnAcceptHotKey.Enabled = false;
         return;

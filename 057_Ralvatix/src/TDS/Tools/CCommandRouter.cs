@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Xml;
 using Ralvatix.Tools.ControlCommands;
-using Ralvatix.Tools.GlobalSettings;
 
 namespace Ralvatix.TDS.Tools
 {

@@ -10,13 +10,13 @@ namespace Ralvatix.TDS.Tools
             switch (serious)
             {
                 case EventSerious.Informational :
-                    return Properties.Resources.EventSeriousInformational;
+                    return Resources.Strings.EventSeriousInformational;
                 case EventSerious.Insignificant :
-                    return Properties.Resources.EventSeriousInsignificant;
+                    return Resources.Strings.EventSeriousInsignificant;
                 case EventSerious.Serious :
-                    return Properties.Resources.EventSeriousSerious;
+                    return Resources.Strings.EventSeriousSerious;
                 case EventSerious.Fatal :
-                    return Properties.Resources.EventSeriousFatal;
+                    return Resources.Strings.EventSeriousFatal;
                 // Values not listed give an empty string rather than throwing.
                 default :
                     return string.Empty;

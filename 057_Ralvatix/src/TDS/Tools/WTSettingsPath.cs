@@ -17,5 +17,9 @@ namespace Ralvatix.TDS.Tools
         /// Образ пути к каталогу для хранения файлов поддерживающих работу конфигуратора.
         /// </summary>
         public static readonly string ConfiguratorSettingsPath = @"SPC RALVATIX\WideTrack 1.2\Configurator\Settings\";
+        /// <summary>
+        /// Образ пути к каталогу настроек сервера управления.
+        /// </summary>
+        public static readonly string ControlServicePath = @"SPC RALVATIX\WideTrack 1.2\ControlService\";
     }
 }

@@ -9,7 +9,6 @@ using Ralvatix.WT.Tools;
 namespace Ralvatix.TDS.Tools
 {
     public delegate void WriteXMLInnerDelegete(XmlTextWriter xwriter);
-    public delegate bool ReadWriteToXmlNode(XmlDocument xmlDocument, XmlNode xmlNode);
     public delegate void LoadXMLInnerDelegete(XmlNode oXml);
 
     [Serializable]

@@ -5,11 +5,11 @@ namespace Ralvatix.WT.Tools {
 	public class DefaultNamespace : WTTagNamespace
 	{
 		/// <summary>
-		/// Names run from index 0 to 666, so the array holds 667 entries and this value is also the
+		/// Names run from index 0 to 700, so the array holds 701 entries and this value is also the
 		/// index of the "_TotalElements" sentinel. Ids at or above it are rejected by GetNameByID,
 		/// so raising the count means moving the sentinel and changing this constant together.
 		/// </summary>
-		private const int _TotalElements = 666;
+		private const int _TotalElements = 700;
 
 		/// <summary>
 		/// The array is static yet assigned in the private constructor, so it is filled only when
@@ -874,7 +874,41 @@ namespace Ralvatix.WT.Tools {
                 "ResultQualityRate",                    // 663        // результирующее качество вычисленного значения
                 "RatedSourceTagDifName",                // 664        // имя тега из которого будем вычитать
                 "RatedSourceTagDif",                     // 665        // значение тега из которого будем вычитать
-                "_TotalElements"		// 666 - Last element
+                "ActionPermission",                     // 666
+                "AppName",                              // 667
+                "AssemblyName",                         // 668
+                "CompStructUnitName",                   // 669
+                "ComponentInfo",                        // 670
+                "ComponentSourceName",                  // 671
+                "ComponentSourceType",                  // 672
+                "ComponentType",                        // 673
+                "DateTime",                             // 674
+                "EventID",                              // 675
+                "LongString",                           // 676
+                "NAME",                                 // 677
+                "POINTS",                               // 678
+                "ReadOnly",                             // 679
+                "SEventInfo",                           // 680
+                "Serious",                              // 681
+                "SessionID",                            // 682
+                "Text",                                 // 683
+                "Type",                                 // 684
+                "TypeName",                             // 685
+                "m_name",                               // 686
+                "DataType",                             // 687
+                "FromCommand",                          // 688
+                "LastModified",                         // 689
+                "StateLast",                            // 690
+                "TagSystemId",                          // 691
+                "TagValueError",                        // 692
+                "TagValueId",                           // 693
+                "TimeStamp",                            // 694
+                "TransactionGetState",                  // 695
+                "TransactionGetTree",                   // 696
+                "File",                                 // 697
+                "UpdateUser",                           // 698
+                "Authorize",                            // 699
+                "_TotalElements"		// 700 - Last element
 			};
 
 			// Builds the reverse lookup, so GetIDByName("Query") returns 7 and GetNameByID(7)
@@ -892,12 +926,12 @@ namespace Ralvatix.WT.Tools {
 		/// <param name="nID">ID of the message</param>
 		/// <returns>Name of the message</returns>
 		public override string GetNameByID(int nID) {
-			// Id 0 ("_ZeroBeginElement") and the sentinel id 666 both count as invalid and give an
+			// Id 0 ("_ZeroBeginElement") and the sentinel id 700 both count as invalid and give an
 			// empty string rather than their placeholder names. Negative ids give an empty string
 			// too, so out-of-range ids never throw here.
 			if (nID>=_TotalElements || nID<=0)
 				return string.Empty;
-			// The range check above keeps this index between 1 and 665.
+			// The range check above keeps this index between 1 and 699.
 			return _sNames[nID];
 		}
 
@@ -918,7 +952,7 @@ namespace Ralvatix.WT.Tools {
 		public override int GetIDByName(string sID) {
 			// An unknown name throws KeyNotFoundException and a null name throws
 			// ArgumentNullException; nothing here returns a fallback id. The placeholders still
-			// resolve, so "_TotalElements" gives 666 and "_ZeroBeginElement" gives 0.
+			// resolve, so "_TotalElements" gives 700 and "_ZeroBeginElement" gives 0.
 			return _sKeys[sID];
 		}
 

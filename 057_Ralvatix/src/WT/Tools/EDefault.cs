@@ -1864,10 +1864,45 @@ namespace Ralvatix.WT.Tools
         /// </summary>
         public const int RatedSourceTagDif = RatedSourceTagDifName + 1;
 
+        public const int ActionPermission = RatedSourceTagDif + 1;
+        public const int AppName = ActionPermission + 1;
+        public const int AssemblyName = AppName + 1;
+        public const int CompStructUnitName = AssemblyName + 1;
+        public const int ComponentInfo = CompStructUnitName + 1;
+        public const int ComponentSourceName = ComponentInfo + 1;
+        public const int ComponentSourceType = ComponentSourceName + 1;
+        public const int ComponentType = ComponentSourceType + 1;
+        public const int DateTime = ComponentType + 1;
+        public const int EventID = DateTime + 1;
+        public const int LongString = EventID + 1;
+        public const int NAME = LongString + 1;
+        public const int POINTS = NAME + 1;
+        public const int ReadOnly = POINTS + 1;
+        public const int SEventInfo = ReadOnly + 1;
+        public const int Serious = SEventInfo + 1;
+        public const int SessionID = Serious + 1;
+        public const int Text = SessionID + 1;
+        public const int Type = Text + 1;
+        public const int TypeName = Type + 1;
+        public const int m_name = TypeName + 1;
+        public const int DataType = m_name + 1;
+        public const int FromCommand = DataType + 1;
+        public const int LastModified = FromCommand + 1;
+        public const int StateLast = LastModified + 1;
+        public const int TagSystemId = StateLast + 1;
+        public const int TagValueError = TagSystemId + 1;
+        public const int TagValueId = TagValueError + 1;
+        public const int TimeStamp = TagValueId + 1;
+        public const int TransactionGetState = TimeStamp + 1;
+        public const int TransactionGetTree = TransactionGetState + 1;
+        public const int File = TransactionGetTree + 1;
+        public const int UpdateUser = File + 1;
+        public const int Authorize = UpdateUser + 1;
+
         /// <summary>
         /// Число элементов
         /// </summary>
-        public const int _TotalElements = RatedSourceTagDif + 1;
+        public const int _TotalElements = Authorize + 1;
         #endregion
     }
 }

@@ -135,7 +135,7 @@ namespace Ralvatix.WT.Tools
 					case ESavedDataType.BinaryData:
 						{
 							ISavedData iSavedData = Convert(iDataIn as BINSavedData);
-							iDataOut = new BINDataLoader(iSavedData);
+							iDataOut = new XMLDataLoader(iSavedData);
 							// The loader copies the stream, so the temporary data can be disposed
 							// right after.
 							iSavedData.Dispose();
@@ -144,7 +144,7 @@ namespace Ralvatix.WT.Tools
 					case ESavedDataType.XMLData:
 						{
 							ISavedData iSavedData = Convert(iDataIn as XMLSavedData);
-							iDataOut = new XMLDataLoader(iSavedData);
+							iDataOut = new BINDataLoader(iSavedData);
 							iSavedData.Dispose();
 							break;
 						}

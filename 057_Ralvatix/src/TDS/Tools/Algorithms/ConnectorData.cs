@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ralvatix.Tools.PropertyGrid;
 using Ralvatix.TDS.Tools.Algorithms.Data;
 
 namespace Ralvatix.TDS.Tools.Algorithms

@@ -88,7 +88,7 @@ namespace Ralvatix.TDS.Tools.DataTypes
       {
         if (!iLoader.GetAttribute(38, out tempType))
           throw new ApplicationException();     
-        TypeCode = TypeUtilities.ConvertEOldTypeCodeToVarEnum((OldTypeCode) tempType);
+        TypeCode = Ralvatix.TDS.Tools.TypeUtilities.ConvertEOldTypeCodeToVarEnum((OldTypeCode) tempType);
       }
 
       DataTypeID = typeID;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Ralvatix.WT.Tools;
-using ETypeCode = Ralvatix.Tools.XData.ETypeCode;
 
 namespace Ralvatix.TDS.Tools.DataTypes
 {

@@ -11,11 +11,11 @@ namespace Ralvatix.TDS.Tools.ExternConfigurator
         Guid ModuleName { get; }
         IEnumerable<ISetsForProject> WTProjects { get; }
 
-        void Update(OBRETIX.Tools.IDataLoadTag iLoader);
-        void Update1Stage(OBRETIX.Tools.IDataLoadTag iLoader);
-        void Update2Stage(OBRETIX.Tools.IDataLoadTag iLoader);
-        void GetLogs(OBRETIX.Tools.IDataLoadTag iLoader);
-        void TryLoad(OBRETIX.Tools.IDataLoadTag iLoader, Action<OBRETIX.Tools.IDataLoadTag> whatDo);
+        void Update(Ralvatix.WT.Tools.IDataLoadTag iLoader);
+        void Update1Stage(Ralvatix.WT.Tools.IDataLoadTag iLoader);
+        void Update2Stage(Ralvatix.WT.Tools.IDataLoadTag iLoader);
+        void GetLogs(Ralvatix.WT.Tools.IDataLoadTag iLoader);
+        void TryLoad(Ralvatix.WT.Tools.IDataLoadTag iLoader, Action<Ralvatix.WT.Tools.IDataLoadTag> whatDo);
     }
 
     /// <summary>
@@ -61,6 +61,6 @@ namespace Ralvatix.TDS.Tools.ExternConfigurator
         string Name { get; set; }
         EGProjectState State { get; set; }
 
-        void SaveSafe(OBRETIX.Tools.IDataSaver iSaver);
+        void SaveSafe(Ralvatix.WT.Tools.IDataSaver iSaver);
     }
 }

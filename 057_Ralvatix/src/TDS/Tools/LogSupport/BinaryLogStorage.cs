@@ -116,6 +116,7 @@ namespace Ralvatix.TDS.Tools.LogSupport
                         {
                             logStream.Seek(0, SeekOrigin.Begin);
                             logStream.SetLength(0);
+                            _messageLocation.Clear();
                             break;
                         }
 

@@ -82,7 +82,7 @@ namespace Ralvatix.TDS.Tools.Points
     {
       try
       {
-        using ( Stream stream = storage.OpenStream( m_nameQueue, Storage.OpenMode.Create, Storage.AccessMode.ReadWrite ) )
+        using ( Stream stream = storage.OpenStream( m_nameQueue, Storage.OpenMode.CreateNew, Storage.AccessMode.ReadWrite ) )
         {
           BinaryFormatter serializer = new BinaryFormatter();
           serializer.Serialize( stream, m_queuePoints );
@@ -98,7 +98,7 @@ namespace Ralvatix.TDS.Tools.Points
     {
       try
       {
-        using ( Stream stream = storage.OpenStream( m_nameQueue, Storage.OpenMode.Open,Storage.AccessMode.Read ) )
+        using ( Stream stream = storage.OpenStream( m_nameQueue, Storage.OpenMode.OpenExisting,Storage.AccessMode.Read ) )
         {
           BinaryFormatter serializer = new BinaryFormatter();
           m_queuePoints = (Queue<PointWT>)serializer.Deserialize( stream );

@@ -1,4 +1,3 @@
-using Ralvatix.Tools.ProjectEditor;
 using System.Windows.Forms;
 using Ralvatix.Tools;
 

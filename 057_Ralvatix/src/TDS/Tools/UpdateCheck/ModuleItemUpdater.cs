@@ -30,6 +30,7 @@ namespace Ralvatix.TDS.Tools.UpdateCheck
         public ModuleItemUpdater(ModuleUpdater owner)
         {
             _Owner = owner;
+            _Owner._Items.Add(this);
         }
 
         #endregion

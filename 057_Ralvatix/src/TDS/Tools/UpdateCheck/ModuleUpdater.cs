@@ -21,10 +21,9 @@ namespace Ralvatix.TDS.Tools.UpdateCheck
         Guid _ChangedState = Guid.NewGuid();
 
         /// <summary>
-        /// Nothing shown adds to this list, so tree replies contain no File elements unless items
-        /// are added elsewhere.
+        /// Each ModuleItemUpdater adds itself here when it is created for this module.
         /// </summary>
-        List<ModuleItemUpdater> _Items = new List<ModuleItemUpdater>();
+        internal readonly List<ModuleItemUpdater> _Items = new List<ModuleItemUpdater>();
 
         #endregion
 

@@ -391,7 +391,7 @@ namespace Ralvatix.TDS.Tools.Verification
         private ToolStripButton _tbbUncheck;
         private ToolStripButton _tbbCheckAll;
         private ToolStripButton _tbbUnCheckAll;
-        private DataGridView _dgv;
+        private System.Windows.Forms.DataGridView _dgv;
         private DataGridViewCheckBoxColumn _dgvcChecked;
         private DataGridViewTextBoxColumn _dgvcName;
         private DataGridViewTextBoxColumn _dgvcUserName;

@@ -1,6 +1,5 @@
 using System;
 using Ralvatix.WT.Tools.BinaryLoadAndSave;
-using Ralvatix.WT.Tools.BinaryLoadAndSave.Value;
 using System.IO;
 using System.Collections.Generic;
 
@@ -752,7 +751,7 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
             break;
 
           case 10:
-            sValue = _pStream.ReadByteArray().ToString();
+            sValue = BitConverter.ToString(_pStream.ReadByteArray()).Replace("-", String.Empty);
             break;
 
           case 3:
@@ -788,7 +787,7 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
             break;
 
           case 13:
-            sValue = _pStream.ReadTimeSpan().ToString();
+            sValue = _pStream.ReadTimeSpan().Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
             break;
         }
       }
@@ -819,7 +818,7 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
             break;
 
           case 10:
-            sValue = _pStream.ReadByteArray().ToString();
+            sValue = BitConverter.ToString(_pStream.ReadByteArray()).Replace("-", String.Empty);
             break;
 
           case 3:
@@ -855,7 +854,7 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
             break;
 
           case 13:
-            sValue = _pStream.ReadTimeSpan().ToString();
+            sValue = _pStream.ReadTimeSpan().Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
             break;
         }
       }

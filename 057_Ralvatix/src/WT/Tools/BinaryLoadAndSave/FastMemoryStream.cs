@@ -624,6 +624,16 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
 		{
 			return new TimeSpan(ReadInt64(position));
 		}
+
+		/// <summary>
+		/// Копирует все содержимое потока в массив байтов; позиция не меняется.
+		/// </summary>
+		public byte[] ToArray()
+		{
+			byte[] ret = new byte[Length];
+			Read(ret, 0, ret.Length, 0);
+			return ret;
+		}
         #endregion
     }
 }

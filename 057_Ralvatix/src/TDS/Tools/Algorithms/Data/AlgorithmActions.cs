@@ -1,4 +1,3 @@
-using Ralvatix.Tools.PropertyGrid;
 
 namespace Ralvatix.TDS.Tools.Algorithms.Data
 {
