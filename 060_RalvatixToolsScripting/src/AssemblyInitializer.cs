@@ -59,7 +59,7 @@ namespace Ralvatix.Tools.Scripting
 
 		private static void RegisterFindTypes()
 		{
-			FindObjectRegistrator.RegisterType(typeof(ScriptModule), FindTypeGroup.Script);			
+			FindObjectRegistrator.RegisterType(typeof(ScriptModule), FindTypeGroup.Scripts);			
 		}
 
 		private static void RegisterTypeConvertors()

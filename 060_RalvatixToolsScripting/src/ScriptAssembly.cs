@@ -26,8 +26,6 @@ using Ralvatix.Tools.Scripting.Resources;
 using Ralvatix.Tools.Scripting.VerificationServices;
 using Ralvatix.Tools.Utilities;
 
-using Debugger = Ralvatix.Debugger.ManagedDebugger.Debugger;
-using DebugObjects = Ralvatix.Debugger.ManagedDebugger.DebugObjects;
 
 namespace Ralvatix.Tools.Scripting
 {
@@ -856,24 +854,29 @@ namespace Ralvatix.Tools.Scripting
             // The csc.exe next to the running CLR is used, so the language version follows the
             // installed framework.
             string compilerPath = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "csc.exe");
+            // Mono's framework folder holds mcs.exe, which takes the same options.
+            if (!File.Exists(compilerPath))
+                compilerPath = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "mcs.exe");
             if (!File.Exists(compilerPath))
             {
                 throw new InvalidOperationException("CompilerNotFound " + compilerPath);
             }
 
 
-            // Only stdout is redirected. csc writes its diagnostics there, decoded as UTF-8 to
-            // match /utf8output.
-            var psi = new ProcessStartInfo(compilerPath, cmdArgs) { CreateNoWindow = true, UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
+            // csc writes its diagnostics to stdout, mcs to stderr; both are read, decoded as UTF-8
+            // to match /utf8output.
+            var psi = new ProcessStartInfo(compilerPath, cmdArgs) { CreateNoWindow = true, UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8, RedirectStandardError = true, StandardErrorEncoding = Encoding.UTF8 };
             var compilerProcess = new Process { StartInfo = psi };
             var errorOutput = new List<string>();
 
             // The handler gets a null Data at end of stream, and those entries are skipped below.
             // WaitForExit without a timeout makes sure the async reads have finished before the
             // list is used.
-            compilerProcess.OutputDataReceived += (sender, e) => { errorOutput.Add(e.Data); };
+            compilerProcess.OutputDataReceived += (sender, e) => { lock (errorOutput) errorOutput.Add(e.Data); };
+            compilerProcess.ErrorDataReceived += (sender, e) => { lock (errorOutput) errorOutput.Add(e.Data); };
             compilerProcess.Start();
             compilerProcess.BeginOutputReadLine();
+            compilerProcess.BeginErrorReadLine();
             compilerProcess.WaitForExit();
             int nativeReturnValue = compilerProcess.ExitCode;
             results.NativeCompilerReturnValue = nativeReturnValue;

@@ -40,6 +40,8 @@ namespace Ralvatix.Tools.Scripting
         /// </summary>
         WebReferences,
 
+        ClassDeclaration,
+
         /// <summary>
         /// The unknown.
         /// </summary>

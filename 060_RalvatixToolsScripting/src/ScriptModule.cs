@@ -964,6 +964,12 @@ namespace Ralvatix.Tools.Scripting
 			CustomSerializerHelper.WriteDictionaryGuidString(serializer, m_userWebServiceReferences);
 		}
 
+		public void Deserialize(ICustomDeserializer deserializer)
+		{
+			// Reading goes through the deserializing constructor, never through this method.
+			throw new NotSupportedException();
+		}
+
 #endregion  // CustomSerialize
 
 #region IDeserializationCallback implementation

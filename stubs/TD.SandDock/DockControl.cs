@@ -190,6 +190,12 @@ namespace TD.SandDock
 			}
 		}
 
+		/// <summary>Shows and activates the window.</summary>
+		public void Open()
+		{
+			Open(WindowOpenMethod.OnScreenActivate);
+		}
+
 		/// <summary>Shows the window where it belongs: in its last container, or the default one.</summary>
 		public virtual void Open(WindowOpenMethod openMethod)
 		{

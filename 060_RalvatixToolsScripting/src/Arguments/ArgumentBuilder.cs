@@ -33,12 +33,12 @@ namespace Ralvatix.Tools.Scripting.Arguments
         /// <summary>
         /// Код типа аргумента.
         /// </summary>
-        private Arguments.AttributeValue.TypeCode m_typeCode;
+        private AttributeValue.TypeCode m_typeCode;
 
         /// <summary>
         /// Значение атрибута по умолчанию.
         /// </summary>
-        private Arguments.AttributeValue m_defaultValue;
+        private AttributeValue m_defaultValue;
 
         /// <summary>
         /// Биндер аргумента.
@@ -57,7 +57,7 @@ namespace Ralvatix.Tools.Scripting.Arguments
         /// </summary>
         /// <param name="name">Имя аргумента.</param>
         /// <param name="typeCode">Тип аргументов.</param>
-        public ArgumentBuilder(string name, Arguments.AttributeValue.TypeCode typeCode)
+        public ArgumentBuilder(string name, AttributeValue.TypeCode typeCode)
         {
             Utilities.Constraints.CheckNotNullOrEmpty(name, "name");
 

@@ -3,6 +3,8 @@ using System.Threading;
 
 namespace Ralvatix.Tools.Scripting.DebugScript
 {
+    // Another version of ComandsEnum (ComandsEnum.cs holds the one the debugger uses); kept out of the build.
+#if COMANDS_ENUM_OTHER_VERSION
     /// <summary>
     /// The order of the values sets their numbers, so inserting one in the middle shifts every
     /// later value.
@@ -36,6 +38,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         RangeChanged,
         GetActualScript
     }
+#endif
 
     public class SendCommandEventArgs : EventArgs
     {
@@ -45,7 +48,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
     /// <summary>
     /// Стуктура используемная для хранения комманд отладки
     /// </summary>
-    public struct DebugCommand
+    public class DebugCommand
     {
         /// <summary>
         /// Комманда отладки, которую должен выполнить язык сценариев C#.

@@ -28,6 +28,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         /// <summary>
         /// вся информация отладки
         /// </summary>
-        All
+        All,
+
+        InfoMode
     }
 }

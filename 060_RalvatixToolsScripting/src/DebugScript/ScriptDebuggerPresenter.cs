@@ -518,8 +518,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         {
             if (m_debugger != null)
             {
-                // UnknownCommand is dropped without reaching the debugger.
-                if (e.Command != ComandsEnum.UnknownCommand)
+                // Undefined is dropped without reaching the debugger.
+                if (e.Command != ComandsEnum.Undefined)
                 {
                     DebugCommand command = new DebugCommand()
                                                 {

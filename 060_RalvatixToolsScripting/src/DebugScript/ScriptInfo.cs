@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
-using Ralvatix.Tools.Scripting.Repositories;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.Tools.Scripting.DebugScript

@@ -11,13 +11,11 @@ using System.ComponentModel;
 
 using Microsoft.CSharp;
 
-using Ralvatix.Tools.General;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.Tools.Scripting.CodeGeneration;
 using Ralvatix.Tools.Scripting.DebugScript;
 using Ralvatix.Tools.Scripting.Resources;
 

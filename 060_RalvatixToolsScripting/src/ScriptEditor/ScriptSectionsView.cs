@@ -31,6 +31,27 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
         /// <summary>
         /// Все секции
         /// </summary>
-        All = 0xF
+        All = 0xF,
+
+        // Further sections and layouts that the editors of the object model set.
+        Events = 0x10,
+
+        Other = 0x20,
+
+        Properties = 0x40,
+
+        DataSourcesAndParameters = 0x80,
+
+        SourceTabs = 0x100,
+
+        SeveralTabs = 0x200,
+
+        Server = 0x400,
+
+        OnlyUserCode = 0x800,
+
+        TabSeparated = 0x1000,
+
+        AllineTabsWithoutTitles = 0x2000
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
-using Ralvatix.Resources;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.TypeConverters;

@@ -1,0 +1,30 @@
+using Ralvatix.Tools.Base;
+
+namespace Ralvatix.Tools.Scripting.Helpers
+{
+	/// <summary>
+	/// Finds the object that owns the web services a script refers to.
+	/// </summary>
+	public static class WebServiceScriptHelper
+	{
+		/// <summary>
+		/// Walks up from the given object (a script client or a model item) through its owners
+		/// and returns the first one that holds web service scripts, or null.
+		/// </summary>
+		public static IWebSvcScript GetWebServicesOwner(object item)
+		{
+			while (item != null)
+			{
+				var owner = item as IWebSvcScript;
+				if (owner != null)
+				{
+					return owner;
+				}
+				var client = item as IScriptModuleClient;
+				var modelItem = item as IModelItem;
+				item = client != null ? client.OwnerObject : modelItem != null ? (object)modelItem.Owner : null;
+			}
+			return null;
+		}
+	}
+}
