@@ -18,6 +18,8 @@ namespace Ralvatix.Tools
             _textBox.KeyDown += _textBox_KeyDown;
             _textBox.KeyPress += _textBox_KeyPress;
             _textBox.KeyUp += _textBox_KeyUp;
+            // Owners listen to the box's TextChanged to learn that the hot keys changed.
+            _textBox.TextChanged += (sender, e) => OnTextChanged(e);
         }
 
         /// <summary>

@@ -197,13 +197,13 @@ namespace Ralvatix.Tools.Logging
 							Writer=null;
 							string	noext=Path.GetFileNameWithoutExtension(m_fileName);
 							string	ext=Path.GetExtension(m_fileName);
-							string	old1=info.DirectoryName+"\\"+noext+"_old1"+ext;
+							string	old1=Path.Combine(info.DirectoryName, noext+"_old1"+ext);
 							// Rotation keeps at most two older copies: old1 moves to old2
 							// (replacing any existing old2), then the current file becomes old1.
 							if (File.Exists(old1))
 							{
 								FileInfo info2=new FileInfo(old1);
-								string	old2=info.DirectoryName+"\\"+noext+"_old2"+ext;
+								string	old2=Path.Combine(info.DirectoryName, noext+"_old2"+ext);
 								if (File.Exists(old2))
 								{
 									File.Delete(old2);

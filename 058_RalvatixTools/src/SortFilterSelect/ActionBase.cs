@@ -67,11 +67,26 @@ namespace Ralvatix.Tools.SortFilterSelect
             get { return m_serviceProvider; }
         }
 
-        public abstract string ActionName { get; }
+        /// <summary>
+        /// Name shown for the action; the property name unless a derived action names itself.
+        /// </summary>
+        public virtual string ActionName
+        {
+            get { return PropertyName; }
+        }
 
-        public abstract Icon Icon { get; }
+        public virtual Icon Icon
+        {
+            get { return null; }
+        }
 
-        public abstract Control CreateControl();
+        /// <summary>
+        /// Control that edits the action's settings; null when it has none.
+        /// </summary>
+        public virtual Control CreateControl()
+        {
+            return null;
+        }
 
         public virtual void Configure(IServiceProvider serviceProvider)
         {

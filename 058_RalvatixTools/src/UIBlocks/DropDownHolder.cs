@@ -35,6 +35,7 @@ namespace Ralvatix.Tools.UIBlocks
                 control.Dock = DockStyle.Fill;
                 ClientSize = control.Size;
                 Controls.Add(control);
+                control.Visible = true;
             }
             FormBorderStyle = resizable ? FormBorderStyle.SizableToolWindow : FormBorderStyle.None;
 

@@ -417,7 +417,7 @@ namespace Ralvatix.Tools.Utilities
 		/// <typeparam name="T"></typeparam>
 		/// <param name="services"></param>
 		/// <returns></returns>
-		public static T GetService<T>(IServiceProvider services) where T : class
+		public static T GetService<T>(this IServiceProvider services) where T : class
 		{
 			// A missing provider and a missing service raise the same exception, naming the
 			// requested type.

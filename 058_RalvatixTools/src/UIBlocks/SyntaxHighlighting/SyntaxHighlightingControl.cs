@@ -24,8 +24,8 @@ namespace Ralvatix.Tools.UIBlocks.SyntaxHighlighting
         /// <summary>
         /// Colours one line; returns the state the next line starts in.
         /// </summary>
-        /// <param name="text">Text of the line.</param>
-        /// <param name="firstChar">Index of the line's first character in the whole text.</param>
+        /// <param name="text">The whole text.</param>
+        /// <param name="firstChar">Index of the line's first character in the text.</param>
         /// <param name="lineLength">Length of the line.</param>
         /// <param name="cookie">State the previous line ended in (0 for the first line).</param>
         protected virtual int ParseLine(string text, int firstChar, int lineLength, int cookie)
@@ -67,6 +67,7 @@ namespace Ralvatix.Tools.UIBlocks.SyntaxHighlighting
                 SelectionColor = ForeColor;
                 SelectionFont = Font;
 
+                string text = Text;
                 string[] lines = Lines;
                 int cookie = 0;
                 for (int i = 0; i < lines.Length; i++)
@@ -74,7 +75,7 @@ namespace Ralvatix.Tools.UIBlocks.SyntaxHighlighting
                     int firstChar = GetFirstCharIndexFromLine(i);
                     if (firstChar < 0)
                         break;
-                    cookie = ParseLine(lines[i], firstChar, lines[i].Length, cookie);
+                    cookie = ParseLine(text, firstChar, lines[i].Length, cookie);
                 }
             }
             finally

@@ -41,6 +41,10 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
             Enabled = Enable,
             Disabled = Disable,
             Invisible = Unvisible,
+            Hide = Unvisible,
+            Visible = Enable,
+            None = Enable,
+            Reject = Disable,
         }
 
         /// <summary>
@@ -245,6 +249,16 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
         public void Activate()
         {
             Result = Show();
+        }
+
+        /// <summary>
+        /// Goes on as the Next button does: the current page is verified and applied, then the page its
+        /// NextPage names is shown. Does nothing while the wizard is not shown.
+        /// </summary>
+        public void ShowNextPage()
+        {
+            if (m_form != null)
+                m_form.ShowNextPage();
         }
 
         /// <summary>

@@ -28,6 +28,7 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
         private readonly object ObjectActionOk = WizardAction.Ok;
         private readonly object ObjectActionCancel = WizardAction.Cancel;
         private readonly object ObjectActionSkip = WizardAction.Skip;
+        private readonly object ObjectActionHelp = WizardAction.Help;
 
         /// <summary>
         /// IDs of the pages already passed, most recent last; Next and Skip push the current page
@@ -186,6 +187,10 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
                     button.Text = Strings.WizardButtonSkip;
                     button.Tag = ObjectActionSkip;
                     break;
+                case WizardAction.Help:
+                    button.Text = _btnHelp.Text;
+                    button.Tag = ObjectActionHelp;
+                    break;
                 default:
                     button.Tag = null;
                     break;
@@ -266,6 +271,8 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
                     RunActionCancel();
                 else if (btn.Tag.Equals(ObjectActionSkip))
                     RunActionSkip();
+                else if (btn.Tag.Equals(ObjectActionHelp))
+                    _currentPageInfo.ShowHep(_currentPage);
             }
         }
         private void RunActionBack()
@@ -280,6 +287,14 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
             string pageID = _stack[lastItemIndex];
             _stack.RemoveAt(lastItemIndex);
             ChangePage(pageID);
+        }
+        /// <summary>
+        /// Next without the button (the wizard's ShowNextPage, e.g. a double-click on a page's list).
+        /// </summary>
+        internal void ShowNextPage()
+        {
+            if (_currentPage != null)
+                RunActionNext();
         }
         private void RunActionNext()
         {

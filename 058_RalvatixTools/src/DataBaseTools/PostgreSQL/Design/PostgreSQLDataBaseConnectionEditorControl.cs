@@ -60,7 +60,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_stringBuilder.Database = this.DataBaseName;
                 m_stringBuilder.Port = this.Port;
 
-                m_stringBuilder.IntegratedSecurity = this.IsUseWindowsAuth;
+                PostgreSQLConnectionStrings.SetIntegratedSecurity(m_stringBuilder, this.IsUseWindowsAuth);
 
                 // Under Windows authentication the name and password are blanked, so credentials
                 // typed before switching do not reach the output.
@@ -81,13 +81,15 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             {
                 // A null or empty value keeps the current builder, so the fields are refilled from
                 // it rather than cleared.
+                bool integratedSecurity = m_stringBuilder.IntegratedSecurity;
                 if (!string.IsNullOrEmpty(value))
                 {
-                    m_stringBuilder = new NpgsqlConnectionStringBuilder(value);
+                    // "Integrated Security=True" is read here even where Npgsql cannot hold it (Mono).
+                    m_stringBuilder = PostgreSQLConnectionStrings.CreateBuilder(value, out integratedSecurity);
                 }
 
                 this.ComputerName = m_stringBuilder.Host;
-                this.IsUseWindowsAuth = m_stringBuilder.IntegratedSecurity;
+                this.IsUseWindowsAuth = integratedSecurity;
                 this.UserName = m_stringBuilder.Username;
                 this.UserPassword = m_stringBuilder.Password;
                 this.DataBaseName = m_stringBuilder.Database;

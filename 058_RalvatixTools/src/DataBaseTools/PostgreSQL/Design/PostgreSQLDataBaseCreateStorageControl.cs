@@ -82,7 +82,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_stringBuilder.Host = ComputerName;
                 m_stringBuilder.Database = DataBaseName;
                 m_stringBuilder.Port = Port;
-                m_stringBuilder.IntegratedSecurity = IsUseWindowsAuth;
+                PostgreSQLConnectionStrings.SetIntegratedSecurity(m_stringBuilder, IsUseWindowsAuth);
                 if (!IsUseWindowsAuth)
                 {
                     m_stringBuilder.Username = StorageUserName;
@@ -110,7 +110,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 {
                     // A null or empty value keeps the previous builder, and the fields below are
                     // reloaded from it.
-                    m_stringBuilder = new NpgsqlConnectionStringBuilder(value);
+                    m_stringBuilder = PostgreSQLConnectionStrings.CreateBuilder(value);
                 }
                 // Only host and port are taken from the string. The database name and storage user
                 // fields are left as they are, authentication is forced to name and password, and
@@ -602,7 +602,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 stringBuilder.ApplicationName = Strings.SQLClientApplicationName;
                 stringBuilder.Host = ComputerName;
                 stringBuilder.Port = Port;
-                stringBuilder.IntegratedSecurity = IsUseWindowsAuth;
+                PostgreSQLConnectionStrings.SetIntegratedSecurity(stringBuilder, IsUseWindowsAuth);
                 if (!IsUseWindowsAuth)
                 {
                     stringBuilder.Username = SuperUserName;

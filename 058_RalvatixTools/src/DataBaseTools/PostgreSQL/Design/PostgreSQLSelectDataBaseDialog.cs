@@ -26,7 +26,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
         {
             InitializeComponent();
 
-            NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder(connectionString);
+            NpgsqlConnectionStringBuilder builder = PostgreSQLConnectionStrings.CreateBuilder(connectionString);
             // The typed database is remembered for preselection, then cleared so the listing does
             // not depend on that database existing.
             _previousInitialCatalog = builder.Database;
