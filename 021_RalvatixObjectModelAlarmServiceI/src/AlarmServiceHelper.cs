@@ -1,10 +1,13 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces.Resources;
+
+[assembly: InternalsVisibleTo("Ralvatix.ObjectModel.AlarmService")]
 
 namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 {

@@ -1158,7 +1158,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces {
             if ((ConditionParameters == null)) {
                 ConditionParameters = new System.Collections.Generic.List<ConditionParameter>();
             }
-            CustomSerializerHelper.WriteCollection(serializer, ConditionParameters);
+            CustomSerializerHelper.WriteCollection<ConditionParameter>(serializer, ConditionParameters);
         }
         
         public void Deserialize(Ralvatix.Tools.CustomSerialize.ICustomDeserializer deserializer) {
@@ -1167,7 +1167,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces {
             // A fresh list is always created, so deserializing never adds to a list the object
             // already held. An empty stored collection gives an empty list, not null.
             ConditionParameters = new System.Collections.Generic.List<ConditionParameter>();
-            CustomSerializerHelper.ReadCollection(deserializer, ConditionParameters);
+            CustomSerializerHelper.ReadCollection<ConditionParameter>(deserializer, ConditionParameters);
         }
     }
     
