@@ -1,7 +1,5 @@
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.DateModel;
 using Ralvatix.Tools.HostFramework;
-using Ralvatix.Tools.Utilities.Logging;
 
 namespace Ralvatix.DataBase {
     [InitializerAttribute]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.Utilities.Logging;
 
 namespace Ralvatix.DataBase {
 

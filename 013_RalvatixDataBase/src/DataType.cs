@@ -28,7 +28,13 @@ namespace Ralvatix.DataBase {
         /// order.
         /// </summary>
         public abstract void Serialize(ICustomSerializer serializer);
-        public abstract void Deserialize(ICustomDeserializer deserializer);
+        /// <summary>
+        /// Data types are read back through the static Create that AssemblyInitializer registers
+        /// for each of them; an existing instance is never filled in place.
+        /// </summary>
+        public virtual void Deserialize(ICustomDeserializer deserializer) {
+            throw new NotSupportedException();
+        }
         public abstract Object Clone();
 	}
 }

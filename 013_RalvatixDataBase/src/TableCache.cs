@@ -2,9 +2,7 @@
 
 using System.Collections.Generic;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Environment;
 using Ralvatix.Tools.Logging;
-using Ralvatix.Tools.Schema;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;

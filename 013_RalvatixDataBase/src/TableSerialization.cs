@@ -25,13 +25,13 @@ namespace Ralvatix.DataBase
             string tableStreamName = StringUtilities.GuidToName(m_owner.Id);
             if (tablesStorage.IsExist(tableStreamName))
                 using (
-                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.Open,
+                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.OpenExisting,
                         Storage.AccessMode.Read))
                 {
                     try
                     {
                         using (
-                            Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.Open,
+                            Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.OpenExisting,
                                 Storage.AccessMode.Read))
                         {
                             var reader = new BinaryReader(stream);
@@ -62,13 +62,13 @@ namespace Ralvatix.DataBase
             string tableStreamName = StringUtilities.GuidToName(Id);
             if (IsDirty)
                 using (
-                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.Create,
+                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist,
                         Storage.AccessMode.ReadWrite))
                 {
                     try
                     {
                         using (
-                            Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.Create,
+                            Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist,
                                 Storage.AccessMode.ReadWrite))
                         {
                             var writer = new BinaryWriter(stream);
@@ -98,7 +98,7 @@ namespace Ralvatix.DataBase
             string tableStreamName = StringUtilities.GuidToName(Id);
             if (IsDirty)
             {
-                using (Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.Create, Storage.AccessMode.ReadWrite))
+                using (Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
                 {
                     try
                     {
@@ -116,11 +116,11 @@ namespace Ralvatix.DataBase
                     }
                 }
 
-                using (Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.Create, Storage.AccessMode.ReadWrite))
+                using (Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
                 {
                     try
                     {
-                        using (Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.Create, Storage.AccessMode.ReadWrite))
+                        using (Stream stream = tableStorage.OpenStream(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
                         {
                             stream.SetLength(0);
                             stream.Flush();
@@ -154,7 +154,7 @@ namespace Ralvatix.DataBase
             string tableStreamName = StringUtilities.GuidToName(Id);
             if (IsDirty || isForce)
                 using (
-                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.Create,
+                    Storage tableStorage = tablesStorage.OpenStorage(tableStreamName, Storage.OpenMode.OpenAndCreateIfNotExist,
                         Storage.AccessMode.ReadWrite))
                 {
                     try

@@ -4,10 +4,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using Ralvatix.Tools.Utilities;
-using Resources = Ralvatix.DataBase.Resources.Strings;
 
 namespace Ralvatix.DataBase.ColumnTypes
 {
+    using Resources = Ralvatix.DataBase.Resources.Strings;
     /// <summary>
     /// Keeps one decimal per table row in a strip, with an optional value-to-row index that
     /// enforces unique values when the column description asks for it.
