@@ -428,7 +428,7 @@ namespace Ralvatix.ControlService
 			try
 			{
 
-				CommonSettings.Instance.ReadData(Path.Combine(WTSettingsPath.ControlServicePath,"WT.Settings.config"),"ControlServiceSettings", new ReadWriteToXmlNode(this.ReadSettings));
+				CommonSettings.ReadData(Path.Combine(WTSettingsPath.ControlServicePath,"WT.Settings.config"),"ControlServiceSettings", new ReadWriteToXmlNode(this.ReadSettings));
 			}
 			catch
 			{
@@ -444,7 +444,7 @@ namespace Ralvatix.ControlService
 		{
             // The XML file is saved before the service and registry changes. A failure in those
             // later steps leaves the file already updated.
-            CommonSettings.Instance.WriteData(Path.Combine(WTSettingsPath.ControlServicePath,"WT.Settings.config"),"ControlServiceSettings", 
+            CommonSettings.WriteData(Path.Combine(WTSettingsPath.ControlServicePath,"WT.Settings.config"),"ControlServiceSettings", 
                 new ReadWriteToXmlNode(this.WriteSettings));
 
             // Only one start-up method is kept at a time. In desktop mode the service is taken out

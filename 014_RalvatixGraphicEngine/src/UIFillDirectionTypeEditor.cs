@@ -58,7 +58,7 @@ namespace Ralvatix.GraphicEngine
 			recF.Width--;
 			recF.Height--;
 
-			if(info.FillOrientationX==Orientation_.Normal) {
+			if(info.FillOrientationX==FillOrientationX.Direct) {
 				// Normal orientation fills from the left; at 40% on a 20-pixel box the fill is 7.6
 				// pixels wide.
 				recF.Width=recF.Width*(info.FillPercentX/100.0f);
@@ -70,7 +70,7 @@ namespace Ralvatix.GraphicEngine
 				recF.Offset(xp-recF.Width,0.0f);
 			}
 
-			if(info.FillOrientationY==Orientation_.Normal) {
+			if(info.FillOrientationY==FillOrientationY.Direct) {
 				recF.Height=recF.Height*(info.FillPercentY/100.0f);
 			}
 			else {

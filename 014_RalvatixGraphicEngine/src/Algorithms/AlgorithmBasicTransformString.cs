@@ -306,7 +306,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// A property that is not found, or that holds null, is treated as an empty string. A
 		/// non-string value makes the cast throw.
 		/// </summary>
-		public static string FunctionExpressionForICustomType(string propertyName, Binding.BoundValue inValue, InOutValuePairCollection scriptPairCollection, IScriptModuleClient moduleClient, Guid algorithmGuid)
+		public static string FunctionExpressionForICustomType(string propertyName, Ralvatix.Tools.Binding.BoundValue inValue, InOutValuePairCollection scriptPairCollection, IScriptModuleClient moduleClient, Guid algorithmGuid)
 		{
 			System.ComponentModel.ICustomTypeDescriptor ctd = moduleClient as System.ComponentModel.ICustomTypeDescriptor ;
 			object currentValue = null ;
@@ -335,7 +335,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// algorithm's own pairs. Both are indexed by the same position, so they need the same
 		/// count and order. A null inValue returns the current text unchanged.
 		/// </summary>
-		public static string FunctionExpressionDiscret(string currentPropertyValue, Binding.BoundValue inValue, InOutValuePairCollection scriptPairCollection, IScriptModuleClient moduleClient, Guid algorithmGuid)
+		public static string FunctionExpressionDiscret(string currentPropertyValue, Ralvatix.Tools.Binding.BoundValue inValue, InOutValuePairCollection scriptPairCollection, IScriptModuleClient moduleClient, Guid algorithmGuid)
 		{
 			if(inValue == null)
 			{

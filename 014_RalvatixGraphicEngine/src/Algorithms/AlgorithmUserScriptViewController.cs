@@ -7,18 +7,14 @@ using System.Windows.Forms;
 using KUP = Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Resources;
 using Ralvatix.Tools;
-using Ralvatix.Tools.DebugHelper;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.SystemComponents;
-using Ralvatix.Tools.Statistic;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.DebugScript;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.ScriptEditor;
-using Ralvatix.Tools.Scripting.DynamicLinkLibrary;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
-using Ralvatix.GraphicEngine.Algorithms.SerializationPreset;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 
 namespace Ralvatix.GraphicEngine.Algorithms {
@@ -354,7 +350,7 @@ namespace Ralvatix.GraphicEngine.Algorithms {
 			m_mnemoscheme.PrimitivesChanged += new CollectionChangeEventHandler(Primitives_Changed);
 			// Window title is the client's script path plus the algorithm's default name;
 			// OnPrimitiveNameChanged rebuilds it the same way.
-			string text = m_algorithm.Client.GetPath(PathType.ScriptPath) + @"\" + m_algorithm.DefaultName;
+			string text = m_algorithm.Client.GetPath(PathType.Full) + @"\" + m_algorithm.DefaultName;
 
 			m_editor = new ScriptEditorControlEx();
 			m_editor.Text = text;
@@ -375,7 +371,7 @@ namespace Ralvatix.GraphicEngine.Algorithms {
             m_editor.UnAdvaceBreakpointsEvents();
             m_editor.LoadBreakPoints();
 
-			m_editor.SetReadOnlyState(readOnly);
+			m_editor.SetReadOnlyState(readOnly.IsReadOnly);
 			m_editor.Dock = DockStyle.Fill;
 			m_editor.ScriptNeedSave += new EventHandler(ScriptNeedSave);
 			// DoNotDisposeControl is set because the editor is disposed explicitly in
@@ -387,7 +383,7 @@ namespace Ralvatix.GraphicEngine.Algorithms {
 				Editor = this,
 				DoNotDisposeControl = true,
 				DockState = DockState.Document,
-				WindowType = WindowType.InDocument,
+				WindowType = WindowType.Document,
 				Icon = LR.GetIcon("PresentationScript.ico").ToBitmap(),
 			};
 
@@ -483,7 +479,7 @@ namespace Ralvatix.GraphicEngine.Algorithms {
 		/// <param name="sender">Отправитель.</param>
 		/// <param name="e">Аргументы.</param>
 		private void OnPrimitiveNameChanged(object sender, EventArgs e) {
-			m_window.Text = m_algorithm.Client.GetPath(PathType.ScriptPath) + @"\" + m_algorithm.DefaultName;
+			m_window.Text = m_algorithm.Client.GetPath(PathType.Full) + @"\" + m_algorithm.DefaultName;
 		}
 
 		/// <summary>

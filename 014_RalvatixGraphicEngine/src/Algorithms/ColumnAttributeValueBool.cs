@@ -29,7 +29,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// </summary>
 		public override Ralvatix.Tools.AttributeValue CreateNewAttributeValue()
 		{
-			Ralvatix.Tools.AttributeValue av = new Ralvatix.Tools.AttributeValue(Ralvatix.Tools.AttributeValue.TypeCode.Bool);
+			Ralvatix.Tools.AttributeValue av = new Ralvatix.Tools.AttributeValue(Ralvatix.Tools.AttributeValue.TypeCode.Boolean);
 			av.AsBoolean = true;
 			return av;
 		}
@@ -77,8 +77,9 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		{
 			// The stored value is always rebuilt from the combo box's selected text, so whatever
 			// is passed in as value is replaced before it reaches the base class.
-			value = new Ralvatix.Tools.AttributeValue(Ralvatix.Tools.AttributeValue.TypeCode.Bool);
-			((Ralvatix.Tools.AttributeValue)value).AsBoolean = LBooleanConverter.FromString((string)_comboBox.SelectedItem);
+			Ralvatix.Tools.AttributeValue boolValue = new Ralvatix.Tools.AttributeValue(Ralvatix.Tools.AttributeValue.TypeCode.Boolean);
+			boolValue.AsBoolean = LBooleanConverter.FromString((string)_comboBox.SelectedItem);
+			value = boolValue;
 			
 			base.SetColumnValueAtRow(source, rowNum, value);			
 		}

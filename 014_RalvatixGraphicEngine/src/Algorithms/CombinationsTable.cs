@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using Ralvatix.GraphicEngine.Resources;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Ralvatix.Tools.Serialization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Colors;
 

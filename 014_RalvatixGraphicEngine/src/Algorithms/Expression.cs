@@ -1,7 +1,6 @@
 using System;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
-using Ralvatix.Tools.Unique;
 
 namespace Ralvatix.GraphicEngine.Algorithms {
 	#region Expression

@@ -28,7 +28,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
             // Client is dereferenced here before the null check further down, so this rule
             // requires a non-null Client. The resulting text, for example a local path followed by
             // the Reaction label, prefixes each trouble message.
-            string path = reaction.Client.GetPath(Ralvatix.Tools.Scripting.PathType.Local);
+            string path = reaction.Client.GetPath(Ralvatix.Tools.Scripting.PathType.Name);
             StringBuilder builder = new StringBuilder();
             builder.Append(path);
 
@@ -58,7 +58,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
                 if (scriptModule != null)
                 {
                     bool isDirty = false;
-                    ArgumentEngine argumentEngine = scriptModule.ArgumentEngine;
+                    ArgumentEngine argumentEngine = (ArgumentEngine)scriptModule.ArgumentEngine;
 
                     if (argumentEngine != null)
                     {

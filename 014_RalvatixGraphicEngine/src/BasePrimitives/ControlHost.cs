@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Ralvatix.GraphicEngine.Algorithms;
 using Ralvatix.GraphicEngine.Design;
-using Ralvatix.GraphicEngine.Reactions;
 using Ralvatix.GraphicEngine.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Ralvatix.GraphicEngine.Resources;
-using Ralvatix.GraphicEngine.Verbs;
 using Ralvatix.Tools;
 
 namespace Ralvatix.GraphicEngine.BasePrimitives

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
-using Ralvatix.GraphicEngine.EditorProvider;
-using Ralvatix.GraphicEngine.BaseControl;
 
 namespace Ralvatix.GraphicEngine.BasePrimitives
 {

@@ -1,4 +1,3 @@
-using Ralvatix.GraphicEngine.Binding;
 using Ralvatix.GraphicEngine.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;

@@ -1,7 +1,5 @@
 using System;
-using Ralvatix.Tools.Reflection;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Assertions;
 using Ralvatix.GraphicEngine.Resources;
 using System.ComponentModel.Design;
 using Ralvatix.Tools.PropertyGridCustomize;

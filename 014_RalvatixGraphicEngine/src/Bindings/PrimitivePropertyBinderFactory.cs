@@ -17,6 +17,12 @@ namespace Ralvatix.GraphicEngine.Bindings
         /// <summary>
         /// Создает привязщик для данного объекта 
         /// </summary>
+        public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context, string valueAttibute)
+        {
+            // Primitive properties carry no value attribute: the binders are the same.
+            return CreateBinders(bindTarget, context);
+        }
+
         public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context)
         {
             PrimitivePropertyBag primitivePropertyBag = GetPrimitivePropertyBag(bindTarget, context);

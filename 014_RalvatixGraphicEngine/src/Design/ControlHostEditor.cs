@@ -35,7 +35,7 @@ namespace Ralvatix.GraphicEngine.Design
                 service = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 
                 ControlHost controlHost = (ControlHost)(
-                  context.GetPropertyOwner());
+                  context.GetPropertyOwner<ControlHost>());
 
                 IPathProvider pathProvider = controlHost.OwnerObject as IPathProvider;
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using Ralvatix.GraphicEngine.BasePrimitives;
-using Ralvatix.Tools.General;
 
 namespace Ralvatix.GraphicEngine.Design
 {

@@ -165,8 +165,8 @@ namespace Ralvatix.Tools.Caching
                 // Remove the item
                 _items.Remove(key);
 
-                // Remove any dependent items as well
-                foreach (var dependentRemoveKey in GetDependentCacheItems(item))
+                // Remove any dependent items as well (the keys are taken first: removing changes _items)
+                foreach (var dependentRemoveKey in GetDependentCacheItems(item).ToArray())
                     InternalRemove(dependentRemoveKey);
 
                 return item.Value;

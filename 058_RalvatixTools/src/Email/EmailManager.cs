@@ -42,7 +42,14 @@ namespace Ralvatix.Tools.Email
             m_smtpClient = smtpServerPort > 0 ? new SmtpClient(smtpServerName, smtpServerPort) : new SmtpClient(smtpServerName);
             if (String.IsNullOrEmpty(smtpLogin))
             {
-                m_smtpClient.UseDefaultCredentials = true;
+                try
+                {
+                    m_smtpClient.UseDefaultCredentials = true;
+                }
+                catch (NotImplementedException)
+                {
+                    // Mono has no default (Windows) credentials: the server is then reached without any.
+                }
             }
             else
             {
@@ -102,10 +109,12 @@ namespace Ralvatix.Tools.Email
                         Subject = subject,
                         Body = body,
                         BodyEncoding = Encoding.UTF8,
-                        ReplyTo = String.IsNullOrEmpty(replyTo) ? null : new MailAddress(replyTo),
                         IsBodyHtml = isBodyHtml,
                         Priority = mailPriority
                     };
+                    // Set only when given: Mono's ReplyTo setter adds the value to ReplyToList and refuses null.
+                    if (!String.IsNullOrEmpty(replyTo))
+                        email.ReplyTo = new MailAddress(replyTo);
 
                     if (cc != null)
                     {

@@ -14,7 +14,7 @@ using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.Tools.Security
 {
-	public class TerminalProcessInfo : IProcessTerminalSession
+	public class TerminalProcessInfo : IProcessTerminalSession, IDisposable
 	{
 		#region Construction
 		public TerminalProcessInfo(string procName)

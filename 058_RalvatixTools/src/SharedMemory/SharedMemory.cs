@@ -29,18 +29,25 @@ namespace Ralvatix.Tools.SharedMemory
 		{
 			try
 			{
-				var mmfs = new MemoryMappedFileSecurity();
-                WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent();
-				var user = new NTAccount(currentIdentity.Name);
-				var mmrule = new AccessRule<MemoryMappedFileRights>(user, MemoryMappedFileRights.FullControl, AccessControlType.Allow);
-				mmfs.AddAccessRule(mmrule);
+				if (IsUnix)
+				{
+					m_mmf = CreateUnixMap();
+				}
+				else
+				{
+					var mmfs = new MemoryMappedFileSecurity();
+					WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent();
+					var user = new NTAccount(currentIdentity.Name);
+					var mmrule = new AccessRule<MemoryMappedFileRights>(user, MemoryMappedFileRights.FullControl, AccessControlType.Allow);
+					mmfs.AddAccessRule(mmrule);
 
-				// The Global\ prefix makes the name visible across sessions. Creating an object
-				// there requires the create-global privilege, so the call can fail for ordinary
-				// users when the mapping does not exist yet.
-				var name = @"Global\" + m_name;
+					// The Global\ prefix makes the name visible across sessions. Creating an object
+					// there requires the create-global privilege, so the call can fail for ordinary
+					// users when the mapping does not exist yet.
+					var name = @"Global\" + m_name;
 
-				m_mmf = MemoryMappedFile.CreateOrOpen(name, m_size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, mmfs, HandleInheritability.Inheritable);
+					m_mmf = MemoryMappedFile.CreateOrOpen(name, m_size, MemoryMappedFileAccess.ReadWrite, MemoryMappedFileOptions.None, mmfs, HandleInheritability.Inheritable);
+				}
 
 				m_accessor = m_mmf.CreateViewAccessor(0, m_size, MemoryMappedFileAccess.ReadWrite);
 
@@ -64,7 +71,7 @@ namespace Ralvatix.Tools.SharedMemory
 				string name = @"Global\" + m_name;
 				// Creates the mapping if it is missing. The view is read-only, so WriteString
 				// through this instance throws.
-				m_mmf = MemoryMappedFile.CreateOrOpen(name, m_size);
+				m_mmf = IsUnix ? CreateUnixMap() : MemoryMappedFile.CreateOrOpen(name, m_size);
 				m_accessor = m_mmf.CreateViewAccessor(0, m_size, MemoryMappedFileAccess.Read);
 			}
 			catch
@@ -104,6 +111,19 @@ namespace Ralvatix.Tools.SharedMemory
 			var asciiCoder = Encoding.Default;
 			message = asciiCoder.GetString(bytes);
 		}
+		// Under Mono a named mapping is seen by its own process only; there the mapping is a file in the
+		// shared-memory folder (/dev/shm, else the temp folder), which every process maps alike.
+		private static bool IsUnix
+		{
+			get { return Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX; }
+		}
+
+		private MemoryMappedFile CreateUnixMap()
+		{
+			string folder = Directory.Exists("/dev/shm") ? "/dev/shm" : Path.GetTempPath();
+			return MemoryMappedFile.CreateFromFile(Path.Combine(folder, m_name + ".map"), FileMode.OpenOrCreate, null, m_size, MemoryMappedFileAccess.ReadWrite);
+		}
+
 		#region private fields
 
 		private readonly string m_name;

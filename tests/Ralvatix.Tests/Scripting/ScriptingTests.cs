@@ -44,11 +44,15 @@ namespace Ralvatix.Tests.Scripting
     // The undo manager, the undo policy provider and the script verificator are process-wide, so the
     // scripting tests run one at a time.
     /// <summary>
-    /// What the host does at start before scripts run: the log that scripting traces into.
+    /// What the host does once at start before scripts run: the log, then the assembly's initializer.
     /// </summary>
     internal static class TestHost
     {
-        static TestHost() { Ralvatix.Tools.Logging.Log.Create(); }
+        static TestHost()
+        {
+            Ralvatix.Tools.Logging.Log.Create();
+            new Ralvatix.Tools.Scripting.AssemblyInitializer().Initialize();
+        }
 
         internal static void Start() { }
     }
@@ -178,6 +182,15 @@ namespace Ralvatix.Tests.Scripting
                 UndoManager.Instance.Undo(provider.EditorId);
                 Assert.NotNull(engine.GetArgument("Speed"));
                 Assert.Throws<ArgumentException>(() => engine.Arguments.Add(new Argument("Name", AttributeValue.TypeCode.Int32)));
+
+                var stream = new System.IO.MemoryStream();
+                new Ralvatix.Tools.CustomSerialize.CustomSerializer().Serialize(stream, engine);
+                stream.Position = 0;
+                var loaded = new Ralvatix.Tools.CustomSerialize.CustomSerializer().Deserialize<ArgumentEngineWithBoundValues>(stream);
+                Assert.Equal(AttributeValue.TypeCode.Double, loaded.GetArgument("Speed").TypeCode);
+                Assert.Equal(engine.GetArgument("Name").Id, loaded.GetArgument("Name").Id);
+
+                Assert.Equal(typeof(Argument), Ralvatix.Tools.CustomSerialize.Binder.Instance.BindToType("Ralvatix.Tools.Scripting", "Ralvatix.Tools.Scripting.ArgumentInfo"));
             }
             finally
             {
@@ -193,7 +206,6 @@ namespace Ralvatix.Tests.Scripting
         public void InitializerMakesScriptVerifyManagerTheVerificatorThatFilesErrorsPerModule()
         {
             TestHost.Start();
-            new Ralvatix.Tools.Scripting.AssemblyInitializer().Initialize();
             Assert.Same(ScriptVerifyManager.Instance, VerificationManager.Instance.ScriptsVerificator);
 
             var manager = ScriptVerifyManager.Instance;

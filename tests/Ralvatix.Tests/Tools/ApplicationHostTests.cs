@@ -13,6 +13,7 @@ namespace Ralvatix.Tests.Tools
 {
     // Start-up as a program's Main does it (HostConfiguration.Create, new ApplicationHost, Init, Run), each host in
     // its own AppDomain, since an AppDomain holds one host.
+    [Collection("Ralvatix.Tools.Host")]
     public class ApplicationHostTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));

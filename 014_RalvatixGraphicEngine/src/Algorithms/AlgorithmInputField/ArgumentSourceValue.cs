@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Interfaces;
 using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Strategies;
 using Ralvatix.GraphicEngine.Resources;
-using Ralvatix.GraphicEngine.Resources.AlgorithmInput;
-using Ralvatix.GraphicEngine.Service;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Scripting;

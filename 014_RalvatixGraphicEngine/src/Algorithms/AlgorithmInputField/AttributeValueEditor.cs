@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using Ralvatix.Tools;
-using Ralvatix.GraphicEngine.Algorithms.AlgorithmProperty;
 using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField;
 using Ralvatix.Tools.Scripting;
 using System.Drawing.Design;

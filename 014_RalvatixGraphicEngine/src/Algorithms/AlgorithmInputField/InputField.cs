@@ -5,27 +5,15 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Ralvatix.GraphicEngine.Algorithms.Implementation.MethodInvoking;
-using Ralvatix.GraphicEngine.GraphicObject;
-using Ralvatix.GraphicEngine.GraphicUserInterface;
-using Ralvatix.GraphicEngine.GridControls;
-using Ralvatix.GraphicEngine.Properties;
 
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.File;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
 
-using Ralvatix.Tools.SecondaryServices;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Utilities.Caching;
-using Ralvatix.Tools.SortStrings;
-using Ralvatix.Tools.Scripting.Primitives;
-using Ralvatix.Tools.Primitives;
-using Ralvatix.Tools.Validation;
 using Ralvatix.Tools.Utilities;
 
 using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Interfaces;
@@ -122,7 +110,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
 			base.Deserialize(deserializer);
 
 			int version = deserializer.ReadInt32();
-			version.CheckVersion(Version);
+			Constraints.CheckVersion(version, Version);
 
 			CustomSerializerHelper.ReadObject(deserializer, m_settings);
 		}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Interfaces;
 using Ralvatix.Tools;
+using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
 {
@@ -38,6 +39,6 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
         /// Зарегистрированные фабрики
         /// </summary>
         private static readonly IList<IInputFieldFactory> SFactories =
-            new List<IInputFieldFactory>();
+            new List<IInputFieldFactory> { new Strategies.DateTimeInputFieldFactory(), new Strategies.TextInputFieldFactory() };
     }
 }

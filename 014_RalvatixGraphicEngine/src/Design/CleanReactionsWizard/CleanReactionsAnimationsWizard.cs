@@ -98,7 +98,7 @@ namespace Ralvatix.GraphicEngine.Design.CleanReactionsWizard
 					_selectedReactions[CurrentPrimitive] = _selectionPage.SelectedReactions;
 					++_currentPrimitiveIndex;
 					break;
-				case WizardAction.Finish:
+				case WizardAction.Ok:
 					PerformClean();
 					break;
 			}
@@ -113,7 +113,7 @@ namespace Ralvatix.GraphicEngine.Design.CleanReactionsWizard
 					// last primitive.
 					--_currentPrimitiveIndex;
 					break;
-				case WizardAction.Finish:
+				case WizardAction.Ok:
 					PerformClean();
 					break;
 			}

@@ -117,7 +117,7 @@ namespace Ralvatix.PPD
                         return (Byte)m_asInt64;
                     case ETypeCode.Decimal:
                         return (Byte)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (Byte)m_asSingle;
                     case ETypeCode.Double:
                         return (Byte)m_asDouble;
@@ -154,7 +154,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = (Byte)value;
                         break;
                     case ETypeCode.Double:
@@ -194,7 +194,7 @@ namespace Ralvatix.PPD
                         return (Int16)m_asInt64;
                     case ETypeCode.Decimal:
                         return (Int16)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (Int16)m_asSingle;
                     case ETypeCode.Double:
                         return (Int16)m_asDouble;
@@ -227,7 +227,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = value;
                         break;
                     case ETypeCode.Double:
@@ -264,7 +264,7 @@ namespace Ralvatix.PPD
                         return (Int32)m_asInt64;
                     case ETypeCode.Decimal:
                         return (Int32)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (Int32)m_asSingle;
                     case ETypeCode.Double:
                         return (Int32)m_asDouble;
@@ -299,7 +299,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = value;
                         break;
                     case ETypeCode.Double:
@@ -336,7 +336,7 @@ namespace Ralvatix.PPD
                         return m_asInt64;
                     case ETypeCode.Decimal:
                         return (Int64)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (Int64)m_asSingle;
                     case ETypeCode.Double:
                         return (Int64)m_asDouble;
@@ -369,7 +369,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = value;
                         break;
                     case ETypeCode.Double:
@@ -406,7 +406,7 @@ namespace Ralvatix.PPD
                         return (decimal)m_asInt64;
                     case ETypeCode.Decimal:
                         return m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         // Casting a float or double that is NaN, infinite or beyond the decimal
                         // range to decimal throws OverflowException.
                         return (decimal)(float)m_asSingle;
@@ -441,7 +441,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = (float)value;
                         break;
                     case ETypeCode.Double:
@@ -480,7 +480,7 @@ namespace Ralvatix.PPD
                         return (Single)m_asInt64;
                     case ETypeCode.Decimal:
                         return (Single)(float)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return m_asSingle;
                     case ETypeCode.Double:
                         return (Single)m_asDouble;
@@ -516,7 +516,7 @@ namespace Ralvatix.PPD
                         // The Decimal target is floored too, so 2.7 is stored as 2, not 2.7.
                         m_asDecimal = (decimal)(double)Math.Floor((double)value);
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = value;
                         break;
                     case ETypeCode.Double:
@@ -553,7 +553,7 @@ namespace Ralvatix.PPD
                         return (Double)m_asInt64;
                     case ETypeCode.Decimal:
                         return (Double)(double)m_asDecimal;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (Double)m_asSingle;
                     case ETypeCode.Double:
                         return m_asDouble;
@@ -588,7 +588,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = (decimal)(double)Math.Floor(value);
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = (Single)value;
                         break;
                     case ETypeCode.Double:
@@ -629,7 +629,7 @@ namespace Ralvatix.PPD
                         return (m_asInt64 == 1);
                     case ETypeCode.Decimal:
                         return (m_asDecimal == 1);
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return (m_asSingle == 1);
                     case ETypeCode.Double:
                         return (m_asDouble == 1);
@@ -667,7 +667,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = (decimal)(value ? 1 : 0);
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = (value ? 1 : 0);
                         break;
                     case ETypeCode.Double:
@@ -705,7 +705,7 @@ namespace Ralvatix.PPD
                         return new DateTime(m_asInt64);
                     case ETypeCode.Decimal:
                         return new DateTime((Int64)m_asDecimal);
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return new DateTime((Int64)m_asSingle);
                     case ETypeCode.Double:
                         return new DateTime((Int64)m_asDouble);
@@ -741,7 +741,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = value.Ticks;
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = value.Ticks;
                         break;
                     case ETypeCode.Double:
@@ -784,7 +784,7 @@ namespace Ralvatix.PPD
                         return m_asInt64.ToString(CultureInfo.InvariantCulture);
                     case ETypeCode.Decimal:
                         return m_asDecimal.ToString(CultureInfo.InvariantCulture);
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         return m_asSingle.ToString(CultureInfo.InvariantCulture);
                     case ETypeCode.Double:
                         return m_asDouble.ToString(CultureInfo.InvariantCulture);
@@ -817,7 +817,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         m_asSingle = Convert.ToSingle(value, CultureInfo.InvariantCulture);
                         break;
                     case ETypeCode.Double:
@@ -885,7 +885,7 @@ namespace Ralvatix.PPD
             xwriter.WriteAttributeString("n4", m_dummy4.ToString());
             switch (m_nType)
             {
-                    case ETypeCode.Variant:
+                    case ETypeCode.Object:
                         // A Variant writes its elements as nested "Value" elements. It follows
                         // m_nNextPoint from this value until an element whose link is -1.
                         SimpleTypeUnion stTemp = this;
@@ -922,7 +922,7 @@ namespace Ralvatix.PPD
             // The type switch can run only after n4 is read, because n4 is what restores m_nType.
             switch (m_nType)
             {
-                    case ETypeCode.Variant:
+                    case ETypeCode.Object:
                         // A Variant whose restored link is -1 has no elements to rebuild.
                         if (m_nNextPoint == -1) break;
                         int nNext = 0;
@@ -982,7 +982,7 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         memoryStream.Write(m_asDecimal);
                         break;
-                    case ETypeCode.Float:
+                    case ETypeCode.Single:
                         memoryStream.Write(m_asSingle);
                         break;
                     case ETypeCode.Double:
@@ -996,7 +996,7 @@ namespace Ralvatix.PPD
                         // pool position.
                         memoryStream.Write(AsString);
                         break;
-                    case ETypeCode.Variant:
+                    case ETypeCode.Object:
                         // A Variant writes its Guid, then each element as its own type-tagged
                         // record, then a 0x00 byte to end the list.
                         memoryStream.Write(m_vType);
@@ -1030,7 +1030,7 @@ namespace Ralvatix.PPD
                         m_asBoolean = memoryStream.ReadBoolean();
                         break;
                     case ETypeCode.Byte:
-                        m_asByte = memoryStream.ReadByte();
+                        m_asByte = (byte)memoryStream.ReadByte();
                         break;
                     case ETypeCode.Int16:
                         m_asInt16 = memoryStream.ReadInt16();
@@ -1044,8 +1044,8 @@ namespace Ralvatix.PPD
                     case ETypeCode.Decimal:
                         m_asDecimal = memoryStream.ReadDecimal();
                         break;
-                    case ETypeCode.Float:
-                        m_asSingle = memoryStream.ReadFloat();
+                    case ETypeCode.Single:
+                        m_asSingle = memoryStream.ReadSingle();
                         break;
                     case ETypeCode.Double:
                         m_asDouble = memoryStream.ReadDouble();
@@ -1059,7 +1059,7 @@ namespace Ralvatix.PPD
                         PointManager.CStringRegistrator.Instance.AllocString(ref m_nStrPos, ref m_nPullNumber);
                         PointManager.CStringRegistrator.Instance.SetString(m_nStrPos, m_nPullNumber, memoryStream.ReadString());
                         break;
-                    case ETypeCode.Variant:
+                    case ETypeCode.Object:
                         m_vType = memoryStream.ReadGuid();
                         int index = 0;
                         bFirsElem = true;
@@ -1105,7 +1105,7 @@ namespace Ralvatix.PPD
             // Clears every overlapping field first, so no bytes are left over from another kind.
             this = new SimpleTypeUnion();
             // A Variant needs a Guid and a registry chain, which this constructor does not set up.
-            if (eType == ETypeCode.Variant)
+            if (eType == ETypeCode.Object)
                 throw new NotSupportedException("Inavlid type");
 
             m_dummy4 = 0;
@@ -1142,7 +1142,7 @@ namespace Ralvatix.PPD
                 case ETypeCode.Int16:
                 case ETypeCode.Int32:
                 case ETypeCode.Double:
-                case ETypeCode.Float:
+                case ETypeCode.Single:
                 case ETypeCode.Decimal:
                 case ETypeCode.Int64:
                     return true;

@@ -37,7 +37,7 @@ namespace Ralvatix.PPD
         /// <summary>
         ///  сами значения
         /// </summary>
-        [FieldOffset(28)]internal SimpleTypeUnion pData;
+        [FieldOffset(32)]internal SimpleTypeUnion pData;
 
         #region Метода доступа к данным
 
@@ -49,10 +49,10 @@ namespace Ralvatix.PPD
             // m_nAttrDefault, and codes below Complex write the raw m_as* field directly. This
             // three-way split is repeated in every accessor below, so reordering ETypeCode would
             // change which branch every call takes.
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsByte = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsByte = value;});
                 else
                     pData.m_asByte = value;
@@ -61,10 +61,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void SetValue(short value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt16 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsInt16 = value;});
                 else
                     pData.m_asInt16 = value;
@@ -73,10 +73,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void SetValue(int value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt32 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsInt32 = value;});
                 else
                     pData.m_asInt32 = value;
@@ -85,10 +85,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void SetValue(long value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt64 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsInt64 = value;});
                 else
                     pData.m_asInt64 = value;
@@ -97,10 +97,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void SetValue(float value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsSingle = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsSingle = value;});
                 else
                     pData.m_asSingle = value;
@@ -109,10 +109,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void SetValue(double value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDouble = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsDouble = value;});
                 else
                     pData.m_asDouble = value;
@@ -121,10 +121,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void SetValue(bool value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsBoolean = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsBoolean = value;});
                 else
                     pData.m_asBoolean = value;
@@ -133,10 +133,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void SetValue(decimal value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDecimal = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsDecimal = value;});
                 else
                     pData.m_asDecimal = value;
@@ -145,10 +145,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void SetValue(DateTime value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDateTime = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsDateTime = value;});
                 else
                     pData.m_asDateTime = value;
@@ -159,10 +159,10 @@ namespace Ralvatix.PPD
         {
             // Strings have no raw field. For codes below Complex this setter does nothing, and the
             // matching getters return string.Empty.
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsString = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nAttrDefault, delegate(ref SimpleTypeUnion st){ st.AsString = value;});
         }
 
@@ -174,10 +174,10 @@ namespace Ralvatix.PPD
             // In the positional forms, nPos selects an element of the chain that starts at
             // m_nNextPoint. For non-complex points, nPos is ignored and the single value is
             // written.
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsByte = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsByte = value;});
                 else
                     pData.m_asByte = value;
@@ -186,10 +186,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void SetValue(short value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt16 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsInt16 = value;});
                 else
                     pData.m_asInt16 = value;
@@ -198,10 +198,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void SetValue(int value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt32 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsInt32 = value;});
                 else
                     pData.m_asInt32 = value;
@@ -210,10 +210,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void SetValue(long value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt64 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsInt64 = value;});
                 else
                     pData.m_asInt64 = value;
@@ -222,10 +222,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void SetValue(float value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsSingle = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsSingle = value;});
                 else
                     pData.m_asSingle = value;
@@ -234,10 +234,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void SetValue(double value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDouble = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsDouble = value;});
                 else
                     pData.m_asDouble = value;
@@ -246,10 +246,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void SetValue(bool value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsBoolean = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsBoolean = value;});
                 else
                     pData.m_asBoolean = value;
@@ -258,10 +258,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void SetValue(decimal value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDecimal = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsDecimal = value;});
                 else
                     pData.m_asDecimal = value;
@@ -270,10 +270,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void SetValue(DateTime value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDateTime = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsDateTime = value;});
                 else
                     pData.m_asDateTime = value;
@@ -282,10 +282,10 @@ namespace Ralvatix.PPD
         // String(String)
         public void SetValue(string value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsString = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     PointManager.CVariantRegistrator.Instance.SetValue(pData.m_nNextPoint, nPos, delegate(ref SimpleTypeUnion st){ st.AsString = value;});
         }
 
@@ -294,10 +294,10 @@ namespace Ralvatix.PPD
         // byte(Byte)
         public void SetValue(byte value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsByte = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     // The attribute name is resolved against the supplied complex type, not
                     // against this point's own type Guid. The caller must pass the type that this
@@ -318,10 +318,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void SetValue(short value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt16 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -335,10 +335,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void SetValue(int value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt32 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -352,10 +352,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void SetValue(long value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsInt64 = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -369,10 +369,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void SetValue(float value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsSingle = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -386,10 +386,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void SetValue(double value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDouble = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -403,10 +403,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void SetValue(bool value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsBoolean = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -420,10 +420,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void SetValue(decimal value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDecimal = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -437,10 +437,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void SetValue(DateTime value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsDateTime = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -454,10 +454,10 @@ namespace Ralvatix.PPD
         // String(String)
         public void SetValue(string value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 pData.AsString = value;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -471,10 +471,10 @@ namespace Ralvatix.PPD
         {
             // A complex point read without a position returns the registry entry named by
             // m_nAttrDefault, converted through the requested As* accessor.
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsByte;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsByte;
                 else
                     value = pData.m_asByte;
@@ -483,10 +483,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void GetValue(ref short value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt16;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsInt16;
                 else
                     value = pData.m_asInt16;
@@ -495,10 +495,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void GetValue(ref int value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt32;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsInt32;
                 else
                     value = pData.m_asInt32;
@@ -507,10 +507,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void GetValue(ref long value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt64;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsInt64;
                 else
                     value = pData.m_asInt64;
@@ -519,10 +519,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void GetValue(ref float value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsSingle;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsSingle;
                 else
                     value = pData.m_asSingle;
@@ -531,10 +531,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void GetValue(ref double value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDouble;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsDouble;
                 else
                     value = pData.m_asDouble;
@@ -543,10 +543,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void GetValue(ref bool value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsBoolean;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsBoolean;
                 else
                     value = pData.m_asBoolean;
@@ -555,10 +555,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void GetValue(ref decimal value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDecimal;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsDecimal;
                 else
                     value = pData.m_asDecimal;
@@ -567,10 +567,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void GetValue(ref DateTime value)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDateTime;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsDateTime;
                 else
                     value = pData.m_asDateTime;
@@ -581,10 +581,10 @@ namespace Ralvatix.PPD
         {
             // Reading a string from a point whose code is below Complex yields an empty string,
             // not null.
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsString;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nAttrDefault).AsString;
                 else
                     value = string.Empty;
@@ -595,10 +595,10 @@ namespace Ralvatix.PPD
         // byte(Byte)
         public void GetValue(ref byte value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsByte;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsByte;
                 else
                     value = pData.m_asByte;
@@ -607,10 +607,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void GetValue(ref short value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt16;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsInt16;
                 else
                     value = pData.m_asInt16;
@@ -619,10 +619,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void GetValue(ref int value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt32;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsInt32;
                 else
                     value = pData.m_asInt32;
@@ -631,10 +631,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void GetValue(ref long value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt64;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsInt64;
                 else
                     value = pData.m_asInt64;
@@ -643,10 +643,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void GetValue(ref float value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsSingle;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsSingle;
                 else
                     value = pData.m_asSingle;
@@ -655,10 +655,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void GetValue(ref double value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDouble;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsDouble;
                 else
                     value = pData.m_asDouble;
@@ -667,10 +667,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void GetValue(ref bool value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsBoolean;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsBoolean;
                 else
                     value = pData.m_asBoolean;
@@ -679,10 +679,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void GetValue(ref decimal value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDecimal;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsDecimal;
                 else
                     value = pData.m_asDecimal;
@@ -691,10 +691,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void GetValue(ref DateTime value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDateTime;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsDateTime;
                 else
                     value = pData.m_asDateTime;
@@ -703,10 +703,10 @@ namespace Ralvatix.PPD
         // String(String)
         public void GetValue(ref string value, int nPos)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsString;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     value = PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, nPos).AsString;
                 else
                     value = string.Empty;
@@ -717,10 +717,10 @@ namespace Ralvatix.PPD
         // byte(Byte)
         public void GetValue(ref byte value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsByte;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     // As with the setters, a name missing from cCt throws NotFoundException, and
                     // nothing is assigned to value.
@@ -736,10 +736,10 @@ namespace Ralvatix.PPD
         // short(Int16)
         public void GetValue(ref short value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt16;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -753,10 +753,10 @@ namespace Ralvatix.PPD
         // int(Int32)
         public void GetValue(ref int value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt32;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -770,10 +770,10 @@ namespace Ralvatix.PPD
         // long(Int64)
         public void GetValue(ref long value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsInt64;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -787,10 +787,10 @@ namespace Ralvatix.PPD
         // float(Single)
         public void GetValue(ref float value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsSingle;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -804,10 +804,10 @@ namespace Ralvatix.PPD
         // double(Double)
         public void GetValue(ref double value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDouble;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -821,10 +821,10 @@ namespace Ralvatix.PPD
         // bool(Boolean)
         public void GetValue(ref bool value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsBoolean;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -838,10 +838,10 @@ namespace Ralvatix.PPD
         // decimal(Decimal)
         public void GetValue(ref decimal value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDecimal;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -855,10 +855,10 @@ namespace Ralvatix.PPD
         // DateTime(DateTime)
         public void GetValue(ref DateTime value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsDateTime;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -872,10 +872,10 @@ namespace Ralvatix.PPD
         // String(String)
         public void GetValue(ref string value, PointManager.CComplexType cCt, string sAttr)
         {
-            if (pData.m_nType > ETypeCode.Complex)
+            if (pData.m_nType > ETypeCode.Struct)
                 value = pData.AsString;
             else
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                 {
                     int nAttr = cCt.FindAttrID(sAttr);
                     if (nAttr == -1)
@@ -1101,7 +1101,7 @@ namespace Ralvatix.PPD
                 sPtResult.pData.AsString = pData.AsString;
             }
             else
-                if (pData.TypeCode == ETypeCode.Complex)
+                if (pData.TypeCode == ETypeCode.Struct)
                 {
                     // nNext walks the source chain while nPtNext walks the new chain. Each source
                     // node is read once, and its copy is written into the slot allocated for it on
@@ -1197,7 +1197,7 @@ namespace Ralvatix.PPD
             {
                 // Complex points return the element at index. Every other point returns its single
                 // value whatever the index is.
-                if (pData.m_nType == ETypeCode.Complex)
+                if (pData.m_nType == ETypeCode.Struct)
                     return PointManager.CVariantRegistrator.Instance.GetValue(pData.m_nNextPoint, index);
                 else
                     return pData;
@@ -1216,7 +1216,7 @@ namespace Ralvatix.PPD
         public void Kill()
         {
             // особая очистка для комплексных типов
-            if (pData.m_nType == ETypeCode.Complex)
+            if (pData.m_nType == ETypeCode.Struct)
             {
                 // Each node's successor is read before the node is released, because the link
                 // cannot be trusted once its slot has gone back to the registry.
@@ -1240,7 +1240,7 @@ namespace Ralvatix.PPD
             // After Kill the point is marked Void, so later typed accessors take the raw-field
             // branch and no longer touch any registry. The timestamps, command and quality are
             // kept.
-            pData.m_nType = ETypeCode.Void;
+            pData.m_nType = ETypeCode.Empty;
         }
 
         /// <summary>
@@ -1257,7 +1257,7 @@ namespace Ralvatix.PPD
         {
             // A type Guid is reported only for complex points. Every other point reports
             // Guid.Empty.
-            if (pData.m_nType == ETypeCode.Complex)
+            if (pData.m_nType == ETypeCode.Struct)
                 return pData.m_vType;
             return Guid.Empty;
         }

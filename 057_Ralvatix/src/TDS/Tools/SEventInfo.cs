@@ -23,9 +23,9 @@ namespace Ralvatix.TDS.Tools {
         public int EventId;
 
         /// <summary>
-        /// Only LoadEventInfo uses this constructor, and it fills the fields from a loader.
+        /// An empty event whose fields the caller fills (LoadEventInfo from a loader).
         /// </summary>
-        private SEventInfo() {}
+        public SEventInfo() {}
 
         public SEventInfo(string text, EventSerious serious) : 
             this(text, serious, DateTime.Now, string.Empty, string.Empty) {}

@@ -20,6 +20,6 @@ namespace Ralvatix.TDS.Tools
         /// <summary>
         /// Образ пути к каталогу настроек сервера управления.
         /// </summary>
-        public static readonly string ControlServicePath = @"SPC RALVATIX\WideTrack 1.2\ControlService\";
+        public static readonly string ControlServicePath = System.IO.Path.Combine("SPC RALVATIX", "WideTrack 1.2", "ControlService");
     }
 }

@@ -49,7 +49,7 @@ namespace Ralvatix.WT.Tools
         // Безопасность
         public const int Role = EDefault.Role;
         public const int Session = EDefault.Session;
-        public const int ActionPermission = EDefault.ActionPermission;
+        public const int ActionPermission = EDefault.Action;
 
         // Регистрационная информация
         public const int RegInfo = EDefault.RegInfo;

@@ -287,7 +287,16 @@ namespace Ralvatix.Tools.Security.TerminalManaging
 
             // The 4096-character buffer allows paths longer than MAX_PATH_LENGTH.
             var lpszShortPath = new System.Text.StringBuilder(4096);
-            var r = NativeMethods.GetShortPathName(longName, lpszShortPath, lpszShortPath.Capacity);
+            int r;
+            try
+            {
+                r = NativeMethods.GetShortPathName(longName, lpszShortPath, lpszShortPath.Capacity);
+            }
+            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+            {
+                // No kernel32 file names (Mono on Linux): there a name has no other form.
+                return longName;
+            }
 
             // Zero means the call failed, for example because the path does not exist, and is
             // reported as an empty string.
@@ -312,7 +321,16 @@ namespace Ralvatix.Tools.Security.TerminalManaging
             }
 
             var lpszLongPath = new System.Text.StringBuilder(4096);
-            var r = NativeMethods.GetLongPathName(shortName, lpszLongPath, lpszLongPath.Capacity);
+            int r;
+            try
+            {
+                r = NativeMethods.GetLongPathName(shortName, lpszLongPath, lpszLongPath.Capacity);
+            }
+            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+            {
+                // No kernel32 file names (Mono on Linux): there a name has no other form.
+                return shortName;
+            }
             // Failure is reported as an empty string rather than as an exception.
             if (r == 0)
             {

@@ -29,19 +29,5 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
 		/// Used when Go To Step is pressed.
 		/// </summary>
 		Skip,
-
-		/// <summary>
-		/// Used when a button carrying Help is pressed: the page's help is shown.
-		/// </summary>
-		Help,
-
-		// The same actions under the names some pages use.
-		Prev = Back,
-		Previous = Back,
-		Forward = Next,
-		Apply = Next,
-		Finish = Ok,
-		Finished = Ok,
-		Feedback = Ok,
 	}
 }

@@ -42,9 +42,6 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
             Disabled = Disable,
             Invisible = Unvisible,
             Hide = Unvisible,
-            Visible = Enable,
-            None = Enable,
-            Reject = Disable,
         }
 
         /// <summary>
@@ -218,6 +215,47 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
         {
             foreach (var page in pages)
                 m_pages[page.Key] = page.Value;
+        }
+
+        /// <summary>
+        /// Registers one page (from <see cref="Init"/>), as <see cref="AddPages"/> does.
+        /// </summary>
+        protected void AddPage(string id, CreatePageDelegate create, NextPageDelegate nextPage, ButtonsStateDelegate buttonsState, ApplyChangesDelegate applyChanges)
+        {
+            m_pages[id] = new PageInfo(id, create, nextPage, buttonsState, applyChanges);
+        }
+
+        /// <summary>
+        /// Registers one page with help (the form shows its Help button).
+        /// </summary>
+        protected void AddPage(string id, CreatePageDelegate create, NextPageDelegate nextPage, ButtonsStateDelegate buttonsState, ApplyChangesDelegate applyChanges,
+            ShowHelpDelegate showHelp)
+        {
+            m_pages[id] = new PageInfo(id, create, nextPage, buttonsState, applyChanges, showHelp);
+        }
+
+        /// <summary>
+        /// First page: no Back, Next on, OK off, Cancel on.
+        /// </summary>
+        protected ButtonsState DefaultButtonsStateForFirstPage()
+        {
+            return new ButtonsState(ButtonStateEnum.Disable, ButtonStateEnum.Enable, ButtonStateEnum.Disable, ButtonStateEnum.Enable);
+        }
+
+        /// <summary>
+        /// Middle page: Back and Next on, OK off, Cancel on.
+        /// </summary>
+        protected ButtonsState DefaultButtonsStateForMiddlePage()
+        {
+            return new ButtonsState(ButtonStateEnum.Enable, ButtonStateEnum.Enable, ButtonStateEnum.Disable, ButtonStateEnum.Enable);
+        }
+
+        /// <summary>
+        /// Last page: Back on, no Next, OK and Cancel on.
+        /// </summary>
+        protected ButtonsState DefaultButtonsStateForLastPage()
+        {
+            return new ButtonsState(ButtonStateEnum.Enable, ButtonStateEnum.Disable, ButtonStateEnum.Enable, ButtonStateEnum.Enable);
         }
 
         /// <summary>

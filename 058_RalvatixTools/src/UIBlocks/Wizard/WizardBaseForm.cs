@@ -28,7 +28,6 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
         private readonly object ObjectActionOk = WizardAction.Ok;
         private readonly object ObjectActionCancel = WizardAction.Cancel;
         private readonly object ObjectActionSkip = WizardAction.Skip;
-        private readonly object ObjectActionHelp = WizardAction.Help;
 
         /// <summary>
         /// IDs of the pages already passed, most recent last; Next and Skip push the current page
@@ -187,10 +186,6 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
                     button.Text = Strings.WizardButtonSkip;
                     button.Tag = ObjectActionSkip;
                     break;
-                case WizardAction.Help:
-                    button.Text = _btnHelp.Text;
-                    button.Tag = ObjectActionHelp;
-                    break;
                 default:
                     button.Tag = null;
                     break;
@@ -271,8 +266,6 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
                     RunActionCancel();
                 else if (btn.Tag.Equals(ObjectActionSkip))
                     RunActionSkip();
-                else if (btn.Tag.Equals(ObjectActionHelp))
-                    _currentPageInfo.ShowHep(_currentPage);
             }
         }
         private void RunActionBack()

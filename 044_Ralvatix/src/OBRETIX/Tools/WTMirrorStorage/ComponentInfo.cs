@@ -46,17 +46,17 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			byte[] result;
 
 			using (Storage algorithms = _componentStorage.OpenStorage("Algorithms", 
-				Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite ))
+				Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite ))
 			{
 				using (Storage algoritmLog = algorithms.OpenStorage(LogNumberName(), 
-					Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite))
+					Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 				{
 					// A missing algorithm yields an empty array, never null, and the same happens
 					// when the stream cannot be read.
 					if (algoritmLog.IsExist(Converter.GuidToString(algorithmName)))
 					{
 						using (Stream algorithm = algoritmLog.OpenStream(Converter.GuidToString(algorithmName), 
-							Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadAndWrite))
+							Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadWrite))
 						{
 							if (algorithm.CanRead)
 							{
@@ -87,15 +87,15 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (algorithmData == null || algorithmData.Length == 0) return;
 
 			using (Storage algorithms = _componentStorage.OpenStorage("Algorithms", 
-				Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite))
+				Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 			{
 				using (Storage algoritmLog = algorithms.OpenStorage(LogNumberName(), 
-					Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite))
+					Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 				{
 					// CreateIfNotExists writes from the start without truncating, so shorter data
 					// leaves the old tail behind.
 					using (Stream algorithm = algoritmLog.OpenStream(	Converter.GuidToString(algorithmName),
-																		Storage.OpenMode.CreateIfNotExists,
+																		Storage.OpenMode.OpenAndCreateIfNotExist,
 																		Storage.AccessMode.Write))
 					{
 						algorithm.Write(algorithmData, 0, algorithmData.Length);
@@ -114,12 +114,12 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (_componentStorage.IsExist("Algorithms"))
 			{
 				using (Storage algorithms = _componentStorage.OpenStorage("Algorithms", 
-					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+					Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 				{
 					if (algorithms.IsExist(LogNumberName()))
 					{
 						using (Storage algoritmLog = algorithms.OpenStorage(LogNumberName(), 
-							Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadOnly))
+							Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.Read))
 						{
 							result = algoritmLog.IsExist(Converter.GuidToString(algorithmName));
 						}
@@ -145,7 +145,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (_componentStorage.IsExist(LogNumberName()))
 			{
 				using (Stream stream = _componentStorage.OpenStream(LogNumberName(), 
-					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+					Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 				{
 					if (stream.CanRead)
 					{
@@ -172,7 +172,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (componentData == null || componentData.Length == 0) return;
 
 			using (Stream stream = 
-				_componentStorage.OpenStream(LogNumberName(), Storage.OpenMode.CreateIfNotExists, Storage.AccessMode.Write))
+				_componentStorage.OpenStream(LogNumberName(), Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.Write))
 			{
 				stream.Write(componentData, 0, componentData.Length);
 			}
@@ -191,13 +191,13 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			bool result;
 
 			using (Storage tags = _componentStorage.OpenStorage("Tags", 
-				Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadOnly))
+				Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.Read))
 			{
 				result = tags.IsExist(LogNumberName());
 				if (result)
 				{
 					using (Storage tagLog = tags.OpenStorage(LogNumberName(), 
-						Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+						Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 					{
 						result = tagLog.IsExist(Converter.GuidToString(tagName));
 					} 
@@ -390,7 +390,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (storage.IsExist("Algorithms"))
 			{
 				using (Storage algorithms = storage.OpenStorage("Algorithms",
-					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadAndWrite))
+					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadWrite))
 				{
 					for (int i = logNumber; i >= minLogNumber; i--)
 					{
@@ -405,7 +405,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (storage.IsExist("Tags"))
 			{
 				using (Storage tags = storage.OpenStorage("Tags",
-					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadAndWrite))
+					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadWrite))
 				{
 					for (int i = logNumber; i >= minLogNumber; i--)
 					{

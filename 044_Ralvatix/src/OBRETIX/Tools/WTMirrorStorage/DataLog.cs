@@ -51,7 +51,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			// OpenIfExists is used, and the log number is passed on, so the component writes into
 			// the tag folder named after this log.
 			return new ComponentInfo(_logStorage.OpenStorage(Converter.GuidToString(componentID),
-				Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite), LogNumber, path);
+				Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite), LogNumber, path);
 		}
 
 		/// <summary>
@@ -61,7 +61,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 		public ComponentInfo OpenCash(Guid componentID)
 		{
 			return new ComponentInfo(_logStorage.OpenStorage(Converter.GuidToString(componentID),
-				Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite), componentID.ToString());
+				Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite), componentID.ToString());
 		}
 
 		#region log info
@@ -72,7 +72,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (_logStorage.IsExist(LogNumber.ToString()))
 			{
 				using (Stream info = _logStorage.OpenStream(LogNumber.ToString(),
-					Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+					Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 				{
 					if (info.CanRead)
 					{
@@ -99,7 +99,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			if (logInfo == null || logInfo.Length == 0) return;
 
 			using (Stream stream = 
-				_logStorage.OpenStream(LogNumber.ToString(), Storage.OpenMode.CreateIfNotExists, Storage.AccessMode.Write))
+				_logStorage.OpenStream(LogNumber.ToString(), Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.Write))
 			{
 				stream.Write(logInfo, 0, logInfo.Length);
 			}
@@ -114,7 +114,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			{
 				if (info.ElementType == ElementInfo.ElementTypeCode.Storage)
 				{
-					using (Storage infoStorage = storage.OpenStorage(info.Name, Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadAndWrite))
+					using (Storage infoStorage = storage.OpenStorage(info.Name, Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadWrite))
 					{
 						// minLogNumber - 1 is passed, so component streams one log below the
 						// folder range are deleted too.
@@ -149,7 +149,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			{
 				if (info.ElementType == ElementInfo.ElementTypeCode.Storage)
 				{
-					using (Storage reader = storage.OpenStorage(info.Name, Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+					using (Storage reader = storage.OpenStorage(info.Name, Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 					{
 						if (!ComponentInfo.Check(logNumebr, reader))
 						{

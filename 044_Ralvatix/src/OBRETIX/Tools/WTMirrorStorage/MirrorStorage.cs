@@ -65,14 +65,14 @@ namespace OBRETIX.Tools.WTMirrorStorage
 		
 			try
 			{
-				_rootStorage = Storage.OpenCompoundFile(storagePath, Storage.OpenMode.OpenIfExists, Storage.AccessMode.ReadAndWrite);
+				_rootStorage = Storage.OpenCompoundFile(storagePath, Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite);
 				// The file's existence is read before opening, because OpenIfExists creates a
 				// missing file and a new file needs the format stream written.
 				if (bExists)
 				{
 					if (_rootStorage.IsExist("FileInfo"))
 					{
-						using (Stream stream = _rootStorage.OpenStream("FileInfo", Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+						using (Stream stream = _rootStorage.OpenStream("FileInfo", Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 						{
 							byte[] readedData = new byte[stream.Length];
 							stream.Read(readedData, 0, readedData.Length);
@@ -85,7 +85,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 					}
 					if (_rootStorage.IsExist("LogInfo"))
 					{
-						using (Stream stream = _rootStorage.OpenStream("LogInfo", Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadOnly))
+						using (Stream stream = _rootStorage.OpenStream("LogInfo", Storage.OpenMode.OpenExisting, Storage.AccessMode.Read))
 						{
 							// LogInfo holds three Int32 values in order: last correct, max and min
 							// log number. Dispose writes them in the same order.
@@ -104,7 +104,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 				}
 				else
 				{
-					using (Stream stream = _rootStorage.OpenStream("FileInfo", Storage.OpenMode.CreateIfNotExists, Storage.AccessMode.ReadAndWrite))
+					using (Stream stream = _rootStorage.OpenStream("FileInfo", Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 					{
 						byte[] writeData = Converter.StringToByteArray("WideTrackMirror");
 						stream.Write(writeData, 0, writeData.Length);
@@ -172,10 +172,9 @@ namespace OBRETIX.Tools.WTMirrorStorage
 			List<int> badLogs = new List<int>();
 			foreach (ElementInfo info in _rootStorage)
 			{
-				if (info.ElementType != ElementInfo.ElementTypeCode.Stream)
+				// The log streams are named by their numbers; "FileInfo" and "LogInfo" are no logs.
+				if (info.ElementType != ElementInfo.ElementTypeCode.Stream || info.Name == "FileInfo" || info.Name == "LogInfo")
 					continue;
-				// Every stream name in the root storage is parsed as an integer, so a stream such
-				// as "FileInfo" or "LogInfo" makes Convert.ToInt32 throw.
 				if (DataLog.CheckLog(_rootStorage, Convert.ToInt32(info.Name)) == false)
 				{
 					badLogs.Add(Convert.ToInt32(info.Name));
@@ -204,7 +203,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 					// ever opened or read.
 					_lastCorrectLogNumber = _maxLogNumber;
 					using (Stream stream =
-						_rootStorage.OpenStream("LogInfo", Storage.OpenMode.CreateIfNotExists, Storage.AccessMode.ReadAndWrite))
+						_rootStorage.OpenStream("LogInfo", Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 					{
 						byte[] data = BitConverter.GetBytes(_lastCorrectLogNumber);
 						stream.Write(data, 0, 4);

@@ -19,7 +19,7 @@ namespace Ralvatix.PPD.Components
 	/// <summary>
 	/// Абстрактная реализация интерфейса компонента IComponent
 	/// </summary>
-	public abstract class CComponent : IComponent, ILogSupport
+	public abstract partial class CComponent : IComponent, ILogSupport
 	{
 		private const string gsTempData = "TempData";
 		private bool _IsSwapSaved;
@@ -810,8 +810,8 @@ namespace Ralvatix.PPD.Components
 			// The removal command travels as a data point. It is posted to every output and
 			// register and transferred before the links are cut, so downstream components receive
 			// it.
-			SDataPoint c = CComplexType.MakeSympleType(ETypeCode.Int);
-			c.nCommand = ECommands.ECmd_RemoveComponent;
+			SDataPoint c = CComplexType.MakeSympleType(ETypeCode.Int32);
+			c.nCommand = ECommands.Removed;
 
 			PostAllTagComand(c);
 			TransferData();
@@ -988,14 +988,7 @@ namespace Ralvatix.PPD.Components
         /// <param name="nSerious"></param>
         protected void SetRollingMessage(string sMessage, string sUnion, EventSerious nSerious)
         {
-            CSystemEnviroment.SetRollingMessage(new SEventInfo()
-            {
-                DateTime = DateTime.UtcNow,
-                CompName = this.m_vInfo.sName,
-                CompStructUnitName = sUnion,
-                Text = sMessage,
-                Serious = nSerious
-            });
+            CSystemEnviroment.SetRollingMessage(new SEventInfo(sMessage, nSerious, DateTime.UtcNow, string.Empty, sUnion, this.m_vInfo.sName));
         }
 
 		/// <summary>
@@ -1032,7 +1025,7 @@ namespace Ralvatix.PPD.Components
 			{
 				return false;
 			}
-			CSystemEnviroment.SendPPDCommand( new SMessageCommand((int)ECommands.ECmd_RestartComponent,this.ID));
+			CSystemEnviroment.SendPPDCommand( new SMessageCommand((int)EPPDMsgRoutCommands.RestartComponent,this.ID));
 			return true;
 		}
 
@@ -1047,7 +1040,7 @@ namespace Ralvatix.PPD.Components
         #region ILogSupport Members
 
         private int _traceType;
-        private LogGravity _logGravity = LogGravity.Debug;
+        private LogGravity _logGravity = LogGravity.Anything;
         
         public void SetTraceLevel(int nTraceType, LogGravity nGravity)
         {

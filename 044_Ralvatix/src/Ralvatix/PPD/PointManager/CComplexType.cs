@@ -33,7 +33,7 @@ namespace Ralvatix.PPD.PointManager
 
             // The point itself is of type Value; its attribute values sit in a linked list in the
             // variant pools starting at m_nNextPoint.
-            SDataPoint pt = MakeSympleType(ETypeCode.Value);
+            SDataPoint pt = MakeSympleType(ETypeCode.Struct);
             int nAlloc = g_nAllocCounter++;
             pt.pData.m_vType = m_vType.vID;
             pt.pData.m_nAttrDefault = -1;
@@ -63,7 +63,7 @@ namespace Ralvatix.PPD.PointManager
             dt = new SDataPoint();
             dt.ftTime = dt.ftCTDTime = DateTime.UtcNow;
 
-            dt.nCommand = ECommands.Unknown;
+            dt.nCommand = ECommands.None;
             dt.nQuality = 0;
             dt.nSize = 1;
             dt.pData = new SimpleTypeUnion();

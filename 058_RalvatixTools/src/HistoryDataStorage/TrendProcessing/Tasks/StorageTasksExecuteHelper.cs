@@ -80,8 +80,17 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing.Tasks
                 }
                 else if (multiTask == null || multiTask.Merge(task) == false)
                 {
-                    // Tasks that cannot merge pass through in order, but the accumulator is
-                    // yielded last, so merged appends run after the other tasks in the batch.
+                    // A task that cannot merge ends the accumulated appends: they run first, so the
+                    // batch keeps queue order (a read after an append sees the appended points).
+                    if (multiTask != null)
+                    {
+                        yield return multiTask;
+                        multiTask = task.IsMergeable ? task : null;
+                        if (multiTask != null)
+                        {
+                            continue;
+                        }
+                    }
                     yield return task;
                 }
             }

@@ -9,7 +9,7 @@ using Ralvatix.PPD.Components.InputsOutputs;
 
 namespace Ralvatix.PPD.Components.Algorithms
 {
-    public abstract class CAlgorithm<TInputStrategy, TOutputStrategy, TRegisterStrategy> 
+    public abstract partial class CAlgorithm<TInputStrategy, TOutputStrategy, TRegisterStrategy> 
         : IAlgorithm, IAlgorithmTagAccess, ILogSupport
         where TInputStrategy : ITagArray<CInput>, new()
         where TOutputStrategy : ITagArray<COutput>, new()
@@ -27,7 +27,7 @@ namespace Ralvatix.PPD.Components.Algorithms
             m_pOutputs = new TOutputStrategy();
             // Until SetTraceLevel is called, the gravity mask holds only these three levels for
             // every trace type.
-            _logGravity = LogGravity.UltraCritical | LogGravity.Critical | LogGravity.Normal;
+            _logGravity = LogGravity.Critical | LogGravity.Average;
 
             m_pPrototype = pPrototype;
 
@@ -76,11 +76,11 @@ namespace Ralvatix.PPD.Components.Algorithms
             xwriter.WriteAttributeString("vID", m_vID.ToString());
 
             xwriter.WriteStartElement("Outputs");
-            m_pOutputs.SaveToXML(xwriter, "Output");
+            m_pOutputs.Save(xwriter, "Output");
             xwriter.WriteEndElement();
 
             xwriter.WriteStartElement("Inputs");
-            m_pInputs.SaveToXML(xwriter, "Input");
+            m_pInputs.Save(xwriter, "Input");
             xwriter.WriteEndElement();
 
 
@@ -102,11 +102,11 @@ namespace Ralvatix.PPD.Components.Algorithms
                 iSaver.WriteAttribute(12, m_vID);
 
 				        iSaver.WriteStartElement(23);
-					        m_pOutputs.SaveToXML(iSaver, 24);
+					        m_pOutputs.Save(iSaver, 24);
 					        iSaver.WriteEndElement();
 
 				        iSaver.WriteStartElement(21);
-					        m_pInputs.SaveToXML(iSaver, 22);
+					        m_pInputs.Save(iSaver, 22);
 					        iSaver.WriteEndElement();
 
 

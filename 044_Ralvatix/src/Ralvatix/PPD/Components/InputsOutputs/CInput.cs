@@ -65,7 +65,7 @@ namespace Ralvatix.PPD.Components.InputsOutputs
             }
             catch (System.Exception ex)
             {
-                LogSupport.SystemLog.Message(m_pComponent, 14, LogGravity.ERROR, ex);
+                Ralvatix.TDS.Tools.LogSupport.SystemLog.Message(m_pComponent, 14, LogGravity.Error, ex);
                 return m_CDataQueue.GetQueueValues(CSystemEnviroment.ObdCashFilePath, CSystemEnviroment.ProjectID, ID, nMaxCount);
             }
         }

@@ -53,16 +53,16 @@ namespace Ralvatix.PPD.Components.InputsOutputs
         {
             if (m_nType != sData.SimpleType())
             {
-                sData.nCommand |= ECommands.TYPE_CHANGED;
-                if (sData.pData.m_nType == ETypeCode.COMPLEX)
+                sData.nCommand |= ECommands.TypeChange;
+                if (sData.pData.m_nType == ETypeCode.Struct)
                 {
                     m_vType = sData.pData.m_vType;
                 }
                 m_nType = sData.pData.m_nType;
             }
-            else if (m_nType == ETypeCode.COMPLEX && sData.ComplexType() != m_vType)
+            else if (m_nType == ETypeCode.Struct && sData.ComplexType() != m_vType)
             {
-                sData.nCommand |= ECommands.TYPE_CHANGED;
+                sData.nCommand |= ECommands.TypeChange;
                 m_vType = sData.pData.m_vType;
             }
 
@@ -155,6 +155,11 @@ namespace Ralvatix.PPD.Components.InputsOutputs
         public override void ClearLinks(IProjectFile iProject)
         {
             RemoveAllInputs();
+        }
+        public void GetDataType(out ETypeCode nType, out Guid vTypeID)
+        {
+            nType = m_nType;
+            vTypeID = m_vType;
         }
     }
 }

@@ -128,7 +128,7 @@ namespace Ralvatix.PPD.Components.InputsOutputs
             catch (Exception exc)
             {
                 SystemLog.Message(m_pComponent, CompErrorMessage,
-                    LogGravity.Normal, exc);
+                    LogGravity.Average, exc);
             }
         }
 
@@ -156,7 +156,7 @@ namespace Ralvatix.PPD.Components.InputsOutputs
             catch (Exception exc)
             {
                 SystemLog.Message(m_pComponent, CompErrorMessage,
-                    LogGravity.Normal, exc);
+                    LogGravity.Average, exc);
             }
         }
         /// <summary>
@@ -171,7 +171,7 @@ namespace Ralvatix.PPD.Components.InputsOutputs
             catch (Exception exc)
             {
                 SystemLog.Message(m_pComponent, CompErrorMessage,
-                    LogGravity.Normal, exc);
+                    LogGravity.Average, exc);
             }
         }
         /// <summary>

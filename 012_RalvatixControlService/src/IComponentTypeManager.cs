@@ -1,0 +1,9 @@
+namespace Ralvatix.ControlService
+{
+    /// <summary>
+    /// Для управления типами компонентов
+    /// </summary>
+    public interface IComponentTypeManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ralvatix.ControlService
+{
+    /// <summary>
+    /// История событий контрольного сервера
+    /// </summary>
+    public interface IEventLogger
+    {
+    }
+}

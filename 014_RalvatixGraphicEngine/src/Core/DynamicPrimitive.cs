@@ -1,0 +1,399 @@
+// Missing from the first commit: the dynamic primitive (one with reactions, animations and a script
+// module), the group and the mimic, written from their callers in 014.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Ralvatix.GraphicEngine.Algorithms.Reactions;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.Scripting.Algorithms;
+using Ralvatix.Tools.Scripting.Arguments;
+using Ralvatix.Tools.Scripting.BoundValueBasedScripting;
+using Ralvatix.Tools.TreeWalking;
+
+namespace Ralvatix.GraphicEngine
+{
+	/// <summary>
+	/// Holds animations (transformations).
+	/// </summary>
+	public interface ITransformationContainer
+	{
+		TransformationCollection Transformations { get; }
+	}
+
+	/// <summary>
+	/// A primitive holding child primitives.
+	/// </summary>
+	public interface IPrimitiveContainer
+	{
+		PrimitiveCollection Items { get; }
+	}
+
+	/// <summary>
+	/// A primitive with reactions to operator input, animations and its own script module.
+	/// </summary>
+	[Serializable]
+	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer
+	{
+		private ReactionCollection m_reactions;
+		private TransformationCollection m_transformations;
+		private bool m_reactionsDisabled;
+		private ScriptModule m_scriptModule;
+
+		public DynamicPrimitive()
+		{
+		}
+
+		protected DynamicPrimitive(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			m_reactionsDisabled = info.GetBoolean("ReactionsDisabled");
+			m_reactions = (ReactionCollection) info.GetValue("Reactions", typeof(ReactionCollection));
+			m_transformations = (TransformationCollection) info.GetValue("Transformations", typeof(TransformationCollection));
+		}
+
+		protected DynamicPrimitive(ICustomDeserializer deserializer)
+			: base(deserializer)
+		{
+			m_reactionsDisabled = deserializer.ReadBoolean();
+		}
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("ReactionsDisabled", m_reactionsDisabled);
+			info.AddValue("Reactions", m_reactions);
+			info.AddValue("Transformations", m_transformations);
+		}
+
+		public override void Serialize(ICustomSerializer serializer)
+		{
+			base.Serialize(serializer);
+			serializer.Write(m_reactionsDisabled);
+		}
+
+		public override void OnDeserialization(object sender)
+		{
+			base.OnDeserialization(sender);
+			if (m_reactions != null)
+			{
+				m_reactions.SetOwner(this);
+			}
+		}
+
+		#region Operator input (the events reactions listen to; the host raises them)
+
+		[Reaction]
+		public event MouseEventHandler MouseDown;
+
+		[Reaction]
+		public event MouseEventHandler MouseUp;
+
+		[Reaction]
+		public event EventHandler Click;
+
+		[Reaction]
+		public event EventHandler DoubleClick;
+
+		[Reaction]
+		public event KeyEventHandler KeyDown;
+
+		[Reaction]
+		public event KeyEventHandler KeyUp;
+
+		public virtual void OnMouseDown(MouseEventArgs e)
+		{
+			if (MouseDown != null && !ReactionsDisabled)
+			{
+				MouseDown(this, e);
+			}
+		}
+
+		public virtual void OnMouseUp(MouseEventArgs e)
+		{
+			if (MouseUp != null && !ReactionsDisabled)
+			{
+				MouseUp(this, e);
+			}
+		}
+
+		public virtual void OnClick(EventArgs e)
+		{
+			if (Click != null && !ReactionsDisabled)
+			{
+				Click(this, e);
+			}
+		}
+
+		public virtual void OnDoubleClick(EventArgs e)
+		{
+			if (DoubleClick != null && !ReactionsDisabled)
+			{
+				DoubleClick(this, e);
+			}
+		}
+
+		public virtual void OnKeyDown(KeyEventArgs e)
+		{
+			if (KeyDown != null && !ReactionsDisabled)
+			{
+				KeyDown(this, e);
+			}
+		}
+
+		public virtual void OnKeyUp(KeyEventArgs e)
+		{
+			if (KeyUp != null && !ReactionsDisabled)
+			{
+				KeyUp(this, e);
+			}
+		}
+
+		#endregion
+
+		[Browsable(false)]
+		public ReactionCollection Reactions
+		{
+			get { return m_reactions ?? (m_reactions = new ReactionCollection(this)); }
+		}
+
+		[Browsable(false)]
+		public TransformationCollection Transformations
+		{
+			get { return m_transformations ?? (m_transformations = new TransformationCollection()); }
+		}
+
+		public virtual bool ReactionsDisabled
+		{
+			get { return m_reactionsDisabled; }
+			set { m_reactionsDisabled = value; }
+		}
+
+		/// <summary>The primitive's own script module, created on first use.</summary>
+		[Browsable(false)]
+		public override ScriptModule ScriptModule
+		{
+			get
+			{
+				if (m_scriptModule == null)
+				{
+					m_scriptModule = new BoundValueBasedScriptModule(new ArgumentEngineWithBoundValues());
+					m_scriptModule.Client = this;
+				}
+				return m_scriptModule;
+			}
+		}
+
+		public override object Clone()
+		{
+			DynamicPrimitive clone = (DynamicPrimitive) base.Clone();
+			clone.m_reactions = null;
+			clone.m_transformations = null;
+			clone.m_scriptModule = null;
+			clone.MouseDown = null;
+			clone.MouseUp = null;
+			clone.Click = null;
+			clone.DoubleClick = null;
+			clone.KeyDown = null;
+			clone.KeyUp = null;
+			foreach (Reaction reaction in Reactions)
+			{
+				clone.Reactions.Add((Reaction) reaction.Clone());
+			}
+			foreach (Transformation transformation in Transformations)
+			{
+				clone.Transformations.Add((Transformation) transformation.Clone());
+			}
+			return clone;
+		}
+
+		public override void AcceptVisitor(Visitor visitor)
+		{
+			ArrayList children = new ArrayList();
+			if (visitor.IsGoChild())
+			{
+				if (IsContainer)
+				{
+					children.AddRange(Items);
+				}
+				children.AddRange(Reactions);
+				children.AddRange(Transformations);
+				children.Add(ScriptModule);
+			}
+			else
+			{
+				children.Add(Parent);
+			}
+			visitor.Visit(this, children.ToArray());
+		}
+	}
+
+	/// <summary>
+	/// A group of primitives moved and edited as one.
+	/// </summary>
+	[Serializable]
+	public class Group : DynamicPrimitive, IPrimitiveContainer
+	{
+		public Group()
+		{
+		}
+
+		protected Group(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+
+		public override bool IsContainer
+		{
+			get { return true; }
+		}
+
+		/// <summary>True when the group's children can be selected and edited in place.</summary>
+		public bool InlineEdit { get; set; }
+	}
+
+	/// <summary>
+	/// A mimic: the root container of the primitives drawn on one screen.
+	/// </summary>
+	[Serializable]
+	public class Mnemoscheme : DynamicPrimitive, IPrimitiveContainer
+	{
+		[NonSerialized]
+		private HostBase m_host;
+		[NonSerialized]
+		private int m_phase;
+		[NonSerialized]
+		private Bindings.PrimitivePropertyBindManager m_bindManager;
+
+		public event CollectionChangeEventHandler PrimitivesChanged;
+		public event EventHandler PrimitiveZOrderChanged;
+		public event EventHandler Closed;
+
+		public Mnemoscheme()
+		{
+		}
+
+		protected Mnemoscheme(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+
+		public override bool IsContainer
+		{
+			get { return true; }
+		}
+
+		/// <summary>Control the mimic is shown on.</summary>
+		[Browsable(false)]
+		public new HostBase Host
+		{
+			get { return m_host; }
+			set
+			{
+				foreach (Primitive primitive in GetAllPrimitives())
+				{
+					primitive.RaiseHostChanging();
+				}
+				m_host = value;
+				foreach (Primitive primitive in GetAllPrimitives())
+				{
+					primitive.RaiseHostChanged();
+				}
+			}
+		}
+
+		/// <summary>Current blink phase (0..3).</summary>
+		[Browsable(false)]
+		public int Phase
+		{
+			get { return m_phase; }
+			set { m_phase = value; }
+		}
+
+		/// <summary>Owner object of the mimic (the project item holding it).</summary>
+		[Browsable(false)]
+		public object MnemoschemeOwner { get; set; }
+
+		[Browsable(false)]
+		public object ScriptAssembly { get; set; }
+
+		[Browsable(false)]
+		public bool IsDirty { get; set; }
+
+		/// <summary>Moves the bound values into the properties of the mimic's primitives.</summary>
+		[Browsable(false)]
+		public Bindings.PrimitivePropertyBindManager BindManager
+		{
+			get { return m_bindManager ?? (m_bindManager = new Bindings.PrimitivePropertyBindManager()); }
+		}
+
+		/// <summary>All primitives of the mimic, depth first, the mimic itself excluded.</summary>
+		public ArrayList GetAllPrimitives()
+		{
+			ArrayList result = new ArrayList();
+			AddAll(this, result);
+			return result;
+		}
+
+		private static void AddAll(Primitive container, ArrayList result)
+		{
+			foreach (Primitive item in container.Items)
+			{
+				result.Add(item);
+				if (item.IsContainer)
+				{
+					AddAll(item, result);
+				}
+			}
+		}
+
+		/// <summary>Selects every primitive of the mimic in the designer.</summary>
+		public void SelectAll(Guid id, PointF localPoint, object tag)
+		{
+			HostOnControlDesign host = m_host as HostOnControlDesign;
+			if (host == null)
+			{
+				return;
+			}
+			host.Select(null, SelectModes.New);
+			foreach (Primitive primitive in Items)
+			{
+				host.Select(primitive, SelectModes.Add);
+			}
+		}
+
+		internal void OnPrimitivesChanged(CollectionChangeEventArgs e)
+		{
+			IsDirty = true;
+			if (PrimitivesChanged != null)
+			{
+				PrimitivesChanged(this, e);
+			}
+		}
+
+		internal void OnPrimitiveZOrderChanged()
+		{
+			IsDirty = true;
+			if (PrimitiveZOrderChanged != null)
+			{
+				PrimitiveZOrderChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Closes the mimic: its primitives leave their hosts.</summary>
+		public void Close()
+		{
+			foreach (Primitive primitive in GetAllPrimitives())
+			{
+				primitive.InternalOnClose();
+			}
+			if (Closed != null)
+			{
+				Closed(this, EventArgs.Empty);
+			}
+		}
+	}
+}

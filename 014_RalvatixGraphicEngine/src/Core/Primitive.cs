@@ -1,0 +1,574 @@
+// The mimic ("mnemoscheme") engine's core was missing from the first commit: Primitive, DynamicPrimitive,
+// Mnemoscheme, the hosts and their helpers are written here from their callers, with the members they call.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.Serialization;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.TreeWalking;
+
+namespace Ralvatix.GraphicEngine
+{
+	/// <summary>
+	/// A graphic element of a mimic: bounds, visibility, name, container and mimic it stands in.
+	/// </summary>
+	[Serializable]
+	public abstract class Primitive : ICloneable, ISerializable, ICustomSerializable, IDisposable, IVisitable,
+		IScriptModuleClient, IDeserializationCallback
+	{
+		protected float m_fX;
+		protected float m_fY;
+		protected float m_fWidth;
+		protected float m_fHeight;
+		protected string m_sName = string.Empty;
+		private int m_visible = VisibleParam.Always;
+		[NonSerialized]
+		private Primitive m_parent;
+		[NonSerialized]
+		private Manipulator m_manipulator;
+		[NonSerialized]
+		private PrimitiveBoundsCache m_cacheBounds;
+		private PrimitiveCollection m_items;
+
+		public event EventHandler NameChanged;
+		public event EventHandler Changed;
+		public event PropertyChangedEventHandler IsReadOnlyChanged;
+
+		protected Primitive()
+		{
+		}
+
+		protected Primitive(SerializationInfo info, StreamingContext context)
+		{
+			m_fX = info.GetSingle("X");
+			m_fY = info.GetSingle("Y");
+			m_fWidth = info.GetSingle("Width");
+			m_fHeight = info.GetSingle("Height");
+			m_visible = info.GetInt32("Visible");
+			m_sName = info.GetString("Name");
+			m_items = (PrimitiveCollection) info.GetValue("Items", typeof(PrimitiveCollection));
+		}
+
+		protected Primitive(ICustomDeserializer deserializer)
+		{
+			ReadFields(deserializer);
+		}
+
+		void ICustomSerializable.Deserialize(ICustomDeserializer deserializer)
+		{
+			ReadFields(deserializer);
+		}
+
+		private void ReadFields(ICustomDeserializer deserializer)
+		{
+			m_fX = deserializer.ReadSingle();
+			m_fY = deserializer.ReadSingle();
+			m_fWidth = deserializer.ReadSingle();
+			m_fHeight = deserializer.ReadSingle();
+			m_visible = deserializer.ReadInt32();
+			m_sName = deserializer.ReadString();
+		}
+
+		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			info.AddValue("X", m_fX);
+			info.AddValue("Y", m_fY);
+			info.AddValue("Width", m_fWidth);
+			info.AddValue("Height", m_fHeight);
+			info.AddValue("Visible", m_visible);
+			info.AddValue("Name", m_sName);
+			info.AddValue("Items", m_items);
+		}
+
+		public virtual void Serialize(ICustomSerializer serializer)
+		{
+			serializer.Write(m_fX);
+			serializer.Write(m_fY);
+			serializer.Write(m_fWidth);
+			serializer.Write(m_fHeight);
+			serializer.Write(m_visible);
+			serializer.Write(m_sName);
+		}
+
+		/// <summary>Sets the children's parent after a BinaryFormatter load.</summary>
+		public virtual void OnDeserialization(object sender)
+		{
+			if (m_items != null)
+			{
+				m_items.SetOwner(this);
+			}
+		}
+
+		#region Names
+
+		public virtual string Name
+		{
+			get { return m_sName; }
+			set
+			{
+				if (m_sName == value)
+				{
+					return;
+				}
+				m_sName = value ?? string.Empty;
+				if (NameChanged != null)
+				{
+					NameChanged(this, EventArgs.Empty);
+				}
+			}
+		}
+
+		/// <summary>Names from the mimic down to this primitive, dot-separated (the mimic's own name is left out).</summary>
+		[Browsable(false)]
+		public string FullName
+		{
+			get
+			{
+				if (m_parent == null || m_parent is Mnemoscheme)
+				{
+					return Name;
+				}
+				return m_parent.FullName + "." + Name;
+			}
+		}
+
+		#endregion
+
+		#region Bounds
+
+		public virtual float X
+		{
+			get { return m_fX; }
+			set { m_fX = value; OnBoundsChanged(); }
+		}
+
+		public virtual float Y
+		{
+			get { return m_fY; }
+			set { m_fY = value; OnBoundsChanged(); }
+		}
+
+		public virtual float Width
+		{
+			get { return m_fWidth; }
+			set { m_fWidth = value; OnBoundsChanged(); }
+		}
+
+		public virtual float Height
+		{
+			get { return m_fHeight; }
+			set { m_fHeight = value; OnBoundsChanged(); }
+		}
+
+		[Browsable(false)]
+		public PointF Location
+		{
+			get { return new PointF(X, Y); }
+			set { X = value.X; Y = value.Y; }
+		}
+
+		[Browsable(false)]
+		public SizeF Size
+		{
+			get { return new SizeF(Width, Height); }
+			set { Width = value.Width; Height = value.Height; }
+		}
+
+		[Browsable(false)]
+		public RectangleF Bounds
+		{
+			get { return new RectangleF(X, Y, Width, Height); }
+		}
+
+		[Browsable(false)]
+		public PrimitiveBoundsCache CacheBounds
+		{
+			get { return m_cacheBounds ?? (m_cacheBounds = new PrimitiveBoundsCache(this)); }
+		}
+
+		/// <summary>A point in the primitive's own coordinates in the coordinates of the mimic.</summary>
+		public PointF LocalToHost(PointF point, bool allLevels)
+		{
+			RectangleF rect = LocalToHost(new RectangleF(point, SizeF.Empty), allLevels);
+			return rect.Location;
+		}
+
+		/// <summary>A rectangle in the primitive's own coordinates in the coordinates of its container
+		/// (<paramref name="allLevels"/> false) or of the mimic (true).</summary>
+		public RectangleF LocalToHost(RectangleF rect, bool allLevels)
+		{
+			for (Primitive primitive = this; primitive != null && !(primitive is Mnemoscheme); primitive = primitive.m_parent)
+			{
+				rect.Offset(primitive.X, primitive.Y);
+				if (!allLevels)
+				{
+					break;
+				}
+			}
+			return rect;
+		}
+
+		protected virtual void OnBoundsChanged()
+		{
+		}
+
+		#endregion
+
+		#region Visibility
+
+		/// <summary>Phase mask of the visibility (<see cref="VisibleParam"/>).</summary>
+		public virtual int Visible
+		{
+			get { return m_visible; }
+			set { m_visible = value; }
+		}
+
+		public virtual VisibilityX Visibility
+		{
+			get { return new VisibilityX(Visible); }
+			set { Visible = value == null ? VisibleParam.Always : value.Param; }
+		}
+
+		#endregion
+
+		#region Tree
+
+		[Browsable(false)]
+		public Primitive Parent
+		{
+			get { return m_parent; }
+			set { m_parent = value; }
+		}
+
+		/// <summary>The mimic the primitive stands on (itself for a mimic).</summary>
+		[Browsable(false)]
+		public Mnemoscheme Mnemoscheme
+		{
+			get
+			{
+				Primitive primitive = this;
+				while (primitive.m_parent != null)
+				{
+					primitive = primitive.m_parent;
+				}
+				return primitive as Mnemoscheme;
+			}
+		}
+
+		[Browsable(false)]
+		public HostBase Host
+		{
+			get { Mnemoscheme mnemoscheme = Mnemoscheme; return mnemoscheme == null ? null : mnemoscheme.Host; }
+		}
+
+		/// <summary>True in the designer (or while the primitive stands on no host).</summary>
+		[Browsable(false)]
+		public bool DesignMode
+		{
+			get { HostBase host = Host; return host == null || host.DesignMode; }
+		}
+
+		[Browsable(false)]
+		public virtual bool IsContainer
+		{
+			get { return false; }
+		}
+
+		[Browsable(false)]
+		public virtual bool IsChildenEditable
+		{
+			get { return IsContainer; }
+		}
+
+		/// <summary>Child primitives of a container.</summary>
+		[Browsable(false)]
+		public PrimitiveCollection Items
+		{
+			get { return m_items ?? (m_items = new PrimitiveCollection(this)); }
+		}
+
+		/// <summary>Moves the child <paramref name="primitive"/> one step up or down in the drawing order.</summary>
+		public void ChangeZOrder(Primitive primitive, ZOrderChanges change)
+		{
+			int index = Items.IndexOf(primitive);
+			int newIndex;
+			switch (change)
+			{
+				case ZOrderChanges.Forward: newIndex = index + 1; break;
+				case ZOrderChanges.Backward: newIndex = index - 1; break;
+				case ZOrderChanges.ToFront: newIndex = Items.Count - 1; break;
+				default: newIndex = 0; break;
+			}
+			if (index < 0 || newIndex < 0 || newIndex >= Items.Count || newIndex == index)
+			{
+				return;
+			}
+			Items.Move(index, newIndex);
+			Mnemoscheme mnemoscheme = Mnemoscheme;
+			if (mnemoscheme != null)
+			{
+				mnemoscheme.OnPrimitiveZOrderChanged();
+			}
+		}
+
+		#endregion
+
+		#region Script client
+
+		[Browsable(false)]
+		public object OwnerObject
+		{
+			get { Mnemoscheme mnemoscheme = Mnemoscheme; return mnemoscheme == null ? null : mnemoscheme.MnemoschemeOwner; }
+		}
+
+		/// <summary>The primitive itself: its script and binders resolve from it.</summary>
+		[Browsable(false)]
+		public object Context
+		{
+			get { return this; }
+		}
+
+		/// <summary>Script module of the primitive (the one of the dynamic primitive or mimic it stands in).</summary>
+		[Browsable(false)]
+		public virtual ScriptModule ScriptModule
+		{
+			get { return m_parent == null ? null : m_parent.ScriptModule; }
+		}
+
+		[Browsable(false)]
+		public bool NoScriptInvoke
+		{
+			get { return false; }
+		}
+
+		public string GetPath(PathType type)
+		{
+			if (type == PathType.Name)
+			{
+				return FullName;
+			}
+			Ralvatix.Tools.INamed namedOwner = OwnerObject as Ralvatix.Tools.INamed;
+			return namedOwner == null ? FullName : namedOwner.FullName + "." + FullName;
+		}
+
+		public object GetEventSourceInstance(string itemName)
+		{
+			return this;
+		}
+
+		public virtual void OnArgumentsChanged()
+		{
+		}
+
+		public bool IsLibraryStatus()
+		{
+			return false;
+		}
+
+		[Browsable(false)]
+		public bool IsReadOnly
+		{
+			get { return false; }
+		}
+
+		public bool GetPropertyReadOnlyState(string propertyName)
+		{
+			return false;
+		}
+
+		#endregion
+
+		#region Design and drawing
+
+		[Browsable(false)]
+		public virtual Icon Icon
+		{
+			get { return null; }
+		}
+
+		[Browsable(false)]
+		public Manipulator Manipulator
+		{
+			get { return m_manipulator ?? (m_manipulator = CreateManipulator()); }
+		}
+
+		protected virtual Manipulator CreateManipulator()
+		{
+			return null;
+		}
+
+		/// <summary>Tells the mimic that the primitive changed (it is redrawn and saved).</summary>
+		protected void OnPrimitiveChanged()
+		{
+			if (Changed != null)
+			{
+				Changed(this, EventArgs.Empty);
+			}
+			MarkDirty();
+		}
+
+		public void MarkDirty()
+		{
+			Mnemoscheme mnemoscheme = Mnemoscheme;
+			if (mnemoscheme != null)
+			{
+				mnemoscheme.IsDirty = true;
+			}
+		}
+
+		public virtual void OnZoomChanged()
+		{
+		}
+
+		protected virtual void OnHostChanging()
+		{
+		}
+
+		protected virtual void OnHostChanged()
+		{
+		}
+
+		internal void RaiseHostChanging()
+		{
+			OnHostChanging();
+		}
+
+		internal void RaiseHostChanged()
+		{
+			OnHostChanged();
+		}
+
+		protected internal virtual void InternalOnOpen()
+		{
+		}
+
+		protected internal virtual void InternalOnClose()
+		{
+		}
+
+		protected virtual void OnDraw(Graphics g, Region clipRegion)
+		{
+		}
+
+		public void Draw(Graphics g, Region clipRegion)
+		{
+			OnDraw(g, clipRegion);
+		}
+
+		protected virtual HitTestInfo HitTest(PointF localPoint)
+		{
+			return new RectangleF(0, 0, Width, Height).Contains(localPoint) ? new HitTestInfo(this) : HitTestInfo.Empty;
+		}
+
+		public HitTestInfo DoHitTest(PointF localPoint)
+		{
+			return HitTest(localPoint);
+		}
+
+		#endregion
+
+		public virtual object Clone()
+		{
+			Primitive clone = (Primitive) MemberwiseClone();
+			clone.m_parent = null;
+			clone.m_manipulator = null;
+			clone.m_cacheBounds = null;
+			clone.m_items = null;
+			clone.NameChanged = null;
+			clone.Changed = null;
+			clone.IsReadOnlyChanged = null;
+			if (m_items != null)
+			{
+				foreach (Primitive item in m_items)
+				{
+					clone.Items.Add((Primitive) item.Clone());
+				}
+			}
+			return clone;
+		}
+
+		public virtual void AcceptVisitor(Visitor visitor)
+		{
+			ArrayList children = new ArrayList();
+			if (visitor.IsGoChild())
+			{
+				if (IsContainer)
+				{
+					children.AddRange(Items);
+				}
+				children.Add(ScriptModule);
+			}
+			else
+			{
+				children.Add(Parent);
+			}
+			visitor.Visit(this, children.ToArray());
+		}
+
+		public virtual void Dispose()
+		{
+		}
+
+		public override string ToString()
+		{
+			return Name;
+		}
+	}
+
+	/// <summary>
+	/// Children of a container primitive; adding sets the child's parent and tells the mimic.
+	/// </summary>
+	[Serializable]
+	public class PrimitiveCollection : System.Collections.ObjectModel.Collection<Primitive>
+	{
+		[NonSerialized]
+		private Primitive m_owner;
+
+		public PrimitiveCollection(Primitive owner)
+		{
+			m_owner = owner;
+		}
+
+		internal void SetOwner(Primitive owner)
+		{
+			m_owner = owner;
+			foreach (Primitive item in this)
+			{
+				item.Parent = owner;
+			}
+		}
+
+		internal void Move(int oldIndex, int newIndex)
+		{
+			Primitive item = Items[oldIndex];
+			Items.RemoveAt(oldIndex);
+			Items.Insert(newIndex, item);
+		}
+
+		protected override void InsertItem(int index, Primitive item)
+		{
+			item.Parent = m_owner;
+			base.InsertItem(index, item);
+			OnChanged(CollectionChangeAction.Add, item);
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			Primitive item = this[index];
+			OnChanged(CollectionChangeAction.Remove, item);
+			item.Parent = null;
+			base.RemoveItem(index);
+		}
+
+		private void OnChanged(CollectionChangeAction action, Primitive item)
+		{
+			Mnemoscheme mnemoscheme = m_owner == null ? null : m_owner.Mnemoscheme;
+			if (mnemoscheme != null)
+			{
+				mnemoscheme.OnPrimitivesChanged(new CollectionChangeEventArgs(action, item));
+			}
+		}
+	}
+}

@@ -1,0 +1,231 @@
+// Missing from the first commit: a reaction (events that run an algorithm) and an animation
+// (an algorithm driving a property), written from their callers in 014.
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.Scripting.Algorithms;
+
+namespace Ralvatix.GraphicEngine.Algorithms.Reactions
+{
+	/// <summary>
+	/// Runs its algorithm when one of its events is raised.
+	/// </summary>
+	[Serializable]
+	public class Reaction : ICloneable, IAlgorithmContainer
+	{
+		private EventCollection m_events = new EventCollection();
+		private Algorithm m_algorithm;
+		private string m_name = Resources.Strings.Reaction;
+		[NonSerialized]
+		private IReactionContainer m_reactionContainer;
+		[NonSerialized]
+		private IScriptModuleClient m_client;
+
+		[field: NonSerialized]
+		public event EventHandler AlgorithmChanged;
+
+		public EventCollection Events
+		{
+			get { return m_events; }
+		}
+
+		public Algorithm Algorithm
+		{
+			get { return m_algorithm; }
+			set
+			{
+				m_algorithm = value;
+				UpdateScript();
+				if (AlgorithmChanged != null)
+				{
+					AlgorithmChanged(this, EventArgs.Empty);
+				}
+			}
+		}
+
+		[Browsable(false)]
+		public IReactionContainer ReactionContainer
+		{
+			get { return m_reactionContainer; }
+			set
+			{
+				m_reactionContainer = value;
+				if (m_client == null)
+				{
+					m_client = value as IScriptModuleClient;
+					UpdateScript();
+				}
+			}
+		}
+
+		/// <summary>The primitive whose script runs the reaction.</summary>
+		[Browsable(false)]
+		public IScriptModuleClient Client
+		{
+			get { return m_client ?? m_reactionContainer as IScriptModuleClient; }
+			set { m_client = value; }
+		}
+
+		public string Name
+		{
+			get { return m_name; }
+			set { m_name = value; }
+		}
+
+		public string FullName
+		{
+			get { return Client == null ? m_name : Client.GetPath(PathType.Name) + "." + m_name; }
+		}
+
+		public string DisplayName
+		{
+			get { return m_algorithm == null ? m_name : m_name + " (" + m_algorithm.DefaultName + ")"; }
+		}
+
+		public bool IsVisibleName
+		{
+			get { return true; }
+		}
+
+		/// <summary>The algorithm's script code (empty without an algorithm).</summary>
+		public string GetScript()
+		{
+			return m_algorithm == null ? string.Empty : m_algorithm.GenerateScript();
+		}
+
+		/// <summary>Hands the algorithm its client and owner, so its script is built for that client.</summary>
+		public void UpdateScript()
+		{
+			if (m_algorithm != null)
+			{
+				m_algorithm.Owner = this;
+				m_algorithm.Client = Client;
+			}
+		}
+
+		public object Clone()
+		{
+			Reaction clone = (Reaction) MemberwiseClone();
+			clone.m_events = (EventCollection) m_events.Clone();
+			clone.m_algorithm = m_algorithm == null ? null : (Algorithm) m_algorithm.Clone();
+			clone.m_reactionContainer = null;
+			clone.AlgorithmChanged = null;
+			return clone;
+		}
+
+		public override string ToString()
+		{
+			return DisplayName;
+		}
+	}
+}
+
+namespace Ralvatix.GraphicEngine
+{
+	/// <summary>
+	/// Drives the property <see cref="Name"/> of its client by its algorithm.
+	/// </summary>
+	[Serializable]
+	public class Transformation : ICloneable, IAlgorithmContainer
+	{
+		private string m_name;
+		private Algorithm m_algorithm;
+		[NonSerialized]
+		private IScriptModuleClient m_client;
+
+		[field: NonSerialized]
+		public event EventHandler AlgorithmChanged;
+
+		public Transformation(string name)
+		{
+			m_name = name;
+			PropertyDisplayName = name;
+		}
+
+		/// <summary>Animation of the property <paramref name="propertyName"/> of <paramref name="owner"/>.</summary>
+		public static Transformation Create(object owner, string propertyName)
+		{
+			Transformation transformation = new Transformation(propertyName);
+			PropertyDescriptor property = TypeDescriptor.GetProperties(owner)[propertyName];
+			transformation.PropertyDisplayName = property == null ? propertyName : property.DisplayName;
+			transformation.m_client = owner as IScriptModuleClient;
+			return transformation;
+		}
+
+		/// <summary>Name of the driven property.</summary>
+		public string Name
+		{
+			get { return m_name; }
+			set { m_name = value; }
+		}
+
+		public string FullName
+		{
+			get { return m_client == null ? m_name : m_client.GetPath(PathType.Name) + "." + m_name; }
+		}
+
+		public string PropertyDisplayName { get; set; }
+
+		public string DisplayName
+		{
+			get { return PropertyDisplayName; }
+		}
+
+		[Browsable(false)]
+		public IScriptModuleClient Client
+		{
+			get { return m_client; }
+			set { m_client = value; }
+		}
+
+		public Algorithm Algorithm
+		{
+			get { return m_algorithm; }
+			set
+			{
+				m_algorithm = value;
+				UpdateScript();
+				if (AlgorithmChanged != null)
+				{
+					AlgorithmChanged(this, EventArgs.Empty);
+				}
+			}
+		}
+
+		public bool IsVisibleName
+		{
+			get { return true; }
+		}
+
+		/// <summary>The algorithm's script code (empty without an algorithm).</summary>
+		public string GetScript()
+		{
+			return m_algorithm == null ? string.Empty : m_algorithm.GenerateScript();
+		}
+
+		/// <summary>Hands the algorithm its client, owner and driven property, so its script is built for them.</summary>
+		public void UpdateScript()
+		{
+			if (m_algorithm != null)
+			{
+				m_algorithm.Owner = this;
+				m_algorithm.Client = m_client;
+				m_algorithm.PropertyName = m_name;
+			}
+		}
+
+		public object Clone()
+		{
+			Transformation clone = (Transformation) MemberwiseClone();
+			clone.m_algorithm = m_algorithm == null ? null : (Algorithm) m_algorithm.Clone();
+			clone.AlgorithmChanged = null;
+			return clone;
+		}
+
+		public override string ToString()
+		{
+			return DisplayName;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Ralvatix.Tools.ScheduleManaging;
+using Xunit;
+
+namespace Ralvatix.Tests.Tools
+{
+    // Job 25: a one-time or recurring schedule fires its callback at its next time (ScheduleProcessor as the
+    // schedule service and alarm notifications run it).
+    public class ScheduleTests
+    {
+        [Fact]
+        public void OneTimeScheduleFiresOnce_RepeatedDailyScheduleKeepsFiring()
+        {
+            Guid once = Guid.NewGuid(), repeated = Guid.NewGuid(), unknown = Guid.NewGuid();
+            var everySecond = new Schedule(RecurringJobType.Daily, 1, 1, Weekdays.Monday,
+                MonthlyRecurringSubtype.DayOfMonthBasis, 1, 1, OrdinalNumber.First, DayOfWeek.Monday, 1,
+                1, MonthlyRecurringSubtype.DayOfMonthBasis, 1, OrdinalNumber.First, DayOfWeek.Monday, 1,
+                DailyFrequencyType.Repeatedly, TimeSpan.Zero,
+                1, TimeUnits.Second, TimeSpan.Zero, new TimeSpan(23, 59, 59), TimeSpan.Zero, false,
+                false, DateTime.Now.Date, null);
+
+            int onceFired = 0, repeatedFired = 0;
+            var onceDone = new ManualResetEvent(false);
+            using (var processor = new ScheduleProcessor())
+            {
+                processor.Initialize(new List<KeyValuePair<Guid, Schedule>>
+                {
+                    new KeyValuePair<Guid, Schedule>(once, new Schedule(DateTime.Now.AddSeconds(1))),
+                    new KeyValuePair<Guid, Schedule>(repeated, everySecond),
+                });
+                Assert.True(processor.Advise(once, (sender, e) => { Interlocked.Increment(ref onceFired); onceDone.Set(); }));
+                Assert.True(processor.Advise(repeated, (sender, e) => Interlocked.Increment(ref repeatedFired)));
+                Assert.False(processor.Advise(unknown, (sender, e) => { }));
+
+                processor.Start();
+                Assert.True(processor.IsRunning);
+                Assert.True(onceDone.WaitOne(5000));
+                Thread.Sleep(3500);
+                processor.Stop();
+                processor.Clear();
+            }
+
+            Assert.Equal(1, onceFired);
+            Assert.InRange(repeatedFired, 2, 6);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Threading;
+using Ralvatix.Tools.Caching;
+using Xunit;
+using SharedMemoryMailbox = Ralvatix.Tools.SharedMemory.SharedMemory;
+
+namespace Ralvatix.Tests.Tools
+{
+    // Job 27: the named text mailbox (051 reads what the service writes) and the cache's expiry.
+    public class SharedMemoryAndCacheTests
+    {
+        [Fact]
+        public void TextWrittenToTheMailboxIsReadThroughAnotherMapping()
+        {
+            string name = "RalvatixTest" + Guid.NewGuid().ToString("N");
+            var writer = new SharedMemoryMailbox(name, 1024);
+            var reader = new SharedMemoryMailbox(name, 1024);
+            Assert.True(writer.Open());
+            try
+            {
+                writer.WriteString("service started");
+                Assert.True(reader.OpenOnRead());
+                string message;
+                reader.ReadString(out message);
+                Assert.Equal("service started", message);
+
+                writer.WriteString("stop");
+                reader.ReadString(out message);
+                Assert.Equal("stop", message);
+                reader.Close();
+            }
+            finally
+            {
+                writer.Close();
+                System.IO.File.Delete(System.IO.Path.Combine("/dev/shm", name + ".map"));
+            }
+        }
+
+        [Fact]
+        public void ExpiredCacheItemIsGone_DependentItemsGoWithTheirItem()
+        {
+            Cache cache = Cache.Instance;
+            string key = "test-" + Guid.NewGuid().ToString("N");
+
+            cache.AddItem(key + "keep", 1);
+            cache.AddItem(key + "old", 2, DateTime.UtcNow.AddSeconds(-1));
+            cache.AddItem(key + "short", 3, TimeSpan.FromMilliseconds(50));
+            Assert.Equal(3, cache.Get(key + "short"));
+            Thread.Sleep(150);
+
+            Assert.Equal(1, cache.Get(key + "keep"));
+            Assert.Null(cache.Get(key + "old"));
+            Assert.Null(cache.Get(key + "short"));
+
+            cache.AddItem(key + "part", 4);
+            cache.AddItem(key + "whole", 5, Cache.NoAbsoluteExpiration, Cache.NoSlidingExpiration, new[] { key + "part" });
+            Assert.Equal(5, cache.Remove(key + "whole"));
+            Assert.Null(cache.Get(key + "part"));
+            cache.Remove(key + "keep");
+        }
+    }
+}
