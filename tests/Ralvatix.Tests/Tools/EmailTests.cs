@@ -43,6 +43,7 @@ namespace Ralvatix.Tests.Tools
                 }
                 catch (SocketException) { }
                 catch (ObjectDisposedException) { }
+                catch (InvalidOperationException) { }
             }
 
             private void Talk(Stream stream)
