@@ -19,8 +19,8 @@ namespace Ralvatix.PPD.DataTypes
 
         public const int Query = EDefault.Query;
         // module and command attributes of a request element, as ClientQueryTools writes them
-        public const int sProjectSection = 104;
-        public const int sSignal = 70;
+        public const int sProjectSection = EDefault.Module;
+        public const int sSignal = EDefault.Command;
         public const int nQuery = EDefault.nQuery;
         public const int sName = EDefault.sName;
         public const int bIsDefault = EDefault.bIsDefault;
