@@ -1,7 +1,6 @@
 using Ralvatix.Tools;
 using WT.Configurator.Tools;
 using Ralvatix.TDS.Tools.LogSupport;
-using Ralvatix.TDS.Tools.ComponentModel;
 
 namespace OBRETIX.SecurityModule
 {

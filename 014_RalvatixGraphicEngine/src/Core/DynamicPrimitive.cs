@@ -36,7 +36,7 @@ namespace Ralvatix.GraphicEngine
 	/// A primitive with reactions to operator input, animations and its own script module.
 	/// </summary>
 	[Serializable]
-	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer
+	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer, IAlgorithmBasedScriptModuleClient
 	{
 		private ReactionCollection m_reactions;
 		private TransformationCollection m_transformations;
@@ -106,7 +106,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnMouseDown(MouseEventArgs e)
 		{
-			if (MouseDown != null && !ReactionsDisabled)
+			if (MouseDown != null)
 			{
 				MouseDown(this, e);
 			}
@@ -114,7 +114,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnMouseUp(MouseEventArgs e)
 		{
-			if (MouseUp != null && !ReactionsDisabled)
+			if (MouseUp != null)
 			{
 				MouseUp(this, e);
 			}
@@ -122,7 +122,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnClick(EventArgs e)
 		{
-			if (Click != null && !ReactionsDisabled)
+			if (Click != null)
 			{
 				Click(this, e);
 			}
@@ -130,7 +130,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnDoubleClick(EventArgs e)
 		{
-			if (DoubleClick != null && !ReactionsDisabled)
+			if (DoubleClick != null)
 			{
 				DoubleClick(this, e);
 			}
@@ -138,7 +138,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnKeyDown(KeyEventArgs e)
 		{
-			if (KeyDown != null && !ReactionsDisabled)
+			if (KeyDown != null)
 			{
 				KeyDown(this, e);
 			}
@@ -146,7 +146,7 @@ namespace Ralvatix.GraphicEngine
 
 		public virtual void OnKeyUp(KeyEventArgs e)
 		{
-			if (KeyUp != null && !ReactionsDisabled)
+			if (KeyUp != null)
 			{
 				KeyUp(this, e);
 			}
@@ -185,6 +185,26 @@ namespace Ralvatix.GraphicEngine
 				}
 				return m_scriptModule;
 			}
+		}
+
+		/// <summary>The algorithm of one of the primitive's reactions or animations (the generated script asks by id).</summary>
+		public Algorithm GetAlgorithm(Guid id)
+		{
+			foreach (Reaction reaction in Reactions)
+			{
+				if (reaction.Algorithm != null && reaction.Algorithm.Id == id)
+				{
+					return reaction.Algorithm;
+				}
+			}
+			foreach (Transformation transformation in Transformations)
+			{
+				if (transformation.Algorithm != null && transformation.Algorithm.Id == id)
+				{
+					return transformation.Algorithm;
+				}
+			}
+			return null;
 		}
 
 		public override object Clone()

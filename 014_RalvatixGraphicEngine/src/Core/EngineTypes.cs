@@ -1,5 +1,5 @@
-// Missing from the first commit: further engine types, declared from their callers in 014.
-// Their members are still being filled from the build's errors (see the notes of 014).
+// Missing from the first commit: further engine types (verbs, locators and binders of primitives,
+// the algorithms registry, the tree filter), written from their callers in 014.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -53,6 +53,28 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	public class UIVisibleTypeEditor : UITypeEditor
 	{
+		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+		{
+			return UITypeEditorEditStyle.DropDown;
+		}
+
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+		{
+			System.Windows.Forms.Design.IWindowsFormsEditorService service = provider == null ? null :
+				(System.Windows.Forms.Design.IWindowsFormsEditorService) provider.GetService(typeof(System.Windows.Forms.Design.IWindowsFormsEditorService));
+			if (service == null)
+			{
+				return value;
+			}
+			VisibilityX visibility = value as VisibilityX;
+			using (VisibleEditor editor = new VisibleEditor(this))
+			{
+				editor.Start(service, visibility != null ? visibility.Param : value);
+				service.DropDownControl(editor);
+				editor.End();
+				return visibility != null ? (object) new VisibilityX(editor.Value) : editor.Value;
+			}
+		}
 	}
 }
 

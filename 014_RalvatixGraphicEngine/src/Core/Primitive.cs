@@ -36,6 +36,16 @@ namespace Ralvatix.GraphicEngine
 		public event EventHandler Changed;
 		public event PropertyChangedEventHandler IsReadOnlyChanged;
 
+		/// <summary>
+		/// The engine's own custom-serializable types are read back through their Create methods;
+		/// nothing else registers them (the plug-ins register theirs in their initializers).
+		/// </summary>
+		static Primitive()
+		{
+			ObjectFactory.Register(typeof(BasePrimitives.ControlHost), BasePrimitives.ControlHost.Create);
+			ObjectFactory.Register(typeof(Bindings.PrimitivePropertyLocator), Bindings.PrimitivePropertyLocator.Create);
+		}
+
 		protected Primitive()
 		{
 		}
@@ -219,6 +229,8 @@ namespace Ralvatix.GraphicEngine
 		#region Visibility
 
 		/// <summary>Phase mask of the visibility (<see cref="VisibleParam"/>).</summary>
+		[TypeConverter(typeof(VisibleTypeConverter))]
+		[Editor(typeof(UIVisibleTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public virtual int Visible
 		{
 			get { return m_visible; }

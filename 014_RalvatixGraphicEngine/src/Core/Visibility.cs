@@ -25,6 +25,7 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(VisibleTypeConverter))]
+	[Editor(typeof(UIVisibleTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 	public class VisibilityX : ICloneable
 	{
 		private int m_param = VisibleParam.Always;

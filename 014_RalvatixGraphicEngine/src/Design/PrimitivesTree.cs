@@ -561,7 +561,7 @@ namespace Ralvatix.GraphicEngine.Design
 			}
 			else
 			{
-				if (index != -1)
+				if (index == -1)
 				{
 					m_primitivesTreeView.Nodes.Add(node);
 				}

@@ -660,5 +660,257 @@ namespace OBRETIX.SecurityModule.Properties {
                 return ResourceManager.GetString("UserNameIsEmpty", resourceCulture);
             }
         }
+        
+        internal static string AccessDenie {
+            get {
+                return ResourceManager.GetString("AccessDenie", resourceCulture);
+            }
+        }
+        
+        internal static string ActionNotFound {
+            get {
+                return ResourceManager.GetString("ActionNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorApply {
+            get {
+                return ResourceManager.GetString("ErrorApply", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorConnectToControlService {
+            get {
+                return ResourceManager.GetString("ErrorConnectToControlService", resourceCulture);
+            }
+        }
+        
+        internal static string For {
+            get {
+                return ResourceManager.GetString("For", resourceCulture);
+            }
+        }
+        
+        internal static string Groups {
+            get {
+                return ResourceManager.GetString("Groups", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidRoleID {
+            get {
+                return ResourceManager.GetString("InvalidRoleID", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidRoleName {
+            get {
+                return ResourceManager.GetString("InvalidRoleName", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidUserName {
+            get {
+                return ResourceManager.GetString("InvalidUserName", resourceCulture);
+            }
+        }
+        
+        internal static string NoControlService {
+            get {
+                return ResourceManager.GetString("NoControlService", resourceCulture);
+            }
+        }
+        
+        internal static string ObjectNotFound {
+            get {
+                return ResourceManager.GetString("ObjectNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string Permissions {
+            get {
+                return ResourceManager.GetString("Permissions", resourceCulture);
+            }
+        }
+        
+        internal static string RoleAlreadyExsist {
+            get {
+                return ResourceManager.GetString("RoleAlreadyExsist", resourceCulture);
+            }
+        }
+        
+        internal static string RoleNotFound {
+            get {
+                return ResourceManager.GetString("RoleNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string Security {
+            get {
+                return ResourceManager.GetString("Security", resourceCulture);
+            }
+        }
+        
+        internal static string SessionNotFound {
+            get {
+                return ResourceManager.GetString("SessionNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string Users {
+            get {
+                return ResourceManager.GetString("Users", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_AddRemoveEditAccess {
+            get {
+                return ResourceManager.GetString("actionInfo_AddRemoveEditAccess", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_AddRemoveEditGroups {
+            get {
+                return ResourceManager.GetString("actionInfo_AddRemoveEditGroups", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_AddRemoveEditUsers {
+            get {
+                return ResourceManager.GetString("actionInfo_AddRemoveEditUsers", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_ResetUsersPasswords {
+            get {
+                return ResourceManager.GetString("actionInfo_ResetUsersPasswords", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_ViewGroupsList {
+            get {
+                return ResourceManager.GetString("actionInfo_ViewGroupsList", resourceCulture);
+            }
+        }
+        
+        internal static string actionInfo_ViewUsersList {
+            get {
+                return ResourceManager.GetString("actionInfo_ViewUsersList", resourceCulture);
+            }
+        }
+        
+        internal static string err_UserLoginBag {
+            get {
+                return ResourceManager.GetString("err_UserLoginBag", resourceCulture);
+            }
+        }
+        
+        internal static string ok_UserLogin {
+            get {
+                return ResourceManager.GetString("ok_UserLogin", resourceCulture);
+            }
+        }
+        
+        internal static string ok_UserLoginBreak {
+            get {
+                return ResourceManager.GetString("ok_UserLoginBreak", resourceCulture);
+            }
+        }
+        
+        internal static string ok_UserLoginReconnect {
+            get {
+                return ResourceManager.GetString("ok_UserLoginReconnect", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Icon UserSecurity {
+            get {
+                object obj = ResourceManager.GetObject("UserSecurity", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Icon Useri {
+            get {
+                object obj = ResourceManager.GetObject("Useri", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Icon Usersi {
+            get {
+                object obj = ResourceManager.GetObject("Usersi", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap User_Delete {
+            get {
+                object obj = ResourceManager.GetObject("User_Delete", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap User_Edit {
+            get {
+                object obj = ResourceManager.GetObject("User_Edit", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap User_New {
+            get {
+                object obj = ResourceManager.GetObject("User_New", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap User_Options {
+            get {
+                object obj = ResourceManager.GetObject("User_Options", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap User_Password {
+            get {
+                object obj = ResourceManager.GetObject("User_Password", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Users_Delete {
+            get {
+                object obj = ResourceManager.GetObject("Users_Delete", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Users_Edit {
+            get {
+                object obj = ResourceManager.GetObject("Users_Edit", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Users_New {
+            get {
+                object obj = ResourceManager.GetObject("Users_New", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Users_Options {
+            get {
+                object obj = ResourceManager.GetObject("Users_Options", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

@@ -73,6 +73,7 @@ namespace OBRETIX.SecurityModule.Server
         {
             _Roles = new RoleManager(this);
             _Users = new UserManager(this);
+            _Sessions = new SessionManager(new IDataLoadTag[0], this);
 
             //Создание и запись аккаунта с администраторскими правами
             RoleInfo lRoleInfo = new RoleInfo();
@@ -93,7 +94,7 @@ namespace OBRETIX.SecurityModule.Server
 
             _Roles.AddRole(lRoleInfo, SysEnviroment.CurrentCulture);
 
-            if (_Users.AddUser(lUserInfo, SysEnviroment.CurrentCulture) == SecurityErrors.noErrors)
+            if (_Users.AddUser(lUserInfo, SysEnviroment.CurrentCulture) == SecurityErrors.OK)
                 _Users.AssignUserRole(_AdministratorUserID, _AdministratorRoleID);
         }
 
@@ -138,7 +139,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AddUser, lUserInfo.Login, SecurityErrorsToString.GetText(lError));
 
@@ -178,7 +179,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_RemoveUser, lUserInfo.Login, SecurityErrorsToString.GetText(lError));
 
@@ -207,7 +208,7 @@ namespace OBRETIX.SecurityModule.Server
                         iQuery.GetAttribute((int)DataTags.OBJECT_ID, out lUserID);
                         lError = _Users.GetUserInfo(lUserID, out lUserInfo);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             iSaver.WriteAttribute((int)DataTags.ERR_CODE, (int)lError);
                             iSaver.WriteAttribute((int)DataTags.ERR_DESCRIPTION, SecurityErrorsToString.GetText(lError));
@@ -232,7 +233,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_SetUser, lUserInfo.Login,
                                                         SecurityErrorsToString.GetText(lError));
@@ -269,7 +270,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_Password, SecurityErrorsToString.GetText(lError));
 
@@ -304,7 +305,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         if (iSaver != null)
                         {
-                            if (lError != SecurityErrors.noErrors)
+                            if (lError != SecurityErrors.OK)
                             {
                                 iSaver.WriteAttribute((int)DataTags.ERR_CODE, (int)lError);
                                 iSaver.WriteAttribute((int)DataTags.ERR_DESCRIPTION, SecurityErrorsToString.GetText(lError));
@@ -346,7 +347,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AddGroup, lRoleInfo.Name, SecurityErrorsToString.GetText(lError));
 
@@ -376,7 +377,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         if (iSaver != null)
                         {
-                            if (lError != SecurityErrors.noErrors)
+                            if (lError != SecurityErrors.OK)
                             {
                                 iSaver.WriteAttribute((int)DataTags.ERR_CODE, (int)lError);
                                 iSaver.WriteAttribute((int)DataTags.ERR_DESCRIPTION, SecurityErrorsToString.GetText(lError));
@@ -405,7 +406,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_SetRole, lRoleInfo.Name,
                                                         SecurityErrorsToString.GetText(lError));
@@ -437,7 +438,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_RemoveRole, lRoleInfo.Name,
                                                         SecurityErrorsToString.GetText(lError));
@@ -470,12 +471,12 @@ namespace OBRETIX.SecurityModule.Server
                         SecurityErrors lError;
                         lError = _Roles.GetRole(lRoleID, out lRoleInfo);//Для получения названия
 
-                        if (lError == SecurityErrors.noErrors)
+                        if (lError == SecurityErrors.OK)
                             lError = _Users.AssignUserRole(lUserID, lRoleID);
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AssignUserRole, SecurityErrorsToString.GetText(lError));
 
@@ -511,12 +512,12 @@ namespace OBRETIX.SecurityModule.Server
                         RoleInfo lRoleInfo;
                         SecurityErrors lError;
                         lError = _Roles.GetRole(lRoleID, out lRoleInfo);//Для получения названия
-                        if (lError == SecurityErrors.noErrors)
+                        if (lError == SecurityErrors.OK)
                             lError = _Users.TakeOffUserRole(lUserID, lRoleID);
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_TakeOffUserRole, SecurityErrorsToString.GetText(lError));
 
@@ -579,7 +580,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AssignActionPermissions, SecurityErrorsToString.GetText(lError));
 
@@ -620,7 +621,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AssignActionPermissions, SecurityErrorsToString.GetText(lError));
 
@@ -651,7 +652,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         SEventInfo lEvent = PrepareEvent(vUser);
 
-                        if (lError != SecurityErrors.noErrors)
+                        if (lError != SecurityErrors.OK)
                         {
                             lEvent.Text = String.Format(Resources.err_AssignActionPermissions, SecurityErrorsToString.GetText(lError));
 
@@ -686,7 +687,7 @@ namespace OBRETIX.SecurityModule.Server
 
                         if (iSaver != null)
                         {
-                            if (lError != SecurityErrors.noErrors)
+                            if (lError != SecurityErrors.OK)
                             {
                                 iSaver.WriteAttribute((int)DataTags.ERR_CODE, (int)lError);
                                 iSaver.WriteAttribute((int)DataTags.ERR_DESCRIPTION, SecurityErrorsToString.GetText(lError));
@@ -707,10 +708,10 @@ namespace OBRETIX.SecurityModule.Server
                     iQuery.GetAttribute((int)DataTags.CLIENT_TYPE, out lClientType);
                     switch ((EClientTypes)lClientType)
                     {
-                        case EClientTypes.BaseServer:
+                        case EClientTypes.Server:
                             break;
 
-                        case EClientTypes.CommonProgram:
+                        case EClientTypes.Client:
                             {
                                 String lLogin;
                                 String lPassword;
@@ -735,7 +736,7 @@ namespace OBRETIX.SecurityModule.Server
                             }
                             break;
 
-                        case EClientTypes.PostProcessor:
+                        case EClientTypes.Disconnect:
                             {
                                 Guid lSession;
                                 iQuery.GetAttribute((int)DataTags.USER_SESSION_ID, out lSession);
@@ -778,7 +779,7 @@ namespace OBRETIX.SecurityModule.Server
             lEvent.SessionID = vUser;
             lEvent.CompName = Resources.SecurityManager;
             lEvent.CompStructUnitName = String.Empty;
-            lEvent.Serious = EventSerious.eventMessage;
+            lEvent.Serious = EventSerious.Informational;
             return lEvent;
         }
 
@@ -812,7 +813,7 @@ namespace OBRETIX.SecurityModule.Server
                 SessionInfo lSession;
                 SecurityErrors lError = _Sessions.RegisterUser(lInfo, sPCID, out lSession, out sError);
                 vEvent.Text = sError;
-                vID = lError == SecurityErrors.noErrors ? lSession.ID : Guid.Empty;
+                vID = lError == SecurityErrors.OK ? lSession.ID : Guid.Empty;
                 SysEnviroment.Message(vEvent);
                 return (Int32)lError;
             }
@@ -839,14 +840,14 @@ namespace OBRETIX.SecurityModule.Server
 
             String lCloseMessage = String.Empty;
 
-            if (lError != SecurityErrors.noErrors)
+            if (lError != SecurityErrors.OK)
                 lCloseMessage = String.Format(Resources.err_CloseSessions, SecurityErrorsToString.GetText(SecurityErrors.SessionNotFound));
 
             UserInfo lInfo;
             if (lID == Guid.Empty)
                 return;
 
-            if (_Users.GetUserInfo(lID, out lInfo) == SecurityErrors.noErrors)
+            if (_Users.GetUserInfo(lID, out lInfo) == SecurityErrors.OK)
                 lCloseMessage = String.Format(Resources.ok_CloseSessions, lInfo.Login);
 
             SEventInfo lEvent = PrepareEvent(Guid.Empty);

@@ -1,6 +1,6 @@
 namespace OBRETIX.SecurityModule.WTClient
 {
-	using OBRETIX.Configurator.Tools;
+	using WT.Configurator.Tools;
 
 	/// <summary>
 	/// Settings tree node for groups; it is a leaf and shows the resource name.

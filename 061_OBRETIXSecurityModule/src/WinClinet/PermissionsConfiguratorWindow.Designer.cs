@@ -40,8 +40,6 @@ namespace OBRETIX.SecurityModule.WinClinet
             resources.ApplyResources(this.rolesAndUsersListView, "rolesAndUsersListView");
             this.rolesAndUsersListView.FullRowSelect = true;
             this.rolesAndUsersListView.HideSelection = false;
-            this.rolesAndUsersListView.Items.AddRange(new System.Windows.Forms.ListViewItem[] {
-            ((System.Windows.Forms.ListViewItem)(resources.GetObject("rolesAndUsersListView.Items")))});
             this.rolesAndUsersListView.MultiSelect = false;
             this.rolesAndUsersListView.Name = "rolesAndUsersListView";
             this.rolesAndUsersListView.SmallImageList = this.imageList;

@@ -1,14 +1,9 @@
 using System;
 
-using Ralvatix.TDS.Tools.ComponentModel;
-using Ralvatix.TDS.Tools.ViewControllerSupports;
-using Ralvatix.Tools.MessageControllers;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.ControlsServices;
 using Ralvatix.Tools;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.Tools.Usefull;
 using System.Windows.Forms;
 using System.Collections;
 using Ralvatix.WT.Tools;
