@@ -15,7 +15,7 @@ namespace Ralvatix.Clients.OPCClient
 		{
 			// The Int16 cast keeps only the low 16 bits of quality. The mask then leaves the main
 			// status alone, so substatus and limit bits do not affect the result.
-			return (((Int16)quality) & ((Int16)OPCQualityDetailed.QualityMask)) == ((Int16)OPCQualityDetailed.QualityGood);
+			return (((Int16)quality) & ((Int16)OPCQualityMasks.Quality)) == ((Int16)OPCQualityDetailed.Good);
 		}
 
 		/// <summary>
@@ -23,7 +23,7 @@ namespace Ralvatix.Clients.OPCClient
 		/// </summary>
 		public static bool IsUncertainQuality(int quality)
 		{
-			return (((Int16)quality) & ((Int16)OPCQualityDetailed.QualityMask)) == ((Int16)OPCQualityDetailed.QualityUncertain);
+			return (((Int16)quality) & ((Int16)OPCQualityMasks.Quality)) == ((Int16)OPCQualityDetailed.Uncertain);
 		}
 
 		/// <summary>
@@ -31,7 +31,7 @@ namespace Ralvatix.Clients.OPCClient
 		/// </summary>
 		public static bool IsBadQuality(int quality)
 		{
-			return (((Int16)quality) & ((Int16)OPCQualityDetailed.QualityMask)) == ((Int16)OPCQualityDetailed.QualityBad);
+			return (((Int16)quality) & ((Int16)OPCQualityMasks.Quality)) == ((Int16)OPCQualityDetailed.Bad);
 		}
 
 		public static string GetQualityVisibleName(int qualityAsNumber)
@@ -49,11 +49,11 @@ namespace Ralvatix.Clients.OPCClient
 			string formatReduced, string formatStringLimitOK, string formatStringLimitNotOK)
 		{
 			Int16 asNumbr = (Int16)qualityAsNumber;
-			OPCQualityDetailed qualityDetailed = (OPCQualityDetailed)((Int16)(asNumbr & Convert.ToInt16(OPCQualityDetailed.QualityMask)));
-			OPCQualityDetailed qualityVarbar = (OPCQualityDetailed)((Int16)(asNumbr & Convert.ToInt16(OPCQualityDetailed.QualityMasterSubstatus)));
-			OPCQualityLimit qualityLimits = (OPCQualityLimit)((Int16)(asNumbr & Convert.ToInt16(OPCQualityLimit.LimitMask)));
+			OPCQualityDetailed qualityDetailed = (OPCQualityDetailed)((Int16)(asNumbr & Convert.ToInt16(OPCQualityMasks.Quality)));
+			OPCQualityDetailed qualityVarbar = (OPCQualityDetailed)((Int16)(asNumbr & Convert.ToInt16(OPCQualityMasks.Status)));
+			OPCQualityLimit qualityLimits = (OPCQualityLimit)((Int16)(asNumbr & Convert.ToInt16(OPCQualityMasks.Limit)));
 
-			if ((Int16)qualityLimits == (Int16)OPCQualityLimit.LimitOK)
+			if ((Int16)qualityLimits == (Int16)OPCQualityLimit.Ok)
 			{
 				// If the substatus mask adds no bits beyond the main status, there is nothing
 				// extra to show, so the reduced format is used.

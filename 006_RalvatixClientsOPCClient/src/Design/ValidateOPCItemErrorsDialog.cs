@@ -26,7 +26,7 @@ namespace Ralvatix.Clients.OPCClient.Design
         /// send.
         /// </summary>
         private readonly IList<KeyValuePair<string, int>> m_errors;
-        private readonly OPCErrors m_opcErrors;
+        private readonly OPCClient.OPCErrors m_opcErrors;
 
         #endregion Fields
 
@@ -47,7 +47,7 @@ namespace Ralvatix.Clients.OPCClient.Design
             // each row is built on demand in OnRetrieveVirtualItem. This runs after
             // InitializeComponent, which creates the list view.
             m_listView.VirtualListSize = errors.Count;
-            m_opcErrors = new OPCErrors();
+            m_opcErrors = new OPCClient.OPCErrors();
         }
 
         #endregion Ctors / finalizer
