@@ -30,6 +30,8 @@ using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Reporting.Core.SnapshotAccessing;
 
 using Report = Ralvatix.Reporting.Core.Model.Report;
+using ReportDataSource = Microsoft.Reporting.WinForms.ReportDataSource;
+using ReportParameter = Microsoft.Reporting.WinForms.ReportParameter;
 
 namespace Ralvatix.Reporting.Core
 {

@@ -7,7 +7,6 @@ using Ralvatix.Reporting.Core.DesignerModel.XmlSerialization;
 using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.HierarchyOutline;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
@@ -260,7 +259,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
                             IDataSourcesAndParametersDescriptorsProvider provider = (IDataSourcesAndParametersDescriptorsProvider)dataRegion.ExternalServices.GetService(typeof(IDataSourcesAndParametersDescriptorsProvider));
                             if (provider != null)
                                 return new StandardValuesCollection(
-                                    new List<DataSourceDescriptor>(provider.DataSourceDescriptors).ConvertAll<string>(delegate(DataSourceDescriptor item) { return item.TableName; }));
+                                    new List<Ralvatix.Tools.DataSources.DataSourceDescriptor>(provider.DataSourceDescriptors).ConvertAll<string>(delegate(Ralvatix.Tools.DataSources.DataSourceDescriptor item) { return item.TableName; }));
                         }
                     }
                 }              

@@ -42,7 +42,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 						if (provider != null)
 						{
 							// The names are listed in the order the provider returns them.
-							return new StandardValuesCollection(new List<DataSourceDescriptor>(provider.DataSourceDescriptors).ConvertAll(item => item.Name));
+							return new StandardValuesCollection(new List<Ralvatix.Tools.DataSources.DataSourceDescriptor>(provider.DataSourceDescriptors).ConvertAll(item => item.Name));
 						}
 					}
 				}

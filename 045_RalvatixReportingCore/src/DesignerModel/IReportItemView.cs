@@ -3,8 +3,6 @@ using System.Data.Common;
 using System.Windows.Forms;
 using Ralvatix.Reporting.Core.DesignerModel.Styles;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Core.Utils;
-using Ralvatix.Reporting.Core.Widgets;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UndoServices;
 

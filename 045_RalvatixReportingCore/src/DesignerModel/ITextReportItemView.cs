@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Ralvatix.Reporting.Core.Widgets;
 
 namespace Ralvatix.Reporting.Core.DesignerModel
 {

@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Drawing.Imaging;
 using Ralvatix.Reporting.Core.DesignerModel.Styles;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Core.Utils;
 using Ralvatix.Tools;
 
 namespace Ralvatix.Reporting.Core.DesignerModel

@@ -1,7 +1,6 @@
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.DesignerModel.Styles;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Core.Utils;
 using System.Xml.Serialization;
 
 namespace Ralvatix.Reporting.Core.DesignerModel

@@ -82,6 +82,14 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 		}
 
 		/// <summary>
+		/// The model item of this presenter (same as Item).
+		/// </summary>
+		public ModelItem Model
+		{
+			get { return _item; }
+		}
+
+		/// <summary>
 		/// Gets the Presenter UI instance.
 		/// </summary>
 		public IModelItemView View

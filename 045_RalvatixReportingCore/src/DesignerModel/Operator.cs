@@ -1,9 +1,6 @@
 using System.Xml.Serialization;
-using Ralvatix.Reporting.Core.Dialogs;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Core.Widgets;
 using Ralvatix.Reporting.Core.DesignerModel.Styles;
-using Ralvatix.Reporting.Core.Utils;
 using Microsoft.Reporting.WinForms;
 
 namespace Ralvatix.Reporting.Core.DesignerModel

@@ -1,6 +1,7 @@
 #region using directives
 
 using System.Collections.Generic;
+using Ralvatix.Reporting.Core.DesignerModel.Utils;
 using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Synchronization;
@@ -123,6 +124,14 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 			{
 				item.ResetDirty();
 			}
+		}
+
+		/// <summary>
+		/// Detached clones of the items.
+		/// </summary>
+		public IList<ItemType> DeepClone()
+		{
+			return Ralvatix.Tools.Utilities.ArrayUtilities.DeepClone<ItemType>(this);
 		}
 
 		public void SetDesignMode(bool designMode)

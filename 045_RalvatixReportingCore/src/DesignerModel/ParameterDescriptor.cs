@@ -37,8 +37,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         /// </summary>
         public string DataTypeAsString
         {
-            get { return ReportParameter.DataTypeAsTypeToString(DataType); }
-            set { DataType = ReportParameter.DataTypeAsStringToType(value); }
+            get { return ReportParametersHelper.DataTypeAsTypeToString(DataType); }
+            set { DataType = ReportParametersHelper.DataTypeAsStringToType(value); }
         }
 
         #endregion

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Ralvatix.Reporting.Core.DesignerModel.Mvp;
 
 #endregion
 

@@ -12,7 +12,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Reporting.Core.DesignerModel.Services;
-using Ralvatix.Reporting.Core.DesignerModel.HeterogeneousGroup;
 using Ralvatix.Reporting.Core.DesignerModel.Utils;
 using Ralvatix.Reporting.Core.DesignerModel.XmlSerialization;
 

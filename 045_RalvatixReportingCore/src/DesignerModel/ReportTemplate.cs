@@ -1170,12 +1170,12 @@ namespace Ralvatix.Reporting.Core.DesignerModel
                     // name as a hidden one is skipped, and the hidden definition wins. A supplied
                     // descriptor that duplicates another supplied name is also added only once,
                     // because IndexByName sees it after the first one is added.
-                    ParameterDescriptorsCollection parameterDescriptorsCollection =
-                        new ParameterDescriptorsCollection(ReportTemplate.GetHiddenParameterDescriptors());
+                    Tools.Parameters.ParameterDescriptorsCollection parameterDescriptorsCollection =
+                        new Tools.Parameters.ParameterDescriptorsCollection(ReportTemplate.GetHiddenParameterDescriptors());
 
                     // make sure <parameterDescriptorsCollection> doesn't include
                     // same parameter descriptors as hidden parameters
-                    foreach (IParameterDescriptor descriptor in parameters.ParameterDescriptors)
+                    foreach (Tools.Parameters.IParameterDescriptor descriptor in parameters.ParameterDescriptors)
                     {
                         // Duplicates are matched by name only. A descriptor with a matching name
                         // but a different type or prompt is still dropped.
@@ -1622,11 +1622,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         /// custom user interface for hidden parameters.
         /// </summary>
         /// <returns>Collection of hidden parameters descriptors.</returns>
-        public static IList<IParameterDescriptor> GetHiddenParameterDescriptors()
+        public static IList<Tools.Parameters.IParameterDescriptor> GetHiddenParameterDescriptors()
         {
             // A new list and new ViewParameter objects are built on every call. Callers may modify
             // the returned list without affecting later calls.
-            return new List<IParameterDescriptor>
+            return new List<Tools.Parameters.IParameterDescriptor>
                     {
                         new ViewParameter("CreationTime", Strings.CreationTimeParameter, true,
                                    typeof(DateTime), null),

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Ralvatix.Reporting.Core.DesignerModel.MvpBase;
 
 namespace Ralvatix.Reporting.Core.DesignerModel
 {

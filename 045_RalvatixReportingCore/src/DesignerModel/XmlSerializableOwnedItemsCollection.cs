@@ -1,6 +1,7 @@
 #region using directives
 
 using System.Collections.Generic;
+using Ralvatix.Reporting.Core.DesignerModel.Utils;
 using System.Xml;
 using System.Xml.Serialization;
 using Ralvatix.Reporting.Core.DesignerModel.XmlSerialization;

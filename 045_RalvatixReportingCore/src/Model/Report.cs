@@ -21,6 +21,9 @@ using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 
 using LR = Ralvatix.Reporting.Core.Resources.LR;
+using IParameterDescriptor = Ralvatix.Tools.Parameters.IParameterDescriptor;
+using IParameterDescriptorsCollection = Ralvatix.Tools.Parameters.IParameterDescriptorsCollection;
+using ParameterDescriptorsCollection = Ralvatix.Tools.Parameters.ParameterDescriptorsCollection;
 
 namespace Ralvatix.Reporting.Core.Model
 {

@@ -9,7 +9,6 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.Serialization;
 
 namespace Ralvatix.Reporting.Core.Model
 {

@@ -8,7 +8,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Reporting.Core.Publishing;
-using Ralvatix.Reporting.Core.Publishing.Internal;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Reporting.Core.Resources;
 

@@ -3,7 +3,6 @@ using System;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Reporting.Core.Publishing;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Tools.Fx;
 
 namespace Ralvatix.Reporting.Core.Publishing
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Ralvatix.Reporting.Core.ReportConfigurationSettings;
 using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Printing;

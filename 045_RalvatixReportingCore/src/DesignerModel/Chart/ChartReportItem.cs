@@ -18,13 +18,10 @@ using Ralvatix.Reporting.Core.DesignerModel.Utils;
 
 using Ralvatix.Reporting.Core.DesignerModel.XmlSerialization;
 
-using Ralvatix.Reporting.Core.Expressions;
 
-using Ralvatix.Reporting.Core.ObjectModel;
 
 using Ralvatix.Reporting.Core.Resources;
 
-using Ralvatix.Tools.Undo;
 
 using Ralvatix.Tools.UndoServices;
 
@@ -999,11 +996,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
 
 			clone.Title.Owner = clone;
 
-			clone.SeriesGroupings = new SeriesGroupings(clone, ArrayUtilities.DeepClone(SeriesGroupings));
+			clone.SeriesGroupings = new SeriesGroupings(clone, ArrayUtilities.DeepClone<SeriesGrouping>(SeriesGroupings));
 
-			clone.CategoryGroupings = new CategoryGroupings(clone, ArrayUtilities.DeepClone(CategoryGroupings));
+			clone.CategoryGroupings = new CategoryGroupings(clone, ArrayUtilities.DeepClone<CategoryGrouping>(CategoryGroupings));
 
-			clone.ChartData = new ChartData(clone, ArrayUtilities.DeepClone(ChartData));
+			clone.ChartData = new ChartData(clone, ArrayUtilities.DeepClone<ChartSeries>(ChartData));
 
 
 
@@ -1236,8 +1233,6 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
 							return 3;
 
 						case ChartSubType.OpenHighLowClose:
-
-						case ChartSubType.VolumeHighLowClose:
 
 							return 4;
 

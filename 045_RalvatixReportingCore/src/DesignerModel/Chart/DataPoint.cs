@@ -16,7 +16,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
     {
         private ActionDescriptor _Action     = null;
         private string _DataElementName;
-        private DataPointDataElementOutput _DataElementOutput = DataPointDataElementOutput.Auto;
+        private DataPointDataElementOutput _DataElementOutput = DataPointDataElementOutput.Output;
         private ChartSeries _owner           = null;
 
         #region Custom Events
@@ -181,7 +181,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
                        Marker.IsOverridden ||
                        _Action != null ||
                        !string.IsNullOrEmpty(_DataElementName) ||
-                       DataElementOutput != DataPointDataElementOutput.Auto;
+                       DataElementOutput != DataPointDataElementOutput.Output;
             }
         }
 

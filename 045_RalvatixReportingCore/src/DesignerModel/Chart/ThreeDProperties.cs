@@ -354,7 +354,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
         // with no deserialized values returns false.
         return
           _Enabled ||
-          _ProjectionMode != ThreeDProjectionMode.Orthogonal ||
+          _ProjectionMode != ThreeDProjectionMode.Orthographic ||
           _Perspective != 0 ||
           _Rotation != 0 ||
           _Inclination != 0 ||

@@ -189,10 +189,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
             get
             {
                 // The title counts as overridden when anything differs from defaults: a non-empty
-                // caption, an overridden style, or a position other than Auto.
+                // caption, an overridden style, or a position other than Center.
                 return !String.IsNullOrEmpty(this._Caption) ||
                     this.Style.IsOverridden ||
-                    this._Position != TitlePosition.Auto;
+                    this._Position != TitlePosition.Center;
             }
         }
 

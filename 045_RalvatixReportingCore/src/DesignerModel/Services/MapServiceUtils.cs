@@ -8,7 +8,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Services
     /// </summary>
     internal static class MapServiceUtils
     {
-        public static ReportItem GetReportItemForView(IServiceProvider services, IModelItemView view)
+        public static ReportItem GetReportItemForView(this IServiceProvider services, IModelItemView view)
         {
             var mapService = (IViewPresenterMapService)services.GetService(typeof(IViewPresenterMapService));
 
@@ -33,7 +33,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Services
         /// The type parameter named Type shadows System.Type inside this method; null comes back
         /// both when no presenter holds the item and when the matching view is not of that type.
         /// </summary>
-        public static Type GetViewForModelItem<Type>(IServiceProvider services, ModelItem modelItem) where Type : class, IModelItemView
+        public static Type GetViewForModelItem<Type>(this IServiceProvider services, ModelItem modelItem) where Type : class, IModelItemView
         {
             var mapService = (IViewPresenterMapService)services.GetService(typeof(IViewPresenterMapService));
 
@@ -55,7 +55,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Services
             return null;
         }
 
-        public static void RegisterPresenterViewPair(IServiceProvider services, IModelItemView reportItemView, ModelItemPresenter presenter)
+        public static void RegisterPresenterViewPair(this IServiceProvider services, IModelItemView reportItemView, ModelItemPresenter presenter)
         {
             var mapService = (IViewPresenterMapService)services.GetService(typeof(IViewPresenterMapService));
 
@@ -69,7 +69,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Services
             mapService.ViewPresenterMap.Add(reportItemView, presenter);
         }
 
-        public static ReportTemplatePresenter GetReportTemplatePresenter(IServiceProvider services)
+        public static ReportTemplatePresenter GetReportTemplatePresenter(this IServiceProvider services)
         {
             var mapService = (IViewPresenterMapService)services.GetService(typeof(IViewPresenterMapService));
 
@@ -90,7 +90,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Services
             return null;
         }
 
-        public static ModelItemPresenter GetPresenterForModelItem(IServiceProvider services, ModelItem modelItem)
+        public static ModelItemPresenter GetPresenterForModelItem(this IServiceProvider services, ModelItem modelItem)
         {
             var mapService = (IViewPresenterMapService)services.GetService(typeof(IViewPresenterMapService));
 

@@ -1,7 +1,6 @@
 namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 {
     using System;
-    using Ralvatix.Reporting.Core.DesignerModel.Expressions;
     using Ralvatix.Reporting.Core.DesignerModel.Utils;
     using Ralvatix.Reporting.Core.Resources;
 
@@ -22,7 +21,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         {
             get
             {
-                return Styles.ReportLayoutConstants.DefaultBackgroundGradientType;
+                return ReportLayoutConstants.DefaultBackgroundGradientType;
             }
         }
     }

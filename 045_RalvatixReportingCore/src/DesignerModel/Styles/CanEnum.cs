@@ -129,6 +129,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         Left,
         Bottom,
         Right,
+        /// <summary>
+        /// The number of segments above.
+        /// </summary>
+        NumSegments
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             }
 
             // Empty or whitespace-only input becomes the layout default font family.
-            return Styles.ReportLayoutConstants.DefaultFontFamily;
+            return ReportLayoutConstants.DefaultFontFamily;
         }
 
         /// <summary>

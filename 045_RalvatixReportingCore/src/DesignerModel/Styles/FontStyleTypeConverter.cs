@@ -1,7 +1,6 @@
 namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 {
     using System;
-    using Ralvatix.Reporting.Core.DesignerModel.Expressions;
     using Ralvatix.Reporting.Core.DesignerModel.Utils;
 
     /// <summary>
@@ -21,7 +20,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         {
             get
             {
-                return Styles.ReportLayoutConstants.DefaultFontStyle;
+                return ReportLayoutConstants.DefaultFontStyle;
             }
         }
     }

@@ -720,6 +720,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 		/// use, so replacing a field later is picked up. Conditional descriptors write a member
 		/// only when its predicate returns true, which keeps default values out of the layout.
 		/// </summary>
+		private string GetXmlPropertyName<TProperty>(System.Linq.Expressions.Expression<Func<StyleDescriptor, TProperty>> property)
+		{
+			return this.GetXmlPropertyName<StyleDescriptor, TProperty>(property);
+		}
+
 		private void RegisterXmlSerializableMembers()
 		{
 			// The element name is written as a literal rather than taken from the property name.

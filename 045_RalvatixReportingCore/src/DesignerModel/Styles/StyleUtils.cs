@@ -144,7 +144,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// </summary>
         [LDescription("StylePaddingLeftDesc")]
         [LDisplayName("StylePaddingLeft")]
-        [PropertyGridCustomize.SortIndex(1)]
+        [Tools.PropertyGridCustomize.SortIndex(1)]
         [Editor(typeof(Utils.ExpressionTypeEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(Utils.ParametrizedDimensionTypeConverter))]
         public Utils.ParametrizeableValue<Dimension> Left
@@ -182,7 +182,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
                 // The transaction captures the old value of Left before SetSegment overwrites it.
                 // That old value is what undo restores.
-                using (var t = UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
+                using (var t = Tools.UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
                                                                           Core.Resources.Strings.PaddingChanged,
                                                                           this,
                                                                           "Left",
@@ -204,7 +204,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// </summary>
         [LDescription("StylePaddingRightDesc")]
         [LDisplayName("StylePaddingRight")]
-        [PropertyGridCustomize.SortIndex(2)]
+        [Tools.PropertyGridCustomize.SortIndex(2)]
         [Editor(typeof(Utils.ExpressionTypeEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(Utils.ParametrizedDimensionTypeConverter))]
         public Utils.ParametrizeableValue<Dimension> Right
@@ -237,7 +237,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
                 // The old value of Right is captured for undo before it is overwritten.
                 using (
-                    var t = UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
+                    var t = Tools.UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
                                                                           Core.Resources.Strings.PaddingChanged,
                                                                           this,
                                                                           "Right",
@@ -258,7 +258,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// </summary>
         [LDescription("StylePaddingTopDesc")]
         [LDisplayName("StylePaddingTop")]
-        [PropertyGridCustomize.SortIndex(3)]
+        [Tools.PropertyGridCustomize.SortIndex(3)]
         [Editor(typeof(Utils.ExpressionTypeEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(Utils.ParametrizedDimensionTypeConverter))]
         public Utils.ParametrizeableValue<Dimension> Top
@@ -290,7 +290,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                 }
 
                 // The old value of Top is captured for undo before it is overwritten.
-                using (var t = UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
+                using (var t = Tools.UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
                                                                           Core.Resources.Strings.PaddingChanged,
                                                                           this,
                                                                           "Top",
@@ -311,7 +311,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// </summary>
         [LDescription("StylePaddingBottomDesc")]
         [LDisplayName("StylePaddingBottom")]
-        [PropertyGridCustomize.SortIndex(4)]
+        [Tools.PropertyGridCustomize.SortIndex(4)]
         [Editor(typeof(Utils.ExpressionTypeEditor), typeof(UITypeEditor))]
         [TypeConverter(typeof(Utils.ParametrizedDimensionTypeConverter))]
         public Utils.ParametrizeableValue<Dimension> Bottom
@@ -343,7 +343,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                 }
 
                 // The old value of Bottom is captured for undo before it is overwritten.
-                using (var t = UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
+                using (var t = Tools.UndoServices.PropertyCommand<Utils.ParametrizeableValue<Dimension>>.CreateTransaction(UndoPolicy,
                                                                           Core.Resources.Strings.PaddingChanged,
                                                                           this,
                                                                           "Bottom",
@@ -366,7 +366,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
     /// Converts padding to and from one line of text in the property grid. The sides appear in
     /// Left, Right, Top, Bottom order, separated by the culture's list separator.
     /// </summary>
-    sealed class ReportPaddingConverter : PropertyGridCustomize.ExpandablePropertiesConverter
+    sealed class ReportPaddingConverter : Tools.PropertyGridCustomize.ExpandablePropertiesConverter
     {
         readonly Utils.DimensionConverter m_dimensionConverter = new Utils.DimensionConverter();
 
@@ -418,7 +418,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
                 // The new padding is attached to the style of the edited widget, if there is one,
                 // so later edits refresh it and record undo.
-                var report = ((PropertyGridCustomize.CustomTypeDescriptorWrapper) context.Instance).Unwrap as ReportWidget;
+                var report = ((Tools.PropertyGridCustomize.CustomTypeDescriptorWrapper) context.Instance).Unwrap as ReportWidget;
                 StyleDescriptor styles = null;
                 if (report != null)
                 {
@@ -858,11 +858,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ExpressionEditor
     {
         readonly bool m_isControlAssociation;
 
-        public ExtendExpressionPart(string display, string code, string description, bool isControlAssociation)
+        public ExtendExpressionPart(string display, string code, string description, bool show)
             :
             base(display, code, description)
         {
-            m_isControlAssociation = isControlAssociation;
+            m_isControlAssociation = show;
         }
 
         public override string ToString()

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Core.Widgets;
 using Ralvatix.Tools;
 
 namespace Ralvatix.Reporting.Core.DesignerModel.Table

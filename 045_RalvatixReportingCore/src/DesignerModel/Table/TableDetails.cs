@@ -129,7 +129,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Table
 			if (this._sorting != null)
 			{
 				clone._sorting =
-					new SortingDescriptor(clone, ArrayUtilities.DeepClone(this._sorting));
+					new SortingDescriptor(clone, ArrayUtilities.DeepClone<SortByDescriptor>(this._sorting));
 			}
 
 			if (this._grouping != null)

@@ -12,7 +12,6 @@ using Ralvatix.Reporting.Core.DesignerModel.XmlSerialization;
 using Ralvatix.Reporting.Core.Resources;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using RdlParserIncapsT;
 
 #endregion
 
@@ -557,7 +556,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Table
         public override object Clone()
         {
             var newItem = (TableReportItem) base.Clone();
-            newItem._columns = new TableColumnsCollection(newItem, ArrayUtilities.DeepClone(_columns));
+            newItem._columns = new TableColumnsCollection(newItem, ArrayUtilities.DeepClone<TableColumn>(_columns));
             newItem.Footer = (TableHeaderFooter) Footer.Clone();
             newItem.Footer.Owner = newItem;
             newItem.Header = (TableHeaderFooter) Header.Clone();

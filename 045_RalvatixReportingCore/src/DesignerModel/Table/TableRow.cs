@@ -152,7 +152,7 @@ internal class TableRow : ModelItem, IOwnedObject<TableSection>, IXmlNameProvide
 		}
 		// Cells are deep-cloned into a new collection owned by the clone, and serializable members
 		// are re-registered because their lambdas captured the original's fields.
-		tableRow._cells = new TableCellsCollection(ArrayUtilities.DeepClone(_cells))
+		tableRow._cells = new TableCellsCollection(ArrayUtilities.DeepClone<TableCell>(_cells))
 		{
 			Owner = tableRow
 		};

@@ -190,7 +190,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Table
             #region initialization of unintialized collections and values amd events
 
             // Rows are deep-cloned and owned by the clone, so both sections never share a row.
-            clone._tableRows = new TableRowsCollection(ArrayUtilities.DeepClone(_tableRows)) { Owner = clone };
+            clone._tableRows = new TableRowsCollection(ArrayUtilities.DeepClone<TableRow>(_tableRows)) { Owner = clone };
 
             // Handlers attached to the original must not fire for the copy.
             clone.RowHeightChanged = null;

@@ -1,6 +1,5 @@
 #region using directives
 
-using Ralvatix.Reporting.Core.DesignerModel.CustomListValues;
 using Ralvatix.Tools.Utilities;
 
 #endregion

@@ -81,7 +81,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.XmlSerialization
 		/// </summary>
 		/// <param name="reader">xml reader.</param>
 		/// <returns>Member contents.</returns>
-		public static T DeserializeXmlSerializableMember<T> (XmlReader reader) where T : IXmlSerializable, new()
+		public static T DeserializeXmlSerializableMember<T> (this XmlReader reader) where T : IXmlSerializable, new()
 		{
 			// Reads from the member's start element through its end element, leaving the reader on
 			// the next sibling.

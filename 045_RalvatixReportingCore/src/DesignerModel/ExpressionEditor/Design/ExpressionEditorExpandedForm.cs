@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.Reporting.Core.Resources;
-using Ralvatix.Reporting.Designer.ExpressionEditor.Design;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Utilities;
@@ -15,6 +14,11 @@ using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.Reporting.Core.DesignerModel.ExpressionEditor.Design
 {
+    using DataSourceDescriptor = Ralvatix.Tools.DataSources.DataSourceDescriptor;
+    using IDataSourceDescriptorsCollection = Ralvatix.Tools.DataSources.IDataSourceDescriptorsCollection;
+    using IParameterDescriptor = Ralvatix.Tools.Parameters.IParameterDescriptor;
+    using IParameterDescriptorsCollection = Ralvatix.Tools.Parameters.IParameterDescriptorsCollection;
+
     public class ExpressionEditorExpandedForm : Form
     {
         /// <summary>

@@ -1,0 +1,9 @@
+namespace Ralvatix.Reporting.Core.DesignerModel
+{
+	/// <summary>
+	/// The view of the report body.
+	/// </summary>
+	public interface IReportBodyView : IReportSectionView
+	{
+	}
+}

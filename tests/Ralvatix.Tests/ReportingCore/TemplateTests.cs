@@ -1,0 +1,79 @@
+using System;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Ralvatix.Reporting.Core.DesignerModel;
+using Ralvatix.Reporting.Core.DesignerModel.Chart;
+using Ralvatix.Reporting.Core.DesignerModel.Services;
+using Ralvatix.Reporting.Core.DesignerModel.Table;
+using Ralvatix.Reporting.Core.Serialization;
+using Ralvatix.Tools.UndoServices;
+using Xunit;
+
+namespace Ralvatix.Tests.ReportingCore
+{
+    // Job 8: the report-template object model the designer edits, written as RDL 2005 and read back; changes undo.
+    [Collection("Ralvatix.Tools.Log")]
+    public class TemplateTests : IDisposable
+    {
+        private readonly ReportingServices services = new ReportingServices();
+
+        public void Dispose()
+        {
+            services.Dispose();
+        }
+
+        private static void Initialize(ReportItem item, IServiceProvider services)
+        {
+            Type initializable = typeof(ReportItem).Assembly.GetType("Ralvatix.Reporting.Core.DesignerModel.IInitializableReportItem");
+            initializable.GetMethod("Initialize").Invoke(item, new object[] { new Dimension(5, DimensionUnit.Cm), new Dimension(3, DimensionUnit.Cm), services });
+        }
+
+        [Fact]
+        public void TemplateWithTableAndChartIsWrittenAsRdlAndReadBack()
+        {
+            var template = new ReportTemplate(services);
+            services.AddService(typeof(IReportItemNameCreationService), template);
+            var table = new TableReportItem();
+            var chart = new ChartReportItem();
+            // As ReportTemplatePresenter does for an item drawn in the designer: a name, then the drawn size.
+            table.AcquireNewName(services);
+            chart.AcquireNewName(services);
+            Initialize(table, services);
+            Initialize(chart, services);
+            template.Body.ReportItems.Add(table);
+            template.Body.ReportItems.Add(chart);
+
+            var writer = new StringWriter();
+            RdlSerializer.Serialize(writer, template);
+            string rdl = writer.ToString();
+            Assert.Contains("<Table", rdl);
+            Assert.Contains("<Chart", rdl);
+
+            // Reading creates the items by their RDL names through the factories the initializer registered.
+            var copyServices = new ServiceContainer(services);
+            var copy = new ReportTemplate(copyServices);
+            copyServices.AddService(typeof(IReportItemNameCreationService), copy);
+            using (XmlReader reader = XmlReader.Create(new StringReader(template.GetRdlPresentation()), new XmlReaderSettings { IgnoreWhitespace = true }))
+            {
+                copy.ReadXml(reader);
+            }
+            Assert.Single(copy.Body.ReportItems.OfType<TableReportItem>());
+            Assert.Single(copy.Body.ReportItems.OfType<ChartReportItem>());
+            Assert.Equal(table.Name, copy.Body.ReportItems.OfType<TableReportItem>().Single().Name);
+        }
+
+        [Fact]
+        public void ChangeOfTheTemplateIsUndone()
+        {
+            var template = new ReportTemplate(services);
+            Dimension width = template.PageWidth;
+            template.PageWidth = new Dimension(30, DimensionUnit.Cm);
+            Assert.Equal(new Dimension(30, DimensionUnit.Cm), template.PageWidth);
+
+            UndoManager.Instance.Undo(services.EditorId);
+            Assert.Equal(width, template.PageWidth);
+        }
+    }
+}
