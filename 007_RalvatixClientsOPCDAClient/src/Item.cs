@@ -1117,12 +1117,12 @@ namespace Ralvatix.Clients.OPCDAClient
 			{
 				case OPCItemType.Int16   : return Tools.AttributeValue.TypeCode.Int16;
 				case OPCItemType.Int32   : return Tools.AttributeValue.TypeCode.Int32;
-				case OPCItemType.Single  : return Tools.AttributeValue.TypeCode.Float;
+				case OPCItemType.Single  : return Tools.AttributeValue.TypeCode.Single;
 				case OPCItemType.Double  : return Tools.AttributeValue.TypeCode.Double;
 				case OPCItemType.Date    : return Tools.AttributeValue.TypeCode.DateTime;
 				case OPCItemType.String  : return Tools.AttributeValue.TypeCode.String;
 				case OPCItemType.Bool    : return Tools.AttributeValue.TypeCode.Boolean;
-				case OPCItemType.Byte    : return Tools.AttributeValue.TypeCode.SByte;
+				case OPCItemType.Byte    : return Tools.AttributeValue.TypeCode.Byte;
 				case OPCItemType.UByte   : return Tools.AttributeValue.TypeCode.Int16;
 				case OPCItemType.UInt16  : return Tools.AttributeValue.TypeCode.Int32;
 				case OPCItemType.UInt32  : return Tools.AttributeValue.TypeCode.Int64;
@@ -1130,7 +1130,7 @@ namespace Ralvatix.Clients.OPCDAClient
 				case OPCItemType.UInt64  : return Tools.AttributeValue.TypeCode.Int64;
 			}
 			
-			return Tools.AttributeValue.TypeCode.Other;
+			return Tools.AttributeValue.TypeCode.Undefined;
 		}
 
 		/// <summary>
@@ -1147,12 +1147,12 @@ namespace Ralvatix.Clients.OPCDAClient
 			{
 				case Tools.AttributeValue.TypeCode.Int16   : return OPCItemType.Int16;
 				case Tools.AttributeValue.TypeCode.Int32   : return OPCItemType.Int32;
-				case Tools.AttributeValue.TypeCode.Float   : return OPCItemType.Single;
+				case Tools.AttributeValue.TypeCode.Single   : return OPCItemType.Single;
 				case Tools.AttributeValue.TypeCode.Double  : return OPCItemType.Double;
 				case Tools.AttributeValue.TypeCode.DateTime: return OPCItemType.Date;
 				case Tools.AttributeValue.TypeCode.String  : return OPCItemType.String;
 				case Tools.AttributeValue.TypeCode.Boolean : return OPCItemType.Bool;
-				case Tools.AttributeValue.TypeCode.SByte   : return OPCItemType.Byte;
+				case Tools.AttributeValue.TypeCode.Byte   : return OPCItemType.Byte;
 				case Tools.AttributeValue.TypeCode.Int64   : return OPCItemType.Int64;
 			}
 			

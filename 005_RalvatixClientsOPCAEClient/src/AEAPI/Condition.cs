@@ -25,9 +25,9 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
             CondLastInactive = DateTime.MinValue;
             AcknowledgerID = string.Empty;
             Comment = string.Empty;
-            Acked = (state & NewState.Acked) == NewState.Acked;
-            Active = (state & NewState.Active) == NewState.Active;
-            Enabled = (state & NewState.Enabled) == NewState.Enabled;
+            Acked = (state & NewState.OPC_CONDITION_ACKED) == NewState.OPC_CONDITION_ACKED;
+            Active = (state & NewState.OPC_CONDITION_ACTIVE) == NewState.OPC_CONDITION_ACTIVE;
+            Enabled = (state & NewState.OPC_CONDITION_ENABLED) == NewState.OPC_CONDITION_ENABLED;
             
             // The setter is private and nothing else here assigns it, so it keeps the construction
             // time, and Clone copies that time.

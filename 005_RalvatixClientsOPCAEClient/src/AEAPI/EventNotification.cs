@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.Tools.HistoryDataStorage;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Clients.OPCClient.OPCDA;
 using Ralvatix.Tools.Alarms;
 
 namespace Ralvatix.Clients.OPCAEClient.AEAPI

@@ -21,6 +21,11 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
 		public bool Enabled { get; set; }
 		public int GroupId { get; set; }
 
+		public string GetGroupName()
+		{
+			return GroupId.ToString();
+		}
+
 		#endregion
 
 		#region Overridden Methods

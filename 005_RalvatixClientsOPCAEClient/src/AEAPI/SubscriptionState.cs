@@ -86,6 +86,17 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
 			serializer.Write(KeepAlive);
 		}
 
+		public void Deserialize(ICustomDeserializer deserializer)
+		{
+			Constraints.CheckVersion(deserializer.ReadInt32(), Version);
+			this.Name = deserializer.ReadString();
+			this.ClientHandle = CustomSerializerHelper.ReadGuid(deserializer);
+			this.Active = deserializer.ReadBoolean();
+			this.BufferTime = deserializer.ReadInt32();
+			this.MaxSize = deserializer.ReadInt32();
+			this.KeepAlive = deserializer.ReadInt32();
+		}
+
 		#endregion
 	}
 }

@@ -7,7 +7,6 @@ namespace Ralvatix.Clients.OPCAEClient.Internal
 	using System;
 	using System.Runtime;
 	using System.Runtime.InteropServices;
-	using System.Runtime.InteropServices.ComTypes;
 
 	using Ralvatix.Clients.OPCAEClient.AEAPI;
 	using Ralvatix.Clients.OPCClient.Interfaces;

@@ -368,9 +368,9 @@ namespace Ralvatix.Clients.OPCDAClient.Design
 
 		#region Private Members
 
-		private OPCClient.OPCServerInfo m_serverInfo = null;
+		private OPCClient.OPCServerInfo m_serverInfo;
 		private readonly string m_computerName = null;
-		private OPCServerStatus m_serverState = null;
+		private OPCServerStatus m_serverState;
 		private WaitAsyncOperationDialog m_waitDialog = null;
 		private Exception m_lastError = null;
 
