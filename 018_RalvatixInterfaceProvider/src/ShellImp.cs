@@ -194,6 +194,9 @@ namespace Ralvatix.InterfaceProvider
 
 		private void OnApplicationIdle( object sender, EventArgs e )
 		{
+			// Mono raises Application.Idle on every thread's message loop; the shell updates on its own.
+			if ( _mainFrame != null && _mainFrame.InvokeRequired )
+				return;
 			OnUIUpdate();
 		}
 

@@ -127,11 +127,6 @@ namespace Ralvatix.Tests.InterfaceProvider
         {
             public void Dispose()
             {
-                // Mono raises Application.Idle on every thread's message loop, so the shell's idle handler must
-                // not outlive the shell's UI thread.
-                object shell = Shell.Instance;
-                Application.Idle -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), shell,
-                    shell.GetType().GetMethod("OnApplicationIdle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic));
                 ShellUi.Stop();
             }
         }
