@@ -1,5 +1,6 @@
 using System;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using Ralvatix.Tools.Logging;
 using Xunit;
 
 namespace Ralvatix.Tests.AlarmServiceInterfaces
@@ -10,6 +11,8 @@ namespace Ralvatix.Tests.AlarmServiceInterfaces
         [Fact]
         public void EventsAreDroppedWithoutTheAlarmService()
         {
+            // The host creates the log before any plug-in runs; the dropped events are traced there.
+            if (Log.LogFileFolder == null) Log.Create();
             AlarmServiceHelper.SendSimpleEvent(new object(), "source", 1, 500, "message");
             AlarmServiceHelper.ExportAlarms(new object(), ".", ExportFileFormats.Xls);
             Assert.Empty(AlarmServiceHelper.ReadEvents(new object(), DateTime.Now.AddHours(-1), DateTime.Now));
