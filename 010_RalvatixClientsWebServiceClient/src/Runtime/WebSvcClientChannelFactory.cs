@@ -164,7 +164,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
       m_NativeFactory.Opened += FactoryOpened;
       m_NativeFactory.Closed += FactoryClosed;
       m_NativeFactory.Faulted += FactoryFaulted;
-      m_NativeFactory.EndOpen(m_NativeFactory.BeginOpen(null, null));
+      m_NativeFactory.Open();
     }
 
     /// <summary>

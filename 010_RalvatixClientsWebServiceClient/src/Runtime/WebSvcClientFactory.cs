@@ -61,7 +61,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
     public override void Open()
     {
       // No native factory is built; every proxy brings its own, and only State is set.
-      State = Ralvatix.Clients.WebServiceClient.WebSvcCommunicationState.Opened;
+      State = WebSvcCommunicationState.Opened;
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
     /// </summary>
     public override void Close()
     {
-      State = Ralvatix.Clients.WebServiceClient.WebSvcCommunicationState.Closed;
+      State = WebSvcCommunicationState.Closed;
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
     public override object CreateChannel()
     {
       // As in the base class, null is returned when not open.
-      if (State != Ralvatix.Clients.WebServiceClient.WebSvcCommunicationState.Opened)
+      if (State != WebSvcCommunicationState.Opened)
         return null;
       object[] args = new object[] { SystemBinding, SystemEndpointAddress };
       // Each call builds a new proxy with the same binding and address, and the caller owns it.
