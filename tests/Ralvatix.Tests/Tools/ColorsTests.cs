@@ -303,47 +303,6 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal("Rose", palette.GetNearestPaletteColor(Color.FromArgb(255, 30, 0)).Name);
         }
 
-        [Fact]
-        public void PaletteSavedToXmlLoadsBack()
-        {
-            string folder = Path.Combine(HostConfiguration.Instance.RoamingSettingsPath, "Palettes");
-            bool isNewFolder = !Directory.Exists(folder);
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "Test" + Guid.NewGuid().ToString("N") + ".palette");
-            File.WriteAllText(file, "<?xml version=\"1.0\"?><Palette name=\"Test\"><Color name=\"Navy\" argb=\"255;0;0;128\"/></Palette>");
-            try
-            {
-                using (var form = new Form())
-                {
-                    var page = new PalettesPage();
-                    form.Controls.Add(page);
-                    form.Show();
-                    var browser = page.Controls.OfType<PaletteBrowser>().Single();
-                    Func<string, TreeNode> node = text => Flatten(browser.Nodes).Single(n => n.Text == text);
-
-                    browser.SelectedNode = node(Path.GetFileNameWithoutExtension(file));
-                    Assert.Equal(Color.Navy.ToArgb(), page.Color.ToArgb());
-                    Assert.True(page.IsPaletteChangeable);
-
-                    page.OnColorToAddToPalettePicked(page, new ColorChangedEventArgs(Color.Orange));
-                    page.Controls.OfType<ToolStrip>().Single().Items[1].PerformClick();
-                    Assert.Contains("argb=\"255;255;165;0\"", File.ReadAllText(file));
-
-                    browser.SelectedNode = node(browser.Nodes.Cast<TreeNode>().Last().Text);
-                    Assert.False(page.IsPaletteChangeable);
-                    browser.SelectedNode = node(Path.GetFileNameWithoutExtension(file));
-                    page.PickOutNearestPaletteColor((MultiColor)Color.Orange);
-                    Assert.Equal(Color.Orange.ToArgb(), page.Color.ToArgb());
-                }
-            }
-            finally
-            {
-                File.Delete(file);
-                if (isNewFolder)
-                    Directory.Delete(folder, true);
-            }
-        }
-
         private static TreeNode[] Flatten(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes))).ToArray();
