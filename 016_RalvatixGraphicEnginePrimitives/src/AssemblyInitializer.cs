@@ -3,16 +3,13 @@ using System.Drawing;
 using System.IO.Compression;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.C2DrawingSystem;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.WindowStyling;
 
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting.BrowseScripts;
 
-using Ralvatix.GraphicEngine.Core;
 using Ralvatix.GraphicEngine.Algorithms;
 using Ralvatix.GraphicEngine.Primitives.Algorithms;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTable;

@@ -16,7 +16,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.GraphicEngine.Core;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {
@@ -351,7 +350,7 @@ namespace Ralvatix.GraphicEngine.Primitives
         /// Список глаголов для текущего примитива
         /// </summary>
         [Browsable(false)]
-        public override Ralvatix.GraphicEngine.Verbs.PrimitiveVerbs Verbs
+        public override Ralvatix.GraphicEngine.PrimitiveVerbs Verbs
         {
             get
             {

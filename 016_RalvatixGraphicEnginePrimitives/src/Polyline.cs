@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.GraphicEngine.Primitives.UndoCommands;
 using Ralvatix.GraphicEngine.Primitives.Verbs;
-using Ralvatix.GraphicEngine.UndoCommands;
-using Ralvatix.GraphicEngine.Verbs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;

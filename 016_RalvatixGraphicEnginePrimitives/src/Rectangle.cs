@@ -78,7 +78,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 			// FillRectangle gets positive extents.
 			m_rtFill = Helpers.NormalizeRect(m_rtFill);
 			// Draw fill
-			if (FillBrush != null && FillBrush.BrushXType != Tools.Colors.BrushXTypes.Unspecified && m_isFilling)
+			if (FillBrush != null && FillBrush.BrushXType != Tools.Colors.BrushXTypes.None && m_isFilling)
 			{
 				// The brush is laid out over the whole rectangle, so a partial fill shows the
 				// matching part of a full gradient rather than a squeezed one.

@@ -7,7 +7,6 @@ using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
 using Ralvatix.GraphicEngine.Primitives.PropertyWindow;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;

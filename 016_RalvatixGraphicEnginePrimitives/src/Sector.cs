@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Reflection;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;

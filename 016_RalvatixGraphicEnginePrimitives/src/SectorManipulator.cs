@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.Tools.UndoServices;
 
 

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;

@@ -7,7 +7,6 @@ using System.Security.Permissions;
 
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Res = Ralvatix.GraphicEngine.Primitives.Resources;
 
@@ -407,7 +406,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 			return rcRetval;
 		}
 		
-		protected override Ralvatix.GraphicEngine.Primitives.Manipulator CreateManipulator()
+		protected override Ralvatix.GraphicEngine.Manipulator CreateManipulator()
 		{
 			return new StrightLineManipulator(this);
 		}

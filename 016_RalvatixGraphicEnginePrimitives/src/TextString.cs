@@ -10,7 +10,7 @@ using Ralvatix.Tools.Utilities;
 using GP = Ralvatix.GraphicEngine.Primitives;
 using TC = Ralvatix.Tools.TypeConverters;
 using PGM = Ralvatix.Tools.PropertyGridCustomize;
-using UfCmds = Ralvatix.GraphicEngine.UndoCommands;
+using UfCmds = Ralvatix.GraphicEngine;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {
@@ -113,7 +113,7 @@ namespace Ralvatix.GraphicEngine.Primitives
           string sUndoName = string.Format(Ralvatix.GraphicEngine.Primitives.Resources.Strings.UndoCommand_Primitive_Property, Ralvatix.GraphicEngine.Primitives.Resources.Strings.Property_TextString_Text);
           // The old value is read through the property before the field changes, so undo restores
           // the previous text.
-          UfCmds.SimplePrimitiveUndoCommand oUndoCmd = new Ralvatix.GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand(sUndoName, this, "Text", Text);
+          UfCmds.SimplePrimitiveUndoCommand oUndoCmd = new UfCmds.SimplePrimitiveUndoCommand(sUndoName, this, "Text", Text);
           oTx = UndoPolicy.BeginTransaction(oUndoCmd);
         }
         // Rollback happens only when the change throws. The commit runs after the finally, so
@@ -163,7 +163,7 @@ namespace Ralvatix.GraphicEngine.Primitives
         if (CanUndo())
         {
           string sUndoName = string.Format(Ralvatix.GraphicEngine.Primitives.Resources.Strings.UndoCommand_Primitive_Property, Ralvatix.GraphicEngine.Primitives.Resources.Strings.Property_TextString_Font);
-          UfCmds.SimplePrimitiveUndoCommand oUndoCmd = new Ralvatix.GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand(sUndoName, this, "Font", Font);
+          UfCmds.SimplePrimitiveUndoCommand oUndoCmd = new UfCmds.SimplePrimitiveUndoCommand(sUndoName, this, "Font", Font);
           oTx = UndoPolicy.BeginTransaction(oUndoCmd);
         }
         try
@@ -277,7 +277,7 @@ namespace Ralvatix.GraphicEngine.Primitives
       }
     }
 
-    protected override Ralvatix.GraphicEngine.Primitives.Manipulator CreateManipulator()
+    protected override Ralvatix.GraphicEngine.Manipulator CreateManipulator()
     {
       return new TextStringManipulator(this);
     }

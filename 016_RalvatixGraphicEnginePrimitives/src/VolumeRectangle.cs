@@ -13,8 +13,6 @@ namespace Ralvatix.GraphicEngine.Primitives
   using Ralvatix.Tools.CustomSerialize;
   using Ralvatix.Tools.Colors;
   using Ralvatix.Tools.PropertyGridCustomize;
-  using Ralvatix.Tools.ComponentModel;
-  using Ralvatix.GraphicEngine.UndoCommands;
   using Ralvatix.GraphicEngine.Primitives.Resources;
   using Ralvatix.Tools.UndoServices;
   using Assertions = System.Diagnostics.Debug;

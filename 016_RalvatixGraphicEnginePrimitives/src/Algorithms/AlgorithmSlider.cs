@@ -12,29 +12,15 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.CollectionUtilities;
-using Ralvatix.Tools.Xml;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.Tools.Scripting.Arguments.Binding;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.Tools.Scripting.Execution;
-using Ralvatix.Tools.Scripting.Serialization;
-using Ralvatix.Tools.Scripting.Xml;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.CustomFactory;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.Tools.Scripting.Arguments.Initializers;
 
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.GraphicEngine.Primitives.Utilities;
-using Ralvatix.GraphicEngine.Global;
-using Ralvatix.GraphicEngine.Global.UndoRedo;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.GraphicEngine.Algorithms;
-using Ralvatix.GraphicEngine.Core.UserControls.Editor.MessageControlSpace;
-using Ralvatix.GraphicEngine.Core.UserControls.Editor.VisualDesignerSpace;
-using Ralvatix.GraphicEngine.Core.UserControls.Symbol;
 
 namespace Ralvatix.GraphicEngine.Primitives.Algorithms
 {

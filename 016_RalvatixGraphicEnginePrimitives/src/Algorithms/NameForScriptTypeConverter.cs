@@ -7,7 +7,6 @@ using System.Globalization;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.Tools.Scripting.Execution;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 namespace Ralvatix.GraphicEngine.Primitives.Algorithms
 {

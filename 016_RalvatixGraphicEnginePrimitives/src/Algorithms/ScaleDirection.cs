@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.Algorithms
 {
@@ -16,6 +15,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
     }
 
     #region ScaleDirectionTypeConverter
+#if TYPED_ENUM_CONVERTERS // twin of the EnumConverter in NameForScriptTypeConverter.cs, which is built
     public class ScaleDirectionTypeConverter: TypedEnumTypeConverter
     {
         protected override Array GetEnumList()
@@ -45,5 +45,6 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
             throw new Exception();
         }
     }
+#endif
     #endregion
 }

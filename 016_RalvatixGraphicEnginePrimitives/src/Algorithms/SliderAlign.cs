@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Primitives.Resources;
-using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 using System.Windows.Forms.Design;
 
 namespace Ralvatix.GraphicEngine.Primitives.Algorithms
@@ -22,6 +21,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
     /// <summary>
     /// Описывает процедуру выбора выравнивания слайдера
     /// </summary>
+#if TYPED_ENUM_CONVERTERS // twin of the EnumConverter in NameForScriptTypeConverter.cs, which is built
     public class SliderAlignTypeConverter : TypedFlagsTypeConverter
     {
         /// <summary>
@@ -67,6 +67,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
             throw new Exception();
         }
     }
+#endif
     /// <summary>
     /// Направление для слайдера
     /// </summary>
@@ -78,6 +79,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
     /// <summary>
     /// Описывает процедуру выбора направления слайдера
     /// </summary>
+#if TYPED_ENUM_CONVERTERS // twin of the EnumConverter in NameForScriptTypeConverter.cs, which is built
     public class SliderDirectionTypeConverter : TypedFlagsTypeConverter
     {
         protected override Array GetEnumList()
@@ -103,4 +105,5 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
             throw new Exception();
         }
     }
+#endif
 }

@@ -4,7 +4,6 @@ using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using System;
 using System.ComponentModel;
-using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.Algorithms
 {

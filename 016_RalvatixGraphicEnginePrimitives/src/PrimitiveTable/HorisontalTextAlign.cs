@@ -1,7 +1,6 @@
 using System;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using System.Globalization;
-using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 {
@@ -28,7 +27,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 
         protected override string GetDisplayName(object member)
         {
-            return Strings.Get(((HorizontalTextAlign)member).ToString());
+            return LR.GetString(((HorizontalTextAlign)member).ToString());
         }
 
         /// <summary>
@@ -36,15 +35,15 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// </summary>
         protected override object Parse(string name, CultureInfo cultureInfo)
         {
-            if (name == Strings.Get(HorizontalTextAlign.Left.ToString()))
+            if (name == LR.GetString(HorizontalTextAlign.Left.ToString()))
             {
                 return HorizontalTextAlign.Left;
             }
-            if (name == Strings.Get(HorizontalTextAlign.Middle.ToString()))
+            if (name == LR.GetString(HorizontalTextAlign.Middle.ToString()))
             {
                 return HorizontalTextAlign.Middle;
             }
-            if (name == Strings.Get(HorizontalTextAlign.Right.ToString()))
+            if (name == LR.GetString(HorizontalTextAlign.Right.ToString()))
             {
                 return HorizontalTextAlign.Right;
             }

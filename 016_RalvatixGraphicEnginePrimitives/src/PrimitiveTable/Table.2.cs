@@ -1,5 +1,4 @@
 using Ralvatix.GraphicEngine.BasePrimitives;
-using Ralvatix.GraphicEngine.Primitives.PrimitiveLineWizard;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools;

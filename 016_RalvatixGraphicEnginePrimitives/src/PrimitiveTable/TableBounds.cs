@@ -4,7 +4,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Ralvatix.GraphicEngine.Layers;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools.CustomSerialize;

@@ -1,4 +1,3 @@
-using Ralvatix.GraphicEngine.Layers;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
 using Ralvatix.Tools.PropertyGridCustomize;

@@ -13,7 +13,6 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
-using Ralvatix.GraphicEngine.Collections;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable {
     [Serializable]

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
 using Ralvatix.Tools.Collections;
-using Ralvatix.GraphicEngine.Collections;
-using Ralvatix.GraphicEngine.Undo;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
 using Ralvatix.Tools;

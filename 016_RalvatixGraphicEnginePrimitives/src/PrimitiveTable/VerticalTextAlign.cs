@@ -2,7 +2,6 @@ using System;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools.PropertyGridCustomize;
 using System.Globalization;
-using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 {
@@ -30,7 +29,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 
         protected override string GetDisplayName(object member)
         {
-            return Strings.Get(((VerticalTextAlign)member).ToString());
+            return LR.GetString(((VerticalTextAlign)member).ToString());
         }
 
         /// <summary>
@@ -38,15 +37,15 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// </summary>
         protected override object Parse(string name, CultureInfo cultureInfo)
         {
-            if (name == Strings.Get(VerticalTextAlign.Top.ToString()))
+            if (name == LR.GetString(VerticalTextAlign.Top.ToString()))
             {
                 return VerticalTextAlign.Top;
             }
-            if (name == Strings.Get(VerticalTextAlign.Middle.ToString()))
+            if (name == LR.GetString(VerticalTextAlign.Middle.ToString()))
             {
                 return VerticalTextAlign.Middle;
             }
-            if (name == Strings.Get(VerticalTextAlign.Bottom.ToString()))
+            if (name == LR.GetString(VerticalTextAlign.Bottom.ToString()))
             {
                 return VerticalTextAlign.Bottom;
             }

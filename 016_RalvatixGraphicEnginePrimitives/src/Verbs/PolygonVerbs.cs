@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Ralvatix.Tools;
-using Ralvatix.GraphicEngine.Verbs;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 namespace Ralvatix.GraphicEngine.Primitives.Verbs
 {
