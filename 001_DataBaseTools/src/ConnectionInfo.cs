@@ -1,6 +1,5 @@
 using System;
 using Ralvatix.TDS.Tools;
-using Ralvatix.TDS.Tools.Core;
 using Ralvatix.Tools.Utilities;
 
 namespace DataBase.Tools

@@ -80,7 +80,7 @@ namespace DataBase.Tools
 		/// Writes one TableInfo element; ReadTableInfo reads the same attributes in the same order
 		/// and must be kept in step with it.
 		/// </summary>
-		public static void WriteTableInfo(XmlWriter xmlWriter, TableInfo tableInfo)
+		public static void WriteTableInfo(XmlWriter xmlWriter, Data.TableInfo tableInfo)
 		{
 			xmlWriter.WriteStartElement(TableInfo);
 			try
@@ -104,10 +104,10 @@ namespace DataBase.Tools
 			}
 		}
 
-		public static TableInfo ReadTableInfo(XmlWrapper xmlWrp)
+		public static Data.TableInfo ReadTableInfo(XmlWrapper xmlWrp)
 		{
 			xmlWrp.OpenNode(TableInfo);
-			TableInfo tableInfo;
+			Data.TableInfo tableInfo;
 			string tableName;
 			int rowsCount;
 			try
@@ -127,7 +127,7 @@ namespace DataBase.Tools
 						columns.Add(new ColumnInfo(cn, ct));
 					});
 
-				tableInfo = new TableInfo(tableName, columns, rowsCount);
+				tableInfo = new Data.TableInfo(tableName, columns, rowsCount);
 			}
 			finally
 			{
@@ -142,7 +142,7 @@ namespace DataBase.Tools
 		/// A null query info, or one with no table name, is written as an empty TableName only;
 		/// ReadSqlQueryInfo takes an empty name as that case.
 		/// </summary>
-		public static void WriteSqlQueryInfo(XmlWriter xmlWriter, SqlQueryInfo sqlQueryInfo)
+		public static void WriteSqlQueryInfo(XmlWriter xmlWriter, Data.SqlQueryInfo sqlQueryInfo)
 		{
 			xmlWriter.WriteStartElement(SqlQueryInfo1);
 			try
@@ -193,10 +193,10 @@ namespace DataBase.Tools
 			}
 		}
 
-		public static SqlQueryInfo ReadSqlQueryInfo(XmlWrapper xmlWrp)
+		public static Data.SqlQueryInfo ReadSqlQueryInfo(XmlWrapper xmlWrp)
 		{
 			xmlWrp.OpenNode(SqlQueryInfo1);
-			SqlQueryInfo sqlQueryInfo;
+			Data.SqlQueryInfo sqlQueryInfo;
 			try
 			{
 				var tableName = xmlWrp.ReadAttributeValue(TableName);
@@ -204,7 +204,7 @@ namespace DataBase.Tools
 				// other attributes are read.
 				if(tableName.Length == 0)
 				{
-					sqlQueryInfo = new SqlQueryInfo();
+					sqlQueryInfo = new Data.SqlQueryInfo();
 				}
 				else
 				{
@@ -221,11 +221,11 @@ namespace DataBase.Tools
 
 					if(allColumns)
 					{
-						sqlQueryInfo = new SqlQueryInfo(tableName, ccn, co, cv, ob);
+						sqlQueryInfo = new Data.SqlQueryInfo(tableName, ccn, co, cv, ob);
 					}
 					else
 					{
-						sqlQueryInfo = new SqlQueryInfo(tableName, XmlWrapper.ReadStringsList(xmlWrp), ccn, co, cv, ob);
+						sqlQueryInfo = new Data.SqlQueryInfo(tableName, XmlWrapper.ReadStringsList(xmlWrp), ccn, co, cv, ob);
 					}
 				}
 			}

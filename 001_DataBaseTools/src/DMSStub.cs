@@ -6,7 +6,6 @@ using DataBase.Tools.Oracle;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Ralvatix.TDS.Tools;
-using Ralvatix.Tools.Exceptions;
 using DataBase.Tools.MySQL;
 
 namespace DataBase.Tools
@@ -188,7 +187,7 @@ namespace DataBase.Tools
 			var connectionString = xmlWrp.ReadAttributeValue(DMSDictionary.ConnectionString);
 			var sqlQuery = xmlWrp.ReadAttributeValue(DMSDictionary.SqlQuery);
 			IDMSTools dmsTools = m_dmsTools[id];
-			TableInfo tableInfo = dmsTools.GetTableInfo(connectionString, sqlQuery);
+			Data.TableInfo tableInfo = dmsTools.GetTableInfo(connectionString, sqlQuery);
 
 			return XmlWrapper.MakeResponse(xmlWriter =>
 				{

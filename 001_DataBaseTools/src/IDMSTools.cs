@@ -28,7 +28,7 @@ namespace DataBase.Tools
         /// </summary>
         /// <param name="connectionString">строка подключения к ИД</param>
         /// <param name="sqlQuery">sql запрос</param>
-        TableInfo GetTableInfo(string connectionString, string sqlQuery);
+        Data.TableInfo GetTableInfo(string connectionString, string sqlQuery);
 
         /// <summary>
         /// возвращает значения колонок

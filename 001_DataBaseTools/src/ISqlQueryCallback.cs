@@ -12,7 +12,7 @@ namespace DataBase.Tools
         /// вызов конструктора запросов для определенной ИД, применяется когда xml имеет <c>type = "composer"</c>
         /// </summary>
         /// <param name="sqlQueryInfo">класс определенной структуры в котором могут возвращаться любые необходимые данные</param>
-        string Make(SqlQueryInfo sqlQueryInfo);
+        string Make(Data.SqlQueryInfo sqlQueryInfo);
 
         /// <summary>
         /// список таблиц
@@ -33,6 +33,6 @@ namespace DataBase.Tools
         /// </summary>
         /// <param name="connectionString">строка подключения к ИД</param>
         /// <param name="tableName">имя таблицы</param>
-        TableInfo GetTableInfo(string connectionString, string tableName);
+        Data.TableInfo GetTableInfo(string connectionString, string tableName);
     }
 }

@@ -14,10 +14,10 @@ namespace DataBase.Tools
 		{
 		private readonly string m_connectionString;
 		private readonly string m_sqlQuery;
-		private SqlQueryInfo m_sqlQueryInfo;
+		private Data.SqlQueryInfo m_sqlQueryInfo;
 		private readonly ISqlQueryCallback m_callback;
 		private List<string> m_tablesNames;
-		private TableInfo m_tableInfo;
+		private Data.TableInfo m_tableInfo;
 		private readonly string[] m_params;
 		/// <summary>
 		/// Starts a new query; an empty query text means no discard prompt is shown.
@@ -40,7 +40,7 @@ namespace DataBase.Tools
 		/// Edits an existing query description; if it has a table name the wizard opens without
 		/// prompts.
 		/// </summary>
-		public SqlQueryWizard( string connectionString, SqlQueryInfo sqlQueryInfo, ISqlQueryCallback callback, string[] params2 )
+		public SqlQueryWizard( string connectionString, Data.SqlQueryInfo sqlQueryInfo, ISqlQueryCallback callback, string[] params2 )
 			: base( SqlQueryWizardStrings.Caption )
 			{
 			m_connectionString = connectionString;
@@ -59,7 +59,7 @@ namespace DataBase.Tools
 				}
 			}
 
-		public SqlQueryInfo SqlQueryInfo
+		public Data.SqlQueryInfo SqlQueryInfo
 			{
 			get
 				{
@@ -67,7 +67,7 @@ namespace DataBase.Tools
 				}
 			}
 
-		public override bool ShowMaximizeButton
+		protected override bool ShowMaximizeButton
 			{
 			get
 				{
@@ -95,7 +95,7 @@ namespace DataBase.Tools
 
 				if ( string.IsNullOrEmpty( m_sqlQuery ) )
 					{
-					m_sqlQueryInfo = new SqlQueryInfo();
+					m_sqlQueryInfo = new Data.SqlQueryInfo();
 					}
 				else if ( m_sqlQueryInfo == null || string.IsNullOrEmpty( m_sqlQueryInfo.Name ) )
 					{
@@ -105,7 +105,7 @@ namespace DataBase.Tools
 						{
 						return false;
 						}
-					m_sqlQueryInfo = new SqlQueryInfo();
+					m_sqlQueryInfo = new Data.SqlQueryInfo();
 					}
 				return true;
 				}

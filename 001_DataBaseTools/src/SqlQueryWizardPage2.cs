@@ -51,7 +51,7 @@ namespace DataBase.Tools
 		public Control Control { get { return this; } }
 		public bool Verify(WizardAction action)
 		{
-			if (action == WizardAction.Forward)
+			if (action == WizardAction.Next)
 			{
 				// Only moving forward is checked. Other actions always pass, even with nothing
 				// chosen.

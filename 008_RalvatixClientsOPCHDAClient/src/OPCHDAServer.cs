@@ -230,7 +230,9 @@ namespace Ralvatix.Clients.OPCHDAClient
             // call takes them separately; element i of each describes filter i.
             int[] ids = new int[filters.Length];
             OPCHDAOperatorCodes[] codes = new OPCHDAOperatorCodes[filters.Length];
-            object[] args = new object[filters.Length];
+            // With no filters the array is passed as NULL, as the interface asks when the count
+            // is zero.
+            object[] args = filters.Length > 0 ? new object[filters.Length] : null;
             for (int i = 0; i < filters.Length; i++)
             {
                 ids[i] = filters[i].FilterAttributeId;

@@ -38,7 +38,7 @@ namespace Ralvatix.Clients.OPCHDAClient
                 case OPCItemType.Bool:
                     return Ralvatix.Tools.AttributeValue.TypeCode.Boolean;
                 case OPCItemType.Byte:
-                    return Ralvatix.Tools.AttributeValue.TypeCode.Int8;
+                    return Ralvatix.Tools.AttributeValue.TypeCode.Byte;
                 case OPCItemType.UByte:
                     return Ralvatix.Tools.AttributeValue.TypeCode.Int16;
                 case OPCItemType.UInt16:
@@ -80,7 +80,7 @@ namespace Ralvatix.Clients.OPCHDAClient
                     return OPCItemType.String;
                 case Ralvatix.Tools.AttributeValue.TypeCode.Boolean:
                     return OPCItemType.Bool;
-                case Ralvatix.Tools.AttributeValue.TypeCode.Int8:
+                case Ralvatix.Tools.AttributeValue.TypeCode.Byte:
                     return OPCItemType.Byte;
                 case Ralvatix.Tools.AttributeValue.TypeCode.Int64:
                     return OPCItemType.Int64;

@@ -8,6 +8,7 @@ using System.Reflection;
 using Ralvatix.Tools.CustomSerialize;
 
 using Ralvatix.GraphicEngine.Primitives.Resources;
+using Ralvatix.Tools.PropertyGridCustomize;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {

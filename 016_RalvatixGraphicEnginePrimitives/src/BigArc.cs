@@ -9,6 +9,7 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.GraphicEngine.Primitives.Resources;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {

@@ -10,6 +10,7 @@ using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 #endregion
 
@@ -154,7 +155,7 @@ namespace Ralvatix.GraphicEngine.Primitives
                 OnPrimitiveChanging();
                 PropertyBeforeChange(nameof(RoundRadiusX));
 
-                IUndoTransaction trans = null;
+                object trans = null;
                 if (CanUndo())
                 {
                     string commandName = string.Format(
@@ -245,7 +246,7 @@ namespace Ralvatix.GraphicEngine.Primitives
                 OnPrimitiveChanging();
                 PropertyBeforeChange(nameof(RoundRadiusY));
 
-                IUndoTransaction trans = null;
+                object trans = null;
                 if (CanUndo())
                 {
                     string commandName = string.Format(

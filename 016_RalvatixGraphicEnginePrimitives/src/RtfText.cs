@@ -13,6 +13,7 @@ using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TypeConverters;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 
 namespace Ralvatix.GraphicEngine.Primitives

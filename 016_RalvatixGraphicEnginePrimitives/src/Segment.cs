@@ -10,6 +10,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 
 namespace Ralvatix.GraphicEngine.Primitives

@@ -8,6 +8,7 @@ using System.Security.Permissions;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.GraphicEngine.Primitives.Resources;
+using Ralvatix.GraphicEngine.UndoCommands;
 using Res = Ralvatix.GraphicEngine.Primitives.Resources;
 
 namespace Ralvatix.GraphicEngine.Primitives

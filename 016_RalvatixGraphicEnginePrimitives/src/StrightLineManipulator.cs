@@ -23,8 +23,8 @@ namespace Ralvatix.GraphicEngine.Primitives
 			}
 
 			// The standalone rotate and centre handles are disabled by giving them an invalid id.
-			m_oRotateHandle.Id = Ralvatix.GraphicEngine.Primitives.Defines.InvalidHandleId;
-			m_oRotateCenterHandle.Id = Ralvatix.GraphicEngine.Primitives.Defines.InvalidHandleId;
+			m_oRotateHandle.Id = Defines.InvalidHandleId;
+			m_oRotateCenterHandle.Id = Defines.InvalidHandleId;
 
 			UpdateHandles();
 		}
@@ -67,8 +67,8 @@ namespace Ralvatix.GraphicEngine.Primitives
 						if (ptLocal.Y >= m_oRotateCenterHandle.Y - handleSize / 2.0F && ptLocal.Y <= m_oRotateCenterHandle.Y + handleSize / 2.0F)
 						{
 							ht.Primitive = m_oPrimitive;
-							ht.Element = Ralvatix.GraphicEngine.Primitives.PrimitiveElements.RotateCenterHandle;
-							ht.HandleId = Ralvatix.GraphicEngine.Primitives.Defines.RotateCenterHandleId;
+							ht.Element = PrimitiveElements.RotateCenterHandle;
+							ht.HandleId = Defines.RotateCenterHandleId;
 						}
 		}
 

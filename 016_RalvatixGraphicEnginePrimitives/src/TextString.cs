@@ -10,7 +10,7 @@ using Ralvatix.Tools.Utilities;
 using GP = Ralvatix.GraphicEngine.Primitives;
 using TC = Ralvatix.Tools.TypeConverters;
 using PGM = Ralvatix.Tools.PropertyGridCustomize;
-using UfCmds = Ralvatix.GraphicEngine;
+using UfCmds = Ralvatix.GraphicEngine.UndoCommands;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {

@@ -7,7 +7,7 @@ using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.BindingTemplates;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
+using static Ralvatix.Tools.AttributeValue;
 
 using AttributeDescriptor = Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;

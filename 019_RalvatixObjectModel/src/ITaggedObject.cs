@@ -4,10 +4,8 @@ using System.ComponentModel;
 using Ralvatix.Tools;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Alarms;
-using Ralvatix.Tools.XMLSERIALIZATION.Runtime;
 
 using Ralvatix.InterfaceProvider;
-using Ralvatix.InterfaceProvider.Actions;
 using Ralvatix.InterfaceProvider.Interfaces;
 
 using Ralvatix.ObjectModel.Trees;
@@ -18,8 +16,6 @@ using Ralvatix.ObjectModel.NotificationManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.DataBase;
-using Ralvatix.ObjectModel.TagModeling;
-using Ralvatix.ObjectModel.OperationCopying;
 
 namespace Ralvatix.ObjectModel
 {

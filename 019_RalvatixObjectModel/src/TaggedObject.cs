@@ -544,6 +544,12 @@ namespace Ralvatix.ObjectModel
          serializer.Write(m_libraryPartLocator);
       }
 
+      public void Deserialize(ICustomDeserializer deserializer)
+      {
+         // Reading goes through the ICustomDeserializer constructor and Load instead.
+         throw new NotSupportedException();
+      }
+
       #endregion
 
       ///<summary>

@@ -1,7 +1,7 @@
 namespace Ralvatix.ObjectModel.WebServicesInterfaces
 {
     using Ralvatix.Tools;
-    using Ralvatix.Tools.AttributeValue;
+    using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
     using Ralvatix.Tools.Base;
 
     /// <summary>

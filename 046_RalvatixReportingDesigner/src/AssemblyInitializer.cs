@@ -75,7 +75,7 @@ namespace Ralvatix.Reporting.Designer
         private static void RegisterToolboxItems()
         {
             // The order of entries here is the order the items appear in the tab.
-            var tools = new ToolboxItemCollection
+            var tools = new Toolbox.ToolboxItemCollection
                                  {
                                      new ToolboxItem(typeof (ReportTextBoxControl))
                                          {DisplayName = Strings.ReportTextBoxName},

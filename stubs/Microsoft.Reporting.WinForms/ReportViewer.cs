@@ -282,6 +282,45 @@ namespace Microsoft.Reporting.WinForms
             }
         }
 
+        /// <summary>Page settings of printing, edited by the page setup dialog.</summary>
+        private PageSettings m_pageSettings = new PageSettings();
+
+        private int TotalPages
+        {
+            get { return m_pages.Count; }
+        }
+
+        /// <summary>Asks for a file name and saves the report there in the extension's format.</summary>
+        private void OnExport(object sender, ReportExportEventArgs e)
+        {
+            if (e.Cancel)
+            {
+                return;
+            }
+            string extension = e.Extension.Name == "PDF" ? "pdf" : e.Extension.Name == "Excel" ? "xls" : e.Extension.Name == "IMAGE" ? "tif" : "xml";
+            using (var dialog = new SaveFileDialog { FileName = m_localReport.DisplayName + "." + extension, Filter = e.Extension.LocalizedName + "|*." + extension })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                using (var file = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write))
+                {
+                    Warning[] warnings;
+                    m_localReport.Render(e.Extension.Name, null, (name, ext, encoding, mimeType, willSeek) => file, out warnings);
+                }
+            }
+        }
+
+        /// <summary>Edits the page settings of printing in the page setup dialog.</summary>
+        private void OnPageSetup(object sender, EventArgs e)
+        {
+            using (var dialog = new PageSetupDialog { PageSettings = m_pageSettings })
+            {
+                dialog.ShowDialog(this);
+            }
+        }
+
         private void ClearPages()
         {
             foreach (Image image in m_pages)

@@ -13,7 +13,8 @@
  *     {CLSID}<TAB>ProgID<TAB>user type name<TAB>{CATID}[,{CATID}...]
  * Empty lines and lines starting with '#' are skipped. Any machine name is answered from the same
  * list (Mono activates COM classes locally only). Without OPCENUM_SERVERS, OPCEnum counts as not
- * installed; it and other CLSIDs give REGDB_E_CLASSNOTREG.
+ * installed; it and other CLSIDs give REGDB_E_CLASSNOTREG. A listed CLSID in the OPC HDA 1.0
+ * category is created as the HDA server stand-in of opchda.c.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -433,6 +434,28 @@ static const ServerListVtbl ServerListMethods =
 	ListQueryInterface, ListAddRef, ListRelease, ListEnumClassesOfCategories, ListGetClassDetails, ListCLSIDFromProgID
 };
 
+/* OPC HDA stand-in (opchda.c): answers the CLSIDs that the list names under the HDA 1.0 category. */
+HRESULT OPCHDACreateServer(const char *vendor, void *outer, const GUID *iid, void **object);
+static const GUID CATID_OPCHDAServer10 = { 0x7DE5B060, 0xE089, 0x11D2, { 0xA5, 0xE6, 0x00, 0x00, 0x86, 0x33, 0x93, 0x99 } };
+
+static HRESULT CreateListedServer(const GUID *clsid, void *outer, const GUID *iid, void **object)
+{
+	ServerEntry *servers;
+	int count = LoadServers(&servers);
+	HRESULT result = REGDB_E_CLASSNOTREG;
+	for (int i = 0; i < count; i++)
+	{
+		if (result == REGDB_E_CLASSNOTREG && SameGuid(&servers[i].clsid, clsid) && HasCategory(&servers[i], &CATID_OPCHDAServer10))
+		{
+			result = OPCHDACreateServer(servers[i].userType, outer, iid, object);
+		}
+		free(servers[i].progId);
+		free(servers[i].userType);
+	}
+	free(servers);
+	return result;
+}
+
 HRESULT CoCreateInstance(const GUID *clsid, void *outer, ULONG context, const GUID *iid, void **object)
 {
 	if (object == NULL)
@@ -440,9 +463,13 @@ HRESULT CoCreateInstance(const GUID *clsid, void *outer, ULONG context, const GU
 		return E_POINTER;
 	}
 	*object = NULL;
-	if (!SameGuid(clsid, &CLSID_OPCServerList) || getenv("OPCENUM_SERVERS") == NULL)
+	if (getenv("OPCENUM_SERVERS") == NULL)
 	{
 		return REGDB_E_CLASSNOTREG;
+	}
+	if (!SameGuid(clsid, &CLSID_OPCServerList))
+	{
+		return CreateListedServer(clsid, outer, iid, object);
 	}
 	if (outer != NULL)
 	{

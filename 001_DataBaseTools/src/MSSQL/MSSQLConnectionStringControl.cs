@@ -13,7 +13,7 @@ using System.Diagnostics;
 
 namespace DataBase.Tools.MSSQL
 {
-   public partial class MSSQLConnectionStringControl: UserControl, IConnectionString
+   public partial class MSSQLConnectionStringControl: UserControl, IConnectionString, IWizardPage
    {
       #region Delegats And Events
 

@@ -4,7 +4,7 @@ using Ralvatix.Tools.UIBlocks.Wizard;
 
 namespace DataBase.Tools.ODBC
 {
-    public partial class ODBCConnectionStringControl : UserControl, IConnectionString
+    public partial class ODBCConnectionStringControl : UserControl, IConnectionString, IWizardPage
     {
         public ODBCConnectionStringControl() {
             InitializeComponent();

@@ -4,7 +4,7 @@ using Ralvatix.Tools.UIBlocks.Wizard;
 
 namespace DataBase.Tools.OLEDB
 {
-    public partial class OLEDBConnectionStringControl : UserControl, IConnectionString
+    public partial class OLEDBConnectionStringControl : UserControl, IConnectionString, IWizardPage
     {
         public OLEDBConnectionStringControl() {
             InitializeComponent();

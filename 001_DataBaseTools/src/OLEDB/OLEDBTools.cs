@@ -7,12 +7,13 @@ using System.Data;
 
 using System.Text.RegularExpressions;
 
-using DataBase.Tools.Data;
 using DataBase.Tools.Resources;
 using DataBase.Tools.OLEDB;
 
 namespace DataBase.Tools.OLEDB
 {
+    using DataBase.Tools.Data;
+
     /// <summary>
     /// Class to work with OLE DB data sources
     /// </summary>

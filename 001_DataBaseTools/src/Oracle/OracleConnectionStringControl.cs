@@ -10,7 +10,7 @@ using System.Data.OracleClient;
 
 namespace DataBase.Tools.Oracle
 {
-    public partial class OracleConnectionStringControl : UserControl, IConnectionString
+    public partial class OracleConnectionStringControl : UserControl, IConnectionString, IWizardPage
     {
         bool m_isLoad = true;
 

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DataBase.Tools.Data;
 using System.Data.OracleClient;
 using System.Text.RegularExpressions;
 using DataBase.Tools.Resources;
 
 namespace DataBase.Tools.Oracle
 {
+    using DataBase.Tools.Data;
+
     public class OracleTools : IDMSTools, ISqlQueryCallback, IOracleConnectionStringTools
     {
         #region Private fields

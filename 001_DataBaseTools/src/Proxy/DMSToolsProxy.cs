@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using DataBase.Tools.Data;
 using DataBase.Tools.MSSQL;
 using DataBase.Tools.MySQL;
 using DataBase.Tools.Oracle;
@@ -11,6 +10,8 @@ using Ralvatix.TDS.Tools;
 
 namespace DataBase.Tools.Proxy
 {
+    using DataBase.Tools.Data;
+
     public class DMSToolsProxy : IDisposable, IDMSTools
     {
         private readonly DMSProxy m_dmsProxy;

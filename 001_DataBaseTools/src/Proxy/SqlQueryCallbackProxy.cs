@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using Ralvatix.TDS.Tools;
 using Ralvatix.Tools.Utilities;
-using DataBase.Tools.Data;
 
 namespace DataBase.Tools.Proxy
 {
+    using DataBase.Tools.Data;
+
     /// <summary>
     /// Прокси для обратного вызова объектом базы данных из DMS.
     /// </summary>

@@ -14,10 +14,10 @@ namespace DataBase.Tools.WT
         /// <summary>
         /// Инициализация записи
         /// </summary>
-        public StorageSavedData(TagInfo tag)
+        public StorageSavedData(Data.TagInfo tag)
         {
             _points = new List<PointInfo>();
-            _attributes = new List<AttributeInfo>();
+            _attributes = new List<Data.AttributeInfo>();
             // The tag is stored as passed and is not null-checked here.
             _tag = tag;
         }
@@ -35,20 +35,20 @@ namespace DataBase.Tools.WT
             get { return _points; }
         }
 
-        private readonly List<AttributeInfo> _attributes;
+        private readonly List<Data.AttributeInfo> _attributes;
         /// <summary>
         /// Атрибут точки
         /// </summary>
-        public List<AttributeInfo> Attributes
+        public List<Data.AttributeInfo> Attributes
         {
             get { return _attributes; }
         }
 
-        private readonly TagInfo _tag;
+        private readonly Data.TagInfo _tag;
         /// <summary>
         /// Активный тег для записи
         /// </summary>
-        public TagInfo Tag
+        public Data.TagInfo Tag
         {
             get { return _tag; }
         }
@@ -212,7 +212,7 @@ namespace DataBase.Tools.WT
             _quality = nQuality;
 
             // Each point gets its own attribute list, which starts empty.
-            _trendAttribute = new List<AttributeInfo>();
+            _trendAttribute = new List<Data.AttributeInfo>();
         }
 
         #endregion
@@ -246,11 +246,11 @@ namespace DataBase.Tools.WT
             get { return _quality; }
         }
 
-        private readonly List<AttributeInfo> _trendAttribute;
+        private readonly List<Data.AttributeInfo> _trendAttribute;
         /// <summary>
         /// Информация об атрибутах точки
         /// </summary>
-        public List<AttributeInfo> TrendAttribute
+        public List<Data.AttributeInfo> TrendAttribute
         {
             get { return _trendAttribute; }
         }

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System;
-using Ralvatix.Tools.Runtime;
 using System.Security;
 using System.Runtime.InteropServices;
 

@@ -1,4 +1,3 @@
-using Ralvatix.Clients.OPCClient.Da;
 using System;
 using System.Collections.Generic;
 

@@ -104,6 +104,107 @@ namespace Ralvatix.GraphicEngine
 		[Reaction]
 		public event KeyEventHandler KeyUp;
 
+		[Reaction]
+		public event EventHandler MouseLeftButtonDown;
+
+		[Reaction]
+		public event EventHandler MouseLeftButtonUp;
+
+		[Reaction]
+		public event EventHandler MouseRightButtonDown;
+
+		[Reaction]
+		public event EventHandler MouseRightButtonUp;
+
+		[Reaction]
+		public event EventHandler MouseEnter;
+
+		[Reaction]
+		public event EventHandler MouseLeave;
+
+		[Reaction]
+		public event EventHandler DragBegin;
+
+		[Reaction]
+		public event EventHandler Dragging;
+
+		[Reaction]
+		public event EventHandler DragStop;
+
+		private static void Raise(EventHandler handler, object sender, EventArgs e)
+		{
+			if (handler != null)
+			{
+				handler(sender, e);
+			}
+		}
+
+		[Browsable(false)]
+		public override bool IsDragged
+		{
+			get { return Dragging != null; }
+		}
+
+		public override void RaiseMouseLeftButtonDown(PointF ptHost)
+		{
+			Raise(MouseLeftButtonDown, this, new MouseEventArgs(MouseButtons.Left, 1, (int) ptHost.X, (int) ptHost.Y, 0));
+		}
+
+		public override void RaiseMouseLeftButtonUp(PointF ptHost)
+		{
+			Raise(MouseLeftButtonUp, this, new MouseEventArgs(MouseButtons.Left, 1, (int) ptHost.X, (int) ptHost.Y, 0));
+		}
+
+		public override void RaiseMouseRightButtonDown(PointF ptHost)
+		{
+			Raise(MouseRightButtonDown, this, new MouseEventArgs(MouseButtons.Right, 1, (int) ptHost.X, (int) ptHost.Y, 0));
+		}
+
+		public override void RaiseMouseRightButtonUp(PointF ptHost)
+		{
+			Raise(MouseRightButtonUp, this, new MouseEventArgs(MouseButtons.Right, 1, (int) ptHost.X, (int) ptHost.Y, 0));
+		}
+
+		public override void RaiseDoubleClickEvent(EventArgs e)
+		{
+			OnDoubleClick(e);
+		}
+
+		public override void RaiseMouseEnterEvent(EventArgs e)
+		{
+			Raise(MouseEnter, this, e);
+		}
+
+		public override void RaiseMouseLeaveEvent(EventArgs e)
+		{
+			Raise(MouseLeave, this, e);
+		}
+
+		public override void RaiseDragBegin(EventArgs e)
+		{
+			Raise(DragBegin, this, e);
+		}
+
+		public override void RaiseDragging(DraggingEventArgs e)
+		{
+			Raise(Dragging, this, e);
+		}
+
+		public override void RaiseDragStop(EventArgs e)
+		{
+			Raise(DragStop, this, e);
+		}
+
+		public override void RaiseKeyDown(object sender, KeyEventArgs e)
+		{
+			OnKeyDown(e);
+		}
+
+		public override void RaiseKeyUp(object sender, KeyEventArgs e)
+		{
+			OnKeyUp(e);
+		}
+
 		public virtual void OnMouseDown(MouseEventArgs e)
 		{
 			if (MouseDown != null)

@@ -13,7 +13,12 @@ namespace Ralvatix.GraphicEngine
 	public enum PrimitiveElements
 	{
 		None,
-		Self
+		Self,
+		BlankSpace,
+		ScaleHandle,
+		RotateHandle,
+		RotateCenterHandle,
+		EditFormHandle
 	}
 
 	/// <summary>
@@ -31,6 +36,16 @@ namespace Ralvatix.GraphicEngine
 			: this(hit ? primitive : null)
 		{
 		}
+
+		public HitTestInfo(Primitive primitive, PrimitiveElements element, int handleId)
+		{
+			Primitive = primitive;
+			Element = element;
+			HandleId = handleId;
+		}
+
+		/// <summary>The manipulator's handle that was hit (<see cref="Defines.InvalidHandleId"/> when none).</summary>
+		public int HandleId { get; set; } = Defines.InvalidHandleId;
 
 		/// <summary>A new empty result (callers fill it in).</summary>
 		public static HitTestInfo Empty

@@ -2,12 +2,14 @@
 // Mnemoscheme, the hosts and their helpers are written here from their callers, with the members they call.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.TreeWalking;
+using Ralvatix.Tools.UndoServices;
 
 namespace Ralvatix.GraphicEngine
 {
@@ -30,7 +32,13 @@ namespace Ralvatix.GraphicEngine
 		private Manipulator m_manipulator;
 		[NonSerialized]
 		private PrimitiveBoundsCache m_cacheBounds;
+		private IList<Primitive> m_internalItems;
+		[NonSerialized]
 		private PrimitiveCollection m_items;
+		[NonSerialized]
+		private int m_lockUpdate;
+		[NonSerialized]
+		private bool? m_designMode;
 
 		public event EventHandler NameChanged;
 		public event EventHandler Changed;
@@ -58,7 +66,7 @@ namespace Ralvatix.GraphicEngine
 			m_fHeight = info.GetSingle("Height");
 			m_visible = info.GetInt32("Visible");
 			m_sName = info.GetString("Name");
-			m_items = (PrimitiveCollection) info.GetValue("Items", typeof(PrimitiveCollection));
+			m_internalItems = (IList<Primitive>) info.GetValue("Items", typeof(IList<Primitive>));
 		}
 
 		protected Primitive(ICustomDeserializer deserializer)
@@ -66,7 +74,8 @@ namespace Ralvatix.GraphicEngine
 			ReadFields(deserializer);
 		}
 
-		void ICustomSerializable.Deserialize(ICustomDeserializer deserializer)
+		/// <summary>Reads the fields back into an existing primitive (the derived primitives read their own).</summary>
+		public virtual void Deserialize(ICustomDeserializer deserializer)
 		{
 			ReadFields(deserializer);
 		}
@@ -89,7 +98,7 @@ namespace Ralvatix.GraphicEngine
 			info.AddValue("Height", m_fHeight);
 			info.AddValue("Visible", m_visible);
 			info.AddValue("Name", m_sName);
-			info.AddValue("Items", m_items);
+			info.AddValue("Items", m_internalItems);
 		}
 
 		public virtual void Serialize(ICustomSerializer serializer)
@@ -105,9 +114,12 @@ namespace Ralvatix.GraphicEngine
 		/// <summary>Sets the children's parent after a BinaryFormatter load.</summary>
 		public virtual void OnDeserialization(object sender)
 		{
-			if (m_items != null)
+			if (m_internalItems != null)
 			{
-				m_items.SetOwner(this);
+				foreach (Primitive item in m_internalItems)
+				{
+					item.Parent = this;
+				}
 			}
 		}
 
@@ -151,25 +163,80 @@ namespace Ralvatix.GraphicEngine
 		public virtual float X
 		{
 			get { return m_fX; }
-			set { m_fX = value; OnBoundsChanged(); }
+			set { SetPrimitiveProperty("X", ref m_fX, value); }
 		}
 
 		public virtual float Y
 		{
 			get { return m_fY; }
-			set { m_fY = value; OnBoundsChanged(); }
+			set { SetPrimitiveProperty("Y", ref m_fY, value); }
 		}
 
 		public virtual float Width
 		{
 			get { return m_fWidth; }
-			set { m_fWidth = value; OnBoundsChanged(); }
+			set { SetWidthAndHeight(value, m_fHeight); }
 		}
 
 		public virtual float Height
 		{
 			get { return m_fHeight; }
-			set { m_fHeight = value; OnBoundsChanged(); }
+			set { SetWidthAndHeight(m_fWidth, value); }
+		}
+
+		/// <summary>Sets both sizes in one step and tells the primitive (<see cref="OnChangeSizes"/>).</summary>
+		public void SetWidthAndHeight(float width, float height)
+		{
+			float oldWidth = m_fWidth;
+			float oldHeight = m_fHeight;
+			if (oldWidth == width && oldHeight == height)
+			{
+				return;
+			}
+			OnPrimitiveChanging();
+			object transaction = null;
+			if (CanUndo())
+			{
+				transaction = UndoPolicy.BeginTransactionSequence(Ralvatix.GraphicEngine.Resources.Strings.UndoCommand_Change_Figure);
+				if (oldWidth != width)
+				{
+					UndoPolicy.CommitTransaction(UndoPolicy.BeginTransaction(new UndoCommands.SimplePrimitiveUndoCommand(string.Empty, this, "Width", oldWidth)));
+				}
+				if (oldHeight != height)
+				{
+					UndoPolicy.CommitTransaction(UndoPolicy.BeginTransaction(new UndoCommands.SimplePrimitiveUndoCommand(string.Empty, this, "Height", oldHeight)));
+				}
+			}
+			m_fWidth = width;
+			m_fHeight = height;
+			OnChangeSizes(oldWidth, oldHeight, width, height);
+			OnPrimitiveChanged();
+			if (transaction != null)
+			{
+				UndoPolicy.CommitTransactionSequence(transaction);
+			}
+		}
+
+		/// <summary>Moves and sizes the primitive.</summary>
+		public void SetBounds(RectangleF bounds)
+		{
+			X = bounds.X;
+			Y = bounds.Y;
+			SetWidthAndHeight(bounds.Width, bounds.Height);
+		}
+
+		/// <summary>Called after the width or the height changed.</summary>
+		protected virtual void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
+		{
+			OnBoundsChanged();
+		}
+
+		/// <summary>The primitive's bounds in its container's coordinates (<paramref name="allLevels"/>: the mimic's);
+		/// <paramref name="isOutlined"/> adds what is drawn outside them.</summary>
+		public virtual RectangleF GetBounds(bool isOutlined, bool allLevels)
+		{
+			RectangleF rect = Helpers.NormalizeRect(new RectangleF(0, 0, Width, Height));
+			return LocalToHost(rect, allLevels);
 		}
 
 		[Browsable(false)]
@@ -180,7 +247,7 @@ namespace Ralvatix.GraphicEngine
 		}
 
 		[Browsable(false)]
-		public SizeF Size
+		public virtual SizeF Size
 		{
 			get { return new SizeF(Width, Height); }
 			set { Width = value.Width; Height = value.Height; }
@@ -218,6 +285,13 @@ namespace Ralvatix.GraphicEngine
 				}
 			}
 			return rect;
+		}
+
+		/// <summary>A point in the mimic's coordinates (<paramref name="allLevels"/> false: the container's) in the primitive's own.</summary>
+		public PointF HostToLocal(PointF point, bool allLevels)
+		{
+			PointF origin = LocalToHost(PointF.Empty, allLevels);
+			return new PointF(point.X - origin.X, point.Y - origin.Y);
 		}
 
 		protected virtual void OnBoundsChanged()
@@ -275,11 +349,32 @@ namespace Ralvatix.GraphicEngine
 			get { Mnemoscheme mnemoscheme = Mnemoscheme; return mnemoscheme == null ? null : mnemoscheme.Host; }
 		}
 
-		/// <summary>True in the designer (or while the primitive stands on no host).</summary>
+		/// <summary>True in the designer (or while the primitive stands on no host); the manager sets it on the
+		/// mimic when it starts or stops a run, and the mimic hands it to every primitive.</summary>
 		[Browsable(false)]
-		public bool DesignMode
+		public virtual bool DesignMode
 		{
-			get { HostBase host = Host; return host == null || host.DesignMode; }
+			get
+			{
+				if (m_designMode.HasValue)
+				{
+					return m_designMode.Value;
+				}
+				HostBase host = Host;
+				return host == null || host.DesignMode;
+			}
+			set
+			{
+				m_designMode = value;
+				PrimitiveCollection items = m_internalItems == null ? null : Items;
+				if (items != null)
+				{
+					foreach (Primitive item in items)
+					{
+						item.DesignMode = value;
+					}
+				}
+			}
 		}
 
 		[Browsable(false)]
@@ -296,9 +391,16 @@ namespace Ralvatix.GraphicEngine
 
 		/// <summary>Child primitives of a container.</summary>
 		[Browsable(false)]
-		public PrimitiveCollection Items
+		public virtual PrimitiveCollection Items
 		{
-			get { return m_items ?? (m_items = new PrimitiveCollection(this)); }
+			get { return m_items ?? (m_items = new PrimitiveCollection(this, InternalItems)); }
+		}
+
+		/// <summary>The list the child primitives are kept in.</summary>
+		protected virtual IList<Primitive> InternalItems
+		{
+			get { return m_internalItems ?? (m_internalItems = new List<Primitive>()); }
+			set { m_internalItems = value; m_items = null; }
 		}
 
 		/// <summary>Moves the child <paramref name="primitive"/> one step up or down in the drawing order.</summary>
@@ -411,8 +513,194 @@ namespace Ralvatix.GraphicEngine
 			return null;
 		}
 
+		#region Changes and undo
+
+		/// <summary>Raised before a property of the primitive changes.</summary>
+		public event EventHandler Changing;
+
+		/// <summary>Called before a property changes (the primitive may refuse by throwing).</summary>
+		protected virtual void OnPrimitiveChanging()
+		{
+			if (Changing != null)
+			{
+				Changing(this, EventArgs.Empty);
+			}
+		}
+
+		protected void PropertyBeforeChange(string propertyName)
+		{
+		}
+
+		/// <summary>Called after the property <paramref name="propertyName"/> got its new value.</summary>
+		protected void PropertyAfterChange(string propertyName)
+		{
+			OnPropertyChanged(propertyName);
+		}
+
+		protected virtual void OnPropertyChanged(string PropertyName)
+		{
+			CacheBounds.Reset();
+		}
+
+		/// <summary>The undo policy of the editor the mimic is open in.</summary>
+		[Browsable(false)]
+		public UndoPolicy UndoPolicy
+		{
+			get { return Ralvatix.Tools.UndoServices.UndoPolicy.Current; }
+		}
+
+		/// <summary>True when changes are recorded for undo: in the designer, with an active undo policy.</summary>
+		public virtual bool CanUndo()
+		{
+			return Host != null && Host.DesignMode && UndoPolicy.CanUndo();
+		}
+
+		/// <summary>True while a group of changes is made and the outline is rebuilt once at the end.</summary>
+		[Browsable(false)]
+		public bool IsLockUpdate
+		{
+			get { return m_lockUpdate > 0; }
+		}
+
+		public void LockUpdate()
+		{
+			m_lockUpdate++;
+		}
+
+		public void UnlockUpdate()
+		{
+			if (m_lockUpdate > 0)
+			{
+				m_lockUpdate--;
+			}
+		}
+
+		/// <summary>Sets a property's field as the primitive's properties do: asks, records undo, tells.</summary>
+		protected void SetPrimitiveProperty<T>(string propertyName, ref T field, T value)
+		{
+			if (Equals(field, value))
+			{
+				return;
+			}
+			OnPrimitiveChanging();
+			PropertyBeforeChange(propertyName);
+			object transaction = null;
+			if (CanUndo())
+			{
+				string undoName = string.Format(Ralvatix.GraphicEngine.Resources.Strings.UndoCommand_Primitive_Property, propertyName);
+				transaction = UndoPolicy.BeginTransaction(new UndoCommands.SimplePrimitiveUndoCommand(undoName, this, propertyName, field));
+			}
+			field = value;
+			PropertyAfterChange(propertyName);
+			OnPrimitiveChanged();
+			if (transaction != null)
+			{
+				UndoPolicy.CommitTransaction(transaction);
+			}
+		}
+
+		#endregion
+
+		#region Verbs
+
+		/// <summary>The verbs the primitive offers in the designer (none by default).</summary>
+		[Browsable(false)]
+		public virtual PrimitiveVerbs Verbs
+		{
+			get { return null; }
+		}
+
+		/// <summary>Adds the verbs that apply at a point of the primitive to <paramref name="oList"/>.</summary>
+		protected virtual void GetVerbByPointHelper(PointF ptLocal, ArrayList oList)
+		{
+		}
+
+		public ArrayList GetVerbsByPoint(PointF ptLocal)
+		{
+			ArrayList verbs = new ArrayList();
+			GetVerbByPointHelper(ptLocal, verbs);
+			return verbs;
+		}
+
+		public bool DoVerb(Guid id, PointF ptLocal, object tag)
+		{
+			PrimitiveVerbs verbs = Verbs;
+			return verbs != null && verbs.DoVerb(id, ptLocal, tag);
+		}
+
+		#endregion
+
+		#region Operator input at run time (the runtime handler raises these; a dynamic primitive hands them to its reactions)
+
+		/// <summary>True when the primitive follows the mouse while the left button is held on it.</summary>
+		[Browsable(false)]
+		public virtual bool IsDragged
+		{
+			get { return false; }
+		}
+
+		public virtual void RaiseMouseLeftButtonDown(PointF ptHost)
+		{
+		}
+
+		public virtual void RaiseMouseLeftButtonUp(PointF ptHost)
+		{
+		}
+
+		public virtual void RaiseMouseRightButtonDown(PointF ptHost)
+		{
+		}
+
+		public virtual void RaiseMouseRightButtonUp(PointF ptHost)
+		{
+		}
+
+		public virtual void RaiseDoubleClickEvent(EventArgs e)
+		{
+		}
+
+		public virtual void RaiseMouseEnterEvent(EventArgs e)
+		{
+		}
+
+		public virtual void RaiseMouseLeaveEvent(EventArgs e)
+		{
+		}
+
+		public virtual void RaiseDragBegin(EventArgs e)
+		{
+		}
+
+		public virtual void RaiseDragging(DraggingEventArgs e)
+		{
+		}
+
+		public virtual void RaiseDragStop(EventArgs e)
+		{
+		}
+
+		public virtual void RaiseKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+		}
+
+		public virtual void RaiseKeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+		}
+
+		#endregion
+
+		/// <summary>Called when the mimic's blink phase changes.</summary>
+		protected virtual void OnPhaseChanged()
+		{
+		}
+
+		internal void RaisePhaseChanged()
+		{
+			OnPhaseChanged();
+		}
+
 		/// <summary>Tells the mimic that the primitive changed (it is redrawn and saved).</summary>
-		protected void OnPrimitiveChanged()
+		protected virtual void OnPrimitiveChanged()
 		{
 			if (Changed != null)
 			{
@@ -464,7 +752,7 @@ namespace Ralvatix.GraphicEngine
 		{
 		}
 
-		public void Draw(Graphics g, Region clipRegion)
+		public virtual void Draw(Graphics g, Region clipRegion)
 		{
 			OnDraw(g, clipRegion);
 		}
@@ -488,12 +776,15 @@ namespace Ralvatix.GraphicEngine
 			clone.m_manipulator = null;
 			clone.m_cacheBounds = null;
 			clone.m_items = null;
+			clone.m_internalItems = null;
+			clone.m_designMode = null;
+			clone.Changing = null;
 			clone.NameChanged = null;
 			clone.Changed = null;
 			clone.IsReadOnlyChanged = null;
-			if (m_items != null)
+			if (m_internalItems != null)
 			{
-				foreach (Primitive item in m_items)
+				foreach (Primitive item in m_internalItems)
 				{
 					clone.Items.Add((Primitive) item.Clone());
 				}
@@ -530,6 +821,21 @@ namespace Ralvatix.GraphicEngine
 	}
 
 	/// <summary>
+	/// Where a drag of a primitive at run time began and where the mouse is now.
+	/// </summary>
+	public class DraggingEventArgs : EventArgs
+	{
+		/// <summary>The primitive's location when the drag began.</summary>
+		public PointF BeginDragPosition { get; set; }
+
+		/// <summary>The pointer's offset from the primitive's origin when the drag began.</summary>
+		public PointF Delta { get; set; }
+
+		/// <summary>The pointer in the mimic's coordinates.</summary>
+		public Point MousePosition { get; set; }
+	}
+
+	/// <summary>
 	/// Children of a container primitive; adding sets the child's parent and tells the mimic.
 	/// </summary>
 	[Serializable]
@@ -539,6 +845,13 @@ namespace Ralvatix.GraphicEngine
 		private Primitive m_owner;
 
 		public PrimitiveCollection(Primitive owner)
+		{
+			m_owner = owner;
+		}
+
+		/// <summary>A collection over the list a container keeps its children in.</summary>
+		public PrimitiveCollection(Primitive owner, IList<Primitive> list)
+			: base(list)
 		{
 			m_owner = owner;
 		}

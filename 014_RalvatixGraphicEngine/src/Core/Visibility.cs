@@ -65,13 +65,17 @@ namespace Ralvatix.GraphicEngine
 	public enum FillOrientationX
 	{
 		Direct,
-		Reverse
+		Reverse,
+		/// <summary>Filled from the left: the direct orientation under the name the shapes read.</summary>
+		Left = Direct
 	}
 
 	public enum FillOrientationY
 	{
 		Direct,
-		Reverse
+		Reverse,
+		/// <summary>Filled from the top: the direct orientation under the name the shapes read.</summary>
+		Top = Direct
 	}
 
 	/// <summary>

@@ -35,6 +35,18 @@ namespace Ralvatix.GraphicEngine.Resources {
             }
         }
 
+        internal static string UndoCommand_Change_Figure {
+            get {
+                return ResourceManager.GetString("UndoCommand_Change_Figure", resourceCulture);
+            }
+        }
+
+        internal static string UndoCommand_Primitive_Property {
+            get {
+                return ResourceManager.GetString("UndoCommand_Primitive_Property", resourceCulture);
+            }
+        }
+
         internal static string AlgorithmInputFieldName {
             get {
                 return ResourceManager.GetString("AlgorithmInputFieldName", resourceCulture);

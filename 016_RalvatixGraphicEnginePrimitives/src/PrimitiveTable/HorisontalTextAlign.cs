@@ -1,6 +1,7 @@
 using System;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using System.Globalization;
+using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 {

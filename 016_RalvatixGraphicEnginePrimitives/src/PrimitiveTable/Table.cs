@@ -28,6 +28,7 @@ using Ralvatix.Tools.TypeConverters;
 using Ralvatix.Tools.UIBlocks.OperationProgress;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 {
@@ -2964,7 +2965,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// <param name="ptHost">The pt host.</param>
         public override void RaiseMouseLeftButtonDown( PointF ptHost )
         {
-            if ( Visible != Primitive.VisibleEnum.Invisible )
+            if ( Visible != VisibleParam.None )
             {
                 // Selection is skipped only for a read-only scheme in design mode, the same
                 // condition under which VerifyEditable throws.

@@ -2,6 +2,7 @@ using System;
 using Ralvatix.GraphicEngine.Primitives.Resources;
 using Ralvatix.Tools.PropertyGridCustomize;
 using System.Globalization;
+using Ralvatix.Tools.PropertyGridCustomize.PropertyGridEx;
 
 namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 {

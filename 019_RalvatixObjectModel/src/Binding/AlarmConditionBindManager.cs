@@ -8,7 +8,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Alarms;
-using Ralvatix.Tools.Scripting.Server;
 using System.Diagnostics;
 using Ralvatix.Tools.Scripting;
 

@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.Scripting;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Scripting.Wizards;
 
 namespace Ralvatix.ObjectModel.Binding
 {

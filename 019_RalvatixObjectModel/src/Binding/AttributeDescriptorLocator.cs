@@ -6,11 +6,9 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.ObjectModel.AttributeManaging;
-using Ralvatix.ObjectModel.ProjectTree;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Scripting.Wizards;
 using System.Text.RegularExpressions;
 using System.Globalization;
 

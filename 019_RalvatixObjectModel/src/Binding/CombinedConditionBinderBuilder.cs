@@ -4,10 +4,7 @@ using System.Globalization;
 using System.Xml.Schema;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.DesignerModel;
-using Ralvatix.Tools.TreeExplorerModel;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.FunctionalObjects.Design.Editors;
 
 namespace Ralvatix.ObjectModel.Binding
 {

@@ -8,7 +8,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.Trees;
 using Ralvatix.Tools.Utilities;
 using Strings=Ralvatix.ObjectModel.Resources.Strings;
 namespace Ralvatix.ObjectModel.Binding

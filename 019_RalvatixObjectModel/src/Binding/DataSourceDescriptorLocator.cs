@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.Utilities;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;

@@ -1,6 +1,5 @@
 using System;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Security.Authentication;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.CustomSerialize;
 using System.Runtime.Serialization;

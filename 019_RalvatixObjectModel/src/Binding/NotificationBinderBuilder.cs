@@ -5,7 +5,6 @@ using Ralvatix.ObjectModel.NotificationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.Utilities;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 

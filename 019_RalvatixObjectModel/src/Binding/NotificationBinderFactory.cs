@@ -35,6 +35,12 @@ namespace Ralvatix.ObjectModel.Binding
             }
             return properties;
         }
+        public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context, string valueAttibute)
+        {
+            // These binders carry no value attribute: the binders are the same.
+            return CreateBinders(bindTarget, context);
+        }
+
         public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context)
         {
             IList<Notification> notificationsContainers = GetNotificationsList(bindTarget, context);

@@ -5,6 +5,7 @@ namespace Ralvatix.ObjectModel.Binding
     using System.Runtime.Serialization;
     using System.Security.Permissions;
     using Ralvatix.ObjectModel.NotificationManaging;
+    using Ralvatix.ObjectModel.ProjectManaging;
     using Ralvatix.ObjectModel.Resources;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.Tools;

@@ -1,7 +1,6 @@
 namespace Ralvatix.ObjectModel.Binding
 {
     using System.Diagnostics;
-    using Ralvatix.ObjectModel.Messaging;
     using Ralvatix.ObjectModel.Resources;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.Tools;

@@ -1,14 +1,11 @@
 namespace Ralvatix.ObjectModel.Binding
 {
-    using Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl;
-    using Ralvatix.ObjectModel.Binding.Design.StringApply;
+    using static Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl;
     using Ralvatix.ObjectModel.NotificationManaging;
-    using Ralvatix.EntityRelationModel;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.Tools;
     using Ralvatix.Tools.Binding;
     using Ralvatix.Tools.PropertyGridCustomize;
-    using Ralvatix.Tools.UserInterface;
     using Ralvatix.Tools.Utilities;
     using System;
     using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.DependancyMaintenance;
 
 namespace Ralvatix.ObjectModel.Binding
 {

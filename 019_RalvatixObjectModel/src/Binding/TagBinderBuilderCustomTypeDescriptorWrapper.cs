@@ -11,7 +11,7 @@ namespace Ralvatix.ObjectModel.Binding
     using Ralvatix.ObjectModel.AttributeManaging;
     using Ralvatix.ObjectModel.Resources;
     using Ralvatix.ObjectModel.TagManaging;
-    using Ralvatix.Tools.AttributeValue;
+    using static Ralvatix.Tools.AttributeValue;
     using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
 
     /// <summary>

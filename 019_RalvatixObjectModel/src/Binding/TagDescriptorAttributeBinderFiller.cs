@@ -5,7 +5,7 @@ using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.NotificationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.AttributeManaging;
-using Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl;
+using static Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl;
 
 namespace Ralvatix.ObjectModel.Binding
 {

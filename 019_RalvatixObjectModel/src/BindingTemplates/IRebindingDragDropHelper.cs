@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using TD.SandBar;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Design;
 using Ralvatix.ObjectModel.Resources;
 
 

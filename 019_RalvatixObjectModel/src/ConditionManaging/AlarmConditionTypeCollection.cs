@@ -5,14 +5,13 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 	using System.ComponentModel;
 	using System.Globalization;
 
+	using Ralvatix.Tools;
 	using Ralvatix.Tools.Collections;
-	using Ralvatix.Tools.ComponentModel;
 	using Ralvatix.Tools.Synchronization;
 	using Ralvatix.Tools.TreeWalking;
 	using Ralvatix.Tools.UndoServices;
 	using Ralvatix.Tools.Utilities;
 
-	using ToolsRes = Ralvatix.Tools.Properties.Resources;
 	using OMRes = Ralvatix.ObjectModel.Resources.Strings;
 	using Ralvatix.ObjectModel.TagManaging;
 

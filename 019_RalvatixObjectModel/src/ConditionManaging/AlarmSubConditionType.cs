@@ -4,8 +4,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 	using System.ComponentModel;
 	using System.Runtime.Serialization;
 
-	using Ralvatix.Tools.ComponentModel;
-	using Ralvatix.Tools.ComponentModel.Design;
+	using Ralvatix.Tools;
 	using Ralvatix.Tools.PropertyGridCustomize;
 	using Ralvatix.Tools.Utilities;
 	using Ralvatix.Tools.Synchronization;
@@ -13,7 +12,6 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 	using Ralvatix.ObjectModel.Resources;
 	using Ralvatix.ObjectModel.TagManaging;
 
-	using ToolsRes = Ralvatix.Tools.Properties.Resources;
 
 	/// <summary>
 	/// Immutable after construction, because every setter is private. Serialization is custom and

@@ -2,23 +2,16 @@ using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers;
-using Ralvatix.ObjectModel.Devices;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
-using Ralvatix.Tools.MemoryManager.Visitor;
 using Ralvatix.Tools.TreeWalking;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Ralvatix.ObjectModel.Variables;
-using Ralvatix.Tools.Validation;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Settings;
 using Ralvatix.Tools.Collections;
 using System.Linq;
-using Ralvatix.ObjectModel.Valves;
-using Ralvatix.ObjectModel.Pumps;
 
 namespace Ralvatix.ObjectModel.ConditionManaging
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Ralvatix.Tools.Series;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 
 namespace Ralvatix.ObjectModel.ConnectionManaging

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.ProjectStructure;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.Utilities;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ralvatix.DataBase;
 using Ralvatix.DataBase.DataTypes;
-using Ralvatix.ObjectModel.Status;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Synchronization;

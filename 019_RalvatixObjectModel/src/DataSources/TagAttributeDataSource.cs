@@ -7,9 +7,7 @@ using System.Data;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.ServerPluginBase;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.ObjectModel.Tagging;
 using Ralvatix.ObjectModel.Resources;
 
 using Ralvatix.Tools;

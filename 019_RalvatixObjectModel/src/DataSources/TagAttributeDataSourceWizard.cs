@@ -1,13 +1,11 @@
 using System;
 using System.Windows.Forms;
-using Ralvatix.Tools.Trees;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Ralvatix.Tools.Controls;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Tags.Design;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Reporting.Core.Wizards;
 using Ralvatix.Reporting.Core.Model;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Tags.Design;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.ViewControllers.Trees;

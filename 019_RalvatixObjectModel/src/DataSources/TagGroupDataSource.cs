@@ -7,8 +7,6 @@ using System.Diagnostics;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.ServerPluginBase;
-using Ralvatix.ObjectModel.Tagging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
 

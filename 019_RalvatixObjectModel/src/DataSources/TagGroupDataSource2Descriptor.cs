@@ -12,7 +12,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AssemblyResolver.Serializers;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;

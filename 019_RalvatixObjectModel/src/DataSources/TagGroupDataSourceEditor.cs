@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Forms;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;

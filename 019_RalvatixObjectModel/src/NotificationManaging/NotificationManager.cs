@@ -9,7 +9,6 @@ using Ralvatix.ObjectModel.NotificationManaging.NotificationSound;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Persistence;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;

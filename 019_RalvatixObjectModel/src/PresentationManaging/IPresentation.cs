@@ -1,4 +1,4 @@
-using Ralvatix.Tools.Actions;
+using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Parameters;

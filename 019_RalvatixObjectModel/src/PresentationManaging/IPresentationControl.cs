@@ -1,5 +1,4 @@
 using System;
-using Ralvatix.InterfaceProvider.Actions;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tools.Parameters;
 

@@ -1,4 +1,3 @@
-using Ralvatix.Tools.Actions;
 
 namespace Ralvatix.ObjectModel.PresentationManaging
 {

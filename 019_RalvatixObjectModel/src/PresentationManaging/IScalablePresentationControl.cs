@@ -1,5 +1,4 @@
 using System;
-using Ralvatix.Tools.Actions;
 using Ralvatix.Tools.Scripting;
 
 namespace Ralvatix.ObjectModel.PresentationManaging

@@ -9,11 +9,9 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.Structures;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.ObjectModel.Resources;
-using Schema = Ralvatix.Tools.Xml.Schema;
 
 namespace Ralvatix.ObjectModel.PresentationManaging
 {

@@ -9,11 +9,8 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Structures;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.Tools.Forms.PropertyGridEditors;
 using Ralvatix.ObjectModel.Resources;
-using Schema = Ralvatix.Tools.Xml.Schema;
 
 namespace Ralvatix.ObjectModel.PresentationManaging
 {

@@ -6,7 +6,6 @@ using System.Globalization;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Data;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Utilities;
 

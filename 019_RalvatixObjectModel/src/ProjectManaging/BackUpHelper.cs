@@ -5,7 +5,6 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.Tools.Values;
 
 namespace Ralvatix.ObjectModel.ProjectManaging
 {

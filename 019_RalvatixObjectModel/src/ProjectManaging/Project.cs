@@ -31,10 +31,8 @@ using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.RemotingCompression;
 using Ralvatix.Tools.Reservation;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.ObjectModel.PhysicalConnectionManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.AttributeManaging;
-using Ralvatix.ObjectModel.TypeManaging;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions;
 using Ralvatix.ObjectModel.ProjectManaging.LicenseManaging;
@@ -47,7 +45,6 @@ using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.Resources;
 using System.Linq;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.Tools.Signaling;
 
 
 namespace Ralvatix.ObjectModel.ProjectManaging

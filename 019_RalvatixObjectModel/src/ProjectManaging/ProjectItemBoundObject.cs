@@ -9,7 +9,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.ErrorHandling;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.UndoServices;

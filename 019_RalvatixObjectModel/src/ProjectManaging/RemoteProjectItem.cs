@@ -989,6 +989,28 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                 get { return m_conditionsTable; }
             }
 
+            // Acknowledgements of a client go to the server through RemoteAlarmConditionServices,
+            // so the node itself does not serve them.
+            public void AckUnActiveUnAckedAlarm(string tagName, IAlarmLogItem alarmLogItem, string acknowledgerID, string comment)
+            {
+                throw new NotSupportedException(Resources.NotSupportedInRemoteMode);
+            }
+
+            public void AckUnActiveUnAckedAlarms(string tagName, List<IAlarmLogItem> alarmLogItems, string acknowledgerId, string comment)
+            {
+                throw new NotSupportedException(Resources.NotSupportedInRemoteMode);
+            }
+
+            public void GetConditionType(string tagName, string conditionTypeName, out AlarmConditionType conditionType)
+            {
+                throw new NotSupportedException(Resources.NotSupportedInRemoteMode);
+            }
+
+            public List<IAlarmLogItem> GetUnActiveUnAckedAlarms(ITaggedObjectTreeNode node, string tagName, string conditionTypeName)
+            {
+                throw new NotSupportedException(Resources.NotSupportedInRemoteMode);
+            }
+
             #endregion
 
             public ITaggedObject PeekObject()

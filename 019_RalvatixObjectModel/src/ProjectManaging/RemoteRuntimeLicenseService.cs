@@ -4,10 +4,8 @@ using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Server.RemoteLicense;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.ConfigurationSections;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Values;
 
 
 namespace Ralvatix.ObjectModel.ProjectManaging

@@ -19,7 +19,7 @@ namespace Ralvatix.ObjectModel.Rebinding
         private ITaggedObjectTreeNode _node;
         private readonly List<TagDescriptor> _rebindedTags;
 
-        public string ObjectName { get { return _node.StoredObject.Name; } }
+        public string ObjectName { get { return ((TaggedObjectHolderTreeNode)_node).StoredObject.Name; } }
 
         public bool IsLibraryObject { get { return _node is ILibraryObject; } }
 
@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.Rebinding
         {
             return _node == null 
                 ? Enumerable.Empty<string>() 
-                : _node.StoredObject.TagDescriptors.Select(tag => tag.Name);
+                : ((TaggedObjectHolderTreeNode)_node).StoredObject.TagDescriptors.Select(tag => tag.Name);
         }
 
         public string RebindingMaskSummary
@@ -139,7 +139,7 @@ namespace Ralvatix.ObjectModel.Rebinding
             // Clearing first means a target tag left unmatched this time is not reported as
             // rebound from an earlier run.
             _rebindedTags.Clear();
-            foreach (var tag in _node.StoredObject.TagDescriptors)
+            foreach (var tag in ((TaggedObjectHolderTreeNode)_node).StoredObject.TagDescriptors)
                 foreach (var mask in _masks)
                     foreach (var masktag in mask.GetMaskedTags())
                         if (!_rebindedTags.Contains(tag) && mask.MaskSource.GetSourceTagNameBy(tag.Name) == masktag.Name)
@@ -154,8 +154,8 @@ namespace Ralvatix.ObjectModel.Rebinding
                             // The link is read-write if any attribute of the source tag is
                             // writable, and read-only only when all of them are.
                             builder.Direction = masktag.AttributeDescriptors.Any(mtg => !mtg.IsValueReadOnly)
-                                ? DataExchangeDirection.ExchangeBoth
-                                : DataExchangeDirection.ReadOnly;
+                                ? DataExchangeDirection.GetFromRemoteAndSetToRemote
+                                : DataExchangeDirection.GetFromRemote;
 
                             var binder = (TagBinder)builder.Create();
 

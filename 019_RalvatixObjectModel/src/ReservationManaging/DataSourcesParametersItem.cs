@@ -2,7 +2,6 @@ using System;
 
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.ConditionManagerConfiguration;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.Tools;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.Server;
-using Ralvatix.ObjectModel.Storing;
-using Ralvatix.Tools.Rdbms;
-using Ralvatix.ObjectModel.DataHistoryEx.AlarmWatching;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.ObjectModel.Resources;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ralvatix.Tools;
-using Ralvatix.Tools.ExceptionManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;

@@ -2,7 +2,6 @@ using System;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.Trees.Runtime;
 using Ralvatix.Tools;
 using Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient;
 

@@ -8,7 +8,6 @@ using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
 
-using Ralvatix.ObjectModel.ServerFramework.Exchange;
 
 using Ralvatix.ObjectModel.Properties;
 using Ralvatix.Tools.Utilities;
@@ -16,10 +15,7 @@ using Ralvatix.Tools.HostFramework;
 using System.Security.Permissions;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.Tools.Services;
-using Ralvatix.ObjectModel.OPCDAConnector.ReserveSharedClient;
 using Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient;
-using Ralvatix.ObjectModel.TelemecanicsConnector;
 
 namespace Ralvatix.ObjectModel.ReservationManaging
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.Tools.Reporting;
 using Ralvatix.ObjectModel.Properties;
 using Ralvatix.Tools.Utilities;
 

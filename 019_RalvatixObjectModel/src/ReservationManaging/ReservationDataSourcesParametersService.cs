@@ -2,17 +2,12 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using Ralvatix.Tools;
-using Ralvatix.Tools.ExceptionManaging;
-using Ralvatix.Tools.DiagnosticServices;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Properties;
 using Ralvatix.ObjectModel.Resources;
 using System.Threading;
-using Ralvatix.ObjectModel.ProjectManaging.Helpers;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.ObjectModel.OPCDAConnector.ReserveSharedClient;
-using Ralvatix.ObjectModel.TelemecanicsConnector;
 using Ralvatix.Tools.HostFramework;
 
 namespace Ralvatix.ObjectModel.ReservationManaging

@@ -4,18 +4,13 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Diagnostics;
-using Ralvatix.Tools.Diagnostics.TracingInstruments;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Reservation;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.Collections;
-using Ralvatix.Tools.Utilities.IO;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.Exceptions;
 
 
 

@@ -4,10 +4,7 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Properties;
-using Ralvatix.Tools.ExceptionManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Spawn;
-using Ralvatix.ObjectModel.SignalAndReport;
 using System.ServiceModel;
 
 namespace Ralvatix.ObjectModel.ReservationManaging

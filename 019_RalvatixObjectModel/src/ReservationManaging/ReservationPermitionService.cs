@@ -1,10 +1,8 @@
 using ReservationPermissions = Ralvatix.Tools.Reservation;
-using PROTECT = Ralvatix.Tools.Protection;
 using Ralvatix.Tools.Reservation;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Logging;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.Tools.Diagnostics.TracingInstruments;
 
 
 namespace Ralvatix.ObjectModel.ReservationManaging

@@ -19,7 +19,6 @@ namespace Ralvatix.ObjectModel.ReservationManaging
   using System.Runtime.Remoting;
   using Ralvatix.Tools;
   using Ralvatix.Tools.Security;
-  using Ralvatix.ObjectModel.Alarms;
   using Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient;
   using Ralvatix.InterfaceProvider;
   using System.Linq;

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.Reservation;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.Tools.Diagnostics.TracingInstruments;
-using Ralvatix.Tools.Utilities.Collections;
 
 namespace Ralvatix.ObjectModel.ReservationManaging
 {

@@ -4,23 +4,18 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Scripting.BrowseScripts;
-using Ralvatix.Tools.Scripting.CompilationServices;
-using Ralvatix.Tools.Scripting.RunningServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.WaitableExecution;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.Scripting.VerificationServices;
 using Ralvatix.Tools.Collections;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.TopLevelObjectModelItems;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using Ralvatix.ObjectModel.DataBaseServices;
 
 namespace Ralvatix.ObjectModel.ScriptHandlers {
 	/// <summary>

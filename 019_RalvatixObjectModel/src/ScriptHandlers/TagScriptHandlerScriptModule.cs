@@ -1,8 +1,5 @@
 using Ralvatix.Tools;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.Tools.Scripting.CodeDom;
-using Ralvatix.Tools.Serializing;
-using Ralvatix.Tools.TagExpressions.Interfaces;
 using Ralvatix.Tools.Utilities;
 using System;
 using System.Collections.Generic;

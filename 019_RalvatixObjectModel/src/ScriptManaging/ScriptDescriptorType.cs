@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
-using Ralvatix.Tools.CodeDom;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.TreeWalking;

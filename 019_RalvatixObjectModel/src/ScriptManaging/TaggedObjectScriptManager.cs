@@ -1,5 +1,4 @@
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ValueManaging;
 using Ralvatix.Tools.Scripting;
 using System;
 using System.Security.Permissions;

@@ -1,6 +1,5 @@
 using System.ServiceModel;
 using Ralvatix.ObjectModel.ReservationManaging;
-using Ralvatix.ObjectModel.Server.NodeManaging.Test;
 
 namespace Ralvatix.ObjectModel.Server
 {

@@ -4,9 +4,7 @@ using System.Security;
 using System.Security.Permissions;
 using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
-using Ralvatix.Tools.Support;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.Communication;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
 

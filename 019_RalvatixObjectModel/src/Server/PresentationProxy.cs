@@ -11,13 +11,8 @@ using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.InterfaceProvider;
-using RalvatixControl;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.GraphicEngine.Core;
 using System.Diagnostics.CodeAnalysis;
-using RalvatixDockedPanel;
-using Ralvatix.Tools.Configuration;
-using Ralvatix.InterfaceProvider.Implementation;
 
 namespace Ralvatix.ObjectModel.Server
 {

@@ -5,22 +5,14 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Communication;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Security;
-using Ralvatix.ObjectModel.TaskManaging.Services;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Compression;
 using Ralvatix.Tools.HostFramework;
-using Ralvatix.Tools.OPC;
 using Ralvatix.Tools.Security;
-using Ralvatix.Tools.Serialization;
-using Ralvatix.Tools.Support;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.Serialization;
 
 namespace Ralvatix.ObjectModel.Server
 {

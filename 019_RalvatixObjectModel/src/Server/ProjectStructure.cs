@@ -8,7 +8,6 @@ using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Collections;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.Tools.HostFramework;
-using Ralvatix.ObjectModel.ValueManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.NotificationManaging;
 

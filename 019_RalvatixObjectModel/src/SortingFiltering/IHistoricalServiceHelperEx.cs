@@ -4,7 +4,6 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.Trees.Runtime;
 using Ralvatix.Tools;
 
 namespace Ralvatix.ObjectModel.SortingFiltering

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Ralvatix.ObjectModel.ScriptManaging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.Design;
 using Ralvatix.ObjectModel.SortingFiltering.Design;
 
 namespace Ralvatix.ObjectModel.SortingFiltering

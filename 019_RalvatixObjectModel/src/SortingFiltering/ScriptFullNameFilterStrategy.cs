@@ -1,7 +1,6 @@
 using System;
 using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Design;
 
 namespace Ralvatix.ObjectModel.SortingFiltering
 {

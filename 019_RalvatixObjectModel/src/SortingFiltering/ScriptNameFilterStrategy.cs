@@ -2,7 +2,6 @@ using System;
 using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.ObjectModel.Resources;
 using System.Windows.Forms;
-using Ralvatix.Tools.Design;
 
 namespace Ralvatix.ObjectModel.SortingFiltering
 {

@@ -1,5 +1,4 @@
 using System;
-using Ralvatix.ObjectModel.CommChannelManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools.SortFilterSelect;

@@ -8,13 +8,11 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Scripting.Nodes;
 using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.Tools.UIBlocks.DataGridViewExtension;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TypeConverters;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.ObjectModel.ProjectState.ProjectTreeSettings.HistorySettings;
 
 namespace Ralvatix.ObjectModel.SortingFiltering
 {

@@ -1,11 +1,9 @@
 using System;
 using Ralvatix.Tools.SortFilterSelect;
-using Ralvatix.Tools.Persistence;
 using System.Windows.Forms;
 using Ralvatix.Tools.Utilities;
 using System.Drawing;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.ProcessObjects;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Ralvatix.DataBase;
 using Ralvatix.ObjectModel.BindingTemplates;
-using Ralvatix.ObjectModel.CalculationAlgorithm;
 using Ralvatix.ObjectModel.ProjectManaging;
 
 

@@ -1,4 +1,3 @@
-using Ralvatix.ObjectModel.Extenders;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools;
 using Ralvatix.ObjectModel.Resources;

@@ -11,7 +11,6 @@ namespace Ralvatix.ObjectModel.TagManaging
 	using Ralvatix.Tools;
 	using Ralvatix.Tools.CustomSerialize;
 	using Ralvatix.Tools.Collections;
-	using Ralvatix.Tools.TreeManaging;
 	using Ralvatix.Tools.Utilities;
 	using Ralvatix.ObjectModel.ProjectManaging;
 	using Ralvatix.ObjectModel.DataBase;
@@ -19,7 +18,6 @@ namespace Ralvatix.ObjectModel.TagManaging
 	using Ralvatix.ObjectModel.Binding;
 	using Ralvatix.ObjectModel.Design;
 	using Ralvatix.ObjectModel.Resources;
-	using Ralvatix.Tools.TreeNodeSQLCallbacks;
 	using Ralvatix.ObjectModel.AttributeManaging;
 
 	/// <summary>

@@ -5,7 +5,6 @@ using Ralvatix.Tools;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Collections.Event;
 
 namespace Ralvatix.ObjectModel.Trees
 {

@@ -12,7 +12,6 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.Collections.Generic;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.TreeWalking;
@@ -407,6 +406,16 @@ namespace Ralvatix.ObjectModel.Trees
 
 			return false;
 		}
+
+        /// <summary>
+        /// Converts <paramref name="targetNode"/> (copy, move or link, as <paramref name="action"/> says) into a child
+        /// of this node named <paramref name="newName"/> and returns the new child. Nodes that hold no children of
+        /// that kind do not support it.
+        /// </summary>
+        public virtual ObjectTreeNode ConvertNodeAndAddAsChild(ObjectTreeNode targetNode, DragDropEffects action, string newName)
+        {
+            throw new NotSupportedException();
+        }
 
         /// <summary>
         /// Determines preffered type of path to specified object

@@ -4,10 +4,8 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 
-using Ralvatix.Tools.Serialization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TreeWalking;
-using Ralvatix.Tools.Validation;
 
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;

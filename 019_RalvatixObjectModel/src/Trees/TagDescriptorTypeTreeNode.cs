@@ -5,11 +5,9 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 
-using Ralvatix.Tools.Serialization;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Validation;
 
 using Ralvatix.ObjectModel.ProjectManaging;
 

@@ -12,7 +12,6 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.TaggedObjects;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.UndoCommands;
 using Ralvatix.Tools;

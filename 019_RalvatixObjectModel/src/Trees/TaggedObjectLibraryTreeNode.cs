@@ -6,18 +6,13 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows.Forms;
 
-using Ralvatix.ObjectModel.Extensibility.Resources.Icons;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Collections.ProcessControl;
-using Ralvatix.Tools.Extensibility;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Xml;
 using Ralvatix.ObjectModel.ConditionManaging;
-using Ralvatix.ObjectModel.Reporting.Base;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;

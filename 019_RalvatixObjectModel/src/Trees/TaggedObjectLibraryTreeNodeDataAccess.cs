@@ -223,6 +223,33 @@ namespace Ralvatix.ObjectModel.Trees
 
         #endregion
 
+        #region Acknowledgement
+
+        // A library node holds default conditions only; alarms are raised and acknowledged at
+        // runtime, as in TaggedObjectDesignTimeDataAccess.
+
+        public void AckUnActiveUnAckedAlarm(string tagName, IAlarmLogItem alarmLogItem, string acknowledgerID, string comment)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AckUnActiveUnAckedAlarms(string tagName, List<IAlarmLogItem> alarmLogItems, string acknowledgerId, string comment)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetConditionType(string tagName, string conditionTypeName, out AlarmConditionType conditionType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<IAlarmLogItem> GetUnActiveUnAckedAlarms(ITaggedObjectTreeNode node, string tagName, string conditionTypeName)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
         [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {

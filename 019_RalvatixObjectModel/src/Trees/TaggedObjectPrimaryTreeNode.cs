@@ -6,25 +6,20 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Extensibility.Resources.Icons;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Collections.ProcessControl;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Xml;
 using System.ComponentModel.Design;
 using Ralvatix.ObjectModel.ReservationManaging;
 using Ralvatix.ObjectModel.ConditionManaging;
 using System.Runtime.Remoting;
-using Ralvatix.ObjectModel.Reporting.Base;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Exceptions;
 
 namespace Ralvatix.ObjectModel.Trees
 {

@@ -1,7 +1,6 @@
 using System;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.ProjectManaging;
 using Ralvatix.Tools.VerificationServices;
 
 namespace Ralvatix.ObjectModel.VerificationServices

@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
     using System.Data;
     using Ralvatix.Tools.Utilities;
 
-    internal sealed class DataSourcesAndParametersCyclesDependenceRule : Rule
+    internal sealed class DataSourcesAndParametersCyclesDependenceRule : Tools.VerificationServices.Rule
     {
         /// <summary>
         /// Reports at most one trouble per presentation, listing every member of the cycles found,

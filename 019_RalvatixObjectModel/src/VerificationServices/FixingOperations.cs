@@ -19,7 +19,6 @@ using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.VerificationServices.Rules;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tools.Scripting;

@@ -10,7 +10,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
         /// <summary>
         /// Если Notification есть библиотечной частью, то добавляется еще и часть уведомления, для правильной "дальнейшей проверки (проверка скрипта)"
         /// </summary>
-        public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+        public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
         {
             isLibObjects = false;
             Notification notification = target as Notification;

@@ -9,7 +9,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
     using Ralvatix.Tools.Synchronization;
     using Ralvatix.Tools.Collections;
 
-    public class ParameterDescriptorShouldBeValidRule : Rule
+    public class ParameterDescriptorShouldBeValidRule : Tools.VerificationServices.Rule
     {
         /// <summary>
         /// Target must be a non-null parameter descriptor; the cast throws otherwise.

@@ -1,6 +1,5 @@
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.Tools.ProjectManaging;
 using Ralvatix.Tools.VerificationServices;
 
 namespace Ralvatix.ObjectModel.VerificationServices

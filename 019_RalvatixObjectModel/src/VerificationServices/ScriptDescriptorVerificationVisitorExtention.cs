@@ -15,7 +15,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
 		/// matching original descriptor and returns true, unlike the type case. If neither
 		/// resolves, objectsToVisit is left as passed in.
 		/// </summary>
-		public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+		public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
 		{
 			isLibObjects = false;
 			var scriptDescriptor = target as ScriptDescriptor;

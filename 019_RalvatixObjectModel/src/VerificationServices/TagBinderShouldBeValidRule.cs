@@ -6,7 +6,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools;
 using Ralvatix.Tools.VerificationServices;
-using Attribute = Ralvatix.Tools.Binding.Attribute;
 
 namespace Ralvatix.ObjectModel.VerificationServices
 {

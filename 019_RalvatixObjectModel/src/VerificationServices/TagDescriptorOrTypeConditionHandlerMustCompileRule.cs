@@ -77,7 +77,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
 		/// Only attribute alarm condition types have script handlers; other condition types and
 		/// null handlers are skipped.
 		/// </summary>
-		private static IEnumerable<ConditionScriptHandlers.ConditionScriptHandler> GetConditionHandlers(TagDescriptorType tagDescriptorType)
+		private static IEnumerable<ConditionManaging.ConditionScriptHandlers.ConditionScriptHandler> GetConditionHandlers(TagDescriptorType tagDescriptorType)
 		{
 			foreach (var type in tagDescriptorType.AlarmConditionTypes)
 			{

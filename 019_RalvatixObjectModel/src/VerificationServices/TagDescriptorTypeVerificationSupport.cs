@@ -1,7 +1,6 @@
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tools.ProjectManaging;
 using Ralvatix.Tools.VerificationServices;
 
 namespace Ralvatix.ObjectModel.VerificationServices

@@ -1,6 +1,5 @@
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.Tools.ProjectManaging;
 using Ralvatix.Tools.VerificationServices;
 
 namespace Ralvatix.ObjectModel.VerificationServices

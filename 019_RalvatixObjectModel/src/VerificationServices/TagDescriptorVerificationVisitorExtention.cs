@@ -14,7 +14,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
 		/// the tag. Returning false in both branches leaves the tag itself unmarked as a library
 		/// part.
 		/// </summary>
-		public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+		public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
 		{
 			isLibObjects = false;
 			var tagDescriptor = target as TagDescriptor;

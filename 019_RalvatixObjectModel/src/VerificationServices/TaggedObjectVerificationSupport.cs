@@ -1,5 +1,4 @@
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.Tools.ProjectManaging;
 using Ralvatix.Tools.VerificationServices;
 
 namespace Ralvatix.ObjectModel.VerificationServices

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
-using Ralvatix.InterfaceProvider.MDI;
 using Ralvatix.ObjectModel.NotificationManaging.Design;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
 using Ralvatix.ObjectModel.Resources;

@@ -12,14 +12,9 @@ using Ralvatix.Tools.HostFramework;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.ComponentModel.ComponentServices;
 
-using ModelAssert = Ralvatix.Tools.Diagnostics.Assert;
-using CoreAssert  = Ralvatix.Tools.Diagnostics.Assert;
 using Ralvatix.ObjectModel.Trees.Design;
-using Ralvatix.ObjectModel.VariableModel;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.Errors;
 using Ralvatix.ObjectModel.ProjectManaging;
 
 namespace Ralvatix.ObjectModel.ViewControllers

@@ -3,7 +3,6 @@ using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.PresentationManaging.Design;
 using Ralvatix.Tools;
 using Ralvatix.Tools.VerificationServices;
-using Ralvatix.Tools.Editors;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using Ralvatix.InterfaceProvider.Interfaces;
-using Ralvatix.ObjectModel.ComponentModel.ComponentServices;
 using Ralvatix.ObjectModel.ConnectionManaging;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
@@ -19,7 +18,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.HostFramework;
 

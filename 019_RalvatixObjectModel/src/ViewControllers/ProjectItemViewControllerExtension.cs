@@ -6,10 +6,8 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.Editors;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.PresentationManaging.Design;
-using Ralvatix.ObjectModel.Backup;
 
 namespace Ralvatix.ObjectModel.ViewControllers
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.Trees.Design;
-using Ralvatix.ObjectModel.Windows;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.ObjectModel.TagManaging;

@@ -2,7 +2,6 @@ using System;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Resources;
-using ProjectItemBoundObjectViewController = Ralvatix.Tools.ViewControllers.ProjectItemBoundObjectViewController;
 using Verb = Ralvatix.Tools.Verb;
 
 namespace Ralvatix.ObjectModel.ViewControllers

@@ -12,14 +12,12 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ScriptManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.UIBlocks.Controls;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.ViewControllers.Trees;
-using Ralvatix.Tools.ViewControllers.Trees.DesignTime;
 
 namespace Ralvatix.ObjectModel.ViewControllers
 {

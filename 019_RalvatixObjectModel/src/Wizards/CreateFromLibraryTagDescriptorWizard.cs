@@ -109,8 +109,14 @@ namespace Ralvatix.ObjectModel.Wizards
       get { return false; }
     }
 
+    public override string HelpTopic
+    {
+      get { return m_helpTopic; }
+    }
+
     #endregion
 
     private readonly TagDescriptorTypeTreeNode m_libraryNode;
+    private readonly string m_helpTopic = "tags";
   }
 }

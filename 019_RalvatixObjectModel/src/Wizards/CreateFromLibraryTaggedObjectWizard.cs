@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.TagServers;
-using Ralvatix.ObjectModel.HistoryServerProvider;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;

@@ -1,4 +1,3 @@
-using Ralvatix.Tools.Kernel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
 

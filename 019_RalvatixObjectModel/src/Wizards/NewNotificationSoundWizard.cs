@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ralvatix.Tools.Kernel;
 using Ralvatix.Tools.NameTemplates;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.Utilities;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.Rebinding;
-using Ralvatix.ObjectModel.Rebinding.Design;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.UIBlocks;

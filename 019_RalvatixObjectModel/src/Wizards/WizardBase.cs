@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
-using Ralvatix.ObjectModel.ProjectManaging.FileManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;

@@ -84,7 +84,9 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Design
             // resources go before the container disposes the components.
             if (disposing)
             {
-                m_ListViewErrors.Items.Clear();
+                // A virtual list holds no items of its own; Mono refuses Clear on it.
+                if (!m_ListViewErrors.VirtualMode)
+                    m_ListViewErrors.Items.Clear();
                 m_ListViewErrors.SmallImageList = null;
                 m_ToolStrip.ImageList = null;
                 Icon = null;
@@ -305,10 +307,10 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Design
                 //
                 using (XmlTextWriter writer = new XmlTextWriter(path, Encoding.UTF8))
                 {
-                    // The document has two top-level elements, EndpointInfo and
-                    // ValidateWebSvcTagItemErrors. XmlTextWriter throws on the second root
-                    // element, so the report is never sent; the catch below logs it as a warning.
+                    // The root element ValidateWebSvcTagItemErrors holds EndpointInfo and then
+                    // one Error element per entry.
                     writer.WriteStartDocument();
+                    writer.WriteStartElement("ValidateWebSvcTagItemErrors");
                     writer.WriteStartElement("EndpointInfo");
                     writer.WriteElementString("Service", m_ServiceName);
                     writer.WriteElementString("Contract", StringUtilities.Format("{0} ({1})",
@@ -320,7 +322,6 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Design
                                                                               m_Endpoint.Address));
                     writer.WriteEndElement();
                     //
-                    writer.WriteStartElement("ValidateWebSvcTagItemErrors");
                     foreach (System.Collections.Generic.KeyValuePair<WebSvcTagItem, WebSvcTagItemVerificationResult>
                         item in m_Errors)
                     {

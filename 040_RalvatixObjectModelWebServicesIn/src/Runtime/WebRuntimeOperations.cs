@@ -277,7 +277,7 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Runtime
       if (opersToParams == null)
         return;
 
-      foreach (var oper in m_Opers)
+      foreach (RtOperation<T> oper in m_Opers)
       {
         // Each operation's id must be a key in opersToParams, or the dictionary indexer throws.
         oper.ToUserParams(opersToParams[oper.Id]);
@@ -289,7 +289,7 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Runtime
       if (opersToParams == null)
         return;
 
-      foreach (var oper in m_Opers)
+      foreach (RtOperation<T> oper in m_Opers)
       {
         oper.FromUserParams(opersToParams[oper.Id]);
       }

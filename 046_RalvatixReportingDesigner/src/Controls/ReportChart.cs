@@ -288,7 +288,7 @@ namespace Ralvatix.Reporting.Designer.Controls
 
         private void AddDataPoint(Series series, string label)
         {
-            DataPoint dataPoint = new DataPoint(series);
+            Dundas.Charting.WinControl.DataPoint dataPoint = new Dundas.Charting.WinControl.DataPoint(series);
 
             switch (series.ChartType)
             {
@@ -579,16 +579,15 @@ namespace Ralvatix.Reporting.Designer.Controls
             if (m_chart.Titles.Count == 0)
                 m_chart.Titles.Add(m_chart.Title);
 
-            // Any position other than the three top ones leaves the alignment unchanged.
             switch (titlePosition)
             {
-                case TitlePosition.TopLeft:
+                case TitlePosition.Near:
                     m_chart.Titles[0].Alignment = ContentAlignment.TopLeft;
                     break;
-                case TitlePosition.Top:
+                case TitlePosition.Center:
                     m_chart.Titles[0].Alignment = ContentAlignment.TopCenter;
                     break;
-                case TitlePosition.TopRight:
+                case TitlePosition.Far:
                     m_chart.Titles[0].Alignment = ContentAlignment.TopRight;
                     break;
             }

@@ -25,7 +25,7 @@ namespace Ralvatix.Reporting.Designer.Controls
             m_handler = handler;
             // Caps the size at the section limits so no item can grow past the largest section,
             // whatever the designer or the model asks for.
-            control.MaximumSize = new Size(
+            control.MaximumSize = new System.Drawing.Size(
                 ReportLayoutConstants.SectionWidthMax.Pixels,
                 ReportLayoutConstants.SectionHeightMax.Pixels);
             control.LocationChanged += OnControlLocationChanged;
@@ -84,7 +84,7 @@ namespace Ralvatix.Reporting.Designer.Controls
             get { return m_control.Controls.Cast<IReportItemView>().ToArray(); }
         }
 
-        public void NotifyDesigner(string propertyName, object oldValue, object newValue)
+        public void NotifyDesigner(string propertyName, object oldValue = null, object newValue = null)
         {
             // With no change service, as when the control runs outside a design surface, the
             // change is simply not reported.

@@ -25,7 +25,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         public ReportRectangleControl()
         {
             Initialize();
-            BorderStyle = BorderStyle.FixedSingle;
+            BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
         }
 
         #endregion
@@ -224,7 +224,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         {
             // A move to the start of the collection means brought to front; any other position
             // counts as sent to back.
-            EventHandler<ReportItemViewEventArgs> handler = e.Position == Position.Start
+            EventHandler<ReportItemViewEventArgs> handler = e.Position == ControlPosition.First
                                                                 ? ReportItemBroughtToFront
                                                                 : ReportItemSentToBack;
 

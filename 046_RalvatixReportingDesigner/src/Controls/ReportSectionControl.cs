@@ -12,7 +12,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Reporting.Core;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Designer.ControlDesigners;
-using Ralvatix.Reporting.Designer.Behaviors;
 using Ralvatix.Reporting.Designer.Resources;
 using Ralvatix.Reporting.Core.DesignerModel.Styles;
 
@@ -46,9 +45,9 @@ namespace Ralvatix.Reporting.Designer.Controls
 
         private void ChaildControlZIndexChanged(object sender, ControlPositionEventArgs e)
         {
-            // Only Front is told apart; every other position is reported as sent to back. The
+            // Only First (the front) is told apart; every other position is reported as sent to back. The
             // sender is cast to IReportItemView, so every child must implement it.
-            EventHandler<ReportItemViewEventArgs> action = (e.Position == ControlPosition.Front ? ReportItemBroughtToFront : ReportItemSentToBack);
+            EventHandler<ReportItemViewEventArgs> action = (e.Position == ControlPosition.First ? ReportItemBroughtToFront : ReportItemSentToBack);
             if(action != null)
             {
                 action(this, new ReportItemViewEventArgs((IReportItemView)sender));

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Ralvatix.Tools.Utilities;
 using ReportStrings = Ralvatix.Reporting.Designer.Resources.Strings;
 using System.Collections.Generic;
-using Ralvatix.Reporting.Core.DesignerModel.Dialogs;
 using System.ComponentModel;
 
 namespace Ralvatix.Reporting.Designer.Controls
@@ -14,7 +13,7 @@ namespace Ralvatix.Reporting.Designer.Controls
     /// Control collection that keeps the selection valid on removal and reports z-order moves as
     /// Top or Bottom positions.
     /// </summary>
-    internal class NotifyControlCollection : ControlCollection
+    internal class NotifyControlCollection : Control.ControlCollection
     {
         public EventHandler<ControlPositionEventArgs> ItemPositionChanged;
         public NotifyControlCollection(Control owner) : base(owner) {}
@@ -58,9 +57,9 @@ namespace Ralvatix.Reporting.Designer.Controls
             base.SetChildIndex(child, newIndex);
             if (!isIndexDifferent) return;
 
-            // Any index other than 0 counts as Bottom; for example, moving a child to index 2 of 3
-            // reports Bottom.
-            ControlPosition position = newIndex == 0 ? ControlPosition.Top : ControlPosition.Bottom;
+            // Any index other than 0 counts as Last; for example, moving a child to index 2 of 3
+            // reports Last.
+            ControlPosition position = newIndex == 0 ? ControlPosition.First : ControlPosition.Last;
 
             // The owner must implement IModelItemView, or this cast throws.
             if (((IModelItemView)Owner).ModelNotificationNeeded)

@@ -4,7 +4,6 @@ using Ralvatix.Reporting.Core;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.DesignerModel.Table;
 using Ralvatix.Reporting.Designer.ControlDesigners.TableDesigner;
-using Ralvatix.Reporting.Designer.Util;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 

@@ -161,11 +161,11 @@ namespace Ralvatix.Reporting.Designer.Controls
             m_notifyHelper = new ReportControlNotifyHelper(this, GetService);
             
             Multiline = true;
-            BorderStyle = BorderStyle.FixedSingle;
+            BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
         }
     }
 
-    internal class CellControlCollection : ControlCollection
+    internal class CellControlCollection : Control.ControlCollection
     {
         public CellControlCollection(Control owner) : base(owner) {}
         /// <summary>

@@ -67,8 +67,8 @@ namespace Ralvatix.Reporting.Designer.Designer
 			Brush brush= SystemBrushes.Control;
 			// Unlike RuleControl, this helper paints onto the host's surface, so both strips are
 			// filled with the control colour before the white ruler areas.
-			Rectangle rcYRuler= new Rectangle(clientRectangle.Location, new Size(RuleHeight, clientRectangle.Height));
-			Rectangle rcXRuler= new Rectangle(clientRectangle.Location, new Size(clientRectangle.Width, RuleHeight));
+			Rectangle rcYRuler= new Rectangle(clientRectangle.Location, new System.Drawing.Size(RuleHeight, clientRectangle.Height));
+			Rectangle rcXRuler= new Rectangle(clientRectangle.Location, new System.Drawing.Size(clientRectangle.Width, RuleHeight));
 
 			gr.FillRectangle(brush, rcYRuler);
 			gr.FillRectangle(brush, rcXRuler);

@@ -4,7 +4,6 @@ namespace Ralvatix.Reporting.Designer.Viewer
 {
     using System;
     using System.Windows.Forms;
-    using DataProxys;
 
     partial class ReportViewerControl
     {

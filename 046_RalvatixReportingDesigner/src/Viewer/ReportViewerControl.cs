@@ -14,12 +14,10 @@ using System.Globalization;
 
 namespace Ralvatix.Reporting.Designer.Viewer
 {
-    using DataProxys;
     using Ralvatix.Reporting.Core;
     using Ralvatix.Reporting.Core.Localization;
     using Ralvatix.Reporting.Core.Model;
 
-    using Ralvatix.Tools.Adm;
     using Ralvatix.Tools.Logging;
     using Ralvatix.Tools.Parameters;
     using Ralvatix.Tools.Utilities;

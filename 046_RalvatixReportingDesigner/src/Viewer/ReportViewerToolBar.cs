@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using TD.SandBar;
+using ToolBar = TD.SandBar.ToolBar;
 using Ralvatix.Reporting.Designer.Resources;
 using Microsoft.Reporting.WinForms;
 using System.ComponentModel;

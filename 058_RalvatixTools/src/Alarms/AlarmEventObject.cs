@@ -22,7 +22,14 @@ namespace Ralvatix.Tools.Alarms
     /// <summary>
     /// All three bits set, 0x0007, means enabled, active and acknowledged.
     /// </summary>
-    OPC_CONDITION_ACKED = 0x0004
+    OPC_CONDITION_ACKED = 0x0004,
+
+    // The object model's names for the states its conditions report.
+    Normal = OPC_CONDITION_ENABLED,
+    Active = OPC_CONDITION_ENABLED | OPC_CONDITION_ACTIVE,
+    Acked = OPC_CONDITION_ENABLED | OPC_CONDITION_ACTIVE | OPC_CONDITION_ACKED,
+    Acknowledged = Acked,
+    OffState = OPC_CONDITION_ENABLED | OPC_CONDITION_ACKED
 
   }
 
@@ -47,7 +54,25 @@ namespace Ralvatix.Tools.Alarms
     /// This is the highest defined bit, so a new change kind would take 0x0100. ChangeMask is int
     /// while NewState is short.
     /// </summary>
-    OPC_CHANGE_ATTRIBUTE = 0x0080
+    OPC_CHANGE_ATTRIBUTE = 0x0080,
+
+    // The object model's names for the same bits.
+    None = 0,
+    NoChanges = None,
+    Active = OPC_CHANGE_ACTIVE_STATE,
+    StateChanged = Active,
+    CondState = Active,
+    Ack = OPC_CHANGE_ACK_STATE,
+    IsAcked = Ack,
+    Acknowledge = Ack,
+    Acknowledged = Ack,
+    General = Ack,
+    Enabled = OPC_CHANGE_ENABLE_STATE,
+    EnabledChanged = Enabled,
+    Quality = OPC_CHANGE_QUALITY,
+    Severity = OPC_CHANGE_SEVERITY,
+    SubCondition = OPC_CHANGE_SUBCONDITION,
+    SubCondState = SubCondition
   }
 
   /// <summary>

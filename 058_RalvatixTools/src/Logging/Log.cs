@@ -175,17 +175,17 @@ namespace Ralvatix.Tools.Logging
 		/// <summary>
 		/// Tracks exceptions without showing a dialog.
 		/// </summary>
-		public static void TraceException(TraceSource source, TraceEventType eventType, Exception exception)
+		public static void TraceException(this TraceSource source, TraceEventType eventType, Exception exception)
 		{
 			TraceException(source, eventType, exception, null, false);
 		}
 
-		public static void TraceWarning(TraceSource source, Exception exception)
+		public static void TraceWarning(this TraceSource source, Exception exception)
 		{
 			TraceException(source, TraceEventType.Warning, exception, null, false);
 		}
 
-		public static void TraceError(TraceSource source, Exception exception)
+		public static void TraceError(this TraceSource source, Exception exception)
 		{
 			TraceException(source, TraceEventType.Error, exception, null, false);
 		}
@@ -193,12 +193,12 @@ namespace Ralvatix.Tools.Logging
 		/// <summary>
 		/// Tracks exceptions and displays an error dialog.
 		/// </summary>
-		public static void TraceException(TraceSource source, TraceEventType eventType, Exception exception, IWin32Window parentWindow)
+		public static void TraceException(this TraceSource source, TraceEventType eventType, Exception exception, IWin32Window parentWindow)
 		{
 			TraceException(source, eventType, exception, parentWindow, true);
 		}
 
-		public static void TraceException(TraceSource source, TraceEventType eventType, Exception exception, IWin32Window parentWindow, bool IsShowUI)
+		public static void TraceException(this TraceSource source, TraceEventType eventType, Exception exception, IWin32Window parentWindow, bool IsShowUI)
 		{
 			// Every exception also reaches the All log; the check stops it from being written
 			// there twice when source is All itself.
@@ -214,22 +214,22 @@ namespace Ralvatix.Tools.Logging
 			}
 		}
 
-		public static void TraceWarning(TraceSource source, Exception exception, IWin32Window parentWindow)
+		public static void TraceWarning(this TraceSource source, Exception exception, IWin32Window parentWindow)
 		{
 			TraceException(source, TraceEventType.Warning, exception, parentWindow, true);
 		}
 
-		public static void TraceWarning(TraceSource source, Exception exception, IWin32Window parentWindow, bool IsShowUI)
+		public static void TraceWarning(this TraceSource source, Exception exception, IWin32Window parentWindow, bool IsShowUI)
 		{
 			TraceException(source, TraceEventType.Warning, exception, parentWindow, IsShowUI);
 		}
 
-		public static void TraceError(TraceSource source, Exception exception, IWin32Window parentWindow)
+		public static void TraceError(this TraceSource source, Exception exception, IWin32Window parentWindow)
 		{
 			TraceException(source, TraceEventType.Error, exception, parentWindow, true);
 		}
 
-		public static void TraceError(TraceSource source, Exception exception, IWin32Window parentWindow, bool IsShowUI)
+		public static void TraceError(this TraceSource source, Exception exception, IWin32Window parentWindow, bool IsShowUI)
 		{
 			TraceException(source, TraceEventType.Error, exception, parentWindow, IsShowUI);
 		}

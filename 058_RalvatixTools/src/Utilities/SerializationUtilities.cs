@@ -25,6 +25,14 @@ namespace Ralvatix.Tools.Utilities
             return false;
         }
 
+        /// <summary>
+        /// The same test, called on the data itself.
+        /// </summary>
+        public static bool IsValueExists(this SerializationInfo info, string name)
+        {
+            return IsValueExists(name, info);
+        }
+
         public static T GetValue<T>(this SerializationInfo info, string name)
         {
             return (T)info.GetValue(name, typeof(T));

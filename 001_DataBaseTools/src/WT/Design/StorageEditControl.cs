@@ -11,6 +11,7 @@ using DataBase.Tools.WT.Data;
 using Ralvatix.Tools.Logging;
 using DataBase.Tools.WT.MSSQL.StrorageVersion11;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.DataBase;
 
 namespace DataBase.Tools.WT.Design
 {
@@ -60,7 +61,7 @@ namespace DataBase.Tools.WT.Design
 
 		private void FillTagList()
 		{
-		    var dms = m_connectionInfo.ServerType;
+		    var dms = m_connectionInfo.ProviderType;
             if (!DMSFactories.IsWTSupported(dms))
             {
                 // ShowError also clears the lists and disables the controls, so an unsupported
@@ -234,7 +235,7 @@ namespace DataBase.Tools.WT.Design
 		{
 			var connectionStringWizard = m_connectionInfo == null
 					? new ConnectionStringWizard()
-					: new ConnectionStringWizard(m_connectionInfo.ServerType, m_connectionInfo.ConnectionString);
+					: new ConnectionStringWizard(m_connectionInfo.ProviderType, m_connectionInfo.ConnectionString);
 
 			if (connectionStringWizard.Show() == DialogResult.OK)
 			{

@@ -5,7 +5,6 @@ using DataBase.Tools.WT.MSSQL.StrorageVersion11;
 using DataBase.Tools.WT.MSSQL.StorageVersion12;
 using DataBase.Tools.WT.MSSQL.StrorageEnergyCity;
 using DataBase.Tools.WT.TagMap;
-using Ralvatix.Tools.Extentions;
 using DataBase.Tools.Resources;
 
 

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Xml;
 using System.Collections.Generic;
 using Ralvatix.TDS.Tools;
+using CSManager = Ralvatix.TDS.Tools.CSManager;
 using DataBase.Tools;
 using Ralvatix.PPD;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 
-using Ralvatix.ControlService.RalvatixInstaller;
 using Ralvatix.Tools;
 
 namespace DataBase.Tools.WT.MSSQL {

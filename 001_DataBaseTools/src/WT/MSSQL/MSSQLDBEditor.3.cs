@@ -42,7 +42,7 @@ namespace DataBase.Tools.WT.MSSQL
                 // An unchanged count means no script was queued, and the table is reported as
                 // complete.
                 SendMessage(String.Format(Strings.TableCheckCompete, "ActionPermission"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -55,7 +55,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "AdditionalInformation"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -68,7 +68,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "AdditionalProjectInfo"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -81,7 +81,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "AttributeDictionary"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -94,7 +94,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Component"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -107,7 +107,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "ComponentLink"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -120,7 +120,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "ComponentUI"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -133,7 +133,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Configurator"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -146,7 +146,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "CSSettings"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -159,7 +159,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "DataType"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -172,7 +172,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "DataTypeAttribute"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -185,7 +185,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "EditSession"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -198,7 +198,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Event"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -211,7 +211,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Hierarchy"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -224,7 +224,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "InstanceOfComponent"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -237,7 +237,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Project"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -250,7 +250,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "ProjectSchedule"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -263,7 +263,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Role"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -276,7 +276,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "Schedule"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -291,7 +291,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "tblInput"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -304,7 +304,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "tblOutput"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -317,7 +317,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "tblRegister"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -330,7 +330,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "tblUser"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -343,7 +343,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "UserRole"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
             lastCount = queryStrings.Count;
@@ -356,7 +356,7 @@ namespace DataBase.Tools.WT.MSSQL
             else
             {
                 SendMessage(String.Format(Strings.TableCheckCompete, "VisualService"),
-                                            Ralvatix.TDS.Tools.CSManager.MessageType.OK);
+                                            Ralvatix.TDS.Tools.CSManager.MessageType.Information);
             }
 
 

@@ -6,14 +6,9 @@ using System.Data.SqlTypes;
 using System.Windows.Forms;
 
 using Ralvatix.ControlService;
-using Ralvatix.ControlService.Common.Device;
-using Ralvatix.ControlService.Common.Environment;
 using Ralvatix.PPD;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Collections.Generic;
-using Ralvatix.Tools.Lisp;
 using Ralvatix.Tools.Security;
-using Ralvatix.Tools.Storages;
 using Ralvatix.TDS.Tools;
 using OBRETIX.SecurityModule;
 using MessageType = Ralvatix.TDS.Tools.CSManager.MessageType;
@@ -65,31 +60,31 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("GUID") || ds.Tables[0].Columns["GUID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Name") || ds.Tables[0].Columns["Name"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("GUIDcomp") || ds.Tables[0].Columns["GUIDcomp"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Platform") || ds.Tables[0].Columns["Platform"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Platform"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Platform"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Launch") || ds.Tables[0].Columns["Launch"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Launch"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Launch"), MessageType.Alert);
 						}
 
 						// The column is spelled LanuchType here and in the CREATE script; both
@@ -98,7 +93,7 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("LanuchType") || ds.Tables[0].Columns["LanuchType"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "LanuchType"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "LanuchType"), MessageType.Alert);
 						}
 					}
 				}
@@ -161,37 +156,37 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("GUID") || ds.Tables[0].Columns["GUID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Name") || ds.Tables[0].Columns["Name"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("GUIDcomp") || ds.Tables[0].Columns["GUIDcomp"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Platform") || ds.Tables[0].Columns["Platform"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Platform"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Platform"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Launch") || ds.Tables[0].Columns["Launch"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Launch"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Launch"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("LanuchType") || ds.Tables[0].Columns["LanuchType"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "LanuchType"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "LanuchType"), MessageType.Alert);
 						}
 
 						// ConfiguratorType is created as a nullable int; the check only compares
@@ -199,7 +194,7 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ConfiguratorType") || ds.Tables[0].Columns["ConfiguratorType"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ConfiguratorType"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ConfiguratorType"), MessageType.Alert);
 						}
 					}
 				}
@@ -261,19 +256,19 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("GUID") || ds.Tables[0].Columns["GUID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "GUID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Name") || ds.Tables[0].Columns["Name"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Type") || ds.Tables[0].Columns["Type"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Type"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Type"), MessageType.Alert);
 						}
 
 						// A datetime column reads back as System.DateTime, so that is the type
@@ -281,19 +276,19 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("LastAccessTime") || ds.Tables[0].Columns["LastAccessTime"].DataType != Type.GetType("System.DateTime"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "LastAccessTime"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "LastAccessTime"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("ComponentGuid") || ds.Tables[0].Columns["ComponentGuid"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ComponentGuid"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ComponentGuid"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("IDproject") || ds.Tables[0].Columns["IDproject"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "IDproject"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "IDproject"), MessageType.Alert);
 						}
 					}
 				}
@@ -352,50 +347,50 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || ds.Tables[0].Columns["ID"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Name") || ds.Tables[0].Columns["Name"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Name"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Size") || ds.Tables[0].Columns["Size"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Size"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Size"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Type") || ds.Tables[0].Columns["Type"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Type"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Type"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("DataTypeGuid") || ds.Tables[0].Columns["DataTypeGuid"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "DataTypeGuid"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "DataTypeGuid"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Offset") || ds.Tables[0].Columns["Offset"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Offset"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Offset"), MessageType.Alert);
 						}
 
 						// A bit column reads back as System.Boolean.
 						if (!ds.Tables[0].Columns.Contains("IsDefaultValue") || ds.Tables[0].Columns["IsDefaultValue"].DataType != Type.GetType("System.Boolean"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "IsDefaultValue"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "IsDefaultValue"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("TypeID") || ds.Tables[0].Columns["TypeID"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "TypeID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "TypeID"), MessageType.Alert);
 						}
 					}
 				}
@@ -454,13 +449,13 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || ds.Tables[0].Columns["ID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("UserID") || ds.Tables[0].Columns["UserID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "UserID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "UserID"), MessageType.Alert);
 						}
 
 						// IPadress is nchar(15) in the script: a fixed-width column, so values
@@ -469,31 +464,31 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("IPadress") || ds.Tables[0].Columns["IPadress"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "IPadress"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "IPadress"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("RemotingPortType") || ds.Tables[0].Columns["RemotingPortType"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "RemotingPortType"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "RemotingPortType"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("BeginDateTime") || ds.Tables[0].Columns["BeginDateTime"].DataType != Type.GetType("System.DateTime"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "BeginDateTime"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "BeginDateTime"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("EndDateTime") || ds.Tables[0].Columns["EndDateTime"].DataType != Type.GetType("System.DateTime"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "EndDateTime"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "EndDateTime"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("IsClosed") || ds.Tables[0].Columns["IsClosed"].DataType != Type.GetType("System.Boolean"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "IsClosed"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "IsClosed"), MessageType.Alert);
 						}						
 					}
 				}
@@ -556,43 +551,43 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || ds.Tables[0].Columns["ID"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ID"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("DateTime") || ds.Tables[0].Columns["DateTime"].DataType != Type.GetType("System.DateTime"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "DateTime"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "DateTime"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("Text") || ds.Tables[0].Columns["Text"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Text"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Text"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("ProjectName") || ds.Tables[0].Columns["ProjectName"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "ProjectName"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "ProjectName"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("AppName") || ds.Tables[0].Columns["AppName"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "AppName"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "AppName"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("CompName") || ds.Tables[0].Columns["CompName"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "CompName"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "CompName"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("CompStructUnitName") || ds.Tables[0].Columns["CompStructUnitName"].DataType != Type.GetType("System.String"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "CompStructUnitName"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "CompStructUnitName"), MessageType.Alert);
 						}
 
 						// Serious is the only NOT NULL int here besides ID; the check verifies
@@ -600,13 +595,13 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("Serious") || ds.Tables[0].Columns["Serious"].DataType != Type.GetType("System.Int32"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "Serious"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "Serious"), MessageType.Alert);
 						}
 
 						if (!ds.Tables[0].Columns.Contains("SessionID") || ds.Tables[0].Columns["SessionID"].DataType != Type.GetType("System.Guid"))
 						{
 							isError = false;
-							SendMessage(string.Format(Strings.UncorrectFiled, "SessionID"), MessageType.Warning);
+							SendMessage(string.Format(Strings.UncorrectFiled, "SessionID"), MessageType.Alert);
 						}						
 					}
 				}

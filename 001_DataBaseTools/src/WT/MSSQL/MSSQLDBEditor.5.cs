@@ -2,7 +2,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Ralvatix.ControlService;
 using Ralvatix.TDS.Tools.CSManager;
-using Ralvatix.Tools.Files;
 using OBRETIX.SecurityModule;
 using System.Collections.Generic;
 

@@ -43,24 +43,24 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || (ds.Tables[0].Columns["ID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Name") || (ds.Tables[0].Columns["Name"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.Error);
 						}
 						// SavedData is created as ntext, which the provider maps to System.String
 						// just like nvarchar.
 						if (!ds.Tables[0].Columns.Contains("SavedData") || (ds.Tables[0].Columns["SavedData"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("GUIDcomp") || (ds.Tables[0].Columns["GUIDcomp"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Error);
 						}
 
 					}
@@ -113,22 +113,22 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || (ds.Tables[0].Columns["ID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Name") || (ds.Tables[0].Columns["Name"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("SavedData") || (ds.Tables[0].Columns["SavedData"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("GUIDcomp") || (ds.Tables[0].Columns["GUIDcomp"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Error);
 						}
 
 					}
@@ -178,22 +178,22 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || (ds.Tables[0].Columns["ID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Name") || (ds.Tables[0].Columns["Name"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Name"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("SavedData") || (ds.Tables[0].Columns["SavedData"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "SavedData"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("GUIDcomp") || (ds.Tables[0].Columns["GUIDcomp"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "GUIDcomp"), MessageType.Error);
 						}
 
 					}
@@ -244,39 +244,39 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("ID") || (ds.Tables[0].Columns["ID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "ID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Login") || (ds.Tables[0].Columns["Login"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Login"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Login"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Password") || (ds.Tables[0].Columns["Password"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Password"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Password"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("FullName") || (ds.Tables[0].Columns["FullName"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "FullName"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "FullName"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Description") || (ds.Tables[0].Columns["Description"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Description"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Description"), MessageType.Error);
 						}
 						// Only a bit column maps to System.Boolean, so an int column named System
 						// fails this check.
 						if (!ds.Tables[0].Columns.Contains("System") || (ds.Tables[0].Columns["System"].DataType != System.Type.GetType("System.Boolean")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "System"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "System"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Enable") || (ds.Tables[0].Columns["Enable"].DataType != System.Type.GetType("System.Boolean")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Enable"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Enable"), MessageType.Error);
 						}
 					}
 				}
@@ -334,12 +334,12 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("RoleID") || (ds.Tables[0].Columns["RoleID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "RoleID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "RoleID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("UserID") || (ds.Tables[0].Columns["UserID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "UserID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "UserID"), MessageType.Error);
 						}
 					}
 				}
@@ -384,27 +384,27 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("GUID") || (ds.Tables[0].Columns["GUID"].DataType != System.Type.GetType("System.Guid")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "GUID"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "GUID"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("ServiceName") || (ds.Tables[0].Columns["ServiceName"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "ServiceName"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "ServiceName"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("VisualName") || (ds.Tables[0].Columns["VisualName"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "VisualName"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "VisualName"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Platform") || (ds.Tables[0].Columns["Platform"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Platform"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Platform"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("Launch") || (ds.Tables[0].Columns["Launch"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "Launch"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "Launch"), MessageType.Error);
 						}
 					}
 				}
@@ -458,12 +458,12 @@ namespace DataBase.Tools.WT.MSSQL
 						if (!ds.Tables[0].Columns.Contains("OptionsName") || (ds.Tables[0].Columns["OptionsName"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "OptionsName"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "OptionsName"), MessageType.Error);
 						}
 						if (!ds.Tables[0].Columns.Contains("OptionsValue") || (ds.Tables[0].Columns["OptionsValue"].DataType != System.Type.GetType("System.String")))
 						{
 							exist = false;
-							SendMessage( String.Format(Strings.UncorrectFiled, "OptionsValue"), MessageType.ERROR);
+							SendMessage( String.Format(Strings.UncorrectFiled, "OptionsValue"), MessageType.Error);
 						}
 						
 					}

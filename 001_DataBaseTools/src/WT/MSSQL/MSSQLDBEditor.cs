@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using OBRETIX.SecurityModule;
 using Ralvatix.TDS.Tools;
+using CSManager = Ralvatix.TDS.Tools.CSManager;
 using Ralvatix.PPD.Properties;
 
 namespace DataBase.Tools.WT.MSSQL
@@ -34,148 +35,148 @@ namespace DataBase.Tools.WT.MSSQL
             // Each message is sent only after its table step has returned, so if a step throws,
             // the messages stop at the last table that was completed.
             SendMessage(string.Format(Strings.CreateTable, "ActionPermission"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //ActionPermission - end
 
             //AdditionalInformation - begin
 			this.CreateTableAdditionalInformation(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "AdditionalInformation"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
 
             //AdditionalInformation - end
 
             //AdditionalProjectInfo - begin
             this.CreateTableAdditionalProjectInfo(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "AdditionalProjectInfo"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
 
             //AdditionalProjectInfo - end
             
             //AttributeDictionary - begin
 			this.CreateTableAttributeDictionary(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "AttributeDictionary"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
 
             //AttributeDictionary - end
 
 			//Component - begin
 			this.CreateTableComponent(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Component"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Component - end
 
             //ComponentLink - begin
 			this.CreateTableComponentLink(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "ComponentLink"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //ComponentLink - end
 
             //ComponentUI - begin
 			this.CreateTableComponentUI(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "ComponentUI"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //ComponentUI - end
 
             //Configurator - begin
             this.CreateTableConfigurator(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Configurator"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Configurator - end
 
             //CSSettings - begin
 			this.CreateTableCSSettings(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "CSSettings"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //CSSettings - end
             
             //DataType - begin
 			this.CreateTableDataType(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "DataType"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //DataType - end
 
             //DataTypeAttribute - begin
 			this.CreateTableDataTypeAttribute(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "DataTypeAttribute"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //DataTypeAttribute - end
 
             //EditSession - begin
             this.CreateTableEditSession(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "EditSession"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //EditSession - end
             
             //Event - begin
 			this.CreateTableEvent(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Event"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Event - end
 
             //Hierarchy - begin
 			this.CreateTableHierarchy(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Hierarchy"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Hierarchy - end
 
 			//InstanceOfComponent - begin
 			this.CreateTableInstanceOfComponent(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "InstanceOfComponent"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //InstanceOfComponent - end
 
             //Project - begin
 			this.CreateTableProject(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Project"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Project - end
 
             //ProjectSchedule - begin
             this.CreateTableProjectSchedule(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "ProjectSchedule"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //ProjectSchedule - end
 
             //Role - begin
 			this.CreateTableRole(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Role"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Role - end
 
             //Schedule - begin
 			this.CreateTableSchedule(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "Schedule"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //Schedule - end
 
             //tblInput - begin
 			this.CreateTabletblInput(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "tblInput"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //tblInput - end
 
             //tblOutput - begin
 			this.CreateTabletblOutput(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "tblOutput"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //tblOutput - end
 
             //tblRegister - begin
             this.CreateTabletblRegister(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "tblRegister"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //tblRegister - end
 
             //tblUser - begin
 			this.CreateTabletblUser(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "tblUser"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //tblUser - end
 
             //UserRole - begin
 			this.CreateTableUserRole(sqlCommand);
             SendMessage(string.Format(Strings.CreateTable, "UserRole"),
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
             //UserRole - end
 
             //VisualService - begin
@@ -186,13 +187,13 @@ namespace DataBase.Tools.WT.MSSQL
             // Relations are reported as a single step because CreateRelation handles all of them
             // in one call.
             SendMessage(Strings.CreateRelations,
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
 
 			// Default data goes in last, so any rows it inserts must satisfy the keys and unique
 			// constraints created above.
 			this.AfterCreate(sqlCommand);
             SendMessage(Strings.CreateDefaultSettings,
-                        CSManager.MessageType.INFORMATION);
+                        CSManager.MessageType.Information);
         }
 
         /// <summary>

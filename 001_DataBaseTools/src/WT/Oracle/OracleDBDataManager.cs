@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.OracleClient;
 using System.Text;
 using System.Xml;
+using DataBase.Tools.Resources;
 using DataBase.Tools.Exceptions;
 using DataBase.Tools.Oracle;
 using Ralvatix.TDS.Tools.CSManager;

@@ -3,6 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Data.OracleClient;
 using Ralvatix.TDS.Tools;
+using CSManager = Ralvatix.TDS.Tools.CSManager;
 using DataBase.Tools.Resources;
 using Ralvatix.Tools;
 
@@ -217,12 +218,12 @@ namespace DataBase.Tools.WT.Oracle
                                 if (isError != 0)
                                 {
                                     resultOfWork = WorkResult.Error;
-                                    SendMessage(Strings.DBCreateError, CSManager.MessageType.exceptions);
+                                    SendMessage(Strings.DBCreateError, CSManager.MessageType.Error);
                                 }
                                 else
                                 {
                                     resultOfWork = WorkResult.Complete;
-                                    SendMessage(Strings.DBCreateComplete, CSManager.MessageType.regularEvents);
+                                    SendMessage(Strings.DBCreateComplete, CSManager.MessageType.Information);
                                 }
                             }
                             else
@@ -250,12 +251,12 @@ namespace DataBase.Tools.WT.Oracle
                             if (isError != 0)
                             {
                                 resultOfWork = WorkResult.Error;
-                                SendMessage(Strings.DBCreateError, CSManager.MessageType.exceptions);
+                                SendMessage(Strings.DBCreateError, CSManager.MessageType.Error);
                             }
                             else
                             {
                                 resultOfWork = WorkResult.Complete;
-                                SendMessage(Strings.DBCreateComplete, CSManager.MessageType.regularEvents);
+                                SendMessage(Strings.DBCreateComplete, CSManager.MessageType.Information);
                             }
 
                         }
@@ -280,14 +281,14 @@ namespace DataBase.Tools.WT.Oracle
             {
                 // Every OracleException in this method is reported under the same procedure name,
                 // whichever call raised it.
-                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCreateError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCreateError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
             catch (Exception ex)
             {
-                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCreateError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCreateError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
 
@@ -331,12 +332,12 @@ namespace DataBase.Tools.WT.Oracle
                     if (isError != 0)
                     {
                         resultOfWork = WorkResult.Error;
-                        SendMessage(Strings.DBCheckError, CSManager.MessageType.exceptions);
+                        SendMessage(Strings.DBCheckError, CSManager.MessageType.Error);
                     }
                     else
                     {
                         resultOfWork = WorkResult.Complete;
-                        SendMessage(Strings.DBCheckComplete, CSManager.MessageType.regularEvents);
+                        SendMessage(Strings.DBCheckComplete, CSManager.MessageType.Information);
                     }
 
                     //проверяем необходимость и возможность восстановления
@@ -346,7 +347,7 @@ namespace DataBase.Tools.WT.Oracle
                         {
                             // This message is sent before the repair passes start, so the listener
                             // sees it even if a pass throws.
-                            SendMessage(Strings.DBRestoreCheck, CSManager.MessageType.regularEvents);
+                            SendMessage(Strings.DBRestoreCheck, CSManager.MessageType.Information);
                             // The repair call always runs three times; no pass ends the loop
                             // early. isError keeps only the value from the third pass, so that
                             // pass alone decides the reported result.
@@ -373,12 +374,12 @@ namespace DataBase.Tools.WT.Oracle
                             if (isError != 0)
                             {
                                 resultOfWork = WorkResult.Error;
-                                SendMessage(Strings.DBCheckError, CSManager.MessageType.exceptions);
+                                SendMessage(Strings.DBCheckError, CSManager.MessageType.Error);
                             }
                             else
                             {
                                 resultOfWork = WorkResult.Complete;
-                                SendMessage(Strings.DBCheckComplete, CSManager.MessageType.regularEvents);
+                                SendMessage(Strings.DBCheckComplete, CSManager.MessageType.Information);
                             }
                         }
                     }
@@ -388,14 +389,14 @@ namespace DataBase.Tools.WT.Oracle
             }
             catch (OracleException ex)
             {
-                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCheckError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCheckError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
             catch (Exception ex)
             {
-                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCheckError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCheckError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
 
@@ -433,12 +434,12 @@ namespace DataBase.Tools.WT.Oracle
                     //результат удаления
                     if (isError != 0)
                     {
-                        SendMessage(Strings.DBDeleteError, CSManager.MessageType.exceptions);
+                        SendMessage(Strings.DBDeleteError, CSManager.MessageType.Error);
                         resultOfWork = WorkResult.Error;
                     }
                     else
                     {
-                        SendMessage(Strings.DBDeleted, CSManager.MessageType.regularEvents);
+                        SendMessage(Strings.DBDeleted, CSManager.MessageType.Information);
                         resultOfWork = WorkResult.Complete;
                     }
 
@@ -447,14 +448,14 @@ namespace DataBase.Tools.WT.Oracle
             }
             catch (OracleException ex)
             {
-                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBDeleteError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.Error);
+                SendMessage(Strings.DBDeleteError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
             catch (Exception ex)
             {
-                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBDeleteError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.Error);
+                SendMessage(Strings.DBDeleteError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
 
@@ -494,12 +495,12 @@ namespace DataBase.Tools.WT.Oracle
                     if (isError != 0)
                     {
                         resultOfWork = WorkResult.Error;
-                        SendMessage(Strings.DBCleanError, CSManager.MessageType.exceptions);
+                        SendMessage(Strings.DBCleanError, CSManager.MessageType.Error);
                     }
                     else
                     {
                         resultOfWork = WorkResult.Complete;
-                        SendMessage(Strings.DBCleanComplete, CSManager.MessageType.regularEvents);
+                        SendMessage(Strings.DBCleanComplete, CSManager.MessageType.Information);
                     }
 
                     //заполняем словари
@@ -515,14 +516,14 @@ namespace DataBase.Tools.WT.Oracle
             }
             catch (OracleException ex)
             {
-                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCleanError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.SqlQueryException, ex.Message, "SYS_SETTING.CreateDB"), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCleanError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
             catch (Exception ex)
             {
-                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.exceptions);
-                SendMessage(Strings.DBCleanError, CSManager.MessageType.exceptions);
+                SendMessage(string.Format(Strings.UnidentifiedError, ex.Message), CSManager.MessageType.Error);
+                SendMessage(Strings.DBCleanError, CSManager.MessageType.Error);
                 return WorkResult.Error;
             }
 

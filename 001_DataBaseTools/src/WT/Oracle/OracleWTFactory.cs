@@ -1,6 +1,4 @@
 using DataBase.Tools.Exceptions;
-using DataBase.Tools.Exceptions.WT;
-using DataBase.Tools.WT.Data.Oracle;
 using DataBase.Tools.WT.MSSQL;
 
 namespace DataBase.Tools.WT.Oracle

@@ -8,8 +8,6 @@ using System.Data.SqlTypes;
 
 using DataBase.Tools.Exceptions;
 
-using Ralvatix.TDMServers.IODrivers.DataBase.Oracle;
-using Ralvatix.TDMServers.IODrivers.DataBase.Oracle.Exceptions;
 using Ralvatix.TDS.Tools.DataKeeper;
 using Ralvatix.TDS.Tools;
 using Ralvatix.TDS.Tools.LogSupport;

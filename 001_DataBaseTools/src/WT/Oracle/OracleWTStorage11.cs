@@ -5,8 +5,8 @@ using System.Data.Common;
 using System.Data.OracleClient;
 using System.Data.SqlClient;
 using System.Text;
+using DataBase.Tools.Resources;
 using DataBase.Tools.Exceptions;
-using DataBase.Tools.WT.Data;
 using DataBase.Tools.WT.MSSQL.Design;
 using Ralvatix.TDS.Tools.Exceptions;
 using Ralvatix.Tools.Utilities;
@@ -18,6 +18,8 @@ using NotImplementedException = System.NotImplementedException;
 
 namespace DataBase.Tools.WT.Oracle
 {
+    using DataBase.Tools.WT.Data;
+
     internal class OracleWTStorage11 : OracleDBHelper, IWTStorage, IWTStorageVersion
     {
         #region Fields

@@ -5,17 +5,12 @@ using System.ComponentModel;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Series;
-using Ralvatix.Tools.Series.Design;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Design;
-using Ralvatix.Tools.Toolbars;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.ViewControllers;
 
 using Ralvatix.InterfaceProvider;
-using Ralvatix.InterfaceProvider.Actions;
 using Ralvatix.InterfaceProvider.Interfaces;
 
 using Ralvatix.ObjectModel;
@@ -23,13 +18,9 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Trees.Design;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ProjectManaging.Design;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.PresentationManaging.Design;
-using Ralvatix.ObjectModel.PresentationManaging.Design.Hmi;
-using Ralvatix.ObjectModel.DataSources.Design;
 using Ralvatix.ObjectModel.ViewControllers;
-using Ralvatix.ObjectModel.OperationCopying;
 using Ralvatix.ObjectModel.BindingTemplates;
 
 namespace Ralvatix.ObjectModel.AttributeManaging.Design

@@ -26,7 +26,6 @@ using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.Extensions;
 using Ralvatix.Tools.ViewControllers;
 using Point=System.Drawing.Point;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;

@@ -10,11 +10,9 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.ConditionManaging;
-using Ralvatix.ObjectModel.DataAcquisition;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.Tags.Design;
 
 namespace Ralvatix.ObjectModel.Binding.Design
 {

@@ -5,7 +5,6 @@ using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.ViewControllers.ContextMenuSupport;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;

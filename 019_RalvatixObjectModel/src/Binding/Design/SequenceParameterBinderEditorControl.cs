@@ -5,7 +5,6 @@ using Ralvatix.Tools.Parameters;
 using System.Windows.Forms;
 using System.Reflection;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Queries;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.Tools.Parameters.Binding;
 using Ralvatix.Tools.Utilities;

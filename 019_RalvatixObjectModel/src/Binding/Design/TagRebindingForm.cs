@@ -10,7 +10,6 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Trees.Design;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.ObjectModel.Undo;
 using Ralvatix.ObjectModel.Resources;
 
 namespace Ralvatix.ObjectModel.Binding.Design

@@ -2,15 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.TagConnection;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel;
-using Ralvatix.ObjectModel.Trees.TreeManagers;
-using Ralvatix.ObjectModel.Business;
 using Ralvatix.Tools;
-using Ralvatix.ObjectModel.Conditions;
 using Ralvatix.ObjectModel.ProjectManaging;
 
 namespace Ralvatix.ObjectModel.Binding.Design
@@ -21,6 +17,12 @@ namespace Ralvatix.ObjectModel.Binding.Design
 	/// </summary>
 	internal sealed class TaggedObjectCombinedConditionBinderFactory : ObjectBinderFactory
 	{
+        public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context, string valueAttibute)
+        {
+            // These binders carry no value attribute: the binders are the same.
+            return CreateBinders(bindTarget, context);
+        }
+
         public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context)
         {
             IList<ObjectTreeNode> tOArray = TaggedObjectCombinedConditionBinderFactory.GetTaggedObjectNodesList(bindTarget, context);

@@ -7,7 +7,6 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Binding;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.Queries;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.DataSources;

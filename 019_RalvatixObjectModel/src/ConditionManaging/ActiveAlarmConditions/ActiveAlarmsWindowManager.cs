@@ -8,7 +8,6 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 	using System.Windows.Forms;
 
 	using Ralvatix.GraphicEngine;
-	using Ralvatix.GraphicEngine.Core;
 	using Ralvatix.InterfaceProvider;
 	using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design;
 	using Ralvatix.ObjectModel.ProjectManaging;

@@ -6,11 +6,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Linq;
-	using ConfigurationManaging;
 	using DataBase;
 	using Ralvatix.InterfaceProvider;
 	using Ralvatix.ObjectModel.AlarmServiceInterfaces;
-	using Ralvatix.ObjectModel.AlarmServiceInterfaces.Remote.Server;
 	using Ralvatix.ObjectModel.ProjectManaging;
 	using Ralvatix.ObjectModel.Resources;
 	using Ralvatix.Tools.Alarms;
@@ -18,7 +16,6 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 	using Ralvatix.Tools.SortFilterSelect;
 	using Ralvatix.Tools.Synchronization;
 	using Design;
-	using Schedule = Ralvatix.Tools.Alarms.Schedule;
 
 	#endregion
 

@@ -6,7 +6,6 @@ using System.Text;
 using Ralvatix.GraphicEngine;
 using Ralvatix.GraphicEngine.Algorithms;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.InterfaceProvider.Windows;
 using Ralvatix.ObjectModel.ConditionManaging.Design;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;

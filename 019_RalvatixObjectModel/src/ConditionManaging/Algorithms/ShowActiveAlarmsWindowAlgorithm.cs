@@ -15,11 +15,9 @@ using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.ConditionManaging.Design;
 using System.Windows.Forms;
-using Ralvatix.GraphicEngine.DirectControl;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 using System.Windows.Forms.Integration;
-using Ralvatix.InterfaceProvider.ControlContainer;
 
 namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
 {

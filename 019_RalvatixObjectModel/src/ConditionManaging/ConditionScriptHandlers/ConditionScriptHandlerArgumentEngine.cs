@@ -3,7 +3,6 @@ using System.Security.Permissions;
 using System.Text;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.Tools.Scripting.Serialization;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.ConditionManaging.Algorithms;
-using Ralvatix.GraphicEngine.Core;
 
 namespace Ralvatix.ObjectModel.ConditionManaging.Design
 {

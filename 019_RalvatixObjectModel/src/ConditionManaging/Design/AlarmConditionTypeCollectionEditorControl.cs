@@ -21,8 +21,6 @@ using Ralvatix.Tools.HostFramework;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 
-using Ralvatix.ObjectModel.ConditionManaging.Preview;
-using Ralvatix.ObjectModel.FunctionBlocks.Design;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;

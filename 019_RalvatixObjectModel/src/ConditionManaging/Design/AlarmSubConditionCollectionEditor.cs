@@ -7,7 +7,6 @@ using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.Tools.Attributes;
 
 namespace Ralvatix.ObjectModel.ConditionManaging.Design
 {

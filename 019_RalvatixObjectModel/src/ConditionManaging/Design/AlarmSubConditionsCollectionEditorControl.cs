@@ -14,7 +14,6 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.UndoServices;
 
 
-using Ralvatix.ObjectModel.ConditionManaging.Success;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Resources;
 

@@ -8,8 +8,6 @@ using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
-using Ralvatix.InterfaceProvider.Manager;
-using Ralvatix.InterfaceProvider.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.UndoServices;

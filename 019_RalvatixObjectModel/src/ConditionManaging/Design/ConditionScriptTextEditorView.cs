@@ -85,7 +85,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 				((ObjectTreeNode)m_handler.Owner.Owner.Owner).NameChanged -= OnNameChanged;
 		}
 		
-		private void OnNameChanged(object sender, PropertyChangedEventArgs e)
+		private void OnNameChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
 			AttributeAlarmConditionType conditionType = m_handler.Owner as AttributeAlarmConditionType;
 			if( conditionType != null )

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.ObjectModel.RuleScripting;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
-using Ralvatix.ObjectModel.UnitsConversion;
 using Ralvatix.Tools;
 using Ralvatix.ObjectModel.Trees;
 

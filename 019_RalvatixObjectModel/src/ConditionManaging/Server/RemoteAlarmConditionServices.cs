@@ -12,7 +12,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ReservationManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.UserManaging;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Logging;
@@ -228,6 +227,15 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 				RemoteErrorPublisher.Publish(this, exception);
 				throw;
 			}
+		}
+
+		/// <summary>
+		/// A client acknowledges inactive alarms through AckWithUnactiveConditions, which the server
+		/// resolves per presentation; the per-tag form is served on the server only.
+		/// </summary>
+		public void AckUnActiveConditions(ITaggedObjectTreeNode node, string tagDescriptorName, string conditionType, string acknowledgerId, string comment)
+		{
+			throw new NotSupportedException(Strings.NotSupportedInRemoteMode);
 		}
 
 		public void LocalAckWithUnactiveConditions(IPresentation ownerPresentation, IAcknowledgementArea area, string acknowledgerID, string comment)

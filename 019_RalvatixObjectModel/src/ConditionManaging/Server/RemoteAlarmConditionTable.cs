@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 
-using Ralvatix.ObjectModel.ProjectManaging.RemoteProjectItem;
+using static Ralvatix.ObjectModel.ProjectManaging.RemoteProjectItem;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;

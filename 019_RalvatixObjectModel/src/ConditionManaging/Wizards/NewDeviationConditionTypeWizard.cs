@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers;
-using Ralvatix.ObjectModel.ConditionManaging.TypeConverters.ConditionTypeConverters.TaggedObjectConditionTypeConverters.MotionMonitoringConditionTypeConverters;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Wizards;

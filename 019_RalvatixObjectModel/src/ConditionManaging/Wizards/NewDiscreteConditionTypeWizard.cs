@@ -7,7 +7,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.NotificationManaging;
 using Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers;
-using Ralvatix.ObjectModel.CollectionHelpers;
 using Ralvatix.ObjectModel.Wizards;
 
 namespace Ralvatix.ObjectModel.ConditionManaging.Wizards

@@ -3,7 +3,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools;
 using Ralvatix.ObjectModel.Trees;
-using TreeNode=Ralvatix.ObjectModel.Trees.TreeNode;
 
 namespace Ralvatix.ObjectModel.NotificationManaging.Design
 {

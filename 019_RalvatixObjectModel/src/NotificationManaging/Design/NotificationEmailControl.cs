@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.Dcom;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;

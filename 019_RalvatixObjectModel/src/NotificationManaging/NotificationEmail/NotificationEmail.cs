@@ -12,7 +12,6 @@ using System.Runtime.Serialization;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.TypeEditors;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;

@@ -8,10 +8,7 @@ using System.Security.Permissions;
 
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Context;
 using Ralvatix.ObjectModel.ConditionManaging;
-using Ralvatix.ObjectModel.ReportsBuildToExcel;
-using Ralvatix.ObjectModel.EventLogSupport;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
@@ -19,7 +16,6 @@ using Ralvatix.ObjectModel.Trees;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
-using Ralvatix.Tools.Arrays;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Security;

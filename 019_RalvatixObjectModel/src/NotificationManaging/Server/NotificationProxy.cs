@@ -6,6 +6,8 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
+using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Utilities;
 using Strings = Ralvatix.ObjectModel.Resources.Strings;
 
@@ -103,6 +105,58 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Server
                     m_info.Enabled = value;
                 }
             }
+        }
+
+        /// <summary>
+        /// Raised when a property changes.
+        /// </summary>
+        [Browsable(false)]
+        public event EventHandler PropertyChanged;
+
+        /// <summary>
+        /// Copies the settings of another notification into this one; the proxy holds only Enabled.
+        /// </summary>
+        public virtual void CloneData(INotification notification)
+        {
+            Enabled = notification.Enabled;
+        }
+
+        [Browsable(false)]
+        public object Context
+        {
+            get
+            {
+                if (Owner == null)
+                    return null;
+                return Owner.Owner;
+            }
+        }
+
+        /// <summary>
+        /// The proxy carries no script: the notification's script runs on the server.
+        /// </summary>
+        [Browsable(false)]
+        public ScriptModule ScriptModule
+        {
+            get { return null; }
+        }
+
+        [Browsable(false)]
+        public IArgumentEngine ArgumentEngine
+        {
+            get { return null; }
+        }
+
+        [Browsable(false)]
+        public bool IsRunScriptPropertyEnabled
+        {
+            get { return false; }
+        }
+
+        [Browsable(false)]
+        public bool IsUseWithPropertyGrid
+        {
+            get { return true; }
         }
 
         ///<summary>

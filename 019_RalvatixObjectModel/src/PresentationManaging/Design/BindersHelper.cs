@@ -5,10 +5,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DataSources;
 
-using Ralvatix.ObjectModel.Calculation;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.Tools.Calculation;
-using Ralvatix.ObjectModel.AlarmService;
 
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {

@@ -6,13 +6,11 @@ using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UIBlocks.DataGridViewExtension;
-using Ralvatix.ObjectModel.Controls.PropertyTableBlockExtension;
-using Ralvatix.Tools.Utilities.ListControlProvider;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.Windows.Forms;
 
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {
+#if false // twin of the public EditorInitState.cs, which is built
     /// <summary>
     /// Represents one of the initial states with which the editor can be invoked.
     /// </summary>
@@ -21,6 +19,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         Parameters,
         DataSources
     }
+#endif
 
     // Lets DataSourceChooser or control to validate the user input
     internal sealed class AddNewDataSourceDialogHelper : Ralvatix.ObjectModel.Wizards.IAddNewItemDialogCallback

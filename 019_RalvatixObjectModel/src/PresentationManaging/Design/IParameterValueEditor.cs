@@ -1,7 +1,6 @@
 using System;
 
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Design;
 using System.Windows.Forms;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Controls;

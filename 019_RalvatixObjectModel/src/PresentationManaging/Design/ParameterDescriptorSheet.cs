@@ -9,7 +9,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.UIBlocks.VirtualHierarchicalPropertySheets;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.Calculation;
 
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {

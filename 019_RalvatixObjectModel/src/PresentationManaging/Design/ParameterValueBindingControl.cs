@@ -8,7 +8,6 @@ using Ralvatix.ObjectModel.Binding.Design;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.DataModified;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using TD.SandBar;
 
-using Ralvatix.ObjectModel.Controls.PropertyTableBlockExtension;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks.DataGridViewExtension;

@@ -3,7 +3,6 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools;
-using Ralvatix.ObjectModel.PresentationManaging.Design.Controllers;
 
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {

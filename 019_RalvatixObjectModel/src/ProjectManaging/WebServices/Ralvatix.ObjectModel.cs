@@ -2,7 +2,6 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
 {
     using Ralvatix.ObjectModel.ProjectManaging;
     using Ralvatix.ObjectModel.ProjectManaging.WebServices.Editors;
-    using Ralvatix.ObjectModel.ProjectManaging.WebServices.Resources;
     using Ralvatix.ObjectModel.ProjectManaging.WebServices.Scripting;
     using Ralvatix.ObjectModel.Resources;
     using Ralvatix.Tools;

@@ -88,7 +88,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
                 ((ObjectTreeNode)m_handler.Owner.Owner).NameChanged -= OnNameChanged;
         }
 
-        private void OnNameChanged(object sender, PropertyChangedEventArgs e)
+        private void OnNameChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             m_editorWindow.Text = ((Ralvatix.ObjectModel.TagManaging.TagDescriptorType)m_handler.Owner).Name + "." + m_handler.Name;
         }

@@ -5,7 +5,6 @@ namespace Ralvatix.ObjectModel.TagManaging.Design
 	using Ralvatix.Tools;
 	using Ralvatix.Tools.Utilities;
 	using Ralvatix.Tools.ViewControllers;
-	using Ralvatix.Tools.TreeManaging;
 	using Ralvatix.ObjectModel.Trees;
 	using Ralvatix.ObjectModel.Resources;
 

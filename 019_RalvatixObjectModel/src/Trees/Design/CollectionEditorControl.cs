@@ -11,7 +11,6 @@ using Ralvatix.GraphicEngine;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.ObjectModel.BindingTemplates;
-using Ralvatix.ObjectModel.Core;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.SortingFiltering;
 using Ralvatix.Tools;

@@ -6,7 +6,6 @@ namespace Ralvatix.ObjectModel.Trees.Design
    using Ralvatix.Tools.ViewControllers;
    using Ralvatix.ObjectModel.Resources;
    using Ralvatix.InterfaceProvider;
-   using Ralvatix.Tools.Linq;
    using TD.SandBar;
 
    /// <summary>

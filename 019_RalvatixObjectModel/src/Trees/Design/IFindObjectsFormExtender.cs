@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Ralvatix.Tools;
-using Ralvatix.ObjectModel.Commands;
 
 namespace Ralvatix.ObjectModel.Trees.Design
 {

@@ -2,21 +2,14 @@ namespace Ralvatix.ObjectModel.Trees.Design
 {
     using System;
     using System.ComponentModel;
-    using Ralvatix.Tools.Design;
     using Ralvatix.Tools.ViewControllers;
     using System.ComponentModel.Design;
     using Ralvatix.Tools.ViewControllers.Trees;
-    using Ralvatix.Tools.Api;
     using System.Windows.Forms;
     using Ralvatix.Tools;
     using Ralvatix.Tools.Utilities;
-    using Ralvatix.Tools.InterfaceSecurity;
-    using Ralvatix.Tools.ViewControllers.Serializing;
-    using Ralvatix.Tools.ViewControllers.Filtering;
-    using Ralvatix.Tools.ViewControllers.ViewEditing;
     using Ralvatix.Tools.Collections;
     using TD.SandDock;
-    using Ralvatix.Tools.ViewState;
 
     /// <summary>
     /// Mirrors an ObjectTree in the tree view and keeps the view in sync with NodesChanged until

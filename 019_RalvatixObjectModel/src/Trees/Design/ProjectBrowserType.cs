@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Extenders;
 
 namespace Ralvatix.ObjectModel.Trees.Design
 {

@@ -7,7 +7,6 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.ViewControllers.Panels;
 using Ralvatix.Tools.ViewControllers.Trees;
 
 

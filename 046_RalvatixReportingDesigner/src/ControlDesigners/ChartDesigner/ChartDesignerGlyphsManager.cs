@@ -101,7 +101,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 				    new Size(m_chartBounds.Width, height)), this, new ChartSeriesDataWrapper(m_chart),
 				    DockStyle.Top, new[] {"Перетащите значение по X", "Перетащите значение по Y", "Перетащите значение размера"}, 
 				    3, new ChartDesignerBehavior());
-		    if (m_chart.ChartType == ChartType.Point)
+		    if (m_chart.ChartType == ChartType.Scatter)
 			    return new ChartDesignerSeriesGlyph(new Rectangle(new Point(m_chartBounds.X, m_chartBounds.Y - height),
 				    new Size(m_chartBounds.Width, height)), this, new ChartSeriesDataWrapper(m_chart),
 				    DockStyle.Top, new[] {"Перетащите значение по X", "Перетащите значение по Y"},

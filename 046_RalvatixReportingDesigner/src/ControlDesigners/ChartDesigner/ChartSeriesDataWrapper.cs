@@ -36,11 +36,11 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
                 return ret;
             // Bubble and candle charts report a fixed number of slots (2 and 3) from the first
             // series. An empty slot yields null, so positions stay stable for the glyph.
-            if (m_chart.ChartType == ChartType.BubbleChart)
+            if (m_chart.ChartType == ChartType.Bubble)
             {
                 ret.AddRange(GetDataFieldsForSpecialChartType(2, m_chart.Series[0]));
             }
-            else if (m_chart.ChartType == ChartType.CandleChart)
+            else if (m_chart.ChartType == ChartType.Stock)
             {
                 ret.AddRange(GetDataFieldsForSpecialChartType(3, m_chart.Series[0]));
             }
@@ -104,7 +104,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
         /// </summary>
         public void EditValue(int index, IServiceProvider provider)
         {
-            IDataSourceDescriptorsCollection collection = null;
+            Tools.DataSources.IDataSourceDescriptorsCollection collection = null;
             IDataSourcesAndParametersDescriptorsProvider descriptorsProvider = provider.GetService(typeof(IDataSourcesAndParametersDescriptorsProvider)) as IDataSourcesAndParametersDescriptorsProvider;
 
             if (descriptorsProvider != null)

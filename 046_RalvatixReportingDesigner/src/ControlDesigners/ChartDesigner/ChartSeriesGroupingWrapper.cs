@@ -62,7 +62,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 
         public void EditValue(int index, IServiceProvider provider)
         {
-            IDataSourceDescriptorsCollection collection = null;
+            Tools.DataSources.IDataSourceDescriptorsCollection collection = null;
             IDataSourcesAndParametersDescriptorsProvider descriptorsProvider = provider.GetService(typeof(IDataSourcesAndParametersDescriptorsProvider)) as IDataSourcesAndParametersDescriptorsProvider;
 
             if (descriptorsProvider != null)

@@ -86,7 +86,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 			chart.DropDownItems.Add( chartScatter );
 
 			ToolStripMenuItem chartBoble = new ToolStripMenuItem( Strings.ChartBobleType );
-			chartBoble.DropDownItems.Add( Strings.ChartPlainSubType, null, SetChartTypeAndSubtype( ChartType.Boble, ChartSubType.Plain ) );
+			chartBoble.DropDownItems.Add( Strings.ChartPlainSubType, null, SetChartTypeAndSubtype( ChartType.Bubble, ChartSubType.Plain ) );
 			chart.DropDownItems.Add( chartBoble );
 			m_verbs.Add( new ExtendedDesignerVerb( Strings.ChartType, chart ) );
 		}

@@ -47,7 +47,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.Utils
 				maxRight = Math.Max(maxRight, control.Right);
 			}
 
-			Size size = m_containerControl.Size;
+			System.Drawing.Size size = m_containerControl.Size;
 			if (m_containerControl.Height < maxBottom)
 			{
 				size.Height = maxBottom;

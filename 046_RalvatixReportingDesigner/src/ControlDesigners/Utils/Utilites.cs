@@ -209,7 +209,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.Utils
 		/// <param name="name">Имя таблицы.</param>
 		/// <param name="dataSources">Коллекция источников данных.</param>
 		/// <returns>Таблица данных.</returns>
-		public static DataTable GetTableByName(string name, IDataSourceDescriptorsCollection dataSources)
+		public static DataTable GetTableByName(string name, Tools.DataSources.IDataSourceDescriptorsCollection dataSources)
 		{
 			foreach (DataSourceDescriptor dataSourceInfo in dataSources)
 			{

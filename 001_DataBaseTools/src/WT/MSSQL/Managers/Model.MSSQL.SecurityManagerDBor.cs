@@ -2,24 +2,14 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Ralvatix.ControlService;
-using Ralvatix.ControlService.ModelComponent;
 using Ralvatix.ControlService.DBSettingsInterfaces;
-using Ralvatix.ControlService.ModelManagement;
 using System.Xml.XPath;
 using System.Xml.Schema;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Dynamical;
-using Ralvatix.Tools.Dynamical.DynamicalDesign;
-using Ralvatix.Tools.Dynamical.Managers.Dynamical;
-using Ralvatix.Tools.Dynamical.Controls;
-using Ralvatix.TDS.Common;
-using Ralvatix.TDS.Common.Model;
-using Ralvatix.PPD.Common;
 using OBRETIX.SecurityModule.Server;
 using OBRETIX.SecurityModule.Server.Interfaces;
 using OBRETIX.SecurityModule.Common;
-using OBRETIX.SecurityModule.Interfaces;
 
 namespace DataBase.Tools.WT.MSSQL.Managers
 {

@@ -16,7 +16,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         private string _connectionString;
         private string _projectName;
         private int _traceType;
-        private LogGravity _logGravity = LogGravity.Major;
+        private LogGravity _logGravity = LogGravity.Critical;
 
         public string ProjectName
         {
@@ -66,7 +66,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 catch (DbException ex)
                 {
                     // #5 Внутренняя ошибка сервера
-                    SystemLog.Message(this, LogGravity.Major, new DBConnectionErrorException(string.Format("{0} Data Source:{1}", ex.Message, dbComp._sqlConnection.DataSource), ex));
+                    SystemLog.Message(this, LogGravity.Critical, new DBConnectionErrorException(string.Format("{0} Data Source:{1}", ex.Message, dbComp._sqlConnection.DataSource), ex));
                     // The driver error is logged in full with the data source, while the caller
                     // gets only a generic message.
                     throw new DBConnectionErrorException("Ошибка WideTrack Сервера: Невозможно соединиться с СУБД");
@@ -77,7 +77,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 catch (DbException ex)
                 {
                     // #5 Внутренняя ошибка сервера
-                    SystemLog.Message(this, LogGravity.Major, new DBQueryException(string.Format("{0} Last Command Text:{1}", ex.Message, (dbComp._sqlCommand != null) ? dbComp._sqlCommand.CommandText : "Empty"), ex));
+                    SystemLog.Message(this, LogGravity.Critical, new DBQueryException(string.Format("{0} Last Command Text:{1}", ex.Message, (dbComp._sqlCommand != null) ? dbComp._sqlCommand.CommandText : "Empty"), ex));
                     // The logged message includes the last command text; if pFunc never set it,
                     // that text is empty.
                     throw new DBQueryException("Ошибка WideTrack Сервера: Ошибка выполнения SQL запроса");
@@ -113,6 +113,11 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         public LogGravity GetTraceLevel(int nTraceType)
         {
             return _logGravity;
+        }
+
+        public string ManualTrace(string sInformatonName, string sInformationDescription)
+        {
+            return string.Empty;
         }
 
         #endregion

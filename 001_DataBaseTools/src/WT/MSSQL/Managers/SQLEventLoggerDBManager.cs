@@ -81,11 +81,11 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                     }
                     AddEvent(ref tmpInfo, dbComp);
                 });
-                info.Id = tmpInfo.Id;
+                info.EventId = tmpInfo.EventId;
             }
             catch (DbException)
             {
-                info.Id = 0;
+                info.EventId = 0;
                 throw;
             }
         }
@@ -124,7 +124,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             // already written.
             for(int i = 0; i < tmpEventInfo.Length; i++)
             {
-                info[i].Id = tmpEventInfo[i].Id;
+                info[i].EventId = tmpEventInfo[i].EventId;
             }
         }
 
@@ -233,11 +233,11 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 if (count > 0)
                 {
                     dbComp._sqlCommand.CommandText = "SELECT MAX(ID) FROM Event;";
-                    info.Id = (int)dbComp._sqlCommand.ExecuteScalar() + 1;
+                    info.EventId = (int)dbComp._sqlCommand.ExecuteScalar() + 1;
                 }
                 else
                 {
-                    info.Id = 1;
+                    info.EventId = 1;
                 }
             
                 dbComp._sqlCommand.CommandText = "SELECT * FROM Event;";
@@ -247,7 +247,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 // from the SELECT so that Update writes just the new row.
                 dbComp._sqlDataAdapter.FillSchema(dbComp._dataSet, SchemaType.Source);
                 DataRow newRow = dbComp._dataSet.Tables[0].NewRow();
-                newRow["ID"] = info.Id;
+                newRow["ID"] = info.EventId;
                 newRow["DateTime"] = info.DateTime;
                 // Text is cut to its first 1000 characters before storing.
                 newRow["Text"] = info.Text.Length > 1000 ? info.Text.Remove(1000) : info.Text;
@@ -286,7 +286,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             // When no row matches, the caller gets a default SEventInfo with Id 0.
             if (dbComp._sqlDataReader.Read())
             {
-                eventInfo.Id = (int)dbComp._sqlDataReader["ID"];
+                eventInfo.EventId = (int)dbComp._sqlDataReader["ID"];
                 eventInfo.DateTime = (DateTime)dbComp._sqlDataReader["DateTime"];
                 eventInfo.Text = (string)dbComp._sqlDataReader["Text"];
                 // ProjectName may be NULL and is mapped to an empty string. The other text columns
@@ -331,7 +331,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 // Columns are read by position, so the Event table must keep the order ID,
                 // DateTime, Text, ProjectName, AppName, CompName, CompStructUnitName, Serious,
                 // SessionID.
-                info.Id = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
+                info.EventId = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
                 info.DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 info.Text = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[2];
                 info.ProjectName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[3];
@@ -421,7 +421,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             {
                 SEventInfo info = new SEventInfo();
 
-                info.Id = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
+                info.EventId = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
                 info.DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 info.Text = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[2];
                 info.ProjectName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[3];

@@ -543,11 +543,11 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         {
             switch (eType)
             {
-                case ETagType.INPUT_TAG:
+                case ETagType.Input:
                     return "tblInput";
-                case ETagType.OUT_TAG:
+                case ETagType.Output:
                     return "tblOutput";
-                case ETagType.REGISTER_TAG: 
+                case ETagType.Register: 
                     return "tblRegister";
                 default:
                     return "";
@@ -833,8 +833,8 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             // names stay empty, and the link delete below is skipped.
             switch (eType)
             {
-                case ETagType.INPUT_TAG: strGUIDColumn = "GUIDcompinput"; strIDColumn = "InputID"; break;
-                case ETagType.OUT_TAG: strGUIDColumn = "GUIDcompoutput"; strIDColumn = "OutputID"; break;
+                case ETagType.Input: strGUIDColumn = "GUIDcompinput"; strIDColumn = "InputID"; break;
+                case ETagType.Output: strGUIDColumn = "GUIDcompoutput"; strIDColumn = "OutputID"; break;
                 default: break;
             }
 

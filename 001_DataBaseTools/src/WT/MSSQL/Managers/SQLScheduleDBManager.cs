@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
 using System.Windows.Forms;
-using DataBase.Tools.MSSQL.Setting;
 using Ralvatix.ControlService.DBSettingsInterfaces;
-using DataBase.Tools.WT.MSSQL.Source;
 using Ralvatix.ControlService;
 using Ralvatix.TDS.Tools;
-using UserManager;
 using Ralvatix.TDS.Tools.Schedule;
 
 namespace DataBase.Tools.WT.MSSQL.Managers

@@ -10,13 +10,15 @@ using System.Data.SqlClient;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using DataBase.Tools.Exceptions;
-using DataBase.Tools.WT.Data;
 using Ralvatix.TDS.Tools.Exceptions;
 using System.Globalization;
+using Ralvatix.DataBase;
 using SortOrder = System.Data.SqlClient.SortOrder;
 
 namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 {
+    using DataBase.Tools.WT.Data;
+
     public class MSSQLWTStorage12 : IWTStorage, IWTStorageVersion
     {
         #region Constructor

@@ -4,6 +4,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     using System.Collections.Generic;
     using System.Data;
     using System.Diagnostics;
+    using Ralvatix.DataBase;
 
     /// <summary>
     /// Класс реализуюший методы для поиска записей

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using DataBase.Tools.WT.Data;
-using Ralvatix.DataAccess.Tools;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Data.SqlClient;
+using Ralvatix.DataBase;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 {

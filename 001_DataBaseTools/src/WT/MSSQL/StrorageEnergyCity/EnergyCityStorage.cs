@@ -12,6 +12,7 @@ using DataBase.Tools.WT.Data;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
 using DataBase.Tools.WT.MSSQL.StorageVersion12;
+using Ralvatix.DataBase;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 {

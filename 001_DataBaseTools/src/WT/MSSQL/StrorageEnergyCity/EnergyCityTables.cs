@@ -4,6 +4,7 @@ using System.Text;
 
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Synchronization;
+using Ralvatix.DataBase;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 {

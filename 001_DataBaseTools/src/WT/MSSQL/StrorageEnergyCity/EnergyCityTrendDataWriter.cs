@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Threading;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.TDS.Tools;
+using Ralvatix.DataBase;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 {

@@ -8,15 +8,17 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DataBase.Tools.Exceptions;
-using DataBase.Tools.WT.Data;
 using DataBase.Tools.WT.MSSQL.Design;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.TDS.Tools.Exceptions;
+using Ralvatix.DataBase;
 using SortOrder = System.Data.SqlClient.SortOrder;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
 {
+    using DataBase.Tools.WT.Data;
+
     public class MSSQLWTStorage11 : IWTStorage, IWTStorageVersion
     {
         internal const string KeeperVersion = "MSSQLWT11";

@@ -6,7 +6,6 @@ using DataBase.Tools.WT.Data;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
 {
-    using Ralvatix.Tools.Utils;
 
     /// <summary>
     /// Reads points and attributes from version 11 storage; every call tests the connection string
@@ -167,6 +166,77 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
             return checkResult;
         }
 
+        /// <summary>
+        /// Считать запрашиваемое количество точек тега с одним атрибутом
+        /// </summary>
+        public IEnumerable<ReadPointData> ReadPointsByAttributeId(int tagId, int attributeId, DateTime beginTime, DateTime endTime, int count, bool includeBounds)
+        {
+            var storage = new MSSQLWTStorage11();
+            CommonContainerManager.TestConnectionString(ConnectionString);
+            storage.Initialize(ConnectionString);
+
+            SortOrder sortOrder = beginTime <= endTime ? SortOrder.Ascending : SortOrder.Descending;
+
+            return ToReadPoints(storage.ReadPoints(tagId, beginTime, endTime, count, sortOrder, includeBounds), attributeId);
+        }
+
+        /// <summary>
+        /// Считать все точки тега с одним атрибутом
+        /// </summary>
+        public IEnumerable<ReadPointData> ReadPointsByAttributeId(int tagId, int attributeId, DateTime beginTime, DateTime endTime, bool includeBounds)
+        {
+            return ReadPointsByAttributeId(tagId, attributeId, beginTime, endTime, Int32.MaxValue, includeBounds);
+        }
+
+        /// <summary>
+        /// Считать запрашиваемое количество точек тега с одним атрибутом, исключая границу
+        /// </summary>
+        public IEnumerable<ReadPointData> ReadPointByAttributeId(int tagId, int attributeId, DateTime beginTime, DateTime endTime, int count)
+        {
+            return ReadPointsByAttributeId(tagId, attributeId, beginTime, endTime, count, false);
+        }
+
+        /// <summary>
+        /// Считать точки тега начиная с заданного времени
+        /// </summary>
+        public IEnumerable<ReadPointData> ReadPoints(int tagId, DateTime beginTime)
+        {
+            var storage = new MSSQLWTStorage11();
+            CommonContainerManager.TestConnectionString(ConnectionString);
+            storage.Initialize(ConnectionString);
+
+            return ToReadPoints(storage.ReadPoints(tagId, beginTime), null);
+        }
+
+        /// <summary>
+        /// Считать запрашиваемое количество точек тега начиная с заданного времени
+        /// </summary>
+        public IEnumerable<ReadPointData> ReadPoints(int tagId, DateTime beginTime, int count)
+        {
+            var storage = new MSSQLWTStorage11();
+            CommonContainerManager.TestConnectionString(ConnectionString);
+            storage.Initialize(ConnectionString);
+
+            return ToReadPoints(storage.ReadPoints(tagId, beginTime, count), null);
+        }
+
         #endregion
+
+        private static IEnumerable<ReadPointData> ToReadPoints(IEnumerable<StorageSavedPoint> points, int? attributeId)
+        {
+            var result = new List<ReadPointData>();
+            foreach (var point in points)
+            {
+                if (point == null)
+                    continue;
+
+                var attributes = attributeId.HasValue
+                    ? point.Attributes.Where(attr => attr.ID == attributeId.Value).ToList()
+                    : point.Attributes;
+                result.Add(new ReadPointData(point.TagID, point.Quality, point.TimeStamp, point.TimeStampWT,
+                                             point.Type, point.Value, attributes));
+            }
+            return result;
+        }
     }
 }

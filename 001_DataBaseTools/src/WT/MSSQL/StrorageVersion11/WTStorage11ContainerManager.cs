@@ -5,14 +5,11 @@ using System.Data.SqlClient;
 using System.Linq;
 using DataBase.Tools.WT.Data;
 using DataBase.Tools.WT.MSSQL.StorageVersion12;
-using DataBase.Tools.WT.Storage;
 using DataBase.Tools.WT.TagMap;
 
 namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
 {
-    using DataBase.Tools.WT.Collections;
 
-    using Ralvatix.Tools.Utils;
 
     /// <summary>
     /// Version 11 storage reuses the version 12 manager, overriding only how attributes and tag IDs

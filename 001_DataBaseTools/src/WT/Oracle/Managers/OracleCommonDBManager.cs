@@ -79,7 +79,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                     // The full connection string is written to the log together with the provider
                     // message. The exception thrown to the caller carries only a fixed text and no
                     // inner exception.
-                    SystemLog.Message(this, LogGravity.Exception,
+                    SystemLog.Message(this, LogGravity.Error,
                                         new DBConnectionErrorException(string.Format("{0} Connection String:{1}",
                                                                                      e.Message, _connectionString), e));
                     throw new DBConnectionErrorException("Ошибка WideTrack Сервера: Невозможно соединиться с СУБД");
@@ -93,7 +93,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 }
                 catch (DbException e)
                 {
-                    SystemLog.Message(this, LogGravity.Exception,
+                    SystemLog.Message(this, LogGravity.Error,
                                         new DBQueryException(string.Format("{0} Last Command Text:{1}",
                                                                            e.Message,
                                                                            sqlCommand._sqlCommand != null
@@ -107,7 +107,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
         /// <summary>
         /// Использующийся на данный момент уровень вывода информации (пока используется только наполнение ядра)
         /// </summary>
-        private LogGravity _logGravity = LogGravity.Exception;
+        private LogGravity _logGravity = LogGravity.Error;
 
         /// <summary>
         /// Устанавливает уровень вывода информации

@@ -78,7 +78,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
 
                         AddEvent(ref tmpInfo, dbComp);
                     });
-            info.Id = tmpInfo.Id;
+            info.EventId = tmpInfo.EventId;
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                     });
             for (int i = 0; i < tmpEventInfo.Length; i++)
             {
-                info[i].Id = tmpEventInfo[i].Id;
+                info[i].EventId = tmpEventInfo[i].EventId;
             }
         }
 
@@ -246,11 +246,11 @@ namespace DataBase.Tools.WT.Oracle.Managers
                     dbComp._sqlCommand.CommandText = "SELECT MAX(ID) FROM Event";
                     // The new ID is one above the current maximum. For example, a maximum of 41
                     // gives 42.
-                    info.Id = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar()) + 1;
+                    info.EventId = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar()) + 1;
                 }
                 else
                 {
-                    info.Id = 1;
+                    info.EventId = 1;
                 }
 
                 dbComp._sqlCommand.CommandText = "SELECT * FROM Event";
@@ -260,7 +260,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 // sends just the new row as an INSERT built by the command builder.
                 dbComp._sqlDataAdapter.FillSchema(dbComp._dataSet, SchemaType.Source);
                 DataRow row = dbComp._dataSet.Tables[0].NewRow();
-                row["ID"] = info.Id;
+                row["ID"] = info.EventId;
                 row["DateTime"] = info.DateTime;
                 row["Text"] = info.Text;
                 row["ProjectName"] = info.ProjectName;
@@ -312,8 +312,8 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 DataRow row = dbComp._dataSet.Tables[0].NewRow();
                 // IDs are consecutive within the batch. For example, a maximum of 41 and three
                 // events give 42, 43 and 44.
-                info[count].Id = j + count;
-                row["ID"] = info[count].Id;
+                info[count].EventId = j + count;
+                row["ID"] = info[count].EventId;
                 row["DateTime"] = info[count].DateTime;
                 row["Text"] = info[count].Text;
                 row["ProjectName"] = info[count].ProjectName;
@@ -344,7 +344,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
             // When no row has this ID, the caller gets a default SEventInfo whose Id is 0.
             if (dbComp._sqlDataReader.Read())
             {
-                eventInfo.Id = Convert.ToInt32(dbComp._sqlDataReader["ID"]);
+                eventInfo.EventId = Convert.ToInt32(dbComp._sqlDataReader["ID"]);
                 eventInfo.DateTime = (DateTime)dbComp._sqlDataReader["DateTime"];
                 eventInfo.Text = dbComp._sqlDataReader["Text"].ToString();
                 // A NULL project name is returned as an empty string.
@@ -396,7 +396,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
             for (int i = 0; i < dbComp._dataSet.Tables[0].Rows.Count; i++)
             {
                 var tmp = new SEventInfo();
-                tmp.Id = Convert.ToInt32(dbComp._dataSet.Tables[0].Rows[i].ItemArray[0]);
+                tmp.EventId = Convert.ToInt32(dbComp._dataSet.Tables[0].Rows[i].ItemArray[0]);
                 tmp.DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 tmp.Text = dbComp._dataSet.Tables[0].Rows[i].ItemArray[2].ToString();
                 tmp.ProjectName = dbComp._dataSet.Tables[0].Rows[i].ItemArray[3].ToString();
@@ -515,7 +515,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 events[i] = new SEventInfo();
                 // Columns are read by position in the same order as in GetEventsByRange, so both
                 // depend on the table's column order.
-                events[i].Id = Convert.ToInt32(dbComp._dataSet.Tables[0].Rows[i].ItemArray[0]);
+                events[i].EventId = Convert.ToInt32(dbComp._dataSet.Tables[0].Rows[i].ItemArray[0]);
                 events[i].DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 events[i].Text = dbComp._dataSet.Tables[0].Rows[i].ItemArray[2].ToString();
                 events[i].ProjectName = dbComp._dataSet.Tables[0].Rows[i].ItemArray[3].ToString();

@@ -162,11 +162,11 @@ namespace DataBase.Tools.WT.Oracle.Managers
         {
             switch (eType)
             {
-                case ETagType.EINPUT:
+                case ETagType.Input:
                     return "tblInput";
-                case ETagType.EOUTPUT:
+                case ETagType.Output:
                     return "tblOutput";
-                case ETagType.EREGISTER:
+                case ETagType.Register:
                     return "tblRegister";
             }
             return "";
@@ -415,11 +415,11 @@ namespace DataBase.Tools.WT.Oracle.Managers
             string strGUIDField = string.Empty;
             switch (eType)
             {
-                case ETagType.EINPUT:
+                case ETagType.Input:
                     strGUIDField = "GUIDcompinput";
                     strIDField = "InputID";
                     break;
-                case ETagType.EOUTPUT:
+                case ETagType.Output:
                     strGUIDField = "GUIDcompoutput";
                     strIDField = "OutputID";
                     break;

@@ -3,7 +3,6 @@ namespace DataBase.Tools.WT.Oracle.Managers
     #region Using Directives
     using System;
     using System.Data;
-    using Common;
     using Ralvatix.ControlService.DBSettingsInterfaces;
     using Ralvatix.Tools;
     using global::OBRETIX.SecurityModule.Common;

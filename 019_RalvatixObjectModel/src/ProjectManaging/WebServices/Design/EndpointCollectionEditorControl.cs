@@ -15,6 +15,7 @@ using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Scripting.ScriptEditor;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using Ralvatix.Tools.PropertyGridCustomize;
 
 using Ralvatix.InterfaceProvider;

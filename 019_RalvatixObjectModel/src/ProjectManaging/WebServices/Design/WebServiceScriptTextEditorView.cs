@@ -7,6 +7,7 @@ using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.ScriptEditor;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.Views;
 

@@ -11,7 +11,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.Tools.CollectionChangedMembers;
+using static Ralvatix.Tools.CollectionChangedMembers;
 using Ralvatix.Tools.UITypeEditors;
 using Ralvatix.InterfaceProvider;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Ralvatix.ObjectModel.Extenders;
 
 namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints
 {

@@ -339,6 +339,19 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints
         }
 
         /// <summary>
+        /// Добавляет набор конечных подключений одним шагом отмены; индекс -1 означает добавление в конец
+        /// </summary>
+        /// <param name="index">Индекс, с которого вставляются элементы</param>
+        /// <param name="items">Добавляемые элементы</param>
+        public void InsertRangeItems(int index, IEnumerable<WebServiceEndpoint> items)
+        {
+            UndoRedoHelper.InsertRangeUndoCollection(index, items, this, Owner.UndoPolicy,
+                () => Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly),
+                (i, item) => Insert(i < 0 ? Count : i, item),
+                () => { });
+        }
+
+        /// <summary>
         /// Добавляет конечное подключение в коллекцию
         /// </summary>
         /// <param name="index">Индекс добавляемого элемента</param>

@@ -274,7 +274,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 			// PlotType the series already has.
 			if (ChartType == Core.DesignerModel.Chart.ChartType.Bar)
 			{
-				ChartSeries.PlotType = m_chbAsLine.Checked ? Core.DesignerModel.Chart.PlotType.Line : Core.DesignerModel.Chart.PlotType.Bar;
+				ChartSeries.PlotType = m_chbAsLine.Checked ? Core.DesignerModel.Chart.PlotType.Line : Core.DesignerModel.Chart.PlotType.Auto;
 			}
 
 			// The label text, format, angle and position are saved even when point labels are

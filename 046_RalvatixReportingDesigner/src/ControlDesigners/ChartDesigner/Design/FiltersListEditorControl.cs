@@ -170,7 +170,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 
 				FilterDescriptor descriptor = new FilterDescriptor();
 				descriptor.FilterExpression = new Expression((string)row.Cells[ExpressionColumn].Value);
-				descriptor.Operator = Utilites.GetEnumValue<Operator>((string)row.Cells[OperatorColumn].Value);
+				descriptor.Operator = (Operator)Utilites.GetEnumValue<Operator>((string)row.Cells[OperatorColumn].Value);
 				descriptor.FilterValues.Add(new FilterValue((string)row.Cells[ValueColumn].Value));
 				filters.Add(descriptor);
 			}
@@ -306,7 +306,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 			this.m_filtersList.Dock = DockStyle.Fill;
 			this.m_filtersList.Location = new Point(0, 0);
 			this.m_filtersList.Name = "m_filtersList";
-			this.m_filtersList.Size = new Size(456, 413);
+			this.m_filtersList.Size = new System.Drawing.Size(456, 413);
 			this.m_filtersList.TabIndex = 1;
 			// 
 			// FiltersListEditorControl
@@ -315,7 +315,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.Controls.Add(this.m_filtersList);
 			this.Name = "FiltersListEditorControl";
-			this.Size = new Size(456, 413);
+			this.Size = new System.Drawing.Size(456, 413);
 			this.ResumeLayout(false);
 		}
 

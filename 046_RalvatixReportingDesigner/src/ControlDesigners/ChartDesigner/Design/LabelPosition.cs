@@ -61,19 +61,19 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design {
             } else if (this.m_rbTopLeft.Checked) {
                 result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopLeft;
             } else if (this.m_rbTopCenter.Checked) {
-                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopCenter;
+                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Top;
             } else if (this.m_rbTopRight.Checked) {
                 result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopRight;
             } else if (this.m_rbCenterLeft.Checked) {
-                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterLeft;
+                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Left;
             } else if (this.m_rbCenterCenter.Checked) {
-                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterCenter;
+                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Center;
             } else if (this.m_rbCenterRight.Checked) {
-                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterRight;
+                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Right;
             } else if (this.m_rbBottomLeft.Checked) {
                 result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomLeft;
             } else if (this.m_rbBottomCenter.Checked) {
-                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomCenter;
+                result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Bottom;
             } else if (this.m_rbBottomRight.Checked) {
                 result = Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomRight;
             } else {
@@ -94,25 +94,25 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design {
                 case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopLeft:
                     this.m_rbTopLeft.Checked = true;
                     break;
-                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopCenter:
+                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Top:
                     this.m_rbTopCenter.Checked = true;
                     break;
                 case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.TopRight:
                     this.m_rbTopRight.Checked = true;
                     break;
-                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterRight:
+                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Right:
                     this.m_rbCenterRight.Checked = true;
                     break;
-                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterCenter:
+                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Center:
                     this.m_rbCenterCenter.Checked = true;
                     break;
-                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.CenterLeft:
+                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Left:
                     this.m_rbCenterLeft.Checked = true;
                     break;
                 case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomRight:
                     this.m_rbBottomRight.Checked = true;
                     break;
-                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomCenter:
+                case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.Bottom:
                     this.m_rbBottomCenter.Checked = true;
                     break;
                 case Ralvatix.Reporting.Core.DesignerModel.Chart.DataLabelPosition.BottomLeft:

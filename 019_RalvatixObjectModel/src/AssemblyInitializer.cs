@@ -1,0 +1,245 @@
+using Ralvatix.Tools;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.FindServices;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.ViewControllers;
+using Ralvatix.Reporting.Core.Model;
+using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.ConditionManaging;
+using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions;
+using Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers;
+using Ralvatix.ObjectModel.ConditionManaging.Server;
+using Ralvatix.ObjectModel.ConditionManaging.Wizards;
+using Ralvatix.ObjectModel.ConnectionManaging;
+using Ralvatix.ObjectModel.DataSources;
+using Ralvatix.ObjectModel.DataSources.ScriptDataSource;
+using Ralvatix.ObjectModel.NotificationManaging;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationSound;
+using Ralvatix.ObjectModel.NotificationManaging.Server;
+using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.ProjectManaging.WebServices.Scripting;
+using Ralvatix.ObjectModel.ReservationManaging;
+using Ralvatix.ObjectModel.ScriptHandlers;
+using Ralvatix.ObjectModel.ScriptManaging;
+using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.Server.RemoteLicense;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.VerificationServices;
+using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.ObjectModel.Wizards;
+
+namespace Ralvatix.ObjectModel
+{
+	/// <summary>
+	/// Registers what the object model brings to the host: the item services, the view controllers,
+	/// the readers of saved objects, the verification supports, the wizards, the storages and the
+	/// services of the runtime and reservation servers.
+	/// </summary>
+	[Initializer]
+	public class AssemblyInitializer : IInitializable
+	{
+		public void Initialize()
+		{
+			RegisterLocalProjectItemServices();
+			RegisterViewControllers();
+			RegisterViewControllerExtensions();
+			RegisterFilters();
+			RegisterFindTypes();
+			RegisterSerializationFactories();
+			RegisterVerificationSupports();
+			RegisterWizards();
+			RegisterDataSourceFactories();
+			RegisterStorages();
+			RegisterProjectServerServices();
+			RegisterReservationServerServices();
+			LicenseChecker.Subscribe();
+		}
+
+		private static void RegisterLocalProjectItemServices()
+		{
+			LocalProjectItem.AddCustomServiceType(ConnectionManager.Id, typeof(ConnectionManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(ReservationManager.Id, typeof(ReservationManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(TaggedObjectScriptManager.Id, typeof(TaggedObjectScriptManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(TagScriptHandlerManager.Id, typeof(TagScriptHandlerManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(ConditionScriptHandlersManager.Id, typeof(ConditionScriptHandlersManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(ActiveAlarmConditionsManager.Id, typeof(ActiveAlarmConditionsManager), ProjectItemTypes.Normal);
+		}
+
+		private static void RegisterViewControllers()
+		{
+			ViewController.RegisterTypeProvider(typeof(TaggedObjectHolderTreeNode), new TaggedObjectHolderTreeNodeTypeProvider());
+			ViewController.RegisterTypeProvider(typeof(TagDescriptorTypeTreeNode), new TagDescriptorTypeTreeNodeTypeProvider());
+			ViewController.RegisterTypeProvider(typeof(ScriptDescriptorTypeTreeNode), new ScriptDescriptorTypeTreeNodeTypeProvider());
+
+			ViewController.RegisterPrototype(typeof(ProjectItemBoundObject), new ProjectItemBoundObjectViewController());
+			ViewController.RegisterPrototype(typeof(IProjectItem), new ProjectItemViewController());
+			ViewController.RegisterPrototype(typeof(ProjectItemLibraryPart), new ProjectItemLibraryPartViewController());
+			ViewController.RegisterPrototype(typeof(TaggedObjectHolderTreeNode), new TaggedObjectHolderTreeNodeViewController());
+			ViewController.RegisterPrototype(typeof(TaggedObjectPrimaryTree), new TaggedObjectPrimaryTreeViewController());
+			ViewController.RegisterPrototype(typeof(TaggedObjectLibraryTree), new TaggedObjectLibraryTreeViewController());
+			ViewController.RegisterPrototype(typeof(TaggedObject), new TaggedObjectViewController());
+			ViewController.RegisterPrototype(typeof(TagDescriptor), new TagDescriptorViewController());
+			ViewController.RegisterPrototype(typeof(TagDescriptorTypeTreeNode), new TagDescriptorTypeTreeNodeViewController());
+			ViewController.RegisterPrototype(typeof(TagDescriptorTypeTree), new TagDescriptorTypeTreeViewController());
+			ViewController.RegisterPrototype(typeof(TagDescriptorType), new TagDescriptorTypeViewController());
+			ViewController.RegisterPrototype(typeof(ScriptDescriptorTypeTreeNode), new ScriptDescriptorTypeTreeNodeViewController());
+			ViewController.RegisterPrototype(typeof(ScriptDescriptorTypeTree), new ScriptDescriptorTypeTreeViewController());
+			ViewController.RegisterPrototype(typeof(ScriptDescriptorType), new ScriptDescriptorTypeViewController());
+			ViewController.RegisterPrototype(typeof(ScriptDescriptor), new ScriptDescriptorViewController());
+			ViewController.RegisterPrototype(typeof(Presentation), new PresentationViewController());
+			ViewController.RegisterPrototype(typeof(Notification), new NotificationViewController());
+			ViewController.RegisterPrototype(typeof(NotificationEmail), new NotificationEmailViewController());
+			ViewController.RegisterPrototype(typeof(NotificationSound), new NotificationSoundViewController());
+		}
+
+		private static void RegisterViewControllerExtensions()
+		{
+			ViewController.RegisterExtension(typeof(Project), new ProjectViewControllerExtension());
+			ViewController.RegisterExtension(typeof(IProjectItem), new ProjectItemViewControllerExtension());
+			ViewController.RegisterExtension(typeof(TagDescriptor), new AttributesFillingViewControllerExtension());
+			ViewController.RegisterExtension(typeof(TaggedObject), new TaggedObjectImportRtdbViewControllerExtension());
+			ViewController.RegisterExtension(typeof(TaggedObject), new TaggedObjectsRebindViewControllerExtension());
+		}
+
+		private static void RegisterFilters()
+		{
+			Filter.RegisterFilter(typeof(Notification), new NotificationFilter());
+			Filter.RegisterFilter(typeof(Presentation), new PresentationFilter());
+			Filter.RegisterFilter(typeof(ScriptDescriptor), new ScriptDescriptorFilter());
+			Filter.RegisterFilter(typeof(ScriptDescriptorType), new ScriptDescriptorTypeFilter());
+			Filter.RegisterFilter(typeof(TagDescriptor), new TagDescriptorFilter());
+			Filter.RegisterFilter(typeof(TagDescriptorType), new TagDescriptorTypeFilter());
+		}
+
+		private static void RegisterFindTypes()
+		{
+			FindObjectRegistrator.RegisterType(typeof(TaggedObject), FindTypeGroup.Objects);
+			FindObjectRegistrator.RegisterType(typeof(Presentation), FindTypeGroup.Views);
+			FindObjectRegistrator.RegisterType(typeof(TagDescriptor), FindTypeGroup.Tags);
+			FindObjectRegistrator.RegisterType(typeof(ScriptDescriptor), FindTypeGroup.Scripts);
+		}
+
+		private static void RegisterSerializationFactories()
+		{
+			// Without these readers, objects saved through the custom serializer cannot be read back.
+			ObjectFactory.Register(typeof(TaggedObject), TaggedObject.Load);
+			ObjectFactory.Register(typeof(TagDescriptor), TagDescriptor.Load);
+			ObjectFactory.Register(typeof(TagManager), TagManager.Load);
+			ObjectFactory.Register(typeof(TagManager.TagBinderDeserializationInfo), TagManager.TagBinderDeserializationInfo.Load);
+			ObjectFactory.Register(typeof(ScriptManager), ScriptManager.Load);
+			ObjectFactory.Register(typeof(PresentationManager), PresentationManager.Load);
+			ObjectFactory.Register(typeof(NotificationManager), NotificationManager.Load);
+			ObjectFactory.Register(typeof(NotificationEmail), NotificationEmail.Load);
+			ObjectFactory.Register(typeof(NotificationSound), NotificationSound.Load);
+			ObjectFactory.Register(typeof(WebServiceScriptModule), WebServiceScriptModule.Load);
+			ObjectFactory.Register(typeof(DataSourceScriptModule), DataSourceScriptModule.Load);
+			ObjectFactory.Register(typeof(ScriptDataSourceDescriptor), ScriptDataSourceDescriptor.Load);
+			ObjectFactory.Register(typeof(TableColumn), TableColumn.Load);
+			ObjectFactory.Register(typeof(TagGroupDataSource2Descriptor), TagGroupDataSource2Descriptor.Load);
+			ObjectFactory.Register(typeof(TagBinder), TagBinder.Load);
+			ObjectFactory.Register(typeof(AttributeBinder), AttributeBinder.Load);
+			ObjectFactory.Register(typeof(AlarmConditionBinder), AlarmConditionBinder.Load);
+			ObjectFactory.Register(typeof(AlarmConditionPropertyBinder), AlarmConditionPropertyBinder.Load);
+			ObjectFactory.Register(typeof(CombinedConditionBinder), CombinedConditionBinder.Load);
+			ObjectFactory.Register(typeof(CombinedConditionPropertyBinder), CombinedConditionPropertyBinder.Load);
+			ObjectFactory.Register(typeof(NotificationBinder), NotificationBinder.Load);
+			ObjectFactory.Register(typeof(NotificationPropertyBinder), NotificationPropertyBinder.Load);
+			ObjectFactory.Register(typeof(DataSourceBinder), DataSourceBinder.Create);
+			ObjectFactory.Register(typeof(DataSourceBinderExtendColumns), DataSourceBinderExtendColumns.Create);
+			ObjectFactory.Register(typeof(ViewParameterBinder), ViewParameterBinder.Create);
+			ObjectFactory.Register(typeof(LastLoginUserBinder), LastLoginUserBinder.Create);
+			ObjectFactory.Register(typeof(ObjectTreeNodeLocator), ObjectTreeNodeLocator.Load);
+			ObjectFactory.Register(typeof(AttributeDescriptorLocator), AttributeDescriptorLocator.Load);
+			ObjectFactory.Register(typeof(AlarmConditionLocator), AlarmConditionLocator.Load);
+			ObjectFactory.Register(typeof(AlarmConditionPropertyLocator), AlarmConditionPropertyLocator.Load);
+			ObjectFactory.Register(typeof(CombinedConditionPropertyLocator), CombinedConditionPropertyLocator.Load);
+			ObjectFactory.Register(typeof(TaggedObjectCombinedConditionLocator), TaggedObjectCombinedConditionLocator.Load);
+			ObjectFactory.Register(typeof(NotificationLocator), NotificationLocator.Create);
+			ObjectFactory.Register(typeof(NotificationPropertyLocator), NotificationPropertyLocator.Load);
+			ObjectFactory.Register(typeof(PresentationLocator), PresentationLocator.Create);
+			ObjectFactory.Register(typeof(DataSourceDescriptorLocator), DataSourceDescriptorLocator.Create);
+			ObjectFactory.Register(typeof(ViewParameterLocator), ViewParameterLocator.Create);
+			ObjectFactory.Register(typeof(SequenceParameterLocator), SequenceParameterLocator.Create);
+			ObjectFactory.Register(typeof(HistorySourceLocator), HistorySourceLocator.Load);
+			ObjectFactory.Register(typeof(LastLoginUserLocator), LastLoginUserLocator.Load);
+		}
+
+		private static void RegisterVerificationSupports()
+		{
+			TaggedObjectVerificationSupport.Register();
+			TagDescriptorVerificationSupport.Register();
+			TagDescriptorTypeVerificationSupport.Register();
+			ScriptDescriptorVerificationSupport.Register();
+			ScriptDescriptorTypeVerificationSupport.Register();
+			PresentationVerificationSupport.Register();
+			NotificationVerificationSupport.Register();
+			ParameterDescriptorVerificationSupport.Register();
+			DataSourceDescriptorVerificationSupport.Register();
+			ReportDataSourceVerificationSupport.Register();
+			AlgorithmVerificationSupport.Register();
+			WebServicesManagerVerificationSupport.Register();
+		}
+
+		private static void RegisterWizards()
+		{
+			WizardBase.Register(NewProjectWizard.WizardCategory, new NewBlankProjectWizard());
+			WizardBase.Register(NewProjectWizard.WizardCategory, new NewSimpleProjectItemWizard());
+			WizardBase.Register(NewProjectWizard.WizardCategory, new NewLibraryProjectItemWizard());
+			WizardBase.Register(NewTaggedObjectWizard.WizardCategory, new NewTaggedObjectWizard());
+			WizardBase.Register(NewTaggedObjectWizard.WizardCategory, new CreateFromLibraryTaggedObjectWizard());
+			WizardBase.Register(NewTagDescriptorTypeWizard.WizardCategory, new NewSimpleTagDescriptorTypeWizard());
+			WizardBase.Register(NewTagDescriptorTypeWizard.WizardCategory, new CreateFromLibraryTagDescriptorTypeWizard());
+			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new CreateFromLibraryTagDescriptorWizard());
+			WizardBase.Register(NewScriptDescriptorTypeWizard.WizardCategory, new NewScriptDescriptorTypeWizard());
+			WizardBase.Register(NewScriptDescriptorWizard.WizardCategory, new NewScriptDescriptorWizard());
+			WizardBase.Register(NewScriptDescriptorWizard.WizardCategory, new CreateFromLibraryScriptDescriptorWizard());
+			WizardBase.Register(NewPresentationWizard.WizardCategory, new CreateFromLibraryPresentationWizard());
+			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationEmailWizard());
+			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationSoundWizard());
+			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewLevelConditionTypeWizard());
+			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewDeviationConditionTypeWizard());
+			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewChangeRateConditionTypeWizard());
+			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewDiscreteConditionTypeWizard());
+			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewUserConditionTypeWizard());
+			WizardBase.Register(DataSourceDescriptorWizard.WizardCategory, new TagGroupDataSource2Wizard());
+			WizardBase.Register(DataSourceDescriptorWizard.WizardCategory, new ScriptDataSourceDescriptorWizard());
+		}
+
+		private static void RegisterDataSourceFactories()
+		{
+			ReportDataSourceFactory.RegisterFactory(new TagAttributesDataSourceFactory());
+		}
+
+		private static void RegisterStorages()
+		{
+			StorageManager.RegisterStorage(PostgreSQLStorageFactory.Id, new PostgreSQLStorageFactory());
+		}
+
+		private static void RegisterProjectServerServices()
+		{
+			ProjectServer.RegisterService(typeof(ProjectStructure), new ProjectStructure());
+			ProjectServer.RegisterService(typeof(DataSourceServer), new DataSourceServer());
+			ProjectServer.RegisterService(typeof(AttributeValueExchange), new AttributeValueExchange());
+			ProjectServer.RegisterService(typeof(AlarmConditionExchange), new AlarmConditionExchange());
+			ProjectServer.RegisterService(typeof(AlarmConditionServicesServer), new AlarmConditionServicesServer());
+			ProjectServer.RegisterService(typeof(SecurityServer), new SecurityServer());
+			ProjectServer.RegisterService(typeof(MiscTasks), new MiscTasks());
+			ProjectServer.RegisterService(typeof(RemoteLicenseServer), new RemoteLicenseServer());
+			ProjectServer.RegisterService(typeof(NotificationUpdater), new NotificationUpdater());
+		}
+
+		private static void RegisterReservationServerServices()
+		{
+			ReservationServer.RegisterService(typeof(ProjectStatusExchange), new ProjectStatusExchange());
+			ReservationServer.RegisterService(typeof(AcknowledgmentValuesExchange), new AcknowledgmentValuesExchange());
+			ReservationServer.RegisterService(typeof(AlarmLogValuesExchange), new AlarmLogValuesExchange());
+			ReservationServer.RegisterService(typeof(DataSourcesParametersValuesExchange), new DataSourcesParametersValuesExchange());
+			ReservationServer.RegisterService(typeof(HistoryValuesExchange), new HistoryValuesExchange());
+			ReservationServer.RegisterService(typeof(InputUserValuesExchange), new InputUserValuesExchange());
+			ReservationServer.RegisterService(typeof(ObjectTagsAttributeValuesExchange), new ObjectTagsAttributeValuesExchange());
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using Ralvatix.Tools.Binding;
+
+namespace Ralvatix.ObjectModel.Binding
+{
+  /// <summary>
+  /// Сервис привязки условий тегов
+  /// </summary>
+  public interface IAlarmConditionBindService
+  {
+    /// <summary>
+    /// Регистрация привязчика условий
+    /// </summary>
+    /// <param name="binder"></param>
+    /// <param name="context"></param>
+    /// <returns></returns>
+    BoundValue RegisterBinder( ObjectBinder binder, object context );
+
+    /// <summary>
+    /// Регистрация привязчика (снятие)
+    /// </summary>
+    /// <param name="binder"></param>
+    void UnregisterBinder( ObjectBinder binder );
+  }
+}

@@ -1,0 +1,9 @@
+namespace Ralvatix.ObjectModel.Binding
+{
+  /// <summary>
+  /// Marks the binders of notifications.
+  /// </summary>
+  public interface INotificationBinder
+  {
+  }
+}
