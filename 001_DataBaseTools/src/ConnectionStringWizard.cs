@@ -15,6 +15,11 @@ namespace DataBase.Tools
         {
         }
 
+        public ConnectionStringWizard(string dmsName, string connectionString)
+            : this(dmsName, connectionString, null)
+        {
+        }
+
         public ConnectionStringWizard(string dmsName, string connectionString, string[] appSupportedDms)
             : base(SqlQueryWizardStrings.ConnectionStringCaption)
         {

@@ -1,5 +1,4 @@
 using Ralvatix.Tools;
-using Ralvatix.GraphicEngine.Core;
 using Ralvatix.InterfaceProvider;
 namespace Ralvatix.GraphicEngine
 {
@@ -13,6 +12,10 @@ namespace Ralvatix.GraphicEngine
         /// Default when no tool action is active.
         /// </summary>
         None = 0,
+        /// <summary>
+        /// The pointer tool: no tool action active (the state the comments beside None call the pointer).
+        /// </summary>
+        Pointer = None,
         CreatePrimitive = 1,
         DrawFocusRect = 2,
         MoveSelection = 3,

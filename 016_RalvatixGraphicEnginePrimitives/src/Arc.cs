@@ -157,7 +157,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				{
 					// Создание блока Undo-команд
 					string undoName = String.Format(Strings.UndoCommand_Primitive_Property, Strings.Property_Arc_BeginAngle);
-					UndoCommands.SimplePrimitiveUndoCommand command = new UndoCommands.SimplePrimitiveUndoCommand(undoName, this, "BeginAngle", BeginAngle);
+					GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand command = new GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand(undoName, this, "BeginAngle", BeginAngle);
 					objectUndo = UndoPolicy.BeginTransaction(command);
 				}
 
@@ -232,7 +232,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				{
 					// Создание блока Undo-команд
 					string undoName = String.Format(Strings.UndoCommand_Primitive_Property, Strings.Property_Arc_EndAngle);
-					UndoCommands.SimplePrimitiveUndoCommand command = new UndoCommands.SimplePrimitiveUndoCommand(undoName, this, "EndAngle", EndAngle);
+					GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand command = new GraphicEngine.UndoCommands.SimplePrimitiveUndoCommand(undoName, this, "EndAngle", EndAngle);
 					objectUndo = UndoPolicy.BeginTransaction(command);
 				}
 

@@ -765,7 +765,7 @@ namespace Ralvatix.GraphicEngine.Primitives
                     Height);
 
                 outer_selection = Helpers.NormalizeRect(outer_selection);
-                g.DrawRectangle(Pens.Black, Rectangle.Ceiling(outer_selection));
+                g.DrawRectangle(Pens.Black, System.Drawing.Rectangle.Ceiling(outer_selection));
                 if (Width < 0)
                 {
                     g.ScaleTransform(-1f, 1f);
@@ -779,7 +779,7 @@ namespace Ralvatix.GraphicEngine.Primitives
             }
 
             // Есть рисунок - выводим его
-            Rectangle rectangle = new Rectangle(
+            System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(
                 0,
                 0,
                 (int)Width,
@@ -1185,7 +1185,7 @@ namespace Ralvatix.GraphicEngine.Primitives
             System.Drawing.Image img = m_Image.Bitmap;
             if (img != null && Primitive.Host.MnemoshemeGlobalConfigurationItem.Perfomance == VisualEffects.Full)
             {
-                Rectangle rectangle = new Rectangle(
+                System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(
                                  0,
                                  offset,
                                  (int)Width,
@@ -1216,7 +1216,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 
             using (var pen = Helpers.PenBlack)
             {
-                g.DrawRectangle(pen, Rectangle.Ceiling(outer_selection));
+                g.DrawRectangle(pen, System.Drawing.Rectangle.Ceiling(outer_selection));
             }
         }
     }

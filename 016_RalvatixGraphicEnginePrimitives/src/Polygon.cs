@@ -11,6 +11,7 @@ using Ralvatix.GraphicEngine.Primitives.Verbs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
+using Ralvatix.GraphicEngine.UndoCommands;
 
 namespace Ralvatix.GraphicEngine.Primitives
 {

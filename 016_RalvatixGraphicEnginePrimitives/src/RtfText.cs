@@ -170,7 +170,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				}
 				catch (Exception ex)
 				{
-					m_font = FontUtilities.DefaultFont;
+					m_font = Ralvatix.Tools.FontHelper.DefaultFont;
 					if (GraphicEngineLog.Trace.Switch.ShouldTrace(TraceEventType.Warning))
 					{
 						GraphicEngineLog.Trace.TraceData(TraceEventType.Warning,
@@ -988,7 +988,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 			}
 
 			// For wider text, the full width across all spanned rows is tested first.
-			RectangleFx testRect = new RectangleFx(0, 0, Width, Math.Sign(Height)*textRect.Height*nFarStrings);
+			RectangleFX testRect = new RectangleFX(0, 0, Width, Math.Sign(Height)*textRect.Height*nFarStrings);
 			
 			if (testRect.Contains(ptLocal))
 			{
@@ -997,7 +997,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				return hitTestInfo;
 			}
 			// The last partial row is tested as a separate rectangle.
-			testRect = new RectangleFx(0, (nFarStrings - 1)*Height, Width*nFarStrings - textRect.Width*Math.Sign(Width), nFarStrings*Height);
+			testRect = new RectangleFX(0, (nFarStrings - 1)*Height, Width*nFarStrings - textRect.Width*Math.Sign(Width), nFarStrings*Height);
 			
 			if (testRect.Contains(ptLocal))
 			{

@@ -82,7 +82,7 @@ namespace Ralvatix.GraphicEngine.Primitives
         }
         catch (Exception err)
         {
-          m_oFont = FontUtilities.DefaultFont;
+          m_oFont = Ralvatix.Tools.FontHelper.DefaultFont;
           if (GraphicEngineLog.Trace.Switch.ShouldTrace(System.Diagnostics.TraceEventType.Warning))
             GraphicEngineLog.Trace.TraceData(System.Diagnostics.TraceEventType.Warning, 0, string.Format("Ошибка чтения при десериализации: {1} {0}", err.Message, this.m_sName));
         }

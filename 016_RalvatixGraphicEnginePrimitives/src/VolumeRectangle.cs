@@ -15,6 +15,7 @@ namespace Ralvatix.GraphicEngine.Primitives
   using Ralvatix.Tools.PropertyGridCustomize;
   using Ralvatix.GraphicEngine.Primitives.Resources;
   using Ralvatix.Tools.UndoServices;
+  using Ralvatix.GraphicEngine.UndoCommands;
   using Assertions = System.Diagnostics.Debug;
   using Strings = Ralvatix.GraphicEngine.Primitives.Resources.Strings;
 

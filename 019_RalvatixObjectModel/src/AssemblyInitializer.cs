@@ -1,7 +1,10 @@
+using System.Runtime.Remoting;
+
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.ObjectModel.Binding;
@@ -23,6 +26,8 @@ using Ralvatix.ObjectModel.ProjectManaging.WebServices.Scripting;
 using Ralvatix.ObjectModel.ReservationManaging;
 using Ralvatix.ObjectModel.ScriptHandlers;
 using Ralvatix.ObjectModel.ScriptManaging;
+using Ralvatix.ObjectModel.SortingFiltering;
+using Ralvatix.ObjectModel.GroupCommands;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Server.RemoteLicense;
 using Ralvatix.ObjectModel.TagManaging;
@@ -43,10 +48,12 @@ namespace Ralvatix.ObjectModel
 	{
 		public void Initialize()
 		{
+			RegisterStorageNames();
 			RegisterLocalProjectItemServices();
 			RegisterViewControllers();
 			RegisterViewControllerExtensions();
 			RegisterFilters();
+			RegisterSortFilterActions();
 			RegisterFindTypes();
 			RegisterSerializationFactories();
 			RegisterVerificationSupports();
@@ -55,7 +62,22 @@ namespace Ralvatix.ObjectModel
 			RegisterStorages();
 			RegisterProjectServerServices();
 			RegisterReservationServerServices();
+			PublishServers();
 			LicenseChecker.Subscribe();
+		}
+
+		/// <summary>
+		/// Names in an item file that compaction keeps (it deletes every name nobody registered).
+		/// </summary>
+		private static void RegisterStorageNames()
+		{
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.ProjectItemStorageName);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.CustomObjectsStorage);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.ServicesStorage);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.RootStreamName);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.VersionStreamName);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.InternalVersionStreamName);
+			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.DatabaseStorageName);
 		}
 
 		private static void RegisterLocalProjectItemServices()
@@ -89,8 +111,6 @@ namespace Ralvatix.ObjectModel
 			ViewController.RegisterPrototype(typeof(ScriptDescriptorTypeTree), new ScriptDescriptorTypeTreeViewController());
 			ViewController.RegisterPrototype(typeof(ScriptDescriptorType), new ScriptDescriptorTypeViewController());
 			ViewController.RegisterPrototype(typeof(ScriptDescriptor), new ScriptDescriptorViewController());
-			ViewController.RegisterPrototype(typeof(Presentation), new PresentationViewController());
-			ViewController.RegisterPrototype(typeof(Notification), new NotificationViewController());
 			ViewController.RegisterPrototype(typeof(NotificationEmail), new NotificationEmailViewController());
 			ViewController.RegisterPrototype(typeof(NotificationSound), new NotificationSoundViewController());
 		}
@@ -106,12 +126,56 @@ namespace Ralvatix.ObjectModel
 
 		private static void RegisterFilters()
 		{
+			Filter.RegisterFilter(typeof(TaggedObject), new TaggedObjectFilter());
 			Filter.RegisterFilter(typeof(Notification), new NotificationFilter());
 			Filter.RegisterFilter(typeof(Presentation), new PresentationFilter());
 			Filter.RegisterFilter(typeof(ScriptDescriptor), new ScriptDescriptorFilter());
 			Filter.RegisterFilter(typeof(ScriptDescriptorType), new ScriptDescriptorTypeFilter());
 			Filter.RegisterFilter(typeof(TagDescriptor), new TagDescriptorFilter());
 			Filter.RegisterFilter(typeof(TagDescriptorType), new TagDescriptorTypeFilter());
+		}
+
+		/// <summary>
+		/// Columns, sorters, filters, selectors, cell editors and group commands of the collection
+		/// views of objects, tags, scripts, notifications and presentations.
+		/// </summary>
+		private static void RegisterSortFilterActions()
+		{
+			var objectFilter = new TaggedObjectFilter();
+			SortFilterRegistrator.Register(objectFilter, new ObjectDescriptor());
+			SortFilterRegistrator.RegisterSorter(objectFilter, new ObjectSortingAction());
+			SortFilterRegistrator.RegisterFilter(objectFilter, new ObjectFilterAction());
+			SortFilterRegistrator.RegisterSelector(objectFilter, new ObjectFilterAction());
+			PropertyEditorsRegistrator.Register(objectFilter, new ObjectLibraryPartBinding());
+			GroupActionRegistrator.Register(objectFilter, new ObjectRenameGroupCommand());
+
+			var tagFilter = new TagDescriptorFilter();
+			SortFilterRegistrator.Register(tagFilter, new TagSortDescriptor());
+			SortFilterRegistrator.RegisterSorter(tagFilter, new TagSortingAction());
+			SortFilterRegistrator.RegisterFilter(tagFilter, new TagFilterAction());
+			SortFilterRegistrator.RegisterSelector(tagFilter, new TagFilterAction());
+			PropertyEditorsRegistrator.Register(tagFilter, new TagBindingEditAction());
+			GroupActionRegistrator.Register(tagFilter, new AttributesFillingGroupCommand());
+
+			var scriptFilter = new ScriptDescriptorFilter();
+			SortFilterRegistrator.Register(scriptFilter, new ScriptSortDescriptor());
+			SortFilterRegistrator.RegisterSorter(scriptFilter, new ScriptSortingAction());
+			SortFilterRegistrator.RegisterFilter(scriptFilter, new ScriptFilterAction());
+			SortFilterRegistrator.RegisterSelector(scriptFilter, new ScriptFilterAction());
+			PropertyEditorsRegistrator.Register(scriptFilter, new ScriptLibraryPartBindingAction());
+
+			var notificationFilter = new NotificationFilter();
+			SortFilterRegistrator.Register(notificationFilter, new NotificationDescriptor());
+			SortFilterRegistrator.RegisterSorter(notificationFilter, new NotificationSortingAction());
+			SortFilterRegistrator.RegisterFilter(notificationFilter, new NotificationFilterAction());
+			SortFilterRegistrator.RegisterSelector(notificationFilter, new NotificationFilterAction());
+
+			var presentationFilter = new PresentationFilter();
+			SortFilterRegistrator.Register(presentationFilter, new PresentationDescriptor());
+			SortFilterRegistrator.RegisterSorter(presentationFilter, new PresentationSortingAction());
+			SortFilterRegistrator.RegisterFilter(presentationFilter, new PresentationFilterAction());
+			SortFilterRegistrator.RegisterSelector(presentationFilter, new PresentationFilterAction());
+			GroupActionRegistrator.Register(presentationFilter, new PresentationRenameGroupCommand());
 		}
 
 		private static void RegisterFindTypes()
@@ -139,6 +203,7 @@ namespace Ralvatix.ObjectModel
 			ObjectFactory.Register(typeof(ScriptDataSourceDescriptor), ScriptDataSourceDescriptor.Load);
 			ObjectFactory.Register(typeof(TableColumn), TableColumn.Load);
 			ObjectFactory.Register(typeof(TagGroupDataSource2Descriptor), TagGroupDataSource2Descriptor.Load);
+			ObjectFactory.Register(typeof(TagAttributeDataSource2Descriptor), TagAttributeDataSource2Descriptor.Load);
 			ObjectFactory.Register(typeof(TagBinder), TagBinder.Load);
 			ObjectFactory.Register(typeof(AttributeBinder), AttributeBinder.Load);
 			ObjectFactory.Register(typeof(AlarmConditionBinder), AlarmConditionBinder.Load);
@@ -189,14 +254,9 @@ namespace Ralvatix.ObjectModel
 			WizardBase.Register(NewProjectWizard.WizardCategory, new NewSimpleProjectItemWizard());
 			WizardBase.Register(NewProjectWizard.WizardCategory, new NewLibraryProjectItemWizard());
 			WizardBase.Register(NewTaggedObjectWizard.WizardCategory, new NewTaggedObjectWizard());
-			WizardBase.Register(NewTaggedObjectWizard.WizardCategory, new CreateFromLibraryTaggedObjectWizard());
 			WizardBase.Register(NewTagDescriptorTypeWizard.WizardCategory, new NewSimpleTagDescriptorTypeWizard());
-			WizardBase.Register(NewTagDescriptorTypeWizard.WizardCategory, new CreateFromLibraryTagDescriptorTypeWizard());
-			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new CreateFromLibraryTagDescriptorWizard());
 			WizardBase.Register(NewScriptDescriptorTypeWizard.WizardCategory, new NewScriptDescriptorTypeWizard());
 			WizardBase.Register(NewScriptDescriptorWizard.WizardCategory, new NewScriptDescriptorWizard());
-			WizardBase.Register(NewScriptDescriptorWizard.WizardCategory, new CreateFromLibraryScriptDescriptorWizard());
-			WizardBase.Register(NewPresentationWizard.WizardCategory, new CreateFromLibraryPresentationWizard());
 			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationEmailWizard());
 			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationSoundWizard());
 			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewLevelConditionTypeWizard());
@@ -229,6 +289,16 @@ namespace Ralvatix.ObjectModel
 			ProjectServer.RegisterService(typeof(MiscTasks), new MiscTasks());
 			ProjectServer.RegisterService(typeof(RemoteLicenseServer), new RemoteLicenseServer());
 			ProjectServer.RegisterService(typeof(NotificationUpdater), new NotificationUpdater());
+		}
+
+		/// <summary>
+		/// Publishes the runtime and reservation servers under the ids that the clients and the
+		/// reserve server connect to; they answer once the project opens its channels.
+		/// </summary>
+		private static void PublishServers()
+		{
+			RemotingConfiguration.RegisterWellKnownServiceType(typeof(ProjectServer), ProjectServer.RemotingId, WellKnownObjectMode.Singleton);
+			RemotingConfiguration.RegisterWellKnownServiceType(typeof(ReservationServer), ReservationServer.RemotingId, WellKnownObjectMode.Singleton);
 		}
 
 		private static void RegisterReservationServerServices()

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Security;
+using LicenseManager = Ralvatix.Tools.Security.LicenseManager;
 
 namespace Ralvatix.ObjectModel
 {
@@ -27,7 +28,7 @@ namespace Ralvatix.ObjectModel
 
 		private static void OnProjectOpened( object sender, EventArgs e )
 		{
-			IRegistrationInformation registrationInformation = ApplicationHost.Instance.RegistrationInformation;
+			RegistrationInformation registrationInformation = ApplicationHost.Instance.RegistrationInformation;
 			// Unprotected installations skip both the check and the item subscription, so they
 			// never re-check on add.
 			if ( !registrationInformation.IsProtect )

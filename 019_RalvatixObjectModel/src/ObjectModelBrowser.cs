@@ -239,7 +239,7 @@ namespace Ralvatix.ObjectModel
             try
             {
                 if (this.Node != null)
-                    foreach (var projectItem in Project.Instance.ProjectItems)
+                    foreach (IProjectItem projectItem in Project.Instance.ProjectItems)
                     {
                         this.ProjectItem = projectItem;
                         yield return projectItem;

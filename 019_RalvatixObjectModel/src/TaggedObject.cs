@@ -300,7 +300,7 @@ namespace Ralvatix.ObjectModel
       {
          // The locator is changed before the managers are switched to library mode. If the locator
          // change throws, no manager has been changed.
-         ChangeLibraryPartLocator(ObjectTreeNodeLocator.Create(libraryPart, Owner));
+         ChangeLibraryPartLocator(ObjectTreeNodeLocator.Create(libraryPart, Owner, ObjectTreeNodeLocator.GetPreferredPathType(libraryPart, Owner)));
 
          m_tagManager.ChangeIsLibrary(true);
          m_presentationManager.ChangeIsLibrary(true);

@@ -107,8 +107,8 @@ namespace Ralvatix.ObjectModel
 			// exception, so callers must check quality.
 			if ( !this.ObtainTagRowIdAndTagTable( tag, out tagRowId, out tagValueTable ) )
 			{
-				AttributeValue tmp = new AttributeValue( AttributeValue.TypeCode.Null );
-				tmp.Quality = AttributeQualities.Null;
+				AttributeValue tmp = new AttributeValue( AttributeValue.TypeCode.Undefined );
+				tmp.Quality = (int)QualityDetailed.Bad;
 				return tmp;
 			}
 

@@ -66,6 +66,30 @@ namespace Ralvatix.Tools
         }
 
         /// <summary>
+        /// Removes the handler of this map, as <see cref="RemoveHandler(PropertyChangedEventHandlerMap, object, PropertyChangedEventHandler)"/>.
+        /// </summary>
+        public void RemoveHandler(Object key, PropertyChangedEventHandler handler)
+        {
+            RemoveHandler(this, key, handler);
+        }
+
+        /// <summary>
+        /// Whether this map holds the key, as <see cref="CanInvoke(PropertyChangedEventHandlerMap, object)"/>.
+        /// </summary>
+        public bool CanInvoke(Object key)
+        {
+            return CanInvoke(this, key);
+        }
+
+        /// <summary>
+        /// Invokes the handler of this map, as <see cref="InvokeHandler(PropertyChangedEventHandlerMap, object, object, PropertyChangedEventArgs)"/>.
+        /// </summary>
+        public void InvokeHandler(Object key, Object sender, PropertyChangedEventArgs e)
+        {
+            InvokeHandler(this, key, sender, e);
+        }
+
+        /// <summary>
         /// Removes the handler from HashTable.
         /// </summary>
         /// <param name="map">The map.</param>

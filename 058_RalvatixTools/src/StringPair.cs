@@ -18,6 +18,15 @@ namespace Ralvatix.Tools
 
         public string Second { get; set; }
 
+        /// <summary>
+        /// A new array of the pairs with First and Second exchanged.
+        /// </summary>
+        public static StringPair[] MakeSwappedArray(StringPair[] pairs)
+        {
+            Utilities.Constraints.CheckNotNull(pairs, "pairs");
+            return Array.ConvertAll(pairs, pair => new StringPair(pair.Second, pair.First));
+        }
+
         public override bool Equals(object obj)
         {
             var other = obj as StringPair;

@@ -48,6 +48,14 @@ namespace Ralvatix.Tools
 			m_icon = icon;
 		}
 
+		/// <summary>
+		/// A verb shown without an icon.
+		/// </summary>
+		public Verb(Guid id, string name, string description)
+			: this(id, name, description, null)
+		{
+		}
+
         /// <summary>
         /// Gets the verb ID.
         /// </summary>

@@ -259,7 +259,7 @@ namespace Microsoft.Reporting.WinForms
         }
 
         /// <summary>Prints the rendered pages with the print dialog.</summary>
-        public DialogResult PrintDialog()
+        public void PrintDialog()
         {
             using (var document = new PrintDocument())
             using (var dialog = new PrintDialog { Document = document, UseEXDialog = true })
@@ -278,7 +278,6 @@ namespace Microsoft.Reporting.WinForms
                         document.Print();
                     }
                 }
-                return result;
             }
         }
 

@@ -47,6 +47,20 @@ namespace TD.SandBar
 			}
 		}
 
+		/// <summary>The toolbars of all the manager's containers.</summary>
+		public ToolBar[] GetToolBars()
+		{
+			var toolBars = new List<ToolBar>();
+			foreach (ToolBarContainer container in m_containers)
+			{
+				foreach (ToolBar toolBar in container.ToolBars)
+				{
+					toolBars.Add(toolBar);
+				}
+			}
+			return toolBars.ToArray();
+		}
+
 		internal void Register(ToolBarContainer container)
 		{
 			if (!m_containers.Contains(container))

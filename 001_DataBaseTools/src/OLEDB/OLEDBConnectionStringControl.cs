@@ -95,10 +95,10 @@ namespace DataBase.Tools.OLEDB
                 }
             } finally {
                 // Released here so both COM objects are freed whether or not the dialog succeeded.
-                if (datalinks != null) {
+                if (datalinks != null && System.Runtime.InteropServices.Marshal.IsComObject(datalinks)) {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(datalinks);
                 }
-                if (connection != null) {
+                if (connection != null && System.Runtime.InteropServices.Marshal.IsComObject(connection)) {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(connection);
                 }
             }

@@ -20,6 +20,8 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 	public interface IReactionContainer
 	{
 		ReactionCollection Reactions { get; }
+
+		Ralvatix.GraphicEngine.Algorithms.Reactions.EventCollection EventTypes { get; }
 	}
 
 	/// <summary>

@@ -25,11 +25,59 @@ namespace Ralvatix.GraphicEngine
 	}
 
 	/// <summary>
+	/// Answers what the reactions of a dynamic primitive listen to.
+	/// </summary>
+	public class ReactionsManager
+	{
+		private static readonly string[] MouseButtonEvents =
+		{
+			"MouseLeftButtonDown", "MouseLeftButtonUp", "MouseRightButtonDown", "MouseRightButtonUp", "DoubleClick",
+			"Click", "MouseDown", "MouseUp"
+		};
+
+		private readonly DynamicPrimitive m_owner;
+
+		public ReactionsManager(DynamicPrimitive owner)
+		{
+			m_owner = owner;
+		}
+
+		/// <summary>True when a reaction of the primitive listens to a mouse button (the cursor turns into a hand over it).</summary>
+		public bool IsMouseButtonHandled
+		{
+			get
+			{
+				if (m_owner.ReactionsDisabled)
+				{
+					return false;
+				}
+				foreach (Reaction reaction in m_owner.Reactions)
+				{
+					foreach (Event e in reaction.Events)
+					{
+						if (Array.IndexOf(MouseButtonEvents, e.OwnerEventName) >= 0)
+						{
+							return true;
+						}
+					}
+				}
+				return false;
+			}
+		}
+	}
+
+	/// <summary>
 	/// A primitive holding child primitives.
 	/// </summary>
 	public interface IPrimitiveContainer
 	{
 		PrimitiveCollection Items { get; }
+
+		/// <summary>The child (or a child's child) named <paramref name="name"/>, or null.</summary>
+		Primitive GetPrimitive(string name);
+
+		/// <summary>The child (or a child's child) with the id <paramref name="id"/>, or null.</summary>
+		Primitive GetPrimitive(Guid id);
 	}
 
 	/// <summary>
@@ -288,6 +336,38 @@ namespace Ralvatix.GraphicEngine
 			}
 		}
 
+		/// <summary>What the primitive's reactions listen to.</summary>
+		[Browsable(false)]
+		public ReactionsManager ReactionsManager
+		{
+			get { return new ReactionsManager(this); }
+		}
+
+		/// <summary>The arguments of the primitive's script module.</summary>
+		[Browsable(false)]
+		public ArgumentEngine ArgumentEngine
+		{
+			get { return (ArgumentEngine) ScriptModule.ArgumentEngine; }
+		}
+
+		/// <summary>One event object for each event a reaction of the primitive can listen to.</summary>
+		[Browsable(false)]
+		public EventCollection EventTypes
+		{
+			get
+			{
+				EventCollection events = new EventCollection();
+				foreach (System.Reflection.EventInfo info in GetType().GetEvents())
+				{
+					if (info.IsDefined(typeof(ReactionAttribute), true))
+					{
+						events.Add(new Event { Owner = this, OwnerEventName = info.Name });
+					}
+				}
+				return events;
+			}
+		}
+
 		/// <summary>The algorithm of one of the primitive's reactions or animations (the generated script asks by id).</summary>
 		public Algorithm GetAlgorithm(Guid id)
 		{
@@ -374,6 +454,22 @@ namespace Ralvatix.GraphicEngine
 
 		/// <summary>True when the group's children can be selected and edited in place.</summary>
 		public bool InlineEdit { get; set; }
+
+		protected override Manipulator CreateManipulator()
+		{
+			return new GroupManipulator(this);
+		}
+	}
+
+	/// <summary>
+	/// Edits a group on the mimic: its frame and scale handles.
+	/// </summary>
+	public class GroupManipulator : Manipulator
+	{
+		public GroupManipulator(Group group)
+			: base(group)
+		{
+		}
 	}
 
 	/// <summary>
@@ -386,6 +482,10 @@ namespace Ralvatix.GraphicEngine
 		private HostBase m_host;
 		[NonSerialized]
 		private int m_phase;
+		[NonSerialized]
+		private int m_visibleMask = VisibleParam.Always;
+		[NonSerialized]
+		private bool m_isReadOnly;
 		[NonSerialized]
 		private Bindings.PrimitivePropertyBindManager m_bindManager;
 
@@ -400,6 +500,7 @@ namespace Ralvatix.GraphicEngine
 		protected Mnemoscheme(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{
+			m_visibleMask = VisibleParam.Always;
 		}
 
 		public override bool IsContainer
@@ -424,6 +525,51 @@ namespace Ralvatix.GraphicEngine
 					primitive.RaiseHostChanged();
 				}
 			}
+		}
+
+		/// <summary>The blink phases the designer shows (<see cref="VisibleParam"/> mask).</summary>
+		[Browsable(false)]
+		public int VisibleMask
+		{
+			get { return m_visibleMask; }
+			set
+			{
+				m_visibleMask = value;
+				if (Host != null)
+				{
+					Host.Refresh();
+				}
+			}
+		}
+
+		/// <summary>True when the mimic may not be edited.</summary>
+		[Browsable(false)]
+		public override bool IsReadOnly
+		{
+			get { return m_isReadOnly; }
+		}
+
+		public void SetReadOnly(bool isReadOnly)
+		{
+			m_isReadOnly = isReadOnly;
+		}
+
+		/// <summary>Raised after a property of the mimic changed.</summary>
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected override void OnPropertyChanged(string PropertyName)
+		{
+			base.OnPropertyChanged(PropertyName);
+			if (PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(PropertyName));
+			}
+		}
+
+		[Browsable(false)]
+		public override PrimitiveVerbs Verbs
+		{
+			get { return new BasePrimitives.MnemoschemeVerbs(this); }
 		}
 
 		/// <summary>Current blink phase (0..3).</summary>

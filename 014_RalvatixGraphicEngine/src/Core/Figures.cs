@@ -121,7 +121,6 @@ namespace Ralvatix.GraphicEngine
 		protected float m_fRotationAngle;
 		protected float m_fRotationCenterX = 0.5f;
 		protected float m_fRotationCenterY = 0.5f;
-		protected bool m_bReflectable = true;
 
 		protected RotablePrimitive()
 		{
@@ -183,13 +182,6 @@ namespace Ralvatix.GraphicEngine
 			set { SetPrimitiveProperty("RotationCenterY", ref m_fRotationCenterY, value); }
 		}
 
-		/// <summary>True when the primitive may be mirrored.</summary>
-		[Browsable(false)]
-		public bool Reflectable
-		{
-			get { return m_bReflectable; }
-		}
-
 		/// <summary>The rotation about the centre, in the primitive's own coordinates.</summary>
 		public Matrix GetRotationMatrix()
 		{
@@ -240,7 +232,7 @@ namespace Ralvatix.GraphicEngine
 	[Serializable]
 	public abstract class Figure : RotablePrimitive, IFigureProperty
 	{
-		private float m_LineWidth = 1f;
+		protected float m_LineWidth = 1f;
 		private DashStyle m_lineStyle = DashStyle.Solid;
 		private Color m_lineColor = Color.Black;
 		private LineJoin m_lineJoin = LineJoin.Miter;
@@ -563,59 +555,31 @@ namespace Ralvatix.GraphicEngine
 	}
 
 	/// <summary>
-	/// Edits a rotable primitive: scale, rotation and form handles, and the copy of the geometry the
-	/// rubber band is drawn from until the change is committed.
+	/// Edits a rotable primitive: its rotation besides the scale and form handles.
 	/// </summary>
 	public abstract class RotableManipulator : Manipulator, IRotablePrimitiveProperty
 	{
-		protected Primitive m_oPrimitive;
-		protected HandleList m_oScaleHandles = new HandleList();
-		protected HandleList m_oRotationHandles = new HandleList();
-		protected HandleList m_oEditFormHandles = new HandleList();
 		protected Handle m_oRotateHandle = new Handle(Defines.RotateHandleId);
 		protected Handle m_oRotateCenterHandle = new Handle(Defines.RotateCenterHandleId);
-		protected float m_fX;
-		protected float m_fY;
-		protected float m_fWidth;
-		protected float m_fHeight;
 		protected float m_fRotationAngle;
-		protected float m_fRotationCenterX;
-		protected float m_fRotationCenterY;
+		protected float m_fRotationCenterX = 0.5f;
+		protected float m_fRotationCenterY = 0.5f;
+		protected bool m_bReflectable = true;
 
 		protected RotableManipulator(Primitive primitive)
 			: base(primitive)
 		{
-			m_oPrimitive = primitive;
 			for (int i = 0; i < 8; i++)
 			{
-				m_oScaleHandles.Add(new Handle(i));
 				m_oRotationHandles.Add(new Handle(i));
 			}
-			GetPrimitiveProperties();
-		}
-
-		public new virtual float X
-		{
-			get { return m_fX; }
-			set { m_fX = value; }
-		}
-
-		public new virtual float Y
-		{
-			get { return m_fY; }
-			set { m_fY = value; }
-		}
-
-		public new virtual float Width
-		{
-			get { return m_fWidth; }
-			set { m_fWidth = value; }
-		}
-
-		public new virtual float Height
-		{
-			get { return m_fHeight; }
-			set { m_fHeight = value; }
+			RotablePrimitive rotable = primitive as RotablePrimitive;
+			if (rotable != null)
+			{
+				m_fRotationAngle = rotable.RotationAngle;
+				m_fRotationCenterX = rotable.RotationCenterX;
+				m_fRotationCenterY = rotable.RotationCenterY;
+			}
 		}
 
 		public float RotationAngle
@@ -636,19 +600,14 @@ namespace Ralvatix.GraphicEngine
 			set { m_fRotationCenterY = value; }
 		}
 
-		/// <summary>True when the primitive is the focused one of the selection.</summary>
-		public bool Focused { get; set; }
-
-		/// <summary>Id of the handle being dragged (<see cref="Defines.InvalidHandleId"/> when none).</summary>
-		public int SelectedHandle { get; set; } = Defines.InvalidHandleId;
-
-		/// <summary>Copies the primitive's geometry into the manipulator.</summary>
-		protected virtual void GetPrimitiveProperties()
+		/// <summary>True when the primitive may be mirrored.</summary>
+		public bool Reflectable
 		{
-			m_fX = m_oPrimitive.X;
-			m_fY = m_oPrimitive.Y;
-			m_fWidth = m_oPrimitive.Width;
-			m_fHeight = m_oPrimitive.Height;
+			get { return m_bReflectable; }
+		}
+
+		protected override void GetPrimitiveProperties()
+		{
 			RotablePrimitive rotable = m_oPrimitive as RotablePrimitive;
 			if (rotable != null)
 			{
@@ -656,121 +615,24 @@ namespace Ralvatix.GraphicEngine
 				m_fRotationCenterX = rotable.RotationCenterX;
 				m_fRotationCenterY = rotable.RotationCenterY;
 			}
-			UpdateHandles();
+			base.GetPrimitiveProperties();
 		}
 
-		public void UpdateHandles()
+		protected override void UpdateRotationHandles()
 		{
-			UpdateScaleHandles();
-			UpdateRotationHandles();
-			UpdateEditFormHandles();
+			base.UpdateRotationHandles();
+			m_oRotateCenterHandle.X = m_fRotationCenterX * Width;
+			m_oRotateCenterHandle.Y = m_fRotationCenterY * Height;
 		}
 
-		/// <summary>The eight scale handles at the corners and the middles of the sides.</summary>
-		protected virtual void UpdateScaleHandles()
+		protected override void OnStopChange(bool bCommit)
 		{
-			PlaceBoxHandles(m_oScaleHandles);
-		}
-
-		protected virtual void UpdateRotationHandles()
-		{
-			PlaceBoxHandles(m_oRotationHandles);
-			m_oRotateCenterHandle.X = m_fRotationCenterX * m_fWidth;
-			m_oRotateCenterHandle.Y = m_fRotationCenterY * m_fHeight;
-		}
-
-		protected virtual void UpdateEditFormHandles()
-		{
-		}
-
-		private void PlaceBoxHandles(HandleList handles)
-		{
-			if (handles.Count != 8)
-			{
-				return;
-			}
-			float[] xs = { 0, m_fWidth / 2, m_fWidth, m_fWidth, m_fWidth, m_fWidth / 2, 0, 0 };
-			float[] ys = { 0, 0, 0, m_fHeight / 2, m_fHeight, m_fHeight, m_fHeight, m_fHeight / 2 };
-			for (int i = 0; i < 8; i++)
-			{
-				handles[i].X = xs[i];
-				handles[i].Y = ys[i];
-			}
-		}
-
-		/// <summary>The handles of the edit mode.</summary>
-		public HandleList GetHandles(int editMode)
-		{
-			switch (editMode)
-			{
-				case EditModes.RotateEditMode: return m_oRotationHandles;
-				case EditModes.FormEditMode: return m_oEditFormHandles;
-				default: return m_oScaleHandles;
-			}
-		}
-
-		/// <summary>Moves the form handle <paramref name="handleId"/> to a point; true when the form changed.</summary>
-		protected virtual bool SetEditFormHandle(int handleId, PointF ptLocal)
-		{
-			return false;
-		}
-
-		public bool MoveEditFormHandle(int handleId, PointF ptLocal)
-		{
-			return SetEditFormHandle(handleId, ptLocal);
-		}
-
-		/// <summary>Moves and sizes the copy of the geometry.</summary>
-		public void SetBounds(RectangleF bounds)
-		{
-			if (bounds.Width != m_fWidth || bounds.Height != m_fHeight)
-			{
-				OnChangeSizes(m_fWidth, m_fHeight, bounds.Width, bounds.Height);
-			}
-			m_fX = bounds.X;
-			m_fY = bounds.Y;
-			m_fWidth = bounds.Width;
-			m_fHeight = bounds.Height;
-			OnManipulatorChanged();
-		}
-
-		/// <summary>Called before the copy of the geometry is sized anew.</summary>
-		protected virtual void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
-		{
-		}
-
-		/// <summary>Called whenever the manipulator's copy changed: rebuilds the handles.</summary>
-		protected virtual void OnManipulatorChanged()
-		{
-			UpdateHandles();
-			CacheBounds.Reset();
-		}
-
-		/// <summary>Ends an edit: commits the copy to the primitive or drops it.</summary>
-		protected virtual void OnStopChange(bool bCommit)
-		{
-			if (!bCommit)
-			{
-				return;
-			}
-			m_oPrimitive.SetBounds(new RectangleF(m_fX, m_fY, m_fWidth, m_fHeight));
+			base.OnStopChange(bCommit);
 			RotablePrimitive rotable = m_oPrimitive as RotablePrimitive;
-			if (rotable != null && rotable.RotationAngle != m_fRotationAngle)
+			if (bCommit && rotable != null && rotable.RotationAngle != m_fRotationAngle)
 			{
 				rotable.RotationAngle = m_fRotationAngle;
 			}
-		}
-
-		public void StopChange(bool commit)
-		{
-			OnStopChange(commit);
-			GetPrimitiveProperties();
-		}
-
-		/// <summary>The name of the undo step of a drag of <paramref name="handleId"/> in <paramref name="nEditMode"/>.</summary>
-		public virtual string GetUndoNames(int handleId, int nEditMode)
-		{
-			return Strings.UndoCommand_Change_Figure;
 		}
 
 		protected virtual void HitTestRotateCenterHandle(PointF ptLocal, int nEditMode, float handleSize, float fZoom, ref HitTestInfo ht)
@@ -783,50 +645,11 @@ namespace Ralvatix.GraphicEngine
 			}
 		}
 
-		/// <summary>The handle of <paramref name="nEditMode"/> under a point in the primitive's coordinates.</summary>
-		public virtual HitTestInfo HitTestHandles(PointF ptLocal, int nEditMode, float fZoom)
+		public override HitTestInfo HitTestHandles(PointF ptLocal, int nEditMode, float fZoom)
 		{
-			float size = Defines.HandleSize / (fZoom == 0 ? 1 : fZoom);
 			HitTestInfo ht = HitTestInfo.Empty;
-			HitTestRotateCenterHandle(ptLocal, nEditMode, size, fZoom, ref ht);
-			if (!ht.IsEmpty)
-			{
-				return ht;
-			}
-			foreach (Handle handle in GetHandles(nEditMode))
-			{
-				if (handle.Id != Defines.InvalidHandleId && handle.Contains(ptLocal, size))
-				{
-					ht.Primitive = m_oPrimitive;
-					ht.HandleId = handle.Id;
-					ht.Element = nEditMode == EditModes.FormEditMode ? PrimitiveElements.EditFormHandle :
-						nEditMode == EditModes.RotateEditMode ? PrimitiveElements.RotateHandle : PrimitiveElements.ScaleHandle;
-					return ht;
-				}
-			}
-			return ht;
-		}
-
-		/// <summary>The manipulator's bounds (its copy of the geometry), in the container's or the mimic's coordinates.</summary>
-		public virtual RectangleF GetBoundRect(bool isOutlined, bool allLevels, bool includeHandles)
-		{
-			RectangleF rect = Helpers.NormalizeRect(new RectangleF(0, 0, m_fWidth, m_fHeight));
-			rect = m_oPrimitive.Parent == null ? new RectangleF(rect.X + m_fX, rect.Y + m_fY, rect.Width, rect.Height) :
-				m_oPrimitive.Parent.LocalToHost(new RectangleF(rect.X + m_fX, rect.Y + m_fY, rect.Width, rect.Height), allLevels);
-			if (includeHandles)
-			{
-				rect.Inflate(Defines.HandleSize, Defines.HandleSize);
-			}
-			return rect;
-		}
-
-		protected override void OnDraw(Graphics g, Primitive oEditLevel)
-		{
-			using (Pen pen = new Pen(Color.Black) { DashStyle = DashStyle.Dot })
-			{
-				RectangleF rect = Helpers.NormalizeRect(new RectangleF(0, 0, m_fWidth, m_fHeight));
-				g.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
-			}
+			HitTestRotateCenterHandle(ptLocal, nEditMode, Defines.HandleSize / (fZoom == 0 ? 1 : fZoom), fZoom, ref ht);
+			return ht.IsEmpty ? base.HitTestHandles(ptLocal, nEditMode, fZoom) : ht;
 		}
 	}
 
@@ -865,6 +688,7 @@ namespace Ralvatix.GraphicEngine
 
 		protected override void OnDraw(Graphics g, Primitive oEditLevel)
 		{
+			((Figure) m_oPrimitive).GenerateFigure(this);
 			using (Pen pen = new Pen(Color.Black) { DashStyle = DashStyle.Dot })
 			{
 				g.DrawPath(pen, m_shape);

@@ -44,8 +44,19 @@ namespace Ralvatix.GraphicEngine
 			HandleId = handleId;
 		}
 
+		public HitTestInfo(Primitive primitive, PrimitiveElements element, int handleId, bool isOutline)
+			: this(primitive, element, handleId)
+		{
+			IsOutline = isOutline;
+		}
+
 		/// <summary>The manipulator's handle that was hit (<see cref="Defines.InvalidHandleId"/> when none).</summary>
 		public int HandleId { get; set; } = Defines.InvalidHandleId;
+
+		public HitTestInfo()
+			: this(null)
+		{
+		}
 
 		/// <summary>A new empty result (callers fill it in).</summary>
 		public static HitTestInfo Empty
@@ -74,7 +85,11 @@ namespace Ralvatix.GraphicEngine
 		Forward,
 		Backward,
 		ToFront,
-		ToBack
+		ToBack,
+		SendForward = Forward,
+		SendBackward = Backward,
+		BringToFront = ToFront,
+		SendToBack = ToBack
 	}
 
 	/// <summary>
@@ -85,7 +100,15 @@ namespace Ralvatix.GraphicEngine
 		New,
 		Add,
 		Remove,
-		ChangeSelected
+		ChangeSelected,
+		/// <summary>Toggles the primitive in the selection.</summary>
+		Switch,
+		/// <summary>Toggles the primitive and makes it the focused one.</summary>
+		SwitchAndFocusedMove,
+		/// <summary>Selects only the primitive, focused (null clears the selection).</summary>
+		ResetAndFocusedMove,
+		/// <summary>Selects only the primitive: the new selection under the name the editor reads.</summary>
+		Reset = New
 	}
 
 	/// <summary>
@@ -109,6 +132,57 @@ namespace Ralvatix.GraphicEngine
 			return rect;
 		}
 
+		/// <summary>A region without bounds (invalidates a whole control).</summary>
+		public static Region InfiniteRegion
+		{
+			get { return new Region(); }
+		}
+
+		/// <summary>A black pen (the caller disposes it).</summary>
+		public static Pen PenBlack
+		{
+			get { return new Pen(Color.Black); }
+		}
+
+		/// <summary>The colour with the transparency of the primitive and of every transparentable container above it.</summary>
+		public static Color RecursiveGetTransparencyValue(Primitive primitive, Color color)
+		{
+			float alpha = color.A;
+			for (Primitive item = primitive; item != null; item = item.Parent)
+			{
+				ITransparentable transparentable = item as ITransparentable;
+				if (transparentable != null)
+				{
+					alpha *= (100f - Math.Max(0f, Math.Min(100f, transparentable.Transparency))) / 100f;
+				}
+			}
+			return Color.FromArgb((int) alpha, color);
+		}
+
+		/// <summary>The primitive's name, or its name with the first free number, so that no other item of the collection has it.</summary>
+		public static string GetUniquePrimitiveNameInCollection(Primitive primitive, PrimitiveCollection collection)
+		{
+			string baseName = string.IsNullOrEmpty(primitive.Name) ? primitive.ToString() : primitive.Name;
+			string name = baseName;
+			for (int i = 1; IsNameUsed(name, primitive, collection); i++)
+			{
+				name = baseName + i.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			}
+			return name;
+		}
+
+		private static bool IsNameUsed(string name, Primitive primitive, PrimitiveCollection collection)
+		{
+			foreach (Primitive item in collection)
+			{
+				if (item != primitive && item.Name == name)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>True when the primitive's visibility mask holds the blink phase <paramref name="phase"/> (0..3).</summary>
 		public static bool IsPrimitiveVisibleInPhase(Primitive primitive, int phase)
 		{
@@ -117,70 +191,321 @@ namespace Ralvatix.GraphicEngine
 	}
 
 	/// <summary>
-	/// Edits a primitive on the mimic in the designer.
+	/// Edits a primitive on the mimic in the designer: its handles, and the copy of its geometry the
+	/// rubber band is drawn from while a change is made (<see cref="BeginChange"/> .. <see cref="StopChange"/>).
 	/// </summary>
 	public abstract class Manipulator
 	{
-		private readonly Primitive m_primitive;
-		private PrimitiveBoundsCache m_cacheBounds;
+		protected Primitive m_oPrimitive;
+		private ManipulatorBoundsCache m_cacheBounds;
+		protected HandleList m_oScaleHandles = new HandleList();
+		protected HandleList m_oRotationHandles = new HandleList();
+		protected HandleList m_oEditFormHandles = new HandleList();
+		protected float m_fX;
+		protected float m_fY;
+		protected float m_fWidth;
+		protected float m_fHeight;
+		private bool m_isChanging;
 
 		protected Manipulator(Primitive primitive)
 		{
-			m_primitive = primitive;
+			m_oPrimitive = primitive;
+			for (int i = 0; i < 8; i++)
+			{
+				m_oScaleHandles.Add(new Handle(i));
+			}
+			m_fX = primitive.X;
+			m_fY = primitive.Y;
+			m_fWidth = primitive.Width;
+			m_fHeight = primitive.Height;
 		}
 
 		public Primitive Primitive
 		{
-			get { return m_primitive; }
+			get { return m_oPrimitive; }
 		}
 
-		public PrimitiveBoundsCache CacheBounds
+		public ManipulatorBoundsCache CacheBounds
 		{
-			get { return m_cacheBounds ?? (m_cacheBounds = new PrimitiveBoundsCache(m_primitive)); }
+			get { return m_cacheBounds ?? (m_cacheBounds = new ManipulatorBoundsCache()); }
 		}
 
-		public float X
+		/// <summary>The geometry: the edited copy during a change, the primitive's otherwise.</summary>
+		public virtual float X
 		{
-			get { return m_primitive.X; }
+			get { return m_isChanging ? m_fX : m_oPrimitive.X; }
+			set { m_fX = value; }
 		}
 
-		public float Y
+		public virtual float Y
 		{
-			get { return m_primitive.Y; }
+			get { return m_isChanging ? m_fY : m_oPrimitive.Y; }
+			set { m_fY = value; }
 		}
 
-		public float Width
+		public virtual float Width
 		{
-			get { return m_primitive.Width; }
+			get { return m_isChanging ? m_fWidth : m_oPrimitive.Width; }
+			set { m_fWidth = value; }
 		}
 
-		public float Height
+		public virtual float Height
 		{
-			get { return m_primitive.Height; }
+			get { return m_isChanging ? m_fHeight : m_oPrimitive.Height; }
+			set { m_fHeight = value; }
+		}
+
+		/// <summary>True between <see cref="BeginChange"/> and <see cref="StopChange"/>.</summary>
+		public bool IsChanging
+		{
+			get { return m_isChanging; }
+		}
+
+		/// <summary>True when the primitive is the focused one of the selection.</summary>
+		public bool Focused { get; set; }
+
+		/// <summary>Id of the handle being dragged (<see cref="Defines.InvalidHandleId"/> when none).</summary>
+		public int SelectedHandle { get; set; } = Defines.InvalidHandleId;
+
+		/// <summary>Copies the primitive's geometry into the manipulator.</summary>
+		protected virtual void GetPrimitiveProperties()
+		{
+			m_fX = m_oPrimitive.X;
+			m_fY = m_oPrimitive.Y;
+			m_fWidth = m_oPrimitive.Width;
+			m_fHeight = m_oPrimitive.Height;
+			UpdateHandles();
+		}
+
+		/// <summary>Starts a change: the manipulator takes a fresh copy of the primitive's geometry.</summary>
+		public void BeginChange()
+		{
+			m_isChanging = true;
+			GetPrimitiveProperties();
+		}
+
+		/// <summary>Ends a change: commits the copy to the primitive (one undo step) or drops it.</summary>
+		public void StopChange(bool commit)
+		{
+			if (!m_isChanging)
+			{
+				return;
+			}
+			OnStopChange(commit);
+			m_isChanging = false;
+			GetPrimitiveProperties();
+		}
+
+		/// <summary>Writes the copy to the primitive (<paramref name="bCommit"/>) or forgets it.</summary>
+		protected virtual void OnStopChange(bool bCommit)
+		{
+			if (bCommit)
+			{
+				m_oPrimitive.SetBounds(new RectangleF(m_fX, m_fY, m_fWidth, m_fHeight));
+			}
+		}
+
+		public void UpdateHandles()
+		{
+			UpdateScaleHandles();
+			UpdateRotationHandles();
+			UpdateEditFormHandles();
+		}
+
+		/// <summary>The eight scale handles, clockwise from the top left corner (0) to the middle of the left side (7).</summary>
+		protected virtual void UpdateScaleHandles()
+		{
+			PlaceBoxHandles(m_oScaleHandles);
+		}
+
+		protected virtual void UpdateRotationHandles()
+		{
+			PlaceBoxHandles(m_oRotationHandles);
+		}
+
+		protected virtual void UpdateEditFormHandles()
+		{
+		}
+
+		protected void PlaceBoxHandles(HandleList handles)
+		{
+			if (handles.Count != 8)
+			{
+				return;
+			}
+			float width = Width;
+			float height = Height;
+			float[] xs = { 0, width / 2, width, width, width, width / 2, 0, 0 };
+			float[] ys = { 0, 0, 0, height / 2, height, height, height, height / 2 };
+			for (int i = 0; i < 8; i++)
+			{
+				handles[i].X = xs[i];
+				handles[i].Y = ys[i];
+			}
+		}
+
+		/// <summary>The handles of the edit mode.</summary>
+		public HandleList GetHandles(int editMode)
+		{
+			switch (editMode)
+			{
+				case EditModes.RotateEditMode: return m_oRotationHandles;
+				case EditModes.FormEditMode: return m_oEditFormHandles;
+				default: return m_oScaleHandles;
+			}
+		}
+
+		/// <summary>Moves the form handle <paramref name="handleId"/> to a point of the primitive; true when the form changed.</summary>
+		protected virtual bool SetEditFormHandle(int handleId, PointF ptLocal)
+		{
+			return false;
+		}
+
+		public bool MoveEditFormHandle(int handleId, PointF ptLocal)
+		{
+			return SetEditFormHandle(handleId, ptLocal);
+		}
+
+		/// <summary>Moves and sizes the copy of the geometry.</summary>
+		public void SetBounds(RectangleF bounds)
+		{
+			if (bounds.Width != m_fWidth || bounds.Height != m_fHeight)
+			{
+				OnChangeSizes(m_fWidth, m_fHeight, bounds.Width, bounds.Height);
+			}
+			m_fX = bounds.X;
+			m_fY = bounds.Y;
+			m_fWidth = bounds.Width;
+			m_fHeight = bounds.Height;
+			OnManipulatorChanged();
+		}
+
+		/// <summary>Called before the copy of the geometry is sized anew.</summary>
+		protected virtual void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
+		{
+		}
+
+		/// <summary>Called whenever the manipulator's copy changed: rebuilds the handles.</summary>
+		protected virtual void OnManipulatorChanged()
+		{
+			UpdateHandles();
+			CacheBounds.Reset();
+		}
+
+		/// <summary>The name of the undo step of a drag of <paramref name="handleId"/> in <paramref name="nEditMode"/>.</summary>
+		public virtual string GetUndoNames(int handleId, int nEditMode)
+		{
+			return Ralvatix.GraphicEngine.Resources.Strings.UndoCommand_Change_Figure;
+		}
+
+		/// <summary>The handle of <paramref name="nEditMode"/> under a point in the primitive's coordinates.</summary>
+		public virtual HitTestInfo HitTestHandles(PointF ptLocal, int nEditMode, float fZoom)
+		{
+			float size = Defines.HandleSize / (fZoom == 0 ? 1 : fZoom);
+			HitTestInfo ht = HitTestInfo.Empty;
+			foreach (Handle handle in GetHandles(nEditMode))
+			{
+				if (handle.Id != Defines.InvalidHandleId && handle.Contains(ptLocal, size))
+				{
+					ht.Primitive = m_oPrimitive;
+					ht.HandleId = handle.Id;
+					ht.Element = nEditMode == EditModes.FormEditMode ? PrimitiveElements.EditFormHandle :
+						nEditMode == EditModes.RotateEditMode ? PrimitiveElements.RotateHandle : PrimitiveElements.ScaleHandle;
+					return ht;
+				}
+			}
+			return ht;
+		}
+
+		/// <summary>The bounds of the (edited) geometry in the container's or, with <paramref name="allLevels"/>, the mimic's coordinates.</summary>
+		public virtual RectangleF GetBoundRect(bool isOutlined, bool allLevels, bool includeHandles)
+		{
+			RectangleF rect = Helpers.NormalizeRect(new RectangleF(X, Y, Width, Height));
+			if (allLevels && m_oPrimitive.Parent != null)
+			{
+				rect = m_oPrimitive.Parent.LocalToHost(rect, true);
+			}
+			if (includeHandles)
+			{
+				rect.Inflate(Defines.HandleSize, Defines.HandleSize);
+			}
+			return rect;
+		}
+
+		/// <summary>Points in the edited primitive's own coordinates in its container's (<paramref name="allLevels"/>: the mimic's), in place.</summary>
+		public void LocalToHost(PointF[] points, bool allLevels)
+		{
+			PointF origin = m_oPrimitive.Parent == null || !allLevels ? PointF.Empty : m_oPrimitive.Parent.LocalToHost(PointF.Empty, true);
+			for (int i = 0; i < points.Length; i++)
+			{
+				points[i] = new PointF(points[i].X + X + origin.X, points[i].Y + Y + origin.Y);
+			}
 		}
 
 		/// <summary>Draws the edited primitive's frame in its own coordinates.</summary>
 		protected virtual void OnDraw(Graphics g, Primitive oEditLevel)
 		{
-			g.DrawRectangle(Pens.Black, 0, 0, Width, Height);
-		}
-
-		/// <summary>Draws the handles at the corners of the primitive, scaled by <paramref name="zoom"/>.</summary>
-		protected virtual void DrawScaleHandles(Graphics g, float zoom)
-		{
-			const float size = 6f;
-			RectangleF rect = Helpers.NormalizeRect(new RectangleF(X * zoom, Y * zoom, Width * zoom, Height * zoom));
-			foreach (PointF corner in new[] { rect.Location, new PointF(rect.Right, rect.Top), new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Bottom) })
+			using (Pen pen = new Pen(Color.Black) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot })
 			{
-				g.FillRectangle(Brushes.White, corner.X - size / 2, corner.Y - size / 2, size, size);
-				g.DrawRectangle(Pens.Black, corner.X - size / 2, corner.Y - size / 2, size, size);
+				RectangleF rect = Helpers.NormalizeRect(new RectangleF(0, 0, Width, Height));
+				g.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
 			}
 		}
 
-		public void Draw(Graphics g, Primitive editLevel, float zoom)
+		/// <summary>Draws the handles of the frame (in the container's coordinates), scaled by <paramref name="zoom"/>.</summary>
+		protected virtual void DrawScaleHandles(Graphics g, float zoom)
 		{
+			float size = Defines.HandleSize;
+			foreach (Handle handle in m_oScaleHandles)
+			{
+				float x = (X + handle.X) * zoom;
+				float y = (Y + handle.Y) * zoom;
+				g.FillRectangle(Focused ? Brushes.White : Brushes.LightGray, x - size / 2, y - size / 2, size, size);
+				g.DrawRectangle(Pens.Black, x - size / 2, y - size / 2, size, size);
+			}
+		}
+
+		/// <summary>Draws the frame of the (edited) primitive; the graphics is in the primitive's coordinates.</summary>
+		public void DrawFrame(Graphics g, Primitive editLevel)
+		{
+			UpdateHandles();
 			OnDraw(g, editLevel);
+		}
+
+		/// <summary>Draws the handles; the graphics is in the container's coordinates, on the screen's scale.</summary>
+		public void DrawHandles(Graphics g, float zoom)
+		{
 			DrawScaleHandles(g, zoom);
+		}
+	}
+
+	/// <summary>
+	/// Bounds a manipulator worked out, one per combination of its flags.
+	/// </summary>
+	public class ManipulatorBoundsCache
+	{
+		private readonly Dictionary<int, RectangleF> m_cache = new Dictionary<int, RectangleF>();
+
+		private static int Key(bool isOutlined, bool allLevels, bool includeHandles)
+		{
+			return (isOutlined ? 1 : 0) | (allLevels ? 2 : 0) | (includeHandles ? 4 : 0);
+		}
+
+		/// <summary>The cached bounds, or an empty rectangle.</summary>
+		public RectangleF GetCachedValue(bool isOutlined, bool allLevels, bool includeHandles)
+		{
+			RectangleF rect;
+			return m_cache.TryGetValue(Key(isOutlined, allLevels, includeHandles), out rect) ? rect : RectangleF.Empty;
+		}
+
+		public void UpdateCache(bool isOutlined, bool allLevels, bool includeHandles, RectangleF bounds)
+		{
+			m_cache[Key(isOutlined, allLevels, includeHandles)] = bounds;
+		}
+
+		public void Reset()
+		{
+			m_cache.Clear();
 		}
 	}
 
@@ -197,224 +522,19 @@ namespace Ralvatix.GraphicEngine
 	/// <summary>
 	/// Called for each primitive that is loaded.
 	/// </summary>
-	public delegate void LoadPrimitiveCallback(Primitive primitive);
+	public delegate object LoadPrimitiveCallback(Ralvatix.Tools.CustomSerialize.ICustomDeserializer deserializer);
 
-	/// <summary>
-	/// What a mimic is shown on: zoom and the mapping of mimic coordinates to the screen.
-	/// </summary>
-	public abstract class HostBase
+	/// <summary>How much of the visual effects the mimics draw.</summary>
+	public enum VisualEffects
 	{
-		private readonly Mnemoscheme m_mnemoscheme;
-		private float m_zoomX = 1f;
-		private float m_zoomY = 1f;
-
-		protected HostBase(Mnemoscheme mnemoscheme)
-		{
-			m_mnemoscheme = mnemoscheme;
-		}
-
-		public Mnemoscheme Mnemoscheme
-		{
-			get { return m_mnemoscheme; }
-		}
-
-		public virtual bool DesignMode
-		{
-			get { return false; }
-		}
-
-		public float ZoomX
-		{
-			get { return m_zoomX; }
-		}
-
-		public float ZoomY
-		{
-			get { return m_zoomY; }
-		}
-
-		public float Zoom
-		{
-			get { return Math.Min(m_zoomX, m_zoomY); }
-			set { SetZoom(value, value); }
-		}
-
-		public void SetZoom(float zoomX, float zoomY)
-		{
-			m_zoomX = zoomX;
-			m_zoomY = zoomY;
-			foreach (Primitive primitive in m_mnemoscheme.GetAllPrimitives())
-			{
-				primitive.OnZoomChanged();
-			}
-		}
-
-		/// <summary>Mimic coordinates in the host's client coordinates.</summary>
-		public RectangleF HostToScreen(RectangleF rect)
-		{
-			return new RectangleF(rect.X * m_zoomX, rect.Y * m_zoomY, rect.Width * m_zoomX, rect.Height * m_zoomY);
-		}
+		Minimal,
+		Full
 	}
 
-	/// <summary>
-	/// A mimic shown on a WinForms control (the run-time view).
-	/// </summary>
-	public class HostOnControl : HostBase
+	/// <summary>Settings shared by all mimics of the project.</summary>
+	public class MnemoschemeGlobalConfiguration
 	{
-		private readonly Control m_control;
-
-		public HostOnControl(Mnemoscheme mnemoscheme, Control control)
-			: base(mnemoscheme)
-		{
-			m_control = control;
-		}
-
-		public Control Control
-		{
-			get { return m_control; }
-		}
-
-		/// <summary>How far the control is scrolled.</summary>
-		public Point ScrollPosition
-		{
-			get
-			{
-				ScrollableControl scrollable = m_control as ScrollableControl;
-				return scrollable == null ? Point.Empty : new Point(-scrollable.AutoScrollPosition.X, -scrollable.AutoScrollPosition.Y);
-			}
-		}
-	}
-
-	/// <summary>
-	/// The designer's view of a mimic: selection of primitives.
-	/// </summary>
-	public class HostOnControlDesign : HostOnControl
-	{
-		private readonly SelectionManipulators m_selection = new SelectionManipulators();
-
-		public HostOnControlDesign(Mnemoscheme mnemoscheme, Control control)
-			: base(mnemoscheme, control)
-		{
-		}
-
-		public override bool DesignMode
-		{
-			get { return true; }
-		}
-
-		public SelectionManipulators Selection
-		{
-			get { return m_selection; }
-		}
-
-		/// <summary>The primitive selected last (the one the property grid shows).</summary>
-		public Primitive SubSelected { get; private set; }
-
-		public void Select(Primitive primitive, SelectModes mode)
-		{
-			Select(primitive, mode, false);
-		}
-
-		/// <summary>Changes the selection by <paramref name="mode"/>; a null primitive with <see cref="SelectModes.New"/> clears it.</summary>
-		public void Select(Primitive primitive, SelectModes mode, bool update)
-		{
-			List<Manipulator> items = m_selection.Items;
-			Manipulator manipulator = primitive == null ? null : primitive.Manipulator;
-			switch (mode)
-			{
-				case SelectModes.New:
-					items.Clear();
-					if (manipulator != null)
-					{
-						items.Add(manipulator);
-					}
-					SubSelected = primitive;
-					break;
-				case SelectModes.Add:
-					if (manipulator != null && !items.Contains(manipulator))
-					{
-						items.Add(manipulator);
-					}
-					SubSelected = primitive;
-					break;
-				case SelectModes.Remove:
-					items.Remove(manipulator);
-					if (SubSelected == primitive)
-					{
-						SubSelected = items.Count > 0 ? items[items.Count - 1].Primitive : null;
-					}
-					break;
-				case SelectModes.ChangeSelected:
-					if (manipulator != null && items.Contains(manipulator))
-					{
-						SubSelected = primitive;
-					}
-					break;
-			}
-			m_selection.OnSelectionChanged();
-		}
-
-		/// <summary>True while the children of a selected group are edited in place.</summary>
-		public bool IsSelectionEdit { get; private set; }
-
-		public void Selection_SetEdit(bool edit)
-		{
-			IsSelectionEdit = edit;
-		}
-
-		/// <summary>Moves <paramref name="primitive"/> from one container to another (null: the mimic).</summary>
-		public void MoveFromContainerToContainer(IPrimitiveContainer source, IPrimitiveContainer target, Primitive primitive)
-		{
-			(source ?? Mnemoscheme).Items.Remove(primitive);
-			(target ?? Mnemoscheme).Items.Add(primitive);
-		}
-
-		/// <summary>Deletes the primitives from their containers and from the selection.</summary>
-		public void RemovePrimitiveCollection(PrimitiveList primitives)
-		{
-			foreach (Primitive primitive in primitives)
-			{
-				m_selection.Items.Remove(primitive.Manipulator);
-				if (primitive.Parent != null)
-				{
-					primitive.Parent.Items.Remove(primitive);
-				}
-				if (SubSelected == primitive)
-				{
-					SubSelected = null;
-				}
-			}
-			m_selection.OnSelectionChanged();
-		}
-
-		/// <summary>Moves the other selected primitives into the selected group.</summary>
-		public void Selection_AddSelectionToSelectedGroup()
-		{
-			Group group = SubSelected as Group;
-			if (group == null)
-			{
-				return;
-			}
-			foreach (Manipulator manipulator in m_selection.Items.ToArray())
-			{
-				Primitive primitive = manipulator.Primitive;
-				if (primitive != group && primitive.Parent != null && primitive.Parent != group)
-				{
-					primitive.Parent.Items.Remove(primitive);
-					group.Items.Add(primitive);
-				}
-			}
-			Select(group, SelectModes.New);
-		}
-
-		/// <summary>Moves <paramref name="primitive"/> out of <paramref name="group"/> into the group's container.</summary>
-		public void Selection_RemoveFromGroup(Group group, Primitive primitive)
-		{
-			Primitive container = group.Parent ?? Mnemoscheme;
-			group.Items.Remove(primitive);
-			container.Items.Add(primitive);
-			Select(primitive, SelectModes.New);
-		}
+		public VisualEffects Perfomance { get; set; } = VisualEffects.Full;
 	}
 
 	/// <summary>
@@ -422,28 +542,13 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	public class PrimitiveList : List<Primitive>
 	{
-	}
-
-	/// <summary>
-	/// The manipulators of the selected primitives.
-	/// </summary>
-	public class SelectionManipulators
-	{
-		private readonly List<Manipulator> m_items = new List<Manipulator>();
-
-		public event EventHandler SelectionChanged;
-
-		public List<Manipulator> Items
+		public PrimitiveList()
 		{
-			get { return m_items; }
 		}
 
-		internal void OnSelectionChanged()
+		public PrimitiveList(int capacity)
+			: base(capacity)
 		{
-			if (SelectionChanged != null)
-			{
-				SelectionChanged(this, EventArgs.Empty);
-			}
 		}
 	}
 }

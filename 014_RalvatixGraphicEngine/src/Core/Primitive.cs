@@ -39,6 +39,9 @@ namespace Ralvatix.GraphicEngine
 		private int m_lockUpdate;
 		[NonSerialized]
 		private bool? m_designMode;
+		[NonSerialized]
+		private Mnemoscheme m_mnemoscheme;
+		private Guid m_id = Guid.NewGuid();
 
 		public event EventHandler NameChanged;
 		public event EventHandler Changed;
@@ -66,6 +69,7 @@ namespace Ralvatix.GraphicEngine
 			m_fHeight = info.GetSingle("Height");
 			m_visible = info.GetInt32("Visible");
 			m_sName = info.GetString("Name");
+			m_id = (Guid) info.GetValue("Id", typeof(Guid));
 			m_internalItems = (IList<Primitive>) info.GetValue("Items", typeof(IList<Primitive>));
 		}
 
@@ -88,6 +92,7 @@ namespace Ralvatix.GraphicEngine
 			m_fHeight = deserializer.ReadSingle();
 			m_visible = deserializer.ReadInt32();
 			m_sName = deserializer.ReadString();
+			m_id = new Guid(deserializer.ReadBytes());
 		}
 
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -98,6 +103,7 @@ namespace Ralvatix.GraphicEngine
 			info.AddValue("Height", m_fHeight);
 			info.AddValue("Visible", m_visible);
 			info.AddValue("Name", m_sName);
+			info.AddValue("Id", m_id);
 			info.AddValue("Items", m_internalItems);
 		}
 
@@ -109,6 +115,7 @@ namespace Ralvatix.GraphicEngine
 			serializer.Write(m_fHeight);
 			serializer.Write(m_visible);
 			serializer.Write(m_sName);
+			serializer.Write(m_id.ToByteArray());
 		}
 
 		/// <summary>Sets the children's parent after a BinaryFormatter load.</summary>
@@ -124,6 +131,13 @@ namespace Ralvatix.GraphicEngine
 		}
 
 		#region Names
+
+		/// <summary>The primitive's identity (kept across saving and loading).</summary>
+		[Browsable(false)]
+		public Guid Id
+		{
+			get { return m_id; }
+		}
 
 		public virtual string Name
 		{
@@ -287,6 +301,34 @@ namespace Ralvatix.GraphicEngine
 			return rect;
 		}
 
+		/// <summary>Smallest width and height the primitive may be sized to in the designer.</summary>
+		[Browsable(false)]
+		public float WidthMin { get; protected set; } = 1f;
+
+		[Browsable(false)]
+		public float HeightMin { get; protected set; } = 1f;
+
+		/// <summary>Points in the primitive's own coordinates in its container's (<paramref name="allLevels"/>: the mimic's), in place.</summary>
+		public void LocalToHost(PointF[] points, bool allLevels)
+		{
+			for (int i = 0; i < points.Length; i++)
+			{
+				points[i] = LocalToHost(points[i], allLevels);
+			}
+		}
+
+		/// <summary>A point in the primitive's own coordinates in the mimic's.</summary>
+		public PointF LocalToHost(PointF point)
+		{
+			return LocalToHost(point, true);
+		}
+
+		/// <summary>A point in the mimic's coordinates in the primitive's own.</summary>
+		public PointF HostToLocal(PointF point)
+		{
+			return HostToLocal(point, true);
+		}
+
 		/// <summary>A point in the mimic's coordinates (<paramref name="allLevels"/> false: the container's) in the primitive's own.</summary>
 		public PointF HostToLocal(PointF point, bool allLevels)
 		{
@@ -339,7 +381,18 @@ namespace Ralvatix.GraphicEngine
 				{
 					primitive = primitive.m_parent;
 				}
-				return primitive as Mnemoscheme;
+				return primitive as Mnemoscheme ?? primitive.m_mnemoscheme;
+			}
+			set { m_mnemoscheme = value; }
+		}
+
+		/// <summary>Tells the mimic that a child was added to or removed from this container.</summary>
+		protected void RaisePrimitivesChanged(CollectionChangeEventArgs e)
+		{
+			Mnemoscheme mnemoscheme = Mnemoscheme;
+			if (mnemoscheme != null)
+			{
+				mnemoscheme.OnPrimitivesChanged(e);
 			}
 		}
 
@@ -401,6 +454,44 @@ namespace Ralvatix.GraphicEngine
 		{
 			get { return m_internalItems ?? (m_internalItems = new List<Primitive>()); }
 			set { m_internalItems = value; m_items = null; }
+		}
+
+		/// <summary>The child (or a child's child) named <paramref name="name"/>, or null.</summary>
+		public Primitive GetPrimitive(string name)
+		{
+			foreach (Primitive item in Items)
+			{
+				if (item.Name == name)
+				{
+					return item;
+				}
+				IPrimitiveContainer container = item as IPrimitiveContainer;
+				Primitive found = container == null ? null : container.GetPrimitive(name);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The child (or a child's child) with the id <paramref name="id"/>, or null.</summary>
+		public Primitive GetPrimitive(Guid id)
+		{
+			foreach (Primitive item in Items)
+			{
+				if (item.Id == id)
+				{
+					return item;
+				}
+				IPrimitiveContainer container = item as IPrimitiveContainer;
+				Primitive found = container == null ? null : container.GetPrimitive(id);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>Moves the child <paramref name="primitive"/> one step up or down in the drawing order.</summary>
@@ -482,10 +573,14 @@ namespace Ralvatix.GraphicEngine
 		}
 
 		[Browsable(false)]
-		public bool IsReadOnly
+		public virtual bool IsReadOnly
 		{
 			get { return false; }
 		}
+
+		/// <summary>True while the designer sizes the primitive keeping its proportions (Shift held).</summary>
+		[Browsable(false)]
+		public bool ProportionalScale { get; set; }
 
 		public bool GetPropertyReadOnlyState(string propertyName)
 		{
@@ -615,7 +710,7 @@ namespace Ralvatix.GraphicEngine
 		{
 		}
 
-		public ArrayList GetVerbsByPoint(PointF ptLocal)
+		public ArrayList GetVerbByPoint(PointF ptLocal)
 		{
 			ArrayList verbs = new ArrayList();
 			GetVerbByPointHelper(ptLocal, verbs);
@@ -694,9 +789,36 @@ namespace Ralvatix.GraphicEngine
 		{
 		}
 
+		/// <summary>Raised when the mimic's blink phase changes.</summary>
+		public event EventHandler PhaseChanged;
+
 		internal void RaisePhaseChanged()
 		{
+			if (PhaseChanged != null)
+			{
+				PhaseChanged(this, EventArgs.Empty);
+			}
 			OnPhaseChanged();
+		}
+
+		/// <summary>Redraws the primitive on its host.</summary>
+		public void Update()
+		{
+			HostBase host = Host;
+			if (host != null)
+			{
+				host.Invalidate(GetBounds(true, true));
+			}
+		}
+
+		/// <summary>Redraws the whole host the primitive stands on.</summary>
+		public void RedrawAll()
+		{
+			HostBase host = Host;
+			if (host != null)
+			{
+				host.Invalidate(RectangleF.Empty);
+			}
 		}
 
 		/// <summary>Tells the mimic that the primitive changed (it is redrawn and saved).</summary>
@@ -778,6 +900,9 @@ namespace Ralvatix.GraphicEngine
 			clone.m_items = null;
 			clone.m_internalItems = null;
 			clone.m_designMode = null;
+			clone.m_mnemoscheme = null;
+			clone.m_id = Guid.NewGuid();
+			clone.PhaseChanged = null;
 			clone.Changing = null;
 			clone.NameChanged = null;
 			clone.Changed = null;

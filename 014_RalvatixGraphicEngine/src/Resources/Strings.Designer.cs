@@ -47,6 +47,18 @@ namespace Ralvatix.GraphicEngine.Resources {
             }
         }
 
+        internal static string TransformationsTabPage {
+            get {
+                return ResourceManager.GetString("TransformationsTabPage", resourceCulture);
+            }
+        }
+
+        internal static string ReactionsTabPage {
+            get {
+                return ResourceManager.GetString("ReactionsTabPage", resourceCulture);
+            }
+        }
+
         internal static string AlgorithmInputFieldName {
             get {
                 return ResourceManager.GetString("AlgorithmInputFieldName", resourceCulture);

@@ -8,7 +8,6 @@ using Ralvatix.GraphicEngine.BasePrimitives;
 using Ralvatix.GraphicEngine.Design.CleanReactionsWizard;
 using Ralvatix.GraphicEngine.Design.CopyReactionsWizard;
 using Ralvatix.GraphicEngine.Manager.Resources;
-using Ralvatix.GraphicEngine.Verbs;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tools;
@@ -355,7 +354,7 @@ namespace Ralvatix.GraphicEngine.Manager
                 var oSelected = HostOnControlDesign.Selected;
             }
         }
-        protected virtual void OnPropertyChanging(PropertyChangedEventArgs e)
+        protected virtual void OnPropertyChanging(PropertyChangingEventArgs e)
         {
             if (PropertyChanging != null)
                 PropertyChanging(this, e);

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Ralvatix.GraphicEngine.Core;
 using Ralvatix.GraphicEngine.Primitives;
 using Ralvatix.Tools.Collections;
-using DataControl.Utility;
 
 namespace Ralvatix.GraphicEngine.Manager
 {

@@ -1,4 +1,3 @@
-using Ralvatix.GraphicEngine.Core.Utilities;
 using Ralvatix.InterfaceProvider;
 using System;
 
@@ -31,27 +30,27 @@ namespace Ralvatix.GraphicEngine.Manager
             // Routing matches the group GUID first and then the command GUID inside it, so a
             // command id is only recognised under the group it was registered in. Returning true
             // means the command was handled here; false lets the caller pass it on.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ViewGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.ViewGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
                 // All four view commands go unchanged to the owner's general OnCommand, which
                 // tells them apart by raisedCommand itself.
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ViewZoomInCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ViewZoomInCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ViewZoomOutCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ViewZoomOutCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ViewZoomOriginalCommandId.Equals(raisedCommand.GUID)) 
+                if (UICommandsRegistrator.ViewZoomOriginalCommandId.Equals(raisedCommand.GUID)) 
                 { 
                     m_owner.OnCommand(raisedCommand); 
                     return true; 
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ViewAutoScaleCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ViewAutoScaleCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
@@ -63,21 +62,21 @@ namespace Ralvatix.GraphicEngine.Manager
             }
 
             // Edit modes (scale, rotate, edit form) are forwarded whole, like the view commands.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditModeGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.EditModeGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditModeScaleCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditModeScaleCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditModeRotateCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditModeRotateCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditModeEditFormCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditModeEditFormCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
@@ -88,21 +87,21 @@ namespace Ralvatix.GraphicEngine.Manager
 
             // Clipboard commands go to the shared OnCommand, but Delete goes to its own entry
             // point on the owner.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.EditGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditCutCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditCutCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditCopyCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditCopyCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditPasteCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditPasteCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
@@ -110,7 +109,7 @@ namespace Ralvatix.GraphicEngine.Manager
 
                 // Delete is the only command routed to OnDelete instead of OnCommand; moving it
                 // into the common path would change which owner method runs.
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.EditDeleteCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.EditDeleteCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnDelete(raisedCommand);
                     return true;
@@ -122,130 +121,130 @@ namespace Ralvatix.GraphicEngine.Manager
             // The action group covers grouping, z-order, alignment, sizing, rotation, reflection
             // and reaction commands. Every one of them is forwarded the same way, so adding a
             // command here needs only another id check.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.ActionGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionGroupCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionGroupCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionUngroupCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionUngroupCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionBringToFrontCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionBringToFrontCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionSendToBackCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionSendToBackCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionForwardCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionForwardCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionBackwardCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionBackwardCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignLeftCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignLeftCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignRightCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignRightCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignTopCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignTopCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignBottomCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignBottomCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignCenterHorizontalCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignCenterHorizontalCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignCenterVerticalCommandId.Equals(raisedCommand.GUID))
-                {
-                    m_owner.OnCommand(raisedCommand);
-                    return true;
-                }
-
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignWidthCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignCenterVerticalCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionAlignHeightCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignWidthCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionHorizontAlignCommandId.Equals(raisedCommand.GUID))
-                {
-                    m_owner.OnCommand(raisedCommand);
-                    return true;
-                }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionVerticalAlignCommandId.Equals(raisedCommand.GUID))
-                {
-                    m_owner.OnCommand(raisedCommand);
-                    return true;
-                }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionLeftRotateCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionAlignHeightCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionRightRotateCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionHorizontAlignCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionReflectHorizontalCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionVerticalAlignCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionReflectVerticalCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionLeftRotateCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionCopyReactionsCommandId.Equals(raisedCommand.GUID))
+
+                if (UICommandsRegistrator.ActionRightRotateCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionCleanReactionsAnimationsCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionReflectHorizontalCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.ActionMoveToAreaVisiblityCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.ActionReflectVerticalCommandId.Equals(raisedCommand.GUID))
+                {
+                    m_owner.OnCommand(raisedCommand);
+                    return true;
+                }
+                if (UICommandsRegistrator.ActionCopyReactionsCommandId.Equals(raisedCommand.GUID))
+                {
+                    m_owner.OnCommand(raisedCommand);
+                    return true;
+                }
+                if (UICommandsRegistrator.ActionCleanReactionsAnimationsCommandId.Equals(raisedCommand.GUID))
+                {
+                    m_owner.OnCommand(raisedCommand);
+                    return true;
+                }
+                if (UICommandsRegistrator.ActionMoveToAreaVisiblityCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
@@ -256,27 +255,27 @@ namespace Ralvatix.GraphicEngine.Manager
 
             // Phase commands (all phases or phase 1 to 4) are each forwarded unchanged. Which
             // phase to show is read from the command by the owner, not decided here.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.PhasesGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesShowAllPhasesCommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesShowPhase1CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesShowPhase2CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesShowPhase3CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.PhasesShowPhase4CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
+                if (UICommandsRegistrator.PhasesShowAllPhasesCommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
+                if (UICommandsRegistrator.PhasesShowPhase1CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
+                if (UICommandsRegistrator.PhasesShowPhase2CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
+                if (UICommandsRegistrator.PhasesShowPhase3CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
+                if (UICommandsRegistrator.PhasesShowPhase4CommandId.Equals(raisedCommand.GUID)) { m_owner.OnCommand(raisedCommand); return true; }
 
                 return false;
             }
 
             // Debug play and stop are forwarded just like the other groups.
-            if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.DebugGroupId.Equals(raisedCommand.GroupCommand.GUID))
+            if (UICommandsRegistrator.DebugGroupId.Equals(raisedCommand.GroupCommand.GUID))
             {
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.DebugPlayCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.DebugPlayCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;
                 }
 
-                if (Ralvatix.GraphicEngine.Core.Utilities.UICommandsRegistrator.DebugStopCommandId.Equals(raisedCommand.GUID))
+                if (UICommandsRegistrator.DebugStopCommandId.Equals(raisedCommand.GUID))
                 {
                     m_owner.OnCommand(raisedCommand);
                     return true;

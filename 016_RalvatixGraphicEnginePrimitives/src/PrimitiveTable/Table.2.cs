@@ -267,14 +267,14 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             m_width = Math.Min(Math.Max(w, WidthMin), WidthMax);
             m_fillColor = CustomSerializerHelper.ReadColor(deserializer);
             // A font that fails to read does not abort the load. The item falls back to
-            // FontUtilities.DefaultFont and a warning naming the item is traced.
+            // Ralvatix.Tools.FontHelper.DefaultFont and a warning naming the item is traced.
             try
             {
                 m_textFont = deserializer.ReadBoolean() ? CustomSerializerHelper.ReadFont(deserializer) : null;
             }
             catch (Exception ex)
             {
-                m_textFont = FontUtilities.DefaultFont;
+                m_textFont = Ralvatix.Tools.FontHelper.DefaultFont;
                 GraphicEngineLog.Trace.TraceData(TraceEventType.Warning, 0, string.Format("Ошибка чтения при десериализации: {1} {0}", ex.Message, m_sName));
             }
             m_textColor = CustomSerializerHelper.ReadColor(deserializer);
@@ -1301,7 +1301,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             innerRect = Helpers.NormalizeRect(innerRect);
             using (var pen = Helpers.PenBlack)
             {
-                g.DrawRectangle(pen, Rectangle.Ceiling(innerRect));
+                g.DrawRectangle(pen, System.Drawing.Rectangle.Ceiling(innerRect));
             }
         }
     }

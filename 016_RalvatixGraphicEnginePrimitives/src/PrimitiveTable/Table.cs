@@ -705,7 +705,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             }
             catch( Exception e )
             {
-                m_textFont = FontUtilities.DefaultFont;
+                m_textFont = Ralvatix.Tools.FontHelper.DefaultFont;
                 if ( GraphicEngineLog.Trace.Switch.ShouldTrace( TraceEventType.Warning ) )
                 {
                     GraphicEngineLog.Trace.TraceData( TraceEventType.Warning, 0/*EventID*/, string.Format( "Ошибка чтения при десериализации: {1} {0}", e.Message, m_sName ) );
@@ -2790,7 +2790,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 
             if ( temp != null )
             {
-                temp( this, new PaintEventArgs( g, new Rectangle( new Point( ( int) Location.X, ( int) Location.Y ), new Size( ( int) Size.Width, (int) Size.Height ) ) ) );
+                temp( this, new PaintEventArgs( g, new System.Drawing.Rectangle( new Point( ( int) Location.X, ( int) Location.Y ), new Size( ( int) Size.Width, (int) Size.Height ) ) ) );
             }
 
             // Border

@@ -75,7 +75,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable {
         /// </summary>
         public void RecivedData() {
             if (inProgress && OperationStatusChanged != null) {
-                OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.Finished));
+                OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.End));
             }
             inProgress = false;
             isStartRead = false;
@@ -91,7 +91,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable {
             OperationStartTime = DateTime.UtcNow;
             inProgress = true;
             if (OperationStatusChanged != null) {
-                OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.Start));
+                OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.Begin));
             }
         } 
         #endregion

@@ -289,7 +289,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
         private TreeNode CreateRowsNodes()
         {
             var root = new TreeNode(Strings.Property_Table_Rows) { Name = RowsRootNode };
-            foreach (var item in Cells.Table.Rows)
+            foreach (TableItem item in Cells.Table.Rows)
             {
                 AddRow(root, item);
             }
@@ -299,7 +299,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
         private TreeNode CreateRowsHeadersNodes()
         {
             var root = new TreeNode(Strings.Property_Table_RowsHeaders) { Name = RowHeadersRootNode };
-            foreach (var item in Cells.Table.RowHeaders)
+            foreach (TableItem item in Cells.Table.RowHeaders)
             {
                 AddRowHeader(root, item);
             }
@@ -309,7 +309,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
         private TreeNode CreateColumnsHeadersNodes()
         {
             var root = new TreeNode(Strings.Property_Table_ColumnHeaders) { Name = ColumnHeadersRootNode };
-            foreach (var item in Cells.Table.ColumnHeaders)
+            foreach (TableItem item in Cells.Table.ColumnHeaders)
             {
                 AddColumnHeader(root, item);
             }

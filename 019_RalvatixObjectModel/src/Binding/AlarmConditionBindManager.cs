@@ -150,7 +150,7 @@ namespace Ralvatix.ObjectModel.Binding
                     }
                 }
             }
-            else if (ProjectItemState.None == state)
+            else if (ProjectItemState.Stopping == state)
             {
                 lock (SyncRoot)
                 {

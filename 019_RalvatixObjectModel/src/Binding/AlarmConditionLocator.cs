@@ -9,6 +9,7 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using Ralvatix.ObjectModel.ProjectManaging;
 
 namespace Ralvatix.ObjectModel.Binding
 {

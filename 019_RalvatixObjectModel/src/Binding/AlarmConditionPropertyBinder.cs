@@ -86,7 +86,7 @@ namespace Ralvatix.ObjectModel.Binding
         public override BoundValue ConnectToBindManager( object context )
         {
             // Получение контекста.
-            IServiceProvider serviceProvider = Locator.AdjustContext( context );
+            IServiceProvider serviceProvider = (IServiceProvider)Locator.AdjustContext( context );
 
             // With no context the link is not made and null is returned; the warning is only built
             // when the trace switch allows it.
@@ -122,7 +122,7 @@ namespace Ralvatix.ObjectModel.Binding
         public override void DisconnectFromBindManager( object context )
         {
             // Получение контекста.
-            IServiceProvider serviceProvider = Locator.AdjustContext( context );
+            IServiceProvider serviceProvider = (IServiceProvider)Locator.AdjustContext( context );
 
             // This looks up the context and service in the same way as ConnectToBindManager; if
             // either is missing, nothing is unregistered and only a warning is traced.

@@ -11,6 +11,7 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;
 using System.Security;
+using Ralvatix.Tools.Alarms;
 
 namespace Ralvatix.ObjectModel.Binding
 {

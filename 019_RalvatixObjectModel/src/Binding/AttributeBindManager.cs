@@ -154,7 +154,7 @@ namespace Ralvatix.ObjectModel.Binding
                     }
                 }
             }
-            else if (ProjectItemState.None == state)
+            else if (ProjectItemState.Stopping == state)
             {
                 lock (SyncRoot)
                 {

@@ -222,7 +222,7 @@ namespace Ralvatix.ObjectModel.Binding
             }
 
             // Объект вернулся в режим дизайна
-            if (state == ProjectItemState.Unbinded)
+            if (state == ProjectItemState.Stopping)
             {
                 lock (SyncRoot)
                 {

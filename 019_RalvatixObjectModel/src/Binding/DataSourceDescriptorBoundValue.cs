@@ -2,6 +2,7 @@ using System;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.ObjectModel.Resources;
 

@@ -1,24 +1,10 @@
-using Ralvatix.Tools.Binding;
-
 namespace Ralvatix.ObjectModel.Binding
 {
   /// <summary>
-  /// Сервис привязки условий тегов
+  /// Сервис привязки условий тегов: регистрирует привязчики условий так же, как
+  /// <see cref="IAttributeBindService"/> - привязчики атрибутов.
   /// </summary>
-  public interface IAlarmConditionBindService
+  public interface IAlarmConditionBindService : IAttributeBindService
   {
-    /// <summary>
-    /// Регистрация привязчика условий
-    /// </summary>
-    /// <param name="binder"></param>
-    /// <param name="context"></param>
-    /// <returns></returns>
-    BoundValue RegisterBinder( ObjectBinder binder, object context );
-
-    /// <summary>
-    /// Регистрация привязчика (снятие)
-    /// </summary>
-    /// <param name="binder"></param>
-    void UnregisterBinder( ObjectBinder binder );
   }
 }

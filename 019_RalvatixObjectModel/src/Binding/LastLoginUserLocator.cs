@@ -33,7 +33,7 @@ namespace Ralvatix.ObjectModel.Binding
 
             // Data saved without "Action" loads as LoginAction, which keeps the login-only
             // behavior.
-            Action = SerializationUtilities.IsValueExists(info, "Action") ? (UserAction)info.GetInt32("Action") : UserAction.LoginAction;
+            Action = SerializationUtilities.IsValueExists(info, "Action") ? (UserAction)info.GetInt32("Action") : UserAction.Login;
         }
 
         private LastLoginUserLocator(ICustomDeserializer deserializer)
@@ -45,7 +45,7 @@ namespace Ralvatix.ObjectModel.Binding
             Constraints.CheckVersion(localVersion,Version);
 
             int action = deserializer.ReadInt32();
-            Action = localVersion == 1 ? UserAction.LoginAction : (UserAction) action;
+            Action = localVersion == 1 ? UserAction.Login : (UserAction) action;
         }
     #region Валидные методы для сохранения запуска   ---  Будет работать только при вызове через рефлексию. Нужно для более простого создания и проверки
         [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
@@ -95,15 +95,15 @@ namespace Ralvatix.ObjectModel.Binding
                 string projectName = project.Name;
                 // Both flags are checked first, so that a combined filter gets its own label
                 // instead of matching only the login label.
-                if (UserActionHelper.Is(Action, UserAction.LoginAction) && UserActionHelper.Is(Action, UserAction.LogoffAction))
+                if (UserActionHelper.Is(Action, UserAction.Login) && UserActionHelper.Is(Action, UserAction.Logoff))
                 {
                     return string.Format("{0}.{1}", projectName, Strings.UserLoginLogoff);
                 }
-                if (UserActionHelper.Is(Action, UserAction.LoginAction))
+                if (UserActionHelper.Is(Action, UserAction.Login))
                 {
                     return string.Format("{0}.{1}", projectName, Strings.UserLogin);
                 }
-                if (UserActionHelper.Is(Action, UserAction.LogoffAction))
+                if (UserActionHelper.Is(Action, UserAction.Logoff))
                 {
                     return string.Format("{0}.{1}", projectName, Strings.UserLogoff);
                 }

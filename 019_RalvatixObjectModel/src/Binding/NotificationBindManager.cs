@@ -176,7 +176,7 @@ namespace Ralvatix.ObjectModel.Binding
                     }
                 }
             }
-            else if (state == ProjectItemState.NotBound)
+            else if (state == ProjectItemState.Stopping)
             {
                 lock (this.SyncRoot)
                 {

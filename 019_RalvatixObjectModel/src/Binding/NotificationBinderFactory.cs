@@ -57,11 +57,11 @@ namespace Ralvatix.ObjectModel.Binding
                     AttributeValue.TypeCode propertyType = AttributeValue.TypeCode.Object;
                     if (property.PropertyType == typeof(bool))
                     {
-                        propertyType = AttributeValue.TypeCode.Bool;
+                        propertyType = AttributeValue.TypeCode.Boolean;
                     }
                     if (property.PropertyType == typeof(Int32))
                     {
-                        propertyType = AttributeValue.TypeCode.Int;
+                        propertyType = AttributeValue.TypeCode.Int32;
                     }
                     if (property.PropertyType == typeof(string))
                     {

@@ -1,6 +1,6 @@
 namespace Ralvatix.ObjectModel.Binding
 {
-    using static Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl;
+    using Ralvatix.ObjectModel.Binding.Design;
     using Ralvatix.ObjectModel.NotificationManaging;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.Tools;

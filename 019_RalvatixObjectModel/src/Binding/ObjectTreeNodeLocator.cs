@@ -233,6 +233,14 @@ namespace Ralvatix.ObjectModel.Binding
 
 		#region Static methods
 
+		/// <summary>
+		/// Locator of a node by its absolute ids, usable without a context.
+		/// </summary>
+		public static ObjectTreeNodeLocator Create(ObjectTreeNode nodeToLocate)
+		{
+			return Create(nodeToLocate, null, PathType.Absolute);
+		}
+
 		public static ObjectTreeNodeLocator Create(ObjectTreeNode nodeToLocate, object context, PathType pathType)
 		{
 			ObjectTreeNodeLocator locator = new ObjectTreeNodeLocator(nodeToLocate, pathType);

@@ -49,7 +49,7 @@ namespace Ralvatix.ObjectModel.Binding
             var tagBinderBuilder = RawUnwrap;
             var pairs = tagBinderBuilder.GetAttributePairs();
 
-            foreach (var attributeDescriptor in bindingTag.AttributeDescriptors)
+            foreach (AttributeDescriptor attributeDescriptor in bindingTag.AttributeDescriptors)
             {
                 // An empty string means "not bound". It stays empty when no pair names this
                 // attribute, or when the paired target attribute cannot be found.
@@ -159,7 +159,7 @@ namespace Ralvatix.ObjectModel.Binding
                             // If the typed name matches no target attribute, the pair is still
                             // added, with an empty Second.
                             string item2 = string.Empty;
-                            foreach (var attributeDescriptor in m_bindTargetTag.AttributeDescriptors)
+                            foreach (AttributeDescriptor attributeDescriptor in m_bindTargetTag.AttributeDescriptors)
                             {
                                 if (attributeDescriptor.Name.Equals(propertyAttributeType.Value))
                                 {
@@ -206,7 +206,7 @@ namespace Ralvatix.ObjectModel.Binding
                 // The leading "" sits at index 0. With 3 target attributes, the list holds 4
                 // entries.
                 m_attributeNames = new List<string>(bindTargetTag.AttributeDescriptors.Count){""};
-                foreach (var item in bindTargetTag.AttributeDescriptors)
+                foreach (AttributeDescriptor item in bindTargetTag.AttributeDescriptors)
                 {
                     m_attributeNames.Add(item.Name);
                 }

@@ -45,9 +45,9 @@ namespace Ralvatix.ObjectModel.Binding
             ObjectTreeNode locatedTreeNode = (ObjectTreeNode)OwnerLocator.Find(context);
             foreach (var node in GetTaggedObjectTreeNodes(locatedTreeNode))
             {
-                foreach (var tag in node.StoredObject.TagDescriptors)
+                foreach (TagDescriptor tag in node.StoredObject.TagDescriptors)
                 {
-                    foreach (var alarmConditionType in tag.AlarmConditionTypes)
+                    foreach (AlarmConditionType alarmConditionType in tag.AlarmConditionTypes)
                     {
                         // Locators are always built with absolute paths, whatever path type this
                         // locator has.

@@ -1,5 +1,6 @@
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Parameters;
 using System.Diagnostics;

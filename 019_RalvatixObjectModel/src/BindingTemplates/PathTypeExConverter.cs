@@ -7,14 +7,14 @@ namespace Ralvatix.ObjectModel.BindingTemplates
     {
         public static PathType ConvertToPathType(PathTypeEx pathType)
         {
-            // Only Property maps one-to-one; every other value, including ones added later,
-            // becomes MethodOrIndexer.
+            // Only Absolute maps one-to-one; every other value, including ones added later,
+            // becomes Relative.
             switch (pathType)
             {
-                case PathTypeEx.Property:
-                    return PathType.Property;
+                case PathTypeEx.Absolute:
+                    return PathType.Absolute;
                 default:
-                    return PathType.MethodOrIndexer;
+                    return PathType.Relative;
 
             }
         }

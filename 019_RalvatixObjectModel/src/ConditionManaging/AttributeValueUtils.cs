@@ -11,18 +11,17 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 	internal static class AttributeValueUtils
 	{
 		/// <summary>
-		/// Only Byte, UByte, Short, Int, Long, Float and Double count as numeric; every other type
+		/// Only Byte, Int16, Int32, Int64, Single and Double count as numeric; every other type
 		/// code returns false.
 		/// </summary>
 		public static bool IsNumeric(this AttributeValue.TypeCode type)
 		{
 			return type == AttributeValue.TypeCode.Byte ||
 				type == AttributeValue.TypeCode.Double ||
-				type == AttributeValue.TypeCode.Float ||
-				type == AttributeValue.TypeCode.Int ||
-				type == AttributeValue.TypeCode.Long ||
-				type == AttributeValue.TypeCode.Short ||
-				type == AttributeValue.TypeCode.UByte;
+				type == AttributeValue.TypeCode.Single ||
+				type == AttributeValue.TypeCode.Int32 ||
+				type == AttributeValue.TypeCode.Int64 ||
+				type == AttributeValue.TypeCode.Int16;
 		}
 
 		public static bool IsNumeric(this AttributeValue value)
@@ -34,7 +33,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 
 		/// <summary>
 		/// Maps an AlarmCondition public property name to its value type code. The name is resolved
-		/// by reflection with case-sensitive matching, and an unknown name yields Empty.
+		/// by reflection with case-sensitive matching, and an unknown name yields Undefined.
 		/// </summary>
 		public static AttributeValue.TypeCode GetPropertyType(string property)
 		{
@@ -45,7 +44,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 			Type t = typeof(AlarmCondition);
 			PropertyInfo pi = t.GetProperty(property);
 			if (pi == null)
-				return AttributeValue.TypeCode.Empty;
+				return AttributeValue.TypeCode.Undefined;
 
 			return AttributeValue.GetValueTypeAsTypeCode(pi.PropertyType);
 		}

@@ -16,6 +16,18 @@ namespace Ralvatix.ObjectModel.ConditionManaging
     [Serializable]
     public sealed class SubConditionDescription : IEquatable<SubConditionDescription>, ISerializable
     {
+        /// <summary>
+        /// Descriptions of the sub-conditions of the standard change-rate and deviation condition
+        /// types, given as text (see <see cref="FormatStringParameter"/>).
+        /// </summary>
+        public static class KnownDescription
+        {
+            public static readonly string LowChangeRate = Strings.LowChangeRateSubCondition;
+            public static readonly string HighChangeRate = Strings.HighChangeRateSubCondition;
+            public static readonly string LowDeviation = Strings.LowDeviationSubCondition;
+            public static readonly string HighDeviation = Strings.HighDeviationSubCondition;
+        }
+
         public static SubConditionDescription Default
         {
             // A new instance on every read, so callers may change its Arguments list freely.

@@ -44,6 +44,32 @@ namespace Ralvatix.ObjectModel.ConditionManaging
         }
 
         /// <summary>
+        ///   Category of the normal (planned) state of a condition type, looked up by name.
+        /// </summary>
+        public static SubConditionEventCategory Plan
+        {
+            get { return new SubConditionEventCategory(EventCategory.Plan); }
+        }
+
+        /// <summary>
+        ///   Category of the acknowledged (alarm) state of a condition type, looked up by name.
+        /// </summary>
+        public static SubConditionEventCategory Avar
+        {
+            get { return new SubConditionEventCategory(EventCategory.Avar); }
+        }
+
+        /// <summary>
+        ///   Names of the categories of the low and high limits of the standard change-rate and
+        ///   deviation condition types.
+        /// </summary>
+        public static class KnownEventCategory
+        {
+            public static readonly string LowLimit = Strings.EventCategoryLowLimit;
+            public static readonly string HighLimit = Strings.EventCategoryHighLimit;
+        }
+
+        /// <summary>
         /// Gets the name of the SubConditionCategory.
         /// </summary>
         public string Name { get; private set; }

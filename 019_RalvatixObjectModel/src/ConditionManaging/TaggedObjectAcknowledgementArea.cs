@@ -36,10 +36,10 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             // Assumes the presentation's owner's owner is an ObjectTreeNode; any other type makes
             // this cast throw.
             ObjectTreeNode ownerObject = (ObjectTreeNode)ownerPresentation.Owner.Owner;
-            var locator = ObjectTreeNodeLocator.Create(ownerObject, ownerPresentation, PathType.Full);
+            var locator = ObjectTreeNodeLocator.Create(ownerObject, ownerPresentation, PathType.Absolute);
             // Full paths on both steps make the combined locator cover all conditions of the
             // tagged object, which are then acknowledged together.
-            var taggedLocator = TaggedObjectCombinedConditionLocator.Load(locator, PathType.Full);
+            var taggedLocator = TaggedObjectCombinedConditionLocator.Load(locator, PathType.Absolute);
             var result = taggedLocator.GetConditionLocators(ownerObject, null);
 
             return result;
@@ -48,8 +48,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging
         public IList<AlarmConditionLocator> GetConditionLocators(PresentationLocator ownerPresentationLocator, object context)
         {
             ObjectTreeNode ownerObject = (ObjectTreeNode)ownerPresentationLocator.BaseLocator.Find(context);
-            var locator = ObjectTreeNodeLocator.Create(ownerObject, context, PathType.Full);
-            var taggedLocator = TaggedObjectCombinedConditionLocator.Load(locator, PathType.Full);
+            var locator = ObjectTreeNodeLocator.Create(ownerObject, context, PathType.Absolute);
+            var taggedLocator = TaggedObjectCombinedConditionLocator.Load(locator, PathType.Absolute);
             var result = taggedLocator.GetConditionLocators(ownerObject, null);
 
             return result;

@@ -33,12 +33,12 @@ namespace Ralvatix.ObjectModel.DataBase
 
 		public Storage CreateNew()
 		{
-			return Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.Create, Storage.AccessMode.Write);
+			return Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.CreateNew, Storage.AccessMode.Write);
 		}
 
 		public DataStore LoadDataStore()
 		{
-			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.Open, Storage.AccessMode.Read);
+			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.OpenExisting, Storage.AccessMode.Read);
 
 			// The storage is disposed when Load returns, so the returned store must not rely on
 			// the open file afterwards.
@@ -50,7 +50,7 @@ namespace Ralvatix.ObjectModel.DataBase
 
 		public void SaveDataStore(DataStore dataStore)
 		{
-			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.Open, Storage.AccessMode.Write);
+			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.OpenExisting, Storage.AccessMode.Write);
 
 			using (s)
 			{
@@ -66,7 +66,7 @@ namespace Ralvatix.ObjectModel.DataBase
 
 		public void SaveStructure(DataStore dataStore)
 		{
-			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.Open, Storage.AccessMode.Write);
+			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.OpenExisting, Storage.AccessMode.Write);
 
 			using (s)
 			{
@@ -80,7 +80,7 @@ namespace Ralvatix.ObjectModel.DataBase
 
 		public void SaveAll(DataStore dataStore)
 		{
-			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.Open, Storage.AccessMode.Write);
+			Storage s = Storage.OpenCompoundFile(_fullFilePath, Storage.OpenMode.OpenExisting, Storage.AccessMode.Write);
 
 			using (s)
 			{

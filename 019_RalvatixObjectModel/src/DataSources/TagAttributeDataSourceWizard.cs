@@ -88,8 +88,8 @@ namespace Ralvatix.ObjectModel.DataSources
             this.control = new Trees.Design.ProjectBrowserControlEx
                                {
                                    CurrentPeekStyle = service is TaggedObjectLibraryTreeNode
-                                                          ? Trees.Design.PeekStyle.TagLibrary
-                                                          : Trees.Design.PeekStyle.Project
+                                                          ? Trees.Design.PeekStyle.PeekFromLibrary
+                                                          : Trees.Design.PeekStyle.PeekFromProject
                                };
 		    this.control.SetTypesToSelect(new[] {typeof (TagDescriptor)});
 			this.control.Caption = Ralvatix.ObjectModel.Resources.Strings.SelectTag;
@@ -194,7 +194,7 @@ namespace Ralvatix.ObjectModel.DataSources
 				this.owner.Attributes = this.control.SelectedAttributes;
 				return;
 			}
-			if(action == WizardAction.Finish)
+			if(action == WizardAction.Ok)
 			{
 				// On Finish, an existing data source is updated in place; otherwise a new one is
 				// added to the report under DataSourceName.

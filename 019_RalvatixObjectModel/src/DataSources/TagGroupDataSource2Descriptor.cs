@@ -93,14 +93,14 @@ namespace Ralvatix.ObjectModel.DataSources
 		{
 			int version = deserializer.ReadInt32();
 			Constraints.CheckVersion(version, Version);
-			CustomSerializerHelper.ReadCollection(deserializer, m_tagGroup);
+			CustomSerializerHelper.ReadCollection<TagDescriptorLocator>(deserializer, m_tagGroup);
 		}
 
 		public override void Serialize(ICustomSerializer serializer)
 		{
 			base.Serialize(serializer);
 			serializer.Write(Version);
-			CustomSerializerHelper.WriteCollection(serializer, TagGroup);
+			CustomSerializerHelper.WriteCollection<TagDescriptorLocator>(serializer, TagGroup);
 		}
 
 		[Browsable(false)]

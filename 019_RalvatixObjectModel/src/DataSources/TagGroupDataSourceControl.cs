@@ -92,12 +92,12 @@ namespace Ralvatix.ObjectModel.DataSources {
         var node = (ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), Context, false);
 
         using (var frm = new PeekProjectElementForm { Text = Strings.SelectTagDescriptor, TypeToSelect = typeof(TagDescriptor),
-          CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.TaggedObjectLibraryNode : PeekStyle.DefaultNode,
+          CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject,
           IsMultySelect = false, SelectedItem = value.Locator != null ? value.Locator.Find(Context) : null }) {
 
           if (frm.ShowDialog() == DialogResult.OK) {
             var selectedTag = (TagDescriptor)frm.SelectedItem;
-            var locator = TagDescriptorLocator.Load<TagDescriptorLocator>(selectedTag, Context, TagDescriptorLocator.GetPreferredPathType(selectedTag, Context));
+            var locator = TagDescriptorLocator.Load(selectedTag, Context, TagDescriptorLocator.GetPreferredPathType(selectedTag, Context));
             m_locators[e.RowIndex].Locator = locator;
             // The grid is edited programmatically, so it is told here that the current cell
             // changed.
@@ -137,12 +137,12 @@ namespace Ralvatix.ObjectModel.DataSources {
     private void AddTag() {
       var node = (ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), Context, false);
       using (var frm = new PeekProjectElementForm { Text = Strings.SelectTagDescriptor, TypeToSelect = typeof(TagDescriptor),
-        CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.TaggedObjectLibraryNode : PeekStyle.DefaultNode}) {
+        CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject}) {
 
         if (frm.ShowDialog() == DialogResult.OK) {
           // The dialog allows several picks, and each one is appended in the order returned.
           foreach (TagDescriptor item in frm.GetSelectedItems()) {
-            var locator = TagDescriptorLocator.Load<TagDescriptorLocator>(item, Context, TagDescriptorLocator.GetPreferredPathType(item, Context));
+            var locator = TagDescriptorLocator.Load(item, Context, TagDescriptorLocator.GetPreferredPathType(item, Context));
             m_locators.Add(new LocatorAdapter(Context, locator));
           }
         }

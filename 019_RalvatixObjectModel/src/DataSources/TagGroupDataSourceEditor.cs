@@ -191,7 +191,7 @@ namespace Ralvatix.ObjectModel.DataSources
             form.Text = Strings.SelectTagDescriptor;
             form.TypeToSelect = typeof(TagDescriptor);
             // Library nodes browse library elements. Every other node browses project elements.
-            form.CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.SelectLibraryElement : PeekStyle.SelectProjectElement;
+            form.CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
 
             try
             {
@@ -224,7 +224,7 @@ namespace Ralvatix.ObjectModel.DataSources
             PeekProjectElementForm form = new PeekProjectElementForm();
             form.Text = Strings.SelectTagDescriptor;
             form.TypeToSelect = typeof(TagDescriptor);
-            form.CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.SelectLibraryElement : PeekStyle.SelectProjectElement;
+            form.CurrentPeekStyle = node is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
             form.IsMultySelect = false;
             form.SelectedItem = m_locators[row.Index].Locator == null ? null : m_locators[row.Index].Locator.Find(Context);
 

@@ -102,8 +102,8 @@ namespace Ralvatix.ObjectModel.DataSources
         }
         protected override WizardBase.ButtonsState GetButtonState()
         {
-            WizardBase.ButtonStateEnum backButtonState = WizardBase.ButtonStateEnum.None;
-            WizardBase.ButtonStateEnum nextButtonState = WizardBase.ButtonStateEnum.None;
+            WizardBase.ButtonStateEnum backButtonState = WizardBase.ButtonStateEnum.Unchanged;
+            WizardBase.ButtonStateEnum nextButtonState = WizardBase.ButtonStateEnum.Unchanged;
 
             // Next stays disabled while the control's current input fails the check.
             if (!m_control.Verify(false))
@@ -113,12 +113,12 @@ namespace Ralvatix.ObjectModel.DataSources
                 backButtonState = WizardBase.ButtonStateEnum.Disabled;
 
             // The third state is Next's; the second is always disabled, and the fourth is left at
-            // None.
+            // Unchanged.
             return new WizardBase.ButtonsState(
                         backButtonState,
                         WizardBase.ButtonStateEnum.Disabled,
                         nextButtonState,
-                        WizardBase.ButtonStateEnum.None);
+                        WizardBase.ButtonStateEnum.Unchanged);
         }
 
         void OnDataChanged(object sender, EventArgs e)

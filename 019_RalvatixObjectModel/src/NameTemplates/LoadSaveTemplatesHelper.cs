@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.NameTemplates
 
       lock (_sync)
       {
-        localTemplates = LoadTemplates(path, TemplateVisibilityType.OnlyProject);
+        localTemplates = LoadTemplates(path, TemplateVisibilityType.Project);
       }
 
       templatesForLoad.AddRange(localTemplates);
@@ -93,7 +93,7 @@ namespace Ralvatix.ObjectModel.NameTemplates
 
       lock (_sync)
       {
-        localTemplates = LoadTemplates(path, TemplateVisibilityType.OnlySettings);
+        localTemplates = LoadTemplates(path, TemplateVisibilityType.Global);
       }
 
       templatesForLoad.AddRange(localTemplates);
@@ -103,7 +103,7 @@ namespace Ralvatix.ObjectModel.NameTemplates
 
     private List<Template> LoadTemplates(string pathToTemplatesFile, TemplateVisibilityType visibilityType)
     {
-      bool visibleOnlyProject = (visibilityType == TemplateVisibilityType.OnlyProject);
+      bool visibleOnlyProject = (visibilityType == TemplateVisibilityType.Project);
 
       if (!File.Exists(pathToTemplatesFile))
       {

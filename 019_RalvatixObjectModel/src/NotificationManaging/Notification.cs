@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 	/// </summary>
 	[Serializable()]
 	[ValidParent(typeof(TaggedObject))]
-	public abstract class Notification : ProjectItemBoundObject, INotification
+	public abstract class Notification : ProjectItemBoundObject, INotification, IScriptModuleClient, IConditionChangedCallback
 	{
 		#region Constants
 		private const int Version = 2;	
@@ -477,6 +477,14 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 		/// This runs for every advised condition change. It does nothing outside Runtime, while
 		/// disabled, or for a key that ChangeSubscription never registered.
 		/// </summary>
+		/// <summary>
+		/// Notifications follow the live condition state only; a saved (inactive, unacknowledged)
+		/// condition sends nothing.
+		/// </summary>
+		public void OnSavedConditionStateChanged(ITaggedObjectConditionsAccess sender, string tag)
+		{
+		}
+
 		public virtual void OnConditionStateChanged(ITaggedObjectConditionsAccess sender, string tag, string condition, ChangeMask changeMask)
 		{ // ключ ObjectID + Tag + Condition 
 			if (this.ProjectItem.ProjectItemState != ProjectItemState.Runtime)
@@ -794,6 +802,14 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 	    public void OnArgumentsChanged()
 	    {
 	        IsDirty = true;
+	    }
+
+	    /// <summary>
+	    /// A script of a library notification runs as a library part.
+	    /// </summary>
+	    public bool IsLibraryStatus()
+	    {
+	        return IsLibrary;
 	    }
 
 	    #endregion

@@ -236,7 +236,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 					libItem => !Notifications.Any(thisItem => thisItem.Name.Equals(libItem.Name))))
 				{
 					bool flagFind = false;
-					foreach (var thisItem in Notifications)
+					foreach (INotification thisItem in Notifications)
 					{
 						if (thisItem.Name.Equals(libItem.Name))
 						{

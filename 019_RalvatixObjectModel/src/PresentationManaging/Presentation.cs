@@ -30,7 +30,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
   /// </summary>
   [ValidParent(typeof(TaggedObject))]
   [Serializable]
-  public abstract class Presentation : ProjectItemBoundObject, IPresentation
+  public abstract class Presentation : ProjectItemBoundObject, IPresentation, ICustomSerializable
   {
     private string m_name;
     private bool m_isLibrary;
@@ -128,9 +128,9 @@ namespace Ralvatix.ObjectModel.PresentationManaging
       if (version > 1)
       {
         m_dataSourcesList = new List<DataSourceDescriptor>();
-        CustomSerializerHelper.ReadCollection(deserializer, m_dataSourcesList);
+        CustomSerializerHelper.ReadCollection<DataSourceDescriptor>(deserializer, m_dataSourcesList);
         m_parametersList = new List<IParameterDescriptor>();
-        CustomSerializerHelper.ReadCollection(deserializer, m_parametersList);
+        CustomSerializerHelper.ReadCollection<IParameterDescriptor>(deserializer, m_parametersList);
       }
       else
       {
@@ -187,7 +187,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
           }
 
           // Find library item.
-          ObjectTreeNode libraryItemTreeNode = (ObjectTreeNode)objectWithLibraryTree.LibraryPartLocator.Find(Owner.Owner);
+          var libraryItemTreeNode = (TaggedObjectHolderTreeNode)objectWithLibraryTree.LibraryPartLocator.Find(Owner.Owner);
           if (libraryItemTreeNode == null)
           {
             throw new ItemNotFoundException(string.Format(CultureInfo.InvariantCulture, Strings.Library_part_not_found, objectWithLibraryTree.LibraryPartLocator.GetHintPath(Owner.Owner)));
@@ -903,8 +903,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging
       serializer.Write(Version);
       serializer.Write(m_name);
       CustomSerializerHelper.WriteObject(serializer, m_typesSecurityObjects);
-      CustomSerializerHelper.WriteCollection(serializer, m_dataSourcesList);
-      CustomSerializerHelper.WriteCollection(serializer, m_parametersList);
+      CustomSerializerHelper.WriteCollection<DataSourceDescriptor>(serializer, m_dataSourcesList);
+      CustomSerializerHelper.WriteCollection<IParameterDescriptor>(serializer, m_parametersList);
       serializer.Write(m_scriptAssembly!=null);
       if (m_scriptAssembly != null)
       {

@@ -397,7 +397,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
                         parameter.Id = descriptor.ParameterID;
                         parameter.Type = PresentationValueParameters.ValueParameterType.DataSourceField;
                         parameter.Binding = keyValue.Value;
-                        parameter.Locator = PresentationLocator.Create(presentation, null, PathType.Absolute);
+                        parameter.Locator = PresentationLocator.Create(presentation, null, Tools.Binding.PathType.Absolute);
                         valueParameters.Add(parameter);
                     }
                 }

@@ -25,7 +25,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			SaveBackUpFile(proj.FileName);
 			foreach (IProjectItem item in proj.ProjectItems)
 			{
-				if (item.ProjectItemType == ProjectItemType.Local)
+				if (item.ProjectItemType == ProjectItemType.Normal)
 				{
 					LocalProjectItem li = item as LocalProjectItem;
 					if (li != null)
@@ -48,7 +48,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
             var projDir = Path.GetDirectoryName(proj.FileName);
             foreach (IProjectItem item in proj.ProjectItems)
             {
-                if (item.ProjectItemType == ProjectItemType.Local)
+                if (item.ProjectItemType == ProjectItemType.Normal)
                 {
                     LocalProjectItem li = item as LocalProjectItem;
                     if (li != null)

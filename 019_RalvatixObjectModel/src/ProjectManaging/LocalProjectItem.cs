@@ -54,6 +54,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		private Guid m_id;
 		private string m_name;
 		internal string m_fileName;
+		/// <summary>
+		/// Where the item file was last read or written (the project may have moved since).
+		/// </summary>
+		[NonSerialized]
+		internal string m_fullFileName;
 		internal string m_projectItemVersion = string.Empty;
 		internal string m_projectItemInternalVersion = string.Empty;
 		private ProjectItemType m_projectItemType;
@@ -184,6 +189,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				s_customServiceTypes.Add(new KeyValuePair<Guid, KeyValuePair<Type, ProjectItemTypes>>(
 					id, new KeyValuePair<Type, ProjectItemTypes>(serviceType, projectItemTypes)));
 			}
+			// The service is saved in a stream of this name, which compaction must keep.
+			StorageRegistrator.RegisterStreamName(StringUtilities.GuidToName(id));
 		}
 
 		private static bool IsServiceForType(ProjectItemTypes types, ProjectItemType type)
@@ -238,7 +245,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		[ReadOnly(true)]
 		public string FileName
 		{
-			get { return m_fileName; }
+			get
+			{
+				// A path with macros is kept as written, so the project file keeps the macro.
+				return PathMacroses.IsMustProcessPathMacroses(m_fileName) ? m_fileName : m_fullFileName ?? GetFullFileName();
+			}
 		}
 
 		[Browsable(false)]
@@ -439,16 +450,13 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		}
 
 		/// <summary>
-		/// Запоминает номера версий всех элементов проекта на момент сохранения.
+		/// Запоминает номера версий всех элементов проекта на момент сохранения; таблица
+		/// записывается с элементом, когда он сам сохраняется.
 		/// </summary>
 		public void SetProjectItemsVersionsTable(KeyValuePair<Guid, int>[] items)
 		{
 			Constraints.CheckNotNull(items, "items");
-			Dictionary<Guid, int> versions = items.Where(item => item.Key != m_id).ToDictionary(item => item.Key, item => item.Value);
-			if (versions.Count == m_projectItemsVersions.Count && !versions.Except(m_projectItemsVersions).Any())
-				return;
-			m_projectItemsVersions = versions;
-			m_isDirty = true;
+			m_projectItemsVersions = items.Where(item => item.Key != m_id).ToDictionary(item => item.Key, item => item.Value);
 		}
 
 		/// <summary>
@@ -550,10 +558,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		public void CopyProjectItemTo(string directory)
 		{
 			Constraints.CheckNotNull(directory, "directory");
-			string source = GetFullFileName();
+			string source = m_fullFileName ?? GetFullFileName();
 			string target = Path.Combine(PathMacroses.ProcessPathMacroses(directory), Path.GetFileName(source));
 			if (!string.Equals(Path.GetFullPath(source), Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
 				File.Copy(source, target, true);
+			// The copied project uses the copy from now on.
+			m_fullFileName = target;
 		}
 
 		/// <summary>
@@ -693,6 +703,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			}
 
 			visitor.Visit(this, children.ToArray());
+
+			// The tables of the item's database are no visitables of their own; they are handed to
+			// the visitor here so that walks for stored objects (compaction) find them.
+			if (visitor.IsGoChild() && m_dataStore != null)
+			{
+				foreach (TableDescription table in m_dataStore.TableDescriptions)
+					visitor.Visit(table, null);
+			}
 		}
 		#endregion IVisitable Members
 

@@ -1050,7 +1050,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				delegate(IProjectItem item)
 					{
 						LocalProjectItem localProjectItem = item as LocalProjectItem;
-						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Local)
+						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Normal)
 						{
 							localProjectItem.RefreshDatabase(tagDescriptorTypes);
 						}
@@ -1112,7 +1112,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				delegate(IProjectItem item)
 					{
 						LocalProjectItem localProjectItem = item as LocalProjectItem;
-						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Local)
+						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Normal)
 						{
 							localProjectItem.OnTagDescriptorTypeChanged(tagDescriptorType, oldItem, newItem, action);
 						}
@@ -1125,7 +1125,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				delegate(IProjectItem item)
 					{
 						LocalProjectItem localProjectItem = item as LocalProjectItem;
-						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Local)
+						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Normal)
 						{
 							localProjectItem.OnTagDescriptorTypeConditionChanged(tagDescriptorType, oldItem, newItem, action);
 						}
@@ -1138,7 +1138,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				delegate(IProjectItem item)
 					{
 						LocalProjectItem localProjectItem = item as LocalProjectItem;
-						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Local)
+						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Normal)
 						{
 							localProjectItem.OnTagDescriptorTypeRemoved(tagDescriptorTypeId);
 						}
@@ -1345,7 +1345,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					foreach (IProjectItem item in ProjectItems)
 					{
 						LocalProjectItem localProjectItem = item as LocalProjectItem;
-						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Local)
+						if (localProjectItem != null && localProjectItem.ProjectItemType == ProjectItemType.Normal)
 						{
 							localProjectItem.RefreshDatabase(tagDescriptorTypes);
 						}
@@ -1764,7 +1764,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		{
 		    foreach (IProjectItem projectItem in project.ProjectItems)
 		    {
-		        if (projectItem.ProjectItemType == ProjectItemType.Local &&
+		        if (projectItem.ProjectItemType == ProjectItemType.Normal &&
 		            projectItem is LocalProjectItem)
 		        {
 		            IAlarmManager alarmManager =
@@ -1782,7 +1782,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
         {
             foreach (IProjectItem projectItem in project.ProjectItems)
             {
-                if (projectItem.ProjectItemType == ProjectItemType.Local && projectItem is LocalProjectItem)
+                if (projectItem.ProjectItemType == ProjectItemType.Normal && projectItem is LocalProjectItem)
                 {
                     AlarmServiceHelper.SendSimpleEvent(projectItem, source, category, severity, groupId, message);
                 }
@@ -2380,7 +2380,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			foreach (IProjectItem projItem in ProjectItems)
 			{
 				var locProjectItem = projItem as LocalProjectItem;
-				if (locProjectItem != null && locProjectItem.ProjectItemType == ProjectItemType.Local)
+				if (locProjectItem != null && locProjectItem.ProjectItemType == ProjectItemType.Normal)
 				{
 					locProjectItem.CheckVersions(tagDescriptorTypes);
 				}

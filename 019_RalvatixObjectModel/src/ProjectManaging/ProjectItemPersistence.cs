@@ -10,6 +10,7 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;
 
 using Ralvatix.DataBase;
+using Ralvatix.ObjectModel.DataBase;
 
 namespace Ralvatix.ObjectModel.ProjectManaging
 {
@@ -73,15 +74,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					}
 
 					item.m_fileName = fileName;
+					item.m_fullFileName = fullFileName;
 					item.m_projectItemVersion = version ?? string.Empty;
 					item.m_projectItemInternalVersion = internalVersion ?? string.Empty;
 					item.Persistence = this;
 					m_owner = item;
-
-					using (Storage dataBaseStorage = TryOpenDatabaseStorage(PersistenceProcessType.Loading))
-					{
-						item.DataStore = dataBaseStorage != null ? DataStore.Load(dataBaseStorage) : new DataStore();
-					}
 
 					item.LoadCustomServices(delegate(Guid id)
 						{
@@ -93,6 +90,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				{
 					EndProcess(PersistenceProcessType.Loading);
 				}
+
+				// The item's database lies at the root of the item file, beside the item storage.
+				item.DataStore = new RuntimeDataBasePersistence(fullFileName).LoadDataStore();
 				return item;
 			}
 			catch (Exception exception)
@@ -109,22 +109,13 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			LocalProjectItem owner = m_owner;
 			Constraints.CheckNotNull(owner, "Owner");
 
+			owner.m_fullFileName = Path.GetFullPath(owner.GetFullFileName());
 			BeginProcess(PersistenceProcessType.Saving, owner.FileName, string.Empty);
 			try
 			{
 				Write(TryOpenVersionStream(PersistenceProcessType.Saving), CreateFormatterForVersion, owner.ProjectItemVersion ?? string.Empty);
 				Write(TryOpenInternalVersionStream(PersistenceProcessType.Saving), CreateFormatterForVersion, owner.m_projectItemInternalVersion ?? string.Empty);
 				Write(OpenRootStream(PersistenceProcessType.Saving), CreateFormatterForRoot, owner);
-
-				using (Storage dataBaseStorage = TryOpenDatabaseStorage(PersistenceProcessType.Saving))
-				{
-					if (dataBaseStorage != null && owner.DataStore != null)
-					{
-						owner.DataStore.SaveStructure(dataBaseStorage, true);
-						owner.DataStore.SaveData(dataBaseStorage);
-						dataBaseStorage.Commit();
-					}
-				}
 
 				foreach (KeyValuePair<Guid, ProjectItemBoundObject> service in owner.CustomServices)
 				{
@@ -136,6 +127,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			{
 				EndProcess(PersistenceProcessType.Saving);
 			}
+
+			// Written through the runtime store, which keeps the disk from filling up.
+			new RuntimeDataBasePersistence(owner.m_fullFileName).SaveAll(owner.DataStore);
 		}
 
 		/// <summary>
@@ -308,9 +302,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			string projectFile = string.IsNullOrEmpty(projectFileName) && Project.Instance != null
 				? Project.Instance.FileName : projectFileName;
 			string name = PathMacroses.ProcessPathMacroses(fileName);
-			return string.IsNullOrEmpty(projectFile)
+			return Path.GetFullPath(string.IsNullOrEmpty(projectFile)
 				? name
-				: PathUtilities.GetFullFileName(name, Path.GetDirectoryName(PathMacroses.ProcessPathMacroses(projectFile)));
+				: PathUtilities.GetFullFileName(name, Path.GetDirectoryName(PathMacroses.ProcessPathMacroses(projectFile))));
 		}
 
 		private static byte[] ComputeMD5(string fileName)

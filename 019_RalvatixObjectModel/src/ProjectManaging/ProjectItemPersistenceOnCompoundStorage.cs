@@ -174,7 +174,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				{
 					if (elementInfo.ElementType == ElementInfo.ElementTypeCode.Storage)
 					{
-						using (Storage subStorage = storage.OpenStorage(elementInfo.Name, Storage.OpenMode.Open, Storage.AccessMode.ReadWrite))
+						using (Storage subStorage = storage.OpenStorage(elementInfo.Name, Storage.OpenMode.OpenExisting, Storage.AccessMode.ReadWrite))
 						{
 							res |= TreeWalk(subStorage, level + 1, names);
 						}
@@ -224,7 +224,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					res |= TreeWalk(m_fileStorage, 0, names);
 					if (res)
 					{
-						using (Storage tmpStorage = Storage.OpenCompoundFile(tmpName, Storage.OpenMode.Create, Storage.AccessMode.ReadWrite))
+						using (Storage tmpStorage = Storage.OpenCompoundFile(tmpName, Storage.OpenMode.CreateNew, Storage.AccessMode.ReadWrite))
 						{
 							m_fileStorage.CopyTo(tmpStorage);
 						}
@@ -505,10 +505,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		/// <returns>режим открытия</returns>
 		private static Storage.OpenMode GetOpenMode(PersistenceProcessType type)
 		{
-			Storage.OpenMode mode = Storage.OpenMode.Open;
+			Storage.OpenMode mode = Storage.OpenMode.OpenExisting;
 			
 			if (type == PersistenceProcessType.Saving)
-				mode = Storage.OpenMode.OpenOrCreate;
+				mode = Storage.OpenMode.OpenAndCreateIfNotExist;
 
 			return mode;
 		}

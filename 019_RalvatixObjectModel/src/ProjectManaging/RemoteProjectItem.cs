@@ -31,10 +31,11 @@ using Ralvatix.Tools.Sound;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Utilities;
-using Resources = Ralvatix.ObjectModel.Resources.Strings;
 
 namespace Ralvatix.ObjectModel.ProjectManaging
 {
+    using Resources = Ralvatix.ObjectModel.Resources.Strings;
+
 	public class RemoteProjectItem : MarshalByRefObject, IProjectItem, IReadOnlyState, IServiceProvider, IVisitable, 
         ISound, IEmailManager2, IDisposable
 	{

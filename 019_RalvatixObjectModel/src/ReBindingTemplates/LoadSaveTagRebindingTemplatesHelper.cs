@@ -62,13 +62,13 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
                 string path = GetPathToProjectFolder();
                 path = Path.Combine(path, FileName);
                 path = path + "." + Extention;
-                List<TagRebindingTemplate> templates = LoadTemplates(path, TemplateVisibilityType.OnlyProject);
+                List<TagRebindingTemplate> templates = LoadTemplates(path, TemplateVisibilityType.Project);
                 result.AddRange(templates);
 
                 path = GetPathToSettingsFolder();
                 path = Path.Combine(path, FileName);
                 path = path + "." + Extention;
-                templates = LoadTemplates(path, TemplateVisibilityType.Local);
+                templates = LoadTemplates(path, TemplateVisibilityType.Global);
                 result.AddRange(templates);
 
                 return result;
@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 
         private static List<TagRebindingTemplate> LoadTemplates(string pathToTemplatesFile, TemplateVisibilityType visibilityType)
         {
-            bool visibleOnlyProject = visibilityType == TemplateVisibilityType.OnlyProject;
+            bool visibleOnlyProject = visibilityType == TemplateVisibilityType.Project;
 
             if (!File.Exists(pathToTemplatesFile))
             {

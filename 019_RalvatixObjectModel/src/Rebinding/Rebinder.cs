@@ -139,7 +139,7 @@ namespace Ralvatix.ObjectModel.Rebinding
             // Clearing first means a target tag left unmatched this time is not reported as
             // rebound from an earlier run.
             _rebindedTags.Clear();
-            foreach (var tag in ((TaggedObjectHolderTreeNode)_node).StoredObject.TagDescriptors)
+            foreach (TagDescriptor tag in ((TaggedObjectHolderTreeNode)_node).StoredObject.TagDescriptors)
                 foreach (var mask in _masks)
                     foreach (var masktag in mask.GetMaskedTags())
                         if (!_rebindedTags.Contains(tag) && mask.MaskSource.GetSourceTagNameBy(tag.Name) == masktag.Name)

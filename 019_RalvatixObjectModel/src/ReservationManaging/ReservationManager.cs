@@ -404,7 +404,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             // Рагестрирует статусы достуа ко всем объектам
             switch (state)
             {
-                case ProjectItemState.Started:
+                case ProjectItemState.Runtime:
                 {
                     break;
                 }

@@ -91,7 +91,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             {
                 LocalProjectItem localProjectItem = projectItem as LocalProjectItem;
 
-                if (localProjectItem != null && (localProjectItem.ProjectItemType == ProjectItemType.Reservation))
+                if (localProjectItem != null && (localProjectItem.ProjectItemType == ProjectItemType.Normal))
                 {
                     ReservationManager reservationManager = (ReservationManager)localProjectItem.GetService(typeof(ReservationManager));
 
@@ -121,7 +121,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             foreach (IProjectItem item in m_owner.ProjectItems)
             {
                 LocalProjectItem localProjectItem = item as LocalProjectItem;
-                if (localProjectItem != null && (localProjectItem.ProjectItemType == ProjectItemType.Reservation))
+                if (localProjectItem != null && (localProjectItem.ProjectItemType == ProjectItemType.Normal))
                 {
                     projectItem = item;
                     break;

@@ -21,7 +21,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                 LocalProjectItem localProjectItem = item as LocalProjectItem;
                 if ((localProjectItem != null) &&
                     (localProjectItem.ProjectItemState == ProjectItemState.Runtime) &&
-                    (localProjectItem.ProjectItemType == ObjectType.Document))
+                    (localProjectItem.ProjectItemType == ProjectItemType.Normal))
                 {
                     ReservationManager manager = ((ReservationManager)localProjectItem.GetService(typeof(ReservationManager)));
                     if (manager != null)
@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                 LocalProjectItem localProjectItem = item as LocalProjectItem;
                 if ((localProjectItem != null) &&
                     (localProjectItem.ProjectItemState == ProjectItemState.Runtime) &&
-                    (localProjectItem.ProjectItemType == ObjectType.Document) &&
+                    (localProjectItem.ProjectItemType == ProjectItemType.Normal) &&
                     (projItemId.Equals(localProjectItem.Id)))
                 {
                     ReservationManager manager = ((ReservationManager)localProjectItem.GetService(typeof(ReservationManager)));

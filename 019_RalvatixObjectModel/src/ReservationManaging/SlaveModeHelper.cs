@@ -262,7 +262,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
     private bool CheckWorkingStatus(WorkingStatus workingStatus)
     {
       if (workingStatus.Value == WorkingStatusEnum.Undefined ||
-        workingStatus.Value == WorkingStatusEnum.Inoperability)
+        workingStatus.Value == WorkingStatusEnum.Nonoperability)
       {
         return false;
       }

@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                     LocalProjectItem localProjectItem = item as LocalProjectItem;
                     if (localProjectItem != null)
                     {
-                        if (localProjectItem.ProjectItemType == ObjectType.Document)
+                        if (localProjectItem.ProjectItemType == ProjectItemType.Normal)
                         {
                             if (!m_projectItemsWorkingStatus.ContainsKey(localProjectItem.Id))
                                 m_projectItemsWorkingStatus.Add(localProjectItem.Id, new WorkingStatus(DateTime.Now, WorkingStatusEnum.Undefined));

@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers {
 	/// Summary description for TagScriptHandler.
 	/// </summary>
 	[Serializable]
-	public class TagScriptHandler : ProjectItemBoundObject, IArgumentHolder3, INamed {
+	public class TagScriptHandler : ProjectItemBoundObject, IArgumentHolder3, IScriptModuleClient, INamed {
 		public TagScriptHandler(string name)
 			: this(name, new string[] { })
 		{

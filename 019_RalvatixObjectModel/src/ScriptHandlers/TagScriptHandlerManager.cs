@@ -65,9 +65,9 @@ namespace Ralvatix.ObjectModel.ScriptHandlers
                 if (!m_scriptAssembly.IsCompiled) m_scriptAssembly.Compile();
                 if (m_scriptAssembly.IsCompiled) m_scriptAssembly.Run();
             }
-            // The Starting test is redundant once state equals Freezing; stopping happens only on
-            // Freezing and only when the assembly is running.
-            if (state != ProjectItemState.Starting && state == ProjectItemState.Freezing && m_scriptAssembly.IsRunning)
+            // The Starting test is redundant once state equals Stopping; stopping happens only on
+            // Stopping and only when the assembly is running.
+            if (state != ProjectItemState.Starting && state == ProjectItemState.Stopping && m_scriptAssembly.IsRunning)
             {
                 m_scriptAssembly.Stop();
             }

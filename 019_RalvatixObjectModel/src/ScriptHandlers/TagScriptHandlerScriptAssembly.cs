@@ -45,7 +45,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers
             {
                 List<IHandlerScript> sc = new List<IHandlerScript>(tagDescriptorType.TagScriptHandlers.Count);
                 List<TagScriptHandler> tagScriptHandlerList = new List<TagScriptHandler>(tagDescriptorType.TagScriptHandlers.Count);
-                foreach (var tagScriptHandler in tagDescriptorType.TagScriptHandlers)
+                foreach (TagScriptHandler tagScriptHandler in tagDescriptorType.TagScriptHandlers)
                 {
                     IEnumerable<Ralvatix.Tools.Scripting.Arguments.Argument> arguments = tagScriptHandler.ScriptModule.ArgumentEngine.Arguments;
                     foreach (Argument argument in arguments)
@@ -88,7 +88,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers
             // Old instances are discarded so each run creates fresh handler objects.
             m_startedScripts.Clear();
 
-            using (IEnumerator<ScriptModule> enumerator = GetModules().GetEnumerator())
+            using (IEnumerator<ScriptModule> enumerator = ((IEnumerable<ScriptModule>)GetModules()).GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {

@@ -184,7 +184,7 @@ namespace Ralvatix.ObjectModel.ScriptManaging
                         };
                     }
 
-                    ObjectTreeNode librapyNode = (ObjectTreeNode)scrOwner.LibraryPartLocator.Find(scrOwner.Owner);
+                    ITaggedObjectTreeNode librapyNode = (ITaggedObjectTreeNode)scrOwner.LibraryPartLocator.Find(scrOwner.Owner);
                     if (librapyNode == null)
                         throw new ItemNotFoundException
                             (StringUtilities.Format(Resources.Strings.Library_part_not_found, scrOwner.LibraryPartLocator.GetHintPath(scrOwner.Owner)));
@@ -313,7 +313,7 @@ namespace Ralvatix.ObjectModel.ScriptManaging
 
 			this.m_name = name;
 			this.m_description = description;
-			this.m_typeLocator = Binding.ObjectTreeNodeLocator.Create(type.Owner);
+			this.m_typeLocator = Binding.ObjectTreeNodeLocator.Create((ObjectTreeNode)type.Owner);
 			// The module is cloned so edits to this script's arguments never reach the library
 			// type's own module.
 			this.m_scriptModule = (Ralvatix.Tools.Scripting.BoundValueBasedScripting.

@@ -71,7 +71,7 @@ namespace Ralvatix.ObjectModel.ScriptManaging
                     m_scriptAssembly.Run();
                 }
             }
-            else if (state == ProjectItemState.Design)
+            else if (state == ProjectItemState.Stopping)
             {
                 if (m_scriptAssembly.IsRunning)
                 {

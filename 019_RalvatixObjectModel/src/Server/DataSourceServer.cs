@@ -94,7 +94,7 @@ namespace Ralvatix.ObjectModel.Server
 				var taggedObject = ProjectStructure.GetTaggedObject(projectItemId, treeId, treeNodeId);
 				var presentation = taggedObject.Presentations[presentationName];
 
-				m_dataSource = presentation.DataSourceDescriptors[dataSourceId].CreateDataSource();
+				m_dataSource = presentation.DataSourceDescriptors[dataSourceId].CreateDataSource(presentation.GetRuntimeProvider());
 				m_lastAccessTime = DateTime.UtcNow;
 			}
 

@@ -81,6 +81,15 @@ namespace Ralvatix.ObjectModel.Server
             return result;
         }
 
+        /// <summary>
+        /// The notifications of the server's object (a collection passed by reference), so that a
+        /// client can read the state of each one by name.
+        /// </summary>
+        public NotificationCollection GetNotificationCollection(Guid projectItemId, Guid treeId, Guid nodeId)
+        {
+            return GetTaggedObject(projectItemId, treeId, nodeId).Notifications;
+        }
+
         public NotificationSoundInfo[] GetNotifications(Guid projectItemId, Guid treeId, Guid nodeId)
         {
             // GetTaggedObject throws rather than returning null, so the null check below only

@@ -84,7 +84,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             List<SortFilterSettings> localSettings = new List<SortFilterSettings>();
             foreach (SortFilterSettings setting in settings)
             {
-                if (setting.VisibilityType == SortFilterConfigureType.Local)
+                if (setting.VisibilityType == SortFilterConfigureType.Project)
                 {
                     localSettings.Add(setting);
                 }
@@ -189,8 +189,8 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         public static List<SortFilterSettings> LoadConfigures()
         {
             List<SortFilterSettings> result = new List<SortFilterSettings>();
-            List<SortFilterSettings> projectSettings = LoadSettings(GetForSettingsFilePath(SortFilterConfigureType.Local));
-            projectSettings.ForEach(delegate(SortFilterSettings setting){ setting.VisibilityType = SortFilterConfigureType.Local; });
+            List<SortFilterSettings> projectSettings = LoadSettings(GetForSettingsFilePath(SortFilterConfigureType.Project));
+            projectSettings.ForEach(delegate(SortFilterSettings setting){ setting.VisibilityType = SortFilterConfigureType.Project; });
             result.AddRange(projectSettings);
             projectSettings = LoadSettings(GetForSettingsFilePath(SortFilterConfigureType.Global));
             projectSettings.ForEach(delegate(SortFilterSettings setting) { setting.VisibilityType = SortFilterConfigureType.Global; });
@@ -209,7 +209,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             {
                 switch (visibilityType)
                 {
-                    case SortFilterConfigureType.Local:
+                    case SortFilterConfigureType.Project:
                         return Path.Combine(GetPathToProjectFolder(), ConfigureFileName);
                     case SortFilterConfigureType.Global:
                         return Path.Combine(GetPathToSettingsFolder(), ConfigureFileName);

@@ -41,7 +41,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         /// <returns></returns>
         public override DataGridViewColumn CreateColumn(string nameProperty)
         {
-            Utilities.Constraints.ParameterNotNullOrEmpty(nameProperty, "nameProperty");
+            Ralvatix.Tools.Utilities.Constraints.ParameterNotNullOrEmpty(nameProperty, "nameProperty");
 
             DataGridViewColumn column = new DataGridViewColumn();
 
@@ -80,7 +80,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
         public override void LoadPropertyValue(DataGridViewCellValueEventArgs currentCell, string columnName, ViewController viewController)
         {
-            Utilities.Constraints.CheckNotNull(viewController.ModelItem, "descriptor");
+            Ralvatix.Tools.Utilities.Constraints.CheckNotNull(viewController.ModelItem, "descriptor");
 
             TaggedObjectHolderTreeNode descriptor = viewController.ModelItem as TaggedObjectHolderTreeNode;
             // Model items that are not tagged object nodes leave the cell empty instead of

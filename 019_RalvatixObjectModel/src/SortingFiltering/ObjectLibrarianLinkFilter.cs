@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.SortingFiltering.Design;
 
 namespace Ralvatix.ObjectModel.SortingFiltering
 {

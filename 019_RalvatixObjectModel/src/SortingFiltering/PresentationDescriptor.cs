@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
         public override void LoadPropertyValue(DataGridViewCellValueEventArgs currentCell, string columnName, ViewController viewController)
         {
-            Utilities.Constraints.CheckNotNull(viewController.ModelItem, "descriptor");
+            Ralvatix.Tools.Utilities.Constraints.CheckNotNull(viewController.ModelItem, "descriptor");
 
             Presentation presentation = viewController.ModelItem as Presentation;
             // Items that are not presentations leave the cell empty.

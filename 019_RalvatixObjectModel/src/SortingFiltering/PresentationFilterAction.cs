@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         /// </summary>
         public void Configure(IServiceProvider serviceProvider)
         {
-            Utilities.Constraints.ParameterNotNull(serviceProvider, "serviceProvider");
+            Ralvatix.Tools.Utilities.Constraints.ParameterNotNull(serviceProvider, "serviceProvider");
 
             _nameFilter.Configure(serviceProvider);
             _fullNameFilter.Configure(serviceProvider);

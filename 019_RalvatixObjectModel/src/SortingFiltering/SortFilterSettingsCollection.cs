@@ -48,7 +48,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 			var predefinedList = new List<SortFilterSettings>();
 			foreach (var settings in InnerList)
 			{
-				if (settings.VisibilityType == SortFilterConfigureType.UserType)
+				if (settings.VisibilityType == SortFilterConfigureType.Project)
 				{
 					userVisibleList.Add(settings);
 

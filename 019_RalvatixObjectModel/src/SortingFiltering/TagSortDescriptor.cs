@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             // The cast assumes the owner's owner is an ObjectTreeNode; any other type throws
             // InvalidCastException here.
             var node = (ObjectTreeNode) descriptor.Owner.Owner;
-            var locator = ObjectTreeNodeLocator.Create(node, node, PathType.Full );
+            var locator = ObjectTreeNodeLocator.Create(node, node, PathType.Absolute );
             result = historicalService.GetSettingsGroup(descriptor, locator, node);
             return result;
         }

@@ -63,7 +63,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 						res = RegexUtilities.IsMatchWildCard(Pattern, text, RegexOptions.None);
 					}
 					break;
-				case PatternMode.RegexPattern:
+				case PatternMode.Regex:
 					{
 						Match match;
 						try
@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 						res = !string.IsNullOrEmpty(match.Value);
 					}
 					break;
-				case PatternMode.SearchAnyPattern:
+				case PatternMode.StringsCollection:
 					{
 						// Pattern "A;B" passes only the exact texts "A" and "B"; an empty entry,
 						// as in "A;", also passes empty text.

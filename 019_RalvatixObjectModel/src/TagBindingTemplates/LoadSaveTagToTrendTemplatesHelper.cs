@@ -65,13 +65,13 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
                 var path = GetPathToProjectFolder();
                 path = Path.Combine(path, FileName);
                 path = path + '.' + Extention;
-                var templatesFromFile = LoadTemplates(path, TemplateVisibilityType.ProjectOnly);
+                var templatesFromFile = LoadTemplates(path, TemplateVisibilityType.Project);
                 templatesForLoad.AddRange(templatesFromFile);
 
                 path = GetPathToSettingsFolder();
                 path = Path.Combine(path, FileName);
                 path = path + '.' + Extention;
-                templatesFromFile = LoadTemplates(path, TemplateVisibilityType.All);
+                templatesFromFile = LoadTemplates(path, TemplateVisibilityType.Global);
                 templatesForLoad.AddRange(templatesFromFile);
 
                 return templatesForLoad;
@@ -80,7 +80,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 
         private static List<TagToTrendBindingTemplate> LoadTemplates(string pathToTemplatesFile, TemplateVisibilityType visibilityType)
         {
-            var visibleOnlyProject = visibilityType == TemplateVisibilityType.ProjectOnly;
+            var visibleOnlyProject = visibilityType == TemplateVisibilityType.Project;
 
             if (!File.Exists(pathToTemplatesFile))
                 return new List<TagToTrendBindingTemplate>();

@@ -196,9 +196,9 @@ namespace Ralvatix.ObjectModel.TagManaging
 				}
 			}
 
-			// Unknown entries yield a new Bad-typed value with Bad quality instead of null.
-			AttributeValue badValue = new AttributeValue(AttributeValue.TypeCode.Bad);
-			badValue.Quality = Quality.Bad;
+			// Unknown entries yield a new untyped value with Bad quality instead of null.
+			AttributeValue badValue = new AttributeValue(AttributeValue.TypeCode.Undefined);
+			badValue.Quality = (int)QualityDetailed.Bad;
 
 			return badValue;
 		}
@@ -216,10 +216,10 @@ namespace Ralvatix.ObjectModel.TagManaging
 				int index;
 				if (!this.m_index.TryGetValue(new StringPair(tag, attribute), out index))
 				{
-					// Advising before any value is known creates a Real placeholder with Bad
+					// Advising before any value is known creates a Double placeholder with Bad
 					// quality so the reference count has an entry.
-					AttributeValue value = new AttributeValue(AttributeValue.TypeCode.Real);
-					value.Quality = Quality.Bad;
+					AttributeValue value = new AttributeValue(AttributeValue.TypeCode.Double);
+					value.Quality = (int)QualityDetailed.Bad;
 					index = AddAttributeValueEntry(tag, attribute, value);
 				}
 

@@ -266,7 +266,7 @@ namespace Ralvatix.ObjectModel.TagManaging
 			m_type = type;
 			if(type.Owner != null)
 			{
-				m_typeLocator = ObjectTreeNodeLocator.Create(type.Owner);
+				m_typeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)type.Owner);
 			}
 			m_name = name;
 			m_description = description;
@@ -1137,7 +1137,7 @@ namespace Ralvatix.ObjectModel.TagManaging
 			IDataBaseService dataBaseService = (IDataBaseService)GetService(typeof(IDataBaseService));
 			if (dataBaseService == null)
 			{
-				if (ProjectItem.ProjectItemType != ProjectItemType.LibraryItem)
+				if (ProjectItem.ProjectItemType != ProjectItemType.Library)
 					throw new ObjectModelException(Strings.FailedToGetDataBaseService);
 				return;
 			}
@@ -1164,7 +1164,7 @@ namespace Ralvatix.ObjectModel.TagManaging
 			IDataBaseService dataBaseService = (IDataBaseService) GetService(typeof (IDataBaseService));
 			if (dataBaseService == null)
 			{
-				if (ProjectItem.ProjectItemType != ProjectItemType.LibraryItem)
+				if (ProjectItem.ProjectItemType != ProjectItemType.Library)
 					throw new ObjectModelException(Strings.FailedToGetDataBaseService);
 				return;
 			}

@@ -424,7 +424,7 @@ namespace Ralvatix.ObjectModel.Trees
 		public virtual PathType GetPreferredPathType( ObjectTreeNode targetNode )
 		{
 			if( ObjectTree.CheckIfObjectInGroup( targetNode, this ) )
-				return PathType.RelatedUp;
+				return PathType.Relative;
 			else
 				return PathType.Absolute;
 		}
@@ -438,16 +438,16 @@ namespace Ralvatix.ObjectModel.Trees
 			if (targetNode == null)
 				throw new ArgumentNullException( "targetNode", Strings.ArgumentNull );
 
-			// A RelatedUp path is possible only within one tree, and only when the two nodes share
+			// A Relative path is possible only within one tree, and only when the two nodes share
 			// a non-folder ancestor; any other path type is always supported.
-			if (pathType == PathType.RelatedUp)
+			if (pathType == PathType.Relative)
 				if (Tree == null || !ReferenceEquals(Tree, targetNode.Tree))
 					return false;
 
-			if (pathType == PathType.RelatedUp && ObjectTree.CheckIfObjectInGroup(targetNode, this))
+			if (pathType == PathType.Relative && ObjectTree.CheckIfObjectInGroup(targetNode, this))
 				return true;
 
-			return pathType != PathType.RelatedUp;
+			return pathType != PathType.Relative;
 		}
 
 		protected void ChangeIsFolder(bool isFolder)

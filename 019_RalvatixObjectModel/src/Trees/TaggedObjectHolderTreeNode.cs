@@ -661,7 +661,7 @@ namespace Ralvatix.ObjectModel.Trees
         {
             // Only file saves flush the object's separate storage entry. Other serialization types
             // leave it dirty.
-            if (savingType == SerializationType.File)
+            if (savingType == SerializationType.Project)
             {
                 TaggedObject storedObject = m_object;
                 if (storedObject != null && storedObject.IsDirty)
@@ -940,7 +940,7 @@ namespace Ralvatix.ObjectModel.Trees
             TransactionSequence sequence = null;
             if (UndoPolicy.CanUndo())
             {
-                sequence = UndoPolicy.BeginTransactionSequence(Strings.Add_object_to_library);
+                sequence = TransactionSequence.Create(UndoPolicy, Strings.Add_object_to_library);
             }
             try
             {

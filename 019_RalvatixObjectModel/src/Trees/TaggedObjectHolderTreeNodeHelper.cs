@@ -175,7 +175,7 @@ namespace Ralvatix.ObjectModel.Trees
         {
             IList<TagDescriptor> nodesState = new List<TagDescriptor>();
             var tags = taggedObjectNode.StoredObject.TagDescriptors;
-            foreach (var tagDescriptor in tags)
+            foreach (TagDescriptor tagDescriptor in tags)
             {
                 if (!tagDescriptor.IsLibrary)
                 {
@@ -194,7 +194,7 @@ namespace Ralvatix.ObjectModel.Trees
                 // Names are taken before the loop, so two saved tags with the same new name are
                 // both added.
                 var existingNames = new List<string>();
-                foreach (var existingTag in taggedObject.TagDescriptors)
+                foreach (TagDescriptor existingTag in taggedObject.TagDescriptors)
                 {
                     existingNames.Add(existingTag.Name);
                 }
@@ -228,7 +228,7 @@ namespace Ralvatix.ObjectModel.Trees
         {
             IList<ScriptDescriptor> nodesState = new List<ScriptDescriptor>();
             var scripts = taggedObjectNode.StoredObject.ScriptDescriptors;
-            foreach (var scriptDescriptorBase in scripts)
+            foreach (ScriptDescriptor scriptDescriptorBase in scripts)
             {
                 if (!scriptDescriptorBase.IsLibrary)
                 {
@@ -332,7 +332,7 @@ namespace Ralvatix.ObjectModel.Trees
             {
                 if (state.Count > 0)
                 {
-                    foreach (var tagDescriptor in node.StoredObject.TagDescriptors)
+                    foreach (TagDescriptor tagDescriptor in node.StoredObject.TagDescriptors)
                     {
                         TagBinder tagBinder;
                         if (state.TryGetValue(tagDescriptor.Name, out tagBinder))

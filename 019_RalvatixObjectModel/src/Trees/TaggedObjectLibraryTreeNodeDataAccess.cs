@@ -273,7 +273,7 @@ namespace Ralvatix.ObjectModel.Trees
             {
                 return null;
             } 
-            return Ralvatix.Tools.Utilities.Utilities.DictionaryToKeyValuePairArray(_valuesTable);
+            return Ralvatix.ObjectModel.Utilities.DictionaryToKeyValuePairArray(_valuesTable);
         }
     }
 }

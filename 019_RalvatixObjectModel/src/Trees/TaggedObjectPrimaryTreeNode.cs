@@ -319,7 +319,7 @@ namespace Ralvatix.ObjectModel.Trees
             base.OnProjectItemChanged();
             // A design-time accessor exists only for non-folder nodes in an object model project.
             // For any other project item the previous accessor, if any, is kept.
-            if ((!IsFolder) && (ProjectItem != null) && (ProjectItem.ProjectItemType == ProjectItemType.ObjectModelProject))
+            if ((!IsFolder) && (ProjectItem != null) && (ProjectItem.ProjectItemType == ProjectItemType.Normal))
             {
                 m_designTimeDataAccess = new TaggedObjectDesignTimeDataAccess(this);
             }

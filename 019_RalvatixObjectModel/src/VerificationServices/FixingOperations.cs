@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                     // The locator is stored by id path, so it keeps resolving if the library
                     // object is later renamed or moved.
                     taggedObject.m_libraryPartLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)peek.SelectedItem,
-                        null, PathType.Id);
+                        null, Tools.Binding.PathType.Absolute);
 
                     // Marking the object dirty makes the new locator get saved; IsFixed is set
                     // only after the user confirms the dialog.
@@ -152,7 +152,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                 // Library nodes must pick tags from the library context, while all other nodes
                 // pick from the project context.
                 peek.CurrentPeekStyle = targetNode is TaggedObjectLibraryTreeNode ?
-                    PeekStyle.PeekLibraryContext : PeekStyle.PeekContext;
+                    PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
                 peek.SetTypesToSelect(new Type[] { typeof(TagDescriptor) });
 
                 if (peek.ShowDialog() == DialogResult.OK)

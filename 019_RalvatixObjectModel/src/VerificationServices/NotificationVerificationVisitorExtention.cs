@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                     // The library node is located through the notification context; when found,
                     // the library copy with the same name is visited in place of this notification
                     // and marked as a library object.
-                    ITreeNode node = taggedObject.LibraryPartLocator.Find(notification.Context);
+                    ITreeNode node = (ITreeNode)taggedObject.LibraryPartLocator.Find(notification.Context);
                     TaggedObjectLibraryTreeNode taggedObjectLibraryTreeNode = node as TaggedObjectLibraryTreeNode;
                     if (taggedObjectLibraryTreeNode != null)
                     {

@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
             }
             // A binder default value is invalid when it has no binder or its locator cannot
             // resolve from the owner.
-            if (pr.DefaultValue != null && pr.DefaultValueType == ParameterValueType.Binder && pr.DefaultValue is ParameterBinderValue)
+            if (pr.DefaultValue != null && pr.DefaultValueType == ParameterValueType.Binded && pr.DefaultValue is ParameterBinderValue)
             {
                 var binderParameter = pr.DefaultValue as ParameterBinderValue;
                 ObjectBinder binder = binderParameter.Binder;
@@ -58,7 +58,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                 }
             }
             // The same binder check is applied to available values, with its own trouble texts.
-            if (pr.AvailableValue != null && pr.AvailableValueType == ParameterValueType.Binder && pr.AvailableValue is ParameterBinderValue)
+            if (pr.AvailableValue != null && pr.AvailableValueType == ParameterValueType.Binded && pr.AvailableValue is ParameterBinderValue)
             {
                 var binderParameter = pr.AvailableValue as ParameterBinderValue;
                 ObjectBinder binder = binderParameter.Binder;

@@ -84,7 +84,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
 				var attributeCondition = type as AttributeAlarmConditionType;
 				if (attributeCondition != null)
 				{
-					foreach (var handler in attributeCondition.ScriptHandlers)
+					foreach (ConditionManaging.ConditionScriptHandlers.ConditionScriptHandler handler in attributeCondition.ScriptHandlers)
 					{
 						if (handler != null)
 							yield return handler;

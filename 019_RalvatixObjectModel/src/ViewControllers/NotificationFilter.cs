@@ -16,7 +16,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
         /// Initializes a new instance of the
         /// <see cref="NotificationFilter"/> class.
         /// </summary>
-        public NotificationFilter() : base(FilterState.Hide, 
+        public NotificationFilter() : base(FilterState.Closed, 
             Strings.Notifications, 
             Strings.NotificationFilterTooltipText, 
             LR.GetIcon("bellfilter.ico"))

@@ -186,7 +186,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
                 throw new InvalidOperationException(Strings.Item_cannot_remove);
 
             if (!IsModelItemReadOnly)
-                Notification.Owner.Notifications.Remove(Notification);
+                ((NotificationManager)Notification.Owner).Notifications.Remove(Notification);
         }
 
         protected override void DoVerifyVerb()

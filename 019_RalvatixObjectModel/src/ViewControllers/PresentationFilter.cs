@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
         /// Initializes a new instance of the
         /// <see cref="PresentationFilter"/> class.
         /// </summary>
-        public PresentationFilter() : base(FilterState.Hide,
+        public PresentationFilter() : base(FilterState.Closed,
             Strings.Views,
             Strings.ViewFilterTooltipText,
             LR.GetIcon("PresentationFilter.ico"))

@@ -265,7 +265,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
                 throw new InvalidOperationException(Strings.Item_cannot_remove);
 
             if (!IsModelItemReadOnly)
-                presentation.Owner.Presentations.Remove(presentation);
+                ((PresentationManager)presentation.Owner).Presentations.Remove(presentation);
         }
 
         protected override void DoVerifyVerb()

@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
                 var verificationObjects = new List<object>();
 
                 // Add Project Item's services and trees into the list to be verified.
-                foreach (var projectItem in project.ProjectItems)
+                foreach (IProjectItem projectItem in project.ProjectItems)
                 {
                     if (projectItem != null)
                     {

@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
         /// default arguments.
         /// </summary>
         public ScriptDescriptorFilter()
-            : base(FilterState.Hide, Strings.ScriptTypes, 
+            : base(FilterState.Closed, Strings.ScriptTypes, 
             Strings.ScriptTypesFilterTooltipText, 
             LR.GetIcon("ScriptTypeFilter.ico"))
         {

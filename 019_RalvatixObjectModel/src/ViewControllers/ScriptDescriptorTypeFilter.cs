@@ -10,7 +10,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
     public class ScriptDescriptorTypeFilter : Filter
     {
         public ScriptDescriptorTypeFilter()
-            : base(FilterState.Unchecked, Strings.ScriptTypes,
+            : base(FilterState.Closed, Strings.ScriptTypes,
                     Strings.ScriptTypesFilterTooltipText, LR.GetIcon("ScriptTypeFilter.ico"))
         { 
         }

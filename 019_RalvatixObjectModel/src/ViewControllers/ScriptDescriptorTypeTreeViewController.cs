@@ -2,6 +2,7 @@ using System;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
+using Ralvatix.Tools.ViewControllers;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;

@@ -11,6 +11,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.Tools.VerificationServices;
 
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Resources;

@@ -13,7 +13,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
 	{
 		public TagDescriptorFilter()
 			: base(
-                Tools.ViewControllers.FilterState.Hidden, 
+                Tools.ViewControllers.FilterState.Closed, 
                 Strings.Tags, 
                 Strings.TagsFilterTooltipText, 
                 LR.GetIcon("TagFilter.ico"))

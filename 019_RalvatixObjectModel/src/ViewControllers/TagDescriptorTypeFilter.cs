@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
 	{
 		public TagDescriptorTypeFilter()
 			: base(
-                Tools.ViewControllers.FilterState.Hidden, 
+                Tools.ViewControllers.FilterState.Closed, 
                 Strings.TagTypes, 
                 Strings.TagTypesFilterTooltipText, 
                 LR.GetIcon("TagFilter.ico"))

@@ -158,7 +158,7 @@ namespace Ralvatix.ObjectModel.ViewControllers {
 			IWnd wnd = CreateWindow( tagDescriptorType, tagDescriptorTypeEditorControl, tagDescriptorTypeEditorControl );
 			wnd.Icon = Resources.LR.GetIcon( "Tag.ico" ).ToBitmap();
 			// The window title comes from the owner's name, so Owner must be set here.
-			wnd.Text = tagDescriptorType.Owner.Name;
+			wnd.Text = ((ObjectTreeNode)tagDescriptorType.Owner).Name;
 			wnd.Closing += OnEditorWindowClosing;
 			wnd.Show();
 		}

@@ -126,7 +126,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
     {
       get
       {
-        return ModelItem.Name;
+        return ModelItemAsObjectTreeNode.Name;
       }
       set
       {
@@ -134,15 +134,15 @@ namespace Ralvatix.ObjectModel.ViewControllers
         Constraints.CheckOPCPathPart(value, "Name");
 
         // Unchanged name: returns early so no NameChanged notification is raised.
-        if (ModelItem.Name.Equals(value))
+        if (ModelItemAsObjectTreeNode.Name.Equals(value))
         {
           return;
         }
 
         // Kept so OnNameChanged can report both the old and the new name.
-        string oldName = ModelItem.Name;
+        string oldName = ModelItemAsObjectTreeNode.Name;
 
-        ModelItem.Name = value;
+        ModelItemAsObjectTreeNode.Name = value;
 
         OnNameChanged(oldName);
       }
@@ -198,7 +198,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
       }
 
       // Allow refresh in designer mode
-      if (verb.Id == ViewController.RefreshVerbId && ModelItem.IsDesignMode)
+      if (verb.Id == ViewController.RefreshVerbId && ModelItemAsObjectTreeNode.IsDesignMode)
       {
         return true;
       }
@@ -208,7 +208,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
         // Find child objects is enabled only in design mode and only when the node's exact type is
         // TaggedObjectLibraryTreeNode; subclasses are excluded because the test compares GetType,
         // not "is".
-        if (ModelItem.IsDesignMode) 
+        if (ModelItemAsObjectTreeNode.IsDesignMode) 
         {
           if (ModelItemAsObjectTreeNode.GetType() == typeof(TaggedObjectLibraryTreeNode))
           {

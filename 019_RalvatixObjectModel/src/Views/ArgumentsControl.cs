@@ -1243,7 +1243,7 @@ namespace Ralvatix.ObjectModel.Views
 
 			var progEditors =
 				from wnd in EditorManager.Instance.Editors
-				where wnd.WindowType == WindowType.ProgEditor && wnd.Editor != null
+				where wnd.WindowType == WindowType.Document && wnd.Editor != null
 				select wnd;
 
 			foreach (IWnd wnd in progEditors)

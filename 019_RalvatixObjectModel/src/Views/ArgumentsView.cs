@@ -71,9 +71,9 @@ namespace Ralvatix.ObjectModel.Views
             // Closing only hides the window, and the control is not disposed with it, so the same
             // control is reused on each Show.
             wndInfo.DoNotDisposeControl = true;
-            wndInfo.CloseAction = CloseAction.Hide;
+            wndInfo.CloseAction = CloseAction.HideOnly;
             wndInfo.DockState = DockState.DockBottom;
-            wndInfo.WindowType = WindowType.Tool;
+            wndInfo.WindowType = WindowType.Float;
             wndInfo.Icon = LR.GetIcon("argumWnd.ico").ToBitmap();
             m_window = Shell.Instance.CreateWnd(wndInfo);
             m_window.Show();

@@ -179,7 +179,7 @@ namespace Ralvatix.ObjectModel.Wizards
         // A null or empty script list yields an empty list, not null.
         if (scripts != null && scripts.Count > 0)
         {
-          foreach (var script in scripts)
+          foreach (ScriptDescriptor script in scripts)
           {
             // Exact type match, so subclasses of ScriptDescriptor are left out of the names the
             // template must avoid.

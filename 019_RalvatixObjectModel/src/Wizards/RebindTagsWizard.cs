@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.Rebinding;
+using Ralvatix.ObjectModel.Rebinding.Design;
 using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.UIBlocks;

@@ -24,6 +24,14 @@ namespace Ralvatix.Reporting.Core.Model
 		{
 		}
 
+		/// <summary>
+		/// A parameter that is not hidden.
+		/// </summary>
+		public ReportParameter(string name, string prompt, Type dataType, object value)
+			: this(name, prompt, false, dataType, value)
+		{
+		}
+
 		public ReportParameter(string name, string prompt, bool hidden, Type dataType, object value)
 		{
 			m_name = name;

@@ -35,6 +35,11 @@ namespace Ralvatix.Reporting.Core.Model
 		/// </summary>
 		public const string FullNameParameter = "FullName";
 
+		/// <summary>
+		/// The data types a report parameter can have, as DataTypeAsTypeToString names them.
+		/// </summary>
+		public static readonly Type[] DataTypes = { typeof(string), typeof(bool), typeof(DateTime), typeof(int), typeof(float) };
+
 		#endregion
 		
 		#region Operations

@@ -34,7 +34,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 			m_font = FontHelper.CreateFont(FontFamily.GenericSansSerif, 7);
 			// One ruler step is an eighth of an inch in pixels, so every eighth step starts a new
 			// whole-inch label.
-			m_delta = new Dimension(1).Pixels / 8;
+			m_delta = new Dimension(1, DimensionUnit.Inch).Pixels / 8f;
 		}
 
 		public bool IsReportSelected

@@ -16,5 +16,24 @@ namespace Ralvatix.Reporting.Designer.Designer {
       Options.Properties.Find("ShowGrid", true).SetValue(this, true);
       Options.Properties.Find("SnapToGrid", true).SetValue(this, true);
     }
+
+    /// <summary>
+    /// Mono's base class does not fill the option collection (NotImplementedException), and its
+    /// DesignerOptions does not store the grid options; the root collection gets options that
+    /// keep the three values set above.
+    /// </summary>
+    protected override void PopulateOptionCollection(DesignerOptionCollection options) {
+      if (options.Parent == null) {
+        CreateOptionCollection(options, "DesignerOptions", new GridOptions());
+      }
+    }
+
+    private class GridOptions : DesignerOptions {
+      public override Size GridSize { get; set; }
+
+      public override bool ShowGrid { get; set; }
+
+      public override bool SnapToGrid { get; set; }
+    }
   }
 }

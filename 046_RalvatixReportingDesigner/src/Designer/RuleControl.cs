@@ -33,7 +33,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 		public RuleControl()
 		{
 			this.Font = FontHelper.CreateFont(FontFamily.GenericSansSerif, 7);
-			m_delta = new Dimension(1).Pixels / 8;
+			m_delta = new Dimension(1, DimensionUnit.Inch).Pixels / 8f;
 			m_selectionService= null;
 			m_report= null;
 			m_isReportSelected= false;

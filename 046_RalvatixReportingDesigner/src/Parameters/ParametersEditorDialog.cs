@@ -33,7 +33,7 @@ namespace Ralvatix.Reporting.Designer.Parameters
             public DataType(Type type)
             {
                 Value = type;
-                Name = ReportParameter.DataTypeAsTypeToLocalString(type);
+                Name = ReportParametersHelper.DataTypeAsTypeToLocalString(type);
             }
 
             public Type Value { get; private set; }
@@ -64,14 +64,14 @@ namespace Ralvatix.Reporting.Designer.Parameters
                     m_parameters.Add(new ParameterBuilder(parameter.Name, parameter.DataType)
                     {
                         DisplayName = parameter.Prompt,
-                        Value = ReportParameter.ConvertValueToUI(parameter.Value)
+                        Value = ReportParametersHelper.ConvertValueToUI(parameter.Value)
                     });
                 }
             }
             
             // fill DataTypes
             List<DataType> list = new List<DataType>();
-            foreach (Type type in ReportParameter.DataTypes)
+            foreach (Type type in ReportParametersHelper.DataTypes)
             {
                 list.Add(new DataType(type));
             }
@@ -167,7 +167,7 @@ namespace Ralvatix.Reporting.Designer.Parameters
                             parameter.Name,
                             parameter.DisplayName,
                             parameter.DataType,
-                            ReportParameter.ConvertValueFromUI(ReportParameter.ConvertToType(parameter.Value, parameter.DataType, CultureInfo.CurrentUICulture))));
+                            ReportParametersHelper.ConvertValueFromUI(ReportParametersHelper.ConvertToType(parameter.Value, parameter.DataType, CultureInfo.CurrentUICulture))));
                 }
                 // Create can return null, so Commit is guarded.
                 if (transaction != null)

@@ -44,7 +44,7 @@ namespace Ralvatix.Reporting.Designer.Parameters
                         m_parameters.Add(new ParameterBuilder(parameter.Name, parameter.DataType)
                         {
                             DisplayName = parameter.Prompt,
-                            Value = ReportParameter.ConvertValueToUI(parameter.Value)
+                            Value = ReportParametersHelper.ConvertValueToUI(parameter.Value)
                         });
                     }
                 }
@@ -109,7 +109,7 @@ namespace Ralvatix.Reporting.Designer.Parameters
                     parameter.Name, 
                     parameter.DisplayName, 
                     parameter.DataType, 
-                    ReportParameter.ConvertValueFromUI(ReportParameter.ConvertToType(parameter.Value, parameter.DataType, CultureInfo.CurrentUICulture)))
+                    ReportParametersHelper.ConvertValueFromUI(ReportParametersHelper.ConvertToType(parameter.Value, parameter.DataType, CultureInfo.CurrentUICulture)))
                     );
             }
             return parameters.ToArray();

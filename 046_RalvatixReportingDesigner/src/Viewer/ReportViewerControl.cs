@@ -23,6 +23,8 @@ namespace Ralvatix.Reporting.Designer.Viewer
     using Ralvatix.Tools.Utilities;
 
     using Resources = Ralvatix.Reporting.Designer.Resources.Strings;
+    using ReportDataSource = Microsoft.Reporting.WinForms.ReportDataSource;
+    using ReportParameter = Microsoft.Reporting.WinForms.ReportParameter;
 
     public partial class ReportViewerControl : UserControl
     {

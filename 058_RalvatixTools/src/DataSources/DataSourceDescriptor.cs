@@ -67,6 +67,9 @@ namespace Ralvatix.Tools.DataSources
         [field: NonSerialized]
         public event PropertyChangedEventHandler IsReadOnlyChanged;
 
+        [field: NonSerialized]
+        public event EventHandler<NameChangedEventArgs> NameChanged;
+
         protected virtual void OnPropertyChanged(string propertyName)
         {
             var handler = PropertyChanged;
@@ -79,7 +82,7 @@ namespace Ralvatix.Tools.DataSources
         #region Properties
 
         [Browsable(false)]
-        public Guid Id { get; protected set; }
+        public Guid Id { get; set; }
 
         /// <summary>
         /// Владелец описателя (презентация, отчет, ...).
@@ -91,7 +94,14 @@ namespace Ralvatix.Tools.DataSources
         public string Name
         {
             get { return m_name; }
-            set { SetProperty(ref m_name, value, "Name"); }
+            set
+            {
+                string oldName = m_name;
+                SetProperty(ref m_name, value, "Name");
+                var handler = NameChanged;
+                if (handler != null && oldName != m_name)
+                    handler(this, new NameChangedEventArgs("Name", oldName));
+            }
         }
 
         [Browsable(false)]
@@ -236,6 +246,23 @@ namespace Ralvatix.Tools.DataSources
         /// <summary>
         /// Follows the rename of a parameter the source uses.
         /// </summary>
+        /// <summary>
+        /// A data source name is one part of the path of its editor page: not empty and without
+        /// path separators.
+        /// </summary>
+        public static bool IsValidName(string name)
+        {
+            return PathUtilities.IsValidNameForPathPart(name);
+        }
+
+        /// <summary>
+        /// Tells the data source that a parameter it may refer to by name was renamed.
+        /// </summary>
+        public void ParameterNameChanged(string oldName, string newName)
+        {
+            OnParameterNameChanged(oldName, newName);
+        }
+
         protected virtual void OnParameterNameChanged(string oldName, string newName)
         {
             if (m_refreshPeriodParameter == oldName)
@@ -263,6 +290,7 @@ namespace Ralvatix.Tools.DataSources
             clone.Id = Guid.NewGuid();
             clone.PropertyChanged = null;
             clone.IsReadOnlyChanged = null;
+            clone.NameChanged = null;
             return clone;
         }
 

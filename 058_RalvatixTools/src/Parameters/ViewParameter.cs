@@ -84,6 +84,18 @@ namespace Ralvatix.Tools.Parameters
             return type != null && type.IsValueType ? Activator.CreateInstance(type) : null;
         }
 
+        /// <summary>
+        /// Empty table of the values of a multi-value parameter of <paramref name="type"/>: a label
+        /// column and a value column of that type, as the runtime values are laid out.
+        /// </summary>
+        public static System.Data.DataTable CreateNewDafaultMultiValue(Type type)
+        {
+            var table = new System.Data.DataTable("Values");
+            table.Columns.Add(new System.Data.DataColumn("Label", typeof(string)) { Caption = Strings.LabelColumn });
+            table.Columns.Add(new System.Data.DataColumn("Value", type ?? typeof(object)) { Caption = Strings.ValueColumn });
+            return table;
+        }
+
         #endregion Constructors
 
         #region Events

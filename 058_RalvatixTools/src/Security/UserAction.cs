@@ -8,6 +8,7 @@ namespace Ralvatix.Tools.Security
     [Flags]
     public enum UserAction
     {
+        None = 0,
         Login = 0x1,
         Logoff = 0x2
     }

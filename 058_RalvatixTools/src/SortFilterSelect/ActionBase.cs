@@ -49,6 +49,16 @@ namespace Ralvatix.Tools.SortFilterSelect
         /// <summary>
         /// Set when a setting of the action changes; setting it raises <see cref="ActionChanged"/>.
         /// </summary>
+        /// <summary>
+        /// Whether the action takes part in sorting or filtering; the same switch as
+        /// <see cref="Active"/>.
+        /// </summary>
+        public bool Enable
+        {
+            get { return Active; }
+            set { Active = value; }
+        }
+
         public bool IsDirty
         {
             get { return m_isDirty; }

@@ -13,5 +13,13 @@ namespace Ralvatix.Tools.SortFilterSelect
         }
 
         public IAction Action { get; private set; }
+
+        /// <summary>
+        /// Whether the action is active after the change.
+        /// </summary>
+        public bool ActionState
+        {
+            get { return Action != null && Action.Active; }
+        }
     }
 }

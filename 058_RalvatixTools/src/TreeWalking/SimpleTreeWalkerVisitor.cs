@@ -12,10 +12,20 @@ namespace Ralvatix.Tools.TreeWalking
         private readonly List<object> m_treeElements = new List<object>();
         private readonly List<Type> m_targetTypes = new List<Type>();
         private readonly HashSet<object> m_visited = new HashSet<object>();
+        private readonly Predicate<object> m_filter;
 
         public SimpleTreeWalkerVisitor(VisitorWalkDirection walkDirection)
             : base(walkDirection)
         {
+        }
+
+        /// <summary>
+        /// Collects only the visited objects that <paramref name="filter"/> accepts (and that are
+        /// of the target types, when any are given).
+        /// </summary>
+        public SimpleTreeWalkerVisitor(Predicate<object> filter)
+        {
+            m_filter = filter;
         }
 
         /// <summary>
@@ -43,7 +53,8 @@ namespace Ralvatix.Tools.TreeWalking
             if (handler != null)
                 handler(this, EventArgs.Empty);
 
-            if (m_targetTypes.Count == 0 || m_targetTypes.Exists(type => type.IsInstanceOfType(visitObject)))
+            if ((m_targetTypes.Count == 0 || m_targetTypes.Exists(type => type.IsInstanceOfType(visitObject)))
+                && (m_filter == null || m_filter(visitObject)))
                 m_treeElements.Add(visitObject);
 
             base.Visit(visitObject, objectsToVisit);

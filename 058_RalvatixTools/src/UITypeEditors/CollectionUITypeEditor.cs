@@ -72,6 +72,24 @@ namespace Ralvatix.Tools.UITypeEditors
         }
 
         /// <summary>
+        /// Adds a button (or a separator) after the standard ones of the shown editor.
+        /// </summary>
+        protected void AddCustomButton(bool isSeparator, System.Drawing.Icon image, SimpleAction handler, string toolTipText)
+        {
+            if (_control != null)
+                _control.AddCustomToolPushButton(isSeparator, image, handler, toolTipText);
+        }
+
+        /// <summary>
+        /// Removes the buttons added by <see cref="AddCustomButton"/>.
+        /// </summary>
+        protected void RemoveCustomButtons()
+        {
+            if (_control != null)
+                _control.RemoveCustomToolPushButtons();
+        }
+
+        /// <summary>
         /// Called before an item is deleted; setting Cancel keeps the item.
         /// </summary>
         protected virtual void OnElementDeleting(CollectionElementDeletingEventArgs e)

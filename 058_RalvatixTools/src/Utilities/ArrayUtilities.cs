@@ -143,7 +143,7 @@ namespace Ralvatix.Tools.Utilities
 		/// </summary>
 		/// <param name="listToClone">The list to clone.</param>
 		/// <returns>A new list containing clones of each object in the orginal.</returns>
-		public static IList<T> DeepClone<T>(IList<T> listToClone)
+		public static IList<T> DeepClone<T>(this IList<T> listToClone)
 		{
 			if (listToClone == null)
 			{

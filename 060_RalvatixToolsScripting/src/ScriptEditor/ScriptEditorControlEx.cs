@@ -420,6 +420,14 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
         }
 
         /// <summary>
+        /// Read-only while the state object is read-only.
+        /// </summary>
+        public void SetReadOnlyState(IReadOnlyState state)
+        {
+            SetReadOnlyState(state, null);
+        }
+
+        /// <summary>
         /// Read-only when the state object is read-only or any of the named properties is.
         /// </summary>
         public void SetReadOnlyState(IReadOnlyState state, string[] propertyNames)

@@ -210,7 +210,7 @@ namespace Ralvatix.Tests.OPCHDAClient
                         read.ReadRaw(7, T0, T0.AddHours(3), 0, false, out int cancelId, out errors);
                         Assert.True(callback.Arrived.WaitOne(5000));
                         callback.Arrived.Reset();
-                        read.ReadAttribute(8, "Plant.Pump", T0, T0.AddHours(1), new[] { 1, 99 }, out cancelId, out errors);
+                        read.ReadAttribute(8, "Plant.Boiler.Temperature", T0, T0.AddHours(1), new[] { 1, 99 }, out cancelId, out errors);
                         Assert.True(callback.Arrived.WaitOne(5000));
                         Assert.Equal(new[]
                         {
@@ -441,6 +441,8 @@ namespace Ralvatix.Tests.OPCHDAClient
                     {
                         picker.ServerInfo = new OPCServerInfo(HistorianId, "Plant.Historian.1", "Plant historian");
                         picker.ComputerName = string.Empty;
+                        // As 031's AddOPCTagsDialog, with the connector's tags so far.
+                        picker.SetSelectedOPCItems(new[] { new OPCHDATagItem { FullId = "Plant.Boiler.State", RequestedDataType = (int)OPCItemType.String } });
                         form.Controls.Add(picker);
                         form.Show();
 
@@ -455,10 +457,12 @@ namespace Ralvatix.Tests.OPCHDAClient
                         tags.SelectedIndices.Add(0);
                         typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<ToolStrip>(picker, "m_listCommandsToolBar"),
                             new object[] { new ToolStripItemClickedEventArgs(Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
-                        Assert.Equal(1, picker.SelectedTagsCount);
+                        Assert.Equal(2, picker.SelectedTagsCount);
 
                         // The type of the selected row is chosen in the type dialog.
-                        Field<DataGridView>(picker, "m_selectedTagsDataGridView").Rows[0].Selected = true;
+                        DataGridView selected = Field<DataGridView>(picker, "m_selectedTagsDataGridView");
+                        selected.ClearSelection();
+                        selected.Rows[1].Selected = true;
                         System.Windows.Forms.Timer chooser = new System.Windows.Forms.Timer { Interval = 50 };
                         chooser.Tick += delegate
                         {
@@ -474,10 +478,8 @@ namespace Ralvatix.Tests.OPCHDAClient
                         ClickToolBarButton(Field<ToolBar>(picker, "m_selectedTagsToolBar"), Field<ToolBarButton>(picker, "m_selectTypeButton"));
                         chooser.Dispose();
 
-                        OPCHDATagItem picked = picker.GetSelectedOPCItems().Single();
-                        Assert.Equal("Plant.Pump", picked.FullId);
-                        Assert.Equal("Pump", picked.Id);
-                        Assert.Equal((int)OPCItemType.Double, picked.RequestedDataType);
+                        Assert.Equal(new[] { "Plant.Boiler.State/Plant.Boiler.State/String", "Plant.Pump/Pump/Double" },
+                            picker.GetSelectedOPCItems().Select(i => i.FullId + "/" + i.Id + "/" + (OPCItemType)i.RequestedDataType));
                     }
                 });
             });

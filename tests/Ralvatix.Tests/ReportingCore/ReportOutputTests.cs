@@ -22,7 +22,7 @@ namespace Ralvatix.Tests.ReportingCore
             services.Dispose();
         }
 
-        private static ReportDataSnapshot CreateSnapshot()
+        internal static ReportDataSnapshot CreateSnapshot()
         {
             var table = new DataTable("Values");
             table.Columns.Add("Tag", typeof(string));
@@ -31,7 +31,7 @@ namespace Ralvatix.Tests.ReportingCore
             return new ReportDataSnapshot(new[] { table }, new[] { new ParameterValue(Guid.NewGuid(), "Area", "North") });
         }
 
-        private static string WaitForFile(string path)
+        internal static string WaitForFile(string path)
         {
             for (int i = 0; i < 300 && !File.Exists(path); i++)
                 Thread.Sleep(100);
@@ -64,6 +64,29 @@ namespace Ralvatix.Tests.ReportingCore
 
             string file = WaitForFile(Path.Combine(output, "Pumps " + snapshot.DateTime.ToLocalTime().Year + ".xml"));
             Assert.Contains("North", File.ReadAllText(file));
+        }
+
+        // Rendered exports (a printer must be installed: the page size comes from the default printer's settings):
+        // each export type is rendered in its own format and written under its own extension.
+        [Theory]
+        [InlineData("Pdf", ".pdf", 0, "%PDF")]
+        [InlineData("Excel", ".xls", -1, "Workbook")]
+        [InlineData("Png", ".png", 0, "\u0089PNG")]
+        [InlineData("Jpeg", ".jpg", 0, "\u00FF\u00D8")]
+        [InlineData("Tiff", ".tiff", 0, "II*")]
+        [InlineData("Gif", ".gif", 0, "GIF8")]
+        [InlineData("Emf", ".emf", 40, " EMF")]
+        public void RenderedExportIsWrittenInItsFormat(string exportTypeName, string extension, int offset, string signature)
+        {
+            string output = Path.Combine(services.Folder, exportTypeName);
+
+            services.Manager.FolderPublishReport("Pumps", new Report(services), CreateSnapshot(), output, "{ReportName}", exportTypeName);
+
+            string text = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(File.ReadAllBytes(WaitForFile(Path.Combine(output, "Pumps" + extension))));
+            if (offset < 0)
+                Assert.Contains(signature, text);
+            else
+                Assert.Equal(signature, text.Substring(offset, signature.Length));
         }
 
         private sealed class EmailOptions : IEmailOptions

@@ -57,7 +57,7 @@ namespace DataBase.Tools.WT.MSSQL
       {
         // Every failure is rewrapped with the connection string in the message; the original error
         // stays as the inner exception.
-        throw new Exception(string.Format(Strings.IDMSTools_VerifyConnectionString_Error, connectionString), e);
+        throw new Exception(string.Format(Resources.Strings.IDMSTools_VerifyConnectionString_Error, connectionString), e);
       }
     }
 

@@ -120,11 +120,7 @@ namespace DataBase.Tools.WT.MSSQL
 					}
 					UseDataBase(sqlCommand);
 					DropRelation(sqlCommand);
-					foreach (string tableName in TableNames)
-					{
-						sqlCommand.CommandText = "DELETE FROM [" + tableName + "];";
-						sqlCommand.ExecuteNonQuery();
-					}
+					ClearTable(sqlCommand);
 					CreateRelation(sqlCommand);
 					AfterCreate(sqlCommand);
 					SendMessage(Strings.DBCleanComplete, CSManager.MessageType.Information);
@@ -158,6 +154,18 @@ namespace DataBase.Tools.WT.MSSQL
 			}
 			SendMessage(errorMessage, CSManager.MessageType.Error);
 			return WorkResult.Error;
+		}
+
+		/// <summary>
+		/// Удаляет строки всех таблиц; связи должны быть сняты заранее.
+		/// </summary>
+		internal void ClearTable(SqlCommand sqlCommand)
+		{
+			foreach (string tableName in TableNames)
+			{
+				sqlCommand.CommandText = "DELETE FROM [" + tableName + "];";
+				sqlCommand.ExecuteNonQuery();
+			}
 		}
 
 		private void UseDataBase(SqlCommand sqlCommand)

@@ -1,5 +1,6 @@
 using DataBase.Tools.WT.MSSQL.StorageVersion12;
 using DataBase.Tools.WT.MSSQL.StrorageEnergyCity;
+using DataBase.Tools.WT.MSSQL.StrorageVersion11;
 
 namespace DataBase.Tools.WT.MSSQL
 {
@@ -12,6 +13,7 @@ namespace DataBase.Tools.WT.MSSQL
         {
             StorageTools = new MSSQLWTStorageTools();
             Storages.Add(new MSSQLWTStorage12());
+            Storages.Add(new MSSQLWTStorage11());
             Storages.Add(new EnergyCityStorage());
         }
     }

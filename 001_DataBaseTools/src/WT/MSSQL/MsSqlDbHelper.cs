@@ -264,6 +264,26 @@ namespace DataBase.Tools.WT.MSSQL
             ExecuteNonQuery(true, queries, parameters, timeout);
         }
 
+        public void ExecuteNonQuery(string query)
+        {
+            ExecuteNonQuery(query, null);
+        }
+
+        public void ExecuteNonQuery(bool useInitialCatalog, IEnumerable<string> queries)
+        {
+            ExecuteNonQuery(useInitialCatalog, queries, null);
+        }
+
+        public IEnumerable<object[]> ExecuteReader(string query)
+        {
+            return ExecuteReader(query, null);
+        }
+
+        public IEnumerable<object[]> ExecuteReader(int commandTimeout, string query)
+        {
+            return ExecuteReader(commandTimeout, query, null);
+        }
+
         /// <summary>
         /// Выполняет запрос без возвращения результата.
         /// </summary>

@@ -18,8 +18,8 @@ namespace DataBase.Tools.WT.MSSQL
         /// <param name="children">списка детей</param>
         public WTTagsContainer(int id,
             string name,
-            WTTagsContainer parent,
-            IEnumerable<WTTagsContainer> children)
+            WTTagsContainer parent = null,
+            IEnumerable<WTTagsContainer> children = null)
         {
             // Id and Name are fixed after construction, while Parent and Children stay settable so
             // a tree can be linked after its nodes are built.
@@ -27,8 +27,8 @@ namespace DataBase.Tools.WT.MSSQL
             this.Name = name;
             this.Parent = parent;
             // The children are copied into a new list, so later changes to the caller's sequence
-            // do not reach this container. A null sequence throws here.
-            this.Children = new List<WTTagsContainer>(children);
+            // do not reach this container. A null sequence gives an empty list.
+            this.Children = new List<WTTagsContainer>(children ?? new WTTagsContainer[0]);
         }
         /// <summary>
         /// Идентификатор контейнера

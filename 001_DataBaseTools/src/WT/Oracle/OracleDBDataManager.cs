@@ -162,7 +162,7 @@ namespace DataBase.Tools.WT.Oracle
 
                 DataSet dataSet = new DataSet("WTRACK");
                 DataTable dataTable;
-                TableInfo tableInfo;
+                Tools.Data.TableInfo tableInfo;
 
                 foreach (string item in tablesNames)
                 {
@@ -171,9 +171,9 @@ namespace DataBase.Tools.WT.Oracle
                     dataTable = new DataTable(item);
                     tableInfo = queryTools.GetTableInfo(connectionString, item);
 
-                    foreach (TableInfo.ColumnInfo column in tableInfo.Columns)
+                    foreach (Tools.Data.ColumnInfo column in tableInfo.Columns)
                     {
-                        dataTable.Columns.Add(new DataColumn(column.ColumnName, column.DataType));
+                        dataTable.Columns.Add(new DataColumn(column.Name, column.DataType));
                     }
                     dataSet.Tables.Add(dataTable);
                 }

@@ -125,7 +125,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                     {
                         // The owner's owner is unsubscribed because its name is part of the window
                         // text (see UpdateWindowText).
-                        m_tagDescriptor.Owner.Owner.NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptor.Owner.Owner).NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
                     }
 
                     m_tagDescriptor.NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
@@ -151,7 +151,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
                     if (m_tagDescriptor.Owner != null && m_tagDescriptor.Owner.Owner != null)
                     {
-                        m_tagDescriptor.Owner.Owner.NameChanged += new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptor.Owner.Owner).NameChanged += new PropertyChangedEventHandler(this.OnNameChanged);
                     }
 
                     m_tagDescriptor.TagBinderChanged += new PropertyChangedEventHandler(m_tagDescriptor_TagBinderChanged);
@@ -196,7 +196,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
                     if (m_tagDescriptorType.Owner != null)
                     {
-                        m_tagDescriptorType.Owner.NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptorType.Owner).NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
                     }
                 }
 
@@ -209,7 +209,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
                     if (m_tagDescriptorType.Owner != null)
                     {
-                        m_tagDescriptorType.Owner.NameChanged += new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptorType.Owner).NameChanged += new PropertyChangedEventHandler(this.OnNameChanged);
                     }
                 }
 
@@ -1431,7 +1431,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                 {
                     if (m_tagDescriptor.Owner != null && m_tagDescriptor.Owner.Owner != null)
                     {
-                        m_tagDescriptor.Owner.Owner.NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptor.Owner.Owner).NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
                     }
 
                     if (m_tagDescriptor.ProjectItem != null)
@@ -1456,7 +1456,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
                     if (m_tagDescriptorType.Owner != null)
                     {
-                        m_tagDescriptorType.Owner.NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
+                        ((ObjectTreeNode)m_tagDescriptorType.Owner).NameChanged -= new PropertyChangedEventHandler(this.OnNameChanged);
                     }
                 }
 

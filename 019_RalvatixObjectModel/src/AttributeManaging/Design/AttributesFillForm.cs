@@ -538,7 +538,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                                                                       {
                                                                           if (!c.TagDescriptor.AttributeDescriptors.Any(
                                                                                       a => a.Name == columnClicked.HeaderText))
-                                                                              return TypeCode.TypeCode_Object;
+                                                                              return TypeCode.Object;
                                                                           return c.TagDescriptor.AttributeDescriptors[columnClicked.HeaderText].ValueType;
                                                                       }).SelectMany(g => g.OrderBy(c =>
                                                                                                        {

@@ -309,7 +309,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             // A tag without alarm conditions leaves the list empty.
             if (descriptor.AlarmConditionTypes.Count < 1)
                 return;
-            foreach (var condition in descriptor.AlarmConditionTypes)
+            foreach (AlarmConditionType condition in descriptor.AlarmConditionTypes)
             {
                 var item = m_conditionsListView.Items.Add(condition.Name);
                 item.Tag = condition.Name;

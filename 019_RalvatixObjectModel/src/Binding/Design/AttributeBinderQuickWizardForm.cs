@@ -156,7 +156,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
 
                 // Оставляем только связи аттрибут, даже если выбрали вес тэг
                 ObjectTreeNode locatorContext = (ObjectTreeNode)Locator.AdjustContext(TagDescriptorLocator.ValidContextTypeForThisType, m_context);
-                PathType pathType = locatorContext.GetPreferredPathType(tagDescriptor.Owner.Owner);
+                PathType pathType = locatorContext.GetPreferredPathType((ObjectTreeNode)tagDescriptor.Owner.Owner);
                 foreach (string attributeName in attributesNames)
                 {
                     AttributeBinder binder = new AttributeBinder(AttributeDescriptorLocator.Load(tagDescriptor, attributeName, locatorContext, pathType), new ExchangeStrategy());

@@ -79,10 +79,10 @@ namespace Ralvatix.ObjectModel.Binding.Design
 
             if (locator.CheckValid(context))
             {
-                return LocatorState.Warning;
+                return LocatorState.Ok;
             }
 
-            return LocatorState.Error;
+            return LocatorState.Failed;
         }
     }
 }

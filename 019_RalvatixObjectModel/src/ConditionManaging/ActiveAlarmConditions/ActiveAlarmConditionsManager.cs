@@ -427,12 +427,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 		#region Protected methods
 
 		/// <summary>
-		/// Entering Design removes the subscriptions and Starting rebuilds all state from scratch.
+		/// Entering Stopping (back to design) removes the subscriptions and Starting rebuilds all state from scratch.
 		/// </summary>
 		protected override void OnDesignModeChanging(ProjectItemState state) {
 			base.OnDesignModeChanging(state);
 			switch (state) {
-				case ProjectItemState.Design:
+				case ProjectItemState.Stopping:
 					UnadviseConditions();
 					break;
 				case ProjectItemState.Starting:

@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 					yield break;
 				}
 				foreach (IProjectItem item in Project.Instance.ProjectItems) {
-					if (item.ProjectItemType != ProjectItemType.Workplace) {
+					if (item.ProjectItemType != ProjectItemType.Normal) {
 						continue;
 					}
 					yield return item;

@@ -223,7 +223,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 				yield break;
 			}
 			foreach(IProjectItem clusterItem in project.ProjectItems) {
-				if(clusterItem.ProjectItemType != ProjectItemTypes.Cluster) {
+				if(clusterItem.ProjectItemType != ProjectItemType.Normal) {
 					continue;
 				}
 				IActiveAlarmsManager clusterItemService = clusterItem.GetService(typeof(IActiveAlarmsManager)) as IActiveAlarmsManager;

@@ -147,7 +147,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				}
 				foreach (IProjectItem item in project.ProjectItems)
 				{
-					if (item.ProjectItemType != ProjectItemType.File)
+					if (item.ProjectItemType != ProjectItemType.Normal)
 					{
 						continue;
 					}

@@ -617,7 +617,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
             // take a wrapper around the sub-condition itself as default value.
             ArgumentBuilder argumentBuilder =
                 new ArgumentBuilder(subCondition.Name,
-                    Ralvatix.Tools.AttributeValue.TypeCode.RalvatixObject)
+                    Ralvatix.Tools.AttributeValue.TypeCode.Object)
                     {
                         NameAlias = subCondition.Name,
                         DefaultValue = new AttributeValue(new ArgumentSubConditionWrapper(subCondition))

@@ -132,9 +132,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
 			}
 			else
 			{
-				// Only the Removing state stops the scripts, and only when they are running.
+				// Only the Stopping state stops the scripts, and only when they are running.
 				if (state != ProjectItemState.Starting &&
-					state == ProjectItemState.Removing &&
+					state == ProjectItemState.Stopping &&
 					(m_scriptAssembly.IsRunning))
 					// Stopping scripts.
 					m_scriptAssembly.Stop();

@@ -190,7 +190,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
                 // Every existing condition is hooked so its property edits reach the owner.
                 // Conditions added later are hooked in OnAddButton, and removed ones are unhooked
                 // in OnRemoveButton.
-                foreach (var v in m_tagDescriptorType.AlarmConditionTypes)
+                foreach (AlarmConditionType v in m_tagDescriptorType.AlarmConditionTypes)
                 {
                     v.PropertyChanging += OnAlarmConditionTypePropertyChanging;
                     v.PropertyChanged += OnAlarmConditionTypePropertyChanged;
@@ -216,7 +216,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 				
 				m_tagDescriptorType.AlarmConditionTypesChanged -= OnAlarmConditionTypesChanged;
 
-                foreach (var v in m_tagDescriptorType.AlarmConditionTypes)
+                foreach (AlarmConditionType v in m_tagDescriptorType.AlarmConditionTypes)
                 {
                     v.PropertyChanging -= OnAlarmConditionTypePropertyChanging;
                     v.PropertyChanged -= OnAlarmConditionTypePropertyChanged;
@@ -571,7 +571,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			if(m_tagDescriptor != null && m_tagDescriptor.Owner != null) 
 				this.Text = String.Format(@"{0}.{1}", m_tagDescriptor.Owner.Name, m_tagDescriptor.Name);
 			else if(m_tagDescriptorType != null && m_tagDescriptorType.Owner != null) 
-				this.Text = m_tagDescriptorType.Owner.Name;
+				this.Text = ((TagDescriptorTypeTreeNode)m_tagDescriptorType.Owner).Name;
 			else
 				this.Text = string.Empty;
 		}

@@ -42,7 +42,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			m_conditionType.NameChanged += this.OnNameChanged;
 			if (m_conditionType.Owner != null && m_conditionType.Owner.Owner != null)
 			{
-				m_conditionType.Owner.Owner.NameChanged += this.OnNameChanged;
+				((ObjectTreeNode)m_conditionType.Owner.Owner).NameChanged += this.OnNameChanged;
 			}
 			// Sets the title before the window is shown, so it never appears untitled.
 			this.UpdateWindowTitle();
@@ -61,7 +61,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			m_conditionType.NameChanged -= this.OnNameChanged;
 			if (m_conditionType.Owner != null && m_conditionType.Owner.Owner != null)
 			{
-				m_conditionType.Owner.Owner.NameChanged -= this.OnNameChanged;
+				((ObjectTreeNode)m_conditionType.Owner.Owner).NameChanged -= this.OnNameChanged;
 			}
 		}
 

@@ -561,7 +561,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
             // m_bindingSource
             //
             this.m_bindingSource.AllowNew = false;
-            this.m_bindingSource.DataSource = typeof(Ralvatix.ObjectModel.ConditionManaging.Design.AlarmSubConditionTypeBuilder);
+            this.m_bindingSource.DataSource = typeof(Ralvatix.ObjectModel.ConditionManaging.AlarmSubConditionTypeBuilder);
             //
             // m_addButton
             //

@@ -409,7 +409,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
                 return category.DictionaryId;
             }
             // When names repeat, the first match in the manager's type dictionary wins.
-            foreach (KeyValuePair<int, EventType> pair in manager.TypesDictionary.Types)
+            foreach (KeyValuePair<int, AlarmServiceInterfaces.EventType> pair in manager.TypesDictionary.Types)
             {
                 if (pair.Value.Name == category.Name)
                 {

@@ -136,7 +136,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
                 var scriptHandler = new ConditionScriptHandler(Strings.ConditionScript);
                 // The script is built from a fresh copy of the resource template each time, so
                 // placeholder substitutions never pile up on the shared static.
-                scriptHandler.ScriptModule.UserCode = CreateScript();
+                ((ConditionScriptHandlerScriptModule)scriptHandler.ScriptModule).UserCode = CreateScript();
                 alarmConditionType.ScriptHandlers.Add(scriptHandler);
                 AddStartupAttributes(scriptHandler);
 

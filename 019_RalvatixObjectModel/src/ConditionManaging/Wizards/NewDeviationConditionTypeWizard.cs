@@ -139,7 +139,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
                         true));
 
                 var scriptHandler = new ConditionScriptHandler(Strings.ConditionScript);
-                scriptHandler.ScriptModule.UserCode = CreateScript();
+                ((ConditionScriptHandlerScriptModule)scriptHandler.ScriptModule).UserCode = CreateScript();
                 alarmConditionType.ScriptHandlers.Add(scriptHandler);
                 AddStartupAttributes(scriptHandler);
 

@@ -151,7 +151,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
                                                         new SubConditionEventCategory(EventCategory.Discrete), true));
 
                 ConditionScriptHandler script = new ConditionScriptHandler(Strings.ConditionScript);
-                script.ScriptModule.UserCode = CreateScript();
+                ((ConditionScriptHandlerScriptModule)script.ScriptModule).UserCode = CreateScript();
                 conditionType.ScriptHandlers.Add(script);
 
                 // Only the value and signaled attributes start with the script; position is not
@@ -223,21 +223,21 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
             if (owner.AttributeDescriptors.IndexByName(Strings.DiscreteValueAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.DiscreteValueAttributeName, Strings.DiscreteValueAttributeUserName, Tools.AttributeValue.TypeCode.VT_BOOL));
+                    Strings.DiscreteValueAttributeName, Strings.DiscreteValueAttributeUserName, Tools.AttributeValue.TypeCode.Boolean));
             }
 
             // Attribute Descriptor for coded value.
             if (owner.AttributeDescriptors.IndexByName(Strings.SignaledAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(Strings.SignaledAttributeName, 
-                    Strings.SignaledAttributeUserName, Tools.AttributeValue.TypeCode.VT_BOOL));
+                    Strings.SignaledAttributeUserName, Tools.AttributeValue.TypeCode.Boolean));
             }
 
             // Attribute Descriptor for position.
             if (owner.AttributeDescriptors.IndexByName(Strings.PositionAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.PositionAttributeName, Strings.PositionAttributeUserName, Tools.AttributeValue.TypeCode.VT_I4));
+                    Strings.PositionAttributeName, Strings.PositionAttributeUserName, Tools.AttributeValue.TypeCode.Int32));
             }
         }
 

@@ -177,7 +177,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
                                                         new SubConditionEventCategory(EventCategory.Standart), true));
 
                 ConditionScriptHandler script = new ConditionScriptHandler(Strings.ConditionScript);
-                script.ScriptModule.UserCode = CreateScript();
+                ((ConditionScriptHandlerScriptModule)script.ScriptModule).UserCode = CreateScript();
                 conditionType.ScriptHandlers.Add(script);
 
                 // All six attributes, including position, are marked as startup for the level
@@ -233,37 +233,37 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Wizards
                 // The value and all four limits are four-byte reals, while position is a four-byte
                 // integer.
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.ValueAttributeName, Strings.ValueAttributeUserName, Tools.AttributeValue.TypeCode.VT_R4));
+                    Strings.ValueAttributeName, Strings.ValueAttributeUserName, Tools.AttributeValue.TypeCode.Single));
             }
             // Attribute Descriptor for HH level.
             if (owner.AttributeDescriptors.IndexByName(Strings.HHAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.HHAttributeName, Strings.HHAttributeUserName, Tools.AttributeValue.TypeCode.VT_R4));
+                    Strings.HHAttributeName, Strings.HHAttributeUserName, Tools.AttributeValue.TypeCode.Single));
             }
             // Attribute Descriptor for H level.
             if (owner.AttributeDescriptors.IndexByName(Strings.HAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.HAttributeName, Strings.HAttributeUserName, Tools.AttributeValue.TypeCode.VT_R4));
+                    Strings.HAttributeName, Strings.HAttributeUserName, Tools.AttributeValue.TypeCode.Single));
             }
             // Attribute Descriptor for L level.
             if (owner.AttributeDescriptors.IndexByName(Strings.LAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.LAttributeName, Strings.LAttributeUserName, Tools.AttributeValue.TypeCode.VT_R4));
+                    Strings.LAttributeName, Strings.LAttributeUserName, Tools.AttributeValue.TypeCode.Single));
             }
             // Attribute Descriptor for LL level.
             if (owner.AttributeDescriptors.IndexByName(Strings.LLAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.LLAttributeName, Strings.LLAttributeUserName, Tools.AttributeValue.TypeCode.VT_R4));
+                    Strings.LLAttributeName, Strings.LLAttributeUserName, Tools.AttributeValue.TypeCode.Single));
             }
             // Attribute Descriptor for Position.
             if (owner.AttributeDescriptors.IndexByName(Strings.PositionAttributeName) == -1)
             {
                 owner.AttributeDescriptors.Add(new AttributeManaging.AttributeDescriptor(
-                    Strings.PositionAttributeName, Strings.PositionAttributeUserName, Tools.AttributeValue.TypeCode.VT_I4));
+                    Strings.PositionAttributeName, Strings.PositionAttributeUserName, Tools.AttributeValue.TypeCode.Int32));
             }
         }
 

@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource
 	/// </summary>
 	[Serializable]
 	[TrendSupport]
-	public sealed class ScriptDataSourceDescriptor : DataSourceDescriptor, IArgumentHolder3
+	public sealed class ScriptDataSourceDescriptor : DataSourceDescriptor, IArgumentHolder3, IScriptModuleClient
     {
         #region Fields
         private const int Version = 1;
@@ -62,7 +62,7 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource
 			// Reads must follow the order Serialize writes: version, columns, then script module.
 			Constraints.CheckVersion(deserializer.ReadInt32(), Version);
 			List<TableColumn> columns = new List<TableColumn>();
-			CustomSerializerHelper.ReadCollection(deserializer, columns);
+			CustomSerializerHelper.ReadCollection<TableColumn>(deserializer, columns);
 			m_columns = columns.ToArray();
 			m_scriptModule = deserializer.ReadRegisteregObject<DataSourceScriptModule>();
 		}
@@ -74,7 +74,7 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource
 			base.Serialize(serializer);
 			// The deserializing constructor reads these back in this order; keep both in step.
 			serializer.Write(Version);
-			CustomSerializerHelper.WriteCollection(serializer, m_columns);
+			CustomSerializerHelper.WriteCollection<TableColumn>(serializer, m_columns);
 			serializer.Write(m_scriptModule);
 		}
 		#endregion
@@ -306,9 +306,9 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource
 		{
 			switch (type)
 			{
-				case PathType.FileSytemLike:
+				case PathType.Full:
 					return FullName;
-				case PathType.DomainAndModule:
+				case PathType.Name:
 					return Name;
 			}
 			// Any other path type falls back to the short name.

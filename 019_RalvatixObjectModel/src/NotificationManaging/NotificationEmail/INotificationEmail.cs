@@ -47,6 +47,18 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationEmail
     /// <summary>
     /// Список email – адресов
     /// </summary>
+    string EmailFrom
+    {
+      get;
+      set;
+    }
+
+    string EmailReplyTo
+    {
+      get;
+      set;
+    }
+
     List<string> EmailAddresses
     {
       get;

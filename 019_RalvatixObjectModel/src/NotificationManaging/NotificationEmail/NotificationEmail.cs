@@ -60,6 +60,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationEmail
 		private string m_emailName;
 		private string m_emailBody;
 		private string m_emailSample;
+		private string m_emailFrom;
+		private string m_emailReplyTo;
 		private List<string> m_emailAddresses;
 		private List<string> m_emailSettings;
 		private bool m_addMessageToEventLog;
@@ -438,6 +440,59 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationEmail
 			}
 		}
 
+		/// <summary>
+		/// Sender address shown in the e-mail editor; like the addresses, it is not written to the
+		/// project (the SMTP settings named in EmailSettings carry the sender).
+		/// </summary>
+		[Browsable( false )]
+		public string EmailFrom
+		{
+			get
+			{
+				return m_emailFrom;
+			}
+
+			set
+			{
+				Constraints.CheckNotIsReadOnly( IsReadOnly );
+
+				if( m_emailFrom == value )
+					return;
+
+				m_emailFrom = value;
+				IsDirty = true;
+				OnPropertyChanged( "EmailFrom" );
+				OnEmailFromChanged();
+			}
+		}
+
+		/// <summary>
+		/// Reply-to address shown in the e-mail editor; not written to the project, as EmailFrom.
+		/// </summary>
+		[Browsable( false )]
+		public string EmailReplyTo
+		{
+			get
+			{
+				return m_emailReplyTo;
+			}
+
+			set
+			{
+				Constraints.CheckNotIsReadOnly( IsReadOnly );
+
+				if( m_emailReplyTo == value )
+					return;
+
+				m_emailReplyTo = value;
+				IsDirty = true;
+				OnPropertyChanged( "EmailReplyTo" );
+				OnEmailReplyToChanged();
+			}
+		}
+
+		public event EventHandler EmailAddressesChanged;
+
 		[Browsable( false ), Obsolete]
 		public List<string> EmailAddresses
 		{
@@ -457,6 +512,9 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationEmail
 					m_emailAddresses = value;
 					IsDirty = true;
 					OnPropertyChanged( EmailAddressesProperty );
+					EventHandler handler = EmailAddressesChanged;
+					if( handler != null )
+						handler( this, EventArgs.Empty );
 					if( transaction != null )
 						transaction.Commit();
 				}

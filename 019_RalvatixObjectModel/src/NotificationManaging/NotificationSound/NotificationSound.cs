@@ -262,7 +262,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
             {
                 // Failures to delete a temporary copy are published, never thrown, so disposing or
                 // cleanup keeps going.
-                Server.RemoteErrorPublisher.Publish(this, ex);
+                Ralvatix.ObjectModel.Server.RemoteErrorPublisher.Publish(this, ex);
             }
         }
         /// <summary>
@@ -285,7 +285,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
             }
             catch (Exception ex1)
             {
-                Server.RemoteErrorPublisher.Publish(this, ex1);
+                Ralvatix.ObjectModel.Server.RemoteErrorPublisher.Publish(this, ex1);
                 if (tempFileName != String.Empty)
                 {
                     // On failure after the temp file was made, it is removed, but its name is
@@ -556,7 +556,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
         protected override void OnDesignModeChanging(ProjectItemState state)
         {
             // Returning to design mode stops all sounds.
-            if (state == ProjectItemState.Design)
+            if (state == ProjectItemState.Stopping)
             {
                 ResetSoundTasks();
             }

@@ -13,7 +13,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
     {
         public static AttributeValue.TypeCode GetTypeCodeByObjectBinder(ObjectBinder binder, object context)
         {
-            AttributeValue result = new AttributeValue(AttributeValue.TypeCode.None);
+            AttributeValue result = new AttributeValue(AttributeValue.TypeCode.Undefined);
 
             if (binder != null && binder.Locator != null)
             {

@@ -25,6 +25,7 @@ using Ralvatix.Tools.UIBlocks.VirtualHierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers.Trees;
+using Ralvatix.ObjectModel.Trees;
 
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {
@@ -114,7 +115,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			// renaming it also retitles the window.
 			if ((m_owner.Owner != null) && (m_owner.Owner.Owner != null))
 			{
-				m_owner.Owner.Owner.NameChanged += OwnerNameChanged;
+				((ObjectTreeNode)m_owner.Owner.Owner).NameChanged += OwnerNameChanged;
 			}
 
 			InitializeComponent();
@@ -665,7 +666,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 		private void CreateWindow(PresentationViewController controller)
 		{
 			var winInfo = new WindowInfo{
-				CloseAction = CloseAction.OnlyHideOtherwiseCloseApplication,
+				CloseAction = CloseAction.HideOnly,
 				Control = this,
 				Cookie = GetCookie(controller),
 				DockState = DockState.Float,
@@ -682,7 +683,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
 		private string ConstructName()
 		{
-			return m_owner.Owner.Owner.Name + "." + m_owner.Name + "." + Strings.DataSourcesCollection;
+			return ((ObjectTreeNode)m_owner.Owner.Owner).Name + "." + m_owner.Name + "." + Strings.DataSourcesCollection;
 		}
 
 		private void MoveParameterPage(INamed parameter)

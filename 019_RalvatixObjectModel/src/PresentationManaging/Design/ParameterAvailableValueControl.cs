@@ -34,7 +34,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             var displayTypes = new List<string>(
                 TypeUtilities.GetEnumDisplayNames(typeof(ParameterValueType)));
             displayTypes.Remove(
-                TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Unknown, typeof(ParameterValueType)));
+                TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
             m_availableValueTypeComboBox.DataSource = displayTypes;
             // The handler is attached after DataSource is set, so selecting the first item during
             // binding does not run it.
@@ -98,21 +98,21 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             // Unknown is promoted to Direct without marking the descriptor dirty. The flag is
             // reset when it was clean before, so opening the editor alone does not count as a
             // change. The descriptor must implement IDirtyState, or the cast throws.
-            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Unknown)
+            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Nullable)
             {
                 bool isDirtyValue = ((IDirtyState) m_parameterDescriptor).IsDirty;
-                m_parameterDescriptor.AvailableValueType = ParameterValueType.Direct;
+                m_parameterDescriptor.AvailableValueType = ParameterValueType.Const;
                 if (!isDirtyValue)
                     ((IDirtyState)m_parameterDescriptor).IsDirty = false;
                 m_availableValueTypeComboBox.SelectedIndex = 0;
                 ChangeAvailableValueEditControl();
             }
-            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Direct)
+            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Const)
             {
                 m_availableValueTypeComboBox.SelectedIndex = 0;
                 ChangeAvailableValueEditControl();
             }
-            else if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Binding)
+            else if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Binded)
             {
                 m_availableValueTypeComboBox.SelectedIndex = 1;
                 ChangeAvailableValueEditControl();
@@ -139,12 +139,12 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
         private UserControl CreateAvailableValueEditorControl()
         {
-            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Binding)
+            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Binded)
             {
                 var control = new ParameterValueBindingControl(m_parameterDescriptor.AvailableValue, m_context, m_parameterDescriptor.DataType);
                 return control;
             }
-            else if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Direct)
+            else if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Const)
             {
                 DataTable dataValueTable = GetParametersAvailableValueAsTable();
                 var childControl = new ParameterValueEditControl(m_parameterDescriptor.DataType, dataValueTable);
@@ -158,7 +158,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         private DataTable GetParametersAvailableValueAsTable()
         {
             DataTable DataValueTable = null;
-            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Direct)
+            if (m_parameterDescriptor.AvailableValueType == ParameterValueType.Const)
             {
                 // A stored value that is not a DataTable yields null, and a missing one yields a
                 // new default table for DataType. Types other than Direct yield null.

@@ -29,7 +29,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             m_context = context;
 
             List<string> typeArray = new List<string>(TypeUtilities.GetEnumDisplayNames(typeof(ParameterValueType)));
-            typeArray.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.ViewModel, typeof(ParameterValueType)));
+            typeArray.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
             m_defValueTypeComboBox.DataSource = typeArray;
             // This is subscribed after the list is bound, so binding the list does not rebuild the
             // editor. The index that LoadChildControl sets a line later can still raise the
@@ -49,13 +49,13 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             else
             {
                 var typeList = new List<string>(TypeUtilities.GetEnumDisplayNames(typeof(ParameterValueType)));
-                typeList.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.ViewModel, typeof(ParameterValueType)));
+                typeList.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
                 m_defValueTypeComboBox.DataSource = typeList;
             }
             defaultType = m_parameterDescriptor.DefaultValueType;
             // ViewModel is not in the list when nulls are disallowed, so Const is selected in its
             // place.
-            if (defaultType == ParameterValueType.ViewModel && !isAllow)
+            if (defaultType == ParameterValueType.Nullable && !isAllow)
             {
                 m_defValueTypeComboBox.SelectedItem = TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Const, typeof(ParameterValueType));
             }
@@ -116,12 +116,12 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                 m_defValueTypeComboBox.SelectedIndex = 0;
                 ChangeDefaultValueEditControl();
             }
-            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binding)
+            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binded)
             {
                 m_defValueTypeComboBox.SelectedIndex = 1;
                 ChangeDefaultValueEditControl();
             }
-            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.ViewModel)
+            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Nullable)
             {
                 // Index 2 exists only while the list includes ViewModel. That is true after
                 // AllowNullValue(true), not after the constructor or AllowNullValue(false).
@@ -133,7 +133,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         private UserControl CreateDefaultValueEditorControl()
         {
             UserControl child = null;
-            if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binding)
+            if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binded)
             {
                 child = new ParameterValueBindingControl(m_parameterDescriptor.DefaultValue, m_context, m_parameterDescriptor.DataType);
             }
@@ -172,7 +172,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                     child = tableEditor;
                 }
             }
-            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.ViewModel)
+            else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Nullable)
             {
                 // ViewModel has no editor, and types not handled above also yield null. Null
                 // leaves the panel empty.
@@ -225,7 +225,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                 m_parameterDescriptor.DefaultValue = e.ParameterValue;
                 // The descriptor is always updated, but the change is forwarded only for Binding
                 // and Const.
-                if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binding || m_parameterDescriptor.DefaultValueType == ParameterValueType.Const)
+                if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Binded || m_parameterDescriptor.DefaultValueType == ParameterValueType.Const)
                 {
                     if (ParameterValueChanged != null)
                     {

@@ -152,7 +152,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
         private bool ValidateAvailableValue(out String message)
         {
-            if (ParameterDescriptor.AvailableValueType == ParameterValueType.External && 
+            if (ParameterDescriptor.AvailableValueType == ParameterValueType.Binded && 
                 ParameterDescriptor.AvailableValue == null)
             {
                 message = Strings.Trouble_AvailableValueNotValidBinder;

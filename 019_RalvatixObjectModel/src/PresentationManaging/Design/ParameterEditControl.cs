@@ -183,7 +183,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 		{
 			DataTable result = null;
 
-			if (Sheet.ParameterDescriptor.AvailableValueType == ParameterValueType.NoBind)
+			if (Sheet.ParameterDescriptor.AvailableValueType == ParameterValueType.Const)
 			{
 				if (Sheet.ParameterDescriptor.AvailableValue != null)
 				{
@@ -450,7 +450,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 					descriptor.DataType = selectedDataType;
 					// Unbound defaults cannot hold a value of the old type, so a fresh default is
 					// created and its editor rebuilt.
-					if (descriptor.DefaultValueType == ParameterValueType.NoBind)
+					if (descriptor.DefaultValueType == ParameterValueType.Const)
 					{
 						descriptor.DefaultValue = descriptor.MultiValue ? ViewParameter.CreateNewDafaultMultiValue(selectedDataType)
 																		 : (object)ViewParameter.CreateNewDefaultValue(selectedDataType);
@@ -459,7 +459,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 					}
 					else
 					{
-						if (descriptor.DefaultValueType == ParameterValueType.Bind)
+						if (descriptor.DefaultValueType == ParameterValueType.Binded)
 						{
 							if (descriptor.DefaultValue is ParameterBinderValue)
 							{
@@ -519,7 +519,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 								SetDefaultValueType();
 							}
 						}
-						else if (Sheet.ParameterDescriptor.DefaultValueType == ParameterValueType.InitializedValue)
+						else if (Sheet.ParameterDescriptor.DefaultValueType == ParameterValueType.Nullable)
 						{
 							// For an initialized value the default editor is removed rather than
 							// rebuilt.
@@ -527,7 +527,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 						}
 					}
 
-					if (Sheet.ParameterDescriptor.AvailableValueType == ParameterValueType.NoBind)
+					if (Sheet.ParameterDescriptor.AvailableValueType == ParameterValueType.Const)
 					{
 						// AvailableValue is cleared first so GetParametersAvailableValueAsTable
 						// takes its null branch and builds a new table for the new data type

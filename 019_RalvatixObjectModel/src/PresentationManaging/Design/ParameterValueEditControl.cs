@@ -586,7 +586,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             resources.ApplyResources(this.m_toolBar, "m_toolBar");
             this.m_toolBar.Name = "m_toolBar";
             this.m_toolBar.Renderer = new WhidbeyRenderer();
-            this.m_toolBar.TextAlign = ToolBarTextAlign.Right;
+            this.m_toolBar.TextAlign = TD.SandBar.ToolBarTextAlign.Right;
 
             // 
             // ParameterValueEditControl

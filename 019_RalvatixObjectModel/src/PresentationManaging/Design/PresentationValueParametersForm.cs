@@ -114,7 +114,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         /// </summary>
         /// <param name="primitive">Контекст</param>
         /// <param name="id">Идентификатор аргумента</param>
-        private static string ArgumentIdToName(Primitive primitive, string id)
+        private static string ArgumentIdToName(DynamicPrimitive primitive, string id)
         {
             // Ids are compared as strings. With a null primitive or no match, the result is null
             // and the cell shows empty.
@@ -136,7 +136,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         /// </summary>
         /// <param name="primitive">Контекст</param>
         /// <param name="name">наименоваие аргумента</param>
-        private static string ArgumentNameToId(Primitive primitive, string name)
+        private static string ArgumentNameToId(DynamicPrimitive primitive, string name)
         {
             if (primitive != null)
             {
@@ -286,8 +286,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 						break;
 				    case PresentationValueParameters.ValueParameterType.Argument:
 				        // An unknown name yields a null id. The explicit cast throws if the client
-				        // is not a Primitive; a null client passes through and gives null.
-				        parameter.Binding = cellValue != null ? ArgumentNameToId((Primitive) m_argsContext, cellValue.ToString()) : null;
+				        // is not a DynamicPrimitive; a null client passes through and gives null.
+				        parameter.Binding = cellValue != null ? ArgumentNameToId((DynamicPrimitive) m_argsContext, cellValue.ToString()) : null;
 				        break;
 					case PresentationValueParameters.ValueParameterType.Constant:
 						{
@@ -350,7 +350,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
 					// Обработка значения аргумента контекста для отображения
 					var parBinging = (par.Type == PresentationValueParameters.ValueParameterType.Argument)
-                        ? ArgumentIdToName((Primitive)argsContext, par.Binding)
+                        ? ArgumentIdToName((DynamicPrimitive)argsContext, par.Binding)
 						: par.Binding;
 
 					m_dataGridView.Rows.Add(new object[] { parDesc.Name, name, parBinging });

@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
 
         internal void CompleteSaved(SerializationType savingType)
         {
-            if (savingType == SerializationType.Serialization)
+            if (savingType == SerializationType.Project)
             {
                 // Only a full serialization finishes the save on script modules, and the cast
                 // throws InvalidCastException unless every service's script module is a

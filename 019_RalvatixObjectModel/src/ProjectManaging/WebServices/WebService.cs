@@ -583,9 +583,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
 		{
 			switch(type)
 			{
-				case PathType.Relative:
+				case PathType.Name:
 					return Name;
-				case PathType.Absolute:
+				case PathType.Full:
 					return FullName;
 				default:
 					return string.Empty;

@@ -207,7 +207,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
             Lock _sync = new Lock(Synchronizer);
             try
             {
-                UndoRedoHelper.ReorderingUndoCollection<WebServiceCollection, WebService>(index, this, true, Owner.UndoPolicy,
+                UndoRedoHelper.ReorderingUndoCollection<WebService>(index, this, true, Owner.UndoPolicy,
                 delegate(WebService changedItem, WebService newItem)
                 {
                     // Throwing here aborts the move before anything changes; the exception is
@@ -243,7 +243,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
             try
             {
                 // Same sequence as MoveUp, with the direction flag false.
-                UndoRedoHelper.ReorderingUndoCollection<WebServiceCollection, WebService>(index, this, false, Owner.UndoPolicy,
+                UndoRedoHelper.ReorderingUndoCollection<WebService>(index, this, false, Owner.UndoPolicy,
                 delegate(WebService changedItem, WebService newItem)
                 {
                     Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);

@@ -29,7 +29,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 
             foreach (Tools.SortFilterSelect.SortFilterSettings setting in SortFilterConfigurationManager.Instance.SettingsCollection)
             {
-                if (setting.VisibilityType == Tools.SortFilterSelect.SortFilterConfigureType.ByProject)
+                if (setting.VisibilityType == Tools.SortFilterSelect.SortFilterConfigureType.Project)
                     _projectNames.Add(setting.Name);
                 else
                     _globalNames.Add(setting.Name);
@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
             // Setting Text raises TextChanged, which validates the name. The check box is set
             // afterwards and re-validates only if it actually changes to checked.
             _tbxName.Text = settings.Name;
-            if (settings.VisibilityType == Tools.SortFilterSelect.SortFilterConfigureType.ByProject)
+            if (settings.VisibilityType == Tools.SortFilterSelect.SortFilterConfigureType.Project)
                 _chbxVisibility.Checked = true;
             else
                 _chbxVisibility.Checked = false;
@@ -103,8 +103,8 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
         private void OnSaveClick(object sender, EventArgs e)
         {
             int index = SortFilterConfigurationManager.Instance.SettingsCollection.IndexOf(_settings);
-            if (_chbxVisibility.Checked) _settings.VisibilityType = Tools.SortFilterSelect.SortFilterConfigureType.ByProject;
-            else _settings.VisibilityType = Tools.SortFilterSelect.SortFilterConfigureType.Globally;
+            if (_chbxVisibility.Checked) _settings.VisibilityType = Tools.SortFilterSelect.SortFilterConfigureType.Project;
+            else _settings.VisibilityType = Tools.SortFilterSelect.SortFilterConfigureType.Global;
             // The name is trimmed the same way as in CheckSettingsName, so the saved name is the
             // one that was checked.
             _settings.Name = _tbxName.Text.Trim();

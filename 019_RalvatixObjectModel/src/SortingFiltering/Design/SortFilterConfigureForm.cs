@@ -76,7 +76,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 			_configureNameTextBox.Text = configure.Name;
 			// The designer starts the box as checked, so a Global setting raises CheckedChanged
 			// here. That event re-syncs _setting.VisibilityType.
-			_locationTypeCheckBox.Checked = configure.VisibilityType == SortFilterConfigureType.Local;
+			_locationTypeCheckBox.Checked = configure.VisibilityType == SortFilterConfigureType.Project;
 		}
 
 		private void OnSortFilterConfigureFormLoad(object sender, EventArgs e)
@@ -159,7 +159,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 			// Keeps _setting in step with the check box, because CheckSettingsName compares
 			// against the group of the current type.
 			_setting.VisibilityType = _locationTypeCheckBox.Checked
-					? SortFilterConfigureType.Local
+					? SortFilterConfigureType.Project
 					: SortFilterConfigureType.Global;
 
 			CheckSettingsName();
@@ -170,7 +170,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 		{
 			_setting.Name = _configureNameTextBox.Text;
 			_setting.VisibilityType = _locationTypeCheckBox.Checked
-					? SortFilterConfigureType.Local
+					? SortFilterConfigureType.Project
 					: SortFilterConfigureType.Global;
 
 			_settingsCollection.Add(_setting);

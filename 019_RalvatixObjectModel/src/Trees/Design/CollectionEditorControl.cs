@@ -333,13 +333,13 @@ namespace Ralvatix.ObjectModel.Trees.Design
                         // mouse button gives None.
                         switch ((KeyStates)e.KeyState)
                         {
-                            case KeyStates.Left:
+                            case KeyStates.LeftMouseButton:
                                 e.Effect = ((summaryEffect & DragDropEffects.Move) == DragDropEffects.Move ? DragDropEffects.Move : DragDropEffects.None);
                                 break;
-                            case KeyStates.Left | KeyStates.Ctrl:
+                            case KeyStates.LeftMouseButton | KeyStates.CtrlKey:
                                 e.Effect = ((summaryEffect & DragDropEffects.Copy) == DragDropEffects.Copy ? DragDropEffects.Copy : DragDropEffects.None);
                                 break;
-                            case KeyStates.Left | KeyStates.Alt:
+                            case KeyStates.LeftMouseButton | KeyStates.AltKey:
                                 e.Effect = ((summaryEffect & DragDropEffects.Link) == DragDropEffects.Link ? DragDropEffects.Link : DragDropEffects.None);
                                 break;
                             default:
@@ -406,7 +406,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
                         // gets the chance to supply an effect.
                         switch ((KeyStates)e.KeyState)
                         {
-                            case KeyStates.Left | KeyStates.Alt:
+                            case KeyStates.LeftMouseButton | KeyStates.AltKey:
                                 e.Effect = ((summaryEffect & DragDropEffects.Link) == DragDropEffects.Link ? DragDropEffects.Link : DragDropEffects.None);
                                 break;
                             default:

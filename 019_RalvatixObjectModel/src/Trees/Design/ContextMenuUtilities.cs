@@ -32,7 +32,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
       /// <param name="contextMenu">The context menu.</param>
       /// <param name="viewController">The view controller.</param>
       /// <param name="groupCommandGuids">The ids of the group commands to add.</param>
-      public static void FillContextMenu(MenuItemBase contextMenu, ViewController viewController, Guid[] groupCommandGuids)
+      public static void FillContextMenu(MenuItemBase contextMenu, ViewController viewController, params Guid[] groupCommandGuids)
       {
          Constraints.CheckNotNull(contextMenu, "contextMenu");
          Constraints.CheckNotNull(viewController, "viewController");
@@ -133,7 +133,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
       /// <param name="contextMenu">The context menu.</param>
       /// <param name="viewControllers">The view controllers.</param>
       /// <param name="groupCommandGuids">The ids of the group commands to add.</param>
-      public static void FillContextMenu(MenuItemBase contextMenu, ViewController[] viewControllers, Guid[] groupCommandGuids)
+      public static void FillContextMenu(MenuItemBase contextMenu, ViewController[] viewControllers, params Guid[] groupCommandGuids)
       {
          Constraints.CheckNotNull(contextMenu, "contextMenu");
          Constraints.CheckNotNull(viewControllers, "viewControllers");

@@ -90,7 +90,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
             }
             else
             {
-               _filter.State = FilterState.None;
+               _filter.State = FilterState.Opened;
             }
          }
       }

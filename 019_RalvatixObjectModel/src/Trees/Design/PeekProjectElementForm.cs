@@ -410,9 +410,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PeekProjectElementForm));
             this.m_tabControl = new System.Windows.Forms.TabControl();
             this.m_projectTabPage = new System.Windows.Forms.TabPage();
-            this.m_projectViewerControl = new Ralvatix.ObjectModel.ProjectManaging.ProjectBrowserControl();
+            this.m_projectViewerControl = new Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl();
             this.m_librariesTabPage = new System.Windows.Forms.TabPage();
-            this.m_librariesViewerControl = new Ralvatix.ObjectModel.ProjectManaging.ProjectBrowserControl();
+            this.m_librariesViewerControl = new Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl();
             this.m_imageList = new System.Windows.Forms.ImageList(this.components);
             this.m_OKButton = new System.Windows.Forms.Button();
             this.m_cancelButton = new System.Windows.Forms.Button();
@@ -448,7 +448,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
             this.m_projectViewerControl.HideList = false;
             this.m_projectViewerControl.MultiSelect = true;
             this.m_projectViewerControl.Name = "m_projectViewerControl";
-            this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.ProjectManaging.ProjectBrowserType.Viewer;
+            this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
             this.m_projectViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Normal;
             this.m_projectViewerControl.SelectedNode = null;
             this.helpProvider1.SetShowHelp(this.m_projectViewerControl, ((bool)(resources.GetObject("m_projectViewerControl.ShowHelp"))));
@@ -467,7 +467,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
             this.m_librariesViewerControl.HideList = false;
             this.m_librariesViewerControl.MultiSelect = true;
             this.m_librariesViewerControl.Name = "m_librariesViewerControl";
-            this.m_librariesViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.ProjectManaging.ProjectBrowserType.Viewer;
+            this.m_librariesViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
             this.m_librariesViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Library;
             this.m_librariesViewerControl.SelectedNode = null;
             this.helpProvider1.SetShowHelp(this.m_librariesViewerControl, ((bool)(resources.GetObject("m_librariesViewerControl.ShowHelp"))));

@@ -46,10 +46,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
             if ( project != null )
             {
-                // Only Root items are added here; other item types are skipped without any notice.
+                // Only normal items are added here; other item types are skipped without any notice.
                 switch ( item.ProjectItemType )
                 {
-                    case TreeNodeProjectItemType.Root:
+                    case ProjectItemType.Normal:
                         this.TreeViewHelper.AddObjectToTreeView( project, item, true, isExpand );
                         break;
                 }

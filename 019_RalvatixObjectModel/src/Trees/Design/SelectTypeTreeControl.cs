@@ -38,10 +38,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
             {
                 switch (kvp.Value)
                 {
-                    case FindTypeGroup.Object:
+                    case FindTypeGroup.Objects:
                         AddChildNode(objectsNode, kvp);
                         break;
-                    case FindTypeGroup.View:
+                    case FindTypeGroup.Views:
                         AddChildNode(viewsNode, kvp);
                         break;
                     case FindTypeGroup.Tags:

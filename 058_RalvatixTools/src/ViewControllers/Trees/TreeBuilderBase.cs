@@ -36,6 +36,10 @@ namespace Ralvatix.Tools.ViewControllers.Trees
             DragOver = 4,
             DragDrop = 8,
             DoubleClick = 16,
+            // Kept by the object model's library browser; the builder itself reads none of them.
+            ComparePointers = 32,
+            CheckChild = 64,
+            CheckSibling = 128,
             /// <summary>
             /// All is -1, so every bit is set, including flags added later.
             /// </summary>

@@ -40,7 +40,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         /// if you would like to set one such code.
         /// </param>
         public EnergyCityException(EnergyCityError error)
-            : base( String.Format(Strings.StorageEnergyCityExceptionMsg, Strings.StorageVersionEnergyCity, error) )
+            : base( String.Format(Resources.Strings.StorageEnergyCityExceptionMsg, Resources.Strings.StorageVersionEnergyCity, error) )
         {
             // The message is formatted from the storage version and the error code, so it is fixed
             // when the exception is constructed.
@@ -59,7 +59,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         /// got propagated to our application.
         /// </param>
         public EnergyCityException(EnergyCityError error, Exception innerException)
-            : base(String.Format(Strings.StorageEnergyCityExceptionMsg, Strings.StorageVersionEnergyCity, error), innerException)
+            : base(String.Format(Resources.Strings.StorageEnergyCityExceptionMsg, Resources.Strings.StorageVersionEnergyCity, error), innerException)
         {
             m_error = error;
         }

@@ -105,7 +105,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         /// <returns>Удовлетворяет ли БД требуемой структуре</returns>
         private static bool ExecuteProcedureCheckTables(string connectionString, bool isGenerateEnergyCityException)
         {
-            const string query = EnergyCityQuery.CheckTables;
+            string query = EnergyCityQuery.CheckTables;
             try                                                                                                        
             {
                 var sqlHelper = new MsSqlDbHelper();
@@ -165,7 +165,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 sqlHelper.Initialize(connectionString);
                 // The query returns a count-like int, and any nonzero value marks the database as
                 // belonging to the other product. The cast requires the scalar to be an int.
-                var resultScalar = (int)sqlHelper.ExecuteScalar(ExtendedTimeOut, EnergyCityQuery.CheckIfDataBaseIsEnergoRalvatix, null);
+                var resultScalar = (int)sqlHelper.ExecuteScalar(ExtendedTimeOut, EnergyCityQuery.CheckIfDataBaseIsSelmeNix, null);
                 errorMessage = string.Empty;
                 return resultScalar != 0;
             }
@@ -610,7 +610,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 // The order matters. The UpdateToEC12 scripts are executed first, then DoUpdateDB
                 // is read. Any row whose first column is not 0 means the update procedure failed,
                 // and the method stops before any procedure is replaced.
-                const string queryForReadData = EnergyCityQuery.DoUpdateDB;
+                string queryForReadData = EnergyCityQuery.DoUpdateDB;
                 var sqlHelper = new MsSqlDbHelper();
                 sqlHelper.Initialize(connectionString);
                 var scripts = GetListStoredProcedures("UpdateToEC12.sql");
@@ -995,7 +995,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 
         public IEnumerable<EnergyCitySTag?> GetTags()
         {
-            const string sql = EnergyCityQuery.GetTags;
+            string sql = EnergyCityQuery.GetTags;
             var tags = m_sqlHelper.ExecuteReader(sql);
             foreach (var tag in tags)
             {
@@ -1068,11 +1068,11 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             var recoverySimpleQuery = string.Format(EnergyCityQuery.SetRecoverySimple, dbName);
             var recoverySimpleSetFilegrowth = string.Format(EnergyCityQuery.SetRecoverySimpleSetFilegrowth, dbName, dbName);
             var recoverySimpleSetFileLogGrowth = string.Format(EnergyCityQuery.SetRecoverySimpleSetFileLogGrowth, dbName, dbName);
-            const string createTablesandIndex = EnergyCityQuery.CreateTablesAndIndex;
-            const string createTriggers = EnergyCityQuery.CreateTriggerVerifyDataType;
-            const string createTriggers2 = EnergyCityQuery.CreateTriggerReplCount;            
-            const string createProceduresQuery = EnergyCityQuery.CreateFunctions;
-            const string createFunctionWtVersionBD = EnergyCityQuery.CreateFunctionWtVersionBD;
+            string createTablesandIndex = EnergyCityQuery.CreateTablesAndIndex;
+            string createTriggers = EnergyCityQuery.CreateTriggerVerifyDataType;
+            string createTriggers2 = EnergyCityQuery.CreateTriggerReplCount;            
+            string createProceduresQuery = EnergyCityQuery.CreateFunctions;
+            string createFunctionWtVersionBD = EnergyCityQuery.CreateFunctionWtVersionBD;
             commands.AddRange(new[]{useDataBaseQuery, recoverySimpleQuery, recoverySimpleSetFilegrowth, 
                 recoverySimpleSetFileLogGrowth, createTablesandIndex, createTriggers, createTriggers2, 
                 createProceduresQuery, createFunctionWtVersionBD});
@@ -1114,7 +1114,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         /// Maps each file name without extension to its full text. That name is also used as the
         /// stored procedure name when checking for existence.
         /// </summary>
-        public static Dictionary<string, string> GetBodiesAllStoredProcedures(string procedureExclude, List<FileInfo> scripts)
+        public static Dictionary<string, string> GetBodiesAllStoredProcedures(string procedureExclude, List<FileInfo> scripts = null)
         {
             // A null list means every .sql script in the folder is used.
             if (scripts == null)

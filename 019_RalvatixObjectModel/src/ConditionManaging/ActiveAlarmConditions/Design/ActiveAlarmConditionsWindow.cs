@@ -219,7 +219,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             // IReservationPermissions. If no such item exists it stays false and nothing happens.
             foreach (IProjectItem projectItem in ActiveAlarmHelper.ProjectItems)
             {
-                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Project)
+                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Normal)
                 {
                     IReservationPermissions reservationPermissions
                         = projectItem.GetService(typeof (IReservationPermissions)) as IReservationPermissions;
@@ -278,7 +278,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             bool accept = false;
             foreach (IProjectItem projectItem in ActiveAlarmHelper.ProjectItems)
             {
-                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Project)
+                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Normal)
                 {
                     IReservationPermissions reservationPermissions
                         = projectItem.GetService(typeof(IReservationPermissions)) as IReservationPermissions;
@@ -388,7 +388,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             bool accept = false;
             foreach (IProjectItem projectItem in ActiveAlarmHelper.ProjectItems)
             {
-                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Project)
+                if (projectItem != null && projectItem.ProjectItemType == ProjectItemType.Normal)
                 {
                     IReservationPermissions reservationPermissions
                         = projectItem.GetService(typeof(IReservationPermissions)) as IReservationPermissions;
@@ -600,7 +600,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
                     && alarm.Alarm.AcknowledgeRequired
                     && !alarm.Alarm.Acked)
                 {
-                    alarmAcknowledgementService.AckCondition(alarm.OwnedNode,
+                    alarmAcknowledgementService.AckCondition((Trees.ITaggedObjectTreeNode)alarm.OwnedNode,
                         alarm.TagName, alarm.Alarm,
                         acknowledgerId, comment);
                 }
@@ -636,7 +636,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
                 {
                     if (alarm.Alarm.AcknowledgeRequired)
                     {
-                        alarmAcknowledgementService.AckCondition(alarm.OwnedNode, 
+                        alarmAcknowledgementService.AckCondition((Trees.ITaggedObjectTreeNode)alarm.OwnedNode, 
                             alarm.TagName, alarm.Alarm, 
                             acknowledgerId, comment);
                     }

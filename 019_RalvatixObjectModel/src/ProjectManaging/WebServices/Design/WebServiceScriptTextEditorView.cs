@@ -42,7 +42,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
 
             // Registering events also picks the read-only source, the project when present,
             // otherwise the item or the service.
-            EditorControl.SetReadOnlyState(RegisterEvents());
+            EditorControl.SetReadOnlyState(RegisterEvents(), null);
             EditorControl.IsClientMethodsShow = false;
             EditorControl.SectionsView = ScriptSectionsView.Server;
             EditorControl.LoadScriptInTabs();
@@ -142,7 +142,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
             IReadOnlyState readOnlyState = sender as IReadOnlyState;
             if (readOnlyState != null && m_EditorWindow != null)
             {
-                EditorControl.SetReadOnlyState(readOnlyState);
+                EditorControl.SetReadOnlyState(readOnlyState, null);
             }
         }
 

@@ -58,9 +58,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Editors
 
             IProjectItem selectedObj =  owner as IProjectItem;
 
-            // For any project item other than a schema folder no nested properties are shown at
-            // all; schema folders and non-project owners fall back to the read-only logic.
-            if (selectedObj != null && selectedObj.ProjectItemType != ProjectItemType.SchemaFolder)
+            // For a project item no nested properties are shown at all; other owners fall back to
+            // the read-only logic.
+            if (selectedObj != null)
                 return new PropertyDescriptorCollection(null);
             // else run parent class GetProperties
             return base.GetProperties(context, value, attributes);

@@ -268,7 +268,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints
 
             try
             {
-                UndoRedoHelper.ReorderingUndoCollection<WebServiceEndpointCollection, WebServiceEndpoint>(index, this, true, Owner.UndoPolicy,
+                UndoRedoHelper.ReorderingUndoCollection<WebServiceEndpoint>(index, this, true, Owner.UndoPolicy,
                        (WebServiceEndpoint changedItem, WebServiceEndpoint newItem) =>
                        {
                            // The read-only check runs inside the "before" callback so a read-only
@@ -312,7 +312,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints
             try
             {
                 // Same sequence as MoveUp; the false argument selects the downward direction.
-                UndoRedoHelper.ReorderingUndoCollection<WebServiceEndpointCollection, WebServiceEndpoint>(index, this, false, Owner.UndoPolicy,
+                UndoRedoHelper.ReorderingUndoCollection<WebServiceEndpoint>(index, this, false, Owner.UndoPolicy,
                        (WebServiceEndpoint changedItem, WebServiceEndpoint newItem) =>
                        {
                            Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Windows.Forms;
+using DataBase.Tools;
+using DataBase.Tools.Data;
+using SqlQueryInfo = DataBase.Tools.Data.SqlQueryInfo;
+using TableInfo = DataBase.Tools.Data.TableInfo;
+using DataBase.Tools.Forms;
+using DataBase.Tools.Proxy;
+using DataBase.Tools.WT;
+using DataBase.Tools.WT.MSSQL;
+using DataBase.Tools.WT.Oracle;
+using Ralvatix.Tools.Logging;
+using Ralvatix.Tools.UIBlocks.Wizard;
+using Xunit;
+
+namespace Ralvatix.Tests.DataBaseTools
+{
+    public class DataBaseToolsTests
+    {
+        // Nothing listens on this port, so every SQL Server call fails fast with "connection refused".
+        private const string UnreachableMSSQL = "Data Source=127.0.0.1,1;Initial Catalog=Plant;User ID=op;Password=pw;Connect Timeout=2";
+
+        public DataBaseToolsTests()
+        {
+            if (Log.LogFileFolder == null) Log.Create();
+        }
+
+        // Clicks, in the wizard window once it shows, Next until OK is the way on, then OK.
+        private static void AnswerWizard()
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (form == null) return;
+                var buttons = AllControls(form).OfType<Button>().Where(b => b.Visible && b.Enabled).ToList();
+                var ok = buttons.FirstOrDefault(b => Equals(b.Tag, WizardAction.Ok));
+                var next = buttons.FirstOrDefault(b => Equals(b.Tag, WizardAction.Next));
+                if (ok == null && next == null) return;
+                if (ok != null) timer.Stop();
+                (ok ?? next).PerformClick();
+            };
+            timer.Start();
+        }
+
+        private static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (var child in AllControls(c)) yield return child;
+            }
+        }
+
+        [Fact]
+        public void ConnectionStringWizard_ShowsTheDmsPage_AndGivesBackItsConnectionString()
+        {
+            var wizard = new ConnectionStringWizard("MSSQL", "Data Source=db.example;Initial Catalog=Plant;User ID=op;Password=pw", new[] { "MSSQL", "ORACLE" });
+            wizard.ShowConfirmationWindow = false;
+            AnswerWizard();
+
+            Assert.Equal(DialogResult.OK, wizard.Show());
+            Assert.Equal("MSSQL", wizard.DMSName);
+            var builder = new SqlConnectionStringBuilder(wizard.ConnectionString);
+            Assert.Equal("db.example", builder.DataSource);
+            Assert.Equal("Plant", builder.InitialCatalog);
+            Assert.Equal("op", builder.UserID);
+        }
+
+        [Fact]
+        public void ConnectionTest_AnswersNo_WhenTheServerCannotBeReached()
+        {
+            using (var test = new ConnectionTest(UnreachableMSSQL, "MSSQL"))
+                Assert.Equal(DialogResult.No, test.StartTestConnection());
+        }
+
+        [Fact]
+        public void ConnectionTest_RefusesAnUnsupportedDms_AndTestDBConnectionHandlesMSSQLOnly()
+        {
+            Assert.Throws<NotSupportedException>(() => new ConnectionTest(UnreachableMSSQL, "Sybase"));
+            Assert.Throws<NotSupportedException>(() => TestConnection.TestDBConnection("ORACLE", "Data Source=x"));
+            var error = Assert.Throws<Exception>(() => TestConnection.TestDBConnection("MSSQL", UnreachableMSSQL));
+            Assert.Contains(UnreachableMSSQL, error.Message);
+        }
+
+        [Fact]
+        public void MSSQLTools_CheckNamesAndStrings_AndReportAnUnreachableServer()
+        {
+            IDMSTools tools = DMSFactories.GetFactory("MSSQL").CreateDMSTools();
+
+            Assert.True(tools.CheckConnectionStringFormat("Data Source=srv;Initial Catalog=Plant"));
+            Assert.False(tools.CheckConnectionStringFormat("Data Source"));
+            Assert.True(tools.CheckDBName("Plant_2"));
+            Assert.False(tools.CheckDBName("Plant]; DROP DATABASE x; --"));
+            Assert.Equal(2, tools.GetConnectionTimeout(UnreachableMSSQL));
+            Assert.False(tools.TestConnection(UnreachableMSSQL));
+            Assert.Throws<Exception>(() => tools.VerifySqlQuery(UnreachableMSSQL, "SELECT 1"));
+        }
+
+        [Fact]
+        public void DMSFactories_KnowMSSQLAndOracle_WithTheirStorages()
+        {
+            Assert.Equal(new[] { "MSSQL", "ORACLE" }, DMSFactories.GetAllDMSNames().OrderBy(n => n));
+            Assert.False(DMSFactories.IsSupported("Sybase"));
+            Assert.Throws<NotSupportedException>(() => DMSFactories.GetFactory("Sybase"));
+            Assert.Equal("Microsoft SQL Server", DMSFactories.GetVisibleNameByDMSName("MSSQL"));
+            Assert.Equal(new[] { "MSSQLWT12", "MSSQLWT11", "StorageEnergyCity" }, DMSFactories.GetWTFactory("MSSQL").GetWTStorageNames());
+            Assert.Equal(new[] { "OraWT11" }, DMSFactories.GetWTFactory("ORACLE").GetWTStorageNames());
+            Assert.Null(DMSFactories.GetWTFactory("Sybase"));
+        }
+
+        // Serves two tables from memory; the query text comes from the MSSQL tools.
+        private class TablesCallback : ISqlQueryCallback
+        {
+            private readonly ISqlQueryCallback m_tools = DMSFactories.GetFactory("MSSQL").CreateSqlQueryCallback();
+
+            public string Make(SqlQueryInfo sqlQueryInfo) { return m_tools.Make(sqlQueryInfo); }
+
+            public List<string> GetTablesNames(string connectionString) { return new List<string> { "Tags", "Points" }; }
+
+            public bool VerifyTable(string connectionString, string tableName) { return true; }
+
+            public TableInfo GetTableInfo(string connectionString, string tableName)
+            {
+                return new TableInfo(tableName, new List<ColumnInfo> { new ColumnInfo("Name", typeof(string)), new ColumnInfo("Value", typeof(double)) }, 2);
+            }
+        }
+
+        [Fact]
+        public void SqlQueryWizard_RunsItsFourPages_AndMakesTheQuery()
+        {
+            var wizard = new SqlQueryWizard("Data Source=srv", new TablesCallback(), null);
+            wizard.ShowConfirmationWindow = false;
+            AnswerWizard();
+
+            Assert.Equal(DialogResult.OK, wizard.Show());
+            Assert.Equal("Tags", wizard.SqlQueryInfo.Name);
+            Assert.StartsWith("SELECT ", wizard.SqlQuery);
+            Assert.Contains(" FROM Tags", wizard.SqlQuery);
+        }
+
+        [Fact]
+        public void MSSQLTools_Make_BuildsColumnsConditionAndOrder()
+        {
+            ISqlQueryCallback tools = DMSFactories.GetFactory("MSSQL").CreateSqlQueryCallback();
+            var info = new SqlQueryInfo { Name = "Tags", ColumnsNames = new List<string> { "Name", "Value" }, ContitionColumnName = "Value", ConditionOperation = ConditionType.LargerOrEqual, ConditionValue = "5", OrderBy = "Name" };
+
+            Assert.Equal("SELECT Name, Value FROM Tags WHERE Value >= 5 ORDER BY Name", tools.Make(info));
+            info.AllColumns = true;
+            info.ContitionColumnName = null;
+            info.OrderBy = null;
+            Assert.Equal("SELECT * FROM Tags", tools.Make(info));
+            Assert.Throws<Exception>(() => tools.Make(null));
+        }
+
+        [Fact]
+        public void DMSProxy_ReachesTheToolsThroughTheStub()
+        {
+            var stub = new DMSStub();
+            using (var proxy = new DMSProxy((string query, out string response) => stub.Processing(query, out response)))
+            {
+                var dmsInfo = proxy.CreateConnectionStringCallback().GetDMSInfo();
+                Assert.Contains(dmsInfo, i => i.DMSName == "MSSQL" && i.VisibleName == "Microsoft SQL Server" && i.ProviderName == "System.Data.SqlClient");
+                Assert.Contains(dmsInfo, i => i.DMSName == "ORACLE");
+
+                ISqlQueryCallback callback = proxy.CreateSqlQueryCallback("MSSQL");
+                var info = new SqlQueryInfo { Name = "Tags", ColumnsNames = new List<string> { "Name" }, OrderBy = "Name" };
+                Assert.Equal("SELECT Name FROM Tags ORDER BY Name", callback.Make(info));
+
+                IDMSTools tools = proxy.CreateDMSTools("MSSQL");
+                Assert.False(tools.TestConnection(UnreachableMSSQL));
+            }
+        }
+        [Fact]
+        public void HistorianReaders_NeedAReachableStorage()
+        {
+            Assert.Null(new MSSQLWTFactory().CheckWTStorageVersion(UnreachableMSSQL));
+            var error = Assert.Throws<Exception>(() => WTTagsContainersManager.GetIWTReadContainer(UnreachableMSSQL));
+            Assert.Equal("Cannot connect with connection string " + UnreachableMSSQL + ".", error.Message);
+        }
+
+        [Fact]
+        public void DBEditor_ReportsAFailedCreate_ThroughItsMessages()
+        {
+            var messages = new List<string>();
+            IDBEditor editor = new OracleDBEditor { ConnectionString = "Data Source=nowhere;User Id=u;Password=p" };
+            editor.SendMessageFunction = (text, type) => messages.Add(type + ": " + text);
+
+            Assert.Equal(WorkResult.Error, editor.CreateDB());
+            Assert.Equal("Error: The database could not be created.", messages.Last());
+        }
+    }
+}
