@@ -24,6 +24,7 @@ using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ProjectManaging.WebServices.Scripting;
 using Ralvatix.ObjectModel.ReservationManaging;
+using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.ScriptHandlers;
 using Ralvatix.ObjectModel.ScriptManaging;
 using Ralvatix.ObjectModel.SortingFiltering;
@@ -49,6 +50,7 @@ namespace Ralvatix.ObjectModel
 		public void Initialize()
 		{
 			RegisterStorageNames();
+			RegisterExtendedProperties();
 			RegisterLocalProjectItemServices();
 			RegisterViewControllers();
 			RegisterViewControllerExtensions();
@@ -78,6 +80,15 @@ namespace Ralvatix.ObjectModel
 			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.VersionStreamName);
 			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.InternalVersionStreamName);
 			StorageRegistrator.RegisterStreamName(ProjectItemPersistenceOnCompoundStorage.DatabaseStorageName);
+		}
+
+		/// <summary>
+		/// Project properties kept in the project file (.krproj) by name.
+		/// </summary>
+		private static void RegisterExtendedProperties()
+		{
+			ExtendedPropertyTypesRegistrator.RegisterExtendedProperty(ActiveAlarmConditionsManager.AutoShowActiveAlarms,
+				Strings.ShowActiveAlarmsWindow, Strings.ShowActiveAlarmsWindowDescription, typeof(bool));
 		}
 
 		private static void RegisterLocalProjectItemServices()

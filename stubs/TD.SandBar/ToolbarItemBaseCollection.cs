@@ -53,6 +53,12 @@ namespace TD.SandBar
 			Refresh();
 		}
 
+		/// <summary>Removes the item; returns nothing, as callers pass it as an Action (019 CollectionEditorControl).</summary>
+		public new void Remove(ToolbarItemBase item)
+		{
+			base.Remove(item);
+		}
+
 		protected override void InsertItem(int index, ToolbarItemBase item)
 		{
 			base.InsertItem(index, item);

@@ -20,7 +20,7 @@ namespace Ralvatix.Tools.CompoundFile
     internal sealed class ManagedStorage : IStorage, IDisposable
     {
         private readonly RootStorage m_root;
-        private readonly OpenMcdf.Storage m_storage;
+        private readonly OpenMcdf.Storage m_openedStorage;
         private readonly ManagedStorage m_parent;
         private readonly string m_name;
         private readonly NativeConstants.STGM m_mode;
@@ -31,10 +31,21 @@ namespace Ralvatix.Tools.CompoundFile
         private ManagedStorage(RootStorage root, OpenMcdf.Storage storage, ManagedStorage parent, string name, NativeConstants.STGM mode)
         {
             m_root = root;
-            m_storage = storage;
+            m_openedStorage = storage;
             m_parent = parent;
             m_name = name;
             m_mode = mode;
+        }
+
+        /// <summary>
+        ///   The storage as the file has it now. OpenMcdf keeps a copy of each directory entry in the
+        ///   storage object that opened it and writes that copy back when the storage changes; once
+        ///   siblings were added in the parent the copy's links are stale and would cut them off,
+        ///   so every call takes the entry afresh along the path from the root.
+        /// </summary>
+        private OpenMcdf.Storage CurrentStorage
+        {
+            get { return m_parent == null ? m_root : m_parent.CurrentStorage.OpenStorage(m_name); }
         }
 
         #region StgCreateStorageEx / StgOpenStorageEx
@@ -91,8 +102,8 @@ namespace Ralvatix.Tools.CompoundFile
             IStream result = null;
             hr = Call(() =>
             {
-                m_storage.Delete(name);
-                result = new ManagedStream(this, name, m_storage.CreateStream(name), mode);
+                CurrentStorage.Delete(name);
+                result = new ManagedStream(this, name, CurrentStorage.CreateStream(name), mode);
             });
             stream = result;
             return hr;
@@ -108,7 +119,7 @@ namespace Ralvatix.Tools.CompoundFile
             }
 
             CfbStream cfbStream = null;
-            if (!m_storage.TryOpenStream(name, out cfbStream))
+            if (!CurrentStorage.TryOpenStream(name, out cfbStream))
             {
                 return NativeConstants.STG_E_FILENOTFOUND;
             }
@@ -129,8 +140,8 @@ namespace Ralvatix.Tools.CompoundFile
             IStorage result = null;
             hr = Call(() =>
             {
-                m_storage.Delete(name);
-                result = OpenChild(name, m_storage.CreateStorage(name), mode);
+                CurrentStorage.Delete(name);
+                result = OpenChild(name, CurrentStorage.CreateStorage(name), mode);
             });
             storage = result;
             return hr;
@@ -146,7 +157,7 @@ namespace Ralvatix.Tools.CompoundFile
             }
 
             OpenMcdf.Storage child = null;
-            if (!m_storage.TryOpenStorage(name, out child))
+            if (!CurrentStorage.TryOpenStorage(name, out child))
             {
                 return NativeConstants.STG_E_FILENOTFOUND;
             }
@@ -157,7 +168,7 @@ namespace Ralvatix.Tools.CompoundFile
 
         public uint CopyTo(int idExclude, IntPtr guidExclude, int snbExclude, IStorage destinationStorage)
         {
-            return Call(() => CopyElements(m_storage, ((ManagedStorage)destinationStorage).m_storage));
+            return Call(() => CopyElements(CurrentStorage, ((ManagedStorage)destinationStorage).CurrentStorage));
         }
 
         public uint MoveElementTo(string name, ref IStorage destinationStorage, string newName, NativeConstants.STGMOVE flags)
@@ -180,7 +191,7 @@ namespace Ralvatix.Tools.CompoundFile
         public uint EnumElements(int reserved1, int reserved2, int reserved3, out IEnumSTATSTG enumerator)
         {
             List<STATSTG> elements = null;
-            uint hr = Call(() => elements = m_storage.EnumerateEntries().Select(entry => ToSTATSTG(entry, NativeConstants.STATFLAG.DEFAULT, 0)).ToList());
+            uint hr = Call(() => elements = CurrentStorage.EnumerateEntries().Select(entry => ToSTATSTG(entry, NativeConstants.STATFLAG.DEFAULT, 0)).ToList());
             enumerator = elements == null ? null : new ManagedEnumSTATSTG(elements, 0);
             return hr;
         }
@@ -192,12 +203,12 @@ namespace Ralvatix.Tools.CompoundFile
                 return NativeConstants.STG_E_INVALIDNAME;
             }
 
-            if (!m_storage.ContainsEntry(name))
+            if (!CurrentStorage.ContainsEntry(name))
             {
                 return NativeConstants.STG_E_FILENOTFOUND;
             }
 
-            return Call(() => m_storage.Delete(name));
+            return Call(() => CurrentStorage.Delete(name));
         }
 
         public uint RenameElement(string oldName, string newName)
@@ -208,12 +219,12 @@ namespace Ralvatix.Tools.CompoundFile
             }
 
             EntryInfo entry;
-            if (!m_storage.TryGetEntryInfo(oldName, out entry))
+            if (!CurrentStorage.TryGetEntryInfo(oldName, out entry))
             {
                 return NativeConstants.STG_E_FILENOTFOUND;
             }
 
-            if (m_storage.ContainsEntry(newName))
+            if (CurrentStorage.ContainsEntry(newName))
             {
                 return NativeConstants.STG_E_FILEALREADYEXISTS;
             }
@@ -226,8 +237,8 @@ namespace Ralvatix.Tools.CompoundFile
             // The format has no rename: the element is copied under the new name and the old one removed.
             return Call(() =>
             {
-                CopyElement(m_storage, entry, m_storage, newName);
-                m_storage.Delete(oldName);
+                CopyElement(CurrentStorage, entry, CurrentStorage, newName);
+                CurrentStorage.Delete(oldName);
             });
         }
 
@@ -239,7 +250,7 @@ namespace Ralvatix.Tools.CompoundFile
             }
 
             EntryInfo entry;
-            if (!m_storage.TryGetEntryInfo(name, out entry))
+            if (!CurrentStorage.TryGetEntryInfo(name, out entry))
             {
                 return NativeConstants.STG_E_FILENOTFOUND;
             }
@@ -255,7 +266,7 @@ namespace Ralvatix.Tools.CompoundFile
             ulong modifiedTime = (ulong)mtime;
             return Call(() =>
             {
-                OpenMcdf.Storage child = m_storage.OpenStorage(name);
+                OpenMcdf.Storage child = CurrentStorage.OpenStorage(name);
                 child.CreationFileTime = creationTime;
                 child.ModifiedFileTime = modifiedTime;
             });
@@ -264,7 +275,7 @@ namespace Ralvatix.Tools.CompoundFile
         public uint SetClass(ref Guid id)
         {
             Guid clsid = id;
-            return Call(() => m_storage.CLSID = clsid);
+            return Call(() => CurrentStorage.CLSID = clsid);
         }
 
         public uint SetStateBits(int stateBits, int mask)
@@ -274,7 +285,7 @@ namespace Ralvatix.Tools.CompoundFile
 
         public uint Stat(out STATSTG info, NativeConstants.STATFLAG flag)
         {
-            info = ToSTATSTG(m_storage.EntryInfo, flag, m_mode);
+            info = ToSTATSTG(CurrentStorage.EntryInfo, flag, m_mode);
             return NativeConstants.S_OK;
         }
 
@@ -314,7 +325,7 @@ namespace Ralvatix.Tools.CompoundFile
         private uint CheckCreate(string name, NativeConstants.STGM mode)
         {
             uint hr = CheckAccess(name, mode);
-            if (hr == NativeConstants.S_OK && m_storage.ContainsEntry(name))
+            if (hr == NativeConstants.S_OK && CurrentStorage.ContainsEntry(name))
             {
                 if ((mode & NativeConstants.STGM.CREATE) == 0)
                 {

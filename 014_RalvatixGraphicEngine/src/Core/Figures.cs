@@ -387,6 +387,11 @@ namespace Ralvatix.GraphicEngine
 			}
 		}
 
+		protected override Manipulator CreateManipulator()
+		{
+			return new FigureManipulator(this);
+		}
+
 		/// <summary>Builds the outline from <paramref name="primitiveProperty"/> (a rectangle by default).</summary>
 		public virtual void GenerateFigure(IPrimitiveProperty primitiveProperty)
 		{
@@ -533,6 +538,11 @@ namespace Ralvatix.GraphicEngine
 			set { SetPrimitiveProperty("FillDirectionInfo", ref m_fillDirectionInfo, value); }
 		}
 
+		protected override Manipulator CreateManipulator()
+		{
+			return new ClosedFigureManipulator(this);
+		}
+
 		/// <summary>The fill brush as it is drawn (the transparency of a transparentable figure applied).</summary>
 		[Browsable(false)]
 		public virtual BrushX DrawingFillBrush
@@ -656,11 +666,11 @@ namespace Ralvatix.GraphicEngine
 	/// <summary>
 	/// Edits a figure: its outline is regenerated from the manipulator's copy of the geometry.
 	/// </summary>
-	public abstract class FigureManipulator : RotableManipulator, IFigureProperty
+	public class FigureManipulator : RotableManipulator, IFigureProperty
 	{
 		private readonly GraphicsPath m_shape = new GraphicsPath();
 
-		protected FigureManipulator(Figure primitive)
+		public FigureManipulator(Figure primitive)
 			: base(primitive)
 		{
 		}
@@ -699,9 +709,9 @@ namespace Ralvatix.GraphicEngine
 	/// <summary>
 	/// Edits a closed figure.
 	/// </summary>
-	public abstract class ClosedFigureManipulator : FigureManipulator, IClosedFigureProperty
+	public class ClosedFigureManipulator : FigureManipulator, IClosedFigureProperty
 	{
-		protected ClosedFigureManipulator(ClosedFigure primitive)
+		public ClosedFigureManipulator(ClosedFigure primitive)
 			: base(primitive)
 		{
 		}

@@ -16,8 +16,8 @@ namespace Ralvatix.ObjectModel.AttributeManaging
 	using Ralvatix.ObjectModel.TagManaging;
 
 	/// <summary>
-	/// Attributes of a tag descriptor type. The type's own collection is editable with undo; a tag
-	/// descriptor shows its type's attributes through a read-only one.
+	/// Attributes of a tag descriptor type, edited with undo and reported to the type; a tag
+	/// descriptor shows its type's attributes through a fixed-size one over the same list.
 	/// </summary>
 	public sealed class AttributeDescriptorCollection : OwnedCollection<AttributeDescriptor, SingleThreadSynchronizer, TagDescriptorType>, INamedItemCollection, IEquatable<AttributeDescriptorCollection>, IReorderingCollection, IVisitable
 	{
@@ -37,15 +37,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging
 			}
 		}
 
-		public override bool IsReadOnly
-		{
-			get
-			{
-				return m_isReadOnly || base.IsReadOnly;
-			}
-		}
-
-		public new AttributeDescriptor this[string name]
+		public AttributeDescriptor this[string name]
 		{
 			get
 			{

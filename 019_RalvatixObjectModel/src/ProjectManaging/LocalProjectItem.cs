@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 	/// </summary>
 	[Serializable]
 	public class LocalProjectItem : MarshalByRefObject, IProjectItem, IReadOnlyState, IServiceProvider, IVisitable,
-		ISound, IEmailManager2, ISerializable, IDisposable
+		ISound, IEmailManager2, ISerializable, IDeserializationCallback, IDisposable
 	{
 		#region Constants
 		private const int Version = 1;
@@ -76,6 +76,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		private string m_smtpDomain = string.Empty;
 		private string m_passwordHash = string.Empty;
 		private bool m_isBrowsingProtect;
+
+		private ObjectTree[] m_deserializedTrees;
+		private WebService[] m_deserializedWebServices;
 
 		// Состояние времени работы, не сохраняется.
 		private Root m_root;
@@ -140,8 +143,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			m_projectItemType = (ProjectItemType)info.GetValue("ProjectItemType", typeof(ProjectItemType));
 			m_versionNumber = info.GetInt32("VersionNumber");
 			m_projectItemsVersions = (Dictionary<Guid, int>)info.GetValue("ProjectItemsVersions", typeof(Dictionary<Guid, int>));
-			m_trees = new List<ObjectTree>((ObjectTree[])info.GetValue("Trees", typeof(ObjectTree[])));
-			m_webServices = new List<WebService>((WebService[])info.GetValue("WebServices", typeof(WebService[])));
+			// The arrays are filled only when the whole graph is read: they are taken over in OnDeserialization.
+			m_deserializedTrees = (ObjectTree[])info.GetValue("Trees", typeof(ObjectTree[]));
+			m_deserializedWebServices = (WebService[])info.GetValue("WebServices", typeof(WebService[]));
 			m_recalculateConditionsByStartProject = info.GetBoolean("RecalculateConditionsByStartProject");
 			m_isRecordingAlarmLog = info.GetBoolean("IsRecordingAlarmLog");
 			m_smtpServerName = info.GetString("SmtpServerName");
@@ -152,7 +156,16 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			m_smtpDomain = info.GetString("SmtpDomain");
 			m_passwordHash = info.GetString("PasswordHash");
 			m_isBrowsingProtect = info.GetBoolean("IsBrowsingProtect");
+		}
 
+		void IDeserializationCallback.OnDeserialization(object sender)
+		{
+			if (m_deserializedTrees == null)
+				return;
+			m_trees = new List<ObjectTree>(m_deserializedTrees);
+			m_webServices = new List<WebService>(m_deserializedWebServices);
+			m_deserializedTrees = null;
+			m_deserializedWebServices = null;
 			InitializeRuntimeState();
 		}
 		#endregion Constructors

@@ -31,6 +31,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		#region Fields
 		private LocalProjectItem m_owner;
+		/// <summary>
+		/// Depth of the item load or save in progress: objects saved or loaded from inside it
+		/// (while the root is serialized) use the storage it has open.
+		/// </summary>
+		private int m_processDepth;
 		#endregion Fields
 
 		#region Properties
@@ -63,6 +68,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 				LocalProjectItem item;
 				BeginProcess(PersistenceProcessType.Loading, fileName, projectFileName ?? string.Empty);
+				m_processDepth++;
 				try
 				{
 					string version = (string)ReadOptional(TryOpenVersionStream(PersistenceProcessType.Loading), CreateFormatterForVersion);
@@ -88,6 +94,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				}
 				finally
 				{
+					m_processDepth--;
 					EndProcess(PersistenceProcessType.Loading);
 				}
 
@@ -111,6 +118,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 			owner.m_fullFileName = Path.GetFullPath(owner.GetFullFileName());
 			BeginProcess(PersistenceProcessType.Saving, owner.FileName, string.Empty);
+			m_processDepth++;
 			try
 			{
 				Write(TryOpenVersionStream(PersistenceProcessType.Saving), CreateFormatterForVersion, owner.ProjectItemVersion ?? string.Empty);
@@ -125,6 +133,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			}
 			finally
 			{
+				m_processDepth--;
 				EndProcess(PersistenceProcessType.Saving);
 			}
 
@@ -151,7 +160,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		/// </summary>
 		public byte[] GetRawCustomObjectData(Guid id)
 		{
-			BeginProcessForCustomObject(PersistenceProcessType.Loading);
+			BeginCustomObjectProcess(PersistenceProcessType.Loading);
 			try
 			{
 				using (Stream stream = OpenCustomObjectStream(StringUtilities.GuidToName(id), PersistenceProcessType.Loading))
@@ -167,7 +176,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			}
 			finally
 			{
-				EndProcessForCustomObject(PersistenceProcessType.Loading);
+				EndCustomObjectProcess(PersistenceProcessType.Loading);
 			}
 		}
 
@@ -206,14 +215,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		public void RemoveCustomObjectStream(Guid id)
 		{
-			BeginProcessForCustomObject(PersistenceProcessType.Saving);
+			BeginCustomObjectProcess(PersistenceProcessType.Saving);
 			try
 			{
 				DeleteCustomObjectStream(StringUtilities.GuidToName(id));
 			}
 			finally
 			{
-				EndProcessForCustomObject(PersistenceProcessType.Saving);
+				EndCustomObjectProcess(PersistenceProcessType.Saving);
 			}
 		}
 
@@ -252,6 +261,18 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		#region Private methods
 		private delegate IFormatter FormatterFactory(ISurrogateSelector selector, StreamingContext context);
 
+		private void BeginCustomObjectProcess(PersistenceProcessType type)
+		{
+			if (m_processDepth == 0)
+				BeginProcessForCustomObject(type);
+		}
+
+		private void EndCustomObjectProcess(PersistenceProcessType type)
+		{
+			if (m_processDepth == 0)
+				EndProcessForCustomObject(type);
+		}
+
 		private static IFormatter CreateFormatter(FormatterFactory factory)
 		{
 			IFormatter formatter = factory(null, new StreamingContext(StreamingContextStates.All, new ProjectSerializationContext()));
@@ -282,7 +303,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		private void SaveCustomObject(Guid id, Action<Stream> write)
 		{
-			BeginProcessForCustomObject(PersistenceProcessType.Saving);
+			BeginCustomObjectProcess(PersistenceProcessType.Saving);
 			try
 			{
 				using (Stream stream = OpenCustomObjectStream(StringUtilities.GuidToName(id), PersistenceProcessType.Saving))
@@ -293,7 +314,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			}
 			finally
 			{
-				EndProcessForCustomObject(PersistenceProcessType.Saving);
+				EndCustomObjectProcess(PersistenceProcessType.Saving);
 			}
 		}
 

@@ -499,6 +499,54 @@ namespace Ralvatix.ObjectModel.Resources {
             }
         }
         
+        internal static string EventCategoryAvar {
+            get {
+                return ResourceManager.GetString("EventCategoryAvar", resourceCulture);
+            }
+        }
+        
+        internal static string EventCategoryDiscrete {
+            get {
+                return ResourceManager.GetString("EventCategoryDiscrete", resourceCulture);
+            }
+        }
+        
+        internal static string EventCategoryHighLimit {
+            get {
+                return ResourceManager.GetString("EventCategoryHighLimit", resourceCulture);
+            }
+        }
+        
+        internal static string EventCategoryLowLimit {
+            get {
+                return ResourceManager.GetString("EventCategoryLowLimit", resourceCulture);
+            }
+        }
+        
+        internal static string EventCategoryPlan {
+            get {
+                return ResourceManager.GetString("EventCategoryPlan", resourceCulture);
+            }
+        }
+        
+        internal static string EventCategoryViolation {
+            get {
+                return ResourceManager.GetString("EventCategoryViolation", resourceCulture);
+            }
+        }
+        
+        internal static string EventMessageAcked {
+            get {
+                return ResourceManager.GetString("EventMessageAcked", resourceCulture);
+            }
+        }
+        
+        internal static string EventMessageNormal {
+            get {
+                return ResourceManager.GetString("EventMessageNormal", resourceCulture);
+            }
+        }
+        
         internal static string InvalidVersion {
             get {
                 return ResourceManager.GetString("InvalidVersion", resourceCulture);

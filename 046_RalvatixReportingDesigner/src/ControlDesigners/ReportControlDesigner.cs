@@ -141,14 +141,19 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            var selectionService = (ISelectionService) GetService(typeof(ISelectionService));
-            if (selectionService != null)
+            // A designer that was never initialized (finalized without Initialize) has nothing
+            // to unhook.
+            if (disposing && m_reportControl != null)
             {
-                selectionService.SelectionChanged -= OnSelectionChanged;
-            }
+                var selectionService = (ISelectionService) GetService(typeof(ISelectionService));
+                if (selectionService != null)
+                {
+                    selectionService.SelectionChanged -= OnSelectionChanged;
+                }
 
-            m_reportControl.SplitterMoved -= OnSplitterMoved;
-            m_reportControl.SplitterMoving -= OnSplitterMoving;
+                m_reportControl.SplitterMoved -= OnSplitterMoved;
+                m_reportControl.SplitterMoving -= OnSplitterMoving;
+            }
             base.Dispose(disposing);
         }
 

@@ -11,7 +11,6 @@ using DataBase.Tools.Forms;
 using DataBase.Tools.Proxy;
 using DataBase.Tools.WT;
 using DataBase.Tools.WT.MSSQL;
-using DataBase.Tools.WT.Oracle;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Xunit;
@@ -71,6 +70,40 @@ namespace Ralvatix.Tests.DataBaseTools
         }
 
         [Fact]
+        public void ConnectionStringWizard_OLEDBPage_TakesTheStringFromDataLinks()
+        {
+            var wizard = new ConnectionStringWizard("OLEDB", string.Empty, new[] { "OLEDB" });
+            wizard.ShowConfirmationWindow = false;
+            bool asked = false;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (dialog == null) return;
+                if (dialog.AcceptButton != null && AllControls(dialog).OfType<TextBox>().Count() == 1)
+                {
+                    // The Data Links window: type the string and press OK.
+                    AllControls(dialog).OfType<TextBox>().Single().Text = "Provider=MSDASQL;DSN=Plant";
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    return;
+                }
+                if (!asked)
+                {
+                    asked = true;
+                    AllControls(dialog).OfType<Button>().Single(b => b.Name == "m_btnConfigOLEDBConnectionString").PerformClick();
+                    return;
+                }
+                timer.Stop();
+                AllControls(dialog).OfType<Button>().First(b => Equals(b.Tag, WizardAction.Ok)).PerformClick();
+            };
+            timer.Start();
+
+            Assert.Equal(DialogResult.OK, wizard.Show());
+            Assert.Equal("OLEDB", wizard.DMSName);
+            Assert.Equal("Provider=MSDASQL;DSN=Plant", wizard.ConnectionString);
+        }
+
+        [Fact]
         public void ConnectionTest_AnswersNo_WhenTheServerCannotBeReached()
         {
             using (var test = new ConnectionTest(UnreachableMSSQL, "MSSQL"))
@@ -103,7 +136,7 @@ namespace Ralvatix.Tests.DataBaseTools
         [Fact]
         public void DMSFactories_KnowMSSQLAndOracle_WithTheirStorages()
         {
-            Assert.Equal(new[] { "MSSQL", "ORACLE" }, DMSFactories.GetAllDMSNames().OrderBy(n => n));
+            Assert.Equal(new[] { "MSSQL", "OLEDB", "ORACLE" }, DMSFactories.GetAllDMSNames().OrderBy(n => n));
             Assert.False(DMSFactories.IsSupported("Sybase"));
             Assert.Throws<NotSupportedException>(() => DMSFactories.GetFactory("Sybase"));
             Assert.Equal("Microsoft SQL Server", DMSFactories.GetVisibleNameByDMSName("MSSQL"));
@@ -183,14 +216,14 @@ namespace Ralvatix.Tests.DataBaseTools
         }
 
         [Fact]
-        public void DBEditor_ReportsAFailedCreate_ThroughItsMessages()
+        public void DBDataManager_ReportsAFailedImport_ThroughItsMessages()
         {
             var messages = new List<string>();
-            IDBEditor editor = new OracleDBEditor { ConnectionString = "Data Source=nowhere;User Id=u;Password=p" };
-            editor.SendMessageFunction = (text, type) => messages.Add(type + ": " + text);
+            IDBDataManager manager = new MSSQLDBDataManager { ConnectionString = UnreachableMSSQL };
+            manager.SendMessageFunction = (text, type) => messages.Add(type + ": " + text);
 
-            Assert.Equal(WorkResult.Error, editor.CreateDB());
-            Assert.Equal("Error: The database could not be created.", messages.Last());
+            Assert.False(manager.WriteDB("no-such-export.xml", true));
+            Assert.Equal("Error: The import found errors.", messages.Last());
         }
     }
 }

@@ -29,7 +29,11 @@ namespace Ralvatix.Tests.ReportingDesigner
             IDesignerHost host = designer.Host.DesignerHost;
             Type textBoxType = typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly.GetType("Ralvatix.Reporting.Designer.Controls.ReportTextBoxControl");
             var textBox = (Control)host.CreateComponent(textBoxType);
+            var map = (Ralvatix.Reporting.Core.DesignerModel.Services.IViewPresenterMapService)host.GetService(typeof(Ralvatix.Reporting.Core.DesignerModel.Services.IViewPresenterMapService));
+            foreach (object err in designer.Host.HostSurface.LoadErrors) Console.WriteLine("DBG err " + err);
+            Console.WriteLine("DBG mapped " + map.ViewPresenterMap.ContainsKey((IModelItemView)textBox) + " count " + map.ViewPresenterMap.Count);
             designer.Section("Body").Controls.Add(textBox);
+            Console.WriteLine("DBG body items " + designer.Template.Body.ReportItems.Count + " parent " + textBox.Parent);
 
             TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
             Assert.Equal(textBox.Name, item.Name);

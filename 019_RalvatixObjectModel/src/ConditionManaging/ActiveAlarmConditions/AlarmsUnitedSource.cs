@@ -137,7 +137,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 		{
 			get
 			{
-				// Only File items are yielded; with no project a warning is logged and the
+				// Only normal items are yielded; with no project a warning is logged and the
 				// sequence is empty.
 				var project = Project.Instance;
 				if(project == null)

@@ -128,7 +128,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
                 m_tagDescriptor.NameChanged += OnNameChanged;
                 if (m_tagDescriptor.Owner != null && m_tagDescriptor.Owner.Owner != null)
                 {
-                    m_tagDescriptor.Owner.Owner.NameChanged += OnNameChanged;
+                    ((ObjectTreeNode)m_tagDescriptor.Owner.Owner).NameChanged += OnNameChanged;
                 }
 
                 // Drop any pending row edit before the binding source is pointed at a different
@@ -170,7 +170,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 				
                 if(m_tagDescriptor.Owner != null && m_tagDescriptor.Owner.Owner != null)
                 {
-                    m_tagDescriptor.Owner.Owner.NameChanged -= OnNameChanged;
+                    ((ObjectTreeNode)m_tagDescriptor.Owner.Owner).NameChanged -= OnNameChanged;
                 }
 
                 m_tagDescriptor.NameChanged -= OnNameChanged;
@@ -569,7 +569,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			// A tag instance is shown as "Owner.Name", a tag type by its owner's name, otherwise
 			// empty.
 			if(m_tagDescriptor != null && m_tagDescriptor.Owner != null) 
-				this.Text = String.Format(@"{0}.{1}", m_tagDescriptor.Owner.Name, m_tagDescriptor.Name);
+				this.Text = String.Format(@"{0}.{1}", ((INamed)m_tagDescriptor.Owner).Name, m_tagDescriptor.Name);
 			else if(m_tagDescriptorType != null && m_tagDescriptorType.Owner != null) 
 				this.Text = ((TagDescriptorTypeTreeNode)m_tagDescriptorType.Owner).Name;
 			else

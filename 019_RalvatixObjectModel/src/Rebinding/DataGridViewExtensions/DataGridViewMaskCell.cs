@@ -1,14 +1,16 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Ralvatix.ObjectModel.Rebinding.DataGridViewExtensions
 {
     /// <summary>
     /// A cell holding a <see cref="Rebinder"/>: shows its mask summary and edits its masks in a
-    /// <see cref="DataGridViewMaskEditingControl"/>.
+    /// <see cref="DataGridViewMaskEditingControl"/>. It derives from the plain cell, since a text box
+    /// cell may insist on its own text box editor.
     /// </summary>
-    public sealed class DataGridViewMaskCell : DataGridViewTextBoxCell
+    public sealed class DataGridViewMaskCell : DataGridViewCell
     {
         public override Type EditType
         {
@@ -18,6 +20,11 @@ namespace Ralvatix.ObjectModel.Rebinding.DataGridViewExtensions
         public override Type ValueType
         {
             get { return typeof(Rebinder); }
+        }
+
+        public override Type FormattedValueType
+        {
+            get { return typeof(string); }
         }
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
@@ -38,6 +45,21 @@ namespace Ralvatix.ObjectModel.Rebinding.DataGridViewExtensions
         {
             // The editing control hands back the rebinder itself, whose masks it changed in place.
             return formattedValue as Rebinder ?? Value;
+        }
+
+        protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
+            DataGridViewElementStates cellState, object value, object formattedValue, string errorText,
+            DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+        {
+            bool isSelected = (cellState & DataGridViewElementStates.Selected) != 0;
+            using (var brush = new SolidBrush(isSelected ? cellStyle.SelectionBackColor : cellStyle.BackColor))
+            {
+                graphics.FillRectangle(brush, cellBounds);
+            }
+            PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
+            TextRenderer.DrawText(graphics, formattedValue as string, cellStyle.Font, cellBounds,
+                isSelected ? cellStyle.SelectionForeColor : cellStyle.ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
         }
     }
 

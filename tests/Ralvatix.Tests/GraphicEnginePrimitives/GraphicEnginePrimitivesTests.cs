@@ -1,0 +1,100 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using Ralvatix.GraphicEngine;
+using Ralvatix.GraphicEngine.Primitives;
+using Ralvatix.InterfaceProvider;
+using Ralvatix.Tests.InterfaceProvider;
+using Ralvatix.Tools;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+using Rectangle = Ralvatix.GraphicEngine.Primitives.Rectangle;
+
+namespace Ralvatix.Tests.GraphicEnginePrimitives
+{
+    public class GraphicEnginePrimitivesTests
+    {
+        private static readonly Guid RectangleId = new Guid("02F8CEFC-3FEB-4C1D-B898-03A0FDF36158");
+
+        // The plug-in is started once, as the host does, with the shell's main frame up.
+        internal static void StartPlugIn()
+        {
+            ShellUi.Run(delegate
+            {
+                Assert.NotNull(ShellUi.Frame);
+                if (ManagerRegistrator.GetPrimitiveDescriptor(RectangleId).IsEmpty)
+                {
+                    new Ralvatix.GraphicEngine.Primitives.AssemblyInitializer().Initialize();
+                }
+            });
+        }
+
+        // Job 1: the initializer registers the toolbox descriptors with their shell commands, the image library
+        // macro and the custom-serializer keys of the shapes.
+        [Fact]
+        public void PlugInRegistersToolboxCommandsMacroAndShapeKeys()
+        {
+            StartPlugIn();
+            PrimitiveDescriptor descriptor = ManagerRegistrator.GetPrimitiveDescriptor(RectangleId);
+            Assert.Equal(typeof(Rectangle), descriptor.type);
+            Assert.True(descriptor.commandBar.isRadio);
+            ShellUi.Run(delegate
+            {
+                Command command = Shell.Instance.GetCommand(RectangleId.ToString());
+                Assert.NotNull(command);
+                Assert.True(ManagerRegistrator.IsCommandRegister(command));
+            });
+            string expected = Path.Combine(HostConfiguration.Instance.GlobalSettingsPath,
+                Path.Combine("ImageLibrary", HostConfiguration.Instance.Language));
+            Assert.Equal(expected, PathMacroses.Macroses["%ImageLibrary%"]);
+
+            var line = new StrightLine { BeginCap = CapStyle.Arrow, Width = 40, Height = 0 };
+            var stream = new MemoryStream();
+            new CustomSerializer().Serialize(stream, line);
+            stream.Position = 0;
+            var copy = new CustomSerializer().Deserialize<StrightLine>(stream);
+            Assert.Equal(CapStyle.Arrow, copy.BeginCap);
+            Assert.Equal(40f, copy.Width);
+        }
+
+        // Job 2: a shape created as the designer creates it keeps its own properties, draws its outline and fill,
+        // and survives Clone and BinaryFormatter.
+        [Fact]
+        public void RoundRectKeepsItsRadiiAndDrawsItsRoundedFill()
+        {
+            var shape = (RoundRect)Activator.CreateInstance(typeof(RoundRect));
+            shape.X = 5;
+            shape.Y = 5;
+            shape.SetWidthAndHeight(40, 30);
+            shape.RoundRadiusX = 10;
+            // Off a run-time host the shape counts as designed: an out-of-range radius is refused.
+            Assert.Throws<ArgumentOutOfRangeException>(() => shape.RoundRadiusY = 1500);
+            Assert.Equal(20f, shape.RoundRadiusY);
+            Assert.Equal(new RectangleF(0, 0, 40, 30), shape.Shape.GetBounds());
+
+            using (var bitmap = new Bitmap(50, 40))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.TranslateTransform(shape.X, shape.Y);
+                shape.Draw(g, null);
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(25, 20).ToArgb());
+                Assert.Equal(0, bitmap.GetPixel(6, 6).A);   // the rounded corner stays empty
+            }
+
+            var clone = (RoundRect)shape.Clone();
+            clone.RoundRadiusX = 2;
+            Assert.Equal(10f, shape.RoundRadiusX);
+
+            var formatter = new BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, shape);
+            stream.Position = 0;
+            var copy = (RoundRect)formatter.Deserialize(stream);
+            Assert.Equal(10f, copy.RoundRadiusX);
+            Assert.Equal(40f, copy.Width);
+            Assert.Equal(new RectangleF(0, 0, 40, 30), copy.Shape.GetBounds());
+        }
+    }
+}
