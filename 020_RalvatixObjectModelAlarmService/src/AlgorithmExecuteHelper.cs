@@ -13,6 +13,8 @@ using Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmEventsProtocol;
 using Ralvatix.ObjectModel.AlarmService.Resources;
 using Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmAlarmLog;
 using Ralvatix.ObjectModel.ProjectManaging;
+using AlgorithmEventsProtocol = Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmEventsProtocol.AlgorithmEventsProtocol;
+using AlgorithmAlarmLog = Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmAlarmLog.AlgorithmAlarmLog;
 
 namespace Ralvatix.ObjectModel.AlarmService
 {

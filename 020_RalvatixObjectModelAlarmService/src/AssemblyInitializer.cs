@@ -70,7 +70,7 @@ namespace Ralvatix.ObjectModel.AlarmService
 		private static void RegisterLocalProjectItemServices()
 		{
 			LocalProjectItem.AddCustomServiceType(
-				AlarmManager.Id, typeof(AlarmManager), ProjectItemTypes.LocalOnly);
+				AlarmManager.Id, typeof(AlarmManager), ProjectItemTypes.Normal);
 		}
 
         private static void RegisterViewControllers()
@@ -110,8 +110,8 @@ namespace Ralvatix.ObjectModel.AlarmService
 
 		private static void RegisterAlgorithms()
 		{
-			AlgorithmsRegistry.Register(new AlgorithmEventsProtocol());
-            AlgorithmsRegistry.Register(new AlgorithmAlarmLog());
+			AlgorithmsRegistry.Register(new Algorithms.AlgorithmEventsProtocol.AlgorithmEventsProtocol());
+            AlgorithmsRegistry.Register(new Algorithms.AlgorithmAlarmLog.AlgorithmAlarmLog());
 		}
 
 		private static void RegisterTypeBingings()
@@ -119,11 +119,11 @@ namespace Ralvatix.ObjectModel.AlarmService
             //Нужно оставить, т.к. могут быть сохранены в старом формате
 			Binder.Instance.AddTypeBinding("Ralvatix.ObjectModel.AlarmService",
 				"Ralvatix.ObjectModel.AlarmService.AlgorithmEventsProtocol", 
-                typeof(AlgorithmEventsProtocol));
+                typeof(Algorithms.AlgorithmEventsProtocol.AlgorithmEventsProtocol));
 
             Binder.Instance.AddTypeBinding("Ralvatix.ObjectModel.AlarmService",
                 "Ralvatix.ObjectModel.AlarmServiceInterfaces.AlgorithmEventsProtocol",
-                typeof(AlgorithmEventsProtocol));
+                typeof(Algorithms.AlgorithmEventsProtocol.AlgorithmEventsProtocol));
 
             Binder.Instance.AddTypeBinding("Ralvatix.ObjectModel.AlarmServiceInterfaces",
                 "Ralvatix.ObjectModel.AlarmService.Filtration.FilterInfo",

@@ -7,8 +7,8 @@ using System.Threading;
 using Ralvatix.ObjectModel.AlarmService.EventStorage;
 using Ralvatix.ObjectModel.AlarmService.Helpers;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
-using Ralvatix.ObjectModel.ProjectItems;
 using Ralvatix.Tools.Alarms;
+using EventType = Ralvatix.Tools.Alarms.EventType;
 using Ralvatix.Tools.HistoryDataStorage;
 using Ralvatix.Tools.HistoryDataStorage.OPCHDA;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
@@ -75,7 +75,7 @@ namespace Ralvatix.ObjectModel.AlarmService
             if (m_manager.GroupsDictionary != null && m_manager.GroupsDictionary.Count > 0)
             {
                 IGroupsDictionary dictionary = m_manager.GroupsDictionary;
-                if (dictionary.EventGroups.ContainsKey(4) == true && dictionary.EventGroups[4].EventType == EventType.Simple)
+                if (dictionary.EventGroups.ContainsKey(4) == true && (EventType)dictionary.EventGroups[4].EventType == EventType.Simple)
                 {
                     groupId = 4;
                 }

@@ -116,7 +116,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			LocalProjectItem owner = m_owner;
 			Constraints.CheckNotNull(owner, "Owner");
 
-			owner.m_fullFileName = Path.GetFullPath(owner.GetFullFileName());
+			// A loaded or copied item keeps the file it has; a new one gets its place beside the project.
+			owner.m_fullFileName = owner.m_fullFileName ?? Path.GetFullPath(owner.GetFullFileName());
 			BeginProcess(PersistenceProcessType.Saving, owner.FileName, string.Empty);
 			m_processDepth++;
 			try

@@ -160,7 +160,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
         public BooleanFilterAction()
         {
             // initialization PatternMode
-            PatternMode = BoolPatternMode.FalseTrue;
+            PatternMode = BoolPatternMode.FalseValue;
             // non activation by default
             base.Enable = false;
         }
@@ -180,12 +180,12 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             bool result = false;
 
             // TrueFalse passes only true values and FalseTrue passes only false values.
-            if(PatternMode == BoolPatternMode.TrueFalse)
+            if(PatternMode == BoolPatternMode.TrueValue)
             {
                 if(filterValue) result = true;
                 return result;
             }
-            if(PatternMode == BoolPatternMode.FalseTrue)
+            if(PatternMode == BoolPatternMode.FalseValue)
             {
                 if(!filterValue) result = true;
                 return result;
@@ -224,10 +224,10 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                 // Skips the 12 characters of "PatternMode:", so "PatternMode:TrueFalse" leaves
                 // "TrueFalse". Text matching neither mode leaves PatternMode unchanged.
                 string valueWithoutPrefix = filteringValue.Substring(12);
-                if(valueWithoutPrefix == BoolPatternMode.FalseTrue.ToString())
-                    PatternMode = BoolPatternMode.FalseTrue;
-                if(valueWithoutPrefix == BoolPatternMode.TrueFalse.ToString())
-                    PatternMode = BoolPatternMode.TrueFalse;
+                if(valueWithoutPrefix == BoolPatternMode.FalseValue.ToString())
+                    PatternMode = BoolPatternMode.FalseValue;
+                if(valueWithoutPrefix == BoolPatternMode.TrueValue.ToString())
+                    PatternMode = BoolPatternMode.TrueValue;
             }
         }
     }

@@ -33,7 +33,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             : base()
         {
             Pattern = string.Empty;
-            PatternMode = PatternMode.Wildcard;
+            PatternMode = PatternMode.Mask;
             Enable = false;
             CreatePatternFromMask();
         }
@@ -45,7 +45,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             PatternMode = mask;
             Enable = enable;
             // Only wildcard mode runs the mask step, and it just reassigns Pattern to itself.
-            if (PatternMode == PatternMode.Wildcard)
+            if (PatternMode == PatternMode.Mask)
                 CreatePatternFromMask();
         }
         #endregion
@@ -76,12 +76,12 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             var bMatch = false;
             switch (PatternMode)
             {
-                case PatternMode.Wildcard:
+                case PatternMode.Mask:
                     {
-                        bMatch = RegexUtilities.IsMatchWildCard(Pattern, text);
+                        bMatch = RegexUtilities.IsMatchWildCard(Pattern, text, RegexOptions.None);
                     }
                     break;
-                case PatternMode.RegularExpression:
+                case PatternMode.Regex:
                     Match tMatch;
                     try
                     {
@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                     // can match empty, e.g. "x*" against "abc", rejects the entry.
                     bMatch = !string.IsNullOrEmpty(tMatch.Value);
                     break;
-                case PatternMode.StringsList:
+                case PatternMode.StringsCollection:
                     // Pattern "a;b" accepts only the exact, case-sensitive texts "a" and "b";
                     // there is no trimming, so "a; b" needs " b".
                     if (Pattern.Split(';').Any(stringPattern => text == stringPattern))
@@ -164,19 +164,19 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                     string mode = values[0].Substring(12);
                     // An unknown mode name matches none of these checks and leaves the filter
                     // unchanged.
-                    if (mode == PatternMode.Wildcard.ToString())
+                    if (mode == PatternMode.Mask.ToString())
                     {
-                        PatternMode = PatternMode.Wildcard;
+                        PatternMode = PatternMode.Mask;
                         Pattern = values[1];
                     }
-                    if (mode == PatternMode.RegularExpression.ToString())
+                    if (mode == PatternMode.Regex.ToString())
                     {
-                        PatternMode = PatternMode.RegularExpression;
+                        PatternMode = PatternMode.Regex;
                         Pattern = values[1];
                     }
-                    if (mode == PatternMode.StringsList.ToString())
+                    if (mode == PatternMode.StringsCollection.ToString())
                     {
-                        PatternMode = PatternMode.StringsList;
+                        PatternMode = PatternMode.StringsCollection;
                         Pattern = values[1];
                     }
                 }

@@ -9,6 +9,7 @@ using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
+using EventType = Ralvatix.Tools.Alarms.EventType;
 using Ralvatix.Tools.UIBlocks.DataGridViewExtension;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.Utilities;
@@ -279,7 +280,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
             var types = new List<object>();
             foreach (int val in Enum.GetValues(enumType))
             {
-                if (val != (int)EventType.UndefinedEvent)
+                if (val != (int)EventType.All)
                 {
                     types.Add(new ComboBoxItem(val, val.GetEnumValueDisplayName(enumType)));
                 }

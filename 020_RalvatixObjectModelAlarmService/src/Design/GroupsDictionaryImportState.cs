@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using System.Drawing;
 using Ralvatix.Tools.Alarms;
+using EventType = Ralvatix.Tools.Alarms.EventType;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.AlarmService.Resources;
 

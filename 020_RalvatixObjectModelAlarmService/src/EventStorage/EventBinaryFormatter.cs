@@ -4,6 +4,7 @@ using System.Text;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage;
 using Ralvatix.Tools.Alarms;
+using EventType = Ralvatix.Tools.Alarms.EventType;
 
 namespace Ralvatix.ObjectModel.AlarmService.EventStorage
 {

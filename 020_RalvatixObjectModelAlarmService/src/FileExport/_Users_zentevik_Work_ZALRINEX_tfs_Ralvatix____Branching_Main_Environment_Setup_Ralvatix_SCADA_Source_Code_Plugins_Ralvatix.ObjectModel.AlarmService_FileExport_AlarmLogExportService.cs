@@ -14,7 +14,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Utilities;
 using System.Net.Sockets;
-using Ralvatix.ObjectModel.AlarmService.AlarmManagement;
 
 namespace Ralvatix.ObjectModel.AlarmService.FileExport
 {

@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Filtration
 
         protected override ColumnType ColumnType
         {
-            get { return ColumnType.ColumnEventGroup; }
+            get { return ColumnType.EventGroup; }
         }
 
         private Guid m_id;

@@ -40,9 +40,9 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
 
         public override void SetValue(IEventNotification eventNotification, TableItem cell)
         {
-            // ColumnType.AcknowledgeRequired selects which event value the helper writes into the
+            // ColumnType.AckRequired selects which event value the helper writes into the
             // cell. The three null arguments are passed unchanged.
-            cell.Text = EventColumnTypeHelper.GetStringValue(eventNotification, null, null, null, ColumnType.AcknowledgeRequired);
+            cell.Text = EventColumnTypeHelper.GetStringValue(eventNotification, null, null, null, ColumnType.AckRequired);
         }
     }
 }

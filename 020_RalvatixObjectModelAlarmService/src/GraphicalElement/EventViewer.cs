@@ -15,7 +15,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Alarms;
-using Ralvatix.Tools.Context.MenuCommand;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.UndoServices;
 
@@ -23,6 +22,7 @@ using Ralvatix.ObjectModel.AlarmService.Filtration;
 using Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive;
 using Ralvatix.ObjectModel.AlarmService.Resources;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using EventType = Ralvatix.ObjectModel.AlarmServiceInterfaces.EventType;
 
 namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
 {

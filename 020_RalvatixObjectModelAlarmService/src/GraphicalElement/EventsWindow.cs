@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
         /// <summary>
         /// Параметры выборки событий для печати.
         /// </summary>
-        private PrintEventSelectionSettings m_selectionSettings;
+        private EventSelectionSettings m_selectionSettings;
 
         /// <summary>
         /// Кнопка фильтра по важности.
@@ -550,7 +550,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
 
             // Print selection settings live for as long as the window and are replaced only from
             // an accepted print dialog.
-            m_selectionSettings = new PrintEventSelectionSettings();
+            m_selectionSettings = new EventSelectionSettings();
         }
 
         #region Work with settings
@@ -954,7 +954,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
                 dialog.ProjectItemFullName = GetProjectItemFullName();
                 // The dialog works on clones, so Cancel leaves the stored options untouched.
                 dialog.PrintOptions = (EventsProtocolPrintOptions) m_printOptions.Clone();
-                dialog.SelectionSettings = (PrintEventSelectionSettings) m_selectionSettings.Clone();
+                dialog.SelectionSettings = (EventSelectionSettings) m_selectionSettings.Clone();
                 dialog.AlarmManager = AlarmManager;
                 // The window itself is passed as the event source, so GetEvents supplies the rows
                 // currently visible.

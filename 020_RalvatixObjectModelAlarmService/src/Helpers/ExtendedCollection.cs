@@ -123,7 +123,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Helpers
 				transactionIndex = InnerList.Count;
 			}
 			using (Transaction transaction = CollectionCommand<ItemType>.CreateTransaction(
-				this.UndoPolicy,
+				UndoPolicy,
 				Strings.AddItem,
 				this,
 				transactionIndex,

@@ -11,6 +11,7 @@ using Ralvatix.Tools.Alarms;
 using Ralvatix.ObjectModel.AlarmService.AlarmLog;
 using Ralvatix.ObjectModel.DataBase;
 using Ralvatix.Tools.Utilities;
+using EventType = Ralvatix.ObjectModel.AlarmServiceInterfaces.EventType;
 
 namespace Ralvatix.ObjectModel.AlarmService.Printing
 {

@@ -1,5 +1,6 @@
 using System;
 using Ralvatix.Tools.Alarms;
+using EventType = Ralvatix.Tools.Alarms.EventType;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.Server;
@@ -43,7 +44,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
                 IGroupsDictionary groupsDictionary = m_manager.GroupsDictionary;
                 // Group 4 is used for simple events only when that group exists and is defined for
                 // SimpleEvent; in any other case the event stays without a group.
-                if (groupsDictionary.EventGroups.ContainsKey(4) && groupsDictionary.EventGroups[4].EventType == EventType.SimpleEvent)
+                if (groupsDictionary.EventGroups.ContainsKey(4) && (EventType)groupsDictionary.EventGroups[4].EventType == EventType.Simple)
                 {
                     groupForSimpleEvent = 4;
                 }
@@ -51,7 +52,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
 
             EventNotification notification = new EventNotification
                                                  {
-                                                     EventType = EventType.SimpleEvent,
+                                                     EventType = EventType.Simple,
                                                      SourceID = source,
                                                      TimeStamp = time,
                                                      EventCategory = eventCategory,
@@ -70,7 +71,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
         {
             EventNotification notification = new EventNotification
             {
-                EventType = EventType.TrackingEvent,
+                EventType = EventType.Tracking,
                 SourceID = source,
                 TimeStamp = time,
                 EventCategory = eventCategory,
@@ -87,7 +88,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
         {
             EventNotification notification = new EventNotification
             {
-                EventType = EventType.ConditionEvent,
+                EventType = EventType.Condition,
                 SourceID = source,
                 TimeStamp = time,
                 EventCategory = eventCategory,

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Ralvatix.Tools;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Xml;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.Collections.Design;
 using Ralvatix.Tools.IO;
 
 namespace Ralvatix.ObjectModel.AlarmService.Verification

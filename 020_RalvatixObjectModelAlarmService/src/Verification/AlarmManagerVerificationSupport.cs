@@ -1,11 +1,8 @@
 using System;
-using Ralvatix.ObjectModel.ModelObjectsVersioning;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Collections.Design;
 using Ralvatix.Tools.IO;
 using Ralvatix.Tools.VerificationServices;
-using Ralvatix.Tools.Xml;
 
 namespace Ralvatix.ObjectModel.AlarmService.Verification
 {

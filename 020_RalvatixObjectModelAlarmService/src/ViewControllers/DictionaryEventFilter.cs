@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 	/// Фильтр словаря событий
 	/// </summary>
 	[ToolBarOrder(3)]
-	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Master)]
+	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Primary)]
 	internal class DictionaryEventFilter : Filter
 	{
 
@@ -20,7 +20,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 		/// <summary>
 		/// Создает новый экземпляр класса.
 		/// </summary>
-		public DictionaryEventFilter() : base( FilterState.Expanded, Strings.EventsDictionary, Strings.EventsDictionary, LR.GetIcon("EventDictionary.ico") ) { }
+		public DictionaryEventFilter() : base( FilterState.Opened, Strings.EventsDictionary, Strings.EventsDictionary, LR.GetIcon("EventDictionary.ico") ) { }
 		#endregion
 	}
 

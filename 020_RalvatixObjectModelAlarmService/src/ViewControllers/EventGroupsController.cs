@@ -13,7 +13,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 	/// Фильтр словаря групп событий
 	/// </summary>
 	[ToolBarOrder(3)]
-	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Master)]
+	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Primary)]
 	internal class EventGroupsFilter : Filter
 	{
 
@@ -21,7 +21,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 		/// <summary>
 		/// Создает новый экземпляр класса.
 		/// </summary>
-		public EventGroupsFilter() : base( FilterState.Expanded, Strings.GroupsDictionary, Strings.GroupsDictionary, LR.GetIcon("GroupBalans.ico") ) { }
+		public EventGroupsFilter() : base( FilterState.Opened, Strings.GroupsDictionary, Strings.GroupsDictionary, LR.GetIcon("GroupBalans.ico") ) { }
 		#endregion
 	}
 

@@ -11,7 +11,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 	/// Фильтр словаря важностей событий
 	/// </summary>
 	[ToolBarOrder(3)]
-	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Master)]
+	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Primary)]
 	internal class EventSeverityFilter : Filter
 	{
 
@@ -20,7 +20,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 		/// <summary>
 		/// Создает новый экземпляр класса.
 		/// </summary>
-		public EventSeverityFilter() : base( FilterState.Expanded,
+		public EventSeverityFilter() : base( FilterState.Opened,
 			Strings.SeverityDictionary, Strings.SeverityDictionary, LR.GetIcon("SeverityDict.ico") ) { }
 
         #endregion

@@ -11,7 +11,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 	/// Фильтр словаря типов событий
 	/// </summary>
 	[ToolBarOrder(3)]
-	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Master)]
+	[SupportedProject(Ralvatix.ObjectModel.ProjectManaging.ProjectTypes.Primary)]
 	internal class EventTypeFilter : Filter
 	{
 
@@ -19,7 +19,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 		/// <summary>
 		/// Создает новый экземпляр класса.
 		/// </summary>
-		public EventTypeFilter() : base( FilterState.Expanded, Strings.TypesDictionary, Strings.TypesDictionary, LR.GetIcon("ColorDictionary.ico") ) { }
+		public EventTypeFilter() : base( FilterState.Opened, Strings.TypesDictionary, Strings.TypesDictionary, LR.GetIcon("ColorDictionary.ico") ) { }
 		#endregion
 	}
 }

@@ -5,14 +5,12 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools;
 using System.Windows.Forms;
-using Ralvatix.Tools.Collections.Design;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.Security.Design;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.ViewControllers.Layout;
 
 namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 {

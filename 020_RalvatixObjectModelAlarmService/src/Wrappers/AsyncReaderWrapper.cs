@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.Connectivity;
-using Ralvatix.Tools.Connectivity.GlobalTime;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;

@@ -1,8 +1,6 @@
 using System;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.Connectivity;
-using Ralvatix.Tools.Connectivity.GlobalTime;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;

@@ -177,7 +177,14 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
         public override void Initialize(IComponent component)
         {
             base.Initialize(component);
-            AutoResizeHandles = true;
+            try
+            {
+                AutoResizeHandles = true;
+            }
+            catch (NotImplementedException)
+            {
+                // Mono's ControlDesigner does not implement AutoResizeHandles.
+            }
             m_reportControl = component as ReportControl;
 
             m_header = m_reportControl.Header;

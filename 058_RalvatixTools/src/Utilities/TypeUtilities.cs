@@ -21,7 +21,7 @@ namespace Ralvatix.Tools.Utilities
         /// <param name="enumType">Type of the enum.</param>
         /// <returns>The value of <see cref="System.ComponentModel.DisplayNameAttribute"/> on the enum member with the specified value or the converted value of the enum to string</returns>
         /// <remarks>The display name is obtained from a <see cref="System.ComponentModel.DisplayNameAttribute"/> applied to the enum value.</remarks>
-        public static string GetEnumValueDisplayName(object value, Type enumType)
+        public static string GetEnumValueDisplayName(this object value, Type enumType)
         {
 
             Constraints.CheckNotNull(value, "value");

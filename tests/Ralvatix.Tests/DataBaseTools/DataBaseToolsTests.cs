@@ -74,27 +74,25 @@ namespace Ralvatix.Tests.DataBaseTools
         {
             var wizard = new ConnectionStringWizard("OLEDB", string.Empty, new[] { "OLEDB" });
             wizard.ShowConfirmationWindow = false;
-            bool asked = false;
+            // Answers the Data Links window (a timer does not tick again while its own handler waits on a dialog).
+            var dataLinks = new Timer { Interval = 100 };
+            dataLinks.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.AcceptButton != null);
+                if (dialog == null || AllControls(dialog).OfType<TextBox>().Count() != 1) return;
+                dataLinks.Stop();
+                AllControls(dialog).OfType<TextBox>().Single().Text = "Provider=MSDASQL;DSN=Plant";
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                if (dialog.AcceptButton != null && AllControls(dialog).OfType<TextBox>().Count() == 1)
-                {
-                    // The Data Links window: type the string and press OK.
-                    AllControls(dialog).OfType<TextBox>().Single().Text = "Provider=MSDASQL;DSN=Plant";
-                    ((Button)dialog.AcceptButton).PerformClick();
-                    return;
-                }
-                if (!asked)
-                {
-                    asked = true;
-                    AllControls(dialog).OfType<Button>().Single(b => b.Name == "m_btnConfigOLEDBConnectionString").PerformClick();
-                    return;
-                }
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (form == null) return;
                 timer.Stop();
-                AllControls(dialog).OfType<Button>().First(b => Equals(b.Tag, WizardAction.Ok)).PerformClick();
+                dataLinks.Start();
+                AllControls(form).OfType<Button>().Single(b => b.Name == "m_btnConfigOLEDBConnectionString").PerformClick();
+                AllControls(form).OfType<Button>().First(b => Equals(b.Tag, WizardAction.Ok)).PerformClick();
             };
             timer.Start();
 

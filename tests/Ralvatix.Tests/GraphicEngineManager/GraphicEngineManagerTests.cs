@@ -13,6 +13,7 @@ using EngineManager = Ralvatix.GraphicEngine.Manager.Manager;
 
 namespace Ralvatix.Tests.GraphicEngineManager
 {
+    [Collection("Shell")]
     public class GraphicEngineManagerTests
     {
         // A mimic window as 047 builds it: a presentation control holding the drawing surface.

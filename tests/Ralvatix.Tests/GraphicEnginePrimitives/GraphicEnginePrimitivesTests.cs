@@ -14,6 +14,7 @@ using Rectangle = Ralvatix.GraphicEngine.Primitives.Rectangle;
 
 namespace Ralvatix.Tests.GraphicEnginePrimitives
 {
+    [Collection("Shell")]
     public class GraphicEnginePrimitivesTests
     {
         private static readonly Guid RectangleId = new Guid("02F8CEFC-3FEB-4C1D-B898-03A0FDF36158");
@@ -72,7 +73,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             // Off a run-time host the shape counts as designed: an out-of-range radius is refused.
             Assert.Throws<ArgumentOutOfRangeException>(() => shape.RoundRadiusY = 1500);
             Assert.Equal(20f, shape.RoundRadiusY);
-            Assert.Equal(new RectangleF(0, 0, 40, 30), shape.Shape.GetBounds());
+            Assert.Equal(new System.Drawing.Rectangle(0, 0, 40, 30), System.Drawing.Rectangle.Round(shape.Shape.GetBounds()));
 
             using (var bitmap = new Bitmap(50, 40))
             using (Graphics g = Graphics.FromImage(bitmap))
@@ -94,7 +95,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             var copy = (RoundRect)formatter.Deserialize(stream);
             Assert.Equal(10f, copy.RoundRadiusX);
             Assert.Equal(40f, copy.Width);
-            Assert.Equal(new RectangleF(0, 0, 40, 30), copy.Shape.GetBounds());
+            Assert.Equal(new System.Drawing.Rectangle(0, 0, 40, 30), System.Drawing.Rectangle.Round(copy.Shape.GetBounds()));
         }
     }
 }

@@ -9,11 +9,11 @@ using Xunit;
 namespace Ralvatix.Tests.ReportingCore
 {
     // Job 5: FTP publishing through Ralvatix.Tools.Ftp.FtpClient into the folder of the report's FTP set.
-    // Needs the local FTP server that .ci/run starts (vsftpd on 127.0.0.1, user ralvatixftp).
+    // Needs the local FTP server that .ci/run starts (vsftpd on 127.0.0.1:2121, user ralvatixftp).
     [Collection("Ralvatix.Tools.Log")]
     public class FtpPublishingTests : IDisposable
     {
-        private const string Server = "127.0.0.1";
+        private const string Server = "127.0.0.1:2121";
         private const string Login = "ralvatixftp";
         private const string Password = "ralvatixftp";
         private readonly ReportingServices services = new ReportingServices();
@@ -51,7 +51,7 @@ namespace Ralvatix.Tests.ReportingCore
         [Fact]
         public void UnreachableServerRaisesFtpNotConnected()
         {
-            services.Manager.FtpPublishOptions.Add(new FtpPublishOptions("Site", true, Server + ":1", Login, Password, "reports", "{ReportName}", ExportType.Xml));
+            services.Manager.FtpPublishOptions.Add(new FtpPublishOptions("Site", true, "127.0.0.1:1", Login, Password, "reports", "{ReportName}", ExportType.Xml));
             var raised = new ManualResetEvent(false);
             FtpNotConnectedEventArgs args = null;
             services.Manager.FtpNotConnectedEvent += (sender, e) =>

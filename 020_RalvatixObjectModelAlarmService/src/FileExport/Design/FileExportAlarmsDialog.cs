@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Ralvatix.InterfaceProvider.Basic;
 using Ralvatix.ObjectModel.AlarmService.AlarmLog;
 using Ralvatix.ObjectModel.AlarmService.Printing;
 using Ralvatix.ObjectModel.AlarmService.Printing.Design;

@@ -13,7 +13,7 @@ namespace Ralvatix.Tools.Security.Design
     /// With none checked the action is not protected. Changes go to the shared
     /// <see cref="SecurityObjectCollectionBuilder"/> when the sheets are applied.
     /// </summary>
-    internal sealed class SecurityObjectEditor : UserControl, IPropertySheet
+    public sealed class SecurityObjectEditor : UserControl, IPropertySheet
     {
         private readonly string m_actionName;
         private readonly SecurityObjectCollectionBuilder m_builder;

@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using WcfNet = System.ServiceModel.Description;
 
 using Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints;
+using WebServiceEndpoint = Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints.WebServiceEndpoint;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Logging;
 

@@ -1,0 +1,12 @@
+using Ralvatix.Tools.Alarms;
+
+namespace Ralvatix.ObjectModel.AlarmService.Printing
+{
+	/// <summary>
+	/// A view that can hand the events it shows to the print and export dialogs.
+	/// </summary>
+	internal interface IEventsSource
+	{
+		IEventNotification[] GetEvents();
+	}
+}

@@ -1,0 +1,44 @@
+using Ralvatix.ObjectModel.ConditionManaging;
+using Ralvatix.ObjectModel.SortingFiltering;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Alarms;
+using Xunit;
+
+namespace Ralvatix.Tests.ObjectModel
+{
+    /// <summary>
+    /// The rules that alarm notification and the sort/filter system rest on: which property changes
+    /// share a change-mask bit, and how the text filters match.
+    /// </summary>
+    public class ConditionsAndFiltersTests
+    {
+        [Fact]
+        public void ChangeMaskGroupsPropertiesIntoFiveBits()
+        {
+            ChangeMask mask = PropertyChangeMaskHelper.CreateChangeMask(false, false, false, false, false, false,
+                false, false, true, false, false, false);
+
+            // LastInactive belongs to the sub-condition bit, so the acknowledgement properties stay unchanged.
+            Assert.Equal(ChangeMask.SubCondition, mask);
+            Assert.True(mask.IsPropertyChanged("Message"));
+            Assert.False(mask.IsPropertyChanged("Comment"));
+            Assert.False(mask.IsPropertyChanged("Unknown"));
+            Assert.False(PropertyChangeMaskHelper.Compare((IAlarmCondition)null, (IAlarmCondition)null).HasChanges());
+        }
+
+        [Fact]
+        public void TextFilterMatchesByMaskRegexAndList()
+        {
+            Assert.True(new TextFilterAction("Pump*", PatternMode.Mask, true).Match("Pump1"));
+            Assert.False(new TextFilterAction("Pump*", PatternMode.Mask, true).Match("Valve1"));
+            Assert.True(new TextFilterAction("^P.*1$", PatternMode.Regex, true).Match("Pump1"));
+            Assert.False(new TextFilterAction("^P.*1$", PatternMode.Regex, true).Match("Pump2"));
+            // An invalid expression lets every text pass instead of hiding all.
+            Assert.True(new TextFilterAction("(", PatternMode.Regex, true).Match("Valve"));
+            Assert.True(new TextFilterAction("A;B", PatternMode.StringsCollection, true).Match("B"));
+            Assert.False(new TextFilterAction("A;B", PatternMode.StringsCollection, true).Match("AB"));
+            // A switched-off filter passes everything.
+            Assert.True(new TextFilterAction("Pump*", PatternMode.Mask, false).Match("Valve1"));
+        }
+    }
+}

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.Tools;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.Logging;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.ObjectModel
+{
+    /// <summary>
+    /// Jobs 1, 2, 3 and 29 of the object model: each test runs the real ApplicationHost (trial registration)
+    /// in an AppDomain of its own, with the initializers of Ralvatix.Tools, Ralvatix.DataBase and
+    /// Ralvatix.ObjectModel, and then works through Project.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class ProjectLifecycleTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "om-" + Guid.NewGuid().ToString("N"));
+
+        public ProjectLifecycleTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (ObjectModelHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(ObjectModelHostRunner).Assembly.FullName, typeof(ObjectModelHostRunner).FullName);
+                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
+                    .ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void InitializerRegistersControllersWizardsReadersAndServerServices()
+        {
+            IDictionary<string, string> facts = Run("Registration");
+
+            Assert.Equal("True", facts["init"]);
+            Assert.Equal(typeof(ProjectItemViewController).Name, facts["itemController"]);
+            Assert.Equal(typeof(TaggedObjectViewController).Name, facts["objectController"]);
+            Assert.Equal("5", facts["alarmWizards"]);
+            Assert.Equal("True", facts["taggedObjectReader"]);
+            Assert.Equal("True", facts["projectStructure"]);
+            Assert.Equal("6", facts["itemServices"]);
+        }
+
+        [Fact]
+        public void SavedProjectReopensWithItsItemAndObject_ABrokenItemIsNamedAndCreateWhileOpenThrows()
+        {
+            IDictionary<string, string> facts = Run("Lifecycle");
+
+            Assert.Equal(facts["projectId"], facts["reopenedProjectId"]);
+            Assert.Equal("4444", facts["reopenedPort"]);
+            Assert.Equal("Item1", facts["reopenedItem"]);
+            Assert.Equal("False", facts["reopenedDirty"]);
+            Assert.Equal("Folder1.Obj1", facts["reopenedObject"]);
+            Assert.Equal("True", facts["reopenedStoredObject"]);
+            Assert.Equal("True", facts["relativeItemPath"]);
+            Assert.Equal("InvalidOperationException", facts["createWhileOpen"]);
+            Assert.Equal("True", facts["brokenNamed"]);
+            Assert.Equal("True", facts["goodItemLoaded"]);
+        }
+
+        [Fact]
+        public void CopiedProjectOpensFromTheNewFolder_BackupCopiesProjectAndItem()
+        {
+            IDictionary<string, string> facts = Run("CopyAndBackup");
+
+            Assert.Equal("True", facts["copyOpened"]);
+            Assert.Equal(Path.Combine(folder, "copy", "Item1.kritem"), facts["copyItemFile"]);
+            Assert.Equal("True", facts["projectBackup"]);
+            Assert.Equal("True", facts["itemBackup"]);
+        }
+
+        [Fact]
+        public void ItemPasswordLocksItUntilUnlocked_WrongPasswordFails_LockSurvivesReopen()
+        {
+            IDictionary<string, string> facts = Run("Protection");
+
+            Assert.Equal("True", facts["locked"]);
+            Assert.Equal("True", facts["readOnlyWhenLocked"]);
+            Assert.Equal("False", facts["wrongPassword"]);
+            Assert.Equal("True", facts["rightPassword"]);
+            Assert.Equal("False", facts["readOnlyWhenUnlocked"]);
+            Assert.Equal("True", facts["readOnlyAfterReopen"]);
+        }
+    }
+
+    public class ObjectModelHostRunner : MarshalByRefObject
+    {
+        private readonly List<string> m_facts = new List<string>();
+
+        private void Fact(string name, object value)
+        {
+            m_facts.Add(name + "=" + value);
+        }
+
+        public string[] Run(string folder, string scenario)
+        {
+            string config = Path.Combine(folder, scenario + ".config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""ObjectModelTest"" groupNameFull=""Object model test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModel." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            var host = new ApplicationHost("", "", true, 30, 30, "", false);
+            Fact("init", host.Init());
+
+            string dir = Path.Combine(folder, "project");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "P.krproj");
+            try
+            {
+                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(this, new object[] { folder, file });
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return m_facts.ToArray();
+        }
+
+        private static LocalProjectItem CreateProjectWithItem(string file, out ObjectTreeNode objectNode)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTree tree = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+            ObjectTreeNode folderNode = tree.RootNode.AddFolderToObjectTreeNode("Folder1");
+            objectNode = folderNode.AddTaggedObject("Obj1", TaggedObject.Create());
+            return item;
+        }
+
+        private void Registration(string folder, string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Fact("itemController", ViewController.GetViewController(item).GetType().Name);
+            Fact("objectController", ViewController.GetViewController(objectNode).GetType().Name);
+            Fact("alarmWizards", Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("NewAlarmWizard").Length);
+            Fact("taggedObjectReader", ObjectFactory.GetIdFromType(typeof(TaggedObject)) != null);
+            Fact("projectStructure", new ProjectServer().GetService(typeof(ProjectStructure)) != null);
+            Fact("itemServices", item.ListServices.Count());
+        }
+
+        private void Lifecycle(string folder, string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Guid itemId = item.Id, objectId = objectNode.Id, projectId = Project.Instance.Id;
+            Project.Instance.Port = 4444;
+            LocalProjectItem broken = LocalProjectItem.Create("Item2", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(broken);
+            Project.Instance.Save();
+            Fact("projectId", projectId);
+            Fact("relativeItemPath", File.ReadAllText(file).Contains("Path=\"Item1.kritem\""));
+            try
+            {
+                Project.Create(Path.Combine(folder, "other.krproj"));
+            }
+            catch (Exception e)
+            {
+                Fact("createWhileOpen", e.GetType().Name);
+            }
+            Project.Instance.Dispose();
+
+            File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(file), "Item2.kritem"), new byte[] { 1, 2, 3 });
+            try
+            {
+                Project.Open(file);
+            }
+            catch (CompoundException e)
+            {
+                Fact("brokenNamed", e.ToString().Contains("Item2.kritem"));
+            }
+            Fact("goodItemLoaded", Project.Instance != null && Project.Instance.ProjectItems[itemId] != null);
+            Fact("reopenedProjectId", Project.Instance.Id);
+            Fact("reopenedPort", Project.Instance.Port);
+            IProjectItem reopened = Project.Instance.ProjectItems[itemId];
+            Fact("reopenedItem", reopened.Name);
+            Fact("reopenedDirty", ((IPersistenceService)reopened.GetService(typeof(IPersistenceService))).IsDirty);
+            var node = (ObjectTreeNode)reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[objectId];
+            Fact("reopenedObject", node.FullName);
+            Fact("reopenedStoredObject", ((ITaggedObjectTreeNode)node).StoredObject != null);
+        }
+
+        private void CopyAndBackup(string folder, string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Guid itemId = item.Id;
+            Project.Instance.Save();
+            string copyFolder = Path.Combine(folder, "copy");
+            Directory.CreateDirectory(copyFolder);
+            string copy = Path.Combine(copyFolder, "Q.krproj");
+            Project.Instance.CopyProjectTo(copy);
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(copy);
+            IProjectItem copied = Project.Instance.ProjectItems[itemId];
+            Fact("copyOpened", copied != null);
+            Fact("copyItemFile", copied.FileName);
+            BackUpHelper.SaveBackUp(Project.Instance);
+            Fact("projectBackup", File.Exists(copy + ".backup"));
+            Fact("itemBackup", File.Exists(Path.Combine(copyFolder, "Item1.kritem.backup")));
+        }
+
+        private void Protection(string folder, string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Guid itemId = item.Id;
+            var protection = (IProtectionService)item.GetService(typeof(IProtectionService));
+            Fact("locked", protection.Lock(string.Empty, "secret", false));
+            Fact("readOnlyWhenLocked", item.IsReadOnly);
+            Fact("wrongPassword", protection.Unlock("wrong"));
+            Fact("rightPassword", protection.Unlock("secret"));
+            Fact("readOnlyWhenUnlocked", item.IsReadOnly);
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            Fact("readOnlyAfterReopen", Project.Instance.ProjectItems[itemId].IsReadOnly);
+        }
+    }
+
+    public class ObjectModelHostControl : IApplicationControl, IOperationProgressCallback
+    {
+        public static string InstanceName;
+
+        public string SingleInstanceName => InstanceName;
+
+        public IOperationProgressCallback BeginInit() => this;
+        public void EndInit() { }
+        public void Run() { }
+        public void Exit() { }
+        public void SendMessage(string message) { }
+        public void Dispose() { }
+        public void Start(int steps) { }
+        public void Progress(string name) { }
+        public void Stop() { }
+    }
+}
