@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DataBase.Tools.MSSQL;
+using DataBase.Tools.MySQL;
 using DataBase.Tools.OLEDB;
 using DataBase.Tools.Oracle;
 using DataBase.Tools.WT.MSSQL;
@@ -18,6 +19,7 @@ namespace DataBase.Tools
                 { MSSQLTools.DMSName, new MSSQLFactory() },
                 { OracleTools.DMSName, new OracleFactory() },
                 { OLEDBTools.DMSName, new OLEDBFactory() },
+                { MySQLTools.DMSName, new MySQLFactory() },
             };
 
         private static readonly Dictionary<string, Func<IWTFactory>> s_wtFactories = new Dictionary<string, Func<IWTFactory>>

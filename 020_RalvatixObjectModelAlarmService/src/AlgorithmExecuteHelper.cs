@@ -97,7 +97,7 @@ namespace Ralvatix.ObjectModel.AlarmService
 				// The shell must not dispose the window control, because WndClosed still reads it
 				// to save state after the close.
 				w.DoNotDisposeControl = true;
-				w.DockState = DockState.Documenting;
+				w.DockState = DockState.Document;
 				w.WindowType = WindowType.Document;
 				w.Icon = LR.GetIcon("EventsWindow.ico").ToBitmap();
 				IWnd wnd2 = Shell.Instance.CreateWnd(w);
@@ -152,7 +152,7 @@ namespace Ralvatix.ObjectModel.AlarmService
 				w.Control = win;
 				w.Cookie = AlgorithmAlarmLog.TabId;
 				w.DoNotDisposeControl = true;
-				w.DockState = DockState.Documenting;
+				w.DockState = DockState.Document;
 				w.WindowType = WindowType.Document;
 				w.Icon = LR.GetIcon("ActiveAlarm.ico").ToBitmap();
 				IWnd wnd2 = Shell.Instance.CreateWnd(w);

@@ -639,15 +639,12 @@ struct Server
 	int64_t startTime;
 	char *vendor;
 	pthread_mutex_t lock;
-	pthread_cond_t wake;
 	Handle *handles;
 	int handleCount;
 	Callback *sink;
 	ULONG nextCancelId;
 	Request *first, *last;
-	int stopping;
-	int workerStarted;
-	pthread_t worker;
+	int workerRunning;
 };
 
 #define SERVER_OF(self, member) ((Server *)((char *)(self) - offsetof(Server, member)))
@@ -657,14 +654,14 @@ static ULONG ServerAddRef(Server *server)
 	return __sync_add_and_fetch(&server->references, 1);
 }
 
-static void StopWorker(Server *server);
+static void FreeQueue(Server *server);
 
 static ULONG ServerRelease(Server *server)
 {
 	ULONG references = __sync_sub_and_fetch(&server->references, 1);
 	if (references == 0)
 	{
-		StopWorker(server);
+		FreeQueue(server);
 		if (server->sink != NULL)
 		{
 			server->sink->vtbl->Release(server->sink);
@@ -673,7 +670,6 @@ static ULONG ServerRelease(Server *server)
 		free(server->handles);
 		free(server->vendor);
 		pthread_mutex_destroy(&server->lock);
-		pthread_cond_destroy(&server->wake);
 		free(server);
 	}
 	return references;
@@ -1036,18 +1032,15 @@ static void FreeRequest(Request *request)
 	free(request);
 }
 
+/* The worker holds a reference to the server while it runs and ends when the queue is empty, so
+   no thread outlives the requests (a thread that has called into Mono stays attached to it). */
 static void *Worker(void *argument)
 {
 	Server *server = argument;
 	pthread_mutex_lock(&server->lock);
-	while (!server->stopping)
+	while (server->first != NULL)
 	{
 		Request *request = server->first;
-		if (request == NULL)
-		{
-			pthread_cond_wait(&server->wake, &server->lock);
-			continue;
-		}
 		server->first = request->next;
 		if (server->first == NULL)
 		{
@@ -1078,24 +1071,14 @@ static void *Worker(void *argument)
 		FreeRequest(request);
 		pthread_mutex_lock(&server->lock);
 	}
+	server->workerRunning = 0;
 	pthread_mutex_unlock(&server->lock);
+	ServerRelease(server);
 	return NULL;
 }
 
-static void StopWorker(Server *server)
+static void FreeQueue(Server *server)
 {
-	pthread_mutex_lock(&server->lock);
-	server->stopping = 1;
-	pthread_cond_signal(&server->wake);
-	pthread_mutex_unlock(&server->lock);
-	if (server->workerStarted && !pthread_equal(server->worker, pthread_self()))
-	{
-		pthread_join(server->worker, NULL);
-	}
-	else if (server->workerStarted)
-	{
-		pthread_detach(server->worker);
-	}
 	while (server->first != NULL)
 	{
 		Request *next = server->first->next;
@@ -1104,7 +1087,7 @@ static void StopWorker(Server *server)
 	}
 }
 
-/* Queues a request (under the lock); the worker starts with the first one. */
+/* Queues a request (under the lock); a worker starts when none runs. */
 static void Enqueue(Server *server, Request *request)
 {
 	request->next = NULL;
@@ -1117,11 +1100,20 @@ static void Enqueue(Server *server, Request *request)
 		server->first = request;
 	}
 	server->last = request;
-	if (!server->workerStarted)
+	if (!server->workerRunning)
 	{
-		server->workerStarted = pthread_create(&server->worker, NULL, Worker, server) == 0;
+		pthread_t worker;
+		pthread_attr_t attributes;
+		pthread_attr_init(&attributes);
+		pthread_attr_setdetachstate(&attributes, PTHREAD_CREATE_DETACHED);
+		ServerAddRef(server);
+		server->workerRunning = pthread_create(&worker, &attributes, Worker, server) == 0;
+		pthread_attr_destroy(&attributes);
+		if (!server->workerRunning)
+		{
+			__sync_sub_and_fetch(&server->references, 1);
+		}
 	}
-	pthread_cond_signal(&server->wake);
 }
 
 static HRESULT AsyncReadRaw(void *self, ULONG transactionId, void *startTime, void *endTime, ULONG maxValues, int32_t bounds,
@@ -1689,7 +1681,6 @@ HRESULT OPCHDACreateServer(const char *vendor, void *outer, const GUID *iid, voi
 	server->startTime = Now();
 	server->vendor = CopyString(vendor, strlen(vendor));
 	pthread_mutex_init(&server->lock, NULL);
-	pthread_cond_init(&server->wake, NULL);
 	LoadStore(&server->store);
 	HRESULT result = ServerQueryInterface(server, iid, object);
 	ServerRelease(server);

@@ -68,5 +68,11 @@ namespace DataBase.Tools.MySQL {
                 return ResourceManager.GetString("ServerNameEmpty", resourceCulture);
             }
         }
+
+        internal static string VisibleName {
+            get {
+                return ResourceManager.GetString("VisibleName", resourceCulture);
+            }
+        }
     }
 }

@@ -427,7 +427,13 @@ namespace Ralvatix.GraphicEngine
 						item.DesignMode = value;
 					}
 				}
+				OnDesignModeChanged();
 			}
+		}
+
+		/// <summary>Called after the design mode has been set on the primitive and its items.</summary>
+		protected virtual void OnDesignModeChanged()
+		{
 		}
 
 		[Browsable(false)]

@@ -72,7 +72,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
 		#region Tabbed Document handling
 		private static void DataBinding(IBindableComponent tabbedDocument, object eventsWindow)
 		{
-			var binding = new Binding("Text", eventsWindow, "Text");
+			var binding = new System.Windows.Forms.Binding("Text", eventsWindow, "Text");
 			tabbedDocument.DataBindings.Add(binding);
 		}
 

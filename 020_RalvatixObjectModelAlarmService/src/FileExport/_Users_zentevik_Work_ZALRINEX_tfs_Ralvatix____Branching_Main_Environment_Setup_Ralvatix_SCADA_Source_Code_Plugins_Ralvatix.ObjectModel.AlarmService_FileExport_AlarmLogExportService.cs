@@ -85,9 +85,9 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport
             return m_fileFormats ??
                 (m_fileFormats = new List<ExportFileFormats>
                 {
-                    ExportFileFormats.CSV,
-                    ExportFileFormats.HTML,
-                    ExportFileFormats.XML
+                    ExportFileFormats.Csv,
+                    ExportFileFormats.Xls,
+                    ExportFileFormats.Xml
                 });
         }
         #endregion
@@ -108,17 +108,17 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport
             // NullReferenceException at ExportEvents.
             switch (m_options.OutputFormat)
             {
-                case ExportFileFormats.CSV:
+                case ExportFileFormats.Csv:
                     serializer = new CsvFileExporter<AlarmLogItem>(path, m_options.ColumnsSettings.ToList(), m_options.PrintHeaderOnPages, m_openAfterGenerate, m_manager);
                     break;
 
                 // HTML output is produced by XlsFileExporter, which is the only exporter given the
                 // event colouring option.
-                case ExportFileFormats.HTML:
+                case ExportFileFormats.Xls:
                     serializer = new XlsFileExporter<AlarmLogItem>(path, m_options.ColumnsSettings.ToList(), m_options.PrintHeaderOnPages, m_options.IsColoringEvents, m_openAfterGenerate, m_manager);
                     break;
 
-                case ExportFileFormats.XML:
+                case ExportFileFormats.Xml:
                     // XML export always passes false in the position where HTML passes the
                     // colouring flag.
                     serializer = new XmlFileExporter<AlarmLogItem>(path, m_options.ColumnsSettings.ToList(), m_options.PrintHeaderOnPages, false, m_openAfterGenerate, m_manager);

@@ -230,7 +230,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
       // Unification false.
       if (version >= 4)
       {
-        CustomSerializerHelper.ReadCollection(deserializer, m_filters);
+        CustomSerializerHelper.ReadCollection<FilterInfo>(deserializer, m_filters);
         m_unification = deserializer.ReadBoolean();
       }
       // Version 5 parameter blobs are read only to advance the stream past them. They are then
@@ -280,7 +280,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
       // Null collections are written as empty ones, so the reader always finds a count.
       if (m_filters == null)
         m_filters = new List<FilterInfo>();
-      CustomSerializerHelper.WriteCollection(serializer, m_filters);
+      CustomSerializerHelper.WriteCollection<FilterInfo>(serializer, m_filters);
 
       serializer.Write(m_unification);
 
@@ -893,7 +893,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
     {
       var orig = new RectangleF(0, 0, Width, Height);
       // The rectangle is normalized so that hit testing works for negative width or height.
-      orig = Helpers.NormalizeRect(orig);
+      orig = Ralvatix.GraphicEngine.Helpers.NormalizeRect(orig);
 
       if (!orig.Contains(ptLocal))
         return new HitTestInfo(null, PrimitiveElements.None, Defines.InvalidHandleId, false);

@@ -13,13 +13,13 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
         /// <summary>
         /// Draws only a black outline of the element's bounds in local coordinates.
         /// </summary>
-        protected override void OnDraw(Graphics g, Primitive editLevel)
+        protected override void OnDraw(Graphics g, Ralvatix.GraphicEngine.Primitive editLevel)
         {
             RectangleF r = new RectangleF(0, 0, base.Width, base.Height);
             // Normalizing flips negative width or height so the rectangle draws correctly.
-            r = Helpers.NormalizeRect(r);
+            r = Ralvatix.GraphicEngine.Helpers.NormalizeRect(r);
 
-            using (Pen pen = Helpers.PenBlack)
+            using (Pen pen = Ralvatix.GraphicEngine.Helpers.PenBlack)
             {
                 // Ceiling rounds the float rectangle outward to whole pixels for DrawRectangle.
                 g.DrawRectangle(pen, Rectangle.Ceiling(r));

@@ -527,7 +527,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			{
 				string dataString;
 				string dateTimeFormat = "dd.MM.yyyy HH:mm:ss.fff";
-				if(column.ColumnType == AlarmLogItemColumnType.LastAckTime || column.ColumnType==AlarmLogItemColumnType.itemTime)
+				if(column.ColumnType == AlarmLogItemColumnType.LastAckTime || column.ColumnType==AlarmLogItemColumnType.LastChangingTime)
 				{
 					dataString = AlarmLogItemColumnTypeHelper.GetStringValue(eventForPrint, column.ColumnType, dateTimeFormat, _alarmManager);
 				}
@@ -567,9 +567,9 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			using(SolidBrush textBrush = new SolidBrush(textColor))
 			{
 				float xPos = leftMargin;
-				TypesDictionary TYPES_DICT = _alarmManager.TypesDictionary;
-				SeverityDictionary SEVER_DICT = _alarmManager.SeverityDictionary;
-				GroupsDictionary GROUPS_DICT = _alarmManager.GroupsDictionary;
+				TypesDictionary TYPES_DICT = (TypesDictionary)_alarmManager.TypesDictionary;
+				SeverityDictionary SEVER_DICT = (SeverityDictionary)_alarmManager.SeverityDictionary;
+				GroupsDictionary GROUPS_DICT = (GroupsDictionary)_alarmManager.GroupsDictionary;
 				AlarmColumnPrintSettings[] allColumns = _eventsProtocolPrintOptions.ColumnsSettings.OfType<AlarmColumnPrintSettings>().ToArray();
 
 				int i = 0;
@@ -577,7 +577,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 				{
 					string dataString;
 					string dateTimeFormat = "dd.MM.yyyy HH:mm:ss.fff";
-					if(column.ColumnType == AlarmLogItemColumnType.LastAckTime || column.ColumnType == AlarmLogItemColumnType.itemTime)
+					if(column.ColumnType == AlarmLogItemColumnType.LastAckTime || column.ColumnType == AlarmLogItemColumnType.LastChangingTime)
 					{
 						dataString = AlarmLogItemColumnTypeHelper.GetStringValue(eventForPrint, column.ColumnType, dateTimeFormat, _alarmManager);
 					}

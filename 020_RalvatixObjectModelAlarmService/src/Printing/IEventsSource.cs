@@ -1,3 +1,4 @@
+using System;
 using Ralvatix.Tools.Alarms;
 
 namespace Ralvatix.ObjectModel.AlarmService.Printing
@@ -8,5 +9,10 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 	internal interface IEventsSource
 	{
 		IEventNotification[] GetEvents();
+
+		/// <summary>
+		/// The time of the last event shown and the number of events shown.
+		/// </summary>
+		void GetVisibleItemsInfo(out DateTime lastTime, out int lastCount);
 	}
 }

@@ -19,7 +19,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
             int i = 0;
             foreach (ColumnType columnType in Enum.GetValues(typeof(ColumnType)))
             {
-                ColumnPrintSettings col = new ColumnPrintSettings { ColumnType = columnType, Alignment = StringPrintingAlignment.Near, Percentage = percentage };
+                ColumnPrintSettings col = new ColumnPrintSettings { ColumnType = columnType, Alignment = StringPrintingAlignment.Left, Percentage = percentage };
                 columns[i] =col;
                 i++;
             }
@@ -36,9 +36,9 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
             {
                 case StringPrintingAlignment.Center:
                     return System.Drawing.StringAlignment.Center;
-                case StringPrintingAlignment.Near:
+                case StringPrintingAlignment.Left:
                     return System.Drawing.StringAlignment.Near;
-                case StringPrintingAlignment.Far:
+                case StringPrintingAlignment.Right:
                     return System.Drawing.StringAlignment.Far;
                 // Values outside the three known alignments, such as an integer cast to the enum,
                 // throw instead of falling back to a default.

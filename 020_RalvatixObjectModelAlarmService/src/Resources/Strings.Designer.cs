@@ -74,6 +74,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string AlarmManagerNotFound {
+            get {
+                return ResourceManager.GetString("AlarmManagerNotFound", resourceCulture);
+            }
+        }
+
         internal static string AlarmManagerNotSupported {
             get {
                 return ResourceManager.GetString("AlarmManagerNotSupported", resourceCulture);
@@ -89,6 +95,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string AlarmsLogDataSourceDescription {
             get {
                 return ResourceManager.GetString("AlarmsLogDataSourceDescription", resourceCulture);
+            }
+        }
+
+        internal static string Alignment {
+            get {
+                return ResourceManager.GetString("Alignment", resourceCulture);
             }
         }
 
@@ -113,6 +125,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string ClearItems {
             get {
                 return ResourceManager.GetString("ClearItems", resourceCulture);
+            }
+        }
+
+        internal static string Column {
+            get {
+                return ResourceManager.GetString("Column", resourceCulture);
             }
         }
 
@@ -185,6 +203,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string DictionaryEvents {
             get {
                 return ResourceManager.GetString("DictionaryEvents", resourceCulture);
+            }
+        }
+
+        internal static string DictionaryImport {
+            get {
+                return ResourceManager.GetString("DictionaryImport", resourceCulture);
             }
         }
 
@@ -308,6 +332,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string EventNotFoundInDictionary {
+            get {
+                return ResourceManager.GetString("EventNotFoundInDictionary", resourceCulture);
+            }
+        }
+
         internal static string EventPrimitiveColumnAckRequired {
             get {
                 return ResourceManager.GetString("EventPrimitiveColumnAckRequired", resourceCulture);
@@ -320,9 +350,45 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string EventPrimitiveColumnActorID {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnActorID", resourceCulture);
+            }
+        }
+
         internal static string EventPrimitiveColumnAttribute {
             get {
                 return ResourceManager.GetString("EventPrimitiveColumnAttribute", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnConditionName {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnConditionName", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnEventCategory {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnEventCategory", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnEventType {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnEventType", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnEventsGroup {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnEventsGroup", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnMessage {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnMessage", resourceCulture);
             }
         }
 
@@ -338,9 +404,45 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string EventPrimitiveColumnQuality {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnQuality", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnSeverity {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnSeverity", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnSeverityName {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnSeverityName", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnSourceID {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnSourceID", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnSubConditionName {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnSubConditionName", resourceCulture);
+            }
+        }
+
         internal static string EventPrimitiveColumnTag {
             get {
                 return ResourceManager.GetString("EventPrimitiveColumnTag", resourceCulture);
+            }
+        }
+
+        internal static string EventPrimitiveColumnTime {
+            get {
+                return ResourceManager.GetString("EventPrimitiveColumnTime", resourceCulture);
             }
         }
 
@@ -413,6 +515,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string EventsDataSourceStartDateTimeChanged {
             get {
                 return ResourceManager.GetString("EventsDataSourceStartDateTimeChanged", resourceCulture);
+            }
+        }
+
+        internal static string EventsDataSourceUnification {
+            get {
+                return ResourceManager.GetString("EventsDataSourceUnification", resourceCulture);
             }
         }
 
@@ -530,6 +638,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string FilterSettings {
+            get {
+                return ResourceManager.GetString("FilterSettings", resourceCulture);
+            }
+        }
+
         internal static string FiltersOff {
             get {
                 return ResourceManager.GetString("FiltersOff", resourceCulture);
@@ -602,6 +716,24 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string MergeAll {
+            get {
+                return ResourceManager.GetString("MergeAll", resourceCulture);
+            }
+        }
+
+        internal static string MergeWithReplace {
+            get {
+                return ResourceManager.GetString("MergeWithReplace", resourceCulture);
+            }
+        }
+
+        internal static string MergeWithoutReplace {
+            get {
+                return ResourceManager.GetString("MergeWithoutReplace", resourceCulture);
+            }
+        }
+
         internal static string Message {
             get {
                 return ResourceManager.GetString("Message", resourceCulture);
@@ -665,6 +797,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string Number {
             get {
                 return ResourceManager.GetString("Number", resourceCulture);
+            }
+        }
+
+        internal static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
             }
         }
 
@@ -818,6 +956,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string ReplaceAll {
+            get {
+                return ResourceManager.GetString("ReplaceAll", resourceCulture);
+            }
+        }
+
         internal static string ReplacingRecordsUseInDictionaryEvents {
             get {
                 return ResourceManager.GetString("ReplacingRecordsUseInDictionaryEvents", resourceCulture);
@@ -953,6 +1097,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
         internal static string Warning {
             get {
                 return ResourceManager.GetString("Warning", resourceCulture);
+            }
+        }
+
+        internal static string WidthPercent {
+            get {
+                return ResourceManager.GetString("WidthPercent", resourceCulture);
             }
         }
 

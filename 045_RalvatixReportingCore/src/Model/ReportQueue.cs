@@ -38,10 +38,13 @@ namespace Ralvatix.Reporting.Core.Model
         }
         public void Dispose()
         {
-            m_isStop = true;
-            // The event is set so a waiting worker wakes, sees the stop flag and exits before
-            // Join.
-            m_waitHandleDataInQueue.Set();
+            lock (m_sync)
+            {
+                m_isStop = true;
+                // The event is set so a waiting worker wakes, sees the stop flag and exits before
+                // Join.
+                m_waitHandleDataInQueue.Set();
+            }
 
             m_threadProcessReports.Join();
 
@@ -83,7 +86,9 @@ namespace Ralvatix.Reporting.Core.Model
                     // the queue is empty and only then waits again.
                     if (m_queueReports.Count.Equals(0))
                     {
-                        m_waitHandleDataInQueue.Reset();
+                        // Once stopped the event stays set, or the stop signal would be lost.
+                        if (!m_isStop)
+                            m_waitHandleDataInQueue.Reset();
                         continue;
                     }
 

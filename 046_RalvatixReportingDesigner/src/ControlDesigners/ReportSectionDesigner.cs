@@ -29,7 +29,14 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
 
         public ReportSectionDesigner()
         {
-            AutoResizeHandles = true;
+            try
+            {
+                AutoResizeHandles = true;
+            }
+            catch (NotImplementedException)
+            {
+                // Mono's ControlDesigner does not implement AutoResizeHandles.
+            }
         }
 
         protected Pen BorderPen

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Ralvatix.Tools.Parameters
 {
@@ -27,6 +29,49 @@ namespace Ralvatix.Tools.Parameters
         public static void CorrectQuoteInQueryString(string value, out string result)
         {
             result = value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Gives the date and time parameter values the UTC kind that the data sources compare
+        /// with: local and unspecified values are converted from local time.
+        /// </summary>
+        public static void ArrangeParametersDateTimeKind(ParameterValuesCollection parameters)
+        {
+            if (parameters == null)
+                return;
+            for (int i = 0; i < parameters.Count; i++)
+            {
+                ParameterValue value = parameters[i];
+                if (value.Value is DateTime && ((DateTime)value.Value).Kind != DateTimeKind.Utc)
+                    parameters[i] = new ParameterValue(value.Id, value.Name, ((DateTime)value.Value).ToUniversalTime());
+            }
+        }
+
+        /// <summary>
+        /// The value of the named parameter as T; the given default when no parameter is named.
+        /// When the named parameter has no usable value, error tells why and the default is
+        /// returned; otherwise error is empty.
+        /// </summary>
+        public static T GetParameterValue<T>(ParameterValuesCollection parameters, T defaultValue, string parameterName, out string error)
+        {
+            error = string.Empty;
+            if (string.IsNullOrEmpty(parameterName))
+                return defaultValue;
+            ParameterValue value = parameters == null ? null : parameters[parameterName];
+            if (value == null || value.Value == null)
+            {
+                error = parameterName;
+                return defaultValue;
+            }
+            try
+            {
+                return value.Value is T ? (T)value.Value : (T)Convert.ChangeType(value.Value, typeof(T), CultureInfo.InvariantCulture);
+            }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+                return defaultValue;
+            }
         }
     }
 }

@@ -67,6 +67,16 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal("db.example", builder.DataSource);
             Assert.Equal("Plant", builder.InitialCatalog);
             Assert.Equal("op", builder.UserID);
+
+            wizard = new ConnectionStringWizard("MySQL", "Server=db.example;Database=plant;User Id=op;Password=pw", null);
+            wizard.ShowConfirmationWindow = false;
+            AnswerWizard();
+            Assert.Equal(DialogResult.OK, wizard.Show());
+            Assert.Equal("MySQL", wizard.DMSName);
+            var mySql = new MySql.Data.MySqlClient.MySqlConnectionStringBuilder(wizard.ConnectionString);
+            Assert.Equal("db.example", mySql.Server);
+            Assert.Equal("plant", mySql.Database);
+            Assert.Equal("op", mySql.UserID);
         }
 
         [Fact]
@@ -118,7 +128,7 @@ namespace Ralvatix.Tests.DataBaseTools
         }
 
         [Fact]
-        public void MSSQLTools_CheckNamesAndStrings_AndReportAnUnreachableServer()
+        public void DMSTools_CheckNamesAndStrings_AndReportAnUnreachableServer()
         {
             IDMSTools tools = DMSFactories.GetFactory("MSSQL").CreateDMSTools();
 
@@ -129,12 +139,18 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal(2, tools.GetConnectionTimeout(UnreachableMSSQL));
             Assert.False(tools.TestConnection(UnreachableMSSQL));
             Assert.Throws<Exception>(() => tools.VerifySqlQuery(UnreachableMSSQL, "SELECT 1"));
+
+            IDMSTools mySql = DMSFactories.GetFactory("MySQL").CreateDMSTools();
+            Assert.True(mySql.CheckDBName("plant_2"));
+            Assert.False(mySql.CheckDBName("plant.tags"));
+            Assert.False(mySql.CheckConnectionStringFormat("Server=db;Bogus Key=1"));
+            Assert.False(mySql.TestConnection("Server=127.0.0.1;Port=1;User Id=op;Password=pw;Connection Timeout=2"));
         }
 
         [Fact]
         public void DMSFactories_KnowMSSQLAndOracle_WithTheirStorages()
         {
-            Assert.Equal(new[] { "MSSQL", "OLEDB", "ORACLE" }, DMSFactories.GetAllDMSNames().OrderBy(n => n));
+            Assert.Equal(new[] { "MSSQL", "MySQL", "OLEDB", "ORACLE" }, DMSFactories.GetAllDMSNames().OrderBy(n => n, StringComparer.Ordinal));
             Assert.False(DMSFactories.IsSupported("Sybase"));
             Assert.Throws<NotSupportedException>(() => DMSFactories.GetFactory("Sybase"));
             Assert.Equal("Microsoft SQL Server", DMSFactories.GetVisibleNameByDMSName("MSSQL"));

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine;
 using Ralvatix.GraphicEngine.Manager;
@@ -112,6 +114,48 @@ namespace Ralvatix.Tests.GraphicEngineManager
                 var created = Assert.IsType<Ellipse>(mimic.Items.Single());
                 Assert.Equal(new RectangleF(20, 30, 50, 20), created.Bounds);
                 Assert.Same(created, ((HostOnControlDesign)mimic.Host).Selected);
+                form.Dispose();
+            });
+        }
+    }
+
+        // Job 5: at run time a press over a primitive raises its button reaction, and a drag of a primitive
+        // whose reactions follow the drag reaches it on the handler's timer.
+        [Fact]
+        public void RuntimeHandlerRaisesButtonAndDragEventsOfThePrimitiveUnderTheMouse()
+        {
+            ShellUi.Run(delegate
+            {
+                var form = new Form();
+                var surface = new ScrollingControl(new Size(300, 200));
+                form.Controls.Add(surface);
+                var host = new HostOnControlRuntime(form, surface);
+                var mimic = new Mnemoscheme();
+                mimic.SetWidthAndHeight(300, 200);
+                var pump = new Ellipse { X = 10, Y = 10 };
+                pump.SetWidthAndHeight(50, 50);
+                mimic.Items.Add(pump);
+                host.Mnemoscheme = mimic;
+                host.Start();
+                var seen = new List<string>();
+                pump.MouseLeftButtonDown += (sender, e) => seen.Add("down");
+                pump.Dragging += (sender, e) => seen.Add("drag " + ((DraggingEventArgs)e).MousePosition);
+
+                var handler = new RuntimeHandlerOnControl(host, surface);
+                handler.OnMouseDown(surface, new MouseEventArgs(MouseButtons.Left, 1, 30, 30, 0));
+                handler.OnMouseMove(surface, new MouseEventArgs(MouseButtons.Left, 0, 40, 35, 0));
+                DateTime until = DateTime.Now.AddSeconds(3);
+                while (seen.Count < 2 && DateTime.Now < until)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(5);
+                }
+                handler.OnMouseUp(surface, new MouseEventArgs(MouseButtons.Left, 1, 40, 35, 0));
+                Assert.Equal(new[] { "down", "drag {X=40,Y=35}" }, seen);
+
+                handler.OnMouseDown(surface, new MouseEventArgs(MouseButtons.Left, 1, 200, 150, 0));
+                Assert.Equal(2, seen.Count);
+                host.Dispose();
                 form.Dispose();
             });
         }

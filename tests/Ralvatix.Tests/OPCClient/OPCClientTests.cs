@@ -63,61 +63,9 @@ namespace Ralvatix.Tests.OPCClient
             }
         }
 
-        private static Control s_uiThread;
-
-        // Windows run on one UI thread with a running message loop, as in the programs.
         private static void RunOnUiThread(Action action)
         {
-            lock (typeof(OPCClientTests))
-            {
-                if (s_uiThread == null)
-                {
-                    ManualResetEvent ready = new ManualResetEvent(false);
-                    Thread thread = new Thread(delegate()
-                    {
-                        s_uiThread = new Control();
-                        s_uiThread.CreateControl();
-                        ready.Set();
-                        Application.Run();
-                    });
-                    thread.IsBackground = true;
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.Start();
-                    ready.WaitOne();
-                }
-            }
-            // Mono's WindowsFormsSynchronizationContext posts every background worker's completion to
-            // the one thread that first made such a context (in a test run, maybe another test's
-            // thread); while these tests run alone, it posts to this UI thread, as in a program.
-            FieldInfo postTarget = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
-            object oldTarget = postTarget != null ? postTarget.GetValue(null) : null;
-            ExceptionDispatchInfo error = null;
-            s_uiThread.Invoke((MethodInvoker)delegate
-            {
-                try
-                {
-                    if (postTarget != null)
-                    {
-                        postTarget.SetValue(null, s_uiThread);
-                    }
-                    action();
-                }
-                catch (Exception exception)
-                {
-                    error = ExceptionDispatchInfo.Capture(exception);
-                }
-                finally
-                {
-                    if (postTarget != null)
-                    {
-                        postTarget.SetValue(null, oldTarget);
-                    }
-                }
-            });
-            if (error != null)
-            {
-                error.Throw();
-            }
+            UiThread.Run(action);
         }
 
         // Closes each message box, error report or send dialog that this UI thread shows (so a

@@ -339,50 +339,44 @@ namespace Ralvatix.Tests.OPCHDAClient
             });
         }
 
-        private static Control s_uiThread;
-
-        // Windows run on one UI thread with a running message loop, as in the programs; Mono posts
-        // background worker completions to the thread that first made a WinForms synchronization
-        // context, so while these tests run it is pointed at this UI thread.
+        // Each window test runs on its own UI thread with a running message loop, as in the programs,
+        // and the thread ends with the test: under Mono a thread that keeps pumping X events can take
+        // the events that another test's windows wait for. Mono posts background worker completions to
+        // the thread that first made a WinForms synchronization context, so meanwhile it is pointed here.
         private static void RunOnUiThread(Action action)
         {
-            lock (typeof(OPCHDAClientTests))
-            {
-                if (s_uiThread == null)
-                {
-                    ManualResetEvent ready = new ManualResetEvent(false);
-                    Thread thread = new Thread(delegate()
-                    {
-                        s_uiThread = new Control();
-                        s_uiThread.CreateControl();
-                        ready.Set();
-                        Application.Run();
-                    });
-                    thread.IsBackground = true;
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.Start();
-                    ready.WaitOne();
-                }
-            }
             FieldInfo postTarget = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
-            object oldTarget = postTarget?.GetValue(null);
             ExceptionDispatchInfo error = null;
-            s_uiThread.Invoke((MethodInvoker)delegate
+            Thread thread = new Thread(delegate()
             {
-                try
+                object oldTarget = postTarget?.GetValue(null);
+                using (Control ui = new Control())
                 {
-                    postTarget?.SetValue(null, s_uiThread);
-                    action();
-                }
-                catch (Exception exception)
-                {
-                    error = ExceptionDispatchInfo.Capture(exception);
-                }
-                finally
-                {
+                    ui.CreateControl();
+                    postTarget?.SetValue(null, ui);
+                    ui.BeginInvoke((MethodInvoker)delegate
+                    {
+                        try
+                        {
+                            action();
+                        }
+                        catch (Exception exception)
+                        {
+                            error = ExceptionDispatchInfo.Capture(exception);
+                        }
+                        finally
+                        {
+                            Application.ExitThread();
+                        }
+                    });
+                    Application.Run();
                     postTarget?.SetValue(null, oldTarget);
                 }
             });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(60000));
             error?.Throw();
         }
 

@@ -27,17 +27,38 @@ namespace Ralvatix.Tests.ReportingDesigner
             Assert.Equal(new[] { "Header", "Body", "Footer" }, designer.Root.Controls.Cast<Control>().Select(c => c.Name));
 
             IDesignerHost host = designer.Host.DesignerHost;
-            Type textBoxType = typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly.GetType("Ralvatix.Reporting.Designer.Controls.ReportTextBoxControl");
-            var textBox = (Control)host.CreateComponent(textBoxType);
-            var map = (Ralvatix.Reporting.Core.DesignerModel.Services.IViewPresenterMapService)host.GetService(typeof(Ralvatix.Reporting.Core.DesignerModel.Services.IViewPresenterMapService));
-            foreach (object err in designer.Host.HostSurface.LoadErrors) Console.WriteLine("DBG err " + err);
-            Console.WriteLine("DBG mapped " + map.ViewPresenterMap.ContainsKey((IModelItemView)textBox) + " count " + map.ViewPresenterMap.Count);
+            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
             designer.Section("Body").Controls.Add(textBox);
-            Console.WriteLine("DBG body items " + designer.Template.Body.ReportItems.Count + " parent " + textBox.Parent);
 
             TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
             Assert.Equal(textBox.Name, item.Name);
             Assert.True(changes > 0);
+        }
+
+        // The report item types by their view names, as the toolbox items name them.
+        internal static Type ViewType(string name)
+        {
+            return typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly.GetType("Ralvatix.Reporting.Designer.Controls." + name);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheSelectedItemButNeverASection()
+        {
+            designer.Open();
+            IDesignerHost host = designer.Host.DesignerHost;
+            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+            designer.Section("Body").Controls.Add(textBox);
+            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+            var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
+
+            selection.SetSelectedComponents(new object[] { designer.Section("Body") });
+            commands.GlobalInvoke(StandardCommands.Delete);
+            Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
+
+            selection.SetSelectedComponents(new object[] { textBox });
+            commands.GlobalInvoke(StandardCommands.Delete);
+            Assert.Empty(designer.Section("Body").Controls);
+            Assert.Empty(designer.Template.Body.ReportItems);
         }
     }
 }

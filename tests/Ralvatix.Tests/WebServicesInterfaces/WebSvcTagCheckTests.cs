@@ -62,45 +62,9 @@ namespace Ralvatix.Tests.WebServicesInterfaces
             return Model<IWebSvcEndpoint>.Of(new Dictionary<string, object> { { "Name", "Main" }, { "Contract", contract } });
         }
 
-        private static Control s_uiThread;
-
-        // Windows run on one UI thread with a running message loop, as in the programs.
         private static void RunOnUiThread(Action action)
         {
-            lock (typeof(WebSvcTagCheckTests))
-            {
-                if (s_uiThread == null)
-                {
-                    ManualResetEvent ready = new ManualResetEvent(false);
-                    Thread thread = new Thread(delegate()
-                    {
-                        s_uiThread = new Control();
-                        s_uiThread.CreateControl();
-                        ready.Set();
-                        Application.Run();
-                    });
-                    thread.IsBackground = true;
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.Start();
-                    ready.WaitOne();
-                }
-            }
-            ExceptionDispatchInfo error = null;
-            s_uiThread.Invoke((MethodInvoker)delegate
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception exception)
-                {
-                    error = ExceptionDispatchInfo.Capture(exception);
-                }
-            });
-            if (error != null)
-            {
-                error.Throw();
-            }
+            UiThread.Run(action);
         }
 
         private static T Field<T>(object owner, string name)

@@ -39,6 +39,14 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.ActiveAlarms
 			get { return m_helpTopic; }
 		}
 
+		public override object AddItem(string name, object parentObject, params object[] optionalParams)
+		{
+		    var dataSourceDescriptorsCollection = (IDataSourceDescriptorsCollection)parentObject;
+		    var dataSource = new ActiveAlarmDataSourceDescriptor(name, null);
+		    dataSourceDescriptorsCollection.Add(dataSource);
+		    return dataSource;
+		}
+
 		public override IDataSourceDescriptorSheet CreateEditor()
 		{
 			return new ActiveAlarmDataSourceDescriptorSheet();

@@ -239,7 +239,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.AlarmsLog
             {
                 _dataTable = new DataTable(TableName);
 
-                foreach (var name in m_namesOfColumns)
+                foreach (string name in m_namesOfColumns)
                 {
                     Type fieldType;
                     // Names with no known field type are skipped, so the table can have fewer

@@ -40,6 +40,14 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.AlarmsLog
             get { return m_helpTopic; }
         }
 
+        public override object AddItem(string name, object parentObject, params object[] optionalParams)
+        {
+            var dataSourceDescriptorsCollection = (IDataSourceDescriptorsCollection)parentObject;
+            var dataSource = new AlarmsLogDataSourceDescriptor(name, null);
+            dataSourceDescriptorsCollection.Add(dataSource);
+            return dataSource;
+        }
+
         public override IDataSourceDescriptorSheet CreateEditor()
         {
             return new AlarmsLogDataSourceDescriptorSheet();

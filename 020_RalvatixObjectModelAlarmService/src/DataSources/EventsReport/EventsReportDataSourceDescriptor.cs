@@ -251,7 +251,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
 
             _namesOfColumnsList = new List<string>(CustomSerializerHelper.ReadStrings(deserializer));
             _currentFiltersList = new List<FilterInfo>();
-            CustomSerializerHelper.ReadCollection(deserializer, _currentFiltersList);
+            CustomSerializerHelper.ReadCollection<FilterInfo>(deserializer, _currentFiltersList);
             m_startDateTime = deserializer.ReadDateTime();
             m_endDateTime = deserializer.ReadDateTime();
             m_unification = deserializer.ReadBoolean();
@@ -284,7 +284,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             if (version == 4)
             {
                 m_parameters = new List<FilterParametersInfo>();
-                CustomSerializerHelper.ReadCollection(deserializer, m_parameters);
+                CustomSerializerHelper.ReadCollection<FilterParametersInfo>(deserializer, m_parameters);
                 if (m_parameters == null)
                 {
                     m_parameters = new List<FilterParametersInfo>();
@@ -299,7 +299,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             // deserializing constructor reads it.
             serializer.Write(Version);
             CustomSerializerHelper.WriteStrings(serializer, _namesOfColumnsList.ToArray());
-            CustomSerializerHelper.WriteCollection(serializer, _currentFiltersList);
+            CustomSerializerHelper.WriteCollection<FilterInfo>(serializer, _currentFiltersList);
             serializer.Write(m_startDateTime);
             serializer.Write(m_endDateTime);
             serializer.Write(m_unification);
@@ -310,7 +310,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             {
                 m_parameters = new List<FilterParametersInfo>();
             }
-            CustomSerializerHelper.WriteCollection(serializer, m_parameters);
+            CustomSerializerHelper.WriteCollection<FilterParametersInfo>(serializer, m_parameters);
         }
         #endregion
 

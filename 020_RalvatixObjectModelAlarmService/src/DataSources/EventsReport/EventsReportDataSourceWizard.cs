@@ -43,6 +43,14 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             get { return m_helpTopic; }
         }
         
+        public override object AddItem(string name, object parentObject, params object[] optionalParams)
+        {
+            var dataSourceDescriptorsCollection = (IDataSourceDescriptorsCollection)parentObject;
+            var dataSource = new EventsReportDataSourceDescriptor(name, null);
+            dataSourceDescriptorsCollection.Add(dataSource);
+            return dataSource;
+        }
+
         public override IDataSourceDescriptorSheet CreateEditor()
         {
             return new EventsReportDataSourceDescriptorSheet();

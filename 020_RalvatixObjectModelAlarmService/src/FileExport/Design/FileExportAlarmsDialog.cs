@@ -251,7 +251,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
                 foreach (var item in m_cbOutputFormat.Items)
                 {
                     var exportItem = item as ExportFormatComboBoxItem;
-                    if (exportItem != null && exportItem.Format == ExportFileFormats.Excel)
+                    if (exportItem != null && exportItem.Format == ExportFileFormats.Xls)
                     {
                         m_cbOutputFormat.SelectedItem = item;
                     }
@@ -439,12 +439,12 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             
             switch (format)
             {
-                case ExportFileFormats.Word:
-                case ExportFileFormats.Rtf:
+                case ExportFileFormats.Csv:
+                case ExportFileFormats.Xml:
                     m_coloringEventsCheckBox.Visible = false;
                     m_isPrintHeader.Visible = true;
                     break;
-                case ExportFileFormats.Excel:
+                case ExportFileFormats.Xls:
                     m_coloringEventsCheckBox.Visible = true;
                     m_isPrintHeader.Visible = true;
                     break;

@@ -326,7 +326,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
                 {
                     foreach (ExportFormatComboBoxItem item in m_cbOutputFormat.Items)
                     {
-                        if (item.Format == ExportFileFormats.Excel)
+                        if (item.Format == ExportFileFormats.Xls)
                         {
                             m_cbOutputFormat.SelectedItem = item;
                         }
@@ -575,16 +575,16 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             m_coloringEventsCheckBox.Visible = false;
             m_isPrintHeader.Visible = false;
 
-            // Csv and Html show only the header option; Excel shows both options; any other format
+            // Csv and Xml show only the header option; Xls shows both options; any other format
             // hides both.
             switch(format)
             {
                 case ExportFileFormats.Csv:
-                case ExportFileFormats.Html:
+                case ExportFileFormats.Xml:
                     m_coloringEventsCheckBox.Visible = false;
                     m_isPrintHeader.Visible = true;
                     return;
-                case ExportFileFormats.Excel:
+                case ExportFileFormats.Xls:
                     break;
                 default:
                     return;

@@ -329,12 +329,12 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             isPrintHeader.Visible = false;
             switch ( format )
             {
-                case ExportFileFormats.PlainText:
+                case ExportFileFormats.Xml:
                 case ExportFileFormats.Csv:
                     m_coloringEventsCheckBox.Visible = false;
                     isPrintHeader.Visible = true;
                     break;
-                case ExportFileFormats.Html:
+                case ExportFileFormats.Xls:
                     m_coloringEventsCheckBox.Visible = true;
                     isPrintHeader.Visible = true;
                     break;

@@ -10,6 +10,7 @@ using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
+using EventType = Ralvatix.ObjectModel.AlarmServiceInterfaces.EventType;
 
 namespace Ralvatix.ObjectModel.AlarmService.FileExport.Exporters
 {

@@ -20,8 +20,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive
             // The frame uses the element's own size. Normalizing turns a negative width or height
             // into a positive rectangle before it is drawn.
             RectangleF rect = new RectangleF(0, 0, Width, Height);
-            rect = Helpers.NormalizeRect(rect);
-            using (Pen p = Helpers.PenBlack)
+            rect = Ralvatix.GraphicEngine.Helpers.NormalizeRect(rect);
+            using (Pen p = Ralvatix.GraphicEngine.Helpers.PenBlack)
             {
                 // Rectangle.Ceiling rounds the sizes up, so a fractional size is never clipped by
                 // the integer outline.

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Verification
 
 			IPresentation presentation = mnemoscheme.OwnerObject as IPresentation;
 
-			foreach (Primitive primitive in mnemoscheme.Items)
+			foreach (Ralvatix.GraphicEngine.Primitive primitive in mnemoscheme.Items)
 			{
 				EventViewer eventViewer = primitive as EventViewer;
 
@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Verification
 				{
 					List<FilterInfo> listFilters = eventViewer.Filters;
 
-					List<FilterParametersInfo> filterParameters = eventViewer.GetFilterParameters();
+					List<FilterParametersInfo> filterParameters = new List<FilterParametersInfo>(eventViewer.GetFilterParameters());
 
 					List<IEventsProtocolFilterOptions> listOptionFiltres = eventViewer.GetFilters(false);
 

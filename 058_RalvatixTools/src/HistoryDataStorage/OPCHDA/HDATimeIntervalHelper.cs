@@ -28,6 +28,17 @@ namespace Ralvatix.Tools.HistoryDataStorage.OPCHDA
         }
 
         /// <summary>
+        /// Position of the first point of the request in a list ordered by time and the number of
+        /// points to take from there (ascending time); false when no point answers it.
+        /// </summary>
+        public static bool GetInterval<T>(IList<T> points, DateTime startTime, DateTime endTime, bool includeBounds, int count,
+            out int fromPos, out int length)
+            where T : ITimed
+        {
+            return GetInterval(i => points[i].TimeStamp, points.Count, startTime, endTime, includeBounds, count, out fromPos, out length);
+        }
+
+        /// <summary>
         /// Position of the first point of the request in the stream and the number of points to read
         /// from there (ascending time); false when no point answers it.
         /// </summary>

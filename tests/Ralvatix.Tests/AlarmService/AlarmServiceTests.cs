@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using Ralvatix.GraphicEngine.Algorithms;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AlarmService;
+using Ralvatix.ObjectModel.AlarmService.EventStorage;
+using Ralvatix.ObjectModel.AlarmService.FileExport;
+using Ralvatix.ObjectModel.AlarmService.Filtration;
+using Ralvatix.ObjectModel.AlarmService.GraphicalElement;
+using Ralvatix.ObjectModel.AlarmService.RemotingWork;
+using Ralvatix.ObjectModel.AlarmService.Verification;
+using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Server;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Alarms;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.VerificationServices;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+using EventType = Ralvatix.Tools.Alarms.EventType;
+
+namespace Ralvatix.Tests.AlarmService
+{
+    /// <summary>
+    /// The alarm service as the host loads it: each test runs the real ApplicationHost in an AppDomain of its own
+    /// with the initializers of Ralvatix.Tools, Ralvatix.DataBase, Ralvatix.ObjectModel and
+    /// Ralvatix.ObjectModel.AlarmService, creates a project with one item and works through the item's alarm manager.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class AlarmServiceTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alarms-" + Guid.NewGuid().ToString("N"));
+
+        public AlarmServiceTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (AlarmServiceHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(AlarmServiceHostRunner).Assembly.FullName, typeof(AlarmServiceHostRunner).FullName);
+                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
+                    .ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void InitializerRegistersManagerControllersAlgorithmsServerAndWizards()
+        {
+            IDictionary<string, string> facts = Run("Registration");
+
+            Assert.Equal("True", facts["init"]);
+            Assert.Equal("AlarmManager", facts["itemService"]);
+            Assert.Equal("AlarmManagerViewController", facts["controller"]);
+            Assert.Equal("EventViewer", facts["eventViewerId"]);
+            Assert.Equal("True", facts["algorithms"]);
+            Assert.Equal("True", facts["alarmServer"]);
+            Assert.Equal("3", facts["dataSourceWizards"]);
+            Assert.Equal("True", facts["soundLibrary"]);
+        }
+
+        [Fact]
+        public void RuntimeStoresSentEventsAndReadsThemBackFilteredAndExported()
+        {
+            IDictionary<string, string> facts = Run("EventsStore");
+
+            Assert.Equal("True", facts["readerInDesignMode"]);
+            Assert.Equal("Hello 1;Hello 2", facts["read"]);
+            Assert.Equal("Hello 2", facts["last"]);
+            Assert.Equal("Hello 2", facts["filtered"]);
+            Assert.Equal("0", facts["filteredNone"]);
+            Assert.Equal("True", facts["latestTimeStamp"]);
+            Assert.Equal("True", facts["csv"]);
+            Assert.Equal("True", facts["xml"]);
+            Assert.Equal("Hello 1;Hello 2", facts["reopened"]);
+        }
+
+        [Fact]
+        public void AlarmServerServesEventsOverLoopbackTcp()
+        {
+            IDictionary<string, string> facts = Run("Remoting");
+
+            Assert.Equal("True", facts["bytes"]);
+            Assert.Equal("Remote hello", facts["stored"]);
+            Assert.Equal("True", facts["timeStamps"]);
+            Assert.Equal("Types", facts["typesDictionary"]);
+        }
+
+        [Fact]
+        public void DictionariesSurviveSaveAndReopen_GroupsRuleReportsEventsOfUnknownGroups()
+        {
+            IDictionary<string, string> facts = Run("Dictionaries");
+
+            Assert.Equal("Alarm group", facts["group"]);
+            Assert.Equal("Level", facts["type"]);
+            Assert.Equal("Pump {0} failed", facts["event"]);
+            Assert.Equal("0", facts["troublesValid"]);
+            Assert.Equal("1", facts["troublesInvalid"]);
+            Assert.Equal("Alarm group", facts["reopenedGroup"]);
+            Assert.Equal("Pump 7 failed", facts["dictionaryEvent"]);
+        }
+
+        [Fact]
+        public void ComplexConditionJoinsItsConditionsByUnification_MaskMatchesWildcards()
+        {
+            var first = new MessageFilterCondition { Mask = "Pump*" };
+            var second = new SourceIDFilterCondition { Mask = "Tank?" };
+            var pumpOnTank = new EventNotificationStub { Message = "Pump failed", SourceID = "Tank1" };
+            var pumpOnValve = new EventNotificationStub { Message = "Pump failed", SourceID = "Valve" };
+
+            Assert.True(new ComplexFilterCondition(new IFilterCondition[] { first, second }, false).Filter(pumpOnTank));
+            Assert.False(new ComplexFilterCondition(new IFilterCondition[] { first, second }, false).Filter(pumpOnValve));
+            Assert.True(new ComplexFilterCondition(new IFilterCondition[] { first, second }, true).Filter(pumpOnValve));
+            Assert.True(new ComplexFilterCondition(new IFilterCondition[0], false).Filter(pumpOnValve));
+            Assert.True(new MessageFilterCondition().Filter(pumpOnValve));
+            Assert.False(new MessageFilterCondition { Mask = "Valve*" }.Filter(pumpOnValve));
+        }
+
+        [Fact]
+        public void ExportNameTemplateFillsItsPartsAndCleansTimeSeparators()
+        {
+            string[] parts = FileExportUtilities.FileExportNameTemplateParts.Select(FileExportUtilities.GetNameTemplatePartFormDescription).ToArray();
+            string name = parts.First(part => part.Contains("Name"));
+            string year = parts.First(part => part.Contains("Year"));
+            string time = parts.First(part => part == "[Time]");
+            string result = FileExportUtilities.GenerateNameFromTemplate(name + "_" + year + "_" + time, "Report", new DateTime(2024, 5, 6, 14, 5, 9));
+            Assert.StartsWith("Report_2024_", result);
+            Assert.DoesNotContain(":", result);
+        }
+    }
+
+    /// <summary>
+    /// A plain event for the filter conditions.
+    /// </summary>
+    [Serializable]
+    public class EventNotificationStub : IEventNotification
+    {
+        public DateTime TimeStamp { get; set; }
+        public object ClientHandle { get { return null; } }
+        public string SourceID { get; set; }
+        public DateTime Time { get; set; }
+        public string Message { get; set; }
+        public EventType EventType { get; set; }
+        public int EventCategory { get; set; }
+        public string EventCategoryName { get; set; }
+        public int Severity { get; set; }
+        public string ConditionName { get; set; }
+        public string SubConditionName { get; set; }
+        public List<EventAttribute> Attributes { get { return null; } }
+        public ChangeMask ChangeMask { get; set; }
+        public NewState NewState { get; set; }
+        public int Quality { get; set; }
+        public bool AckRequired { get; set; }
+        public DateTime ActiveTime { get; set; }
+        public int Cookie { get; set; }
+        public string ActorID { get; set; }
+        public int EventGroup { get; set; }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+    }
+
+    public class AlarmServiceHostRunner : MarshalByRefObject
+    {
+        private sealed class Troubles : TroubleGroup
+        {
+            public Troubles() : base(Guid.NewGuid())
+            {
+            }
+
+            public override string Name
+            {
+                get { return "Alarm manager"; }
+            }
+        }
+
+        private readonly List<string> m_facts = new List<string>();
+
+        private void Fact(string name, object value)
+        {
+            m_facts.Add(name + "=" + value);
+        }
+
+        public string[] Run(string folder, string scenario)
+        {
+            string config = Path.Combine(folder, scenario + ".config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""AlarmServiceTest"" groupNameFull=""Alarm service test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.AlarmService." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            var host = new ApplicationHost("", "", true, 30, 30, "", false);
+            Fact("init", host.Init());
+
+            string dir = Path.Combine(folder, "project");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "P.krproj");
+            try
+            {
+                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(this, new object[] { folder, file });
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return m_facts.ToArray();
+        }
+
+        private static LocalProjectItem CreateProject(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            return item;
+        }
+
+        private static string Messages(IEnumerable<IEventNotification> events)
+        {
+            return string.Join(";", events.Select(e => e.Message).OrderBy(m => m));
+        }
+
+        private void Registration(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = item.GetService(typeof(IAlarmManager));
+            Fact("itemService", manager.GetType().Name);
+            Fact("controller", ViewController.GetViewController(manager).GetType().Name);
+            Fact("eventViewerId", ObjectFactory.GetIdFromType(typeof(EventViewer)));
+            Fact("algorithms", AlgorithmsRegistry.Algorithms.Any(a => a.GetType().Name == "AlgorithmEventsProtocol")
+                && AlgorithmsRegistry.Algorithms.Any(a => a.GetType().Name == "AlgorithmAlarmLog"));
+            Fact("alarmServer", new ProjectServer().GetService(typeof(AlarmServer)) is AlarmServer);
+            Fact("dataSourceWizards", Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("DataSourceDescriptorWizard")
+                .Count(w => w.GetType().Assembly == typeof(AlarmManager).Assembly));
+            Fact("soundLibrary", PathMacroses.Macroses["%SoundLibrary%"].EndsWith("SoundLibrary"));
+        }
+
+        private void EventsStore(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            try
+            {
+                manager.GetEventSyncReader();
+                Fact("readerInDesignMode", false);
+            }
+            catch (InvalidOperationException)
+            {
+                Fact("readerInDesignMode", true);
+            }
+
+            Project.Instance.IsDesignMode = false;
+            DateTime start = DateTime.UtcNow.AddSeconds(-1);
+            AlarmServiceHelper.SendSimpleEvent(item, "Source1", 1, 500, "Hello 1");
+            AlarmServiceHelper.SendSimpleEventEx(item, "Source2", 1, 700, DateTime.UtcNow.AddMilliseconds(5), "Hello 2");
+            manager.Flush();
+
+            Fact("read", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
+            Fact("last", Messages(AlarmServiceHelper.ReadEvents(item, DateTime.UtcNow.AddSeconds(1), DateTime.MinValue, 1, null)));
+            Fact("filtered", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1), 0,
+                new IEventNotificationFilter[] { new SourceIDFilterCondition { Mask = "*2" } })));
+            Fact("filteredNone", AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1), 0,
+                new IEventNotificationFilter[] { new MessageFilterCondition { Mask = "Bye*" } }).Length);
+            using (IEventSyncReader reader = manager.GetEventSyncReader())
+                Fact("latestTimeStamp", reader.GetLatestEventTimeStamp() >= start);
+
+            string csv = Path.Combine(folder, "events.csv");
+            AlarmServiceHelper.ExportEvents(item, csv, ExportFileFormats.Csv, null);
+            Fact("csv", File.ReadAllText(csv).Contains("Hello 2"));
+            string xml = Path.Combine(folder, "events.xml");
+            AlarmServiceHelper.ExportEvents(item, start, DateTime.UtcNow.AddSeconds(1), xml, ExportFileFormats.Xml, null);
+            Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 2);
+
+            Project.Instance.IsDesignMode = true;
+            Project.Instance.IsDesignMode = false;
+            Fact("reopened", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void Remoting(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            manager.TypesDictionary.Add(1, "Types", System.Drawing.Color.Black, System.Drawing.Color.White);
+            Project.Instance.IsDesignMode = false;
+
+            var channel = new TcpChannel(0);
+            ChannelServices.RegisterChannel(channel, false);
+            var server = new AlarmServer();
+            RemotingServices.Marshal(server, "AlarmServer.rem");
+            try
+            {
+                int port = new Uri(((ChannelDataStore)channel.ChannelData).ChannelUris[0]).Port;
+                var proxy = (AlarmServer)Activator.GetObject(typeof(AlarmServer), "tcp://localhost:" + port + "/AlarmServer.rem");
+                DateTime start = DateTime.UtcNow.AddSeconds(-1);
+                proxy.RegisterEvent(item.Id, new EventNotificationStub
+                {
+                    TimeStamp = DateTime.UtcNow, Time = DateTime.UtcNow, Message = "Remote hello", SourceID = "Client",
+                    EventType = EventType.Simple, Severity = 500, EventCategory = 1
+                });
+                manager.Flush();
+                byte[] bytes = proxy.ReadEvents(item.Id, DateTime.UtcNow.AddSeconds(1), start, 10, true, null);
+                Fact("bytes", bytes != null && bytes.Length > 0);
+                Fact("stored", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
+                Fact("timeStamps", proxy.ReadEventTimeStamps(item.Id, start, DateTime.UtcNow.AddSeconds(1), 0, true, null).Length == 1);
+                Fact("typesDictionary", proxy.GetTypesDictionary(item.Id).GetType(1).Name);
+            }
+            finally
+            {
+                RemotingServices.Disconnect(server);
+                ChannelServices.UnregisterChannel(channel);
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private void Dictionaries(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.TypesDictionary.Add(3, "Level", System.Drawing.Color.Red, System.Drawing.Color.White);
+            manager.GroupsDictionary.Add(2, "Alarm group", 1);
+            manager.EventsDictionary.Add(10, "Pump {0} failed", 3, 800, 2);
+            Fact("group", manager.GroupsDictionary.GetEventGroup(2).Name);
+            Fact("type", manager.TypesDictionary.GetType(3).Name);
+            Fact("event", manager.EventsDictionary.GetEvent(10).Message);
+
+            var rule = new EventsDictionaryGroupsValidRule();
+            System.Reflection.MethodInfo check = typeof(Rule).GetMethod("Check", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var valid = new Troubles();
+            check.Invoke(rule, new object[] { manager, valid });
+            Fact("troublesValid", valid.Troubles.Count);
+            manager.EventsDictionary.Add(11, "Orphan", 3, 800, 0);
+            var invalid = new Troubles();
+            check.Invoke(rule, new object[] { manager, invalid });
+            Fact("troublesInvalid", invalid.Troubles.Count);
+            manager.EventsDictionary.Remove(11);
+
+            Guid itemId = item.Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            IProjectItem reopened = Project.Instance.ProjectItems[itemId];
+            var reopenedManager = (AlarmManager)reopened.GetService(typeof(IAlarmManager));
+            Fact("reopenedGroup", reopenedManager.GroupsDictionary.GetEventGroup(2).Name);
+
+            reopenedManager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            Project.Instance.IsDesignMode = false;
+            DateTime start = DateTime.UtcNow.AddSeconds(-1);
+            AlarmServiceHelper.SendSimpleEvent(reopened, "Pumps", 10, 7);
+            reopenedManager.Flush();
+            Fact("dictionaryEvent", Messages(AlarmServiceHelper.ReadEvents(reopened, start, DateTime.UtcNow.AddSeconds(1))));
+            Project.Instance.IsDesignMode = true;
+        }
+    }
+}
