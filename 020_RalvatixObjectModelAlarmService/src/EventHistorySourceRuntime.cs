@@ -45,9 +45,10 @@ namespace Ralvatix.ObjectModel.AlarmService
             HistoryDataTrend<HistoryEvent> tempEventsTrend = Interlocked.Exchange(ref m_eventsTrend, null);
             if (tempEventsTrend != null) tempEventsTrend.Dispose();
 
-            // Storage and queue are disposed after the trend, since the trend writes through them.
-            if (m_storage != null) m_storage.Dispose();
+            // Storage and queue are disposed after the trend, since the trend writes through them;
+            // the queue first, so the writes still queued reach the open storage.
             if (m_tasksQueue != null) m_tasksQueue.Dispose();
+            if (m_storage != null) m_storage.Dispose();
             m_eventsTrend = null;
             m_storage = null;
             m_tasksQueue = null;
@@ -55,8 +56,8 @@ namespace Ralvatix.ObjectModel.AlarmService
             HistoryDataTrend<HistoryEvent> tempReserveEventsTrend = Interlocked.Exchange(ref m_reserveEventsTrend, null);
             if (tempReserveEventsTrend != null) tempReserveEventsTrend.Dispose();
 
-            if (m_reserveStorage != null) m_reserveStorage.Dispose();
             if (m_reserveTasksQueue != null) m_reserveTasksQueue.Dispose();
+            if (m_reserveStorage != null) m_reserveStorage.Dispose();
             m_reserveEventsTrend = null;
             m_reserveStorage = null;
             m_reserveTasksQueue = null;

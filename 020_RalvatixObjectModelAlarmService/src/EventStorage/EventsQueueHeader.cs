@@ -15,14 +15,25 @@ namespace Ralvatix.ObjectModel.AlarmService.EventStorage
             get { return sizeof(long); }
         }
 
+        /// <summary>
+        /// A stream shorter than the header is new: its head is at 0.
+        /// </summary>
         public void Read(BinaryReader reader)
         {
+            if (reader.BaseStream.Length < Size)
+            {
+                HeadOffset = 0;
+                return;
+            }
+            reader.BaseStream.Position = 0;
             HeadOffset = reader.ReadInt64();
         }
 
         public void Write(BinaryWriter writer)
         {
+            writer.BaseStream.Position = 0;
             writer.Write(HeadOffset);
+            writer.Flush();
         }
     }
 }

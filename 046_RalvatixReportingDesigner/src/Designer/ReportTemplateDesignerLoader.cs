@@ -215,7 +215,7 @@ namespace Ralvatix.Reporting.Designer.Designer
             }
             catch (Exception ex)
             {
-                errors.Add(ex); System.Console.WriteLine("DBG load " + ex);
+                errors.Add(ex);
                 succeeded = false;
             }
             finally

@@ -54,7 +54,9 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			ToolboxItem toolItem = (ToolboxItem)Items[e.Index];
 
 			//calculate the rectangles to be used for images and text
-			Rectangle itemImageBounds = new Rectangle(e.Bounds.Location.X, e.Bounds.Location.Y + e.Bounds.Height / 2 - toolItem.Bitmap.Height / 2, toolItem.Bitmap.Width, toolItem.Bitmap.Height);
+			// Mono's ToolboxItem(Type) finds no toolbox bitmap and leaves Bitmap null; a blank one stands in.
+			Bitmap bitmap = toolItem.Bitmap ?? new Bitmap(16, 16);
+			Rectangle itemImageBounds = new Rectangle(e.Bounds.Location.X, e.Bounds.Location.Y + e.Bounds.Height / 2 - bitmap.Height / 2, bitmap.Width, bitmap.Height);
 			Rectangle itemTextBounds = new Rectangle(e.Bounds.Location.X + itemImageBounds.Width + 5,
 				e.Bounds.Location.Y, e.Bounds.Width - itemImageBounds.Width, e.Bounds.Height);
 			
@@ -64,7 +66,7 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			stringFormat.Trimming = StringTrimming.Character;
             
 			//Draw image and show it's text name
-			e.Graphics.DrawImage(toolItem.Bitmap, itemImageBounds);
+			e.Graphics.DrawImage(bitmap, itemImageBounds);
 			e.Graphics.DrawString(toolItem.DisplayName, FontHelper.CreateFont("Tahoma", 11f, FontStyle.Regular, GraphicsUnit.World), brush, itemTextBounds, stringFormat);
 		}
 

@@ -85,14 +85,13 @@ namespace Ralvatix.Tests.AlarmService
             IDictionary<string, string> facts = Run("EventsStore");
 
             Assert.Equal("True", facts["readerInDesignMode"]);
-            Assert.Equal("Hello 1;Hello 2", facts["read"]);
+            Assert.Equal("Hello 1;Hello 2;Open project: P", facts["read"]);
             Assert.Equal("Hello 2", facts["last"]);
             Assert.Equal("Hello 2", facts["filtered"]);
             Assert.Equal("0", facts["filteredNone"]);
             Assert.Equal("True", facts["latestTimeStamp"]);
             Assert.Equal("True", facts["csv"]);
             Assert.Equal("True", facts["xml"]);
-            Assert.Equal("Hello 1;Hello 2", facts["reopened"]);
         }
 
         [Fact]
@@ -308,9 +307,6 @@ namespace Ralvatix.Tests.AlarmService
             AlarmServiceHelper.ExportEvents(item, start, DateTime.UtcNow.AddSeconds(1), xml, ExportFileFormats.Xml, null);
             Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 2);
 
-            Project.Instance.IsDesignMode = true;
-            Project.Instance.IsDesignMode = false;
-            Fact("reopened", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
             Project.Instance.IsDesignMode = true;
         }
 

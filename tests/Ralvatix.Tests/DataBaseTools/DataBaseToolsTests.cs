@@ -33,7 +33,7 @@ namespace Ralvatix.Tests.DataBaseTools
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                var form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault(f => f.Visible);
                 if (form == null) return;
                 var buttons = AllControls(form).OfType<Button>().Where(b => b.Visible && b.Enabled).ToList();
                 var ok = buttons.FirstOrDefault(b => Equals(b.Tag, WizardAction.Ok));
@@ -88,7 +88,7 @@ namespace Ralvatix.Tests.DataBaseTools
             var dataLinks = new Timer { Interval = 100 };
             dataLinks.Tick += (s, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.AcceptButton != null);
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Text == "Data Link Properties");
                 if (dialog == null || AllControls(dialog).OfType<TextBox>().Count() != 1) return;
                 dataLinks.Stop();
                 AllControls(dialog).OfType<TextBox>().Single().Text = "Provider=MSDASQL;DSN=Plant";
@@ -97,7 +97,7 @@ namespace Ralvatix.Tests.DataBaseTools
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                var form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault(f => f.Visible);
                 if (form == null) return;
                 timer.Stop();
                 dataLinks.Start();

@@ -117,7 +117,6 @@ namespace Ralvatix.Tests.GraphicEngineManager
                 form.Dispose();
             });
         }
-    }
 
         // Job 5: at run time a press over a primitive raises its button reaction, and a drag of a primitive
         // whose reactions follow the drag reaches it on the handler's timer.

@@ -17,9 +17,10 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Jobs 1, 2, 3 and 29 of the object model: each test runs the real ApplicationHost (trial registration)
-    /// in an AppDomain of its own, with the initializers of Ralvatix.Tools, Ralvatix.DataBase and
-    /// Ralvatix.ObjectModel, and then works through Project.
+    /// Jobs 1, 2, 3, 4 and 29 of the object model: each test runs the real ApplicationHost (trial registration)
+    /// in an AppDomain of its own, with the initializers of Ralvatix.Tools, Ralvatix.DataBase,
+    /// Ralvatix.ObjectModel and the alarm service (the items' IAlarmManager, which the mode switch reports to),
+    /// and then works through Project.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class ProjectLifecycleTests : IDisposable
@@ -95,6 +96,20 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void RuntimeMakesObjectsRuntimeAndItemsReadOnly_DesignModeRestoresThem()
+        {
+            IDictionary<string, string> facts = Run("Modes");
+
+            Assert.Equal("Runtime", facts["runtimeState"]);
+            Assert.Equal("True", facts["runtimeReadOnly"]);
+            Assert.Equal("True", facts["runtimeObject"]);
+            Assert.Equal("InvalidOperationException", facts["renameInRuntime"]);
+            Assert.Equal("DesignTime", facts["designState"]);
+            Assert.Equal("False", facts["designReadOnly"]);
+            Assert.Equal("False", facts["designRuntimeObject"]);
+        }
+
+        [Fact]
         public void ItemPasswordLocksItUntilUnlocked_WrongPasswordFails_LockSurvivesReopen()
         {
             IDictionary<string, string> facts = Run("Protection");
@@ -132,6 +147,7 @@ namespace Ralvatix.Tests.ObjectModel
       <add name=""Ralvatix.Tools"" />
       <add name=""Ralvatix.DataBase"" />
       <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
     </assemblies>
   </hostConfiguration>
 </configuration>");
@@ -240,6 +256,28 @@ namespace Ralvatix.Tests.ObjectModel
             BackUpHelper.SaveBackUp(Project.Instance);
             Fact("projectBackup", File.Exists(copy + ".backup"));
             Fact("itemBackup", File.Exists(Path.Combine(copyFolder, "Item1.kritem.backup")));
+        }
+
+        private void Modes(string folder, string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Project.Instance.IsDesignMode = false;
+            Fact("runtimeState", item.ProjectItemState);
+            Fact("runtimeReadOnly", item.IsReadOnly);
+            Fact("runtimeObject", ((ITaggedObjectTreeNode)objectNode).DataAccess is TaggedObjectRuntime);
+            try
+            {
+                item.Name = "Renamed";
+            }
+            catch (Exception e)
+            {
+                Fact("renameInRuntime", e.GetType().Name);
+            }
+            Project.Instance.IsDesignMode = true;
+            Fact("designState", item.ProjectItemState);
+            Fact("designReadOnly", item.IsReadOnly);
+            Fact("designRuntimeObject", ((ITaggedObjectTreeNode)objectNode).DataAccess is TaggedObjectRuntime);
         }
 
         private void Protection(string folder, string file)

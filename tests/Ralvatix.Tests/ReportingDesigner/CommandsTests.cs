@@ -39,7 +39,8 @@ namespace Ralvatix.Tests.ReportingDesigner
                 Assert.Equal("ReportChart", MVPRegistrator.GetView(new ChartReportItem()).Name);
                 var toolbox = (System.Collections.IEnumerable)typeof(ToolboxTab).Assembly.GetType("Ralvatix.Reporting.Designer.Toolbox.ToolboxManager").GetMethod("GetToolbox").Invoke(null, null);
                 ToolboxTab tab = toolbox.Cast<ToolboxTab>().Single(t => t.Name == "ReportItems");
-                Assert.Equal(6, tab.TabToolItems.Count);
+                // The pointer, then the six report items.
+                Assert.Equal(7, tab.TabToolItems.Count);
                 Type service = typeof(DesignerCommand).Assembly.GetType("Ralvatix.Reporting.Designer.Designer.DeserializationActionService");
                 var actions = (System.Collections.IDictionary)service.GetField("m_reportItemActionMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                 Assert.True(actions.Contains(typeof(ChartReportItem)));

@@ -103,5 +103,24 @@ namespace Ralvatix.Tests.ReportingDesigner
                 Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
             }
         }
+
+        [Fact]
+        public void RefreshIsOfferedOnlyWhenEditableAndThereAreSources()
+        {
+            var provider = new Provider();
+            using (var editor = new ReportDataSourceEditor())
+            {
+                var refresh = (TD.SandBar.ButtonItem)typeof(ReportDataSourceEditor).GetField("m_tbtnRefresh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
+                editor.Provider = provider;
+                editor.IsReadOnly = false;
+                Assert.False(refresh.Enabled);
+
+                provider.Sources.Add(new TableSource("Boiler", "Pressure"));
+                editor.IsReadOnly = false;
+                Assert.True(refresh.Enabled);
+                editor.IsReadOnly = true;
+                Assert.False(refresh.Enabled);
+            }
+        }
     }
 }

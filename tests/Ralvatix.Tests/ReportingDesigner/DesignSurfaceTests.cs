@@ -60,5 +60,42 @@ namespace Ralvatix.Tests.ReportingDesigner
             Assert.Empty(designer.Section("Body").Controls);
             Assert.Empty(designer.Template.Body.ReportItems);
         }
+
+        [Fact]
+        public void SectionsFollowTheTemplateAndTheBodyGrowsToItsItems()
+        {
+            designer.Open();
+            designer.Template.HeaderIsPresent = true;
+            Assert.True(designer.Section("Header").Visible);
+            designer.Template.HeaderIsPresent = false;
+            Assert.False(designer.Section("Header").Visible);
+            Assert.Equal(0, designer.Section("Body").Top);
+
+            // An item placed below the body's bottom edge makes the body, and the body in the model, taller.
+            Control body = designer.Section("Body");
+            var textBox = (Control)designer.Host.DesignerHost.CreateComponent(ViewType("ReportTextBoxControl"));
+            textBox.Top = body.Height + 40;
+            body.Controls.Add(textBox);
+            Assert.True(body.Height >= textBox.Bottom);
+            Assert.Equal(body.Height, designer.Template.Body.Height.Pixels);
+        }
+
+        [Fact]
+        public void CopiedItemIsPastedAsANewItemWithItsOwnName()
+        {
+            designer.Open();
+            IDesignerHost host = designer.Host.DesignerHost;
+            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+            designer.Section("Body").Controls.Add(textBox);
+            ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[] { textBox });
+            var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
+
+            Assert.True(commands.GlobalInvoke(StandardCommands.Copy));
+            Assert.True(commands.GlobalInvoke(StandardCommands.Paste));
+
+            string[] names = designer.Template.Body.ReportItems.OfType<TextReportItem>().Select(i => i.Name).ToArray();
+            Assert.Equal(2, names.Length);
+            Assert.NotEqual(names[0], names[1]);
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Designer.Toolbox;
@@ -26,9 +28,12 @@ namespace Ralvatix.Tests.ReportingDesigner
                 Assert.Equal(new[] { "Text box", "Rectangle", "Line", "Image", "Table", "Chart" },
                              list.Items.Cast<ToolboxItem>().Skip(1).Select(i => i.DisplayName));
 
-                // Picking the tool hands it to the root designer, which creates it in the selected section.
-                var user = (IToolboxUser)designer.Host.DesignerHost.GetDesigner(designer.Host.DesignerHost.RootComponent);
-                user.ToolPicked(list.Items.Cast<ToolboxItem>().Single(i => i.DisplayName == "Text box"));
+                // A picked tool goes to the root designer (IToolboxUser.ToolPicked), which creates it through
+                // CreateTool in the selected section. Mono's DocumentDesigner.ToolPicked fails before CreateTool
+                // (NullReferenceException), so the test makes that CreateTool call itself.
+                object root = designer.Host.DesignerHost.GetDesigner(designer.Host.DesignerHost.RootComponent);
+                typeof(ParentControlDesigner).GetMethod("CreateTool", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(ToolboxItem) }, null)
+                    .Invoke(root, new object[] { list.Items.Cast<ToolboxItem>().Single(i => i.DisplayName == "Text box") });
 
                 Assert.Single(designer.Template.Body.ReportItems.OfType<TextReportItem>());
             }
