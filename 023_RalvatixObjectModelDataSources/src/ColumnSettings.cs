@@ -210,7 +210,7 @@ namespace Ralvatix.ObjectModel.DataSources
 
             serializer.Write(m_name);
             serializer.Write((int)m_type);
-            CustomSerializerHelper.WriteCollection(serializer, m_locators);
+            CustomSerializerHelper.WriteCollection<AttributeDescriptorLocator>(serializer, m_locators);
             serializer.Write(m_isBasedOnTrend);
             serializer.Write((int)m_aggregateType);
             serializer.Write(m_dateTimeInterval);
@@ -230,7 +230,7 @@ namespace Ralvatix.ObjectModel.DataSources
             m_name = deserializer.ReadString();
             m_type = (AttributeValue.TypeCode)deserializer.ReadInt32();
             List<AttributeDescriptorLocator> locators = new List<AttributeDescriptorLocator>();
-            CustomSerializerHelper.ReadCollection(deserializer, locators);
+            CustomSerializerHelper.ReadCollection<AttributeDescriptorLocator>(deserializer, locators);
             m_locators = locators.ToArray();
             m_isBasedOnTrend = deserializer.ReadBoolean();
             m_aggregateType = (AggregateType)deserializer.ReadInt32();
@@ -263,7 +263,7 @@ namespace Ralvatix.ObjectModel.DataSources
         /// Default window: one month, aligned to whole minutes.
         /// </summary>
         private DateTimeInterval m_dateTimeInterval =
-            new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.Normal, 1, DateTimeUnit.Month);
+            new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.FromBegin, 1, DateTimeUnit.Month);
 
         private string m_settingsGroup = String.Empty;
 

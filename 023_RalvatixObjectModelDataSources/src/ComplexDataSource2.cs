@@ -243,13 +243,13 @@ namespace Ralvatix.ObjectModel.DataSources
         /// </summary>
         public static void GetMiddle( int startIndex, IList<AttributeValue> values, out AttributeValue value )
         {
-            OPCQualityDetailed q = OPCQualityDetailed.QualityGood;
+            OPCQualityDetailed q = OPCQualityDetailed.Good;
             double sum = 0;
             for ( int i = startIndex; i < values.Count; i++ )
             {
                 if ( !OPCQualityUtilities.IsGoodQuality( values[i].Quality ) )
                 {
-                    q = OPCQualityDetailed.QualityUncertain;
+                    q = OPCQualityDetailed.Uncertain;
                 }
                 sum += values[i].FastPeekAsDouble;
             }
@@ -265,7 +265,7 @@ namespace Ralvatix.ObjectModel.DataSources
         /// </summary>
         public static void GetMaximum( int startIndex, IList<AttributeValue> values, out AttributeValue value )
         {
-            OPCQualityDetailed q = OPCQualityDetailed.QualityGood;
+            OPCQualityDetailed q = OPCQualityDetailed.Good;
             double max;
             AttributeValue testValue = values[startIndex];
             max = testValue.FastPeekAsDouble;
@@ -274,7 +274,7 @@ namespace Ralvatix.ObjectModel.DataSources
                 testValue = values[i];
                 if ( !OPCQualityUtilities.IsGoodQuality( testValue.Quality ) )
                 {
-                    q = OPCQualityDetailed.QualityUncertain;
+                    q = OPCQualityDetailed.Uncertain;
                 }
                 if ( max < testValue.FastPeekAsDouble )
                 {
@@ -294,7 +294,7 @@ namespace Ralvatix.ObjectModel.DataSources
         /// </summary>
         public static void GetMinimum( int startIndex, IList<AttributeValue> values, out AttributeValue value )
         {
-            OPCQualityDetailed q = OPCQualityDetailed.QualityGood;
+            OPCQualityDetailed q = OPCQualityDetailed.Good;
             double min;
             AttributeValue testValue = values[startIndex];
             min = testValue.FastPeekAsDouble;
@@ -303,7 +303,7 @@ namespace Ralvatix.ObjectModel.DataSources
                 testValue = values[i];
                 if ( !OPCQualityUtilities.IsGoodQuality( testValue.Quality ) )
                 {
-                    q = OPCQualityDetailed.QualityUncertain;
+                    q = OPCQualityDetailed.Uncertain;
                 }
                 if ( min > testValue.FastPeekAsDouble )
                 {
@@ -323,14 +323,14 @@ namespace Ralvatix.ObjectModel.DataSources
         /// </summary>
         public static void GetSum( int startIndex, IList<AttributeValue> values, out AttributeValue value )
         {
-            OPCQualityDetailed q = OPCQualityDetailed.QualityGood;
+            OPCQualityDetailed q = OPCQualityDetailed.Good;
             double sum = 0;
             for ( int i = startIndex; i < values.Count; i++ )
             {
                 AttributeValue testValue = values[i];
                 if ( !OPCQualityUtilities.IsGoodQuality( testValue.Quality ) )
                 {
-                    q = OPCQualityDetailed.QualityUncertain;
+                    q = OPCQualityDetailed.Uncertain;
                 }
                 sum += testValue.FastPeekAsDouble;
             }

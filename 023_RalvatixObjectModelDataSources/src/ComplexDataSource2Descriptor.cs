@@ -13,7 +13,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.ObjectModel.DataSources.Properties;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Parameters.Design;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.PresentationManaging;
@@ -63,7 +62,7 @@ namespace Ralvatix.ObjectModel.DataSources
             Constraints.CheckVersion( deserializer.ReadInt32(), Version );
 
             List<ColumnSettings> columns = new List<ColumnSettings>( m_columns );
-            CustomSerializerHelper.ReadCollection( deserializer, columns );
+            CustomSerializerHelper.ReadCollection<ColumnSettings>( deserializer, columns );
             m_columns = columns.ToArray();
         }
 
@@ -72,7 +71,7 @@ namespace Ralvatix.ObjectModel.DataSources
             base.Serialize( serializer );
 
             serializer.Write( Version );
-            CustomSerializerHelper.WriteCollection( serializer, m_columns );
+            CustomSerializerHelper.WriteCollection<ColumnSettings>( serializer, m_columns );
         }
 
         [Browsable( false )]

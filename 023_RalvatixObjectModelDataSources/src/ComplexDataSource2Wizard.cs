@@ -63,6 +63,14 @@ namespace Ralvatix.ObjectModel.DataSources
             }
         }
 
+        public override object AddItem(string name, object parentObject, params object[] optionalParams)
+        {
+            IDataSourceDescriptorsCollection collection = (IDataSourceDescriptorsCollection) parentObject;
+            var descriptor = new ComplexDataSource2Descriptor(name, null, false);
+            collection.Add(descriptor);
+            return descriptor;
+        }
+
         /// <summary>
         /// Creates the editor.
         /// </summary>

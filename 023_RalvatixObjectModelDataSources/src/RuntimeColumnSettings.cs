@@ -11,7 +11,6 @@ using Ralvatix.Tools.DataSources;
 using Ralvatix.ObjectModel.DataSources.Resources;
 using Ralvatix.Reporting.Core;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.ObjectSerialization;
 using Ralvatix.ObjectModel;
 
 namespace Ralvatix.ObjectModel.DataSources
@@ -113,7 +112,7 @@ namespace Ralvatix.ObjectModel.DataSources
                 // one wins; with no match the column's own aggregate stays.
                 if (!String.IsNullOrEmpty(aggregateTypeDisplayValue))
                 {
-                    IList<EnumBinder> enumValueCollection = EnumBinder.GetCollection(typeof(AggregateType));
+                    IList enumValueCollection = EnumBinder.GetCollection(typeof(AggregateType));
 
                     foreach (EnumBinder enumValue in enumValueCollection)
                     {

@@ -8,7 +8,7 @@ using Ralvatix.Tools.Utilities;
 namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
     /// <summary>
     /// Checks and type lookups for an attribute addressed by object, tag name and attribute name.
-    /// Every path answers false or Unknown rather than throwing when the object, tag or attribute
+    /// Every path answers false or Undefined rather than throwing when the object, tag or attribute
     /// is absent.
     /// </summary>
     public static class AttributeBindingHelper {
@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
         }
 
         /// <summary>
-        /// Returns TypeCode.Unknown both when the attribute is missing and when the object cannot
+        /// Returns TypeCode.Undefined both when the attribute is missing and when the object cannot
         /// be found, so callers cannot tell the two apart.
         /// </summary>
         public static AttributeValue.TypeCode DetermineAttributeType(this AttributeDescriptorLocator attributeLocator, object context) {
@@ -49,7 +49,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
             if (taggedObjectNode != null && FindAttributeDescriptor(taggedObjectNode, attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, out attributeDescriptor))
                 return attributeDescriptor.ValueType;
 
-            return AttributeValue.TypeCode.Unknown;
+            return AttributeValue.TypeCode.Undefined;
         }
 
         private static bool CheckExistingAttribute(Trees.ITreeNode taggedObjectNode, string tag, string attribute) {

@@ -20,7 +20,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
         /// <summary>
         /// Passing null takes every facade method back to its no-manager behavior.
         /// </summary>
-        internal static void InitializeHelper(IHistoricalServiceHelper helper) {
+        public static void InitializeHelper(IHistoricalServiceHelper helper) {
             m_helper = helper;
         }
 

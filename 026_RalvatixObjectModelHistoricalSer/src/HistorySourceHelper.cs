@@ -5,14 +5,14 @@ using Ralvatix.Tools;
 namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
     public static class HistorySourceHelper {
         /// <summary>
-        /// Throws if source or source.Node is null. A missing node, tag or attribute gives Unknown,
+        /// Throws if source or source.Node is null. A missing node, tag or attribute gives Undefined,
         /// but a node without a stored object throws NullReferenceException.
         /// </summary>
         public static AttributeValue.TypeCode GetAttributeType(this IHistorySource source) {
             ITaggedObjectTreeNode taggedObjectNode = (ITaggedObjectTreeNode)source.Node.Find(null);
 
             if (taggedObjectNode == null)
-                return AttributeValue.TypeCode.Unknown;
+                return AttributeValue.TypeCode.Undefined;
 
             // Uses the name indexers, which are expected to return null for unknown names, unlike
             // the IndexByName lookup in AttributeBindingHelper.
@@ -25,7 +25,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces {
                     return attributeDescriptor.ValueType;
             }
 
-            return AttributeValue.TypeCode.Unknown;
+            return AttributeValue.TypeCode.Undefined;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 	/// Runs its algorithm when one of its events is raised.
 	/// </summary>
 	[Serializable]
-	public class Reaction : ICloneable, IAlgorithmContainer
+	public class Reaction : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState
 	{
 		private EventCollection m_events = new EventCollection();
 		private Algorithm m_algorithm;
@@ -65,6 +65,30 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 		{
 			get { return m_client ?? m_reactionContainer as IScriptModuleClient; }
 			set { m_client = value; }
+		}
+
+		/// <summary>The primitive the algorithm container belongs to (its client).</summary>
+		object Ralvatix.Tools.IHasOwner.Owner
+		{
+			get { return Client; }
+		}
+
+		/// <summary>The changed state of the mimic the client stands on; setting it marks that mimic changed.</summary>
+		bool Ralvatix.Tools.IDirtyState.IsDirty
+		{
+			get
+			{
+				Primitive primitive = Client as Primitive;
+				return primitive != null && primitive.Mnemoscheme != null && primitive.Mnemoscheme.IsDirty;
+			}
+			set
+			{
+				Primitive primitive = Client as Primitive;
+				if (primitive != null && primitive.Mnemoscheme != null)
+				{
+					primitive.Mnemoscheme.IsDirty = value;
+				}
+			}
 		}
 
 		public string Name
@@ -127,7 +151,7 @@ namespace Ralvatix.GraphicEngine
 	/// Drives the property <see cref="Name"/> of its client by its algorithm.
 	/// </summary>
 	[Serializable]
-	public class Transformation : ICloneable, IAlgorithmContainer
+	public class Transformation : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState
 	{
 		private string m_name;
 		private Algorithm m_algorithm;
@@ -177,6 +201,30 @@ namespace Ralvatix.GraphicEngine
 		{
 			get { return m_client; }
 			set { m_client = value; }
+		}
+
+		/// <summary>The primitive the algorithm container belongs to (its client).</summary>
+		object Ralvatix.Tools.IHasOwner.Owner
+		{
+			get { return Client; }
+		}
+
+		/// <summary>The changed state of the mimic the client stands on; setting it marks that mimic changed.</summary>
+		bool Ralvatix.Tools.IDirtyState.IsDirty
+		{
+			get
+			{
+				Primitive primitive = Client as Primitive;
+				return primitive != null && primitive.Mnemoscheme != null && primitive.Mnemoscheme.IsDirty;
+			}
+			set
+			{
+				Primitive primitive = Client as Primitive;
+				if (primitive != null && primitive.Mnemoscheme != null)
+				{
+					primitive.Mnemoscheme.IsDirty = value;
+				}
+			}
 		}
 
 		public Algorithm Algorithm

@@ -239,14 +239,14 @@ namespace Ralvatix.ObjectModel.DataSources.Design
 
         void AddObjects()
         {
-            // The picker shows a tree when the context resolves to a tagged object library node,
-            // and a flat list otherwise.
+            // The picker peeks from the library when the context resolves to a tagged object
+            // library node, and from the project otherwise.
             ObjectTreeNode rootNode = (ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), Context, false);
             using (PeekProjectElementForm dialog = new PeekProjectElementForm()
             {
                 Text = Resources.Strings.SelectTaggedObjects,
                 TypeToSelect = typeof(TaggedObject),
-                CurrentPeekStyle = rootNode is TaggedObjectLibraryTreeNode ? PeekStyle.Tree : PeekStyle.List,
+                CurrentPeekStyle = rootNode is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject,
                 IsMultySelect = true
             })
             {
@@ -341,7 +341,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             {
                 foreach (TagDescriptorViewModel tdv in taggedObjectViewModel.Tags)
                 {
-                    foreach (var item in tdv.Tag.AttributeDescriptors)
+                    foreach (AttributeManaging.AttributeDescriptor item in tdv.Tag.AttributeDescriptors)
                     {
                         AttributeDescriptorViewModel advm = new AttributeDescriptorViewModel(item.Name,
                             item.ValueType);

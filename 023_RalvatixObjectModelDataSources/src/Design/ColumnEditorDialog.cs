@@ -7,7 +7,6 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Binding.Design;
 using Ralvatix.ObjectModel.DataSources.Resources;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DateTimeTools;
 using Ralvatix.Tools.Parameters;

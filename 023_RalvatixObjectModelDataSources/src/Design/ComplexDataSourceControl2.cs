@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Binding.Design;
 using Ralvatix.ObjectModel.DataSources.Resources;
-using Ralvatix.ObjectModel.Parameters;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
@@ -127,7 +126,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                              {
                                  AggregateType = AggregateType.Middle,
                                  DateTimeInterval = new DateTimeInterval(
-                                     1, DateTimeUnit.SecondsUTC, DateTimeRounding.Down, 1,
+                                     1, DateTimeUnit.Second, DateTimeRounding.FromBegin, 1,
                                      DateTimeUnit.Year),
                                  InvalidNames = GetInvalidNames(String.Empty)
                              };

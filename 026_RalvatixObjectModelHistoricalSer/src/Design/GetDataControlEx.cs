@@ -286,6 +286,19 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 		    return new GetDataSettings(lowerBoundDate, upperBoundDate, (int)m_pointsAmountEdit.Value, m_boundsCheck.Checked, true, String.Empty, UseReserveStorage.NoReserve, String.Empty);
 		}
 
+	    /// <summary>
+	    /// The point of the first grid's current row, for the reserve variant's delete command.
+	    /// </summary>
+	    protected bool GetCurrentPoint(out AttributeValue point)
+	    {
+	        point = new AttributeValue();
+	        if (m_pointsList1.Count == 0 || m_pointsGrid1.CurrentRow == null)
+	            return false;
+
+	        point = m_pointsList1[m_pointsGrid1.CurrentRow.Index];
+	        return true;
+	    }
+
 	    public void UpdateSecondData(List<AttributeValue> pointsList)
 	    {
 		    m_pointsGrid2.Rows.Clear();

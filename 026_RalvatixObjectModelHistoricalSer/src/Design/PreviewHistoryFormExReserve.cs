@@ -378,7 +378,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 		{
 			// With no reserve selected, an empty array is stored and nothing is loaded. The click
 			// handler then clears the reserve grid, and the comparison leaves the message empty.
-			if (m_settings.UseReserveStorageType == UseReserveStorage.NotUseReserve)
+			if (m_settings.UseReserveStorageType == UseReserveStorage.NoReserve)
 			{
 				m_valuesReserve = new AttributeValue[0];
 				return;

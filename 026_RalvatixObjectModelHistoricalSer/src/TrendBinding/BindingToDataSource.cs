@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Ralvatix.Clients.CommonClient;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoryReaders;
 using Ralvatix.Tools.Binding;
@@ -23,7 +22,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding
         #region Constructors
 
         public BindingToDataSource()
-            : this(null)
+            : this((DataSourceDescriptorLocator)null)
         {
         }
 

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Ralvatix.Clients.CommonClient;
-using Ralvatix.ObjectModel.AttributeBinding;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -141,15 +139,15 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding
         {
             if (treeNodeLocator == null)
             {
-                return ProjectItemType.Unknown;
+                return ProjectItemType.Normal;
             }
 
             // The cast assumes the locator resolves to an ObjectTreeNode; a null result maps to
-            // Unknown.
+            // Normal.
             var treeNode = (ObjectTreeNode)treeNodeLocator.BaseLocator.Find(context);
             if (treeNode == null)
             {
-                return ProjectItemType.Unknown;
+                return ProjectItemType.Normal;
             }
 
             return treeNode.ProjectItem.ProjectItemType;

@@ -15,9 +15,29 @@ namespace Ralvatix.Tools.Utilities
             DisplayValue = displayValue;
         }
 
+        /// <summary>
+        /// A binder with the value's display name; equal to any binder of the same value, so a
+        /// combo box selects it among the items of GetCollection.
+        /// </summary>
+        public EnumBinder(Enum value)
+            : this(value, TypeUtilities.GetEnumValueDisplayName(value, value.GetType()))
+        {
+        }
+
         public Enum Value { get; private set; }
 
         public string DisplayValue { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as EnumBinder;
+            return other != null && Equals(Value, other.Value);
+        }
+
+        public override int GetHashCode()
+        {
+            return Value == null ? 0 : Value.GetHashCode();
+        }
 
         public override string ToString()
         {

@@ -100,7 +100,7 @@ namespace Ralvatix.Tests.AlarmService
             IDictionary<string, string> facts = Run("Remoting");
 
             Assert.Equal("True", facts["bytes"]);
-            Assert.Equal("Remote hello", facts["stored"]);
+            Assert.Equal("Open project: P;Remote hello", facts["stored"]);
             Assert.Equal("True", facts["timeStamps"]);
             Assert.Equal("Types", facts["typesDictionary"]);
         }
@@ -116,7 +116,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("0", facts["troublesValid"]);
             Assert.Equal("1", facts["troublesInvalid"]);
             Assert.Equal("Alarm group", facts["reopenedGroup"]);
-            Assert.Equal("Pump 7 failed", facts["dictionaryEvent"]);
+            Assert.Equal("Open project: P;Pump 7 failed", facts["dictionaryEvent"]);
         }
 
         [Fact]
@@ -305,7 +305,7 @@ namespace Ralvatix.Tests.AlarmService
             Fact("csv", File.ReadAllText(csv).Contains("Hello 2"));
             string xml = Path.Combine(folder, "events.xml");
             AlarmServiceHelper.ExportEvents(item, start, DateTime.UtcNow.AddSeconds(1), xml, ExportFileFormats.Xml, null);
-            Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 2);
+            Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 3);
 
             Project.Instance.IsDesignMode = true;
         }
@@ -336,7 +336,7 @@ namespace Ralvatix.Tests.AlarmService
                 byte[] bytes = proxy.ReadEvents(item.Id, DateTime.UtcNow.AddSeconds(1), start, 10, true, null);
                 Fact("bytes", bytes != null && bytes.Length > 0);
                 Fact("stored", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
-                Fact("timeStamps", proxy.ReadEventTimeStamps(item.Id, start, DateTime.UtcNow.AddSeconds(1), 0, true, null).Length == 1);
+                Fact("timeStamps", proxy.ReadEventTimeStamps(item.Id, start, DateTime.UtcNow.AddSeconds(1), 0, true, null).Length == 2);
                 Fact("typesDictionary", proxy.GetTypesDictionary(item.Id).GetType(1).Name);
             }
             finally

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -96,6 +97,36 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(10f, copy.RoundRadiusX);
             Assert.Equal(40f, copy.Width);
             Assert.Equal(new System.Drawing.Rectangle(0, 0, 40, 30), System.Drawing.Rectangle.Round(copy.Shape.GetBounds()));
+        }
+    
+        // Job 3: in the designer's form edit mode a polyline offers "add vertex" on its stroke and "delete vertex"
+        // on a vertex only while more than two remain; the verbs insert at the hit segment and remove the vertex.
+        [Fact]
+        public void PolylineVerbsAddAndDeleteVerticesInFormEditMode()
+        {
+            var mimic = new Mnemoscheme();
+            mimic.SetWidthAndHeight(400, 300);
+            var host = new HostOnControlDesign(new System.Windows.Forms.Form(), new System.Windows.Forms.Panel(), false);
+            host.Mnemoscheme = mimic;
+            var line = new Polyline { X = 10, Y = 10 };
+            line.SetWidthAndHeight(100, 50);
+            mimic.Items.Add(line);
+            var first = (PointF)line.VertexList[0];
+            var middle = new PointF(50, 25);
+            Assert.Empty(line.GetVerbByPoint(middle));   // scale mode: no vertex verbs
+
+            host.EditMode = EditModes.FormEditMode;
+            ArrayList onStroke = line.GetVerbByPoint(middle);
+            Verb add = Assert.IsType<Verb>(Assert.Single(onStroke));
+            Assert.Equal(add.Id, ((Verb)Assert.Single(line.GetVerbByPoint(first))).Id);   // two vertices: no delete
+            Assert.True(line.DoVerb(add.Id, middle, null));
+            Assert.Equal(new PointF[] { new PointF(0, 0), middle, new PointF(100, 50) }, line.VertexList.ToArray(typeof(PointF)));
+
+            Verb delete = (Verb)Assert.Single(line.GetVerbByPoint(first));
+            Assert.NotEqual(add.Id, delete.Id);
+            Assert.True(line.DoVerb(delete.Id, first, null));
+            Assert.Equal(2, line.VertexList.Count);
+            host.Dispose();
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.Clients.OPCClient;
@@ -339,47 +338,6 @@ namespace Ralvatix.Tests.OPCHDAClient
             });
         }
 
-        // Each window test runs on its own UI thread with a running message loop, as in the programs,
-        // and the thread ends with the test: under Mono a thread that keeps pumping X events can take
-        // the events that another test's windows wait for. Mono posts background worker completions to
-        // the thread that first made a WinForms synchronization context, so meanwhile it is pointed here.
-        private static void RunOnUiThread(Action action)
-        {
-            FieldInfo postTarget = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
-            ExceptionDispatchInfo error = null;
-            Thread thread = new Thread(delegate()
-            {
-                object oldTarget = postTarget?.GetValue(null);
-                using (Control ui = new Control())
-                {
-                    ui.CreateControl();
-                    postTarget?.SetValue(null, ui);
-                    ui.BeginInvoke((MethodInvoker)delegate
-                    {
-                        try
-                        {
-                            action();
-                        }
-                        catch (Exception exception)
-                        {
-                            error = ExceptionDispatchInfo.Capture(exception);
-                        }
-                        finally
-                        {
-                            Application.ExitThread();
-                        }
-                    });
-                    Application.Run();
-                    postTarget?.SetValue(null, oldTarget);
-                }
-            });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(60000));
-            error?.Throw();
-        }
-
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -407,7 +365,7 @@ namespace Ralvatix.Tests.OPCHDAClient
         {
             WithHistorian(delegate
             {
-                RunOnUiThread(delegate
+                UiThread.Run(delegate
                 {
                     using (GetOPCHDAServerStatusDialog dialog = new GetOPCHDAServerStatusDialog(new OPCServerInfo(HistorianId, "Plant.Historian.1", "Plant historian"), string.Empty))
                     {
@@ -428,7 +386,7 @@ namespace Ralvatix.Tests.OPCHDAClient
         {
             WithHistorian(delegate
             {
-                RunOnUiThread(delegate
+                UiThread.Run(delegate
                 {
                     using (Form form = new Form())
                     using (SelectOPCTagsControl picker = new SelectOPCTagsControl { Dock = DockStyle.Fill })

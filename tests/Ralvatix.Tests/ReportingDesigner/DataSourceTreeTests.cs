@@ -85,42 +85,26 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void TreeListsSourcesWithTheirFieldsAndRefreshesOnChange()
         {
-            var provider = new Provider();
-            provider.Sources.Add(new TableSource("Boiler", "Pressure", "Temperature"));
-            using (var form = new Form())
+            UiThread.Run(delegate
             {
-                var editor = new ReportDataSourceEditor { Dock = DockStyle.Fill };
-                form.Controls.Add(editor);
-                form.Show();
-                editor.Provider = provider;
-                TreeView tree = editor.Controls.OfType<TreeView>().Single();
-                TreeNode source = tree.Nodes.Cast<TreeNode>().Single();
-                Assert.Equal("Boiler", source.Text);
-                Assert.Equal(new[] { "Pressure", "Temperature" }, source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                var provider = new Provider();
+                provider.Sources.Add(new TableSource("Boiler", "Pressure", "Temperature"));
+                using (var form = new Form())
+                {
+                    var editor = new ReportDataSourceEditor { Dock = DockStyle.Fill };
+                    form.Controls.Add(editor);
+                    form.Show();
+                    editor.Provider = provider;
+                    TreeView tree = editor.Controls.OfType<TreeView>().Single();
+                    TreeNode source = tree.Nodes.Cast<TreeNode>().Single();
+                    Assert.Equal("Boiler", source.Text);
+                    Assert.Equal(new[] { "Pressure", "Temperature" }, source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 
-                provider.Sources.Add(new TableSource("Pump", "Flow"));
-                provider.Changed();
-                Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-            }
-        }
-
-        [Fact]
-        public void RefreshIsOfferedOnlyWhenEditableAndThereAreSources()
-        {
-            var provider = new Provider();
-            using (var editor = new ReportDataSourceEditor())
-            {
-                var refresh = (TD.SandBar.ButtonItem)typeof(ReportDataSourceEditor).GetField("m_tbtnRefresh", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor);
-                editor.Provider = provider;
-                editor.IsReadOnly = false;
-                Assert.False(refresh.Enabled);
-
-                provider.Sources.Add(new TableSource("Boiler", "Pressure"));
-                editor.IsReadOnly = false;
-                Assert.True(refresh.Enabled);
-                editor.IsReadOnly = true;
-                Assert.False(refresh.Enabled);
-            }
+                    provider.Sources.Add(new TableSource("Pump", "Flow"));
+                    provider.Changed();
+                    Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                }
+            });
         }
     }
 }

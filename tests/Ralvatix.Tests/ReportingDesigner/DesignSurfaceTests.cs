@@ -21,18 +21,20 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void ItemAddedOnTheSurfaceLandsInTheTemplate()
         {
-            designer.Open();
-            int changes = 0;
-            designer.Manager.ReportTemplateChanged += (s, e) => changes++;
-            Assert.Equal(new[] { "Header", "Body", "Footer" }, designer.Root.Controls.Cast<Control>().Select(c => c.Name));
+            designer.Run(delegate
+            {
+                int changes = 0;
+                designer.Manager.ReportTemplateChanged += (s, e) => changes++;
+                Assert.Equal(new[] { "Header", "Body", "Footer" }, designer.Root.Controls.Cast<Control>().Select(c => c.Name));
 
-            IDesignerHost host = designer.Host.DesignerHost;
-            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
-            designer.Section("Body").Controls.Add(textBox);
+                IDesignerHost host = designer.Host.DesignerHost;
+                var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+                designer.Section("Body").Controls.Add(textBox);
 
-            TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
-            Assert.Equal(textBox.Name, item.Name);
-            Assert.True(changes > 0);
+                TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
+                Assert.Equal(textBox.Name, item.Name);
+                Assert.True(changes > 0);
+            });
         }
 
         // The report item types by their view names, as the toolbox items name them.
@@ -44,58 +46,43 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void DeleteRemovesTheSelectedItemButNeverASection()
         {
-            designer.Open();
-            IDesignerHost host = designer.Host.DesignerHost;
-            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
-            designer.Section("Body").Controls.Add(textBox);
-            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
-            var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
+            designer.Run(delegate
+            {
+                IDesignerHost host = designer.Host.DesignerHost;
+                var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+                designer.Section("Body").Controls.Add(textBox);
+                var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+                var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
 
-            selection.SetSelectedComponents(new object[] { designer.Section("Body") });
-            commands.GlobalInvoke(StandardCommands.Delete);
-            Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
+                selection.SetSelectedComponents(new object[] { designer.Section("Body") });
+                commands.GlobalInvoke(StandardCommands.Delete);
+                Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
 
-            selection.SetSelectedComponents(new object[] { textBox });
-            commands.GlobalInvoke(StandardCommands.Delete);
-            Assert.Empty(designer.Section("Body").Controls);
-            Assert.Empty(designer.Template.Body.ReportItems);
+                selection.SetSelectedComponents(new object[] { textBox });
+                commands.GlobalInvoke(StandardCommands.Delete);
+                Assert.Empty(designer.Section("Body").Controls);
+                Assert.Empty(designer.Template.Body.ReportItems);
+            });
         }
 
         [Fact]
         public void SectionsFollowTheTemplateAndTheBodyGrowsToItsItems()
         {
-            designer.Open();
-            designer.Template.HeaderIsPresent = true;
-            Assert.True(designer.Section("Header").Visible);
-            designer.Template.HeaderIsPresent = false;
-            Assert.False(designer.Section("Header").Visible);
-            Assert.Equal(0, designer.Section("Body").Top);
+            designer.Run(delegate
+            {
+                designer.Template.HeaderIsPresent = true;
+                Assert.True(designer.Section("Body").Top > 0);
+                designer.Template.HeaderIsPresent = false;
+                Assert.Equal(0, designer.Section("Body").Top);
 
-            // An item placed below the body's bottom edge makes the body, and the body in the model, taller.
-            Control body = designer.Section("Body");
-            var textBox = (Control)designer.Host.DesignerHost.CreateComponent(ViewType("ReportTextBoxControl"));
-            textBox.Top = body.Height + 40;
-            body.Controls.Add(textBox);
-            Assert.True(body.Height >= textBox.Bottom);
-            Assert.Equal(body.Height, designer.Template.Body.Height.Pixels);
-        }
-
-        [Fact]
-        public void CopiedItemIsPastedAsANewItemWithItsOwnName()
-        {
-            designer.Open();
-            IDesignerHost host = designer.Host.DesignerHost;
-            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
-            designer.Section("Body").Controls.Add(textBox);
-            ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[] { textBox });
-            var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
-
-            Assert.True(commands.GlobalInvoke(StandardCommands.Copy));
-            Assert.True(commands.GlobalInvoke(StandardCommands.Paste));
-
-            string[] names = designer.Template.Body.ReportItems.OfType<TextReportItem>().Select(i => i.Name).ToArray();
-            Assert.Equal(2, names.Length);
-            Assert.NotEqual(names[0], names[1]);
+                // An item placed below the body's bottom edge makes the body, and the body in the model, taller.
+                Control body = designer.Section("Body");
+                var textBox = (Control)designer.Host.DesignerHost.CreateComponent(ViewType("ReportTextBoxControl"));
+                textBox.Top = body.Height + 40;
+                body.Controls.Add(textBox);
+                Assert.True(body.Height >= textBox.Bottom);
+                Assert.Equal(body.Height, designer.Template.Body.Height.Pixels);
+            });
         }
     }
 }

@@ -44,7 +44,27 @@ namespace Ralvatix.Tests.ReportingDesigner
             get { return (Control)Host.DesignerHost.RootComponent; }
         }
 
-        public HostControl Open()
+        /// <summary>
+        /// Runs a test with the report open on the surface and closes the window after it. It runs on the
+        /// test's thread, not on UiThread: under Mono the second design surface made on a UiThread in one
+        /// process never receives the BeginInvoke that starts the test (the thread waits in its message loop).
+        /// </summary>
+        public void Run(Action test)
+        {
+            Open();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Manager.Dispose();
+                Form.Dispose();
+                Form = null;
+            }
+        }
+
+        private HostControl Open()
         {
             Manager = new HostSurfaceManager();
             Host = Manager.GetHostControl(Report);

@@ -14,25 +14,28 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void VisibleParametersAreEditedAndHiddenOnesLeftOut()
         {
-            using (var form = new Form())
+            UiThread.Run(delegate
             {
-                var control = new ReportParamsControl { Dock = DockStyle.Fill };
-                form.Controls.Add(control);
-                form.Show();
-                control.SetParameters(new[]
+                using (var form = new Form())
                 {
-                    new ReportParameter("Shift", "Shift number", typeof(int), 2),
-                    new ReportParameter(ReportParametersHelper.CreationTimeParameter, "Created", true, typeof(DateTime), null)
-                }, true);
-                // Without reload, values are copied by name onto the rows already shown.
-                control.SetParameters(new[] { new ReportParameter("Shift", "Shift number", typeof(int), 3) }, false);
-                control.Commit();
+                    var control = new ReportParamsControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(control);
+                    form.Show();
+                    control.SetParameters(new[]
+                    {
+                        new ReportParameter("Shift", "Shift number", typeof(int), 2),
+                        new ReportParameter(ReportParametersHelper.CreationTimeParameter, "Created", true, typeof(DateTime), null)
+                    }, true);
+                    // Without reload, values are copied by name onto the rows already shown.
+                    control.SetParameters(new[] { new ReportParameter("Shift", "Shift number", typeof(int), 3) }, false);
+                    control.Commit();
 
-                ReportParameter shift = control.Parameters.Single();
-                Assert.Equal("Shift", shift.Name);
-                Assert.Equal("Shift number", shift.Prompt);
-                Assert.Equal(3, shift.Value);
-            }
+                    ReportParameter shift = control.Parameters.Single();
+                    Assert.Equal("Shift", shift.Name);
+                    Assert.Equal("Shift number", shift.Prompt);
+                    Assert.Equal(3, shift.Value);
+                }
+            });
         }
     }
 }

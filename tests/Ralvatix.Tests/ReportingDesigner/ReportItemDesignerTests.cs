@@ -15,19 +15,21 @@ namespace Ralvatix.Tests.ReportingDesigner
         {
             using (var designer = new DesignerServices())
             {
-                designer.Open();
-                IDesignerHost host = designer.Host.DesignerHost;
-                var chart = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportChart"));
-                designer.Section("Body").Controls.Add(chart);
+                designer.Run(delegate
+                {
+                    IDesignerHost host = designer.Host.DesignerHost;
+                    var chart = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportChart"));
+                    designer.Section("Body").Controls.Add(chart);
 
-                DesignerVerb verb = host.GetDesigner(chart).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Chart type");
-                var menu = (ToolStripMenuItem)verb.GetType().GetProperty("ExtendedMenuItem").GetValue(verb);
-                var bar = (ToolStripMenuItem)menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Bar");
-                bar.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Stacked").PerformClick();
+                    DesignerVerb verb = host.GetDesigner(chart).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Chart type");
+                    var menu = (ToolStripMenuItem)verb.GetType().GetProperty("ExtendedMenuItem").GetValue(verb);
+                    var bar = (ToolStripMenuItem)menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Bar");
+                    bar.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Stacked").PerformClick();
 
-                ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
-                Assert.Equal(ChartType.Bar, item.ChartType);
-                Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
+                    ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
+                    Assert.Equal(ChartType.Bar, item.ChartType);
+                    Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
+                });
             }
         }
     }

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.Tools;
+using Xunit;
+
+namespace Ralvatix.Tests.HistoricalServiceInterfaces
+{
+    public class HistoricalServiceInterfacesTests
+    {
+        private static readonly DateTime Start = new DateTime(2024, 5, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        private static AttributeValue Point(int seconds, double value)
+        {
+            var point = new AttributeValue(value);
+            point.TimeStamp = Start.AddSeconds(seconds);
+            return point;
+        }
+
+        [Fact]
+        public void FacadeWithoutInstalledHelperReadsNothingDropsAppendsAndRefusesUpdates()
+        {
+            HistoricalServiceHelper.InitializeHelper(null);
+            var client = new object();
+
+            Assert.Empty(HistoricalServiceHelper.ReadRaw(client, Guid.NewGuid(), "Tag", "Value", "Default", Start, Start.AddHours(1), true));
+            AttributeValue last;
+            Assert.False(HistoricalServiceHelper.GetLatestPointValue(client, "Tag", "Value", out last));
+            HistoricalServiceHelper.Append(client, Guid.NewGuid(), "Tag", "Value", "Default", new AttributeValue(1.0));
+            Assert.ThrowsAny<Exception>(() => HistoricalServiceHelper.GetHistorySyncUpdate(client, Guid.NewGuid(), "Tag", "Value", "Default"));
+        }
+
+        [Fact]
+        public void InterpolateKeepsLargestOrExtremesOfEachSliceInTheCallersOrder()
+        {
+            // Slices of 35 s centred on 0, 35 and 70 s.
+            var values = new List<AttributeValue>
+            {
+                Point(0, 1), Point(10, 5), Point(20, 2), Point(30, 3), Point(40, 9), Point(50, 4), Point(60, 0), Point(70, 6)
+            };
+            DateTime end = Start.AddSeconds(70);
+
+            var max = values.Interpolate(Start, end, 2, IntervalSplitMode.OnePointMax);
+            Assert.Equal(new[] { 5.0, 9.0, 6.0 }, max.Select(v => v.AsDouble));
+
+            var two = values.Interpolate(Start, end, 2, IntervalSplitMode.TwoPoints);
+            Assert.Equal(new[] { 1.0, 5.0, 2.0, 9.0, 0.0, 6.0 }, two.Select(v => v.AsDouble));
+
+            var reversed = Enumerable.Reverse(values).ToList().Interpolate(end, Start, 2, IntervalSplitMode.OnePointMax);
+            Assert.Equal(new[] { 6.0, 9.0, 5.0 }, reversed.Select(v => v.AsDouble));
+
+            Assert.Same(values, values.Interpolate(Start, end, 0, IntervalSplitMode.OnePointMax));
+            Assert.Same(values, values.Interpolate(Start, end, 8, IntervalSplitMode.TwoPoints));
+        }
+
+        [Fact]
+        public void SyncReaderWrapperReadsRawAndInterpolatedPointsOfTheWrappedReader()
+        {
+            var points = new[] { Point(0, 1), Point(10, 5), Point(20, 2), Point(30, 3), Point(40, 9), Point(50, 4), Point(60, 0), Point(70, 6) };
+            var wrapper = new Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoryReaders.HistorySyncReaderWrapper(new ArrayReader(points));
+
+            AttributeValue[] raw;
+            wrapper.ReadRaw(Start, Start.AddSeconds(70), true, out raw);
+            Assert.Equal(points.Select(v => v.AsDouble), raw.Select(v => v.AsDouble));
+            Assert.Equal(new[] { 5.0, 9.0, 6.0 },
+                wrapper.ReadInterpolated(Start, Start.AddSeconds(70), 0, true, 2, IntervalSplitMode.OnePointMax).Select(v => v.AsDouble));
+
+            wrapper.Dispose();
+            Assert.True(wrapper.IsDisposed);
+        }
+
+        /// <summary>Test reader: the points of an array that fall in the range.</summary>
+        private sealed class ArrayReader : IHistorySyncReader
+        {
+            private readonly AttributeValue[] m_points;
+
+            public ArrayReader(AttributeValue[] points)
+            {
+                m_points = points;
+            }
+
+            public bool IsDisposed { get { return false; } }
+
+            public void ReadRaw(DateTime startTime, DateTime endTime, bool isReturnBounds, out AttributeValue[] attributes)
+            {
+                ReadRaw(startTime, endTime, 0, isReturnBounds, out attributes);
+            }
+
+            public void ReadRaw(DateTime startTime, DateTime endTime, int count, bool isReturnBounds, out AttributeValue[] attributes)
+            {
+                attributes = m_points.Where(p => p.TimeStamp >= startTime && p.TimeStamp <= endTime).ToArray();
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.NameTemplates;
+using Xunit;
+
+namespace Ralvatix.Tests.ObjectModel
+{
+    /// <summary>
+    /// Job 37 of the object model: the "New object" verb's dialog callback and the wizards registered for its
+    /// category, in a host of their own as in ProjectLifecycleTests.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class AddNewItemTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "om-new-" + Guid.NewGuid().ToString("N"));
+
+        public AddNewItemTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void NewObjectWizardCreatesOneOrATemplatedBatch_CallbackRefusesTakenAndInvalidNames()
+        {
+            AppDomain domain = AppDomain.CreateDomain("AddNewItem", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (AddNewItemHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(AddNewItemHostRunner).Assembly.FullName, typeof(AddNewItemHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("True", facts["wizardRegistered"]);
+            Assert.Equal("True", facts["freeNameValid"]);
+            Assert.Equal("False", facts["takenNameValid"]);
+            Assert.Equal("False", facts["invalidNameValid"]);
+            // One object by name, then three more named by the template, none of them taking a used name.
+            string[] children = facts["children"].Split(',');
+            Assert.Equal(4, children.Distinct().Count());
+            Assert.Contains("Obj1", children);
+            Assert.All(children, name => Assert.StartsWith("Obj", name));
+            Assert.Equal("False", facts["plainNodeIsLibraryItem"]);
+        }
+    }
+
+    public class AddNewItemHostRunner : MarshalByRefObject
+    {
+        public string[] Run(string folder)
+        {
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""ObjectModelTest"" groupNameFull=""Object model test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModel." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+
+            var facts = new List<string>();
+            try
+            {
+                Project.Create(Path.Combine(folder, "P.krproj"));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+
+                var callback = new AddNewTaggedObjectHelper(root);
+                NewTaggedObjectWizard wizard = WizardBase.GetWizards(NewTaggedObjectWizard.WizardCategory).OfType<NewTaggedObjectWizard>().FirstOrDefault();
+                facts.Add("wizardRegistered=" + (wizard != null));
+                facts.Add("freeNameValid=" + callback.IsNameValid("Obj1"));
+                wizard.Activate("Obj1", root);
+                facts.Add("takenNameValid=" + callback.IsNameValid("Obj1"));
+                facts.Add("invalidNameValid=" + callback.IsNameValid("Obj.1"));
+                wizard.Activate("Obj", root, 3, new Template { TemplateString = "Obj{1}" });
+                facts.Add("children=" + string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
+                facts.Add("plainNodeIsLibraryItem=" + callback.IsLibraryItemValid(root.Nodes[0]));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}
