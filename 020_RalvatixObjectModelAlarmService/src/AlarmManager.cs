@@ -44,8 +44,7 @@ namespace Ralvatix.ObjectModel.AlarmService
         private EventHistorySourceRuntime m_runtime;
         [NonSerialized]
         private Timer m_flushTimer;
-        [NonSerialized]
-        private List<EventsCompoundStorage> m_files;
+
 
         public AlarmManager()
         {
@@ -232,11 +231,9 @@ namespace Ralvatix.ObjectModel.AlarmService
             string path = FreeSpaceForEventSourceHelper.GetAbsolutePath(folder, this);
             Directory.CreateDirectory(path);
             var file = new EventsCompoundStorage(Path.Combine(path, ProjectItem.Name + ".events"));
-            (m_files ?? (m_files = new List<EventsCompoundStorage>())).Add(file);
-            var storage = new EventsHistoryDataStorage("Events", file, m_historySettings.MaxEventsCount);
-            file.Open(AccessMode.ReadWrite);
-            storage.Open();
-            return storage;
+            // The store's tasks open the file for each batch and close it after, and the first task
+            // opens the store itself.
+            return new EventsHistoryDataStorage("Events", file, m_historySettings.MaxEventsCount);
         }
 
         /// <summary>
@@ -267,9 +264,7 @@ namespace Ralvatix.ObjectModel.AlarmService
                 runtime.Flush();
                 runtime.Dispose();
             }
-            List<EventsCompoundStorage> files = Interlocked.Exchange(ref m_files, null);
-            if (files != null)
-                files.ForEach(file => file.Dispose());
+
         }
     }
 }

@@ -40,11 +40,11 @@ namespace Ralvatix.ObjectModel.ConnectorBase
 
         protected override void OnDesignModeChanging(ProjectItemState state)
         {
-            if (state == ProjectItemState.Simulation)
+            if (state == ProjectItemState.Starting)
             {
                 m_runtime.Start();
             }
-            if (state == ProjectItemState.Loading)
+            if (state == ProjectItemState.Stopping)
             {
                 m_runtime.Stop();
             }

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Resources;
 using System.Collections.Generic;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Configuration;
 using Ralvatix.Tools;
 
 namespace Ralvatix.ObjectModel.ConnectorBase.Resources

@@ -80,7 +80,7 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         [Fact]
-        public void RuntimeStoresSentEventsAndReadsThemBackFilteredAndExported()
+        public void RuntimeStoresSentEventsAndReadsThemBackFilteredExportedAndAfterARestart()
         {
             IDictionary<string, string> facts = Run("EventsStore");
 
@@ -92,6 +92,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["latestTimeStamp"]);
             Assert.Equal("True", facts["csv"]);
             Assert.Equal("True", facts["xml"]);
+            Assert.Equal("Close project: P;Hello 1;Hello 2;Open project: P;Open project: P", facts["reopened"]);
         }
 
         [Fact]
@@ -307,6 +308,9 @@ namespace Ralvatix.Tests.AlarmService
             AlarmServiceHelper.ExportEvents(item, start, DateTime.UtcNow.AddSeconds(1), xml, ExportFileFormats.Xml, null);
             Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 3);
 
+            Project.Instance.IsDesignMode = true;
+            Project.Instance.IsDesignMode = false;
+            Fact("reopened", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
             Project.Instance.IsDesignMode = true;
         }
 

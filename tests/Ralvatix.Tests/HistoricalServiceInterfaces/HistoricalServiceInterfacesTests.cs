@@ -21,6 +21,8 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
         [Fact]
         public void FacadeWithoutInstalledHelperReadsNothingDropsAppendsAndRefusesUpdates()
         {
+            // The host creates the log at start-up; the facade traces its warnings there.
+            if (Ralvatix.Tools.Logging.Log.LogFileFolder == null) Ralvatix.Tools.Logging.Log.Create();
             HistoricalServiceHelper.InitializeHelper(null);
             var client = new object();
 

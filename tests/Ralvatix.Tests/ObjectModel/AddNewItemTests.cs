@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ConditionManaging;
+using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
@@ -40,7 +42,7 @@ namespace Ralvatix.Tests.ObjectModel
             {
                 var runner = (AddNewItemHostRunner)domain.CreateInstanceAndUnwrap(
                     typeof(AddNewItemHostRunner).Assembly.FullName, typeof(AddNewItemHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+                facts = runner.Run(folder, "NewObjects").Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
             }
             finally
             {
@@ -58,11 +60,38 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.All(children, name => Assert.StartsWith("Obj", name));
             Assert.Equal("False", facts["plainNodeIsLibraryItem"]);
         }
+
+        /// <summary>
+        /// Job 18: a level condition type made by its wizard on a library tag type is saved with the type and
+        /// reads back with its four sub-conditions, their severities and categories.
+        /// </summary>
+        [Fact]
+        public void LevelConditionTypeIsSavedWithItsTagTypeAndReadBack()
+        {
+            AppDomain domain = AppDomain.CreateDomain("LevelCondition", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (AddNewItemHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(AddNewItemHostRunner).Assembly.FullName, typeof(AddNewItemHostRunner).FullName);
+                facts = runner.Run(folder, "LevelCondition").Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal(facts["subConditions"], facts["reopenedSubConditions"]);
+            Assert.Equal("4", facts["reopenedCount"]);
+            Assert.Equal(facts["categories"], facts["reopenedCategories"]);
+            Assert.Equal("750", facts["reopenedHighSeverity"]);
+            Assert.Equal("True", facts["reopenedHasScript"]);
+        }
     }
 
     public class AddNewItemHostRunner : MarshalByRefObject
     {
-        public string[] Run(string folder)
+        public string[] Run(string folder, string scenario)
         {
             string config = Path.Combine(folder, "host.config");
             File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -87,21 +116,10 @@ namespace Ralvatix.Tests.ObjectModel
             var facts = new List<string>();
             try
             {
-                Project.Create(Path.Combine(folder, "P.krproj"));
-                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
-                Project.Instance.ProjectItems.Add(item);
-                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
-
-                var callback = new AddNewTaggedObjectHelper(root);
-                NewTaggedObjectWizard wizard = WizardBase.GetWizards(NewTaggedObjectWizard.WizardCategory).OfType<NewTaggedObjectWizard>().FirstOrDefault();
-                facts.Add("wizardRegistered=" + (wizard != null));
-                facts.Add("freeNameValid=" + callback.IsNameValid("Obj1"));
-                wizard.Activate("Obj1", root);
-                facts.Add("takenNameValid=" + callback.IsNameValid("Obj1"));
-                facts.Add("invalidNameValid=" + callback.IsNameValid("Obj.1"));
-                wizard.Activate("Obj", root, 3, new Template { TemplateString = "Obj{1}" });
-                facts.Add("children=" + string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
-                facts.Add("plainNodeIsLibraryItem=" + callback.IsLibraryItemValid(root.Nodes[0]));
+                if (scenario == "NewObjects")
+                    NewObjects(folder, facts);
+                else
+                    LevelCondition(folder, facts);
             }
             finally
             {
@@ -109,6 +127,64 @@ namespace Ralvatix.Tests.ObjectModel
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+
+        private static void NewObjects(string folder, List<string> facts)
+        {
+            Project.Create(Path.Combine(folder, "P.krproj"));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+
+            var callback = new AddNewTaggedObjectHelper(root);
+            NewTaggedObjectWizard wizard = WizardBase.GetWizards(NewTaggedObjectWizard.WizardCategory).OfType<NewTaggedObjectWizard>().FirstOrDefault();
+            facts.Add("wizardRegistered=" + (wizard != null));
+            facts.Add("freeNameValid=" + callback.IsNameValid("Obj1"));
+            wizard.Activate("Obj1", root);
+            facts.Add("takenNameValid=" + callback.IsNameValid("Obj1"));
+            facts.Add("invalidNameValid=" + callback.IsNameValid("Obj.1"));
+            wizard.Activate("Obj", root, 3, new Template { TemplateString = "Obj{1}" });
+            facts.Add("children=" + string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
+            facts.Add("plainNodeIsLibraryItem=" + callback.IsLibraryItemValid(root.Nodes[0]));
+        }
+
+        private static void LevelCondition(string folder, List<string> facts)
+        {
+            string file = Path.Combine(folder, "P.krproj");
+            Project.Create(file);
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            var typeNode = new TagDescriptorTypeTreeNode("Analog", new TagDescriptorType());
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            NewAlarmConditionTypeWizard wizard = WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory)
+                .OfType<NewAlarmConditionTypeWizard>().First(w => w.GetType().Name == "NewLevelConditionTypeWizard");
+            wizard.AddItem("Level", typeNode.StoredObject);
+            facts.Add("subConditions=" + SubConditionNames(typeNode.StoredObject));
+            facts.Add("categories=" + Categories(typeNode.StoredObject));
+            Guid libraryId = library.Id, nodeId = typeNode.Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            var reopened = (TagDescriptorTypeTreeNode)Project.Instance.ProjectItems[libraryId].GetTreeByTreeId(TagDescriptorTypeTree.TreeId).NodeMap[nodeId];
+            var condition = (AttributeAlarmConditionType)reopened.StoredObject.AlarmConditionTypes["Level"];
+            facts.Add("reopenedSubConditions=" + SubConditionNames(reopened.StoredObject));
+            facts.Add("reopenedCount=" + condition.SubConditions.Count);
+            facts.Add("reopenedCategories=" + Categories(reopened.StoredObject));
+            facts.Add("reopenedHighSeverity=" + condition.SubConditions.Cast<AlarmSubConditionType>().ElementAt(1).Severity.Value);
+            facts.Add("reopenedHasScript=" + (condition.ScriptHandlers.Count == 1));
+        }
+
+        private static string SubConditionNames(TagDescriptorType type)
+        {
+            var condition = (AttributeAlarmConditionType)type.AlarmConditionTypes["Level"];
+            return string.Join(",", condition.SubConditions.Cast<AlarmSubConditionType>().Select(sub => sub.Name + ":" + sub.Description));
+        }
+
+        private static string Categories(TagDescriptorType type)
+        {
+            var condition = (AttributeAlarmConditionType)type.AlarmConditionTypes["Level"];
+            return string.Join(",", condition.SubConditions.Cast<AlarmSubConditionType>().Select(sub => sub.EventCategory.Name));
         }
     }
 }
