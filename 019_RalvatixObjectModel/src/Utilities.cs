@@ -162,6 +162,17 @@ namespace Ralvatix.ObjectModel
 			}
 			return true;
 		}
+
+		/// <summary>
+		/// Переводит тег объекта, получившего (новый) элемент проекта, на тип тега из библиотеки
+		/// этого элемента (добавляет тип туда, если его там нет).
+		/// </summary>
+		public static void UpdateTagDescriptorTypeAfterProjectItemChanged(TagDescriptor descriptor, IProjectItem projectItem)
+		{
+			Constraints.CheckNotNull(descriptor, "descriptor");
+			TagDescriptorType type = EnsureTagDescriptorTypeExistsInLib(projectItem, descriptor.TagDescriptorType);
+			descriptor.TagDescriptorTypeLocator = Binding.ObjectTreeNodeLocator.Create((ObjectTreeNode)type.Owner);
+		}
 		#endregion Tag descriptor type library
 
 		#region RTDB import and export

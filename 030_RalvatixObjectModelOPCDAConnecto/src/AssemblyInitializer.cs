@@ -43,7 +43,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
         private static void RegisterFindTypes()
         {
-            FindObjectRegistrator.RegisterType(typeof(OPCDAConnectorObject), FindTypeGroup.TreeObject);
+            FindObjectRegistrator.RegisterType(typeof(OPCDAConnectorObject), FindTypeGroup.Objects);
         }
         /// <summary>
         /// Drops onto an OPCDAGroup are registered with a disabled action for every effect, so
@@ -116,7 +116,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
         {
             // The manager is added as a custom service on local project items only, keyed by its
             // fixed Id.
-            LocalProjectItem.AddCustomServiceType(OPCDAConnectorManager.Id, typeof(OPCDAConnectorManager), Ralvatix.ObjectModel.ProjectManaging.ProjectItemTypes.Local);
+            LocalProjectItem.AddCustomServiceType(OPCDAConnectorManager.Id, typeof(OPCDAConnectorManager), Ralvatix.ObjectModel.ProjectManaging.ProjectItemTypes.Normal);
         }
 
         private static void RegisterTagsSources()

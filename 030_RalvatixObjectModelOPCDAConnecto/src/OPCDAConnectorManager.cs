@@ -106,7 +106,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
  
             // Rename data is rebuilt only when editing starts; every connector begins with an
             // empty name list and IsStart true before the dialog fills them in.
-            if (state == ProjectItemState.Modifying)
+            if (state == ProjectItemState.BeforeCreating)
             {
                 m_tagNamesInfo.Clear();
                 Dictionary<Guid, OPCDAConnectorObject> connectorTable = new Dictionary<Guid, OPCDAConnectorObject>();

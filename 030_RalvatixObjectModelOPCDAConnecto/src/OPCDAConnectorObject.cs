@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using Ralvatix.Clients.OPCClient;
-using Ralvatix.ObjectModel.Common;
 using Ralvatix.ObjectModel.OPCDAConnector.Resources;
 using Ralvatix.ObjectModel.OPCDAConnector.Settings;
 using Ralvatix.ObjectModel.TagManaging;
@@ -391,7 +390,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 			if (!HostConfiguration.Instance.IsUIEnabled || MessageBox.Show(Strings.EnableToShowTagNamesChangeDialogs,
                     HostConfiguration.Instance.Name, MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question, MessageBoxDefaultButton.Button1,
-                    UIUtilities.CreateMessageBoxOptions()) == DialogResult.Yes)
+                    UIUtilities.CreateMessageBoxOptions(null)) == DialogResult.Yes)
 			{
 				//Sync
 				using (var mutex = new FileSync("{FA63EFAF-288C-43e5-BE29-C0125CAC2982}"))

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.Clients.OPCDAClient;
-using Ralvatix.ObjectModel.ObjectManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ReservationManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -64,11 +63,11 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
         protected override void OnDesignModeChanging(ProjectItemState state)
         {
-            if (state == ProjectItemState.StartupRuntime)
+            if (state == ProjectItemState.Creating)
             {
                 m_tagNamesChangeSettingsInRuntime = OPCDAConnectorManager.GetTagNamePartToChange(m_connector, out m_isStart);
             }
-            else if (state == ProjectItemState.FinalizeStartupRuntime)
+            else if (state == ProjectItemState.Binding)
             {
                 SetupDefaultValues(m_isStart);
 
@@ -78,11 +77,11 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                     group.SetupDefaultValues(m_isStart);
                 }
             }
-            else if (state == ProjectItemState.Runtime)
+            else if (state == ProjectItemState.Starting)
             {
                 StartConnector();
             }
-            else if (state == ProjectItemState.StopupRuntime)
+            else if (state == ProjectItemState.Stopping)
             {
                 StopConnector();
             }
@@ -135,7 +134,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                 Project.Instance.ChangeServerStatus += ChangeServerStatus;
 
                 // Проверяем состояние OPC-коннектора.
-                OPCServerStatus status = new OPCServerStatus() { ServerState = OPCServerState.OPCStatusUnknown };
+                OPCServerStatus status = new OPCServerStatus() { ServerState = OPCServerState.None };
 
                 bool isRefreshData;
                 GetRefreshStatus(out isRefreshData); //проверяем можно ли обновлять данные. 
@@ -163,14 +162,14 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                         SetErrorMessage(exception);
 
                         DateTime currentDate = DateTime.UtcNow;
-                        m_lastWorkingStatus = new WorkingStatus(currentDate, WorkingStatusEnum.NonOperability);
+                        m_lastWorkingStatus = new WorkingStatus(currentDate, WorkingStatusEnum.Nonoperability);
                     }
 
                     //если ошибок нет и сервер работает
-                    if (status.ServerState == OPCServerState.OPCRunning)
+                    if (status.ServerState == OPCServerState.Running)
                     {
                         //если коннектор запускался обычным способом, то проверяем конфигурацию
-                        if (ReservationStatus == ServerStatusEnum.UnReservedOffline || ReservationStatus == ServerStatusEnum.NoReserved)
+                        if (ReservationStatus == ServerStatusEnum.Master || ReservationStatus == ServerStatusEnum.Undefined)
                         {
                             if (ValidateConnectorTags())//если конфигурация не пришла - запускаемся любым случае
                             {
@@ -179,7 +178,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                             }
                         }
 
-                        if (ReservationStatus == ServerStatusEnum.NonOperability)
+                        if (ReservationStatus == ServerStatusEnum.Slave)
                         {
                             //если запускались после НО то запускаемся во всяком случае
                             if (!ValidateConnectorTags())
@@ -192,7 +191,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                             m_lastWorkingStatus = new WorkingStatus(time, WorkingStatusEnum.Operability);
                         }
 
-                        if (m_lastWorkingStatus.Value == WorkingStatusEnum.NonOperability)
+                        if (m_lastWorkingStatus.Value == WorkingStatusEnum.Nonoperability)
                         {
                             //только когда статус изменился - посылаем событие
                             if (!m_lastWorkingStatus.LastChangingTime.Equals(DateTime.MinValue))
@@ -264,7 +263,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
             var time = DateTime.UtcNow;
             if (!validateStatus)
             {
-                m_lastWorkingStatus = new WorkingStatus(time, WorkingStatusEnum.NonOperability);
+                m_lastWorkingStatus = new WorkingStatus(time, WorkingStatusEnum.Nonoperability);
                 return false;
             }
 
@@ -327,7 +326,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
             var time = DateTime.UtcNow;
             if (!startStatus)
             {
-                m_lastWorkingStatus = new WorkingStatus(time, WorkingStatusEnum.NonOperability);
+                m_lastWorkingStatus = new WorkingStatus(time, WorkingStatusEnum.Nonoperability);
             }
             else
             {
@@ -409,7 +408,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
             }
 
             // Проверяем состояние OPC-коннектора.                
-            OPCServerStatus status = new OPCServerStatus() { ServerState = OPCServerState.OPCStatusUnknown };
+            OPCServerStatus status = new OPCServerStatus() { ServerState = OPCServerState.None };
 
             try
             {
@@ -421,17 +420,17 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                 SetErrorMessage(exception);
 
                 DateTime currentDate = DateTime.UtcNow;
-                m_lastWorkingStatus = new WorkingStatus(currentDate, WorkingStatusEnum.NonOperability);
+                m_lastWorkingStatus = new WorkingStatus(currentDate, WorkingStatusEnum.Nonoperability);
             }
 
             //если ошибок нет и сервер работает
-            if (status.ServerState == OPCServerState.OPCRunning)
+            if (status.ServerState == OPCServerState.Running)
             {
                 // Открываем OPC-группы
                 StartGroupsTasks();
             }
 
-            if (m_lastWorkingStatus.Value == WorkingStatusEnum.NonOperability)
+            if (m_lastWorkingStatus.Value == WorkingStatusEnum.Nonoperability)
             {
                 //только когда статус изменился - посылаем событие
                 if (!m_lastWorkingStatus.LastChangingTime.Equals(lastResult))
@@ -526,14 +525,14 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                 {
                     //Определяем состояние поключения коннектора
                     var queryStatus = GetOpcServerStatus();
-                    if (queryStatus.ServerState == OPCServerState.OPCRunning)
+                    if (queryStatus.ServerState == OPCServerState.Running)
                     {
                         m_lastWorkingStatus = new WorkingStatus(now, WorkingStatusEnum.Operability);
                         m_lastStatusTime = now;
                     }
                     else
                     {
-                        m_lastWorkingStatus = new WorkingStatus(now, WorkingStatusEnum.NonOperability);
+                        m_lastWorkingStatus = new WorkingStatus(now, WorkingStatusEnum.Nonoperability);
                         m_lastStatusTime = now;
 
                         OPCClientLog.Trace.TraceData(TraceEventType.Information, 0,
@@ -548,7 +547,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
                 //если коннектор работает - необходимо периодически проверять конфигурацию
                 //после рестарта все приходит с конфигурацией - проверка не требуется 
-                if (ReservationStatus == ServerStatusEnum.NoReserved)
+                if (ReservationStatus == ServerStatusEnum.Undefined)
                 {
                     //Определяем поключения коннектора
                     if (Math.Abs((now - m_lastValidateTime).Minutes)  >= ValidateTagsPeriod)
@@ -559,7 +558,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
                         if (! ValidateConnectorTags()) //проверяем конфигурацию в нероходе в НО
                         {
-                            m_lastWorkingStatus = new WorkingStatus(now, WorkingStatusEnum.NonOperability);
+                            m_lastWorkingStatus = new WorkingStatus(now, WorkingStatusEnum.Nonoperability);
 
                             OPCClientLog.Trace.TraceData(TraceEventType.Information, 0,
                                                          string.Format(Strings.OPCDAConnectorNonoperability,
@@ -645,12 +644,12 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
         private void ChangeServerStatus(object sender, EventArgs eventArgs)
         {
 
-            if (ReservationStatus == ServerStatusEnum.UnReservedOffline) //не резервированный
+            if (ReservationStatus == ServerStatusEnum.Master) //не резервированный
             {
                 ReStartGroup();
             }
 
-            if (ReservationStatus == ServerStatusEnum.NonOperability) //Нет работоспособности - остановка приобретения данных
+            if (ReservationStatus == ServerStatusEnum.Slave) //Нет работоспособности - остановка приобретения данных
             {
                 StopGroupUpdateData();
             }

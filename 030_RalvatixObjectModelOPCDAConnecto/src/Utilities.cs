@@ -17,7 +17,6 @@ using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.SubscribeExtensions;
 
 namespace Ralvatix.ObjectModel.OPCDAConnector
 {
@@ -194,7 +193,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
 			if (opcdaGroup.Owner != null)
 			{
-				foreach (ObjectTreeNode objectTreeNode in opcdaGroup.Owner.Nodes)
+				foreach (ObjectTreeNode objectTreeNode in ((ObjectTreeNode)opcdaGroup.Owner).Nodes)
 				{
 					if (!objectTreeNode.IsFolder)
 					{
@@ -219,7 +218,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 			if (opcdaGroup.Owner == null)
 				return 1;
 			int count = 1;
-			foreach (ObjectTreeNode objectTreeNode in opcdaGroup.Owner.Nodes)
+			foreach (ObjectTreeNode objectTreeNode in ((ObjectTreeNode)opcdaGroup.Owner).Nodes)
 			{
 				if (!objectTreeNode.IsFolder)
 				{

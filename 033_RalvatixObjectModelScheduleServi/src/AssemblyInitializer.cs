@@ -10,6 +10,7 @@ using Ralvatix.ObjectModel.ScheduleService.Wizards;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding;
+using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.ViewControllers;
@@ -111,7 +112,7 @@ namespace Ralvatix.ObjectModel.ScheduleService
 
         private static void RegisterLocalProjectItemServices()
         {
-            LocalProjectItem.AddCustomServiceType(ScheduleManager.Id, typeof(ScheduleManager), ProjectItemTypes.View);
+            LocalProjectItem.AddCustomServiceType(ScheduleManager.Id, typeof(ScheduleManager), ProjectItemTypes.Normal);
         }
 
         private static void RegisterViewControllers()

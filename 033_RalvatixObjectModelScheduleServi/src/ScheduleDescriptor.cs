@@ -63,6 +63,22 @@ namespace Ralvatix.ObjectModel.ScheduleService
             }
         }
 
+        public string FullName
+        {
+            get
+            {
+                if (Owner is ObjectTreeNode)
+                {
+                    return ((ObjectTreeNode)Owner).FullName;
+                }
+                if (Owner is INamed)
+                {
+                    return ((INamed)Owner).FullName;
+                }
+                return String.Empty;
+            }
+        }
+
         public bool IsVisibleName
         {
             get { return true; }

@@ -25,6 +25,11 @@ namespace Ralvatix.ObjectModel.ScheduleService
             set { _name = value; }
         }
 
+        public string FullName
+        {
+            get { return Owner is Ralvatix.ObjectModel.Trees.ObjectTreeNode ? ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)Owner).FullName : _name; }
+        }
+
         public bool IsVisibleName
         {
             get { return true; }

@@ -7,6 +7,7 @@ using Ralvatix.ObjectModel.ScheduleService.Trees;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools;
+using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.ScheduleService
 {
@@ -120,20 +121,20 @@ namespace Ralvatix.ObjectModel.ScheduleService
 
         protected override void OnDesignModeChanging(ProjectItemState state)
         {
-            // Close collects the schedules, Run starts them, Design stops them and Stop clears
-            // them. So a Run only sees schedules that existed at the last Close.
+            // Binding collects the schedules, Starting starts them, Stopping stops them and Clearing clears
+            // them. So a start only sees schedules that existed at the last Binding.
             switch(state)
             {
-                case ProjectItemState.Close:
+                case ProjectItemState.Binding:
                     CreateScheduleProcessor();
                     break;
-                case ProjectItemState.Run:
+                case ProjectItemState.Starting:
                     StartScheduleProcessor();
                     break;
-                case ProjectItemState.Design:
+                case ProjectItemState.Stopping:
                     StopScheduleProcessor();
                     break;
-                case ProjectItemState.Stop:
+                case ProjectItemState.Clearing:
                     ClearScheduleProcessor();
                     break;
             }

@@ -126,7 +126,7 @@ namespace Ralvatix.ObjectModel.SQLConnector
         {
             // Only the connector type is registered for find, under the Connector group; data
             // groups and tags are not registered here.
-            FindObjectRegistrator.RegisterType( typeof( SQLConnector ), FindTypeGroup.Connector );
+            FindObjectRegistrator.RegisterType( typeof( SQLConnector ), FindTypeGroup.Objects );
         }
         /// <summary>
         /// Register verification rules

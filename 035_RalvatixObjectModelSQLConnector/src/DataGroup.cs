@@ -891,7 +891,7 @@ namespace Ralvatix.ObjectModel.SQLConnector
 
 			if (ProjectItem != null)
 			{
-				m_connector = (SQLConnector)Owner.Owner.StoredObject;
+				m_connector = (SQLConnector)((Ralvatix.ObjectModel.Trees.ITreeNode)Owner.Owner).StoredObject;
 
 				bool SQLSystemTagDescriptorExists = true;
 				foreach (TagDescriptor descriptor in TagDescriptors)

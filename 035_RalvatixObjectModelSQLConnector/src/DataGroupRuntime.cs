@@ -137,18 +137,18 @@ namespace Ralvatix.ObjectModel.SQLConnector
             // Subscription to server status happens only when loading, so a group reacts to
             // redundancy changes only after its project item is loaded.
             base.OnDesignModeChanging( phase );
-            if ( phase == ProjectItemState.Loading )
+            if ( phase == ProjectItemState.Starting )
             {
                 Project project = Project.Instance;
                 project.ChangeServerStatus += ChangeServerStatus;
-                // Any reserved state, including Standby, starts polling at load; a later status
-                // change then stops a Standby server.
-                if ( ReservationStatus != ServerStatusEnum.NotReserved )
+                // Any status but Slave (standby), including no reservation (Undefined), starts
+                // polling at load; a later status change then stops a standby server.
+                if ( ReservationStatus != ServerStatusEnum.Slave )
                 {
                     Start();
                 }
             }
-            if ( phase == ProjectItemState.Unloaded && ReservationStatus != ServerStatusEnum.NotReserved )
+            if ( phase == ProjectItemState.Stopping && ReservationStatus != ServerStatusEnum.Slave )
             {
                 Stop();
             }
@@ -161,14 +161,12 @@ namespace Ralvatix.ObjectModel.SQLConnector
         /// <param name="e"></param>
         void ChangeServerStatus( object sender, EventArgs e )
         {
-            // Active starts polling, Standby and NotReserved stop it; any other status leaves the
-            // timer as it is.
-            if ( ReservationStatus == ServerStatusEnum.Active )
+            // Master starts polling, Slave (standby) stops it; Undefined leaves the timer as it is.
+            if ( ReservationStatus == ServerStatusEnum.Master )
             {
                 Start();
             }
-            if ( ReservationStatus == ServerStatusEnum.Standby
-                || ReservationStatus == ServerStatusEnum.NotReserved )
+            if ( ReservationStatus == ServerStatusEnum.Slave )
             {
                 Stop();
             }
@@ -205,9 +203,9 @@ namespace Ralvatix.ObjectModel.SQLConnector
         /// </summary>
         void CheckAccessWriteRead()
         {
-            // Write-back happens only on a reserved server and only for groups that allow writing;
+            // Write-back happens on any server but a standby (Slave) and only for groups that allow writing;
             // otherwise edited rows stay in the table until the next read clears them.
-            if ( ReservationStatus != ServerStatusEnum.NotReserved )
+            if ( ReservationStatus != ServerStatusEnum.Slave )
             {
                 if ( m_dataGroup.DataFlowDirection == DataFlowDirection.OnlyWrite
                     || m_dataGroup.DataFlowDirection == DataFlowDirection.ReadAndWrite )

@@ -9,7 +9,6 @@ namespace Ralvatix.ObjectModel.SQLConnector
     using Ralvatix.Tools.CustomSerialize;
     using Ralvatix.Tools.Logging;
     using Ralvatix.Tools.UndoServices;
-    using Ralvatix.Tools.UndoServices.ParameterSaveStrategies;
     using Ralvatix.Tools.Utilities;
     using System.Runtime.Serialization;
     using System.ComponentModel;

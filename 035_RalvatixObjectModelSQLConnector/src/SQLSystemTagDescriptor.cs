@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.ObjectModel.Misc;
 using Ralvatix.ObjectModel.SQLConnector.Resources;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;

@@ -9,10 +9,11 @@ namespace Ralvatix.Tests
 {
     internal static class UiThread
     {
-        // Each window test runs on its own UI thread with a running message loop, as in the programs,
-        // and the thread ends with the test: under Mono a thread that keeps pumping X events can take
-        // the events that another test's windows wait for. Mono posts background worker completions to
-        // the thread that first made a WinForms synchronization context, so meanwhile it is pointed here.
+        // Each window test runs on its own STA thread, which ends with the test; the windows' own modal
+        // loops and the tests' pumping run the messages. (Not Application.Run ended by Application.ExitThread:
+        // under Mono that posts WM_QUIT to the foster window of the first thread that used WinForms, so
+        // the loop of any later thread never ends.) Mono posts background worker completions to the
+        // thread that first made a WinForms synchronization context, so meanwhile it is pointed here.
         public static void Run(Action action)
         {
             FieldInfo postTarget = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
@@ -24,23 +25,18 @@ namespace Ralvatix.Tests
                 {
                     ui.CreateControl();
                     postTarget?.SetValue(null, ui);
-                    ui.BeginInvoke((MethodInvoker)delegate
+                    try
                     {
-                        try
-                        {
-                            action();
-                        }
-                        catch (Exception exception)
-                        {
-                            error = ExceptionDispatchInfo.Capture(exception);
-                        }
-                        finally
-                        {
-                            Application.ExitThread();
-                        }
-                    });
-                    Application.Run();
-                    postTarget?.SetValue(null, oldTarget);
+                        action();
+                    }
+                    catch (Exception exception)
+                    {
+                        error = ExceptionDispatchInfo.Capture(exception);
+                    }
+                    finally
+                    {
+                        postTarget?.SetValue(null, oldTarget);
+                    }
                 }
             });
             thread.IsBackground = true;

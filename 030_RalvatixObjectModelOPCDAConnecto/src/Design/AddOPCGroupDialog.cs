@@ -415,7 +415,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
           license.Check(selectedTagsCount - m_loadItemsCount);
         }
       }
-      catch (LicenseException ex)
+      catch (Ralvatix.Tools.Security.LicenseException ex)
       {
         // The license failure is traced before the user is asked, so it is logged whatever the
         // answer.

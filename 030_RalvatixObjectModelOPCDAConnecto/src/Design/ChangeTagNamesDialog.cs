@@ -264,12 +264,12 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 
                 foreach (var infoConnector in m_infoConnectors)
                 {
-                    var settings = section.Servers[infoConnector.Connector.Owner.Id.ToString()];
+                    var settings = section.Servers[((Ralvatix.ObjectModel.Trees.ObjectTreeNode)infoConnector.Connector.Owner).Id.ToString()];
                     if (settings == null)
                     {
                         settings = new TagNamesChangeConfigurationElement()
                         {
-                            ServerIdAndComputer = infoConnector.Connector.Owner.Id.ToString()
+                            ServerIdAndComputer = ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)infoConnector.Connector.Owner).Id.ToString()
                         };
 
                         section.Servers.Add(settings);
@@ -425,7 +425,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
                     info.TagNames = new List<KeyValuePair<string, string>>();
 
                     var connector = info.Connector;
-                    var settings = section.Servers[connector.Owner.Id.ToString()];
+                    var settings = section.Servers[((Ralvatix.ObjectModel.Trees.ObjectTreeNode)connector.Owner).Id.ToString()];
                     if (settings == null)
                     {
                       isOpen = true;

@@ -258,7 +258,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 				"Quality", 
 				Strings.Quality, 
 				TypeCode.String, 
-				OPCQualityUtilities.GetQualityVisibleName(OPCQuality.GOOD), true));
+				OPCQualityUtilities.GetQualityVisibleName((int)OPCQuality.Good), true));
 
 			tagDescriptionType.AttributeDescriptors.Add( 
 				new AttributeDescriptor(
@@ -321,7 +321,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 		
 				tagDescriptionType.AttributeDescriptors.Add( 
 					new AttributeDescriptor(
-					Utilities.CreateNameWithRequireLength(attributeYName), 
+					ObjectModel.Utilities.CreateNameWithRequireLength(attributeYName), 
 					attributeName, 
 					attributeTypeId,
 					256,
@@ -333,14 +333,14 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 
             // The library may return an existing equal type instead of this one, so the returned
             // instance is the one that must be used.
-            tagDescriptionType = Utilities.EnsureTagDescriptorTypeExistsInLib(
+            tagDescriptionType = ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(
                 connector.ProjectItem,
                 tagDescriptionType);
 
 			// The tag name is derived from the item id with dots replaced and is made unique
 			// within the group. For example, "Dev.Temp" becomes "Dev_Temp".
 			OPCDATagDescriptor tag = new OPCDATagDescriptor(
-				Utilities.CreateNameWithRequireLength(ArrayUtilities.CreateUniqueName(connector.TagDescriptors, 
+				ObjectModel.Utilities.CreateNameWithRequireLength(ArrayUtilities.CreateUniqueName(connector.TagDescriptors, 
 				tagInfo.ItemId.Replace('.', '_'))), 
 				tagDescriptionType,
 				typeId,
@@ -382,7 +382,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 				"Quality", 
 				Strings.Quality, 
 				TypeCode.String, 
-				OPCQualityUtilities.GetQualityVisibleName(OPCQuality.GOOD), true));
+				OPCQualityUtilities.GetQualityVisibleName((int)OPCQuality.Good), true));
 
 			tagDescriptionType.AttributeDescriptors.Add( 
 				new AttributeDescriptor(
@@ -439,7 +439,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 		
 				tagDescriptionType.AttributeDescriptors.Add( 
 					new AttributeDescriptor(
-					Utilities.CreateNameWithRequireLength(attributeYName), 
+					ObjectModel.Utilities.CreateNameWithRequireLength(attributeYName), 
 					attributeName, 
 					attributeTypeId,
 					256,
@@ -449,12 +449,12 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.TagManaging
 				attributeInfos[i] = new AttributeInfo(tagAttributeInfos[i].Id, attributeYName, attributeTypeId);
 			}
 
-            tagDescriptionType = Utilities.EnsureTagDescriptorTypeExistsInLib(
+            tagDescriptionType = ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(
                 connector.ProjectItem,
                 tagDescriptionType);
 
 			OPCDATagDescriptor tag = new OPCDATagDescriptor(
-				Utilities.CreateNameWithRequireLength(tagInfo.ItemId.Replace('.', '_')), 
+				ObjectModel.Utilities.CreateNameWithRequireLength(tagInfo.ItemId.Replace('.', '_')), 
 				tagDescriptionType,
 				typeId,
 				tagInfo,

@@ -83,7 +83,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.ViewControllers
 					{
 						// Failures while adding the node or editing tags are only logged, so the
 						// dialog closes without an error shown.
-						currentNode.Nodes.Add(currentNode.Tree.CreateNode(dialog.GroupName, group));
+						currentNode.Nodes.Add(((TaggedObjectTree)currentNode.Tree).CreateNode(dialog.GroupName, group));
 						OPCDAGroupViewController.EditTagsVerb(group);
 					}
 					catch (Exception e)

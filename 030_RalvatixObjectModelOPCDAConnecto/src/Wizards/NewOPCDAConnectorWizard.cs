@@ -10,7 +10,6 @@ using Ralvatix.Tools.UIBlocks;
 using Ralvatix.ObjectModel.OPCDAConnector.TagManaging;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.NameTemplates;
-using Ralvatix.Tools.Extensions;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Wizards;
@@ -153,7 +152,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Wizards
 				bool editVerb = (bool)optionalParams[4];
 
 				OPCDAConnectorObject connector = OPCDAConnectorObject.Create(serverClsId, serverProgId, serverName, serverComputer);
-				parentNode.Nodes.Add(parentNode.Tree.CreateNode(name, connector));
+				parentNode.Nodes.Add(((TaggedObjectTree)parentNode.Tree).CreateNode(name, connector));
 
 				if (editVerb)
 				{

@@ -202,22 +202,22 @@ namespace Ralvatix.ObjectModel.ScheduleService.Server
         }
 
         /// <summary>
-        /// Maps each project state onto a processor step. Online builds the tree and loads the
-        /// schedules, Run starts, Off stops, and Edit clears. Any other state is passed to base
+        /// Maps each project state onto a processor step. Binding builds the tree and loads the
+        /// schedules, Starting starts, Stopping stops, and Clearing clears. Any other state is passed to base
         /// without touching the processor.
         /// </summary>
         protected override void OnDesignModeChanging(ProjectItemState state) {
             switch(state) {
-                case ProjectItemState.Online:
+                case ProjectItemState.Binding:
                     InitScheduleProcessor();
                     break;
-                case ProjectItemState.Run:
+                case ProjectItemState.Starting:
                     StartScheduleProcessor();
                     break;
-                case ProjectItemState.Off:
+                case ProjectItemState.Stopping:
                     StopScheduleProcessor();
                     break;
-                case ProjectItemState.Edit:
+                case ProjectItemState.Clearing:
                     ClearScheduleProcessor();
                     break;
             }

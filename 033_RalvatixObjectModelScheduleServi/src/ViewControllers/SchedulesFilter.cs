@@ -7,11 +7,11 @@ namespace Ralvatix.ObjectModel.ScheduleService.ViewControllers
     /// <summary>
     /// Offered only for local projects.
     /// </summary>
-    [SupportedProject(ProjectTypes.Local)]
+    [SupportedProject(ProjectTypes.Primary)]
     public class SchedulesFilter : Filter
     {
         public SchedulesFilter()
-            : base(FilterState.NotSet, Strings.Schedules, Strings.Schedules,
+            : base(FilterState.Unsupported, Strings.Schedules, Strings.Schedules,
                    LR.GetIcon("CalendarScheduleIcon.ico"))
         {
         }

@@ -27,7 +27,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
         public static void Create(ObjectTreeNode parentNode)
         {
             AddNewItemDialog peekWindow =
-                new AddNewItemDialog(new AddNewScheduleHelper(parentNode), PeekStyle.None, WizardBase.GetWizards(NewScheduleWizard.WizardCategory),
+                new AddNewItemDialog(new AddNewScheduleHelper(parentNode), PeekStyle.PeekFromProject, WizardBase.GetWizards(NewScheduleWizard.WizardCategory),
                                      parentNode.Nodes, typeof(ScheduleDescriptor), "CreateSchedule");
 
             if (peekWindow.ShowDialog() != DialogResult.OK)
@@ -74,6 +74,11 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
                 return false;
             }
             return PathUtilities.IsValidNameForOpcPathPart(name);
+        }
+
+        public WizardBase CreateLibraryWizard(object selectedItem)
+        {
+            return null;
         }
         #endregion
 

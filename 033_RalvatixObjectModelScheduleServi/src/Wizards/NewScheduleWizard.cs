@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
         public int MaxQuantity { get; set; }
 
         #region ITemplateSupportWizard Members
-        public abstract void Activate(string name, Trees.ObjectTreeNode parentNode);
+        public abstract void Activate(string name, Ralvatix.ObjectModel.Trees.ObjectTreeNode parentNode);
         public abstract void Activate(string name, object parentObject, int quantity, Tools.NameTemplates.Template template);
         public abstract object AddItem(string name, object parentObject, params object[] optionalParams);
         public abstract System.Collections.Generic.List<string> GetOwnerItemsNames(object parentObject);

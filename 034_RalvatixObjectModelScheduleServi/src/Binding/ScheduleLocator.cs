@@ -33,7 +33,7 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding
         /// </summary>
         /// <param name="scheduleNode">Схема, на которую указывает локатор.</param>
         public ScheduleLocator(ObjectTreeNode scheduleNode)
-            : base(PathType.Absoluted)
+            : base(PathType.Absolute)
         {
             Constraints.CheckNotNull(scheduleNode, "scheduleNode");
             m_name = scheduleNode.Name;

@@ -36,7 +36,7 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Design
             {
                 peekForm.IsMultySelect = false;
                 peekForm.Text = Strings.SelectSchedules;
-                peekForm.CurrentPeekStyle = PeekStyle.Item;
+                peekForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
                 peekForm.IsUseDeleteButton = true;
                 // Only nodes of ScheduleDescriptorBase can be picked, which is what the
                 // ScheduleLocator constructor expects to receive.

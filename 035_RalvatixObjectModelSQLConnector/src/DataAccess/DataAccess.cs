@@ -567,9 +567,9 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataAccess
             {
                 // COM objects are released explicitly so the runtime wrappers do not hold them
                 // until garbage collection.
-                if (objDataLinks != null)
+                if (objDataLinks != null && System.Runtime.InteropServices.Marshal.IsComObject(objDataLinks))
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(objDataLinks);
-                if (objConnection != null)
+                if (objConnection != null && System.Runtime.InteropServices.Marshal.IsComObject(objConnection))
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(objConnection);
             }
             return connectionString;
@@ -616,9 +616,9 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataAccess
             }
             finally
             {
-                if (dataLinks != null)
+                if (dataLinks != null && System.Runtime.InteropServices.Marshal.IsComObject(dataLinks))
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(dataLinks);
-                if (adodb_conn != null)
+                if (adodb_conn != null && System.Runtime.InteropServices.Marshal.IsComObject(adodb_conn))
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(adodb_conn);
             }
             return newConnectionString;

@@ -7,7 +7,6 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Utilities;
 
-using Trace = Ralvatix.ObjectModel.SQLConnector.Trace;
 
 namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 {
@@ -35,7 +34,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 				return result;
 			}
 			catch (Exception ex) {
-				Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
+				SQLConnector.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
 				return null;
 			}
 		}
@@ -57,7 +56,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 				base.OnDataChanged();
 			}
 			catch (Exception ex) {
-				Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
+				SQLConnector.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
 			}
 			finally {
 				// Runs after failures too. updateCommand stays null if the adapter or command
@@ -91,7 +90,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 			if (m_boundValue != null)
 				m_boundValue.Advise(this);
 			else
-				Trace.TraceData(System.Diagnostics.TraceEventType.Warning, 0, StringUtilities.Format(Resources.Strings.ArgumentNotFound,
+				SQLConnector.Trace.TraceData(System.Diagnostics.TraceEventType.Warning, 0, StringUtilities.Format(Resources.Strings.ArgumentNotFound,
 					initWriteArgumentBinding.Locator.SavedHintPath, base.Name));
 		}
 

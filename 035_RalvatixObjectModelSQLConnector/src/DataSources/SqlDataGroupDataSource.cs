@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 				return SqlDataGroupDataSourceDescriptor.GetDataGroupTable(descriptor.DataGroupLocator, descriptor.TableName, descriptor.Owner);
 			}
 			catch (Exception ex) {
-				Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
+				SQLConnector.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
 				return null;
 			}
 		}

@@ -96,7 +96,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 					m_dataTable.Clear();
 				}
 				catch (Exception ex) {
-					Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
+					SQLConnector.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
 				}
 			}
 			return m_dataTable;

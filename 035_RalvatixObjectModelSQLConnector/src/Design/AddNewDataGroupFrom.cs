@@ -10,7 +10,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.OPC;
 
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.SQLConnector.DataAccess;
@@ -1392,7 +1391,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             // With no selection the kind is Unspecified. UTC maps to Utc, and every other choice
             // maps to Local.
             if (_comboBoxDateTimeKind.SelectedIndex < 0) return DateTimeKind.Unspecified;
-            return (DateTimeSpecify)_comboBoxDateTimeKind.SelectedValue == DateTimeSpecify.UTC ? DateTimeKind.Utc : DateTimeKind.Local;
+            return (DateTimeSpecify)_comboBoxDateTimeKind.SelectedValue == DateTimeSpecify.Utc ? DateTimeKind.Utc : DateTimeKind.Local;
 
         }
 	}

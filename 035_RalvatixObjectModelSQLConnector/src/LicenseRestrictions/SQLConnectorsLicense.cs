@@ -107,7 +107,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.LicenseRestrictions
         {
             // Only primary items are searched, and within them only tagged primary trees whose
             // node holds a SQLConnector.
-            if (projectItem.ProjectItemType == ProjectItemType.Primary)
+            if (projectItem.ProjectItemType == ProjectItemType.Normal)
                 foreach (ObjectTree objectTree in projectItem.ListObjectTrees)
                     if (objectTree is TaggedObjectPrimaryTree)
                         foreach (ObjectTreeNode node in objectTree.NodeMap.Values)

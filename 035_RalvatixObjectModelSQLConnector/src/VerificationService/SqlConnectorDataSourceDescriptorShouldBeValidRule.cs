@@ -6,7 +6,6 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.VerificationServices;
-using Ralvatix.Tools.VerificationServices.OutputVss;
 
 namespace Ralvatix.ObjectModel.SQLConnector.VerificationService
 {

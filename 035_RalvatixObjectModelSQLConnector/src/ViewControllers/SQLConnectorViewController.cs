@@ -3,16 +3,13 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.Configuration;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 
-using Ralvatix.ObjectModel.Misc;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.SQLConnector.Design;
 using Ralvatix.ObjectModel.SQLConnector.Resources;
-using Ralvatix.ObjectModel.Shared;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ViewControllers;
 

@@ -7,6 +7,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.NameTemplates;
 using Ralvatix.Tools.Security;
+using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.SQLConnector.Wizards
 {

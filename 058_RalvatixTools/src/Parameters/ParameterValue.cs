@@ -19,6 +19,14 @@ namespace Ralvatix.Tools.Parameters
 
         public Guid Id { get; private set; }
 
+        /// <summary>
+        /// True for a missing (null) value or <see cref="Empty"/>.
+        /// </summary>
+        public static bool IsEmpty(ParameterValue value)
+        {
+            return value == null || value.Equals(Empty);
+        }
+
         public string Name { get; private set; }
 
         public object Value { get; private set; }

@@ -54,5 +54,16 @@ namespace Ralvatix.Tools.Utilities
                 result.Add(new EnumBinder((Enum)value, TypeUtilities.GetEnumValueDisplayName(value, enumType)));
             return result;
         }
+
+        /// <summary>
+        /// One binder for each value of <typeparamref name="T"/>, in declaration order.
+        /// </summary>
+        public static System.Collections.Generic.List<EnumBinder> GetEnumBinders<T>() where T : struct
+        {
+            var result = new System.Collections.Generic.List<EnumBinder>();
+            foreach (EnumBinder binder in GetCollection(typeof(T)))
+                result.Add(binder);
+            return result;
+        }
     }
 }

@@ -80,7 +80,7 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         [Fact]
-        public void RuntimeStoresSentEventsAndReadsThemBackFilteredExportedAndAfterARestart()
+        public void RuntimeStoresSentEventsAndReadsThemBackFilteredExportedInAReportAndAfterARestart()
         {
             IDictionary<string, string> facts = Run("EventsStore");
 
@@ -93,6 +93,8 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["csv"]);
             Assert.Equal("True", facts["xml"]);
             Assert.Equal("Close project: P;Hello 1;Hello 2;Open project: P;Open project: P", facts["reopened"]);
+            Assert.Equal("Message,Severity", facts["reportColumns"]);
+            Assert.Equal("Hello 1/500;Hello 2/700;Open project: P/500", facts["report"]);
         }
 
         [Fact]
@@ -307,6 +309,16 @@ namespace Ralvatix.Tests.AlarmService
             string xml = Path.Combine(folder, "events.xml");
             AlarmServiceHelper.ExportEvents(item, start, DateTime.UtcNow.AddSeconds(1), xml, ExportFileFormats.Xml, null);
             Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 3);
+
+            var report = new Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport.EventsReportDataSourceDescriptor("Events", item);
+            report.NameOfColumns.Add("Message");
+            report.NameOfColumns.Add("Severity");
+            report.StartDateTime = start;
+            report.EndDateTime = DateTime.UtcNow.AddSeconds(1);
+            System.Data.DataTable table = report.CreateDataSource(null).QueryTable(
+                new Ralvatix.Tools.Parameters.ParameterValuesCollection(new List<Ralvatix.Tools.Parameters.ParameterValue>()));
+            Fact("reportColumns", string.Join(",", table.Columns.Cast<System.Data.DataColumn>().Select(c => c.Caption)));
+            Fact("report", string.Join(";", table.Rows.Cast<System.Data.DataRow>().Select(r => r[0] + "/" + r[1]).OrderBy(m => m)));
 
             Project.Instance.IsDesignMode = true;
             Project.Instance.IsDesignMode = false;

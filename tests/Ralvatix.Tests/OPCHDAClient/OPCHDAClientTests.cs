@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.Clients.OPCClient;
@@ -338,6 +339,11 @@ namespace Ralvatix.Tests.OPCHDAClient
             });
         }
 
+        private static void RunOnUiThread(Action action)
+        {
+            UiThread.Run(action);
+        }
+
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -365,7 +371,7 @@ namespace Ralvatix.Tests.OPCHDAClient
         {
             WithHistorian(delegate
             {
-                UiThread.Run(delegate
+                RunOnUiThread(delegate
                 {
                     using (GetOPCHDAServerStatusDialog dialog = new GetOPCHDAServerStatusDialog(new OPCServerInfo(HistorianId, "Plant.Historian.1", "Plant historian"), string.Empty))
                     {
@@ -386,7 +392,7 @@ namespace Ralvatix.Tests.OPCHDAClient
         {
             WithHistorian(delegate
             {
-                UiThread.Run(delegate
+                RunOnUiThread(delegate
                 {
                     using (Form form = new Form())
                     using (SelectOPCTagsControl picker = new SelectOPCTagsControl { Dock = DockStyle.Fill })

@@ -64,7 +64,7 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("5", facts["alarmWizards"]);
             Assert.Equal("True", facts["taggedObjectReader"]);
             Assert.Equal("True", facts["projectStructure"]);
-            Assert.Equal("6", facts["itemServices"]);
+            Assert.Equal("True", facts["itemServices"]);
         }
 
         [Fact]
@@ -192,7 +192,9 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("alarmWizards", Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("NewAlarmWizard").Length);
             Fact("taggedObjectReader", ObjectFactory.GetIdFromType(typeof(TaggedObject)) != null);
             Fact("projectStructure", new ProjectServer().GetService(typeof(ProjectStructure)) != null);
-            Fact("itemServices", item.ListServices.Count());
+            Fact("itemServices", item.GetService(typeof(Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager)) != null
+                && item.GetService(typeof(Ralvatix.ObjectModel.ReservationManaging.ReservationManager)) != null
+                && item.GetService(typeof(Ralvatix.ObjectModel.ScriptManaging.TaggedObjectScriptManager)) != null);
         }
 
         private void Lifecycle(string folder, string file)

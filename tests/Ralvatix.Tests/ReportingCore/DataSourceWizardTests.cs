@@ -128,41 +128,37 @@ namespace Ralvatix.Tests.ReportingCore
             }
         }
 
-        // Shows the wizard (a dialog) on a UI thread and presses the given buttons of its form one after the other.
+        // Shows the wizard (a dialog) and presses the given buttons of its form one after the other.
         private static DialogResult Run(DataSourceWizard wizard, params Action<Form>[] steps)
         {
-            DialogResult result = DialogResult.None;
-            UiThread.Run(delegate
+            Exception error = null;
+            int step = 0;
+            using (var timer = new Timer { Interval = 300 })
             {
-                Exception error = null;
-                int step = 0;
-                using (var timer = new Timer { Interval = 300 })
+                timer.Tick += delegate
                 {
-                    timer.Tick += delegate
+                    Form form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault();
+                    if (form == null)
+                        return;
+                    try
                     {
-                        Form form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault();
-                        if (form == null)
-                            return;
-                        try
-                        {
-                            steps[step++](form);
-                        }
-                        catch (Exception exception)
-                        {
-                            error = exception;
-                        }
-                        if (error != null || step == steps.Length)
-                            timer.Stop();
-                        if (error != null)
-                            form.Close();
-                    };
-                    timer.Start();
-                    result = wizard.Show();
+                        steps[step++](form);
+                    }
+                    catch (Exception exception)
+                    {
+                        error = exception;
+                    }
+                    if (error != null || step == steps.Length)
+                        timer.Stop();
                     if (error != null)
-                        throw new InvalidOperationException("Wizard step " + step + " failed", error);
-                }
-            });
-            return result;
+                        form.Close();
+                };
+                timer.Start();
+                DialogResult result = wizard.Show();
+                if (error != null)
+                    throw new InvalidOperationException("Wizard step " + step + " failed", error);
+                return result;
+            }
         }
 
         private static void Press(Form form, string button)

@@ -19,21 +19,18 @@ namespace Ralvatix.Tests.ReportingCore
         [Fact]
         public void EditedExpressionIsReturned()
         {
-            UiThread.Run(delegate
+            using (var form = new ExpressionEditorExpandedForm(services, "=Fields!Value.Value"))
             {
-                using (var form = new ExpressionEditorExpandedForm(services, "=Fields!Value.Value"))
-                {
-                    form.Show();
-                    Assert.Equal("=Fields!Value.Value", form.Expression);
+                form.Show();
+                Assert.Equal("=Fields!Value.Value", form.Expression);
 
-                    form.Expression = "=Parameters!Area.Value";
-                    Assert.Equal("=Parameters!Area.Value", form.Expression);
+                form.Expression = "=Parameters!Area.Value";
+                Assert.Equal("=Parameters!Area.Value", form.Expression);
 
-                    form.Expression = string.Empty;
-                    Assert.Equal(string.Empty, form.Expression);
-                    form.Close();
-                }
-            });
+                form.Expression = string.Empty;
+                Assert.Equal(string.Empty, form.Expression);
+                form.Close();
+            }
         }
     }
 }

@@ -9,32 +9,27 @@ namespace Ralvatix.Tests.ReportingDesigner
 {
     // Job 1: a report template on the design surface; an item added there lands in the template.
     [Collection("Ralvatix.Tools.Log")]
-    public class DesignSurfaceTests : IDisposable
+    public class DesignSurfaceTests
     {
-        private readonly DesignerServices designer = new DesignerServices();
-
-        public void Dispose()
-        {
-            designer.Dispose();
-        }
-
         [Fact]
         public void ItemAddedOnTheSurfaceLandsInTheTemplate()
         {
-            designer.Run(delegate
-            {
-                int changes = 0;
-                designer.Manager.ReportTemplateChanged += (s, e) => changes++;
-                Assert.Equal(new[] { "Header", "Body", "Footer" }, designer.Root.Controls.Cast<Control>().Select(c => c.Name));
+            DesignerServices.Run(ItemAddedOnTheSurfaceLandsInTheTemplateTest);
+        }
 
-                IDesignerHost host = designer.Host.DesignerHost;
-                var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
-                designer.Section("Body").Controls.Add(textBox);
+        private static void ItemAddedOnTheSurfaceLandsInTheTemplateTest(DesignerServices designer)
+        {
+            int changes = 0;
+            designer.Manager.ReportTemplateChanged += (s, e) => changes++;
+            Assert.Equal(new[] { "Header", "Body", "Footer" }, designer.Root.Controls.Cast<Control>().Select(c => c.Name));
 
-                TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
-                Assert.Equal(textBox.Name, item.Name);
-                Assert.True(changes > 0);
-            });
+            IDesignerHost host = designer.Host.DesignerHost;
+            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+            designer.Section("Body").Controls.Add(textBox);
+
+            TextReportItem item = designer.Template.Body.ReportItems.OfType<TextReportItem>().Single();
+            Assert.Equal(textBox.Name, item.Name);
+            Assert.True(changes > 0);
         }
 
         // The report item types by their view names, as the toolbox items name them.
@@ -46,43 +41,47 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void DeleteRemovesTheSelectedItemButNeverASection()
         {
-            designer.Run(delegate
-            {
-                IDesignerHost host = designer.Host.DesignerHost;
-                var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
-                designer.Section("Body").Controls.Add(textBox);
-                var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
-                var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
+            DesignerServices.Run(DeleteRemovesTheSelectedItemButNeverASectionTest);
+        }
 
-                selection.SetSelectedComponents(new object[] { designer.Section("Body") });
-                commands.GlobalInvoke(StandardCommands.Delete);
-                Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
+        private static void DeleteRemovesTheSelectedItemButNeverASectionTest(DesignerServices designer)
+        {
+            IDesignerHost host = designer.Host.DesignerHost;
+            var textBox = (Control)host.CreateComponent(ViewType("ReportTextBoxControl"));
+            designer.Section("Body").Controls.Add(textBox);
+            var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+            var commands = (IMenuCommandService)host.GetService(typeof(IMenuCommandService));
 
-                selection.SetSelectedComponents(new object[] { textBox });
-                commands.GlobalInvoke(StandardCommands.Delete);
-                Assert.Empty(designer.Section("Body").Controls);
-                Assert.Empty(designer.Template.Body.ReportItems);
-            });
+            selection.SetSelectedComponents(new object[] { designer.Section("Body") });
+            commands.GlobalInvoke(StandardCommands.Delete);
+            Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
+
+            selection.SetSelectedComponents(new object[] { textBox });
+            commands.GlobalInvoke(StandardCommands.Delete);
+            Assert.Empty(designer.Section("Body").Controls);
+            Assert.Empty(designer.Template.Body.ReportItems);
         }
 
         [Fact]
         public void SectionsFollowTheTemplateAndTheBodyGrowsToItsItems()
         {
-            designer.Run(delegate
-            {
-                designer.Template.HeaderIsPresent = true;
-                Assert.True(designer.Section("Body").Top > 0);
-                designer.Template.HeaderIsPresent = false;
-                Assert.Equal(0, designer.Section("Body").Top);
+            DesignerServices.Run(SectionsFollowTheTemplateAndTheBodyGrowsToItsItemsTest);
+        }
 
-                // An item placed below the body's bottom edge makes the body, and the body in the model, taller.
-                Control body = designer.Section("Body");
-                var textBox = (Control)designer.Host.DesignerHost.CreateComponent(ViewType("ReportTextBoxControl"));
-                textBox.Top = body.Height + 40;
-                body.Controls.Add(textBox);
-                Assert.True(body.Height >= textBox.Bottom);
-                Assert.Equal(body.Height, designer.Template.Body.Height.Pixels);
-            });
+        private static void SectionsFollowTheTemplateAndTheBodyGrowsToItsItemsTest(DesignerServices designer)
+        {
+            designer.Template.HeaderIsPresent = true;
+            Assert.True(designer.Section("Body").Top > 0);
+            designer.Template.HeaderIsPresent = false;
+            Assert.Equal(0, designer.Section("Body").Top);
+
+            // An item placed below the body's bottom edge makes the body, and the body in the model, taller.
+            Control body = designer.Section("Body");
+            var textBox = (Control)designer.Host.DesignerHost.CreateComponent(ViewType("ReportTextBoxControl"));
+            textBox.Top = body.Height + 40;
+            body.Controls.Add(textBox);
+            Assert.True(body.Height >= textBox.Bottom);
+            Assert.Equal(body.Height, designer.Template.Body.Height.Pixels);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.Model;
@@ -45,22 +46,58 @@ namespace Ralvatix.Tests.ReportingDesigner
         }
 
         /// <summary>
-        /// Runs a test with the report open on the surface and closes the window after it. It runs on the
-        /// test's thread, not on UiThread: under Mono the second design surface made on a UiThread in one
-        /// process never receives the BeginInvoke that starts the test (the thread waits in its message loop).
+        /// Runs a test (a static method taking the services) with the report open on a design surface, in
+        /// an application domain of its own that is unloaded afterwards: under Mono, once a DesignSurface
+        /// has existed in a domain, Application.ExitThread no longer ends the message loop of a later
+        /// UiThread, so the window tests that follow would hang. The test's failure comes back as text.
         /// </summary>
-        public void Run(Action test)
+        public static void Run(Action<DesignerServices> test)
         {
-            Open();
+            AppDomain domain = AppDomain.CreateDomain("ReportDesignerTest", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                test();
+                var runner = (IsolatedRunner)domain.CreateInstanceAndUnwrap(typeof(IsolatedRunner).Assembly.FullName, typeof(IsolatedRunner).FullName);
+                string failure = runner.Run(test.Method.DeclaringType.AssemblyQualifiedName, test.Method.Name);
+                if (failure != null)
+                {
+                    throw new Xunit.Sdk.XunitException(failure);
+                }
             }
             finally
             {
-                Manager.Dispose();
-                Form.Dispose();
-                Form = null;
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private sealed class IsolatedRunner : MarshalByRefObject
+        {
+            public string Run(string typeName, string methodName)
+            {
+                MethodInfo test = Type.GetType(typeName).GetMethod(methodName, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                try
+                {
+                    using (var designer = new DesignerServices())
+                    {
+                        designer.Open();
+                        try
+                        {
+                            test.Invoke(null, new object[] { designer });
+                        }
+                        finally
+                        {
+                            designer.Manager.Dispose();
+                        }
+                    }
+                    return null;
+                }
+                catch (TargetInvocationException e)
+                {
+                    return e.InnerException.ToString();
+                }
+                catch (Exception e)
+                {
+                    return e.ToString();
+                }
             }
         }
 

@@ -13,24 +13,23 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void ChartTypeChosenFromTheChartDesignerLandsInTheModel()
         {
-            using (var designer = new DesignerServices())
-            {
-                designer.Run(delegate
-                {
-                    IDesignerHost host = designer.Host.DesignerHost;
-                    var chart = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportChart"));
-                    designer.Section("Body").Controls.Add(chart);
+            DesignerServices.Run(ChartTypeChosenFromTheChartDesignerLandsInTheModelTest);
+        }
 
-                    DesignerVerb verb = host.GetDesigner(chart).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Chart type");
-                    var menu = (ToolStripMenuItem)verb.GetType().GetProperty("ExtendedMenuItem").GetValue(verb);
-                    var bar = (ToolStripMenuItem)menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Bar");
-                    bar.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Stacked").PerformClick();
+        private static void ChartTypeChosenFromTheChartDesignerLandsInTheModelTest(DesignerServices designer)
+        {
+            IDesignerHost host = designer.Host.DesignerHost;
+            var chart = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportChart"));
+            designer.Section("Body").Controls.Add(chart);
 
-                    ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
-                    Assert.Equal(ChartType.Bar, item.ChartType);
-                    Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
-                });
-            }
+            DesignerVerb verb = host.GetDesigner(chart).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Chart type");
+            var menu = (ToolStripMenuItem)verb.GetType().GetProperty("ExtendedMenuItem").GetValue(verb);
+            var bar = (ToolStripMenuItem)menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Bar");
+            bar.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Stacked").PerformClick();
+
+            ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
+            Assert.Equal(ChartType.Bar, item.ChartType);
+            Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
         }
     }
 }

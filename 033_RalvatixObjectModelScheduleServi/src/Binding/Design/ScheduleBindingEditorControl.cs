@@ -208,8 +208,8 @@ namespace Ralvatix.ObjectModel.ScheduleService.Binding.Design {
             resources.ApplyResources(this.m_projectBrowser, "m_projectBrowser");
             this.m_projectBrowser.HideList = false;
             this.m_projectBrowser.Name = "m_projectBrowser";
-            this.m_projectBrowser.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.AllServices;
-            this.m_projectBrowser.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Input;
+            this.m_projectBrowser.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
+            this.m_projectBrowser.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Normal;
             this.m_projectBrowser.SelectedNode = null;
             // 
             // label1

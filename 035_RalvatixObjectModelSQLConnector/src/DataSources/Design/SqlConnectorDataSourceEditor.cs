@@ -22,11 +22,11 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources.Design
     /// </summary>
     internal sealed class SqlConnectorDataSourceEditor : System.Windows.Forms.UserControl
     {
-        private readonly ObjectModel.SQLConnector.DataSources.Design.SqlConnectorDataSourceDescriptorSheet _sheet;
+        private readonly ObjectModel.SQLConnector.DataSources.SqlConnectorDataSourceDescriptorSheet _sheet;
         private bool _isReadOnly;
 
         public SqlConnectorDataSourceEditor(
-                ObjectModel.SQLConnector.DataSources.Design.SqlConnectorDataSourceDescriptorSheet sheet)
+                ObjectModel.SQLConnector.DataSources.SqlConnectorDataSourceDescriptorSheet sheet)
         {
             _sheet = sheet;
             // InitializeComponent must run first because Initialize assigns to m_sqlCommandEditor,
@@ -186,7 +186,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources.Design
             {
                 Text = Strings.SelectSqlConnector,
                 TypeToSelect = typeof(SQLConnector),
-                CurrentPeekStyle = onwerNode is TaggedObjectLibraryTreeNode ? PeekStyle.Library : PeekStyle.Project,
+                CurrentPeekStyle = onwerNode is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject,
                 IsMultySelect = false,
                 SelectedItem = (this.DataSourceDescriptor.Connector != null) ? this.DataSourceDescriptor.Connector.Owner : null
             })

@@ -91,7 +91,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources.Design
             {
                 Text = Strings.SelectDataGroup,
                 TypeToSelect = typeof(DataGroup),
-                CurrentPeekStyle = onwerNode is TaggedObjectLibraryTreeNode ? PeekStyle.Library : PeekStyle.Project,
+                CurrentPeekStyle = onwerNode is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject,
                 IsMultySelect = false,
                 SelectedItem = this.m_sheet.Context
             })

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Data;
 using System.ComponentModel;
 
-using Ralvatix.Connectors.SQLConnector.Resources;
+using Ralvatix.ObjectModel.SQLConnector.Resources;
 
-namespace Ralvatix.Connectors.SQLConnector.TypeConverters
+namespace Ralvatix.ObjectModel.SQLConnector.TypeConverters
 {
     /// <summary>
     /// Shows command types in the property grid under their localized names and maps those names

@@ -1,0 +1,180 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.CSharp;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ConnectorBase;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.ConnectorBase
+{
+    /// <summary>
+    /// The connector SDK host (022) through the real ApplicationHost: a third-party plug-in (test data, compiled
+    /// here into bin/ as Test.Plugin.dll, as a plug-in maker would ship it) is found by the initializer, its wizard
+    /// creates a connector with the plug-in's tags, and the project's runtime starts and stops the plug-in.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class ConnectorPluginTests : IDisposable
+    {
+        private const string PluginSource = @"
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Ralvatix.ObjectModel.ConnectorBase;
+[assembly: ConnectorPlugin(""TestPlugin.Factory"")]
+namespace TestPlugin
+{
+    public class Factory : IConnectorFactory
+    {
+        public Guid Id { get { return new Guid(""6C1A5E55-0B8B-4C55-9D0A-3E7A1A2B1C01""); } }
+        public Icon Icon { get { return SystemIcons.Application; } }
+        public string WizardName { get { return ""TestConn""; } }
+        public string WizardDescription { get { return ""Test connector""; } }
+        public IConnector CreateConnector() { return new Connector(); }
+    }
+    [Serializable]
+    public class Tag : IConnectorTag
+    {
+        private readonly string m_name;
+        public Tag(string name) { m_name = name; }
+        public string QueryName() { return m_name; }
+        public AttributeInfo[] QueryAttributes() { return new[] { new AttributeInfo(""Value"", typeof(int)) }; }
+    }
+    [Serializable]
+    public class Connector : IConnector
+    {
+        [NonSerialized] private IServiceProvider m_services;
+        public IServiceProvider Services { get { return m_services; } set { m_services = value; AppDomain.CurrentDomain.SetData(""services"", value); } }
+        public bool IsDirty { get; set; }
+        public bool Edit() { return true; }
+        public bool EditTags(ref IConnectorTag[] items) { items = new IConnectorTag[] { new Tag(""a.b""), new Tag(""c"") }; return true; }
+        public AttributeInfo[] QuerySystemTagAttributes() { return new AttributeInfo[0]; }
+        public IConnectorRuntime CreateRuntime(IConnectorDataAccess access, IDictionary<string, IConnectorTag> tags) { return new Runtime(access); }
+    }
+    public class Runtime : IConnectorRuntime
+    {
+        private readonly IConnectorDataAccess m_access;
+        public Runtime(IConnectorDataAccess access) { m_access = access; }
+        public void Start() { AppDomain.CurrentDomain.SetData(""started"", true); m_access.SetValue(""a_b"", ""Value"", 42); AppDomain.CurrentDomain.SetData(""read"", m_access.GetValue(""a_b"", ""Value"")); }
+        public void Stop() { AppDomain.CurrentDomain.SetData(""stopped"", true); }
+        public void SetValue(string tagName, string attributeName, object value) { }
+        public void Dispose() { }
+    }
+}";
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "con-" + Guid.NewGuid().ToString("N"));
+        private readonly string plugin;
+
+        public ConnectorPluginTests()
+        {
+            Directory.CreateDirectory(folder);
+            string bin = Path.GetDirectoryName(typeof(ConnectorPluginAttribute).Assembly.Location);
+            plugin = Path.Combine(bin, "Test.Plugin.dll");
+            var parameters = new CompilerParameters(new[] { "System.dll", "System.Drawing.dll",
+                typeof(ConnectorPluginAttribute).Assembly.Location }, plugin);
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, PluginSource);
+            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+        }
+
+        public void Dispose()
+        {
+            File.Delete(plugin);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void PluginWizardCreatesConnectorWithItsTags_RuntimeStartsAndStopsThePlugin()
+        {
+            AppDomain domain = AppDomain.CreateDomain("Connector", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (ConnectorHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(ConnectorHostRunner).Assembly.FullName, typeof(ConnectorHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("True", facts["servicesIsObject"]);
+            Assert.Equal("True", facts["transactionService"]);
+            Assert.Equal("a_b,c", facts["tags"]);
+            Assert.Equal("True", facts["started"]);
+            Assert.Equal("42", facts["read"]);
+            Assert.Equal("True", facts["stopped"]);
+        }
+    }
+
+    public class ConnectorHostRunner : MarshalByRefObject
+    {
+        public string[] Run(string folder)
+        {
+            var facts = new List<string>();
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""ConnectorTest"" groupNameFull=""Connector test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.ConnectorBase"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ConnectorBase." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            try
+            {
+                WizardBase[] wizards = WizardBase.GetWizards("NewTaggedObjectWizard")
+                    .Where(w => w.Category.Contains("TestConn")).ToArray();
+                facts.Add("wizards=" + wizards.Length);
+
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                ((NewTaggedObjectWizard)wizards[0]).Activate("Conn1", root);
+
+                var node = (ITaggedObjectTreeNode)root.Nodes["Conn1"];
+                var connector = (TaggedObject)node.PeekObject();
+                var services = (IServiceProvider)AppDomain.CurrentDomain.GetData("services");
+                facts.Add("servicesIsObject=" + ReferenceEquals(services, connector));
+                facts.Add("transactionService=" + ReferenceEquals(services.GetService(typeof(ITransactionService)), connector));
+                facts.Add("tags=" + string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>()
+                    .Where(t => t.GetType().Name == "ConnectorTagDescriptor").Select(t => t.Name)));
+
+                Project.Instance.IsDesignMode = false;
+                facts.Add("started=" + (AppDomain.CurrentDomain.GetData("started") != null));
+                facts.Add("read=" + AppDomain.CurrentDomain.GetData("read"));
+                Project.Instance.IsDesignMode = true;
+                facts.Add("stopped=" + (AppDomain.CurrentDomain.GetData("stopped") != null));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}

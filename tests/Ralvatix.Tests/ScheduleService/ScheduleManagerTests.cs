@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.ScheduleService;
+using Ralvatix.ObjectModel.ScheduleService.Trees;
+using Ralvatix.ObjectModel.ScheduleServiceInterfaces;
+using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.ScheduleManaging;
+using Xunit;
+
+namespace Ralvatix.Tests.ScheduleService
+{
+    /// <summary>
+    /// The schedule manager (033) and the schedule locator (034) through the real ApplicationHost, which runs
+    /// both plug-ins' initializers, on a project made through Project.Create().
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class ScheduleManagerTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "sch-" + Guid.NewGuid().ToString("N"));
+
+        public ScheduleManagerTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (ScheduleHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(ScheduleHostRunner).Assembly.FullName, typeof(ScheduleHostRunner).FullName);
+                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
+                    .ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void AdvisedHandlerFiresAtRuntimeAndStopsInDesign_LocatorFindsTheNodeAfterARoundTrip()
+        {
+            IDictionary<string, string> facts = Run("Runtime");
+
+            Assert.Equal("True", facts["manager"]);
+            Assert.Equal("False", facts["adviseBeforeRuntime"]);
+            Assert.Equal("True", facts["adviseAtRuntime"]);
+            Assert.Equal("False", facts["adviseUnknown"]);
+            Assert.NotEqual("0", facts["ticksAtRuntime"]);
+            Assert.Equal("0", facts["ticksInDesign"]);
+            Assert.Equal("True", facts["locatorFinds"]);
+            Assert.Equal("Item1.Daily[Daily]", facts["hintPath"]);
+            Assert.Equal("System.DateTime", facts["locatorType"]);
+        }
+    }
+
+    public class ScheduleHostRunner : MarshalByRefObject
+    {
+        private readonly List<string> m_facts = new List<string>();
+
+        private void Fact(string name, object value)
+        {
+            m_facts.Add(name + "=" + value);
+        }
+
+        public string[] Run(string folder, string scenario)
+        {
+            string config = Path.Combine(folder, scenario + ".config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""ScheduleTest"" groupNameFull=""Schedule test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.ScheduleServiceInterfaces"" />
+      <add name=""Ralvatix.ObjectModel.ScheduleService"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ScheduleService." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            var host = new ApplicationHost("", "", true, 30, 30, "", false);
+            host.Init();
+            string dir = Path.Combine(folder, "project");
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Runtime(Path.Combine(dir, "P.krproj"));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return m_facts.ToArray();
+        }
+
+        private void Runtime(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var manager = item.GetService(typeof(IScheduleManager)) as ScheduleManager;
+            Fact("manager", manager != null);
+
+            var builder = new ScheduleBuilder();
+            builder.ScheduleType = ScheduleType.Recurring;
+            builder.RecurringJobType = RecurringJobType.Daily;
+            builder.DailyFrequency = DailyFrequencyType.Repeatedly;
+            builder.UnitTypeForRepeatedJob = TimeUnits.Second;
+            builder.UnitsCountRepeatedDailyJob = 1;
+            var node = new ScheduleTreeNode("Daily", new ScheduleDescriptor(builder.GetSchedule()));
+            manager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(node);
+
+            int ticks = 0;
+            EventHandler handler = (s, e) => Interlocked.Increment(ref ticks);
+            Fact("adviseBeforeRuntime", manager.Advise(node.Id, handler));
+
+            Project.Instance.IsDesignMode = false;
+            Fact("adviseAtRuntime", manager.Advise(node.Id, handler));
+            Fact("adviseUnknown", manager.Advise(Guid.NewGuid(), handler));
+            Thread.Sleep(2500);
+            Fact("ticksAtRuntime", ticks);
+            Project.Instance.IsDesignMode = true;
+            Thread.Sleep(200);
+            Interlocked.Exchange(ref ticks, 0);
+            Thread.Sleep(1500);
+            Fact("ticksInDesign", ticks);
+
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new ScheduleLocator(node));
+            stream.Position = 0;
+            var locator = (ScheduleLocator)new BinaryFormatter().Deserialize(stream);
+            Fact("locatorFinds", ReferenceEquals(locator.Find(null), node));
+            Fact("hintPath", locator.GetHintPathFromItem(node, null));
+            Fact("locatorType", locator.GetObjectType(null));
+        }
+    }
+}
