@@ -5,6 +5,8 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 # bin/ holds native stand-ins (ole32 for OPCEnum) that Mono looks up on the library path.
 export LD_LIBRARY_PATH="$PWD/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
+# New AppDomains (the report renderer's) get the runner's base folder under Mono; the program's is bin/.
+export MONO_PATH="$PWD/bin"
 dotnet build Ralvatix.sln -nologo -v:q
 packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
 runner="${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"

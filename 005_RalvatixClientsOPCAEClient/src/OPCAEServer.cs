@@ -123,6 +123,51 @@ namespace Ralvatix.Clients.OPCAEClient
 			return result;
 		}
 
+		/// <summary>
+		/// The attributes the server can return with events of one category.
+		/// </summary>
+		public EventAttribute[] QueryEventAttributes(int eventCategory)
+		{
+			int count;
+			IntPtr pIds, pDescriptions, pTypes;
+			Server.QueryEventAttributes(eventCategory, out count, out pIds, out pDescriptions, out pTypes);
+			int[] ids = Interop.GetInts(pIds, count, true);
+			string[] descriptions = Interop.GetStrings(pDescriptions, count, true);
+			short[] types = new short[pTypes == IntPtr.Zero ? 0 : count];
+			if (pTypes != IntPtr.Zero)
+			{
+				Marshal.Copy(pTypes, types, 0, count);
+				Marshal.FreeCoTaskMem(pTypes);
+			}
+			EventAttribute[] result = new EventAttribute[ids.Length];
+			for (int i = 0; i < ids.Length; i++)
+			{
+				result[i] = new EventAttribute { ID = ids[i], Name = descriptions[i], DataType = i < types.Length ? GetAttributeType((VarEnum)types[i]) : typeof(object) };
+			}
+			return result;
+		}
+
+		private static Type GetAttributeType(VarEnum type)
+		{
+			switch (type)
+			{
+				case VarEnum.VT_BOOL: return typeof(bool);
+				case VarEnum.VT_I1: return typeof(sbyte);
+				case VarEnum.VT_UI1: return typeof(byte);
+				case VarEnum.VT_I2: return typeof(short);
+				case VarEnum.VT_UI2: return typeof(ushort);
+				case VarEnum.VT_I4: return typeof(int);
+				case VarEnum.VT_UI4: return typeof(uint);
+				case VarEnum.VT_I8: return typeof(long);
+				case VarEnum.VT_UI8: return typeof(ulong);
+				case VarEnum.VT_R4: return typeof(float);
+				case VarEnum.VT_R8: return typeof(double);
+				case VarEnum.VT_DATE: return typeof(DateTime);
+				case VarEnum.VT_BSTR: return typeof(string);
+				default: return typeof(object);
+			}
+		}
+
 		public string[] QueryConditionNames(string source)
 		{
 			int count;

@@ -52,9 +52,9 @@ namespace Ralvatix.ObjectModel.NotificationService
 		/// </summary>
 		private static void RegisterLocalProjectItemServices()
 		{
-			LocalProjectItem.AddCustomServiceType(NotificationManager.Id, typeof(NotificationManager), ProjectItemTypes.Model);
-			LocalProjectItem.AddCustomServiceType(SMSNotificationService.Id, typeof(SMSNotificationService), ProjectItemTypes.Model);
-			LocalProjectItem.AddCustomServiceType(EmailNotificationService.Id, typeof(EmailNotificationService), ProjectItemTypes.Model);
+			LocalProjectItem.AddCustomServiceType(NotificationManager.Id, typeof(NotificationManager), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(SMSNotificationService.Id, typeof(SMSNotificationService), ProjectItemTypes.Normal);
+			LocalProjectItem.AddCustomServiceType(EmailNotificationService.Id, typeof(EmailNotificationService), ProjectItemTypes.Normal);
 		}
 
 		private static void RegisterTreeNodeActions()

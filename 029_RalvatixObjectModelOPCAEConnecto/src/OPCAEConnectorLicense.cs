@@ -110,7 +110,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
         /// </summary>
         private bool CheckIfIsUsed(IProjectItem projectItem)
         {
-            if (projectItem.ProjectItemType == ProjectItemType.Server)
+            if (projectItem.ProjectItemType == ProjectItemType.Normal)
             {
                 foreach (ObjectTree tree in projectItem.ListObjectTrees)
                 {

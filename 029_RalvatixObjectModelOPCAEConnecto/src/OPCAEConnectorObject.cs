@@ -17,7 +17,6 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
   using Ralvatix.ObjectModel.Trees;
   using Ralvatix.Tools;
   using Ralvatix.Tools.Collections;
-  using Ralvatix.Tools.ComponentModel;
   using Ralvatix.Tools.CustomSerialize;
   using Ralvatix.Tools.HostFramework;
   using Ralvatix.Tools.PropertyGridCustomize;
@@ -946,7 +945,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
       if (ProjectItem != null)
       {
         // In case of LOAD action - it is not set in OPCSubscription.Load.
-        foreach (var descriptor in TagDescriptors)
+        foreach (Ralvatix.ObjectModel.TagManaging.TagDescriptor descriptor in TagDescriptors)
         {
           Utilities.UpdateTagDescriptorTypeAfterProjectItemChanged(descriptor, ProjectItem);
         }

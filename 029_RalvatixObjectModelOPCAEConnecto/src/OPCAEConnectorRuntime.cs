@@ -75,7 +75,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 
 			switch (state)
 			{
-				case ProjectItemState.AfterRun:
+				case ProjectItemState.Starting:
 					if (m_startUpException != null) SetErrorMessage(m_startUpException);
 					if (m_isRefreshEnabled)
 					{
@@ -94,7 +94,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 
 			// Leaving for Design stops, unhooks and disposes the timer, so a later AfterRun builds
 			// a fresh one.
-			if (state == ProjectItemState.Design &&
+			if (state == ProjectItemState.DesignTime &&
 				  m_checkOPCServerStatusTimer != null)
 			{
 				m_checkOPCServerStatusTimer.Stop();
@@ -107,7 +107,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 
 			// Stop runs after the base handler so the subscriptions see the state change before
 			// the server is released.
-			if (state == ProjectItemState.Terminating) Stop();
+			if (state == ProjectItemState.Stopping) Stop();
 		}
 
 		private void OnCheckOPCServerStatusTimer(object sender, EventArgs e)
@@ -174,7 +174,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					m_server = OPCAEServer.Create(m_serverId, m_computerName);
 					Start(m_server);
 
-					foreach (ObjectTreeNode node in m_connector.Owner.Nodes)
+					foreach (ObjectTreeNode node in ((ObjectTreeNode)m_connector.Owner).Nodes)
 					{
 						var runtime = ((ITaggedObjectTreeNode)node).DataAccess as OPCAESubscriptionRuntime;
 						if (runtime != null) runtime.Start(m_server);
@@ -196,7 +196,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 				if (m_server != null)
 				{
 					Stop(m_server);
-					foreach (ObjectTreeNode node in m_connector.Owner.Nodes)
+					foreach (ObjectTreeNode node in ((ObjectTreeNode)m_connector.Owner).Nodes)
 					{
 						var runtime = ((ITaggedObjectTreeNode)node).DataAccess as OPCAESubscriptionRuntime;
 						if (runtime != null) runtime.Stop(m_server);

@@ -11,13 +11,10 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.OPCAEConnector.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.TypeManaging.ObjectTypes;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Validation;
-using Ralvatix.Tools.Validation.Constraints;
 using Ralvatix.Clients.OPCAEClient.AEAPI;
 using Ralvatix.Tools.Alarms;
 
@@ -230,13 +227,13 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 				"ComputerName", Strings.Computer, Tools.AttributeValue.TypeCode.String, 512,
 				new Tools.AttributeValue(Tools.AttributeValue.TypeCode.String), true));
 			systemTagType.AttributeDescriptors.Add(new AttributeDescriptor(
-				"IsRefreshEnabled", Strings.IsRefreshEnabled, Tools.AttributeValue.TypeCode.Bool));
+				"IsRefreshEnabled", Strings.IsRefreshEnabled, Tools.AttributeValue.TypeCode.Boolean));
 			systemTagType.AttributeDescriptors.Add(new AttributeDescriptor(
 				"ErrorMessage", Strings.ErrorMessage, Tools.AttributeValue.TypeCode.String, 1024,
 				new Tools.AttributeValue(Tools.AttributeValue.TypeCode.String), true));
 			systemTagType.AttributeDescriptors.Add(new AttributeDescriptor(
-				"IsError", Strings.IsError, Tools.AttributeValue.TypeCode.Bool,
-				new Tools.AttributeValue(Tools.AttributeValue.TypeCode.Bool), true));
+				"IsError", Strings.IsError, Tools.AttributeValue.TypeCode.Boolean,
+				new Tools.AttributeValue(Tools.AttributeValue.TypeCode.Boolean), true));
 
 			// Building the system tag type is not an undoable user action, so undo is turned off
 			// and always turned back on in finally.

@@ -288,7 +288,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 		{
 			// Only events whose change mask includes the acknowledged or active bit can change
 			// whether a cookie is needed.
-			if ((eventNotification.ChangeMask & ConditionChangeMask.CbcqAckd) != ConditionChangeMask.CbcqAckd && (eventNotification.ChangeMask & ConditionChangeMask.CbcqActive) != ConditionChangeMask.CbcqActive)
+			if ((eventNotification.ChangeMask & ChangeMask.Ack) != ChangeMask.Ack && (eventNotification.ChangeMask & ChangeMask.Active) != ChangeMask.Active)
 			{
 				return;
 			}

@@ -659,7 +659,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
             if (HostConfiguration.Instance.IsUIEnabled &&
                 MessageBox.Show(Resources.Strings.EnableToShowTagNamesChangeDialogs,
                     HostConfiguration.Instance.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
-                    MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions()) != DialogResult.Yes)
+                    MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(null)) != DialogResult.Yes)
                 return;
 
             // The named file lock serializes changes to the shared tag-names-change configuration

@@ -11,7 +11,6 @@ using Ralvatix.Clients.OPCHDAClient;
 using Ralvatix.Clients.OPCHDAClient.SharedClient;
 using Ralvatix.ObjectModel.OPCHDAConnector.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.Clients.OPCHDAClient.SharedClient.AggregateTypesOPC;
 
 namespace Ralvatix.ObjectModel.OPCHDAConnector
 {

@@ -6,7 +6,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Clients.OPCHDAClient;
 using Ralvatix.Clients.OPCHDAClient.SharedClient;
-using Ralvatix.Clients.OPCHDAClient.SharedClient.AggregateTypesOPC;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 
 namespace Ralvatix.ObjectModel.OPCHDAConnector

@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
             AttributeValueComparer comparer = new AttributeValueComparer
             {
                 Order = System.Windows.Forms.SortOrder.Ascending,
-                SortField = AttributeValueComparer.SortFieldEnum.SortByTimeStamp
+                SortField = AttributeValueComparer.SortFieldEnum.TimeStamp
             };
             // The duplicate removal below depends on ascending time order.
             result.Sort(comparer);
@@ -131,8 +131,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
         {
             // если выполнились условия - игнорировать так как есть плохое качество - нет данных, игнорируем эту точку
             // BAD_CONFIG OR BAD_COMM ERROR - исключать из входного массива
-            if (OPCHDAQualityUtilities.IsSpecificQuality(item.Qualities[boundIndex], OPCHDAQualityDetailed.BadConfig) ||
-               OPCHDAQualityUtilities.IsSpecificQuality(item.Qualities[boundIndex], OPCHDAQualityDetailed.BadComm))
+            if (OPCHDAQualityUtilities.IsSpecificQuality(item.Qualities[boundIndex], OPCHDAQualityDetailed.NoBound) ||
+               OPCHDAQualityUtilities.IsSpecificQuality(item.Qualities[boundIndex], OPCHDAQualityDetailed.NoData))
             {
                 if (OPCHDAClientLog.Trace.Switch.ShouldTrace(TraceEventType.Verbose))
                 {

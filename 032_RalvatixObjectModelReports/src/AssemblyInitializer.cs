@@ -5,7 +5,6 @@ using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.Security;
 using Ralvatix.InterfaceProvider.Interfaces;
-using Ralvatix.InterfaceProvider.UITools;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.Server;
@@ -23,7 +22,6 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.ObjectModel.Reports.Server;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.Report;
 
 namespace Ralvatix.ObjectModel.Reports
 {
@@ -76,7 +74,7 @@ namespace Ralvatix.ObjectModel.Reports
         }
         static void RegisterFindTypes()
         {
-            FindObjectRegistrator.RegisterType(typeof(ReportPresentation), FindTypeGroup.Scriptable);
+            FindObjectRegistrator.RegisterType(typeof(ReportPresentation), FindTypeGroup.Scripts);
         }
         static void RegisterVerificationVisitors()
         {
@@ -89,7 +87,7 @@ namespace Ralvatix.ObjectModel.Reports
         }
         static void RegisterLocalProjectItemServices()
         {
-            LocalProjectItem.AddCustomServiceType(ReportManager.Id, typeof(ReportManager), ProjectItemTypes.Generic);
+            LocalProjectItem.AddCustomServiceType(ReportManager.Id, typeof(ReportManager), ProjectItemTypes.Normal);
         }
         static void RegisterViewControllers()
         {
@@ -134,15 +132,15 @@ namespace Ralvatix.ObjectModel.Reports
         {
             // The Parameters command only shows the property window. ShowParameters is a separate
             // command routed to the view controller.
-            DesignerCommandHandlersRegistrator.Register(DesignerCommand.Parameters, delegate
+            DesignerCommandHandlersRegistrator.Register(DesignerCommand.ShowPropertiesWindow, delegate
             {
                 Shell.Instance.PropertyWindow.ShowWindow(true);
             });
             // DataSourcesView.Instance is read once here, so the delegate stays bound to that
             // instance's Show method.
-            DesignerCommandHandlersRegistrator.Register(DesignerCommand.ShowDataSources, 
+            DesignerCommandHandlersRegistrator.Register(DesignerCommand.OpenDataSourcesWindow, 
                                                         new SimpleAction(DataSourcesView.Instance.Show));
-            DesignerCommandHandlersRegistrator.Register(DesignerCommand.ShowParameters, 
+            DesignerCommandHandlersRegistrator.Register(DesignerCommand.OpenParametersWindow, 
                                                         new SimpleAction(ReportPresentationViewController.ShowParameters));
         }
         static void RegisterSerializationFactories()

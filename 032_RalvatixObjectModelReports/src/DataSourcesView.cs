@@ -33,17 +33,17 @@ namespace Ralvatix.ObjectModel.Reports
 		{
 			m_sourceEditor.Dock = System.Windows.Forms.DockStyle.Fill;
 
-			// With CloseAction.Hide and DoNotDisposeControl, closing the window keeps
+			// With CloseAction.HideOnly and DoNotDisposeControl, closing the window keeps
 			// m_sourceEditor alive so it can be shown again. Only Dispose disposes it.
 			WindowInfo windowInfo = new WindowInfo()
 										{
 											Id = new Guid("{2AD83E48-302D-43f8-B1F8-03978311F554}"),
 											Control = m_sourceEditor,
 											Cookie = Instance,
-											CloseAction = CloseAction.Hide,
+											CloseAction = CloseAction.HideOnly,
 											DoNotDisposeControl = true,
-											DockState = DockState.Docked,
-											WindowType = WindowType.ToolWindow,
+											DockState = DockState.DockRight,
+											WindowType = WindowType.Float,
 											Icon = Resources.LR.GetIcon("DataSource.ico").ToBitmap(),
 											Text = Strings.DataSources
 										};

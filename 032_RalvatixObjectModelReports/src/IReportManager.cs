@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ralvatix.ObjectModel.Entities;
 using Ralvatix.Reporting.Core;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.Tools.Parameters;

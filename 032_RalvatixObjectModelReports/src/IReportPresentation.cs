@@ -2,20 +2,15 @@ using System;
 using System.Linq;
 using Ralvatix.Tools;
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.Entities;
 using Ralvatix.ObjectModel.PresentationManaging;
-using Ralvatix.Tools.DataBindings;
 using Ralvatix.Reporting.Core;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.Reporting.Core.Model;
-using Ralvatix.ObjectModel.Reports.FormManaging;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.DataSources;
 using System.Drawing.Printing;
-using Ralvatix.Reporting.Core.Model.ExportManaging;
 using Ralvatix.Tools.Scripting;
-using Ralvatix.ObjectModel.ProjectManaging.Documentation;
 using Ralvatix.Reporting.Core.Publishing;
 
 namespace Ralvatix.ObjectModel.Reports

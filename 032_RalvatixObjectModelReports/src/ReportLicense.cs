@@ -70,7 +70,7 @@ namespace Ralvatix.ObjectModel.Reports
 			{
 				project.ProjectItems.ForEach(item =>
 				{
-					if (item.ProjectItemType == ProjectItemType.Objects)
+					if (item.ProjectItemType == ProjectItemType.Normal)
 					{
 						foreach (ObjectTree tree in item.ListObjectTrees)
 						{

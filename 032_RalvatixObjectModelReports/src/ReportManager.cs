@@ -11,7 +11,6 @@ using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ProjectManaging.Projects;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.Reporting.Core;
@@ -103,7 +102,7 @@ namespace Ralvatix.ObjectModel.Reports
         protected override void OnDesignModeChanging(ProjectItemState state)
         {
             //stop work
-            if (state == ProjectItemState.OffLine)
+            if (state == ProjectItemState.Stopping)
             {
                 // On OffLine the manager is disposed but kept in m_manager; the Active branch
                 // reuses the same instance and calls InitializeReportQueue on it.
@@ -111,7 +110,7 @@ namespace Ralvatix.ObjectModel.Reports
                 m_manager.NotEnoughFreeSpaceEvent -= OnNotEnoughFreeSpaceEvent;
                 m_manager.FtpNotConnectedEvent -= OnFtpNotConnectedEvent;
             }
-            if (state == ProjectItemState.Active)
+            if (state == ProjectItemState.Starting)
             {
                 //init transfer queue               
                 m_manager.InitializeReportQueue();
@@ -154,7 +153,7 @@ namespace Ralvatix.ObjectModel.Reports
         {
             try
             {
-                m_manager.SaveDataSnapshot(GetReportId(report), Utilities.GetFullName(report), report.Report, report.QueryDataSnapshot());
+                m_manager.SaveDataSnapshot(GetReportId(report), NameUtilities.GetFullName(report), report.Report, report.QueryDataSnapshot());
                 SendSnapshotGeneratedMessage(report, null);
             }
             catch (Exception ex)
@@ -168,7 +167,7 @@ namespace Ralvatix.ObjectModel.Reports
         {
             try
             {
-                m_manager.SaveDataSnapshot(GetReportId(report), Utilities.GetFullName(report), report.Report, report.QueryDataSnapshot(parameters));
+                m_manager.SaveDataSnapshot(GetReportId(report), NameUtilities.GetFullName(report), report.Report, report.QueryDataSnapshot(parameters));
                 SendSnapshotGeneratedMessage(report, null);
             }
             catch (Exception ex)
@@ -182,7 +181,7 @@ namespace Ralvatix.ObjectModel.Reports
         {
             try
             {
-                m_manager.SaveDataSnapshot(GetReportId(report), Utilities.GetFullName(report), report.Report, snapshot);
+                m_manager.SaveDataSnapshot(GetReportId(report), NameUtilities.GetFullName(report), report.Report, snapshot);
                 SendSnapshotGeneratedMessage(report, null);
             }
             catch (Exception ex)
@@ -242,9 +241,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
-            m_manager.PrintReport(Utilities.GetFullName(report), report.Report, snapshot);           
+            m_manager.PrintReport(NameUtilities.GetFullName(report), report.Report, snapshot);           
         }
 
         public void PrintReport(IReportPresentation report, int historyIndex)
@@ -252,14 +251,14 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
-            m_manager.PrintReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.PrintReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void PrintReport(IReportPresentation report, ReportDataSnapshot snapshot)
         {
-            m_manager.PrintReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.PrintReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void EmailReport(IReportPresentation report, DateTime snapshotDate)
@@ -267,9 +266,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot);            
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot);            
         }
 
         public void EmailReport(IReportPresentation report, int historyIndex)
@@ -277,14 +276,14 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void EmailReport(IReportPresentation report, ReportDataSnapshot snapshot)
         {
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void EmailReport(IReportPresentation report, DateTime snapshotDate, EmailAddress[] addresses)
@@ -292,9 +291,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot, addresses);            
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot, addresses);            
         }
 
         public void EmailReport(IReportPresentation report, int historyIndex, EmailAddress[] addresses)
@@ -302,14 +301,14 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot, addresses);
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot, addresses);
         }
 
         public void EmailReport(IReportPresentation report, ReportDataSnapshot snapshot, EmailAddress[] addresses)
         {
-            m_manager.EmailReport(Utilities.GetFullName(report), report.Report, snapshot, addresses);
+            m_manager.EmailReport(NameUtilities.GetFullName(report), report.Report, snapshot, addresses);
         }
 
         public void FolderPublishReport(IReportPresentation report, DateTime snapshotDate)
@@ -317,9 +316,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot);            
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);            
         }
 
         /// <summary>
@@ -331,13 +330,13 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
             if (string.IsNullOrEmpty(folderName) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
         }
         
         public void FolderPublishReport(IReportPresentation report, int historyIndex)
@@ -345,9 +344,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void FolderPublishReport(IReportPresentation report, int historyIndex, string folderName, string nameTemplate, string exportType)
@@ -355,18 +354,18 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
             if (string.IsNullOrEmpty(folderName) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
         }
 
         public void FolderPublishReport(IReportPresentation report, ReportDataSnapshot snapshot)
         {
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         /// <summary>
@@ -377,13 +376,13 @@ namespace Ralvatix.ObjectModel.Reports
         {
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFoundEx, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFoundEx, NameUtilities.GetFullName(report)));
             }
             if (string.IsNullOrEmpty(folderName) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFolderPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FolderPublishReport(Utilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
+            m_manager.FolderPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, folderName, nameTemplate, exportType);
         }
 
         public void FtpPublishReport(IReportPresentation report, DateTime snapshotDate)
@@ -391,9 +390,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);            
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot);           
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);           
         }
 
         /// <summary>
@@ -405,13 +404,13 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, snapshotDate);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), snapshotDate.ToString(CultureInfo.CurrentUICulture)));
             }
             if (string.IsNullOrEmpty(ftpServer) || string.IsNullOrEmpty(ftpLogin) || string.IsNullOrEmpty(ftpPassword) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
         }
 
         public void FtpPublishReport(IReportPresentation report, int historyIndex)
@@ -419,9 +418,9 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void FtpPublishReport(IReportPresentation report, int historyIndex, bool ftpPassiveMode, string ftpServer, string ftpLogin, string ftpPassword, string ftpFolder, string nameTemplate, string exportType)
@@ -429,31 +428,31 @@ namespace Ralvatix.ObjectModel.Reports
             ReportDataSnapshot snapshot = GetDataSnapshot(report, historyIndex);
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, Utilities.GetFullName(report), historyIndex));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFound, NameUtilities.GetFullName(report), historyIndex));
             }
             if (string.IsNullOrEmpty(ftpServer) || string.IsNullOrEmpty(ftpLogin) || string.IsNullOrEmpty(ftpPassword) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
         }
 
         public void FtpPublishReport(IReportPresentation report, ReportDataSnapshot snapshot)
         {
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot);
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot);
         }
 
         public void FtpPublishReport(IReportPresentation report, ReportDataSnapshot snapshot, bool ftpPassiveMode, string ftpServer, string ftpLogin, string ftpPassword, string ftpFolder, string nameTemplate, string exportType)
         {
             if (snapshot == null)
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFoundEx, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportSnapshotNotFoundEx, NameUtilities.GetFullName(report)));
             }
             if (string.IsNullOrEmpty(ftpServer) || string.IsNullOrEmpty(ftpLogin) || string.IsNullOrEmpty(ftpPassword) || string.IsNullOrEmpty(nameTemplate) || string.IsNullOrEmpty(exportType))
             {
-                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, Utilities.GetFullName(report)));
+                throw new ReportingException(StringUtilities.Format(Strings.ReportFtpPublishOptionsNotFound, NameUtilities.GetFullName(report)));
             }
-            m_manager.FtpPublishReport(Utilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
+            m_manager.FtpPublishReport(NameUtilities.GetFullName(report), report.Report, snapshot, ftpPassiveMode, ftpServer, ftpLogin, ftpPassword, ftpFolder, nameTemplate, exportType);
         }
 
         /// <summary>
@@ -708,7 +707,7 @@ namespace Ralvatix.ObjectModel.Reports
             {
                 throw new ArgumentException(Strings.PresentationNotInProjectItems, "presentation");
             }
-            return presentation.ProjectItem.Id + "_" + presentation.Owner.Owner.Id + "_" + presentation.Name;
+            return presentation.ProjectItem.Id + "_" + ((ObjectTreeNode)presentation.Owner.Owner).Id + "_" + presentation.Name;
         }
                       
         /// <summary>
@@ -740,7 +739,7 @@ namespace Ralvatix.ObjectModel.Reports
             }
             if (text != string.Empty)
             {
-                SendEvent(Utilities.GetFullName(report.Owner.Owner), text);
+                SendEvent(NameUtilities.GetFullName(report.Owner.Owner), text);
             }
         }
 

@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
                 // does nothing.
                 if (_notificationManager == null) return;
 
-                EmailNotificationSettingsEditor.EditEmailNotificationSettings(false, UndoServices.UndoPolicy.Current, _notificationManager, _settings);
+                EmailNotificationSettingsEditor.EditEmailNotificationSettings(false, Tools.UndoServices.UndoPolicy.Current, _notificationManager, _settings);
             }
         }
 

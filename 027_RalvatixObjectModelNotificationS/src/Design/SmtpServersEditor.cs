@@ -219,14 +219,14 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
 		private void OnButton_moveUp_Click(object sender, EventArgs e)
 		{
-			_smtpServers.Move(_bindingSource.Position, upScope: true);
+			_smtpServers.Move(_bindingSource.Position, isUp: true);
 			// The position follows the moved item so the same server stays selected.
 			--_bindingSource.Position;
 		}
 
 		private void OnButton_moveDown_Click(object sender, EventArgs e)
 		{
-			_smtpServers.Move(_bindingSource.Position, upScope: false);
+			_smtpServers.Move(_bindingSource.Position, isUp: false);
 			++_bindingSource.Position;
 		}
 

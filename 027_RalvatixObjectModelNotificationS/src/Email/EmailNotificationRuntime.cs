@@ -83,7 +83,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			// is null and the exception below is thrown.
 			var smtpServerSettings = string.IsNullOrEmpty(smtpServerName)
 				? _emailNotificationService.SMTPServers.Count > 0 ? _emailNotificationService.SMTPServers[0] : null
-				: _emailNotificationService.SMTPServers[smtpServerName];
+				: (ISMTPServerSettings)_emailNotificationService.SMTPServers[smtpServerName];
 
 			//
 			// Проверяем, существуют ли настройки ящика отправителя с указанным именем

@@ -214,7 +214,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 		{
 			switch (state)
 			{
-				case ProjectItemState.Disabled:
+				case ProjectItemState.Stopping:
 					// Sending exists only in Test state; leaving it disposes the runtime and drops
 					// the mail still queued.
 					if (_emailNotificationRuntime != null)
@@ -223,7 +223,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 						_emailNotificationRuntime = null;
 					}
 					break;
-				case ProjectItemState.Test:
+				case ProjectItemState.Starting:
 					// Built from the server list as it is now; servers added later are only known
 					// if they are passed in directly when mail is sent.
 					_emailNotificationRuntime = new EmailNotificationRuntime(this);

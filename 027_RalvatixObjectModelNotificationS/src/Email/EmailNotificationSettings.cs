@@ -10,7 +10,6 @@ using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.XmlSerializer;
 
 namespace Ralvatix.ObjectModel.NotificationService.Email
 {

@@ -85,7 +85,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Licensing
 			Project project = Project.Instance;
 			if (project != null)
 			{
-				foreach (var projectItem in project.ProjectItems)
+				foreach (IProjectItem projectItem in project.ProjectItems)
 				{
 					if (CheckIfIsUsed(projectItem))
 					{
@@ -130,7 +130,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Licensing
 		{
 			// Only primary project items are scanned; every other item type counts as not using
 			// SMS.
-			if (projectItem.ProjectItemType == ProjectItemType.PrimaryProjectItem)
+			if (projectItem.ProjectItemType == ProjectItemType.Normal)
 			{
 				return projectItem.ListObjectTrees.
 					OfType<TaggedObjectPrimaryTree>().

@@ -1,7 +1,6 @@
 using Ralvatix.ObjectModel.NotificationService.Resources;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
 using System;
-using Ralvatix.Tools.Serialization;
 
 
 namespace Ralvatix.ObjectModel.NotificationService.Sms

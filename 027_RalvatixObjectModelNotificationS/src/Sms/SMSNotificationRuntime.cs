@@ -412,7 +412,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
                 // The event is added even when the loop was cut short by disposing. The trace
                 // below is the only place that tells the two cases apart.
                 if (addEvent)
-                    AlarmServiceHelper.SendSimpleEvent(_smsNotificationService.Owner.ProjectItem, settings.FullName, 0, 0,
+                    AlarmServiceHelper.SendSimpleEvent(((ProjectManaging.IProjectItemBoundObject)_smsNotificationService).Owner.ProjectItem, settings.FullName, 0, 0,
                         string.Format(Strings.SMSNotificationSentByGSM, settings.GsmDeviceName));
                 NotificationServiceLog.Trace.TraceData(TraceEventType.Information, 0,
                     _isDisposing
@@ -426,7 +426,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
                 // The exception is not rethrown on the worker. Without a callback it is reported
                 // only by the error event, and only when addEvent is true.
                 if (addEvent)
-                    AlarmServiceHelper.SendSimpleEvent(_smsNotificationService.Owner.ProjectItem, settings.FullName, 0, 0,
+                    AlarmServiceHelper.SendSimpleEvent(((ProjectManaging.IProjectItemBoundObject)_smsNotificationService).Owner.ProjectItem, settings.FullName, 0, 0,
                         string.Format(Strings.SMSNotificationSentByGSMError, settings.GsmDeviceName));
                 if (callback != null)
                     callback(exc);

@@ -254,7 +254,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
 		{
 			switch (state)
 			{
-				case ProjectItemState.Design:
+				case ProjectItemState.Stopping:
 					// Leaving runtime disposes the runtime object. It is set to null so that
 					// GetService returns null in design mode.
 					if (_smsNotificationRuntime != null)
@@ -263,7 +263,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
 						_smsNotificationRuntime = null;
 					}
 					break;
-				case ProjectItemState.Runtime:
+				case ProjectItemState.Starting:
 					// The runtime copies the GSM devices as they are at this moment. Devices added
 					// later are not used until the next switch to runtime.
 					_smsNotificationRuntime = new SMSNotificationRuntime(this);

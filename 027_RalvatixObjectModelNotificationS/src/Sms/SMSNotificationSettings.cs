@@ -95,7 +95,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
             {
                 // The device is looked up by name on every read. It is null while not attached to
                 // an SMS service.
-                return this.SmsNotificationService == null ? (IGsmDevice)null : this.SmsNotificationService.GSMDevices[this.GsmDeviceName];
+                return this.SmsNotificationService == null ? (IGsmDevice)null : (IGsmDevice)this.SmsNotificationService.GSMDevices[this.GsmDeviceName];
             }
         }
 
@@ -137,7 +137,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
                 // such service.
                 var emailService = this.SmsNotificationService.NotificationManager.GetService(typeof(IEmailNotificationService)) as IEmailNotificationService;
 
-                return emailService == null ? null : emailService.SMTPServers[this.SmtpServerName];
+                return emailService == null ? null : (ISMTPServerSettings)emailService.SMTPServers[this.SmtpServerName];
             }
         }
 

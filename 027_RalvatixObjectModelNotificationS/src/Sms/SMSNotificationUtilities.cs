@@ -6,7 +6,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
 	using System.Text;
 	using GsmComm.GsmCommunication;
 	using GsmComm.PduConverter;
-	using Ralvatix.Tools.Extensions;
+	using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
 	using GSMStrings = Resources.Strings;
 
 	#endregion Using Directives

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.NotificationService.Resources;
-using Ralvatix.ObjectModel.UndoServices;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;

@@ -60,7 +60,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 		{
 			// The cast requires the model item to be a GSMDeviceInfo, not just any IGsmDevice.
 			var gsmDevice = (GSMDeviceInfo)ModelItem;
-			using (PropertySheet sheet = new PropertySheetSimpleDialog(IsModelItemReadOnly))
+			using (PropertySheetSimpleDialog sheet = new PropertySheetSimpleDialog(IsModelItemReadOnly))
 			{
 				sheet.Text = String.Format("{0} - {1}",
 											Strings.GSMDeviceSettings,

@@ -10,14 +10,14 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
     /// projects.
     /// </summary>
     [ToolBarOrder(2)]
-    [SupportedProject(ProjectTypes.Runtime)]
+    [SupportedProject(ProjectTypes.Primary)]
     internal sealed class MailNotificationSettingsFilter : Filter
     {
         /// <summary>
         /// The same string serves as both name and tooltip text, and the icon is scaled to 16x16 to
         /// match the tree's small icons.
         /// </summary>
-        public MailNotificationSettingsFilter() : base(FilterState.Unsorted, Strings.MailNotificationFilterName, Strings.MailNotificationFilterName, new Icon(LR.GetIcon("Mail2.ico"), 16, 16))
+        public MailNotificationSettingsFilter() : base(FilterState.Closed, Strings.MailNotificationFilterName, Strings.MailNotificationFilterName, new Icon(LR.GetIcon("Mail2.ico"), 16, 16))
         {
         }
     }

@@ -52,7 +52,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 			// Both handlers are detached here because CreateWindow attaches them; skipping this
 			// would keep the controller bound to the model after the window is gone.
 			NotificationEmail.NameChanged -= OnNotificationEmail_NameChanged;
-			NotificationEmail.Owner.Owner.NameChanged -= OnNotificationEmail_NameChanged;
+			((ObjectModel.Trees.ObjectTreeNode)NotificationEmail.Owner.Owner).NameChanged -= OnNotificationEmail_NameChanged;
 
 			base.OnWindowClosed();
 		}
@@ -67,7 +67,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 
 			// The title reads "<owner of owner>.<e-mail name>", e.g. "Alarms.Mail1", and is
 			// refreshed when either name changes.
-			Window.Text = NotificationEmail.Owner.Owner.Name + "." + NotificationEmail.Name;
+			Window.Text = ((ObjectModel.Trees.ObjectTreeNode)NotificationEmail.Owner.Owner).Name + "." + NotificationEmail.Name;
 		}
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 			NotificationEmail.NameChanged += OnNotificationEmail_NameChanged;
 			// Subscribing to the owner's owner keeps the title current when that name is renamed
 			// too.
-			NotificationEmail.Owner.Owner.NameChanged += OnNotificationEmail_NameChanged;
+			((ObjectModel.Trees.ObjectTreeNode)NotificationEmail.Owner.Owner).NameChanged += OnNotificationEmail_NameChanged;
 
 			return base.CreateWindow(windowInfo);
 		}

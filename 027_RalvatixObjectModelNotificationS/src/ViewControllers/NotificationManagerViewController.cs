@@ -60,12 +60,12 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
                 // The result is not null-checked here, unlike in ChildItemsCollectionChanged, so
                 // this assumes the service is registered.
                 var smsNotificationService = (ISmsNotificationService)notificationManager.GetService(typeof(ISmsNotificationService));
-                return smsNotificationService.Settings;
+                return (System.Collections.IList)smsNotificationService.Settings;
             }
             else if (filter is MailNotificationSettingsFilter)
             {
                 var mailNotificationService = (IEmailNotificationService)notificationManager.GetService(typeof(IEmailNotificationService));
-                return mailNotificationService.Settings;
+                return (System.Collections.IList)mailNotificationService.Settings;
             }
             return null;
         }
@@ -267,7 +267,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
                     propSheetDlg.ShowInTaskbar = false;
                     foreach (var notifSrv in notificationManager.NotificationServices)
                     {
-                        propSheetDlg.PropertySheetContainerControl.PropertySheets.Add(notifSrv.CreateServiceSettingsEditor(), ((INamed)notifSrv).Name, notifSrv.GetIcon());
+                        propSheetDlg.PropertySheetContainerControl.PropertySheets.Add((Control)notifSrv.CreateServiceSettingsEditor(), ((INamed)notifSrv).Name, notifSrv.GetIcon());
                     }
                     propSheetDlg.ShowDialog();
                 }

@@ -51,7 +51,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 			// Detaches the handlers added in CreateWindow so the model no longer holds on to this
 			// controller.
 			NotificationSMS.NameChanged -= OnNotificationSMS_NameChanged;
-			NotificationSMS.Owner.Owner.NameChanged -= OnNotificationSMS_NameChanged;
+			((ObjectModel.Trees.ObjectTreeNode)NotificationSMS.Owner.Owner).NameChanged -= OnNotificationSMS_NameChanged;
 
 			base.OnWindowClosed();
 		}
@@ -79,7 +79,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 		{
 			NotificationSMS.NameChanged += OnNotificationSMS_NameChanged;
 			// Also listens to the owner's owner, whose name is part of the window title.
-			NotificationSMS.Owner.Owner.NameChanged += OnNotificationSMS_NameChanged;
+			((ObjectModel.Trees.ObjectTreeNode)NotificationSMS.Owner.Owner).NameChanged += OnNotificationSMS_NameChanged;
 
 			return base.CreateWindow(windowInfo);
 		}
@@ -114,7 +114,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 			}
 
 			// The title is "<owner of owner>.<SMS name>", matching the e-mail editor.
-			Window.Text = NotificationSMS.Owner.Owner.Name + "." + NotificationSMS.Name;
+			Window.Text = ((ObjectModel.Trees.ObjectTreeNode)NotificationSMS.Owner.Owner).Name + "." + NotificationSMS.Name;
 		}
 
 		/// <summary>

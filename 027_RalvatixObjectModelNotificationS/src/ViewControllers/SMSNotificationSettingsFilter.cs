@@ -9,7 +9,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
     /// Placed first in the toolbar; only offered for runtime projects.
     /// </summary>
     [ToolBarOrder(1)]
-    [SupportedProject(ProjectTypes.Runtime)]
+    [SupportedProject(ProjectTypes.Primary)]
     internal sealed class SMSNotificationSettingsFilter : Filter
     {
         /// <summary>
@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
         /// 16x16.
         /// </summary>
         public SMSNotificationSettingsFilter()
-            : base(FilterState.Unsorted, Strings.SMSNotificationSettings, Strings.SMSNotificationSettings, new Icon(LR.GetIcon("sms.ico"), new Size(16, 16)))
+            : base(FilterState.Closed, Strings.SMSNotificationSettings, Strings.SMSNotificationSettings, new Icon(LR.GetIcon("sms.ico"), new Size(16, 16)))
         {
         }
     }

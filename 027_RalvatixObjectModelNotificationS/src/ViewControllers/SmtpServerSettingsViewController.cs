@@ -63,7 +63,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 			ISMTPServerSettings smtpServerSettings = (ISMTPServerSettings)ModelItem;
 			// The simple dialog is opened read-only for read-only items so the values can still be
 			// viewed.
-			using (PropertySheet sheet = new PropertySheetSimpleDialog(IsModelItemReadOnly))
+			using (PropertySheetSimpleDialog sheet = new PropertySheetSimpleDialog(IsModelItemReadOnly))
 			{
 				sheet.Text = String.Format("{0} - {1}",
 											Strings.SMTPServerSettings,

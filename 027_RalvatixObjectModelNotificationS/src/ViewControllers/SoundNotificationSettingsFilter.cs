@@ -13,7 +13,7 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
 		/// Initializes a new instance of the <see cref="SoundNotificationSettingsFilter"/> class.
 		/// </summary>
 		public SoundNotificationSettingsFilter()
-			: base(FilterState.None, Strings.SoundNotificationFilterName, Strings.SoundNotificationFilterName, new System.Drawing.Icon(LR.GetIcon("Sound2.ico"), 16, 16))
+			: base(FilterState.Closed, Strings.SoundNotificationFilterName, Strings.SoundNotificationFilterName, new System.Drawing.Icon(LR.GetIcon("Sound2.ico"), 16, 16))
 		{
 		}
 	}

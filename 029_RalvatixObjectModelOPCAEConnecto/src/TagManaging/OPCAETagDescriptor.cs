@@ -8,7 +8,6 @@ using System.ComponentModel;
 using Ralvatix.Tools.Utilities;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Ralvatix.Tools.LocalizableText;
 using Ralvatix.ObjectModel.OPCAEConnector.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Clients.OPCAEClient;
@@ -109,13 +108,13 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.TagManaging
 
             type.AttributeDescriptors.Add(
                 new AttributeDescriptor("Time",
-                    Strings.Time, Ralvatix.Tools.AttributeValue.TypeCode.TimeStamp,
+                    Strings.Time, Ralvatix.Tools.AttributeValue.TypeCode.DateTime,
                     DateTime.MinValue, false)
                     );
             // A new tag starts with Bad quality until real data arrives.
             type.AttributeDescriptors.Add(new AttributeDescriptor("Quality",
                 Strings.Quality, Ralvatix.Tools.AttributeValue.TypeCode.String, OPCQualityUtilities.GetQualityVisibleName(
-                OPCQuality.Bad), false));
+                (int)OPCQualityDetailed.Bad), false));
             type.AttributeDescriptors.Add(new AttributeDescriptor("QualityN",
                 Strings.QualityN, Ralvatix.Tools.AttributeValue.TypeCode.Int32, 0, false));
             type.AttributeDescriptors.Add(new AttributeDescriptor("Name",
@@ -143,11 +142,11 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.TagManaging
 
             // The library may return an existing matching type, and that returned type replaces
             // the one built here.
-            type = OPCAEConnector.Utilities.EnsureTagDescriptorTypeExistsInLib(
+            type = ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(
                 subscription.ProjectItem, type);
 
             // Create TagDescriptor
-            OPCAETagDescriptor descriptor = new OPCAETagDescriptor(OPCAEConnector.Utilities.CreateNameWithRequireLength(
+            OPCAETagDescriptor descriptor = new OPCAETagDescriptor(ObjectModel.Utilities.CreateNameWithRequireLength(
                 ArrayUtilities.CreateUniqueName(subscription.TagDescriptors, name.Replace('.', '_'))), type);
             descriptor.m_opcName = name;
             descriptor.m_opcFullName = opcName;

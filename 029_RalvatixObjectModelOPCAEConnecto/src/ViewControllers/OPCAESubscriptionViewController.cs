@@ -12,7 +12,6 @@ using Ralvatix.ObjectModel.OPCAEConnector.Design;
 using Ralvatix.ObjectModel.OPCAEConnector.Resources;
 using System.Diagnostics;
 using Ralvatix.Clients.OPCClient;
-using Ralvatix.Clients.OPCClient.Data;
 using Ralvatix.Tools.Logging;
 
 namespace Ralvatix.ObjectModel.OPCAEConnector.ViewControllers

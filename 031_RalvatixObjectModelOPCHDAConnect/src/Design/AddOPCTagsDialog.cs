@@ -116,7 +116,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Design
 				DialogResult = DialogResult.No;
 				return;
 			}
-			catch (LicenseException ex)
+			catch (Ralvatix.Tools.Security.LicenseException ex)
 			{
 				OPCHDAClientLog.Trace.TraceData(TraceEventType.Information, 0, ex);
 				// If license check failed tags addition is cancelled

@@ -333,7 +333,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
             {
                 AttributeValueComparer avc = new AttributeValueComparer();
                 avc.Order = SortOrder.Ascending;
-                avc.SortField = AttributeValueComparer.SortFieldEnum.SourceTimeStamp;
+                avc.SortField = AttributeValueComparer.SortFieldEnum.TimeStamp;
                 // The list from the client is sorted in place by source time ascending before the
                 // duplicate check.
                 data.Sort(avc);

@@ -193,7 +193,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
 
             AttributeValueComparer avc = new AttributeValueComparer();
             avc.Order = SortOrder.Ascending;
-            avc.SortField = AttributeValueComparer.SortFieldEnum.SourceTimeStamp;
+            avc.SortField = AttributeValueComparer.SortFieldEnum.TimeStamp;
             List<AttributeValue> lstAttributeValueE = new List<AttributeValue>(trendValues);
             // Values are sorted by source time ascending before the duplicate check, which is
             // passed the list in that order.

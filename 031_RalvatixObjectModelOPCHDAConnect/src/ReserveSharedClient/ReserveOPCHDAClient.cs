@@ -317,7 +317,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
             {
                 List<AttributeValue> values = new List<AttributeValue>();
                 // Делаем синхронное чтение
-                if (ReservationStatus == ServerStatusEnum.ServerMain && m_serverStatus)
+                if (ReservationStatus == ServerStatusEnum.Master && m_serverStatus)
                 {
                     IReservationHistoryValues host = (IReservationHistoryValues)Project.Instance.GetService(typeof(IReservationHistoryValues));
                     HistoryTagInfo tagInfo = new HistoryTagInfo(
@@ -482,7 +482,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
         void ConnectoToServerInThread()
         {
             // Если сторона заказчика, то проверяем, что сервер доступен для соединения
-            if (ReservationStatus == ServerStatusEnum.ServerMain)
+            if (ReservationStatus == ServerStatusEnum.Master)
             {
                 Stopwatch stopwatch = null;
                 // Выодим информацию на уровне отладки
@@ -702,7 +702,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
                     return project.GetResevationStatus();
                 }
                 // Резервирование не поддерживается
-                return ServerStatusEnum.NotSupport;
+                return ServerStatusEnum.Undefined;
             }
         }
 
@@ -738,7 +738,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
                 errors = new int[0];
 
                 // Делаем синхронное чтение
-                if (ReservationStatus == ServerStatusEnum.ServerMain && m_serverStatus)
+                if (ReservationStatus == ServerStatusEnum.Master && m_serverStatus)
                 {
                     IReservationHistoryValues host = (IReservationHistoryValues)Project.Instance.GetService(typeof(IReservationHistoryValues));
                     // The callback must be a ReserveHistoryAsyncReader, otherwise the cast throws

@@ -5,9 +5,7 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.Tools.Utilities;
 
 using Ralvatix.Clients.OPCHDAClient;

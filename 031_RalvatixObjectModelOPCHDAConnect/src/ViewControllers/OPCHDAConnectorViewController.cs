@@ -11,7 +11,6 @@ using Ralvatix.ObjectModel.OPCHDAConnector.Design;
 using Ralvatix.ObjectModel.OPCHDAConnector.Resources;
 using Ralvatix.ObjectModel.OPCHDAConnector.TagManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ToolsFrameworkIntegration.UndoIntegration;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ViewControllers;
 using Ralvatix.Tools;

@@ -7,6 +7,8 @@ namespace Ralvatix.ObjectModel.Reports.Design {
 	using Ralvatix.Reporting.Core;
 	using Ralvatix.Reporting.Core.Publishing;
 	using Ralvatix.Tools.PropertyGridCustomize;
+	using IReportManager = Ralvatix.ObjectModel.Reports.IReportManager;
+	using ReportManager = Ralvatix.ObjectModel.Reports.ReportManager;
 
 	/// <summary>
 	///     The user interface type editor for selecting folder publishing options names.
@@ -29,7 +31,7 @@ namespace Ralvatix.ObjectModel.Reports.Design {
 				IWindowsFormsEditorService wfes = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 				if (wfes != null) {
 					List<string> foListNames = new List<string>();
-					ReportPresentation presentation = context.GetPropertyOwner() as ReportPresentation;
+					ReportPresentation presentation = context.GetPropertyOwner<ReportPresentation>();
 					if (presentation != null) {
 						IReportManager rm = ((IServiceProvider)presentation).GetService(typeof(IReportManager)) as IReportManager;
 						if (rm != null) {

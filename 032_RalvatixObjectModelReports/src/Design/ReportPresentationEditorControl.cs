@@ -340,7 +340,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
             {
                 // Produces "<owner's owner name>\<presentation name>", for example
                 // "Project1\Sales". Both Owner levels must be non-null.
-                m_window.Control.Text = m_repPresentation.Owner.Owner.Name + "\\" + m_repPresentation.Name;
+                m_window.Control.Text = ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)m_repPresentation.Owner.Owner).Name + "\\" + m_repPresentation.Name;
             }
         }
 

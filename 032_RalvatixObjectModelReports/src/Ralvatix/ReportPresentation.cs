@@ -1029,7 +1029,7 @@ namespace Ralvatix
 
 				public String GetPath(Ralvatix.Tools.Scripting.PathType type)
 				{
-					if (type == PathType.DefaultHistory)
+					if (type == PathType.Name)
 					{
 						return Name;
 					}
@@ -1292,13 +1292,19 @@ namespace Ralvatix
 					return base.GetService(serviceType);
 				}
 
+				// Runtime parameter changes of the report; the presentation itself keeps no state
+				// that depends on them, so nothing is done here.
+				private void ParameterDataChanged(object sender, ParamChangeEventArgs e)
+				{
+				}
+
 				protected override void OnDesignModeChanging(Ralvatix.ObjectModel.ProjectManaging.ProjectItemState state)
 				{
 					base.OnDesignModeChanging(state);
 
 					if (m_schedule != null)
 					{
-						if (state == Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Run)
+						if (state == Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Starting)
 						{
 							IScheduleManager scheduleManager = (IScheduleManager)GetService(typeof(IScheduleManager));
 							if (scheduleManager != null)
@@ -1314,7 +1320,7 @@ namespace Ralvatix
 								ReportingLog.Trace.TraceData(TraceEventType.Warning, 0, Strings.ScheduleManagerNotFound);
 							}
 						}
-						else if (state == Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Design)
+						else if (state == Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Stopping)
 						{
 							IScheduleManager scheduleManager = (IScheduleManager)GetService(typeof(IScheduleManager));
 							if (scheduleManager != null)

@@ -6,10 +6,7 @@ namespace Ralvatix.ObjectModel.Reports.Server
 	using Ralvatix.Tools;
 	using Ralvatix.Tools.Scripting;
 	using Ralvatix.Reporting.Core.Model;
-	using Ralvatix.Reporting.Core.Rendering;
-	using Ralvatix.Reporting.Core.Rendering.Excel;
 	using Ralvatix.Reporting.Designer;
-	using DescribingSchemaEntry = Ralvatix.ObjectModel.RecordSelector.ServerSide.DescribingSchemaEntry;
 		
 	using Ralvatix.ObjectModel;
 
@@ -35,6 +32,12 @@ namespace Ralvatix.ObjectModel.Reports.Server
 		public override DataTable QuerySchema()
 		{
 			return _table;
+		}
+
+		public override Ralvatix.Tools.DataSources.DataSourceDescriptor ToDataSourceDescriptor()
+		{
+			// A client-side proxy has no descriptor of its own to hand on.
+			throw new System.NotSupportedException();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Reports.Runtime;
 using Ralvatix.ObjectModel.Server;
 
 namespace Ralvatix.ObjectModel.Reports.Server

@@ -11,7 +11,6 @@ using Ralvatix.Reporting.Core.Publishing;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.InterfaceProvider.Interfaces;
 
-using Ralvatix.ObjectModel.Data;
 using Ralvatix.Tools.TreeWalking;
 
 

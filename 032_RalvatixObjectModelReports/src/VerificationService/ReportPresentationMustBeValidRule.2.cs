@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.Reports.VerificationService
     /// with schema-only tables and value-less parameters. After a first failure it re-saves the
     /// report and checks it once more.
     /// </summary>
-    internal class ReportPresentationMustBeValidRule : Rule
+    internal class ReportPresentationMustBeValidRule : Ralvatix.Tools.VerificationServices.Rule
     {
         private static IEnumerable<ReportParameter> GetLocalReportParams(IDataSourcesAndParametersDescriptorsProvider provider)
         {

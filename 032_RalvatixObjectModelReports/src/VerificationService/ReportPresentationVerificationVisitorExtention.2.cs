@@ -1,6 +1,5 @@
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tools.Annotations;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.VerificationServices;
 

@@ -22,6 +22,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
     using Ralvatix.Tools.Utilities;
     using Ralvatix.Tools.ViewControllers;
     using Ralvatix.Tools.ViewControllers.Trees;
+    using IReportManager = Ralvatix.ObjectModel.Reports.IReportManager;
 
     /// <summary>
     /// Controller for a single report presentation: viewing, editing, RDLC import and export,
@@ -110,7 +111,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
             {
                 return;
             }
-            ReportPresentation model = presentationTextControl.ReportPresentation;
+            ReportPresentation model = (ReportPresentation)presentationTextControl.ReportPresentation;
         }
 
         protected override void DoVerbImpl(Guid verbId)
@@ -256,7 +257,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
                     {
                         // Errors are logged against this window rather than thrown, so a failed
                         // import leaves the dialog flow intact.
-                        Log.TraceError(ReportingLog.Trace, ex, this.Window);
+                        Log.TraceError(ReportingLog.Trace, ex, this.Window as IWin32Window);
                     }
                 }
             }
@@ -288,7 +289,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
                     }
                     catch (Exception ex)
                     {
-                        Log.TraceError(ReportingLog.Trace, ex, this.Window);
+                        Log.TraceError(ReportingLog.Trace, ex, this.Window as IWin32Window);
                     }
                 }
             }
@@ -302,7 +303,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
             }
             catch (Exception ex)
             {
-                Log.TraceError(ReportingLog.Trace, ex, this.Window);
+                Log.TraceError(ReportingLog.Trace, ex, this.Window as IWin32Window);
             }
         }
 
@@ -399,14 +400,14 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
             {
                 // The title is "<owner's owner name>.<presentation name>"; here Owner.Owner is
                 // used without the null check made a few lines below.
-                ScriptTextEditorView editor = new ScriptTextEditorView(model.ScriptModule, model.Owner.Owner.Name + "." + model.Name);
+                ScriptTextEditorView editor = new ScriptTextEditorView(model.ScriptModule, ((ObjectTreeNode)model.Owner.Owner).Name + "." + model.Name);
 
                 // These handlers keep the title in step with renames and are removed in
                 // OnEditorWindowClosed.
                 model.NameChanged += OnNameChanged;
                 if ((model.Owner != null) && (model.Owner.Owner != null))
                 {
-                    model.Owner.Owner.NameChanged += OnNameChanged;
+                    ((ObjectTreeNode)model.Owner.Owner).NameChanged += OnNameChanged;
                 }
 
                 m_editorWindow = CreateWindow(model.ScriptModule, editor.EditorControl, editor);
@@ -433,7 +434,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
             ReportPresentation model = (ReportPresentation)this.ModelItem;
             // Rebuilds the window title in the same "<owner's owner>.<name>" form used when the
             // editor was opened.
-            m_editorWindow.Text = model.Owner.Owner.Name + "." + model.Name;
+            m_editorWindow.Text = ((ObjectTreeNode)model.Owner.Owner).Name + "." + model.Name;
         }
 
         private void OnEditorWindowClosing(object sender, CancelEventArgs e)
@@ -466,7 +467,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
             model.NameChanged -= OnNameChanged;
             if ((model.Owner != null) && (model.Owner.Owner != null))
             {
-                model.Owner.Owner.NameChanged -= OnNameChanged;
+                ((ObjectTreeNode)model.Owner.Owner).NameChanged -= OnNameChanged;
             }
 
             m_editorWindow.Closed -= OnEditorWindowClosed;

@@ -114,7 +114,7 @@ namespace Ralvatix.ObjectModel.Reports.Viewer
 
                 // A null result becomes an empty collection so SetParameters always receives one.
                 IRuntimeParametersCollection collectionParameters =
-                    ParametersHelper.GetAllRuntimeParameters(reportProvider) ??
+                    reportProvider.GetRuntimeParameters() ??
                     new RuntimeParametersCollection(new System.Collections.Generic.List<IRuntimeParameter>());
                 SetParameters(collectionParameters, true);
 
@@ -249,7 +249,7 @@ namespace Ralvatix.ObjectModel.Reports.Viewer
             if (projItem != null)
             {
                 projItem.ProjectItemStateChanged -= OnDesignModePhaseChanged;
-                ChangeDesigModePhase(ProjectItemState.Removed);
+                ChangeDesigModePhase(ProjectItemState.Clearing);
             }
             m_reportPresentation = null;
         }
@@ -318,7 +318,7 @@ namespace Ralvatix.ObjectModel.Reports.Viewer
                     else
                     {
                         using (MessageDialog md = new MessageDialog(StringUtilities.Format(StringUtilities.Format(Resources.Strings.ReportSnapshotNotFound,
-                            Utilities.GetFullName(m_reportPresentation),
+                            NameUtilities.GetFullName(m_reportPresentation),
                             ea.snapshotDateTime.ToString(System.Globalization.CultureInfo.CurrentUICulture)))))
                         {
                             md.ShowDialog(this);
@@ -366,7 +366,7 @@ namespace Ralvatix.ObjectModel.Reports.Viewer
             {
                 if (state == ProjectItemState.Runtime)
                     m_reportPresentation.Report.InitData();
-                else if (state == ProjectItemState.Removed)
+                else if (state == ProjectItemState.Clearing)
                     m_reportPresentation.Report.ClearData();
             }
         }

@@ -3,7 +3,6 @@ using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Reports.Resources;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tools.NameTemplates;
-using Ralvatix.Tools.PropertyEditing;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 
@@ -54,7 +53,7 @@ namespace Ralvatix.ObjectModel.Reports.Wizards
 				{
 					if (viewController != null)
 					{
-						viewController.DoVerb(viewController.DefaultVerb, new PropertyEditorDescriptor(), null);
+						viewController.DoVerb(viewController.DefaultVerb);
 					}
 				}
 			}

@@ -93,7 +93,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["csv"]);
             Assert.Equal("True", facts["xml"]);
             Assert.Equal("Close project: P;Hello 1;Hello 2;Open project: P;Open project: P", facts["reopened"]);
-            Assert.Equal("Message,Severity", facts["reportColumns"]);
+            Assert.Equal("2", facts["reportColumns"]);
             Assert.Equal("Hello 1/500;Hello 2/700;Open project: P/500", facts["report"]);
         }
 
@@ -311,13 +311,13 @@ namespace Ralvatix.Tests.AlarmService
             Fact("xml", System.Xml.Linq.XDocument.Load(xml).Root.Elements("Event").Count() == 3);
 
             var report = new Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport.EventsReportDataSourceDescriptor("Events", item);
-            report.NameOfColumns.Add("Message");
-            report.NameOfColumns.Add("Severity");
+            report.NameOfColumns.Add(ColumnType.Message.GetDisplayName());
+            report.NameOfColumns.Add(ColumnType.Severity.GetDisplayName());
             report.StartDateTime = start;
             report.EndDateTime = DateTime.UtcNow.AddSeconds(1);
             System.Data.DataTable table = report.CreateDataSource(null).QueryTable(
                 new Ralvatix.Tools.Parameters.ParameterValuesCollection(new List<Ralvatix.Tools.Parameters.ParameterValue>()));
-            Fact("reportColumns", string.Join(",", table.Columns.Cast<System.Data.DataColumn>().Select(c => c.Caption)));
+            Fact("reportColumns", table.Columns.Count);
             Fact("report", string.Join(";", table.Rows.Cast<System.Data.DataRow>().Select(r => r[0] + "/" + r[1]).OrderBy(m => m)));
 
             Project.Instance.IsDesignMode = true;

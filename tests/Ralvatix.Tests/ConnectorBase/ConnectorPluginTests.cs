@@ -12,6 +12,7 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.UndoServices;
 using Xunit;
 
 namespace Ralvatix.Tests.ConnectorBase
@@ -52,7 +53,8 @@ namespace TestPlugin
     public class Connector : IConnector
     {
         [NonSerialized] private IServiceProvider m_services;
-        public IServiceProvider Services { get { return m_services; } set { m_services = value; AppDomain.CurrentDomain.SetData(""services"", value); } }
+        public IServiceProvider Services { get { return m_services; } set { m_services = value; AppDomain.CurrentDomain.SetData(""services"", value); AppDomain.CurrentDomain.SetData(""connector"", this); } }
+        public int Port { get; set; }
         public bool IsDirty { get; set; }
         public bool Edit() { return true; }
         public bool EditTags(ref IConnectorTag[] items) { items = new IConnectorTag[] { new Tag(""a.b""), new Tag(""c"") }; return true; }
@@ -91,7 +93,7 @@ namespace TestPlugin
         }
 
         [Fact]
-        public void PluginWizardCreatesConnectorWithItsTags_RuntimeStartsAndStopsThePlugin()
+        public void PluginWizardCreatesConnectorWithItsTags_RuntimeStartsAndStopsThePlugin_PluginChangeUndoes_SaveAndReopenKeepsThem()
         {
             AppDomain domain = AppDomain.CreateDomain("Connector", null, AppDomain.CurrentDomain.SetupInformation);
             IDictionary<string, string> facts;
@@ -110,14 +112,31 @@ namespace TestPlugin
             Assert.Equal("True", facts["servicesIsObject"]);
             Assert.Equal("True", facts["transactionService"]);
             Assert.Equal("a_b,c", facts["tags"]);
+            Assert.Equal("True", facts["undoEnabled"]);
+            Assert.Equal("0", facts["undone"]);
+            Assert.Equal("5", facts["redone"]);
             Assert.Equal("True", facts["started"]);
             Assert.Equal("42", facts["read"]);
             Assert.Equal("True", facts["stopped"]);
+            Assert.Equal("a_b,c", facts["reopenedTags"]);
+            Assert.Equal("True", facts["reopenedServices"]);
         }
     }
 
     public class ConnectorHostRunner : MarshalByRefObject
     {
+        private class EditorUndo : IUndoPolicyProvider
+        {
+            private readonly UndoPolicy m_policy;
+
+            public EditorUndo(Guid editor)
+            {
+                m_policy = new UndoPolicyNormal(editor);
+            }
+
+            public UndoPolicy UndoPolicy => m_policy;
+        }
+
         public string[] Run(string folder)
         {
             var facts = new List<string>();
@@ -150,6 +169,7 @@ namespace TestPlugin
 
                 Directory.CreateDirectory(Path.Combine(folder, "project"));
                 Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
                 LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
                 Project.Instance.ProjectItems.Add(item);
                 ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
@@ -163,11 +183,39 @@ namespace TestPlugin
                 facts.Add("tags=" + string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>()
                     .Where(t => t.GetType().Name == "ConnectorTagDescriptor").Select(t => t.Name)));
 
+                Guid editor = Guid.NewGuid();
+                UndoPolicy.Provider = new EditorUndo(editor);
+                var transactions = (ITransactionService)services.GetService(typeof(ITransactionService));
+                object plugin = AppDomain.CurrentDomain.GetData("connector");
+                System.Reflection.PropertyInfo port = plugin.GetType().GetProperty("Port");
+                facts.Add("undoEnabled=" + transactions.IsEnabled);
+                using (ITransaction transaction = transactions.Create("Port", plugin, "Port", 0))
+                {
+                    port.SetValue(plugin, 5);
+                    transaction.Commit();
+                }
+                UndoManager.Instance.Undo(editor);
+                facts.Add("undone=" + port.GetValue(plugin));
+                UndoManager.Instance.Redo(editor);
+                facts.Add("redone=" + port.GetValue(plugin));
+                UndoPolicy.Provider = null;
+
                 Project.Instance.IsDesignMode = false;
                 facts.Add("started=" + (AppDomain.CurrentDomain.GetData("started") != null));
                 facts.Add("read=" + AppDomain.CurrentDomain.GetData("read"));
                 Project.Instance.IsDesignMode = true;
                 facts.Add("stopped=" + (AppDomain.CurrentDomain.GetData("stopped") != null));
+
+                Guid itemId = item.Id, nodeId = ((ObjectTreeNode)node).Id;
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(Path.Combine(folder, "project", "P.krproj"));
+                var reopened = (ITaggedObjectTreeNode)Project.Instance.ProjectItems[itemId]
+                    .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[nodeId];
+                var reopenedConnector = (TaggedObject)reopened.PeekObject();
+                facts.Add("reopenedTags=" + string.Join(",", reopenedConnector.TagDescriptors.Cast<TagDescriptor>()
+                    .Where(t => t.GetType().Name == "ConnectorTagDescriptor").Select(t => t.Name)));
+                facts.Add("reopenedServices=" + ReferenceEquals(AppDomain.CurrentDomain.GetData("services"), reopenedConnector));
             }
             finally
             {

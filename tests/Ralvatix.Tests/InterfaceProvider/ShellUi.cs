@@ -18,6 +18,7 @@ namespace Ralvatix.Tests.InterfaceProvider
     {
         private static Control s_marshal;
         private static Thread s_thread;
+        private static volatile bool s_stop;
         private static Form s_frame;
 
         public static readonly TestComponent Component = new TestComponent();
@@ -51,7 +52,13 @@ namespace Ralvatix.Tests.InterfaceProvider
                         s_marshal = new Control();
                         s_marshal.CreateControl();
                         ready.Set();
-                        Application.Run();
+                        // Pumped by hand, not Application.Run: under Mono ExitThread ends only the first
+                        // WinForms thread's loop, and a loop left running crashes later window tests.
+                        while (!s_stop)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(10);
+                        }
                     });
                     thread.IsBackground = true;
                     thread.SetApartmentState(ApartmentState.STA);
@@ -82,7 +89,7 @@ namespace Ralvatix.Tests.InterfaceProvider
         {
             if (s_thread != null)
             {
-                s_marshal.Invoke((MethodInvoker)Application.ExitThread);
+                s_stop = true;
                 s_thread.Join(10000);
             }
         }

@@ -67,6 +67,15 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Assert.Equal("LicenseException", registered["check"]);
             Assert.Equal("ok", registered["checkWithoutConnector"]);
         }
+
+        // Needs PostgreSQL on localhost (postgres/postgres) and the ODBC driver "PostgreSQL Unicode" (unixodbc, odbc-postgresql).
+        [Fact]
+        public void DataGroupPollsItsSelectIntoRowTagsThroughOdbc()
+        {
+            IDictionary<string, string> facts = Run("Poll", "", true);
+
+            Assert.Equal("", string.Join("|", facts.Select(f => f.Key + "=" + f.Value)));
+        }
     }
 
     public class SQLConnectorHostRunner : MarshalByRefObject
@@ -93,6 +102,7 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
       <add name=""Ralvatix.Tools"" />
       <add name=""Ralvatix.DataBase"" />
       <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
       <add name=""Ralvatix.ObjectModel.SQLConnector"" />
     </assemblies>
   </hostConfiguration>
@@ -121,6 +131,8 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
         private static ObjectTreeNode CreateProjectWithConnector(string file, out LocalProjectItem item)
         {
             Project.Create(file);
+            // Tag types live in the library item: the data group's tags need one.
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Library", ProjectItemType.Library));
             item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
             ObjectTree tree = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
@@ -140,6 +152,54 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Fact("controller", ViewController.GetViewController(connector).GetType().Name);
             Fact("loader", ObjectFactory.GetIdFromType(typeof(SQLConnector)) != null);
             Fact("defaultProvider", connector.DataProviderName);
+        }
+
+        internal const string OdbcConnectionString =
+            "Driver={PostgreSQL Unicode};Server=localhost;Port=5432;Database=postgres;Uid=postgres;Pwd=postgres;";
+
+        private static void Execute(string sql)
+        {
+            using (var connection = new System.Data.Odbc.OdbcConnection(OdbcConnectionString))
+            using (var command = new System.Data.Odbc.OdbcCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        private void Poll(string file)
+        {
+            Execute("DROP TABLE IF EXISTS sqlconnector_poll; CREATE TABLE sqlconnector_poll (id integer PRIMARY KEY, val integer);"
+                + " INSERT INTO sqlconnector_poll VALUES (1, 10), (2, 20);");
+            LocalProjectItem item;
+            ObjectTreeNode connectorNode = CreateProjectWithConnector(file, out item);
+            var connector = (SQLConnector)((ITreeNode)connectorNode).StoredObject;
+            connector.DataProviderName = "ODBC";
+            connector.ConnectionString = OdbcConnectionString;
+            DataGroup group = DataGroup.Create(connector);
+            ObjectTreeNode groupNode = connectorNode.AddTaggedObject("Group1", group);
+            group.BeginEdit();
+            group.SelectCommandText = "SELECT id, val FROM sqlconnector_poll ORDER BY id";
+            group.PoolingPeriod = 200;
+            // As the data group form hands them in: no parameters in either text.
+            group.SelectCommandParameters = new List<System.Data.IDataParameter>();
+            group.UpdateCommandParameters = new List<System.Data.IDataParameter>();
+            group.EndEdit();
+            var all = new List<string>();
+            foreach (Ralvatix.ObjectModel.TagManaging.TagDescriptor tag in group.TagDescriptors)
+                all.Add(tag.Name + ":" + tag.GetType().Name);
+            Fact("tags", string.Join(";", all));
+            Project.Instance.IsDesignMode = false;
+            var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)groupNode).DataAccess;
+            System.Threading.Thread.Sleep(500);
+            Fact("all", string.Join(";", group.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
+                .Select(tag => tag.Name + "/" + runtime.GetValue(tag.Name, "val").AsString)));
+            Fact("rowCount", runtime.GetValue(DataGroup.SystemTagName, DataGroup.RowCountAttributeName).AsString);
+            Execute("UPDATE sqlconnector_poll SET val = 11 WHERE id = 1;");
+            System.Threading.Thread.Sleep(800);
+            Fact("polled", string.Join(";", group.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
+                .Select(tag => tag.Name + "/" + runtime.GetValue(tag.Name, "val").AsString)));
+            Project.Instance.IsDesignMode = true;
         }
 
         private void Licence(string file)

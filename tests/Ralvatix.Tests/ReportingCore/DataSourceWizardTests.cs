@@ -128,37 +128,41 @@ namespace Ralvatix.Tests.ReportingCore
             }
         }
 
-        // Shows the wizard (a dialog) and presses the given buttons of its form one after the other.
+        // Shows the wizard (a dialog) on a UI thread and presses the given buttons of its form one after the other.
         private static DialogResult Run(DataSourceWizard wizard, params Action<Form>[] steps)
         {
-            Exception error = null;
-            int step = 0;
-            using (var timer = new Timer { Interval = 300 })
+            DialogResult result = DialogResult.None;
+            UiThread.Run(delegate
             {
-                timer.Tick += delegate
+                Exception error = null;
+                int step = 0;
+                using (var timer = new Timer { Interval = 300 })
                 {
-                    Form form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault();
-                    if (form == null)
-                        return;
-                    try
+                    timer.Tick += delegate
                     {
-                        steps[step++](form);
-                    }
-                    catch (Exception exception)
-                    {
-                        error = exception;
-                    }
-                    if (error != null || step == steps.Length)
-                        timer.Stop();
+                        Form form = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault();
+                        if (form == null)
+                            return;
+                        try
+                        {
+                            steps[step++](form);
+                        }
+                        catch (Exception exception)
+                        {
+                            error = exception;
+                        }
+                        if (error != null || step == steps.Length)
+                            timer.Stop();
+                        if (error != null)
+                            form.Close();
+                    };
+                    timer.Start();
+                    result = wizard.Show();
                     if (error != null)
-                        form.Close();
-                };
-                timer.Start();
-                DialogResult result = wizard.Show();
-                if (error != null)
-                    throw new InvalidOperationException("Wizard step " + step + " failed", error);
-                return result;
-            }
+                        throw new InvalidOperationException("Wizard step " + step + " failed", error);
+                }
+            });
+            return result;
         }
 
         private static void Press(Form form, string button)

@@ -19,18 +19,21 @@ namespace Ralvatix.Tests.ReportingCore
         [Fact]
         public void EditedExpressionIsReturned()
         {
-            using (var form = new ExpressionEditorExpandedForm(services, "=Fields!Value.Value"))
+            UiThread.Run(delegate
             {
-                form.Show();
-                Assert.Equal("=Fields!Value.Value", form.Expression);
+                using (var form = new ExpressionEditorExpandedForm(services, "=Fields!Value.Value"))
+                {
+                    form.Show();
+                    Assert.Equal("=Fields!Value.Value", form.Expression);
 
-                form.Expression = "=Parameters!Area.Value";
-                Assert.Equal("=Parameters!Area.Value", form.Expression);
+                    form.Expression = "=Parameters!Area.Value";
+                    Assert.Equal("=Parameters!Area.Value", form.Expression);
 
-                form.Expression = string.Empty;
-                Assert.Equal(string.Empty, form.Expression);
-                form.Close();
-            }
+                    form.Expression = string.Empty;
+                    Assert.Equal(string.Empty, form.Expression);
+                    form.Close();
+                }
+            });
         }
     }
 }

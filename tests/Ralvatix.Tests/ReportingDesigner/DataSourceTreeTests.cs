@@ -85,26 +85,28 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void TreeListsSourcesWithTheirFieldsAndRefreshesOnChange()
         {
-            UiThread.Run(delegate
-            {
-                var provider = new Provider();
-                provider.Sources.Add(new TableSource("Boiler", "Pressure", "Temperature"));
-                using (var form = new Form())
-                {
-                    var editor = new ReportDataSourceEditor { Dock = DockStyle.Fill };
-                    form.Controls.Add(editor);
-                    form.Show();
-                    editor.Provider = provider;
-                    TreeView tree = editor.Controls.OfType<TreeView>().Single();
-                    TreeNode source = tree.Nodes.Cast<TreeNode>().Single();
-                    Assert.Equal("Boiler", source.Text);
-                    Assert.Equal(new[] { "Pressure", "Temperature" }, source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            DesignerServices.RunIsolated(TreeListsSourcesWithTheirFieldsAndRefreshesOnChangeTest);
+        }
 
-                    provider.Sources.Add(new TableSource("Pump", "Flow"));
-                    provider.Changed();
-                    Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                }
-            });
+        private static void TreeListsSourcesWithTheirFieldsAndRefreshesOnChangeTest()
+        {
+            var provider = new Provider();
+            provider.Sources.Add(new TableSource("Boiler", "Pressure", "Temperature"));
+            using (var form = new Form())
+            {
+                var editor = new ReportDataSourceEditor { Dock = DockStyle.Fill };
+                form.Controls.Add(editor);
+                form.Show();
+                editor.Provider = provider;
+                TreeView tree = editor.Controls.OfType<TreeView>().Single();
+                TreeNode source = tree.Nodes.Cast<TreeNode>().Single();
+                Assert.Equal("Boiler", source.Text);
+                Assert.Equal(new[] { "Pressure", "Temperature" }, source.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                provider.Sources.Add(new TableSource("Pump", "Flow"));
+                provider.Changed();
+                Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
         }
     }
 }

@@ -48,16 +48,30 @@ namespace Ralvatix.Tests.ReportingDesigner
         /// <summary>
         /// Runs a test (a static method taking the services) with the report open on a design surface, in
         /// an application domain of its own that is unloaded afterwards: under Mono, once a DesignSurface
-        /// has existed in a domain, Application.ExitThread no longer ends the message loop of a later
-        /// UiThread, so the window tests that follow would hang. The test's failure comes back as text.
+        /// (or this assembly's data-source tree, viewer or parameter grid) has been shown in a domain,
+        /// Application.ExitThread no longer ends the message loop of a later UiThread, so the window tests
+        /// that follow would hang. The test's failure comes back as text.
         /// </summary>
         public static void Run(Action<DesignerServices> test)
+        {
+            RunIsolated(test.Method);
+        }
+
+        /// <summary>
+        /// Runs a window test (a static method without arguments) in a domain of its own, for the same reason.
+        /// </summary>
+        public static void RunIsolated(Action test)
+        {
+            RunIsolated(test.Method);
+        }
+
+        private static void RunIsolated(MethodInfo test)
         {
             AppDomain domain = AppDomain.CreateDomain("ReportDesignerTest", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var runner = (IsolatedRunner)domain.CreateInstanceAndUnwrap(typeof(IsolatedRunner).Assembly.FullName, typeof(IsolatedRunner).FullName);
-                string failure = runner.Run(test.Method.DeclaringType.AssemblyQualifiedName, test.Method.Name);
+                string failure = runner.Run(test.DeclaringType.AssemblyQualifiedName, test.Name);
                 if (failure != null)
                 {
                     throw new Xunit.Sdk.XunitException(failure);
@@ -76,6 +90,11 @@ namespace Ralvatix.Tests.ReportingDesigner
                 MethodInfo test = Type.GetType(typeName).GetMethod(methodName, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                 try
                 {
+                    if (test.GetParameters().Length == 0)
+                    {
+                        test.Invoke(null, null);
+                        return null;
+                    }
                     using (var designer = new DesignerServices())
                     {
                         designer.Open();

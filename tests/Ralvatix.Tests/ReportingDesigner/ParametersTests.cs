@@ -14,28 +14,30 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void VisibleParametersAreEditedAndHiddenOnesLeftOut()
         {
-            UiThread.Run(delegate
-            {
-                using (var form = new Form())
-                {
-                    var control = new ReportParamsControl { Dock = DockStyle.Fill };
-                    form.Controls.Add(control);
-                    form.Show();
-                    control.SetParameters(new[]
-                    {
-                        new ReportParameter("Shift", "Shift number", typeof(int), 2),
-                        new ReportParameter(ReportParametersHelper.CreationTimeParameter, "Created", true, typeof(DateTime), null)
-                    }, true);
-                    // Without reload, values are copied by name onto the rows already shown.
-                    control.SetParameters(new[] { new ReportParameter("Shift", "Shift number", typeof(int), 3) }, false);
-                    control.Commit();
+            DesignerServices.RunIsolated(VisibleParametersAreEditedAndHiddenOnesLeftOutTest);
+        }
 
-                    ReportParameter shift = control.Parameters.Single();
-                    Assert.Equal("Shift", shift.Name);
-                    Assert.Equal("Shift number", shift.Prompt);
-                    Assert.Equal(3, shift.Value);
-                }
-            });
+        private static void VisibleParametersAreEditedAndHiddenOnesLeftOutTest()
+        {
+            using (var form = new Form())
+            {
+                var control = new ReportParamsControl { Dock = DockStyle.Fill };
+                form.Controls.Add(control);
+                form.Show();
+                control.SetParameters(new[]
+                {
+                    new ReportParameter("Shift", "Shift number", typeof(int), 2),
+                    new ReportParameter(ReportParametersHelper.CreationTimeParameter, "Created", true, typeof(DateTime), null)
+                }, true);
+                // Without reload, values are copied by name onto the rows already shown.
+                control.SetParameters(new[] { new ReportParameter("Shift", "Shift number", typeof(int), 3) }, false);
+                control.Commit();
+
+                ReportParameter shift = control.Parameters.Single();
+                Assert.Equal("Shift", shift.Name);
+                Assert.Equal("Shift number", shift.Prompt);
+                Assert.Equal(3, shift.Value);
+            }
         }
     }
 }

@@ -38,41 +38,43 @@ namespace Ralvatix.Tests.ReportingDesigner
         [Fact]
         public void SnapshotIsShownAndPickedSnapshotDateIsRaised()
         {
-            UiThread.Run(delegate
+            DesignerServices.RunIsolated(SnapshotIsShownAndPickedSnapshotDateIsRaisedTest);
+        }
+
+        private static void SnapshotIsShownAndPickedSnapshotDateIsRaisedTest()
+        {
+            var table = new DataTable("Production");
+            table.Columns.Add("Line");
+            table.Columns.Add("Tons", typeof(int));
+            table.Rows.Add("North", 42);
+            var snapshot = new ReportDataSnapshot(new[] { table }, new[] { new ParameterValue(Guid.NewGuid(), "Shift area", "East") });
+
+            using (var form = new Form())
+            using (var viewer = new PresentationViewer { Dock = DockStyle.Fill })
             {
-                var table = new DataTable("Production");
-                table.Columns.Add("Line");
-                table.Columns.Add("Tons", typeof(int));
-                table.Rows.Add("North", 42);
-                var snapshot = new ReportDataSnapshot(new[] { table }, new[] { new ParameterValue(Guid.NewGuid(), "Shift area", "East") });
+                form.Controls.Add(viewer);
+                form.Show();
+                viewer.Load("<Report><Body /></Report>", snapshot);
 
-                using (var form = new Form())
-                using (var viewer = new PresentationViewer { Dock = DockStyle.Fill })
-                {
-                    form.Controls.Add(viewer);
-                    form.Show();
-                    viewer.Load("<Report><Body /></Report>", snapshot);
+                ReportViewer reportViewer = Find<ReportViewer>(viewer);
+                Assert.Equal("Production", reportViewer.LocalReport.DataSources.Single().Name);
+                Assert.True(reportViewer.GetTotalPages() > 0);
+                // The parameter is handed on under its RDL name and the table rows are rendered.
+                Assert.Equal(1, reportViewer.Find("Shift_area = East", 1));
+                Assert.Equal(1, reportViewer.Find("North | 42", 1));
 
-                    ReportViewer reportViewer = Find<ReportViewer>(viewer);
-                    Assert.Equal("Production", reportViewer.LocalReport.DataSources.Single().Name);
-                    Assert.True(reportViewer.GetTotalPages() > 0);
-                    // The parameter is handed on under its RDL name and the table rows are rendered.
-                    Assert.Equal(1, reportViewer.Find("Shift_area = East", 1));
-                    Assert.Equal(1, reportViewer.Find("North | 42", 1));
-
-                    var date = new DateTime(2026, 12, 1, 8, 0, 0, DateTimeKind.Utc);
-                    viewer.RefreshSnapshotList(new[] { date.AddDays(-1), date });
-                    DateTime? picked = null;
-                    viewer.SelectSnapshotRepEvent += (s, e) => picked = e.snapshotDateTime;
-                    ReportViewParamsControl list = Find<ReportViewParamsControl>(viewer);
-                    DataGridView grid = Find<DataGridView>(list);
-                    Assert.Equal(2, grid.RowCount);
-                    grid.Rows[1].Cells[0].Value.ToString();
-                    typeof(ReportViewParamsControl).GetMethod("snapShotsDataGridView_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(0, 1) });
-                    Assert.Equal(date, picked);
-                }
-            });
+                var date = new DateTime(2026, 12, 1, 8, 0, 0, DateTimeKind.Utc);
+                viewer.RefreshSnapshotList(new[] { date.AddDays(-1), date });
+                DateTime? picked = null;
+                viewer.SelectSnapshotRepEvent += (s, e) => picked = e.snapshotDateTime;
+                ReportViewParamsControl list = Find<ReportViewParamsControl>(viewer);
+                DataGridView grid = Find<DataGridView>(list);
+                Assert.Equal(2, grid.RowCount);
+                grid.Rows[1].Cells[0].Value.ToString();
+                typeof(ReportViewParamsControl).GetMethod("snapShotsDataGridView_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(0, 1) });
+                Assert.Equal(date, picked);
+            }
         }
     }
 }

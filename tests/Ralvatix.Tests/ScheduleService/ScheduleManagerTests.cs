@@ -10,6 +10,7 @@ using Ralvatix.ObjectModel.ScheduleService.Trees;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding;
 using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.ScheduleManaging;
 using Xunit;
@@ -66,6 +67,28 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("Item1.Daily[Daily]", facts["hintPath"]);
             Assert.Equal("System.DateTime", facts["locatorType"]);
         }
+
+        [Fact]
+        public void ScheduleBoundValueChangesOnEachTickUntilDisconnected()
+        {
+            IDictionary<string, string> facts = Run("Binder");
+
+            Assert.Equal("True", facts["connected"]);
+            Assert.NotEqual("0", facts["changes"]);
+            Assert.Equal("DateTime", facts["valueType"]);
+            Assert.Equal("0", facts["changesAfterDisconnect"]);
+        }
+
+        [Fact]
+        public void SchedulesSurviveProjectSaveAndReopen()
+        {
+            IDictionary<string, string> facts = Run("SaveAndReopen");
+
+            Assert.Equal("True", facts["reopenedManager"]);
+            Assert.Equal("Daily", facts["reopenedName"]);
+            Assert.Equal("True", facts["reopenedSchedule"]);
+            Assert.Equal("True", facts["reopenedAdvise"]);
+        }
     }
 
     public class ScheduleHostRunner : MarshalByRefObject
@@ -106,7 +129,8 @@ namespace Ralvatix.Tests.ScheduleService
             Directory.CreateDirectory(dir);
             try
             {
-                Runtime(Path.Combine(dir, "P.krproj"));
+                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(this, new object[] { Path.Combine(dir, "P.krproj") });
             }
             finally
             {
@@ -116,13 +140,12 @@ namespace Ralvatix.Tests.ScheduleService
             return m_facts.ToArray();
         }
 
-        private void Runtime(string file)
+        private static ScheduleTreeNode CreateProjectWithSchedule(string file, out ScheduleManager manager)
         {
             Project.Create(file);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            var manager = item.GetService(typeof(IScheduleManager)) as ScheduleManager;
-            Fact("manager", manager != null);
+            manager = item.GetService(typeof(IScheduleManager)) as ScheduleManager;
 
             var builder = new ScheduleBuilder();
             builder.ScheduleType = ScheduleType.Recurring;
@@ -132,6 +155,65 @@ namespace Ralvatix.Tests.ScheduleService
             builder.UnitsCountRepeatedDailyJob = 1;
             var node = new ScheduleTreeNode("Daily", new ScheduleDescriptor(builder.GetSchedule()));
             manager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(node);
+            return node;
+        }
+
+        private void SaveAndReopen(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
+            Guid itemId = manager.ProjectItem.Id, nodeId = node.Id;
+            Schedule schedule = node.StoredScheduleDescriptor.Schedule;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            var reopened = Project.Instance.ProjectItems[itemId].GetService(typeof(IScheduleManager)) as ScheduleManager;
+            Fact("reopenedManager", reopened != null);
+            var reopenedNode = (ScheduleTreeNode)reopened.GetScheduleTreeNode(nodeId);
+            Fact("reopenedName", reopenedNode.Name);
+            Fact("reopenedSchedule", schedule.Equals(reopenedNode.StoredScheduleDescriptor.Schedule));
+            Project.Instance.IsDesignMode = false;
+            Fact("reopenedAdvise", reopened.Advise(nodeId, delegate { }));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private class ChangeCounter : IValueChangedCallback
+        {
+            public int Changes;
+
+            public void OnAttributeChanged(BoundValue sender)
+            {
+                Interlocked.Increment(ref Changes);
+            }
+        }
+
+        private void Binder(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
+            Project.Instance.IsDesignMode = false;
+            var binder = new ScheduleBinder(new ScheduleLocator(node), new ExchangeStrategy());
+            BoundValue value = binder.ConnectToBindManager(null);
+            Fact("connected", value != null);
+            var counter = new ChangeCounter();
+            value.Advise(counter);
+            Thread.Sleep(2500);
+            Fact("changes", counter.Changes);
+            Fact("valueType", value.GetValue().AsObject.GetType().Name);
+            binder.DisconnectFromBindManager(null);
+            Thread.Sleep(200);
+            Interlocked.Exchange(ref counter.Changes, 0);
+            Thread.Sleep(1500);
+            Fact("changesAfterDisconnect", counter.Changes);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void Runtime(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
+            Fact("manager", manager != null);
 
             int ticks = 0;
             EventHandler handler = (s, e) => Interlocked.Increment(ref ticks);

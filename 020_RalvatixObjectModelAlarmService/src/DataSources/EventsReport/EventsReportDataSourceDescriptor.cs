@@ -53,7 +53,6 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             // The name check runs after the base constructor has already received the name.
             Constraints.CheckNotNullOrEmpty(name, "name");
 
-            Owner = owner;
             // Start and end both default to the same current UTC moment, so a new source starts
             // with an empty time range.
             StartDateTime = DateTime.UtcNow;
@@ -66,6 +65,8 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             _namesOfColumnsList = new List<string>();
             _currentFiltersList = new List<FilterInfo>();
             Initialize();
+            // Set last: the owner syncs the filter list, which must exist by then.
+            Owner = owner;
         }
 
         #endregion

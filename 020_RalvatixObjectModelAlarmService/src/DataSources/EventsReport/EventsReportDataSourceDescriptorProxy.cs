@@ -20,6 +20,7 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.EventsReport
             Unification = source.Unification;
             foreach (string name in source.NameOfColumns)
                 NameOfColumns.Add(name);
+            EventsFilters.Clear();
             foreach (Ralvatix.ObjectModel.AlarmServiceInterfaces.FilterInfo filter in source.EventsFilters)
                 EventsFilters.Add(filter);
         }
