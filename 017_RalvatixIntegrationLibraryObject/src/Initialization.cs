@@ -64,7 +64,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		/// </summary>
 		private static void RegisterFindTypes()
 		{
-			FindObjectRegistrator.RegisterType(typeof(WideTrackConnectorObject), FindTypeGroup.Connector);
+			FindObjectRegistrator.RegisterType(typeof(WideTrackConnectorObject), FindTypeGroup.Objects);
 		}
 
 		/// <summary>
@@ -131,7 +131,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 			if (context.Instance != null)
 			{
 				WideTrackConnectorObject webServiceConnector =
-					context.GetPropertyOwner() as WideTrackConnectorObject;
+					context.GetPropertyOwner<WideTrackConnectorObject>();
 
 				// When the grid is not showing a connector, the value is returned unchanged and no
 				// wizard is opened.
@@ -365,7 +365,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 			{
 			// Stops at the first item that uses the connector; the result only tells whether it is
 			// used, not how often.
-			foreach (var item in project.ProjectItems)
+			foreach (IProjectItem item in project.ProjectItems)
 			{
 				if (CheckIfIsUsed(item))
 				{
@@ -416,7 +416,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		{
 			// Only object items hold trees; any other item type is never reported as using the
 			// connector.
-			if (projectItem.ProjectItemType == ProjectItemType.Objects)
+			if (projectItem.ProjectItemType == ProjectItemType.Normal)
 			{
 				foreach (var tree in projectItem.ListObjectTrees)
 				{
@@ -450,7 +450,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 				// Counts WideTrackTagDescriptor entries across every connector in every primary
 				// tree of every object item; system tag descriptors of other types are not
 				// counted. Two connectors with 3 and 5 such descriptors give 8.
-				return project.ProjectItems.Where(item => item.ProjectItemType == ProjectItemType.Objects)
+				return project.ProjectItems.Where(item => item.ProjectItemType == ProjectItemType.Normal)
 					.Sum(item => item.ListObjectTrees.OfType<TaggedObjectPrimaryTree>().
 							Sum(tree => tree.NodeMap.Values.OfType<ITaggedObjectTreeNode>().Where(node => node.StoredObject is WideTrackConnectorObject).
 							Select(node => node.StoredObject as WideTrackConnectorObject).

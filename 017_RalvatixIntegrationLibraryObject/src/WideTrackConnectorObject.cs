@@ -579,7 +579,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
                                 // m_nameValueAttribute name as "Value", keeping its value type.
                                 // The inner break stops after the first match. If no attribute has
                                 // that name, no "Value" is added.
-                                foreach (var attribute in wideTrackTagDescriptor.AttributeDescriptors)
+                                foreach (AttributeDescriptor attribute in wideTrackTagDescriptor.AttributeDescriptors)
                                 {
                                     if (attribute.Name == m_nameValueAttribute)
                                     {
@@ -609,7 +609,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 
                                 // The default for "Quality" is the visible name of the OPC
                                 // bad-quality code. A tag reads as bad until a value arrives.
-                                value = new AttributeDescriptor("Quality", Resources.Strings.Quality, TypeCode.String, OPCQualityUtilities.GetQualityVisibleName(OPCQuality.OPC_QUALITY_BAD), true);
+                                value = new AttributeDescriptor("Quality", Resources.Strings.Quality, TypeCode.String, OPCQualityUtilities.GetQualityVisibleName((int)OPCQualityDetailed.Bad), true);
                                 if (!wideTrackTagDescriptor.AttributeDescriptors.Contains(value))
                                 {
                                     wideTrackTagDescriptor.AttributeDescriptors.Insert(0, value);

@@ -8,21 +8,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.SchemaManaging;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.ObjectModel.EventMonitorInterfaces;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.TagManaging;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector;
 using Ralvatix.Clients.OPCClient;
 using DataBase.Tools;
-using DataBase.Tools.ReportDB;
 using DataBase.Tools.WT;
 using DataBase.Tools.WT.MSSQL;
 using System.Linq;
@@ -147,11 +144,11 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		{
 			base.OnDesignModeChanging(state);
 
-			if (state == ProjectItemState.Design)
+			if (state == ProjectItemState.Stopping)
 			{
 				Stop();
 			}
-			else if (state == ProjectItemState.Run)
+			else if (state == ProjectItemState.Starting)
 			{
 				Start();
 			}
@@ -215,14 +212,14 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 			var wideTrackTag = GetWideTrackTag(tagId);
 			if (wideTrackTag == null) return;
 
-			SetQualityInternal(wideTrackTag.Name, (int)OPCQuality.QUALITY_BAD);
+			SetQualityInternal(wideTrackTag.Name, (int)OPCQualityDetailed.Bad);
 			for (int i = wideTrackTag.CountAttributes; i < wideTrackTag.AttributeDescriptors.Count; i++)
 			{
 				AttributeValue.TypeCode valueType = wideTrackTag.AttributeDescriptors[i].ValueType;
 				AttributeValue emptryValue = new AttributeValue(valueType);
-				emptryValue.Quality = (int)OPCQuality.QUALITY_BAD;
+				emptryValue.Quality = (int)OPCQualityDetailed.Bad;
 
-				SetValueInternal(wideTrackTag.Name, wideTrackTag.AttributeDescriptors[i].Name, emptryValue);
+				SetValueInternal(wideTrackTag.Name, wideTrackTag.AttributeDescriptors[i].Name, emptryValue, true);
 			}
 		}
 
@@ -245,7 +242,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 			valueAttributeValue.Quality = (int)wtPoint.Quality;
 			// All values from one point share the point's timestamp as their change time.
 			valueAttributeValue.LastChangingTime = wtPoint.TimeStamp.Ticks;
-			SetValueInternal(wideTrackTag.Name, "Value", valueAttributeValue);
+			SetValueInternal(wideTrackTag.Name, "Value", valueAttributeValue, true);
 
 			foreach (var attribute in wtPoint.Attributes)
 			{
@@ -260,11 +257,11 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 
 				AttributeDescriptor attributeDescriptor = wideTrackTag.AttributeDescriptors[i];
 				valueAttributeValue = new AttributeValue(attributeDescriptor.ValueType);
-				valueAttributeValue.AsObject = attribute.LoadedValue;
+				valueAttributeValue.AsObject = attribute.Value;
 				valueAttributeValue.Quality = (int)wtPoint.Quality;
 				valueAttributeValue.LastChangingTime = wtPoint.TimeStamp.Ticks;
 
-				SetValueInternal(wideTrackTag.Name, attributeDescriptor.Name, valueAttributeValue);
+				SetValueInternal(wideTrackTag.Name, attributeDescriptor.Name, valueAttributeValue, true);
 			}
 		}
 
@@ -359,10 +356,10 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 
 		void SetupSystemTag()
 		{
-			SetValueInternal("System", "ReadInterval", new AttributeValue(m_readInterval));
-			SetValueInternal("System", "IsRefreshEnabled", new AttributeValue(m_isRefreshEnabled));
-			SetValueInternal("System", "ErrorMessage", new AttributeValue(string.Empty));
-			SetValueInternal("System", "IsError", new AttributeValue(false));
+			SetValueInternal("System", "ReadInterval", new AttributeValue(m_readInterval), true);
+			SetValueInternal("System", "IsRefreshEnabled", new AttributeValue(m_isRefreshEnabled), true);
+			SetValueInternal("System", "ErrorMessage", new AttributeValue(string.Empty), true);
+			SetValueInternal("System", "IsError", new AttributeValue(false), true);
 		}
 
 		void StartTimer()
@@ -385,8 +382,8 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		/// </summary>
 		internal void SetErrorMessage(string message)
 		{
-			SetValueInternal("System", "ErrorMessage", new AttributeValue(message));
-			SetValueInternal("System", "IsError", new AttributeValue(message.Length!=0));
+			SetValueInternal("System", "ErrorMessage", new AttributeValue(message), true);
+			SetValueInternal("System", "IsError", new AttributeValue(message.Length!=0), true);
 		}
 
 		//поиск внутреннего идентификатора атрибута по его id
@@ -409,13 +406,11 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		{
 			switch (keeperValueType)
 			{
-				case KeeperValueType.INT32:
-					return AttributeValue.TypeCode.Integer;
-				case KeeperValueType.FLOAT:
-					return AttributeValue.TypeCode.Float;
-				case KeeperValueType.BOOL:
-					return AttributeValue.TypeCode.Boolean;
-				case KeeperValueType.TIME:
+				case KeeperValueType.Int:
+					return AttributeValue.TypeCode.Int32;
+				case KeeperValueType.Float:
+					return AttributeValue.TypeCode.Single;
+				case KeeperValueType.DateTime:
 					return AttributeValue.TypeCode.Double;
 				default:
 					return AttributeValue.TypeCode.String;
@@ -428,22 +423,22 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 		/// </summary>
 		private void SetTimeStampInternal(string tagName, DateTime timeStamp)
 		{
-			SetValueInternal(tagName, "Time", new AttributeValue(timeStamp));
-			SetValueInternal(tagName, "#TimeStamp", new AttributeValue(timeStamp));
+			SetValueInternal(tagName, "Time", new AttributeValue(timeStamp), true);
+			SetValueInternal(tagName, "#TimeStamp", new AttributeValue(timeStamp), true);
 		}
 
 		private void SetTimeStampWtInternal(string tagName, DateTime timeStampWt)
 		{
-			SetValueInternal(tagName, "TimeStampWt", new AttributeValue(timeStampWt));
-			SetValueInternal(tagName, "#TimeStampWt", new AttributeValue(timeStampWt));
+			SetValueInternal(tagName, "TimeStampWt", new AttributeValue(timeStampWt), true);
+			SetValueInternal(tagName, "#TimeStampWt", new AttributeValue(timeStampWt), true);
 		}
 
 		private void SetQualityInternal(string tagName, int quality)
 		{
-			SetValueInternal(tagName, "Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(quality)));
-			SetValueInternal(tagName, "QualityN", new AttributeValue(quality));
-			SetValueInternal(tagName, "#Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(quality)));
-			SetValueInternal(tagName, "#QualityN", new AttributeValue(quality));
+			SetValueInternal(tagName, "Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(quality)), true);
+			SetValueInternal(tagName, "QualityN", new AttributeValue(quality), true);
+			SetValueInternal(tagName, "#Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(quality)), true);
+			SetValueInternal(tagName, "#QualityN", new AttributeValue(quality), true);
 		}
 
 		private WideTrackTagDescriptor GetWideTrackTag(int tagId)

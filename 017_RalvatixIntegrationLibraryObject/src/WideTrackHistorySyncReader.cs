@@ -106,7 +106,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector
 					values.AddRange(points.SelectMany(point => point.Attributes,
 						(point, attribute) => new { point, attribute }).Where(@t => @t.attribute.ID == m_attributeId).Select(@t => new AttributeValue(attributeTypeTag)
 						{
-							AsObject = @t.attribute.LoadedValue,
+							AsObject = @t.attribute.Value,
 							Quality = (int)@t.point.Quality,
 							LastChangingTime = @t.point.TimeStamp.Ticks
 						}));

@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		/// </summary>
 		private static void RegisterFindTypes()
 		{
-			Ralvatix.Tools.FindServices.FindObjectRegistrator.RegisterType(typeof(Ralvatix.ObjectModel.WebServiceConnector.WebServiceConnectorObject));
+			Ralvatix.Tools.FindServices.FindObjectRegistrator.RegisterType(typeof(Ralvatix.ObjectModel.WebServiceConnector.WebServiceConnectorObject), Ralvatix.Tools.FindServices.FindTypeGroup.Objects);
 		}
 
 		/// <summary>

@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		{
 			// The version is read before the ids and checked against VERSION, so data written with
 			// a different layout is caught here rather than misread.
-			_ = Constraints.CheckVersion(deserializer.ReadInt32(), VERSION);
+			Constraints.CheckVersion(deserializer.ReadInt32(), VERSION);
 
 			_webServiceId = CustomSerializerHelper.ReadGuid(deserializer);
 			_endPointId = CustomSerializerHelper.ReadGuid(deserializer);

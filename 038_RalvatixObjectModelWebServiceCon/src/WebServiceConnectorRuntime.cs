@@ -5,7 +5,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		public WebServiceConnectorRuntime(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTreeNode node)
 			: base(node)
 		{
-			_ = Ralvatix.Tools.Utilities.Constraints.ParameterNotNull(node, nameof(node));
+			Ralvatix.Tools.Utilities.Constraints.ParameterNotNull(node, nameof(node));
 
 			Ralvatix.ObjectModel.WebServiceConnector.WebServiceConnectorObject connector = node.StoredObject as Ralvatix.ObjectModel.WebServiceConnector.WebServiceConnectorObject;
 			if (connector == null)
@@ -34,31 +34,27 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 
 			switch (state)
 			{
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.ModeEmulation:
+				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Binding:
 					this.SetupDefaultValues();
 					foreach (Ralvatix.ObjectModel.WebServiceConnector.WebServiceGroupRuntime runtime in this.GetWebServiceRuntimeGroupsRecursive())
 					{
 						runtime.SetupDefaultValues();
 					}
 					break;
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.ModeRun:
+				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Starting:
 					this.Start();
 					foreach (Ralvatix.ObjectModel.WebServiceConnector.WebServiceGroupRuntime runtime in this.GetWebServiceRuntimeGroupsRecursive())
 					{
 						runtime.Start();
 					}
 					break;
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.ModeConfigure:
+				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Stopping:
 					this.Stop();
 					foreach (Ralvatix.ObjectModel.WebServiceConnector.WebServiceGroupRuntime runtime in this.GetWebServiceRuntimeGroupsRecursive())
 					{
 						runtime.Stop();
 					}
 					break;
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.Created:
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.AfterOpen:
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.BeforeSave:
-				case Ralvatix.ObjectModel.ProjectManaging.ProjectItemState.AfterSave:
 				default:
 					break;
 			}

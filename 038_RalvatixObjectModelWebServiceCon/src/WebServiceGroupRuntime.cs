@@ -55,9 +55,9 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 
 		internal void SetValueInternal(string tag, string attribute, AttributeValue value)
 		{
-			// Callers outside the status helpers get the attribute type check; status writes below
+			// Callers outside the status helpers get the value-setting notifications; status writes below
 			// skip it.
-			SetValueInternal(tag, attribute, value, forceAttributeTypeCheck: true);
+			SetValueInternal(tag, attribute, value, notify: true);
 		}
 
 		internal void SetErrorMessage(Exception x)
@@ -70,28 +70,28 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 			// A null exception clears the error state, so a successful call resets a previous
 			// error message and flag.
 			if (x == null) {
-				SetValueInternal(tagName, "ErrorMessage", new AttributeValue(string.Empty), forceAttributeTypeCheck: false);
-				SetValueInternal(tagName, "IsError", new AttributeValue(false), forceAttributeTypeCheck: false);
+				SetValueInternal(tagName, "ErrorMessage", new AttributeValue(string.Empty), notify: false);
+				SetValueInternal(tagName, "IsError", new AttributeValue(false), notify: false);
 				return;
 			}
 
 			// The full exception text, including the stack trace, is stored; it is not truncated
 			// here.
-			SetValueInternal(tagName, "ErrorMessage", new AttributeValue(x.ToString()), forceAttributeTypeCheck: false);
-			SetValueInternal(tagName, "IsError", new AttributeValue(true), forceAttributeTypeCheck: false);
+			SetValueInternal(tagName, "ErrorMessage", new AttributeValue(x.ToString()), notify: false);
+			SetValueInternal(tagName, "IsError", new AttributeValue(true), notify: false);
 		}
 
 		internal void SetOperationState(string tagName, bool state)
 		{
-			// IsExecuting is written with type checking, unlike the system attributes.
-			SetValueInternal(tagName, "IsExecuting", new AttributeValue(state), forceAttributeTypeCheck: true);
+			// IsExecuting is written with notifications, unlike the system attributes.
+			SetValueInternal(tagName, "IsExecuting", new AttributeValue(state), notify: true);
 		}
 
 		private void SetupSystemTag()
 		{
-			SetValueInternal(SYSTEM_TAG_NAME, "GroupName", new AttributeValue(_group.FullName), forceAttributeTypeCheck: false);
-			SetValueInternal(SYSTEM_TAG_NAME, "ErrorMessage", new AttributeValue(string.Empty), forceAttributeTypeCheck: false);
-			SetValueInternal(SYSTEM_TAG_NAME, "IsError", new AttributeValue(false), forceAttributeTypeCheck: false);
+			SetValueInternal(SYSTEM_TAG_NAME, "GroupName", new AttributeValue(_group.FullName), notify: false);
+			SetValueInternal(SYSTEM_TAG_NAME, "ErrorMessage", new AttributeValue(string.Empty), notify: false);
+			SetValueInternal(SYSTEM_TAG_NAME, "IsError", new AttributeValue(false), notify: false);
 		}
 	}
 }

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
+using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.WebServiceConnector.TagManaging;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Modules;
 
 namespace Ralvatix.ObjectModel.WebServiceConnector
 {
@@ -65,12 +65,14 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 				// and results are written here instead.
 				var runtimeEndpoint = webSvcManager.Runtime.Services[connector.WebServiceId].QueryAsyncEndpointById(
 					connector.EndPointId,
-					asyncCallback: group.RunAsynchronously ? new ExecuteAsyncCallback(tag, groupRuntime) : null);
+					null,
+					group.RunAsynchronously ? new ExecuteAsyncCallback(tag, groupRuntime) : null,
+					null);
 
 				IWebSvcRuntimeOperationAsync operation = runtimeEndpoint.Contract.Operations[tag.WebSvcOperationId];
 
 				foreach (IWebSvcRuntimeParameter inputOutputParameter in operation.Parameters.Where(
-					p => p.Direction == WebParameterDirection.In || p.Direction == WebParameterDirection.InOut))
+					p => p.Direction == WebParameterDirection.In || p.Direction == WebParameterDirection.Ref))
 				{
 					// In and InOut parameters take their values from tag attributes whose names
 					// match the parameter names.
@@ -100,7 +102,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 					try {
 						if (operation.ExecuteSync(out operationException)) {
 							foreach (var outputParameter in operation.Parameters.Where(
-								p => p.Direction == WebParameterDirection.Out || p.Direction == WebParameterDirection.InOut || p.Direction == WebParameterDirection.Return))
+								p => p.Direction == WebParameterDirection.Out || p.Direction == WebParameterDirection.Ref || p.Direction == WebParameterDirection.Return))
 							{
 								// First throws when the tag lacks an attribute named like an
 								// output parameter; the exception is caught below and reported as
@@ -159,7 +161,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 			// with no error clears the error state.
 			if (canceled == false && error == null) {
 				foreach (var outputParameter in ((IWebSvcRuntimeOperationAsync)asyncState["operation"]).Parameters.Where(
-					p => p.Direction == WebParameterDirection.Out || p.Direction == WebParameterDirection.InOut || p.Direction == WebParameterDirection.Return))
+					p => p.Direction == WebParameterDirection.Out || p.Direction == WebParameterDirection.Ref || p.Direction == WebParameterDirection.Return))
 				{
 					AttributeDescriptor output = _tag.AttributeDescriptors.First(attr => attr.Name == outputParameter.Name);
 					AttributeValue value = new AttributeValue(output.ValueType);

@@ -262,8 +262,8 @@ namespace Ralvatix.ObjectModel.XamlPresentation
       // view is only parsed, never started.
       if (!m_presentation.ProjectItem.IsDesignMode)
       {
-        ChangeDesigModePhase(ProjectItemState.Building);
-        ChangeDesigModePhase(ProjectItemState.Active);
+        ChangeDesigModePhase(ProjectItemState.Creating);
+        ChangeDesigModePhase(ProjectItemState.Starting);
       }
       else
       {
@@ -408,8 +408,8 @@ namespace Ralvatix.ObjectModel.XamlPresentation
         m_scriptEditorWindow.Close();
       }
       // The presentation control detach from the presentation object
-      ChangeDesigModePhase(ProjectItemState.Deactivating);
-      ChangeDesigModePhase(ProjectItemState.Disabled);
+      ChangeDesigModePhase(ProjectItemState.Stopping);
+      ChangeDesigModePhase(ProjectItemState.Clearing);
       // Unsubscription
       ((ObjectTreeNode)m_presentation.Owner.Owner).NameChanged -= OnNameChanged;
       m_presentation.NameChanged -= OnNameChanged;
@@ -433,7 +433,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation
       // Reparse from the current editor text and save the script before Start, so the running view
       // uses the latest layout and script; Start receives whatever LoadXamlView left in the host,
       // which may be the old child if parsing failed.
-      if (state == ProjectItemState.Active)
+      if (state == ProjectItemState.Starting)
       {
         // Update the presentation the way it begin
         LoadXamlView();
@@ -443,7 +443,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation
         }
         m_xaml.Start(m_host.Child);
       }
-      else if (state == ProjectItemState.Deactivating)
+      else if (state == ProjectItemState.Stopping)
       {
         // Free all of the resources the presentation holds
         m_xaml.Stop();

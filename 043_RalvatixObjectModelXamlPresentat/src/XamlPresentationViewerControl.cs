@@ -78,9 +78,9 @@ namespace Ralvatix.ObjectModel.XamlPresentation
             {
                 // Для того, чтобы реализовать отложенное создание визуальной составляющей,
                 // у объекта презентации выставляются флаги IsOpen и IsActivated - аналогично тому, как это делается в Form.
-                ChangeDesigModePhase(ProjectItemState.IsOpen);
+                ChangeDesigModePhase(ProjectItemState.Creating);
                 // Activation parses the XAML and starts the view.
-                ChangeDesigModePhase(ProjectItemState.IsActivated);
+                ChangeDesigModePhase(ProjectItemState.Starting);
             }
             else
             {
@@ -109,10 +109,10 @@ namespace Ralvatix.ObjectModel.XamlPresentation
 
             // В обратном порядке по отношению к OpenPresentation.
 
-            ChangeDesigModePhase(ProjectItemState.IsDeactivated);
+            ChangeDesigModePhase(ProjectItemState.Stopping);
             // Closing after deactivation stops the view before the handler is detached and the
             // host is cleared.
-            ChangeDesigModePhase(ProjectItemState.IsClosed);
+            ChangeDesigModePhase(ProjectItemState.Clearing);
 
             m_presentation.ProjectItem.ProjectItemStateChanged -=
                 new EventHandler<ProjectItemStateChangedEventArgs>(OnDesignModePhaseChanged);
@@ -135,12 +135,12 @@ namespace Ralvatix.ObjectModel.XamlPresentation
                 && !(m_presentation.Owner.Owner is TaggedObjectLibraryTreeNode)
                )
             {
-                if (state == ProjectItemState.IsActivated)
+                if (state == ProjectItemState.Starting)
                 {
                     LoadXamlView();
                     m_xaml.Start(m_host.Child);
                 }
-                else if (state == ProjectItemState.IsDeactivated)
+                else if (state == ProjectItemState.Stopping)
                 {
                     m_xaml.Stop();
                 }

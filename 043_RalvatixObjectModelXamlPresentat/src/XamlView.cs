@@ -67,7 +67,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation
             // The referenced assemblies and imports let the generated code and the user handlers
             // use WPF types without full names.
             m_scriptModule = new XamlScriptModule(new Tools.Scripting.Arguments.ArgumentEngineWithBoundValues());
-            m_scriptModule.SetUserReferences("PresentationCore.dll", "PresentationFramework.dll", "WindowsBase.dll", "UIAutomationProvider.dll", "System.Core.dll");
+            m_scriptModule.SetUserReferences(new string[] { "PresentationCore.dll", "PresentationFramework.dll", "WindowsBase.dll", "UIAutomationProvider.dll", "System.Core.dll" });
             m_scriptModule.AddImport("System.Windows");
             m_scriptModule.AddImport("System.Windows.Controls");
             m_scriptModule.AddImport("System.Windows.Input");

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using DataBase.Tools;
-using DataBase.Tools.Design;
+using DataBase.Tools.Forms;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Wizards;
 using Ralvatix.Tools.HostFramework;

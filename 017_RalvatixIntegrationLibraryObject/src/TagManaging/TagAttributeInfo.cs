@@ -122,7 +122,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.TagManaging
 		{
 			switch (type)
 			{
-					case KeeperValueType.Integer: return TagAttributeType.Integer;
+					case KeeperValueType.Int: return TagAttributeType.Integer;
 					case KeeperValueType.Float: return TagAttributeType.Float;
 					case KeeperValueType.String: return TagAttributeType.String;
 					case KeeperValueType.DateTime: return TagAttributeType.DateTime;

@@ -10,19 +10,15 @@ using System.Drawing.Design;
 using System.Drawing;
 using System.Xml.Serialization;
 using System.Security.Permissions;
-using Ralvatix.Tools.Draw;
 using System.Data.SqlClient;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Reports;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Utilities.UI;
 using System.Runtime.InteropServices;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Clients.OPCClient;
 using Size = System.Drawing.Size;
-using SizeConverter = Ralvatix.Tools.Utilities.SizeConverter;
 
 
 namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.TagManaging

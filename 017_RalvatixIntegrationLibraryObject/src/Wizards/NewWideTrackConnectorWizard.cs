@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using DataBase.Tools;
-using DataBase.Tools.Design;
+using DataBase.Tools.Forms;
 using DataBase.Tools.WT;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources;
 using Ralvatix.ObjectModel;
@@ -8,7 +8,6 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.ViewControllers;
-using Ralvatix.ObjectModel.TemplatedTagGroups;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UIBlocks.Wizard;
 
@@ -89,7 +88,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Wizards
 						// name is used for the test alone.
 						WideTrackConnectorObject wizObj = WideTrackConnectorObject.Create();
 						wizObj.ConnectionString = connectionString;
-						parentNode.Nodes.Add(parentNode.Tree.CreateNode(name, wizObj));
+						parentNode.Nodes.Add(((TaggedObjectTree)parentNode.Tree).CreateNode(name, wizObj));
 
 						// Opens tag editing right after the node is added, inside the test's using
 						// block.

@@ -32,7 +32,7 @@ namespace Ralvatix.ObjectModel.Trees
     [ValidChild(typeof(TaggedObject))]
     [ValidParent(typeof(TaggedObjectTree))]
     [Serializable]
-    public class TaggedObjectHolderTreeNode : ObjectHolderTreeNode, ITaggedObjectTreeNode
+    public class TaggedObjectHolderTreeNode : ObjectHolderTreeNode, ITaggedObjectTreeNode, IStorageId
     {
         #region Fields
 

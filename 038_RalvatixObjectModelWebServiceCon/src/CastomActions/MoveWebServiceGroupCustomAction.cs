@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.Bases.DataTypes;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.WebServiceConnector.Resources;
 using Ralvatix.Tools.ViewControllers;

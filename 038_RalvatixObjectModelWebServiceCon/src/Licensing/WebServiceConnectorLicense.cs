@@ -40,7 +40,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Licensing
 			var project = Project.Instance;
 
 			if( project != null )
-				foreach( var projectItem in project.ProjectItems )
+				foreach( IProjectItem projectItem in project.ProjectItems )
 				{
 					if( CheckIfIsUsed( projectItem ) )
 						return Strings.Used;
@@ -96,9 +96,9 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Licensing
 		{
 			var project = Project.Instance;
 
-			// Counts only WebServiceTagDescriptor tags in primary trees of Project-type items;
+			// Counts only WebServiceTagDescriptor tags in primary trees of Normal items;
 			// with no open project the result is 0.
-			return project?.ProjectItems.Where( item => item.ProjectItemType == ProjectItemType.Project ).Sum(
+			return project?.ProjectItems.Where( item => item.ProjectItemType == ProjectItemType.Normal ).Sum(
 							   item => item.ListObjectTrees.OfType<TaggedObjectPrimaryTree>().Sum( tree => tree.NodeMap.Values.OfType<ITaggedObjectTreeNode>().Where( node => node.StoredObject is WebServiceConnectorObject ).Select( node => node.StoredObject as WebServiceConnectorObject ).Sum( webServiceConnector => webServiceConnector.TagDescriptors.OfType<WebServiceTagDescriptor>().Count() ) ) ) ?? 0;
 		}
 

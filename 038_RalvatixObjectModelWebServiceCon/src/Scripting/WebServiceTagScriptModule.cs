@@ -4,7 +4,6 @@ using System.Text;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Scripting.BoundValueBasedScripting;
-using Ralvatix.Tools.Scripting.Importing;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.WebServiceConnector.Scripting

@@ -29,7 +29,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.TagManaging
 	/// Represents a set of parameters <see cref="IParameter"/> for <see cref="IOperation"/>.
 	/// </summary>
 	[Serializable]
-	public sealed class WebServiceTagDescriptor : TagDescriptor, IArgumentHolder2
+	public sealed class WebServiceTagDescriptor : TagDescriptor, IArgumentHolder2, IScriptModuleClient
 	{
 		#region WebServiceTagDescriptor(string name, TagDescriptorType type)
 		/// <summary>
@@ -120,10 +120,10 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.TagManaging
 			TagDescriptorType type = new TagDescriptorType();
 			foreach (IParameter parameter in operation.Parameters)
 			{
-				// Out parameters become read-only attributes. A parameter whose type is Null gets
+				// Out parameters become read-only attributes. A parameter whose type is Undefined gets
 				// a null default, and every other one gets default(AttributeValue).
 				type.AttributeDescriptors.Add(new AttributeDescriptor(parameter.Name, parameter.NativeName, parameter.CodeType,
-												parameter.CodeType == AttributeValue.TypeCode.Null ? null : (object)default(AttributeValue), parameter.Direction == WebParameterDirection.Out));
+												parameter.CodeType == AttributeValue.TypeCode.Undefined ? null : (object)default(AttributeValue), parameter.Direction == WebParameterDirection.Out));
 			}
 			//add signal attributes
 			type.AttributeDescriptors.Add(
@@ -405,7 +405,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.TagManaging
 					{
 						return this.Name;
 					}
-				case PathType.FullName:
+				case PathType.Full:
 					{
 						return this.FullName;
 					}

@@ -124,7 +124,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.ViewControllers
 		{
 			// The connector dialog adds a connection sheet at index 0 ahead of the call sheet,
 			// which the group dialog also shows.
-			WebServiceConnectorObject connector = (WebServiceConnectorObject)ModelItem.StoredObject;
+			WebServiceConnectorObject connector = (WebServiceConnectorObject)((Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode)ModelItem).StoredObject;
 			using (ImageList icons = new ImageList())
 			using (PropertySheetsDialog dialog = new PropertySheetsDialog(IsModelItemReadOnly))
 			{
@@ -188,7 +188,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.ViewControllers
         /// </summary>
         private void VerifyTags()
         {
-            VerifyTags((WebServiceConnectorObject)ModelItem.StoredObject, false);
+            VerifyTags((WebServiceConnectorObject)((Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode)ModelItem).StoredObject, false);
         }
 
         /// <summary>

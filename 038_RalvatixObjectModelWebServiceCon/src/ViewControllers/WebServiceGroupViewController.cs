@@ -113,7 +113,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.ViewControllers
 
         private void EditTags()
         {
-            var webServiceGroup = (WebServiceGroup)ModelItem.StoredObject;
+            var webServiceGroup = (WebServiceGroup)((Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode)ModelItem).StoredObject;
             var connectorObject = webServiceGroup.GetConnector();
             // Without a connector there is no endpoint contract to pick operations from, so the
             // dialog is not shown.
@@ -197,7 +197,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.ViewControllers
         /// </summary>
         protected virtual void Edit()
         {
-            WebServiceGroup group = (WebServiceGroup)ModelItem.StoredObject;
+            WebServiceGroup group = (WebServiceGroup)((Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode)ModelItem).StoredObject;
             using (ImageList icons = new ImageList())
             using (PropertySheetsDialog dialog = new PropertySheetsDialog(IsModelItemReadOnly))
             {

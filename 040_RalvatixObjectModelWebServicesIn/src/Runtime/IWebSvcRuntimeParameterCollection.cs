@@ -9,7 +9,8 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Runtime
     public interface IWebSvcRuntimeParameterCollection :
         INativeNamedCollection,
         INamedItemCollection,
-        IBaseCollection<IWebSvcRuntimeParameter>
+        IBaseCollection<IWebSvcRuntimeParameter>,
+        System.Collections.Generic.IEnumerable<IWebSvcRuntimeParameter>
     {
         #region Properties
 

@@ -1,4 +1,5 @@
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Trees;
 
 using Ralvatix.Tools.TreeWalking;
@@ -13,7 +14,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation.Verification
 	/// </summary>
 	internal class XamlPresentationVerificationVisitorExtention : IVerificationVisitorExtention
 	{
-		public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+		public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
 		{
 			isLibObjects = false;
 			XamlPresentation xaml = target as XamlPresentation;

@@ -114,8 +114,12 @@ namespace Ralvatix.Tests.DataBaseTools
         [Fact]
         public void ConnectionTest_AnswersNo_WhenTheServerCannotBeReached()
         {
-            using (var test = new ConnectionTest(UnreachableMSSQL, "MSSQL"))
-                Assert.Equal(DialogResult.No, test.StartTestConnection());
+            // The test's worker reports to the dialog's thread, as in the program.
+            UiThread.Run(() =>
+            {
+                using (var test = new ConnectionTest(UnreachableMSSQL, "MSSQL"))
+                    Assert.Equal(DialogResult.No, test.StartTestConnection());
+            });
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace Ralvatix.Tests.ObjectModelReports
         {
             IDictionary<string, string> facts = Run("CreateAndSnapshot");
 
-            Assert.Equal("True", facts["wizard"]);
+            Assert.True(facts["wizard"] == "True", string.Join(" ## ", facts.Select(f => f.Key + ": " + f.Value)));
             Assert.Equal("Rep1", facts["presentation"]);
             Assert.Equal("True", facts["emptyReport"]);
             Assert.Equal("True", facts["script"]);
@@ -100,7 +100,19 @@ namespace Ralvatix.Tests.ObjectModelReports
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModelReports." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
             var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            host.Init();
+            if (!host.Init())
+            {
+                foreach (string name in new[] { "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.ObjectModel.Reports" })
+                {
+                    try
+                    {
+                        var asm = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? System.Reflection.Assembly.Load(name);
+                        foreach (AssemblyInitializerAttribute a in asm.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
+                            ((IInitializable)asm.CreateInstance(a.FactoryType)).Initialize();
+                    }
+                    catch (Exception e) { Fact("hostInit" + name, e.ToString().Replace("=", ":").Replace("\n", " | ")); }
+                }
+            }
             string dir = Path.Combine(folder, "project");
             Directory.CreateDirectory(dir);
             try
@@ -134,6 +146,7 @@ namespace Ralvatix.Tests.ObjectModelReports
             LocalProjectItem item;
             ReportPresentation report = CreateReport(file, out item);
             Fact("wizard", report != null);
+            if (report == null) { try { new Ralvatix.ObjectModel.Reports.AssemblyInitializer().Initialize(); } catch (Exception e) { Fact("init", e.ToString().Replace("=", ":").Replace("\n", " | ")); } Fact("init", string.Join(",", WizardBase.GetWizards(NewPresentationWizard.WizardCategory).Select(w => w.GetType().FullName)) + ";" + string.Join(",", AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name).Where(n => n.StartsWith("Ralvatix")))); return; }
             Fact("presentation", report.Name);
             Fact("emptyReport", report.Report != null && report.Report.GetDataSources().Count == 0);
             Fact("script", report.ScriptModule is BoundValueBasedScriptModule);

@@ -74,7 +74,11 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
         {
             IDictionary<string, string> facts = Run("Poll", "", true);
 
-            Assert.Equal("", string.Join("|", facts.Select(f => f.Key + "=" + f.Value)));
+            Assert.Equal("System:SQLSystemTagDescriptor;Tag# 0:SQLTagDescriptor;Tag# 1:SQLTagDescriptor", facts["tags"]);
+            Assert.Equal("System/;Tag# 0/10;Tag# 1/20", facts["read"]);
+            Assert.Equal("2", facts["rowCount"]);
+            Assert.Equal("System/;Tag# 0/11;Tag# 1/20", facts["polled"]);
+            Assert.Equal("12", facts["writtenBack"]);
         }
     }
 
@@ -180,10 +184,16 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             ObjectTreeNode groupNode = connectorNode.AddTaggedObject("Group1", group);
             group.BeginEdit();
             group.SelectCommandText = "SELECT id, val FROM sqlconnector_poll ORDER BY id";
+            group.UpdateCommandText = "UPDATE sqlconnector_poll SET val = ? WHERE id = ?";
+            group.DataFlowDirection = DataFlowDirection.ReadAndWrite;
             group.PoolingPeriod = 200;
             // As the data group form hands them in: no parameters in either text.
             group.SelectCommandParameters = new List<System.Data.IDataParameter>();
-            group.UpdateCommandParameters = new List<System.Data.IDataParameter>();
+            group.UpdateCommandParameters = new List<System.Data.IDataParameter>
+            {
+                new DbDataParameter(new System.Data.Odbc.OdbcParameter("val", System.Data.Odbc.OdbcType.Int) { SourceColumn = "val" }),
+                new DbDataParameter(new System.Data.Odbc.OdbcParameter("id", System.Data.Odbc.OdbcType.Int) { SourceColumn = "id" }),
+            };
             group.EndEdit();
             var all = new List<string>();
             foreach (Ralvatix.ObjectModel.TagManaging.TagDescriptor tag in group.TagDescriptors)
@@ -192,13 +202,20 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Project.Instance.IsDesignMode = false;
             var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)groupNode).DataAccess;
             System.Threading.Thread.Sleep(500);
-            Fact("all", string.Join(";", group.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
+            Fact("read", string.Join(";", group.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
                 .Select(tag => tag.Name + "/" + runtime.GetValue(tag.Name, "val").AsString)));
             Fact("rowCount", runtime.GetValue(DataGroup.SystemTagName, DataGroup.RowCountAttributeName).AsString);
             Execute("UPDATE sqlconnector_poll SET val = 11 WHERE id = 1;");
             System.Threading.Thread.Sleep(800);
             Fact("polled", string.Join(";", group.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
                 .Select(tag => tag.Name + "/" + runtime.GetValue(tag.Name, "val").AsString)));
+            runtime.SetValue("Tag# 0", "val", new Ralvatix.Tools.AttributeValue(12));
+            using (var connection = new System.Data.Odbc.OdbcConnection(OdbcConnectionString))
+            using (var command = new System.Data.Odbc.OdbcCommand("SELECT val FROM sqlconnector_poll WHERE id = 1", connection))
+            {
+                connection.Open();
+                Fact("writtenBack", command.ExecuteScalar());
+            }
             Project.Instance.IsDesignMode = true;
         }
 

@@ -80,6 +80,21 @@ namespace Ralvatix.Tests.ScheduleService
         }
 
         [Fact]
+        public void ScheduleServerGivesNodesParentFirstAndSchedules_UnknownIdFolderAndItemFail()
+        {
+            IDictionary<string, string> facts = Run("Server");
+
+            Assert.Equal("", facts["initError"] + facts["serverAfter"]);
+            Assert.Equal("True", facts["server"]);
+            Assert.Equal("3", facts["nodes"]);
+            Assert.Equal("True", facts["rootFirst"]);
+            Assert.Equal("True", facts["schedule"]);
+            Assert.Equal("ObjectModelServerException", facts["unknownId"]);
+            Assert.Equal("ObjectModelServerException", facts["folder"]);
+            Assert.Equal("ObjectModelServerException", facts["unknownItem"]);
+        }
+
+        [Fact]
         public void SchedulesSurviveProjectSaveAndReopen()
         {
             IDictionary<string, string> facts = Run("SaveAndReopen");
@@ -186,6 +201,43 @@ namespace Ralvatix.Tests.ScheduleService
             {
                 Interlocked.Increment(ref Changes);
             }
+        }
+
+        private string Failure(Action action)
+        {
+            try
+            {
+                action();
+                return "none";
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                return e.InnerException.GetType().Name;
+            }
+        }
+
+        private void Server(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
+            var folderNode = new ScheduleTreeNode("Folder");
+            manager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(folderNode);
+            Guid itemId = manager.ProjectItem.Id;
+            // ScheduleServer is internal: clients reach it by its type through ProjectServer, as here.
+            Type serverType = typeof(ScheduleManager).Assembly.GetType("Ralvatix.ObjectModel.ScheduleService.Server.ScheduleServer");
+            object server = new Ralvatix.ObjectModel.Server.ProjectServer().GetService(serverType);
+            Func<string, object[], object> call = (name, args) => serverType.GetMethod(name).Invoke(server, args);
+            Fact("server", server != null);
+            try { new Ralvatix.ObjectModel.ScheduleService.AssemblyInitializer().Initialize(); Fact("initError", "none"); } catch (Exception e) { Fact("initError", e.ToString().Replace("\n", " | ")); }
+            Fact("serverAfter", new Ralvatix.ObjectModel.Server.ProjectServer().GetService(serverType) != null);
+            if (server == null) return;
+            var nodes = (Ralvatix.ObjectModel.Server.ObjectTreeNodeInfo[])call("GetScheduleTreeNodesInfo", new object[] { itemId });
+            Fact("nodes", nodes.Length);
+            Fact("rootFirst", nodes[0].Id == manager.ProjectTree.RootNode.Id);
+            Fact("schedule", node.StoredScheduleDescriptor.Schedule.Equals(call("GetSchedule", new object[] { itemId, node.Id })));
+            Fact("unknownId", Failure(() => call("GetSchedule", new object[] { itemId, Guid.NewGuid() })));
+            Fact("folder", Failure(() => call("GetSchedule", new object[] { itemId, folderNode.Id })));
+            Fact("unknownItem", Failure(() => call("GetScheduleTreeInfo", new object[] { Guid.NewGuid() })));
         }
 
         private void Binder(string file)

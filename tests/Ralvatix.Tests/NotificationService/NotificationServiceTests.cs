@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ralvatix.ObjectModel.NotificationService.Email;
+using Ralvatix.ObjectModel.NotificationService.Sms;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Exceptions;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tests.ReportingCore;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.NotificationService
+{
+    /// <summary>
+    /// The notification plug-in as the host loads it: the real ApplicationHost runs the initializers of
+    /// Ralvatix.Tools, Ralvatix.DataBase, Ralvatix.ObjectModel, its AlarmService (runtime events) and
+    /// Ralvatix.ObjectModel.NotificationService in an AppDomain of its own, creates a project with one item and works through the item's e-mail and SMS notification services.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class NotificationServiceTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "notify-" + Guid.NewGuid().ToString("N"));
+
+        public NotificationServiceTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (NotificationHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(NotificationHostRunner).Assembly.FullName, typeof(NotificationHostRunner).FullName);
+                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
+                    .ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void ScriptFacadeSendsEmailThroughTheItemsSmtpServerAtRuntime()
+        {
+            IDictionary<string, string> facts = Run("Email");
+
+            Assert.Equal("True", facts["init"]);
+            Assert.Equal("EmailNotificationService", facts["service"]);
+            Assert.Equal("False", facts["designRuntime"]);
+            Assert.Equal("True", facts["delivered"]);
+            Assert.Equal("NotificationException", facts["unknownServer"]);
+        }
+
+        [Fact]
+        public void SmsRuntimeRejectsUnknownSettingsAndModemsAtOnce()
+        {
+            IDictionary<string, string> facts = Run("Sms");
+
+            Assert.Equal("SMSNotificationService", facts["service"]);
+            Assert.Equal("True", facts["runtime"]);
+            Assert.Equal("NotificationException", facts["unknownSet"]);
+            Assert.Equal("NotificationException", facts["unsetModem"]);
+            Assert.Equal("NotificationException", facts["unknownModem"]);
+            Assert.Equal("False", facts["unknownModemConnected"]);
+        }
+
+        [Fact]
+        public void SettingsGsmDevicesAndSmtpServersSurviveSaveAndReopen()
+        {
+            IDictionary<string, string> facts = Run("SaveReopen");
+
+            Assert.Equal("Modem1:COM7:19200:*100#", facts["devices"]);
+            Assert.Equal("Alarms:Modem1:+12345678901", facts["smsSettings"]);
+            Assert.Equal("Srv:mail.local:2525", facts["servers"]);
+            Assert.Equal("Ops:Srv:ops@example.com", facts["emailSettings"]);
+        }
+    }
+
+    public class NotificationHostRunner : MarshalByRefObject
+    {
+        private readonly List<string> m_facts = new List<string>();
+
+        private void Fact(string name, object value)
+        {
+            m_facts.Add(name + "=" + value);
+        }
+
+        public string[] Run(string folder, string scenario)
+        {
+            string config = Path.Combine(folder, scenario + ".config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""NotificationTest"" groupNameFull=""Notification test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.NotificationService"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.NotificationService." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            var host = new ApplicationHost("", "", true, 30, 30, "", false);
+            Fact("init", host.Init());
+
+            string dir = Path.Combine(folder, "project");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "P.krproj");
+            try
+            {
+                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(this, new object[] { file });
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return m_facts.ToArray();
+        }
+
+        private static LocalProjectItem CreateProject(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            return item;
+        }
+
+        private static string Catch(Action action)
+        {
+            try
+            {
+                action();
+                return "none";
+            }
+            catch (Exception e)
+            {
+                return e.GetType().Name;
+            }
+        }
+
+        private void Email(string file)
+        {
+            using (var sink = new SmtpSink())
+            {
+                LocalProjectItem item = CreateProject(file);
+                var service = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+                Fact("service", service.GetType().Name);
+                service.SMTPServers.Add(new SMTPServerSettings("Srv")
+                {
+                    SmtpServerName = "127.0.0.1", SmtpServerPort = sink.Port, SmtpLogin = "scada", SmtpPassword = "secret",
+                    FromAddress = "scada@example.com"
+                });
+                Fact("designRuntime", service.GetService(typeof(IEmailNotificationRuntime)) != null);
+                Project.Instance.IsDesignMode = false;
+
+                EmailNotificationHelper.AddEmailMessage(item, "Srv", false, "ops@example.com", "Tank 1", "Level high", 0, false);
+                var watch = Stopwatch.StartNew();
+                bool delivered = false;
+                while (!delivered && watch.Elapsed < TimeSpan.FromSeconds(15))
+                {
+                    Thread.Sleep(100);
+                    lock (sink.Messages)
+                        delivered = sink.Messages.Any(m => m.Contains("Level high") && m.Contains("ops@example.com"));
+                }
+                Fact("delivered", delivered);
+                Fact("unknownServer", Catch(() => EmailNotificationHelper.AddEmailMessage(item, "NoSuchServer", false, "ops@example.com", "s", "b", 0, false)));
+            }
+        }
+
+        private void Sms(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var service = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+            Fact("service", service.GetType().Name);
+            Project.Instance.IsDesignMode = false;
+            Fact("runtime", service.GetService(typeof(ISmsNotificationRuntime)) != null);
+
+            Fact("unknownSet", Catch(() => SmsNotificationHelper.SendMessage(item, "NoSuchSet", "Tank 1 high")));
+            Fact("unsetModem", Catch(() => SmsNotificationHelper.SendMessage(item, "", "+12345678901", "Tank 1 high")));
+            Fact("unknownModem", Catch(() => SmsNotificationHelper.SendMessage(item, "NoSuchModem", "+12345678901", "Tank 1 high")));
+            Fact("unknownModemConnected", SmsNotificationHelper.CheckGsmModem(item, "NoSuchModem"));
+        }
+
+        private void SaveReopen(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            Guid itemId = item.Id;
+            var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+            sms.GSMDevices.Add(new GSMDeviceInfo { Name = "Modem1", PortName = "COM7", BaudRate = 19200, BalanceRequestCommand = "*100#" });
+            var smsSettings = new SMSNotificationSettings("Alarms") { GsmDeviceName = "Modem1" };
+            smsSettings.Recipients.Add(new SMSNotificationRecipient("Duty") { PhoneNumber = "+12345678901" });
+            sms.Settings.Add(smsSettings);
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv") { SmtpServerName = "mail.local", SmtpServerPort = 2525 });
+            var emailSettings = new EmailNotificationSettings("Ops") { SMTPServerName = "Srv" };
+            emailSettings.Recipients.Add(new EmailNotificationRecipient("Duty") { eMail = "ops@example.com" });
+            email.Settings.Add(emailSettings);
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            IProjectItem reopened = Project.Instance.ProjectItems[itemId];
+            sms = (ISmsNotificationService)reopened.GetService(typeof(ISmsNotificationService));
+            email = (IEmailNotificationService)reopened.GetService(typeof(IEmailNotificationService));
+            Fact("devices", string.Join(",", sms.GSMDevices.Select(d => d.Name + ":" + d.PortName + ":" + d.BaudRate + ":" + d.BalanceRequestCommand)));
+            Fact("smsSettings", string.Join(",", sms.Settings.Cast<ISmsNotificationSettings>()
+                .Select(s => s.Name + ":" + s.GsmDeviceName + ":" + string.Join("|", s.Recipients.Select(r => r.PhoneNumber)))));
+            Fact("servers", string.Join(",", email.SMTPServers.Cast<ISMTPServerSettings>().Select(s => s.Name + ":" + s.SmtpServerName + ":" + s.SmtpServerPort)));
+            Fact("emailSettings", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>()
+                .Select(s => s.Name + ":" + s.SMTPServerName + ":" + string.Join("|", s.Recipients.Select(r => r.eMail)))));
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.OPCAEConnector
+{
+    /// <summary>
+    /// The OPC AE connector (029) as the host loads it: its initializer registers the wizard, and a connector keeps
+    /// its server settings and its subscription's attribute map through the project's save and reopen.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class OPCAEConnectorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "opcaeconnector-" + Guid.NewGuid().ToString("N"));
+
+        public OPCAEConnectorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
+        {
+            AppDomain domain = AppDomain.CreateDomain("OPCAE", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (OPCAEConnectorHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(OPCAEConnectorHostRunner).Assembly.FullName, typeof(OPCAEConnectorHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("Ralvatix.Opc.AeSim", facts["serverName"]);
+            Assert.Equal("5000", facts["checkPeriod"]);
+            Assert.Equal("7", facts["attempts"]);
+            Assert.Equal("7:3Area", facts["attributes"]);
+        }
+
+    }
+
+    public class OPCAEConnectorHostRunner : MarshalByRefObject
+    {
+        private const string Namespace = "Ralvatix.ObjectModel.OPCAEConnector.";
+
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
+
+        public string[] Run(string folder)
+        {
+            var facts = new List<string>();
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""OPCAETest"" groupNameFull=""OPCAE test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.OPCAEConnector"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.OPCAEConnector." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            try
+            {
+                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCAEConnectorWizard"));
+
+                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCAEConnector");
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+
+                object connector = assembly.GetType(Namespace + "OPCAEConnectorObject").GetMethod("Create")
+                    .Invoke(null, new object[] { "Conn1", Guid.Empty, "Ralvatix.Opc.AeSim", "Simulation", "localhost" });
+                connector.GetType().GetProperty("Attributes").GetSetMethod(true).Invoke(connector, new object[] {
+                    new Dictionary<int, IList<Ralvatix.Tools.Alarms.EventAttribute>> { { 7, new List<Ralvatix.Tools.Alarms.EventAttribute> {
+                        new Ralvatix.Tools.Alarms.EventAttribute { ID = 3, Name = "Area", DataType = typeof(string) } } } } });
+                ObjectTreeNode connectorNode = ((TaggedObjectTree)root.Tree).CreateNode("Conn1", (ProjectItemBoundObject)connector);
+                root.Nodes.Add(connectorNode);
+                Set(connector, "CheckServerPeriod", 5000);
+                Set(connector, "AttemptsToReinitializeServer", 7);
+
+                Guid connectorId = connectorNode.Id;
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(Path.Combine(folder, "project", "P.krproj"));
+                object reopened = ((ITaggedObjectTreeNode)Project.Instance.ProjectItems[item.Id]
+                    .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[connectorId]).PeekObject();
+                facts.Add("serverName=" + Get(reopened, "ServerName"));
+                facts.Add("checkPeriod=" + Get(reopened, "CheckServerPeriod"));
+                facts.Add("attempts=" + Get(reopened, "AttemptsToReinitializeServer"));
+                var attributes = (IDictionary<int, IList<Ralvatix.Tools.Alarms.EventAttribute>>)Get(reopened, "Attributes");
+                facts.Add("attributes=" + string.Join(",", attributes.Select(p => p.Key + ":" + string.Join("|", p.Value.Select(a => a.ID + a.Name)))));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.OPCDAConnector
+{
+    /// <summary>
+    /// The OPC DA connector (030) as the host loads it: its initializer registers the wizard, a connector with a
+    /// child group keeps its settings through the project's save and reopen, and the tag-name part rename gives
+    /// what its callers expect.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class OPCDAConnectorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "opcda-" + Guid.NewGuid().ToString("N"));
+
+        public OPCDAConnectorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void HostRegistersWizard_ConnectorAndGroupSettingsSurviveSaveAndReopen()
+        {
+            AppDomain domain = AppDomain.CreateDomain("OPCDA", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (OPCDAConnectorHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(OPCDAConnectorHostRunner).Assembly.FullName, typeof(OPCDAConnectorHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("Ralvatix.Opc.Sim", facts["serverName"]);
+            Assert.Equal("5000", facts["checkPeriod"]);
+            Assert.Equal("P9|.", facts["pairs"]);
+            Assert.Equal("2500", facts["readInterval"]);
+            Assert.Equal("1.5", facts["deadBand"]);
+            Assert.Equal("False", facts["isAsyncRead"]);
+        }
+
+        [Theory]
+        [InlineData("Plant1.Unit2.Tag", "P9.U7.Tag")]
+        [InlineData("Plant1_Unit2", "Plant1_Unit2")]
+        public void TagNamePartsReplaceTheTextBeforeEachSeparator(string itemId, string expected)
+        {
+            var pairs = new[] { new KeyValuePair<string, string>("P9", "."), new KeyValuePair<string, string>("U7", ".") };
+            Type utilities = Assembly.Load("Ralvatix.ObjectModel.OPCDAConnector").GetType("Ralvatix.ObjectModel.OPCDAConnector.Utilities", true);
+            Assert.Equal(expected, utilities.GetMethod("ChangeTagNameIfRequed").Invoke(null, new object[] { itemId, pairs }));
+        }
+    }
+
+    public class OPCDAConnectorHostRunner : MarshalByRefObject
+    {
+        private const string Namespace = "Ralvatix.ObjectModel.OPCDAConnector.";
+
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
+
+        public string[] Run(string folder)
+        {
+            var facts = new List<string>();
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""OPCDATest"" groupNameFull=""OPC DA test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.OPCDAConnector"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.OPCDAConnector." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            try
+            {
+                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCDAConnectorWizard"));
+
+                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCDAConnector");
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                var tree = (TaggedObjectTree)root.Tree;
+
+                object connector = assembly.GetType(Namespace + "OPCDAConnectorObject").GetMethod("Create")
+                    .Invoke(null, new object[] { Guid.Empty, "Ralvatix.Opc.Sim", "Simulation", "localhost" });
+                ObjectTreeNode connectorNode = tree.CreateNode("Conn1", (ProjectItemBoundObject)connector);
+                root.Nodes.Add(connectorNode);
+                Set(connector, "CheckServerPeriod", 5000);
+                Set(connector, "TagNamesChangeSettings", new[] { new KeyValuePair<string, string>("P9", ".") });
+
+                object group = assembly.GetType(Namespace + "OPCDAGroup").GetMethod("Create").Invoke(null, null);
+                ObjectTreeNode groupNode = tree.CreateNode("G1", (ProjectItemBoundObject)group);
+                connectorNode.Nodes.Add(groupNode);
+                Set(group, "ReadInterval", 2500);
+                Set(group, "DeadBand", 1.5f);
+                Set(group, "IsAsyncRead", false);
+
+                Guid connectorId = connectorNode.Id, groupId = groupNode.Id;
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(Path.Combine(folder, "project", "P.krproj"));
+                ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+                object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
+                object reopenedGroup = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[groupId]).PeekObject();
+                facts.Add("serverName=" + Get(reopened, "ServerName"));
+                facts.Add("checkPeriod=" + Get(reopened, "CheckServerPeriod"));
+                facts.Add("pairs=" + string.Join(",", ((KeyValuePair<string, string>[])Get(reopened, "TagNamesChangeSettings")).Select(p => p.Key + "|" + p.Value)));
+                facts.Add("readInterval=" + Get(reopenedGroup, "ReadInterval"));
+                facts.Add("deadBand=" + Get(reopenedGroup, "DeadBand"));
+                facts.Add("isAsyncRead=" + Get(reopenedGroup, "IsAsyncRead"));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}

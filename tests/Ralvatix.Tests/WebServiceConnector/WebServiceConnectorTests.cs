@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.Security;
+using Xunit;
+
+namespace Ralvatix.Tests.WebServiceConnector
+{
+    /// <summary>
+    /// The web service connector (038) as the host loads it: its initializer registers the wizard and the
+    /// connector as a licensed tag source (job 1), and a connector with a child group keeps its service,
+    /// endpoint and contract ids and the group's call settings through the project's save and reopen (job 7).
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class WebServiceConnectorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "websvc-" + Guid.NewGuid().ToString("N"));
+
+        public WebServiceConnectorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void HostRegistersPlugIn_ConnectorAndGroupSettingsSurviveSaveAndReopen()
+        {
+            AppDomain domain = AppDomain.CreateDomain("WebSvcConnector", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (WebServiceConnectorHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(WebServiceConnectorHostRunner).Assembly.FullName, typeof(WebServiceConnectorHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("WebService.Client", facts["tagSource"]);
+            Assert.Equal(WebServiceConnectorHostRunner.ServiceId.ToString(), facts["service"]);
+            Assert.Equal(WebServiceConnectorHostRunner.EndpointId.ToString(), facts["endpoint"]);
+            Assert.Equal(WebServiceConnectorHostRunner.ContractId.ToString(), facts["contract"]);
+            Assert.Equal("False", facts["enabled"]);
+            Assert.Equal("True", facts["async"]);
+        }
+    }
+
+    public class WebServiceConnectorHostRunner : MarshalByRefObject
+    {
+        private const string Namespace = "Ralvatix.ObjectModel.WebServiceConnector.";
+        public static readonly Guid ServiceId = new Guid("0b4c3a1e-7f6d-4a41-9f1e-2d5a6c7b8e91");
+        public static readonly Guid EndpointId = new Guid("1c5d4b2f-806e-4b52-a02f-3e6b7d8c9fa2");
+        public static readonly Guid ContractId = new Guid("2d6e5c30-917f-4c63-b130-4f7c8e9da0b3");
+
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
+
+        public string[] Run(string folder)
+        {
+            var facts = new List<string>();
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""WebSvcTest"" groupNameFull=""Web service connector test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.ObjectModel.WebServiceConnector"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.WebServiceConnector." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            try
+            {
+                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWebServiceConnectorWizard"));
+
+                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceConnector");
+                Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
+                facts.Add("tagSource=" + ((LicenseBase)TagsSourceRegistrator.GetTypesList()[connectorType]).ComponentName);
+
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                var tree = (TaggedObjectTree)root.Tree;
+
+                object connector = connectorType.GetMethod("Create").Invoke(null, null);
+                ObjectTreeNode connectorNode = tree.CreateNode("Conn1", (ProjectItemBoundObject)connector);
+                root.Nodes.Add(connectorNode);
+                Set(connector, "WebServiceId", ServiceId);
+                Set(connector, "EndPointId", EndpointId);
+                Set(connector, "ContractId", ContractId);
+
+                object group = assembly.GetType(Namespace + "WebServiceGroup").GetMethod("Create").Invoke(null, null);
+                ObjectTreeNode groupNode = tree.CreateNode("G1", (ProjectItemBoundObject)group);
+                connectorNode.Nodes.Add(groupNode);
+                Set(group, "Enabled", false);
+                Set(group, "RunAsynchronously", true);
+
+                Guid connectorId = connectorNode.Id, groupId = groupNode.Id;
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(Path.Combine(folder, "project", "P.krproj"));
+                ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+                object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
+                object reopenedGroup = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[groupId]).PeekObject();
+                facts.Add("service=" + Get(reopened, "WebServiceId"));
+                facts.Add("endpoint=" + Get(reopened, "EndPointId"));
+                facts.Add("contract=" + Get(reopened, "ContractId"));
+                facts.Add("enabled=" + Get(reopenedGroup, "Enabled"));
+                facts.Add("async=" + Get(reopenedGroup, "RunAsynchronously"));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.WideTrackConnector
+{
+    /// <summary>
+    /// The WideTrack connector (017) as the host loads it: its initializer registers the wizard, and a connector's
+    /// settings survive the project's save and reopen, while an out-of-range polling interval is refused.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class WideTrackConnectorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "wt-" + Guid.NewGuid().ToString("N"));
+
+        public WideTrackConnectorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
+        {
+            AppDomain domain = AppDomain.CreateDomain("WideTrack", null, AppDomain.CurrentDomain.SetupInformation);
+            IDictionary<string, string> facts;
+            try
+            {
+                var runner = (WideTrackConnectorHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(WideTrackConnectorHostRunner).Assembly.FullName, typeof(WideTrackConnectorHostRunner).FullName);
+                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("ArgumentException", facts["badInterval"]);
+            Assert.Equal("Data Source=wt;Initial Catalog=WT", facts["connectionString"]);
+            Assert.Equal("2500", facts["refreshInterval"]);
+            Assert.Equal("False", facts["isInquiryEnabled"]);
+        }
+    }
+
+    public class WideTrackConnectorHostRunner : MarshalByRefObject
+    {
+        private const string Namespace = "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.";
+
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
+
+        public string[] Run(string folder)
+        {
+            var facts = new List<string>();
+            string config = Path.Combine(folder, "host.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""WideTrackTest"" groupNameFull=""WideTrack test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.WideTrackConnector." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            try
+            {
+                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWideTrackConnectorWizard"));
+
+                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector");
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                var tree = (TaggedObjectTree)root.Tree;
+
+                object connector = assembly.GetType(Namespace + "WideTrackConnectorObject").GetMethod("Create").Invoke(null, null);
+                ObjectTreeNode connectorNode = tree.CreateNode("WT1", (ProjectItemBoundObject)connector);
+                root.Nodes.Add(connectorNode);
+                Set(connector, "ConnectionString", "Data Source=wt;Initial Catalog=WT");
+                Set(connector, "RefreshInterval", 2500);
+                Set(connector, "IsInquiryEnabled", false);
+                try
+                {
+                    Set(connector, "RefreshInterval", 99);
+                    facts.Add("badInterval=none");
+                }
+                catch (TargetInvocationException e)
+                {
+                    facts.Add("badInterval=" + e.InnerException.GetType().Name);
+                }
+
+                Guid connectorId = connectorNode.Id;
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(Path.Combine(folder, "project", "P.krproj"));
+                ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+                object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
+                facts.Add("connectionString=" + Get(reopened, "ConnectionString"));
+                facts.Add("refreshInterval=" + Get(reopened, "RefreshInterval"));
+                facts.Add("isInquiryEnabled=" + Get(reopened, "IsInquiryEnabled"));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return facts.ToArray();
+        }
+    }
+}
