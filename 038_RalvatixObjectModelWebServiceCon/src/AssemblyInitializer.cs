@@ -32,11 +32,12 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		#region Private Methods
 
 		/// <summary>
-		/// Registers the connector type as a tag source under its own licence object, so tags it
-		/// owns are counted against that licence.
+		/// Registers the licence for the project-wide check and the connector type as a tag source
+		/// under its own licence object, so tags it owns are counted against that licence.
 		/// </summary>
 		private static void RegisterTagSources()
 		{
+			Ralvatix.Tools.Security.LicenseManager.RegisterLicense(new Ralvatix.ObjectModel.WebServiceConnector.Licensing.WebServiceConnectorLicense());
 			Ralvatix.Tools.Security.TagsSourceRegistrator.RegisterSource(typeof(Ralvatix.ObjectModel.WebServiceConnector.WebServiceConnectorObject), new Ralvatix.ObjectModel.WebServiceConnector.Licensing.WebServiceConnectorLicense());
 		}
 

@@ -171,7 +171,7 @@ namespace Ralvatix.Tests.NotificationService
                 service.SMTPServers.Add(new SMTPServerSettings("Srv")
                 {
                     SmtpServerName = "127.0.0.1", SmtpServerPort = sink.Port, SmtpLogin = "scada", SmtpPassword = "secret",
-                    FromAddress = "scada@example.com"
+                    FromAddress = "scada@example.com", ReplyAddress = "duty@example.com"
                 });
                 Fact("designRuntime", service.GetService(typeof(IEmailNotificationRuntime)) != null);
                 Project.Instance.IsDesignMode = false;

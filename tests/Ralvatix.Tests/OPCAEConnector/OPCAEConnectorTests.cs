@@ -91,7 +91,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             new ApplicationHost("", "", true, 30, 30, "", false).Init();
             try
             {
-                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCAEConnectorWizard"));
+                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "OPCAEConnectorWizard"));
 
                 Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCAEConnector");
                 Directory.CreateDirectory(Path.Combine(folder, "project"));

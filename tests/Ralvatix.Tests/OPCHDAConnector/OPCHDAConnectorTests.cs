@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -59,12 +58,6 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
     public class OPCHDAConnectorHostRunner : MarshalByRefObject
     {
-        private const string Namespace = "Ralvatix.ObjectModel.OPCHDAConnector.";
-
-        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
-
-        private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
-
         public string[] Run(string folder)
         {
             var facts = new List<string>();

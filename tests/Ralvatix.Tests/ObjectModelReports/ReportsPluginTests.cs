@@ -93,6 +93,8 @@ namespace Ralvatix.Tests.ObjectModelReports
       <add name=""Ralvatix.ObjectModel.AlarmService"" />
       <add name=""Ralvatix.ObjectModel.ScheduleServiceInterfaces"" />
       <add name=""Ralvatix.ObjectModel.ScheduleService"" />
+      <add name=""Ralvatix.Tools.Scripting"" />
+      <add name=""Ralvatix.Reporting.Core"" />
       <add name=""Ralvatix.ObjectModel.Reports"" />
     </assemblies>
   </hostConfiguration>
@@ -108,7 +110,7 @@ namespace Ralvatix.Tests.ObjectModelReports
                     {
                         var asm = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? System.Reflection.Assembly.Load(name);
                         foreach (AssemblyInitializerAttribute a in asm.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
-                            ((IInitializable)asm.CreateInstance(a.FactoryType)).Initialize();
+                            ((Ralvatix.Tools.IInitializable)asm.CreateInstance(a.FactoryType)).Initialize();
                     }
                     catch (Exception e) { Fact("hostInit" + name, e.ToString().Replace("=", ":").Replace("\n", " | ")); }
                 }

@@ -58,6 +58,16 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
         }
 
         [Fact]
+        public void ConnectorGroupAndTagsSurviveSaveAndReopen()
+        {
+            IDictionary<string, string> facts = Run("SaveLoad", "", true);
+
+            Assert.Equal("SQLConnector/ODBC/" + SQLConnectorHostRunner.OdbcConnectionString, facts["connector"]);
+            Assert.Equal("DataGroup/SELECT 1 AS one/250", facts["group"]);
+            Assert.Equal("System:SQLSystemTagDescriptor", facts["tags"]);
+        }
+
+        [Fact]
         public void TrialDemoValueEnablesTheLicence_ARegistrationWithoutItRefusesAProjectWithAConnector()
         {
             IDictionary<string, string> trial = Run("Licence", "", true);
@@ -217,6 +227,32 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
                 Fact("writtenBack", command.ExecuteScalar());
             }
             Project.Instance.IsDesignMode = true;
+        }
+
+        private void SaveLoad(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode connectorNode = CreateProjectWithConnector(file, out item);
+            var connector = (SQLConnector)((ITreeNode)connectorNode).StoredObject;
+            connector.DataProviderName = "ODBC";
+            connector.ConnectionString = OdbcConnectionString;
+            DataGroup group = DataGroup.Create(connector);
+            ObjectTreeNode groupNode = connectorNode.AddTaggedObject("Group1", group);
+            group.SelectCommandText = "SELECT 1 AS one";
+            group.PoolingPeriod = 250;
+            Guid itemId = item.Id, connectorId = connectorNode.Id, groupId = groupNode.Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            IProjectItem reopened = Project.Instance.ProjectItems[itemId];
+            var nodes = reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap;
+            var loadedConnector = (SQLConnector)((ITreeNode)nodes[connectorId]).StoredObject;
+            var loadedGroup = (DataGroup)((ITreeNode)nodes[groupId]).StoredObject;
+            Fact("connector", loadedConnector.GetType().Name + "/" + loadedConnector.DataProviderName + "/" + loadedConnector.ConnectionString);
+            Fact("group", loadedGroup.GetType().Name + "/" + loadedGroup.SelectCommandText + "/" + loadedGroup.PoolingPeriod);
+            Fact("tags", string.Join(";", loadedGroup.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>()
+                .Select(tag => tag.Name + ":" + tag.GetType().Name)));
         }
 
         private void Licence(string file)

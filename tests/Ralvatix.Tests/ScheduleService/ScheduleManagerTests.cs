@@ -84,7 +84,7 @@ namespace Ralvatix.Tests.ScheduleService
         {
             IDictionary<string, string> facts = Run("Server");
 
-            Assert.Equal("", facts["initError"] + facts["serverAfter"]);
+            Assert.Equal("", facts["init"] + facts["initError"] + facts["serverAfter"]);
             Assert.Equal("True", facts["server"]);
             Assert.Equal("3", facts["nodes"]);
             Assert.Equal("True", facts["rootFirst"]);
@@ -139,7 +139,8 @@ namespace Ralvatix.Tests.ScheduleService
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ScheduleService." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
             var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            host.Init();
+            var l = new System.Diagnostics.TextWriterTraceListener("/tmp/h4/init.log"); Ralvatix.Tools.Logging.Log.System.Listeners.Add(l); Ralvatix.Tools.Logging.Log.System.Switch.Level = System.Diagnostics.SourceLevels.All;
+            Fact("init", host.Init()); l.Flush();
             string dir = Path.Combine(folder, "project");
             Directory.CreateDirectory(dir);
             try

@@ -15,7 +15,7 @@ namespace Ralvatix.Tests.WideTrackConnector
 {
     /// <summary>
     /// The WideTrack connector (017) as the host loads it: its initializer registers the wizard, and a connector's
-    /// settings survive the project's save and reopen, while an out-of-range polling interval is refused.
+    /// settings, applied through its polling page, survive the project's save and reopen, while an out-of-range polling interval is refused.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WideTrackConnectorTests : IDisposable
@@ -104,8 +104,14 @@ namespace Ralvatix.Tests.WideTrackConnector
                 ObjectTreeNode connectorNode = tree.CreateNode("WT1", (ProjectItemBoundObject)connector);
                 root.Nodes.Add(connectorNode);
                 Set(connector, "ConnectionString", "Data Source=wt;Initial Catalog=WT");
-                Set(connector, "RefreshInterval", 2500);
-                Set(connector, "IsInquiryEnabled", false);
+                // The Edit verb's polling page applies the interval and the polling switch to the connector.
+                var page = (System.Windows.Forms.Control)Activator.CreateInstance(assembly.GetType(Namespace + "Design.InquirySettingsControl"),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { connector }, null);
+                Type pageType = page.GetType();
+                ((System.Windows.Forms.NumericUpDown)pageType.GetField("m_refreshIntervalEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).Value = 2500;
+                ((System.Windows.Forms.CheckBox)pageType.GetField("m_enableRefreshCheck", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).Checked = false;
+                pageType.GetMethod("ApplyChanges").Invoke(page, null);
+                page.Dispose();
                 try
                 {
                     Set(connector, "RefreshInterval", 99);
