@@ -108,6 +108,7 @@ namespace TestPlugin
                 AppDomain.Unload(domain);
             }
 
+            Assert.Equal("True", facts["init"]);
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("True", facts["servicesIsObject"]);
             Assert.Equal("True", facts["transactionService"]);
@@ -160,7 +161,7 @@ namespace TestPlugin
 </configuration>");
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ConnectorBase." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            facts.Add("init=" + new ApplicationHost("", "", true, 30, 30, "", false).Init());
             try
             {
                 WizardBase[] wizards = WizardBase.GetWizards("NewTaggedObjectWizard")

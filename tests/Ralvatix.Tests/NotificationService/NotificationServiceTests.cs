@@ -179,11 +179,13 @@ namespace Ralvatix.Tests.NotificationService
                 EmailNotificationHelper.AddEmailMessage(item, "Srv", false, "ops@example.com", "Tank 1", "Level high", 0, false);
                 var watch = Stopwatch.StartNew();
                 bool delivered = false;
+                // The body goes out UTF-8 encoded, so the sink holds it in base64.
+                string body = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Level high"));
                 while (!delivered && watch.Elapsed < TimeSpan.FromSeconds(15))
                 {
                     Thread.Sleep(100);
                     lock (sink.Messages)
-                        delivered = sink.Messages.Any(m => m.Contains("Level high") && m.Contains("ops@example.com"));
+                        delivered = sink.Messages.Any(m => m.Contains(body) && m.Contains("ops@example.com"));
                 }
                 Fact("delivered", delivered);
                 Fact("unknownServer", Catch(() => EmailNotificationHelper.AddEmailMessage(item, "NoSuchServer", false, "ops@example.com", "s", "b", 0, false)));

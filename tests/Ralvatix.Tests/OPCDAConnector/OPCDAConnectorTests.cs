@@ -67,6 +67,27 @@ namespace Ralvatix.Tests.OPCDAConnector
             Type utilities = Assembly.Load("Ralvatix.ObjectModel.OPCDAConnector").GetType("Ralvatix.ObjectModel.OPCDAConnector.Utilities", true);
             Assert.Equal(expected, utilities.GetMethod("ChangeTagNameIfRequed").Invoke(null, new object[] { itemId, pairs }));
         }
+
+        [Theory]
+        [InlineData("Ralvatix.ObjectModel.OPCDAConnector.OPCDAConnectorLicense", "Name=Plant,OPCDA.Client=1,Tags.Count=5", false, "5=ok,6=LicenseException")]
+        [InlineData("Ralvatix.ObjectModel.OPCDAConnector.OPCDAConnectorLicense", "", true, "10000=ok,10001=LicenseException")]
+        [InlineData("Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorLicense", "Name=Plant,Tags.Count=5", false, "1=LicenseDisabledException")]
+        [InlineData("Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorLicense", "Name=Plant,OPCHDA.Client=1,Tags.Count=5", false, "5=ok,6=LicenseException")]
+        public void ConnectorLicenceRefusesTagsPastTheRegistration(string licence, string registration, bool isTrial, string expected)
+        {
+            AppDomain domain = AppDomain.CreateDomain("licence", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var probe = (ConnectorLicenceProbe)domain.CreateInstanceAndUnwrap(
+                    typeof(ConnectorLicenceProbe).Assembly.FullName, typeof(ConnectorLicenceProbe).FullName);
+                var counts = expected.Split(',').Select(e => int.Parse(e.Split('=')[0])).ToArray();
+                Assert.Equal(expected, probe.Run(folder, licence, registration, isTrial, counts));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
     }
 
     public class OPCDAConnectorHostRunner : MarshalByRefObject
@@ -148,6 +169,56 @@ namespace Ralvatix.Tests.OPCDAConnector
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+    }
+
+    public class ConnectorLicenceProbe : MarshalByRefObject
+    {
+        public string Run(string folder, string licence, string registration, bool isTrial, int[] counts)
+        {
+            string config = Path.Combine(folder, "licence.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""LicenceTest"" groupNameFull=""Licence test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+      <add name=""Ralvatix.Tools"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""" + licence.Substring(0, licence.LastIndexOf('.')) + @""" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            var results = new List<string>();
+            var done = new System.Threading.ManualResetEvent(false);
+            var thread = new System.Threading.Thread(() =>
+            {
+                ObjectModelHostControl.InstanceName = "Ralvatix.Tests.Licence." + Guid.NewGuid().ToString("N");
+                HostConfiguration.Create(config);
+                new ApplicationHost(registration, "", isTrial, 30, 30, "", false).Init();
+                var instance = (Ralvatix.Tools.Security.LicenseBase)Activator.CreateInstance(
+                    Assembly.Load(licence.Substring(0, licence.LastIndexOf('.'))).GetType(licence, true), true);
+                foreach (int count in counts)
+                {
+                    try
+                    {
+                        instance.Check(count);
+                        results.Add(count + "=ok");
+                    }
+                    catch (Exception e)
+                    {
+                        results.Add(count + "=" + e.GetType().Name);
+                    }
+                }
+                done.Set();
+                System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+            }) { IsBackground = true };
+            thread.Start();
+            done.WaitOne();
+            return string.Join(",", results);
         }
     }
 }

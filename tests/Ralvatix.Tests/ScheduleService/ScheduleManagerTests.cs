@@ -57,6 +57,7 @@ namespace Ralvatix.Tests.ScheduleService
         {
             IDictionary<string, string> facts = Run("Runtime");
 
+            Assert.Equal("True", facts["init"]);
             Assert.Equal("True", facts["manager"]);
             Assert.Equal("False", facts["adviseBeforeRuntime"]);
             Assert.Equal("True", facts["adviseAtRuntime"]);
@@ -84,7 +85,6 @@ namespace Ralvatix.Tests.ScheduleService
         {
             IDictionary<string, string> facts = Run("Server");
 
-            Assert.Equal("", facts["init"] + facts["initError"] + facts["serverAfter"]);
             Assert.Equal("True", facts["server"]);
             Assert.Equal("3", facts["nodes"]);
             Assert.Equal("True", facts["rootFirst"]);
@@ -139,8 +139,7 @@ namespace Ralvatix.Tests.ScheduleService
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ScheduleService." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
             var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            var l = new System.Diagnostics.TextWriterTraceListener("/tmp/h4/init.log"); Ralvatix.Tools.Logging.Log.System.Listeners.Add(l); Ralvatix.Tools.Logging.Log.System.Switch.Level = System.Diagnostics.SourceLevels.All;
-            Fact("init", host.Init()); l.Flush();
+            Fact("init", host.Init());
             string dir = Path.Combine(folder, "project");
             Directory.CreateDirectory(dir);
             try
@@ -229,9 +228,6 @@ namespace Ralvatix.Tests.ScheduleService
             object server = new Ralvatix.ObjectModel.Server.ProjectServer().GetService(serverType);
             Func<string, object[], object> call = (name, args) => serverType.GetMethod(name).Invoke(server, args);
             Fact("server", server != null);
-            try { new Ralvatix.ObjectModel.ScheduleService.AssemblyInitializer().Initialize(); Fact("initError", "none"); } catch (Exception e) { Fact("initError", e.ToString().Replace("\n", " | ")); }
-            Fact("serverAfter", new Ralvatix.ObjectModel.Server.ProjectServer().GetService(serverType) != null);
-            if (server == null) return;
             var nodes = (Ralvatix.ObjectModel.Server.ObjectTreeNodeInfo[])call("GetScheduleTreeNodesInfo", new object[] { itemId });
             Fact("nodes", nodes.Length);
             Fact("rootFirst", nodes[0].Id == manager.ProjectTree.RootNode.Id);

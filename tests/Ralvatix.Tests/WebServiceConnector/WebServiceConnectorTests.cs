@@ -34,21 +34,25 @@ namespace Ralvatix.Tests.WebServiceConnector
             Directory.Delete(folder, true);
         }
 
-        [Fact]
-        public void HostRegistersPlugIn_ConnectorAndGroupSettingsSurviveSaveAndReopen()
+        private IDictionary<string, string> Run(string scenario, string registration, bool isTrial)
         {
             AppDomain domain = AppDomain.CreateDomain("WebSvcConnector", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
             try
             {
                 var runner = (WebServiceConnectorHostRunner)domain.CreateInstanceAndUnwrap(
                     typeof(WebServiceConnectorHostRunner).Assembly.FullName, typeof(WebServiceConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+                return runner.Run(folder, scenario, registration, isTrial).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
             }
             finally
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        [Fact]
+        public void HostRegistersPlugIn_ConnectorAndGroupSettingsSurviveSaveAndReopen()
+        {
+            IDictionary<string, string> facts = Run("SaveAndReopen", "", true);
 
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("WebService.Client", facts["tagSource"]);
@@ -57,6 +61,19 @@ namespace Ralvatix.Tests.WebServiceConnector
             Assert.Equal(WebServiceConnectorHostRunner.ContractId.ToString(), facts["contract"]);
             Assert.Equal("False", facts["enabled"]);
             Assert.Equal("True", facts["async"]);
+        }
+
+        [Fact]
+        public void TrialIsLicensed_ARegistrationWithoutWebServiceClientRefusesAProjectWithAConnector()
+        {
+            IDictionary<string, string> trial = Run("Licence", "", true);
+            Assert.Equal("True", trial["isLicenced"]);
+            Assert.Equal("ok", trial["check"]);
+
+            IDictionary<string, string> registered = Run("Licence", "Name=Plant", false);
+            Assert.Equal("False", registered["isLicenced"]);
+            Assert.Equal("ok", registered["checkWithoutConnector"]);
+            Assert.Equal("LicenseException", registered["check"]);
         }
     }
 
@@ -71,10 +88,12 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
 
-        public string[] Run(string folder)
+        private readonly List<string> facts = new List<string>();
+        private Assembly assembly;
+
+        public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            var facts = new List<string>();
-            string config = Path.Combine(folder, "host.config");
+            string config = Path.Combine(folder, scenario + ".config");
             File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
 <configuration>
   <configSections>
@@ -94,48 +113,12 @@ namespace Ralvatix.Tests.WebServiceConnector
 </configuration>");
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.WebServiceConnector." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            new ApplicationHost(registration, "", isTrial, 30, 30, "", false).Init();
+            assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceConnector");
+            Directory.CreateDirectory(Path.Combine(folder, "project"));
             try
             {
-                facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWebServiceConnectorWizard"));
-
-                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceConnector");
-                Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
-                facts.Add("tagSource=" + ((LicenseBase)TagsSourceRegistrator.GetTypesList()[connectorType]).ComponentName);
-
-                Directory.CreateDirectory(Path.Combine(folder, "project"));
-                Project.Create(Path.Combine(folder, "project", "P.krproj"));
-                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
-                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
-                Project.Instance.ProjectItems.Add(item);
-                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
-                var tree = (TaggedObjectTree)root.Tree;
-
-                object connector = connectorType.GetMethod("Create").Invoke(null, null);
-                ObjectTreeNode connectorNode = tree.CreateNode("Conn1", (ProjectItemBoundObject)connector);
-                root.Nodes.Add(connectorNode);
-                Set(connector, "WebServiceId", ServiceId);
-                Set(connector, "EndPointId", EndpointId);
-                Set(connector, "ContractId", ContractId);
-
-                object group = assembly.GetType(Namespace + "WebServiceGroup").GetMethod("Create").Invoke(null, null);
-                ObjectTreeNode groupNode = tree.CreateNode("G1", (ProjectItemBoundObject)group);
-                connectorNode.Nodes.Add(groupNode);
-                Set(group, "Enabled", false);
-                Set(group, "RunAsynchronously", true);
-
-                Guid connectorId = connectorNode.Id, groupId = groupNode.Id;
-                Project.Instance.Save();
-                Project.Instance.Dispose();
-                Project.Open(Path.Combine(folder, "project", "P.krproj"));
-                ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
-                object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
-                object reopenedGroup = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[groupId]).PeekObject();
-                facts.Add("service=" + Get(reopened, "WebServiceId"));
-                facts.Add("endpoint=" + Get(reopened, "EndPointId"));
-                facts.Add("contract=" + Get(reopened, "ContractId"));
-                facts.Add("enabled=" + Get(reopenedGroup, "Enabled"));
-                facts.Add("async=" + Get(reopenedGroup, "RunAsynchronously"));
+                GetType().GetMethod(scenario, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { Path.Combine(folder, "project", "P.krproj") });
             }
             finally
             {
@@ -143,6 +126,73 @@ namespace Ralvatix.Tests.WebServiceConnector
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+
+        private void Licence(string file)
+        {
+            Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
+            facts.Add("isLicenced=" + Get(TagsSourceRegistrator.GetTypesList()[connectorType], "IsLicenced"));
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            facts.Add("checkWithoutConnector=" + Check());
+            item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Ws1", (TaggedObject)connectorType.GetMethod("Create").Invoke(null, null));
+            facts.Add("check=" + Check());
+        }
+
+        private static string Check()
+        {
+            try
+            {
+                LicenseManager.CheckLicense();
+                return "ok";
+            }
+            catch (LicenseException e)
+            {
+                return e.GetType().Name;
+            }
+        }
+
+        private void SaveAndReopen(string file)
+        {
+            facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWebServiceConnectorWizard"));
+
+            Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
+            facts.Add("tagSource=" + ((LicenseBase)TagsSourceRegistrator.GetTypesList()[connectorType]).ComponentName);
+
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var tree = (TaggedObjectTree)root.Tree;
+
+            object connector = connectorType.GetMethod("Create").Invoke(null, null);
+            ObjectTreeNode connectorNode = tree.CreateNode("Conn1", (ProjectItemBoundObject)connector);
+            root.Nodes.Add(connectorNode);
+            Set(connector, "WebServiceId", ServiceId);
+            Set(connector, "EndPointId", EndpointId);
+            Set(connector, "ContractId", ContractId);
+
+            object group = assembly.GetType(Namespace + "WebServiceGroup").GetMethod("Create").Invoke(null, null);
+            ObjectTreeNode groupNode = tree.CreateNode("G1", (ProjectItemBoundObject)group);
+            connectorNode.Nodes.Add(groupNode);
+            Set(group, "Enabled", false);
+            Set(group, "RunAsynchronously", true);
+
+            Guid connectorId = connectorNode.Id, groupId = groupNode.Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+            object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
+            object reopenedGroup = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[groupId]).PeekObject();
+            facts.Add("service=" + Get(reopened, "WebServiceId"));
+            facts.Add("endpoint=" + Get(reopened, "EndPointId"));
+            facts.Add("contract=" + Get(reopened, "ContractId"));
+            facts.Add("enabled=" + Get(reopenedGroup, "Enabled"));
+            facts.Add("async=" + Get(reopenedGroup, "RunAsynchronously"));
         }
     }
 }

@@ -49,6 +49,7 @@ namespace Ralvatix.Tests.WideTrackConnector
             }
 
             Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("System", facts["tags"]);
             Assert.Equal("ArgumentException", facts["badInterval"]);
             Assert.Equal("Data Source=wt;Initial Catalog=WT", facts["connectionString"]);
             Assert.Equal("2500", facts["refreshInterval"]);
@@ -103,6 +104,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 object connector = assembly.GetType(Namespace + "WideTrackConnectorObject").GetMethod("Create").Invoke(null, null);
                 ObjectTreeNode connectorNode = tree.CreateNode("WT1", (ProjectItemBoundObject)connector);
                 root.Nodes.Add(connectorNode);
+                facts.Add("tags=" + string.Join(",", ((TaggedObject)connector).TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(t => t.Name)));
                 Set(connector, "ConnectionString", "Data Source=wt;Initial Catalog=WT");
                 // The Edit verb's polling page applies the interval and the polling switch to the connector.
                 var page = (System.Windows.Forms.Control)Activator.CreateInstance(assembly.GetType(Namespace + "Design.InquirySettingsControl"),

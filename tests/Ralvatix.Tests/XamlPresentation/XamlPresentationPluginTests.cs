@@ -91,7 +91,7 @@ namespace Ralvatix.Tests.XamlPresentation
         {
             IDictionary<string, string> facts = Run("Verify");
 
-            Assert.Equal("XamlPresentationScriptArgumentNotValidTrouble", facts["troubles"]);
+            Assert.Equal("XamlPresentationScriptArgumentNotValidTrouble", facts["troubles"] + facts["dbg"]);
         }
 
         [Fact]
@@ -227,6 +227,7 @@ namespace Ralvatix.Tests.XamlPresentation
             manager.ProjectItemsPacker = CompressionManager.Instance;
             HostConfiguration.Instance.IsUIEnabled = false;
             manager.Verify(xaml);
+            Fact("dbg", manager.ScriptsVerificator.DoScriptsCompilation + " " + xaml.XamlView.ScriptModule.ArgumentEngine.Arguments.Count + " " + manager.TroubleGroups.Count);
             Fact("troubles", string.Join(",", manager.TroubleGroups.Cast<TroubleGroup>().SelectMany(g => g.Troubles.Cast<Trouble>()).Select(t => t.GetType().Name)));
         }
 
