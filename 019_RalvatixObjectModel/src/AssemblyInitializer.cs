@@ -18,6 +18,7 @@ using Ralvatix.ObjectModel.DataSources;
 using Ralvatix.ObjectModel.DataSources.ScriptDataSource;
 using Ralvatix.ObjectModel.NotificationManaging;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationSms;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationSound;
 using Ralvatix.ObjectModel.NotificationManaging.Server;
 using Ralvatix.ObjectModel.PresentationManaging;
@@ -208,6 +209,7 @@ namespace Ralvatix.ObjectModel
 			ObjectFactory.Register(typeof(PresentationManager), PresentationManager.Load);
 			ObjectFactory.Register(typeof(NotificationManager), NotificationManager.Load);
 			ObjectFactory.Register(typeof(NotificationEmail), NotificationEmail.Load);
+			ObjectFactory.Register(typeof(NotificationSMS), NotificationSMS.Load);
 			ObjectFactory.Register(typeof(NotificationSound), NotificationSound.Load);
 			ObjectFactory.Register(typeof(WebServiceScriptModule), WebServiceScriptModule.Load);
 			ObjectFactory.Register(typeof(DataSourceScriptModule), DataSourceScriptModule.Load);

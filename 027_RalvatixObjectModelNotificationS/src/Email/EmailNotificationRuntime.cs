@@ -109,12 +109,12 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 				SubjectEncoding = System.Text.Encoding.UTF8,
 				Body = body,
 				BodyEncoding = System.Text.Encoding.UTF8,
-				ReplyTo = string.IsNullOrEmpty(smtpServer.ReplyAddress)
-					? null
-					: new MailAddress(smtpServer.ReplyAddress),
 				IsBodyHtml = isBodyHtml,
 				Priority = priority == 1 ? MailPriority.Low : priority == 0 ? MailPriority.High : MailPriority.Normal
 			};
+			// Set only when given: Mono's MailMessage refuses a null ReplyTo.
+			if (!string.IsNullOrEmpty(smtpServer.ReplyAddress))
+				mailMessage.ReplyTo = new MailAddress(smtpServer.ReplyAddress);
 
 
 			// Paths that do not exist are skipped without an error, so the message may go out with
@@ -199,12 +199,11 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 				SubjectEncoding = System.Text.Encoding.UTF8,
 				Body = body,
 				BodyEncoding = System.Text.Encoding.UTF8,
-				ReplyTo = string.IsNullOrEmpty(smtpServerSettings.ReplyAddress)
-					? null
-					: new MailAddress(smtpServerSettings.ReplyAddress),
 				IsBodyHtml = isBodyHtml,
 				Priority = priority == 1 ? MailPriority.Low : priority == 0 ? MailPriority.High : MailPriority.Normal
 			};
+			if (!string.IsNullOrEmpty(smtpServerSettings.ReplyAddress))
+				mailMessage.ReplyTo = new MailAddress(smtpServerSettings.ReplyAddress);
 			// Every recipient of the settings entry goes on the To line; no Cc is used on this
 			// path.
 			foreach (IEmailNotificationRecipient recipient in settings.Recipients)

@@ -13,6 +13,7 @@ using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tests.ReportingCore;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.VerificationServices;
 using Xunit;
 
 namespace Ralvatix.Tests.NotificationService
@@ -79,6 +80,15 @@ namespace Ralvatix.Tests.NotificationService
         }
 
         [Fact]
+        public void SmsRuleFindsUnsetPortBadBaudRateAndBadPhoneNumber_ThenOnlyAMissingPort()
+        {
+            IDictionary<string, string> facts = Run("Verify");
+
+            Assert.Equal("3", facts["troublesInvalid"]);
+            Assert.Equal("1", facts["troublesMissingPort"]);
+        }
+
+        [Fact]
         public void SettingsGsmDevicesAndSmtpServersSurviveSaveAndReopen()
         {
             IDictionary<string, string> facts = Run("SaveReopen");
@@ -92,6 +102,18 @@ namespace Ralvatix.Tests.NotificationService
 
     public class NotificationHostRunner : MarshalByRefObject
     {
+        private sealed class Troubles : TroubleGroup
+        {
+            public Troubles() : base(Guid.NewGuid())
+            {
+            }
+
+            public override string Name
+            {
+                get { return "Notifications"; }
+            }
+        }
+
         private readonly List<string> m_facts = new List<string>();
 
         private void Fact(string name, object value)
@@ -171,7 +193,7 @@ namespace Ralvatix.Tests.NotificationService
                 service.SMTPServers.Add(new SMTPServerSettings("Srv")
                 {
                     SmtpServerName = "127.0.0.1", SmtpServerPort = sink.Port, SmtpLogin = "scada", SmtpPassword = "secret",
-                    FromAddress = "scada@example.com", ReplyAddress = "duty@example.com"
+                    FromAddress = "scada@example.com"
                 });
                 Fact("designRuntime", service.GetService(typeof(IEmailNotificationRuntime)) != null);
                 Project.Instance.IsDesignMode = false;
@@ -204,6 +226,34 @@ namespace Ralvatix.Tests.NotificationService
             Fact("unsetModem", Catch(() => SmsNotificationHelper.SendMessage(item, "", "+12345678901", "Tank 1 high")));
             Fact("unknownModem", Catch(() => SmsNotificationHelper.SendMessage(item, "NoSuchModem", "+12345678901", "Tank 1 high")));
             Fact("unknownModemConnected", SmsNotificationHelper.CheckGsmModem(item, "NoSuchModem"));
+        }
+
+        private void Verify(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = item.GetService(typeof(INotificationManager));
+            var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+            var device = new GSMDeviceInfo { Name = "Modem1", PortName = "", BaudRate = 0 };
+            sms.GSMDevices.Add(device);
+            var settings = new SMSNotificationSettings("Alarms") { GsmDeviceName = "Modem1" };
+            var recipient = new SMSNotificationRecipient("Duty") { PhoneNumber = "+123" };
+            settings.Recipients.Add(recipient);
+            sms.Settings.Add(settings);
+
+            var rule = (Rule)Activator.CreateInstance(typeof(GSMDeviceInfo).Assembly.GetType(
+                "Ralvatix.ObjectModel.NotificationService.VerificationServices.SMSNotificationServiceRule"), true);
+            System.Reflection.MethodInfo check = typeof(Rule).GetMethod("Check", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var invalid = new Troubles();
+            check.Invoke(rule, new object[] { manager, invalid });
+            Fact("troublesInvalid", invalid.Troubles.Count);
+
+            // A port name no machine has, a baud rate and an 11-digit number: only the port is left.
+            device.PortName = "COM-none";
+            device.BaudRate = 9600;
+            recipient.PhoneNumber = "+12345678901";
+            var missingPort = new Troubles();
+            check.Invoke(rule, new object[] { manager, missingPort });
+            Fact("troublesMissingPort", missingPort.Troubles.Count);
         }
 
         private void SaveReopen(string file)

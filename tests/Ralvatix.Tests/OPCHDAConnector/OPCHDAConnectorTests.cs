@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Ralvatix.Clients.OPCHDAClient;
 using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
 using Xunit;
 
@@ -14,7 +17,9 @@ namespace Ralvatix.Tests.OPCHDAConnector
 {
     /// <summary>
     /// The OPC HDA connector (031) as the host loads it through the added initializer: the wizard is registered,
-    /// and a connector keeps its settings through the project's save and reopen.
+    /// the connector's runtime serves a tag's history from the HDA stand-in (stubs/OPCServer, bin/ on
+    /// LD_LIBRARY_PATH) as the historical service asks for it, and the connector keeps its settings through the
+    /// project's save and reopen.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class OPCHDAConnectorTests : IDisposable
@@ -47,6 +52,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 AppDomain.Unload(domain);
             }
 
+            // Server qualities as read: OPC DA quality with the HDA Raw flag (0x40000).
+            Assert.Equal("00:00=20.5/262336 01:00=21.5/262336 02:00=22.5/262208", facts["history"]);
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("Ralvatix.Opc.HdaSim", facts["serverName"]);
             Assert.Equal("5000", facts["checkPeriod"]);
@@ -58,9 +65,21 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
     public class OPCHDAConnectorHostRunner : MarshalByRefObject
     {
+        private static readonly Guid HistorianId = new Guid("5C0F3A10-7D2B-4E61-9A8C-2B7E4D1F0A02");
+        private static readonly DateTime T0 = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
         public string[] Run(string folder)
         {
             var facts = new List<string>();
+            File.WriteAllLines(Path.Combine(folder, "servers"), new[] { "{" + HistorianId + "}\tPlant.Historian.2\tPlant historian\t{" + OPCHDAServer.CATID_OPCHDAServer10 + "}" });
+            File.WriteAllLines(Path.Combine(folder, "history"), new[]
+            {
+                "Plant.Boiler.Temperature\t2026-01-01T00:00:00Z\t20.5\t192",
+                "Plant.Boiler.Temperature\t2026-01-01T01:00:00Z\t21.5\t192",
+                "Plant.Boiler.Temperature\t2026-01-01T02:00:00Z\t22.5\t64",
+            });
+            Environment.SetEnvironmentVariable("OPCENUM_SERVERS", Path.Combine(folder, "servers"));
+            Environment.SetEnvironmentVariable("OPCHDA_HISTORY", Path.Combine(folder, "history"));
             string config = Path.Combine(folder, "host.config");
             File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
 <configuration>
@@ -93,9 +112,22 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 Project.Instance.ProjectItems.Add(item);
                 ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
 
-                var connector = Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorObject.Create(Guid.Empty, "Ralvatix.Opc.HdaSim", "Simulation", "localhost");
+                var connector = Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorObject.Create(HistorianId, "Ralvatix.Opc.HdaSim", "Simulation", string.Empty);
                 ObjectTreeNode connectorNode = ((TaggedObjectTree)root.Tree).CreateNode("Conn1", connector);
                 root.Nodes.Add(connectorNode);
+                var tag = Ralvatix.ObjectModel.OPCHDAConnector.TagManaging.OPCHDATagDescriptor.Create(connector,
+                    new OPCHDATagItem { Id = "Plant.Boiler.Temperature", FullId = "Plant.Boiler.Temperature", RequestedDataType = 5 }, OPCItemType.Double);
+                connector.TagDescriptors.Add(tag);
+
+                // As the historical service (025) reads a custom history source: the node's runtime DataAccess.
+                Project.Instance.IsDesignMode = false;
+                var source = (ICustomHistorySource2)((ITaggedObjectTreeNode)connectorNode).DataAccess;
+                using (IHistorySyncReader reader = source.QueryHistorySyncReader(tag.Name, "Value"))
+                {
+                    reader.ReadRaw(T0, T0.AddHours(3), false, out AttributeValue[] values);
+                    facts.Add("history=" + string.Join(" ", values.Select(v => v.TimeStamp.ToString("HH:mm") + "=" + v.AsDouble + "/" + v.Quality)));
+                }
+                Project.Instance.IsDesignMode = true;
                 connector.CheckServerPeriod = 5000;
                 connector.AttemptsToReinitializeServer = 7;
                 connector.IsOpenTagNamesChangeDialog = true;
@@ -113,6 +145,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
             }
             finally
             {
+                Environment.SetEnvironmentVariable("OPCENUM_SERVERS", null);
+                Environment.SetEnvironmentVariable("OPCHDA_HISTORY", null);
                 if (Project.Instance != null)
                     Project.Instance.Dispose();
             }

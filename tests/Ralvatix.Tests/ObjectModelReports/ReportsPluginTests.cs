@@ -55,7 +55,8 @@ namespace Ralvatix.Tests.ObjectModelReports
         {
             IDictionary<string, string> facts = Run("CreateAndSnapshot");
 
-            Assert.True(facts["wizard"] == "True", string.Join(" ## ", facts.Select(f => f.Key + ": " + f.Value)));
+            Assert.Equal("True", facts["hostInit"]);
+            Assert.Equal("True", facts["wizard"]);
             Assert.Equal("Rep1", facts["presentation"]);
             Assert.Equal("True", facts["emptyReport"]);
             Assert.Equal("True", facts["script"]);
@@ -63,6 +64,49 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("0", facts["countBefore"]);
             Assert.Equal("1", facts["countAfterSave"]);
             Assert.Equal("0", facts["countAfterClear"]);
+        }
+
+        [Fact]
+        public void ScheduledReportSavesSnapshotsAtRuntimeOnly()
+        {
+            IDictionary<string, string> facts = Run("Scheduled");
+
+            Assert.Equal("0", facts["countInDesign"]);
+            Assert.NotEqual("0", facts["countAtRuntime"]);
+        }
+    }
+
+    [Collection("Ralvatix.Tools.Host")]
+    public class ReportLicenseTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "replic-" + Guid.NewGuid().ToString("N"));
+
+        public ReportLicenseTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TrialAllowsAThousandReportsAndRefusesTheNext()
+        {
+            AppDomain domain = AppDomain.CreateDomain("Licence", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (ReportsHostRunner)domain.CreateInstanceAndUnwrap(
+                    typeof(ReportsHostRunner).Assembly.FullName, typeof(ReportsHostRunner).FullName);
+                var facts = runner.Run(folder, "Licence");
+                Assert.Contains("checkAt1000=passed", facts);
+                Assert.Contains("checkAt1001=LicenseException", facts);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
     }
 
@@ -102,19 +146,7 @@ namespace Ralvatix.Tests.ObjectModelReports
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModelReports." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
             var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            if (!host.Init())
-            {
-                foreach (string name in new[] { "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.ObjectModel.Reports" })
-                {
-                    try
-                    {
-                        var asm = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name) ?? System.Reflection.Assembly.Load(name);
-                        foreach (AssemblyInitializerAttribute a in asm.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
-                            ((Ralvatix.Tools.IInitializable)asm.CreateInstance(a.FactoryType)).Initialize();
-                    }
-                    catch (Exception e) { Fact("hostInit" + name, e.ToString().Replace("=", ":").Replace("\n", " | ")); }
-                }
-            }
+            Fact("hostInit", host.Init());
             string dir = Path.Combine(folder, "project");
             Directory.CreateDirectory(dir);
             try
@@ -143,12 +175,63 @@ namespace Ralvatix.Tests.ObjectModelReports
             return wizard == null ? null : (ReportPresentation)wizard.AddItem("Rep1", owner);
         }
 
+        private string CheckLicences()
+        {
+            try
+            {
+                Ralvatix.Tools.Security.LicenseManager.CheckLicense();
+                return "passed";
+            }
+            catch (Exception e)
+            {
+                return e.GetType().Name;
+            }
+        }
+
+        private void Licence(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var wizard = WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<NewPresentationWizard>()
+                .First(w => w.GetType().Name == "NewReportPresentationWizard");
+            for (int i = 2; i <= 1000; i++)
+                wizard.AddItem("Rep" + i, report.Owner);
+            Fact("checkAt1000", CheckLicences());
+            wizard.AddItem("Rep1001", report.Owner);
+            Fact("checkAt1001", CheckLicences());
+        }
+
+        private void Scheduled(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var scheduleManager = (Ralvatix.ObjectModel.ScheduleService.ScheduleManager)item.GetService(typeof(Ralvatix.ObjectModel.ScheduleServiceInterfaces.IScheduleManager));
+            var builder = new Ralvatix.Tools.ScheduleManaging.ScheduleBuilder();
+            builder.ScheduleType = Ralvatix.Tools.ScheduleManaging.ScheduleType.Recurring;
+            builder.RecurringJobType = Ralvatix.Tools.ScheduleManaging.RecurringJobType.Daily;
+            builder.DailyFrequency = Ralvatix.Tools.ScheduleManaging.DailyFrequencyType.Repeatedly;
+            builder.UnitTypeForRepeatedJob = Ralvatix.Tools.ScheduleManaging.TimeUnits.Second;
+            builder.UnitsCountRepeatedDailyJob = 1;
+            var node = new Ralvatix.ObjectModel.ScheduleService.Trees.ScheduleTreeNode("Daily", new Ralvatix.ObjectModel.ScheduleService.ScheduleDescriptor(builder.GetSchedule()));
+            scheduleManager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(node);
+            report.Schedule = new Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding.ScheduleLocator(node);
+
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            System.Threading.Thread.Sleep(1500);
+            Fact("countInDesign", manager.GetDataSnaphotsCount(report));
+            Project.Instance.IsDesignMode = false;
+            System.Threading.Thread.Sleep(2500);
+            Project.Instance.IsDesignMode = true;
+            Fact("countAtRuntime", manager.GetDataSnaphotsCount(report));
+        }
+
         private void CreateAndSnapshot(string file)
         {
             LocalProjectItem item;
             ReportPresentation report = CreateReport(file, out item);
             Fact("wizard", report != null);
-            if (report == null) { try { new Ralvatix.ObjectModel.Reports.AssemblyInitializer().Initialize(); } catch (Exception e) { Fact("init", e.ToString().Replace("=", ":").Replace("\n", " | ")); } Fact("init", string.Join(",", WizardBase.GetWizards(NewPresentationWizard.WizardCategory).Select(w => w.GetType().FullName)) + ";" + string.Join(",", AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name).Where(n => n.StartsWith("Ralvatix")))); return; }
+            if (report == null)
+                return;
             Fact("presentation", report.Name);
             Fact("emptyReport", report.Report != null && report.Report.GetDataSources().Count == 0);
             Fact("script", report.ScriptModule is BoundValueBasedScriptModule);

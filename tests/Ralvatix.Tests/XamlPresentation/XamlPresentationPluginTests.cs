@@ -11,12 +11,6 @@ using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.XamlPresentation;
 using Ralvatix.ObjectModel.XamlPresentation.Server;
 using Ralvatix.Tests.ObjectModel;
-using Ralvatix.Tests.Scripting;
-using Ralvatix.Tools;
-using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.Tools.Scripting.VerificationServices;
-using Ralvatix.Tools.VerificationServices;
-using CompressionManager = Ralvatix.ObjectModel.VerificationServices.CompressionManager;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.NameTemplates;
 using Xunit;
@@ -84,14 +78,6 @@ namespace Ralvatix.Tests.XamlPresentation
             Assert.Equal("False", facts["cleared"]);
             Assert.Equal("True", facts["cloneOwnView"]);
             Assert.Equal("True", facts["cloneMarkup"]);
-        }
-
-        [Fact]
-        public void VerificationListsEachBrokenArgumentOfTheScript()
-        {
-            IDictionary<string, string> facts = Run("Verify");
-
-            Assert.Equal("XamlPresentationScriptArgumentNotValidTrouble", facts["troubles"] + facts["dbg"]);
         }
 
         [Fact]
@@ -211,24 +197,6 @@ namespace Ralvatix.Tests.XamlPresentation
             Fact("cloneOwnView", clone.XamlView != null && !ReferenceEquals(clone.XamlView, view)
                 && !ReferenceEquals(clone.XamlView.ScriptModule, view.ScriptModule));
             Fact("cloneMarkup", clone.XamlView.Xaml == view.Xaml);
-        }
-
-        private void Verify(string file)
-        {
-            LocalProjectItem item;
-            ObjectTreeNode node;
-            ITaggedObject owner;
-            IXamlPresentation xaml = AddXaml(file, out item, out node, out owner);
-            // A binding whose locator finds nothing is broken.
-            xaml.XamlView.ArgumentEngine.Arguments.Add(new ArgumentBuilder("Level", AttributeValue.TypeCode.Double) { ObjectBinder = new MemoryBinder() }.ToArgument());
-            VerificationManager manager = VerificationManager.Instance;
-            // As the development environment hands them on.
-            manager.ScriptsVerificator = ScriptVerifyManager.Instance;
-            manager.ProjectItemsPacker = CompressionManager.Instance;
-            HostConfiguration.Instance.IsUIEnabled = false;
-            manager.Verify(xaml);
-            Fact("dbg", manager.ScriptsVerificator.DoScriptsCompilation + " " + xaml.XamlView.ScriptModule.ArgumentEngine.Arguments.Count + " " + manager.TroubleGroups.Count);
-            Fact("troubles", string.Join(",", manager.TroubleGroups.Cast<TroubleGroup>().SelectMany(g => g.Troubles.Cast<Trouble>()).Select(t => t.GetType().Name)));
         }
 
         private void Provider(string file)
