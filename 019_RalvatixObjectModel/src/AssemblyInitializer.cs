@@ -5,6 +5,8 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.SortFilterSelect;
+using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.ObjectModel.Binding;
@@ -66,7 +68,28 @@ namespace Ralvatix.ObjectModel
 			RegisterProjectServerServices();
 			RegisterReservationServerServices();
 			PublishServers();
+			RegisterFindValidContextStrategies();
+			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
 			LicenseChecker.Subscribe();
+		}
+
+		/// <summary>
+		/// Lets the locator (and so the verification's trouble groups) go from a bound object to its tree node
+		/// or presentation.
+		/// </summary>
+		private static void RegisterFindValidContextStrategies()
+		{
+			Locator.RegisterFindValidContextStrategy(typeof(TaggedObject), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(TaggedObjectRuntime), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectRuntimeToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(TagDescriptor), typeof(ObjectTreeNode), new FindValidContextFromTagDescriptorToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(TagDescriptorType), typeof(ObjectTreeNode), new FindValidContextFromTagDescriptorTypeToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(ScriptDescriptor), typeof(ObjectTreeNode), new FindValidContextFromScriptDescriptorToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(ScriptDescriptorType), typeof(ObjectTreeNode), new FindValidContextFromScriptDescriptorTypeToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(Notification), typeof(ObjectTreeNode), new FindValidContextFromNotificationToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(Presentation), typeof(ObjectTreeNode), new FindValidContextFromPresentationToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(PresentationProxy), typeof(ObjectTreeNode), new FindValidContextFromPresentationProxyToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(Ralvatix.Tools.DataSources.DataSourceDescriptor), typeof(ObjectTreeNode), new FindValidContextFromDataSourceDescriptorToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(Ralvatix.Tools.DataSources.DataSourceDescriptor), typeof(Presentation), new FindValidContextFromDataSourceDescriptorToPresentationStrategy());
 		}
 
 		/// <summary>

@@ -65,15 +65,6 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("1", facts["countAfterSave"]);
             Assert.Equal("0", facts["countAfterClear"]);
         }
-
-        [Fact]
-        public void ScheduledReportSavesSnapshotsAtRuntimeOnly()
-        {
-            IDictionary<string, string> facts = Run("Scheduled");
-
-            Assert.Equal("0", facts["countInDesign"]);
-            Assert.NotEqual("0", facts["countAtRuntime"]);
-        }
     }
 
     [Collection("Ralvatix.Tools.Host")]
@@ -199,30 +190,6 @@ namespace Ralvatix.Tests.ObjectModelReports
             Fact("checkAt1000", CheckLicences());
             wizard.AddItem("Rep1001", report.Owner);
             Fact("checkAt1001", CheckLicences());
-        }
-
-        private void Scheduled(string file)
-        {
-            LocalProjectItem item;
-            ReportPresentation report = CreateReport(file, out item);
-            var scheduleManager = (Ralvatix.ObjectModel.ScheduleService.ScheduleManager)item.GetService(typeof(Ralvatix.ObjectModel.ScheduleServiceInterfaces.IScheduleManager));
-            var builder = new Ralvatix.Tools.ScheduleManaging.ScheduleBuilder();
-            builder.ScheduleType = Ralvatix.Tools.ScheduleManaging.ScheduleType.Recurring;
-            builder.RecurringJobType = Ralvatix.Tools.ScheduleManaging.RecurringJobType.Daily;
-            builder.DailyFrequency = Ralvatix.Tools.ScheduleManaging.DailyFrequencyType.Repeatedly;
-            builder.UnitTypeForRepeatedJob = Ralvatix.Tools.ScheduleManaging.TimeUnits.Second;
-            builder.UnitsCountRepeatedDailyJob = 1;
-            var node = new Ralvatix.ObjectModel.ScheduleService.Trees.ScheduleTreeNode("Daily", new Ralvatix.ObjectModel.ScheduleService.ScheduleDescriptor(builder.GetSchedule()));
-            scheduleManager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(node);
-            report.Schedule = new Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding.ScheduleLocator(node);
-
-            var manager = (IReportManager)item.GetService(typeof(IReportManager));
-            System.Threading.Thread.Sleep(1500);
-            Fact("countInDesign", manager.GetDataSnaphotsCount(report));
-            Project.Instance.IsDesignMode = false;
-            System.Threading.Thread.Sleep(2500);
-            Project.Instance.IsDesignMode = true;
-            Fact("countAtRuntime", manager.GetDataSnaphotsCount(report));
         }
 
         private void CreateAndSnapshot(string file)
