@@ -1,4 +1,0 @@
-using Ralvatix.Tools.HostFramework;
-
-// The host runs only the initializer an assembly names here.
-[assembly: AssemblyInitializer("Ralvatix.Tools.Scripting.AssemblyInitializer")]
