@@ -7,6 +7,9 @@ export MONO_IOMAP=all
 export LD_LIBRARY_PATH="$PWD/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 # New AppDomains (the report renderer's) get the runner's base folder under Mono; the program's is bin/.
 export MONO_PATH="$PWD/bin"
+# Mono's shared generic code crashes natively (SIGSEGV in a generic constructor) once enough test AppDomains have
+# come and gone; without generic sharing the whole run passes.
+export MONO_ENV_OPTIONS="${MONO_ENV_OPTIONS:+$MONO_ENV_OPTIONS }-O=-gshared"
 dotnet build Ralvatix.sln -nologo -v:q
 packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
 runner="${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
