@@ -1358,7 +1358,7 @@ namespace Ralvatix.Reporting.Core
 						string ftpServerUrl = targetFtp.GetFtpServerUri();
 						if (ReportingUtilities.IsValidFtpUri(ftpServerUrl))
 						{
-							FtpClient ftp = new FtpClient(ftpServerUrl, targetFtp.FtpLogin, targetFtp.FtpPassword);
+							FtpClient ftp = new FtpClient(ftpServerUrl, targetFtp.FtpLogin, targetFtp.FtpPassword) { UsePassive = targetFtp.FtpPassiveMode };
 
 							//Получаем статус соединения с ftp-сервером
 							string status = ftp.GetConnectionStatus();

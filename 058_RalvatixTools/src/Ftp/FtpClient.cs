@@ -36,6 +36,11 @@ namespace Ralvatix.Tools.Ftp
         }
 
         /// <summary>
+        /// Пассивный режим передачи данных (по умолчанию включен).
+        /// </summary>
+        public bool UsePassive { get; set; } = true;
+
+        /// <summary>
         /// Текущий рабочий каталог относительно адреса сервера.
         /// </summary>
         public string WorkingDirectory
@@ -192,6 +197,7 @@ namespace Ralvatix.Tools.Ftp
             request.Method = method;
             request.Credentials = m_credentials;
             request.KeepAlive = false;
+            request.UsePassive = UsePassive;
             return request;
         }
 
