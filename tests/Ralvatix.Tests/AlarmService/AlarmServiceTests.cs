@@ -50,18 +50,7 @@ namespace Ralvatix.Tests.AlarmService
 
         private IDictionary<string, string> Run(string scenario)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (AlarmServiceHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(AlarmServiceHostRunner).Assembly.FullName, typeof(AlarmServiceHostRunner).FullName);
-                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<AlarmServiceHostRunner>(runner => runner.Run(folder, scenario));
         }
 
         [Fact]
@@ -184,7 +173,7 @@ namespace Ralvatix.Tests.AlarmService
         }
     }
 
-    public class AlarmServiceHostRunner : MarshalByRefObject
+    public class AlarmServiceHostRunner : HostRunner
     {
         private sealed class Troubles : TroubleGroup
         {
@@ -198,51 +187,11 @@ namespace Ralvatix.Tests.AlarmService
             }
         }
 
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
-
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""AlarmServiceTest"" groupNameFull=""Alarm service test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.AlarmService." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            Fact("init", host.Init());
+            Fact("init", StartHost(folder, "AlarmService", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService"));
 
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "P.krproj");
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { folder, file });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            return RunScenario(folder, scenario);
         }
 
         private static LocalProjectItem CreateProject(string file)

@@ -95,18 +95,7 @@ namespace TestPlugin
         [Fact]
         public void PluginWizardCreatesConnectorWithItsTags_RuntimeStartsAndStopsThePlugin_PluginChangeUndoes_SaveAndReopenKeepsThem()
         {
-            AppDomain domain = AppDomain.CreateDomain("Connector", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (ConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(ConnectorHostRunner).Assembly.FullName, typeof(ConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<ConnectorHostRunner>(runner => runner.Run(folder));
 
             Assert.Equal("True", facts["init"]);
             Assert.Equal("1", facts["wizards"]);
@@ -124,7 +113,7 @@ namespace TestPlugin
         }
     }
 
-    public class ConnectorHostRunner : MarshalByRefObject
+    public class ConnectorHostRunner : HostRunner
     {
         private class EditorUndo : IUndoPolicyProvider
         {
@@ -141,27 +130,7 @@ namespace TestPlugin
         public string[] Run(string folder)
         {
             var facts = new List<string>();
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""ConnectorTest"" groupNameFull=""Connector test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.ConnectorBase"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ConnectorBase." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            facts.Add("init=" + new ApplicationHost("", "", true, 30, 30, "", false).Init());
+            facts.Add("init=" + StartHost(folder, "Connector", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ConnectorBase"));
             try
             {
                 WizardBase[] wizards = WizardBase.GetWizards("NewTaggedObjectWizard")

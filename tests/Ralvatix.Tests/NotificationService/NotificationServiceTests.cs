@@ -40,18 +40,7 @@ namespace Ralvatix.Tests.NotificationService
 
         private IDictionary<string, string> Run(string scenario)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (NotificationHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(NotificationHostRunner).Assembly.FullName, typeof(NotificationHostRunner).FullName);
-                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<NotificationHostRunner>(runner => runner.Run(folder, scenario));
         }
 
         [Fact]
@@ -100,7 +89,7 @@ namespace Ralvatix.Tests.NotificationService
         }
     }
 
-    public class NotificationHostRunner : MarshalByRefObject
+    public class NotificationHostRunner : HostRunner
     {
         private sealed class Troubles : TroubleGroup
         {
@@ -114,52 +103,11 @@ namespace Ralvatix.Tests.NotificationService
             }
         }
 
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
-
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""NotificationTest"" groupNameFull=""Notification test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.NotificationService"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.NotificationService." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            Fact("init", host.Init());
+            Fact("init", StartHost(folder, "Notification", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.NotificationService"));
 
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "P.krproj");
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { file });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            return RunScenario(folder, scenario);
         }
 
         private static LocalProjectItem CreateProject(string file)

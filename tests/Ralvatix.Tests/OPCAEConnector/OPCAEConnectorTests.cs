@@ -35,18 +35,7 @@ namespace Ralvatix.Tests.OPCAEConnector
         [Fact]
         public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
         {
-            AppDomain domain = AppDomain.CreateDomain("OPCAE", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (OPCAEConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(OPCAEConnectorHostRunner).Assembly.FullName, typeof(OPCAEConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<OPCAEConnectorHostRunner>(runner => runner.Run(folder));
 
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("Ralvatix.Opc.AeSim", facts["serverName"]);
@@ -57,7 +46,7 @@ namespace Ralvatix.Tests.OPCAEConnector
 
     }
 
-    public class OPCAEConnectorHostRunner : MarshalByRefObject
+    public class OPCAEConnectorHostRunner : HostRunner
     {
         private const string Namespace = "Ralvatix.ObjectModel.OPCAEConnector.";
 
@@ -68,27 +57,7 @@ namespace Ralvatix.Tests.OPCAEConnector
         public string[] Run(string folder)
         {
             var facts = new List<string>();
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""OPCAETest"" groupNameFull=""OPCAE test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.OPCAEConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.OPCAEConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            StartHost(folder, "OPCAE", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCAEConnector");
             try
             {
                 facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "OPCAEConnectorWizard"));

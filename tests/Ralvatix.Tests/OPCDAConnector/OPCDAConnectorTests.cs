@@ -36,18 +36,7 @@ namespace Ralvatix.Tests.OPCDAConnector
         [Fact]
         public void HostRegistersWizard_ConnectorAndGroupSettingsSurviveSaveAndReopen()
         {
-            AppDomain domain = AppDomain.CreateDomain("OPCDA", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (OPCDAConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(OPCDAConnectorHostRunner).Assembly.FullName, typeof(OPCDAConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<OPCDAConnectorHostRunner>(runner => runner.Run(folder));
 
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("Ralvatix.Opc.Sim", facts["serverName"]);
@@ -90,7 +79,7 @@ namespace Ralvatix.Tests.OPCDAConnector
         }
     }
 
-    public class OPCDAConnectorHostRunner : MarshalByRefObject
+    public class OPCDAConnectorHostRunner : HostRunner
     {
         private const string Namespace = "Ralvatix.ObjectModel.OPCDAConnector.";
 
@@ -101,27 +90,7 @@ namespace Ralvatix.Tests.OPCDAConnector
         public string[] Run(string folder)
         {
             var facts = new List<string>();
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""OPCDATest"" groupNameFull=""OPC DA test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.OPCDAConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.OPCDAConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            StartHost(folder, "OPCDA", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCDAConnector");
             try
             {
                 facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCDAConnectorWizard"));

@@ -39,18 +39,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
         [Fact]
         public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
         {
-            AppDomain domain = AppDomain.CreateDomain("OPCHDA", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (OPCHDAConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(OPCHDAConnectorHostRunner).Assembly.FullName, typeof(OPCHDAConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<OPCHDAConnectorHostRunner>(runner => runner.Run(folder));
 
             // Server qualities as read: OPC DA quality with the HDA Raw flag (0x40000).
             Assert.Equal("00:00=20.5/262336 01:00=21.5/262336 02:00=22.5/262208", facts["history"]);
@@ -63,7 +52,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
     }
 
-    public class OPCHDAConnectorHostRunner : MarshalByRefObject
+    public class OPCHDAConnectorHostRunner : HostRunner
     {
         private static readonly Guid HistorianId = new Guid("5C0F3A10-7D2B-4E61-9A8C-2B7E4D1F0A02");
         private static readonly DateTime T0 = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -80,27 +69,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             });
             Environment.SetEnvironmentVariable("OPCENUM_SERVERS", Path.Combine(folder, "servers"));
             Environment.SetEnvironmentVariable("OPCHDA_HISTORY", Path.Combine(folder, "history"));
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""OPCHDATest"" groupNameFull=""OPCHDA test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.OPCHDAConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.OPCHDAConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            StartHost(folder, "OPCHDA", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCHDAConnector");
             try
             {
                 facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCHDAConnectorWizard"));

@@ -36,18 +36,7 @@ namespace Ralvatix.Tests.ObjectModel
         [Fact]
         public void NewObjectWizardCreatesOneOrATemplatedBatch_CallbackRefusesTakenAndInvalidNames()
         {
-            AppDomain domain = AppDomain.CreateDomain("AddNewItem", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (AddNewItemHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(AddNewItemHostRunner).Assembly.FullName, typeof(AddNewItemHostRunner).FullName);
-                facts = runner.Run(folder, "NewObjects").Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<AddNewItemHostRunner>(runner => runner.Run(folder, "NewObjects"));
 
             Assert.Equal("True", facts["wizardRegistered"]);
             Assert.Equal("True", facts["freeNameValid"]);
@@ -68,18 +57,7 @@ namespace Ralvatix.Tests.ObjectModel
         [Fact]
         public void LevelConditionTypeIsSavedWithItsTagTypeAndReadBack()
         {
-            AppDomain domain = AppDomain.CreateDomain("LevelCondition", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (AddNewItemHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(AddNewItemHostRunner).Assembly.FullName, typeof(AddNewItemHostRunner).FullName);
-                facts = runner.Run(folder, "LevelCondition").Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<AddNewItemHostRunner>(runner => runner.Run(folder, "LevelCondition"));
 
             Assert.Equal(facts["subConditions"], facts["reopenedSubConditions"]);
             Assert.Equal("4", facts["reopenedCount"]);
@@ -89,29 +67,11 @@ namespace Ralvatix.Tests.ObjectModel
         }
     }
 
-    public class AddNewItemHostRunner : MarshalByRefObject
+    public class AddNewItemHostRunner : HostRunner
     {
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""ObjectModelTest"" groupNameFull=""Object model test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModel." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            StartHost(folder, "ObjectModel", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel");
 
             var facts = new List<string>();
             try

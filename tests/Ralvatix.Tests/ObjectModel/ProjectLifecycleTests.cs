@@ -39,18 +39,7 @@ namespace Ralvatix.Tests.ObjectModel
 
         private IDictionary<string, string> Run(string scenario)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (ObjectModelHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(ObjectModelHostRunner).Assembly.FullName, typeof(ObjectModelHostRunner).FullName);
-                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<ObjectModelHostRunner>(runner => runner.Run(folder, scenario));
         }
 
         [Fact]
@@ -123,53 +112,14 @@ namespace Ralvatix.Tests.ObjectModel
         }
     }
 
-    public class ObjectModelHostRunner : MarshalByRefObject
+    public class ObjectModelHostRunner : HostRunner
     {
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
 
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""ObjectModelTest"" groupNameFull=""Object model test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModel." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            Fact("init", host.Init());
+            Fact("init", StartHost(folder, "ObjectModel", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService"));
 
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "P.krproj");
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { folder, file });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            return RunScenario(folder, scenario);
         }
 
         private static LocalProjectItem CreateProjectWithItem(string file, out ObjectTreeNode objectNode)

@@ -36,18 +36,7 @@ namespace Ralvatix.Tests.ObjectModelReports
 
         private IDictionary<string, string> Run(string scenario)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (ReportsHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(ReportsHostRunner).Assembly.FullName, typeof(ReportsHostRunner).FullName);
-                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<ReportsHostRunner>(runner => runner.Run(folder, scenario));
         }
 
         [Fact]
@@ -85,72 +74,18 @@ namespace Ralvatix.Tests.ObjectModelReports
         [Fact]
         public void TrialAllowsAThousandReportsAndRefusesTheNext()
         {
-            AppDomain domain = AppDomain.CreateDomain("Licence", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (ReportsHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(ReportsHostRunner).Assembly.FullName, typeof(ReportsHostRunner).FullName);
-                var facts = runner.Run(folder, "Licence");
-                Assert.Contains("checkAt1000=passed", facts);
-                Assert.Contains("checkAt1001=LicenseException", facts);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            var facts = HostRunner.InDomain<ReportsHostRunner>(runner => runner.Run(folder, "Licence"));
+            Assert.Equal("passed", facts["checkAt1000"]);
+            Assert.Equal("LicenseException", facts["checkAt1001"]);
         }
     }
 
-    public class ReportsHostRunner : MarshalByRefObject
+    public class ReportsHostRunner : HostRunner
     {
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
-
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""ReportsTest"" groupNameFull=""Reports test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.ScheduleServiceInterfaces"" />
-      <add name=""Ralvatix.ObjectModel.ScheduleService"" />
-      <add name=""Ralvatix.Tools.Scripting"" />
-      <add name=""Ralvatix.Reporting.Core"" />
-      <add name=""Ralvatix.ObjectModel.Reports"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ObjectModelReports." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            Fact("hostInit", host.Init());
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { Path.Combine(dir, "P.krproj") });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            Fact("hostInit", StartHost(folder, "Reports", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.Tools.Scripting", "Ralvatix.Reporting.Core", "Ralvatix.ObjectModel.Reports"));
+            return RunScenario(folder, scenario);
         }
 
         private static ReportPresentation CreateReport(string file, out LocalProjectItem item)

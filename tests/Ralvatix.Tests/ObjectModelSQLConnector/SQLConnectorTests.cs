@@ -29,18 +29,7 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
 
         private IDictionary<string, string> Run(string scenario, string registration, bool isTrial)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (SQLConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(SQLConnectorHostRunner).Assembly.FullName, typeof(SQLConnectorHostRunner).FullName);
-                return runner.Run(folder, scenario, registration, isTrial).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<SQLConnectorHostRunner>(runner => runner.Run(folder, scenario, registration, isTrial));
         }
 
         [Fact]
@@ -92,54 +81,14 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
         }
     }
 
-    public class SQLConnectorHostRunner : MarshalByRefObject
+    public class SQLConnectorHostRunner : HostRunner
     {
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
 
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""SQLConnectorTest"" groupNameFull=""SQL connector test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.SQLConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.SQLConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost(registration, "", isTrial, 30, 30, "", false);
-            Fact("init", host.Init());
+            Fact("init", StartHost(folder, "SQLConnector", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.SQLConnector"));
 
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "P.krproj");
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { file });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            return RunScenario(folder, scenario);
         }
 
         private static ObjectTreeNode CreateProjectWithConnector(string file, out LocalProjectItem item)

@@ -38,18 +38,7 @@ namespace Ralvatix.Tests.ScheduleService
 
         private IDictionary<string, string> Run(string scenario)
         {
-            AppDomain domain = AppDomain.CreateDomain(scenario, null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (ScheduleHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(ScheduleHostRunner).Assembly.FullName, typeof(ScheduleHostRunner).FullName);
-                return runner.Run(folder, scenario).Select(line => line.Split(new[] { '=' }, 2))
-                    .ToDictionary(pair => pair[0], pair => pair[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<ScheduleHostRunner>(runner => runner.Run(folder, scenario));
         }
 
         [Fact]
@@ -106,53 +95,12 @@ namespace Ralvatix.Tests.ScheduleService
         }
     }
 
-    public class ScheduleHostRunner : MarshalByRefObject
+    public class ScheduleHostRunner : HostRunner
     {
-        private readonly List<string> m_facts = new List<string>();
-
-        private void Fact(string name, object value)
-        {
-            m_facts.Add(name + "=" + value);
-        }
-
         public string[] Run(string folder, string scenario)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""ScheduleTest"" groupNameFull=""Schedule test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.ScheduleServiceInterfaces"" />
-      <add name=""Ralvatix.ObjectModel.ScheduleService"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.ScheduleService." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            var host = new ApplicationHost("", "", true, 30, 30, "", false);
-            Fact("init", host.Init());
-            string dir = Path.Combine(folder, "project");
-            Directory.CreateDirectory(dir);
-            try
-            {
-                GetType().GetMethod(scenario, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(this, new object[] { Path.Combine(dir, "P.krproj") });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return m_facts.ToArray();
+            Fact("init", StartHost(folder, "Schedule", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService"));
+            return RunScenario(folder, scenario);
         }
 
         private static ScheduleTreeNode CreateProjectWithSchedule(string file, out ScheduleManager manager)

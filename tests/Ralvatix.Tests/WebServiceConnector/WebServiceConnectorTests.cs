@@ -36,17 +36,7 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         private IDictionary<string, string> Run(string scenario, string registration, bool isTrial)
         {
-            AppDomain domain = AppDomain.CreateDomain("WebSvcConnector", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var runner = (WebServiceConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(WebServiceConnectorHostRunner).Assembly.FullName, typeof(WebServiceConnectorHostRunner).FullName);
-                return runner.Run(folder, scenario, registration, isTrial).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return HostRunner.InDomain<WebServiceConnectorHostRunner>(runner => runner.Run(folder, scenario, registration, isTrial));
         }
 
         [Fact]
@@ -77,7 +67,7 @@ namespace Ralvatix.Tests.WebServiceConnector
         }
     }
 
-    public class WebServiceConnectorHostRunner : MarshalByRefObject
+    public class WebServiceConnectorHostRunner : HostRunner
     {
         private const string Namespace = "Ralvatix.ObjectModel.WebServiceConnector.";
         public static readonly Guid ServiceId = new Guid("0b4c3a1e-7f6d-4a41-9f1e-2d5a6c7b8e91");
@@ -88,57 +78,26 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
 
-        private readonly List<string> facts = new List<string>();
         private Assembly assembly;
 
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            string config = Path.Combine(folder, scenario + ".config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""WebSvcTest"" groupNameFull=""Web service connector test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.ObjectModel.AlarmService"" />
-      <add name=""Ralvatix.ObjectModel.WebServiceConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.WebServiceConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost(registration, "", isTrial, 30, 30, "", false).Init();
+            StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServiceConnector");
             assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceConnector");
-            Directory.CreateDirectory(Path.Combine(folder, "project"));
-            try
-            {
-                GetType().GetMethod(scenario, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, new object[] { Path.Combine(folder, "project", "P.krproj") });
-            }
-            finally
-            {
-                if (Project.Instance != null)
-                    Project.Instance.Dispose();
-            }
-            return facts.ToArray();
+            return RunScenario(folder, scenario);
         }
 
         private void Licence(string file)
         {
             Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
-            facts.Add("isLicenced=" + Get(TagsSourceRegistrator.GetTypesList()[connectorType], "IsLicenced"));
+            Fact("isLicenced", Get(TagsSourceRegistrator.GetTypesList()[connectorType], "IsLicenced"));
             Project.Create(file);
             Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            facts.Add("checkWithoutConnector=" + Check());
+            Fact("checkWithoutConnector", Check());
             item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Ws1", (TaggedObject)connectorType.GetMethod("Create").Invoke(null, null));
-            facts.Add("check=" + Check());
+            Fact("check", Check());
         }
 
         private static string Check()
@@ -156,10 +115,10 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         private void SaveAndReopen(string file)
         {
-            facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWebServiceConnectorWizard"));
+            Fact("wizards", WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWebServiceConnectorWizard"));
 
             Type connectorType = assembly.GetType(Namespace + "WebServiceConnectorObject");
-            facts.Add("tagSource=" + ((LicenseBase)TagsSourceRegistrator.GetTypesList()[connectorType]).ComponentName);
+            Fact("tagSource", ((LicenseBase)TagsSourceRegistrator.GetTypesList()[connectorType]).ComponentName);
 
             Project.Create(file);
             Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
@@ -188,11 +147,11 @@ namespace Ralvatix.Tests.WebServiceConnector
             ObjectTree reopenedTree = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
             object reopened = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[connectorId]).PeekObject();
             object reopenedGroup = ((ITaggedObjectTreeNode)reopenedTree.NodeMap[groupId]).PeekObject();
-            facts.Add("service=" + Get(reopened, "WebServiceId"));
-            facts.Add("endpoint=" + Get(reopened, "EndPointId"));
-            facts.Add("contract=" + Get(reopened, "ContractId"));
-            facts.Add("enabled=" + Get(reopenedGroup, "Enabled"));
-            facts.Add("async=" + Get(reopenedGroup, "RunAsynchronously"));
+            Fact("service", Get(reopened, "WebServiceId"));
+            Fact("endpoint", Get(reopened, "EndPointId"));
+            Fact("contract", Get(reopened, "ContractId"));
+            Fact("enabled", Get(reopenedGroup, "Enabled"));
+            Fact("async", Get(reopenedGroup, "RunAsynchronously"));
         }
     }
 }

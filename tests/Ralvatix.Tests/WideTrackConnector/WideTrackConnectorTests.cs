@@ -35,18 +35,7 @@ namespace Ralvatix.Tests.WideTrackConnector
         [Fact]
         public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
         {
-            AppDomain domain = AppDomain.CreateDomain("WideTrack", null, AppDomain.CurrentDomain.SetupInformation);
-            IDictionary<string, string> facts;
-            try
-            {
-                var runner = (WideTrackConnectorHostRunner)domain.CreateInstanceAndUnwrap(
-                    typeof(WideTrackConnectorHostRunner).Assembly.FullName, typeof(WideTrackConnectorHostRunner).FullName);
-                facts = runner.Run(folder).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            IDictionary<string, string> facts = HostRunner.InDomain<WideTrackConnectorHostRunner>(runner => runner.Run(folder));
 
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("System", facts["tags"]);
@@ -57,7 +46,7 @@ namespace Ralvatix.Tests.WideTrackConnector
         }
     }
 
-    public class WideTrackConnectorHostRunner : MarshalByRefObject
+    public class WideTrackConnectorHostRunner : HostRunner
     {
         private const string Namespace = "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.";
 
@@ -68,26 +57,7 @@ namespace Ralvatix.Tests.WideTrackConnector
         public string[] Run(string folder)
         {
             var facts = new List<string>();
-            string config = Path.Combine(folder, "host.config");
-            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
-<configuration>
-  <configSections>
-    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
-  </configSections>
-  <hostConfiguration groupName=""WideTrackTest"" groupNameFull=""WideTrack test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
-      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
-      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
-    <assemblies>
-      <add name=""Ralvatix.Tools"" />
-      <add name=""Ralvatix.DataBase"" />
-      <add name=""Ralvatix.ObjectModel"" />
-      <add name=""Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector"" />
-    </assemblies>
-  </hostConfiguration>
-</configuration>");
-            ObjectModelHostControl.InstanceName = "Ralvatix.Tests.WideTrackConnector." + Guid.NewGuid().ToString("N");
-            HostConfiguration.Create(config);
-            new ApplicationHost("", "", true, 30, 30, "", false).Init();
+            StartHost(folder, "WideTrack", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector");
             try
             {
                 facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewWideTrackConnectorWizard"));

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools.HostFramework;
+
+namespace Ralvatix.Tests
+{
+    /// <summary>
+    /// The work of a plug-in test inside an AppDomain of its own (each domain has its own host configuration,
+    /// ApplicationHost and project): the real host started with the assemblies the test names, and the
+    /// "name=value" facts the work found, handed back to the test.
+    /// </summary>
+    public abstract class HostRunner : MarshalByRefObject
+    {
+        private readonly List<string> m_facts = new List<string>();
+
+        protected void Fact(string name, object value)
+        {
+            m_facts.Add(name + "=" + value);
+        }
+
+        protected string[] Facts
+        {
+            get { return m_facts.ToArray(); }
+        }
+
+        /// <summary>Creates a TRunner in a new AppDomain, calls it there and parses the facts it returns.</summary>
+        public static IDictionary<string, string> InDomain<TRunner>(Func<TRunner, string[]> run) where TRunner : MarshalByRefObject
+        {
+            AppDomain domain = AppDomain.CreateDomain(typeof(TRunner).Name, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var runner = (TRunner)domain.CreateInstanceAndUnwrap(typeof(TRunner).Assembly.FullName, typeof(TRunner).FullName);
+                return run(runner).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>Writes the host configuration naming the assemblies and starts the real ApplicationHost on it, in trial mode.</summary>
+        protected static bool StartHost(string folder, string name, params string[] assemblies)
+        {
+            return StartHost(folder, name, "", true, assemblies);
+        }
+
+        protected static bool StartHost(string folder, string name, string registration, bool isTrial, params string[] assemblies)
+        {
+            string config = Path.Combine(folder, name + ".config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""" + name + @"Test"" groupNameFull=""" + name + @" test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+" + string.Concat(assemblies.Select(assembly => "      <add name=\"" + assembly + "\" />\n")) + @"    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            ObjectModelHostControl.InstanceName = "Ralvatix.Tests." + name + "." + Guid.NewGuid().ToString("N");
+            HostConfiguration.Create(config);
+            return new ApplicationHost(registration, "", isTrial, 30, 30, "", false).Init();
+        }
+
+        /// <summary>Runs this runner's scenario method of that name with (the folder and) a project file in the folder; the project is closed after.</summary>
+        protected string[] RunScenario(string folder, string scenario)
+        {
+            string dir = Path.Combine(folder, "project");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "P.krproj");
+            try
+            {
+                MethodInfo method = GetType().GetMethod(scenario, BindingFlags.NonPublic | BindingFlags.Instance);
+                method.Invoke(this, method.GetParameters().Length == 1 ? new object[] { file } : new object[] { folder, file });
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return Facts;
+        }
+    }
+}
