@@ -13,10 +13,8 @@ using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.TypeConverters;
 using Ralvatix.Tools.Security;
-using Ralvatix.Tools.UserControls;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Reporting.Core.Base;
 using Ralvatix.Connectors.SQLConnector.DataSources;
 using Ralvatix.Connectors.SQLConnector.ViewControllers;
 using Ralvatix.Connectors.SQLConnector.Resources;
@@ -96,10 +94,10 @@ namespace Ralvatix.Connectors.SQLConnector
 		/// </summary>
 		static private void RegisterTypeConverters()
 		{
-			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.CommandType),new TypeConverters.CommandTypeTypeConverter());
-			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.DbType),new TypeConverters.DbTypeTypeConverter());
-			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.ParameterDirection),new TypeConverters.ParameterDirectionTypeConverter());
-			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.DataRowVersion),new TypeConverters.DataRowVersionTypeConverter());
+			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.CommandType),new Ralvatix.ObjectModel.SQLConnector.TypeConverters.CommandTypeTypeConverter());
+			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.DbType),new Ralvatix.ObjectModel.SQLConnector.TypeConverters.DbTypeTypeConverter());
+			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.ParameterDirection),new Ralvatix.ObjectModel.SQLConnector.TypeConverters.ParameterDirectionTypeConverter());
+			Ralvatix.Tools.TypeConverters.TypeConverters.RegisterTypeConverter(typeof(System.Data.DataRowVersion),new Ralvatix.ObjectModel.SQLConnector.TypeConverters.DataRowVersionTypeConverter());
 		}
 		private static void RegisterViewControllers()
 		{
@@ -116,7 +114,7 @@ namespace Ralvatix.Connectors.SQLConnector
 
 		private static void RegisterFindTypes()
 		{
-			FindObjectRegistrator.RegisterType(typeof(SQLConnector),FindTypeGroup.Connectors);
+			FindObjectRegistrator.RegisterType(typeof(SQLConnector),FindTypeGroup.Objects);
 		}
 
 		private static void RegisterFactories()

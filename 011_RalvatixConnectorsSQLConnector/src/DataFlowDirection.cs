@@ -1,21 +1,16 @@
 using System.Windows.Forms;
 using System.Xml.Schema;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Data;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.DataSources;
-using Ralvatix.ObjectModel.Variables;
 using Ralvatix.Tools.NameTemplates;
-using Ralvatix.Tools.Serialization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Collections;
-using Ralvatix.ObjectModel.Schemas;
 using Ralvatix.ObjectModel;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.Connectors.SQLConnector.Resources;
 using Ralvatix.Connectors.SQLConnector.Wizards;
-using Bookmark = Ralvatix.InterfaceProvider.Bookmark;
 using Ralvatix.Connectors.SQLConnector.DataAccess;
 
 namespace Ralvatix.Connectors.SQLConnector

@@ -10,7 +10,7 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.Connectors.SQLConnector.DataAccess;
 using Ralvatix.Connectors.SQLConnector.Resources;
-using Ralvatix.Connectors.SQLConnector.TypeConverters;
+using Ralvatix.ObjectModel.SQLConnector.TypeConverters;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.ProjectManaging;

@@ -91,11 +91,11 @@ namespace Ralvatix.Connectors.SQLConnector
 		protected override void OnDesignModeChanging(ProjectItemState phase)
 		{
 			base.OnDesignModeChanging(phase);
-			if (phase == ProjectItemState.Runtime)
+			if (phase == ProjectItemState.Starting)
 			{
 				Start();
 			}
-			if (phase == ProjectItemState.Design)
+			if (phase == ProjectItemState.Stopping)
 			{
 				Stop();
 			}

@@ -73,7 +73,7 @@ namespace Ralvatix.ObjectModel
 		/// <param name="type">Тип тега.</param>
 		/// <param name="folderName">Папка библиотеки (null - корень).</param>
 		/// <param name="isReplace">Заменить отличающийся тип папки на данный, а не добавлять новый.</param>
-		public static TagDescriptorType EnsureTagDescriptorTypeExistsInLib(IProjectItem projectItem, TagDescriptorType type,
+		public static TagDescriptorType EnsureTagDescriptorTypeExistsInLib(this IProjectItem projectItem, TagDescriptorType type,
 			string folderName, bool isReplace)
 		{
 			Constraints.CheckNotNull(type, "type");

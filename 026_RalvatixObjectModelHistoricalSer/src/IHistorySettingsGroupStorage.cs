@@ -15,6 +15,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
     string GetHistorySourceLocation();
     void SetStoragePath(string storagePath);
     bool CheckStorageState(string groupName, Guid groupId, out string errorMessage);
+    bool CheckHistorySettings(string groupName, Guid groupId, System.Collections.Generic.List<Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.TagMetaData> tagsList, Guid projectItemId, out string troubleMessage);
     string GetStorageId();
 
     void Open(string projectItemFileName, IHistorySettingsGroup group, TrendStorageTasksQueue taskQueue, string storageId, AccessMode accessMode);

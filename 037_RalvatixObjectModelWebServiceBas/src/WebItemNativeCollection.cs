@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ralvatix.ObjectModel.WebServicesInterfaces.ObjectModel;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Synchronization;
-using ModelException = Ralvatix.ObjectModel.WebServicesInterfaces.ObjectModel.ModelException;
 
 namespace Ralvatix.ObjectModel.WebServiceBase
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Ralvatix.ObjectModel.WebServicesInterfaces.ObjectModel;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;
@@ -38,10 +37,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase
             base.GetObjectData(info, context);
         }
 
-        /// <summary>
-        /// Reads only this layer's version; base state is not read by this constructor.
-        /// </summary>
         protected WebItemOwnerBase(ICustomDeserializer deserializer)
+            : base(deserializer)
         {
             DeserializeImpl(deserializer);
         }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Ralvatix.Clients.WebServiceClient.Design;
 using Ralvatix.Clients.WebServiceClient.Metadata.Builder;
 using Ralvatix.Clients.WebServiceClient.Metadata.Import;
+using Ralvatix.ObjectModel.WebServiceBase.Metadata;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools;
@@ -62,7 +63,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase
             var builder = new WebServiceProxyFileMetadataBuilder(provider);
             builder.TraceSource = WebServiceClientLog.Trace;
             // Undo is disabled because import replaces the provider's metadata wholesale.
-            builder.UndoPolicy = UndoServices.UndoPolicy.Disabled;
+            builder.UndoPolicy = Ralvatix.Tools.UndoServices.UndoPolicy.Disabled;
             return builder;
         }
         #endregion

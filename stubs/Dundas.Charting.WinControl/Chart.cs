@@ -23,7 +23,9 @@ namespace Dundas.Charting.WinControl
 
         public Chart()
         {
-            ChartAreas = new ChartAreaCollection();
+            ChartAreas = new ChartAreaCollection(this);
+            Legends = new LegendCollection();
+            Printing = new PrintingManager(this);
             Series = new SeriesCollection();
             Titles = new TitleCollection();
             Legend = new Legend();
@@ -41,6 +43,21 @@ namespace Dundas.Charting.WinControl
 
         public ChartColorPalette Palette { get; set; }
 
+        public LegendCollection Legends { get; private set; }
+
+        public PrintingManager Printing { get; private set; }
+
+        public ChartDashStyle BorderLineStyle { get; set; }
+
+        /// <summary>
+        /// Raised after the chart is painted, with a surface for drawing over it.
+        /// </summary>
+        public event EventHandler<ChartPaintEventArgs> PostPaint;
+
+        public event EventHandler<CursorEventArgs> CursorPositionChanged;
+
+        public event EventHandler<ViewEventArgs> AxisViewChanged;
+
         /// <summary>
         /// Caption of the chart; the first title shows it when no title was added.
         /// </summary>
@@ -49,7 +66,103 @@ namespace Dundas.Charting.WinControl
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Draw(e.Graphics, ClientRectangle);
+            PaintTo(e.Graphics, ClientRectangle);
+        }
+
+        /// <summary>
+        /// Paints the chart into the given bounds (the screen or a printed page) and raises
+        /// PostPaint.
+        /// </summary>
+        public void PaintTo(Graphics g, Rectangle bounds)
+        {
+            if (HasPositionedAreas())
+                DrawAreas(g, bounds);
+            else
+                Draw(g, bounds);
+            EventHandler<ChartPaintEventArgs> handler = PostPaint;
+            if (handler != null)
+                handler(this, new ChartPaintEventArgs(this, new ChartGraphics(this, g)));
+        }
+
+        protected virtual void OnCursorPositionChanged(CursorEventArgs e)
+        {
+            EventHandler<CursorEventArgs> handler = CursorPositionChanged;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        protected virtual void OnAxisViewChanged(ViewEventArgs e)
+        {
+            EventHandler<ViewEventArgs> handler = AxisViewChanged;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        /// <summary>
+        /// Pixel bounds of a chart area (its position is kept in percent of the chart).
+        /// </summary>
+        internal RectangleF GetAreaRectangle(ChartArea area)
+        {
+            RectangleF r = area.Position.Auto ? new RectangleF(0, 0, 100, 100) : area.Position.ToRectangleF();
+            return new RectangleF(r.X * Width / 100f, r.Y * Height / 100f, r.Width * Width / 100f, r.Height * Height / 100f);
+        }
+
+        private bool HasPositionedAreas()
+        {
+            foreach (ChartArea area in ChartAreas)
+            {
+                if (!area.Position.Auto)
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Draws each visible area: its background, border and series over the axes' views.
+        /// </summary>
+        private void DrawAreas(Graphics g, Rectangle bounds)
+        {
+            using (var back = new SolidBrush(BackColor))
+                g.FillRectangle(back, bounds);
+            for (int s = 0; s < Series.Count; s++)
+            {
+                Series series = Series[s];
+                ChartArea area = string.IsNullOrEmpty(series.ChartArea) ? (ChartAreas.Count > 0 ? ChartAreas[0] : null) : ChartAreas[series.ChartArea];
+                if (area == null || !area.Visible || series.Points.Count == 0)
+                    continue;
+                RectangleF r = GetAreaRectangle(area);
+                Axis x = series.XAxisType == AxisType.Primary ? area.AxisX : area.AxisX2;
+                Axis y = series.YAxisType == AxisType.Primary ? area.AxisY : area.AxisY2;
+                double x0 = x.View.GetViewMinimum(), x1 = x.View.GetViewMaximum();
+                double y0 = y.View.GetViewMinimum(), y1 = y.View.GetViewMaximum();
+                if (x1 <= x0 || y1 <= y0)
+                    continue;
+                var line = new List<PointF>();
+                foreach (DataPoint point in series.Points)
+                {
+                    float px = r.X + (float)((point.XValue - x0) / (x1 - x0) * r.Width);
+                    float py = r.Bottom - (float)((point.YValues[0] - y0) / (y1 - y0) * r.Height);
+                    if (series.Type == SeriesChartType.StepLine && line.Count > 0)
+                        line.Add(new PointF(px, line[line.Count - 1].Y));
+                    line.Add(new PointF(px, py));
+                }
+                Color color = series.Color.IsEmpty ? GetColor(s) : series.Color;
+                using (var pen = new Pen(color, Math.Max(1, series.BorderWidth)))
+                {
+                    if (line.Count > 1)
+                        g.DrawLines(pen, line.ToArray());
+                    else
+                        g.DrawEllipse(pen, line[0].X - 2, line[0].Y - 2, 4, 4);
+                }
+            }
+            foreach (ChartArea area in ChartAreas)
+            {
+                if (!area.Visible)
+                    continue;
+                RectangleF r = GetAreaRectangle(area);
+                using (var border = new Pen(area.BorderColor, Math.Max(1, area.BorderWidth)))
+                    g.DrawRectangle(border, r.X, r.Y, Math.Max(0, r.Width - 1), Math.Max(0, r.Height - 1));
+            }
         }
 
         private Color GetColor(int index)

@@ -88,10 +88,10 @@ namespace Ralvatix.Connectors.SQLConnector.DataAccess
 			{
 				// Releases the COM objects explicitly, so their lifetime does not depend on the
 				// garbage collector.
-				if (dataLinks != null) 
+				if (dataLinks != null && Marshal.IsComObject(dataLinks))
 					Marshal.ReleaseComObject (dataLinks);
 
-				if (adoConnection != null)
+				if (adoConnection != null && Marshal.IsComObject(adoConnection))
 					Marshal.ReleaseComObject (adoConnection);
 			}
 
@@ -134,10 +134,10 @@ namespace Ralvatix.Connectors.SQLConnector.DataAccess
 			}
 			finally
 			{
-				if (dataLinks != null) 
+				if (dataLinks != null && Marshal.IsComObject(dataLinks))
 					Marshal.ReleaseComObject (dataLinks);
 
-				if (adoConnection != null)
+				if (adoConnection != null && Marshal.IsComObject(adoConnection))
 					Marshal.ReleaseComObject (adoConnection);
 			}
 

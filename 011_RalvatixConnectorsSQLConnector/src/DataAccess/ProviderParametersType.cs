@@ -1,15 +1,10 @@
 using Ralvatix.Connectors.SQLConnector.Resources;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Xml;
 using Ralvatix.Tools.Logging;
-using Ralvatix.ObjectModel.Schemas;
 using Ralvatix.ObjectModel.DataSources;
 using Ralvatix.ObjectModel;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Serialization;
-using Ralvatix.ObjectModel.Serialization;
-using Ralvatix.Tools.Tokens;
 
 namespace Ralvatix.Connectors.SQLConnector.DataAccess
 {

@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Ralvatix.Tools;
 using System.Data.Common;
-using Ralvatix.Connectors.SQLConnector.Design;
+using Ralvatix.ObjectModel.SQLConnector.Design;
 
 namespace Ralvatix.Connectors.SQLConnector.DataAccess
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 
+using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Trees.Design;
@@ -55,7 +56,7 @@ namespace Ralvatix.Connectors.SQLConnector.DataSources
 			{
 				m_owner.TreeNode = m_control.SelectedElement as ObjectTreeNode;
 			}
-			else if (action == WizardAction.Finish)
+			else if (action == WizardAction.Ok)
 			{
 				// Editing updates the existing source's locator; otherwise a new source is added
 				// to the report.
@@ -103,7 +104,7 @@ namespace Ralvatix.Connectors.SQLConnector.DataSources
 			m_control.Caption = SqlResources.Strings.SelectSqlDataGroup;
 			// Library tree browsing is chosen when the report's object provider is a library tree
 			// node.
-			m_control.CurrentPeekStyle = objectProvider is TaggedObjectLibraryTreeNode ? PeekStyle.LibraryTree : PeekStyle.ProjectTree;
+			m_control.CurrentPeekStyle = objectProvider is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
 			m_control.SetTypesToSelect(typeof(DataGroup), typeof(TaggedObject));
 
 			m_control.SelectedItemChanged += SelectedItemChanged;

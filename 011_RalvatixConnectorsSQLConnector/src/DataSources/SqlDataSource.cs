@@ -127,6 +127,14 @@ namespace Ralvatix.Connectors.SQLConnector.DataSources
 			return m_cachedTableSchema;
 		}
 
+		public override Ralvatix.Tools.DataSources.DataSourceDescriptor ToDataSourceDescriptor()
+		{
+			Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor dataSource =
+				new Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor(Name, Owner, IsReadOnly);
+			dataSource.DataGroupLocator = TreeNodeLocator;
+			return dataSource;
+		}
+
 		/// <summary>
 		/// Clears the cache of this report data source.
 		/// </summary>

@@ -42,11 +42,11 @@ namespace Ralvatix.Connectors.SQLConnector.Design
 				{
 					if(prop.Name.Equals("Direction"))
 					{
-						attribs.Add(new TypeConverterAttribute(typeof(Ralvatix.Connectors.SQLConnector.TypeConverters.ParameterDirectionTypeConverter)));
+						attribs.Add(new TypeConverterAttribute(typeof(Ralvatix.ObjectModel.SQLConnector.TypeConverters.ParameterDirectionTypeConverter)));
 					}
 					if(prop.Name.Equals("SourceVersion"))
 					{
-						attribs.Add(new TypeConverterAttribute(typeof(Ralvatix.Connectors.SQLConnector.TypeConverters.DataRowVersionTypeConverter)));
+						attribs.Add(new TypeConverterAttribute(typeof(Ralvatix.ObjectModel.SQLConnector.TypeConverters.DataRowVersionTypeConverter)));
 					}
 
 					// Each visible property is wrapped so that edits reach SetValue in

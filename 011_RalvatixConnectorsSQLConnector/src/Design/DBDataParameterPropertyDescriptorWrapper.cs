@@ -36,11 +36,11 @@ namespace Ralvatix.Connectors.SQLConnector.Design
 
 				if(Name.Equals("Direction"))
 				{
-					return new Ralvatix.Connectors.SQLConnector.TypeConverters.ParameterDirectionTypeConverter();
+					return new Ralvatix.ObjectModel.SQLConnector.TypeConverters.ParameterDirectionTypeConverter();
 				}
 				if(Name.Equals("SourceVersion"))
 				{
-					return new Ralvatix.Connectors.SQLConnector.TypeConverters.DataRowVersionTypeConverter();
+					return new Ralvatix.ObjectModel.SQLConnector.TypeConverters.DataRowVersionTypeConverter();
 				}
 				return converter;
 			}

@@ -92,11 +92,11 @@ namespace Ralvatix.Connectors.SQLConnector.LicenseRestrictions
 			Project activeProject = Project.Instance;
 			if (activeProject != null)
 			{
-				// Without a licence, any SQLConnector in a primary tree of an instances item fails
+				// Without a licence, any SQLConnector in a primary tree of a normal item fails
 				// the check.
 				activeProject.ProjectItems.ForEach(delegate(IProjectItem item)
 				{
-					if (item.ProjectItemType == ProjectItemType.Instances)
+					if (item.ProjectItemType == ProjectItemType.Normal)
 					{
 						foreach (ObjectTree tree in item.ListObjectTrees)
 						{

@@ -183,7 +183,7 @@ namespace Ralvatix.Connectors.SQLConnector.Resources
     [Serializable]
     [AttributeUsage (AttributeTargets.Class | 
         AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event)]
-    internal sealed class LDisplayNameAttribute : Ralvatix.Tools.DisplayNameAttribute
+    internal sealed class LDisplayNameAttribute : System.ComponentModel.DisplayNameAttribute
     {
         public LDisplayNameAttribute (string displayName)
             : base (displayName) {}

@@ -4,7 +4,6 @@ using Ralvatix.Connectors.SQLConnector.DataSources;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Language;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.Utilities.Localization;

@@ -122,7 +122,7 @@ namespace Ralvatix.Connectors.SQLConnector.Wizards
 			{
 				SQLConnector connector = SQLConnector.Create();
 				// The node is built by the parent's own tree, then attached under the parent.
-				parentNode.Nodes.Add(parentNode.Tree.CreateNode(name, connector));
+				parentNode.Nodes.Add(((TaggedObjectTree)parentNode.Tree).CreateNode(name, connector));
 				return connector;
 			}
 			return null;

@@ -3,11 +3,14 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.DataSources;
+using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
@@ -343,13 +346,6 @@ namespace Ralvatix.GraphicEngine
 			get { return new ReactionsManager(this); }
 		}
 
-		/// <summary>The arguments of the primitive's script module.</summary>
-		[Browsable(false)]
-		public ArgumentEngine ArgumentEngine
-		{
-			get { return (ArgumentEngine) ScriptModule.ArgumentEngine; }
-		}
-
 		/// <summary>One event object for each event a reaction of the primitive can listen to.</summary>
 		[Browsable(false)]
 		public EventCollection EventTypes
@@ -476,7 +472,7 @@ namespace Ralvatix.GraphicEngine
 	/// A mimic: the root container of the primitives drawn on one screen.
 	/// </summary>
 	[Serializable]
-	public class Mnemoscheme : DynamicPrimitive, IPrimitiveContainer
+	public class Mnemoscheme : DynamicPrimitive, IPrimitiveContainer, IDataSourcesAndParametersRuntimeProvider
 	{
 		[NonSerialized]
 		private HostBase m_host;
@@ -488,6 +484,9 @@ namespace Ralvatix.GraphicEngine
 		private bool m_isReadOnly;
 		[NonSerialized]
 		private Bindings.PrimitivePropertyBindManager m_bindManager;
+		[NonSerialized]
+		private DataSourcesAndParametersRuntimeProvider m_dataProvider;
+		private Ralvatix.Tools.Colors.BrushX m_backgroundBrush = Ralvatix.Tools.Colors.BrushX.CreateSolid(Color.White);
 
 		public event CollectionChangeEventHandler PrimitivesChanged;
 		public event EventHandler PrimitiveZOrderChanged;
@@ -501,6 +500,142 @@ namespace Ralvatix.GraphicEngine
 			: base(info, context)
 		{
 			m_visibleMask = VisibleParam.Always;
+			m_backgroundBrush = (Ralvatix.Tools.Colors.BrushX) info.GetValue("BackgroundBrush", typeof(Ralvatix.Tools.Colors.BrushX));
+		}
+
+		protected Mnemoscheme(ICustomDeserializer deserializer)
+			: base(deserializer)
+		{
+			m_visibleMask = VisibleParam.Always;
+			m_backgroundBrush = deserializer.ReadObject<Ralvatix.Tools.Colors.BrushX>();
+		}
+
+		/// <summary>Reads a mimic written by <see cref="Serialize"/>.</summary>
+		public static object Create(ICustomDeserializer deserializer)
+		{
+			Mnemoscheme mnemoscheme = new Mnemoscheme(deserializer);
+			((Primitive) mnemoscheme).OnDeserialization(null);
+			return mnemoscheme;
+		}
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("BackgroundBrush", m_backgroundBrush);
+		}
+
+		public override void Serialize(ICustomSerializer serializer)
+		{
+			base.Serialize(serializer);
+			serializer.Write(m_backgroundBrush);
+		}
+
+		/// <summary>Owner object of the mimic (the presentation holding it): the same as <see cref="MnemoschemeOwner"/>.</summary>
+		[Browsable(false)]
+		public new object OwnerObject
+		{
+			get { return MnemoschemeOwner; }
+			set { MnemoschemeOwner = value; }
+		}
+
+		/// <summary>Fill of the mimic's background.</summary>
+		public Ralvatix.Tools.Colors.BrushX BackgroundBrush
+		{
+			get { return m_backgroundBrush; }
+			set
+			{
+				m_backgroundBrush = value ?? Ralvatix.Tools.Colors.BrushX.CreateSolid(Color.White);
+				OnPropertyChanged("BackgroundBrush");
+			}
+		}
+
+		/// <summary>Raised with the mimic as sender when one of its primitives changed.</summary>
+		public event EventHandler PrimitiveChanged;
+
+		internal void OnPrimitiveChanged(Primitive primitive)
+		{
+			if (PrimitiveChanged != null)
+			{
+				PrimitiveChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Opens the mimic once it is read or handed to a viewer: its primitives prepare for drawing and running.</summary>
+		public void OnOpen()
+		{
+			foreach (Primitive primitive in GetAllPrimitives())
+			{
+				primitive.InternalOnOpen();
+			}
+		}
+
+		/// <summary>Marks the mimic as saved.</summary>
+		public void ResetDirty()
+		{
+			IsDirty = false;
+		}
+
+		/// <summary>Draws the primitives of the mimic (without its background) on <paramref name="g"/>, unzoomed.</summary>
+		public void DrawWithoutBackGround(Graphics g, Region clipRegion)
+		{
+			Draw(g, clipRegion);
+			DrawItems(g, this, clipRegion);
+		}
+
+		/// <summary>Fills the background, then draws the primitives (the zoom is the caller's transform).</summary>
+		public void DrawWithBackground(Graphics g, Region clipRegion, float zoomX, float zoomY)
+		{
+			using (Brush brush = m_backgroundBrush.GetBrush(new RectangleF(0, 0, Width, Height)))
+			{
+				g.FillRectangle(brush, 0, 0, Width, Height);
+			}
+			DrawWithoutBackGround(g, clipRegion);
+		}
+
+		private static void DrawItems(Graphics g, Primitive container, Region clipRegion)
+		{
+			foreach (Primitive primitive in container.Items)
+			{
+				System.Drawing.Drawing2D.GraphicsState state = g.Save();
+				g.TranslateTransform(primitive.X, primitive.Y);
+				primitive.Draw(g, clipRegion);
+				if (primitive.IsContainer)
+				{
+					DrawItems(g, primitive, clipRegion);
+				}
+				g.Restore(state);
+			}
+		}
+
+		/// <summary>The data sources and parameters of the mimic at run time (described by its owner).</summary>
+		[Browsable(false)]
+		public DataSourcesAndParametersRuntimeProvider DataProvider
+		{
+			get
+			{
+				return m_dataProvider ??
+					(m_dataProvider = new DataSourcesAndParametersRuntimeProvider(MnemoschemeOwner as IServiceProvider, GraphicEngineLog.Trace));
+			}
+		}
+
+		public IDataSourcesCollection GetDataSources()
+		{
+			return DataProvider.GetDataSources();
+		}
+
+		public IRuntimeParametersCollection GetRuntimeParameters()
+		{
+			return DataProvider.GetRuntimeParameters();
+		}
+
+		public IEnumerable<IDataSourcesAndParametersRuntimeProvider> GetChaildProviders()
+		{
+			return DataProvider.GetChaildProviders();
+		}
+
+		public void SetRuntimeParameterValue(ParameterValue runtimeParameterValue)
+		{
+			DataProvider.SetRuntimeParameterValue(runtimeParameterValue);
 		}
 
 		public override bool IsContainer
@@ -585,7 +720,7 @@ namespace Ralvatix.GraphicEngine
 		public object MnemoschemeOwner { get; set; }
 
 		[Browsable(false)]
-		public object ScriptAssembly { get; set; }
+		public ScriptAssembly ScriptAssembly { get; set; }
 
 		[Browsable(false)]
 		public bool IsDirty { get; set; }

@@ -76,6 +76,12 @@ namespace Ralvatix.GraphicEngine
 		public const float MaxZoom = 10f;
 		public const float MinZoom = 0.1f;
 
+		/// <summary>The zoom brought into <see cref="MinZoom"/>..<see cref="MaxZoom"/>.</summary>
+		public static float LimitZoom(float zoom)
+		{
+			return Math.Max(MinZoom, Math.Min(MaxZoom, zoom));
+		}
+
 		private Mnemoscheme m_mnemoscheme;
 		private readonly Graphics m_graphics;
 		private float m_zoomX = 1f;
@@ -697,6 +703,15 @@ namespace Ralvatix.GraphicEngine
 		/// <summary>The primitive selected last (the one the property grid shows).</summary>
 		public Primitive SubSelected { get; private set; }
 
+		/// <summary>The selected primitive inside a group edited in place, or null.</summary>
+		public Primitive SubSelectedOnly
+		{
+			get { return EditLevel != Mnemoscheme ? Selected : null; }
+		}
+
+		/// <summary>Raised before the selection changes.</summary>
+		public event EventHandler SelectionChanging;
+
 		/// <summary>The focused selected primitive, or null.</summary>
 		public Primitive Selected
 		{
@@ -744,6 +759,10 @@ namespace Ralvatix.GraphicEngine
 		/// <summary>Changes the selection by <paramref name="mode"/>; a null primitive with New or Reset clears it.</summary>
 		public void Select(Primitive primitive, SelectModes mode, bool update)
 		{
+			if (SelectionChanging != null)
+			{
+				SelectionChanging(this, EventArgs.Empty);
+			}
 			List<Manipulator> items = m_selection.Items;
 			Manipulator manipulator = primitive == null ? null : primitive.Manipulator;
 			switch (mode)
@@ -1559,6 +1578,13 @@ namespace Ralvatix.GraphicEngine
 		public List<Manipulator> Items
 		{
 			get { return m_items; }
+		}
+
+		/// <summary>Empties the selection.</summary>
+		public void Clear()
+		{
+			m_items.Clear();
+			OnSelectionChanged();
 		}
 
 		/// <summary>The focused manipulator (the last selected when none is focused), or null.</summary>

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.UndoServices;
 
@@ -548,6 +549,68 @@ namespace Ralvatix.GraphicEngine
 			get { return m_parent == null ? null : m_parent.ScriptModule; }
 		}
 
+		/// <summary>The arguments of the primitive's script module (null without one).</summary>
+		[Browsable(false)]
+		public ArgumentEngine ArgumentEngine
+		{
+			get { ScriptModule module = ScriptModule; return module == null ? null : (ArgumentEngine) module.ArgumentEngine; }
+		}
+
+		/// <summary>Separates the names of a primitive path ("Owner.Primitive").</summary>
+		public const string PathSeparator = ".";
+
+		/// <summary>Adds the locators the primitive's arguments (and its children's) bind to, with the primitive as context.</summary>
+		public virtual void GetLocators(Ralvatix.Tools.Binding.LocatorWithContextBag collection)
+		{
+			ArgumentEngine engine = ArgumentEngine;
+			if (engine != null)
+			{
+				foreach (Argument argument in engine.Arguments)
+				{
+					if (argument.ObjectBinder != null && argument.ObjectBinder.Locator != null)
+					{
+						collection.Add(argument.ObjectBinder.Locator, this);
+					}
+				}
+			}
+			foreach (Primitive item in Items)
+			{
+				item.GetLocators(collection);
+			}
+		}
+
+		/// <summary>Binds the argument bound to <paramref name="oldLocator"/> to <paramref name="newLocator"/> instead.</summary>
+		public virtual bool ReplaceLocator(Ralvatix.Tools.Binding.Locator oldLocator, Ralvatix.Tools.Binding.Locator newLocator)
+		{
+			ArgumentEngine engine = ArgumentEngine;
+			if (engine == null)
+			{
+				return false;
+			}
+			IArgumentCollection arguments = engine.Arguments;
+			for (int i = 0; i < arguments.Count; i++)
+			{
+				Argument argument = arguments[i];
+				if (argument.ObjectBinder != null && Equals(argument.ObjectBinder.Locator, oldLocator))
+				{
+					ArgumentBuilder builder = new ArgumentBuilder(argument);
+					builder.ObjectBinder = Ralvatix.Tools.Binding.ObjectBinderBuilder.SetLocator(argument.ObjectBinder, newLocator);
+					arguments[i] = builder.ToArgument();
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Tells the listeners that the read-only state of the primitive changed.</summary>
+		public void OnIsReadOnlyChanged()
+		{
+			if (IsReadOnlyChanged != null)
+			{
+				IsReadOnlyChanged(this, new PropertyChangedEventArgs("IsReadOnly"));
+			}
+		}
+
 		[Browsable(false)]
 		public bool NoScriptInvoke
 		{
@@ -630,6 +693,28 @@ namespace Ralvatix.GraphicEngine
 
 		protected void PropertyBeforeChange(string propertyName)
 		{
+			OnPropertyChanging(propertyName);
+		}
+
+		/// <summary>Raised after the primitive changed (the same moment as <see cref="Changed"/>).</summary>
+		public event EventHandler PrimitiveChanged
+		{
+			add { Changed += value; }
+			remove { Changed -= value; }
+		}
+
+		/// <summary>Raised before a property of the primitive gets its new value.</summary>
+		public event PropertyChangedEventHandler PropertyChanging;
+
+		/// <summary>Raised after a property of the primitive got its new value.</summary>
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected void OnPropertyChanging(string propertyName)
+		{
+			if (PropertyChanging != null)
+			{
+				PropertyChanging(this, new PropertyChangedEventArgs(propertyName));
+			}
 		}
 
 		/// <summary>Called after the property <paramref name="propertyName"/> got its new value.</summary>
@@ -641,6 +726,10 @@ namespace Ralvatix.GraphicEngine
 		protected virtual void OnPropertyChanged(string PropertyName)
 		{
 			CacheBounds.Reset();
+			if (PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(PropertyName));
+			}
 		}
 
 		/// <summary>The undo policy of the editor the mimic is open in.</summary>
@@ -673,6 +762,45 @@ namespace Ralvatix.GraphicEngine
 			if (m_lockUpdate > 0)
 			{
 				m_lockUpdate--;
+			}
+		}
+
+		/// <summary>Sets a value through <paramref name="setProperty"/> as one undoable step named after <paramref name="propertyDisplayName"/>;
+		/// the old value is restored under <paramref name="propertyName"/> on undo.</summary>
+		protected void SetUndoHoldProperty<T>(string propertyName, string propertyDisplayName, T oldValue, T newValue, Action<T> setProperty)
+		{
+			if (Equals(oldValue, newValue))
+			{
+				return;
+			}
+			OnPrimitiveChanging();
+			object transaction = null;
+			if (CanUndo())
+			{
+				string undoName = string.Format(Ralvatix.GraphicEngine.Resources.Strings.UndoCommand_Primitive_Property, propertyDisplayName);
+				transaction = UndoPolicy.BeginTransaction(new UndoCommands.SimplePrimitiveUndoCommand(undoName, this, propertyName, oldValue));
+			}
+			try
+			{
+				PropertyBeforeChange(propertyName);
+				setProperty(newValue);
+				PropertyAfterChange(propertyName);
+			}
+			catch
+			{
+				if (transaction != null)
+				{
+					UndoPolicy.RollbackTransaction(transaction);
+				}
+				throw;
+			}
+			finally
+			{
+				OnPrimitiveChanged();
+			}
+			if (transaction != null)
+			{
+				UndoPolicy.CommitTransaction(transaction);
 			}
 		}
 
@@ -741,6 +869,11 @@ namespace Ralvatix.GraphicEngine
 		}
 
 		public virtual void RaiseMouseLeftButtonDown(PointF ptHost)
+		{
+		}
+
+		/// <summary>A left click that a remote client (web control) passes on to the primitive at runtime.</summary>
+		public virtual void RaiseRemoteMouseLeftButtonDown(PointF ptHost)
 		{
 		}
 
@@ -835,6 +968,11 @@ namespace Ralvatix.GraphicEngine
 				Changed(this, EventArgs.Empty);
 			}
 			MarkDirty();
+			Mnemoscheme mnemoscheme = Mnemoscheme;
+			if (mnemoscheme != null)
+			{
+				mnemoscheme.OnPrimitiveChanged(this);
+			}
 		}
 
 		public void MarkDirty()

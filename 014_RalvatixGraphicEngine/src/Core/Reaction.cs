@@ -17,6 +17,15 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 		private EventCollection m_events = new EventCollection();
 		private Algorithm m_algorithm;
 		private string m_name = Resources.Strings.Reaction;
+
+		private Ralvatix.Tools.Security.SecurityObjectCollection m_securityObjects;
+
+		/// <summary>Who may fire the reaction (null: everybody).</summary>
+		public Ralvatix.Tools.Security.SecurityObjectCollection SecurityObjects
+		{
+			get { return m_securityObjects; }
+			set { m_securityObjects = value; }
+		}
 		[NonSerialized]
 		private IReactionContainer m_reactionContainer;
 		[NonSerialized]

@@ -47,7 +47,7 @@ namespace Ralvatix.GraphicEngine
 			{
 				return;
 			}
-			m_image = preview.GetThumbnailPreview(MaxSize);
+			m_image = ThumbnailPreviewCache.GetThumbnail(preview, MaxSize);
 			if (m_image == null)
 			{
 				return;

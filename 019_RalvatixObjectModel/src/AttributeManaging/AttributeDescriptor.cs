@@ -158,6 +158,14 @@ namespace Ralvatix.ObjectModel.AttributeManaging
     }
 
     /// <summary>
+    /// Alternative constructor for name, user name, type code and default value; the value is writable.
+    /// </summary>
+    public AttributeDescriptor(string name, string userName, AttributeValue.TypeCode typeCode, object defaultValue)
+      : this(name, userName, typeCode, defaultValue, false)
+    {
+    }
+
+    /// <summary>
     /// Alternative constructor for name, type code, size and readonly value flag.
     /// </summary>
     /// <param name="name">New attribute name.</param>

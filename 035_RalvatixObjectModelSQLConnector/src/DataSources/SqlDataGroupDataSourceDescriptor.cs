@@ -19,7 +19,7 @@ using Ralvatix.ObjectModel.Trees;
 namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 {
 	[Serializable]
-	sealed class SqlDataGroupDataSourceDescriptor : DataSourceDescriptor
+	public sealed class SqlDataGroupDataSourceDescriptor : DataSourceDescriptor
 	{
 		const int Version = 1;
 

@@ -8,7 +8,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
     /// <summary>
     /// Summary description for SQLConnectionStringDialog.
     /// </summary>
-    internal class SQLConnectionStringDialog : System.Windows.Forms.Form
+    public class SQLConnectionStringDialog : System.Windows.Forms.Form
     {
         #region Поля
         private System.ComponentModel.IContainer components;

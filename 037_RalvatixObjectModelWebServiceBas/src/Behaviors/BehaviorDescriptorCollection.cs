@@ -12,7 +12,7 @@ using Ralvatix.Tools.Base;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Behaviors
 {
-	[TypeConverter( typeof( ObjectListConverter ) )]
+	[TypeConverter( typeof( GenericListConverter ) )]
 	public class BehaviorDescriptorCollection : ModelItemCollection<IWebSvcBehaviorDescriptor, IWebSvcBehavior, SingleThreadSynchronizer, IModelItemOwner>, IWebSvcBehaviorCollection
 	{
 		private IBehaviorDescriptorFactory m_Factory;

@@ -6,7 +6,6 @@ using System.Security.Permissions;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.TypeConverters;
-using Ralvatix.Tools.TypeConverters.StdValuesConverters;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UndoServices;
@@ -911,7 +910,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 			}
 		}
 
-		public override Binding UnWrap()
+		public override System.ServiceModel.Channels.Binding UnWrap()
 		{
 			BasicHttpBinding br = new BasicHttpBinding();
 			ToSystem(br);
@@ -937,7 +936,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 		/// </summary>
 		/// <param name="source">source system binding object to import from</param>
 		/// <returns>True if successfull, otherwise false</returns>
-		private Boolean FromSystemImpl(Binding source)
+		private Boolean FromSystemImpl(System.ServiceModel.Channels.Binding source)
 		{
 			// The base settings are imported first. Nothing specific to this class is touched when
 			// the base import fails or the source has another type.
@@ -954,10 +953,10 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 			BasicHttpBinding br = source as BasicHttpBinding;
 
 			m_EnvelopeVersion = EnvelopeVersionConverter.FromSystem(br.EnvelopeVersion);
-			m_HostNameComparisonMode = br.HostNameComparisonMode;
-			m_MessageEncoding = br.MessageEncoding;
+			m_HostNameComparisonMode = (HostNameComparisonModeEnumWrapper)br.HostNameComparisonMode;
+			m_MessageEncoding = (WSMessageEncodingEnumWrapper)br.MessageEncoding;
 			m_TextCodePage = br.TextEncoding.CodePage;
-			m_TransferMode = br.TransferMode;
+			m_TransferMode = (TransferModeEnumWrapper)br.TransferMode;
 
 			// An explicit proxy and the default web proxy are mutually exclusive. With no address,
 			// the source's own default-proxy flag is kept. With an address, the flag is forced
@@ -992,7 +991,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 		/// </summary>
 		/// <param name="source">system binding object to import from</param>
 		/// <returns>True if successfull, otherwise false</returns>
-		public override Boolean FromSystem(Binding source)
+		public override Boolean FromSystem(System.ServiceModel.Channels.Binding source)
 		{
 			return FromSystemImpl(source);
 		}
@@ -1002,7 +1001,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 		/// </summary>
 		/// <param name="source">system binding object to export to</param>
 		/// <returns>True if successfull, otherwise false</returns>
-		public override Boolean ToSystem(Binding source)
+		public override Boolean ToSystem(System.ServiceModel.Channels.Binding source)
 		{
 			if (!base.ToSystem(source))
 			{
@@ -1016,11 +1015,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 
 			BasicHttpBinding br = source as BasicHttpBinding;
 
-			br.HostNameComparisonMode = m_HostNameComparisonMode;
-			br.MessageEncoding = m_MessageEncoding;
+			br.HostNameComparisonMode = (System.ServiceModel.HostNameComparisonMode)m_HostNameComparisonMode;
+			br.MessageEncoding = (System.ServiceModel.WSMessageEncoding)m_MessageEncoding;
 			// Throws for a code page the platform does not recognize.
 			br.TextEncoding = System.Text.Encoding.GetEncoding(m_TextCodePage);
-			br.TransferMode = m_TransferMode;
+			br.TransferMode = (System.ServiceModel.TransferMode)m_TransferMode;
 
 			// Null and empty both mean no explicit proxy, which keeps FromSystem and ToSystem
 			// round-tripping to the same state.

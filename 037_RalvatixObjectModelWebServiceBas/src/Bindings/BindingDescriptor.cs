@@ -266,7 +266,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 
 	}
 
-	[TypeConverter(typeof (Ralvatix.Tools.TypeConverters.ObjectListConverter))]
+	[TypeConverter(typeof (Ralvatix.Tools.TypeConverters.GenericListConverter))]
 	public class BindingDescriptorCollection :
 		WebItemNativeCollection<IWebSvcBindingDescriptor, IWebSvcBinding, Ralvatix.Tools.Synchronization.SingleThreadSynchronizer, IModelItemOwner>, IWebSvcBindingCollection
 	{

@@ -44,7 +44,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         /// Default constructor.
         /// </summary>
         internal OptionalReliableSessionWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 
@@ -227,7 +227,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         [LDescription("Desc_InactivityTimeout_Reliable")]
         [SortIndex(2)]
         [DefaultValue(typeof(TimeSpan), "00.00:10:00.000")]
-        [TypeConverter(typeof(Ralvatix.Tools.TypeConverters.TimeSpanConverter))]
+        [TypeConverter(typeof(TimeSpanConverter))]
         public TimeSpan InactivityTimeout
         {
             get

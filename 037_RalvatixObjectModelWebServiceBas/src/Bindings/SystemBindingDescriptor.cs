@@ -8,7 +8,6 @@ using System.ServiceModel.Configuration;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Operation;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.PropertyGridCustomize;
@@ -179,7 +178,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         [LDescription("Desc_OpenTimeout_Binding")]
         [SortIndex(0)]
         [DefaultValue(typeof(TimeSpan), "00.00:01:00.000")]
-        [TypeConverter(typeof(Ralvatix.Tools.TypeConverters.TimeSpanConverter))]
+        [TypeConverter(typeof(TimeSpanConverter))]
         public TimeSpan OpenTimeout
         {
             get
@@ -220,7 +219,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         [LDescription("Desc_CloseTimeout_Binding")]
         [SortIndex(1)]
         [DefaultValue(typeof(TimeSpan), "00.00:01:00.000")]
-        [TypeConverter(typeof(Ralvatix.Tools.TypeConverters.TimeSpanConverter))]
+        [TypeConverter(typeof(TimeSpanConverter))]
         public TimeSpan CloseTimeout
         {
             get
@@ -258,7 +257,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         [LDescription("Desc_SendTimeout_Binding")]
         [SortIndex(2)]
         [DefaultValue(typeof(TimeSpan), "00.00:01:00.000")]
-        [TypeConverter(typeof(Ralvatix.Tools.TypeConverters.TimeSpanConverter))]
+        [TypeConverter(typeof(TimeSpanConverter))]
         public TimeSpan SendTimeout
         {
             get
@@ -296,7 +295,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         [LDescription("Desc_ReceiveTimeout_Binding")]
         [SortIndex(3)]
         [DefaultValue(typeof(TimeSpan), "00.00:10:00.000")]
-        [TypeConverter(typeof(Ralvatix.Tools.TypeConverters.TimeSpanConverter))]
+        [TypeConverter(typeof(TimeSpanConverter))]
         public TimeSpan ReceiveTimeout
         {
             get
@@ -425,7 +424,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         {
             // The type check accepts any non-null binding; a null source returns false and leaves
             // all fields unchanged.
-            if (source == null || !typeof(Binding).IsAssignableFrom(source.GetType()))
+            if (source == null || !typeof(System.ServiceModel.Channels.Binding).IsAssignableFrom(source.GetType()))
             {
                 return false;
             }

@@ -707,7 +707,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
                 return typeof(WSHttpBinding);
             }
         }
-        public override Binding UnWrap()
+        public override System.ServiceModel.Channels.Binding UnWrap()
         {
             WSHttpBinding result = new WSHttpBinding();
             ToSystem(result);
@@ -724,7 +724,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
             return new CustomBinding(binding);
         }
 
-        private bool FromSystemImpl(Binding source)
+        private bool FromSystemImpl(System.ServiceModel.Channels.Binding source)
         {
             if (!base.FromSystem(source))
                 return false;
@@ -736,8 +736,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
                 return false;
             WSHttpBinding  binding = source as WSHttpBinding;
             m_EnvelopeVersion = EnvelopeVersionConverter.FromSystem(binding.EnvelopeVersion);
-            m_HostNameComparisonMode = binding.HostNameComparisonMode;
-            m_MessageEncoding = binding.MessageEncoding;
+            m_HostNameComparisonMode = (HostNameComparisonModeEnumWrapper)binding.HostNameComparisonMode;
+            m_MessageEncoding = (WSMessageEncodingEnumWrapper)binding.MessageEncoding;
             // The encoding is kept only as its code page number; ToSystem rebuilds it with
             // Encoding.GetEncoding.
             m_TextCodePage = binding.TextEncoding.CodePage;
@@ -765,12 +765,12 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
             m_Security.FromSystem(binding.Security);
             return true;
         }
-        public override bool FromSystem(Binding source)
+        public override bool FromSystem(System.ServiceModel.Channels.Binding source)
         {
             return FromSystemImpl(source);
         }
 
-        public override bool ToSystem(Binding source)
+        public override bool ToSystem(System.ServiceModel.Channels.Binding source)
         {
             if (!base.ToSystem(source))
                 return false;
@@ -778,8 +778,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
             if (!(source is WSHttpBinding))
                 return false;
             WSHttpBinding binding = source as WSHttpBinding;
-            binding.HostNameComparisonMode = m_HostNameComparisonMode;
-            binding.MessageEncoding = m_MessageEncoding;
+            binding.HostNameComparisonMode = (System.ServiceModel.HostNameComparisonMode)m_HostNameComparisonMode;
+            binding.MessageEncoding = (System.ServiceModel.WSMessageEncoding)m_MessageEncoding;
             // Throws if the stored code page is not a valid, installed encoding.
             binding.TextEncoding = Encoding.GetEncoding(m_TextCodePage);
             binding.TransactionFlow = m_TransactionFlow;

@@ -34,7 +34,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         /// Passing a null owner creates a detached instance.
         /// </summary>
         internal XmlDictionaryReaderQuotasWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 

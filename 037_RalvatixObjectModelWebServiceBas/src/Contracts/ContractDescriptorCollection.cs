@@ -4,24 +4,15 @@ using System.ComponentModel;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Base;
-using Ralvatix.Tools.Collections.Interfaces;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Serialization;
-using Ralvatix.Tools.Serialization.Models;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.Tools.UdtStandardSupport;
-using Ralvatix.Tools.UdtStandardSupport.TypeData;
-using Ralvatix.Tools.UdtStandardSupport.TypeData.InternalModel;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.Tools.UndoServices.Serializable;
-using Ralvatix.Tools.UdtStandardSupport.AwareControls.UndoRedoListDescriptor;
 using Ralvatix.Tools.Utilities;
-using CollectionHelper = Ralvatix.Tools.Serialization.Models.CollectionHelper;
 using Ralvatix.Tools.TypeConverters;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
 {
-    [TypeConverter(typeof(ObjectListConverter))]
+    [TypeConverter(typeof(GenericListConverter))]
     public class ContractDescriptorCollection : WebItemNativeCollection<IWebSvcContractDescriptor, IWebSvcContract, SingleThreadSynchronizer, IModelItemOwner>, IWebSvcContractCollection
     {
         #region Конструкторы

@@ -16,7 +16,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
   /// <summary>
   /// Collection of operations that sets itself as their owner.
   /// </summary>
-  [TypeConverter(typeof(ObjectListConverter))]  
+  [TypeConverter(typeof(GenericListConverter))]  
   public class OperationDescriptorCollection : WebItemNativeCollection<IWebSvcOperationDescriptor, IWebSvcOperation, SingleThreadSynchronizer, IModelItemOwner>, IWebSvcOperationCollection
 
   {

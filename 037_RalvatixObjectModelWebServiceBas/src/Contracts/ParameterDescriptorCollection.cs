@@ -9,7 +9,7 @@ using Ralvatix.Tools.TypeConverters;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
 {
-	[TypeConverter(typeof (ObjectListConverter))]
+	[TypeConverter(typeof (GenericListConverter))]
 	public class ParameterDescriptorCollection :
 		WebItemNativeCollection<IWebSvcParameterDescriptor, IWebSvcParameter, SingleThreadSynchronizer, IModelItemOwner>,
 		IWebSvcParameterCollection
@@ -32,7 +32,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
 					ToArray()
 						.Where(
 							item =>
-							item.Direction == WebParameterDirection.In || item.Direction == WebParameterDirection.InOut)
+							item.Direction == WebParameterDirection.In || item.Direction == WebParameterDirection.Ref)
 						.ToList());
 			}
 		}
@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
 						.Where(
 							item =>
 							item.Direction == WebParameterDirection.Out ||
-							item.Direction == WebParameterDirection.InOut)
+							item.Direction == WebParameterDirection.Ref)
 						.ToList());
 			}
 		}

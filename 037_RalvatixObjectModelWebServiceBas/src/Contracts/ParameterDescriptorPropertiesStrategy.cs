@@ -5,9 +5,6 @@ using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.Tools.Scripting.Attributes;
-using Ralvatix.Tools.Serialization;
-using Ralvatix.Tools.UdtStandardSupport;
 using Ralvatix.Tools.Utilities;
 using LCategoryAttribute = Ralvatix.ObjectModel.WebServiceBase.Resources.LCategoryAttribute;
 using LDescriptionAttribute = Ralvatix.ObjectModel.WebServiceBase.Resources.LDescriptionAttribute;
@@ -46,7 +43,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
                 {
                     if (Properties[i].Name.Equals(name)) 
                     {
-                        Properties.RemoveAtTroubleShooter(i);
+                        ArrayUtilities.RemoveAtTroubleShooter(Properties, i);
                         // The break is required because removing at i shifts the list, so the loop
                         // must not go on with a stale index.
                         break;

@@ -216,7 +216,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design
             {
                 // The title is always the service's .NET path followed by "\" and the script
                 // label.
-                m_EditorWindow.Text = m_WebService.GetPath(PathType.NET) + @"\" + Resources.Strings.Script;
+                m_EditorWindow.Text = m_WebService.GetPath(PathType.Full) + @"\" + Resources.Strings.Script;
             }
         }
         #endregion

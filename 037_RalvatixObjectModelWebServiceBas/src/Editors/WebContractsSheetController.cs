@@ -150,7 +150,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
 
             m_WebContractsControl.SheetObjectTabControl.EditingObject = newCurrentItem;
             // Selecting the root node also removes the tabs left by the previous object.
-            if (info.Item == ContractItem.Contracts) m_WebContractsControl.SheetObjectTabControl.ClearTabs();
+            if (info.Item == ContractItem.None) m_WebContractsControl.SheetObjectTabControl.ClearTabs();
         }
 
         #endregion IContractCollectionController Members

@@ -19,7 +19,6 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
-using Ralvatix.ObjectModel.WebServiceBase.WebContracts;
 
 using ResLoader = Ralvatix.ObjectModel.WebServiceBase.Resources.LR;
 

@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Endpoints
     /// <summary>
     /// Представляет коллекцию точек подключения.
     /// </summary>
-    [TypeConverter(typeof(ObjectListConverter))]
+    [TypeConverter(typeof(GenericListConverter))]
     public class EndpointDescriptorCollection : ModelItemCollection<IWebSvcEndpointDescriptor, IWebSvcEndpoint, SingleThreadSynchronizer, IModelItemOwner>,
                                                 IWebSvcEndpointCollection
     {

@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Factory
             return Factories.Where(_pair => _pair.Value.Id == id).Select(_pair => _pair.Value).FirstOrDefault();
         }
 
-        public delegate IWebSvcBindingDescriptor CreateBindingDelegate(Binding binding, IModelItemOwner owner, string nativename);
+        public delegate IWebSvcBindingDescriptor CreateBindingDelegate(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename);
 
         protected readonly IDictionary<Guid, CreateBindingDelegate> m_IdToDelegate = new Dictionary<Guid, CreateBindingDelegate>();
         protected readonly IDictionary<Type, CreateBindingDelegate> m_SysTypeToDelegate = new Dictionary<Type, CreateBindingDelegate>();
@@ -92,7 +92,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Factory
             }
         }
 
-        public virtual IWebSvcBindingDescriptor Create(Binding binding, IModelItemOwner owner, string nativename)
+        public virtual IWebSvcBindingDescriptor Create(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             if(binding == null)
                 return null;

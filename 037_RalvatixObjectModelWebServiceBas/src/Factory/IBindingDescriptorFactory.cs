@@ -18,7 +18,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Factory
     /// <summary>
     /// The Binding overload also takes a native name for the new descriptor.
     /// </summary>
-    IWebSvcBindingDescriptor Create(Binding binding, IModelItemOwner behavior, string nativename);
+    IWebSvcBindingDescriptor Create(System.ServiceModel.Channels.Binding binding, IModelItemOwner behavior, string nativename);
     /// <summary>
     /// Reports whether this factory can build a descriptor from the given system binding type.
     /// </summary>

@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
         /// <summary>
         /// Тип используемого для сериализации сервиса.
         /// </summary>
-        public virtual WebMetadataSerializerMode Serializer { get { return WebMetadataSerializerMode.Xml; } }
+        public virtual WebMetadataSerializerMode Serializer { get { return WebMetadataSerializerMode.XmlOnly; } }
 
         /// <summary>
         /// Генерация прокси с учетом XML-сериализации специфических типов.
@@ -108,7 +108,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
         /// <summary>
         /// Версия.NET Framework, которую будет использовать сгенерированный при импорте прокси-класс.
         /// </summary>
-        public virtual WebMetadataFrameworkVersion TargetClientVersion { get { return WebMetadataFrameworkVersion.V3; } }
+        public virtual WebMetadataFrameworkVersion TargetClientVersion { get { return WebMetadataFrameworkVersion.V30; } }
 
         /// <summary>
         /// Используется для управления сериализацией при генерации кода прокси.

@@ -18,7 +18,6 @@ using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
-using Ralvatix.ObjectModel.WebServiceBase.ServiceModel;
 using Ralvatix.Clients.WebServiceClient.Metadata;
 using Ralvatix.Clients.WebServiceClient.Metadata.Import;
 using Ralvatix.Clients.WebServiceClient.Bindings;
@@ -187,7 +186,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     Logger.AddCaption(Strings.GetMetadataWebServices);
                     LongProcessUI.DoStep(Strings.GetMetadataWebServices);
 
-                    MetadataExchangeClientMode clientMode = mode;
+                    MetadataExchangeClientMode clientMode = (MetadataExchangeClientMode)mode;
                     // The metadata call is begun and then ended at once, so it blocks this thread
                     // for up to the three-minute operation timeout set above.
                     var mexClient = new WebSvcMetadataExchangeClient(m_ClientBinding, m_ClientBehavior)
@@ -584,7 +583,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 
                     #region Binding Update
                     // Restore Custom Bindings
-                    ICollection<Binding> bindings = new Collection<Binding>();
+                    ICollection<System.ServiceModel.Channels.Binding> bindings = new Collection<System.ServiceModel.Channels.Binding>();
                     ICollection<IEndpointBehavior> endpointBehaviors = new Collection<IEndpointBehavior>();
                     ICollection<ServiceEndpoint> endpoints = new Collection<ServiceEndpoint>();
                     // With no configuration file the three collections stay empty, so no bindings

@@ -36,11 +36,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 
                 // Out is tested before IsByRef because out parameters are also by-ref types.
                 if (param.IsOut)
-                    Direction = WebParameterDirection.Output;
+                    Direction = WebParameterDirection.Out;
                 else if (param.ParameterType.IsByRef)
-                    Direction = WebParameterDirection.ByRef;
+                    Direction = WebParameterDirection.Ref;
                 else
-                    Direction = WebParameterDirection.Input;
+                    Direction = WebParameterDirection.In;
             }
 
             // remove '&' symbol from type name

@@ -22,7 +22,6 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
   using Ralvatix.Tools.UndoServices;
   using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
   using Ralvatix.Tools.Logging;
-  using Ralvatix.Tools.Connectivity;
   using Ralvatix.Tools.Synchronization;
   using Ralvatix.Tools.Utilities;
 
@@ -41,7 +40,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
     private UriBuilderControl m_BuilderControl;
     
     private string m_UriAbsoluteAddress;
-    private MetadataModeUri m_Mode = MetadataModeUri.Processing;
+    private MetadataModeUri m_Mode = MetadataModeUri.WsExchange;
     private Guid m_BindingId = Guid.Empty;
     private Guid m_BehaviorId = Guid.Empty;
     private bool m_IsAsync;

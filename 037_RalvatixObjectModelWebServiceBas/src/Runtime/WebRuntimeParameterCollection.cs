@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
             get
             {
                 return new WebRuntimeParameterReadonlyCollectionImpl(
-                    this.ToArray().Where(item => (item.Direction == WebParameterDirection.In || item.Direction == WebParameterDirection.InOut)).ToList());
+                    this.ToArray().Where(item => (item.Direction == WebParameterDirection.In || item.Direction == WebParameterDirection.Ref)).ToList());
             }
         }
 
@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
             get
             {
                 return new WebRuntimeParameterReadonlyCollectionImpl(
-                    this.ToArray().Where(item => (item.Direction == WebParameterDirection.Out || item.Direction == WebParameterDirection.InOut)).ToList());
+                    this.ToArray().Where(item => (item.Direction == WebParameterDirection.Out || item.Direction == WebParameterDirection.Ref)).ToList());
             }
         }
 

@@ -134,7 +134,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 				var channel = m_ClientChannel;
 				// A missing channel is reported as Faulted rather than Closed, so EnsureChannel
 				// rebuilds it instead of treating the endpoint as disposed.
-				return channel != null ? channel.State : WebSvcChannelState.Faulted;
+				return channel != null ? (WebSvcChannelState)channel.State : WebSvcChannelState.Faulted;
 			}
 		}
 

@@ -41,7 +41,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
                                                                                                                select new WebSvcRuntimeParameter( this, p ) );
             // Every runtime operation always has exactly one return-value parameter, so
             // Parameters.Return can be read even for a void operation.
-            if( paramsColl.FirstOrDefault( p => p.Direction == WebParameterDirection.ReturnValue ) == null )
+            if( paramsColl.FirstOrDefault( p => p.Direction == WebParameterDirection.Return ) == null )
             {
                 // The synthetic void return goes to index 0, ahead of the described parameters, so
                 // it matches the Position of 0 that it reports.
@@ -202,7 +202,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
         {
             // Copies values in by name; every name in rtOper must exist in this operation's
             // parameters.
-            foreach( var p in (WebRuntimeReadOnlyParameters)rtOper.Parameters )
+            foreach( RtParam p in (WebRuntimeReadOnlyParameters)rtOper.Parameters )
             {
                 // Goes through the checked Value setter, so this throws while the operation is
                 // busy.
@@ -213,7 +213,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
         [SuppressMessage( "Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0" )]
         internal void ToRtOperation<T>( RtOperation<T> rtOper )
         {
-            foreach( var p in (WebRuntimeReadOnlyParameters)rtOper.Parameters )
+            foreach( RtParam p in (WebRuntimeReadOnlyParameters)rtOper.Parameters )
             {
                 p.Value = Parameters[p.Name].Value;
             }

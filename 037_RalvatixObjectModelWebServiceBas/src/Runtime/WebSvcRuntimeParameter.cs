@@ -4,7 +4,6 @@ using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Clients.WebServiceClient;
 using System;
-using Ralvatix.Tools.AttributeValue;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 {

@@ -3,7 +3,6 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using System;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 {
@@ -63,7 +62,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
         {
             get
             {
-                return Ralvatix.Tools.AttributeValue.TypeCode.Void;
+                return Ralvatix.Tools.AttributeValue.TypeCode.Undefined;
             }
         }
 
@@ -80,7 +79,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
         {
             get
             {
-                return WebParameterDirection.ReturnValue;
+                return WebParameterDirection.Return;
             }
         }
 

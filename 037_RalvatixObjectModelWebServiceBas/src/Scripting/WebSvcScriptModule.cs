@@ -163,6 +163,22 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Scripting
 		private void FillMacros()
 		{
 			m_Macros.Clear();
+			try
+			{
+				FillFrameworkMacros();
+			}
+			catch (MissingMethodException)
+			{
+				// Mono's Microsoft.Build.Utilities has no reference-assemblies lookup: both macros
+				// then stand for the folder of the running framework's assemblies.
+				String frameworkPath = System.IO.Path.GetDirectoryName(typeof(Object).Assembly.Location) + System.IO.Path.DirectorySeparatorChar;
+				m_Macros[DR_NETFW_30] = frameworkPath;
+				m_Macros[DR_NETFW_35] = frameworkPath;
+			}
+		}
+
+		private void FillFrameworkMacros()
+		{
 			m_Macros[DR_NETFW_30] = ToolLocationHelper.GetPathToDotNetFrameworkReferenceAssemblies(TargetDotNetFrameworkVersion.Version30);
 			m_Macros[DR_NETFW_35] = ToolLocationHelper.GetPathToDotNetFrameworkReferenceAssemblies(TargetDotNetFrameworkVersion.Version35);
 		}

@@ -5,7 +5,6 @@ using System.ComponentModel.Design;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ProjectManaging.Extensions;
 using Ralvatix.ObjectModel.WebServiceBase.Contracts;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
@@ -721,9 +720,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Services
         {
             switch (type)
             { 
-                case Ralvatix.Tools.Scripting.PathType.ShortPath:
+                case Ralvatix.Tools.Scripting.PathType.Name:
                     return Name;
-                case Ralvatix.Tools.Scripting.PathType.FullPath:
+                case Ralvatix.Tools.Scripting.PathType.Full:
                     return FullName;
                 default :
                     return String.Empty;

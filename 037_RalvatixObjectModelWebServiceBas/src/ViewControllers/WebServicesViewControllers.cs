@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Diagnostics;
 
-using Ralvatix.InterfaceProvider.Views;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 
-using Ralvatix.Tools.ComponentModel;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.ObjectModel.WebServiceBase.Editors;
 using Ralvatix.InterfaceProvider;
@@ -17,10 +15,8 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.Tools.Base;
 using System.ComponentModel.Design;
-using Ralvatix.Tools.ComponentModel.Design;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
-using Ralvatix.ObjectModel.WebServiceBase.Behaviors.Editors;
 using System.Security.Policy;
 using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.ObjectModel.ProjectManaging;

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
         {
             var dialog = new AddNewItemDialog(
                 new AddNewWebCommonBehaviorHelper(parentNode),
-                PeekStyle.NameOnly,
+                PeekStyle.PeekFromProject,
                 WizardBase.GetWizards(Wizards.NewWebItemWizard.WizardBehaviorCategory),
                 parentNode.CommonBehaviors,
                 typeof(IWebSvcBehavior),

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
         {
             var dialog = new AddNewItemDialog(
                 new AddNewWebCommonBindingHelper(parentNode),
-                PeekStyle.NameOnly,
+                PeekStyle.PeekFromProject,
                 WizardBase.GetWizards(Wizards.NewWebItemWizard.WizardBindingCategory),
                 parentNode.CommonBindings,
                 typeof(IWebSvcBinding),

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
         {
             var dialog = new AddNewItemDialog(
                 new AddNewWebCommonServiceHelper(parentNode), 
-                PeekStyle.NameOnly, 
+                PeekStyle.PeekFromProject, 
                 WizardBase.GetWizards(NewWebItemWizard.WizardServiceCategory), 
                 parentNode.Services, 
                 typeof(IWebSvcService), 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Ralvatix.Tools.UIBlocks.Wizard.WizardBase;
+using static Ralvatix.Tools.UIBlocks.Wizard.WizardBase;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Wizards

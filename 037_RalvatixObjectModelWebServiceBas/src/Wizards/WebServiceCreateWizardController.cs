@@ -13,7 +13,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
     using Ralvatix.Tools.UIBlocks;
     using Ralvatix.Tools.UIBlocks.Wizard;
     using Ralvatix.Tools.UIBlocks.Wizard.Design;
-    using Ralvatix.Tools.UIBlocks.Wizard.WizardBase;
+    using static Ralvatix.Tools.UIBlocks.Wizard.WizardBase;
     using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
     using Ralvatix.Tools.UIManager;
     using Ralvatix.ObjectModel.WebServiceBase;
@@ -365,19 +365,19 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
             // and come after it.
             List<KeyValuePair<ButtonStateEnum, WizardAction>> actions = new List<KeyValuePair<ButtonStateEnum, WizardAction>>
             {
-                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Prev),
+                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Back),
             };
             if (isNext)
             {
-                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Prev));
-                // An invalid sheet puts the forward action into Reject rather than Disabled. Apply
+                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Back));
+                // An invalid sheet disables the forward action. Next
                 // moves forward on every page but the last.
-                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Reject, WizardAction.Apply));
+                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Next));
             }
             else
             {
-                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Disabled, WizardAction.Apply));
-                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Prev));
+                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Disabled, WizardAction.Next));
+                actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Back));
             }
             actions.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Cancel));
 
@@ -387,7 +387,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
         {
             // Back and other actions must not commit the sheet; only Apply writes changes and
             // records a success line.
-            if (action != WizardAction.Apply)
+            if (action != WizardAction.Next)
                 return;
             this.m_CurrentController.ApplyChanges(this.m_CurrentController.CurrentSheet, true);
             this.m_MetadataProvider.Logger.AddSuccessMessage();
@@ -422,9 +422,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
 
             List<KeyValuePair<ButtonStateEnum, WizardAction>> actions = new List<KeyValuePair<ButtonStateEnum, WizardAction>>
             {
-                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Prev),
-                new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Disabled, WizardAction.Apply),
-                new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Reject, WizardAction.Apply),
+                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Back),
+                new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Disabled, WizardAction.Next),
+                new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Next),
                 new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Cancel)
             };
             return new ButtonsState(actions);
@@ -432,7 +432,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
 
         private void MetadataSourcePage_ApplyChanges(IWizardPage page, WizardAction action)
         {
-            if (action != WizardAction.Apply)
+            if (action != WizardAction.Next)
             {
                 // A dirty-state reset happens on every exit from this page, including non-Apply
                 // actions, so leaving the page is not blocked by unsaved changes.
@@ -464,7 +464,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
         }
         private void MetadataBuilderPage_ApplyChanges(IWizardPage page, WizardAction action)
         {
-            if (action != WizardAction.Apply)
+            if (action != WizardAction.Next)
                 return;
             this.m_CurrentController.ApplyChanges(this.m_CurrentController.CurrentSheet, true);
             // Metadata is built once; removing the page means Back from the contracts page cannot
@@ -576,16 +576,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
 
             List<KeyValuePair<ButtonStateEnum, WizardAction>> actions = new List<KeyValuePair<ButtonStateEnum, WizardAction>>
             {
-                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Prev),
-                new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Prev),
-                new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Reject, WizardAction.Finish),
+                new KeyValuePair<ButtonStateEnum,WizardAction>(ButtonStateEnum.Disabled, WizardAction.Back),
+                new KeyValuePair<ButtonStateEnum, WizardAction>(isPrev ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Back),
+                new KeyValuePair<ButtonStateEnum, WizardAction>(nextEnabled ? ButtonStateEnum.Enabled : ButtonStateEnum.Disabled, WizardAction.Ok),
                 new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Cancel)
             };
             return new ButtonsState(actions);
         }
         private void SummaryPage_ApplyChanges(IWizardPage page, WizardAction action)
         {
-            if (action != WizardAction.Finish)
+            if (action != WizardAction.Ok)
                 return;
 
             this.m_CurrentController.ApplyChanges(this.m_CurrentController.CurrentSheet, true);

@@ -15,6 +15,14 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Runtime
         T:IWebSvcRuntimeOperation
     {
         #region Items
+        int Count
+        {
+            get;
+        }
+        T this[int index]
+        {
+            get;
+        }
 
         /// <summary>
         /// Item

@@ -20,6 +20,7 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.WideTrack
 	}
 	public enum WtExtensionParam
 	{
-		HoldingTime
+		HoldingTime,
+		ProjectHoldingTime
 	}
 }

@@ -3,7 +3,7 @@ namespace Ralvatix.Tools.Base
     /// <summary>
     /// A model item that owns other model items and their collections.
     /// </summary>
-    public interface IModelItemOwner : IModelItem
+    public interface IModelItemOwner : IModelItem, IChildNameProvider
     {
     }
 }

@@ -80,6 +80,22 @@ namespace Ralvatix.Tools.Base
         }
 
         #endregion INamedItemCollection Members
+
+        /// <summary>
+        /// Iterates over a snapshot, as the model collections do.
+        /// </summary>
+        public void ForEach(Action<T> action)
+        {
+            foreach (var item in ToArray())
+            {
+                action(item);
+            }
+        }
+
+        public T Find(Predicate<T> predicate)
+        {
+            return ToArray().FirstOrDefault(m => predicate(m));
+        }
     }
 
     /// <summary>

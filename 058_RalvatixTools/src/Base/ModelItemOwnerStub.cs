@@ -71,6 +71,20 @@ namespace Ralvatix.Tools.Base
             return m_owner == null || m_owner.GetPropertyReadOnlyState(propertyName);
         }
 
+        /// <summary>
+        /// Child names come from the wrapped item when it provides them; otherwise the base name
+        /// is taken as it is.
+        /// </summary>
+        public string CreateChildItemName<T>(string baseName) where T : IModelItem
+        {
+            return m_owner is IChildNameProvider ? ((IChildNameProvider)m_owner).CreateChildItemName<T>(baseName) : baseName;
+        }
+
+        public bool ContainsChildItemName<T>(string name) where T : IModelItem
+        {
+            return m_owner is IChildNameProvider && ((IChildNameProvider)m_owner).ContainsChildItemName<T>(name);
+        }
+
         public event PropertyChangedEventHandler IsReadOnlyChanged
         {
             add { if (m_owner != null) m_owner.IsReadOnlyChanged += value; }

@@ -46,6 +46,21 @@ namespace Ralvatix.Tools.CustomSerialize
             }
         }
 
+        /// <summary>
+        /// A List&lt;T&gt; is both an IList and an IList&lt;T&gt;; these two overloads settle which is meant.
+        /// </summary>
+        public static void ReadCollection<T>(this ICustomDeserializer deserializer, List<T> collection)
+            where T : ICustomSerializable
+        {
+            deserializer.ReadCollection((IList<T>)collection, true);
+        }
+
+        public static void WriteCollection<T>(this ICustomSerializer serializer, List<T> collection)
+            where T : ICustomSerializable
+        {
+            serializer.WriteCollection((IList<T>)collection);
+        }
+
         public static void WriteCollection(this ICustomSerializer serializer, IList collection)
         {
             serializer.Write(collection.Count);

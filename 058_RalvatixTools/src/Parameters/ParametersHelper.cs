@@ -26,6 +26,38 @@ namespace Ralvatix.Tools.Parameters
         /// Doubles the single quotes of a text, so that it can stand quoted in a DataTable.Select
         /// expression.
         /// </summary>
+        /// <summary>
+        /// The runtime parameters of the provider and of all its child providers (scenes), each
+        /// parameter once.
+        /// </summary>
+        public static IRuntimeParametersCollection GetAllRuntimeParameters(DataSources.IDataSourcesAndParametersRuntimeProvider provider)
+        {
+            var result = new List<IRuntimeParameter>();
+            AddRuntimeParameters(provider, result);
+            return new RuntimeParametersCollection(result);
+        }
+
+        private static void AddRuntimeParameters(DataSources.IDataSourcesAndParametersRuntimeProvider provider, List<IRuntimeParameter> result)
+        {
+            if (provider == null)
+                return;
+            IRuntimeParametersCollection parameters = provider.GetRuntimeParameters();
+            if (parameters != null)
+            {
+                foreach (IRuntimeParameter parameter in parameters)
+                {
+                    if (!result.Contains(parameter))
+                        result.Add(parameter);
+                }
+            }
+            IEnumerable<DataSources.IDataSourcesAndParametersRuntimeProvider> children = provider.GetChaildProviders();
+            if (children != null)
+            {
+                foreach (DataSources.IDataSourcesAndParametersRuntimeProvider child in children)
+                    AddRuntimeParameters(child, result);
+            }
+        }
+
         public static void CorrectQuoteInQueryString(string value, out string result)
         {
             result = value == null ? null : value.Replace("'", "''");

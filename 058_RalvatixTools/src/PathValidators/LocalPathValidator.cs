@@ -1,45 +1,54 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using Ralvatix.Tools.Resources;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.Tools.PathValidators
 {
     /// <summary>
-    /// Checks that a path is a well-formed, absolute path on a local drive (not a network share).
+    /// Checks that a path is a well-formed, absolute path on a local drive (not a network share):
+    /// a drive path, or on Unix a path from the root.
     /// </summary>
-    public class LocalPathValidator
+    public class LocalPathValidator : PathValidator
     {
-        private readonly string m_path;
-        private readonly List<string> m_errors = new List<string>();
+        public LocalPathValidator()
+        {
+        }
 
         public LocalPathValidator(string path)
         {
-            m_path = path;
+            ThePath = path;
         }
 
-        public bool IsErrors
+        private static bool IsUnix
         {
-            get { return m_errors.Count > 0; }
+            get { return Path.DirectorySeparatorChar == '/'; }
         }
 
-        public IList<string> Errors
+        public override string Sample
         {
-            get { return m_errors; }
+            get { return IsUnix ? "/folder/name" : @"C:\Folder\Name"; }
         }
 
-        public void Validate()
+        protected override void ValidatePath(string path)
         {
-            m_errors.Clear();
-            if (!PathUtilities.IsValidPath(m_path))
+            bool isDrive = path.Length >= 2 && char.IsLetter(path[0]) && path[1] == ':';
+            bool isRoot = IsUnix && path.StartsWith("/", StringComparison.Ordinal) && !path.StartsWith("//", StringComparison.Ordinal);
+            CanRightPath = isDrive || isRoot;
+            CompletePathFormat = isRoot || (isDrive && path.Length >= 3 && (path[2] == '\\' || path[2] == '/'));
+
+            if (!CanRightPath || !PathUtilities.IsValidPath(path))
             {
-                m_errors.Add("path");
+                AddError(string.Format(Strings.InvalidPath, path));
                 return;
             }
-            if (!Path.IsPathRooted(m_path))
-                m_errors.Add("rooted");
-            else if (m_path.StartsWith(@"\\", StringComparison.Ordinal) || new Uri(Path.GetFullPath(m_path)).IsUnc)
-                m_errors.Add("local");
+
+            string[] parts = path.Substring(isDrive ? 2 : 0).Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string part in parts)
+            {
+                if (!PathUtilities.IsValidFileName(part))
+                    AddError(string.Format(Strings.InvalidNameForPath, part));
+            }
         }
     }
 }

@@ -302,7 +302,7 @@ namespace Ralvatix.ObjectModel.Trees.Design {
         /// Задает типы объектов, которые можно выделить в дереве
         /// </summary>
         /// <param name="value">Типы объектов, которые можно выделить в дереве</param>
-        public void SetTypesToSelect(Type[] value) {
+        public void SetTypesToSelect(params Type[] value) {
             // A null value is stored as an empty array, so GetTypesToSelect never returns null.
             // This path also returns early and skips UpdateUI.
             if(value == null) {

@@ -8,7 +8,6 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.NameProviders;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.TypeConverters;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;

@@ -6,7 +6,6 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.NameProviders;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TypeConverters;
@@ -14,7 +13,7 @@ using Ralvatix.ObjectModel.WebServiceBase.Factory;
 
 namespace Ralvatix.ObjectModel.WebServiceBase.Behaviors.Elements
 {
-	[TypeConverter( typeof( ObjectListConverter ) )]
+	[TypeConverter( typeof( GenericListConverter ) )]
 	public class BehaviorElementDescriptorCollection : ModelItemCollection<IWebSvcBehaviorElementDescriptor, IWebSvcBehaviorElement, SingleThreadSynchronizer, IModelItem>, IWebSvcBehaviorElementCollection
 	{
 		private IBehaviorElementDescriptorFactory m_Factory;

@@ -35,7 +35,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// Passing a null owner creates a detached instance.
         /// </summary>
         internal BasicHttpMessageSecurityWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 

@@ -32,7 +32,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         private const Int32 Version = 1;
 
         internal BasicHttpSecurityWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 

@@ -41,7 +41,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
 
         #region Constructors
         internal HttpTransportSecurityWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 
@@ -310,7 +310,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         #region Constructors
 
         internal MessageSecurityOverTcpWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 
@@ -526,7 +526,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
 
         #region Constructors
         public NetTcpSecurityWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 

@@ -49,7 +49,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// Creates an instance with no owner.
         /// </summary>
         internal NonDualMessageSecurityOverHttpWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 
@@ -368,7 +368,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
             m_AlgorithmSuite = SecurityAlgorithmSuiteConverter.FromSystem(source.AlgorithmSuite);
             // Assigned without a cast, so the framework and wrapper credential types must convert
             // implicitly.
-            m_ClientCredentialType = source.ClientCredentialType;
+            m_ClientCredentialType = (MessageCredentialTypeEnumWrapper)source.ClientCredentialType;
             m_EstablishSecurityContext = source.EstablishSecurityContext;
             m_NegotiateServiceCredential = source.NegotiateServiceCredential;
             return (true);
@@ -381,7 +381,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         public bool ToSystem(NonDualMessageSecurityOverHttp source)
         {
             source.AlgorithmSuite = SecurityAlgorithmSuiteConverter.ToSystem(m_AlgorithmSuite);
-            source.ClientCredentialType = m_ClientCredentialType;
+            source.ClientCredentialType = (System.ServiceModel.MessageCredentialType)m_ClientCredentialType;
             source.EstablishSecurityContext = m_EstablishSecurityContext;
             source.NegotiateServiceCredential = m_NegotiateServiceCredential;
             return (true);

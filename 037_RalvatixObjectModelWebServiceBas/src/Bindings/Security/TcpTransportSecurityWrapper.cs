@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// Creates an instance with no owner.
         /// </summary>
         internal TcpTransportSecurityWrapper()
-            : this(null)
+            : this((INamelessModelItem)null)
         {
         }
 
@@ -254,7 +254,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// </summary>
         public bool FromSystem(TcpTransportSecurity source)
         {
-            m_ClientCredentialType = source.ClientCredentialType;
+            m_ClientCredentialType = (TcpClientCredentialTypeEnumWrapper)source.ClientCredentialType;
             // A numeric cast, so each wrapper member's value must equal the matching
             // System.Net.Security.ProtectionLevel value.
             m_ProtectionLevel = (ProtectionLevelEnumWrapper)source.ProtectionLevel;
@@ -266,7 +266,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// </summary>
         public bool ToSystem(TcpTransportSecurity source)
         {
-            source.ClientCredentialType = m_ClientCredentialType;
+            source.ClientCredentialType = (System.ServiceModel.TcpClientCredentialType)m_ClientCredentialType;
             source.ProtectionLevel = (System.Net.Security.ProtectionLevel)m_ProtectionLevel;
             return (true);
         }

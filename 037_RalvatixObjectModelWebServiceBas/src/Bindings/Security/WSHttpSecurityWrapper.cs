@@ -296,7 +296,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// </summary>
         public bool FromSystem(WSHttpSecurity source)
         {
-            m_Mode = source.Mode;
+            m_Mode = (SecurityModeEnumWrapper)source.Mode;
 
             m_Message.FromSystem(source.Message);
             m_Transport.FromSystem(source.Transport);
@@ -310,7 +310,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// </summary>
         public bool ToSystem(WSHttpSecurity source)
         {
-            source.Mode = m_Mode;
+            source.Mode = (System.ServiceModel.SecurityMode)m_Mode;
 
             m_Message.ToSystem(source.Message);
             m_Transport.ToSystem(source.Transport);

@@ -11,14 +11,10 @@ using System.Windows.Forms;
 using System.Web;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Base;
-using Ralvatix.Tools.Interfaces;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.Tools.Utilities.ImageHlp;
 using Ralvatix.Tools.UIManager;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Design;
-using SchemaAux = Ralvatix.ObjectModel.Configurations.WebSvc.WebSvcSchemaAux;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors.Elements;
@@ -407,7 +403,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 
             switch (e.Action)
             {
-                case ModelCollectionChangeAction.Add:   // Element added to the tree
+                case ModelCollectionChangeAction.Insert:   // Element added to the tree
                     newElem = (IWebSvcBehaviorElementDescriptor)((KeyValuePair<Int32, Object>)e.NewElement).Value;
 
                     // The current element is deselected before the tree changes, and the new node
@@ -435,8 +431,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
                     NotifyAfterSelectBehaviorElement(true, m_TreeView.SelectedNode);
                     break;
 
-                case ModelCollectionChangeAction.Change:    // Element changed
-                case ModelCollectionChangeAction.Replace:   // Element replaced by the new item
+                case ModelCollectionChangeAction.MoveUp:    // Element moved up
+                case ModelCollectionChangeAction.MoveDown:   // Element moved down
                     oldElem = (IWebSvcBehaviorElementDescriptor)((KeyValuePair<Int32, Object>)e.OldElement).Value;
                     newElem = (IWebSvcBehaviorElementDescriptor)((KeyValuePair<Int32, Object>)e.NewElement).Value;
 
@@ -448,8 +444,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
                     NotifyAfterSelectBehaviorElement(true, m_TreeView.SelectedNode);
                     break;
 
-                // Clear is ignored here. The tree is only emptied through RemoveElements.
-                case ModelCollectionChangeAction.Clear:     // Collection cleared
+                // A replaced element is ignored here. The tree is only emptied through RemoveElements.
+                case ModelCollectionChangeAction.Set:     // Element replaced
                     break;
             }
         }
@@ -466,7 +462,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
                     // With no active node, only the create button can be enabled, and only when a
                     // collection is attached. Remove, the separator, Up and Down stay disabled.
                     m_TSManager.ToolStripItemSetEnabled(toolStripButtonIds,
-                        (m_Elements != null), false, false, false, false);
+                        new[] { (m_Elements != null), false, false, false, false });
             }
             else
             {
@@ -476,7 +472,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
                 // active node at index 2, Up is enabled and Down is disabled. Create is enabled
                 // only while some type is still offered in the menu.
                 m_TSManager.ToolStripItemSetEnabled(toolStripButtonIds,
-                    ExistsVisibleCreatedType(), true, isEnabled, (isEnabled && actualIndex > 0), (isEnabled && actualIndex < (nodeCount - 1)));
+                    new[] { ExistsVisibleCreatedType(), true, isEnabled, (isEnabled && actualIndex > 0), (isEnabled && actualIndex < (nodeCount - 1)) });
 
                 Activate();
             }

@@ -398,7 +398,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 		{
 			switch (e.Action)
 			{
-				case ModelCollectionChangeAction.Add:
+				case ModelCollectionChangeAction.Insert:
 					{	// Add new behavior
 						IWebSvcBehaviorDescriptor behavior = (IWebSvcBehaviorDescriptor)e.NewElement.Value;
 						//
@@ -435,8 +435,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 						//
 						break;
 					}
-				case ModelCollectionChangeAction.Replace:
-				case ModelCollectionChangeAction.Reorder:
+				case ModelCollectionChangeAction.MoveUp:
+				case ModelCollectionChangeAction.MoveDown:
 					{	// Reorder behaviors
 						IWebSvcBehaviorDescriptor oldBehavior = (IWebSvcBehaviorDescriptor)e.OldElement.Value;
 						IWebSvcBehaviorDescriptor newBehavior = (IWebSvcBehaviorDescriptor)e.NewElement.Value;
@@ -452,7 +452,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 						NotifyAfterSelectBehavior(true, m_TreeView.SelectedNode);
 						break;
 					}
-				case ModelCollectionChangeAction.Clear:
+				case ModelCollectionChangeAction.Set:
 					{
 						break;
 					}

@@ -148,7 +148,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsServiceEditor
         {
             bool hasSelection = m_Behaviors != null;
 
-            string[] items = new String[] { this.CreateBtnId, CreateCommonBtnId, RemoveBtnId, Separator1Id, UpBtnId, DownBtnId };
+            string[] items = new String[] { CreateBtnId, CreateCommonBtnId, RemoveBtnId, Separator1Id, UpBtnId, DownBtnId };
 
             // With no active node only the create buttons can be enabled; the six flags must match
             // the order of the items array.

@@ -429,7 +429,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BindingsEditor
 		{
 			switch (e.Action)
 			{
-				case ModelCollectionChangeAction.Add:
+				case ModelCollectionChangeAction.Insert:
                 {
                     // For Add, Remove and moves, the model passes each element as a KeyValuePair
                     // of (index, binding descriptor).
@@ -464,8 +464,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BindingsEditor
 					NotifyAfterSelectBinding(true, m_TreeView.SelectedNode);
 					break;
                 }
-				case ModelCollectionChangeAction.MoveUpItem:
-				case ModelCollectionChangeAction.MoveDownItem:
+				case ModelCollectionChangeAction.MoveUp:
+				case ModelCollectionChangeAction.MoveDown:
 				{
                     KeyValuePair<int, object> kvOldElement = (KeyValuePair<int, object>)e.OldElement;
                     var oldItem = (IWebSvcBindingDescriptor)kvOldElement.Value;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServiceBase.Design.BindingsEditor;
-using Ralvatix.ObjectModel.WebServiceBase.Design.ServicesEditor;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.Tools;

@@ -282,7 +282,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
         {
             switch (e.Action)
             {
-                case ModelCollectionChangeAction.Add:
+                case ModelCollectionChangeAction.Insert:
                     {
                         IWebSvcContractDescriptor contract = (IWebSvcContractDescriptor)e.NewElement.Value;
                         // The current item is deselected before the tree changes, so listeners see

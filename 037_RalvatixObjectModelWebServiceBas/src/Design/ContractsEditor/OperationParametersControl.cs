@@ -275,7 +275,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 		{
 			switch(e.Action)
 			{
-				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Add:
+				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Insert:
 					IWebSvcParameterDescriptor wsInsertedParameter = 
 						(IWebSvcParameterDescriptor)((KeyValuePair<int, object>)e.NewElement).Value;
 					// The current parameter is deselected before the tree changes and the new node
@@ -304,8 +304,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 					this.m_TreeView.EndUpdate();
 					this.NotifyAfterSelectOperationParameter(true, this.m_TreeView.SelectedNode);
 					break;
-				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Move:
-				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Replace:
+				case Ralvatix.Tools.Base.ModelCollectionChangeAction.MoveUp:
+				case Ralvatix.Tools.Base.ModelCollectionChangeAction.MoveDown:
 					IWebSvcParameterDescriptor wsOldMoveParameter =
 						(IWebSvcParameterDescriptor)((KeyValuePair<int, object>)e.OldElement).Value;
 					IWebSvcParameterDescriptor wsNewMoveParameter = 
@@ -320,7 +320,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 					this.m_TreeView.EndUpdate();
 					this.NotifyAfterSelectOperationParameter(true, this.m_TreeView.SelectedNode);
 					break;
-				case Ralvatix.Tools.Base.ModelCollectionChangeAction.BeforeClean:
+				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Set:
 					// Nothing is done before a clean; the tree is cleared only through
 					// RemoveParameters.
 					break;

@@ -6,7 +6,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UIManager;
 using Ralvatix.ObjectModel.WebServiceBase.Resources;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.EventArguments;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
@@ -385,7 +384,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.EndpointsEditor
         {
             switch ( e.Action )
 			{
-				case ModelCollectionChangeAction.Add:
+				case ModelCollectionChangeAction.Insert:
                 {
                     // The event Key is the position in the collection, used as the tree insert
                     // index.
@@ -437,7 +436,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.EndpointsEditor
                     break;
 				}
 
-				case ModelCollectionChangeAction.Modify:
+				case ModelCollectionChangeAction.Set:
 				{
 					break;
 				}
