@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
@@ -38,7 +37,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         }
 
         /// <summary>
-        /// Returns TypeCode.None when the node, tag or attribute cannot be resolved, so callers
+        /// Returns TypeCode.Undefined when the node, tag or attribute cannot be resolved, so callers
         /// must treat None as "unknown".
         /// </summary>
         public static TypeCode DetermineAttributeType(AttributeDescriptorLocator attributeLocator, object context)
@@ -49,7 +48,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             AttributeDescriptor attributeDescriptor;
             if (ln != null && FindAttributeDescriptor(ln, attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, out attributeDescriptor))
                 return attributeDescriptor.ValueType;
-            return TypeCode.None;
+            return TypeCode.Undefined;
         }
 
         private static bool CheckExistingAttribute(ITreeNode taggedObjectNode, string tag, string attribute)

@@ -1,5 +1,5 @@
 using System;
-using Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources;
+using Ralvatix.ObjectModel.HistoricalService.Resources;
 
 namespace Ralvatix.ObjectModel.HistoricalService
 {

@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             var project = ProjectManaging.Project.Instance;
             if (project != null)
             {
-                foreach (var projectItem in project.ProjectItems)
+                foreach (IProjectItem projectItem in project.ProjectItems)
                 {
                     if (CheckIfIsUsed(projectItem))
                     {
@@ -122,7 +122,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         {
             // Only primary tagged trees of HMI model items are searched. A node counts when the
             // object it stores derives from ExporterBase.
-            if (projectItem.ProjectItemType == ProjectItemType.HmiModel)
+            if (projectItem.ProjectItemType == ProjectItemType.Normal)
             {
                 foreach (var objTree in projectItem.ListObjectTrees)
                 {

@@ -3,10 +3,8 @@ using System.Drawing;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.SortingFiltering;
-using Ralvatix.Tools.DataExchange;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.StatisticsManaging;
 
 namespace Ralvatix.ObjectModel.HistoricalService
 {

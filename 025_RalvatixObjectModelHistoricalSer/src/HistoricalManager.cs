@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         /// Starts as Unknown and stays Unknown until the status timer first fires or storage
         /// opening fails. Subscribers polling early will see Unknown.
         /// </summary>
-        private ObjectModel.ReservationManaging.WorkingStatus m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Unknown);
+        private ObjectModel.ReservationManaging.WorkingStatus m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Undefined);
         /// <summary>
         /// Latest status of each runtime group, keyed by group name. Entries are added only in
         /// InitWorkingStatusTimer and are updated by the groups' ChangeWorkingState events.
@@ -310,16 +310,16 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // step assumes the previous one ran.
             switch (state)
             {
-                case ProjectItemState.Starting:
+                case ProjectItemState.Binding:
                     CreateSourceRuntimes();
                     break;
-                case ProjectItemState.Started:
+                case ProjectItemState.Starting:
                     AdviseSourceRuntimes();
                     break;
                 case ProjectItemState.Stopping:
                     UnadviseSourceRuntimes();
                     break;
-                case ProjectItemState.Stopped:
+                case ProjectItemState.Clearing:
                     ClearSourceRuntimes();
                     break;
             }
@@ -404,7 +404,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         {
                             attributeValue = default(AttributeValue);
                         }
-                        return avValue.All(x => x.ValueType != AttributeValue.TypeCode.Bad);
+                        return avValue.All(x => x.ValueType != AttributeValue.TypeCode.Undefined);
                     }
                 }
                 attributeValue = default(AttributeValue);
@@ -449,7 +449,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             if (hSourceRuntime != null)
             {
-                return new HistorySyncReaderWrapper(hSourceRuntime);
+                return new Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoryReaders.HistorySyncReaderWrapper(new SyncReaders.HistorySyncReaderWrapper(hSourceRuntime));
             }
 
             // Reached only when no history runtime matches in the requested group, the default
@@ -1612,7 +1612,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                 return false;
             }
 
-            return aDescriptor.ValueType != AttributeValue.TypeCode.Unknown;
+            return aDescriptor.ValueType != AttributeValue.TypeCode.Undefined;
         }
 
         /// <summary>
@@ -1879,7 +1879,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     {
                         var resultReader = objReader.QueryHistoryAsyncReader(bindingAttrData.Tag, bindingAttrData.Attribute);
 
-                        return new AsyncReaderWrapper(resultReader);
+                        return new SyncReaders.HistoryAsyncReaderWrapper(new AsyncReaderWrapper(resultReader));
                     }
                     catch (OPCException) // Не обработанный OPCException способен уронить весь клиент.
                     {
@@ -2056,7 +2056,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     m_onlineSources.Add(onlineSource);
                 }
 
-                return new HistorySyncReaderWrapper(onlineSource);
+                return new Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoryReaders.HistorySyncReaderWrapper(new SyncReaders.HistorySyncReaderWrapper(onlineSource));
             }
         }
 
@@ -2191,7 +2191,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                 // runtimes.
                 if (m_isOpenStorageError == true)
                 {
-                    m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Broke);
+                    m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Nonoperability);
                     if (m_settingsGroupsToSourcesMap.Count > 0)
                     {
                         m_sourceRuntimesReady = true;
@@ -2232,7 +2232,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             var currentSources = new List<IHistorySource>();
 
             // Создаем историю для группы
-            foreach (var item in m_sources)
+            foreach (IHistorySource item in m_sources)
             {
                 if (item.SettingsGroupId.Equals(runtimeGroup.Id))
                 {
@@ -2678,7 +2678,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // A storage open error means the status is Broke right away and no timer starts.
             if (m_isOpenStorageError == true)
             {
-                m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Broke);
+                m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus((DateTime.UtcNow), WorkingStatusEnum.Nonoperability);
             }
             else
             {
@@ -2699,7 +2699,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                                 // Starts as Broke at DateTime.MinValue. The tick skips that
                                 // timestamp, so a group counts as broken only after it has
                                 // reported.
-                                m_workingStatusSettingsGroupsMap.Add(item.Name, new ObjectModel.ReservationManaging.WorkingStatus(m_lastStatusTime, WorkingStatusEnum.Broke));
+                                m_workingStatusSettingsGroupsMap.Add(item.Name, new ObjectModel.ReservationManaging.WorkingStatus(m_lastStatusTime, WorkingStatusEnum.Nonoperability));
                                 item.ChangeWorkingState += OnGroupRuntimeWorkingStatusChanged;
                             }
 
@@ -2752,7 +2752,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         {
                             foreach (var keyValue in workingStatusSettingsGroupsMap.ToList())
                             {
-                                if (keyValue.Value.Value == WorkingStatusEnum.Broke)
+                                if (keyValue.Value.Value == WorkingStatusEnum.Nonoperability)
                                 {
                                     if (keyValue.Value.LastChangingTime != DateTime.MinValue)
                                     {
@@ -2766,15 +2766,15 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     }
                     if (counter == 0)
                     {
-                        m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus(currDateTime, WorkingStatusEnum.ReadyWork);
+                        m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus(currDateTime, WorkingStatusEnum.Operability);
                     }
                     else
                     {
-                        m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus(currDateTime, WorkingStatusEnum.Broke);
+                        m_currentStatus = new ObjectModel.ReservationManaging.WorkingStatus(currDateTime, WorkingStatusEnum.Nonoperability);
                     }
 
                     // Выводим ошибку
-                    if (m_currentStatus.Value != WorkingStatusEnum.ReadyWork)
+                    if (m_currentStatus.Value != WorkingStatusEnum.Operability)
                     {
                         HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, "WorkingStatus Historical manager" + m_currentStatus.Value);
                     }

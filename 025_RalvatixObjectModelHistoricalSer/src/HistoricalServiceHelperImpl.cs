@@ -44,7 +44,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             var settingsGroup = CheckSettingsGroupName(settingsGroupName);
             // With no object given, the client's own node is the target, addressed by its short
             // path.
-            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Short);
+            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Relative);
             return ReadRawInternal(client, treeNodeLocator, tag, attribute, settingsGroup, startTime, endTime, includeBounds, count);
         }
 
@@ -71,7 +71,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             Constraints.CheckNotNull(client, nameof(client));
             Constraints.CheckNotNullOrEmpty(tag, nameof(tag));
             Constraints.CheckNotNullOrEmpty(attribute, nameof(attribute));
-            var treeNodeLocator = ObjectTreeNodeLocator.Create(GetClientTreeNode(client), client, PathType.Short);
+            var treeNodeLocator = ObjectTreeNodeLocator.Create(GetClientTreeNode(client), client, PathType.Relative);
             // This overload passes a single space as the settings group name, not an empty string
             // as CheckSettingsGroupName yields for null.
             return GetLatestValue(client, treeNodeLocator, tag, attribute, " ", out attributeValue);
@@ -85,7 +85,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             Constraints.CheckNotNullOrEmpty(attribute, nameof(attribute));
             Constraints.CheckNotNullOrEmpty(settingsGroupName, nameof(settingsGroupName));
             var settingsGroup = CheckSettingsGroupName(settingsGroupName);
-            var treeNodeLocator = ObjectTreeNodeLocator.Create(GetClientTreeNode(client), client, PathType.Short);
+            var treeNodeLocator = ObjectTreeNodeLocator.Create(GetClientTreeNode(client), client, PathType.Relative);
             return GetLatestValue(client, treeNodeLocator, tag, attribute, settingsGroup, out attributeValue);
         }
 
@@ -143,7 +143,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         {
             var clientTreeNode = GetClientTreeNode(client);
             var settingsGroup = CheckSettingsGroupName(settingsGroupName);
-            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Short);
+            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Relative);
             AppendInternal(client, treeNodeLocator, tag, attribute, settingsGroup, value);
         }
 
@@ -152,7 +152,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         {
             var clientTreeNode = GetClientTreeNode(client);
             var settingsGroup = CheckSettingsGroupName(settingsGroupName);
-            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Short);
+            ObjectTreeNodeLocator treeNodeLocator = ObjectTreeNodeLocator.Create(clientTreeNode, client, PathType.Relative);
             AppendRangeInternal(client, treeNodeLocator, tag, attribute, settingsGroup, values);
         }
 

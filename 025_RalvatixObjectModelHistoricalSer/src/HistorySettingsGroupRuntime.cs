@@ -3,20 +3,15 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
 
-using Ralvatix.ObjectModel.AlarmTasks;
 using Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ReservationManaging;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AlarmStorage;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage;
-using Ralvatix.Tools.HistoryDataStorage.TrendStorageAsync;
-using Ralvatix.Tools.ObjectModel;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
 
@@ -768,7 +763,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
       public IAttributeValueTrend CreateTrend(string id, Ralvatix.Tools.AttributeValue.TypeCode attributeType)
       {
          // Null-typed attributes always get a null trend, whatever the store state.
-         if (attributeType == Tools.AttributeValue.TypeCode.Null)
+         if (attributeType == Tools.AttributeValue.TypeCode.Undefined)
          {
             return AttributeValueTrendFactory.CreateNullTrend(attributeType);
          }
@@ -785,7 +780,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
       public IAttributeValueTrend CreateReserveTrend(string id, Ralvatix.Tools.AttributeValue.TypeCode attributeType)
       {
-         if (attributeType == Ralvatix.Tools.AttributeValue.TypeCode.Null)
+         if (attributeType == Ralvatix.Tools.AttributeValue.TypeCode.Undefined)
          {
             return AttributeValueTrendFactory.CreateNullTrend(attributeType);
          }
@@ -812,7 +807,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                return project.GetResevationStatus();
             }
 
-            return ServerStatusEnum.Unknown;
+            return ServerStatusEnum.Undefined;
          }
       }
 
@@ -827,7 +822,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
       {
          // Loading is skipped while the project item exists and is not Started. m_manager must be
          // non-null, since ProjectItem is read before the null check.
-         if (m_manager.ProjectItem != null && m_manager != null && m_manager.ProjectItem.ProjectItemState != ProjectItemState.Started)
+         if (m_manager.ProjectItem != null && m_manager != null && m_manager.ProjectItem.ProjectItemState != ProjectItemState.Runtime)
          {
             return;
          }
@@ -836,7 +831,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
          // reserve server the reserve interval applies instead.
          int timerNextTick = LoadingTimerIntervalInMinutes;
 
-         if (ReservationStatus == ServerStatusEnum.Reserve)
+         if (ReservationStatus == ServerStatusEnum.Slave)
          {
             timerNextTick = ReserveLoadingTimerIntervalInMinutes;
          }
@@ -858,7 +853,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
          {
             HistoricalServiceLog.Trace.TraceData(TraceEventType.Information, 0, " ReservationStatus" + ReservationStatus);
 
-            if (ReservationStatus != ServerStatusEnum.Reserve)
+            if (ReservationStatus != ServerStatusEnum.Slave)
             {
                // Первоначальная выгрузка при старте проекта
 
@@ -875,7 +870,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                HistoricalServiceLog.Trace.TraceData(TraceEventType.Information, 0, m_lastLoadingIfFailedTime + " " + m_lastLoadingTime + " " + m_loadingStatus);
             }
 
-            if (ReservationStatus == ServerStatusEnum.Reserve)
+            if (ReservationStatus == ServerStatusEnum.Slave)
             {
                m_lastLoadingTime = now;
                foreach (var source in sources)
@@ -931,7 +926,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
          // Between intervals, a non-reserve server continues only the sources that report an open
          // load transaction.
-         if (ReservationStatus != ServerStatusEnum.Reserve)
+         if (ReservationStatus != ServerStatusEnum.Slave)
          {
             HistoricalServiceLog.Trace.TraceData(TraceEventType.Information, 0, " таймер сработал n-й раз или работает на резервном сервере " + m_lastLoadingTime);
             foreach (var source in sources)

@@ -1,7 +1,5 @@
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage;
-using Ralvatix.ObjectModel.HistoricalService.TrendStorageSQLite;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
-using Ralvatix.ObjectModel.HistoricalService.TrendStorageSQLite.StorageServer;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 
 namespace Ralvatix.ObjectModel.HistoricalService

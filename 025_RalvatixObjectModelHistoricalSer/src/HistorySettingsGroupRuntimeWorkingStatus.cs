@@ -14,7 +14,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
       /// <summary>
       /// Текущее рабочее состояние
       /// </summary>
-      private WorkingStatus m_currentStatus = new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.Unknown);
+      private WorkingStatus m_currentStatus = new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.Undefined);
       /// <summary>
       /// Таймер определения рабочего состояния
       /// </summary>
@@ -146,9 +146,9 @@ namespace Ralvatix.ObjectModel.HistoricalService
          // gives StopWorking.
          if (m_flushingStatus && m_loadingStatus && m_lastStorageState)
          {
-            return new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.StartWorking);
+            return new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.Operability);
          }
-         return new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.StopWorking);
+         return new WorkingStatus(DateTime.UtcNow, WorkingStatusEnum.EndWorking);
         
 
       }
@@ -166,7 +166,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
          {
             ChangeWorkingState(this, new WorkingStatusEventArgs(m_currentStatus));
          }
-          if (m_currentStatus.Value == WorkingStatusEnum.StopWorking)
+          if (m_currentStatus.Value == WorkingStatusEnum.EndWorking)
           {
                 string errorMessage =
                     string.Format(Strings.ChangeGroupSettingsStatus,

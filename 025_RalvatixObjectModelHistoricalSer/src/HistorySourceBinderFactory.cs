@@ -9,6 +9,7 @@ using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.Tools.ViewControllers.Trees;
 
 namespace Ralvatix.ObjectModel.HistoricalService
 {
@@ -132,6 +133,31 @@ namespace Ralvatix.ObjectModel.HistoricalService
             ITaggedObject obj = node.PeekObject();
 
             return ( null != obj ) ? obj.TagDescriptors[ historySource.Tag ] : null;
+        }
+        /// <summary>
+        /// The history sources among the bound objects of the target (a dropped or pasted collection);
+        /// any other target gives an empty list.
+        /// </summary>
+        private static IList GetHistorySourcesList( object bindTarget )
+        {
+            ClipboardBoundObjectCollection col = bindTarget as ClipboardBoundObjectCollection;
+            if( col == null )
+            {
+                System.Windows.Forms.IDataObject dataObject = bindTarget as System.Windows.Forms.IDataObject;
+                if( dataObject != null )
+                    col = ClipboardBoundObjectFactory.Unpack( dataObject ) as ClipboardBoundObjectCollection;
+            }
+
+            ArrayList res = new ArrayList();
+            if( col != null )
+            {
+                foreach( object o in col )
+                {
+                    if( o is HistorySource )
+                        res.Add( o );
+                }
+            }
+            return res;
         }
         #endregion Internal staff
     }

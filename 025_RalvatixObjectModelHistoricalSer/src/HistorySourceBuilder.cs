@@ -3,13 +3,9 @@ using System;
 #endif
 using System.Globalization;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Distributed;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Resources = Ralvatix.ObjectModel.HistoricalService.Resources;
-using Ralvatix.Tools.UniAttributeValue;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tools.DataAcquisition;
-using Ralvatix.Tools.DataAcquisition.Interfaces;
 using Ralvatix.ObjectModel.Binding;
 
 

@@ -6,7 +6,6 @@ namespace Ralvatix.ObjectModel.HistoricalService
     using Ralvatix.ObjectModel.TagManaging;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.Tools;
-    using Ralvatix.Tools.AttributeValue;
     using Ralvatix.Tools.Binding;
     using Ralvatix.Tools.Collections;
     using Ralvatix.Tools.Synchronization;
@@ -272,7 +271,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     StringUtilities.Format(Resources.Strings.TrendingTagAttributeNotFound, node.FullName, item.Tag, item.Attribute));
 
             // A Variant attribute is refused, and the message shows the type's display name.
-            if(attributeDescriptor.ValueType == TypeCode.Variant)
+            if(attributeDescriptor.ValueType == TypeCode.Object)
                 throw new ObjectModelException(
                     StringUtilities.Format(
                         Resources.Strings.TrendingTagAttributeInvalidType, 

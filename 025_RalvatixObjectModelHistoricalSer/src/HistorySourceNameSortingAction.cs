@@ -4,9 +4,7 @@ using Ralvatix.ObjectModel.SortingFiltering;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.Tools.DataExchange;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.StatisticsManaging;
 
 namespace Ralvatix.ObjectModel.HistoricalService
 {

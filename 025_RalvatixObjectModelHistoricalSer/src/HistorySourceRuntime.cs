@@ -97,7 +97,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // with the Empty type.
             m_sourceNode = (ITaggedObjectTreeNode)source.Node.Find(null);
 
-            AttributeValue.TypeCode attributeType = AttributeValue.TypeCode.Empty;
+            AttributeValue.TypeCode attributeType = AttributeValue.TypeCode.Undefined;
             try
             {
                 attributeType = m_sourceNode.StoredObject.TagDescriptors[source.Tag].AttributeDescriptors[source.Attribute].ValueType;
@@ -852,7 +852,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         {
             switch (m_historySettingsGroupRuntime.StartDownloadMode)
             {
-                case DownloadMode.Default:
+                case DownloadMode.OneDay:
                     // Default mode caps one request at a single day past the newest stored point.
                     // Example: the last point is 3 days old, so the request covers prevDt to
                     // prevDt+1 day and later ticks fetch the rest.
@@ -862,7 +862,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     }
                     break;
 
-                case DownloadMode.CountPoints:
+                case DownloadMode.Points:
                     // CountPoints mode asks for a number of points instead of an end time; nowDt
                     // becomes DateTime.MinValue and only the count bounds the read. If the size is
                     // 0, the time range stays as it is.
@@ -920,19 +920,19 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     TimeSpan intervalGenerate = new TimeSpan();
                     switch (m_historySettingsGroupRuntime.UnitIntervalGenerate)
                     {
-                        case IntervalTimeUnits.Hours:
+                        case IntervalTimeUnits.Hour:
                             intervalGenerate = new TimeSpan(m_historySettingsGroupRuntime.ValueIntervalGenerate, 0, 0);
                             break;
 
-                        case IntervalTimeUnits.Minutes:
+                        case IntervalTimeUnits.Minute:
                             intervalGenerate = new TimeSpan(0, m_historySettingsGroupRuntime.ValueIntervalGenerate, 0);
                             break;
 
-                        case IntervalTimeUnits.Seconds:
+                        case IntervalTimeUnits.Second:
                             intervalGenerate = new TimeSpan(0, 0, m_historySettingsGroupRuntime.ValueIntervalGenerate);
                             break;
 
-                        case IntervalTimeUnits.Milliseconds:
+                        case IntervalTimeUnits.Millisecond:
                             intervalGenerate = new TimeSpan(0, 0, 0, 0, m_historySettingsGroupRuntime.ValueIntervalGenerate);
                             break;
                     }
@@ -997,25 +997,25 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         DateTime pointLastTruncateDt = new DateTime();
                         switch (m_historySettingsGroupRuntime.UnitIntervalGenerate)
                         {
-                            case IntervalTimeUnits.Hours:
+                            case IntervalTimeUnits.Hour:
                                 pointLastIntervalDt += new TimeSpan(1, 0, 0);
                                 pointLastTruncateDt = new DateTime(pointLastIntervalDt.Year, pointLastIntervalDt.Month, pointLastIntervalDt.Day,
                                     pointLastIntervalDt.Hour, 0, 0, 0, DateTimeKind.Utc);
                                 break;
 
-                            case IntervalTimeUnits.Minutes:                                
+                            case IntervalTimeUnits.Minute:                                
                                 pointLastIntervalDt += new TimeSpan(0, 1, 0);
                                 pointLastTruncateDt = new DateTime(pointLastIntervalDt.Year, pointLastIntervalDt.Month, pointLastIntervalDt.Day,
                                    pointLastIntervalDt.Hour, pointLastIntervalDt.Minute, 0, 0, DateTimeKind.Utc);
                                 break;
 
-                            case IntervalTimeUnits.Seconds:                                
+                            case IntervalTimeUnits.Second:                                
                                 pointLastIntervalDt += new TimeSpan(0, 0, 1);
                                 pointLastTruncateDt = new DateTime(pointLastIntervalDt.Year, pointLastIntervalDt.Month, pointLastIntervalDt.Day,
                                    pointLastIntervalDt.Hour, pointLastIntervalDt.Minute, pointLastIntervalDt.Second, 0, DateTimeKind.Utc);
                                 break;
 
-                            case IntervalTimeUnits.Milliseconds:                                
+                            case IntervalTimeUnits.Millisecond:                                
                                 pointLastIntervalDt += new TimeSpan(0, 0, 0, 0, 1);
                                 pointLastTruncateDt = new DateTime(pointLastIntervalDt.Year, pointLastIntervalDt.Month, pointLastIntervalDt.Day,
                                    pointLastIntervalDt.Hour, pointLastIntervalDt.Minute, pointLastIntervalDt.Second,
@@ -1070,22 +1070,22 @@ namespace Ralvatix.ObjectModel.HistoricalService
             TimeSpan intervalGenerate = new TimeSpan();
             switch (m_historySettingsGroupRuntime.UnitIntervalGenerate)
             {
-                case IntervalTimeUnits.Hours:
+                case IntervalTimeUnits.Hour:
                     // The step is the interval times index, so each point is offset from the same
                     // start and no error adds up along the run. Large index values can overflow
                     // the int multiplication.
                     intervalGenerate = new TimeSpan(m_historySettingsGroupRuntime.ValueIntervalGenerate * index, 0, 0);
                     break;
 
-                case IntervalTimeUnits.Minutes:
+                case IntervalTimeUnits.Minute:
                     intervalGenerate = new TimeSpan(0, m_historySettingsGroupRuntime.ValueIntervalGenerate * index, 0);
                     break;
 
-                case IntervalTimeUnits.Seconds:
+                case IntervalTimeUnits.Second:
                     intervalGenerate = new TimeSpan(0, 0, m_historySettingsGroupRuntime.ValueIntervalGenerate * index);
                     break;
 
-                case IntervalTimeUnits.Milliseconds:
+                case IntervalTimeUnits.Millisecond:
                     intervalGenerate = new TimeSpan(0, 0, 0, 0, m_historySettingsGroupRuntime.ValueIntervalGenerate * index);
                     break;
             }
@@ -1103,7 +1103,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // A server in Reserve status polls on its own interval, so the catch-up threshold
             // below depends on the reservation role.
             int timerIntervalInMinutes =
-                m_historySettingsGroupRuntime.ReservationStatus == ServerStatusEnum.Reserve ?
+                m_historySettingsGroupRuntime.ReservationStatus == ServerStatusEnum.Slave ?
                     m_historySettingsGroupRuntime.ReserveLoadingTimerIntervalInMinutes :
                     m_historySettingsGroupRuntime.LoadingTimerIntervalInMinutes;
 
@@ -1435,7 +1435,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             AttributeValueComparer comparer = new AttributeValueComparer();
             comparer.Order = System.Windows.Forms.SortOrder.Ascending;
-            comparer.SortField = AttributeValueComparer.SortFieldEnum.LastChangingTime;
+            comparer.SortField = AttributeValueComparer.SortFieldEnum.TimeStamp;
 
             // Sorts by LastChangingTime; for each timestamp only the first point after sorting is
             // kept.

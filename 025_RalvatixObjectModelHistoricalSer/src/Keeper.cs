@@ -30,7 +30,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
                 // Creates the file if it is missing. Until this call succeeds, save and load only
                 // log and do nothing.
-                m_storage = Storage.OpenCompoundFile( m_filePath, Storage.OpenMode.OpenOrCreate, Storage.AccessMode.ReadWrite );
+                m_storage = Storage.OpenCompoundFile( m_filePath, Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite );
         }
 
         public void SaveBadPoints( AttributeInfo trendInfo, IList <AttributeValue> values )
@@ -113,7 +113,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // The stream name comes from the trend's text, made CLS-compliant. Two trends that map
             // to the same name share a stream.
             return m_storage.OpenStream( trendInfo.ToString().MakeCLSCompliantName(),
-                                         Storage.OpenMode.OpenOrCreate,
+                                         Storage.OpenMode.OpenAndCreateIfNotExist,
                                          Storage.AccessMode.ReadWrite );
         }
 

@@ -13,7 +13,6 @@ using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService.ViewControllers;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.StatisticsManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.UndoServices;
@@ -99,7 +98,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         {
                             indexColumn = indexCount * 2;
                         }
-                        if (exp.FetchingTechnique == ExporterFetchingTechnique.Polling)
+                        if (exp.FetchingTechnique == ExporterFetchingTechnique.Interval)
                         {
                             indexColumn = indexCount + 1;
                         }
@@ -187,7 +186,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                                             xmlExp.IsDirty = true;
                                         }
                                     }
-                                    if (exp.FetchingTechnique == ExporterFetchingTechnique.Polling)
+                                    if (exp.FetchingTechnique == ExporterFetchingTechnique.Interval)
                                     {
                                         CsvExporter csvExp = exp as CsvExporter;
                                         if (csvExp != null)

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Text;
 using System.Globalization;
 using Ralvatix.Tools;
-using Ralvatix.Tools.UniAttributeValue;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
@@ -261,7 +260,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 				{
 					string attributePath =
 						string.Format(CultureInfo.CurrentCulture, "{0}.{1}.{2}",
-							m_taggedObjectNode.FullName, m_tag, m_attribute);
+							(m_taggedObjectNode as ObjectTreeNode)?.FullName, m_tag, m_attribute);
 					string argumentMessage =
 						string.Format(CultureInfo.CurrentCulture,
 							Resources.Strings.OnlineHistorySourceReadError, attributePath);
@@ -310,7 +309,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 			{
 				string attributePath =
 					string.Format(CultureInfo.CurrentCulture, "{0}.{1}.{2}",
-						m_taggedObjectNode.FullName, m_tag, m_attribute);
+						(m_taggedObjectNode as ObjectTreeNode)?.FullName, m_tag, m_attribute);
 				string argumentMessage =
 					string.Format(CultureInfo.CurrentCulture, Resources.Strings.OnlineHistorySourceWriteError, attributePath);
 
@@ -351,7 +350,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 				trend.Dispose();
 				// An empty or invalid value type gets a null trend; any other new type gets a
 				// fresh online trend of the same id and capacity.
-				m_trend = newAttributeType == AttributeValue.TypeCode.EmptyOrInvalid
+				m_trend = newAttributeType == AttributeValue.TypeCode.Undefined
 					? AttributeValueTrendFactory.CreateNullTrend(newAttributeType) : AttributeValueTrendFactory.CreateOnlineTrend(id, m_capacity,
 					default(AttributeValue.TypeCode));
 			}

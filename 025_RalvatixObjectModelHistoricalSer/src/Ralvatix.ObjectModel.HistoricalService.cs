@@ -19,7 +19,6 @@ using Ralvatix.ObjectModel.Trees.Design;
 using Ralvatix.ObjectModel.SortingFiltering;
 
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.ObjectModel.TagManaging.Impl;
 
 using Ralvatix.ObjectModel.ProjectManaging;
 
@@ -143,10 +142,10 @@ namespace Ralvatix.ObjectModel.HistoricalService
         private static void RegisterFindTypes()
         {
             FindObjectRegistrator.RegisterType(
-                typeof(CsvExporter), FindTypeGroup.ProjectItemChild);
+                typeof(CsvExporter), FindTypeGroup.Objects);
 
             FindObjectRegistrator.RegisterType(
-                typeof(XmlExporter), FindTypeGroup.ProjectItemChild);
+                typeof(XmlExporter), FindTypeGroup.Objects);
         }
 
         /// <summary>
@@ -163,7 +162,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
 		private static void RegisterLocalProjectItemServices()
 		{
-			LocalProjectItem.AddCustomServiceType(HistoricalManager.Id, typeof(HistoricalManager), ProjectItemTypes.TaggedObjectOwner);
+			LocalProjectItem.AddCustomServiceType(HistoricalManager.Id, typeof(HistoricalManager), ProjectItemTypes.Normal);
 		}
 
 		private static void RegisterRemoteServices()
@@ -465,7 +464,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // an error. For other item types the update is skipped without any message.
             if (historicalManager == null)
             {
-                if (tagDescriptor.ProjectItem.ProjectItemType == ProjectItemType.Local)
+                if (tagDescriptor.ProjectItem.ProjectItemType == ProjectItemType.Normal)
                 {
                     throw new ObjectModelException(Strings.HistoricalServiceNotFound);
                 }

@@ -17,6 +17,14 @@ using Ralvatix.ObjectModel.WebServiceBase.Factory;
 using Ralvatix.ObjectModel.Trees.Design;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.Security;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.ObjectModel.WebServicesInterfaces.Registrators;
+using Ralvatix.ObjectModel.WebServiceBase.Contracts;
+using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
+using Ralvatix.ObjectModel.WebServiceBase.Licensing;
+using Ralvatix.ObjectModel.WebServiceBase.Runtime;
+using Ralvatix.ObjectModel.WebServiceBase.Wizards;
 
 namespace Ralvatix.ObjectModel.WebServices
 {
@@ -46,6 +54,9 @@ namespace Ralvatix.ObjectModel.WebServices
             RegisterVerificationRules();
             RegisterWebFactories();
             RegisterScriptClients();
+            RegisterWizards();
+            RegisterHelpers();
+            RegisterLicenses();
         }
 
         #endregion
@@ -55,7 +66,7 @@ namespace Ralvatix.ObjectModel.WebServices
         private static void RegisterLocalProjectItemServices()
         {
             // The Id is the key that ties a stored project item to the WebSvcManager type.
-            LocalProjectItem.AddCustomServiceType(WebSvcManager.Id, typeof(WebSvcManager), ProjectItemTypes.Managers);
+            LocalProjectItem.AddCustomServiceType(WebSvcManager.Id, typeof(WebSvcManager), ProjectItemTypes.Normal);
         }
 
         private static void RegisterViewControllers ()
@@ -80,6 +91,18 @@ namespace Ralvatix.ObjectModel.WebServices
             // Lets the serializer build a WebSvcManager through WebSvcManager.Create when it reads
             // one back.
             ObjectFactory.Register(typeof(WebSvcManager), WebSvcManager.Create);
+            // The service model of 037 has no initializer of its own: its descriptors, which have
+            // no parameterless constructor, are read back through their Create factories.
+            ObjectFactory.Register(typeof(ServiceDescriptor), ServiceDescriptor.Create);
+            ObjectFactory.Register(typeof(ContractDescriptor), ContractDescriptor.Create);
+            ObjectFactory.Register(typeof(OperationDescriptor), OperationDescriptor.Create);
+            ObjectFactory.Register(typeof(ParameterDescriptor), ParameterDescriptor.Create);
+            ObjectFactory.Register(typeof(EndpointDescriptor), EndpointDescriptor.Create);
+            ObjectFactory.Register(typeof(BehaviorDescriptor), BehaviorDescriptor.Create);
+            ObjectFactory.Register(typeof(CustomSystemBindingDescriptor), CustomSystemBindingDescriptor.Create);
+            ObjectFactory.Register(typeof(BasicHttpSystemBindingDescriptor), BasicHttpSystemBindingDescriptor.Create);
+            ObjectFactory.Register(typeof(WsHttpSystemBindingDescriptor), WsHttpSystemBindingDescriptor.Create);
+            ObjectFactory.Register(typeof(NetTcpSystemBindingDescriptor), NetTcpSystemBindingDescriptor.Create);
         }
 
         private static void RegisterFindValidContextStrategies()
@@ -123,6 +146,32 @@ namespace Ralvatix.ObjectModel.WebServices
         private static void RegisterScriptClients()
         {
             ScriptClientRegistrator.RegisterType(typeof(ServiceDescriptor), new WebSvcShowScriptHelper());
+        }
+
+        /// <summary>
+        /// The wizards of 037 that the "Create web service" verb and the common bindings and
+        /// behaviors editors offer, under the categories they are looked up by.
+        /// </summary>
+        private static void RegisterWizards()
+        {
+            WizardBase.Register(NewWebItemWizard.WizardServiceCategory, new NewWebServiceWizard());
+            WizardBase.Register(NewWebItemWizard.WizardBindingCategory, new NewWebBasicHttpBindingWizard());
+            WizardBase.Register(NewWebItemWizard.WizardBindingCategory, new NewWebWsHttpBindingWizard());
+            WizardBase.Register(NewWebItemWizard.WizardBindingCategory, new NewWebNetTcpBindingWizard());
+            WizardBase.Register(NewWebItemWizard.WizardBehaviorCategory, new NewWebCustomBehaviorWizard());
+        }
+
+        /// <summary>
+        /// The script API (040 WebServiceRuntimeHelper) finds its implementation here.
+        /// </summary>
+        private static void RegisterHelpers()
+        {
+            WebSvcHelpers.Register(typeof(WebServiceRuntimeHelper), new WebServiceRuntimeHelperImpl());
+        }
+
+        private static void RegisterLicenses()
+        {
+            LicenseManager.RegisterLicense(new WebSvcLicense());
         }
 
         #endregion

@@ -231,6 +231,8 @@ namespace Dundas.Charting.WinControl
 
         public int LineWidth { get; set; } = 1;
 
+        public ChartDashStyle LineStyle { get; set; } = ChartDashStyle.Solid;
+
         public Grid MajorGrid { get; } = new Grid();
 
         public Grid MinorGrid { get; } = new Grid { Enabled = false };

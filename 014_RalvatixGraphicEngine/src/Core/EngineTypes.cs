@@ -396,6 +396,8 @@ namespace Ralvatix.GraphicEngine.Algorithms
 	[Serializable]
 	public class AlgorithmUserScript : Algorithm
 	{
+		private string m_defaultName;
+
 		public AlgorithmUserScript()
 		{
 		}
@@ -408,6 +410,19 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		public override Algorithm CreateNew()
 		{
 			return new AlgorithmUserScript();
+		}
+
+		/// <summary>
+		/// The name the script shows (its owner names it, e.g. after a pen).
+		/// </summary>
+		public override string DefaultName
+		{
+			get { return m_defaultName; }
+		}
+
+		public void SetDefaultName(string name)
+		{
+			m_defaultName = name;
 		}
 	}
 }

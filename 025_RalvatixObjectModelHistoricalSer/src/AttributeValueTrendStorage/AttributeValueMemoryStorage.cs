@@ -172,6 +172,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
             }
         }
 
+        public List<DateTime> GetNextIntervalStartTimeStamp(DateTime startTime, DateTime endTime, int count, bool includeBounds)
+        {
+            lock (m_sync)
+            {
+                return m_storage.GetNextIntervalStartTimeStamp(startTime, endTime, count, includeBounds);
+            }
+        }
+
         /// <summary>
         /// Информация закрыт ли исторический тренд
         /// </summary>

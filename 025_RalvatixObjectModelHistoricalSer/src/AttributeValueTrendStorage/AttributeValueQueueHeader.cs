@@ -86,10 +86,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
             catch (Exception ex)
             {
                 HistoricalServiceLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, ex);
-                attributeType = TypeCode.Empty;
+                attributeType = TypeCode.Undefined;
             }
             // An Empty or invalid stored type never overwrites the type the header already has.
-            if (attributeType != TypeCode.Empty)
+            if (attributeType != TypeCode.Undefined)
             {
                 m_attributeType = attributeType;
             }
@@ -189,7 +189,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
         private static AttributeValueBinaryFormatter<T> CreateFormatter<T>(TypeCode attributeType)
         {
             //Объект
-            if (attributeType == TypeCode.Empty)
+            if (attributeType == TypeCode.Undefined)
             {
                 // An Empty type gets the object formatter. The cast through object fails at run
                 // time if T does not match the formatter's value type.

@@ -18,11 +18,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			{
 				case Ralvatix.Tools.AttributeValue.TypeCode.Byte:
 					return new StoredAttributeValueTrend<byte>(CreateStorage<byte>(settingsGroup, id, container, attributeType), tasksQueue, settingsGroup.BufferSizeInPoints, ToByteTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Short:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int16:
 					return new StoredAttributeValueTrend<short>(CreateStorage<short>(settingsGroup, id, container, attributeType), tasksQueue, settingsGroup.BufferSizeInPoints, ToShortTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Integer:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int32:
 					return new StoredAttributeValueTrend<int>(CreateStorage<int>(settingsGroup, id, container, attributeType), tasksQueue, settingsGroup.BufferSizeInPoints, ToIntTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Long:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int64:
 					return new StoredAttributeValueTrend<long>(CreateStorage<long>(settingsGroup, id, container, attributeType), tasksQueue, settingsGroup.BufferSizeInPoints, ToLongTrendValue, attributeType);
 				case Ralvatix.Tools.AttributeValue.TypeCode.Single:
 					return new StoredAttributeValueTrend<float>(CreateStorage<float>(settingsGroup, id, container, attributeType), tasksQueue, settingsGroup.BufferSizeInPoints, ToSingleTrendValue, attributeType);
@@ -63,11 +63,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			{
 				case Ralvatix.Tools.AttributeValue.TypeCode.Byte:
 					return new OperativeAttributeValueTrend<byte>(new AttributeValueMemoryStorage<byte>(id, capacity), ToByteTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Short:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int16:
 					return new OperativeAttributeValueTrend<short>(new AttributeValueMemoryStorage<short>(id, capacity), ToShortTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Integer:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int32:
 					return new OperativeAttributeValueTrend<int>(new AttributeValueMemoryStorage<int>(id, capacity), ToIntTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Long:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int64:
 					return new OperativeAttributeValueTrend<long>(new AttributeValueMemoryStorage<long>(id, capacity), ToLongTrendValue, attributeType);
 				case Ralvatix.Tools.AttributeValue.TypeCode.Single:
 					return new OperativeAttributeValueTrend<float>(new AttributeValueMemoryStorage<float>(id, capacity), ToSingleTrendValue, attributeType);
@@ -96,11 +96,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			{
 				case Ralvatix.Tools.AttributeValue.TypeCode.Byte:
 					return new OperativeAttributeValueTrend<byte>(new NullAttributeValueStorage<byte>(), ToByteTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Short:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int16:
 					return new OperativeAttributeValueTrend<short>(new NullAttributeValueStorage<short>(), ToShortTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Integer:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int32:
 					return new OperativeAttributeValueTrend<int>(new NullAttributeValueStorage<int>(), ToIntTrendValue, attributeType);
-				case Ralvatix.Tools.AttributeValue.TypeCode.Long:
+				case Ralvatix.Tools.AttributeValue.TypeCode.Int64:
 					return new OperativeAttributeValueTrend<long>(new NullAttributeValueStorage<long>(), ToLongTrendValue, attributeType);
 				case Ralvatix.Tools.AttributeValue.TypeCode.Single:
 					return new OperativeAttributeValueTrend<float>(new NullAttributeValueStorage<float>(), ToSingleTrendValue, attributeType);

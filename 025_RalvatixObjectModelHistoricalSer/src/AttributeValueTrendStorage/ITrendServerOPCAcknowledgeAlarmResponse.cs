@@ -1,5 +1,4 @@
 using System;
-using Ralvatix.Tools.HostFramework.Design;
 
 namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 {

@@ -4,8 +4,6 @@ using System.IO;
 using Ralvatix.Tools;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage;
-using Ralvatix.Tools.LogUtils.Trace;
-using Ralvatix.Tools.LogUtils;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage.Formatters;
 
@@ -158,7 +156,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
         {
             switch (attributeType)
             {
-                case TypeCode.DBNull:
+                case TypeCode.Undefined:
                     return (AttributeValueBinaryFormatter<T>)(object)new OldTrendValueObjectFormatter();
                 case TypeCode.Byte:
                     return (AttributeValueBinaryFormatter<T>)(object)new OldTrendValueByteFormatter();
@@ -199,7 +197,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
             }
             catch (Exception)
             {
-                return TypeCode.DBNull;
+                return TypeCode.Undefined;
             }
         }
 

@@ -76,7 +76,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
         /// </summary>
         public bool IsAttributeTypeKnown
         {
-            get { return AttributeType != TypeCode.Empty ; }
+            get { return AttributeType != TypeCode.Undefined ; }
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Ralvatix.Tools;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
-using Ralvatix.Tools.LogUtils.Trace;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using History = Ralvatix.Tools.HistoryDataStorage;
@@ -17,7 +16,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
     /// <summary>
     /// Представление тренда на базе хранилища, источник данных таких трендов хранилище
     /// </summary>
-    internal sealed class StoredAttributeValueTrend<T> : IAttributeValueTrend, IHistorySyncWriter, IHistorySyncUpdate, IHistoryAsyncReader<AttributeValue>
+    internal sealed class StoredAttributeValueTrend<T> : IAttributeValueTrend, IHistorySyncWriter, IHistorySyncUpdate, IHistoryAsyncReader1
     {
         /// <summary>
         /// Storage is kept only so Dispose can release it; every read and write in this class goes
@@ -52,9 +51,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 
         public bool IsAttributeTypeKnown
         {
-            // TypeCode.Null stands for an attribute type not yet known; any other code counts as
+            // TypeCode.Undefined stands for an attribute type not yet known; any other code counts as
             // known.
-            get { return AttributeType != TypeCode.Null; }
+            get { return AttributeType != TypeCode.Undefined; }
         }
 
         public TypeCode AttributeType { get; private set; }

@@ -65,7 +65,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 		}
 
 		public TrendValueHistoryDataStorage(string streamId, IStreamService storage)
-			: this(streamId, storage, Ralvatix.Tools.AttributeValue.TypeCode.Invalid, false)
+			: this(streamId, storage, Ralvatix.Tools.AttributeValue.TypeCode.Undefined, false)
 		{
 		}
 
@@ -135,7 +135,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			base.Open();
 			// With no type given, the stream adopts the type stored in its header. A type that
 			// differs from the header wipes the stored history.
-			if (this.m_attributeType == Ralvatix.Tools.AttributeValue.TypeCode.Invalid)
+			if (this.m_attributeType == Ralvatix.Tools.AttributeValue.TypeCode.Undefined)
 			{
 				this.m_attributeType = this.Header.AttributeType;
 			}

@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Ralvatix.Clients.OPCHDAClient;
-using Ralvatix.ObjectModel.HistoricalService.Items;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.Tools;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.Clients.OPCHDAClient;
-using Ralvatix.ObjectModel.AlarmService.view;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.ProjectManaging;
@@ -15,7 +14,6 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.DateTimeTools;
-using Ralvatix.Tools.Localization;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
@@ -70,18 +68,18 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 				ParameterValue endTimePrm = parameters[Descriptor.EndTimeParameter];
 				if (endTimePrm.Value != null)
 				{
-					if (endTimePrm.DataType == typeof(DateTime))
+					if (endTimePrm.Value is DateTime)
 					{
-						var endTime = (DateTime)endTimePrm.Value;
-						if (endTime.Kind == DateTimeKind.Unspecified)
+						var endTimeValue = (DateTime)endTimePrm.Value;
+						if (endTimeValue.Kind == DateTimeKind.Unspecified)
 						{
-							endTime = DateTime.SpecifyKind(endTime, DateTimeKind.Utc);
+							endTimeValue = DateTime.SpecifyKind(endTimeValue, DateTimeKind.Utc);
 						}
-						if (endTime.Kind == DateTimeKind.Local)
+						if (endTimeValue.Kind == DateTimeKind.Local)
 						{
-							endTime = endTime.ToUniversalTime();
+							endTimeValue = endTimeValue.ToUniversalTime();
 						}
-						reportingEndTime = endTime;
+						reportingEndTime = endTimeValue;
 					}
 				}
 			}
@@ -246,7 +244,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 									}
 								}
 								break;
-							case PointInIntervalIfNone.Empty:
+							case PointInIntervalIfNone.None:
 								{
 									emptyIntervals[j] += 1;
 									GetEmptyValueToTable(table, column, j, attDescrLocator);
@@ -357,9 +355,6 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 					break;
 				case AttributeValue.TypeCode.String:
 					o = string.Empty;
-					break;
-				case AttributeValue.TypeCode.Enum:
-					o = 0;
 					break;
 			}
 			return o;

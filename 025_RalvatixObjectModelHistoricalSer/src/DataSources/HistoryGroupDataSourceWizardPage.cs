@@ -61,7 +61,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		public override void ApplyChanges(IWizardPage page, WizardAction action)
 		{
 			// Back and Forward leave the data source untouched; nothing is written before Finish.
-			if (action != WizardAction.Finish)
+			if (action != WizardAction.Ok)
 				return;
 
 			var hgDataSource = m_owner.GroupDataSource;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Reporting;
 using Ralvatix.ObjectModel.Binding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.DataSources

@@ -3,7 +3,6 @@ using Ralvatix.Reporting.Core;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.Reporting.Core.Wizards;
 using Ralvatix.Tools;
-using Ralvatix.Tools.UIBlocks.Activator.Tools;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Ralvatix.ObjectModel.HistoricalService.DataSources.Design;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
@@ -59,7 +58,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		public override void ApplyChanges(IWizardPage page, WizardAction action)
 		{
 			// Choices are stored only on navigation; Cancel or Finish leaves the owner unchanged.
-			if (action != WizardAction.Back && action != WizardAction.Forward) return;
+			if (action != WizardAction.Back && action != WizardAction.Next) return;
 
             m_owner.Attributes = m_control.SelectedAttributes;
 			m_owner.SettingsGroupName = m_control.SetingsGroupName;
@@ -82,7 +81,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
             // With no tag locator the control gets a null tag descriptor.
             if (m_owner.TagLocator != null)
                 td = m_owner.TagLocator.Find(m_report.GetService(typeof(IObjectProvider))) as TagDescriptor;
-            m_control = new SelectAttributesForTrendControl(m_report, td, m_owner.SettingsGroupName);
+            m_control = new SelectAttributesForTrendControl(m_report) { TagDescriptor = td, SetingsGroupName = m_owner.SettingsGroupName };
             m_control.PageStateChanged += PageStateChanged;
             m_control.Load += Load;
         }

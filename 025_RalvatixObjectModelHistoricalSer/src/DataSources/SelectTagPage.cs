@@ -4,7 +4,6 @@ using Ralvatix.Reporting.Core.Model;
 using Ralvatix.Reporting.Core.Wizards;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
-using Ralvatix.Tools.UIBlocks.Activator.Tools;
 using Ralvatix.Tools.UIBlocks.Wizard;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService.DataSources.Design;
@@ -112,7 +111,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		public override bool Verify(WizardAction action)
 		{
 			// Only the trend wizard instance checks history sources, and only when moving forward.
-			if (action == WizardAction.Forward && PageName == NameForTrendWizard)
+			if (action == WizardAction.Next && PageName == NameForTrendWizard)
 			{
                 var sorceErrorMessage = string.Empty;
                 var verified = true;
@@ -148,7 +147,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
             // The browser shows the library view when the report context is a tagged object
             // library node.
             m_control.CurrentPeekStyle = context is TaggedObjectLibraryTreeNode ?
-                PeekStyle.TaggedObjectLibrary : PeekStyle.PrimaryHierarchy;
+                PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
             m_control.SetTypesToSelect(typeof(TagDescriptor), typeof(HistorySource));
             m_control.Caption = Strings.SelectTagOrHistorySource;
 			m_control.SelectedItemChanged += SelectedItemChanged;

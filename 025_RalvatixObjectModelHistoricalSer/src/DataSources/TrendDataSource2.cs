@@ -77,7 +77,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
                     }
                     
                     //filtering & aperturing
-                    if (Descriptor.TimeSettings.DataQueryType == TrendDataQueryType.Raw)
+                    if (Descriptor.TimeSettings.DataQueryType == TrendDataQueryType.OnChanging)
                     {
                         // A zero or negative aperture keeps every raw value.
                         if (Descriptor.TimeSettings.Apperture > 0)

@@ -16,7 +16,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		/// </summary>
         public static bool CheckAttributeTrending(IHistoricalManager manager, TagDescriptor tag)
         {
-            foreach (var attribute in tag.AttributeDescriptors)
+            foreach (ObjectModel.AttributeManaging.AttributeDescriptor attribute in tag.AttributeDescriptors)
             {
                 if (CheckTrending(manager, tag, attribute)) return true;
             }
@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		{
             var attributeType = attribute.ValueType;
             // Values of these types are never treated as archived.
-            if (attributeType == Tools.AttributeValue.TypeCode.None ||
+            if (attributeType == Tools.AttributeValue.TypeCode.Undefined ||
                 attributeType == Tools.AttributeValue.TypeCode.Guid ||
                 attributeType == Tools.AttributeValue.TypeCode.Object) return false;
 

@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			// settings survive Back as well as Finish.
 			m_control.ApplyChanges();
 
-			if (action != WizardAction.Finish)
+			if (action != WizardAction.Ok)
 			{
 				return;
 			}
@@ -77,7 +77,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 
 		protected override void Initialize()
 		{
-			m_control = new TrendPeriodSettingsControl(m_owner.TimeSettings, m_report);
+			m_control = new TrendPeriodSettingsControl(m_owner.TimeSettings);
 		}
 
 		/// <summary>
@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		{
 			return new WizardBase.ButtonsState(
 				WizardBase.ButtonStateEnum.Disabled,
-				WizardBase.ButtonStateEnum.Visible,
+				WizardBase.ButtonStateEnum.Enabled,
 				WizardBase.ButtonStateEnum.Disabled,
 				WizardBase.ButtonStateEnum.Disabled);
 		}

@@ -402,7 +402,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                   foreach (var attribute in settingsGroupIndex.Value)
                   {
                     // создание атрибута
-                    AttributeDescriptorLocator locator = AttributeDescriptorLocator.Load(tagDescriptor, attribute, m_context, PathType.None);
+                    AttributeDescriptorLocator locator = AttributeDescriptorLocator.Load(tagDescriptor, attribute, m_context, PathType.Relative);
 
                     // добавление новой записи в свойства группы трендов
                     HistoryItemSettingsBuilder historyItemSettingsBuilder = new HistoryItemSettingsBuilder()
@@ -761,8 +761,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
       this.m_projectViewerControl.HideList = false;
       this.m_projectViewerControl.MultiSelect = true;
       this.m_projectViewerControl.Name = "m_projectViewerControl";
-      this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Tree;
-      this.m_projectViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Project;
+      this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
+      this.m_projectViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Normal;
       this.m_projectViewerControl.SelectedNode = null;
       this.helpProvider1.SetShowHelp(this.m_projectViewerControl, ((bool)(resources.GetObject("m_projectViewerControl.ShowHelp"))));
       // 
@@ -779,7 +779,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
       this.m_librariesViewerControl.HideList = false;
       this.m_librariesViewerControl.MultiSelect = true;
       this.m_librariesViewerControl.Name = "m_librariesViewerControl";
-      this.m_librariesViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Tree;
+      this.m_librariesViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
       this.m_librariesViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Library;
       this.m_librariesViewerControl.SelectedNode = null;
       this.helpProvider1.SetShowHelp(this.m_librariesViewerControl, ((bool)(resources.GetObject("m_librariesViewerControl.ShowHelp"))));

@@ -8,10 +8,7 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.Binding.SchemeCommands;
-using Ralvatix.Tools.Drawing;
 using Ralvatix.Tools.HostFramework;
-using Ralvatix.Tools.Plugins;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.ObjectModel.AttributeManaging;
@@ -240,8 +237,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             this.m_projectViewerControl.HideList = false;
             this.m_projectViewerControl.MultiSelect = true;
             this.m_projectViewerControl.Name = "m_projectViewerControl";
-            this.m_projectViewerControl.ProjectBrowserType = ProjectBrowserType.Default;
-            this.m_projectViewerControl.ProjectItemType = ProjectItemType.Primary;
+            this.m_projectViewerControl.ProjectBrowserType = ProjectBrowserType.Viewer;
+            this.m_projectViewerControl.ProjectItemType = ProjectItemType.Normal;
             this.m_projectViewerControl.SelectedNode = null;
             // 
             // m_librariesViewerControl
@@ -254,7 +251,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             this.m_librariesViewerControl.HideList = false;
             this.m_librariesViewerControl.MultiSelect = true;
             this.m_librariesViewerControl.Name = "m_librariesViewerControl";
-            this.m_librariesViewerControl.ProjectBrowserType = ProjectBrowserType.Default;
+            this.m_librariesViewerControl.ProjectBrowserType = ProjectBrowserType.Viewer;
             this.m_librariesViewerControl.ProjectItemType = ProjectItemType.Library;
             this.m_librariesViewerControl.SelectedNode = null;
             // 

@@ -827,15 +827,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			m_projectViewerControl.HideList = false;
 			m_projectViewerControl.MultiSelect = true;
 			m_projectViewerControl.Name = "m_projectViewerControl";
-			m_projectViewerControl.ProjectBrowserType = ProjectBrowserType.Treeview;
-			m_projectViewerControl.ProjectItemType = ProjectItemType.Tag;
+			m_projectViewerControl.ProjectBrowserType = ProjectBrowserType.Viewer;
+			m_projectViewerControl.ProjectItemType = ProjectItemType.Normal;
 			m_projectViewerControl.SelectedNode = null;
 			helpProvider1.SetShowHelp(m_projectViewerControl, (bool)componentResourceManager.GetObject("m_projectViewerControl.ShowHelp"));
 			componentResourceManager.ApplyResources(m_librariesViewerControl, "m_librariesViewerControl");
 			m_librariesViewerControl.HideList = false;
 			m_librariesViewerControl.MultiSelect = true;
 			m_librariesViewerControl.Name = "m_librariesViewerControl";
-			m_librariesViewerControl.ProjectBrowserType = ProjectBrowserType.Treeview;
+			m_librariesViewerControl.ProjectBrowserType = ProjectBrowserType.Viewer;
 			m_librariesViewerControl.ProjectItemType = ProjectItemType.Library;
 			m_librariesViewerControl.SelectedNode = null;
 			helpProvider1.SetShowHelp(m_librariesViewerControl, (bool)componentResourceManager.GetObject("m_librariesViewerControl.ShowHelp"));

@@ -412,7 +412,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             
             try
             {
-                var locator = DataSourceDescriptorLocator.Create(descriptor, Context, PathType.Logical);
+                var locator = DataSourceDescriptorLocator.Create(descriptor, Context, PathType.Relative);
 
                 BindingToSource.DataSourceLocator = locator;
                 IsBinding = true;

@@ -209,12 +209,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             // With project reserve, the reserve is read through the same runtime, so that one
             // object is passed to BeforeGetDataFromHistory twice below. If neither reserve type is
             // set, secondGroupRuntime stays null and is passed on as is.
-            if (settings.UseReserveStorageType == UseReserveStorage.UseProjectReserve)
+            if (settings.UseReserveStorageType == UseReserveStorage.ProjectReserve)
             {
                 m_manager.AfterGetDataFromHistoryForProjectReserve(firstGroupRuntime);
                 secondGroupRuntime = firstGroupRuntime;
             }
-            if (settings.UseReserveStorageType == UseReserveStorage.UseAnotherReserve)
+            if (settings.UseReserveStorageType == UseReserveStorage.AnotherReserve)
             {
                 m_manager.AfterGetDataFromHistoryForReserve(selectedGroupId, out secondGroupRuntime, settings.ReserveStoragePath, masterStorageId);
             }
@@ -565,13 +565,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             // Archive.
             if (parameterStorage.TypeId == HistorySettingsGroupCompoundStorage.StorageTypeId)
             {
-                return TrendStorageTypes.Archive;
+                return TrendStorageTypes.CompoundStorage;
             }
             if (parameterStorage.TypeId == HistorySettingsGroupFileStorage.StorageTypeId)
             {
-                return TrendStorageTypes.File;
+                return TrendStorageTypes.FileStorage;
             }
-            return TrendStorageTypes.Archive;
+            return TrendStorageTypes.CompoundStorage;
         }
 
         private AttributeValue[] GetHistoryFromMasterStorageEx(GetDataSettings settings, HistorySource historySource, HistorySettingsGroupRuntime groupRuntime, out TimeSpan loadingTime)
@@ -638,7 +638,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     {
                         startTime = DateTime.MinValue;
                     }
-                    if (settings.UseReserveStorageType == UseReserveStorage.UseProjectReserve)
+                    if (settings.UseReserveStorageType == UseReserveStorage.ProjectReserve)
                     {
                         if (settings.SyncAsyncQuery)
                         {
@@ -649,7 +649,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                             reserveLoadingTime = m_manager.GetDataFromHistorySourcesFromReserveStorageEx(historySource, startTime, settings.EndDateTime, settings.PointsCount, settings.IncludeBounds, out resultReserveValues, reserveGroupRuntime);
                         }
                     }
-                    if (settings.UseReserveStorageType == UseReserveStorage.UseAnotherReserve)
+                    if (settings.UseReserveStorageType == UseReserveStorage.AnotherReserve)
                     {
                         if (settings.SyncAsyncQuery)
                         {

@@ -169,19 +169,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                 storagePath = m_reserveStoragePath;
             }
 
-            UseReserveStorage useReserveStorageType = UseReserveStorage.Off;
+            UseReserveStorage useReserveStorageType = UseReserveStorage.NoReserve;
             if (m_browseStorageRadioBtn.Checked)
             {
                 if (!string.IsNullOrEmpty(m_reserveStoragePath))
                 {
                     storagePath = m_reserveStoragePath;
-                    useReserveStorageType = UseReserveStorage.SpecifiedPath;
+                    useReserveStorageType = UseReserveStorage.AnotherReserve;
                 }
                 else
                 {
                     // Browsing with no accepted path yields Off. CheckButtonClick then runs no
                     // comparison and only prints the elapsed time.
-                    useReserveStorageType = UseReserveStorage.Off;
+                    useReserveStorageType = UseReserveStorage.NoReserve;
                 }
             }
             // These checks run in this order so a later one overrides an earlier one. The three
@@ -190,11 +190,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             // accepted path.
             if (m_anotherGroupRadioButton.Checked)
             {
-                useReserveStorageType = UseReserveStorage.Off;
+                useReserveStorageType = UseReserveStorage.NoReserve;
             }
             if (m_useProjectReserveStorageRadioBtn.Checked)
             {
-                useReserveStorageType = UseReserveStorage.AlwaysUse;
+                useReserveStorageType = UseReserveStorage.ProjectReserve;
             }
 
             return new GetDataSettings(startTime, endTime, 0, m_BoundsCheckBox.Checked, true, id, useReserveStorageType, storagePath);
@@ -212,7 +212,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                 return false;
             }
 
-            if (m_storageType == TrendStorageTypes.StorageFile)
+            if (m_storageType == TrendStorageTypes.CompoundStorage)
             {
                 if (string.IsNullOrEmpty(Path.GetFileNameWithoutExtension(Path.GetFileName(reserveStoragePath))))
                 {
@@ -426,7 +426,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         private void BrowseReserveStorageBtnClick(object sender, EventArgs e)
         {
-            if (m_storageType == TrendStorageTypes.StorageFile)
+            if (m_storageType == TrendStorageTypes.CompoundStorage)
             {
                 using (OpenFileDialog fileDlg = new OpenFileDialog())
                 {
@@ -454,7 +454,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             }
 
             // Storage types other than StorageFile and StorageFiles open no dialog here.
-            if (m_storageType == TrendStorageTypes.StorageFiles)
+            if (m_storageType == TrendStorageTypes.FileStorage)
             {
                 using (FolderBrowserDialog folderDlg = new FolderBrowserDialog())
                 {
@@ -547,7 +547,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     MessageBox.Show(Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistoryNoPens, Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistoryGetHistoryData);
                 }
             }
-            else if (settings.UseReserveStorageType != UseReserveStorage.Off)
+            else if (settings.UseReserveStorageType != UseReserveStorage.NoReserve)
             {
                 sw.Start();
                 var pensMaster = m_helper.GetHistorySources(m_selectedGroupId);

@@ -197,7 +197,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 					ITaggedObjectTreeNode objectNode = builder.Owner;
 					string tagName = builder.TagName;
 					
-					LongProcessUI.DoStep(objectNode.FullName + "." + tagName);
+					LongProcessUI.DoStep(((ObjectTreeNode)objectNode).FullName + "." + tagName);
 
 					// A tag whose object or descriptor is no longer found is skipped. The result
 					// can then be shorter than Builders, and that entry keeps its old builder.
@@ -287,7 +287,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 		/// <returns>Отображение.</returns>
 		private static bool CheckTrending(AttributeDescriptor attribute)
 		{
-			return attribute.ValueType != AttributeValue.TypeCode.File;
+			return attribute.ValueType != AttributeValue.TypeCode.Object;
 		}
 		/// <summary>
 		/// Добавляем группы настроек.
@@ -331,7 +331,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
 			foreach (KeyValuePair<int, TagHistorySourceBuilder> pair in m_builders)
 			{
-				LongProcessUI.DoStep(pair.Value.Owner.FullName + "." + pair.Value.TagName);
+				LongProcessUI.DoStep(((ObjectTreeNode)pair.Value.Owner).FullName + "." + pair.Value.TagName);
 
 				List<string> attrNames = new List<string>();
 				TaggedObject obj = (TaggedObject) pair.Value.Owner.StoredObject;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.ObjectModel.AttributeManaging;
@@ -123,7 +122,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     string tagName = builder.TagName;
                     // Steps once per builder, before the null checks, so the step count always
                     // matches the count given to LongProcessUI.
-                    LongProcessUI.DoStep(node.FullName + "." + tagName);
+                    LongProcessUI.DoStep(((ObjectTreeNode)node).FullName + "." + tagName);
                     TaggedObject tObject = (TaggedObject)node.StoredObject;
                     if (tObject != null)
                     {
@@ -261,7 +260,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
             foreach (KeyValuePair<int, TagHistorySourceBuilder> kvp in m_builders)
             {
-                LongProcessUI.DoStep(kvp.Value.Owner.FullName + "." + kvp.Value.TagName);
+                LongProcessUI.DoStep(((ObjectTreeNode)kvp.Value.Owner).FullName + "." + kvp.Value.TagName);
                 List<AttributeDescriptor> outAttrs = new List<AttributeDescriptor>();
                 TaggedObject tObject = (TaggedObject)kvp.Value.Owner.StoredObject;
                 if (tObject != null)

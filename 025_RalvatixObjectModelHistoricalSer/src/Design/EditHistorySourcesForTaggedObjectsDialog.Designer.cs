@@ -288,13 +288,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
     private readonly IHistoricalManager m_manager;
     private readonly List<TagHistorySourceBuilder> m_tags = new List<TagHistorySourceBuilder>();
-    private readonly List<Trees.ObjectTreeNode> m_nodes;
+    private readonly List<ObjectModel.Trees.ObjectTreeNode> m_nodes;
     private HelpProvider helpProvider1;
     private readonly bool m_isApplyChanges;
 
     #endregion
 
-    public EditHistorySourcesForTaggedObjectsDialog(List<Trees.ObjectTreeNode> nodes, bool isShowAlltags, bool isApplyChanges)
+    public EditHistorySourcesForTaggedObjectsDialog(List<ObjectModel.Trees.ObjectTreeNode> nodes, bool isShowAlltags, bool isApplyChanges)
     {
       if ((nodes != null) && (nodes.Count > 0))
       {
@@ -305,7 +305,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         Renderer.SetContextMenuStripRenderer(m_contextMenu);
 
-        Utilities.HelpUtilities.InitHelpProvider(ref helpProvider1, this, HelpTopicId);
+        Ralvatix.Tools.Utilities.HelpUtilities.InitHelpProvider(ref helpProvider1, this, HelpTopicId);
         m_trendingColumn.CellTemplate = new DataGridViewTextBoxLikeLinkCell();
 
         m_manager = (IHistoricalManager)m_nodes[0].GetService(typeof(IHistoricalManager));
@@ -493,7 +493,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
     /// </summary>
     private void OnHelpButton(object sender, EventArgs e)
     {
-      Utilities.HelpUtilities.ShowTopic(this, HelpTopicId);
+      Ralvatix.Tools.Utilities.HelpUtilities.ShowTopic(this, HelpTopicId);
     }
 
     #endregion
@@ -513,7 +513,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
           {
             for (int i = 0; i < m_tags.Count; i++)
             {
-              if (Utilities.RegexUtilities.IsMatchWildCard(dialog.Mask, m_tags[i].TagName, System.Text.RegularExpressions.RegexOptions.None))
+              if (Ralvatix.Tools.Utilities.RegexUtilities.IsMatchWildCard(dialog.Mask, m_tags[i].TagName, System.Text.RegularExpressions.RegexOptions.None))
               {
                 m_dataGridView.Rows[i].Selected = true;
               }
@@ -583,7 +583,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
       {
         using (new AutoWaitCursor())
         {
-          foreach (Trees.ObjectTreeNode node in m_nodes)
+          foreach (ObjectModel.Trees.ObjectTreeNode node in m_nodes)
           {
             FillTagsFromNodeRecursive(node, previousTags);
           }
@@ -593,7 +593,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
       {
         using (new AutoWaitCursor())
         {
-          foreach (Trees.ObjectTreeNode node in m_nodes)
+          foreach (ObjectModel.Trees.ObjectTreeNode node in m_nodes)
           {
             FillTagsFromNode(node, previousTags);
           }
@@ -606,9 +606,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
     /// <summary>
     /// Filling tags by node and restores 
     /// </summary>
-    private void FillTagsFromNode(Trees.ObjectTreeNode node, IEnumerable<TagHistorySourceBuilder> previousTags)
+    private void FillTagsFromNode(ObjectModel.Trees.ObjectTreeNode node, IEnumerable<TagHistorySourceBuilder> previousTags)
     {
-      Trees.ITaggedObjectTreeNode taggedObjectNode = node as Trees.ITaggedObjectTreeNode;
+      ObjectModel.Trees.ITaggedObjectTreeNode taggedObjectNode = node as ObjectModel.Trees.ITaggedObjectTreeNode;
       if (taggedObjectNode != null)
       {
         ITaggedObject taggedObject = taggedObjectNode.StoredObject;
@@ -639,11 +639,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
     /// <summary>
     /// Recursive filling tags nodes
     /// </summary>
-    private void FillTagsFromNodeRecursive(Trees.ObjectTreeNode node, TagHistorySourceBuilder[] previousTags)
+    private void FillTagsFromNodeRecursive(ObjectModel.Trees.ObjectTreeNode node, TagHistorySourceBuilder[] previousTags)
     {
       FillTagsFromNode(node, previousTags);
 
-      foreach (Trees.ObjectTreeNode childNode in node.Nodes)
+      foreach (ObjectModel.Trees.ObjectTreeNode childNode in node.Nodes)
       {
         FillTagsFromNodeRecursive(childNode, previousTags);
       }

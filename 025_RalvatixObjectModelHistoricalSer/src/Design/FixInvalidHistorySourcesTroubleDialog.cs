@@ -7,7 +7,6 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Binding.Design;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.Tools.Binding.Design;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 
@@ -217,7 +216,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
         private static bool SelectAttributeForHistorySource(out AttributeDescriptorLocator attributeLocator)
         {
             attributeLocator = null;
-            using (var dialog = new AttributeDescriptorLocatorEditorForm(null, null))
+            using (var dialog = new AttributeDescriptorLocatorEditorForm((AttributeDescriptorLocator)null, null, false))
                 if (dialog.ShowDialog() == DialogResult.OK)
                     attributeLocator = dialog.AttributeDescriptorLocator;
             return attributeLocator != null;

@@ -43,7 +43,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             // m_browserControl
             // 
             this.m_browserControl.Caption = "Select data group in SQL connector:";
-            this.m_browserControl.CurrentPeekStyle = Ralvatix.ObjectModel.Trees.Design.PeekStyle.AllProjects;
+            this.m_browserControl.CurrentPeekStyle = Ralvatix.ObjectModel.Trees.Design.PeekStyle.PeekBoth;
             resources.ApplyResources(this.m_browserControl, "m_browserControl");
             this.m_browserControl.MultiSelect = false;
             this.m_browserControl.Name = "m_browserControl";

@@ -220,9 +220,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             get
             {
                 var listGr = new List<string>();
-                if (CurrentViewerType == PeekStyle.Library)
+                if (CurrentViewerType == PeekStyle.PeekFromLibrary)
                 {
-                    IEnumerable<IProjectItem> hTrends = Project.Instance.ProjectItems.Where(i => i.ProjectItemType == ProjectItemType.Trend);
+                    IEnumerable<IProjectItem> hTrends = Project.Instance.ProjectItems.Where(i => i.ProjectItemType == ProjectItemType.Normal);
 
                     foreach (var curproj in hTrends)
                     {
@@ -267,15 +267,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
                 if (curContext is TaggedObjectPrimaryTreeNode)
                 {
-                    return PeekStyle.ThisProject;
+                    return PeekStyle.PeekFromProject;
                 }
                 
                 if (curContext is TaggedObjectLibraryTreeNode)
                 {
-                    return PeekStyle.Library;
+                    return PeekStyle.PeekFromLibrary;
                 }
 
-                return PeekStyle.AllProjects;
+                return PeekStyle.PeekBoth;
             }
         }
 
@@ -514,7 +514,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             {
                 // When the tag or attribute cannot be resolved, a placeholder descriptor of
                 // unknown type keeps the pen listed.
-                attrDescr = new AttributeDescriptor(pen.Attribute, string.Empty, AttributeValue.TypeCode.Unknown);
+                attrDescr = new AttributeDescriptor(pen.Attribute, string.Empty, AttributeValue.TypeCode.Undefined);
             }
 
             var selInfo = new SelectedTagSourceInfo
@@ -750,8 +750,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
             if (ContextHistoricalManager != null && builder.Locator != null)
             {
-                hisSource = (HistorySource)HistoricalManagerHelper.GetHistorySource(builder.Locator,
-                                                                                    ContextHistoricalManager,
+                hisSource = (HistorySource)HistoricalManagerHelper.GetHistorySource(ContextHistoricalManager,
+                                                                                    builder.Locator,
                                                                                     m_context,
                                                                                     builder.HistoryGroup);
             }
@@ -779,7 +779,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         private AttributeDescriptorLocator GetAttributeLocatorFromTagDescriptor(TagDescriptor tag, object context, string attrname)
         {
-            return AttributeDescriptorLocator.Load(tag, attrname, context, PathType.Full);
+            return AttributeDescriptorLocator.Load(tag, attrname, context, PathType.Absolute);
         }
 
         private AttributeDescriptorLocator GetAttributeLocatorFromHistorySource(IHistorySource pen, object context, out TagDescriptor tagDescr)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.ProjectServices;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage;
@@ -131,10 +130,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			// Any mode other than ByOneDay or ByDays shows as loading by points.
 			switch (_builder.StartDownloadMode)
 			{
-				case DownloadMode.ByOneDay:
+				case DownloadMode.OneDay:
 					m_startLoadingByOneDayRadioButton.Checked = true;
 					break;
-				case DownloadMode.ByDays:
+				case DownloadMode.AllDays:
 					m_startLoadingByAllDaysRadioButton.Checked = true;
 					break;
 				default:
@@ -419,19 +418,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			_builder.DeletePointTimeStampAndQuality = m_pointTimeStampAndQualityDeleteCheckBox.Checked;
 			if (m_startLoadingByPointsRadioButton.Checked)
 			{
-				_builder.StartDownloadMode = DownloadMode.ByPoints;
+				_builder.StartDownloadMode = DownloadMode.Points;
 			}
 			else if (m_startLoadingByOneDayRadioButton.Checked)
 			{
-				_builder.StartDownloadMode = DownloadMode.ByOneDay;
+				_builder.StartDownloadMode = DownloadMode.OneDay;
 			}
 			else
 			{
-				_builder.StartDownloadMode = DownloadMode.ByDays;
+				_builder.StartDownloadMode = DownloadMode.AllDays;
 			}
 
 			// The day-based modes always store a package size of 1.
-			_builder.LoadingPackageSizeInPoints = _builder.StartDownloadMode == DownloadMode.ByPoints
+			_builder.LoadingPackageSizeInPoints = _builder.StartDownloadMode == DownloadMode.Points
 													  ? (int)m_loadingPackageSizeNumericUpDown.Value
 													  : 1;
 			// The interval value and type are saved even when generation is off.
@@ -450,19 +449,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			// handler.
 			if (m_intervalUnitComboBox.SelectedIndex == 0)
 			{
-				_builder.UnitIntervalGenerate = IntervalTimeUnits.Secunds;
+				_builder.UnitIntervalGenerate = IntervalTimeUnits.Second;
 			}
 			if (m_intervalUnitComboBox.SelectedIndex == 1)
 			{
-				_builder.UnitIntervalGenerate = IntervalTimeUnits.Minutes;
+				_builder.UnitIntervalGenerate = IntervalTimeUnits.Minute;
 			}
 			if (m_intervalUnitComboBox.SelectedIndex == 2)
 			{
-				_builder.UnitIntervalGenerate = IntervalTimeUnits.Hours;
+				_builder.UnitIntervalGenerate = IntervalTimeUnits.Hour;
 			}
 			if (m_intervalUnitComboBox.SelectedIndex == 3)
 			{
-				_builder.UnitIntervalGenerate = IntervalTimeUnits.Millisecunds;
+				_builder.UnitIntervalGenerate = IntervalTimeUnits.Millisecond;
 			}
 		}
 

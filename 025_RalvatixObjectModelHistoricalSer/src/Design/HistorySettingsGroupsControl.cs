@@ -10,7 +10,6 @@ using System.IO;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.UIBlocks.ActiveTreeView;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.HostFramework;

@@ -346,7 +346,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             {
                 peekProjectElementForm.IsMultySelect = false;
                 peekProjectElementForm.Text = Strings.SelectTaggedObjectForTrending;
-                peekProjectElementForm.CurrentPeekStyle = PeekStyle.SelectSingleTreeObject;
+                peekProjectElementForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
                 peekProjectElementForm.SetTypesToSelect(new[] { typeof(TaggedObject) });
                 if (peekProjectElementForm.ShowDialog() == DialogResult.OK)
                 {
@@ -375,7 +375,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             {
                 peekProjectElementForm.IsMultySelect = false;
                 peekProjectElementForm.Text = Strings.SelectTagForTrending;
-                peekProjectElementForm.CurrentPeekStyle = PeekStyle.SelectSingleTreeObject;
+                peekProjectElementForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
                 peekProjectElementForm.SetTypesToSelect(new[] { typeof(TagDescriptor) });
                 if (peekProjectElementForm.ShowDialog() == DialogResult.OK)
                 {

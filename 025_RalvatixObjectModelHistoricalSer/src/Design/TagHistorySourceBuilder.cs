@@ -13,7 +13,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Xml;
 using System.Linq;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Design
@@ -49,7 +48,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             Constraints.CheckNotNullOrEmpty(tagName, "tagName");
             this.m_owner = owner;
             this.m_tagName = tagName;
-            this.m_locator = ObjectTreeNodeLocator.Create((ObjectTreeNode)owner, null, PathType.FullPath);
+            this.m_locator = ObjectTreeNodeLocator.Create((ObjectTreeNode)owner, null, PathType.Absolute);
             // One entry per settings group, kept in first-seen order; each list gathers that
             // group's attributes for this tag.
             var attributes = new List<KeyValuePair<Guid, List<string>>>(10);
@@ -96,7 +95,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             // The caller's array is stored as given; the property getter hands out a shallow
             // clone, but the inner attribute arrays stay shared.
             this.m_settingsGroupAndAttributes = settingsGroupAndAttributes;
-            this.m_locator = ObjectTreeNodeLocator.Create((ObjectTreeNode)owner, null, PathType.FullPath);
+            this.m_locator = ObjectTreeNodeLocator.Create((ObjectTreeNode)owner, null, PathType.Absolute);
         }
 
         /// <summary>
@@ -262,7 +261,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                         LongProcessUI.DoStep(((INamed)builder.Owner).FullName + "." + builder.TagName);
                         foreach (KeyValuePair<Guid, string[]> item in builder.SettingsGroupAndAttributes)
                             foreach (var attribute in item.Value)
-                                historySourceBuilders.Add( new HistorySourceBuilder(ObjectTreeNodeLocator.Create((ObjectTreeNode)builder.Owner, null, PathType.FullPath), builder.TagName, attribute, item.Key) );
+                                historySourceBuilders.Add( new HistorySourceBuilder(ObjectTreeNodeLocator.Create((ObjectTreeNode)builder.Owner, null, PathType.Absolute), builder.TagName, attribute, item.Key) );
                     }
                     #endregion
                 }

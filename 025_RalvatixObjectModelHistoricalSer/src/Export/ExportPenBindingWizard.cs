@@ -1,5 +1,3 @@
-using Ralvatix.ObjectModel.Parameters;
-using Ralvatix.Tools.Information;
 using Ralvatix.Tools.Utilities;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;

@@ -234,7 +234,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             // configured TimeDirection.
             var timeDirection = ExporterTimeDirection.ToPast;
 
-            if (FetchMode == ExporterFetchMode.Current)
+            if (FetchMode == ExporterFetchMode.RealTime)
             {
                 currentTime = DateTime.UtcNow;
                 // Milliseconds are dropped so the timestamps start on a whole second. For example,
@@ -397,12 +397,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             base.OnDesignModeChanging(state);
             // Entering Design mode resets the tag from the owner's configuration and clears
             // "Make". Termination cancels and joins a running export.
-            if (state == ProjectItemState.Design)
+            if (state == ProjectItemState.Creating)
             {
                 // init exporter tag fields
                 SetupSourceTag();
             }
-            else if (state == ProjectItemState.Terminated)
+            else if (state == ProjectItemState.Clearing)
             {
                 StopExport();
             }            
@@ -618,7 +618,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             upperTime = default(DateTime);
             lowerTime = default(DateTime);
             var step = fetchStep*(maxFetchRowCount - 1);
-            if (timeDirection == ExporterTimeDirection.FromPast)
+            if (timeDirection == ExporterTimeDirection.ToFuture)
             {
                 lowerTime = currentTime;
                 switch (fetchStepUnit)
@@ -728,7 +728,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
         {
             DateTime lowerTime;
             DateTime upperTime;
-            if (timeDirection == ExporterTimeDirection.FromPast)
+            if (timeDirection == ExporterTimeDirection.ToFuture)
             {
                 lowerTime = currentTime;
                 // "On change" exports have no fixed step, so the window is the full
@@ -779,7 +779,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             // Both directions are reversed for BottomUp output. TimeDirection therefore does not
             // affect the output order here.
             if ((timeDirection == ExporterTimeDirection.ToPast && outputDirection == ExporterOutputDirection.BottomUp) ||
-                (timeDirection == ExporterTimeDirection.FromPast && outputDirection == ExporterOutputDirection.BottomUp))
+                (timeDirection == ExporterTimeDirection.ToFuture && outputDirection == ExporterOutputDirection.BottomUp))
             {
                 ReverseData(state, presets);
             }
@@ -893,7 +893,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             var timeInterval = new DateTimeInterval(
                                                     (maxFetchRowCount*fetchStep),
                                                     fetchStepUnit,
-                                                    DateTimeRounding.Generic,
+                                                    DateTimeRounding.None,
                                                     fetchStep,
                                                     fetchStepUnit);
             // The boundaries come from the library splitter, which uses local time zone rules. The
@@ -1299,7 +1299,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
         {
             List<DateTime> timeData = new List<DateTime>(maxFetchRowCount);
             DateTime time = currentTime;
-            int fetchStep = timeDirection == ExporterTimeDirection.FromPast ? fetchStepInSeconds : -fetchStepInSeconds;
+            int fetchStep = timeDirection == ExporterTimeDirection.ToFuture ? fetchStepInSeconds : -fetchStepInSeconds;
             for (int i = 0; i < maxFetchRowCount; i++)
             {
                 timeData.Add(time);
@@ -1320,11 +1320,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             if (timeDate[0] > timeDate[timeDate.Length - 1])
             {
                 return (timeDirection == ExporterTimeDirection.ToPast && outputDirection == ExporterOutputDirection.TopDown ||
-                        timeDirection == ExporterTimeDirection.FromPast && outputDirection == ExporterOutputDirection.BottomUp);
+                        timeDirection == ExporterTimeDirection.ToFuture && outputDirection == ExporterOutputDirection.BottomUp);
             }
             return timeDate[0] < timeDate[timeDate.Length - 1] &&
                    (timeDirection == ExporterTimeDirection.ToPast && outputDirection == ExporterOutputDirection.BottomUp ||
-                    timeDirection == ExporterTimeDirection.FromPast && outputDirection == ExporterOutputDirection.TopDown);
+                    timeDirection == ExporterTimeDirection.ToFuture && outputDirection == ExporterOutputDirection.TopDown);
         }
 
         /// <summary>

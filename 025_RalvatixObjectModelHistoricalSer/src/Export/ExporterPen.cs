@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export {
       m_binding = penSource.Binding;
 
       if (CheckBindingSource(penSource.Binding)) {
-        m_penReader = TrendPenData.TrendPenDataFactory.OpenSyncReader(m_owner.HistoricalManager, m_owner, penSource.Binding);
+        m_penReader = Primitives.CommonTrend.TrendData.TrendPenData.TrendPenDataFactory.OpenSyncReader(m_owner.HistoricalManager, m_owner, penSource.Binding);
         return true;
       }
 

@@ -7,16 +7,8 @@ using Ralvatix.Tools.CustomSerialize;
 
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Invocation;
-using Ralvatix.ObjectModel.Invocation.Primitives;
-using Ralvatix.ObjectModel.Naming;
 using Ralvatix.ObjectModel.Resources;
-using Ralvatix.ObjectModel.Resources.Primitives;
-using Ralvatix.ObjectModel.Security;
-using ST = Ralvatix.ObjectModel.StringTable;
-using Ralvatix.GraphicEngine.Core;
 using Ralvatix.ObjectModel;
-using Ralvatix.ObjectModel.HistoricalService.Export.ExportEngines;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Export
 {

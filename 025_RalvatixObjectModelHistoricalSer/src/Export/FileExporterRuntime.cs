@@ -3,12 +3,9 @@ using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.IO;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
-using Ralvatix.ObjectModel.HistoricalService.Trend;
-using Ralvatix.ObjectModel.Parameters;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Environments;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 
@@ -149,7 +146,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             base.OnDesignModeChanging(state);
 
             // Tag values are refreshed from the design object only when entering design view.
-            if (state != ProjectItemState.DesignView)
+            if (state != ProjectItemState.Creating)
             {
                 return;
             }

@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
                 return Strings.NotUsed;
             }
 
-            foreach ( var item in project.ProjectItems )
+            foreach ( IProjectItem item in project.ProjectItems )
             {
                 if ( CheckIfIsUsed( item ) )
                 {
@@ -104,7 +104,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
                                               if ( CheckIfIsUsed( projectItem ) )
                                               {
                                                   // Значит нельзя.
-                                                  throw new LicenseException( Strings.DBHistoryStorageNotLicensed );
+                                                  throw new Ralvatix.Tools.Security.LicenseException( Strings.DBHistoryStorageNotLicensed );
                                               }
                                           } );
         }
@@ -141,7 +141,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         /// </summary>
         private bool CheckIfIsUsed( IProjectItem projectItem )
         {
-            if ( projectItem.ProjectItemType == ProjectItemType.Local )
+            if ( projectItem.ProjectItemType == ProjectItemType.Normal )
             {
                 IHistorySettingsGroupCollection settingsGroupCollection =
                     ((IHistoricalManager)((IServiceProvider) projectItem).GetService(typeof (IHistoricalManager))).HistorySettingsGroups;

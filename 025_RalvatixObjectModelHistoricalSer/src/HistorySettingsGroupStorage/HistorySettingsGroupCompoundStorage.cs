@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CompoundFile;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
 using Ralvatix.Tools.Utilities;
@@ -312,7 +311,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 				case TypeCode.Decimal:
 					CopyStorage<Decimal>(streamService, streamId, tempStreamId, attributeType);
 					break;
-				case TypeCode.Bool:
+				case TypeCode.Boolean:
 					CopyStorage<bool>(streamService, streamId, tempStreamId, attributeType);
 					break;
 				case TypeCode.DateTime:

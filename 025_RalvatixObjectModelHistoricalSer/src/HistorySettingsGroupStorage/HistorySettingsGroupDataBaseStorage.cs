@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage;

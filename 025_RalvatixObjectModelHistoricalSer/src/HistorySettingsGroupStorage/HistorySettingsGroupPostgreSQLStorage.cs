@@ -8,12 +8,10 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Threading;
 using System.Threading.Tasks;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.HistoryDataStorage.TrendProcessing;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Reflection;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ConnectionManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
@@ -313,9 +311,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
                 StorageConnectionCollection connectionCollection =
                     (StorageConnectionCollection)connectionManager.Connections;
 
-                foreach (var connValue in connectionCollection)
+                foreach (StorageConnection connValue in connectionCollection)
                 {
-                    if (connValue.Id.Equals(this.ConnectionId) && connValue.ProviderType == ProviderType.PostgreSQLProvider)
+                    if (connValue.Id.Equals(this.ConnectionId) && connValue.ProviderType == ProviderType.PostgreSql)
                     {
                         connectionString = connValue.ConnectionString;
                     }
@@ -328,9 +326,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         {
             var project = Project.Instance;
             LocalProjectItem localProjectItem = null;
-            foreach (var item in project.ProjectItems)
+            foreach (IProjectItem item in project.ProjectItems)
             {
-                if (item.ProjectItemType == ProjectItemType.Local)
+                if (item.ProjectItemType == ProjectItemType.Normal)
                 {
                     localProjectItem = (LocalProjectItem)item;
                     break;

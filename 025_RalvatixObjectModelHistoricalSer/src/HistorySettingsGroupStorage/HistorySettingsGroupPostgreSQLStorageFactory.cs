@@ -27,9 +27,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         {
             var project = Project.Instance;
             LocalProjectItem localProject = null;
-            foreach (var item in project.ProjectItems)
+            foreach (IProjectItem item in project.ProjectItems)
             {
-                if (item.ProjectItemType == ProjectItemType.Local)
+                if (item.ProjectItemType == ProjectItemType.Normal)
                 {
                     localProject = (LocalProjectItem)item;
                     break;
@@ -59,9 +59,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         {
             var project = Project.Instance;
             LocalProjectItem localProject = null;
-            foreach (var item in project.ProjectItems)
+            foreach (IProjectItem item in project.ProjectItems)
             {
-                if (item.ProjectItemType == ProjectItemType.Local)
+                if (item.ProjectItemType == ProjectItemType.Normal)
                 {
                     localProject = (LocalProjectItem)item;
                     break;
@@ -71,7 +71,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
             {
                 var connectionCollection =
                     (StorageConnectionCollection)((IConnectionManager)localProject.GetService(typeof(IConnectionManager))).Connections;
-                foreach (var connection in connectionCollection)
+                foreach (StorageConnection connection in connectionCollection)
                 {
                     if (!string.IsNullOrEmpty(connection.ConnectionString))
                     {
@@ -111,9 +111,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         {
             var project = Project.Instance;
             LocalProjectItem localProject = null;
-            foreach (var item in project.ProjectItems)
+            foreach (IProjectItem item in project.ProjectItems)
             {
-                if (item.ProjectItemType == ProjectItemType.Local)
+                if (item.ProjectItemType == ProjectItemType.Normal)
                 {
                     localProject = (LocalProjectItem)item;
                     break;
@@ -127,7 +127,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 
                 if (connectionCollection.Count > 0)
                 {
-                    foreach (var item in connectionCollection)
+                    foreach (StorageConnection item in connectionCollection)
                     {
                         if (!string.IsNullOrEmpty(item.ConnectionString))
                         {

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Runtime.Serialization;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage;
@@ -166,7 +165,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 				case TypeCode.Decimal:
 					ClearStorage<Decimal>(id, attributeType);
 					break;
-				case TypeCode.Bool:
+				case TypeCode.Boolean:
 					ClearStorage<bool>(id, attributeType);
 					break;
 				case TypeCode.DateTime:
@@ -242,7 +241,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 			{
 				if (m_storage != null)
 				{
-					m_storage.Open(AccessMode.ReadOnly);
+					m_storage.Open(AccessMode.Read);
 				}
 
 				result = m_storage.GetStorageId();

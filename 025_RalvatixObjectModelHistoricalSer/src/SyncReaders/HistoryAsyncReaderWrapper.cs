@@ -8,7 +8,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.SyncReaders
 	/// Forwards reads to the wrapped reader; Dispose only drops the reference and never disposes
 	/// the source.
 	/// </summary>
-	class HistoryAsyncReaderWrapper : IHistoryAsyncReader1
+	class HistoryAsyncReaderWrapper : IHistoryAsyncReader1Ex
 	{
 		public HistoryAsyncReaderWrapper(IHistoryAsyncReader1 source)
 		{
@@ -22,6 +22,16 @@ namespace Ralvatix.ObjectModel.HistoricalService.SyncReaders
 		public IList<Ralvatix.Tools.AttributeValue> EndReadRaw(IAsyncResult result)
 		{
 			return m_source.EndReadRaw(result);
+		}
+		#endregion
+		#region IHistoryAsyncReader1Ex Members
+		public IAsyncResult BeginReadInterpolated(DateTime startTime, DateTime endTime, int count, bool includeBounds, int intervalsCount, IntervalSplitMode splitMode, AsyncCallback callback, object state)
+		{
+			return InterpolatedHistoryDataHelper.BeginReadInterpolated(m_source, startTime, endTime, count, includeBounds, intervalsCount, splitMode, callback, state);
+		}
+		public IList<Ralvatix.Tools.AttributeValue> EndReadInterpolated(IAsyncResult result)
+		{
+			return InterpolatedHistoryDataHelper.EndReadInterpolated(m_source, result);
 		}
 		#endregion
 		#region IDisposable Members

@@ -33,13 +33,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Testing
 			{
 				case AttributeValue.TypeCode.Byte:
 					return new AttributeValue((byte)milliseconds);
-				case AttributeValue.TypeCode.Short:
+				case AttributeValue.TypeCode.Int16:
 					return new AttributeValue((short)milliseconds);
-				case AttributeValue.TypeCode.Integer:
+				case AttributeValue.TypeCode.Int32:
 					return new AttributeValue((int)milliseconds);
-				case AttributeValue.TypeCode.Long:
+				case AttributeValue.TypeCode.Int64:
 					return new AttributeValue(milliseconds);
-				case AttributeValue.TypeCode.Float:
+				case AttributeValue.TypeCode.Single:
 					// The fractional parts make floating-point values distinguishable from integer
 					// ones.
 					return new AttributeValue((float)milliseconds + 0.5f);
@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Testing
 			// DivideByZeroException. Because the loop includes endTime, up to pointCount + 1
 			// points are written, e.g. 0..10 s with 5 points gives steps of 2 s and 6 points.
 			var timeInterval = new TimeSpan((endTime - startTime).Ticks / pointCount);
-			var attributeValue = new AttributeValue(AttributeValue.TypeCode.Integer);
+			var attributeValue = new AttributeValue(AttributeValue.TypeCode.Int32);
 			var random = new Random();
 			for (var time = startTime; time <= endTime; time += timeInterval)
 			{

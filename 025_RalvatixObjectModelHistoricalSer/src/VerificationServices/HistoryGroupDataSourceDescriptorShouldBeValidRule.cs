@@ -6,7 +6,6 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.DataSourcesSettings;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.InterfaceProvider;

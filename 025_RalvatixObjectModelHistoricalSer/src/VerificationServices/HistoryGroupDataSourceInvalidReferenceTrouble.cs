@@ -3,7 +3,6 @@ using System;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Verbs;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.VerificationServices;
 

@@ -10,7 +10,6 @@ using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.DataSourcesSettings;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
@@ -19,7 +18,6 @@ using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalService.VerificationServices;
 using OM = Ralvatix.ObjectModel;
 using OB = Ralvatix.ObjectModel.Binding;
-using CD = Ralvatix.Tools.UIBlocks.ControlDrawItems;
 using HST = Ralvatix.ObjectModel.HistoricalService;
 
 namespace Ralvatix.ObjectModel.HistoricalService.VerificationServices

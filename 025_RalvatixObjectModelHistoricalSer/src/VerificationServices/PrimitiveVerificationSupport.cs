@@ -5,10 +5,8 @@ using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.VerificationServices;
 
 using Ralvatix.GraphicEngine;
-using Ralvatix.ObjectModel.GraphicsBindingInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
-using Ralvatix.ObjectModel.ControllersBinding;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.InterfaceProvider;
 

@@ -4,6 +4,7 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService.DataSources;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.VerificationServices;
@@ -26,9 +27,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.VerificationServices
 
             if (tagLocator != null)
             {
-                // Resolution is always tried against the owner four levels up, the same root for
-                // both attempts.
-                if (tagLocator.Find(desc.Owner.Owner.Owner.Owner) != null)
+                // Resolution is always tried against the owner node, the same root for both
+                // attempts.
+                if (tagLocator.Find(desc.GetOnwnerNode()) != null)
                 {
                     return;
                 }
@@ -36,7 +37,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.VerificationServices
                 // A relative locator that no longer resolves may still resolve once made absolute
                 // against the descriptor's owner.
                 tagLocator = (TagDescriptorLocator)tagLocator.ConvertToAbsolute(desc.Owner);
-                if (tagLocator.Find(desc.Owner.Owner.Owner.Owner) != null)
+                if (tagLocator.Find(desc.GetOnwnerNode()) != null)
                 {
                     // Side effect: the descriptor keeps the absolute locator, so later checks
                     // succeed on the first attempt.

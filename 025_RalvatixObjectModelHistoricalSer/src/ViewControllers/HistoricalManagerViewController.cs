@@ -267,7 +267,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 			{
 				taggetObjectPeekForm.IsMultySelect = false;
 				taggetObjectPeekForm.Text = Strings.SelectTaggedObjectForTrending;
-				taggetObjectPeekForm.CurrentPeekStyle = PeekStyle.ProjectStructure;
+				taggetObjectPeekForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
 				taggetObjectPeekForm.SetTypesToSelect(new Type[] {typeof(TaggedObject)});
 				
 				if (taggetObjectPeekForm.ShowDialog() == DialogResult.OK) {
@@ -297,7 +297,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 			{
 				taggetObjectPeekForm.IsMultySelect = false;
 				taggetObjectPeekForm.Text = Strings.SelectTagForTrending;
-				taggetObjectPeekForm.CurrentPeekStyle = PeekStyle.ProjectStructure;
+				taggetObjectPeekForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
 				taggetObjectPeekForm.SetTypesToSelect(new Type[] { typeof(TagDescriptor) });
 				
 				if (taggetObjectPeekForm.ShowDialog() == DialogResult.OK) {

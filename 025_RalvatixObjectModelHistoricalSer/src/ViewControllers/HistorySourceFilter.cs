@@ -9,7 +9,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
     /// <summary>
     /// Shown only in controller projects, at position 3 of the toolbar.
     /// </summary>
-    [SupportedProject(ProjectTypes.Controller)]
+    [SupportedProject(ProjectTypes.Primary)]
     [ToolBarOrder(3)]	
     public class HistorySourceFilter : Filter
     {
@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
         /// Starts deselected; the name and description use the same text.
         /// </summary>
         public HistorySourceFilter() 
-            : base(FilterState.Deselected, Strings.Pens, Strings.Pens, 
+            : base(FilterState.Closed, Strings.Pens, Strings.Pens, 
             LR.GetIcon("Pen.ico"))
         {
         }

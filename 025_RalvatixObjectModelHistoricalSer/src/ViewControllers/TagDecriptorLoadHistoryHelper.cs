@@ -85,6 +85,78 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
             return m_manager.GetDataFromHistorySources(historySourceBuilder.CreateHistorySource(), startDateTime, endDateTime, pointsCount, includeBounds, out values);
         }
 
+        public TimeSpan LoadReserveHistory(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
+        {
+            return m_manager.GetDataFromHistorySources(FindHistorySource(loadAttributeName), startDateTime, endDateTime, pointsCount, includeBounds, out values);
+        }
+
+        public TimeSpan LoadReserveHistoryFromProject(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
+        {
+            return m_manager.GetDataFromHistorySourcesFromReserveStorage(FindHistorySource(loadAttributeName), startDateTime, endDateTime, pointsCount, includeBounds, out values);
+        }
+
+        public TimeSpan LoadReserveHistoryFromAnotherStorage(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName, string reserveStoragePath, string masterStorageId)
+        {
+            return m_manager.GetDataHistoryFromAnotherStorage(FindHistorySource(loadAttributeName), startDateTime, endDateTime, pointsCount, includeBounds, out values, reserveStoragePath, masterStorageId);
+        }
+
+        public TimeSpan LoadReserveHistoryFromAnotherGroup(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName, string storageGroupName)
+        {
+            string sourceName = m_manager.GetSourceName(FindHistorySource(loadAttributeName));
+            Guid settingsGroupGuid = m_manager.GetSettingsGroupIdByName(storageGroupName);
+            return m_manager.GetDataFromHistorySource(sourceName, settingsGroupGuid, startDateTime, endDateTime, pointsCount, includeBounds, out values);
+        }
+
+        /// <summary>
+        /// Gets the type of the source trend storage (of the first attribute's settings group).
+        /// </summary>
+        public TrendStorageTypes GetSourceTrendStorageType()
+        {
+            IHistorySettingsGroupStorage settingsGroupStorage = m_manager.HistorySettingsGroups[m_historySources[0].SettingsGroupId].HistorySettingsGroupStorage;
+            if (settingsGroupStorage.TypeId == HistorySettingsGroupStorage.HistorySettingsGroupFileStorage.StorageTypeId)
+            {
+                return TrendStorageTypes.FileStorage;
+            }
+            return TrendStorageTypes.CompoundStorage;
+        }
+
+        public string GetMasterStorageId()
+        {
+            return m_manager.HistorySettingsGroups[m_historySources[0].SettingsGroupId].HistorySettingsGroupStorage.GetStorageId();
+        }
+
+        public bool GetIsTrendReservation()
+        {
+            return m_manager.HistorySettingsGroups[m_historySources[0].SettingsGroupId].UseReserveStorage;
+        }
+
+        /// <summary>
+        /// Names of the other settings groups that also hold the first attribute's source.
+        /// </summary>
+        public List<string> GetHistorySettingsGroupsName()
+        {
+            List<string> settingsGroupsNames = new List<string>();
+            Guid ownGroupId = m_historySources[0].SettingsGroupId;
+            string sourceName = m_manager.GetSourceName(m_historySources[0].CreateHistorySource());
+            foreach (IHistorySettingsGroup historySettingsGroup in m_manager.HistorySettingsGroups)
+            {
+                if (!historySettingsGroup.Id.Equals(ownGroupId) && m_manager.FindHistorySource(sourceName, historySettingsGroup.Id) != null)
+                    settingsGroupsNames.Add(historySettingsGroup.Name);
+            }
+            return settingsGroupsNames;
+        }
+
+        /// <summary>
+        /// The history source of the attribute named in "Attribute | Group" form, as LoadHistory finds it.
+        /// </summary>
+        private HistorySource FindHistorySource(string loadAttributeName)
+        {
+            m_loadAttributeName = loadAttributeName.Split('|')[0].Trim();
+            HistorySourceBuilder historySourceBuilder = m_historySources.Find(FindLoadAttributeName);
+            m_loadAttributeName = string.Empty;
+            return (HistorySource)historySourceBuilder.CreateHistorySource();
+        }
+
         /// <summary>
         /// Predicate for List.Find; it compares exactly and case-sensitively against the static
         /// key.

@@ -137,7 +137,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
       {
         // A single selection edits just the controller's node; the dialog applies its own changes.
         var node = (ObjectTreeNode)controllerToExtend.ModelItem;
-        IList<ObjectTreeNode> objs = new List<ObjectTreeNode>();
+        List<ObjectTreeNode> objs = new List<ObjectTreeNode>();
         objs.Add(node);
         using (var dialog = new EditHistorySourcesForTaggedObjectsDialog(objs, false, true))
         {

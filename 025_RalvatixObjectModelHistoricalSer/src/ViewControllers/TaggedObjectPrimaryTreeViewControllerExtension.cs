@@ -9,22 +9,14 @@ using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.ObjectModel.ViewControllers;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.Verbs;
-using Ralvatix.Tools.DesignTime;
-using Ralvatix.Tools.Operations;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.BlockInstances;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalService.Design;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.PresentationManaging;
-using Ralvatix.ObjectModel.GraphicsBindingInterfaces;
-using Ralvatix.ObjectModel.Collections;
 using Ralvatix.ObjectModel.DataSources;
-using Ralvatix.ObjectModel.HistoricalService.Assemblies;
-using Ralvatix.ObjectModel.DataSourcesSettings;
 
 using WF = System.Windows.Forms;
 using PRJ = Ralvatix.ObjectModel.ProjectManaging;
@@ -88,7 +80,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 			ObjectTreeNode root = ((OBM::Trees.ObjectTree)controllerToExtend.ModelItem).RootNode;
 			List<ObjectTreeNode> list = new List<ObjectTreeNode>();
 			list.Add(root);
-			using (EditHistorySourcesForTaggedObjectsDialog form = new EditHistorySourcesForTaggedObjectsDialog(list, showForTree : true, iocModifiedOnOk : true))
+			using (EditHistorySourcesForTaggedObjectsDialog form = new EditHistorySourcesForTaggedObjectsDialog(list, true, true))
 			{
 				form.ShowDialog();
 			}

@@ -5,19 +5,10 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Expressions;
-using Ralvatix.Tools.ChangingEntities;
-using Ralvatix.Tools.EventBindings;
-using Ralvatix.Tools.WMIServices;
-using Ralvatix.Tools.CommonDialogs;
 using Ralvatix.Tools.UIBlocks;
-using Ralvatix.Tools.UIBlocks.SelectionProviders;
-using Ralvatix.Tools.Verbs;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.Tools.Utilities.Strings;
 
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.DataSourcesSettings;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Export;
@@ -26,9 +17,6 @@ using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 
 using WF = System.Windows.Forms;
-using CPR = Ralvatix.ObjectModel.ClipboardServices.Formats;
-using CDI = Ralvatix.Tools.UIBlocks.ControlDrawItems;
-using MER = Ralvatix.Tools.Synchronization.MethodEntranceRegistrar;
 
 namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 {
@@ -49,7 +37,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 			base.InitializePrototype ();
 			// The same icon index becomes the default and the value SmallIconIndex returns for
 			// every instance.
-			m_smallIconIndex = DefaultSmallIconIndex = RegisterSmallIcon(LR.GetIcon(GC.ResourceTree.Icons.ExporterXml));
+			m_smallIconIndex = DefaultSmallIconIndex = RegisterSmallIcon(LR.GetIcon("ExporterXml.ico"));
 		}
 
 		protected override WF::DragDropEffects GetAllowedDragDropEffects(object modelItem)

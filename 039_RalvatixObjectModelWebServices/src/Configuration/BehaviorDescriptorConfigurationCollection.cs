@@ -4,7 +4,6 @@ using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools.Logging;
 using System.Collections.Generic;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServices.Resources;
 #endregion //Using Directives

@@ -6,7 +6,6 @@ using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.Tools.Logging;
-using Ralvatix.Tools.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Ralvatix.ObjectModel.WebServices.Resources;
 #endregion //Using Directives

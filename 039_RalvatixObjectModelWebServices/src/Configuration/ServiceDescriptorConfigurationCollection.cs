@@ -4,7 +4,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.Tools.Base;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.ObjectModel.WebServices.Resources;
 
 #endregion //Using Directives

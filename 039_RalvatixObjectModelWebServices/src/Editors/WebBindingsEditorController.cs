@@ -7,7 +7,6 @@ using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.ObjectModel.WebServiceBase.Editors;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.InterfaceProvider;
-using Ralvatix.ObjectModel.Contracts;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Logging;
 using Ralvatix.ObjectModel.WebServices.Resources;
@@ -108,7 +107,7 @@ namespace Ralvatix.ObjectModel.WebServices.Editors
                 DialogResult dRes = MessageBox.Show(m_Dialog, Ralvatix.ObjectModel.WebServiceBase.Resources.Strings.ConfirmationClose,
                     Ralvatix.ObjectModel.WebServiceBase.Resources.Strings.Attention, MessageBoxButtons.YesNo,
                     MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1,
-                    UIUtilities.CreateMessageBoxOptions());
+                    UIUtilities.CreateMessageBoxOptions(m_Dialog));
                 try
                 {
                     if (dRes == DialogResult.No)

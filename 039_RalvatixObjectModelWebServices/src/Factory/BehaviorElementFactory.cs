@@ -2,7 +2,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
-using Ralvatix.Tools.Collections.Contracts;
 using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServiceBase;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
@@ -34,8 +33,8 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
             // Each registration ties a behavior element kind to the GUID of its descriptor type
             // and to the creator that builds it; adding a new element kind needs a line here,
             // otherwise the factory cannot create it.
-            RegisterBehaviorElement(WebBehaviorElement.DataContractSerializerElement, typeof(DataContractSerializerElement).GUID, CreateDataContractSerializerElement);
-            RegisterBehaviorElement(WebBehaviorElement.ClientViaElement, typeof(ClientViaElement).GUID, CreateClientViaElement);
+            RegisterBehaviorElement(WebBehaviorElement.DataContractSerializer, typeof(DataContractSerializerElement).GUID, CreateDataContractSerializerElement);
+            RegisterBehaviorElement(WebBehaviorElement.ClientVia, typeof(ClientViaElement).GUID, CreateClientViaElement);
         }
 
         #endregion // Constructors

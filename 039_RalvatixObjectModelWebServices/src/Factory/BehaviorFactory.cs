@@ -2,7 +2,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
-using Ralvatix.Tools.Collections.Contracts;
 using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServiceBase;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
@@ -33,7 +32,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         {
             // Only the custom behavior kind is registered; every behavior this factory builds is a
             // BehaviorDescriptor keyed by that type's GUID.
-            RegisterBehavior(WebBehavior.CustomBehavior, typeof(BehaviorDescriptor).GUID, CreateCustomBehaviorDescriptor);
+            RegisterBehavior(WebBehavior.Custom, typeof(BehaviorDescriptor).GUID, CreateCustomBehaviorDescriptor);
         }
 
         #endregion// Constructors

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
 using Ralvatix.ObjectModel.WebServiceBase;
-using Ralvatix.Tools.Collections.Contracts;
 using Ralvatix.Tools.Base;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
@@ -37,9 +36,9 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         {
             // Each registration pairs a binding kind with the descriptor GUID, the WCF binding
             // type it wraps and its creator; the three kinds share one creator pattern.
-            RegisterBinding(WebBinding.BasicHttpSystemBinding, typeof(BasicHttpSystemBindingDescriptor).GUID, typeof(BasicHttpBinding), CreateConfigBasicHttpSystemBindingDescriptor);
-            RegisterBinding(WebBinding.NetTcpSystemBinding, typeof(NetTcpSystemBindingDescriptor).GUID, typeof(NetTcpBinding), CreateConfigNetTcpSystemBindingDescriptor);
-            RegisterBinding(WebBinding.WsHttpSystemBinding, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding), CreateConfigWsHttpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.BasicHttp, typeof(BasicHttpSystemBindingDescriptor).GUID, typeof(BasicHttpBinding), CreateConfigBasicHttpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.NetTcp, typeof(NetTcpSystemBindingDescriptor).GUID, typeof(NetTcpBinding), CreateConfigNetTcpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.WsHttp, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding), CreateConfigWsHttpSystemBindingDescriptor);
         }
 
         #endregion // Constructors
@@ -74,7 +73,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateConfigBasicHttpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateConfigBasicHttpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // A display name is made only when both a native name and an owner exist; otherwise
             // the descriptor gets a null name while keeping the native name as given.
@@ -91,7 +90,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateConfigNetTcpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateConfigNetTcpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // Same naming rule: an empty native name or a missing owner gives a null name.
             string name = (string.IsNullOrEmpty(nativename) || owner == null) ? null : owner.CreateChildItemName<IWebSvcBindingDescriptor>(nativename);
@@ -106,7 +105,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateConfigWsHttpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateConfigWsHttpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // Same naming rule: an empty native name or a missing owner gives a null name.
             string name = (string.IsNullOrEmpty(nativename) || owner == null) ? null : owner.CreateChildItemName<IWebSvcBindingDescriptor>(nativename);

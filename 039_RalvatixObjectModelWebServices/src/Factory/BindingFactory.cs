@@ -2,7 +2,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
-using Ralvatix.Tools.Collections.Contracts;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 using Ralvatix.Tools;
@@ -40,9 +39,9 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         {
             // Registers the same three binding kinds and descriptor GUIDs as the configuration
             // factory, with this class's own creators.
-            RegisterBinding(WebBinding.BasicHttpSystemBinding, typeof(BasicHttpSystemBindingDescriptor).GUID, typeof(BasicHttpBinding), CreateBasicHttpSystemBindingDescriptor);
-            RegisterBinding(WebBinding.NetTcpSystemBinding, typeof(NetTcpSystemBindingDescriptor).GUID, typeof(NetTcpBinding), CreateNetTcpSystemBindingDescriptor);
-            RegisterBinding(WebBinding.WsHttpSystemBinding, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding), CreateWsHttpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.BasicHttp, typeof(BasicHttpSystemBindingDescriptor).GUID, typeof(BasicHttpBinding), CreateBasicHttpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.NetTcp, typeof(NetTcpSystemBindingDescriptor).GUID, typeof(NetTcpBinding), CreateNetTcpSystemBindingDescriptor);
+            RegisterBinding(WebBinding.WsHttp, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding), CreateWsHttpSystemBindingDescriptor);
         }
 
         #endregion // Constructors
@@ -76,7 +75,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateBasicHttpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateBasicHttpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // A name is derived by the owner from the native name only when both are present;
             // otherwise it is null.
@@ -92,7 +91,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateNetTcpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateNetTcpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // Empty native name or null owner leaves the name null.
             string name = (string.IsNullOrEmpty(nativename) || owner == null) ? null : owner.CreateChildItemName<IWebSvcBindingDescriptor>(nativename);
@@ -107,7 +106,7 @@ namespace Ralvatix.ObjectModel.WebServices.Factory
         /// <param name="binding">The WCF binding instance</param>
         /// <param name="owner">The owner of the binding</param>
         /// <returns>Returns the created instance.</returns>
-        private IWebSvcBindingDescriptor CreateWsHttpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateWsHttpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             // Empty native name or null owner leaves the name null.
             string name = (string.IsNullOrEmpty(nativename) || owner == null) ? null : owner.CreateChildItemName<IWebSvcBindingDescriptor>(nativename);

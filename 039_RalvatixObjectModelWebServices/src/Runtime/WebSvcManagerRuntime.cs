@@ -6,7 +6,6 @@ using Ralvatix.Tools.Utilities;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.Tools.Synchronization;
-using Ralvatix.ObjectModel.WebServiceBase.Services.Session;
 using System.Diagnostics;
 using System.Threading;
 

@@ -2,8 +2,6 @@ using System.Resources;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.WebServices.Resources;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Collections.Generic;
-using Ralvatix.Tools.ResourceManagement;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.ObjectModel.WebServiceBase.Services;

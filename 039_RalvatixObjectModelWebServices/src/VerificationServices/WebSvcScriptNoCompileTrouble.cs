@@ -5,8 +5,6 @@ using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.ObjectModel.WebServices.Resources;
 using Ralvatix.ObjectModel.WebServiceBase.Design;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Collections.Generic;
-using Ralvatix.Tools.ResourceManagement;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.VerificationServices;
 using System;

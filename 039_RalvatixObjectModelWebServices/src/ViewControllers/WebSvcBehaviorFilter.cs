@@ -9,11 +9,11 @@ namespace Ralvatix.ObjectModel.WebServices.ViewControllers
 	/// 1.
 	/// </summary>
 	[ToolBarOrderAttribute(2)]
-	[SupportedProjectAttribute(ProjectTypes.WebProject)]
+	[SupportedProjectAttribute(ProjectTypes.Primary)]
 	public class WebSvcBehaviorFilter : Filter
 	{
 		public WebSvcBehaviorFilter()
-			: base(FilterState.Visible, Strings.WebConfigurationBehaviors, Strings.WebConfigurationBehaviors, LR.GetIcon("WebBehaviors.ico"))
+			: base(FilterState.Opened, Strings.WebConfigurationBehaviors, Strings.WebConfigurationBehaviors, LR.GetIcon("WebBehaviors.ico"))
 		{
 		}
 	}

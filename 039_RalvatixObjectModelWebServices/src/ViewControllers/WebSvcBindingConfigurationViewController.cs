@@ -6,7 +6,6 @@ using Ralvatix.Tools.ViewControllers;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.WebServices.Resources;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
-using Ralvatix.ObjectModel.WebServicesInterfaces.Bindings;
 
 namespace Ralvatix.ObjectModel.WebServices.ViewControllers
 {

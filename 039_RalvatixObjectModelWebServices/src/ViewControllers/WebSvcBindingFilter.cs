@@ -8,11 +8,11 @@ namespace Ralvatix.ObjectModel.WebServices.ViewControllers
 	/// Order 1 puts bindings between services (0) and behaviours (2) on the toolbar.
 	/// </summary>
 	[ToolBarOrderAttribute(1)]
-	[SupportedProjectAttribute(ProjectTypes.WebProject)]
+	[SupportedProjectAttribute(ProjectTypes.Primary)]
 	public class WebSvcBindingFilter: Filter
 	{
 		public WebSvcBindingFilter()
-			: base(FilterState.Visible, Strings.WebConfigurationBindings, Strings.WebConfigurationBindings, LR.GetIcon("WebBindings.ico"))
+			: base(FilterState.Opened, Strings.WebConfigurationBindings, Strings.WebConfigurationBindings, LR.GetIcon("WebBindings.ico"))
 		{
 		}
 	}

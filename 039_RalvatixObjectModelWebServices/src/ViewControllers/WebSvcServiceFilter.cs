@@ -6,11 +6,11 @@ using Ralvatix.ObjectModel.WebServices.Resources;
 namespace Ralvatix.ObjectModel.WebServices.ViewControllers
 {
 	[ToolBarOrderAttribute(0)]
-	[SupportedProjectAttribute(ProjectTypes.WebProject)]
+	[SupportedProjectAttribute(ProjectTypes.Primary)]
 	public class WebSvcServiceFilter : Filter
 	{
 		public WebSvcServiceFilter()
-			: base(FilterState.Visible, Strings.WebServices, Strings.WebServices, LR.GetIcon("WebServices.ico"))
+			: base(FilterState.Opened, Strings.WebServices, Strings.WebServices, LR.GetIcon("WebServices.ico"))
 		{
 		}
 	}

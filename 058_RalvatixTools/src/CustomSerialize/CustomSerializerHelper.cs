@@ -70,6 +70,16 @@ namespace Ralvatix.Tools.CustomSerialize
             }
         }
 
+        /// <summary>
+        /// A Ralvatix.Tools.Collections.Collection is both an IList and an IList&lt;T&gt;; this overload settles which is meant.
+        /// </summary>
+        public static void WriteCollection<T, TSynchronizer>(this ICustomSerializer serializer, Collections.Collection<T, TSynchronizer> collection)
+            where T : ICustomSerializable
+            where TSynchronizer : Synchronization.ISynchronizer, new()
+        {
+            serializer.WriteCollection((IList<T>)collection);
+        }
+
         public static void WriteCollection<T>(this ICustomSerializer serializer, IList<T> collection)
             where T : ICustomSerializable
         {

@@ -10,6 +10,27 @@ namespace Ralvatix.Tools.Parameters
     public static class ParametersHelper
     {
         /// <summary>
+        /// The parameters of the given data type, e.g. to offer them in a combo box; with
+        /// <paramref name="singleValueOnly"/> multi-value parameters are left out.
+        /// </summary>
+        public static List<IParameterDescriptor> Filter(IEnumerable<IParameterDescriptor> parameters, Type dataType, bool singleValueOnly)
+        {
+            var result = new List<IParameterDescriptor>();
+            if (parameters == null)
+            {
+                return result;
+            }
+            foreach (IParameterDescriptor parameter in parameters)
+            {
+                if (parameter.DataType == dataType && !(singleValueOnly && parameter.MultiValue))
+                {
+                    result.Add(parameter);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
         /// The current values of the runtime parameters.
         /// </summary>
         public static ParameterValuesCollection GetParameterValues(IRuntimeParametersCollection parameters)

@@ -180,7 +180,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             }
             else
             {
-                m_dateTimeIntervalControl.Interval = new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.Nearest, 1, DateTimeUnit.Day);
+                m_dateTimeIntervalControl.Interval = new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.FromBegin, 1, DateTimeUnit.Day);
                 DataSourceDescriptor.Interval = m_dateTimeIntervalControl.Interval;
             }
             InitParametersControls();
@@ -311,7 +311,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
         /// </summary>
         private void InitToolBar()
         {
-            foreach (var item in EnumBinder.GetCollection(typeof(PointInIntervalIfMany)))
+            foreach (EnumBinder item in EnumBinder.GetCollection(typeof(PointInIntervalIfMany)))
             {
                 var toolStripMenuItem = new ToolStripMenuItem(item.DisplayValue);
                 toolStripMenuItem.Click += OnIntervalIfManyMenuItemClick;
@@ -319,7 +319,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                 m_pointInIntervalIfManyBtn.DropDownItems.Add(toolStripMenuItem);
             }
 
-            foreach (var item in EnumBinder.GetCollection(typeof(PointInIntervalIfNone)))
+            foreach (EnumBinder item in EnumBinder.GetCollection(typeof(PointInIntervalIfNone)))
             {
                 var toolStripMenuItem = new ToolStripMenuItem(item.DisplayValue);
                 toolStripMenuItem.Click += OnIntervalIfNoneMenuItemClick;

@@ -546,7 +546,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
 			// 
 			// m_historyItemSettingsBuilderBindingSource
 			// 
-			this.m_historyItemSettingsBuilderBindingSource.DataSource = typeof(Ralvatix.ObjectModel.HistoricalService.DataSources.Design.HistoryItemSettingsBuilder);
+			this.m_historyItemSettingsBuilderBindingSource.DataSource = typeof(Ralvatix.ObjectModel.HistoricalService.DataSources.HistoryItemSettingsBuilder);
 			this.m_historyItemSettingsBuilderBindingSource.AddingNew += new System.ComponentModel.AddingNewEventHandler(this.OnAddingNew);
 			this.m_historyItemSettingsBuilderBindingSource.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.OnListChanged);
 			// 

@@ -12,7 +12,6 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
-using Ralvatix.Tools.TraceHelpers;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
  
@@ -302,7 +301,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                 if (bo is TaggedObjectLibraryTreeNode)
                 {
                     // For a library node, groups from every page are merged without duplicates.
-                    foreach (var pi in Project.Instance.ProjectItems.Where(i=>i.ProjectItemType == ProjectItemType.Page))
+                    foreach (var pi in Project.Instance.ProjectItems.Where(i=>i.ProjectItemType == ProjectItemType.Normal))
                     {
                         var historicalManager = (IHistoricalManager)pi.GetService(typeof(IHistoricalManager));
                         if (!ReferenceEquals(historicalManager, null))
@@ -394,7 +393,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             {
                 if (!ReferenceEquals(m_tag, null) && !ReferenceEquals(m_tag.AttributeDescriptors, null))
                 {
-                    foreach (var attrDescriptor in m_tag.AttributeDescriptors)
+                    foreach (AttributeDescriptor attrDescriptor in m_tag.AttributeDescriptors)
                     {
                         bool isTrending = CheckTrending(attrDescriptor);
 
@@ -434,7 +433,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
         private static bool CheckTrending(AttributeDescriptor attribute)
         {
             // Every value type except ArrayOfBytes can be recorded to history.
-            return !(attribute.ValueType == AttributeValue.TypeCode.ArrayOfBytes);
+            return !(attribute.ValueType == AttributeValue.TypeCode.Object);
         }
         #endregion
         #region Select attributes

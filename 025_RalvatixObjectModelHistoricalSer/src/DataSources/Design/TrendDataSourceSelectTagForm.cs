@@ -32,7 +32,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             // When the presentation's third-level owner is a library tree node, the browser peeks
             // library objects; otherwise it peeks primary ones.
             m_browserControl.CurrentPeekStyle = ((IPresentation)m_context).Owner.Owner.Owner is
-                TaggedObjectLibraryTreeNode ? PeekStyle.Library : PeekStyle.Primary;
+                TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
             m_browserControl.SetTypesToSelect(typeof(TagDescriptor), typeof(HistorySource));
         }
 

@@ -751,7 +751,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
 
             // A null or Null-typed value at this index adds nothing, not even separators, so the
             // columns of later pens on that line shift to the left.
-            if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Null)
+            if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Undefined)
             {
               if (timeFormat == TrendTimeFormat.Empty)
                 oneColumn = oneColumn + string.Empty;
@@ -891,7 +891,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
             break;
           }
 
-          if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Null)
+          if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Undefined)
           {
             if (!string.IsNullOrEmpty(penInfo.Format))
               writer.Write(CheckString(ExporterBase.FormattingValue(penInfo.Format, value.Value)));

@@ -62,9 +62,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
         return LocatorState.None;
 
       if (locator.CheckValid(context))
-        return LocatorState.Valid;
+        return LocatorState.Ok;
 
-      return LocatorState.Invalid;
+      return LocatorState.Failed;
     }
   }
 }

@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
           continue;
 
         // In Interval mode the time direction and preset time settings are hidden.
-        if ((instance.FetchMode == ExporterFetchMode.Interval) &&
+        if ((instance.FetchMode == ExporterFetchMode.RealTime) &&
             ((desc.Name == "TimeDirection") || (desc.Name == "PresetTime")))
           continue;
 

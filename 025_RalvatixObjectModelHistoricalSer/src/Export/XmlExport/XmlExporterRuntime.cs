@@ -172,7 +172,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.XmlExport
             {
                 WriteDataByChanging(state, writer);
             }
-            if(m_owner.FetchingTechnique == ExporterFetchingTechnique.ByInterval)
+            if(m_owner.FetchingTechnique == ExporterFetchingTechnique.Interval)
             {
                 WriteDataByInterval(state, writer);
             }
@@ -305,7 +305,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.XmlExport
 
             // A missing sample and an Empty-typed sample both produce the configured no-data
             // string, and no quality attribute is written.
-            if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Empty)
+            if (value != null && value.Value.ValueType != AttributeValue.TypeCode.Undefined)
             {
                 if(state.OuttypeQuality)
                 {

@@ -6,14 +6,10 @@ using System.Windows.Forms;
 
 using Ralvatix.GraphicEngine;
 using Ralvatix.GraphicEngine.Primitives;
-using Ralvatix.GraphicEngine.Primitives.PrimitiveSliderWizard;
 using Ralvatix.GraphicEngine.UndoCommands;
-using Ralvatix.ObjectModel.HistoricalService.HistoricalModule.TrendLogic;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.PrimitiveEditor;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTrend.Design;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-using Ralvatix.ObjectModel.Windows.Forms.Controls;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 

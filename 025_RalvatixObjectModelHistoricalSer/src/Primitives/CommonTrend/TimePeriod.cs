@@ -1,22 +1,15 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.HistoricalService;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
-using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tools;
-using Ralvatix.Tools.Utilities;
 using Diag = System.Diagnostics;
 
-namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
+namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 {
 	/// <summary>
 	/// A pair of times. The constructor enforces lower &lt;= upper by moving lower up to upper, but
 	/// the setters do not check order.
 	/// </summary>
-	internal class TimePeriod: ICloneable
+	public class TimePeriod: ICloneable
 	{
 		#region Fields
 
@@ -36,7 +29,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 			if(lowerTime > upperTime)
 			{
 				lowerTime = upperTime;
-                HistoricalServiceLog.Trace.TraceData(Diag.TraceEventType.Warning, 0, TimeSeriesAnalysis.Resources.Strings.ArgumentTimePeriod);
+                HistoricalServiceLog.Trace.TraceData(Diag.TraceEventType.Warning, 0, Resources.Strings.ArgumentTimePeriod);
 			}
 
 			_lowerTime = lowerTime;

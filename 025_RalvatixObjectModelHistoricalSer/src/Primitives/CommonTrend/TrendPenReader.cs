@@ -6,6 +6,7 @@ using Ralvatix.Tools;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 {
@@ -38,7 +39,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 			{
 				throw new ArgumentNullException("penSource");
 			}
-			else if (!penSource.IsBinding)
+			else if (!penSource.Binding.IsBinding)
 			{
 				throw new ArgumentException(Strings.TrendPenNotBound);
 			}
@@ -46,9 +47,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 			{
 				try
 				{
-					var attributeLocator = penSource.BindingToAttribute.AttributeLocator;
+					var attributeLocator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
 					m_syncReader = manager.QueryHistorySyncReader(attributeLocator.ObjectLocator, owner,
-						attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+						attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
 				}
 				catch (Exception exception)
 				{

@@ -5,7 +5,7 @@ using Ralvatix.Tools;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.Tools.Utilities;
 
-namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
+namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 {
     public static class TrendUtilites
     {

@@ -8,7 +8,6 @@ using System.Drawing;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.StyleParams;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTable.PropertyGridEditors;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.Tools.PropertyGridCustomize;
 

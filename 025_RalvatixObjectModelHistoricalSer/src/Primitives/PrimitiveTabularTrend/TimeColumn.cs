@@ -4,11 +4,9 @@ using Ralvatix.GraphicEngine.Primitives.PrimitiveTable;
 using System.Drawing;
 using System.Runtime.Serialization;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTable.PropertyGridEditors;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using System.ComponentModel;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
-using Ralvatix.GraphicEngine.Core;
 using Ralvatix.Tools.PropertyGridCustomize;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTrend

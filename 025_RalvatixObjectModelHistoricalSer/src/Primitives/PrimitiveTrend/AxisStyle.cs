@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
             }
             catch (Exception e)
             {
-                m_labelFont = FontUtilities.DefaultFont;
+                m_labelFont = FontHelper.DefaultFont;
                 if (HistoricalServiceLog.Trace.Switch.ShouldTrace(System.Diagnostics.TraceEventType.Warning))
                     HistoricalServiceLog.Trace.TraceData(System.Diagnostics.TraceEventType.Warning, 0, string.Format("Ошибка чтения при десериализации: {1} {0}", e, this));
             }

@@ -8,7 +8,6 @@ using Ralvatix.GraphicEngine.BasePrimitives;
 using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properties;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Parts;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
@@ -30,7 +29,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 
 	#region Конструктор
 
-		internal LimitBindingProperties(PenLimitBindingInfo limitBinding, string limitName)
+		public LimitBindingProperties(PenLimitBindingInfo limitBinding, string limitName)
 		{
 			m_limitBinding = limitBinding;
 			m_limitName = limitName;

@@ -6,14 +6,11 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Globalization;
 
-using Strings = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.Strings;
-using DisplayNameAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDisplayName;
-using DescriptionAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDescription;
+using DisplayNameAttribute = Ralvatix.ObjectModel.HistoricalService.Resources.LDisplayNameAttribute;
+using DescriptionAttribute = Ralvatix.ObjectModel.HistoricalService.Resources.LDescriptionAttribute;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using System.Drawing.Design;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.CustomSerializeAttribute;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using Ralvatix.GraphicEngine;
@@ -21,7 +18,7 @@ using System.ComponentModel.Design;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools;
 
-namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
+namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 {
     /// <summary>
     /// Стиль линии
@@ -53,7 +50,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// <param name="color">Цвет</param>
         /// <param name="width">Ширина линии</param>
         /// <param name="dashStyle">Стиль линии</param>
-        public LineStyle(Color color, int width, DashStyle dashStyle)
+        public LineStyle(Color color, float width, DashStyle dashStyle)
         {
             _color = color;
             _width = width;
@@ -68,7 +65,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         protected LineStyle(SerializationInfo info, StreamingContext context)
         {
             _color = (Color)info.GetValue("Color", typeof(Color));
-            _width = info.GetInt32("Width");
+            _width = info.GetSingle("Width");
             _dashStyle = (DashStyle)info.GetValue("DashStyle", typeof(DashStyle));
         }
 
@@ -82,12 +79,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             // width, dash style.
             Constraints.CheckNotNull(deserializer, "deserializer");
 
-            // The version is read to advance the stream, but no branch depends on its value.
+            // Version 1 stored the width as an integer, version 2 as a float.
             int version = deserializer.ReadInt32();
             Constraints.CheckNotNull(version, "version");
 
             _color = CustomSerializerHelper.ReadColor(deserializer);
-            _width = deserializer.ReadInt32();
+            _width = version > 1 ? deserializer.ReadSingle() : deserializer.ReadInt32();
             _dashStyle = (DashStyle)deserializer.ReadInt32();
         }
 
@@ -114,7 +111,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 
             // Writes format version 1. Any change to the field order here must be matched in the
             // deserializing constructor.
-            const int version = 1;
+            const int version = 2;
             serializer.Write(version);
 
             CustomSerializerHelper.WriteColor(serializer, _color);
@@ -166,9 +163,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                     {
                         return;
                     }
-                    // The assignment runs through the lambda that UndoHelper receives, so undo and
-                    // redo restore the value through the same path.
-                    UndoHelper.SetUndoProperty<Color>("Color", Strings.LineStyle_Name_Color, this, _color, value, (newValue) => { _color = newValue; });
+                    _color = value;
                     NotifyPropertyChange("Color");
                 }
             }
@@ -177,7 +172,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// <summary>Толщина линии.</summary>
         [Description("LineStyle_Desc_Width")]
         [DisplayName("LineStyle_Name_Width")]
-        public int Width
+        public float Width
         {
             get
             {
@@ -192,7 +187,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                         return;
                     }
 
-                    UndoHelper.SetUndoProperty<int>("Width", Strings.LineStyle_Name_Width, this, _width, value, (newValue) => { _width = newValue; });
+                    _width = value;
                     NotifyPropertyChange("Width");
                 }
             }
@@ -218,10 +213,18 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                         return;
                     }
 
-                    UndoHelper.SetUndoProperty<DashStyle>("DashStyle", Strings.LineStyle_Name_DashStyle, this,_dashStyle, value, (newValue) => { _dashStyle = newValue; });
+                    _dashStyle = value;
                     NotifyPropertyChange("DashStyle");
                 }
             }
+        }
+
+        /// <summary>Владелец стиля (перо, пределы которого рисуются этим стилем).</summary>
+        [Browsable(false)]
+        public object Owner
+        {
+            get { return _owner; }
+            set { _owner = value; }
         }
 
         /// <summary>Флаг измененности.</summary>
@@ -283,9 +286,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// </summary>
         private object _sync = new object();
         private Color _color;
-        private int _width;
+        private float _width;
         private DashStyle _dashStyle;
 
+        [NonSerialized]
+        private object _owner;
         [NonSerialized]
         private bool _isDirty;
         [NonSerialized]

@@ -11,10 +11,7 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 using Ralvatix.GraphicEngine;
-using Ralvatix.GraphicEngine.Collections;
-using Ralvatix.GraphicEngine.Verbs;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.HistoricalService.Limits;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design;
@@ -1170,7 +1167,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 			}
 			m_deserializedPens = null;
 
-			ResetDirty();
+			Mnemoscheme?.ResetDirty();
 		}
 
 		/// <summary>
@@ -2055,12 +2052,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 				get { return m_owner; }
 			}
 
-			public IEnumerator GetEnumerator()
+			IEnumerator IEnumerable.GetEnumerator()
 			{
 				return m_innerPenList.GetEnumerator();
 			}
 
-			IEnumerator<TrendPenInfo> IEnumerable<TrendPenInfo>.GetEnumerator()
+			public IEnumerator<TrendPenInfo> GetEnumerator()
 			{
 				return m_innerPenList.GetEnumerator();
 			}

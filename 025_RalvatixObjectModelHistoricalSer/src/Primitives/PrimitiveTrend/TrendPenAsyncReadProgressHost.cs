@@ -82,14 +82,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 			operationStartTime = DateTime.UtcNow;
 			inProgress = (true);
 			if (OperationStatusChanged != null)
-				OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.InProgress));
+				OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.Begin));
 		}
 
 		public void RecivedData()
 		{
 			if (inProgress)
 				if (OperationStatusChanged != null)
-					OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.Completed));
+					OperationStatusChanged(this, new OperationStatusChangedEventArgs(OperationStatus.End));
 			// Always reset, even when not in progress. Completed is raised only for a read that
 			// was actually started.
 			inProgress = (false);

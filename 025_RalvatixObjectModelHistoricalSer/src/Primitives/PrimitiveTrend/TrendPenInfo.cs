@@ -2,19 +2,17 @@ using System;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.PenProperties;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.TrendViewer;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.ExtExceptions;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.UIBlocks.OperationProgress;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 {
@@ -456,7 +454,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
             // Text values bypass the cache, because an empty string can arrive without an error
             // while data exists. That makes it impossible to tell whether the cached range needs
             // fetching again.
-            if (valueType == AttributeValue.TypeCode.String || valueType == AttributeValue.TypeCode.WString || valueType == AttributeValue.TypeCode.ServerString)
+            if (valueType == AttributeValue.TypeCode.String)
             {
                 m_dataSource.ClearCache();
             }

@@ -8,9 +8,6 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
   using System.Linq;
   using Ralvatix.GraphicEngine;
   using Ralvatix.GraphicEngine.BasePrimitives;
-  using Ralvatix.GraphicEngine.Collections;
-  using Ralvatix.ObjectModel.HistoricalService.Limits;
-  using Ralvatix.ObjectModel.HistoricalService.Limits.Design;
   using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
   using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData;
   using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design;
@@ -21,6 +18,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
   using Ralvatix.Tools.Utilities;
   using Properties;
   using Resources;
+  using PenBindingProperties = Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properties.PenBindingProperties;
 
   [TypeConverter(typeof(TrendPenPropertiesConverter))]
   [TypeDescriptionProvider(typeof(TrendPenPropertiesTypeDescriptionProvider))]
@@ -148,7 +146,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
     {
       get
       {
-        return base.PrimitiveType;
+        return GetType().Name;
       }
     }
 

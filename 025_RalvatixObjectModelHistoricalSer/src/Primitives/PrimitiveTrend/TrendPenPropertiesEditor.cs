@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Ralvatix.GraphicEngine.Primitives.Design.RectPickupRenderers;
-using Ralvatix.GraphicEngine.Primitives.Design.RotateEditing;
-using Ralvatix.GraphicEngine.Primitives.Design.RotateEditing.RotateHandles;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design;
 
 

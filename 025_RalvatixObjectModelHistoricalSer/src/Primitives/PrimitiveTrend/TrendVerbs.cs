@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel.Design;
-using Ralvatix.GraphicEngine.Verbs;
+using Ralvatix.GraphicEngine;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using PointF = System.Drawing.PointF;
 

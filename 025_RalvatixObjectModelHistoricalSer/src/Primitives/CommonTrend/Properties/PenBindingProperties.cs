@@ -13,6 +13,7 @@ using Ralvatix.Tools.UndoServices;
 #endregion
 
 using TConverter = Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properties.PenBindingPropertiesConverter;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properties
 {
@@ -58,7 +59,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properti
 		[Transform(false)]
 		public bool IsBinding
 		{
-			get { return m_penSource.BindingToAttribute.IsBinding; }
+			get { return m_penSource.Binding.IsBinding; }
 		}
 
 		[Browsable(false)]
@@ -68,7 +69,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properti
 		[LDisplayName("Property_PenBinding_Tag")]
 		public AttributeDescriptorLocator AttributeLocator
 		{
-			get { return m_penSource.BindingToAttribute.AttributeLocator; }
+			get { return m_penSource.Binding is BindingToAttribute ? ((BindingToAttribute)m_penSource.Binding).AttributeLocator : null; }
 			// The new locator is wrapped in a fresh BindingToAttributeInfo rather than modifying
 			// the existing one, and the undo entry records "AttributeLocator" so undo sets the old
 			// locator back through this setter.
@@ -76,7 +77,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properti
 			{
 				this.SetUndoHoldProperty("AttributeLocator", Strings.Property_Pen_Binding, 
 					this.AttributeLocator, value, 
-					delegate(AttributeDescriptorLocator newValue) { m_penSource.BindingToAttribute = new BindingToAttributeInfo(newValue); });
+					delegate(AttributeDescriptorLocator newValue)
+					{
+						BindingToAttribute oldBinding = m_penSource.Binding as BindingToAttribute;
+						m_penSource.Binding = new BindingToAttribute(newValue, oldBinding == null ? null : oldBinding.HistorySettingsGroupName);
+					});
 			}
 		}
 
@@ -90,7 +95,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properti
 		[LDescription("Description_PenBinding_Tag")]
 		public string Tag
 		{
-			get { return m_penSource.BindingToAttribute.Tag; }
+			get { return AttributeLocator == null ? string.Empty : AttributeLocator.TagDescriptorName; }
 		}
 
 		[LDisplayName("Property_PenBinding_Attribute")]
@@ -99,7 +104,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Properti
 		[LCategory("General")]
 		public string Attribute
 		{
-			get { return m_penSource.BindingToAttribute.Attribute; }
+			get { return AttributeLocator == null ? string.Empty : AttributeLocator.AttributeDescriptorName; }
 		}
 
 		#endregion

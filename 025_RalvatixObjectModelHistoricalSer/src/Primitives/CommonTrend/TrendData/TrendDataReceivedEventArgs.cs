@@ -3,11 +3,6 @@ using Ralvatix.Tools;
 using System;
 using System.Collections.Generic;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.DataModel;
-using Ralvatix.ObjectModel.DataModel.Attributes;
-using Ralvatix.ObjectModel.Trends.Definition;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendPen;
-using Ralvatix.ObjectModel.DataArchive;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData
 {

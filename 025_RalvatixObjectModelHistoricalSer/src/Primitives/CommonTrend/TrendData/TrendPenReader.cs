@@ -2,6 +2,7 @@ using System;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData.TrendPenReaders;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData
 {
@@ -34,7 +35,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
 				throw new System.ArgumentNullException("owner");
 			if (penSource == null)
 				throw new System.ArgumentNullException("penSource");
-			if (!penSource.IsBinding)
+			if (!penSource.Binding.IsBinding)
 				throw new System.ArgumentException(Resources.Strings.TrendPenNotBound);
 
 			// The owner decides the mode: only an owner implementing ITrendQueryState with IsAsync

@@ -4,14 +4,12 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 
 using Ralvatix.GraphicEngine;
-using Ralvatix.GraphicEngine.Primitives.PrimitiveSliderWizard;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTable;
 using Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard;
 using Ralvatix.GraphicEngine.UndoCommands;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-using Ralvatix.ObjectModel.Windows.Forms.Controls;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 

@@ -292,14 +292,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
 				// update time scale if necessary
 				if ( m_trendStyle.TimeAxisScaleAdjustment == 
-					AxisGridScaleAdjustment.VisibleLabel )
+					AxisScaleAdjustment.Automatic )
 				{
 					this.UpdateOptimalVerticalGridLineSpacing(measureString);
 				}
 
 				// update value scale if necessary
 				if ( m_trendStyle.ValueAxisScaleAdjustment == 
-					AxisGridScaleAdjustment.VisibleLabel )
+					AxisScaleAdjustment.Automatic )
 				{
 					this.UpdateOptimalHorizontalGridLineSpacing();
 				}
@@ -363,7 +363,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		{
 			long lowerBound, upperBound, step;
 			if ( m_trendStyle.TimeAxisScaleAdjustment == 
-				AxisGridScaleAdjustment.VisibleLabel )
+				AxisScaleAdjustment.Automatic )
 			{
 				// In VisibleLabel mode the first line is shifted by an offset from the spacing
 				// handler, and the step comes from the spacing computed in
@@ -430,7 +430,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		{
 			double lowerBound, upperBound, step;
 			if ( m_trendStyle.ValueAxisScaleAdjustment == 
-				AxisGridScaleAdjustment.VisibleLabel )
+				AxisScaleAdjustment.Automatic )
 			{
 				lowerBound = m_trendStyle.LowerValueCoord + this.GetHorGridLineOffset();
 				upperBound = m_trendStyle.UpperValueCoord;
@@ -507,7 +507,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
 					long lowerBound, upperBound, step;
 					if ( m_trendStyle.TimeAxisScaleAdjustment == 
-						AxisGridScaleAdjustment.VisibleLabel )
+						AxisScaleAdjustment.Automatic )
 					{
 						lowerBound = m_trendStyle.LowerTimeCoord + this.GetVertGridLineOffset();
 						upperBound = m_trendStyle.UpperTimeCoord;
@@ -619,7 +619,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
 			double lowerBound, upperBound, step;
 			if ( m_trendStyle.ValueAxisScaleAdjustment == 
-				AxisGridScaleAdjustment.VisibleLabel )
+				AxisScaleAdjustment.Automatic )
 			{
 				lowerBound = m_trendStyle.LowerValueCoord + this.GetHorGridLineOffset();
 				upperBound = m_trendStyle.UpperValueCoord;
@@ -736,7 +736,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
 			TrendPenPlot plot;
 			// draw all pen plots
-			if ( m_trendStyle.PenShowMode == PenShowMode.InGroup )
+			if ( m_trendStyle.PenShowMode == PenShowMode.AllPens )
 			{	// draw all trends one by one
 
 				// create path data for all lines 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Generic;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 
@@ -540,9 +539,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 			float rightV = map.WindowToViewportXcoord(plotWindow.X + plotWindow.Width);
 			if (useLimitStyles)
 			{
-				// Goes through the LimitType enum values from HighScaleLimit to LowControlLimit in
+				// Goes through the LimitType enum values from HighScaleLimit to LowScaleLimit in
 				// order; the enum must keep these limits next to each other.
-				for (LimitType limitType = LimitType.HighScaleLimit; limitType <= LimitType.LowControlLimit; limitType++)
+				for (LimitType limitType = LimitType.HighScaleLimit; limitType <= LimitType.LowScaleLimit; limitType++)
 				{
 					if (m_penData.IsLimitVisible(limitType))
 					{

@@ -3,10 +3,8 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 
 using Ralvatix.GraphicEngine;
-using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Styles;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-using Ralvatix.Tools.Design;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design
@@ -275,7 +273,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 								string _attributeName = templateItem.Second;
 								switch (penPropertyEnum)
 								{
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.AlarmMaximum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.HiHiLimit:
 										// Each limit binding clones the pen's attribute locator,
 										// so it assumes the pen binding set above is a
 										// BindingToAttribute. When no attribute locator was found,
@@ -283,19 +281,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 										// sequence is rolled back.
 										CreateLimitBinding(penProps.LimitBindings.HighAlarmLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.AlarmMinimum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.LoLoLimit:
 										CreateLimitBinding(penProps.LimitBindings.LowAlarmLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.WarningMaximum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.HiLimit:
 										CreateLimitBinding(penProps.LimitBindings.HighWarningLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.WarningMinimum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.LoLimit:
 										CreateLimitBinding(penProps.LimitBindings.LowWarningLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.ScaleMinimum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.StartScale:
 										CreateLimitBinding(penProps.LimitBindings.LowScaleLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
-									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.ScaleMaximum:
+									case Ralvatix.ObjectModel.TagBindingTemplates.PenPropertyEnum.EndScale:
 										CreateLimitBinding(penProps.LimitBindings.HighScaleLimit, penProps.PenBinding.Binding, _attributeName, trend);
 										break;
 								}
@@ -329,19 +327,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 		/// Создать связывание для атрибутов границ.
 		/// </summary>
 		private static void CreateLimitBinding(
-			Ralvatix.ObjectModel.HistoricalService.Limits.LimitBindingProperties limitBindings,
+			LimitBindingProperties limitBindings,
 			ITrendSourceBinding penBinding,
 			string attributeName,
 			Trend trend)
 		{
 			// Limit bindings reuse the pen's tag and change only the attribute name. Cloning the
 			// locator keeps the pen's own locator unchanged.
-			limitBindings.BindingType = Primitives.CommonTrend.Limits.PenLimitBindingType.Attribute;
+			limitBindings.BindingType = Primitives.CommonTrend.Binding.PenLimitBindingType.Attribute;
 			Ralvatix.ObjectModel.Binding.AttributeDescriptorLocator attributeLocator =
 				(Ralvatix.ObjectModel.Binding.AttributeDescriptorLocator)((BindingToAttribute)penBinding).AttributeLocator.Clone();
 			attributeLocator.AttributeDescriptorName = attributeName;
 			attributeLocator.GetHintPath(trend);
-			limitBindings.BindingToAttribute = new BindingToAttribute(attributeLocator);
+			limitBindings.BindingToAttribute = new Primitives.CommonTrend.Binding.BindingToAttributeInfo(attributeLocator);
 		}
 		#endregion Публичный метод AddPenToTrendByTemplate
 	}

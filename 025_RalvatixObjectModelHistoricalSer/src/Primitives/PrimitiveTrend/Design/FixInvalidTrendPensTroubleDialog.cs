@@ -6,11 +6,7 @@ using System.Globalization;
 
 using Ralvatix.GraphicEngine;
 using Ralvatix.GraphicEngine.Primitives;
-using Ralvatix.GraphicEngine.Primitives.Primitive.Design;
 using Ralvatix.ObjectModel.HistoricalService;
-using Ralvatix.ObjectModel.HistoricalService.BindingSourcesFactory;
-using Ralvatix.ObjectModel.HistoricalService.CompoundBindingSources;
-using Ralvatix.ObjectModel.HistoricalService.Context;
 using Ralvatix.ObjectModel.HistoricalService.Primitives;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend;
 using Ralvatix.ObjectModel.HistoricalService.Resources;

@@ -199,8 +199,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 			this.helpProvider1.SetHelpString(this.m_projectViewerControl, null);
 			this.m_projectViewerControl.HideList = false;
 			this.m_projectViewerControl.Name = "m_projectViewerControl";
-			this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.FilteringByType;
-			this.m_projectViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Unknown;
+			this.m_projectViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
+			this.m_projectViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Normal;
 			this.m_projectViewerControl.SelectedNode = null;
 			this.m_projectViewerControl.SelectedItemChanged += new System.EventHandler(this.OnSelectedItemChanged);
 			// 
@@ -216,8 +216,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 			this.helpProvider1.SetHelpString(this.m_libraryViewerControl, null);
 			this.m_libraryViewerControl.HideList = false;
 			this.m_libraryViewerControl.Name = "m_libraryViewerControl";
-			this.m_libraryViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.FilteringByType;
-			this.m_libraryViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Unknown;
+			this.m_libraryViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Viewer;
+			this.m_libraryViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Normal;
 			this.m_libraryViewerControl.SelectedNode = null;
 			this.m_libraryViewerControl.SelectedItemChanged += new System.EventHandler(this.OnSelectedItemChanged);
 			// 

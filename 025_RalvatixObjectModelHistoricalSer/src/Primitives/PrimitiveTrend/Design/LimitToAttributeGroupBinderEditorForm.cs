@@ -4,7 +4,6 @@ using System.Globalization;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.PropertyGridCustomize;
-using Ralvatix.Tools.TreeModel;
 
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;

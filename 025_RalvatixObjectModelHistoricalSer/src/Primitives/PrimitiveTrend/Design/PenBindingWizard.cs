@@ -1,7 +1,6 @@
 using Ralvatix.GraphicEngine;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-using Ralvatix.Tools.Design;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design

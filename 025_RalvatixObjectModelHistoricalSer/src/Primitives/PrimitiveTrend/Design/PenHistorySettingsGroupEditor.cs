@@ -2,14 +2,10 @@ using System;
 using System.Drawing.Design;
 
 using Ralvatix.GraphicEngine;
-using Ralvatix.ObjectModel.HistoricalService.Basic.Designer.PropertyProviders;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
-using Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalSourceBinding;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-using Ralvatix.Tools.Design;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.Wizards;
 using Ralvatix.Tools.PropertyGridCustomize;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Design

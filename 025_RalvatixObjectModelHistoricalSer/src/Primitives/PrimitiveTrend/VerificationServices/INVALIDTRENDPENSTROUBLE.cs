@@ -34,7 +34,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Verif
       m_invalidPens = invalidPens;
 
       // Подписываемся на событие удаления примитива.
-      m_trend.Mnemoscheme.OwnerObject.Unregistered += new EventHandler(OnInvalidTrendPensTrouble_Unregistered);
+      ((ProjectManaging.IProjectItemBoundObject)m_trend.Mnemoscheme.OwnerObject).Unregistered += new EventHandler(OnInvalidTrendPensTrouble_Unregistered);
     }
 
     // Флаг, определяющий, имеет ли проблема решение.
@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Verif
     public override void Dispose() {
       base.Dispose();
       // Отписываемся от события удаления примитива.
-      m_trend.Mnemoscheme.OwnerObject.Unregistered -= new EventHandler(OnInvalidTrendPensTrouble_Unregistered);
+      ((ProjectManaging.IProjectItemBoundObject)m_trend.Mnemoscheme.OwnerObject).Unregistered -= new EventHandler(OnInvalidTrendPensTrouble_Unregistered);
     }
 
     // Обработчик события удаления примитива.

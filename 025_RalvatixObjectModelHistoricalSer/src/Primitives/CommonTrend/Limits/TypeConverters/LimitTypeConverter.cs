@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources;
+using Ralvatix.ObjectModel.HistoricalService.Resources;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.TypeConverters
 {

@@ -1,7 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Resources;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.TypeConverters
 {

@@ -1,4 +1,5 @@
-using Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Resources;
 using System;
 using System.ComponentModel;
 using System.Globalization;

@@ -10,26 +10,17 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
     using Ralvatix.Clients.OPCClient;
-    using Ralvatix.Clients.OPCHDAClient2;
-    using Ralvatix.GraphicEngine.Core;
-    using Ralvatix.GraphicEngine.Core.PropertyInterfaces;
-    using Ralvatix.GraphicEngine.Core.TagDescriptors;
     using Ralvatix.GraphicEngine.Primitives;
-    using Ralvatix.GraphicEngine.Primitives.PrimitiveTableEditor;
     using Ralvatix.InterfaceProvider;
     using Ralvatix.ObjectModel;
-    using Ralvatix.ObjectModel.AlarmStatesDatabase;
     using Ralvatix.ObjectModel.Binding;
-    using Ralvatix.ObjectModel.CrossReference;
-    using Ralvatix.ObjectModel.Flowchart;
     using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
     using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
     using Ralvatix.ObjectModel.HistoricalService.Resources;
-    using Ralvatix.ObjectModel.Name;
-    using Ralvatix.ObjectModel.Primitives;
     using Ralvatix.Reporting;
     using Ralvatix.Tools;
-    using Ralvatix.Tools.CompoundFile.Hash;
+    using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
+    using HistoryDataStorage = Ralvatix.Tools.HistoryDataStorage;
 
     /// <summary>
     /// Источник перьев на основе <see cref="IHistoryAsyncReader1"/>
@@ -78,14 +69,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
             m_currentData = new List<AttributeValue>();
             try
             {
-                AttributeDescriptorLocator locator = penSource.BindingToAttribute.AttributeLocator;
+                AttributeDescriptorLocator locator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
                 // Prefers a native asynchronous reader; only when the manager returns null does it
                 // fall back to wrapping a synchronous reader.
-                m_asyncReader = manager.QueryHistoryAsyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+                m_asyncReader = manager.QueryHistoryAsyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
 
                 if (m_asyncReader == null)
                 {
-                    IHistorySyncReader syncReader = manager.QueryHistorySyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+                    IHistorySyncReader syncReader = manager.QueryHistorySyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
 
                     if (syncReader != null)
                         m_asyncReader = new AsyncReaderWrapper(syncReader);

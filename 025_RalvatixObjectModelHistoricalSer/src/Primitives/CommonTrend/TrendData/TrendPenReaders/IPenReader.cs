@@ -1,6 +1,7 @@
 using System;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 
 namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData.TrendPenReaders
 {

@@ -8,25 +8,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
     using Ralvatix.Clients.OPCClient;
-    using Ralvatix.Clients.OPCHDAClient2;
-    using Ralvatix.GraphicEngine.Core;
-    using Ralvatix.GraphicEngine.Core.PropertyInterfaces;
-    using Ralvatix.GraphicEngine.Core.TagDescriptors;
     using Ralvatix.GraphicEngine.Primitives;
-    using Ralvatix.GraphicEngine.Primitives.PrimitiveTableEditor;
     using Ralvatix.InterfaceProvider;
     using Ralvatix.ObjectModel;
-    using Ralvatix.ObjectModel.AlarmStatesDatabase;
     using Ralvatix.ObjectModel.Binding;
-    using Ralvatix.ObjectModel.CrossReference;
-    using Ralvatix.ObjectModel.Flowchart;
     using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
     using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
-    using Ralvatix.ObjectModel.Name;
-    using Ralvatix.ObjectModel.Primitives;
     using Ralvatix.Reporting;
     using Ralvatix.Tools;
-    using Ralvatix.Tools.CompoundFile.Hash;
+    using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
     /// <summary>
     /// Источник данных для пера на основе <see cref="IHistorySyncReader"/>
     /// </summary>
@@ -73,9 +63,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
         {
             try
             {
-                AttributeDescriptorLocator locator = penSource.BindingToAttribute.AttributeLocator;
+                AttributeDescriptorLocator locator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
                 m_syncReader = manager.QueryHistorySyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName,
-                    locator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+                    locator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
             }
             catch (Exception ex)
             {

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage;
+using Ralvatix.ObjectModel.HistoricalService.Resources;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+
+namespace Ralvatix.ObjectModel.HistoricalService.Design
+{
+	/// <summary>
+	/// Настройки хранилища группы в одном составном файле: путь к файлу.
+	/// </summary>
+	internal class SettingsGroupCompoundStorageControl : UserControl, IHistorySettingsGroupStorageControl
+	{
+		private readonly Label m_pathLabel = new Label();
+		private readonly TextBox m_pathTextBox = new TextBox();
+		private readonly Button m_checkButton = new Button();
+		private HistorySettingsGroupCompoundStorage m_storage;
+
+		public SettingsGroupCompoundStorageControl(IServiceProvider provider)
+		{
+			Height = 56;
+			m_pathLabel.Text = Strings.SettingsGroupStorageControl_FilePath;
+			m_pathLabel.SetBounds(0, 4, 120, 20);
+			m_pathTextBox.SetBounds(124, 2, 220, 20);
+			m_pathTextBox.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
+			m_pathTextBox.TextChanged += OnPathTextChanged;
+			m_checkButton.Text = Strings.SettingsGroupStorageControl_Check;
+			m_checkButton.SetBounds(124, 28, 100, 23);
+			m_checkButton.Click += (sender, e) => CheckStorage?.Invoke(this, EventArgs.Empty);
+			Controls.AddRange(new Control[] { m_pathLabel, m_pathTextBox, m_checkButton });
+		}
+
+		public IHistorySettingsGroupStorage SettingsGroupStorage
+		{
+			get { return m_storage; }
+			set
+			{
+				m_storage = (HistorySettingsGroupCompoundStorage)value;
+				m_pathTextBox.Text = m_storage == null ? string.Empty : m_storage.FilePath;
+			}
+		}
+
+		public bool Check(IEnumerable<IHistorySettingsGroupStorage> settingsGroupStorages, out string error)
+		{
+			string path = m_pathTextBox.Text.Trim();
+			if (path.Length == 0)
+			{
+				error = Strings.SettingsGroupStorageControl_PathEmpty;
+				return false;
+			}
+			if (settingsGroupStorages != null)
+			{
+				foreach (IHistorySettingsGroupStorage storage in settingsGroupStorages)
+				{
+					var other = storage as HistorySettingsGroupCompoundStorage;
+					if (other != null && !ReferenceEquals(other, m_storage) && string.Equals(other.FilePath, path, StringComparison.OrdinalIgnoreCase))
+					{
+						error = Strings.SettingsGroupStorageControl_PathUsed;
+						return false;
+					}
+				}
+			}
+			error = string.Empty;
+			return true;
+		}
+
+		private void OnPathTextChanged(object sender, EventArgs e)
+		{
+			string path = m_pathTextBox.Text.Trim();
+			if (m_storage != null && path.Length > 0 && path.IndexOfAny(System.IO.Path.GetInvalidPathChars()) < 0)
+			{
+				m_storage.FilePath = path;
+			}
+			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public event EventHandler Changed;
+
+		public event EventHandler CheckStorage;
+
+		public event EventHandler CreateInternalStorage;
+	}
+}

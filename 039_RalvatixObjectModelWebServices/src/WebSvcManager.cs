@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.WebServiceBase;
+using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
+using Ralvatix.ObjectModel.WebServiceBase.Bindings;
+using Ralvatix.ObjectModel.WebServiceBase.Factory;
+using Ralvatix.ObjectModel.WebServiceBase.Services;
+using Ralvatix.ObjectModel.WebServices.Configuration;
+using Ralvatix.ObjectModel.WebServices.Resources;
+using Ralvatix.ObjectModel.WebServices.Runtime;
+using Ralvatix.ObjectModel.WebServicesInterfaces;
+using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
+using Ralvatix.Tools.Base;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.Utilities;
+
+namespace Ralvatix.ObjectModel.WebServices
+{
+    /// <summary>
+    /// The Web Services manager of a project item: holds the consumed web services and the common
+    /// bindings and behaviors, saves them with the item, and runs their runtime while the item runs.
+    /// </summary>
+    [Serializable]
+    public class WebSvcManager : ProjectItemBoundObject, IWebSvcManagerDescriptor, ICustomSerializable
+    {
+        public static readonly Guid Id = new Guid("{3C9E1B52-7D4A-4E8F-A6B0-5F2D8C1E9A47}");
+
+        private const int Version = 1;
+
+        private IList<IWebSvcService> m_ServicesList;
+        private IList<IWebSvcBinding> m_BindingsList;
+        private IList<IWebSvcBehavior> m_BehaviorsList;
+
+        [NonSerialized]
+        private ServiceDescriptorConfigurationCollection m_ServicesCollection;
+        [NonSerialized]
+        private BindingDescriptorConfigurationCollection m_BindingsCollection;
+        [NonSerialized]
+        private BehaviorDescriptorConfigurationCollection m_BehaviorsCollection;
+        [NonSerialized]
+        private WebSvcManagerRuntime m_Runtime;
+
+        public WebSvcManager()
+            : base(true)
+        {
+            m_ServicesList = new List<IWebSvcService>();
+            m_BindingsList = new List<IWebSvcBinding>();
+            m_BehaviorsList = new List<IWebSvcBehavior>();
+            DoAfterCreate();
+        }
+
+        protected WebSvcManager(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            m_ServicesList = SerializationUtilities.GetValueOrDefault(info, "ServicesList_Value", (IList<IWebSvcService>)new List<IWebSvcService>());
+            m_BindingsList = SerializationUtilities.GetValueOrDefault(info, "BindingsList_Value", (IList<IWebSvcBinding>)new List<IWebSvcBinding>());
+            m_BehaviorsList = SerializationUtilities.GetValueOrDefault(info, "BehaviorsList_Value", (IList<IWebSvcBehavior>)new List<IWebSvcBehavior>());
+        }
+
+        [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ServicesList_Value", m_ServicesList, typeof(IList<IWebSvcService>));
+            info.AddValue("BindingsList_Value", m_BindingsList, typeof(IList<IWebSvcBinding>));
+            info.AddValue("BehaviorsList_Value", m_BehaviorsList, typeof(IList<IWebSvcBehavior>));
+        }
+
+        /// <summary>
+        /// The lists read by the serialization constructor are complete only after the whole graph
+        /// is read, so the collections are built here.
+        /// </summary>
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            DoAfterCreate();
+        }
+
+        protected WebSvcManager(ICustomDeserializer deserializer)
+            : base(deserializer)
+        {
+            DeserializeImpl(deserializer);
+            DoAfterCreate();
+        }
+
+        public static object Create(ICustomDeserializer deserializer)
+        {
+            return new WebSvcManager(deserializer);
+        }
+
+        public void Serialize(ICustomSerializer serializer)
+        {
+            serializer.Write(Version);
+            CustomSerializerHelper.WriteCollection(serializer, m_ServicesList.Cast<ServiceDescriptor>().ToList());
+            CustomSerializerHelper.WriteCollection(serializer, m_BindingsList.Cast<BindingDescriptor>().ToList());
+            CustomSerializerHelper.WriteCollection(serializer, m_BehaviorsList.Cast<BehaviorDescriptor>().ToList());
+        }
+
+        public void Deserialize(ICustomDeserializer deserializer)
+        {
+            DeserializeImpl(deserializer);
+            DoAfterCreate();
+        }
+
+        private void DeserializeImpl(ICustomDeserializer deserializer)
+        {
+            Constraints.CheckVersion(deserializer.ReadInt32(), Version);
+            var services = new List<ServiceDescriptor>();
+            CustomSerializerHelper.ReadCollection(deserializer, services);
+            m_ServicesList = new List<IWebSvcService>(services.Cast<IWebSvcService>());
+            var bindings = new List<BindingDescriptor>();
+            CustomSerializerHelper.ReadCollection(deserializer, bindings);
+            m_BindingsList = new List<IWebSvcBinding>(bindings.Cast<IWebSvcBinding>());
+            var behaviors = new List<BehaviorDescriptor>();
+            CustomSerializerHelper.ReadCollection(deserializer, behaviors);
+            m_BehaviorsList = new List<IWebSvcBehavior>(behaviors.Cast<IWebSvcBehavior>());
+        }
+
+        private void DoAfterCreate()
+        {
+            m_ServicesCollection = new ServiceDescriptorConfigurationCollection(this, m_ServicesList);
+            m_BindingsCollection = new BindingDescriptorConfigurationCollection(this, m_BindingsList, BaseBindingFactory.GetFactory(typeof(IWebSvcManager)));
+            m_BehaviorsCollection = new BehaviorDescriptorConfigurationCollection(this, m_BehaviorsList, BaseBehaviorFactory.GetFactory(typeof(IWebSvcManager)));
+
+            m_ServicesCollection.CollectionChanged += (sender, e) => OnCollectionChanged(ServicesCollectionChanged, e);
+            m_BindingsCollection.CollectionChanged += (sender, e) => OnCollectionChanged(CommonBindingsCollectionChanged, e);
+            m_BehaviorsCollection.CollectionChanged += (sender, e) => OnCollectionChanged(CommonBehaviorsCollectionChanged, e);
+        }
+
+        private void OnCollectionChanged(CollectionChangeEventHandler handler, CollectionChangeEventArgs e)
+        {
+            if (handler != null)
+                handler(this, e);
+        }
+
+        #region Events
+
+        [field: NonSerialized]
+        public event CollectionChangeEventHandler ServicesCollectionChanged;
+
+        [field: NonSerialized]
+        public event CollectionChangeEventHandler CommonBindingsCollectionChanged;
+
+        [field: NonSerialized]
+        public event CollectionChangeEventHandler CommonBehaviorsCollectionChanged;
+
+        [field: NonSerialized]
+        public event EventHandler<WebSvcIOErrorEventArgs> WebSvcIOErrorOccurred;
+
+        [field: NonSerialized]
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        #endregion
+
+        #region Properties
+
+        [Browsable(false)]
+        public IWebSvcServiceCollection Services
+        {
+            get { return m_ServicesCollection; }
+        }
+
+        [Browsable(false)]
+        public ServiceDescriptorCollection ServicesCollection
+        {
+            get { return m_ServicesCollection; }
+        }
+
+        [Browsable(false)]
+        public IWebSvcBindingCollection CommonBindings
+        {
+            get { return m_BindingsCollection; }
+        }
+
+        [Browsable(false)]
+        public BindingDescriptorCollection CommonBindingsCollection
+        {
+            get { return m_BindingsCollection; }
+        }
+
+        [Browsable(false)]
+        public IWebSvcBehaviorCollection CommonBehaviors
+        {
+            get { return m_BehaviorsCollection; }
+        }
+
+        [Browsable(false)]
+        public BehaviorDescriptorCollection CommonBehaviorsCollection
+        {
+            get { return m_BehaviorsCollection; }
+        }
+
+        /// <summary>
+        /// The runtime exists only while the project item runs; null otherwise.
+        /// </summary>
+        [Browsable(false)]
+        public IWebSvcRuntimeManager Runtime
+        {
+            get { return m_Runtime; }
+        }
+
+        public string Name
+        {
+            get { return Strings.WebSvcManager; }
+            set { }
+        }
+
+        public string FullName
+        {
+            get { return ProjectItem != null ? ProjectItem.Name + "." + Name : Name; }
+        }
+
+        public bool IsVisibleName
+        {
+            get { return true; }
+        }
+
+        IModelItemOwner IModelItem.Owner
+        {
+            get { return null; }
+        }
+
+        [Browsable(false)]
+        public override bool IsDirty
+        {
+            get
+            {
+                return base.IsDirty || m_ServicesCollection.IsDirty || m_BindingsCollection.IsDirty || m_BehaviorsCollection.IsDirty;
+            }
+            set
+            {
+                base.IsDirty = value;
+                m_ServicesCollection.IsDirty = value;
+                m_BindingsCollection.IsDirty = value;
+                m_BehaviorsCollection.IsDirty = value;
+            }
+        }
+
+        #endregion
+
+        #region IChildNameProvider
+
+        public string CreateChildItemName<T>(string baseName) where T : IModelItem
+        {
+            if (typeof(IWebSvcBindingDescriptor).IsAssignableFrom(typeof(T)))
+                return m_BindingsCollection.CreateName(baseName);
+            if (typeof(IWebSvcBehaviorDescriptor).IsAssignableFrom(typeof(T)))
+                return m_BehaviorsCollection.CreateName(baseName);
+            return m_ServicesCollection.CreateName(baseName);
+        }
+
+        public bool ContainsChildItemName<T>(string name) where T : IModelItem
+        {
+            if (typeof(IWebSvcBindingDescriptor).IsAssignableFrom(typeof(T)))
+                return m_BindingsCollection.ContainsName(name);
+            if (typeof(IWebSvcBehaviorDescriptor).IsAssignableFrom(typeof(T)))
+                return m_BehaviorsCollection.ContainsName(name);
+            return m_ServicesCollection.ContainsName(name);
+        }
+
+        #endregion
+
+        public override object GetService(Type serviceType)
+        {
+            if (serviceType == typeof(IWebSvcManager) || serviceType == typeof(IWebSvcManagerDescriptor) || serviceType == typeof(WebSvcManager))
+                return this;
+            return base.GetService(serviceType);
+        }
+
+        /// <summary>
+        /// Starts the runtime of the services when the item starts, and stops it when it stops,
+        /// as the other managers switch their runtimes.
+        /// </summary>
+        protected override void OnDesignModeChanging(ProjectItemState state)
+        {
+            base.OnDesignModeChanging(state);
+
+            switch (state)
+            {
+                case ProjectItemState.Starting:
+                    m_Runtime = new WebSvcManagerRuntime(this);
+                    m_Runtime.Start();
+                    break;
+                case ProjectItemState.Stopping:
+                    if (m_Runtime != null)
+                    {
+                        m_Runtime.Stop();
+                        m_Runtime = null;
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Reports an error of a service's input or output to the listeners.
+        /// </summary>
+        internal void OnWebSvcIOErrorOccurred(WebSvcIOErrorEventArgs e)
+        {
+            var handler = WebSvcIOErrorOccurred;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        public override void Dispose()
+        {
+            if (m_Runtime != null)
+            {
+                m_Runtime.Stop();
+                m_Runtime = null;
+            }
+            base.Dispose();
+        }
+    }
+}
