@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Ralvatix.ObjectModel.Exporters.Design;
 using Ralvatix.ObjectModel.Exporters.Resources;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
@@ -454,7 +453,7 @@ namespace Ralvatix.ObjectModel.Exporters
 		[LDisplayName("Property_Exporter_PublicationFolder")]
 		[LDescription("Property_Exporter_PublicationFolder_Description")]
 		[SortIndex(1)]
-		[Editor(typeof(FolderPathUITypeEditor), typeof(UITypeEditor))]
+		[Editor(typeof(System.Windows.Forms.Design.FolderNameEditor), typeof(UITypeEditor))]
 		public string PublicationFolder
 		{
 			get { return _publicationFolder; }
@@ -753,7 +752,7 @@ namespace Ralvatix.ObjectModel.Exporters
 		[LDisplayName("Property_Exporter_Body")]
 		[LDescription("Property_Exporter_Body_Description")]
 		[SortIndex(5)]
-		[Editor(typeof(MultiLineTextUITypeEditor), typeof(UITypeEditor))]
+		[Editor(typeof(System.ComponentModel.Design.MultilineStringEditor), typeof(UITypeEditor))]
 		public string Body
 		{
 			get { return _body; }

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System;
-using Ralvatix.ObjectModel.Exporters.Export.Primitives;
 using Ralvatix.ObjectModel.Exporters.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.Exporters.Resources;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Synchronization;
@@ -95,30 +94,30 @@ namespace Ralvatix.ObjectModel.Exporters
                 new AttributeDescriptor
                 (
                     name: CheckDriveFreeSpaceAttribute,
-                    label: Strings.Property_Exporter_CheckDriveFreeSpace,
-                    typeCode: TypeCode.Bool,
-                    initValue: false
+                    userName: Strings.Property_Exporter_CheckDriveFreeSpace,
+                    typeCode: TypeCode.Boolean,
+                    defaultValue: false
                 ),
                 new AttributeDescriptor
                 (
                     name: DriveFullPercentAttribute,
-                    label: Strings.Property_Exporter_DriveFullPercent,
+                    userName: Strings.Property_Exporter_DriveFullPercent,
                     typeCode: TypeCode.Int32,
-                    initValue: 90
+                    defaultValue: 90
                 ),
                 new AttributeDescriptor
                 (
                     name: DiskFailureAttribute,
-                    label: Strings.Property_Exporter_DiskFailure,
-                    typeCode: TypeCode.Bool,
-                    initValue: false
+                    userName: Strings.Property_Exporter_DiskFailure,
+                    typeCode: TypeCode.Boolean,
+                    defaultValue: false
                 ),
                 new AttributeDescriptor
                 (
                     name: DiskFullAttribute,
-                    label: Strings.Property_Exporter_DiskFull,
-                    typeCode: TypeCode.Bool,
-                    initValue: false
+                    userName: Strings.Property_Exporter_DiskFull,
+                    typeCode: TypeCode.Boolean,
+                    defaultValue: false
                 ),
             };
         }

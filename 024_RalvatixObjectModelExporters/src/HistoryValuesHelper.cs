@@ -4,17 +4,12 @@ using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using System;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.Exporters.Resources;
-using Ralvatix.ObjectModel.Exporters.AlarmsHistory;
-using Ralvatix.ObjectModel.Exporters.Export.Primitives;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.AttributeManaging;
-using Ralvatix.ObjectModel.BrowseFilters;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.Facets;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.Tools.Reference;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
 

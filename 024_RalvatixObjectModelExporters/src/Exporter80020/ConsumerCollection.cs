@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
         {
             // Detaching must happen before base.ClearItems empties the list, otherwise the old
             // items keep pointing at this exporter.
-            foreach (var item in this)
+            foreach (Consumer item in this)
                 item.Exporter = null;
 
             base.ClearItems();

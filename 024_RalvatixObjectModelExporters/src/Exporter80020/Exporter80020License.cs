@@ -108,9 +108,9 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
         #region Private methods
         private static bool CheckIfIsUsed(IProjectItem projectItem)
         {
-            // Only object items are searched, and only their primary tagged trees, for a node
+            // Only normal (object) items are searched, and only their primary tagged trees, for a node
             // storing an export object.
-            if (projectItem.ProjectItemType == ProjectItemType.Objects)
+            if (projectItem.ProjectItemType == ProjectItemType.Normal)
             {
                 return projectItem.ListObjectTrees
                             .OfType<TaggedObjectPrimaryTree>()

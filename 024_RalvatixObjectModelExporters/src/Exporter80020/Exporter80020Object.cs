@@ -3,7 +3,6 @@
 using System;
 using System.ComponentModel;
 using System.Text;
-using Ralvatix.ObjectModel.Exporters.Design;
 using Ralvatix.ObjectModel.Exporters.Resources;
 using Ralvatix.ObjectModel.Exporters.VerificationService;
 using Ralvatix.ObjectModel.TagManaging;
@@ -15,7 +14,6 @@ using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 
-using Ralvatix.Tools.AttributeValue;
 
 using TypeCode=Ralvatix.Tools.AttributeValue.TypeCode;
 
@@ -390,7 +388,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
         [LDisplayName("Property_Exporter80020_CodePage")]
         [LDescription("Property_Exporter80020_CodePage_Description")]
         [SortIndex(3)]
-        [TypeConverter(typeof (CodePagesTypeConverter))]
+        [TypeConverter(typeof (Ralvatix.Tools.TypeConverters.EncodingCodePageConverter))]
         public int CodePage
         {
             get { return _codePage; }

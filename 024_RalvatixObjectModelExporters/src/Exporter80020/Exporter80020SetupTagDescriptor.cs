@@ -77,19 +77,19 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
         {
             // The array size is fixed at 10 and has to change together with the index list below.
             var attrs = new AttributeDescriptor[10];
-            attrs[0] = new AttributeDescriptor(MakeAttribute, Strings.Property_Exporter_Make, TypeCode.Bool, false, false);
+            attrs[0] = new AttributeDescriptor(MakeAttribute, Strings.Property_Exporter_Make, TypeCode.Boolean, false, false);
             attrs[1] = new AttributeDescriptor(SenderInnAttribute, Strings.Property_Exporter80020_SenderINN, TypeCode.String, string.Empty, false);
             attrs[2] = new AttributeDescriptor(SenderNameAttribute, Strings.Property_Exporter80020_SenderName, TypeCode.String, string.Empty, false);
             // The default time is DateTime's minimum value converted to UTC.
-            attrs[3] = new AttributeDescriptor(OperationalPeriodAttribute, Strings.Property_Exporter80020_OperationalPeriod, TypeCode.Time, new DateTime().ToUniversalTime(), false);
-            attrs[4] = new AttributeDescriptor(DocumentNumberAttribute, Strings.Property_Exporter80020_DocumentNumber, TypeCode.Word, 1, false);
-            attrs[5] = new AttributeDescriptor(MessageNumberAttribute, Strings.Property_Exporter80020_MessageNumber, TypeCode.Word, 1, false);
-            attrs[6] = new AttributeDescriptor(DepthAttribute, Strings.Property_Exporter80020_Depth, TypeCode.Word, 1, false);
-            attrs[7] = new AttributeDescriptor(IntervalAttribute, Strings.Property_Exporter80020_Interval, TypeCode.Word, 60, false);
+            attrs[3] = new AttributeDescriptor(OperationalPeriodAttribute, Strings.Property_Exporter80020_OperationalPeriod, TypeCode.DateTime, new DateTime().ToUniversalTime(), false);
+            attrs[4] = new AttributeDescriptor(DocumentNumberAttribute, Strings.Property_Exporter80020_DocumentNumber, TypeCode.Int32, 1, false);
+            attrs[5] = new AttributeDescriptor(MessageNumberAttribute, Strings.Property_Exporter80020_MessageNumber, TypeCode.Int32, 1, false);
+            attrs[6] = new AttributeDescriptor(DepthAttribute, Strings.Property_Exporter80020_Depth, TypeCode.Int32, 1, false);
+            attrs[7] = new AttributeDescriptor(IntervalAttribute, Strings.Property_Exporter80020_Interval, TypeCode.Int32, 60, false);
             attrs[8] = new AttributeDescriptor(DayLightSavingTimeAttribute, Strings.Property_Exporter80020_DayLightSavingTime, TypeCode.Byte, 0, false);
             // The code page default here is 1251, while the exporter object starts with
             // Encoding.Default's code page.
-            attrs[9] = new AttributeDescriptor(CodePageAttribute, Strings.Property_Exporter80020_CodePage, TypeCode.Word, 1251, false);
+            attrs[9] = new AttributeDescriptor(CodePageAttribute, Strings.Property_Exporter80020_CodePage, TypeCode.Int32, 1251, false);
             return attrs;                                                                                                                    
         }
 

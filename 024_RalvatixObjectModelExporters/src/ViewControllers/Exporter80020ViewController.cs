@@ -221,7 +221,7 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
         void ShowEditor()
         {
             // A window already exists for this exporter only when it was hidden, since
-            // CloseAction.HIDEWINDOW hides it instead of destroying it; showing it again keeps the
+            // CloseAction.HideOnly hides it instead of destroying it; showing it again keeps the
             // open editor and its unsaved state.
             IWnd window = Shell.Instance.GetWnd(Exporter);
             if (window != null)
@@ -235,10 +235,10 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
             _editor = new Exporter80020Editor(Exporter) { Dock = DockStyle.Fill, Enabled = !Exporter.IsReadOnly };
             WindowInfo wi = new WindowInfo
             {
-                CloseAction = CloseAction.HIDEWINDOW,
+                CloseAction = CloseAction.HideOnly,
                 Control = _editor,
                 Cookie = Exporter,
-                DockState = DockState.FLOAT_EXTENDEDSTATE,
+                DockState = DockState.Float,
                 Editor = _editor,
                 Text = Exporter.Name,
                 Icon = new Icon(LR.GetIcon("Exporter80020.ico"), 16, 16).ToBitmap()
@@ -535,7 +535,7 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
         {
             Consumer consumer = new Consumer
             {
-                Name = NameTemplates.NameGenerator.GetUniqueName(Strings.ExporterNewConsumerName,
+                Name = Ralvatix.Tools.NameTemplates.NameGenerator.GetUniqueName(Strings.ExporterNewConsumerName,
                 _editor.Model.Consumers.Select(c => c.Name).ToList())
             };
             Exporter80020Editor.Exporter80020Node exporterNode = (Exporter80020Editor.Exporter80020Node)_editor.RootNode;
@@ -553,7 +553,7 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
             Exporter80020Editor.ConsumerNode consumerNode = (Exporter80020Editor.ConsumerNode)_editor.SelectedNode;
             MeasuringPoint measuringPoint = new MeasuringPoint
             {
-                Name = NameTemplates.NameGenerator.GetUniqueName(Strings.ExporterNewMeasuringPoint,
+                Name = Ralvatix.Tools.NameTemplates.NameGenerator.GetUniqueName(Strings.ExporterNewMeasuringPoint,
                 consumerNode.MeasuringPoints.Select(p => p.Name).ToList())
             };
             consumerNode.MeasuringPoints.Add(measuringPoint);

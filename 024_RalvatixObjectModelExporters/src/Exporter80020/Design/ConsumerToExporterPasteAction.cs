@@ -111,7 +111,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
             }
         }
 
-        private static MeasuringChannel CreateChannel(ObjectBinderExtendedProperties binder,
+        internal static MeasuringChannel CreateChannel(ObjectBinderExtendedProperties binder,
                                                       IHistoricalManager historicalManager)
         {
             var locator = binder.Binder.Locator as AttributeDescriptorLocator;

@@ -16,11 +16,11 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Ralvatix.Tools.UndoServices;
-using Ralvatix.ObjectModel.Binding.Binders;
 using Ralvatix.Tools.Binding;
 using Ralvatix.ObjectModel.Exporters.Resources;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.ObjectModel.Exporters.ViewControllers;
+using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 
 namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
