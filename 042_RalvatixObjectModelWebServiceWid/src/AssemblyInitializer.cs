@@ -44,10 +44,13 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
         /// <summary>
         /// Each connector type is registered together with the license object that governs it as a
-        /// tag source.
+        /// tag source; the licences also go to the project-wide check (they share one key, so the
+        /// last one registered is the one checked).
         /// </summary>
         private static void RegisterTagSources()
         {
+            LicenseManager.RegisterLicense(new WebServiceWideTrackDAConnectorLicense());
+            LicenseManager.RegisterLicense(new WebServiceWideTrackHDAConnectorLicense());
             TagsSourceRegistrator.RegisterSource(typeof(WebServiceWideTrackDAConnectorObject),
                                                  new WebServiceWideTrackDAConnectorLicense());
             TagsSourceRegistrator.RegisterSource(typeof(WebServiceWideTrackHDAConnectorObject), new WebServiceWideTrackHDAConnectorLicense());
@@ -107,8 +110,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
         private static void RegisterFindTypes()
         {
-            FindObjectRegistrator.RegisterType(typeof(WebServiceWideTrackDAConnectorObject), FindTypeGroup.Connectors);
-            FindObjectRegistrator.RegisterType(typeof(WebServiceWideTrackHDAConnectorObject), FindTypeGroup.Connectors);
+            FindObjectRegistrator.RegisterType(typeof(WebServiceWideTrackDAConnectorObject), FindTypeGroup.Objects);
+            FindObjectRegistrator.RegisterType(typeof(WebServiceWideTrackHDAConnectorObject), FindTypeGroup.Objects);
         }
 
         /// <summary>

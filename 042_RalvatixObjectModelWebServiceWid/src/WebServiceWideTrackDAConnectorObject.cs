@@ -19,7 +19,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Validation;
 
 namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 {
@@ -138,7 +137,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
                 return;
             }
 
-            foreach (var descriptor in TagDescriptors)
+            foreach (Ralvatix.ObjectModel.TagManaging.TagDescriptor descriptor in TagDescriptors)
             {
                 Utilities.UpdateTagDescriptorTypeAfterProjectItemChanged(descriptor, ProjectItem);
             }

@@ -42,7 +42,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
             {
                 // The connector starts before its groups. A disabled connector leaves itself and
                 // all groups idle.
-                case ProjectItemState.Runtime:
+                case ProjectItemState.Starting:
 
                     if (_connector.Enabled)
                     {
@@ -58,7 +58,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
                 // Stops only when enabled, matching the start condition, so a connector disabled
                 // while running is not stopped here.
-                case ProjectItemState.Design:
+                case ProjectItemState.Stopping:
 
                     if (_connector.Enabled)
                     {
@@ -89,7 +89,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
                 if (node.IsFolder)
                 {
-                    foreach (var folderNode in node.Nodes)
+                    foreach (ObjectTreeNode folderNode in node.Nodes)
                     {
                         nodes.Push(folderNode);
                     }

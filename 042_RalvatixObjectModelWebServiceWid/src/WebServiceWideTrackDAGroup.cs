@@ -1,18 +1,16 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using Ralvatix.ObjectModel.DataAccess;
-using Ralvatix.ObjectModel.HistoricalServices;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources;
 using Ralvatix.Tools;
-using Ralvatix.Tools.AttributeValue;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
+using JetBrains.Annotations;
 using TagDescriptor = Ralvatix.ObjectModel.TagManaging.TagDescriptor;
 using TypeCode = Ralvatix.Tools.AttributeValue.TypeCode;
 

@@ -409,7 +409,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 			switch (severity)
 			{
 				case Clients.WebServiceClient.WebSvcErrorSeverity.Success:
-				case Clients.WebServiceClient.WebSvcErrorSeverity.Informational:
+				case Clients.WebServiceClient.WebSvcErrorSeverity.Information:
 					SetErrorMessage(tagName, string.Empty);
 					break;
 

@@ -74,21 +74,21 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
         {
             switch (state)
             {
-                case ProjectItemState.Online:
+                case ProjectItemState.Starting:
                     // The web service runtime is resolved only when going online; readers
                     // requested before that find no service to ask.
                     SetupWTConnection();
                     break;
-                case ProjectItemState.ConfigurationComplete:
+                case ProjectItemState.Binding:
                     /// do nothing
                     break;
-                case ProjectItemState.Deleted:
+                case ProjectItemState.Clearing:
                     /// do nothing
                     break;
-                case ProjectItemState.Disabled:
+                case ProjectItemState.Creating:
                     /// do nothing
                     break;
-                case ProjectItemState.Offline:
+                case ProjectItemState.Stopping:
                     /// do nothing
                     break;
                 default:

@@ -508,6 +508,13 @@ namespace Ralvatix.GraphicEngine
 		{
 			m_visibleMask = VisibleParam.Always;
 			m_backgroundBrush = deserializer.ReadObject<Ralvatix.Tools.Colors.BrushX>();
+			ArrayList items = new ArrayList();
+			deserializer.ReadCollection(items);
+			foreach (Primitive item in items)
+			{
+				Items.Add(item);
+			}
+			IsDirty = false;
 		}
 
 		/// <summary>Reads a mimic written by <see cref="Serialize"/>.</summary>
@@ -528,6 +535,8 @@ namespace Ralvatix.GraphicEngine
 		{
 			base.Serialize(serializer);
 			serializer.Write(m_backgroundBrush);
+			// The primitives of the mimic follow, each written with its own serialization.
+			serializer.WriteCollection((IList) Items);
 		}
 
 		/// <summary>Owner object of the mimic (the presentation holding it): the same as <see cref="MnemoschemeOwner"/>.</summary>

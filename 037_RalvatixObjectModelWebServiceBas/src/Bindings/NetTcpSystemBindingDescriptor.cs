@@ -345,7 +345,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
             m_MaxBufferPoolSize = binding.MaxBufferPoolSize;
             m_MaxReceivedMessageSize = binding.MaxReceivedMessageSize;
             m_ReaderQuotas.FromSystem(binding.ReaderQuotas);
-            m_ReliableSession.FromSystem(binding.ReliableSession);
+            // Mono's NetTcpBinding has no reliable session; the wrapper then keeps its defaults.
+            if (binding.ReliableSession != null)
+                m_ReliableSession.FromSystem(binding.ReliableSession);
             m_Security.FromSystem(binding.Security);
             return true;
         }
@@ -367,7 +369,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
             binding.MaxBufferPoolSize = m_MaxBufferPoolSize;
             binding.MaxReceivedMessageSize = m_MaxReceivedMessageSize;
             m_ReaderQuotas.ToSystem(binding.ReaderQuotas);
-            m_ReliableSession.ToSystem(binding.ReliableSession);
+            if (binding.ReliableSession != null)
+                m_ReliableSession.ToSystem(binding.ReliableSession);
             m_Security.ToSystem(binding.Security);
             return true;
         }

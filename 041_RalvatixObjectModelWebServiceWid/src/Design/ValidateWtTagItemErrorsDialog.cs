@@ -101,8 +101,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Design
 			if (disposing)
 			{
 				// Drops list items and image list references before the components container
-				// disposes the image lists.
-				m_ListViewErrors.Items.Clear();
+				// disposes the image lists. A virtual list holds no items of its own; Mono refuses
+				// Clear on it.
+				if (!m_ListViewErrors.VirtualMode)
+					m_ListViewErrors.Items.Clear();
 				m_ListViewErrors.SmallImageList = null;
 				m_ToolStrip.ImageList = null;
 				Icon = null;

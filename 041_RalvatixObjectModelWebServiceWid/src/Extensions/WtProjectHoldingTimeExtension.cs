@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 
 using Ralvatix.ObjectModel.WebServicesInterfaces.WideTrack;
-using Ralvatix.Tools.Diagnostics;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 

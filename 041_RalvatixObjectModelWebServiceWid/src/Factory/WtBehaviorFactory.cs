@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Ralvatix.ObjectModel.WebServiceBase;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors.Elements;
-using Ralvatix.ObjectModel.WebServiceBase.Data;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
 using Ralvatix.ObjectModel.WebServiceWideTrack.Resources;
 using Ralvatix.Tools.Base;
@@ -16,7 +15,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Factory
     {
         protected internal WtBehaviorFactory()
         {
-            RegisterBehavior(WebBehavior.Default, typeof(BehaviorDescriptor).GUID, CreateCustomBehaviorDescriptor);
+            RegisterBehavior(WebBehavior.Custom, typeof(BehaviorDescriptor).GUID, CreateCustomBehaviorDescriptor);
         }
 
         #region Overrides of BaseBehaviorFactory

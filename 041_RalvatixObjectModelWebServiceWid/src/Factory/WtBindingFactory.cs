@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Factory
     {
         protected internal WtBindingFactory()
         {
-            RegisterBinding(WebBinding.WS, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding),
+            RegisterBinding(WebBinding.WsHttp, typeof(WsHttpSystemBindingDescriptor).GUID, typeof(WSHttpBinding),
                             CreateWsHttpSystemBindingDescriptor);
         }
 
@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Factory
         
         #region Non-public methods
 
-        private IWebSvcBindingDescriptor CreateWsHttpSystemBindingDescriptor(Binding binding, IModelItemOwner owner, string nativename)
+        private IWebSvcBindingDescriptor CreateWsHttpSystemBindingDescriptor(System.ServiceModel.Channels.Binding binding, IModelItemOwner owner, string nativename)
         {
             WSHttpBinding bindingTemplate = new WSHttpBinding
                 {

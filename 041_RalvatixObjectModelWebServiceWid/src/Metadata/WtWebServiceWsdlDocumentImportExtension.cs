@@ -95,7 +95,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Metadata
 				// Bindings are matched by the name of the port type they implement, not by their
 				// own name.
 				var deletedBinds =
-					description.Bindings.Cast<Binding> ().Where (
+					description.Bindings.Cast<System.Web.Services.Description.Binding> ().Where (
 						binding => m_ExcludedInterfaces.FirstOrDefault (
 							i => i.Equals (binding.Type.Name,
 											StringComparison.InvariantCultureIgnoreCase)) !=

@@ -2,7 +2,6 @@ using Ralvatix.Tools;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.ObjectModel.WebServicesInterfaces.WideTrack;
 
-using Ralvatix.Tools.Exceptions;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 
 namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime

@@ -167,7 +167,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
             var callbackRuntime = new WtWebSvcAsyncCallbackOnContract_IWTWebServiceRuntime();
             // The holding time reaches the channel only as a context extension parameter.
             IWTWebServiceRuntimeEndpointAsync runtimeEndpoint = QueryAsyncEndpointByIdOnContract_IWTWebServiceRuntime(runtimeId, null, callbackRuntime, null,
-                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.HoldingTime, holdingTime}});
+                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.ProjectHoldingTime, holdingTime}});
             return new WtWebSvcRuntimeEndpointOperative(this, runtimeEndpoint);
         }
 
@@ -175,7 +175,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
         {
             var callbackRuntime = new WtWebSvcAsyncCallbackOnContract_IWTWebServiceRuntime();
             IWTWebServiceRuntimeEndpointAsync runtimeEndpoint = QueryAsyncEndpointByIdOnContract_IWTWebServiceRuntime(runtimeId, null, callbackRuntime, null,
-                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.HoldingTime, holdingTime}});
+                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.ProjectHoldingTime, holdingTime}});
             return new WtWebSvcRuntimeEndpointHistorical(this, runtimeEndpoint);
         }
 
@@ -186,7 +186,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
         public IHistorySyncReader QueryEndpointHistoricalSyncReader(Guid runtimeId, WtTagItem tag, string attributeName, bool isRefresh, TimeSpan holdingTime)
         {
             var reader = new WtWebSvcRuntimeHistoricalSyncReader(this, runtimeId, tag, attributeName,
-                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.HoldingTime, holdingTime}})
+                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.ProjectHoldingTime, holdingTime}})
             {
                 IsRefresh = isRefresh
             };
@@ -196,7 +196,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
         public IHistoryAsyncReader QueryEndpointHistoricalAsyncReader(Guid runtimeId, WtTagItem tag, string attributeName, bool isRefresh, TimeSpan holdingTime)
         {
             var reader = new WtWebSvcRuntimeHistoricalAsyncReader(this, runtimeId, tag, attributeName,
-                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.HoldingTime, holdingTime}})
+                new Dictionary<WtExtensionParam, object> {{WtExtensionParam.ProjectHoldingTime, holdingTime}})
             {
                 IsRefresh = isRefresh
             };

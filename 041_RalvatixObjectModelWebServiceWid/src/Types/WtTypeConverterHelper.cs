@@ -25,36 +25,36 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Types
 			switch (typeId)
 			{
 				case VarEnum.VT_I2:		//System.Int16
-					return TypeCode.INT16;
+					return TypeCode.Int16;
 				case VarEnum.VT_I4:		//System.Int32
 				case VarEnum.VT_INT:	//System.Int32
-					return TypeCode.INT32;
+					return TypeCode.Int32;
 				case VarEnum.VT_R4:		//System.Single
-					return TypeCode.FLOAT;
+					return TypeCode.Single;
 				case VarEnum.VT_R8:		//System.Double
-					return TypeCode.DOUBLE;
+					return TypeCode.Double;
 				case VarEnum.VT_DATE:	//System.DateTime
-					return TypeCode.TIME;
+					return TypeCode.DateTime;
 				case VarEnum.VT_BSTR:	//System.String
-					return TypeCode.STRING;
+					return TypeCode.String;
 				case VarEnum.VT_BOOL:	//System.Boolean
-					return TypeCode.BINARY;
+					return TypeCode.Boolean;
 				// VT_I1 and VT_UI1 both map to INT8; a round trip of VT_UI1 comes back as VT_I1.
 				case VarEnum.VT_I1:		//System.SByte
 				case VarEnum.VT_UI1:	//System.Byte
-					return TypeCode.INT8;
+					return TypeCode.Byte;
 				case VarEnum.VT_UI2:	//System.UInt16
-					return TypeCode.INT16;
+					return TypeCode.Int16;
 				case VarEnum.VT_UI4:	//System.UInt32
-					return TypeCode.INT32;
+					return TypeCode.Int32;
 				case VarEnum.VT_I8:		//System.Int64
 				case VarEnum.VT_UI8:	//System.UInt64
-					return TypeCode.INT64;
+					return TypeCode.Int64;
 				case VarEnum.VT_DECIMAL:	//System.Decimal
-					return TypeCode.DECIMAL;
+					return TypeCode.Decimal;
 				// Any unlisted variant type, including VT_EMPTY and arrays, falls back to BLOB.
 				default:
-					return TypeCode.BLOB;
+					return TypeCode.Object;
 			}
 		}
 
@@ -69,25 +69,25 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Types
 			// VT_EMPTY, and unsigned and VT_INT sources come back as their signed forms.
 			switch (typeId)
 			{
-				case TypeCode.INT16:
+				case TypeCode.Int16:
 					return VarEnum.VT_I2;	//System.Int16
-				case TypeCode.INT32:
+				case TypeCode.Int32:
 					return VarEnum.VT_I4;	//System.Int32
-				case TypeCode.FLOAT:
+				case TypeCode.Single:
 					return VarEnum.VT_R4;	//System.Single
-				case TypeCode.DOUBLE:
+				case TypeCode.Double:
 					return VarEnum.VT_R8;	//System.Double
-				case TypeCode.TIME:
+				case TypeCode.DateTime:
 					return VarEnum.VT_DATE;	//System.DateTime
-				case TypeCode.STRING:
+				case TypeCode.String:
 					return VarEnum.VT_BSTR;	//System.String
-				case TypeCode.BINARY:
+				case TypeCode.Boolean:
 					return VarEnum.VT_BOOL;	//System.Boolean
-				case TypeCode.INT8:
+				case TypeCode.Byte:
 					return VarEnum.VT_I1;	//System.SByte
-				case TypeCode.INT64:
+				case TypeCode.Int64:
 					return VarEnum.VT_I8;	//System.Int64
-				case TypeCode.DECIMAL:
+				case TypeCode.Decimal:
 					return VarEnum.VT_DECIMAL;	//System.Decimal
 				default:
 					return VarEnum.VT_EMPTY;
@@ -123,7 +123,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Types
 		/// <param name="type">Root type</param>
 		/// <param name="args">Agruments</param>
 		/// <returns>An instance of type</returns>
-		public static object CreateTypeInstance(Type type, object[] args)
+		public static object CreateTypeInstance(Type type, params object[] args)
 		{
 			// Only public instance constructors are matched against args; a missing matching
 			// constructor throws MissingMethodException.
@@ -137,7 +137,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Types
 		/// <param name="typeArgs">Toype arguments</param>
 		/// <param name="args">Agruments</param>
 		/// <returns>An instance of generic type</returns>
-		public static object CreateGenericTypeInstance(Type type, Type[] typeArgs, object[] args)
+		public static object CreateGenericTypeInstance(Type type, Type[] typeArgs, params object[] args)
 		{
 			return Activator.CreateInstance(type.MakeGenericType(typeArgs), BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public, null, args, CultureInfo.InvariantCulture);
 		}

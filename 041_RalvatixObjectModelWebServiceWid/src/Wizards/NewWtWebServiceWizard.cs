@@ -18,17 +18,7 @@ using Ralvatix.InterfaceProvider;
 
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.Tools.ObjectExplorers;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Presenters;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Views;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Extensions;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Controls;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Controls.Design;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.KeyboardSupport.KeyHandlers;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.KeyboardSupport.KeySets;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Design;
-using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.Nodes.NodeFactoryBinders;
 using Ralvatix.Tools.UndoServices;
 
 namespace Ralvatix.ObjectModel.WebServiceWideTrack.Wizards

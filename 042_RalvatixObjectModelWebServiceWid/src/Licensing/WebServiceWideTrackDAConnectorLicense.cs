@@ -139,7 +139,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Licensing
       ProjectManaging.Project project = ProjectManaging.Project.Instance;
       if (project != null)
       {
-        return project.ProjectItems.Where(item => item.ProjectItemType == ProjectManaging.ProjectItemType.Project).
+        return project.ProjectItems.Where(item => item.ProjectItemType == ProjectManaging.ProjectItemType.Normal).
           Sum(item => item.ListObjectTrees.OfType<Trees.TaggedObjectPrimaryTree>().Sum(tree => tree.NodeMap.Values.OfType<Trees.ITaggedObjectTreeNode>().
           Where(node => ((Trees.ITreeNode)node).StoredObject is WebServiceWideTrackDAConnectorObject).Select(node => ((Trees.ITreeNode)node).
           StoredObject as WebServiceWideTrackDAConnectorObject).Sum(webServiceConnector => webServiceConnector.

@@ -125,7 +125,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Licensing {
         {
             if (ProjectManaging.Project.Instance != null)
             {
-                foreach (var tree in ProjectManaging.Project.Instance.ProjectItems)
+                foreach (ProjectManaging.IProjectItem tree in ProjectManaging.Project.Instance.ProjectItems)
                 {
                     if (CheckIfIsUsed(tree))
                     {
@@ -182,7 +182,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Licensing {
                 // connectors add nothing.
                 return
                      ProjectManaging.Project.Instance.ProjectItems.
-                     Where(item => item.ProjectItemType == ProjectItemType.TemporaryProject).
+                     Where(item => item.ProjectItemType == ProjectItemType.Normal).
                      Sum(
                          item => item.ListObjectTrees.OfType<TaggedObjectPrimaryTree>().
                                       Sum(tree => tree.NodeMap.Values.OfType<ITaggedObjectTreeNode>().

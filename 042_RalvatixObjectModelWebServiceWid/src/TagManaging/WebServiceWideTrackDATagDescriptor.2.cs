@@ -5,13 +5,11 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
     using System.ComponentModel;
     using System.Linq;
     using AttributeManaging;
-    using CustomSerialize;
+    using Tools.CustomSerialize;
     using ObjectModel.TagManaging;
     using Resources;
     using Tools;
-    using Tools.AttributeValue;
     using Tools.Collections;
-    using Tools.ExtensibilityServices;
     using Tools.UndoServices;
     using Tools.Utilities;
     using WebServiceWideTrack.Configuration;
@@ -136,7 +134,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
 
             // The returned type may be an existing library type instead of the one built here, so
             // the reassignment is needed.
-            tagType = tagType.EnsureTagDescriptorTypeExistsInLib(group.ProjectItem);
+            tagType = ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(group.ProjectItem, tagType);
 
             // Dots become underscores, for example "Line1.Temp" becomes "Line1_Temp", made unique
             // among the group's tags.
@@ -190,7 +188,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
             set
             {
                 // An equal path leaves the stored array and full name untouched.
-                if (this._fullPath.Equals2(value))
+                if (ArrayUtilities.Equals2(this._fullPath, value))
                 {
                     return;
                 }

@@ -1,7 +1,7 @@
 namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
 {
     using System;
-    using CustomSerialize;
+    using Tools.CustomSerialize;
     using ObjectModel.TagManaging;
     using Tools.Utilities;
 

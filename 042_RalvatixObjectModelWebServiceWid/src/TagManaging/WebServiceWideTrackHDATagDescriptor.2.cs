@@ -5,14 +5,12 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
     using System.ComponentModel;
     using System.Linq;
     using AttributeManaging;
-    using CustomSerialize;
+    using Tools.CustomSerialize;
     using ObjectModel.TagManaging;
     using ProjectManaging;
     using Resources;
     using Tools;
-    using Tools.AttributeValue;
     using Tools.Collections;
-    using Tools.ExtensibilityServices;
     using Tools.UndoServices;
     using Tools.Utilities;
     using WebServiceWideTrack.Configuration;
@@ -131,7 +129,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
 
             // The returned type may be an existing library type instead of the one built here, so
             // the reassignment is needed.
-            tagType = tagType.EnsureTagDescriptorTypeExistsInLib(connector.ProjectItem);
+            tagType = ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(connector.ProjectItem, tagType);
 
             // Dots are replaced because the local name must not look like a dotted path; for
             // example "Line1.Temp" becomes "Line1_Temp", made unique among the connector's tags.
@@ -187,7 +185,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
             set
             {
                 // An equal path leaves the stored array and full name untouched.
-                if (this._fullPath.Equals2(value))
+                if (ArrayUtilities.Equals2(this._fullPath, value))
                 {
                     return;
                 }

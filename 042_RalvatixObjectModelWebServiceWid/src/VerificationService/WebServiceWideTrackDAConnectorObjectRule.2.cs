@@ -1,5 +1,4 @@
 using System;
-using Ralvatix.ObjectModel.Configuration;
 using Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.VerificationServices;

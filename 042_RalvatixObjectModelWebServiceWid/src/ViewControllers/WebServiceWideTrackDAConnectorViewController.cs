@@ -7,23 +7,17 @@ using System.Xml.Serialization;
 using System.Drawing;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Comparing;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
-using Ralvatix.Tools.Serializing;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.ObjectModel.WebServiceClient;
 using Ralvatix.ObjectModel.WebServices;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
-using Ralvatix.ObjectModel.CommonAttributesConfiguration;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ProjectManaging.FileSystem;
 using Ralvatix.ObjectModel.ViewControllers;
-using Ralvatix.ObjectModel.ViewControllers.ProjectManager;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.WebServiceWideTrack.Configuration;
 using Ralvatix.ObjectModel.WebServiceWideTrack.Runtime;
@@ -148,7 +142,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.ViewControllers
 
 				var thisNode = ( ObjectTreeNode )ModelItem;
 				// The default name is made unique among the names of sibling items.
-				var name = NameTemplates.NameGenerator.GetUniqueName( Strings.WebServiceWideTrackGroupDefaultName, thisNode.ChildItemsAsArray().OfType<INamed>().Select( n => n.Name ).ToList() );
+				var name = Ralvatix.Tools.NameTemplates.NameGenerator.GetUniqueName( Strings.WebServiceWideTrackGroupDefaultName, thisNode.ChildItemsAsArray().OfType<INamed>().Select( n => n.Name ).ToList() );
 				var newNode = ( ( TaggedObjectTree )thisNode.Tree ).CreateNode( name, newWebServiceWideTrackDAGroup );
 				thisNode.Nodes.Add( newNode );
 

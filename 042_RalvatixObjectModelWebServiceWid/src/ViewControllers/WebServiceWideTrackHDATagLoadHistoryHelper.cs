@@ -125,5 +125,46 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.ViewControllers
 		{
 			get { return HELP_TOPIC_ID; }
 		}
+
+		// The web service keeps no reserve history and no history groups of its own.
+		public TimeSpan LoadReserveHistory(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
+		{
+			throw new NotSupportedException();
+		}
+
+		public TimeSpan LoadReserveHistoryFromProject(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
+		{
+			throw new NotSupportedException();
+		}
+
+		public TimeSpan LoadReserveHistoryFromAnotherStorage(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName, string reserveStoragePath, string masterStorageId)
+		{
+			throw new NotSupportedException();
+		}
+
+		public TimeSpan LoadReserveHistoryFromAnotherGroup(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName, string storageGroupName)
+		{
+			throw new NotSupportedException();
+		}
+
+		public TrendStorageTypes GetSourceTrendStorageType()
+		{
+			throw new NotSupportedException();
+		}
+
+		public bool GetIsTrendReservation()
+		{
+			throw new NotSupportedException();
+		}
+
+		public List<string> GetHistorySettingsGroupsName()
+		{
+			throw new NotSupportedException();
+		}
+
+		public string GetMasterStorageId()
+		{
+			throw new NotSupportedException();
+		}
 	}
 }

@@ -8,7 +8,6 @@ using System.ServiceModel;
 
 using Ralvatix.Clients.WebServiceClient;
 using Ralvatix.Clients.WebServiceClient.Runtime;
-using Ralvatix.Clients.WebServiceClient.Utilities;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.ObjectModel.WebServiceBase;

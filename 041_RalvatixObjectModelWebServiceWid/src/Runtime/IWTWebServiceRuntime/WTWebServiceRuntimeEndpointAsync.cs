@@ -4,15 +4,9 @@ using System.ComponentModel;
 
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
-using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime.Contract;
-using Ralvatix.ObjectModel.WebSvcDispatch;
 
-using xmlns.schemas.ralvatix.com._2005._06.WebSvcDispatch;
-using xmlns.schemas.ralvatix.com._2005._06.WebSvc;
 
 using Ralvatix.ObjectModel.WebServiceBase.Runtime;
-using Ralvatix.ObjectModel.WebServiceWideTrack.Runtime.Callback;
-using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime.WsEvents;
 using Ralvatix.ObjectModel.WebServiceWideTrack;
 
 #endregion

@@ -17,7 +17,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.ThreadInvoker;
 
 // ReSharper disable SuggestBaseTypeForParameter
 
