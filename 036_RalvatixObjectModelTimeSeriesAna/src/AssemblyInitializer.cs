@@ -46,7 +46,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 
         private static void RegisterFindTypes()
         {
-            FindObjectRegistrator.RegisterType(typeof(AnaliticalChartPresentation), FindTypeGroup.Presentation);
+            FindObjectRegistrator.RegisterType(typeof(AnaliticalChartPresentation), FindTypeGroup.Views);
         }
 
         private static void RegisterScriptClients()

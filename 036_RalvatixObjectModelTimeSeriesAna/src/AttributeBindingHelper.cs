@@ -12,7 +12,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 	{
 		#region Utilities
 
-		public static bool CheckExistingAttribute(Binding.AttributeDescriptorLocator attributeLocator, object context)
+		public static bool CheckExistingAttribute(ObjectModel.Binding.AttributeDescriptorLocator attributeLocator, object context)
 		{
 			Tools.Utilities.Constraints.ParameterNotNull(attributeLocator, "attributeLocator");
 
@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			return false;
 		}
 
-		public static bool CheckExistingAttribute(Binding.ObjectTreeNodeLocator objectLocator, string tag, string attribute, object context)
+		public static bool CheckExistingAttribute(ObjectModel.Binding.ObjectTreeNodeLocator objectLocator, string tag, string attribute, object context)
 		{
 			Tools.Utilities.Constraints.ParameterNotNull(objectLocator, "objectLocator");
 			Tools.Utilities.Constraints.ParameterNotNullOrEmpty(attribute, "attribute");
@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 		}
 
 		public static Tools.AttributeValue.TypeCode DetermineAttributeType(
-			Binding.AttributeDescriptorLocator attributeLocator, object context)
+			ObjectModel.Binding.AttributeDescriptorLocator attributeLocator, object context)
 		{
 			// Unlike the other entry points this one uses CheckNotNull rather than
 			// ParameterNotNull.
@@ -51,7 +51,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 
 			// Empty means the node or its tag or attribute was not found; callers cannot tell that
 			// apart from a descriptor whose type is Empty.
-			return Tools.AttributeValue.TypeCode.Empty;
+			return Tools.AttributeValue.TypeCode.Undefined;
 		}
 
 
@@ -96,32 +96,32 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 		/// Returns a clone carrying the new binding, or null when the wizard is cancelled; the
 		/// passed penSourceInfo is never modified.
 		/// </summary>
-		public static HistoricalService.Primitives.CommonTrend.Binding.PenSourceInfo CreateBindingPenToAttribute(
-			IServiceProvider provider, HistoricalService.Primitives.CommonTrend.Binding.PenSourceInfo penSourceInfo)
+		public static HistoricalServiceInterfaces.TrendBinding.PenSourceInfo CreateBindingPenToAttribute(
+			IServiceProvider provider, HistoricalServiceInterfaces.TrendBinding.PenSourceInfo penSourceInfo)
 		{
 			Tools.Utilities.Constraints.ParameterNotNull(provider, "provider");
 
-			HistoricalService.Primitives.CommonTrend.Binding.PenSourceInfo result = null;
+			HistoricalServiceInterfaces.TrendBinding.PenSourceInfo result = null;
 
 			HistoricalServiceInterfaces.IHistoricalManager hist = (HistoricalServiceInterfaces.IHistoricalManager)provider.GetService(typeof(HistoricalServiceInterfaces.IHistoricalManager));
 			object contextObject = provider.GetService(typeof(IProjectItemBoundObject));
 
 			// A null source starts the wizard from a default, unbound PenSourceInfo.
 			if (penSourceInfo == null)
-				penSourceInfo = new HistoricalService.Primitives.CommonTrend.Binding.PenSourceInfo();
+				penSourceInfo = new HistoricalServiceInterfaces.TrendBinding.PenSourceInfo();
 
 			// binding
-			Binding.AttributeDescriptorLocator attributeLocator = penSourceInfo.BindingToAttribute.AttributeLocator;
-			string historySettings = penSourceInfo.HistorySettingsGroupName;
+			var bindingToAttribute = penSourceInfo.Binding as HistoricalServiceInterfaces.TrendBinding.BindingToAttribute ?? new HistoricalServiceInterfaces.TrendBinding.BindingToAttribute();
+			ObjectModel.Binding.AttributeDescriptorLocator attributeLocator = bindingToAttribute.AttributeLocator;
+			string historySettings = bindingToAttribute.HistorySettingsGroupName;
 
 			if (HistoricalService.PenBindingWizardHelper.ChangeAttributeAndHistorySettingsGroup(
 				contextObject, hist, false, ref attributeLocator, ref historySettings))
 			{
 				// Clone first so the caller's object stays untouched if it is still in use
 				// elsewhere.
-				result = (HistoricalService.Primitives.CommonTrend.Binding.PenSourceInfo)penSourceInfo.Clone();
-				result.BindingToAttribute = new HistoricalService.Primitives.CommonTrend.Binding.BindingToAttributeInfo(attributeLocator);
-				result.HistorySettingsGroupName = historySettings;
+				result = (HistoricalServiceInterfaces.TrendBinding.PenSourceInfo)penSourceInfo.Clone();
+				result.Binding = new HistoricalServiceInterfaces.TrendBinding.BindingToAttribute(attributeLocator, historySettings);
 				return result;
 			}
 			return null;

@@ -38,11 +38,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			DateTimeRounding dateTimeRounding = DateTimeRounding.None;
 			if (trend.AxisTimeAlignment)
 			{
-				dateTimeRounding = DateTimeRounding.UpperBoundary;
+				dateTimeRounding = DateTimeRounding.FromEnd;
 			}
 			else
 			{
-				dateTimeRounding = DateTimeRounding.LowerBoundary;
+				dateTimeRounding = DateTimeRounding.FromBegin;
 			}
 			DateTime time;
 			DateTime time2;
@@ -60,11 +60,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			DateTimeRounding dateTimeRounding = DateTimeRounding.None;
 			if (trend.AxisTimeAlignment)
 			{
-				dateTimeRounding = DateTimeRounding.UpperBoundary;
+				dateTimeRounding = DateTimeRounding.FromEnd;
 			}
 			else
 			{
-				dateTimeRounding = DateTimeRounding.LowerBoundary;
+				dateTimeRounding = DateTimeRounding.FromBegin;
 			}
 			DateTime time;
 			DateTime time2;

@@ -31,7 +31,7 @@ namespace Ralvatix.SCADA.Devenv
 		{
 			UICommandsRegistrator.Register();
 			Command command = Shell.Instance.GetCommand(UICommandsRegistrator.FileCreateElementCommandId);
-			command.VerbCommandType = VerbCommandType.Rarely;
+			command.VerbCommandType = VerbCommandType.None;
 		}
 
 		private static void RegisterSettingsGroup()

@@ -1,5 +1,6 @@
 using System;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.InterfaceProvider;
 using System.IO;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.ProjectManaging;
@@ -396,7 +397,7 @@ namespace Ralvatix.SCADA.Runtime
                     DesktopManager desktopManager = (DesktopManager)item.GetService(typeof(DesktopManager)) ;
 
                     if (desktopManager != null && 
-                        item.ProjectItemType == ProjectItemType.Desktops &&
+                        item.ProjectItemType == ProjectItemType.Normal &&
                         desktopManager.Desktops != null &&
                         desktopManager.Desktops.Count > 0)
                     {
@@ -553,9 +554,9 @@ namespace Ralvatix.SCADA.Runtime
         /// <param name="workingStatus"></param>
         public void ExitEx(WorkingStatus workingStatus)
         {
-            // Exits only on the Expectation status with a real change time; a DateTime.MinValue
+            // Exits only on the EndWorking status with a real change time; a DateTime.MinValue
             // time is ignored. Invoke needs m_mainForm to still be set.
-            if (workingStatus.Value == WorkingStatusEnum.Expectation &&
+            if (workingStatus.Value == WorkingStatusEnum.EndWorking &&
                 workingStatus.LastChangingTime != DateTime.MinValue)
             {
                 Action exit = Exit;

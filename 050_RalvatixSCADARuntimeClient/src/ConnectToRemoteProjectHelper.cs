@@ -27,7 +27,7 @@ namespace Ralvatix.SCADA.RuntimeClient
     internal class ConnectToRemoteProjectHelper
     {
         /// <summary>
-        /// A server counts as working only if its NotStarted state changed within the last 120
+        /// A server counts as working only if its Operability state changed within the last 120
         /// seconds.
         /// </summary>
         private const Int32 NonoperabilityTimeout = 120; // sec
@@ -39,7 +39,7 @@ namespace Ralvatix.SCADA.RuntimeClient
         private ConnectionSettings m_settings;
         private RemoteProjectItem[] m_projectItems = new RemoteProjectItem[0];
         private ProjectServer m_server;
-        private ServerStatusEnum m_serverStatus = ServerStatusEnum.NotExist;
+        private ServerStatusEnum m_serverStatus = ServerStatusEnum.Undefined;
         /// <summary>
         /// Each project id is recorded on the first successful status check and then kept, so
         /// IsRemoteProjectsEquals compares the first ids seen.
@@ -79,7 +79,7 @@ namespace Ralvatix.SCADA.RuntimeClient
                 try
                 {                
                     // The ReservationServer is queried only after a raw TCP probe succeeds, so an
-                    // unreachable host gives NotExist without a remoting timeout.
+                    // unreachable host gives Undefined without a remoting timeout.
                     ReservationServer reservationServerObject = (ReservationServer)RemotingServices.Connect(typeof(ReservationServer), StringUtilities.Format(
                         "tcp://{0}:{1}/Ralvatix.ObjectModel.ReservationServer.50rem", addressServer, portServer));
 
@@ -108,11 +108,11 @@ namespace Ralvatix.SCADA.RuntimeClient
                         WorkingStatus workingStatus;
                         ServerStatusEnum serverStatusMaster = projectStatusManager.GetServerStatus(projectId, out workingStatus);
 
-                        // Any state other than a recent NotStarted is reported as NotExist,
+                        // Any state other than a recent Operability is reported as Undefined,
                         // whatever status the server returned.
                         if (!CheckWorkingStatus(workingStatus))
                         {
-                            return ServerStatusEnum.NotExist;
+                            return ServerStatusEnum.Undefined;
                         }
                         
                         return serverStatusMaster;
@@ -126,7 +126,7 @@ namespace Ralvatix.SCADA.RuntimeClient
                     m_lastError = exception;
                 }
             }
-            return ServerStatusEnum.NotExist;
+            return ServerStatusEnum.Undefined;
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 
         private Boolean CheckWorkingStatus(WorkingStatus workingStatus)
         {
-            if (workingStatus.Value == WorkingStatusEnum.NotStarted)
+            if (workingStatus.Value == WorkingStatusEnum.Operability)
             {
                 // Example: a change at 12:00:00 UTC is accepted until 12:02:00 UTC.
                 if (workingStatus.LastChangingTime >= DateTime.UtcNow.AddSeconds(-NonoperabilityTimeout))
@@ -344,7 +344,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 
             // Licence failures are reported as errors; all other failures are wrapped and reported
             // as warnings.
-            if (e is LicenseException)
+            if (e is Ralvatix.Tools.Security.LicenseException)
             {
                 Log.TraceError(ObjectModelLog.Trace, e, Shell.Instance.MainFrame);
             }
@@ -407,7 +407,7 @@ namespace Ralvatix.SCADA.RuntimeClient
             foreach (ProjectItemInfo projectItem in projectItems)
             {
                 // На данный момент сценарии с клиентской стороны не отображаются
-                if (projectItem.ProjectItemType == ProjectItemType.Script)
+                if (projectItem.ProjectItemType == ProjectItemType.Library)
                 {
                     continue;
                 }

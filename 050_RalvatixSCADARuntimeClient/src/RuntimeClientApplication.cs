@@ -19,7 +19,6 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.SCADA.Core;
-using Ralvatix.SCADA.Core.Configuration;
 using Ralvatix.SCADA.Core.Desktops;
 using Ralvatix.SCADA.Core.Server;
 using Ralvatix.SCADA.RuntimeClient.Resources;
@@ -491,12 +490,12 @@ namespace Ralvatix.SCADA.RuntimeClient
         private bool OpenDesktop()
         {
             Project project = Project.Instance;
-            // Picks the first RTViews item whose DesktopManager has at least one desktop. The
+            // Picks the first normal item whose DesktopManager has at least one desktop. The
             // lambda casts GetService for every item, so each item must be able to answer it.
             IProjectItem desktopProjectItem = project.ProjectItems.Find(item =>
                 {
                     var desktopManager = (DesktopManager)item.GetService(typeof(DesktopManager));
-                    if (item.ProjectItemType == ProjectItemType.RTViews && desktopManager.Desktops != null &&
+                    if (item.ProjectItemType == ProjectItemType.Normal && desktopManager.Desktops != null &&
                         desktopManager.Desktops.Count > 0)
                     {
                         return true;

@@ -162,7 +162,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 			else
 			{
 				// Both servers are polled before a server is chosen; exactly one of them must
-				// report Active.
+				// report Master.
 				CheckServerStatusAsync();
 
 				if (MasterServerIsActive() == false && SlaveServerIsActive() == false)
@@ -231,9 +231,9 @@ namespace Ralvatix.SCADA.RuntimeClient
 		/// </summary>
 		private bool MasterServerIsActive()
 		{
-			// A server counts as active only when the other one is not also Active, so two Active
+			// A server counts as active only when the other one is not also Master, so two Master
 			// servers make both checks false.
-			return m_masterServerStatus == ServerStatusEnum.Active && m_slaveServerStatus != ServerStatusEnum.Active;
+			return m_masterServerStatus == ServerStatusEnum.Master && m_slaveServerStatus != ServerStatusEnum.Master;
 		}
 
 		/// <summary>
@@ -241,7 +241,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 		/// </summary>
 		private bool SlaveServerIsActive()
 		{
-			return m_slaveServerStatus == ServerStatusEnum.Active && m_masterServerStatus != ServerStatusEnum.Active;
+			return m_slaveServerStatus == ServerStatusEnum.Master && m_masterServerStatus != ServerStatusEnum.Master;
 		}
 
 		/// <summary>
@@ -249,7 +249,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 		/// </summary>
 		private bool MasterServerIsAvailable()
 		{
-			return m_masterServerStatus != ServerStatusEnum.NotAvailable;
+			return m_masterServerStatus != ServerStatusEnum.Undefined;
 		}
 
 		/// <summary>
@@ -257,7 +257,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 		/// </summary>
 		private bool SlaveServerIsAvailable()
 		{
-			return m_slaveServerStatus != ServerStatusEnum.NotAvailable;
+			return m_slaveServerStatus != ServerStatusEnum.Undefined;
 		}
 
 		/// <summary>
@@ -476,7 +476,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 
 			if (m_activeServerNumber == FirstServer)
 			{
-				if (m_slaveServerStatus == ServerStatusEnum.NotAvailable)
+				if (m_slaveServerStatus == ServerStatusEnum.Undefined)
 				{
 					ReservationClientLog.Trace.TraceData(
 						TraceEventType.Information,
@@ -487,7 +487,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 					return false;
 				}
 			}
-			else if (m_masterServerStatus == ServerStatusEnum.NotAvailable)
+			else if (m_masterServerStatus == ServerStatusEnum.Undefined)
 			{
 				ReservationClientLog.Trace.TraceData(
 					TraceEventType.Information,
@@ -631,14 +631,14 @@ namespace Ralvatix.SCADA.RuntimeClient
 			//// Активен мастер-сервер, проверяем доступность резервного сервера
 			if (m_activeServerNumber == FirstServer && MasterServerIsActive())
 			{
-				// The warning state is cleared only while the other server reports MasterServer;
+				// The warning state is cleared only while the other server reports Master;
 				// any other status counts as a failed tick.
-				needWarningOfCurrentServerLoss = m_slaveServerStatus == ServerStatusEnum.MasterServer;
+				needWarningOfCurrentServerLoss = m_slaveServerStatus == ServerStatusEnum.Master;
 			}
 			//// Активен резервный сервер, проверяем доступность мастера
 			else if (m_activeServerNumber == SecondServer && SlaveServerIsActive())
 			{
-				needWarningOfCurrentServerLoss = m_masterServerStatus == ServerStatusEnum.MasterServer;
+				needWarningOfCurrentServerLoss = m_masterServerStatus == ServerStatusEnum.Master;
 			}
 			//// Нужно проверить, чтобы текущий сервер был доступен
 			else if (m_activeServerNumber == FirstServer && MasterServerIsAvailable() == false ||
@@ -710,7 +710,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 		{
 			try
 			{
-				ServerStatusEnum nextServerStatus = ServerStatusEnum.NotAvailable;
+				ServerStatusEnum nextServerStatus = ServerStatusEnum.Undefined;
 				// While waiting for the other server, the status poll runs every five seconds; the
 				// configured period is restored once the wait ends.
 				m_serverCheckStateTimer.Period = TimeoutBetweenConnectionAttempts * 1000;
@@ -726,14 +726,14 @@ namespace Ralvatix.SCADA.RuntimeClient
 					nextServerStatus = m_masterServerStatus;
 				}
 
-				// The wait ends when the other server turns Active or after 60 seconds; on timeout
+				// The wait ends when the other server turns Master or after 60 seconds; on timeout
 				// no switch happens and the client stays on the current server.
-				if (nextServerStatus == ServerStatusEnum.Active || (DateTime.UtcNow - m_dtStartWaitingOperation).TotalSeconds >= (double)60)
+				if (nextServerStatus == ServerStatusEnum.Master || (DateTime.UtcNow - m_dtStartWaitingOperation).TotalSeconds >= (double)60)
 				{
 					//// Останавливаем таймер ожидания
 					((Timer) sender).Stop();
 
-					if (nextServerStatus == ServerStatusEnum.Active)
+					if (nextServerStatus == ServerStatusEnum.Master)
 					{
 						ReConnectProcess();
 					}

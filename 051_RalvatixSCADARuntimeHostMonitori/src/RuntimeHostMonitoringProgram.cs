@@ -30,7 +30,9 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring
         [STAThread]
 		private static void Main()
 		{
-            var typeGuid = Marshal.GetTypeLibGuidForAssembly(Assembly.GetExecutingAssembly());
+            // The assembly's type-library GUID is its Guid attribute (read directly: Mono has no
+            // Marshal.GetTypeLibGuidForAssembly).
+            var typeGuid = new Guid(((GuidAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(GuidAttribute))).Value);
             var mutexName = typeGuid.ToString();
             // The mutex name comes from the assembly's type library GUID, so every copy of this
             // executable contends for the same named mutex; the using block holds it until the
@@ -89,7 +91,8 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring
                             if (messageId > m_lastMessageId)
                             {
                                 m_lastMessageId = messageId;
-                                HostMonitoringLog.Trace.TraceInformation(svcMessage[1]);
+                                // TraceEvent, as TraceInformation does: Mono's TraceInformation reaches no listener.
+                                HostMonitoringLog.Trace.TraceEvent(TraceEventType.Information, 0, svcMessage[1]);
                             }
                         }
                     }

@@ -3,12 +3,13 @@
 // bubbles or high-low marks, pies as slices, and the legend at its docking side.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace Dundas.Charting.WinControl
 {
-    public class Chart : Control
+    public class Chart : Control, ISupportInitialize
     {
         private static readonly Dictionary<ChartColorPalette, Color[]> Palettes = new Dictionary<ChartColorPalette, Color[]>
         {
@@ -62,6 +63,14 @@ namespace Dundas.Charting.WinControl
         /// Caption of the chart; the first title shows it when no title was added.
         /// </summary>
         public string Title { get; set; }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -140,12 +149,16 @@ namespace Dundas.Charting.WinControl
                 var line = new List<PointF>();
                 foreach (DataPoint point in series.Points)
                 {
+                    if (double.IsNaN(point.XValue) || double.IsNaN(point.YValues[0]) || double.IsInfinity(point.YValues[0]))
+                        continue;
                     float px = r.X + (float)((point.XValue - x0) / (x1 - x0) * r.Width);
                     float py = r.Bottom - (float)((point.YValues[0] - y0) / (y1 - y0) * r.Height);
                     if (series.Type == SeriesChartType.StepLine && line.Count > 0)
                         line.Add(new PointF(px, line[line.Count - 1].Y));
                     line.Add(new PointF(px, py));
                 }
+                if (line.Count == 0)
+                    continue;
                 Color color = series.Color.IsEmpty ? GetColor(s) : series.Color;
                 using (var pen = new Pen(color, Math.Max(1, series.BorderWidth)))
                 {

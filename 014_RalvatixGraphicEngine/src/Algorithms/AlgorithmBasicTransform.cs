@@ -21,6 +21,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		public const string InputArgumentName = "InValue";
 
 		private InOutValuePairCollection m_inOutValuePairs = new InOutValuePairCollection();
+		private Guid m_inputArgumentInfoGuid;
 		[NonSerialized]
 		private AlgorithmBasicTransformTuningControl m_tuningControl;
 		[NonSerialized]
@@ -36,12 +37,14 @@ namespace Ralvatix.GraphicEngine.Algorithms
 			: base(info, context)
 		{
 			m_inOutValuePairs = (InOutValuePairCollection) info.GetValue("InOutValuePairs", typeof(InOutValuePairCollection));
+			m_inputArgumentInfoGuid = (Guid) info.GetValue("InputArgumentInfoGuid", typeof(Guid));
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			base.GetObjectData(info, context);
 			info.AddValue("InOutValuePairs", m_inOutValuePairs);
+			info.AddValue("InputArgumentInfoGuid", m_inputArgumentInfoGuid);
 		}
 
 		public override void Serialize(ICustomSerializer serializer)
@@ -53,6 +56,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 				serializer.Write(pair.InValue);
 				serializer.Write(pair.OutValue);
 			}
+			serializer.Write(m_inputArgumentInfoGuid.ToByteArray());
 		}
 
 		public override void Deserialize(ICustomDeserializer deserializer)
@@ -66,6 +70,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 				AttributeValue outValue = deserializer.ReadObject<AttributeValue>();
 				m_inOutValuePairs.Add(new InOutValuePair(inValue, outValue));
 			}
+			m_inputArgumentInfoGuid = new Guid(deserializer.ReadBytes());
 		}
 
 		public override object Clone()
@@ -87,9 +92,29 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		}
 
 		/// <summary>Name of the input argument the generated script reads.</summary>
+		/// <summary>Id of the argument the animation reads; empty for the argument named <see cref="InputArgumentName"/>.</summary>
+		public Guid InputArgumentInfoGuid
+		{
+			get { return m_inputArgumentInfoGuid; }
+			set { m_inputArgumentInfoGuid = value; }
+		}
+
 		public virtual string InputArgumentInfoNameForScript
 		{
-			get { return InputArgumentName; }
+			get
+			{
+				if (m_inputArgumentInfoGuid != Guid.Empty && Client != null && Client.ScriptModule != null)
+				{
+					foreach (Ralvatix.Tools.Scripting.Arguments.Argument argument in Client.ScriptModule.ArgumentEngine.Arguments)
+					{
+						if (argument.Id == m_inputArgumentInfoGuid)
+						{
+							return argument.NameForScript;
+						}
+					}
+				}
+				return InputArgumentName;
+			}
 		}
 
 		public override string[] QueryArgumentNamesForScript()

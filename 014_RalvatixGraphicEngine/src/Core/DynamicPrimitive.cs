@@ -87,7 +87,7 @@ namespace Ralvatix.GraphicEngine
 	/// A primitive with reactions to operator input, animations and its own script module.
 	/// </summary>
 	[Serializable]
-	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer, IAlgorithmBasedScriptModuleClient
+	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer, IAlgorithmBasedScriptModuleClient, IArgumentHolder
 	{
 		private ReactionCollection m_reactions;
 		private TransformationCollection m_transformations;
@@ -337,6 +337,11 @@ namespace Ralvatix.GraphicEngine
 				}
 				return m_scriptModule;
 			}
+		}
+
+		IArgumentEngine IArgumentHolder.ArgumentEngine
+		{
+			get { return ArgumentEngine; }
 		}
 
 		/// <summary>What the primitive's reactions listen to.</summary>

@@ -143,7 +143,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart {
             // cannot cause a null call.
             var openEvent = this.OperationStatusChanged;
             if (openEvent != null) {
-                openEvent.Invoke(this, new OperationStatusChangedEventArgs(OperationStatus.Start));
+                openEvent.Invoke(this, new OperationStatusChangedEventArgs(OperationStatus.Begin));
             }
         }
 
@@ -156,7 +156,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart {
             if (this.inProgress) {
                 var closeEvent = this.OperationStatusChanged;
                 if (closeEvent != null) {
-                    closeEvent.Invoke(this, new OperationStatusChangedEventArgs(OperationStatus.Complete));
+                    closeEvent.Invoke(this, new OperationStatusChangedEventArgs(OperationStatus.End));
                 }
             }
 

@@ -1,7 +1,5 @@
 using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.ObjectModel.Binding;
-using Ralvatix.ObjectModel.CustomLocators;
-using Ralvatix.ObjectModel.ObjectTree;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Interfaces;
@@ -12,8 +10,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
-using Ralvatix.Tools.Scripting.Arithmetics;
-using Ralvatix.Tools.Scripting.DataSeriesEvalEngine;
 using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Utilities;
 using System;
@@ -124,7 +120,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
             if (chart != null)
             {
-                if (state == ProjectItemState.Normal)
+                if (state == ProjectItemState.DesignTime)
                 {
                     _runtimeChart = null;
                 }
@@ -181,7 +177,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         {
             base.OnCompleteSaving(savingType);
 
-            if(savingType == ProjectManaging.SerializationType.Save)
+            if(savingType == ProjectManaging.SerializationType.Project)
             {
                 if(_chart != null && _chart.IsDirty && !IsLibrary)
                 {
@@ -422,6 +418,17 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 this.PropertyChanged.Invoke(this, new PropertyChangedEventArgs("Width"));
                 this.PropertyChanged.Invoke(this, new PropertyChangedEventArgs("Height"));
             }
+        }
+
+        /// <summary>
+        /// Reads the chart from its own stream of the project item; a presentation whose stream
+        /// is missing gets an empty chart.
+        /// </summary>
+        private Model.AnalyticChart LoadChart()
+        {
+            var chart = (Model.AnalyticChart)LoadCustomObject(_id) ?? new Model.AnalyticChart();
+            chart.Owner = this;
+            return chart;
         }
 
         private List<BindingGroup> LoadBindingGroups()

@@ -20,6 +20,7 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Point = System.Drawing.Point;
+using SplitContainerWithFilling = Ralvatix.Tools.UIBlocks.SplitContainerWithFilling;
 using Ralvatix.Tools.UndoServices;
 
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
@@ -423,10 +424,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 // runtime parameters and starts the timer.
                 if (!_openedPresentation.ProjectItem.IsDesignMode)
                 {
-                    ChangeDesignModePhase(ProjectItemState.Daemon);
-                    ChangeDesignModePhase(ProjectItemState.Opened);
-                    ChangeDesignModePhase(ProjectItemState.Analysis);
-                    ChangeDesignModePhase(ProjectItemState.Viewing);
+                    ChangeDesignModePhase(ProjectItemState.BeforeCreating);
+                    ChangeDesignModePhase(ProjectItemState.Creating);
+                    ChangeDesignModePhase(ProjectItemState.Starting);
+                    ChangeDesignModePhase(ProjectItemState.Runtime);
                 }
 
                 //Встромляем загрузку значений параметров (тк. нет managed представления)
@@ -601,12 +602,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             }
             switch (state)
             {
-                case ProjectItemState.Analysis:
+                case ProjectItemState.Starting:
                     {
                         UnAdvise(presentation);
                     }
                     break;
-                case ProjectItemState.Viewing:
+                case ProjectItemState.Runtime:
                     {
                         // Viewing rebuilds the layout, switches the chart to non-design mode, asks
                         // for runtime parameters and starts the one-second refresh timer.
@@ -619,12 +620,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                         m_timer.Start();
                     }
                     break;
-                case ProjectItemState.Edit:
+                case ProjectItemState.Stopping:
                     {
                         UnAdvise(presentation);
                     }
                     break;
-                case ProjectItemState.Design:
+                case ProjectItemState.DesignTime:
                     {
                         LockResizeEvent();
                         LoadTrend(presentation);
@@ -637,7 +638,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                         presentation.Chart.OnDesignModeChanged(true);
                     }
                     break;
-                case ProjectItemState.Report:
+                case ProjectItemState.Clearing:
                     break;
             }
             // Every state, including Report and states not listed, is passed on to all
@@ -999,7 +1000,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
         public float CalculateZoomFactor()
         {
-            if (_scaleType == ScaleType.None)
+            if (_scaleType == ScaleType.No)
                 return 1.0f;
             IChartPresentation chat = _openedPresentation as IChartPresentation;
             if (chat == null)
@@ -1015,7 +1016,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             float zoom = Math.Min(Math.Min(ratioX, ratioY),GetMaxZoomLimit());
             // In WhiteSpace mode the chart is never shrunk below its natural size; a chart larger
             // than the view keeps zoom 1 and is scrolled instead.
-            if ((_scaleMode == ScaleMode.WhiteSpace) && (zoom < 1.0f))
+            if ((_scaleMode == ScaleMode.GrowOnly) && (zoom < 1.0f))
                 return 1.0f;
             return zoom;
         }
@@ -1084,7 +1085,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                     // handlers before the rest are removed.
                     if (!_openedPresentation.IsDesignMode)
                     {
-                        ChangeDesignModePhase(ProjectItemState.Edit);
+                        ChangeDesignModePhase(ProjectItemState.Stopping);
                     }
                     _openedPresentation.ProjectItem.ProjectItemStateChanged -= OnDesignModePhaseChanged;
                     IChartPresentation chartPresentation = _openedPresentation as IChartPresentation;

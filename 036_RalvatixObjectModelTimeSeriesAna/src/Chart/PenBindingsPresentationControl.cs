@@ -17,6 +17,7 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Interfaces;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
+using Ralvatix.Tools.ViewControllers.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.NameTemplates;
@@ -99,7 +100,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 control.SetPresentation(chartPresentation);
                 wnd = Shell.Instance.CreateWnd(new WindowInfo
                 {
-                    CloseAction = CloseAction.HideOrClose,
+                    CloseAction = CloseAction.HideOnly,
                     Control = control,
                     Cookie = cookie,
                     DockState = DockState.DockRight,
@@ -229,7 +230,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         {
             get
             {
-                return string.Format("{0}.{1}.{2}", Chart.Owner.Owner.Name, Chart.Owner.Name, Strings.PenBindingSources);
+                return string.Format("{0}.{1}.{2}", ((ITaggedObject)Chart.Owner.Owner).Name, Chart.Owner.Name, Strings.PenBindingSources);
             }
         }
 

@@ -5,10 +5,8 @@ using System.Runtime.Serialization;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Serialization;
 using Ralvatix.Tools.PropertyGridCustomize;
 
-using Ralvatix.ObjectModel.Alarms.Filtering;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 
@@ -69,9 +67,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 
         private AxisXOrientation _axisTimeOrientation = AxisXOrientation.Bottom;
 
-        private TrendTimeFormat _timeFormatOne = TrendTimeFormat.TimeSecond;
+        private TrendTimeFormat _timeFormatOne = TrendTimeFormat.LongTime;
 
-        private TrendTimeFormat _timeFormatTwo = TrendTimeFormat.DateSpec;
+        private TrendTimeFormat _timeFormatTwo = TrendTimeFormat.ShortDate;
 
 		private int _offset;
 
@@ -268,7 +266,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 
                 // The range check runs only when the value actually differs, and it runs before
                 // the field is assigned.
-                value.CheckBounds(0, 100, "value");
+                Constraints.CheckBounds(value, 0, 100, "value");
 
                 _offset = value;
 

@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.Serialization;
 
-using Ralvatix.ObjectModel.Alarms.Filtering;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model

@@ -43,6 +43,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         }
         #endregion
 
+        /// <summary>
+        /// Enumerates the pens typed, so callers need no casts.
+        /// </summary>
+        public new IEnumerator<Pen> GetEnumerator()
+        {
+            return ((IEnumerable<Pen>)ToArray()).GetEnumerator();
+        }
+
         #region Indexer
         /// <summary>
         /// Returns the first pen whose Name equals the given name exactly, or null if none does;

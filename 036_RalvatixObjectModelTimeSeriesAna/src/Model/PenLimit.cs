@@ -2,8 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
-using Ralvatix.ObjectModel.HistoricalService.Primitives;
+using PrimitiveTrend = Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Utilities;
 

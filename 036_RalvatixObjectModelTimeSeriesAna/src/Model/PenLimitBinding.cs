@@ -6,12 +6,10 @@ using Ralvatix.ObjectModel;
 using Ralvatix.Tools;
 
 using Strings = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.Strings;
-using DisplayNameAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDisplayName;
-using DescriptionAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDescription;
+using DisplayNameAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDisplayNameAttribute;
+using DescriptionAttribute = Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LDescriptionAttribute;
 using Ralvatix.Tools.CustomSerialize;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.CustomSerializeAttribute;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
-using Ralvatix.GraphicEngine.Core.Animations;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model

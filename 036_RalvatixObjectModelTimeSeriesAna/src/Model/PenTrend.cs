@@ -10,22 +10,18 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
     using System.Text;
     using TimeSeriesAnalysis.Chart;
     using Ralvatix.ObjectModel;
-    using Ralvatix.ObjectModel.HistoricalService.Limits;
     using Ralvatix.Tools.UIBlocks.OperationProgress;
-    using Ralvatix.Tools.UIBlocks.OperationProgress.Model;
     using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
     using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
-    using Ralvatix.ObjectModel.TimeSeriesAnalysis.Instruments;
     using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
+    using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
     using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend;
     using Ralvatix.Tools;
     using Ralvatix.Tools.Scripting;
     using Ralvatix.Tools.Binding;
     using Ralvatix.Tools.TypeConverters;
     using Ralvatix.Tools.TreeWalking;
-    using Ralvatix.Tools.UIEditors;
     using Ralvatix.Tools.Utilities;
-    using Ralvatix.Tools.WorkMessages.Exceptions;
     using Ralvatix.Tools.PropertyGridCustomize;
     using Ralvatix.Tools.Logging;
     using Ralvatix.Tools.Scripting.Algorithms;
@@ -34,7 +30,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
     using Ralvatix.GraphicEngine.Algorithms;
     using TimeSeriesAnalysis;
     using Binding;
+    using Ralvatix.ObjectModel.Binding;
     using TimeSeriesAnalysis.UITypeEditors;
+    using UILineWidthTypeEditor = Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors.UILineWidthTypeEditor;
     using TimeSeriesAnalysis.Resources;
     using TimeSeriesAnalysis.Scripts.Design;
     /// <summary>
@@ -370,7 +368,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             // The loop relies on LimitType declaring HighScale first and LowScale last with every
             // other limit type between them; reordering the enum would skip limits here and in
             // Dispose and InitializeLimits.
-            for (LimitType type = LimitType.HighScale; type <= LimitType.LowScale; ++type)
+            for (LimitType type = LimitType.HighScaleLimit; type <= LimitType.LowScaleLimit; ++type)
             {
                 _penLimits[type].PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
                 _penLimits[type].LineStyle.Owner = this;
@@ -418,7 +416,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// </summary>
         public override void Dispose()
         {
-            for (LimitType type = LimitType.HighScale; type <= LimitType.LowScale; ++type)
+            for (LimitType type = LimitType.HighScaleLimit; type <= LimitType.LowScaleLimit; ++type)
             {
                 _penLimits[type].PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
                 _penLimits[type].LimitBinding.BindingChanged -= new EventHandler(OnLimitBindingChanged);
@@ -509,7 +507,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 PenLimitBindingInfo info = lbp.Source;
                 // Only limits bound to an attribute with an active binding contribute locators;
                 // constant or unbound limits are skipped.
-                if (info.BindingType == PenLimitBindingType.BindingToAttribute && info.BindingToAttribute.IsBinding)
+                if (info.BindingType == PenLimitBindingType.Attribute && info.BindingToAttribute.IsBinding)
                 {
                     locators.Add(info.BindingToAttribute.AttributeLocator, this);
                 }
@@ -523,11 +521,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 PenLimitBindingInfo info = lbp.Source;
                 // Only the first binding whose locator matches is replaced, and the method returns
                 // true at once; a second limit bound to the same locator keeps the old one.
-                if (info.BindingType == PenLimitBindingType.BindingToAttribute && info.BindingToAttribute.IsBinding && info.BindingToAttribute.AttributeLocator.Equals(locator))
+                if (info.BindingType == PenLimitBindingType.Attribute && info.BindingToAttribute.IsBinding && info.BindingToAttribute.AttributeLocator.Equals(locator))
                 {
                     // The prototype is cast to AttributeDescriptorLocator, so a prototype of any
                     // other locator type throws InvalidCastException.
-                    info.BindingToAttribute = new BindingToAttribute((AttributeDescriptorLocator)prototype);
+                    info.BindingToAttribute = new BindingToAttributeInfo((AttributeDescriptorLocator)prototype);
                     return true;
                 }
             }
@@ -1643,7 +1641,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.HighScale].LineStyle;
+                return _penLimits[LimitType.HighScaleLimit].LineStyle;
             }
         }
         [LCategory("Category_Limits")]
@@ -1654,7 +1652,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.HighAlarm].LineStyle;
+                return _penLimits[LimitType.HighAlarmLimit].LineStyle;
             }
         }
         [LCategory("Category_Limits")]
@@ -1665,7 +1663,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.HighWarning].LineStyle;
+                return _penLimits[LimitType.HighWarningLimit].LineStyle;
             }
         }
 
@@ -1677,7 +1675,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.LowWarning].LineStyle;
+                return _penLimits[LimitType.LowWarningLimit].LineStyle;
             }
         }
 
@@ -1689,7 +1687,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.LowAlarm].LineStyle;
+                return _penLimits[LimitType.LowAlarmLimit].LineStyle;
             }
         }
 
@@ -1701,7 +1699,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         {
             get
             {
-                return _penLimits[LimitType.LowScale].LineStyle;
+                return _penLimits[LimitType.LowScaleLimit].LineStyle;
             }
         }
 
@@ -2110,7 +2108,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         #endregion
         private void InitializeLimits()
         {
-            for (LimitType type = LimitType.HighScale; type <= LimitType.LowScale; ++type)
+            for (LimitType type = LimitType.HighScaleLimit; type <= LimitType.LowScaleLimit; ++type)
             {
                 // One limit is created per LimitType, with its binding tagged by that type, and
                 // both its property and binding notifications are forwarded to this pen.
@@ -2125,14 +2123,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             /*
              *  Красно-желтые линенийки
              */
-            _penLimits[LimitType.HighScale].LineStyle.Color = Color.Blue;
-            _penLimits[LimitType.HighAlarm].LineStyle.Color = Color.Red;
-            _penLimits[LimitType.HighWarning].LineStyle.Color = Color.Yellow;
-            _penLimits[LimitType.LowWarning].LineStyle.Color = Color.Yellow;
-            _penLimits[LimitType.LowAlarm].LineStyle.Color = Color.Red;
-            _penLimits[LimitType.LowScale].LineStyle.Color = Color.Blue;
+            _penLimits[LimitType.HighScaleLimit].LineStyle.Color = Color.Blue;
+            _penLimits[LimitType.HighAlarmLimit].LineStyle.Color = Color.Red;
+            _penLimits[LimitType.HighWarningLimit].LineStyle.Color = Color.Yellow;
+            _penLimits[LimitType.LowWarningLimit].LineStyle.Color = Color.Yellow;
+            _penLimits[LimitType.LowAlarmLimit].LineStyle.Color = Color.Red;
+            _penLimits[LimitType.LowScaleLimit].LineStyle.Color = Color.Blue;
 
-            for (LimitType t = LimitType.HighScale; t <= LimitType.LowScale; ++t)
+            for (LimitType t = LimitType.HighScaleLimit; t <= LimitType.LowScaleLimit; ++t)
             {
                 _penLimits[t].LineStyle.Owner = this;
             }

@@ -8,6 +8,8 @@ using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
+using HistoricalServiceLog = Ralvatix.ObjectModel.HistoricalService.HistoricalServiceLog;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.HistoryDataStorage;
@@ -61,14 +63,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
 			try
 			{
-				var attributeLocator = penSource.BindingToAttribute.AttributeLocator;
+				var attributeLocator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
 				m_asyncReader = manager.QueryHistoryAsyncReader(attributeLocator.ObjectLocator, owner,
-					attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+					attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
 
 				if (m_asyncReader == null)
 				{
 					IHistorySyncReader syncReader = manager.QueryHistorySyncReader(attributeLocator.ObjectLocator, owner,
-						attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, penSource.HistorySettingsGroupName);
+						attributeLocator.TagDescriptorName, attributeLocator.AttributeDescriptorName, ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
 
 					if (syncReader != null)
 					{

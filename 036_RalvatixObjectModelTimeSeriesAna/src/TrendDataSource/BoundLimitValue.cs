@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 				AttributeValue newValue = _objectTreeNode.DataAccess.GetValue(_limitBinding.Tag, _limitBinding.Attribute);
 				// When the type could not be determined at bind time, the first value read fixes
 				// it.
-				if(_attributeType == AttributeValue.TypeCode.None)
+				if(_attributeType == AttributeValue.TypeCode.Undefined)
 				{
 					_attributeType = newValue.ValueType;
 				}
@@ -112,9 +112,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
 		private static bool IsAttributeTypeValid(AttributeValue.TypeCode attributeType)
 		{
-			return attributeType != AttributeValue.TypeCode.Bytes &&
-				   attributeType != AttributeValue.TypeCode.StringArray &&
-				   attributeType != AttributeValue.TypeCode.UnknownArray;
+			return attributeType != AttributeValue.TypeCode.Object &&
+				   attributeType != AttributeValue.TypeCode.Guid &&
+				   attributeType != AttributeValue.TypeCode.Expression;
 		}
 
 		#endregion

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
 				// Type None means it was unknown at bind time; the first value read fixes it.
 				AttributeValue newValue = _objectTreeNode.DataAccess.GetValue(_penBinding.Tag, _penBinding.Attribute);
-				if (_attributeType == AttributeValue.TypeCode.None)
+				if (_attributeType == AttributeValue.TypeCode.Undefined)
 				{
 					_attributeType = newValue.ValueType;
 				}
@@ -84,9 +84,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
 		private static bool IsAttributeTypeValid(AttributeValue.TypeCode attributeType)
 		{
-			return attributeType != AttributeValue.TypeCode.Bytes &&
-				   attributeType != AttributeValue.TypeCode.StringArray &&
-				   attributeType != AttributeValue.TypeCode.UnknownArray;
+			return attributeType != AttributeValue.TypeCode.Object &&
+				   attributeType != AttributeValue.TypeCode.Guid &&
+				   attributeType != AttributeValue.TypeCode.Expression;
 		}
 
 		#endregion

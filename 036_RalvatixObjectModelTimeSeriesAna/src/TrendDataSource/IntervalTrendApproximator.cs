@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using cm = System.Collections.ObjectModel;
 using Ralvatix.ObjectModel.HistoricalService;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 

@@ -2,6 +2,7 @@ using System;
 using cm = System.Collections.ObjectModel;
 using System.Collections.Generic;
 using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
@@ -33,7 +34,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 			{
 				if(_values.Count <= 0)
 				{
-					return AttributeValue.TypeCode.None;
+					return AttributeValue.TypeCode.Undefined;
 				}
 				else
 				{

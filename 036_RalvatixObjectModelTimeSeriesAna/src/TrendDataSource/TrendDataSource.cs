@@ -5,6 +5,7 @@ using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalService.Primitives;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendData;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart;
@@ -128,15 +129,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 	        _penTrend = pen;
 
             _limitBindings = new LimitDataSetEx<PenLimitBindingInfo>();
-            // Walks every limit type from Hihi to Lolo. This relies on them being consecutive in
+            // Walks every limit type from HighScaleLimit to LowScaleLimit. This relies on them being consecutive in
             // the enum, and the index into PenLimitBindings relies on the same order.
-            for (LimitType limit = LimitType.Hihi; limit <= LimitType.Lolo; ++limit)
+            for (LimitType limit = LimitType.HighScaleLimit; limit <= LimitType.LowScaleLimit; ++limit)
             {
                 _limitBindings[limit] = (pen.PenLimitBindings[(int)limit]).Source;
                 // Any change to a binding is pushed into the data source's limit values.
                 _limitBindings[limit].BindingChanged += OnLimitBindingChanged;
             }
-	        _dataSource = new TrendPenDataSource(TrendRequestType.HistoricalPointsFromGivenTime, pointCount, pen.CacheData);
+	        _dataSource = new TrendPenDataSource(TrendRequestType.Interval, pointCount, pen.CacheData);
 	    }
 
         /// <summary>
@@ -191,15 +192,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
             set
             {
                 _drawingMode = value;
-                // Point and extremum drawing request point changes. All other modes request points
+                // Drawing by points requests point changes. All other modes request points
                 // from the given time.
-                if (value == PenDrawingMode.Point || value == PenDrawingMode.Extremums)
+                if (value == PenDrawingMode.BrokenLineByPoints || value == PenDrawingMode.FairedCurveByPoints)
                 {
-                    _dataSource.TrendRequestType = TrendRequestType.HistoricalPointChanges;
+                    _dataSource.TrendRequestType = TrendRequestType.Real;
                 }
                 else
                 {
-                    _dataSource.TrendRequestType = TrendRequestType.HistoricalPointsFromGivenTime;
+                    _dataSource.TrendRequestType = TrendRequestType.Interval;
                 }
             }
         }
@@ -518,12 +519,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
             {
                 // A bound limit drops its constant value so the data source uses the binding.
                 // Binding types not listed here leave the limit as it is.
-                case PenLimitBindingType.Binding:
+                case PenLimitBindingType.Attribute:
                     {
                        _dataSource.UnsetLimitValue(info.LimitType);
                         break;
                     }
-                case PenLimitBindingType.Const:
+                case PenLimitBindingType.Constant:
                     {
                        _dataSource.SetLimitConstValue(info.LimitType, info.BindingToConstant.Value);
                         break;

@@ -7,6 +7,8 @@ using Ralvatix.Tools.Utilities;
 
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
+using HistoricalServiceLog = Ralvatix.ObjectModel.HistoricalService.HistoricalServiceLog;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 
@@ -33,7 +35,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
             Constraints.CheckNotNull(owner, "owner");
             Constraints.CheckNotNull(penSource, "penSource");
 
-            if (!penSource.IsBinding)
+            if (penSource.Binding == null || !penSource.Binding.IsBinding)
             {
                 throw new ArgumentException(Resources.Strings.TrendPenNotBound);
             }
@@ -42,9 +44,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
             // a pen with missing history leaves the reader closed without stopping the display.
             try
             {
-                AttributeDescriptorLocator locator = penSource.BindingToAttribute.AttributeLocator;
+                AttributeDescriptorLocator locator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
                 _asyncReader = manager.QueryHistoryAsyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName,
-                    penSource.HistorySettingsGroupName);
+                    ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
             }
             catch (Exception exception)
             {
@@ -56,9 +58,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
             try
             {
-                AttributeDescriptorLocator locator = penSource.BindingToAttribute.AttributeLocator;
+                AttributeDescriptorLocator locator = ((BindingToAttribute)penSource.Binding).AttributeLocator;
                 _syncReader = manager.QueryHistorySyncReader(locator.ObjectLocator, owner, locator.TagDescriptorName, locator.AttributeDescriptorName,
-                    penSource.HistorySettingsGroupName);
+                    ((BindingToAttribute)penSource.Binding).HistorySettingsGroupName);
             }
             catch (Exception exception)
             {

@@ -58,7 +58,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
                     bindOwner = (propertyOwner as PenTrend).Owner;
                 }
                 // Only the attribute binding page is offered in the dialog.
-                var bindEditors = new[] { typeof(AttributeBinderEditorControl) };
+                var bindEditors = new[] { typeof(AttributeBinderWithEmptyContextEditorControl) };
                 var result = editor.ShowDialog(binder, bindOwner, false, bindEditors);
                
                 if (result == DialogResult.OK)
@@ -128,27 +128,27 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
         {
             if (value == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             AttributeBinder binder = value as AttributeBinder;
             if (binder == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             Locator locator = binder.Locator;
             if (locator == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             if (locator.CheckValid(context))
             {
-                return LocatorState.Binding;
+                return LocatorState.Ok;
             }
 
-            return LocatorState.Incorrect;
+            return LocatorState.Failed;
         }
 
         #endregion

@@ -79,27 +79,27 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
         {
             if (value == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             AttributeBinder binder = value as AttributeBinder;
             if (binder == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             Locator locator = binder.Locator;
             if (locator == null)
             {
-                return LocatorState.Unbinding;
+                return LocatorState.None;
             }
 
             if (locator.CheckValid(context))
             {
-                return LocatorState.Binding;
+                return LocatorState.Ok;
             }
 
-            return LocatorState.Incorrect;
+            return LocatorState.Failed;
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using Ralvatix.ObjectModel.HistoricalService.Limits.Design;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.Tools;
 using Ralvatix.Tools.PropertyGridCustomize;

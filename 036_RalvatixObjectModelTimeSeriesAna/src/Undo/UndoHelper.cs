@@ -1,8 +1,6 @@
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Undo
 {
     using System;
-    using Ralvatix.ObjectModel.Undo;
-    using Ralvatix.ObjectModel.ProjectManaging.Projects;
     using Ralvatix.Tools;
 
     public class UndoHelper

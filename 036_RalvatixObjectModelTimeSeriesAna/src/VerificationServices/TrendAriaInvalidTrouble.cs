@@ -3,9 +3,7 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.ProjectManaging.Projects;
 using Ralvatix.ObjectModel.VerificationServices;
-using Ralvatix.Tools.Security.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.VerificationServices;
 

@@ -5,7 +5,6 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Security.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.VerificationServices;
 

@@ -4,7 +4,6 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Security;
 using Ralvatix.GraphicEngine;
-using Ralvatix.ObjectModel.IntervalReportManaging;
 
 
 namespace Ralvatix.SCADA.Core.Binding

@@ -14,6 +14,12 @@ namespace Ralvatix.SCADA.Core.Binding
 {
     internal sealed class OpenedPresentationBinderFactory : Ralvatix.Tools.Binding.ObjectBinderFactory
     {
+        public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context, string valueAttibute)
+        {
+            // These binders carry no value attribute: the binders are the same.
+            return CreateBinders(bindTarget, context);
+        }
+
         public override ObjectBinderExtendedProperties[] CreateBinders(object bindTarget, object context)
         {
             // Each accepted presentation gets one boolean binder that starts as false and uses the

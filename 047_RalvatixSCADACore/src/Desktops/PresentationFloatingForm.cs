@@ -87,7 +87,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 			Desktop currentDesktop = DesktopWindowManager.GetCurrentDesktop();
 			if (control != null && currentDesktop != null)
 			{
-				control.ScaleType = currentDesktop.AutoScalePresentation ? ScaleType.AutoScale : ScaleType.Fixed;
+				control.ScaleType = currentDesktop.AutoScalePresentation ? ScaleType.Proportional : ScaleType.No;
 				control.ScaleMode = currentDesktop.ScaleMode;
 			}
 			//задаем позицию и размер окна

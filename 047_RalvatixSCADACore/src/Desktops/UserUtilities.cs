@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Environment;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Helping;
 using Ralvatix.SCADA.Core.Resources;
 
 namespace Ralvatix.SCADA.Core.Desktops
@@ -163,7 +161,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 					DesktopManager manager = (DesktopManager)item.GetService(typeof(DesktopManager));
 					// Only HMI-settings project items contribute desktops, even when other items
 					// also provide a DesktopManager.
-					if (manager != null && item.ProjectItemType == ProjectItemType.HmiSettings)
+					if (manager != null && item.ProjectItemType == ProjectItemType.Normal)
 						desktops.AddRange(manager.Desktops.ToArray());
 				}
 				return desktops;

@@ -18,7 +18,6 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.Tools.Scripting.Calculation;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.ViewControllers.Trees;
@@ -167,9 +166,9 @@ namespace Ralvatix.SCADA.Core.DragDropHandlers
                                 {
                                     string propertyName = string.Empty;
                                     // Finds the template pair whose source is the display name of
-                                    // the Map pen property; its destination names the attribute to
+                                    // the pen value property; its destination names the attribute to
                                     // bind.
-                                    string searchString = TypeUtilities.GetEnumValueDisplayName(PenPropertyEnum.Map, typeof(PenPropertyEnum));
+                                    string searchString = TypeUtilities.GetEnumValueDisplayName(PenPropertyEnum.Value, typeof(PenPropertyEnum));
                                     foreach (StringPairEx pair in template.SourceDestinyPairs)
                                     {
                                         if (pair.First == searchString)

@@ -5,12 +5,10 @@ namespace Ralvatix.SCADA.Core.DragDropHandlers
 	using System.Security.Permissions;
 	using Ralvatix.GraphicEngine;
 	using Ralvatix.GraphicEngine.Primitives;
-	using Ralvatix.GraphicEngine.Transformations;
 	using Ralvatix.ObjectModel.ProjectManaging;
 	using Ralvatix.ObjectModel.Trees;
 	using Ralvatix.SCADA.Core.Mnemoschemes;
 	using Ralvatix.Tools.Binding;
-	using Ralvatix.Tools.Images;
 	using Ralvatix.Tools.UIBlocks.Wizard;
 	using Ralvatix.Tools.Utilities;
 	using Ralvatix.Tools.ViewControllers.Trees;

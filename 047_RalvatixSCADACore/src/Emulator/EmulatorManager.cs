@@ -55,12 +55,12 @@ namespace Ralvatix.SCADA.Core.Emulator
         {
             base.OnDesignModeChanging(state);
 
-            if (state == ProjectItemState.Configuring)
+            if (state == ProjectItemState.Stopping)
             {
                 // Stopping disposes the timer; a later Running creates a fresh one.
                 StopTimer();
             }
-            else if (state == ProjectItemState.Running)
+            else if (state == ProjectItemState.Starting)
             {
                 StartTimer();
             }

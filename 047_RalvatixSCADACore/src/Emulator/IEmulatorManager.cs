@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Xml;
 using Ralvatix.Reporting;
 
 

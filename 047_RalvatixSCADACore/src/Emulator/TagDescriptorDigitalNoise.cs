@@ -57,7 +57,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 			if (ProjectItem != null)
 			{
 				TagDescriptorType t = ProjectItem.EnsureTagDescriptorTypeExistsInLib(TagDescriptorType, LibFolderName, true);
-				TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)t.Owner, null, PathType.Binding);
+				TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)t.Owner, null, PathType.Absolute);
 			}
 		}
 
@@ -68,12 +68,12 @@ namespace Ralvatix.SCADA.Core.Emulator
 		protected override void OnDesignModeChanging(ProjectItemState state)
 		{
 			base.OnDesignModeChanging(state);
-			if (state == ProjectItemState.Loaded)
+			if (state == ProjectItemState.Starting)
 			{
 				m_runtime = new Runtime(this);
 			}
 
-			if (state == ProjectItemState.Browseable && m_runtime != null)
+			if (state == ProjectItemState.Stopping && m_runtime != null)
 			{
 				m_runtime.Dispose();
 			}

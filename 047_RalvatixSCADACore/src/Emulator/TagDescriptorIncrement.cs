@@ -81,7 +81,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 			if(ProjectItem != null)
 			{
 				TagDescriptorType type = Utilities.EnsureTagDescriptorTypeExistsInLib(ProjectItem, TagDescriptorType, LibFolderName, true);
-				TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create(type.Owner, null, PathType.Absolute);
+				TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)type.Owner, null, PathType.Absolute);
 			}
 		}
 		#region template override: OnDesignModeChanging
@@ -97,7 +97,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 				m_runtime = new Runtime(this);
 			}
 
-			if(state == ProjectItemState.Design && m_runtime != null)
+			if(state == ProjectItemState.Stopping && m_runtime != null)
 			{
 				m_runtime.Dispose();
 			}
@@ -124,7 +124,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 			TagDescriptorType type = new TagDescriptorType();		
 			type.AttributeDescriptors.Add(new AttributeDescriptor(Value, Strings.Value, AttributeValue.TypeCode.Double, AttributeFlags.Logging, new AttributeValue(0d), false));
 			type.AttributeDescriptors.Add(new AttributeDescriptor(Delta, Strings.Delta, AttributeValue.TypeCode.Double, AttributeFlags.Logging, new AttributeValue(    1d), false));			
-			type.AttributeDescriptors.Add(new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.UInt16, AttributeFlags.Logging, new AttributeValue(250), false));
+			type.AttributeDescriptors.Add(new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.Int32, AttributeFlags.Logging, new AttributeValue(250), false));
 			type.AttributeDescriptors.Add(new AttributeDescriptor(Hi, Strings.Hi, AttributeValue.TypeCode.Double, AttributeFlags.Logging, new AttributeValue(    0.8), false));
 			type.AttributeDescriptors.Add(new AttributeDescriptor(HiHi, Strings.HiHi, AttributeValue.TypeCode.Double, AttributeFlags.Logging, new AttributeValue(   0.9), false));
 			type.AttributeDescriptors.Add(new AttributeDescriptor(Lo, Strings.Lo, AttributeValue.TypeCode.Double, AttributeFlags.Logging, new AttributeValue(    -0.8), false));
@@ -169,7 +169,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 
 				if (this.m_dataAccess == null)
 				{
-					ObjectModelLog.Trace.TraceData(TraceEventType.Warning, 0, StringUtilities.Format("Не найден интерфейс обмена данными у \"{0}\"", this.m_owner.Owner.FullName));
+					ObjectModelLog.Trace.TraceData(TraceEventType.Warning, 0, StringUtilities.Format("Не найден интерфейс обмена данными у \"{0}\"", ((INamed)this.m_owner.Owner).FullName));
 				}
 				
 				if (m_dataAccess != null)

@@ -114,7 +114,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                     LibFolderName,
                     true);
 
-                TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create(descriptor.Owner);
+                TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)descriptor.Owner);
             }
         }
 
@@ -123,11 +123,11 @@ namespace Ralvatix.SCADA.Core.Emulator
             base.OnDesignModeChanging(state);
 
             // Starting a Runtime subscribes the tag to the shared emulator timer.
-            if (state == ProjectItemState.Running)
+            if (state == ProjectItemState.Starting)
             {
                 m_runtime = new Runtime(this);
             }
-            if (state == ProjectItemState.Configuring && m_runtime != null)
+            if (state == ProjectItemState.Stopping && m_runtime != null)
             {
                 m_runtime.Dispose();
             }
@@ -166,7 +166,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                 new AttributeDescriptor(MaxValue, Strings.MaxValue, AttributeValue.TypeCode.Double, 512, new AttributeValue(1d), false));
             // Update period in milliseconds, default 250; values below 100 are raised to 100.
             type.AttributeDescriptors.Add(
-                new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.Int, 512, new AttributeValue(250), false));
+                new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.Int32, 512, new AttributeValue(250), false));
             type.AttributeDescriptors.Add(
                 new AttributeDescriptor(Hi, Strings.Hi, AttributeValue.TypeCode.Double, 512, new AttributeValue(0.8), false));
             type.AttributeDescriptors.Add(
@@ -224,7 +224,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                 if (m_dataAccess == null)
                 {
                     ObjectModelLog.Trace.TraceData(TraceEventType.Warning, 0,
-                        "Не найден интерфейс обмена данными у \"{0}\"".Format(m_owner.Owner.FullName));
+                        "Не найден интерфейс обмена данными у \"{0}\"".Format(((INamed)m_owner.Owner).FullName));
                 }
 
                 if (m_dataAccess != null)

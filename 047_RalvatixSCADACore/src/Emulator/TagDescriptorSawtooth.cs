@@ -106,11 +106,11 @@ namespace Ralvatix.SCADA.Core.Emulator
 
             // A new Runtime subscribes to the shared emulator timer, so values are produced only
             // while the project runs.
-            if (state == ProjectItemState.Running)
+            if (state == ProjectItemState.Starting)
             {
                 m_runtime = new Runtime(this);
             }
-            if (state == ProjectItemState.Configuring && m_runtime != null)
+            if (state == ProjectItemState.Stopping && m_runtime != null)
             {
                 m_runtime.Dispose();
             }
@@ -132,7 +132,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                     LibFolderName,
                     true);
 
-                TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create(descriptor.Owner);
+                TagDescriptorTypeLocator = ObjectTreeNodeLocator.Create((ObjectTreeNode)descriptor.Owner);
             }
         }
 
@@ -169,7 +169,7 @@ namespace Ralvatix.SCADA.Core.Emulator
             type.AttributeDescriptors.Add(
                 new AttributeDescriptor(Offset, Strings.Offset, AttributeValue.TypeCode.Double, 512, new AttributeValue(0d), false));
             type.AttributeDescriptors.Add(
-                new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.Int, 512, new AttributeValue(250), false));
+                new AttributeDescriptor(Frequency, Strings.Frequency, AttributeValue.TypeCode.Int32, 512, new AttributeValue(250), false));
             type.AttributeDescriptors.Add(
                 new AttributeDescriptor(Hi, Strings.Hi, AttributeValue.TypeCode.Double, 512, new AttributeValue(0.8), false));
             type.AttributeDescriptors.Add(
@@ -235,7 +235,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                 if (m_dataAccess == null)
                 {
                     ObjectModelLog.Trace.TraceData(TraceEventType.Warning, 0,
-                        "Не найден интерфейс обмена данными у \"{0}\"".Format(m_owner.Owner.FullName));
+                        "Не найден интерфейс обмена данными у \"{0}\"".Format(((INamed)m_owner.Owner).FullName));
                 }
 
                 if (m_dataAccess != null)

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel;
 using Ralvatix.Tools;
-using Ralvatix.Tools.ComponentModel;
 
 namespace Ralvatix.SCADA.Core.LegacyCode
 {

@@ -4,7 +4,6 @@ using Ralvatix.Tools.CustomSerialize;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel;
-using Ralvatix.Core.ComponentModel;
 using Ralvatix.GraphicEngine.Primitives;
 using Ralvatix.Tools;
 

@@ -27,7 +27,7 @@ namespace Ralvatix.SCADA.Core.Macros
     /// one undo sequence.
     /// </summary>
     [Serializable]
-    public class Macro : ProjectItemBoundObject, INamed, IParent, IArgumentHolder3
+    public class Macro : ProjectItemBoundObject, INamed, IParent, IArgumentHolder3, IScriptModuleClient
     {
         public enum State
         {
@@ -387,7 +387,7 @@ namespace Ralvatix.SCADA.Core.Macros
         /// </summary>
         public String GetPath(PathType type)
         {
-            if (type == PathType.Instance)
+            if (type == PathType.Name)
             {
                 return Name;
             }

@@ -405,8 +405,8 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 				// Only in these contexts does the clone carry its own diagram copy; otherwise the
 				// field is null and the diagram is fetched lazily, e.g. from the library
 				// prototype.
-				if (context == CloneContext.Normal ||
-					(context == CloneContext.ConvertToLibrary && !IsLibrary))
+				if (context == CloneContext.Empty ||
+					(context == CloneContext.OwnerCloning && !IsLibrary))
 				{
 					newMSP.m_mnemoScheme = (Mnemoscheme)Mnemoscheme.Clone();
 					((Mnemoscheme)newMSP.m_mnemoScheme).ScriptModule.IsDirty = true;
@@ -632,7 +632,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                                             // A library copy is marked read-only because edits to
                                             // it are never persisted; library diagrams are not
                                             // saved under this m_id.
-                                            m.IsReadOnly = true;
+                                            m.SetReadOnly(true);
                                             break;
                                         }
                                         catch (Exception ex)
@@ -807,7 +807,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 
             // Only file saving writes the diagram stream here; library items are skipped because
             // their diagram belongs to the prototype.
-            if (savingType == SerializationType.File)
+            if (savingType == SerializationType.Project)
             {
                 var mnemoscheme = PeekMnemoscheme();
                 if (mnemoscheme != null)
@@ -898,7 +898,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             {
                 if (m != null)
                 {
-                    m.IsReadOnly = true;
+                    m.SetReadOnly(true);
                 }
                 m_mnemoScheme = null;
                 RemoveCustomObjectStream(m_id);
@@ -908,7 +908,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                 m = Mnemoscheme;
                 if (m != null)
                 {
-                    m.IsReadOnly = false;
+                    m.SetReadOnly(false);
                     SaveCustomObjectWithCustomSerialize(m_id, Mnemoscheme);
                 }
             }

@@ -50,10 +50,10 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             MnemoSchemePresentation presentationOwner = ownerPresentation as MnemoSchemePresentation;
             // Only a mnemoscheme presentation yields locators. Any other owner gives null.
             if (presentationOwner == null) return null;
-            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, ownerPresentation, PathType.Absolut);
+            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, ownerPresentation, Ralvatix.Tools.Binding.PathType.Absolute);
             // This loads the combined locator for the whole presentation rather than a single
             // primitive, so every alarm condition of the screen is covered.
-            MnemoschemeCombinedConditionLocator combinedConditionLocator = MnemoschemeCombinedConditionLocator.Load(presentationLocator, PathType.Absolut);
+            MnemoschemeCombinedConditionLocator combinedConditionLocator = MnemoschemeCombinedConditionLocator.Load(presentationLocator, Ralvatix.Tools.Binding.PathType.Absolute);
             return combinedConditionLocator.GetConditionLocators(presentationOwner, null);
         }
 
@@ -69,8 +69,8 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             if (presentationOwner == null) return null;
             // This differs from the other overload only in that the script client, not the
             // presentation, is the target the locator is built for.
-            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, client, PathType.Absolut);
-            MnemoschemeCombinedConditionLocator combinedConditionLocator = MnemoschemeCombinedConditionLocator.Load(presentationLocator, PathType.Absolut);
+            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, client, Ralvatix.Tools.Binding.PathType.Absolute);
+            MnemoschemeCombinedConditionLocator combinedConditionLocator = MnemoschemeCombinedConditionLocator.Load(presentationLocator, Ralvatix.Tools.Binding.PathType.Absolute);
             return combinedConditionLocator.GetConditionLocators(presentationOwner, null);
         }
 

@@ -44,7 +44,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 		public override void ApplyChanges(IWizardPage page, WizardAction action)
 		{
 			m_control.SaveState();
-			if (action == WizardAction.Feedback)
+			if (action == WizardAction.Ok)
 			{
 				MnemoSchemePresentation tag = m_control.SelectedElement as MnemoSchemePresentation;
 				// A selection that is not a schematic clears the locator rather than keeping the
@@ -68,7 +68,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 		public override bool Verify(WizardAction action)
 		{
 			// Only moving forward needs a selected schematic; other actions always pass.
-			if (action == WizardAction.Forward)
+			if (action == WizardAction.Next)
 			{
 				MnemoSchemePresentation tag = m_control.SelectedElement as MnemoSchemePresentation;
 				string message = String.Empty;
@@ -99,7 +99,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 			m_control.Caption = Strings.SelectMnemoscheme;
 			// Browsing is by project item when the report context is a tagged object library node,
 			// and by domain otherwise.
-			m_control.CurrentPeekStyle = context is TaggedObjectLibraryTreeNode ? PeekStyle.ProjectItem : PeekStyle.Domain;
+			m_control.CurrentPeekStyle = context is TaggedObjectLibraryTreeNode ? PeekStyle.PeekFromLibrary : PeekStyle.PeekFromProject;
 			m_control.TypeToSelect = typeof(ObjectModel.PresentationManaging.Presentation);
 			m_control.SelectedItemChanged += new EventHandler(SelectedItemChanged);
 

@@ -81,13 +81,13 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         #endregion
 
         #region Fields
-        private ScaleMode m_scaleMode = ScaleMode.Uniform;
+        private ScaleMode m_scaleMode = ScaleMode.GrowAndShrink;
         private IMnemoSchemePresentation m_owner;
         private Mnemoscheme m_mnemoscheme;
         private Manager m_manager;
         private IWnd m_window;
         private bool m_isInFilterMessage;
-        private ScaleType m_scaleType = ScaleType.Fixed;
+        private ScaleType m_scaleType = ScaleType.No;
         private SplitContainerWithFilling MnemoParametersSplitContainer;
         private RuntimeParamsEditControl _runtimeParamsEditControl;
         private readonly ScrollingControl m_substrateMnemoschemeControl;
@@ -102,6 +102,11 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         /// Управляет объектом IMnemoSchemePresentation.
         /// </summary>
         public IMnemoSchemePresentation Owner { get => m_owner;}
+
+        /// <summary>
+        /// Where the context menu was last opened, in control coordinates.
+        /// </summary>
+        public PointF ContextMenuLeftTop { get; private set; }
 
         public override Color BackColor
         {
@@ -208,8 +213,8 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             // ChangeDesigModePhase and only passes the state along.
             if (!m_owner.ProjectItem.IsDesignMode)
             {
-                ChangeDesigModePhase(ProjectItemState.Approved);
-                ChangeDesigModePhase(ProjectItemState.Debug);
+                ChangeDesigModePhase(ProjectItemState.Starting);
+                ChangeDesigModePhase(ProjectItemState.Runtime);
             }
 
             if (parameters is ValueParametersCollection)
@@ -581,7 +586,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         {
             // Fixed scaling keeps a 1:1 factor; the fit-to-window factor is used only for other
             // scale types.
-            if (m_mnemoscheme == null || m_scaleType == ScaleType.Fixed)
+            if (m_mnemoscheme == null || m_scaleType == ScaleType.No)
             {
                 return 1;
             }
@@ -596,7 +601,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 
             float zoom = HostBase.LimitZoom(Math.Min(zfx, zfy));
             // In mode None the diagram may grow to fit the window but is never shrunk below 1.
-            if (m_scaleMode == ScaleMode.None && zoom < 1)
+            if (m_scaleMode == ScaleMode.GrowOnly && zoom < 1)
             {
                 return 1;
             }
@@ -617,7 +622,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                 // still set, because ChangeDesigModePhase does nothing without an owner.
                 if (m_manager != null && !m_manager.DesignMode)
                 {
-                    ChangeDesigModePhase(ProjectItemState.Design);
+                    ChangeDesigModePhase(ProjectItemState.DesignTime);
                 }
 
                 ClosePresentation();
@@ -687,7 +692,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                 return;
 
             // Прокрутка используется только при фиксированном масштабе.
-            if (m_scaleType != ScaleType.Fixed)
+            if (m_scaleType != ScaleType.No)
             {
                 controlcc.AutoScrollMinSize = Size.Empty;
                 controlcc.AutoScroll = false;
@@ -830,7 +835,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                 // The diagram is put back in design mode before it is closed, so no runtime
                 // behaviour continues once the window has let it go.
                 m_mnemoscheme.DesignMode = true;
-                m_mnemoscheme.OnClose();
+                m_mnemoscheme.Close();
             }
 
             if (m_manager != null)
@@ -878,7 +883,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             // simulation.
             if (m_owner != null && m_owner.Owner != null && !(m_owner.Owner.Owner is TaggedObjectLibraryTreeNode))
             {
-                if (state == ProjectItemState.Debug)
+                if (state == ProjectItemState.Runtime)
                 {
                     // Simulation starts before design mode is switched off, and stops only after
                     // design mode is switched back on. Runtime parameters are loaded last, once
@@ -887,7 +892,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                     m_mnemoscheme.DesignMode = false;
                     LoadRunTimeParameters();
                 }
-                else if (state == ProjectItemState.Design)
+                else if (state == ProjectItemState.DesignTime)
                 {
                     m_mnemoscheme.DesignMode = true;
                     m_manager.StopImitation();

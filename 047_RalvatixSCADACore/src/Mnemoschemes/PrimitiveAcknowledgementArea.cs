@@ -93,9 +93,9 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             if (presentationOwner == null) return null; 
             // The owner is passed both as the root and as the target, with an absolute path, so
             // the locator points at the presentation itself.
-            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, ownerPresentation, PathType.Absolut);
+            PresentationLocator presentationLocator = PresentationLocator.Create(presentationOwner, ownerPresentation, Ralvatix.Tools.Binding.PathType.Absolute);
             // The conditions are resolved by the stored primitive name inside that presentation.
-            PrimitiveCombinedConditionLocator combinedConditionLocator = PrimitiveCombinedConditionLocator.Load(presentationLocator, PrimitiveName, PathType.Absolut);
+            PrimitiveCombinedConditionLocator combinedConditionLocator = PrimitiveCombinedConditionLocator.Load(presentationLocator, PrimitiveName, Ralvatix.Tools.Binding.PathType.Absolute);
             return combinedConditionLocator.GetConditionLocators(presentationOwner, null);
         }
         #endregion

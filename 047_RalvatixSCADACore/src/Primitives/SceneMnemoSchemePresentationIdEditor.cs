@@ -37,8 +37,8 @@ namespace Ralvatix.SCADA.Core.Primitives
                 // A library-owned scene can only pick from the objects library; otherwise the
                 // project tree is shown.
                 dlg.CurrentPeekStyle = srvNode is ObjectModel.Trees.TaggedObjectLibraryTreeNode
-                                       ? ObjectModel.Trees.Design.PeekStyle.ObjectsLibrary
-                                       : ObjectModel.Trees.Design.PeekStyle.Project;
+                                       ? ObjectModel.Trees.Design.PeekStyle.PeekFromLibrary
+                                       : ObjectModel.Trees.Design.PeekStyle.PeekFromProject;
 
                 dlg.TypeToSelect = typeof(MnemoSchemePresentation);
                 dlg.SelectedItem = r;

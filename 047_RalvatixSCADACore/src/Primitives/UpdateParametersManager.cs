@@ -161,7 +161,7 @@ namespace Ralvatix.SCADA.Core.Primitives
         private static PresentationValueParameters GetValueParameter(ValueParametersCollection collection, Guid id)
         {
             // Linear search; returns the first parameter with the id, or null when none matches.
-            foreach (var item in collection)
+            foreach (PresentationValueParameters item in collection)
             {
                 if (item.Id == id)
                 {

@@ -9,7 +9,6 @@ using Ralvatix.SCADA.Core.Mnemoschemes;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.Tools.Binding;
 using Ralvatix.ObjectModel.PresentationManaging;
-using Ralvatix.SCADA.Core.ScriptEngine;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.GraphicEngine;
 using Ralvatix.SCADA.Core.Primitives;

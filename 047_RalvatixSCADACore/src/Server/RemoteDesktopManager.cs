@@ -2,7 +2,6 @@
 
 using System.Diagnostics.CodeAnalysis;
 
-using Ralvatix.ObjectModel.Desktops;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Trees;

@@ -166,7 +166,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
         {
             var scriptModule = algorithm.Client.ScriptModule;
             var stringBuilder = new StringBuilder();
-            var str = scriptModule.Client.GetPath(Tools.Scripting.PathType.Default);
+            var str = scriptModule.Client.GetPath(Tools.Scripting.PathType.Full);
             if (!string.IsNullOrEmpty(str))
             {
                 stringBuilder.Append(str);

@@ -77,7 +77,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
                 return;
             }
             var stringBuilder = new StringBuilder();
-            var str = scriptModule.Client.GetPath(Tools.Scripting.PathType.Default);
+            var str = scriptModule.Client.GetPath(Tools.Scripting.PathType.Full);
             if (!string.IsNullOrEmpty(str))
             {
                 stringBuilder.Append(str);

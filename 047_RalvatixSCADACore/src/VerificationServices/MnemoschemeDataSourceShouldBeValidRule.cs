@@ -1,4 +1,3 @@
-using Ralvatix.ObjectModel.Project.VerificationServices;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Reporting.Core.Model;
 using Ralvatix.SCADA.Core.Mnemoschemes;

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using Ralvatix.GraphicEngine;
-using Ralvatix.GraphicEngine.Serialization;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.VerificationServices;

@@ -12,7 +12,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
     /// </summary>
     internal class MnemoschemePresentationVerificationVisitorExtention : IVerificationVisitorExtention
     {
-        public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+        public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
         {
             isLibObjects = false;
             // This is a hard cast, so targets of any other type throw. The null test only covers a

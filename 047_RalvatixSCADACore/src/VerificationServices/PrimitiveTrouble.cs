@@ -122,7 +122,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
                 var hostOnControlDesign = MnemoSchemePresOwner.Mnemoscheme.Host as HostOnControlDesign;
                 if (hostOnControlDesign != null)
                 {
-                    hostOnControlDesign.Select(PrimitiveOwner, SelectModes.SingleWithControlSingleMultiple);
+                    hostOnControlDesign.Select(PrimitiveOwner, SelectModes.Reset);
                 }
                 Shell.Instance.PropertyWindow.ShowWindow(true);
                 // Runs last, after the view, the selection and the property window are in place,

@@ -12,7 +12,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
     {
         #region IVerificationVisitorExtention Members
 
-        public bool CheckIsLibraryPart(Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
+        public bool CheckIsLibraryPart(Tools.TreeWalking.Visitor visitor, object target, ref object[] objectsToVisit, out bool isLibObjects)
         {
             isLibObjects = false;
             var scene = target as Primitives.Scene;

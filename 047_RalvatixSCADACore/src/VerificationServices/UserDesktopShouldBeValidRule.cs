@@ -17,7 +17,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
             {
                 // Each desktop whose user lookup fails gets its own trouble, named after the
                 // desktop.
-                foreach (var desktop in desktopManager.Desktops)
+                foreach (Desktop desktop in desktopManager.Desktops)
                 {
                     if (!UserUtilities.IsUserExist(desktop.AllowUserId))
                     {

@@ -8,10 +8,10 @@ namespace Ralvatix.SCADA.Core.ViewControllers
 	/// Shown only for SCADA projects, first in toolbar order, and starts in no particular filter
 	/// state.
 	/// </summary>
-	[SupportedProject(ProjectTypes.SCADAProject), ToolBarOrder(1)]
+	[SupportedProject(ProjectTypes.Primary), ToolBarOrder(1)]
 	internal class DesktopManagerFilter : Filter
 	{
-		public DesktopManagerFilter() : base(FilterState.None, Strings.Desktops, Strings.DesktopsFilterTooltipText, LR.GetIcon("DesktopManagerFilter.ico"))
+		public DesktopManagerFilter() : base(FilterState.Opened, Strings.Desktops, Strings.DesktopsFilterTooltipText, LR.GetIcon("DesktopManagerFilter.ico"))
 		{
 		}
 	}

@@ -9,10 +9,10 @@ namespace Ralvatix.SCADA.Core.ViewControllers
 	/// Offered only in Runtime projects, at toolbar position 10, and starts in no particular filter
 	/// state.
 	/// </summary>
-	[SupportedProject(ProjectTypes.Runtime), ToolBarOrder(10)]
+	[SupportedProject(ProjectTypes.All), ToolBarOrder(10)]
 	public class MnemoSchemePresentationFilter : PresentationFilter
 	{
-		public MnemoSchemePresentationFilter() : base(FilterState.None, Strings.MnemoSchemePresentations, Strings.MnemoSchemePresentationFilterTooltipText, LR.GetIcon("PresentationFilter.ico"))
+		public MnemoSchemePresentationFilter() : base(FilterState.Opened, Strings.MnemoSchemePresentations, Strings.MnemoSchemePresentationFilterTooltipText, LR.GetIcon("PresentationFilter.ico"))
 		{
 		}
 	}

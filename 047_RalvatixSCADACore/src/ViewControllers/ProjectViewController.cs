@@ -326,7 +326,7 @@ namespace Ralvatix.SCADA.Core.ViewControllers
         private void DoUnlockVerb()
         {
             IProtectionService protectionService = GetService();
-            using (InputPasswordDialog dialog = new InputPasswordDialog(protectionService.PasswordHash, "projectprotect"))
+            using (Tools.UIBlocks.InputPasswordDialog dialog = new Tools.UIBlocks.InputPasswordDialog(protectionService.PasswordHash, "projectprotect"))
             {
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {

@@ -32,8 +32,8 @@ namespace Ralvatix.SCADA.Core.Views
 			info.Cookie = Instance;
 			// The control is reused on every Show and is disposed only by Dispose.
 			info.DoNotDisposeControl = true;
-			info.CloseAction = CloseAction.Close;
-			info.DockState = DockState.Dock;
+			info.CloseAction = CloseAction.Dispose;
+			info.DockState = DockState.Float;
 			info.WindowType = WindowType.Float;
 			info.Icon = (CR.GetIcon("Output.ico")).ToBitmap();
 

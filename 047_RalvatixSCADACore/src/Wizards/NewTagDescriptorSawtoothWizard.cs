@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Ralvatix.ObjectModel;
-using Ralvatix.ObjectModel.Configuration;
-using Ralvatix.ObjectModel.PresentationModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.SCADA.Core.Resources;
@@ -13,8 +11,6 @@ using Ralvatix.Tools;
 using System.Windows.Forms;
 using Ralvatix.Tools.NameTemplates;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.Conditions;
-using Ralvatix.ObjectModel.Invariant;
 
 namespace Ralvatix.SCADA.Core.Wizards
 {

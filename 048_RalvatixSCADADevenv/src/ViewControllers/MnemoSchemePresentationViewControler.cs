@@ -10,7 +10,6 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ViewControllers;
 using Ralvatix.SCADA.Core.Mnemoschemes;
-using Ralvatix.SCADA.Core.Methodologies;
 using W32 = System.Windows.Forms;
 using Ralvatix.SCADA.Devenv.Resources;
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.SCADA.Core;
-using Ralvatix.SCADA.Core.OptionsWindow;
 using Ralvatix.SCADA.Core.ViewControllers;
 using Ralvatix.SCADA.Devenv.Resources;
 using Ralvatix.ObjectModel.Wizards;
@@ -23,6 +22,7 @@ using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel.Trees.Design;
+using Utilities = Ralvatix.ObjectModel.Utilities;
 
 namespace Ralvatix.SCADA.Devenv.ViewControllers
 {
@@ -105,7 +105,7 @@ namespace Ralvatix.SCADA.Devenv.ViewControllers
 
         private void AddNewItem()
 		{
-			using (AddNewProjectElementForm form = new AddNewProjectElementForm())
+			using (AddNewProjectForm form = new AddNewProjectForm())
 			{
 				form.SelectWizard(NewSimpleProjectItemWizard.NewSimpleProjectItemWizardCategory);
 
@@ -119,7 +119,7 @@ namespace Ralvatix.SCADA.Devenv.ViewControllers
 						// Nothing can tell us directly which item the form just made, so any local
 						// item with no file on disk yet is taken as new. This also saves older
 						// items whose files were removed.
-						if (projectItem.IsLocal && projectItem.ProjectItemType == ProjectItemType.Local && !File.Exists(projectItem.FileName))//save only newly created items
+						if (projectItem.IsLocal && projectItem.ProjectItemType == ProjectItemType.Normal && !File.Exists(projectItem.FileName))//save only newly created items
 						{
 							// Items that offer no persistence service are passed over, and the
 							// loop carries on with the rest.

@@ -39,7 +39,7 @@ namespace Ralvatix.SCADA.Devenv.Views
 
             m_windowInfo.Control = _control;
             m_windowInfo.DoNotDisposeControl = true;
-            m_windowInfo.DockState = DockState.Dock;
+            m_windowInfo.DockState = DockState.Document;
             m_windowInfo.WindowType = WindowType.Document;
             m_windowInfo.Text = Strings.ImageLibrary;
 

@@ -57,7 +57,7 @@ namespace Ralvatix.SCADA.Devenv.Views
             // Releases any earlier control first, so a repeated create never leaks one.
             DisposeEditorControl();
 
-            m_librariesEditorControl = new ProjectBrowserControl(ProjectItemType.Library, ProjectBrowserType.Project);
+            m_librariesEditorControl = new ProjectBrowserControl(ProjectItemType.Library, ProjectBrowserType.Editor);
         }
 
         protected override void DisposeEditorControl()

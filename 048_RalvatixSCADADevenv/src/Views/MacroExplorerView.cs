@@ -23,8 +23,8 @@ namespace Ralvatix.SCADA.Devenv.Views
                 Editor = m_macroExplorerControl,
                 Cookie = Instance,
                 DoNotDisposeControl = true,
-                CloseAction = CloseAction.Hide,
-                DockState = DockState.Right,
+                CloseAction = CloseAction.HideOnly,
+                DockState = DockState.DockRight,
                 WindowType = WindowType.Document,
                 Icon = Resources.LR.GetIcon("MacroExplorer.ico").ToBitmap()
             };

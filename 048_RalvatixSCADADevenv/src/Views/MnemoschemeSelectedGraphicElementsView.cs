@@ -15,7 +15,6 @@ using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.SCADA.Core.Mnemoschemes;
 using Ralvatix.Tools.ViewControllers;
-using Ralvatix.InterfaceProvider.Shared;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.SCADA.Devenv.Resources;
 using Ralvatix.SCADA.Core;
@@ -256,8 +255,8 @@ namespace Ralvatix.SCADA.Devenv.Views
 				m_windowInfo.Control = _primitivesTreeSelected;
 				m_windowInfo.DoNotDisposeControl = true;
 
-				m_windowInfo.DockState = DockState.Docked;
-				m_windowInfo.WindowType = WindowType.Tool;
+				m_windowInfo.DockState = DockState.DockLeft;
+				m_windowInfo.WindowType = WindowType.Float;
 				m_windowInfo.Icon = (Bitmap) LR.GetIcon("MnemoschemeSelectedElementsTree.ico").ToBitmap();
 				m_windowInfo.Text = Strings.ShowMnemoschemeSelectedGraphicalElements;
 

@@ -177,7 +177,7 @@ namespace Ralvatix.SCADA.Devenv.Views
                 // Dispose and OnWndClosed.
                 m_windowInfo.DoNotDisposeControl = true;
                 m_windowInfo.DockState = DockState.DockLeft;
-                m_windowInfo.WindowType = WindowType.Standard;
+                m_windowInfo.WindowType = WindowType.Float;
                 m_windowInfo.Icon = LR.GetIcon("MnemoschemeTree.ico").ToBitmap();
                 m_windowInfo.Text = Strings.Show_MnemoschemeTreeView;
 

@@ -58,7 +58,7 @@ namespace Ralvatix.SCADA.Devenv.Views
             // Releases any previous control before creating a new one.
             DisposeEditorControl();
 
-            m_projectEditorControl = new ProjectBrowserControl(ProjectBrowserType.Project);
+            m_projectEditorControl = new ProjectBrowserControl(ProjectBrowserType.Editor);
         }
 
         protected override void DisposeEditorControl()

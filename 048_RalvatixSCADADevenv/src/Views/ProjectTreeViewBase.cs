@@ -279,17 +279,17 @@ namespace Ralvatix.SCADA.Devenv.Views
 			m_windowInfo.Cookie = EditorControl;
 			m_windowInfo.Editor = EditorControl;
 			m_windowInfo.DoNotDisposeControl = true;
-			m_windowInfo.WindowType = WindowType.Tool;
+			m_windowInfo.WindowType = WindowType.Float;
 			m_windowInfo.Icon = LoadIcon ();
 
 			// The first window of a type gets the subclass Guid and manual docking; later ones
 			// carry no id and are docked.
-			m_windowInfo.DockState = DockState.Manual;
+			m_windowInfo.DockState = DockState.Unknown;
 			Type key = GetType();
 			if (_activeWindowsTable.ContainsKey(key) &&
 				_activeWindowsTable[key].Count > 0)
 			{
-				m_windowInfo.DockState = DockState.Docked;
+				m_windowInfo.DockState = DockState.DockLeft;
 			}
 			else
 			{

@@ -36,9 +36,9 @@ namespace Ralvatix.SCADA.Devenv.Views
 				Control = m_troublesViewerControl,
 				Cookie = Instance,
 				DoNotDisposeControl = true,
-				CloseAction = CloseAction.HideOnClose,
-				DockState = DockState.Bottom,
-				WindowType = WindowType.Tool,
+				CloseAction = CloseAction.HideOnly,
+				DockState = DockState.DockBottom,
+				WindowType = WindowType.Float,
 				Icon = (Bitmap) LR.GetIcon ("Verify.ico").ToBitmap ()
 			};
 

@@ -7,7 +7,6 @@ using Ralvatix.SCADA.RuntimeClient.Resources;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.TypeConverters;
-using Ralvatix.Tools.GlobalTypes;
 
 namespace Ralvatix.SCADA.RuntimeClient.Design
 {

@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 
 	#region Внутренние свойства
 
-		internal PenLimitBindingInfo Source
+		public PenLimitBindingInfo Source
 		{
 			get
 			{

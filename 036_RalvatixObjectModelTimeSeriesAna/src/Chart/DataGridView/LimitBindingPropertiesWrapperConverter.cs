@@ -5,6 +5,7 @@ using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using System.Globalization;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
+using LimitBindingProperties = Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.LimitBindingProperties;
 
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DataGridView
 {
@@ -34,7 +35,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DataGridView
 				{
 					case PenLimitBindingType.Constant:
 						return props.Properties.BindingToConstant.ToString();
-					case PenLimitBindingType.ToAttribute:
+					case PenLimitBindingType.Attribute:
 						return props.Properties.BindingToAttribute.ToString();
 					case PenLimitBindingType.None:
 					default:

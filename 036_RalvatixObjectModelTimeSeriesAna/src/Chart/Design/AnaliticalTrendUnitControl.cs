@@ -21,10 +21,8 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DateTimeTools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Printing;
-using Ralvatix.Tools.Scripting.Variable;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.UI;
 using Pen = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.Pen;
 
 namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
@@ -223,7 +221,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 {
                     // Only attribute and history-source factories are handled; other factories for
                     // the same data are skipped.
-                    if(!(factory is Binding.Design.AttributeBinderFactory) && 
+                    if(!(factory is ObjectModel.Binding.Design.AttributeBinderFactory) && 
                        !(factory is HistoricalService.HistorySourceBinderFactory)) continue;
 
                     if (!isRuntime)
@@ -261,7 +259,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                             // The template must map the pen-name property to a tag attribute;
                             // without that mapping the template drop does nothing and shows no
                             // message.
-                            string tagAttributeNamesKey = TypeUtilities.GetEnumValueDisplayName(PenPropertyEnum.PropertyName, typeof(PenPropertyEnum));
+                            string tagAttributeNamesKey = TypeUtilities.GetEnumValueDisplayName(PenPropertyEnum.Value, typeof(PenPropertyEnum));
                             foreach (var pair in template.SourceDestinyPairs)
                             {
                                 if (pair.First != tagAttributeNamesKey) continue;
@@ -400,19 +398,19 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 
                     switch (penProperty)
                     {
-                        case PenPropertyEnum.HistoryHiLimit:
+                        case PenPropertyEnum.HiLimit:
                             CreateHiLimitBinding(newPen, attributeName);
                             break;
 
-                        case PenPropertyEnum.HistoryLoLimit:
+                        case PenPropertyEnum.LoLimit:
                             CreateLoLimitBinding(newPen, attributeName);
                             break;
 
-                        case PenPropertyEnum.PenName:
+                        case PenPropertyEnum.UserName:
                             CreateUserNameBinding(newPen, attributeName);
                             break;
 
-                        case PenPropertyEnum.UnitName:
+                        case PenPropertyEnum.Unit:
                             CreateUnitModeBinding(newPen, attributeName);
                             break;
                     }
@@ -1681,7 +1679,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             // состояние проект Configure:
             // 1. отписка от переменной, источника данных, отключение таймера;
             // 2. переход в DesignMode;
-            if (state == ProjectItemState.Edit)
+            if (state == ProjectItemState.Stopping)
             {
                 // Отключаемся от событий изменения имени
                 UnadviseTrendNameChanged();
@@ -1700,7 +1698,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             // состояние Ready:
             // 1. выход из DesignMode;
             // 2. подписка на переменную, источник данных, включение таймера;
-            else if (state == ProjectItemState.Ready)
+            else if (state == ProjectItemState.Runtime)
             {
                 // Подписываемся на события изменения имени
                 AdviseTrendNameChanged();
@@ -1711,7 +1709,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 OnUpdate();
             }
             // состояние не учтено, считаем что оситоится в DesignMode.
-            _isDesignMode = ( (state == ProjectItemState.Cfg) || (state == ProjectItemState.New) );
+            _isDesignMode = ( (state == ProjectItemState.DesignTime) || (state == ProjectItemState.Stopping) );
         }
 
         /// <summary>

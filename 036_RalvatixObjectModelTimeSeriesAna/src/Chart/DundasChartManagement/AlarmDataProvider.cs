@@ -6,10 +6,12 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using Ralvatix.ObjectModel.AlarmServiceInterfaces.Filters;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
+using Pen = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.Pen;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Binding;
@@ -97,7 +99,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			AlarmPenDataRange range;
 			// Pens following current time share the trend window; other pens get a window of the
 			// same length starting at their own fixed start time, without rounding.
-			if (pen.DrawingTime.DrawingStartMode == DrawingStartMode.CurrentTime)
+			if (pen.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Automatic)
 			{
 				var data = ReadPenData(pen, _startTime, _endTime);
 				range = new AlarmPenDataRange(pen, data, _startTime, _endTime);
@@ -117,7 +119,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		private AlarmPenDataRange GetPenRangeValues(PenAlarm pen)
 		{
 			AlarmPenDataRange range;
-			if (pen.DrawingTime.DrawingStartMode == DrawingStartMode.CurrentTime)
+			if (pen.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Automatic)
 			{
 				var data = ReadPenData(pen, _startTime, _endTime);
 				range = new AlarmPenDataRange(pen, data, _startTime, _endTime);
@@ -151,7 +153,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 					}
 					switch (pen.ColorSource)
 					{
-						case ColorSource.FrontEventColor:
+						case ColorSource.TextEventColor:
 							var type =  AlarmManager.TypesDictionary.GetType(range.EventValues[i].EventCategory);
 							if (type != null)
 							{
@@ -312,7 +314,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 				GetTimeWindow(startPoint, DateTimeTools.DateTimeRounding.None, out startTime, out endTime);
 				return;
 			}
-			GetTimeWindow(startPoint, DateTimeTools.DateTimeRounding.Down, out startTime, out endTime);
+			GetTimeWindow(startPoint, DateTimeTools.DateTimeRounding.FromBegin, out startTime, out endTime);
 		}
 
 		private void GetTimeWindow(DateTime startPoint, DateTimeTools.DateTimeRounding rounding, out DateTime startTime, out DateTime endTime)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
+using Pen = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.Pen;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource;
 using Ralvatix.Tools.Alarms;
 

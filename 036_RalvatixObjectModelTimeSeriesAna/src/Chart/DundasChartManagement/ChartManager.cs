@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.Tools;
 using Dundas.Charting.WinControl;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement.Utils;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Axis = Dundas.Charting.WinControl.Axis;
 
@@ -610,7 +609,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		/// </summary>
 		private AxisInfo FindAxis(PenInfo penInfo)
 		{
-			if (penInfo.DrawingTimeDrawingStartMode == (int)DrawingTimeDrawingStart.Default)
+			if (penInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic)
 			{
 				return m_axisInfos[0];
 			}
@@ -717,7 +716,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		{
 			m_trendChartArea.BorderStyle = ChartDashStyle.Solid;
 
-			if (TrendInfo.LightPenStyle == (int)LightPenStyle.Cross)
+			if (TrendInfo.LightPenStyle == (int)LightPenStyle.Crosshair)
 			{
 				ChartAreaHelper.SetYLightPenStyle(m_trendChartArea);
 			}
@@ -964,8 +963,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			var minY = GetMinimum(trendSeriesInfo, min);
 			var maxY = GetMaximum(trendSeriesInfo, max);
 
-			ChartAreaHelper.UpdateTimeAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisTimeOrientation == (int)AxisOrientation.Both);
-			ChartAreaHelper.UpdateValueAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisValueOrientation == (int)AxisOrientation.Both);
+			ChartAreaHelper.UpdateTimeAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisTimeOrientation == (int)AxisXOrientation.TwoSides);
+			ChartAreaHelper.UpdateValueAxisEnable(m_trendChartArea, TrendInfo, TrendInfo.AxisValueOrientation == (int)AxisYOrientation.TwoSides);
 
 			CheckAxisMinMaxValues(ref minY, ref maxY);
 
@@ -1303,12 +1302,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		private double GetMaximum(SeriesInfo trendSeriesInfo, double max)
 		{
 			var pen = trendSeriesInfo.PenDataRangeInfo.PenInfo;
-			if (pen.LimitMode == (int)TrendPenLimitMode.Custom)
+			if (pen.LimitMode == (int)LimitMode.Customize)
 			{
 				return pen.HiLimitValue;
 			}
 
-			if (TrendInfo.LimitMode == (int)TrendPenLimitMode.Custom)
+			if (TrendInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return TrendInfo.HiLimitValue;
 			}
@@ -1331,12 +1330,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		private double GetMinimum(SeriesInfo trendSeriesInfo, double min)
 		{
 			var pen = trendSeriesInfo.PenDataRangeInfo.PenInfo;
-			if (pen.LimitMode == (int)TrendPenLimitMode.Custom)
+			if (pen.LimitMode == (int)LimitMode.Customize)
 			{
 				return pen.LoLimitValue;
 			}
 
-			if (TrendInfo.LimitMode == (int)TrendPenLimitMode.Custom)
+			if (TrendInfo.LimitMode == (int)LimitMode.Customize)
 			{
 				return TrendInfo.LoLimitValue;
 			}
@@ -1573,26 +1572,26 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 
 		private SeriesInfo[] GetSeriesWithDefaultProperties()
 		{
-			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingTimeDrawingStart.Default
-					&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)TrendPenLimitMode.Default).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
+			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic
+					&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LimitMode.Automatic).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
 		}
 
 		private SeriesInfo[] GetSeriesWithDifferentStartTimesAndLimits()
 		{
-			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingTimeDrawingStart.Default
-				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)TrendPenLimitMode.Default).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
+			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingStartTimeMode.Automatic
+				&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LimitMode.Automatic).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
 		}
 
 		private SeriesInfo[] GetSeriesWithDifferentStartTimesAndWithoutLimits()
 		{
-			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingTimeDrawingStart.Default
-					&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)TrendPenLimitMode.Default).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
+			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode != (int)DrawingStartTimeMode.Automatic
+					&& series.PenDataRangeInfo.PenInfo.LimitMode == (int)LimitMode.Automatic).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
 		}
 
 		private SeriesInfo[] GetSeriesWithLimitsAndWithoutStartTime()
 		{
-			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingTimeDrawingStart.Default
-					&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)TrendPenLimitMode.Default).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
+			return m_trendSeries.FindAll(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic
+					&& series.PenDataRangeInfo.PenInfo.LimitMode != (int)LimitMode.Automatic).FindAll(series => series.PenDataRangeInfo.PenInfo.Visible).ToArray();
 		}
 
 		/// <summary>
@@ -1618,7 +1617,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 				}
 
 				// Получаем Pen с DrawingStart.Default для совпадающих
-				var value = trendSeries.Find(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingTimeDrawingStart.Default);
+				var value = trendSeries.Find(series => series.PenDataRangeInfo.PenInfo.DrawingTimeDrawingStartMode == (int)DrawingStartTimeMode.Automatic);
 				if (value == null)
 				{
 					value = trendSeries[0];

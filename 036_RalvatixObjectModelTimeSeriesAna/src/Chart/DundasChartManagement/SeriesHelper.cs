@@ -1,5 +1,4 @@
 using Dundas.Charting.WinControl;
-using Ralvatix.ObjectModel.Historical;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using System;
 using System.Collections.Generic;

@@ -55,7 +55,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             get
             {
                 return Pen.DrawingTime.DrawingStartMode ==
-                       DrawingTime.DrawingStartTimeMode.Automatic;
+                       DrawingStartTimeMode.Automatic;
             }
         }
     }

@@ -183,9 +183,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			// Down rounding is used only when both axis alignment and the light pen are enabled;
 			// in every other case the window start is rounded Upper.
 			if (Trend.AxisTimeAlignment && Trend.LightPenEnable)
-				GetTimeWindow(startPoint, DateTimeRounding.Down, out startTime, out endTime);
+				GetTimeWindow(startPoint, DateTimeRounding.FromBegin, out startTime, out endTime);
 			else
-				GetTimeWindow(startPoint, DateTimeRounding.Upper, out startTime, out endTime);
+				GetTimeWindow(startPoint, DateTimeRounding.FromEnd, out startTime, out endTime);
 		}
 
 		private void GetTimeWindow(DateTime startPoint, DateTimeRounding rounding, out DateTime startTime, out DateTime endTime)
@@ -256,13 +256,13 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			if (_startTime == DateTime.MinValue && _endTime == DateTime.MinValue)
 				return null;
 
-			if (pen.DrawingTime.DrawingStartMode == DrawingStartMode.Common)
+			if (pen.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Automatic)
 				return new DateTimeRange(_startTime, _endTime);
 			else
 			{
 				// Pens with their own start time get a window of the trend's axis interval from
-				// that start, rounded Up when axis alignment is on and Upper otherwise.
-				GetTimeWindow(pen.DrawingTime.StartTime, Trend.AxisTimeAlignment ? DateTimeRounding.Up : DateTimeRounding.Upper, out var startTime, out var endTime);
+				// that start, rounded when axis alignment is on.
+				GetTimeWindow(pen.DrawingTime.StartTime, Trend.AxisTimeAlignment ? DateTimeRounding.FromEnd : DateTimeRounding.None, out var startTime, out var endTime);
 				return new DateTimeRange(startTime, endTime);
 			}
 		}

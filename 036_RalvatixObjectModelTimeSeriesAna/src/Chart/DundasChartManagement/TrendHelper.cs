@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend;
-using Ralvatix.ObjectModel.HistoricalService.Utilities;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources;
 using Ralvatix.Tools;
@@ -139,7 +138,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             trend.AxisTimeIntervalsPerShift = trendInfo.AxisTimeIntervalsPerShift;
             // Assigns into the trend's existing interval object, so AxisTimeInterval must already
             // be non-null.
-            trend.AxisTimeInterval.Type = (DateTimeTools.DateTimeUnit)trendInfo.AxisTimeIntervalType;
+            trend.AxisTimeInterval.Type = (Tools.DateTimeTools.DateTimeUnit)trendInfo.AxisTimeIntervalType;
             trend.AxisTimeInterval.Value = trendInfo.AxisTimeIntervalValue;
             trend.AxisTimeOffset = trendInfo.AxisTimeOffset;
             trend.ScrollbarSize = trendInfo.ScrollbarSize;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
-using Ralvatix.ObjectModel.InterfaceProvider;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
@@ -199,12 +198,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
         {
             // The end of the window is rounded up here, while the overload below rounds down and
             // can apply alignment.
-            return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.RoundUp);
+            return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.FromEnd);
         }
 
         public TimeSpan GetTimeSpan(DateTime dateTime, bool useAlignment)
         {
-            return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.RoundDown, useAlignment);
+            return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.FromBegin, useAlignment);
         }
 
         public PenInfo[] GetAlarmDataProviderPens()

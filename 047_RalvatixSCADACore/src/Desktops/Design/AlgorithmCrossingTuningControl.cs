@@ -247,9 +247,9 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 			{
 				peekForm.IsMultySelect = false;
 				peekForm.Text = Strings.SelectPresentation;
-				peekForm.CurrentPeekStyle = PeekStyle.List; 
+				peekForm.CurrentPeekStyle = PeekStyle.PeekFromProject; 
 				if (m_algorithm.GetContext().Owner is Ralvatix.ObjectModel.Trees.TaggedObjectLibraryTreeNode)
-					peekForm.CurrentPeekStyle = PeekStyle.OnlyBrowser;
+					peekForm.CurrentPeekStyle = PeekStyle.PeekFromLibrary;
 				peekForm.TypeToSelect = typeof(Presentation);
 				if (PresentationLocator != null)
 					peekForm.SelectedItem = PresentationLocator.Find(m_algorithm.GetContext());
@@ -298,7 +298,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 			{
 				peekForm.IsMultySelect = false;
 				peekForm.Text = Strings.SelectDesktop;
-				peekForm.CurrentPeekStyle = PeekStyle.List;
+				peekForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
 				peekForm.TypeToSelect = typeof(Desktop);
 				// Preselection uses the context's project item, not m_projectItemId.
 				peekForm.SelectedItem = Utilities.FindDesktop(m_algorithm.GetContext().ProjectItem.Id, m_desktopId);
@@ -365,7 +365,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 			{
 				peekForm.IsMultySelect = false;
 				peekForm.Text = Strings.SelectDesktop;
-				peekForm.CurrentPeekStyle = PeekStyle.List;
+				peekForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
 				peekForm.TypeToSelect = typeof(Desktop);
 				peekForm.SelectedItem = Utilities.FindDesktop(m_algorithm.GetContext().ProjectItem.Id, m_desktopId);
 				

@@ -280,14 +280,14 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 				chooseItemForm.HelpTopicId = "Desktops";
 				chooseItemForm.IsMultySelect = false;
 				chooseItemForm.Text = Strings.SelectPresentation;
-				chooseItemForm.CurrentPeekStyle = PeekStyle.Explorer;
+				chooseItemForm.CurrentPeekStyle = PeekStyle.PeekFromProject;
 				chooseItemForm.TypeToSelect = typeof(Presentation);
 				// Preselects the currently linked presentation, if it can still be found.
 				if (PresentationLocator != null)
 					chooseItemForm.SelectedItem = PresentationLocator.Find(m_desktopControl.Desktop.ProjectItem);
 
 				if (chooseItemForm.ShowDialog() == DialogResult.OK)
-					PresentationLocator = PresentationLocator.Create((IPresentation)chooseItemForm.SelectedItem, m_desktopControl.Desktop.ProjectItem, PathType.RelativePath);
+					PresentationLocator = PresentationLocator.Create((IPresentation)chooseItemForm.SelectedItem, m_desktopControl.Desktop.ProjectItem, PathType.Relative);
 			}
 		}
 
@@ -373,7 +373,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 				IPresentation presentation = items[0] as IPresentation;
 				if (presentation != null)
 				{
-					PresentationLocator = PresentationLocator.Create(presentation, m_desktopControl.Desktop.ProjectItem, PathType.RelativePath);
+					PresentationLocator = PresentationLocator.Create(presentation, m_desktopControl.Desktop.ProjectItem, PathType.Relative);
 				}
 			}
 		}

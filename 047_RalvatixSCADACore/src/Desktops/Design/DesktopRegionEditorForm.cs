@@ -44,7 +44,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
         private TD.SandBar.ToolBar m_toolBar2;
         private ButtonItem m_buttonItem2;
         private System.Windows.Forms.HelpProvider helpProvider1;
-        private StatusBar m_statusBar;
+        private System.Windows.Forms.StatusBar m_statusBar;
         #endregion
         
         #region Constructors

@@ -9,7 +9,6 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
     using Ralvatix.Tools.PropertyGridCustomize;
 
     using Ralvatix.SCADA.Core.Resources;
-    using Ralvatix.SCADA.Core.Desktops.Design.Configuration;
 
     using PresentationLocatorEditor = Ralvatix.ObjectModel.Binding.Design.AbsolutePresentationLocatorEditor;
 

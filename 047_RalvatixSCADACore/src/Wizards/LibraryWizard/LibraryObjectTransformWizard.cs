@@ -359,7 +359,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                 buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isValidPageData ? ButtonStateEnum.Enabled : ButtonStateEnum.Disable, WizardAction.Next));
             }
 
-            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Help));
+            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Skip));
 
             return new ButtonsState(buttons);
         }
@@ -373,7 +373,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
         {
             // Back and Cancel only clear the dirty state. No selection is collected and no report
             // line is written.
-            if (action != WizardAction.Next && action != WizardAction.Finish)
+            if (action != WizardAction.Next && action != WizardAction.Ok)
             {
                 ResetDirty();
                 return;
@@ -499,7 +499,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                 buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Cancel));
             }
 
-            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Help));
+            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Skip));
 
             return new ButtonsState(buttons);
         }
@@ -511,7 +511,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
         /// <param name="action">The action.</param>
         private void SceneMnemoschemePage_ApplyChanges(IWizardPage page, WizardAction action)
         {
-            if (action != WizardAction.Next && action != WizardAction.Finish)
+            if (action != WizardAction.Next && action != WizardAction.Ok)
             {
                 ResetDirty();
                 return;
@@ -640,7 +640,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(m_needPages[TaggedObjectPageId] || m_needPages[SceneMnemoschemePageId] ? ButtonStateEnum.Enabled : ButtonStateEnum.Invisible, WizardAction.Back));
             buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(isValidPageData ? ButtonStateEnum.Enabled : ButtonStateEnum.Disable, WizardAction.Next));
             buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Cancel));
-            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Help));
+            buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Skip));
 
             return new ButtonsState(buttons);
         }
@@ -657,7 +657,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
         /// <param name="action">The action.</param>
         private void TagBindingPage_ApplyChanges(IWizardPage page, WizardAction action)
         {
-            if (action != WizardAction.Next && action != WizardAction.Finish)
+            if (action != WizardAction.Next && action != WizardAction.Ok)
             {
                 ResetDirty();
                 return;
@@ -791,13 +791,13 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             // show. Otherwise Next and Help are offered.
             if (m_isEnd || !m_needPages[TaggedObjectPageId] && !m_needPages[SceneMnemoschemePageId] && !m_needPages[TagBindingPageId])
             {
-                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Invisible, WizardAction.Help));
-                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Finish));
+                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Invisible, WizardAction.Skip));
+                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Ok));
             }
             else
             {
                 buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Next));
-                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Help));
+                buttons.Add(new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Enabled, WizardAction.Skip));
             }
 
             return new ButtonsState(buttons);

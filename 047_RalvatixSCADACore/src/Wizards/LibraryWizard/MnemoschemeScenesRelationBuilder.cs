@@ -8,9 +8,6 @@ using Ralvatix.GraphicEngine;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.SCADA.Core.Mnemoschemes;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.ComponentModel.Design;
-using Ralvatix.Tools.Utilities.ComponentModel.Design.Serialization;
-using Ralvatix.Tools.Utilities.ComponentModel.Editors;
 
 namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
 {

@@ -359,7 +359,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             if (m_dataGridView.IsCurrentRowDirty || m_dataGridView.IsCurrentCellInEditMode)
                 m_dataGridView.EndEdit();
 
-            if (action == WizardAction.Cancel || action == WizardAction.Previous)
+            if (action == WizardAction.Cancel || action == WizardAction.Back)
                 return true;
 
             if (!Check())
@@ -375,7 +375,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             }
 
             // Для Back/Cancel менять ничего не надо - проверили уже на этапе Back.
-            if (action != WizardAction.Next && action != WizardAction.Finish)
+            if (action != WizardAction.Next && action != WizardAction.Ok)
                 return false;
 
             // Without child nodes there is nothing to place, so the page is accepted as is.

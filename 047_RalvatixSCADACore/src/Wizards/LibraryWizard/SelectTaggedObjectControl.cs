@@ -52,7 +52,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
 
         private IList<string> newObjectNames = new List<string>();
 
-        private readonly PeekStyle m_style = PeekStyle.All;
+        private readonly PeekStyle m_style = PeekStyle.PeekBoth;
 
         [Browsable(false)]
         private bool IsTemplateMode { get; set; }
@@ -82,21 +82,21 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             // the callback. Otherwise only existing objects are picked.
             if (m_parentNode is TaggedObjectLibraryTreeNode)
             {
-                m_style = PeekStyle.Library;
+                m_style = PeekStyle.PeekFromLibrary;
                 m_libraryNode = null;
                 m_currentNode = m_parentNode;
                 m_isLibrary = true;
             }
             else if (m_libraryNode != null)
             {
-                m_style = PeekStyle.Library;
+                m_style = PeekStyle.PeekFromLibrary;
                 m_callback = new AddNewTaggedObjectHelper(m_parentNode);
                 m_currentNode = m_libraryNode;
                 m_isLibrary = true;
             }
             else
             {
-                m_style = PeekStyle.ObjectOnly;
+                m_style = PeekStyle.PeekFromProject;
                 m_libraryNode = null;
                 m_currentNode = m_parentNode;
                 m_isLibrary = false;
@@ -337,7 +337,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
         {
             switch (action)
             {
-                case WizardAction.Finish:
+                case WizardAction.Ok:
                 case WizardAction.Next:
                     m_transformNodes.Clear();
 
@@ -461,7 +461,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
 
             // Any action other than Next or Finish that reaches this point is refused after
             // validation.
-            if (action != WizardAction.Next && action != WizardAction.Finish)
+            if (action != WizardAction.Next && action != WizardAction.Ok)
                 return false;
             
             if (!m_isFromMenu)
@@ -595,7 +595,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
             // 
             resources.ApplyResources(this.m_browserControl, "m_browserControl");
             this.m_browserControl.Caption = "Select object:";
-            this.m_browserControl.CurrentPeekStyle = Ralvatix.ObjectModel.Trees.Design.PeekStyle.All;
+            this.m_browserControl.CurrentPeekStyle = Ralvatix.ObjectModel.Trees.Design.PeekStyle.PeekBoth;
             this.m_browserControl.MultiSelect = false;
             this.m_browserControl.Name = "m_browserControl";
             this.m_browserControl.SelectedElement = null;
