@@ -594,7 +594,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
                     // Each group's storage is opened once for writing, on the first source that
                     // belongs to it. Later sources of the same group reuse that runtime.
-                    parrentGroupRuntime.OpenStorage(StringUtilities.GuidToName(ProjectItem.Id), ProjectItem.FileName,  AccessMode.Write);
+                    parrentGroupRuntime.OpenStorage(StringUtilities.GuidToName(ProjectItem.Id), ProjectItem.FileName,  AccessMode.ReadWrite);
 
                     // Добавить группу в map
                     m_settingsGroupsToSourcesMap.Add(source.SettingsGroupId, parrentGroupRuntime);
@@ -706,7 +706,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             using (var runtimeGroup = new HistorySettingsGroupRuntime(this, settingsGroup))
             {
-                runtimeGroup.OpenStorage(StringUtilities.GuidToName(ProjectItem.Id), ProjectItem.FileName, AccessMode.Write);
+                runtimeGroup.OpenStorage(StringUtilities.GuidToName(ProjectItem.Id), ProjectItem.FileName, AccessMode.ReadWrite);
                 var groupName = runtimeGroup.Name;
                 try
                 {
@@ -1519,10 +1519,10 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             var settingsGroup = (HistorySettingsGroup)FindSettingsGroupById(historySource.SettingsGroupId);
 
-            // Opened for writing to remove one point. The runtime is not disposed afterwards.
+            // Opened for writing to remove one point, and closed again as GetDataFromHistorySources does.
             var groupRuntime = new HistorySettingsGroupRuntime(this, settingsGroup);
             groupRuntime.OpenStorage(StringUtilities.GuidToName(ProjectItem.Id), ProjectItem.FileName,
-                AccessMode.Write);
+                AccessMode.ReadWrite);
             try
             {
                 ((IHistorySyncUpdate)groupRuntime.HistorySettingsGroupStorage.OpenHistorySource(
@@ -1541,6 +1541,9 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     groupRuntime.HistorySettingsGroupStorage.CloseHistorySource(
                         StringUtilities.GuidToName(historySource.Id));
                 }
+
+                groupRuntime.CloseStorage();
+                groupRuntime.Dispose();
 
                 // Завершить подсчет прошедщего времени.
                 stopWatch.Stop();
@@ -2222,7 +2225,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // Groups with trending off are opened read-only.
             if (runtimeGroup.IsTrendingOn)
             {
-                modeStorage = AccessMode.Write;
+                modeStorage = AccessMode.ReadWrite;
             }
             else
             {

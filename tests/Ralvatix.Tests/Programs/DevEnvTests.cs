@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.InterfaceProvider;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees.Design;
+using Ralvatix.SCADA.Devenv;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.Programs
+{
+    /// <summary>
+    /// The development environment as its host program starts it: the real ApplicationHost with the
+    /// DevEnvApplication startup class and a UI, in an AppDomain of its own, on a window thread.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class DevEnvTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "devenv-" + Guid.NewGuid().ToString("N"));
+
+        public DevEnvTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void HostStartsOpensTheProjectOfTheCommandLineInTheProjectTreeAndExitsOnExit()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.StartOpenAndExit(folder)));
+
+            Assert.Equal("init=True opened=True nodes=P exited=True closed=True", Describe(facts, "init", "opened", "nodes", "exited", "closed"));
+        }
+
+        [Fact]
+        public void SecondStartHandsItsProjectOver_SaveAllSavesIt_PlayRunsAndStopDesigns()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.RunCommands(folder)));
+
+            Assert.Equal("sent=True received=True dirtyAfterSave=False addInDesign=True designAfterPlay=False addInRun=False designAfterStop=True scriptBrowser=True savedPort=4444",
+                Describe(facts, "sent", "received", "dirtyAfterSave", "addInDesign", "designAfterPlay", "addInRun", "designAfterStop", "scriptBrowser", "savedPort"));
+        }
+
+        [Fact]
+        public void AppliedProjectsFolderIsReadBack_RecentProjectsAndBackupPeriodFollowTheirRules()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.Settings(folder));
+
+            Assert.Equal(Path.Combine(folder, "projects"), facts["folderReadBack"]);
+            Assert.Equal("B,A,C", facts["recent"]);
+            Assert.Equal("10,3600,10,10", facts["periods"]);
+        }
+
+        [Fact]
+        public void LocationValidatorTakesAnAbsolutePathAndRefusesOthersWithTheirErrors()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.ValidateLocations(folder));
+
+            Assert.Equal("True|", facts["absolute"]);
+            Assert.Equal("False|The path must be written like /folder/name or \\\\Computer\\Share\\Folder.", facts["relative"]);
+            Assert.StartsWith("False|", facts["empty"]);
+        }
+
+        private static string Describe(IDictionary<string, string> facts, params string[] names)
+        {
+            return string.Join(" ", names.Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?")));
+        }
+    }
+
+    public class DevEnvHostRunner : HostRunner
+    {
+        internal static bool StartDevEnv(string folder)
+        {
+            string config = Path.Combine(folder, "DevEnv.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""DevEnvTest"" groupNameFull=""DevEnv test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""true"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.SCADA.Devenv.DevEnvApplication, Ralvatix.SCADA.DevEnv"">
+    <assemblies>
+      <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.ObjectModel"" />
+      <add name=""Ralvatix.ObjectModel.AlarmService"" />
+      <add name=""Ralvatix.GraphicEngine.Manager"" />
+      <add name=""Ralvatix.GraphicEngine.Primitives"" />
+      <add name=""Ralvatix.SCADA.Core"" />
+      <add name=""Ralvatix.SCADA.DevEnv"" />
+    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            HostConfiguration.Create(config);
+            return new ApplicationHost("", "", true, 30, 30, "", false).Init();
+        }
+
+        private static IEnumerable<Control> AllControls(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+
+        public string[] StartOpenAndExit(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                Fact("opened", Project.Instance != null && Project.Instance.FileName == file);
+                // The project window (ProjectTreeView, opened with the main frame) and the nodes of its tree.
+                var windows = (System.Collections.IDictionary)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeViewBase")
+                    .GetField("_activeWindowsTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+                var window = ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeView")])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
+                Fact("nodes", string.Join(",", AllControls(window.Control).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()).Select(node => node.Text)));
+            });
+        }
+
+        public string[] RunCommands(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                // A second start hands its command line over the IPC receiver; it arrives on the UI thread.
+                Fact("sent", CommandLineReceiverSend(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file }));
+                for (int i = 0; i < 50 && Project.Instance == null; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                }
+                Fact("received", Project.Instance != null && Project.Instance.FileName == file);
+                Project.Instance.Port = 4444;
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("dirtyAfterSave", Project.Instance.IsDirty);
+                // ProjectViewController2's "Add new item" verb, registered for Project by the DevEnv initializer.
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(Project.Instance);
+                var addNewItem = controller.GetNewCommandVerbs().Single(verb => verb.Id == new Guid("{ED020146-5E4F-443c-8486-194F9A4AE3E8}"));
+                Fact("addInDesign", controller.IsVerbEnabled(addNewItem));
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
+                Fact("designAfterPlay", Project.Instance.IsDesignMode);
+                Fact("addInRun", controller.IsVerbEnabled(addNewItem));
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Fact("designAfterStop", Project.Instance.IsDesignMode);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewShowScriptBrowserCommandId);
+                Fact("scriptBrowser", Application.OpenForms.Count > 0);
+            }, file =>
+            {
+                Project.Open(file);
+                Fact("savedPort", Project.Instance.Port);
+                Project.Instance.Dispose();
+            });
+        }
+
+        /// <summary>
+        /// 050's server-error window in a shell main frame: an error published by the project's remote
+        /// error publisher opens it and is listed.
+        /// </summary>
+        public string[] PublishServerError(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                Type errorsForm = typeof(Ralvatix.SCADA.RuntimeClient.RuntimeClientApplication).Assembly.GetType("Ralvatix.SCADA.RuntimeClient.RemoteErrorsForm");
+                errorsForm.GetMethod("Initialize").Invoke(null, null);
+                Ralvatix.ObjectModel.Server.RemoteErrorPublisher.Publish(this, new InvalidOperationException("Server lost"));
+                Form errors = null;
+                for (int i = 0; i < 50 && errors == null; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                    errors = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType() == errorsForm);
+                }
+                Fact("shown", errors != null);
+                var messages = (System.Collections.IEnumerable)errors.GetType().GetField("m_messages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(errors);
+                Fact("listed", string.Join(",", messages.Cast<object>().Select(message => ((Exception)message.GetType().GetField("Error").GetValue(message)).Message)));
+            });
+        }
+
+        private static object Create(string typeName)
+        {
+            return Activator.CreateInstance(typeof(DevEnvApplication).Assembly.GetType(typeName), true);
+        }
+
+        public string[] Settings(string folder)
+        {
+            StartHost(folder, "DevEnvSettings", "Ralvatix.Tools");
+            var item = new Ralvatix.SCADA.Devenv.Settings.FoldersGlobalConfigurationItem { ProjectsFolder = Path.Combine(folder, "projects") };
+            item.ApplyChanges();
+            Fact("folderReadBack", new Ralvatix.SCADA.Devenv.Settings.FoldersGlobalConfigurationItem().ProjectsFolder);
+
+            object recent = Create("Ralvatix.SCADA.Devenv.Settings.LastOpenedProjectFolder");
+            foreach (string name in new[] { "C", "B", "A", "B" })
+                recent.GetType().GetMethod("SetRecentProject").Invoke(recent, new object[] { name });
+            Fact("recent", string.Join(",", new[] { "RecentProject1", "RecentProject2", "RecentProject3" }.Select(p => recent.GetType().GetProperty(p).GetValue(recent))));
+
+            object backup = Create("Ralvatix.SCADA.Devenv.Settings.AutoBackupProjectConfigurationSection");
+            var periods = new List<string>();
+            foreach (int period in new[] { 10, 3600, 3601, 9 })
+            {
+                backup.GetType().GetMethod("SetAutosaveBackupSettings").Invoke(backup, new object[] { true, period });
+                periods.Add((string)backup.GetType().GetProperty("SavingPeriod").GetValue(backup));
+            }
+            Fact("periods", string.Join(",", periods));
+            return Facts;
+        }
+
+        public string[] ValidateLocations(string folder)
+        {
+            StartHost(folder, "DevEnvValidate", "Ralvatix.Tools");
+            object validator = Create("Ralvatix.SCADA.Devenv.LocalUncPathValidator");
+            foreach (var pair in new[] { new[] { "absolute", Path.Combine(folder, "new") }, new[] { "relative", "projects/new" }, new[] { "empty", " " } })
+            {
+                object[] args = { pair[1], null };
+                bool valid = (bool)validator.GetType().GetMethod("Validate").Invoke(validator, args);
+                Fact(pair[0], valid + "|" + string.Join(";", (string[])args[1]));
+            }
+            return Facts;
+        }
+
+        private static bool CommandLineReceiverSend(string[] commandLine)
+        {
+            return (bool)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.CommandLineReceiver")
+                .GetMethod("SendCommandLine").Invoke(null, new object[] { commandLine });
+        }
+
+        private string[] RunInMainFrame(string folder, Action<string> work, Action<string> after = null)
+        {
+            bool init = StartDevEnv(folder);
+            Fact("init", init);
+            if (!init)
+                return Facts;
+
+            string file = Path.Combine(folder, "project", "P.krproj");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            Project.Create(file);
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
+            {
+                timer.Stop();
+                try
+                {
+                    work(file);
+                }
+                finally
+                {
+                    Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId);
+                }
+            };
+            // Mono shows the main frame (and raises Load) only once the loop runs.
+            Shell.Instance.MainFrame.Shown += delegate { timer.Start(); };
+            ApplicationHost.Instance.Run();
+            Fact("exited", Shell.Instance.MainFrame.IsDisposed || !Shell.Instance.MainFrame.Visible);
+            Fact("closed", Project.Instance == null);
+            after?.Invoke(file);
+            return Facts;
+        }
+    }
+}

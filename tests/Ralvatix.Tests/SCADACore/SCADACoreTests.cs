@@ -1,0 +1,441 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ralvatix.GraphicEngine;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.SCADA.Core.Desktops;
+using Ralvatix.SCADA.Core.Macros;
+using Ralvatix.SCADA.Core.Mnemoschemes;
+using Ralvatix.SCADA.Core.Server;
+using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.ViewControllers;
+using Ralvatix.Tools.ViewControllers.Trees;
+using Xunit;
+
+namespace Ralvatix.Tests.SCADACore
+{
+    /// <summary>
+    /// The SCADA core (047) loaded by the real ApplicationHost, which runs its initializer, on a
+    /// project made through Project.Create().
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class SCADACoreTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "scada-" + Guid.NewGuid().ToString("N"));
+
+        public SCADACoreTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<SCADACoreHostRunner>(runner => runner.Run(folder, scenario));
+            string error;
+            Assert.False(facts.TryGetValue("error", out error), error);
+            return facts;
+        }
+
+        [Fact]
+        public void InitializerRegistersTheSchemeLoaderAndTheSchemeProvider()
+        {
+            IDictionary<string, string> facts = Run("Registration");
+
+            Assert.Equal("S1", facts["roundTrip"]);
+            Assert.Equal("MnemoschemeProvider", facts["provider"]);
+        }
+
+        [Fact]
+        public void SchemeSavedInAProjectIsEqualAfterReopen()
+        {
+            IDictionary<string, string> facts = Run("SchemeSaveReload");
+
+            Assert.Equal("True", facts["stamped"]);
+            Assert.Equal("640x480", facts["sizeAfterReopen"]);
+            Assert.Equal("R1", facts["primitiveAfterReopen"]);
+        }
+
+        [Fact]
+        public void DesktopWithTwoRegionsSurvivesSaveAndReload_CheckerGivesTheDefault_CopyAndMove()
+        {
+            IDictionary<string, string> facts = Run("Desktops");
+
+            Assert.Equal("D1,D2", facts["namesAfterReopen"]);
+            Assert.Equal("True", facts["splitAfterReopen"]);
+            Assert.Equal("S1", facts["regionPresentation"]);
+            Assert.Equal("D1", facts["defaultDesktop"]);
+            Assert.Equal("D1,D2,D1copy", facts["afterCopy"]);
+            Assert.Equal("False", facts["moveWithinSameManager"]);
+        }
+
+        [Fact]
+        public void ControlShowsTheScheme_PrintDocumentGivesOnePage()
+        {
+            IDictionary<string, string> facts = Run("Printing");
+
+            Assert.Equal("True", facts["shown"]);
+            Assert.Equal("1", facts["pages"]);
+        }
+
+        [Fact]
+        public void MacroRunsItsScriptAndEndsStopped()
+        {
+            IDictionary<string, string> facts = Run("Macros");
+
+            Assert.Equal("yes", facts["ran"]);
+            Assert.Equal("Stopped", facts["state"]);
+        }
+
+        [Fact]
+        public void SchemeDroppedOnAReportGivesASchemeDataSource_OtherObjectsNone()
+        {
+            IDictionary<string, string> facts = Run("ReportSource");
+
+            Assert.Equal("S1", facts["sourceName"]);
+            Assert.Equal("S1", facts["locatorFinds"]);
+            Assert.Equal("0", facts["forOtherObject"]);
+        }
+
+        [Fact]
+        public void PrimitiveOfAnObjectsSchemeResolvesToTheObjectsNode()
+        {
+            IDictionary<string, string> facts = Run("Binding");
+
+            Assert.Equal("Obj1", facts["fromPrimitive"]);
+            Assert.Equal("Obj1", facts["fromScene"]);
+            Assert.Equal("S1", facts["presentationFromPrimitive"]);
+        }
+
+        [Fact]
+        public void EmulatedSawtoothTagChangesWhileTheProjectRuns()
+        {
+            IDictionary<string, string> facts = Run("Emulator");
+
+            Assert.Equal("0", facts["valueInDesign"]);
+            Assert.Equal("True", facts["valueMovesAtRuntime"]);
+            Assert.Equal("True", facts["withinAmplitude"]);
+        }
+
+        [Fact]
+        public void CrossingOpensAnotherDesktopsRegion_AMissingTargetIsATrouble()
+        {
+            IDictionary<string, string> facts = Run("Navigation");
+
+            Assert.Equal("D2", facts["currentDesktop"]);
+            Assert.Equal("True", facts["targetOpened"]);
+            Assert.Equal("1", facts["troubles"]);
+        }
+    }
+
+    public class SCADACoreHostRunner : HostRunner
+    {
+        public string[] Run(string folder, string scenario)
+        {
+            StartScadaHost(folder, "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
+                "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces",
+                "Ralvatix.ObjectModel.NotificationServiceInterfaces", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService",
+                "Ralvatix.GraphicEngine", "Ralvatix.GraphicEngine.Primitives", "Ralvatix.SCADA.Core");
+            try
+            {
+                return RunScenario(folder, scenario);
+            }
+            catch (Exception e)
+            {
+                Fact("error", (e.InnerException ?? e).ToString().Replace("=", ":"));
+                return Facts;
+            }
+        }
+
+        /// <summary>
+        /// As HostRunner.StartHost, with every assembly marked vital: scripts (macros) are compiled
+        /// against the vital assemblies of the host.
+        /// </summary>
+        private static void StartScadaHost(string folder, params string[] assemblies)
+        {
+            string config = Path.Combine(folder, "Scada.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""hostConfiguration"" type=""Ralvatix.Tools.HostFramework.HostConfigurationSection, Ralvatix.Tools"" />
+  </configSections>
+  <hostConfiguration groupName=""ScadaTest"" groupNameFull=""Scada test"" settingsPath=""" + Path.Combine(folder, "settings") + @"""
+      isUIEnable=""false"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
+      startupType=""Ralvatix.Tests.ObjectModel.ObjectModelHostControl, Ralvatix.Tests"">
+    <assemblies>
+" + string.Concat(assemblies.Select(assembly => "      <add name=\"" + assembly + "\" vital=\"true\" />\n")) + @"    </assemblies>
+  </hostConfiguration>
+</configuration>");
+            Ralvatix.Tests.ObjectModel.ObjectModelHostControl.InstanceName = "Ralvatix.Tests.Scada." + Guid.NewGuid().ToString("N");
+            Ralvatix.Tools.HostFramework.HostConfiguration.Create(config);
+            new Ralvatix.Tools.HostFramework.ApplicationHost("", "", true, 30, 30, "", false).Init();
+        }
+
+        private static ITaggedObject CreateOwner(string file, out LocalProjectItem item, out ObjectTreeNode node)
+        {
+            Project.Create(file);
+            item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            node = root.AddTaggedObject("Obj1", TaggedObject.Create());
+            return ((TaggedObjectHolderTreeNode)node).StoredObject;
+        }
+
+        private static MnemoSchemePresentation AddScheme(ITaggedObject owner, string name)
+        {
+            NewPresentationWizard wizard = WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<NewPresentationWizard>()
+                .First(w => w.GetType().Name == "NewMnemoschemeWizard");
+            return (MnemoSchemePresentation)wizard.AddItem(name, owner);
+        }
+
+        private static void Open(string file)
+        {
+            try
+            {
+                Project.Open(file);
+            }
+            catch (Ralvatix.Tools.Logging.CompoundException e)
+            {
+                throw new Exception(string.Join(" | ", e.Exceptions.Select(x => x.ToString())), e);
+            }
+        }
+
+        private void Registration(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            var stream = new MemoryStream();
+            new CustomSerializer().Serialize(stream, scheme);
+            stream.Position = 0;
+            var copy = (MnemoSchemePresentation)new CustomSerializer().Deserialize<MnemoSchemePresentation>(stream);
+            Fact("roundTrip", copy.Name);
+            Fact("provider", new ProjectServer().GetService(typeof(MnemoschemeProvider)).GetType().Name);
+        }
+
+        private void SchemeSaveReload(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            Guid itemId = item.Id, nodeId = node.Id;
+            scheme.Mnemoscheme.Width = 640;
+            scheme.Mnemoscheme.Height = 480;
+            scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" });
+            scheme.Save();
+            Project.Instance.Save();
+            Fact("stamped", scheme.GetTimeStamp() > DateTime.MinValue);
+            Project.Instance.Dispose();
+
+            Open(file);
+            ObjectTreeNode reopened = (ObjectTreeNode)Project.Instance.ProjectItems[itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0];
+            var again = (MnemoSchemePresentation)((TaggedObjectHolderTreeNode)reopened).StoredObject.Presentations["S1"];
+            Fact("sizeAfterReopen", again.Mnemoscheme.Width + "x" + again.Mnemoscheme.Height);
+            Fact("primitiveAfterReopen", string.Join(",", again.Mnemoscheme.Items.Select(p => p.Name)));
+        }
+
+        private void Desktops(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            Guid itemId = item.Id;
+            var manager = (DesktopManager)item.GetService(typeof(DesktopManager));
+            var d1 = new Desktop("D1", Guid.NewGuid());
+            manager.Desktops.Add(d1);
+            manager.Desktops.Add(new Desktop("D2", Guid.NewGuid()));
+            manager.DefaultDesktop = d1;
+            d1.RootRegion = new DesktopRegion
+            {
+                IsVerticalSplitter = true,
+                SplitterPosition = 300,
+                FirstRegion = new DesktopRegion { Locator = PresentationLocator.Create(scheme, item, PathType.Absolute) },
+                SecondRegion = new DesktopRegion()
+            };
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Open(file);
+            IProjectItem reopened = Project.Instance.ProjectItems[itemId];
+            manager = (DesktopManager)reopened.GetService(typeof(DesktopManager));
+            Fact("namesAfterReopen", string.Join(",", manager.Desktops.ToArray().Select(d => d.Name)));
+            Desktop desktop = manager.Desktops["D1"];
+            Fact("splitAfterReopen", desktop.RootRegion.FirstRegion != null && desktop.RootRegion.SecondRegion != null);
+            Fact("regionPresentation", ((IPresentation)desktop.RootRegion.FirstRegion.Locator.Find(reopened)).Name);
+            using (var checker = new DesktopPermissionChecker())
+            {
+                Fact("defaultDesktop", checker.DefaultDesktop == null ? "none" : checker.DefaultDesktop.Name);
+            }
+
+            var copyAction = DragDropActions.GetRegisteredDragDropAction(typeof(DesktopManager), typeof(Desktop), System.Windows.Forms.DragDropEffects.Copy);
+            copyAction.DoAction(manager, desktop, "D1copy");
+            Fact("afterCopy", string.Join(",", manager.Desktops.ToArray().Select(d => d.Name)));
+            var moveAction = DragDropActions.GetRegisteredDragDropAction(typeof(DesktopManager), typeof(Desktop), System.Windows.Forms.DragDropEffects.Move);
+            Fact("moveWithinSameManager", moveAction.CheckAction(manager, desktop));
+        }
+            private void Printing(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            scheme.Mnemoscheme.Width = 400;
+            scheme.Mnemoscheme.Height = 300;
+            scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1", Width = 50, Height = 40 });
+            Project.Instance.IsDesignMode = false;
+            UiThread.Run(() =>
+            {
+                using (var control = (System.Windows.Forms.Control)scheme.CreateControl(null))
+                {
+                    ((IPresentationControl)control).OpenPresentation(scheme);
+                    Fact("shown", ((MnemoschemePresentationControl)control).Mnemoscheme == scheme.Mnemoscheme);
+                }
+                Type documentType = typeof(MnemoSchemePresentation).Assembly.GetType("Ralvatix.SCADA.Core.Printing.MnemoschemePrintDocument");
+                using (var document = (System.Drawing.Printing.PrintDocument)Activator.CreateInstance(documentType, scheme.Mnemoscheme, "S1"))
+                {
+                    var controller = new System.Drawing.Printing.PreviewPrintController();
+                    document.PrintController = controller;
+                    document.Print();
+                    Fact("pages", controller.GetPreviewPageInfo().Length);
+                }
+            });
+        }
+
+        private void Macros(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            CreateOwner(file, out item, out node);
+            var manager = (MacroManager)item.GetService(typeof(MacroManager));
+            var macro = new Macro("M1");
+            manager.Macros.Add(macro);
+            ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)macro.ScriptModule).UserCode =
+                "System.AppDomain.CurrentDomain.SetData(\"macroRan\", \"yes\");";
+            // Scripts find the product's assemblies beside the program or in the local settings
+            // folder; under the test runner the program is the runner, so they are put there.
+            string settings = Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath;
+            Directory.CreateDirectory(settings);
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
+            macro.Start();
+            Fact("ran", AppDomain.CurrentDomain.GetData("macroRan") ?? "no");
+            Fact("state", macro.CurrentState);
+        }
+
+        private void ReportSource(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            var factories = (System.Collections.IEnumerable)typeof(Ralvatix.Reporting.Core.Model.ReportDataSourceFactory)
+                .GetField("s_factories", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var factory = factories.Cast<Ralvatix.Reporting.Core.Model.ReportDataSourceFactory>().First(f => f.GetType().Name == "MnemoschemeDataSourceFactory");
+            var dragged = new ClipboardBoundObjectCollection();
+            dragged.Add(scheme);
+#pragma warning disable 618
+            var source = (MnemoschemeDataSource)factory.CreateDataSources(dragged, node).Single();
+#pragma warning restore 618
+            Fact("sourceName", source.Name);
+            Fact("locatorFinds", ((IPresentation)source.MnemoschemeLocator.Find(node)).Name);
+            var other = new ClipboardBoundObjectCollection();
+            other.Add(node);
+            Fact("forOtherObject", factory.CreateDataSources(other, node).Length);
+        }
+
+        private void Binding(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            MnemoSchemePresentation s1 = AddScheme(owner, "S1");
+            MnemoSchemePresentation s2 = AddScheme(owner, "S2");
+            var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
+            s1.Mnemoscheme.Items.Add(rectangle);
+            var scene = new Ralvatix.SCADA.Core.Primitives.Scene2(new System.Drawing.SizeF(100, 80));
+            s1.Mnemoscheme.Items.Add(scene);
+            scene.EmbeddedMnemoschemeLocator = PresentationLocator.Create(s2, node, PathType.Absolute);
+            Fact("fromPrimitive", ((ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), rectangle)).Name);
+            Fact("fromScene", ((ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), scene)).Name);
+            Fact("presentationFromPrimitive", ((IPresentation)Locator.AdjustContext(typeof(Presentation), rectangle)).Name);
+        }
+
+        private void Emulator(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Library1", ProjectItemType.Library));
+            NewTagDescriptorWizard wizard = WizardBase.GetWizards(NewTagDescriptorWizard.WizardCategory).OfType<NewTagDescriptorWizard>()
+                .First(w => w.GetType().Name == "NewTagDescriptorSawtoothWizard");
+            wizard.AddItem("T1", owner);
+            ITaggedObjectDataAccess access = ((ITaggedObjectTreeNode)node).DataAccess;
+            Fact("valueInDesign", access.GetValue("T1", "Value").AsDouble);
+            Project.Instance.IsDesignMode = false;
+            double first = access.GetValue("T1", "Value").AsDouble;
+            System.Threading.Thread.Sleep(1500);
+            double later = access.GetValue("T1", "Value").AsDouble;
+            Fact("valueMovesAtRuntime", later != first);
+            Fact("withinAmplitude", Math.Abs(later) <= 1.0);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void Navigation(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            MnemoSchemePresentation s1 = AddScheme(owner, "S1");
+            MnemoSchemePresentation s2 = AddScheme(owner, "S2");
+            var manager = (DesktopManager)item.GetService(typeof(DesktopManager));
+            var d1 = new Desktop("D1", Guid.NewGuid());
+            var d2 = new Desktop("D2", Guid.NewGuid());
+            manager.Desktops.Add(d1);
+            manager.Desktops.Add(d2);
+            var target = new DesktopRegion();
+            d2.RootRegion = new DesktopRegion { FirstRegion = new DesktopRegion(), SecondRegion = target, SplitterPosition = 200 };
+
+            var button = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "B1" };
+            s1.Mnemoscheme.Items.Add(button);
+            var crossing = new AlgorithmCrossing();
+            button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Algorithm = crossing });
+            crossing.Behavior = AlgorithmCrossingBehavior.OpenPresentationInOtherRegion;
+            crossing.ProjectItemId = item.Id;
+            crossing.DesktopId = d2.Id;
+            crossing.RegionId = target.Id;
+            crossing.PresentationLocator = PresentationLocator.Create(s2, crossing.GetContext(), PathType.Absolute);
+
+            Project.Instance.IsDesignMode = false;
+            DesktopManager.OpenDesktop(d1);
+            AlgorithmCrossing.FunctionExpression(button, crossing.Id);
+            Fact("currentDesktop", DesktopWindowManager.GetCurrentDesktop().Name);
+            Fact("targetOpened", DesktopWindowManager.IsPresentationOpened(s2));
+            DesktopWindowManager.CloseDesktop();
+
+            crossing.DesktopId = Guid.NewGuid();
+            var rule = Activator.CreateInstance(typeof(AlgorithmCrossing).Assembly.GetType("Ralvatix.SCADA.Core.VerificationServices.AlgorithmCrossingShouldBeValidRule"), true);
+            var group = new Troubles();
+            rule.GetType().GetMethod("Check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(rule, new object[] { crossing, group });
+            Fact("troubles", group.Troubles.Count);
+        }
+
+        private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup
+        {
+            public Troubles() : base(Guid.NewGuid()) { }
+
+            public override string Name => "Crossing";
+        }
+    }
+}
