@@ -1,0 +1,401 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AttributeManaging;
+using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
+using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Interfaces;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Server;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Wizards;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.UndoServices;
+using Xunit;
+
+namespace Ralvatix.Tests.TimeSeriesAnalysis
+{
+    /// <summary>
+    /// The analytical chart plug-in (036) loaded by the real ApplicationHost, which runs its initializer, with the
+    /// history service (025) beside it, on a project made through Project.Create(); each test in an AppDomain of its own.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class TimeSeriesAnalysisTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "tsa-" + Guid.NewGuid().ToString("N"));
+
+        public TimeSeriesAnalysisTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            return HostRunner.InDomain<TimeSeriesAnalysisHostRunner>(runner => runner.Run(folder, scenario));
+        }
+
+        [Fact]
+        public void WizardAddsAChartWhoseControlShowsOneAreaPerTrend()
+        {
+            IDictionary<string, string> facts = Run("Open");
+
+            Assert.Equal("True", facts["init"]);
+            Assert.Equal("C1", facts["added"]);
+            Assert.Equal("1", facts["areas"]);
+            Assert.Equal("2", facts["areasAfterSplit"]);
+        }
+
+        [Fact]
+        public void AddingAndDeletingAChartAreaIsOneUndoStepEach()
+        {
+            IDictionary<string, string> facts = Run("AreaUndo");
+
+            Assert.Equal("2", facts["afterCreate"]);
+            Assert.Equal("True", facts["split"]);
+            Assert.Equal("1", facts["afterUndo"]);
+            Assert.Equal("True", facts["leafAgain"]);
+            Assert.Equal("2", facts["afterRedo"]);
+            Assert.Equal("1", facts["afterRemove"]);
+            Assert.Equal("2", facts["afterRemoveUndo"]);
+        }
+
+
+        [Fact]
+        public void ChartSettingsGroupsTrendsAndPensRoundTripThroughTheSavedProject()
+        {
+            IDictionary<string, string> facts = Run("SaveLoad");
+
+            Assert.Equal("2", facts["trends"]);
+            Assert.Equal("P1", facts["pen"]);
+            Assert.Equal("True", facts["region"]);
+            Assert.Equal("Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.LineStyle", facts["lineStyleBinding"]);
+            Assert.Equal("Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendPenDataSource", facts["dataSourceBinding"]);
+        }
+
+        [Fact]
+        public void ChartProviderServesTheChartOverLoopbackTcpAndRefusesAMissingOne()
+        {
+            IDictionary<string, string> facts = Run("Remote");
+
+            Assert.Equal("1", facts["remoteTrends"]);
+            Assert.Equal("P1", facts["remotePen"]);
+            Assert.StartsWith("ObjectModelServerException", facts["missing"]);
+        }
+
+        [Fact]
+        public void LegendMenuShowsOnlyOnePenInvertsVisibilityAndAddsAnAlarmPen()
+        {
+            IDictionary<string, string> facts = Run("Legend");
+
+            Assert.Equal("True,False,False", facts["onlyThis"]);
+            Assert.Equal("False,True,True", facts["inverted"]);
+            Assert.Equal("True,True,True", facts["all"]);
+            Assert.Equal("PenTrend,PenTrend,PenTrend,PenAlarm", facts["afterAlarmPen"]);
+        }
+
+        [Fact]
+        public void PenBindingTemplatesAreValidatedAgainstTheProject()
+        {
+            IDictionary<string, string> facts = Run("Bindings");
+
+            Assert.Equal("True,False", facts["valid"]);
+            Assert.Equal("Good,Unbound", facts["names"]);
+        }
+
+        [Fact]
+        public void PenUpdateScriptIsHandledByTheTrendsScriptModuleOnDataReceived()
+        {
+            IDictionary<string, string> facts = Run("UpdateScript");
+
+            Assert.Equal("True", facts["source"]);
+            Assert.Equal("True", facts["handler"]);
+            Assert.Equal("P1", facts["instance"]);
+        }
+
+        [Fact]
+        public void PrintPreviewFitsAllChartAreasOnOnePage()
+        {
+            IDictionary<string, string> facts = Run("Print");
+
+            Assert.Equal("1", facts["pages"]);
+        }
+    }
+
+    public class TimeSeriesAnalysisHostRunner : HostRunner
+    {
+        private class EditorUndo : IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor)
+            {
+                UndoPolicy = new UndoPolicyNormal(editor);
+            }
+
+            public UndoPolicy UndoPolicy { get; private set; }
+        }
+
+        public string[] Run(string folder, string scenario)
+        {
+            Fact("init", StartHost(folder, "TimeSeriesAnalysis", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+                "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.TimeSeriesAnalysis"));
+            return RunScenario(folder, scenario);
+        }
+
+        private static ObjectTreeNode CreateProject(string file, out LocalProjectItem item)
+        {
+            Project.Create(file);
+            // Tag types live in the library item.
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Library", ProjectItemType.Library));
+            item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTree tree = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+            TaggedObject taggedObject = TaggedObject.Create();
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", "Value", AttributeValue.TypeCode.Double, 0.0));
+            taggedObject.TagDescriptors.Add(new TagDescriptor("T", Ralvatix.ObjectModel.Utilities.EnsureTagDescriptorTypeExistsInLib(item, type)));
+            return tree.RootNode.AddTaggedObject("Obj1", taggedObject);
+        }
+
+        private static IChartPresentation AddChart(ObjectTreeNode node)
+        {
+            var owner = (ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject;
+            AnaliticalChartWizard wizard = WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<AnaliticalChartWizard>().First();
+            return (IChartPresentation)wizard.AddItem("C1", owner);
+        }
+
+        private static PenTrend AddPen(IChartPresentation chart, ObjectTreeNode node)
+        {
+            Trend trend = chart.Chart.ActiveSettingsGroup.Trends[0];
+            ITaggedObject taggedObject = ((ITaggedObjectTreeNode)node).StoredObject;
+            var locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", node, PathType.Absolute);
+            var pen = new PenTrend(trend, "P1", new PenSourceInfo(new BindingToAttribute(locator, "G")));
+            trend.Pens.Add(pen);
+            return pen;
+        }
+
+        private static int CountAreas(Control control)
+        {
+            return (control is AnaliticalTrendUnitControl ? 1 : 0) + control.Controls.Cast<Control>().Sum(child => CountAreas(child));
+        }
+
+        private void Open(string file)
+        {
+            LocalProjectItem item;
+            IChartPresentation chart = AddChart(CreateProject(file, out item));
+            Fact("added", chart.Name);
+            UiThread.Run(delegate
+            {
+                using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                {
+                    control.Size = new System.Drawing.Size(800, 600);
+                    control.OpenPresentation(chart);
+                    Fact("areas", CountAreas(control));
+                    var provider = (ITrendProvider)((IServiceProvider)chart).GetService(typeof(ITrendProvider));
+                    provider.CreateTrend(chart.Chart.ActiveSettingsGroup.Trends[0].Id, true, 0.5f);
+                    Fact("areasAfterSplit", CountAreas(control));
+                }
+            });
+        }
+
+        private void AreaUndo(string file)
+        {
+            LocalProjectItem item;
+            IChartPresentation chart = AddChart(CreateProject(file, out item));
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            SettingsGroup group = chart.Chart.ActiveSettingsGroup;
+            Trend first = group.Trends[0];
+            Trend second = group.CreateTrend(first.Id, true, 0.5f);
+            Fact("afterCreate", group.Trends.Count);
+            Fact("split", group.Regions.TrendId == Guid.Empty && group.Regions.SecondRegion.TrendId == second.Id);
+            UndoManager.Instance.Undo(editor);
+            Fact("afterUndo", group.Trends.Count);
+            Fact("leafAgain", group.Regions.TrendId == first.Id);
+            UndoManager.Instance.Redo(editor);
+            Fact("afterRedo", group.Trends.Count);
+            group.RemoveTrend(second);
+            Fact("afterRemove", group.Trends.Count);
+            UndoManager.Instance.Undo(editor);
+            Fact("afterRemoveUndo", group.Trends.Count);
+        }
+
+
+        private void SaveLoad(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            AddPen(chart, node);
+            SettingsGroup group = chart.Chart.ActiveSettingsGroup;
+            group.CreateTrend(group.Trends[0].Id, false, 0.3f);
+            Trend second = group.Trends[1];
+            second.TrendTitleMode = TrendTitleMode.Attribute;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            var reopened = Project.Instance.ProjectItems[item.Id];
+            ObjectTreeNode reopenedNode = reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
+            var owner = (ITaggedObject)((TaggedObjectHolderTreeNode)reopenedNode).StoredObject;
+            var loaded = (IChartPresentation)owner.Presentations["C1"];
+            SettingsGroup loadedGroup = loaded.Chart.ActiveSettingsGroup;
+            Fact("trends", loadedGroup.Trends.Count);
+            Fact("pen", loadedGroup.Trends[0].Pens[0].Name);
+            Fact("region", loadedGroup.Regions.FirstRegion.TrendId == loadedGroup.Trends[0].Id);
+            Fact("lineStyleBinding", Binder.Instance.BindToType("Ralvatix.ObjectModel.TimeSeriesAnalysis", "Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LineStyle").FullName);
+            Fact("dataSourceBinding", Binder.Instance.BindToType("Ralvatix.ObjectModel.TimeSeriesAnalysis", "Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource.TrendPenDataSource").FullName);
+
+        }
+
+        private void Remote(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            AddPen(chart, node);
+            var channel = new System.Runtime.Remoting.Channels.Tcp.TcpChannel(0);
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(channel, false);
+            var served = new ChartProvider();
+            System.Runtime.Remoting.RemotingServices.Marshal(served, "ChartProvider.rem");
+            try
+            {
+                int port = new Uri(((System.Runtime.Remoting.Channels.ChannelDataStore)channel.ChannelData).ChannelUris[0]).Port;
+                var provider = (ChartProvider)Activator.GetObject(typeof(ChartProvider), "tcp://localhost:" + port + "/ChartProvider.rem");
+                ChartInfo info = provider.GetChart(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "C1");
+                Fact("remoteTrends", info.Chart.ActiveSettingsGroup.Trends.Count);
+                Fact("remotePen", info.Chart.ActiveSettingsGroup.Trends[0].Pens[0].Name);
+                try
+                {
+                    provider.GetChart(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "Nope");
+                    Fact("missing", "none");
+                }
+                catch (ObjectModelServerException e)
+                {
+                    Fact("missing", e.GetType().Name + ":" + e.Message);
+                }
+            }
+            finally
+            {
+                System.Runtime.Remoting.RemotingServices.Disconnect(served);
+                System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(channel);
+            }
+        }
+
+        private static void ClickMenu(PenLegendControl legend, string field)
+        {
+            ((ToolStripMenuItem)typeof(PenLegendControl).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(legend)).PerformClick();
+        }
+
+        private void Legend(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            PenTrend first = AddPen(chart, node);
+            Trend trend = first.Owner;
+            trend.Pens.Add(new PenTrend(trend, "P2"));
+            trend.Pens.Add(new PenTrend(trend, "P3"));
+            Func<string> visibility = () => string.Join(",", trend.Pens.Select(pen => pen.Visible));
+            UiThread.Run(delegate
+            {
+                using (var legend = new PenLegendControl(first))
+                {
+                    ClickMenu(legend, "_contextMenu_ShowOnlyThisPen");
+                    Fact("onlyThis", visibility());
+                    ClickMenu(legend, "_contextMenu_InvertVisiblePens");
+                    Fact("inverted", visibility());
+                    ClickMenu(legend, "_contextMenu_ShowAllPens");
+                    Fact("all", visibility());
+                    ClickMenu(legend, "_contextMenu_AddAlarmPen");
+                    Fact("afterAlarmPen", string.Join(",", trend.Pens.Select(pen => pen.GetType().Name)));
+                }
+            });
+        }
+
+        private void Bindings(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            ITaggedObject taggedObject = ((ITaggedObjectTreeNode)node).StoredObject;
+            var locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", node, PathType.Absolute);
+            var group = new BindingGroup("B1");
+            chart.Chart.BindingGroups.Add(group);
+            group.BindingForPens.Add(new BindingForPen(group, new PenSourceInfo(new BindingToAttribute(locator, "G"))) { Name = "Good" });
+            group.BindingForPens.Add(new BindingForPen(group, new PenSourceInfo()) { Name = "Unbound" });
+            Fact("valid", string.Join(",", group.BindingForPens.Select(binding => binding.IsValid)));
+            Fact("names", string.Join(",", group.BindingForPens.Select(binding => binding.Name)));
+        }
+
+        private void UpdateScript(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            PenTrend pen = AddPen(chart, node);
+            // The pen's script is made on first use (the script editor asks for it the same way).
+            var script = (Ralvatix.Tools.Scripting.Algorithms.Algorithm)typeof(PenTrend).GetProperty("UpdateScript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pen);
+            var module = (Ralvatix.Tools.Scripting.EventsBasedScripting.EventsBasedScriptModule)pen.Owner.ScriptModule;
+            Fact("source", module.ContainsEventSource(script.PropertyName));
+            Fact("handler", module.ContainsEventHandler(script.PropertyName, "DataReceived", "On" + script.PropertyName));
+            Fact("instance", ((PenTrend)pen.Owner.GetEventSourceInstance(script.PropertyName)).Name);
+        }
+
+        private void Print(string file)
+        {
+            LocalProjectItem item;
+            IChartPresentation chart = AddChart(CreateProject(file, out item));
+            SettingsGroup group = chart.Chart.ActiveSettingsGroup;
+            group.CreateTrend(group.Trends[0].Id, true, 0.5f);
+            UiThread.Run(delegate
+            {
+                using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                {
+                    control.Size = new System.Drawing.Size(800, 600);
+                    control.OpenPresentation(chart);
+                    var charts = new List<KeyValuePair<AnaliticalTrendUnitControl, System.Drawing.Rectangle>>();
+                    CollectAreas(control, control, charts);
+                    using (var form = new Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing.AnaliticalChartPrintSettingsForm(charts, chart.FullName, control.Size))
+                    {
+                        var document = (System.Drawing.Printing.PrintDocument)typeof(Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing.AnaliticalChartPrintSettingsForm)
+                            .GetField("m_printDocument", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+                        document.GetType().GetProperty("ChartControls").SetValue(document, charts);
+                        var controller = new System.Drawing.Printing.PreviewPrintController();
+                        document.PrintController = controller;
+                        document.Print();
+                        Fact("pages", controller.GetPreviewPageInfo().Length);
+                    }
+                }
+            });
+        }
+
+        private static void CollectAreas(Control root, Control control, List<KeyValuePair<AnaliticalTrendUnitControl, System.Drawing.Rectangle>> charts)
+        {
+            var area = control as AnaliticalTrendUnitControl;
+            if (area != null)
+            {
+                charts.Add(new KeyValuePair<AnaliticalTrendUnitControl, System.Drawing.Rectangle>(area, root.RectangleToClient(area.RectangleToScreen(area.ClientRectangle))));
+                return;
+            }
+            foreach (Control child in control.Controls)
+                CollectAreas(root, child, charts);
+        }
+    }
+}
