@@ -17,7 +17,6 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.SCADA.WebControl.Design;
 using Ralvatix.SCADA.WebControl.Lib;
-using Ralvatix.SCADA.WebControl.ServiceHandlers;
 using Ralvatix.SCADA.WebControl.Resources;
 
 namespace Ralvatix.SCADA.WebControl
@@ -244,8 +243,8 @@ namespace Ralvatix.SCADA.WebControl
                 
             foreach (ProjectItemInfo projectItem in ProjectStructure.ListProjectItems())
             {
-                // Only schema items are added to the local project; other item types are skipped.
-                if (projectItem.ProjectItemType == ProjectItemType.Schema)
+                // Only the project's own (normal) items are added to the local project; libraries are skipped.
+                if (projectItem.ProjectItemType == ProjectItemType.Normal)
                 {
                     Project.Instance.ProjectItems.Add(new RemoteProjectItem(m_server, projectItem.Id, ""));
                 }

@@ -4,15 +4,10 @@ using System.Linq;
 using System.Security.Permissions;
 using Ralvatix.GraphicEngine;
 using Ralvatix.ObjectModel;
-using Ralvatix.ObjectModel.Alarms;
-using Ralvatix.ObjectModel.Analytical;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Reports;
-using Ralvatix.ObjectModel.Storage;
-using Ralvatix.ObjectModel.TimeSeries;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.Tools;
-using Ralvatix.Tools.Navigation;
 using Ralvatix.Tools.Security;
 
 namespace Ralvatix.SCADA.WebControl
@@ -35,15 +30,9 @@ namespace Ralvatix.SCADA.WebControl
 			m_owner = owner;
 			m_lastAcсess = DateTime.UtcNow;
 
-			// Order matters: GetService returns the first handler that supplies the requested
-			// service.
-			m_serviceHandlers.Add(new ServiceHandlers.MnemoschemeManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.ReportsManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.DesktopsManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.ActiveAlarmsManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.EventsProtocolManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.AnalyticalChartManager(this));
-			m_serviceHandlers.Add(new ServiceHandlers.SoundManager(this));
+			// The per-session presentation handlers (mnemoschemes, reports, desktops, alarms,
+			// events, charts, sound) are served by the session's worker process
+			// (Ralvatix.SCADA.WebControlProcess); their older copies here stay out of the build.
 		}
 
 		/// <summary>
@@ -138,9 +127,9 @@ namespace Ralvatix.SCADA.WebControl
         /// Отдает информацию об открытых вкладках.
         /// </summary>
         /// <returns>Массив <see cref="OpenedViewInfo"/>.</returns>
-        public IList<Ralvatix.SCADA.WebControl.ServiceHandlers.OpenedViewInfo> GetViewsInformation()
+        public IList<OpenedViewInfo> GetViewsInformation()
         {
-            var info = new List<Ralvatix.SCADA.WebControl.ServiceHandlers.OpenedViewInfo>();
+            var info = new List<OpenedViewInfo>();
             foreach (var handler in this.m_serviceHandlers)
                 info.AddRange(((ServiceHandlers.ServiceHandlerManagerBase)handler).OpenedViews);
             return info;

@@ -57,7 +57,7 @@ namespace Ralvatix.SCADA.WebControl
 			}
 			if (m_lastUser != null)
 			{
-				OnLoginUserChanged(m_lastUser, UserAction.LoginUser);
+				OnLoginUserChanged(m_lastUser, UserAction.Login);
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace Ralvatix.SCADA.WebControl
 					this.m_lastUser = m_projectUsersList.Count == 0
 											? null
 											: m_projectUsersList[m_projectUsersList.Count - 1];
-					OnLoginUserChanged(removeUser, UserAction.LogoffUser);
+					OnLoginUserChanged(removeUser, UserAction.Logoff);
 				}
 			}
 			catch (ProjectSecurityException)

@@ -182,7 +182,7 @@ namespace Ralvatix.SCADA.RuntimeHostWdtService.Applications
         private static bool CheckWorkingStatus(WorkingStatus workingStatus, int closingTimeout)
         {
             bool res;
-            if (workingStatus.Value == WorkingStatusEnum.Ending)
+            if (workingStatus.Value == WorkingStatusEnum.EndWorking)
             {
                 res = !ClosingTimeoutExpired(closingTimeout);
                 return res;

@@ -10,7 +10,6 @@ namespace Ralvatix.SCADA.WebControl.Design
     using Ralvatix.SCADA.Core;
     using Ralvatix.Tools;
     using Ralvatix.Tools.HostFramework;
-    using Ralvatix.Tools.TraceAnalysis;
     using Ralvatix.Tools.Utilities;
 
     /// <summary>

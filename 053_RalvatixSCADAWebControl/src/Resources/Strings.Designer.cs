@@ -428,6 +428,12 @@ namespace Ralvatix.SCADA.WebControl.Resources {
             }
         }
         
+        internal static string WebControlSessionsLicenseDescription {
+            get {
+                return ResourceManager.GetString("WebControlSessionsLicenseDescription", resourceCulture);
+            }
+        }
+        
         internal static string RemoteControlLicenseDisabled {
             get {
                 return ResourceManager.GetString("RemoteControlLicenseDisabled", resourceCulture);

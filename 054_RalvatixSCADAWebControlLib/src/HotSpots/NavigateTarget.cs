@@ -25,6 +25,26 @@ namespace Ralvatix.SCADA.WebControl.Lib.HotSpots
         /// <summary>
         /// Цель перехода
         /// </summary>
-        _target = 3
+        _target = 3,
+        /// <summary>
+        /// Текущий регион (старые построители действий)
+        /// </summary>
+        CurrentRegion = _self,
+        Self = _self,
+        /// <summary>
+        /// Новое окно (старые построители действий)
+        /// </summary>
+        NewWindow = _blank,
+        Blank = _blank,
+        /// <summary>
+        /// Переход на рабочий стол (старые построители действий)
+        /// </summary>
+        Desktop = 4,
+        Return = Desktop,
+        /// <summary>
+        /// Другой регион рабочего стола (старые построители действий)
+        /// </summary>
+        OtherRegion = 5,
+        RunAsScript = OtherRegion
     }
 }
