@@ -24,6 +24,7 @@ using Ralvatix.ObjectModel.WebServiceBase.Contracts;
 using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
 using Ralvatix.ObjectModel.WebServiceBase.Licensing;
 using Ralvatix.ObjectModel.WebServiceBase.Runtime;
+using Ralvatix.ObjectModel.WebServiceBase.Scripting;
 using Ralvatix.ObjectModel.WebServiceBase.Wizards;
 
 namespace Ralvatix.ObjectModel.WebServices
@@ -103,6 +104,8 @@ namespace Ralvatix.ObjectModel.WebServices
             ObjectFactory.Register(typeof(BasicHttpSystemBindingDescriptor), BasicHttpSystemBindingDescriptor.Create);
             ObjectFactory.Register(typeof(WsHttpSystemBindingDescriptor), WsHttpSystemBindingDescriptor.Create);
             ObjectFactory.Register(typeof(NetTcpSystemBindingDescriptor), NetTcpSystemBindingDescriptor.Create);
+            ObjectFactory.Register(typeof(WebSvcScriptModule), WebSvcScriptModule.Load);
+            ObjectFactory.Register(typeof(WebSvcScriptAssembly), WebSvcScriptAssembly.Load);
         }
 
         private static void RegisterFindValidContextStrategies()

@@ -16,6 +16,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
     [Serializable]
     public sealed class BindingForPen : ISerializable, ICloneable, IDirtyState, INotifyPropertyChanged
     {
+        private Guid _id = Guid.NewGuid();
         private string _name;
         private string _penName;
         private PenSourceInfo _binding;
@@ -56,6 +57,13 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Identifies the binding while it is loaded (a new one each load; not saved).</summary>
+        [Browsable(false)]
+        public Guid Id
+        {
+            get { return _id; }
+        }
 
         [LCategory("Category_Basic"), LDisplayName("BindingForPen_Name"), LDescription("BindingForPen_Name")]
         public string Name

@@ -209,8 +209,10 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 		protected BasicHttpSystemBindingDescriptor(ICustomDeserializer deserializer)
 			: base(deserializer)
 		{
-			// Called from Create. OnDeserialization is then run on the result to wire up the
-			// nested wrappers.
+			// Called from Create. The nested wrappers are read in place, so they are made first;
+			// OnDeserialization is then run on the result to wire them up.
+			m_ReaderQuotas = new XmlDictionaryReaderQuotasWrapper(this);
+			m_Security = new BasicHttpSecurityWrapper(this);
 			DeserializeImpl(deserializer);
 		}
 

@@ -155,13 +155,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
         #region CustomSerializátor
 
         /// <summary>
-        /// Reads fields in place into the wrappers, so the base constructor is relied on to have
-        /// created m_ReaderQuotas, m_ReliableSession and m_Security before DeserializeImpl runs.
-        /// Use Create, which also finishes wiring.
+        /// Reads fields in place into the wrappers, so m_ReaderQuotas, m_ReliableSession and
+        /// m_Security are created before DeserializeImpl runs. Use Create, which also finishes wiring.
         /// </summary>
         protected WsHttpSystemBindingDescriptor(ICustomDeserializer deserializer)
             : base(deserializer)
         {
+            m_ReaderQuotas = new XmlDictionaryReaderQuotasWrapper(this);
+            m_ReliableSession = new OptionalReliableSessionWrapper(this);
+            m_Security = new WSHttpSecurityWrapper(this);
             DeserializeImpl(deserializer);
         }
 

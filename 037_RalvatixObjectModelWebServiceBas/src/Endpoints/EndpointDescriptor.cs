@@ -143,6 +143,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Endpoints
         protected EndpointDescriptor(ICustomDeserializer deserializer)
             : base(deserializer)
         {
+            // The address is read in place, so it is made first.
+            m_EndpointAddress = new EndpointAddressWrapper(this);
             DeserializeImpl(deserializer);
         }
 

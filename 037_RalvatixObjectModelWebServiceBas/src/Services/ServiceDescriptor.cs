@@ -204,7 +204,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Services
             CustomSerializerHelper.WriteCollection(serializer, m_BindingsList.Cast<BindingDescriptor>().ToList());
             CustomSerializerHelper.WriteCollection(serializer, m_BehaviorsList.Cast<BehaviorDescriptor>().ToList());
             CustomSerializerHelper.WriteCollection(serializer, m_EndpointsList.Cast<EndpointDescriptor>().ToList());
-            CustomSerializerHelper.WriteObject(serializer, m_ScriptModule);
+            // Read back by ReadObject<WebSvcScriptModule>, which expects the object with its type header.
+            serializer.Write(m_ScriptModule);
         }
 
         public override void Deserialize(ICustomDeserializer deserializer)

@@ -36,6 +36,11 @@ namespace Ralvatix.Reporting.Core.Model
 		/// </summary>
 		public DateTime DateTime { get; private set; }
 
+		public DataTable[] QueryDataSources()
+		{
+			return m_tables.ToArray();
+		}
+
 		public ParameterValue[] QueryParameters()
 		{
 			return (ParameterValue[])m_parameters.Clone();

@@ -27,24 +27,12 @@ namespace Ralvatix.SCADA.WebControl.Lib.HotSpots
         /// </summary>
         _target = 3,
         /// <summary>
-        /// Текущий регион (старые построители действий)
+        /// Переход на рабочий стол
         /// </summary>
-        CurrentRegion = _self,
-        Self = _self,
+        Return = 4,
         /// <summary>
-        /// Новое окно (старые построители действий)
+        /// Другой регион рабочего стола
         /// </summary>
-        NewWindow = _blank,
-        Blank = _blank,
-        /// <summary>
-        /// Переход на рабочий стол (старые построители действий)
-        /// </summary>
-        Desktop = 4,
-        Return = Desktop,
-        /// <summary>
-        /// Другой регион рабочего стола (старые построители действий)
-        /// </summary>
-        OtherRegion = 5,
-        RunAsScript = OtherRegion
+        RunAsScript = 5
     }
 }

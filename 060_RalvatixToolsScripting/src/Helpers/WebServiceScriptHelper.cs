@@ -22,7 +22,9 @@ namespace Ralvatix.Tools.Scripting.Helpers
 				}
 				var client = item as IScriptModuleClient;
 				var modelItem = item as IModelItem;
-				item = client != null ? client.OwnerObject : modelItem != null ? (object)modelItem.Owner : null;
+				// A client that is its own owner object (a web service) goes on through its owner.
+				object ownerObject = client != null ? client.OwnerObject : null;
+				item = ownerObject != null && ownerObject != item ? ownerObject : modelItem != null ? (object)modelItem.Owner : null;
 			}
 			return null;
 		}
