@@ -11,6 +11,7 @@ using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Security;
+using LicenseException = Ralvatix.Tools.Security.LicenseException;
 
 namespace Ralvatix.SCADA.WebControl.Process
 {
@@ -157,9 +158,9 @@ namespace Ralvatix.SCADA.WebControl.Process
 
             List<RemoteProjectItem> remoteProjectItems = new List<RemoteProjectItem>(infos.Length);
 
-            // Security objects are left out, so they never get added to the local project.
+            // Library items are left out, so they never get added to the local project.
             remoteProjectItems.AddRange(infos
-                                      .Where(info => info.ProjectItemType != ProjectItemType.SecurityObject)
+                                      .Where(info => info.ProjectItemType != ProjectItemType.Library)
                                       .Select(info =>
                                                   {
                                                       var server = _server;

@@ -8,6 +8,8 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement;
 using Ralvatix.Tools.Alarms;
 using System.Drawing;
 using Ralvatix.SCADA.WebControl.Process.Resources;
+using Pen = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.Pen;
+using MarkerStyle = Dundas.Charting.WinControl.MarkerStyle;
 
 namespace Ralvatix.SCADA.WebControl.Process
 {

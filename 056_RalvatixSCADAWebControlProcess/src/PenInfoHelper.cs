@@ -1,6 +1,9 @@
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.Tools;
+using DrawingStartTimeMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.DrawingStartTimeMode;
+using PenStyle = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.PenStyle;
+using LimitMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LimitMode;
 
 namespace Ralvatix.SCADA.WebControl.Process
 {

@@ -255,7 +255,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             ILoginUser security = (ILoginUser)project.GetService(typeof(ILoginUser));
             ProjectUser user=(ProjectUser)security.GetUser(userName);
 
-            return (user != null && user.AuthenticationType == AuthenticationType.Integrated);
+            return (user != null && user.AuthenticationType == AuthenticationType.ActiveDirectory);
         }
 
         internal void Login(Guid clientId, string userName, string ipAddress, byte[] passwordHash)
@@ -327,7 +327,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                 Uri uri = new Uri(ServerURL);
                 foreach (ProjectItemInfo ii in temp)
                 {
-                    if (ii.ProjectItemType != ProjectItemType.Project)
+                    if (ii.ProjectItemType != ProjectItemType.Library)
                     {
                         RemoteProjectItem ri = new RemoteProjectItem(_server, ii.Id, uri.Host, DataExchangePeriod / 1000);
                         items.Add(ri);

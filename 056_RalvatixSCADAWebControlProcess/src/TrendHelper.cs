@@ -3,6 +3,12 @@ using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.Tools;
 using System;
+using AxisXOrientation = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.AxisXOrientation;
+using AxisYOrientation = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.AxisYOrientation;
+using LightPenStyle = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LightPenStyle;
+using LimitMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LimitMode;
+using TrendTitleMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.TrendTitleMode;
+using DateTimeTools = Ralvatix.Tools.DateTimeTools;
 
 namespace Ralvatix.SCADA.WebControl.Process
 {
@@ -78,7 +84,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                 ScrollbarShowResetButton = trend.ScrollbarShowResetButton,
                 ScrollbarShowSmallScrollButton = trend.ScrollbarShowSmallScrollButton,
                 ScrollbarPositionInside = trend.ScrollbarPositionInside,
-                PenLegendDock = trend.PenLegendDock,
+                PenLegendDock = (Lib.PenLegendDockStyle)trend.PenLegendDock,
 
                 TrendTitleMode = (Int32)trend.TrendTitleMode,
                 TrendTitleFont = new FontInfo { Name = trend.TrendTitleFont.Name, Size = trend.TrendTitleFont.Size, Style = trend.TrendTitleFont.Style },

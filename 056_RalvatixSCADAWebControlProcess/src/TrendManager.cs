@@ -8,8 +8,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using Ralvatix.ObjectModel;
+using SynchroManager = Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.SynchroManager;
+using MistimingHolder = Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.MistimingHolder;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.DrawingControl.TimelineDrawData;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource;
 using Ralvatix.SCADA.WebControl.Lib;
@@ -18,15 +19,15 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.DateTimeTools;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.Alarms;
-using Ralvatix.Tools.VariantData.TypeExtensions;
-using Ralvatix.Tools.Expressions.ObjectBinder;
 using Ralvatix.Tools.Scripting.Arguments;
-using Ralvatix.SCADA.WebControl.Resources;
-using Ralvatix.Tools.Expressions;
+using Ralvatix.SCADA.WebControl.Process.Resources;
 using Ralvatix.Tools.Binding;
 using Pen = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.Pen;
+using ITrendManager = Ralvatix.SCADA.WebControl.Lib.ITrendManager;
+using LimitMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LimitMode;
+using DrawingStartTimeMode = Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.DrawingStartTimeMode;
 
-namespace Ralvatix.SCADA.WebControl
+namespace Ralvatix.SCADA.WebControl.Process
 {
   public sealed class TrendManager : MarshalByRefObject, ITrendManager, IDisposable
   {
@@ -163,14 +164,14 @@ namespace Ralvatix.SCADA.WebControl
 
     public TimeSpan GetTimeSpan(DateTime dateTime)
     {
-      // Default rounding is used here. The overload below uses Floor and passes the alignment flag
+      // Rounding from the end is used here. The overload below rounds from the beginning and passes the alignment flag
       // through.
-      return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.Default);
+      return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.FromEnd);
     }
 
     public TimeSpan GetTimeSpan(DateTime dateTime, bool useAlignment)
     {
-      return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.Floor, useAlignment);
+      return m_trend.AxisTimeInterval.GetTimeSpan(dateTime, DateTimeRounding.FromBegin, useAlignment);
     }
 
     public PenInfo[] GetAlarmDataProviderPens()
@@ -260,22 +261,22 @@ namespace Ralvatix.SCADA.WebControl
       // Guaranteed, Required and Supplied map to the low warning, alarm and scale lines.
       switch ((ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType)limitType)
       {
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Scale:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.HighScaleLimit:
           lineStyle = trend.HighScaleLimit;
           break;
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Emergency:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.HighAlarmLimit:
           lineStyle = trend.HighAlarmLimit;
           break;
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Determined:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.HighWarningLimit:
           lineStyle = trend.HighWarningLimit;
           break;
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Guaranteed:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.LowWarningLimit:
           lineStyle = trend.LowWarningLimit;
           break;
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Required:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.LowAlarmLimit:
           lineStyle = trend.LowAlarmLimit;
           break;
-        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.Supplied:
+        case ObjectModel.HistoricalService.Primitives.CommonTrend.Limits.LimitType.LowScaleLimit:
           lineStyle = trend.LowScaleLimit;
           break;
         default:
@@ -298,7 +299,7 @@ namespace Ralvatix.SCADA.WebControl
       List<PenTrend> pensWithAvailableBounds = m_trend.Pens
         .FindAll(pen => pen is PenTrend && pen.Visible)
         .ConvertAll(pen => pen as PenTrend)
-        .FindAll(penTrend => penTrend.LimitMode == LimitMode.Manual);
+        .FindAll(penTrend => penTrend.LimitMode == LimitMode.Customize);
       // If no visible trend pen is in manual scale mode, nothing is saved and any existing holder
       // stays as it was.
       if (pensWithAvailableBounds.Count <= 0)
@@ -306,7 +307,7 @@ namespace Ralvatix.SCADA.WebControl
 
       // Сохраняем границы
       List<PenTrend> penBounds = new List<PenTrend>();
-      // The pens are cloned before their mode is switched, so the holder keeps LimitMode.Manual
+      // The pens are cloned before their mode is switched, so the holder keeps LimitMode.Customize
       // for RestorePenProperties to put back.
       pensWithAvailableBounds.ForEach(pr => penBounds.Add((PenTrend)pr.Clone()));
       // Меняем
@@ -335,7 +336,7 @@ namespace Ralvatix.SCADA.WebControl
       List<PenTrend> pensWithAvailableDrawingTime = m_trend.Pens
         .FindAll(pen => pen is PenTrend && pen.Visible)
         .ConvertAll(pen => pen as PenTrend)
-        .FindAll(pen => pen.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Manual);
+        .FindAll(pen => pen.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Customize);
       if (pensWithAvailableDrawingTime.Count <= 0)
         return;
 
@@ -344,7 +345,7 @@ namespace Ralvatix.SCADA.WebControl
       m_timeMistiming = dateTimeNearestToNow;
 
       List<Pen> penTimes = new List<Pen>();
-      // The clones keep DrawingStartTimeMode.Manual, which is restored later.
+      // The clones keep DrawingStartTimeMode.Customize, which is restored later.
       pensWithAvailableDrawingTime.ForEach(pen => penTimes.Add((Pen)(PenTrend)pen.Clone()));
       pensWithAvailableDrawingTime.ForEach(pen => pen.DrawingTime.DrawingStartMode = DrawingStartTimeMode.Automatic);
 
@@ -406,7 +407,7 @@ namespace Ralvatix.SCADA.WebControl
       // destination keeps its own start time.
       if ((int)penDst.DrawingTime.DrawingStartMode != penInfoSrc.DrawingTimeDrawingStartMode)
         penDst.DrawingTime.DrawingStartMode = (DrawingStartTimeMode)penInfoSrc.DrawingTimeDrawingStartMode;
-      if (penDst.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Manual)
+      if (penDst.DrawingTime.DrawingStartMode == DrawingStartTimeMode.Customize)
         penDst.DrawingTime.StartTime = penInfoSrc.DrawingTimeStartTime;
     }
 
@@ -517,7 +518,7 @@ namespace Ralvatix.SCADA.WebControl
       // not trend pens.
       if (trendPen != null && (loLimitValue < hiLimitValue))
       {
-        trendPen.LimitMode = autoLimit ? LimitMode.Automatic : LimitMode.Manual;
+        trendPen.LimitMode = autoLimit ? LimitMode.Automatic : LimitMode.Customize;
         // The assignment order keeps Lo below Hi at each step. With current limits 0..10 and new
         // ones 20..30, Hi is set to 30 first and then Lo to 20. With new limits 2..8, Lo goes
         // first.

@@ -61,7 +61,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             if (this.m_lastUser != null)
             {
 				this.OnLoginUserChanged(
-					this.m_lastUser, UserAction.Logon);            
+					this.m_lastUser, UserAction.Login);            
             }
         }
 
@@ -95,7 +95,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             if (this.m_lastUser != null)
 			{
 				this.OnLoginUserChanged(
-					this.m_lastUser, UserAction.Logon);            
+					this.m_lastUser, UserAction.Login);            
             }
         }
 

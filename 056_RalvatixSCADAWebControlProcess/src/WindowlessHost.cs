@@ -5,7 +5,6 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 
 using Ralvatix.Tools;
-using Ralvatix.Tools.Drawing;
 using Ralvatix.Tools.Synchronization;
 using HostBase = Ralvatix.GraphicEngine.HostBase;
 
@@ -95,7 +94,7 @@ namespace Ralvatix.SCADA.WebControl.Process
 		public virtual void Start()
 		{
 			Refresh();
-			if (Settings.RuntimeRenderByPhase)
+			if (Properties.Settings.Default.RuntimeRenderByPhase)
 			{
 				m_timer.Start();
 			}

@@ -32,7 +32,7 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	public class ReactionsManager
 	{
-		private static readonly string[] MouseButtonEvents =
+		internal static readonly string[] MouseButtonEvents =
 		{
 			"MouseLeftButtonDown", "MouseLeftButtonUp", "MouseRightButtonDown", "MouseRightButtonUp", "DoubleClick",
 			"Click", "MouseDown", "MouseUp"
@@ -87,7 +87,7 @@ namespace Ralvatix.GraphicEngine
 	/// A primitive with reactions to operator input, animations and its own script module.
 	/// </summary>
 	[Serializable]
-	public class DynamicPrimitive : Primitive, ITransformationContainer, IReactionContainer, IAlgorithmBasedScriptModuleClient, IArgumentHolder
+	public class DynamicPrimitive : Primitive, IPrimitiveProperty, ITransformationContainer, IReactionContainer, IAlgorithmBasedScriptModuleClient, IArgumentHolder
 	{
 		private ReactionCollection m_reactions;
 		private TransformationCollection m_transformations;
@@ -479,6 +479,29 @@ namespace Ralvatix.GraphicEngine
 	[Serializable]
 	public class Mnemoscheme : DynamicPrimitive, IPrimitiveContainer, IDataSourcesAndParametersRuntimeProvider
 	{
+		/// <summary>The primitive at any level whose <see cref="Primitive.FullName"/> is <paramref name="fullPath"/>, or null.</summary>
+		public Primitive GetPrimitiveByFullPath(string fullPath)
+		{
+			return FindByFullPath(Items, fullPath);
+		}
+
+		private static Primitive FindByFullPath(PrimitiveCollection items, string fullPath)
+		{
+			foreach (Primitive item in items)
+			{
+				if (item.FullName == fullPath)
+				{
+					return item;
+				}
+				Primitive found = fullPath.StartsWith(item.FullName + ".", StringComparison.Ordinal) ? FindByFullPath(item.Items, fullPath) : null;
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
 		[NonSerialized]
 		private HostBase m_host;
 		[NonSerialized]

@@ -16,6 +16,7 @@ namespace Ralvatix.GraphicEngine
 	/// <summary>Geometry a primitive is drawn from (the primitive itself or its manipulator while editing).</summary>
 	public interface IPrimitiveProperty
 	{
+		string Name { get; }
 		float X { get; set; }
 		float Y { get; set; }
 		float Width { get; set; }

@@ -207,6 +207,12 @@ namespace Ralvatix.GraphicEngine
 		protected float m_fHeight;
 		private bool m_isChanging;
 
+		/// <summary>The name of the primitive handled.</summary>
+		public string Name
+		{
+			get { return m_oPrimitive == null ? null : m_oPrimitive.Name; }
+		}
+
 		protected Manipulator(Primitive primitive)
 		{
 			m_oPrimitive = primitive;

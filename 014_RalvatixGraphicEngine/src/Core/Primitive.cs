@@ -1033,6 +1033,12 @@ namespace Ralvatix.GraphicEngine
 			return HitTest(localPoint);
 		}
 
+		/// <summary>Hit test of a point in the mimic's coordinates.</summary>
+		public HitTestInfo BaseHitTest(PointF point)
+		{
+			return HitTest(HostToLocal(point, true));
+		}
+
 		#endregion
 
 		public virtual object Clone()

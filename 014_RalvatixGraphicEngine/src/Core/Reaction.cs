@@ -121,10 +121,60 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 			get { return true; }
 		}
 
-		/// <summary>The algorithm's script code (empty without an algorithm).</summary>
+		/// <summary>True when one of its events is a mouse button event.</summary>
+		[Browsable(false)]
+		public bool IsMouseButtonHandled
+		{
+			get
+			{
+				foreach (Event e in m_events)
+				{
+					if (Array.IndexOf(ReactionsManager.MouseButtonEvents, e.OwnerEventName) >= 0)
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+		}
+
+		/// <summary>The name shown for the reaction in tool tips and messages.</summary>
+		[Browsable(false)]
+		public string ToolTipName
+		{
+			get { return DisplayName; }
+		}
+
+		[NonSerialized]
+		private bool m_isTemporaryStopped;
+
+		/// <summary>True while the reaction is stopped for a time (its actions are then refused).</summary>
+		[Browsable(false)]
+		public bool IsTemporaryStopped
+		{
+			get { return m_isTemporaryStopped; }
+			set { m_isTemporaryStopped = value; }
+		}
+
+		[NonSerialized]
+		private bool m_turnOffUIInteractive;
+
+		/// <summary>Set where no operator sees the mimic: an algorithm that needs to interact with the UI then gives no script.</summary>
+		[Browsable(false)]
+		public bool TurnOffUIInteractive
+		{
+			get { return m_turnOffUIInteractive; }
+			set { m_turnOffUIInteractive = value; }
+		}
+
+		/// <summary>The algorithm's script code (empty without an algorithm, or for one needing the UI once that is turned off).</summary>
 		public string GetScript()
 		{
-			return m_algorithm == null ? string.Empty : m_algorithm.GenerateScript();
+			if (m_algorithm == null || (m_turnOffUIInteractive && Attribute.GetCustomAttribute(m_algorithm.GetType(), typeof(NeedToInteractWithUIAttribute)) != null))
+			{
+				return string.Empty;
+			}
+			return m_algorithm.GenerateScript();
 		}
 
 		/// <summary>Hands the algorithm its client and owner, so its script is built for that client.</summary>

@@ -353,6 +353,14 @@ namespace Ralvatix.SCADA.Core.Desktops
 			set { SetValue(ref m_valueParameters, ValueParametersCollection.ConvertToString(value)); }
 		}
 
+		/// <summary>
+		/// The value parameters handed to the opened presentation, resolved against the client.
+		/// </summary>
+		public ValueParametersCollection GetResolveParameters()
+		{
+			return ValueParameters;
+		}
+
 		public Control TuningControl
 		{
 			get

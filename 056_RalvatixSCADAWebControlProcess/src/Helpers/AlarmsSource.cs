@@ -53,7 +53,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
         /// </summary>
         public void UpdateActiveAlarmsMap()
         {
-            foreach (var projectItem in Project.Instance.ProjectItems)
+            foreach (IProjectItem projectItem in Project.Instance.ProjectItems)
             {
                 var projectItemAlarmManager = GetActiveAlarmsManager(projectItem);
             

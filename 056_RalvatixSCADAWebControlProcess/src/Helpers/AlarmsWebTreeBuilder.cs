@@ -8,7 +8,6 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
     using Ralvatix.ObjectModel.ProjectManaging;
     using Ralvatix.ObjectModel.Trees;
     using Ralvatix.SCADA.WebControl.Lib.Alarms;
-    using Ralvatix.SCADA.WebControl.Process.Core;
     using Ralvatix.Tools.Alarms;
     using Ralvatix.Tools.Utilities;
     using System.Collections.Generic;
@@ -35,7 +34,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
         
         public WebAlarmsTreeNode BuildTree()
         {
-            var webRootNode = new WebAlarmsTreeNode(string.Empty, null, AlarmNodeType.Unknown);
+            var webRootNode = new WebAlarmsTreeNode(string.Empty, null, AlarmNodeType.Project);
 
             _helper.UpdateActiveAlarmsMap();
 
@@ -45,7 +44,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
                 return webRootNode;
             }
 
-            var webProjectRootNode = new WebAlarmsTreeNode("Проект", null, AlarmNodeType.Unknown);
+            var webProjectRootNode = new WebAlarmsTreeNode("Проект", null, AlarmNodeType.Project);
 
             foreach (var projectItem in _helper.GetProjectItems())
             {               
@@ -108,7 +107,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
                 // The node named "RootNode" is left out of the path.
                 if (node.Name != "RootNode")
                 {
-                    nodePath.Add(new AlarmNodeInfo(null, -1, node.Name, AlarmNodeType.Folder));
+                    nodePath.Add(new AlarmNodeInfo(null, -1, node.Name, AlarmNodeType.ObjectTreeNode));
                 }
             }
             
@@ -142,7 +141,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
         {
             if (webNodes == null)
             {
-                foreach (var projectItem in Project.Instance.ProjectItems)
+                foreach (IProjectItem projectItem in Project.Instance.ProjectItems)
                 {
                     var activeAlarms = new List<ActiveAlarm>(_helper.GetAlarms(projectItem));
                     
@@ -254,8 +253,8 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
 
         private static object GetAlarmValueByPropertyName(ActiveAlarm alarm, DataColumn column, IAlarmCondition condition)
         {
-            // The ALARM column shows the active alarm's own name rather than a condition property.
-            if (column.ColumnName == ActiveAlarmColumnType.ALARM.ToString())
+            // The condition name column shows the active alarm's own (full) name rather than the condition's.
+            if (column.ColumnName == ActiveAlarmColumnType.ConditionName.ToString())
             {
                 return alarm.Name;
             }
@@ -292,7 +291,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Helpers
 
         public static IEnumerable<IProjectItem> GetProjectItems(Project project)
         {
-            foreach (var projectItem in project.ProjectItems)
+            foreach (IProjectItem projectItem in project.ProjectItems)
             {
                 // Only items of the enum's default type are returned.
                 if (projectItem.ProjectItemType == default(ProjectItemType))

@@ -1,11 +1,9 @@
-using Ralvatix.ObjectModel.ParameterManaging;
 
 namespace Ralvatix.SCADA.WebControl.Process.Helpers
 {
     using global::System;
     using Ralvatix.SCADA.WebControl.Lib.Parameters;
     using Ralvatix.Tools.Parameters;
-    using Ralvatix.Tools.Parameters.EventArguments;
     using Ralvatix.Tools.Utilities;
 
     internal static class WebParameterBuilder

@@ -3,7 +3,6 @@ using Ralvatix.GraphicEngine.Algorithms;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
-using Ralvatix.SCADA.WebControl.Lib.ScriptExecuting;
 
 namespace Ralvatix.SCADA.WebControl.Process.HotSpots
 {

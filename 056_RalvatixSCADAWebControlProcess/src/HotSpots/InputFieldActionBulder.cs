@@ -4,12 +4,12 @@ using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
-using Ralvatix.SCADA.WebControl.Process.ActionExecutingHandlers;
 using Ralvatix.SCADA.WebControl.Process.Resources;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Utilities;
 using System.Web.UI.WebControls;
+using Action = Ralvatix.SCADA.WebControl.Lib.HotSpots.Action;
 
 namespace Ralvatix.SCADA.WebControl.Process.HotSpots
 {
@@ -65,9 +65,9 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             }
             // The range is sent only when both bounds have text; with one bound missing neither is
             // sent.
-            if (!algorithmInput.MaxValue.ToString().IsNullOrEmpty())
+            if (!string.IsNullOrEmpty(algorithmInput.MaxValue.ToString()))
             {
-                if (!algorithmInput.MinValue.ToString().IsNullOrEmpty())
+                if (!string.IsNullOrEmpty(algorithmInput.MinValue.ToString()))
                 {
                     action.Parameters["MaximumValue"] = algorithmInput.MaxValue.ToString();
                     action.Parameters["MinimumValue"] = algorithmInput.MinValue.ToString();
@@ -88,7 +88,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
 
             switch (argument.TypeCode)
             {
-                case Tools.AttributeValue.TypeCode.Empty:
+                case Tools.AttributeValue.TypeCode.Undefined:
                     {
                         return ValidationDataType.String;
                     }
@@ -100,15 +100,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                     {
                         return ValidationDataType.Integer;
                     }
-                case Tools.AttributeValue.TypeCode.UInt16:
-                    {
-                        return ValidationDataType.Integer;
-                    }
                 case Tools.AttributeValue.TypeCode.Int32:
-                    {
-                        return ValidationDataType.Double;
-                    }
-                case Tools.AttributeValue.TypeCode.UInt32:
                     {
                         return ValidationDataType.Double;
                     }
@@ -155,9 +147,9 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                     action.IsValidated = true;
                     // Both bounds must have text before either is assigned, as in
                     // BuildInputFieldAction.
-                    if (!algorithmInput.MaxValue.ToString().IsNullOrEmpty())
+                    if (!string.IsNullOrEmpty(algorithmInput.MaxValue.ToString()))
                     {
-                        if (!algorithmInput.MinValue.ToString().IsNullOrEmpty())
+                        if (!string.IsNullOrEmpty(algorithmInput.MinValue.ToString()))
                         {
                             action.MaximumValue = algorithmInput.MaxValue.ToString();
                             action.MinimumValue = algorithmInput.MinValue.ToString();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Ralvatix.GraphicEngine;
 using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Trees;
@@ -51,18 +52,18 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                     action = CreateDesktopNavigateActionParameters(crossingAlgorithm, primitive, requestParams);
                     break;
 
-                case AlgorithmCrossingBehavior.OpenInCurrentRegion:
+                case AlgorithmCrossingBehavior.OpenPresentationInCurrentRegion:
                     action = CreateOpenInCurrentRegionNavigateActionParameters(crossingAlgorithm, primitive, requestParams);
                     break;
 
-                case AlgorithmCrossingBehavior.OpenInNewClientWindow:
-                case AlgorithmCrossingBehavior.OpenInNewModalClientWindow:
-                case AlgorithmCrossingBehavior.OpenInNewClientPopup:
-                case AlgorithmCrossingBehavior.Tooltip:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindow:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowUseParentControlLocation:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowWithAutoSize:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowWithAutoSizeUseParentControlLocation:
                     action = CreateOpenInNewWindowNavigateActionParameters(crossingAlgorithm, primitive, requestParams);
                     break;
 
-                case AlgorithmCrossingBehavior.OpenInOtherRegion:
+                case AlgorithmCrossingBehavior.OpenPresentationInOtherRegion:
                     action = CreateOpenPresentationInOtherRegionParameters(crossingAlgorithm, primitive, requestParams);
                     break;
                 default:
@@ -168,9 +169,9 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             // The tree type comes from the project item, looked up with the tree id of the
             // presentation owner's owner. The same owner's owner also supplies ObjectId.
             Guid treeId =
-                project.ProjectItems[projectItemId].GetTreeById(presentationProxy.Owner.Owner.Tree.Id).TypeId;
+                project.ProjectItems[projectItemId].GetTreeById(((ObjectTreeNode)presentationProxy.Owner.Owner).Tree.Id).TypeId;
 
-            Guid objectId = presentationProxy.Owner.Owner.Id;
+            Guid objectId = ((ObjectTreeNode)presentationProxy.Owner.Owner).Id;
 
             navigateAction.Parameters["Name"] = name;
             navigateAction.Parameters["Type"] = presentationTypeCode;
@@ -193,7 +194,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             var parametersString = new StringBuilder();
             var parameters = new List<CrossingViewParam>();
 
-            foreach (var resolveParameter in algorithm.GetResolveParameters())
+            foreach (PresentationValueParameters resolveParameter in algorithm.GetResolveParameters())
             {
                 var param = new CrossingViewParam(resolveParameter.Binding, resolveParameter.Id);
                 // Parameters with a null or empty binding value are dropped. Contains relies on
@@ -260,14 +261,14 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             {
                 case AlgorithmCrossingBehavior.OpenDesktop:
                     return CreateDesktopNavigateAction(crossingAlgorithm);
-                case AlgorithmCrossingBehavior.OpenInCurrentRegion:
+                case AlgorithmCrossingBehavior.OpenPresentationInCurrentRegion:
                     return CreateOpenInCurrentRegionNavigateAction(crossingAlgorithm, primitive);
-                case AlgorithmCrossingBehavior.OpenInNewClientWindow:
-                case AlgorithmCrossingBehavior.OpenInNewModalClientWindow:
-                case AlgorithmCrossingBehavior.OpenInNewClientPopup:
-                case AlgorithmCrossingBehavior.Tooltip:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindow:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowUseParentControlLocation:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowWithAutoSize:
+                case AlgorithmCrossingBehavior.OpenPresentationInFloatingWindowWithAutoSizeUseParentControlLocation:
                     return CreateOpenInNewWindowNavigateAction(crossingAlgorithm, primitive);
-                case AlgorithmCrossingBehavior.OpenInOtherRegion:
+                case AlgorithmCrossingBehavior.OpenPresentationInOtherRegion:
                     return CreateOpenPresentationInOtherRegion(crossingAlgorithm, primitive);
                 default:
                     throw new NotSupportedException(crossingAlgorithm.Behavior + " - not supported!");
@@ -302,7 +303,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
             NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
-            navigateAction.Target1 = NavigateTarget.Blank;
+            navigateAction.Target1 = NavigateTarget._blank;
             return navigateAction;
         }
 
@@ -313,7 +314,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
             NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
-            navigateAction.Target1 = NavigateTarget.Self;
+            navigateAction.Target1 = NavigateTarget._self;
             return navigateAction;
         }
 
@@ -362,9 +363,9 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                     Guid projectItemId = presentationProxy.ProjectItem.Id;
 
                     Guid treeId =
-                        project.ProjectItems[projectItemId].GetTreeById(presentationProxy.Owner.Owner.Tree.Id).TypeId;
+                        project.ProjectItems[projectItemId].GetTreeById(((ObjectTreeNode)presentationProxy.Owner.Owner).Tree.Id).TypeId;
 
-                    Guid objectId = presentationProxy.Owner.Owner.Id;
+                    Guid objectId = ((ObjectTreeNode)presentationProxy.Owner.Owner).Id;
 
                     navigateAction = new NavigateAction(primitive.Name);
                     navigateAction.Parameters["Name"] = name;

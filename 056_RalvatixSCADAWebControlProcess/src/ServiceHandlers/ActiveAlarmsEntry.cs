@@ -6,7 +6,6 @@ using System.Runtime.Remoting;
 using System.Security.Permissions;
 
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.ObjectModel.Connections;
 using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions;
 using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design;
 using Ralvatix.SCADA.WebControl.Lib.HierarchicalDataSource;
@@ -154,11 +153,11 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         {
             var result = new List<string>()
                 {
-                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.Generation, typeof(ActiveAlarmColumnType)),
-                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.State, typeof(ActiveAlarmColumnType)),
-                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.ActiveTime, typeof(ActiveAlarmColumnType)),
-                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.Description, typeof(ActiveAlarmColumnType)),
-                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.Object, typeof(ActiveAlarmColumnType)),
+                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.SubConditionSeverity, typeof(ActiveAlarmColumnType)),
+                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.Active, typeof(ActiveAlarmColumnType)),
+                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.CondLastActive, typeof(ActiveAlarmColumnType)),
+                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.Message, typeof(ActiveAlarmColumnType)),
+                    TypeUtilities.GetEnumValueDisplayName(ActiveAlarmColumnType.ConditionName, typeof(ActiveAlarmColumnType)),
                 };
 
             return result;

@@ -5,11 +5,9 @@ using System.Reflection;
 using System.Drawing;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.ProjectManaging;
-using Ralvatix.Tools.TimeUtility;
 using Ralvatix.Tools.Parameters;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.Tools.Collections;
-using Ralvatix.Tools.Parameters.Runtime;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.Server;
@@ -21,26 +19,17 @@ using Ralvatix.SCADA.WebControl.Process.Helpers;
 using Ralvatix.SCADA.WebControl.Lib.Parameters;
 
 
-using Ralvatix.Tools.ComponentModel;
-using Ralvatix.Tools.Parameters.Runtime.Helpers;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.ComponentModel;
-using Ralvatix.Tools.TimeSeries;
-using Ralvatix.ObjectModel.ProjectManaging.Entities;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.ObjectModel.HistoricalService.AdvancedCalculation.Helpers;
-using Ralvatix.ObjectModel.Reports.Core;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.DataSources;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Reporting.Core;
-using Ralvatix.ObjectModel.TimeSeriesAnalysis.ComponentModel.Widgets;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.ObjectModel.DataSources.Runtime;
 
 namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 {
@@ -219,7 +208,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             }
             // The cast and indexer assume the project item is a loaded RemoteProjectItem.
             RemoteProjectItem item = (RemoteProjectItem)project.ProjectItems[m_projectItemId];
-            DynamicTaggedObjectTree tree = item.GetTreeByTreeId(m_treeId);
+            ObjectTree tree = item.GetTreeByTreeId(m_treeId);
             ITaggedObjectTreeNode node = (ITaggedObjectTreeNode)tree.NodeMap[m_nodeId];
             if (node == null)
             {

@@ -72,7 +72,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         public DesktopRegionInfo OpenDesktop(string projectName, IProjectUser user, Guid desctopId, string viewParametersValues)
         {
             DesktopRegionInfo result = null;
-            Owner._workerThread.Invoke((Method)delegate
+            Owner._workerThread.Invoke((System.Windows.Forms.MethodInvoker)delegate
             {
                 Ralvatix.ObjectModel.ProjectManaging.Project project = Ralvatix.ObjectModel.ProjectManaging.Project.Instance;
                 if (project == null)

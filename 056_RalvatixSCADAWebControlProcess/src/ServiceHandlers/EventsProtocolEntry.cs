@@ -8,13 +8,13 @@ using System.Security.Permissions;
 using Ralvatix.ObjectModel.AlarmService.Filtration;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.SCADA.WebControl.Lib.Events;
-using Ralvatix.SCADA.WebControl.Lib.Events.Filtration;
 using Ralvatix.SCADA.WebControl.Process.EventCache;
 using Ralvatix.SCADA.WebControl.Process.Resources;
 using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.ObjectModel.ProjectManaging;
+using EventType = Ralvatix.ObjectModel.AlarmServiceInterfaces.EventType;
 
 namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 {
@@ -133,12 +133,11 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 			// ColumnType display names.
 			return new List<String>
 			       	{
-			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.Date, typeof (ColumnType)),
 			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.Time, typeof (ColumnType)),
-			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.EventSender, typeof (ColumnType)),
+			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.SourceID, typeof (ColumnType)),
 			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.EventCategory, typeof (ColumnType)),
 			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.Severity, typeof (ColumnType)),
-			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.Group, typeof (ColumnType))
+			       		TypeUtilities.GetEnumValueDisplayName(ColumnType.EventGroup, typeof (ColumnType))
 			       	};
 		}
 
@@ -207,7 +206,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 			// Conditions are read and written only between DesignMode = true and DesignMode =
 			// false. Every reader in this class uses the same bracket.
 			filterOptions.DesignMode = true;
-			foreach (var keyFilter in filterOptions.Conditions)
+			foreach (IFilterCondition keyFilter in filterOptions.Conditions)
 			{
 				if (keyFilter.IsInteractive())
 				{
@@ -218,8 +217,8 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 						// as filterOptions.Conditions, as CreateFilterSettings builds them. The
 						// cast throws if that slot holds a descriptor of another kind.
 						var timeFilter = (EventFilterConditionDescriptorFromToTime)filterDescriptor.Conditions[filterOptions.Conditions.IndexOf(keyFilter)];
-						filterTime.ActiveTimeLowBound = timeFilter.To.ToUniversalTime();
-						filterTime.ActiveTimeUpperBound = timeFilter.From.ToUniversalTime();
+						filterTime.ActiveTimeLowBound = timeFilter.From.ToUniversalTime();
+						filterTime.ActiveTimeUpperBound = timeFilter.To.ToUniversalTime();
 					}
 				}
 			}
@@ -348,7 +347,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 			// which TuneUpFilter depends on when it maps the client's edits back by index.
 			var result = new EventFilterDescriptor();
 			filterOptions.DesignMode = true;
-			foreach (var keyFilter in filterOptions.Conditions)
+			foreach (IFilterCondition keyFilter in filterOptions.Conditions)
 			{
 				result.Conditions.Add(CreateEventFilterConditionDescriptor(keyFilter));
 			}

@@ -20,7 +20,6 @@ using Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Interfaces;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.GraphicEngine.Primitives;
 using Ralvatix.ObjectModel.ConditionManaging.Algorithms;
-using Ralvatix.ObjectModel.Debug;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -33,7 +32,6 @@ using Ralvatix.SCADA.WebControl.Lib.Parameters;
 using Ralvatix.SCADA.WebControl.Process.Helpers;
 using Ralvatix.SCADA.WebControl.Process.HotSpots;
 using Ralvatix.SCADA.WebControl.Process.Resources;
-using Ralvatix.SCADA.WebControl.Process.V1;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.DataSources;
@@ -121,7 +119,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                     g.InterpolationMode = InterpolationMode.High;
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;  
-                    mnemoscheme.Draw(g, new Region(new Rectangle(0, 0, (int) mnemoscheme.Width, (int) mnemoscheme.Height)));
+                    mnemoscheme.Draw(g, new Region(new System.Drawing.Rectangle(0, 0, (int) mnemoscheme.Width, (int) mnemoscheme.Height)));
                     tempBitmap.Save(stream, ImageFormat.Png);
                 }  
 
@@ -189,6 +187,20 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             return new HotSpotBase[0];
         }
         /// <summary>
+        /// The algorithm of the reaction <paramref name="reactionId"/> of a primitive of the shown
+        /// mimic, or null when no mimic is shown or the algorithm is of another type.
+        /// </summary>
+        private T GetAlgorithm<T>(string primitiveFullName, string reactionId) where T : Algorithm
+        {
+            Mnemoscheme mnemoscheme = m_host.Mnemoscheme;
+            if (mnemoscheme == null)
+            {
+                return null;
+            }
+            return GetAlgorithmFromReactionId(mnemoscheme, primitiveFullName, reactionId) as T;
+        }
+
+        /// <summary>
         /// Получает указанный алгоритм, проверяя его на вхождение во все доступные мнемосхемы.
         /// </summary>
         /// <param name="mnemoscheme">Мнемосхема, в которой необходимо искать алгоритм.</param>
@@ -205,7 +217,8 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             {
                 throw new WebControlException(string.Format("Не найден примитив c идентификатором:{0} для мнемосхемы:{1}", fullName, mnemoscheme.Name));
             }
-            Algorithm algorithm = primitive.GetAlgorithm(guid);
+            var client = primitive as IAlgorithmBasedScriptModuleClient;
+            Algorithm algorithm = client == null ? null : client.GetAlgorithm(guid);
             if (algorithm == null)
             {
                 throw new WebControlException(string.Format("Не найден алгоритм реакции c идентификатором:{0} для примитива:{1} для мнемосхемы:{2}", guid, primitive.FullName + "-" + primitive.GetType(), mnemoscheme.Name));
@@ -790,7 +803,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                 var valueStringBuilder = new StringBuilder();
                 var crossingViewParamList = new List<CrossingViewParam>();
 
-                PresentationValueParametersCollection collection = algorithm.GetResolveParameters();
+                ValueParametersCollection collection = algorithm.GetResolveParameters();
 
                 foreach (PresentationValueParameters valueParameters in collection)
                 {

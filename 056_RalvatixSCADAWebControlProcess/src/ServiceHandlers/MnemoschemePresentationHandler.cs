@@ -7,12 +7,8 @@ using Ralvatix.Tools.Logging;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
 using Ralvatix.SCADA.WebControl.Lib.Parameters;
-using Ralvatix.SCADA.WebControl.Lib.ServerAlarmsView;
-using Ralvatix.SCADA.WebControl.Lib.SignalizationMessages;
-using Ralvatix.SCADA.WebControl.Lib.UploadActions;
 using Ralvatix.SCADA.WebControl.Process.Resources;
 using Ralvatix.Tools.Utilities;
-using Ralvatix.Tools.Utilities.Converting;
 
 namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 {

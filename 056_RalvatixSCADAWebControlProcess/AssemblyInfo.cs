@@ -1,0 +1,4 @@
+using Ralvatix.Tools.HostFramework;
+
+// The host runs only the initializer an assembly names here.
+[assembly: AssemblyInitializer("Ralvatix.SCADA.WebControl.Process.AssemblyInitializer")]
