@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Ralvatix.Tools.HostFramework;
 
-namespace Ralvatix.SCADA.DevEnvHost
+namespace Ralvatix.SCADA.Host
 {
 	/// <summary>
-	/// Host program: the ApplicationHost runs the startup class that Ralvatix.SCADA.DevEnvHost.exe.config names.
+	/// Host program of the runtime, and, linked into their projects, of the development environment, the remote client
+	/// and the web-control server: the ApplicationHost runs the startup class that the exe's own .exe.config names.
 	/// </summary>
-	internal static class DevEnvHostProgram
+	internal static class HostProgram
 	{
 		[STAThread]
 		private static void Main(string[] args)
