@@ -13,6 +13,7 @@ using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.ViewControllers;
 using Xunit;
 
 namespace Ralvatix.Tests.ConnectorBase
@@ -56,8 +57,18 @@ namespace TestPlugin
         public IServiceProvider Services { get { return m_services; } set { m_services = value; AppDomain.CurrentDomain.SetData(""services"", value); AppDomain.CurrentDomain.SetData(""connector"", this); } }
         public int Port { get; set; }
         public bool IsDirty { get; set; }
-        public bool Edit() { return true; }
-        public bool EditTags(ref IConnectorTag[] items) { items = new IConnectorTag[] { new Tag(""a.b""), new Tag(""c"") }; return true; }
+        public bool Edit() { if (AppDomain.CurrentDomain.GetData(""editFails"") != null) throw new InvalidOperationException(""edit failed""); return true; }
+        public bool EditTags(ref IConnectorTag[] items)
+        {
+            object count = AppDomain.CurrentDomain.GetData(""tagCount"");
+            items = new IConnectorTag[] { new Tag(""a.b""), new Tag(""c"") };
+            if (count != null)
+            {
+                items = new IConnectorTag[(int)count];
+                for (int i = 0; i < items.Length; i++) items[i] = new Tag(""t"" + i);
+            }
+            return true;
+        }
         public AttributeInfo[] QuerySystemTagAttributes() { return new AttributeInfo[0]; }
         public IConnectorRuntime CreateRuntime(IConnectorDataAccess access, IDictionary<string, IConnectorTag> tags) { return new Runtime(access); }
     }
@@ -111,6 +122,19 @@ namespace TestPlugin
             Assert.Equal("a_b,c", facts["reopenedTags"]);
             Assert.Equal("True", facts["reopenedServices"]);
         }
+
+        [Fact]
+        public void EditVerbLogsAPluginError_EditTagsIsOffInRuntime_TagsPastTheTrialLimitAnsweredNoStayAsTheyWere()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ConnectorHostRunner>(runner => runner.RunVerbs(folder));
+
+            Assert.Equal("True", facts["editEnabled"]);
+            Assert.Equal("True", facts["editErrorLogged"]);
+            Assert.Equal("False", facts["editTagsInRuntime"]);
+            Assert.Equal("True", facts["editTagsInDesign"]);
+            Assert.Equal("True", facts["asked"]);
+            Assert.Equal("a_b,c", facts["tagsAfterNo"]);
+        }
     }
 
     public class ConnectorHostRunner : HostRunner
@@ -125,6 +149,79 @@ namespace TestPlugin
             }
 
             public UndoPolicy UndoPolicy => m_policy;
+        }
+
+        private class ErrorListener : System.Diagnostics.TraceListener
+        {
+            public string Text = "";
+            public override void Write(string message) { Text += message; }
+            public override void WriteLine(string message) { Text += message; }
+        }
+
+        /// <summary>The connector's Edit and Edit tags verbs as the project tree runs them.</summary>
+        public string[] RunVerbs(string folder)
+        {
+            StartHost(folder, "Connector", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ConnectorBase");
+            try
+            {
+                var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.Category.Contains("TestConn"));
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                wizard.Activate("Conn1", root);
+                var node = (ITaggedObjectTreeNode)root.Nodes["Conn1"];
+                var connector = (TaggedObject)node.PeekObject();
+                ViewController controller = ViewController.GetViewController(node);
+                Ralvatix.Tools.Verb[] verbs = controller.GetTasksCommandVerbs();
+                Ralvatix.Tools.Verb edit = verbs.First(v => v.Id == new Guid("31660B00-3CD4-4a08-BF14-37861F2BFC81"));
+                Ralvatix.Tools.Verb editTags = verbs.First(v => v.Id == new Guid("352C13E9-9462-4259-BAA3-974144A0B057"));
+
+                var listener = new ErrorListener();
+                ObjectModelLog.Trace.Listeners.Add(listener);
+                ObjectModelLog.Trace.Switch.Level = System.Diagnostics.SourceLevels.All;
+                AppDomain.CurrentDomain.SetData("editFails", true);
+                Fact("editEnabled", controller.IsVerbEnabled(edit));
+                controller.DoVerb(edit.Id);
+                Fact("editErrorLogged", listener.Text.Contains("edit failed"));
+
+                Project.Instance.IsDesignMode = false;
+                Fact("editTagsInRuntime", controller.IsVerbEnabled(editTags));
+                Project.Instance.IsDesignMode = true;
+                Fact("editTagsInDesign", controller.IsVerbEnabled(editTags));
+
+                AppDomain.CurrentDomain.SetData("tagCount", 10001);
+                bool asked = false;
+                UiThread.Run(delegate
+                {
+                    var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                    timer.Tick += delegate
+                    {
+                        foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToArray())
+                        {
+                            if (form.GetType().Name == "MessageBoxForm" && form.Visible)
+                            {
+                                asked = true;
+                                form.DialogResult = System.Windows.Forms.DialogResult.No;
+                            }
+                        }
+                    };
+                    timer.Start();
+                    controller.DoVerb(editTags.Id);
+                    timer.Dispose();
+                });
+                Fact("asked", asked);
+                Fact("tagsAfterNo", string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>()
+                    .Where(t => t.GetType().Name == "ConnectorTagDescriptor").Select(t => t.Name)));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return Facts;
         }
 
         public string[] Run(string folder)
