@@ -79,6 +79,31 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Assert.Equal("System/;Tag# 0/11;Tag# 1/20", facts["polled"]);
             Assert.Equal("12", facts["writtenBack"]);
         }
+
+        [Fact]
+        public void WizardRefusesAnEmptyName_AddsAnOleDbConnector_MsSqlStringGetsTheApplicationName_ChangesUndo()
+        {
+            IDictionary<string, string> facts = Run("Create", "", true);
+
+            Assert.Equal("ArgumentNullException", facts["nullName"]);
+            Assert.Equal("ArgumentEmptyException", facts["emptyName"]);
+            Assert.Equal("SQLConnector/OLEDB", facts["created"]);
+            Assert.Equal("Server=plant;Application Name=DataRate", facts["msSql"]);
+            Assert.Equal("ODBC/DSN=x", facts["odbc"]);
+            Assert.Equal("MS SQL/Server=plant;Application Name=DataRate", facts["undone"]);
+        }
+
+        // Needs PostgreSQL and its ODBC driver, as above.
+        [Fact]
+        public void GroupTableSourceGivesTheRuntimeTable_VerificationReportsABrokenGroupAndAMissingConnector()
+        {
+            IDictionary<string, string> facts = Run("GroupSource", "", true);
+
+            Assert.Equal("Src:id,val:10,20", facts["table"]);
+            Assert.Equal("True", facts["validPasses"]);
+            Assert.Equal("SqlDataGroupTrouble", facts["brokenGroup"]);
+            Assert.Equal("DataSourceDescriptorTrouble", facts["missingConnector"]);
+        }
     }
 
     public class SQLConnectorHostRunner : HostRunner
@@ -86,7 +111,7 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
 
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            Fact("init", StartHost(folder, "SQLConnector", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.SQLConnector"));
+            Fact("init", StartHost(folder, "SQLConnector", registration, isTrial, "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.SQLConnector"));
 
             return RunScenario(folder, scenario);
         }
@@ -176,6 +201,102 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
                 Fact("writtenBack", command.ExecuteScalar());
             }
             Project.Instance.IsDesignMode = true;
+        }
+
+        private class EditorUndo : Ralvatix.Tools.UndoServices.IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor) { UndoPolicy = new Ralvatix.Tools.UndoServices.UndoPolicyNormal(editor); }
+            public Ralvatix.Tools.UndoServices.UndoPolicy UndoPolicy { get; }
+        }
+
+        private static string Error(Action action)
+        {
+            try { action(); return "none"; }
+            catch (Exception e) { return e.GetType().Name; }
+        }
+
+        private void Create(string file)
+        {
+            var wizard = (Ralvatix.ObjectModel.Wizards.NewTaggedObjectWizard)Ralvatix.ObjectModel.Wizards.WizardBase
+                .GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "SQLConnectorWizard");
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Library", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            Fact("nullName", Error(() => wizard.Activate(null, root)));
+            Fact("emptyName", Error(() => wizard.Activate("", root)));
+            wizard.Activate("Sql1", root);
+            var connector = (SQLConnector)((ITreeNode)root.Nodes["Sql1"]).StoredObject;
+            Fact("created", connector.GetType().Name + "/" + connector.DataProviderName);
+
+            Guid editor = Guid.NewGuid();
+            Ralvatix.Tools.UndoServices.UndoPolicy.Provider = new EditorUndo(editor);
+            connector.DataProviderName = "MS SQL";
+            connector.ConnectionString = "Server=plant";
+            Fact("msSql", connector.ConnectionString);
+            connector.DataProviderName = "ODBC";
+            connector.ConnectionString = "DSN=x";
+            Fact("odbc", connector.DataProviderName + "/" + connector.ConnectionString);
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Fact("undone", connector.DataProviderName + "/" + connector.ConnectionString);
+            Ralvatix.Tools.UndoServices.UndoPolicy.Provider = null;
+        }
+
+        private static DataGroup AddOdbcGroup(ObjectTreeNode connectorNode, string name, string select, out ObjectTreeNode groupNode)
+        {
+            var connector = (SQLConnector)((ITreeNode)connectorNode).StoredObject;
+            connector.DataProviderName = "ODBC";
+            connector.ConnectionString = OdbcConnectionString;
+            DataGroup group = DataGroup.Create(connector);
+            groupNode = connectorNode.AddTaggedObject(name, group);
+            group.BeginEdit();
+            group.SelectCommandText = select;
+            group.SelectCommandParameters = new List<System.Data.IDataParameter>();
+            group.UpdateCommandParameters = new List<System.Data.IDataParameter>();
+            group.EndEdit();
+            return group;
+        }
+
+        private int Troubles(object descriptor, string kind)
+        {
+            Ralvatix.Tools.VerificationServices.VerificationManager manager = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            manager.TroubleGroups.Clear();
+            manager.Verify(descriptor);
+            return manager.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
+                .Count(trouble => trouble.GetType().Name == kind);
+        }
+
+        private void GroupSource(string file)
+        {
+            Execute("DROP TABLE IF EXISTS sqlconnector_source; CREATE TABLE sqlconnector_source (id integer PRIMARY KEY, val integer);"
+                + " INSERT INTO sqlconnector_source VALUES (1, 10), (2, 20);");
+            HostConfiguration.Instance.IsUIEnabled = false;
+            LocalProjectItem item;
+            ObjectTreeNode connectorNode = CreateProjectWithConnector(file, out item);
+            ObjectTreeNode groupNode, brokenNode;
+            DataGroup group = AddOdbcGroup(connectorNode, "Group1", "SELECT id, val FROM sqlconnector_source ORDER BY id", out groupNode);
+            var source = new Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor("Src", group);
+            source.DataGroupLocator = Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(groupNode);
+            Fact("validPasses", Troubles(source, "SqlDataGroupTrouble") == 0);
+
+            Project.Instance.IsDesignMode = false;
+            System.Threading.Thread.Sleep(300);
+            System.Data.DataTable table = source.CreateDataSource(null).QueryTable();
+            Fact("table", table.TableName + ":" + string.Join(",", table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName))
+                + ":" + string.Join(",", table.Rows.Cast<System.Data.DataRow>().Select(r => r["val"])));
+            Project.Instance.IsDesignMode = true;
+
+            DataGroup broken = AddOdbcGroup(connectorNode, "Group2", "SELECT id FROM sqlconnector_source", out brokenNode);
+            var brokenSource = new Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor("Broken", broken);
+            brokenSource.DataGroupLocator = Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(brokenNode);
+            Execute("DROP TABLE sqlconnector_source;");
+            Fact("brokenGroup", Troubles(brokenSource, "SqlDataGroupTrouble") == 1 ? "SqlDataGroupTrouble" : "none");
+            object queryWithoutConnector = Activator.CreateInstance(typeof(SQLConnector).Assembly.GetType("Ralvatix.ObjectModel.SQLConnector.DataSources.SqlConnectorDataSourceDescriptor"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { "Query", group }, null);
+            Fact("missingConnector", Troubles(queryWithoutConnector, "DataSourceDescriptorTrouble") == 1 ? "DataSourceDescriptorTrouble" : "none");
         }
 
         private void SaveLoad(string file)
