@@ -108,6 +108,8 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Assert.Equal("Group1/id,id1,my_id/1", facts["table"]);
             Assert.Equal("True/0", facts["schema"]);
             Assert.Equal("True", facts["cleared"]);
+            Assert.Equal("", facts["troublesWithGroup"]);
+            Assert.Equal("DataSourceTrouble", facts["troublesWithoutGroup"]);
         }
 
         [Fact]
@@ -178,7 +180,9 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
             Fact("init", StartHost(folder, "ConnectorsSQLConnector", registration, isTrial,
-                "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.Connectors.SQLConnector"));
+                "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService",
+                "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.Reporting.Core",
+                "Ralvatix.ObjectModel.Reports", "Ralvatix.Connectors.SQLConnector"));
             return RunScenario(folder, scenario);
         }
 
@@ -394,6 +398,26 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Fact("schema", (schema == sources[0].QuerySchema()) + "/" + schema.Rows.Count);
             sources[0].ClearCache();
             Fact("cleared", schema != sources[0].QuerySchema());
+
+            // The project check's rule, on a source of a report presentation: a source whose data group is gone is reported.
+            var presentation = (Ralvatix.ObjectModel.Reports.ReportPresentation)Ralvatix.ObjectModel.Wizards.WizardBase
+                .GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory).OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>()
+                .First(w => w.GetType().Name == "NewReportPresentationWizard").AddItem("Rep1", (ITaggedObject)((ITreeNode)connectorNode).StoredObject);
+            presentation.Report.DataSources.Add(sources[1]);
+            ObjectTreeNode second = connectorNode.Nodes.Cast<ObjectTreeNode>().First(node => node.Name == "Group2");
+            Ralvatix.Tools.HostFramework.HostConfiguration.Instance.IsUIEnabled = false;
+            Fact("troublesWithGroup", Troubles(sources[1]));
+            second.Parent.Nodes.Remove(second);
+            Fact("troublesWithoutGroup", Troubles(sources[1]));
+        }
+
+        private static string Troubles(object target)
+        {
+            var manager = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            manager.TroubleGroups.Clear();
+            manager.Verify(target);
+            return string.Join(";", manager.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name));
         }
 
         private sealed class ObjectProviderServices : IServiceProvider
