@@ -1019,7 +1019,8 @@ namespace Ralvatix.InterfaceProvider
             // they no longer refer to the old selection.
             bool tabUsed = false;
 
-            foreach (TD.SandDock.TabPage page in _tabControlOfProperties.TabPages)
+            // A copy: pages are removed on the way (Mono's page collection does not enumerate a copy as .NET's does).
+            foreach (TD.SandDock.TabPage page in new ArrayList(_tabControlOfProperties.TabPages))
             {
                 System.Type pageType = page.GetType();
                 foreach (System.Type tabType in tabsList)

@@ -263,7 +263,7 @@ namespace Ralvatix.ObjectModel.DataSources
         /// Default window: one month, aligned to whole minutes.
         /// </summary>
         private DateTimeInterval m_dateTimeInterval =
-            new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.FromBegin, 1, DateTimeUnit.Month);
+            new DateTimeInterval(1, DateTimeUnit.Month, DateTimeRounding.FromBegin, 1, DateTimeUnit.Minute);
 
         private string m_settingsGroup = String.Empty;
 

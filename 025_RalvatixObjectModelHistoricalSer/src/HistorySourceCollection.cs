@@ -229,11 +229,11 @@ namespace Ralvatix.ObjectModel.HistoricalService
             Constraints.CheckNotNull(node.StoredObject, "node.StoredObject");
             Constraints.CheckNotNullOrEmpty(tagName, "tagName");
             Constraints.CheckNotNullOrEmpty(attributeName, "attributeName");
-            // The locator is stored as a path relative to the node. The -1 index appends the new
-            // source, and that source still goes through the same checks as any insert.
+            // The locator is absolute (ids of item, tree and node), as the pens' builders make it. The -1
+            // index appends the new source, and that source still goes through the same checks as any insert.
             HistorySource source =
                 new HistorySource(
-                    ObjectTreeNodeLocator.Create((ObjectTreeNode)node, null, PathType.Relative),
+                    ObjectTreeNodeLocator.Create((ObjectTreeNode)node, null, PathType.Absolute),
                     tagName, attributeName, settingsGroup);
             InsertItem(-1, source);
         }

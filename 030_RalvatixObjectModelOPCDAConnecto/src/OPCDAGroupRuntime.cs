@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 					string itemId = Utilities.ChangeTagNameIfRequed(opcTag.OPCItem.ItemId, tagNamesChangeSettings);
 					m_itemToTag[itemId] = opcTag;
 					m_tagToItem[opcTag.Name] = itemId;
-					items.Add(new ItemToAdd { ItemId = itemId, AccessPath = opcTag.OPCItem.AccessPath, RequestedDataType = opcTag.OPCItem.RequestedDataType });
+					items.Add(new ItemToAdd { ItemId = itemId, AccessPath = opcTag.OPCItem.AccessPath ?? string.Empty, RequestedDataType = opcTag.OPCItem.RequestedDataType });
 				}
 			}
 			if (items.Count == 0)
@@ -294,6 +294,12 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 		{
 			if (exception != null)
 				SetErrorMessage(exception);
+			// Without data (the server is lost) the quality and error go to every item.
+			if (data == null)
+			{
+				lock (m_syncObject)
+					data = new List<ItemData>(System.Linq.Enumerable.Select(m_itemToTag.Keys, itemId => new ItemData { ItemId = itemId, Timestamp = DateTime.UtcNow }));
+			}
 			foreach (ItemData item in data)
 			{
 				OPCDATagDescriptor tag;

@@ -14,7 +14,8 @@
  * Empty lines and lines starting with '#' are skipped. Any machine name is answered from the same
  * list (Mono activates COM classes locally only). Without OPCENUM_SERVERS, OPCEnum counts as not
  * installed; it and other CLSIDs give REGDB_E_CLASSNOTREG. A listed CLSID in the OPC HDA 1.0
- * category is created as the HDA server stand-in of opchda.c.
+ * category is created as the HDA server stand-in of opchda.c, one in a DA 1.0/2.0 category as the
+ * DA server stand-in of opcda.c, one in the AE 1.0 category as the AE server stand-in of opcae.c.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -434,9 +435,15 @@ static const ServerListVtbl ServerListMethods =
 	ListQueryInterface, ListAddRef, ListRelease, ListEnumClassesOfCategories, ListGetClassDetails, ListCLSIDFromProgID
 };
 
-/* OPC HDA stand-in (opchda.c): answers the CLSIDs that the list names under the HDA 1.0 category. */
+/* OPC HDA, DA and AE stand-ins (opchda.c, opcda.c, opcae.c): answer the CLSIDs that the list names
+   under the HDA 1.0, a DA 1.0/2.0 or the AE 1.0 category. */
 HRESULT OPCHDACreateServer(const char *vendor, void *outer, const GUID *iid, void **object);
+HRESULT OPCDACreateServer(const char *vendor, void *outer, const GUID *iid, void **object);
+HRESULT OPCAECreateServer(const char *vendor, void *outer, const GUID *iid, void **object);
 static const GUID CATID_OPCHDAServer10 = { 0x7DE5B060, 0xE089, 0x11D2, { 0xA5, 0xE6, 0x00, 0x00, 0x86, 0x33, 0x93, 0x99 } };
+static const GUID CATID_OPCDAServer10 = { 0x63D5F430, 0xCFE4, 0x11D1, { 0xB2, 0xC8, 0x00, 0x60, 0x08, 0x3B, 0xA1, 0xFB } };
+static const GUID CATID_OPCDAServer20 = { 0x63D5F432, 0xCFE4, 0x11D1, { 0xB2, 0xC8, 0x00, 0x60, 0x08, 0x3B, 0xA1, 0xFB } };
+static const GUID CATID_OPCAEServer10 = { 0x58E13251, 0xAC87, 0x11D1, { 0x84, 0xD5, 0x00, 0x60, 0x8C, 0xB8, 0xA7, 0xE9 } };
 
 static HRESULT CreateListedServer(const GUID *clsid, void *outer, const GUID *iid, void **object)
 {
@@ -448,6 +455,15 @@ static HRESULT CreateListedServer(const GUID *clsid, void *outer, const GUID *ii
 		if (result == REGDB_E_CLASSNOTREG && SameGuid(&servers[i].clsid, clsid) && HasCategory(&servers[i], &CATID_OPCHDAServer10))
 		{
 			result = OPCHDACreateServer(servers[i].userType, outer, iid, object);
+		}
+		else if (result == REGDB_E_CLASSNOTREG && SameGuid(&servers[i].clsid, clsid)
+			&& (HasCategory(&servers[i], &CATID_OPCDAServer10) || HasCategory(&servers[i], &CATID_OPCDAServer20)))
+		{
+			result = OPCDACreateServer(servers[i].userType, outer, iid, object);
+		}
+		else if (result == REGDB_E_CLASSNOTREG && SameGuid(&servers[i].clsid, clsid) && HasCategory(&servers[i], &CATID_OPCAEServer10))
+		{
+			result = OPCAECreateServer(servers[i].userType, outer, iid, object);
 		}
 		free(servers[i].progId);
 		free(servers[i].userType);

@@ -60,7 +60,7 @@ typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 #define VARIANT_TAIL 8
 #define FILETIME_UNIX_EPOCH 116444736000000000LL
 
-static int SameGuid(const GUID *left, const GUID *right)
+int SameGuid(const GUID *left, const GUID *right)
 {
 	return memcmp(left, right, sizeof(GUID)) == 0;
 }
@@ -77,7 +77,7 @@ static const GUID IID_IOPCHDA_DataCallback = { 0x1F1217B9, 0xDEE0, 0x11D2, { 0xA
 
 /* ---- text helpers ---- */
 
-static char *ToUtf8(const WCHAR *text)
+char *ToUtf8(const WCHAR *text)
 {
 	size_t length = 0;
 	while (text != NULL && text[length] != 0)
@@ -114,7 +114,7 @@ static char *ToUtf8(const WCHAR *text)
 }
 
 /* UTF-8 to UTF-16; with a prefix, the result is a BSTR (byte count before the characters). */
-static WCHAR *ToWideText(const char *text, int bstr)
+WCHAR *ToWideText(const char *text, int bstr)
 {
 	size_t length = strlen(text), count = 0;
 	char *block = malloc((length + 1) * sizeof(WCHAR) + (bstr ? 4 : 0));
@@ -142,7 +142,7 @@ static WCHAR *ToWideText(const char *text, int bstr)
 	return wide;
 }
 
-static char *CopyString(const char *text, size_t length)
+char *CopyString(const char *text, size_t length)
 {
 	char *copy = malloc(length + 1);
 	if (copy != NULL)
@@ -211,7 +211,7 @@ static int ParseTime(const char *text, int64_t *fileTime)
 	return 1;
 }
 
-static int64_t Now(void)
+int64_t Now(void)
 {
 	struct timespec now;
 	clock_gettime(CLOCK_REALTIME, &now);
@@ -1361,7 +1361,7 @@ typedef struct
 	char **names;
 } EnumString;
 
-static EnumString *CreateEnumString(char **names, int count, int position);
+EnumString *CreateEnumString(char **names, int count, int position);
 
 static HRESULT EnumStringQueryInterface(EnumString *self, const GUID *iid, void **object)
 {
@@ -1434,7 +1434,7 @@ static const void *EnumStringMethods[] =
 };
 
 
-static EnumString *CreateEnumString(char **names, int count, int position)
+EnumString *CreateEnumString(char **names, int count, int position)
 {
 	EnumString *enumerator = calloc(1, sizeof(EnumString));
 	if (enumerator == NULL)

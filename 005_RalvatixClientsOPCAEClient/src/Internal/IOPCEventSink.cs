@@ -11,35 +11,31 @@ namespace Ralvatix.Clients.OPCAEClient.Internal
 
 	/// <summary>
 	/// One event as the OPC AE server hands it to IOPCEventSink.OnEvent (ONEVENTSTRUCT).
-	/// pEventAttributes points to dwNumEventAttrs VARIANTs.
+	/// pEventAttributes points to dwNumEventAttrs VARIANTs. The strings stay pointers to the
+	/// server's LPWSTRs (read by Interop), so that the array of events is blittable: Mono marshals
+	/// no array of non-blittable structs from native code.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 	struct OnEventStruct
 	{
 		public short wChangeMask;
 		public short wNewState;
-		[MarshalAs(UnmanagedType.LPWStr)]
-		public string szSource;
+		public IntPtr szSource;
 		public System.Runtime.InteropServices.ComTypes.FILETIME ftTime;
-		[MarshalAs(UnmanagedType.LPWStr)]
-		public string szMessage;
+		public IntPtr szMessage;
 		public int dwEventType;
 		public int dwEventCategory;
 		public int dwSeverity;
-		[MarshalAs(UnmanagedType.LPWStr)]
-		public string szConditionName;
-		[MarshalAs(UnmanagedType.LPWStr)]
-		public string szSubconditionName;
+		public IntPtr szConditionName;
+		public IntPtr szSubconditionName;
 		public short wQuality;
 		public short wReserved;
-		[MarshalAs(UnmanagedType.Bool)]
-		public bool bAckRequired;
+		public int bAckRequired;
 		public System.Runtime.InteropServices.ComTypes.FILETIME ftActiveTime;
 		public int dwCookie;
 		public int dwNumEventAttrs;
 		public IntPtr pEventAttributes;
-		[MarshalAs(UnmanagedType.LPWStr)]
-		public string szActorID;
+		public IntPtr szActorID;
 	}
 
 	#endregion

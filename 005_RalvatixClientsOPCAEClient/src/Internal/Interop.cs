@@ -25,21 +25,21 @@ namespace Ralvatix.Clients.OPCAEClient.Internal
 			{
 				OnEventStruct e = events[i];
 				EventNotification notification = new EventNotification();
-				notification.SourceID = e.szSource;
+				notification.SourceID = Marshal.PtrToStringUni(e.szSource);
 				notification.Time = GetDateTime(e.ftTime);
-				notification.Message = e.szMessage;
+				notification.Message = Marshal.PtrToStringUni(e.szMessage);
 				notification.EventType = (EventType)e.dwEventType;
 				notification.EventCategory = e.dwEventCategory;
 				notification.Severity = e.dwSeverity;
-				notification.ConditionName = e.szConditionName;
-				notification.SubConditionName = e.szSubconditionName;
+				notification.ConditionName = Marshal.PtrToStringUni(e.szConditionName);
+				notification.SubConditionName = Marshal.PtrToStringUni(e.szSubconditionName);
 				notification.ChangeMask = (ChangeMask)(e.wChangeMask & 0xFFFF);
 				notification.NewState = (NewState)e.wNewState;
 				notification.Quality = e.wQuality & 0xFFFF;
-				notification.AckRequired = e.bAckRequired;
+				notification.AckRequired = e.bAckRequired != 0;
 				notification.ActiveTime = GetDateTime(e.ftActiveTime);
 				notification.Cookie = e.dwCookie;
-				notification.ActorID = e.szActorID;
+				notification.ActorID = Marshal.PtrToStringUni(e.szActorID);
 				object[] values = GetVariants(e.pEventAttributes, e.dwNumEventAttrs, false);
 				for (int j = 0; j < values.Length; j++)
 				{

@@ -49,13 +49,16 @@ namespace Ralvatix.GraphicEngine
 		public event PropertyChangedEventHandler IsReadOnlyChanged;
 
 		/// <summary>
-		/// The engine's own custom-serializable types are read back through their Create methods;
+		/// The engine's own custom-serializable types are read back through their Create methods, and a
+		/// primitive property dragged from the primitives tree is bound through the engine's binder factory;
 		/// nothing else registers them (the plug-ins register theirs in their initializers).
 		/// </summary>
 		static Primitive()
 		{
 			ObjectFactory.Register(typeof(BasePrimitives.ControlHost), BasePrimitives.ControlHost.Create);
 			ObjectFactory.Register(typeof(Bindings.PrimitivePropertyLocator), Bindings.PrimitivePropertyLocator.Create);
+			Ralvatix.Tools.Binding.ObjectBinderFactory.RegisterFactory(new Bindings.PrimitivePropertyBinderFactory());
+			Ralvatix.Tools.Binding.Locator.RegisterFindValidContextStrategy(typeof(Primitive), typeof(Mnemoscheme), new Bindings.FindValidContextFromPrimitiveToMnemoschemeStrategy());
 		}
 
 		protected Primitive()
@@ -190,17 +193,23 @@ namespace Ralvatix.GraphicEngine
 		public virtual float Width
 		{
 			get { return m_fWidth; }
-			set { SetWidthAndHeight(value, m_fHeight); }
+			set { Size = new SizeF(value, m_fHeight); }
 		}
 
 		public virtual float Height
 		{
 			get { return m_fHeight; }
-			set { SetWidthAndHeight(m_fWidth, value); }
+			set { Size = new SizeF(m_fWidth, value); }
+		}
+
+		/// <summary>Sets both sizes in one step through <see cref="Size"/> (which RtfText follows).</summary>
+		public void SetWidthAndHeight(float width, float height)
+		{
+			Size = new SizeF(width, height);
 		}
 
 		/// <summary>Sets both sizes in one step and tells the primitive (<see cref="OnChangeSizes"/>).</summary>
-		public void SetWidthAndHeight(float width, float height)
+		private void ChangeSizes(float width, float height)
 		{
 			float oldWidth = m_fWidth;
 			float oldHeight = m_fHeight;
@@ -265,7 +274,7 @@ namespace Ralvatix.GraphicEngine
 		public virtual SizeF Size
 		{
 			get { return new SizeF(Width, Height); }
-			set { Width = value.Width; Height = value.Height; }
+			set { ChangeSizes(value.Width, value.Height); }
 		}
 
 		[Browsable(false)]

@@ -12,7 +12,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 	/// Runs its algorithm when one of its events is raised.
 	/// </summary>
 	[Serializable]
-	public class Reaction : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState
+	public class Reaction : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable
 	{
 		private EventCollection m_events = new EventCollection();
 		private Algorithm m_algorithm;
@@ -106,14 +106,21 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 			set { m_name = value; }
 		}
 
+		/// <summary>"client.Reaction.name": the name the script browser shows and the show-script helpers look for.</summary>
 		public string FullName
 		{
-			get { return Client == null ? m_name : Client.GetPath(PathType.Name) + "." + m_name; }
+			get { return Client == null ? m_name : ClientName(Client) + "." + Resources.Strings.Reaction + "." + m_name; }
 		}
 
 		public string DisplayName
 		{
 			get { return m_algorithm == null ? m_name : m_name + " (" + m_algorithm.DefaultName + ")"; }
+		}
+
+		internal static string ClientName(IScriptModuleClient client)
+		{
+			Ralvatix.Tools.INamed named = client as Ralvatix.Tools.INamed;
+			return named != null ? named.Name : client.GetPath(PathType.Name);
 		}
 
 		public bool IsVisibleName
@@ -187,6 +194,12 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 			}
 		}
 
+		/// <summary>Down to its algorithm (the verification and the script-name walks reach it so), up to its client.</summary>
+		public void AcceptVisitor(Ralvatix.Tools.TreeWalking.Visitor visitor)
+		{
+			visitor.Visit(this, visitor.IsGoChild() ? (m_algorithm == null ? new object[0] : new object[] { m_algorithm }) : new object[] { Client });
+		}
+
 		public object Clone()
 		{
 			Reaction clone = (Reaction) MemberwiseClone();
@@ -210,7 +223,7 @@ namespace Ralvatix.GraphicEngine
 	/// Drives the property <see cref="Name"/> of its client by its algorithm.
 	/// </summary>
 	[Serializable]
-	public class Transformation : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState
+	public class Transformation : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable
 	{
 		private string m_name;
 		private Algorithm m_algorithm;
@@ -243,9 +256,10 @@ namespace Ralvatix.GraphicEngine
 			set { m_name = value; }
 		}
 
+		/// <summary>"client.Transformation.name": the name the script browser shows and the show-script helpers look for.</summary>
 		public string FullName
 		{
-			get { return m_client == null ? m_name : m_client.GetPath(PathType.Name) + "." + m_name; }
+			get { return m_client == null ? m_name : Algorithms.Reactions.Reaction.ClientName(m_client) + "." + Resources.Strings.Transformation + "." + m_name; }
 		}
 
 		public string PropertyDisplayName { get; set; }
@@ -320,6 +334,12 @@ namespace Ralvatix.GraphicEngine
 				m_algorithm.Client = m_client;
 				m_algorithm.PropertyName = m_name;
 			}
+		}
+
+		/// <summary>Down to its algorithm (the verification and the script-name walks reach it so), up to its client.</summary>
+		public void AcceptVisitor(Ralvatix.Tools.TreeWalking.Visitor visitor)
+		{
+			visitor.Visit(this, visitor.IsGoChild() ? (m_algorithm == null ? new object[0] : new object[] { m_algorithm }) : new object[] { Client });
 		}
 
 		public object Clone()

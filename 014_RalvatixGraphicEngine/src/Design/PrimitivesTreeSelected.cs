@@ -1360,11 +1360,13 @@ namespace Ralvatix.GraphicEngine.Design
         if (index == -1)
           parentNode.Nodes.Add(node);
         else
-          parentNode.Nodes.Insert(index, node);
+          // Only the selected items have nodes, so the model index may pass the node count: .NET
+          // inserts such a node last, Mono throws; SortChildNodes orders them afterwards.
+          parentNode.Nodes.Insert(Math.Min(index, parentNode.Nodes.Count), node);
       }
       else
       {
-        if (index != -1)
+        if (index == -1)
           _primitivesTreeView.Nodes.Add(node);
         else
           _primitivesTreeView.Nodes.Insert(index, node);

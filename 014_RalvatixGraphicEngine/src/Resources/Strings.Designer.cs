@@ -263,6 +263,12 @@ namespace Ralvatix.GraphicEngine.Resources {
             }
         }
 
+        internal static string Transformation {
+            get {
+                return ResourceManager.GetString("Transformation", resourceCulture);
+            }
+        }
+
         internal static string Reactions_will_be_cleared {
             get {
                 return ResourceManager.GetString("Reactions_will_be_cleared", resourceCulture);

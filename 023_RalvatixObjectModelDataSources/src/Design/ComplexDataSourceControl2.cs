@@ -126,8 +126,8 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                              {
                                  AggregateType = AggregateType.Middle,
                                  DateTimeInterval = new DateTimeInterval(
-                                     1, DateTimeUnit.Second, DateTimeRounding.FromBegin, 1,
-                                     DateTimeUnit.Year),
+                                     1, DateTimeUnit.Year, DateTimeRounding.FromBegin, 1,
+                                     DateTimeUnit.Second),
                                  InvalidNames = GetInvalidNames(String.Empty)
                              };
 

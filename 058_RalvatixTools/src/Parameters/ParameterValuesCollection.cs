@@ -16,7 +16,7 @@ namespace Ralvatix.Tools.Parameters
         }
 
         /// <summary>
-        /// Значение параметра с указанным именем; null, если такого нет.
+        /// Значение параметра с указанным именем; ParameterValue.Empty, если такого нет.
         /// </summary>
         public ParameterValue this[string name]
         {
@@ -24,7 +24,7 @@ namespace Ralvatix.Tools.Parameters
             {
                 using (new Lock(Synchronizer))
                 {
-                    return InnerList.FirstOrDefault(item => item.Name == name);
+                    return InnerList.FirstOrDefault(item => item.Name == name) ?? ParameterValue.Empty;
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
@@ -62,6 +63,36 @@ namespace Ralvatix.Tests.DataSources
             Assert.Equal(descriptor.GetType(), copy.GetType());
             Assert.Equal("Table2", copy.Name);
             Assert.Equal(descriptor.GetExplotableParameters(), copy.GetExplotableParameters());
+        }
+
+        [Fact]
+        public void AnOldAggregateTableStillLoadsAndBecomesTheCurrentDescriptorWithItsColumns()
+        {
+            Assert.True(Initialized.Value);
+            Assembly dataSources = typeof(Ralvatix.ObjectModel.DataSources.AggregateType).Assembly;
+            Type oldType = dataSources.GetType("Ralvatix.ObjectModel.DataSources.ComplexDataSource", true);
+            Type columnType = dataSources.GetType("Ralvatix.ObjectModel.DataSources.ColumnSettings", true);
+            var old = Activator.CreateInstance(oldType, "OldTable");
+            Array columns = Array.CreateInstance(columnType, 1);
+            columns.SetValue(Activator.CreateInstance(columnType, "Level", Ralvatix.Tools.AttributeValue.TypeCode.Double,
+                new Ralvatix.ObjectModel.Binding.AttributeDescriptorLocator[0], true, Ralvatix.ObjectModel.DataSources.AggregateType.Sum,
+                new Ralvatix.Tools.DateTimeTools.DateTimeInterval(1, Ralvatix.Tools.DateTimeTools.DateTimeUnit.Day,
+                    Ralvatix.Tools.DateTimeTools.DateTimeRounding.FromBegin, 1, Ralvatix.Tools.DateTimeTools.DateTimeUnit.Hour), "G", "", "", ""), 0);
+            oldType.GetProperty("Columns").SetValue(old, columns, null);
+
+            // An old project holds it binary-serialized.
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, old);
+            stream.Position = 0;
+            var loaded = (Ralvatix.Reporting.Core.Model.ReportDataSource)formatter.Deserialize(stream);
+
+            DataSourceDescriptor descriptor = loaded.ToDataSourceDescriptor();
+            Assert.Equal("ComplexDataSource2Descriptor", descriptor.GetType().Name);
+            Assert.Equal("OldTable", descriptor.Name);
+            var copied = (Array)descriptor.GetType().GetProperty("Columns").GetValue(descriptor, null);
+            Assert.Equal("Level/Sum/G", string.Join(",", copied.Cast<object>().Select(column => columnType.GetProperty("Name").GetValue(column, null) + "/"
+                + columnType.GetProperty("AggregateType").GetValue(column, null) + "/" + columnType.GetProperty("SettingsGroup").GetValue(column, null))));
         }
     }
 }

@@ -5,11 +5,17 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine;
+using Ralvatix.GraphicEngine.Algorithms;
+using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.GraphicEngine.Manager;
+using Ralvatix.GraphicEngine.PropertyTabs;
 using Ralvatix.GraphicEngine.Primitives;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.Tests.InterfaceProvider;
+using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.Tools.UIBlocks.Wizard;
+using TD.SandBar;
 using Xunit;
 using EngineManager = Ralvatix.GraphicEngine.Manager.Manager;
 
@@ -57,6 +63,22 @@ namespace Ralvatix.Tests.GraphicEngineManager
                 Assert.False(manager.DesignMode);
                 manager.StopImitation();
                 Assert.True(manager.DesignMode);
+
+                // A move of the window's scroll bar scrolls the host.
+                typeof(ScrollingControl).GetMethod("OnScroll", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(surface, new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, 0, 50, ScrollOrientation.HorizontalScroll) });
+                Assert.Equal(50, manager.HostOnControl.ScrollPosition.X);
+
+                // OnLoad gives primitives the animation and reaction tabs on the property window, not the mimic.
+                manager.OnLoad();
+                var ellipse = new Ellipse();
+                mimic.Items.Add(ellipse);
+                Shell.Instance.PropertyWindow.DisplayProperty(ellipse, false);
+                Assert.Contains(typeof(ReactionsTabPage), Tabs());
+                Assert.Contains(typeof(TransformationsTabPage), Tabs());
+                Shell.Instance.PropertyWindow.DisplayProperty(mimic, false);
+                Assert.DoesNotContain(typeof(ReactionsTabPage), Tabs());
+                Shell.Instance.PropertyWindow.DisplayProperty(null, false);
 
                 form.Dispose();
                 Assert.Null(mimic.Host);
@@ -155,6 +177,236 @@ namespace Ralvatix.Tests.GraphicEngineManager
                 handler.OnMouseDown(surface, new MouseEventArgs(MouseButtons.Left, 1, 200, 150, 0));
                 Assert.Equal(2, seen.Count);
                 host.Dispose();
+                form.Dispose();
+            });
+        }
+
+        private static List<Type> Tabs()
+        {
+            var pages = new List<Type>();
+            var window = (Control)Shell.Instance.PropertyWindow;
+            var pending = new Stack<Control>(new[] { window });
+            while (pending.Count > 0)
+            {
+                Control control = pending.Pop();
+                if (control is TD.SandDock.TabPage)
+                    pages.Add(control.GetType());
+                foreach (Control child in control.Controls)
+                    pending.Push(child);
+            }
+            return pages;
+        }
+
+        private static Command Registered(Guid id)
+        {
+            if (Shell.Instance.GetCommand(UICommandsRegistrator.ViewZoomInCommandId) == null)
+            {
+                new Ralvatix.GraphicEngine.Manager.AssemblyInitializer().Initialize();
+            }
+            return Shell.Instance.GetCommand(id);
+        }
+
+        // Jobs 3 (014 job 9): "copy reactions" copies the focused primitive's reactions, animations and arguments
+        // to the other selected one; "clean" shows the wizard, which removes what its pages tick; the context menu
+        // offers the Order and Group submenus over a primitive and the mimic's verbs, which run through OnCommand.
+        [Fact]
+        public void ActionsCopyAndCleanReactionsAndTheContextMenuRunsTheMimicsVerbs()
+        {
+            ShellUi.Run(delegate
+            {
+                Form form;
+                ScrollingControl surface;
+                Mnemoscheme mimic;
+                EngineManager manager = OpenWindow(out form, out surface, out mimic);
+                var host = (HostOnControlDesign)manager.HostOnControl;
+                var source = new Ellipse { Name = "Source", X = 10, Y = 10 };
+                source.SetWidthAndHeight(40, 40);
+                var target = new Ellipse { Name = "Target", X = 100, Y = 10 };
+                target.SetWidthAndHeight(40, 40);
+                mimic.Items.Add(source);
+                mimic.Items.Add(target);
+                source.ScriptModule.ArgumentEngine.Arguments.Add(new Argument("Level", Ralvatix.Tools.AttributeValue.TypeCode.Single));
+                var reaction = new Reaction { Name = "Start" };
+                source.Reactions.Add(reaction);
+                reaction.Algorithm = new AlgorithmUserScript();
+                Transformation rotation = Transformation.Create(source, "RotationAngle");
+                source.Transformations.Add(rotation);
+                rotation.Algorithm = new AlgorithmUserScript();
+                target.Transformations.Add(Transformation.Create(target, "RotationAngle"));
+
+                Command copyReactions = Registered(UICommandsRegistrator.ActionCopyReactionsCommandId);
+                host.Select(target, SelectModes.New);
+                manager.OnUIUpdate(copyReactions);
+                Assert.False(copyReactions.Enabled);   // two items needed
+                host.Select(source, SelectModes.Add);  // the focused one is the source
+                manager.OnUIUpdate(copyReactions);
+                Assert.True(copyReactions.Enabled);
+                manager.OnCommand(copyReactions);
+                Reaction copied = Assert.Single(target.Reactions);
+                Assert.NotSame(reaction, copied);
+                Assert.Same(target, copied.Client);
+                Assert.IsType<AlgorithmUserScript>(target.Transformations[0].Algorithm);
+                Assert.Equal("Level", Assert.Single(target.ScriptModule.ArgumentEngine.Arguments).Name);
+
+                // Clean: the pages come ticked; keep the target's ticks (first page), untick the source's (second), then OK.
+                Action<Form, bool> tick = (wizard, value) =>
+                {
+                    foreach (string list in new[] { "_listViewReactions", "_listViewTransformations" })
+                        foreach (ListViewItem item in ((ListView)wizard.Controls.Find(list, true).Single()).Items)
+                            item.Checked = value;
+                };
+                Action<Form, string> press = (wizard, button) => ((Button)wizard.Controls.Find(button, true).Single()).PerformClick();
+                Action<Form>[] steps =
+                {
+                    wizard => { tick(wizard, true); press(wizard, "_btnNext"); },
+                    wizard => { tick(wizard, false); press(wizard, "_btnNext"); },
+                    wizard => press(wizard, "_btnOK"),
+                };
+                int step = 0;
+                using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    timer.Tick += delegate
+                    {
+                        Form wizard = Application.OpenForms.OfType<WizardBaseForm>().FirstOrDefault();
+                        if (wizard == null)
+                            return;
+                        if (step < steps.Length)
+                            steps[step++](wizard);
+                        else
+                            wizard.Close();
+                    };
+                    timer.Start();
+                    manager.OnCommand(Registered(UICommandsRegistrator.ActionCleanReactionsAnimationsCommandId));
+                }
+                Assert.Empty(target.Reactions);
+                Assert.Null(target.Transformations[0].Algorithm);
+                Assert.Same(reaction, Assert.Single(source.Reactions));
+                Assert.NotNull(rotation.Algorithm);
+
+                var menu = new MenuBarItem();
+                host.Select(null, SelectModes.New);
+                manager.OnInitContextMenu(new Point(30, 30), new ContextMenuInfo(menu));
+                var texts = menu.Items.Cast<ToolbarItemBase>().Select(item => item.Text).ToList();
+                Assert.Contains("Order", texts);
+                Assert.DoesNotContain("Group", texts);   // nothing to group
+                Command selectAll = menu.Items.Cast<ToolbarItemBase>().Select(item => item.Tag).OfType<MenuTag>()
+                    .Select(tag => tag.Command).Single(command => command.IsVerbCommand);
+                Assert.True(selectAll.Enabled);
+                manager.OnCommand(selectAll);
+                Assert.Equal(2, host.Selection.Items.Count);
+                form.Dispose();
+            });
+        }
+
+        // Job 3: the action commands follow the selection (align two items, equal spacing three, rotate only rotable
+        // ones), phases set and show the mimic's VisibleMask, and a read-only scheme disables and ignores the actions.
+        // Job 6: a runtime manager's imitation only flips its mode flags.
+        [Fact]
+        public void ActionCommandsFollowTheSelectionPhasesAndAReadOnlyScheme()
+        {
+            ShellUi.Run(delegate
+            {
+                Form form;
+                ScrollingControl surface;
+                Mnemoscheme mimic;
+                EngineManager manager = OpenWindow(out form, out surface, out mimic);
+                var host = (HostOnControlDesign)manager.HostOnControl;
+                var shapes = new[] { new Ellipse { X = 10, Y = 10 }, new Ellipse { X = 60, Y = 40 }, new Ellipse { X = 150, Y = 20 } };
+                foreach (Ellipse shape in shapes)
+                {
+                    shape.SetWidthAndHeight(20, 20);
+                    mimic.Items.Add(shape);
+                }
+                Command alignLeft = Registered(UICommandsRegistrator.ActionAlignLeftCommandId);
+                Command spacing = Registered(UICommandsRegistrator.ActionHorizontAlignCommandId);
+                Command rotate = Registered(UICommandsRegistrator.ActionRightRotateCommandId);
+                Func<Command, bool> enabled = command =>
+                {
+                    manager.OnUIUpdate(command);
+                    return command.Enabled;
+                };
+                host.Select(shapes[0], SelectModes.New);
+                Assert.False(enabled(alignLeft));
+                Assert.True(enabled(rotate));
+                host.Select(shapes[1], SelectModes.Add);
+                Assert.True(enabled(alignLeft));
+                Assert.False(enabled(spacing));
+                host.Select(shapes[2], SelectModes.Add);
+                Assert.True(enabled(spacing));
+                manager.OnCommand(alignLeft);
+                Assert.All(shapes, shape => Assert.Equal(150f, shape.X));   // to the focused (last selected) one
+                manager.OnCommand(rotate);
+                Assert.All(shapes, shape => Assert.Equal(90f, shape.RotationAngle));
+
+                Command phase2 = Registered(UICommandsRegistrator.PhasesShowPhase2CommandId);
+                Command phase1 = Registered(UICommandsRegistrator.PhasesShowPhase1CommandId);
+                manager.OnCommand(phase2);
+                Assert.Equal(VisibleParam.Phase2, mimic.VisibleMask);
+                manager.OnUIUpdate(phase2);
+                manager.OnUIUpdate(phase1);
+                Assert.True(phase2.Pushed);
+                Assert.False(phase1.Pushed);
+
+                mimic.SetReadOnly(true);
+                Assert.False(enabled(rotate));
+                manager.OnCommand(rotate);
+                Assert.All(shapes, shape => Assert.Equal(90f, shape.RotationAngle));
+                form.Dispose();
+
+                var runtimeForm = new Form();
+                var runtime = new EngineManager(runtimeForm, new ScrollingControl(), null, false);
+                Assert.Throws<Exception>(() => runtime.StartImitation());
+                runtime.Run(false);
+                Assert.IsType<HostOnControlRuntime>(runtime.HostOnControl);
+                var shown = new Mnemoscheme { Name = "Shown" };
+                runtime.AttachMnemoscheme(shown);
+                runtime.StopImitation();
+                Assert.True(shown.DesignMode);
+                runtime.StartImitation();
+                Assert.False(shown.DesignMode);
+                Assert.False(runtime.DesignMode);
+                runtimeForm.Dispose();
+            });
+        }
+
+        // Job 4: a click selects the primitive under it, an arrow key moves the selection, a drag on empty space
+        // selects by a band, and Delete removes the selection.
+        [Fact]
+        public void ClickArrowsBandAndDeleteEditTheSelection()
+        {
+            ShellUi.Run(delegate
+            {
+                Form form;
+                ScrollingControl surface;
+                Mnemoscheme mimic;
+                OpenWindow(out form, out surface, out mimic);
+                var host = (HostOnControlDesign)mimic.Host;
+                var handler = (DesignHandler)host.Handler;
+                var a = new Ellipse { X = 20, Y = 20 };
+                a.SetWidthAndHeight(40, 40);
+                var c = new Ellipse { X = 100, Y = 20 };
+                c.SetWidthAndHeight(40, 40);
+                mimic.Items.Add(a);
+                mimic.Items.Add(c);
+                Action<MouseButtons, int, int> press = (button, x, y) => handler.OnMouseDown(surface, new MouseEventArgs(button, 1, x, y, 0));
+                Action<int, int> release = (x, y) => handler.OnMouseUp(surface, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+
+                press(MouseButtons.Left, 40, 40);
+                release(40, 40);
+                Assert.Same(a, host.Selected);
+                Assert.Single(host.Selection.Items);
+
+                handler.OnKeyDown(surface, new KeyEventArgs(Keys.Right));
+                Assert.True(a.X > 20);
+                Assert.Equal(100f, c.X);
+
+                press(MouseButtons.Left, 5, 5);
+                handler.OnMouseMove(surface, new MouseEventArgs(MouseButtons.Left, 0, 200, 100, 0));
+                release(200, 100);
+                Assert.Equal(2, host.Selection.Items.Count);
+
+                handler.OnKeyUp(surface, new KeyEventArgs(Keys.Delete));
+                Assert.Empty(mimic.Items);
                 form.Dispose();
             });
         }

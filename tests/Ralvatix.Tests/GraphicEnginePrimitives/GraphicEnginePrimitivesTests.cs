@@ -1,15 +1,30 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
 using Ralvatix.GraphicEngine;
+using Ralvatix.GraphicEngine.Algorithms;
+using Ralvatix.GraphicEngine.Algorithms.Reactions;
+using Ralvatix.GraphicEngine.Bindings;
 using Ralvatix.GraphicEngine.Primitives;
+using Ralvatix.GraphicEngine.Primitives.Algorithms;
 using Ralvatix.InterfaceProvider;
+using Ralvatix.InterfaceProvider.Interfaces;
 using Ralvatix.Tests.InterfaceProvider;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.Scripting.Arguments;
+using Ralvatix.Tools.Scripting.ScriptEditor;
 using Xunit;
 using Rectangle = Ralvatix.GraphicEngine.Primitives.Rectangle;
 
@@ -126,7 +141,306 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.NotEqual(add.Id, delete.Id);
             Assert.True(line.DoVerb(delete.Id, first, null));
             Assert.Equal(2, line.VertexList.Count);
+
+            // The polygon, the closed twin: its closing edge (last vertex back to the first) takes a vertex too.
+            var polygon = new Polygon { X = 10, Y = 100 };
+            polygon.SetWidthAndHeight(100, 50);
+            mimic.Items.Add(polygon);
+            var onClosingEdge = new PointF(0, 25);
+            Verb addToPolygon = (Verb)Assert.Single(polygon.GetVerbByPoint(onClosingEdge));
+            Assert.True(polygon.DoVerb(addToPolygon.Id, onClosingEdge, null));
+            Assert.Equal(5, polygon.VertexList.Count);
+            Assert.Equal(onClosingEdge, (PointF)polygon.VertexList[4]);
             host.Dispose();
+        }
+
+        // Job 7: the slider's script calls FunctionExpression; a drag moves the element along its path line,
+        // clamped to the ends, and writes MinValue + L*(Max-Min)/length (mirrored for InverseScale) to the bound value.
+        [Fact]
+        public void SliderMovesAlongItsPathLineAndWritesTheScaledValue()
+        {
+            var mimic = new Mnemoscheme { Name = "Screen" };
+            mimic.SetWidthAndHeight(400, 200);
+            var path = new PathLine { Name = "Path", X = 10, Y = 50 };
+            path.SetWidthAndHeight(200, 0);
+            var knob = new Ellipse { Name = "Knob", X = 0, Y = 40 };
+            knob.SetWidthAndHeight(20, 20);
+            var tank = new Ellipse { Name = "Tank" };
+            mimic.Items.Add(path);
+            mimic.Items.Add(knob);
+            mimic.Items.Add(tank);
+            var binder = new PrimitivePropertyBinder(PrimitivePropertyLocator.Create(tank, "Width", mimic, Ralvatix.Tools.Binding.PathType.Absolute), new ExchangeStrategy());
+            var argument = new Argument("Level", AttributeValue.TypeCode.Single);
+            argument.BoundValue = binder.ConnectToBindManager(mimic);
+            knob.ScriptModule.ArgumentEngine.Arguments.Add(argument);
+            mimic.BindManager.Start();
+            var slider = new AlgorithmSlider();
+            var reaction = new Reaction { Name = "Slide" };
+            knob.Reactions.Add(reaction);
+            reaction.Algorithm = slider;
+            slider.SliderInfo.PathInfo = new SliderPathInfo(path.Id, path.Name);
+            slider.SliderInfo.NameForScript = "Level";
+            slider.SliderInfo.MaxValue = 100;
+            Assert.Contains("AlgorithmSlider.FunctionExpression(sender, e, _Level, Client as IScriptModuleClient, new Guid(\"" + slider.Id + "\"));", slider.GenerateScript());
+
+            Action<int> drag = x => AlgorithmSlider.FunctionExpression(knob, new DraggingEventArgs { MousePosition = new Point(x, 90) }, argument.BoundValue, knob, slider.Id);
+            drag(110);
+            Assert.Equal(new PointF(110, 40), knob.Location);   // the centre on the line, 110 from its start
+            Assert.Equal(55f, tank.Width);
+            drag(500);
+            Assert.Equal(200f, knob.X);   // clamped to the line's end
+            Assert.Equal(100f, tank.Width);
+            slider.SliderInfo.ScaleDirection = ScaleDirection.InverseScale;
+            drag(110);
+            Assert.Equal(45f, tank.Width);
+            mimic.BindManager.Stop();
+        }
+
+        private static T Find<T>(Control control) where T : Control
+        {
+            if (control is T found)
+                return found;
+            foreach (Control child in control.Controls)
+            {
+                T inner = Find<T>(child);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
+        }
+
+        // Job 8 (and 014's job 5): the show-script helper finds the reaction by "<owner>.<category>.<name>" and opens
+        // its user script in a document window of the shell, titled with the client's script path.
+        [Fact]
+        public void ShowScriptOpensTheReactionsUserScriptInTheShell()
+        {
+            ShellUi.Run(delegate
+            {
+                Assert.NotNull(ShellUi.Frame);
+                var mimic = new Mnemoscheme { Name = "Screen" };
+                var pump = new Ellipse { Name = "Pump" };
+                mimic.Items.Add(pump);
+                var reaction = new Reaction { Name = "Start" };
+                pump.Reactions.Add(reaction);
+                var script = new AlgorithmUserScript { Expression = "int started = 1;" };
+                reaction.Algorithm = script;
+
+                new PrimitiveShowScriptHelper().ShowScript(pump, "Screen.Pump.Other.Start");
+                Assert.Null(Shell.Instance.GetWnd(pump));
+                new PrimitiveShowScriptHelper().ShowScript(pump, "Screen.Pump.Reaction.Start");
+                IWnd window = Shell.Instance.GetWnd(pump);
+                Assert.NotNull(window);
+                Assert.Equal(pump.GetPath(Ralvatix.Tools.Scripting.PathType.Full) + @"\" + script.DefaultName, window.Text);
+                ScriptEditorControlEx editor = Find<ScriptEditorControlEx>(window.Control);
+                Assert.Contains("int started = 1;", editor.ScriptCode);
+
+                // Typed code is saved into the algorithm by the window's Save command.
+                Find<TextBoxBase>(editor).Text = "int started = 2;";
+                Guid saveId = new Guid("2061D971-095B-4610-8444-325FDA5F70D8");
+                Command save = Shell.Instance.GetCommand(saveId.ToString())
+                    ?? Shell.Instance.CreateCommand(ShellUi.CreateGroup(), new CommandInfo { GUID = saveId, Text = "Save" });
+                ((ICommandSink)window.Editor).OnCommand(save);
+                Assert.Equal("int started = 2;", script.Expression);
+                window.Close();
+            });
+        }
+
+        // The owner of a mimic as 047's presentation serves it: the project's files and its own file's path.
+        private sealed class Project : IServiceProvider, IFileLoadService, IPathProvider
+        {
+            internal readonly List<string> Loaded = new List<string>();
+            public string FullFileName => "/plant/project/Screen.mnm";
+            public object GetService(Type serviceType) => serviceType == typeof(IFileLoadService) ? this : null;
+            public bool IsFileExist(string fileName) => true;
+
+            public byte[] LoadFile(string fileName)
+            {
+                Loaded.Add(fileName);
+                using (var bitmap = new Bitmap(30, 20))
+                using (var stream = new MemoryStream())
+                {
+                    bitmap.Save(stream, ImageFormat.Png);
+                    return stream.ToArray();
+                }
+            }
+        }
+
+        private sealed class FilesOnly : IServiceProvider
+        {
+            public object GetService(Type serviceType) => null;
+        }
+
+        // Job 4: the picture loads through the owner's file service, its path is kept relative to the owner's file
+        // (or refused as relative where there is none), %ImageLibrary% stays in the stored path, "size to image" takes
+        // the picture's size, and BinaryBuffer carries the bytes through the custom serializer.
+        [Fact]
+        public void ImageLoadsThroughItsOwnerAndKeepsItsPathOrItsBytes()
+        {
+            StartPlugIn();
+            var project = new Project();
+            var mimic = new Mnemoscheme { Name = "Screen", MnemoschemeOwner = project };
+            var image = new Ralvatix.GraphicEngine.Primitives.Image();
+            mimic.Items.Add(image);
+            image.FilePath = "/plant/project/pictures/pump.png";
+            Assert.Equal(new[] { "/plant/project/pictures/pump.png" }, project.Loaded);
+            Assert.Equal(ImageFilePathType.Relative, image.PathType);
+            Assert.Equal("/plant/project/pictures/pump.png", image.FilePath);
+            Assert.True(image.DoVerb(new Guid("16179F9A-0DC5-44EF-BBC1-D2B559067F61"), PointF.Empty, null));
+            Assert.Equal(new SizeF(30, 20), image.Size);
+
+            image.SaveMode = ImageSaveMode.BinaryBuffer;
+            var stream = new MemoryStream();
+            new CustomSerializer().Serialize(stream, image);
+            stream.Position = 0;
+            var copy = new CustomSerializer().Deserialize<Ralvatix.GraphicEngine.Primitives.Image>(stream);
+            Assert.Equal(new Size(30, 20), copy.Bitmap.Size);   // no owner to load from: the bytes came along
+
+            var other = new Mnemoscheme { Name = "Other", MnemoschemeOwner = new FilesOnly() };
+            var library = new Ralvatix.GraphicEngine.Primitives.Image();
+            other.Items.Add(library);
+            library.FilePath = Path.Combine(PathMacroses.Macroses["%ImageLibrary%"], "valve.png");
+            Assert.Throws<ArgumentException>(() => library.PathType = ImageFilePathType.Relative);
+            var info = new SerializationInfo(typeof(Ralvatix.GraphicEngine.Primitives.Image), new FormatterConverter());
+            library.GetObjectData(info, new StreamingContext());
+            Assert.StartsWith("%ImageLibrary%", info.GetString("FilePath"));
+        }
+
+        // Job 5: the interval factor is offered on the grid only for the Factor interval type, and the text wraps at
+        // the primitive's width.
+        [Fact]
+        public void RichTextOffersItsFactorOnlyForFactorIntervalsAndWrapsAtItsWidth()
+        {
+            var text = new RtfText();
+            Assert.Null(TypeDescriptor.GetProperties(text)["RtfTextIntervalFactor"]);
+            text.RtfTextIntervalType = RtfTextIntervalType.Factor;
+            Assert.NotNull(TypeDescriptor.GetProperties(text)["RtfTextIntervalFactor"]);
+
+            text.TextColor = Color.Black;
+            text.Text = "WWWW WWWW";
+            Func<float, int> inkRows = width =>
+            {
+                text.SetWidthAndHeight(width, 100);
+                using (var bitmap = new Bitmap(200, 100))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    text.Draw(g, null);
+                    int rows = 0;
+                    for (int y = 0; y < 100; y++)
+                        for (int x = 0; x < 200; x++)
+                            if (bitmap.GetPixel(x, y).A != 0)
+                            {
+                                rows = y;
+                                break;
+                            }
+                    return rows;
+                }
+            };
+            int narrow = inkRows(70), wide = inkRows(190);
+            Assert.True(narrow > wide + 10, narrow + " " + wide);   // narrow: the second word goes to a line below
+        }
+
+        // Stands in for what a table's argument is bound to in the program (a query's result): it gives one DataTable.
+        private sealed class QueryBinder : ObjectBinder
+        {
+            internal readonly DataTable Data;
+
+            internal QueryBinder(Locator locator, DataTable data) : base(locator, new ExchangeStrategy())
+            {
+                Data = data;
+            }
+
+            public override BoundValue ConnectToBindManager(object context) => new Result(this);
+            public override void DisconnectFromBindManager(object context) { }
+
+            private sealed class Result : BoundValue
+            {
+                internal Result(QueryBinder binder) : base(binder) { }
+                public override AttributeValue GetValue() => new AttributeValue((object)((QueryBinder)Binder).Data);
+                public override void SetValue(AttributeValue value) { }
+                protected override void AdviseToDataSource() { }
+                protected override void UnadviseFromDataSource() { }
+            }
+        }
+
+        // Job 6: leaving design mode binds the table's DataSource argument and reads its DataTable on a worker;
+        // a column is mapped by its ColumnName, rows are shifted by DataSourceRecordIndex, an unspecified time comes
+        // back as local time and a header row gives the column's name; design mode unbinds.
+        [Fact]
+        public void TableReadsItsBoundDataTableByColumnNameFromTheRecordIndex()
+        {
+            var mimic = new Mnemoscheme { Name = "Screen" };
+            mimic.SetWidthAndHeight(400, 300);
+            var table = new Ralvatix.GraphicEngine.Primitives.PrimitiveTable.Table();
+            mimic.Items.Add(table);
+            var data = new DataTable();
+            data.Columns.Add("Time", typeof(DateTime));
+            data.Columns.Add("Value", typeof(double));
+            var time = new DateTime(2020, 5, 1, 12, 0, 0, DateTimeKind.Unspecified);
+            data.Rows.Add(time, 1d);
+            data.Rows.Add(time.AddHours(1), 2d);
+            var binder = new QueryBinder(PrimitivePropertyLocator.Create(table, "Width", mimic, Ralvatix.Tools.Binding.PathType.Absolute), data);
+            table.ScriptModule.ArgumentEngine.Arguments.Add(new ArgumentBuilder(new Argument("Rows", AttributeValue.TypeCode.Object)) { ObjectBinder = binder }.ToArgument());
+            table.DataSource = "Rows";
+            ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableColumn)table.Columns[0]).ColumnName = "Value";
+            ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableColumn)table.Columns[1]).ColumnName = "Time";
+            table.DataSourceRecordIndex = 1;
+
+            table.DesignMode = false;
+            DateTime until = DateTime.Now.AddSeconds(5);
+            while (table.GetObjectFromDataSource(0, 0) == null && DateTime.Now < until)
+                System.Threading.Thread.Sleep(10);
+            Assert.Equal(2d, table.GetObjectFromDataSource(0, 0));
+            var local = (DateTime)table.GetObjectFromDataSource(0, 1);
+            Assert.Equal(DateTimeKind.Local, local.Kind);
+            Assert.Equal(time.AddHours(1).ToLocalTime(), local);
+            Assert.Null(table.GetObjectFromDataSource(1, 0));   // past the last record
+            Assert.Equal("Value", table.GetObjectFromDataSource(-1, 0));
+
+            // A click at run time selects the cell under it.
+            var cell = new PointF(table.Columns[0].Width + 1, table.Rows[0].Height + 1);
+            table.RaiseMouseLeftButtonDown(cell);
+            Assert.Equal(1, table.SelectedRowNumber);
+            Assert.Equal(1, table.SelectedColumnNumber);
+            table.DesignMode = true;
+        }
+
+        // Jobs 2 and 3: in the designer a shape's property change is one undo step, and the shell's Undo command
+        // restores it; an inserted vertex is undone the same way.
+        [Fact]
+        public void ShapeChangesAndVertexInsertsAreUndoneByTheShell()
+        {
+            ShellUi.Run(delegate
+            {
+                Assert.NotNull(ShellUi.Frame);
+                IWnd wnd = Shell.Instance.CreateWnd(new WindowInfo { Text = "Mimic", WindowType = WindowType.Document, Control = new Panel(), Editor = new TestEditor() });
+                wnd.Activate();
+                Application.DoEvents();
+                var mimic = new Mnemoscheme();
+                mimic.SetWidthAndHeight(400, 300);
+                var host = new HostOnControlDesign(new Form(), new Panel(), false) { Mnemoscheme = mimic };
+                var shape = new RoundRect();
+                shape.SetWidthAndHeight(40, 30);
+                var line = new Polyline();
+                line.SetWidthAndHeight(100, 50);
+                mimic.Items.Add(shape);
+                mimic.Items.Add(line);
+                Guid undo = new Guid("E088255E-B248-4EA6-A254-FF15C60F196E");
+
+                float radius = shape.RoundRadiusX;
+                shape.RoundRadiusX = radius + 5;
+                Shell.Instance.InvokeCommand(undo);
+                Assert.Equal(radius, shape.RoundRadiusX);
+
+                host.EditMode = EditModes.FormEditMode;
+                var middle = new PointF(50, 25);
+                Verb add = (Verb)Assert.Single(line.GetVerbByPoint(middle));
+                Assert.True(line.DoVerb(add.Id, middle, null));
+                Assert.Equal(3, line.VertexList.Count);
+                Shell.Instance.InvokeCommand(undo);
+                Assert.Equal(2, line.VertexList.Count);
+                host.Dispose();
+                wnd.Close();
+            });
         }
     }
 }

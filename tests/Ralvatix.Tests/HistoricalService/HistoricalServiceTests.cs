@@ -66,6 +66,16 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void PostgreSqlStorageKeepsTheHistoryInTheProjectsDataBaseConnection()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<HistoricalServiceHostRunner>(runner => runner.RunPostgreSql(folder));
+
+            Assert.Equal("HistorySettingsGroupPostgreSQLStorage", facts["storage"]);
+            Assert.Equal("1.5;2.5;3.5", facts["read"]);
+            Assert.Equal("3", facts["rows"]);
+        }
+
+        [Fact]
         public void ScriptHelperAndWriterAppendPointsThatReadBack_DeleteAndClearRemoveThem()
         {
             IDictionary<string, string> facts = Run("Api");
@@ -86,6 +96,87 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["remoteRead"]);
             Assert.Equal("G", facts["remoteGroup"]);
             Assert.Equal("False", facts["remoteLoading"]);
+        }
+
+        [Fact]
+        public void ManagerEditorsListTheSettingsGroupsAndPens_GroupDialogShowsTheGroup()
+        {
+            IDictionary<string, string> facts = Run("Editors");
+
+            Assert.Contains("G", facts["groups"].Split(','));
+            Assert.Equal("G/True", facts["groupDialog"]);
+            Assert.Equal("True", facts["pensControl"]);
+        }
+
+        [Fact]
+        public void VerifyReportsThePensWhoseAttributeIsGone()
+        {
+            IDictionary<string, string> facts = Run("Verify");
+
+            Assert.Equal("", facts["valid"]);
+            Assert.Equal("InvalidHistorySourcesTrouble:Obj2.T.Value", facts["afterDelete"]);
+        }
+
+        [Fact]
+        public void ADroppedPenIsOfferedAsABindableAttributeOfItsGroup()
+        {
+            IDictionary<string, string> facts = Run("Binders");
+
+            Assert.Equal("True", facts["offered"]);
+            Assert.Equal("T_Value:Double:HistorySourceLocator:G", facts["binders"]);
+            Assert.Equal("False", facts["offeredForOther"]);
+        }
+
+        [Fact]
+        public void IntervalGenerationRepeatsTheLastValueForEachMissedSecond()
+        {
+            IDictionary<string, string> facts = Run("GapFilling");
+
+            Assert.Equal("5", facts["values"]);
+            Assert.Equal("216", facts["generatedQuality"]);
+            Assert.True(int.Parse(facts["count"]) >= 6, facts["count"]);
+        }
+
+        [Fact]
+        public void RegisterInHistoryServiceDialogAddsThePenChecked()
+        {
+            IDictionary<string, string> facts = Run("Register");
+
+            Assert.Equal("Value:G", facts["grid"]);
+            Assert.Equal("0", facts["errors"]);
+            Assert.Equal("T.Value:G", facts["pens"]);
+        }
+
+        [Fact]
+        public void LoadingOnRequestBackfillsThePenFromTheOpcHdaServer()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<HistoricalServiceHostRunner>(runner => runner.RunBackfill(folder));
+
+            Assert.Equal("True", facts["isLoaded"]);
+            Assert.Equal("20.5;21.5;22.5", facts["loaded"]);
+        }
+
+        [Fact]
+        public void CsvExporterMadeByItsWizardWritesOneFileOfThePensIntervalsWhenMakeIsSet()
+        {
+            IDictionary<string, string> facts = Run("CsvExport");
+
+            Assert.Equal("CsvExporter:SourceSetup", facts["wizard"]);
+            Assert.Equal("1:.csv", facts["files"]);
+            Assert.Equal("False", facts["makeAfter"]);
+            // One row per fetch step, newest first (ToPast), each with the value in force at that time.
+            Assert.Equal("6;5;4", facts["values"]);
+        }
+
+        [Fact]
+        public void XmlExporterWritesThePensPointsAndReferencesItsStylesheet()
+        {
+            IDictionary<string, string> facts = Run("XmlExport");
+
+            Assert.Equal("XmlExporter:SourceSetup", facts["wizard"]);
+            Assert.Equal("1:.xml", facts["files"]);
+            Assert.Equal("6;5;4", facts["values"]);
+            Assert.Contains("simple.xsl", facts["stylesheet"]);
         }
 
         [Theory]
@@ -128,10 +219,137 @@ namespace Ralvatix.Tests.HistoricalService
 
         public string[] Run(string folder, string scenario)
         {
-            Fact("init", StartHost(folder, "HistoricalService", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+            Fact("init", StartHost(folder, "HistoricalService", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
                 "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService"));
 
             return RunScenario(folder, scenario);
+        }
+
+        /// <summary>Creates the history database (and its user) with the superuser, as the IDE's storage setup does, records
+        /// into it and drops it (all inside this domain: Npgsql is used in no other).</summary>
+        public string[] RunPostgreSql(string folder)
+        {
+            Fact("init", StartHost(folder, "HistoricalService", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+                "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService"));
+            m_dataBase = "rhist_" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            try
+            {
+                return RunScenario(folder, "RecordPostgreSql");
+            }
+            finally
+            {
+                DropDataBase(m_dataBase);
+            }
+        }
+
+        private string m_dataBase;
+
+        private static string StorageConnectionString(string dataBase)
+        {
+            var super = new Npgsql.NpgsqlConnectionStringBuilder(PostgreSql);
+            return new Npgsql.NpgsqlConnectionStringBuilder
+            {
+                Host = super.Host, Port = super.Port, Database = dataBase, Username = dataBase + "_User", Password = "history"
+            }.ConnectionString;
+        }
+
+        private static void DropDataBase(string dataBase)
+        {
+            Npgsql.NpgsqlConnection.ClearAllPools();
+            using (var connection = new Npgsql.NpgsqlConnection(new Npgsql.NpgsqlConnectionStringBuilder(PostgreSql) { Database = "postgres" }.ConnectionString))
+            {
+                connection.Open();
+                foreach (string sql in new[] { "DROP DATABASE IF EXISTS \"" + dataBase + "\" WITH (FORCE)", "DROP ROLE IF EXISTS \"" + dataBase + "_User\"" })
+                    using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+                        command.ExecuteNonQuery();
+            }
+        }
+
+        private void RecordPostgreSql(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var super = new Npgsql.NpgsqlConnectionStringBuilder(PostgreSql);
+            var superUser = new KeyValuePair<string, string>(super.Username, super.Password);
+            string storage = StorageConnectionString(m_dataBase);
+            Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateStorageDataBaseWithUser(storage, superUser);
+            Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateTrendStorage(storage, superUser, item.Id);
+            var connections = (Ralvatix.ObjectModel.ConnectionManaging.StorageConnectionCollection)((Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager)
+                item.GetService(typeof(Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager))).Connections;
+            connections.Add(new Ralvatix.ObjectModel.ConnectionManaging.StorageConnection("Pg", storage, "", Ralvatix.ObjectModel.ConnectionManaging.ProviderType.PostgreSql));
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "Db", PostgreSqlStorageTypeId);
+            Fact("storage", group.HistorySettingsGroupStorage.GetType().Name);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
+            manager.HistorySources.Add(source);
+            Project.Instance.Save();
+            Fact("read", Record(node, manager, "Db"));
+            // Back at design time the pen is read from the database itself.
+            AttributeValue[] stored;
+            manager.GetDataFromHistorySources(source, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(1), 0, false, out stored);
+            Fact("rows", stored == null ? 0 : stored.Length);
+        }
+
+        /// <summary>An OPC HDA connector (031) on the stand-in HDA server whose history file holds three hourly points of
+        /// Plant.Boiler.Temperature from 4 hours ago; its tag is a pen of group G (start loading one day back, all at once).</summary>
+        public string[] RunBackfill(string folder)
+        {
+            var historian = new Guid("5C0F3A10-7D2B-4E61-9A8C-2B7E4D1F0A03");
+            File.WriteAllLines(Path.Combine(folder, "servers"), new[] { "{" + historian + "}\tPlant.Historian.2\tPlant historian\t{"
+                + Ralvatix.Clients.OPCHDAClient.OPCHDAServer.CATID_OPCHDAServer10 + "}" });
+            m_t0 = DateTime.UtcNow.Date.AddHours(DateTime.UtcNow.Hour - 4);
+            File.WriteAllLines(Path.Combine(folder, "history"), new[] { 20.5, 21.5, 22.5 }.Select((value, i) =>
+                "Plant.Boiler.Temperature\t" + m_t0.AddHours(i).ToString("yyyy-MM-ddTHH:mm:ssZ") + "\t" + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\t192"));
+            Environment.SetEnvironmentVariable("OPCENUM_SERVERS", Path.Combine(folder, "servers"));
+            Environment.SetEnvironmentVariable("OPCHDA_HISTORY", Path.Combine(folder, "history"));
+            Fact("init", StartHost(folder, "HistoricalService", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+                "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCHDAConnector", "Ralvatix.ObjectModel.HistoricalService"));
+            m_historian = historian;
+            return RunScenario(folder, "Backfill");
+        }
+
+        private Guid m_historian;
+        private DateTime m_t0;
+
+        private void Backfill(string folder, string file)
+        {
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var connector = Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorObject.Create(m_historian, "Ralvatix.Opc.HdaSim", "Simulation", string.Empty);
+            ObjectTreeNode connectorNode = ((TaggedObjectTree)root.Tree).CreateNode("Conn1", connector);
+            root.Nodes.Add(connectorNode);
+            var tag = Ralvatix.ObjectModel.OPCHDAConnector.TagManaging.OPCHDATagDescriptor.Create(connector,
+                new Ralvatix.Clients.OPCHDAClient.OPCHDATagItem { Id = "Plant.Boiler.Temperature", FullId = "Plant.Boiler.Temperature", RequestedDataType = 5 },
+                Ralvatix.Clients.OPCHDAClient.OPCItemType.Double);
+            connector.TagDescriptors.Add(tag);
+
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            var builder = new HistorySettingsGroupBuilder("G") { FlushPeriod = TimeSpan.FromMilliseconds(200), StartLoadingInDays = 1, StartDownloadMode = DownloadMode.AllDays, TryUseAsyncForLoading = false };
+            IHistorySettingsGroup group = builder.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(connectorNode), tag.Name, "Value", group.Id);
+            manager.HistorySources.Add(source);
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                IExternalResourcesLoadingController loading = manager.QueryExternalResourcesLoadingController("G");
+                loading.LoadData();
+                Fact("isLoaded", loading.IsLoaded);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+                Environment.SetEnvironmentVariable("OPCENUM_SERVERS", null);
+                Environment.SetEnvironmentVariable("OPCHDA_HISTORY", null);
+            }
+            // Back at design time the group's own storage holds what was loaded.
+            AttributeValue[] stored;
+            manager.GetDataFromHistorySources(source, m_t0.AddMinutes(-1), m_t0.AddHours(3), 0, false, out stored);
+            Fact("loaded", stored == null ? "" : Values(stored));
         }
 
         public string[] RunLicensed(string folder, string registration, bool isTrial, string scenario)
@@ -168,6 +386,248 @@ namespace Ralvatix.Tests.HistoricalService
                 .GetMethod("Create", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
             item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Csv1", (TaggedObject)exporter);
             Fact("withExporter", CheckLicence("Ralvatix.ObjectModel.HistoricalService.ExporterTagsLicense"));
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>The editors the "Historical manager" node's verbs open (settings groups, pens, one group's dialog), built
+        /// from their resources under Xvfb.</summary>
+        private void Editors(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            // A group as the IDE makes it (the dialog shows the flush period in whole seconds).
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G").CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            System.Reflection.Assembly service = typeof(HistoricalManager).Assembly;
+            Func<string, object[], System.Windows.Forms.Control> create = (name, args) => (System.Windows.Forms.Control)Activator.CreateInstance(
+                service.GetType("Ralvatix.ObjectModel.HistoricalService.Design." + name, true),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, args, null);
+            UiThread.Run(delegate
+            {
+                using (var groups = create("HistorySettingsGroupsControl", new object[] { manager }))
+                {
+                    var list = Field<System.Windows.Forms.ListView>(groups, "m_listView");
+                    Fact("groups", string.Join(",", list.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
+                    var builder = list.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => (HistorySettingsGroupBuilder)i.Tag).Single(b => b.Name == "G");
+                    using (var dialog = create("HistorySettingsGroupDialog", new object[] { builder, groups, true, false }))
+                    {
+                        dialog.CreateControl();
+                        Fact("groupDialog", Field<System.Windows.Forms.TextBox>(dialog, "m_nameTextBox").Text + "/" + Field<System.Windows.Forms.CheckBox>(dialog, "m_doTrendCheckBox").Checked);
+                    }
+                }
+                using (var pens = create("HistorySourcesControl", new object[] { manager }))
+                {
+                    pens.CreateControl();
+                    Fact("pensControl", pens.Controls.Count > 0);
+                }
+            });
+        }
+
+        /// <summary>A pen dropped (as the clipboard carries it) on a screen element: the factory the initializer registers offers
+        /// it as one bindable attribute, named tag_attribute, bound through a HistorySourceLocator of the pen's group.</summary>
+        private void Binders(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
+            manager.HistorySources.Add(source);
+            var dropped = new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection();
+            ((System.Collections.IList)dropped).Add(source);
+            ObjectBinderFactory[] factories = ObjectBinderFactory.GetFactories(dropped, node);
+            ObjectBinderFactory factory = factories.FirstOrDefault(f => f is HistorySourceBinderFactory);
+            Fact("offered", factory != null);
+            Fact("binders", string.Join(",", factory.CreateBinders(dropped, node).Select(binder => binder.Name + ":" + binder.TypeCode + ":"
+                + binder.Binder.Locator.GetType().Name + ":" + manager.HistorySettingsGroups[((HistorySourceLocator)binder.Binder.Locator).HistoryGroupId].Name)));
+            Fact("offeredForOther", ObjectBinderFactory.GetFactories(new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection(), node).Any(f => f is HistorySourceBinderFactory));
+        }
+
+        /// <summary>A group with interval generation (current value, every second): one change recorded, and the group's
+        /// 10 s generation timer fills the missed seconds with the last value (quality "good, local override").</summary>
+        private void GapFilling(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            var builder = new HistorySettingsGroupBuilder("G")
+            {
+                FlushPeriod = TimeSpan.FromMilliseconds(200),
+                UseIntervalGenerate = true,
+                TypeIntervalGenerate = 1,
+                ValueIntervalGenerate = 1,
+                UnitIntervalGenerate = IntervalTimeUnits.Second
+            };
+            IHistorySettingsGroup group = builder.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                DateTime start = DateTime.UtcNow.AddSeconds(-1);
+                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T", "Value", new AttributeValue(5.0));
+                Thread.Sleep(11500);
+                var locator = ObjectTreeNodeLocator.Create(node, node, PathType.Absolute);
+                AttributeValue[] values;
+                using (var reader = manager.QueryHistorySyncReader(locator, node, "T", "Value", "G"))
+                    reader.ReadRaw(start, DateTime.UtcNow.AddSeconds(1), 0, false, out values);
+                Fact("values", string.Join(",", values.Select(v => v.AsString).Distinct()));
+                Fact("generatedQuality", values.Length > 1 ? values[values.Length - 1].Quality : -1);
+                Fact("count", values.Length);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        /// <summary>"Register in history service" on a tag (TagDescriptorViewControllerExtension): the dialog lists the tag's
+        /// attributes against the settings groups; checking Value under G and OK, then ApplyChanges, makes the pen.</summary>
+        private void Register(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                Type dialogType = typeof(HistoricalManager).Assembly.GetType("Ralvatix.ObjectModel.HistoricalService.Design.EditHistorySourcesForTagDialog", true);
+                using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, Private | System.Reflection.BindingFlags.Public, null,
+                    new object[] { new Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder(manager, (ITaggedObjectTreeNode)node, "T") }, null))
+                {
+                    dialog.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    var grid = Field<System.Windows.Forms.DataGridView>(dialog, "m_dataGridView");
+                    System.Windows.Forms.DataGridViewColumn column = grid.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Single(c => c.Tag == group);
+                    var rows = grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().ToList();
+                    Fact("grid", string.Join(",", rows.Select(r => r.Cells["m_nameColumn"].Value)) + ":" + column.HeaderText);
+                    rows.Single(r => (string)r.Cells["m_nameColumn"].Value == "Value").Cells[column.Index].Value = true;
+                    dialog.GetType().GetMethod("OnOKButton", Private).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    var builders = (IList<KeyValuePair<int, Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder>>)dialogType.GetProperty("Builders").GetValue(dialog, null);
+                    Fact("errors", Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder.ApplyChanges(manager, builders.Select(pair => pair.Value).ToList()).Count);
+                    dialog.Close();
+                }
+            });
+            Fact("pens", string.Join(",", manager.HistorySources.Cast<IHistorySource>().Select(source => source.Tag + "." + source.Attribute + ":"
+                + manager.HistorySettingsGroups[source.SettingsGroupId].Name)));
+        }
+
+        private void Verify(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            TaggedObject second = TaggedObject.Create();
+            second.TagDescriptors.Add(new TagDescriptor("T", ((ITaggedObjectTreeNode)node).StoredObject.TagDescriptors[0].TagDescriptorType));
+            ObjectTreeNode secondNode = node.Parent.AddTaggedObject("Obj2", second);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(secondNode), "T", "Value", group.Id));
+            Func<string> troubles = () =>
+            {
+                var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+                verification.TroubleGroups.Clear();
+                verification.Verify(manager);
+                return string.Join(",", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                    .SelectMany(g => g.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
+                    .Select(trouble => trouble.GetType().Name + ":" + string.Join(";", manager.ScanInvalidHistorySources()
+                        .Select(source => source.Node.SavedHintPath.Replace("Item1.", "") + "." + source.Tag + "." + source.Attribute))));
+            };
+            Fact("valid", troubles());
+            secondNode.Parent.Nodes.Remove(secondNode);
+            Fact("afterDelete", troubles());
+        }
+
+        private static void Set(object target, string property, object value)
+        {
+            target.GetType().GetProperty(property).SetValue(target, value, null);
+        }
+
+        private void CsvExport(string folder, string file)
+        {
+            string output = Export(folder, file, "CsvExporterWizard");
+            if (output != null)
+                // Rows: time, then the pen's value (the leading row is the empty headline).
+                Fact("values", string.Join(";", File.ReadAllLines(output).Select(line => line.Split(',')).Where(cells => cells[0].Length > 0).Select(cells => cells[1])));
+        }
+
+        private void XmlExport(string folder, string file)
+        {
+            string output = Export(folder, file, "XmlExporterWizard");
+            if (output == null)
+                return;
+            var document = System.Xml.Linq.XDocument.Load(output);
+            Fact("values", string.Join(";", document.Descendants("pen").Select(pen => pen.Value)));
+            Fact("stylesheet", document.Nodes().OfType<System.Xml.Linq.XProcessingInstruction>().Select(pi => pi.Data).FirstOrDefault());
+        }
+
+        /// <summary>An exporter made by the named wizard over the pen T.Value/G (interval technique, 1-minute step, 3 rows);
+        /// 4, 5, 6 appended half a minute apart before now, then SourceSetup.Make set at runtime. Returns the file it wrote.</summary>
+        private string Export(string folder, string file, string wizardName)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+
+            var wizard = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("NewTaggedObjectWizard")
+                .OfType<Ralvatix.ObjectModel.Wizards.NewTaggedObjectWizard>().First(w => w.GetType().Name == wizardName);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            wizard.AddItem("Exp1", root);
+            ObjectTreeNode exporterNode = root.Nodes["Exp1"];
+            var exporter = (Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase)((ITreeNode)exporterNode).StoredObject;
+            Fact("wizard", exporter.GetType().Name + ":" + string.Join(",", exporter.TagDescriptors.Cast<TagDescriptor>().Select(t => t.Name).Where(n => n == "SourceSetup")));
+            string output = Path.Combine(folder, "export");
+            Directory.CreateDirectory(output);
+            Set(exporter, "PathToSaveData", output);
+            exporter.IsVisibleProgress = false;
+            exporter.FetchingTechnique = Ralvatix.ObjectModel.HistoricalService.Export.ExporterFetchingTechnique.Interval;
+            exporter.FetchStepUnit = Ralvatix.Tools.DateTimeTools.DateTimeUnit.Minute;
+            exporter.MaxFetchRowCount = 3;
+            ITaggedObject taggedObject = ((ITaggedObjectTreeNode)node).StoredObject;
+            var pen = new Ralvatix.ObjectModel.HistoricalService.Export.ExporterPenInfo(exporter.Pens)
+            {
+                Source = new Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding.PenSourceInfo(
+                    new Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding.BindingToAttribute(
+                        AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", exporterNode, PathType.Absolute), "G"))
+            };
+            exporter.Pens.Add(pen);
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                DateTime now = DateTime.UtcNow;
+                HistoricalServiceHelper.AppendRange(node, "T", "Value", "G", new[]
+                {
+                    Point(4.0, now.AddMinutes(-2.5)), Point(5.0, now.AddMinutes(-1.5)), Point(6.0, now.AddMinutes(-0.5))
+                });
+                var setup = ((ITaggedObjectTreeNode)exporterNode).DataAccess;
+                setup.SetValue("SourceSetup", "Make", new AttributeValue(true));
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                string[] files;
+                while ((files = Directory.GetFiles(output)).Length == 0 || setup.GetValue("SourceSetup", "Make").AsBoolean)
+                {
+                    if (watch.Elapsed > TimeSpan.FromSeconds(20))
+                        break;
+                    Thread.Sleep(100);
+                }
+                Fact("files", files.Length + ":" + string.Join(",", files.Select(Path.GetExtension)));
+                Fact("makeAfter", setup.GetValue("SourceSetup", "Make").AsBoolean);
+                return files.FirstOrDefault();
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
         }
 
         private void DataBaseLicence(string folder, string file)

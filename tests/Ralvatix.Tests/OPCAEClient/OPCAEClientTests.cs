@@ -1,18 +1,170 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Ralvatix.Clients.OPCAEClient;
 using Ralvatix.Clients.OPCAEClient.AEAPI;
 using Ralvatix.Clients.OPCAEClient.Design;
 using Ralvatix.Clients.OPCClient;
+using Ralvatix.Tools.Alarms;
 using Ralvatix.Tools.CustomSerialize;
 using Xunit;
 
 namespace Ralvatix.Tests.OPCAEClient
 {
-    // No OPC AE server object can be created under Mono here (COM activation), so these tests cover
-    // the subscription model and its editor; jobs that need a server are noted in the notes file.
+    // The server jobs run against the OPC AE server stand-in (stubs/OPCServer: bin/libole32.so on LD_LIBRARY_PATH),
+    // created for a CLSID that the OPCENUM_SERVERS list names under the AE category, with the plant of the file
+    // named by OPCAE_SOURCES.
+    [Collection("OPCDAClient")]
     public class OPCAEClientTests
     {
+        internal static readonly Guid ServerId = new Guid("2B6E8F14-5C3A-4A7D-8E91-6D4C2B1A9F03");
+
+        internal static readonly string[] Plant =
+        {
+            "Plant.Boiler.Level\tLevelAlarm\tHI:600,HIHI:900\t",
+            "Plant.Boiler.Flame\tFlameAlarm\tOFF:800\tOFF",
+            "Plant.Pump",
+            "Tank\tLevelAlarm\tHI:600,HIHI:900\t",
+        };
+
+        // Names the stand-in in the server list and writes its plant; removing the file stops the server.
+        internal static void WithServer(Action<string> action)
+        {
+            string servers = Path.GetTempFileName(), sources = Path.GetTempFileName();
+            File.WriteAllLines(servers, new[] { "{" + ServerId + "}\tPlant.AE.1\tPlant AE server\t{58E13251-AC87-11d1-84D5-00608CB8A7E9}" });
+            File.WriteAllLines(sources, Plant);
+            Environment.SetEnvironmentVariable("OPCENUM_SERVERS", servers);
+            Environment.SetEnvironmentVariable("OPCAE_SOURCES", sources);
+            try
+            {
+                action(sources);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OPCENUM_SERVERS", null);
+                Environment.SetEnvironmentVariable("OPCAE_SOURCES", null);
+                File.Delete(servers);
+                File.Delete(sources);
+            }
+        }
+
+        // Rewrites the plant file with the level alarm's active sub-condition; the server notices the change.
+        internal static void SetLevel(string sources, string subCondition, string source = "Plant.Boiler.Level")
+        {
+            Thread.Sleep(20);
+            File.WriteAllLines(sources, Plant.Select(line => line.StartsWith(source + "\t") ? line + subCondition : line));
+            File.SetLastWriteTimeUtc(sources, DateTime.UtcNow);
+        }
+
+        private sealed class Events : OPCAECallbackImpl
+        {
+            public readonly List<EventNotification> Received = new List<EventNotification>();
+
+            public Events() : base(Guid.Empty)
+            {
+            }
+
+            protected override void OnEvent(EventNotification[] notifications, bool bRefresh, bool bLastRefresh)
+            {
+                lock (Received)
+                    Received.AddRange(notifications);
+            }
+
+            public EventNotification WaitFor(Func<EventNotification, bool> match)
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(10);
+                while (DateTime.UtcNow < end)
+                {
+                    lock (Received)
+                    {
+                        EventNotification found = Received.FirstOrDefault(match);
+                        if (found != null)
+                        {
+                            Received.Remove(found);
+                            return found;
+                        }
+                    }
+                    Thread.Sleep(20);
+                }
+                lock (Received)
+                    Assert.Fail("no such event in: " + string.Join(" | ", Received.Select(e => e.SourceID + " " + e.ConditionName + " " + e.SubConditionName + " " + e.NewState)));
+                return null;
+            }
+        }
+
+        [Fact]
+        public void AreasAndSourcesAreBrowsedAndConditionsKnown()
+        {
+            WithServer(delegate
+            {
+                using (OPCAEServer server = OPCAEServer.Create(ServerId, null))
+                {
+                    ServerStatus status = server.QueryStatus();
+                    Assert.Equal(ServerState.Running, status.ServerState);
+                    Assert.Equal("Plant AE server", status.VendorInfo);
+                    Assert.Equal(new[] { "Plant" }, server.Browse(null, OPCAEBrowseType.Area, null).Select(e => e.Name));
+                    Assert.Equal(new[] { "Pump" }, server.Browse("Plant", OPCAEBrowseType.Source, null).Select(e => e.Name));
+                    BrowseElement[] sources = server.Browse("Plant.Boiler", OPCAEBrowseType.Source, "L*");
+                    Assert.Equal("Plant.Boiler.Level", sources.Single().QualifiedName);
+                    Assert.Equal(new[] { "LevelAlarm", "FlameAlarm" }, server.QueryEventCategories(EventType.Condition).Select(c => c.Name));
+                    Assert.Empty(server.QueryEventCategories(EventType.Simple));
+                    Assert.Equal(new[] { "LevelAlarm" }, server.QueryConditionNames("Plant.Boiler.Level"));
+                    Assert.Equal(new[] { "HI", "HIHI" }, server.QuerySubConditionNames("LevelAlarm"));
+                    Assert.Throws<ArgumentException>(() => server.QueryConditionNames("Plant.Turbine"));
+
+                    Condition flame = server.GetConditionState("Plant.Boiler.Flame", "FlameAlarm", null);
+                    Assert.Equal("OFF", flame.ActiveSubCondition.Name);
+                    Assert.Equal(800, flame.ActiveSubCondition.Severity);
+                    Assert.True(flame.Active);
+                    Assert.False(flame.Acked);
+                }
+            });
+        }
+
+        [Fact]
+        public void SubscriptionDeliversFilteredEventsAndAcknowledgementReachesTheServer()
+        {
+            WithServer(sources =>
+            {
+                var state = new SubscriptionState { Active = true, BufferTime = 50, ClientHandle = Guid.NewGuid() };
+                using (OPCAEServer server = OPCAEServer.Create(ServerId, ""))
+                using (Subscription subscription = server.CreateSubscription(state))
+                {
+                    var filter = new SubscriptionFilter { EventTypes = (int)EventType.Condition, LowSeverity = 500, HighSeverity = 1000 };
+                    filter.Areas.Add("Plant.Boiler");
+                    subscription.SetFilters(filter);
+                    SubscriptionFilter back = subscription.GetFilters();
+                    Assert.Equal(new object[] { 4, 500, 1000, "Plant.Boiler" }, new object[] { back.EventTypes, back.LowSeverity, back.HighSeverity, back.Areas.Single() });
+                    Events events = new Events();
+                    subscription.Advise(events);
+
+                    SetLevel(sources, "HIHI");
+                    EventNotification raised = events.WaitFor(e => e.SourceID == "Plant.Boiler.Level");
+                    Assert.Equal(new object[] { "LevelAlarm", "HIHI", 900, true, EventType.Condition }, new object[] { raised.ConditionName, raised.SubConditionName, raised.Severity, raised.AckRequired, raised.EventType });
+                    Assert.Equal(state.ClientHandle, raised.ClientHandle);
+
+                    var acknowledgement = new EventAcknowledgement { SourceName = raised.SourceID, ConditionName = raised.ConditionName, ActiveTime = raised.ActiveTime, Cookie = raised.Cookie };
+                    Assert.Equal(new[] { 0 }, server.AcknowledgeCondition("operator", "seen", new[] { acknowledgement }));
+                    Assert.True(events.WaitFor(e => e.ChangeMask.HasFlag(ChangeMask.OPC_CHANGE_ACK_STATE)).NewState.HasFlag(NewState.OPC_CONDITION_ACKED));
+                    Assert.Equal("operator", server.GetConditionState("Plant.Boiler.Level", "LevelAlarm", null).AcknowledgerID);
+                    Assert.Equal(new[] { 0x00040200 }, server.AcknowledgeCondition("operator", "again", new[] { acknowledgement }));
+                    acknowledgement.Cookie++;
+                    Assert.NotEqual(0, server.AcknowledgeCondition("operator", "wrong", new[] { acknowledgement })[0]);
+
+                    server.DisableConditionBySource(new[] { "Plant.Boiler.Level" });
+                    Assert.False(events.WaitFor(e => e.ChangeMask.HasFlag(ChangeMask.OPC_CHANGE_ENABLE_STATE)).NewState.HasFlag(NewState.OPC_CONDITION_ENABLED));
+                    server.EnableConditionBySource(new[] { "Plant.Boiler.Level" });
+                    events.WaitFor(e => e.ChangeMask.HasFlag(ChangeMask.OPC_CHANGE_ENABLE_STATE));
+
+                    subscription.Refresh();
+                    Assert.Equal("OFF", events.WaitFor(e => e.SourceID == "Plant.Boiler.Flame").SubConditionName);
+                    subscription.Unadvise(events);
+                }
+            });
+        }
+
         [Fact]
         public void FiltersEditorKeepsEventTypesAndSeverities()
         {
@@ -56,61 +208,6 @@ namespace Ralvatix.Tests.OPCAEClient
             Assert.Equal(state.ClientHandle, stateCopy.ClientHandle);
             Assert.Equal(new object[] { "S", false, 500, 9, 3 },
                 new object[] { stateCopy.Name, stateCopy.Active, stateCopy.BufferTime, stateCopy.MaxSize, stateCopy.KeepAlive });
-        }
-
-        private sealed class RecordingCallback : OPCAECallbackImpl
-        {
-            public EventNotification[] Received;
-            public RecordingCallback() : base(Guid.Empty) { }
-            protected override void OnEvent(EventNotification[] notifications, bool bRefresh, bool bLastRefresh)
-            {
-                Received = notifications;
-            }
-        }
-
-        [Fact]
-        public void SinkHandsServerEventsToAdvisedCallbacksStampedWithItsHandle()
-        {
-            // The server calls the sink through IOPCEventSink (internal, as COM would reach it).
-            var assembly = typeof(OPCAECallbackImpl).Assembly;
-            var sinkType = assembly.GetType("Ralvatix.Clients.OPCAEClient.Internal.IOPCEventSink");
-            var structType = assembly.GetType("Ralvatix.Clients.OPCAEClient.Internal.OnEventStruct");
-            object e = Activator.CreateInstance(structType);
-            Action<string, object> set = (name, value) => structType.GetField(name).SetValue(e, value);
-            set("szSource", "Plant.Pump1");
-            set("szMessage", "High level");
-            set("dwEventType", 4);
-            set("dwEventCategory", 7);
-            set("dwSeverity", 500);
-            set("szConditionName", "LEVEL");
-            set("szSubconditionName", "HI");
-            set("wNewState", (short)(0x1 | 0x2));
-            set("wQuality", (short)0xC0);
-            set("bAckRequired", true);
-            set("dwCookie", 42);
-            long time = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc).ToFileTimeUtc();
-            set("ftTime", new System.Runtime.InteropServices.ComTypes.FILETIME { dwLowDateTime = (int)(time & 0xFFFFFFFF), dwHighDateTime = (int)(time >> 32) });
-            var events = Array.CreateInstance(structType, 1);
-            events.SetValue(e, 0);
-
-            var handle = Guid.NewGuid();
-            var sink = new OPCAECallbackImpl(handle);
-            var callback = new RecordingCallback();
-            sink.Advise(callback);
-            sinkType.GetMethod("OnEvent").Invoke(sink, new object[] { 1, false, false, 1, events });
-
-            var n = Assert.Single(callback.Received);
-            Assert.Equal(handle, n.ClientHandle);
-            Assert.Equal(new object[] { "Plant.Pump1", "High level", 7, 500, "LEVEL", "HI", 0xC0, true, 42 },
-                new object[] { n.SourceID, n.Message, n.EventCategory, n.Severity, n.ConditionName, n.SubConditionName, n.Quality, n.AckRequired, n.Cookie });
-            Assert.Equal(Ralvatix.Tools.Alarms.EventType.Condition, n.EventType);
-            Assert.Equal(Ralvatix.Tools.Alarms.NewState.OPC_CONDITION_ENABLED | Ralvatix.Tools.Alarms.NewState.OPC_CONDITION_ACTIVE, n.NewState);
-            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc), n.Time);
-
-            sink.Unadvise(callback);
-            callback.Received = null;
-            sinkType.GetMethod("OnEvent").Invoke(sink, new object[] { 1, false, false, 1, events });
-            Assert.Null(callback.Received);
         }
 
         [Fact]

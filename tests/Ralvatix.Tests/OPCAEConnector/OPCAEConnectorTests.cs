@@ -44,6 +44,19 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("7:3Area", facts["attributes"]);
         }
 
+        [Fact]
+        public void SourceBecomesATagWhoseConditionFollowsTheServerEvents()
+        {
+            IDictionary<string, string> facts = null;
+            OPCAEClient.OPCAEClientTests.WithServer(sources => facts = HostRunner.InDomain<OPCAERuntimeRunner>(runner => runner.Run(folder, sources)));
+
+            Assert.Equal("System,Tank", facts["tags"]);
+            Assert.Equal("HI,HIHI", facts["subConditions"]);
+            Assert.Equal("False", facts["errorAtStart"]);
+            Assert.Equal("True/False/HIHI", facts["raised"]);
+            Assert.Equal("False", facts["cleared"]);
+        }
+
     }
 
     public class OPCAEConnectorHostRunner : HostRunner
@@ -98,6 +111,67 @@ namespace Ralvatix.Tests.OPCAEConnector
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+    }
+
+    public class OPCAERuntimeRunner : HostRunner
+    {
+        private const string Namespace = "Ralvatix.ObjectModel.OPCAEConnector.";
+        private string m_sources;
+
+        public string[] Run(string folder, string sources)
+        {
+            m_sources = sources;
+            StartHost(folder, "OPCAERuntime", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCAEConnector");
+            return RunScenario(folder, "Runtime");
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(15);
+            while (!done() && DateTime.UtcNow < end)
+                System.Threading.Thread.Sleep(50);
+        }
+
+        // Job 4: the picked source becomes a tag with the server's condition type; job 5: in runtime the server's events
+        // set the tag's condition.
+        private void Runtime(string file)
+        {
+            Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCAEConnector");
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var connector = (TaggedObject)assembly.GetType(Namespace + "OPCAEConnectorObject").GetMethod("Create")
+                .Invoke(null, new object[] { "Conn1", OPCAEClient.OPCAEClientTests.ServerId, "Plant.AE.1", "Plant AE server", "" });
+            connector.GetType().GetProperty("Attributes").GetSetMethod(true).Invoke(connector, new object[] {
+                new Dictionary<int, IList<Ralvatix.Tools.Alarms.EventAttribute>> { { 1, new List<Ralvatix.Tools.Alarms.EventAttribute>() }, { 2, new List<Ralvatix.Tools.Alarms.EventAttribute>() } } });
+            var node = (ITaggedObjectTreeNode)((TaggedObjectTree)root.Tree).CreateNode("Conn1", connector);
+            root.Nodes.Add((ObjectTreeNode)node);
+            connector.GetType().GetProperty("CheckServerPeriod").SetValue(connector, 1000);
+            var filter = (Ralvatix.Clients.OPCAEClient.AEAPI.SubscriptionFilter)connector.GetType().GetProperty("Filter").GetValue(connector);
+            filter.EventTypes = 7;
+            connector.GetType().GetMethod("SetOPCItems").Invoke(connector, new object[] { new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("Tank", "") } });
+            Fact("tags", string.Join(",", connector.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(t => t.Name).OrderBy(n => n)));
+            Fact("subConditions", string.Join(",", connector.TagDescriptors["Tank"].AlarmConditionTypes.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmConditionType>().Single().SubConditions.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmSubConditionType>().Select(c => c.Name)));
+
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                Fact("errorAtStart", node.DataAccess.GetValue("System", "IsError").AsString);
+                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "HIHI", "Tank");
+                WaitFor(() => node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
+                var condition = node.ConditionsAccess.GetCondition("Tank", "LevelAlarm");
+                Fact("raised", condition.Active + "/" + condition.Acked + "/" + condition.ActiveSubCondition.Name);
+                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "", "Tank");
+                WaitFor(() => !node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
+                Fact("cleared", node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
         }
     }
 }

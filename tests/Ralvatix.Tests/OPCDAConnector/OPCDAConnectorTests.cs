@@ -6,8 +6,10 @@ using System.Reflection;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
 using Xunit;
 
@@ -45,6 +47,24 @@ namespace Ralvatix.Tests.OPCDAConnector
             Assert.Equal("2500", facts["readInterval"]);
             Assert.Equal("1.5", facts["deadBand"]);
             Assert.Equal("False", facts["isAsyncRead"]);
+        }
+
+        [Fact]
+        public void ItemsPickedBecomeTypedTagsThatTheRuntimeFeedsAndWritesThrough()
+        {
+            IDictionary<string, string> facts = null;
+            OPCDAClient.OPCDAClientTests.WithServer(items => facts = HostRunner.InDomain<OPCDARuntimeRunner>(runner => runner.Run(folder)));
+
+            Assert.Equal("Plant_Pump:Int32,Plant_Boiler_State:String", facts["tags"]);
+            Assert.Equal("Plant.Pump", facts["name"]);
+            Assert.Contains(",Item Canonical DataType,", facts["properties"]);
+            Assert.Equal("7/192/GOOD/0", facts["runtime"]);
+            Assert.Equal("0/9", facts["written"]);
+            Assert.Equal(unchecked((int)0xC0040006).ToString(), facts["readOnlyWriteError"]);
+            Assert.Equal("True/False", facts["owner"]);
+            Assert.Equal("Plant_Pump=7", facts["partnerData"]);
+            Assert.Equal("2", facts["hashes"]);
+            Assert.Equal("Operability", facts["status"]);
         }
 
         [Theory]
@@ -138,6 +158,82 @@ namespace Ralvatix.Tests.OPCDAConnector
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+    }
+
+    public class OPCDARuntimeRunner : HostRunner
+    {
+        private const string Namespace = "Ralvatix.ObjectModel.OPCDAConnector.";
+
+        public string[] Run(string folder)
+        {
+            StartHost(folder, "OPCDARuntime", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCDAConnector");
+            return RunScenario(folder, "Runtime");
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(15);
+            while (!done() && DateTime.UtcNow < end)
+                System.Threading.Thread.Sleep(50);
+        }
+
+        // Job 4: picked items become tags typed from the server; job 5: the runtime feeds them and writes
+        // through; job 6: what the partner asks.
+        private void Runtime(string file)
+        {
+            Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCDAConnector");
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var connector = (TaggedObject)assembly.GetType(Namespace + "OPCDAConnectorObject").GetMethod("Create")
+                .Invoke(null, new object[] { OPCDAClient.OPCDAClientTests.ServerId, "Plant.DA.1", "Plant DA server", "" });
+            var node = (ITaggedObjectTreeNode)((TaggedObjectTree)root.Tree).CreateNode("Conn1", connector);
+            root.Nodes.Add((ObjectTreeNode)node);
+            connector.GetType().GetProperty("ReadInterval").SetValue(connector, 100);
+            connector.GetType().GetMethod("UpdateTagDescriptorsFromOPCDATags").Invoke(connector, new object[]
+            {
+                new[] { new Clients.OPCDAClient.OPCItem { ItemId = "Plant.Pump", AccessPath = "" }, new Clients.OPCDAClient.OPCItem { ItemId = "Plant.Boiler.State", AccessPath = "" } }
+            });
+            Fact("tags", string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>().Select(t => t.Name + ":" + t.TagDescriptorType.AttributeDescriptors["Value"].ValueType)));
+            Fact("name", node.DataAccess.GetValue("Plant_Pump", "Name").AsString);
+            Fact("properties", string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>().First().TagDescriptorType.AttributeDescriptors.Cast<Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor>().Select(a => a.UserName)));
+
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                ITaggedObjectDataAccess data = node.DataAccess;
+                WaitFor(() => data.GetValue("Plant_Pump", "Value").AsString == "7");
+                Fact("runtime", data.GetValue("Plant_Pump", "Value").AsString + "/" + data.GetValue("Plant_Pump", "QualityN").AsString + "/"
+                    + data.GetValue("Plant_Pump", "Quality").AsString + "/" + data.GetValue("Plant_Pump", "Error").AsString);
+
+                data.SetValue("Plant_Pump", "Value", new AttributeValue(9));
+                data.SetValue("Plant_Boiler_State", "Value", new AttributeValue("Stopped"));
+                using (var server = new Clients.OPCDAClient.OPCServer(OPCDAClient.OPCDAClientTests.ServerId))
+                using (var group = server.AddOPCGroup("Check", true, 1000, 0))
+                {
+                    int id = group.AddItems(new[] { new Clients.OPCDAClient.OPCItem { ItemId = "Plant.Pump", AccessPath = "" } })[0].ServerId;
+                    Fact("written", data.GetValue("Plant_Pump", "WriteError").AsString + "/" + group.SyncReadItems(Clients.OPCDAClient.OPCDataSource.Device, new[] { id })[0].Value);
+                }
+                Fact("readOnlyWriteError", data.GetValue("Plant_Boiler_State", "WriteError").AsString);
+
+                var runtime = (TaggedObjectRuntime)data;
+                string fullName = connector.FullName;
+                Fact("owner", runtime.CheckOwner(fullName) + "/" + runtime.CheckOwner(fullName + "X"));
+                WaitFor(() => data.GetValue("Plant_Pump", "Value").AsString == "9");
+                runtime.SetValue("Plant_Pump", "Value", new AttributeValue(7));
+                runtime.GetNewData(fullName, new List<string> { "Plant_Pump" }, out List<Ralvatix.ObjectModel.ReservationManaging.TagAttributeValues> values);
+                Fact("partnerData", string.Join(",", values.Select(v => v.TagName + "=" + v.Value.AsString)));
+                runtime.GetItemsHashCodes(out List<Ralvatix.ObjectModel.ReservationManaging.ObjectItemsHashCodes> hashes);
+                Fact("hashes", hashes.Sum(h => h.ItemsHashCodesDictionary.Count));
+                Fact("status", runtime.GetCurrentStatus().Value);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
         }
     }
 

@@ -43,6 +43,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
             // Server qualities as read: OPC DA quality with the HDA Raw flag (0x40000).
             Assert.Equal("00:00=20.5/262336 01:00=21.5/262336 02:00=22.5/262208", facts["history"]);
+            Assert.Equal("first: 01:00=21.5 02:00=22.5", facts["asyncHistory"]);
             Assert.Equal("1", facts["wizards"]);
             Assert.Equal("Ralvatix.Opc.HdaSim", facts["serverName"]);
             Assert.Equal("5000", facts["checkPeriod"]);
@@ -54,6 +55,25 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
     public class OPCHDAConnectorHostRunner : HostRunner
     {
+        private class AsyncCallback : IHistoryAsyncReaderCallback
+        {
+            public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
+            public object Cookie;
+            public AttributeValue[] Values;
+
+            public void OnReadComplete(object cookie, int error, AttributeValue[] values)
+            {
+                Cookie = cookie;
+                Values = values;
+                Done.Set();
+            }
+
+            public void OnCancelComplete(object cookie)
+            {
+                Done.Set();
+            }
+        }
+
         private static readonly Guid HistorianId = new Guid("5C0F3A10-7D2B-4E61-9A8C-2B7E4D1F0A02");
         private static readonly DateTime T0 = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
@@ -95,6 +115,13 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 {
                     reader.ReadRaw(T0, T0.AddHours(3), false, out AttributeValue[] values);
                     facts.Add("history=" + string.Join(" ", values.Select(v => v.TimeStamp.ToString("HH:mm") + "=" + v.AsDouble + "/" + v.Quality)));
+                }
+                using (IHistoryAsyncReader reader = source.QueryHistoryAsyncReader(tag.Name, "Value"))
+                {
+                    var callback = new AsyncCallback();
+                    reader.ReadRaw("first", T0.AddMinutes(30), T0.AddHours(3), 0, false, callback, out int cancelId);
+                    callback.Done.WaitOne(10000);
+                    facts.Add("asyncHistory=" + callback.Cookie + ": " + string.Join(" ", (callback.Values ?? new AttributeValue[0]).Select(v => v.TimeStamp.ToString("HH:mm") + "=" + v.AsDouble)));
                 }
                 Project.Instance.IsDesignMode = true;
                 connector.CheckServerPeriod = 5000;

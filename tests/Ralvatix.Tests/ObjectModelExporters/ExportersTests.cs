@@ -12,6 +12,7 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
+using Ralvatix.Tools.Binding;
 using Xunit;
 using LicenseException = Ralvatix.Tools.Security.LicenseException;
 using LicenseManager = Ralvatix.Tools.Security.LicenseManager;
@@ -57,6 +58,38 @@ namespace Ralvatix.Tests.ObjectModelExporters
         }
 
         [Fact]
+        public void MakeWritesOneMessageWithTheChannelsPenPerInterval()
+        {
+            IDictionary<string, string> facts = Run("Make");
+
+            Assert.Equal("True", facts["made"]);
+            Assert.Equal("80020/1234567890/C1/123456789012345/01", facts["message"]);
+            Assert.Equal("24:0000-0100=5;0100-0200=7;0200-0300=0", facts["periods"]);
+        }
+
+        [Fact]
+        public void AfterARunTheMessageIsZippedIntoThePublicationFolderAndMailed()
+        {
+            IDictionary<string, string> facts = Run("Publish");
+
+            Assert.Equal("True", facts["made"]);
+            Assert.Equal("1:.zip", facts["published"]);
+            Assert.Equal("True", facts["mailed"]);
+        }
+
+        [Fact]
+        public void VerifyFindsNoTroubleInAValidExporterAndOneForEachFault()
+        {
+            IDictionary<string, string> facts = Run("Verify");
+
+            Assert.Equal("0", facts["valid"]);
+            // A consumer without INN and without points, a point without channels, a channel without description (each naming
+            // the exporter, consumer, point or channel), a publication folder that does not exist, e-mail on without To addresses.
+            Assert.Equal("6", facts["faults"]);
+            Assert.Equal("Exporter80020NotValidTrouble:4,Trouble:2", facts["kinds"]);
+        }
+
+        [Fact]
         public void TrialAdmitsTheExporter_ARegistrationWithoutItRefusesAProjectWithOne()
         {
             IDictionary<string, string> trial = Run("Licence");
@@ -72,7 +105,7 @@ namespace Ralvatix.Tests.ObjectModelExporters
     {
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            Fact("init", StartHost(folder, "Exporters", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+            Fact("init", StartHost(folder, "Exporters", registration, isTrial, "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
                 "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.Exporters"));
             return RunScenario(folder, scenario);
         }
@@ -116,7 +149,8 @@ namespace Ralvatix.Tests.ObjectModelExporters
             point.Code = "123456789012345";
             point.MeasuringChannels.Add(new MeasuringChannel
             {
-                Locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors["T"], "Value"),
+                // As a pen dropped on the point binds it: absolute, from the exporter's side.
+                Locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors["T"], "Value", root, PathType.Absolute),
                 HistoryGroupName = "G",
                 Code = "01",
                 Description = "Active"
@@ -154,6 +188,125 @@ namespace Ralvatix.Tests.ObjectModelExporters
             MeasuringChannel channel = point.MeasuringChannels.Single();
             Fact("loaded", string.Join("/", consumer.Name, consumer.INN, point.Name, point.Code, channel.Code, channel.Description,
                 channel.HistoryGroupName, channel.Locator.TagDescriptorName + "." + channel.Locator.AttributeDescriptorName));
+        }
+
+        /// <summary>The exporter over a pen of group G holding 5 at 00:30 and 7 at 01:30 of yesterday, at runtime; sets Make
+        /// for yesterday (depth 1, 60-minute intervals) and waits until the run clears it. Returns the message file.</summary>
+        private string RunMake(string file, Action<Exporter80020Object> setUp)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            setUp(exporter);
+            var manager = (HistoricalManager)exporter.ProjectItem.GetService(typeof(IHistoricalManager));
+            var builder = new HistorySettingsGroupBuilder("G") { FlushPeriod = TimeSpan.FromMilliseconds(200) };
+            IHistorySettingsGroup group = builder.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(objectNode), "T", "Value", group.Id));
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                DateTime day = DateTime.Now.Date.AddDays(-1);
+                HistoricalServiceHelper.AppendRange(objectNode, "T", "Value", "G", new[] { Point(5.0, day.AddMinutes(30)), Point(7.0, day.AddMinutes(90)) });
+                var exporterNode = (ObjectTreeNode)exporter.ProjectItem.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap.Values
+                    .Cast<ObjectTreeNode>().Single(n => ((ITreeNode)n).StoredObject == exporter);
+                var setup = ((ITaggedObjectTreeNode)exporterNode).DataAccess;
+                setup.SetValue("ExporterSetup", "OperationalPeriod", new AttributeValue(day));
+                setup.SetValue("ExporterSetup", "Depth", new AttributeValue(1));
+                setup.SetValue("ExporterSetup", "Make", new AttributeValue(true));
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                while (setup.GetValue("ExporterSetup", "Make").AsBoolean && watch.Elapsed < TimeSpan.FromSeconds(15))
+                    System.Threading.Thread.Sleep(100);
+                string folder = Path.Combine(Path.GetTempPath(), "Exporter80020", exporterNode.Id.ToString("N"));
+                string message = Directory.GetFiles(folder, "*.xml").SingleOrDefault();
+                Fact("made", message != null);
+                return message;
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private static AttributeValue Point(double value, DateTime time)
+        {
+            return new AttributeValue(value) { LastChangingTime = time.ToUniversalTime().Ticks, Quality = 0xC0 };
+        }
+
+        private void Make(string file)
+        {
+            string made = RunMake(file, exporter => { });
+            var message = System.Xml.Linq.XDocument.Load(made);
+            Directory.Delete(Path.GetDirectoryName(made), true);
+            var channel = message.Descendants("measuringchannel").Single();
+            Fact("message", string.Join("/", message.Root.Attribute("class").Value, message.Descendants("sender").Single().Element("inn").Value,
+                message.Descendants("area").Single().Element("name").Value, channel.Parent.Attribute("code").Value, channel.Attribute("code").Value));
+            var periods = channel.Elements("period").ToList();
+            Fact("periods", periods.Count + ":" + string.Join(";", periods.Take(3).Select(p => p.Attribute("start").Value + "-" + p.Attribute("end").Value + "=" + p.Element("value").Value)));
+        }
+
+        private void Publish(string folder, string file)
+        {
+            string publication = Path.Combine(folder, "publication");
+            Directory.CreateDirectory(publication);
+            using (var sink = new Ralvatix.Tests.ReportingCore.SmtpSink())
+            {
+                string made = RunMake(file, exporter =>
+                {
+                    exporter.IsPublicationToFolder = true;
+                    exporter.PublicationFolder = publication;
+                    exporter.IsArchivePublication = true;
+                    exporter.IsSendEmail = true;
+                    exporter.FromAddress = "scada@example.com";
+                    exporter.ToAddresses = "energy@example.com;ops@example.com";
+                    exporter.Subject = "80020";
+                    exporter.IsArchiveAttachments = true;
+                    var item = (LocalProjectItem)exporter.ProjectItem;
+                    item.SmtpServerName = "127.0.0.1";
+                    item.SmtpServerPort = sink.Port;
+                });
+                string[] published = Directory.GetFiles(publication);
+                Fact("published", published.Length + ":" + string.Join(",", published.Select(Path.GetExtension)));
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                bool mailed = false;
+                while (!mailed && watch.Elapsed < TimeSpan.FromSeconds(15))
+                {
+                    System.Threading.Thread.Sleep(100);
+                    lock (sink.Messages)
+                        mailed = sink.Messages.Any(m => m.Contains("energy@example.com") && m.Contains("ops@example.com") && m.Contains(".zip"));
+                }
+                Fact("mailed", mailed);
+                if (made != null)
+                    Directory.Delete(Path.GetDirectoryName(made), true);
+            }
+        }
+
+        private static IList<Ralvatix.Tools.VerificationServices.Trouble> Verify(object target)
+        {
+            Ralvatix.Tools.VerificationServices.VerificationManager manager = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            manager.TroubleGroups.Clear();
+            manager.Verify(target);
+            return manager.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).ToList();
+        }
+
+        private void Verify(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            Fact("valid", Verify(exporter).Count);
+
+            Consumer consumer = exporter.ExporterModel.Consumers[0];
+            exporter.ExporterModel.Consumers.Add(new Consumer { Name = "C2" });
+            consumer.MeasuringPoints.Add(new MeasuringPoint { Name = "P2", Code = "123456789012346" });
+            consumer.MeasuringPoints[0].MeasuringChannels[0].Description = "";
+            exporter.IsPublicationToFolder = true;
+            exporter.PublicationFolder = Path.Combine(Path.GetDirectoryName(file), "no-such-folder");
+            exporter.IsSendEmail = true;
+            exporter.FromAddress = "scada@example.com";
+            IList<Ralvatix.Tools.VerificationServices.Trouble> troubles = Verify(exporter);
+            Fact("faults", troubles.Count);
+            Fact("kinds", string.Join(",", troubles.GroupBy(trouble => trouble.GetType().Name).OrderBy(g => g.Key).Select(g => g.Key + ":" + g.Count())));
         }
 
         private void Licence(string file)

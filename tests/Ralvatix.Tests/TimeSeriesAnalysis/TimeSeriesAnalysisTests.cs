@@ -13,6 +13,7 @@ using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design;
+using Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Interfaces;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Model;
 using Ralvatix.ObjectModel.TimeSeriesAnalysis.Server;
@@ -60,6 +61,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Assert.Equal("C1", facts["added"]);
             Assert.Equal("1", facts["areas"]);
             Assert.Equal("2", facts["areasAfterSplit"]);
+        }
+
+        [Fact]
+        public void AtRuntimeAHistoryPenSeriesHoldsThePointsOfItsPen()
+        {
+            IDictionary<string, string> facts = Run("HistoryPen");
+
+            // The pen's series: the three points, then the last one carried to the window's end.
+            Assert.Equal("4;5;6;6", facts["series"].Split(':')[1]);
         }
 
         [Fact]
@@ -211,6 +221,59 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     Fact("areasAfterSplit", CountAreas(control));
                 }
             });
+        }
+
+        /// <summary>A pen of T.Value in the group G, three points appended to it at runtime; the chart opened at runtime
+        /// reads them through the item's HistoricalManager (TrendManager, TrendDataProvider, 025's TrendPenDataSource)
+        /// and the ChartManager draws them in the pen's series.</summary>
+        private void HistoryPen(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            var manager = (Ralvatix.ObjectModel.HistoricalService.HistoricalManager)item.GetService(typeof(Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistoricalManager));
+            var group = new Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupBuilder("G") { FlushPeriod = TimeSpan.FromMilliseconds(200) }.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySources.Add(new Ralvatix.ObjectModel.HistoricalService.HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            IChartPresentation chart = AddChart(node);
+            PenTrend pen = AddPen(chart, node);
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                // Three points in the time window the chart shows now (its axis interval, aligned).
+                DateTime start, end;
+                TrendDataProvider.GetTimeWindow(pen.Owner, DateTime.UtcNow, Ralvatix.Tools.DateTimeTools.DateTimeRounding.FromEnd, out start, out end);
+                Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.AppendRange(node, "T", "Value", "G", new[] { 4.0, 5.0, 6.0 }
+                    .Select((value, i) => new AttributeValue(value) { LastChangingTime = start.AddMinutes(i + 2).Ticks, Quality = 0xC0 }).ToArray());
+                UiThread.Run(delegate
+                {
+                    using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                    {
+                        control.Size = new System.Drawing.Size(800, 600);
+                        control.OpenPresentation(chart);
+                        var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
+                            .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                        // The chart refreshes on its timer and draws what its reader brought in.
+                        var watch = System.Diagnostics.Stopwatch.StartNew();
+                        while (watch.Elapsed < TimeSpan.FromSeconds(10) && !dundas.Series.Cast<Dundas.Charting.WinControl.Series>().Any(series => series.Points.Count > 0))
+                        {
+                            Application.DoEvents();
+                            System.Threading.Thread.Sleep(20);
+                        }
+                        Fact("series", string.Join(",", dundas.Series.Cast<Dundas.Charting.WinControl.Series>()
+                            .Select(series => series.Name + ":" + string.Join(";", series.Points.Cast<Dundas.Charting.WinControl.DataPoint>().Select(point => point.YValues[0])))));
+                    }
+                });
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private static AnaliticalTrendUnitControl FindArea(Control control)
+        {
+            return control as AnaliticalTrendUnitControl ?? control.Controls.Cast<Control>().Select(FindArea).FirstOrDefault(area => area != null);
         }
 
         private void AreaUndo(string file)

@@ -11,8 +11,19 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
     /// <summary>
     /// Represents event with a predefined delay 
     /// </summary>
+    [Serializable]
     public sealed class DelayedEvent : Event
     {
+        public DelayedEvent()
+        {
+        }
+
+        private DelayedEvent(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            EventDelaySeconds = info.GetDouble("EventDelaySeconds");
+            OwnerResetDelayEventName = info.GetString("OwnerResetDelayEventName");
+        }
+
         #region Constants
 
         /// <summary>

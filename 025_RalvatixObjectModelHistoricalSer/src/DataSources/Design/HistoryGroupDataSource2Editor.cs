@@ -180,7 +180,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             }
             else
             {
-                m_dateTimeIntervalControl.Interval = new DateTimeInterval(1, DateTimeUnit.Minute, DateTimeRounding.FromBegin, 1, DateTimeUnit.Day);
+                m_dateTimeIntervalControl.Interval = new DateTimeInterval(1, DateTimeUnit.Day, DateTimeRounding.FromBegin, 1, DateTimeUnit.Minute);
                 DataSourceDescriptor.Interval = m_dateTimeIntervalControl.Interval;
             }
             InitParametersControls();

@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
         public ToolStripDropDownButton SettingsGroupsTSDDButton { get; private set; }
 
         /// <summary>
-        /// The chart area the buttons act on; its UpdateEvent refreshes the buttons.
+        /// The chart area the buttons act on; its UpdateEvent, ProjectStarted and ProjectStopped refresh the buttons.
         /// </summary>
         public IAnaliticalTrendToolbar ToolbarService
         {
@@ -90,12 +90,23 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             set
             {
                 if (_service != null)
-                    _service.UpdateEvent -= OnServiceUpdate;
+                    Unadvise();
                 _service = value;
                 if (_service != null)
+                {
                     _service.UpdateEvent += OnServiceUpdate;
+                    _service.ProjectStarted += OnServiceUpdate;
+                    _service.ProjectStopped += OnServiceUpdate;
+                }
                 UpdateState();
             }
+        }
+
+        private void Unadvise()
+        {
+            _service.UpdateEvent -= OnServiceUpdate;
+            _service.ProjectStarted -= OnServiceUpdate;
+            _service.ProjectStopped -= OnServiceUpdate;
         }
 
         private void Call(Action<IAnaliticalTrendToolbar> action)
@@ -149,7 +160,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
         protected override void Dispose(bool disposing)
         {
             if (disposing && _service != null)
-                _service.UpdateEvent -= OnServiceUpdate;
+                Unadvise();
             base.Dispose(disposing);
         }
     }
