@@ -1,8 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Ralvatix.Tools.CompoundFile;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.Utilities;
 using Ralvatix.DataBase.Resources;
 
 namespace Ralvatix.DataBase {
@@ -19,6 +23,7 @@ namespace Ralvatix.DataBase {
 
 		private const string MetaInfoStreamName = "MetaInfo";
 		private const string TablesStorageName = "Tables";
+		private const string TagDescriptorTableName = "TagDescriptorTable";
 
 		private readonly TableDescriptionCollection m_tableDescriptions;
 		private readonly TableCollection m_tables = new TableCollection();
@@ -110,6 +115,36 @@ namespace Ralvatix.DataBase {
 				tablesStorage.Commit();
 			}
 			storage.Commit();
+		}
+
+		/// <summary>
+		/// Imports the tag rows of the given objects from a store saved from this one (the project's RTDB file).
+		/// A tag whose descriptor row has the same record id, name, type and object in both stores gets the rows of
+		/// its tag table from the source (Table.MergeData: missing rows are added, existing ones overwritten only
+		/// when forceOverwrite is set); tags changed, moved to another object or missing in the source are skipped.
+		/// </summary>
+		public void ImportTagData(DataStore source, IEnumerable<Guid> objectIds, bool forceOverwrite) {
+			Constraints.ParameterNotNull(source, "source");
+			Constraints.ParameterNotNull(objectIds, "objectIds");
+			Table tags = m_tables[TagDescriptorTableName];
+			Table sourceTags = source.Tables[TagDescriptorTableName];
+			if (tags == null || sourceTags == null)
+				return;
+
+			foreach (Guid objectId in objectIds) {
+				long[] rowIds = tags.GetTagDescriptorTableRowIds(objectId, null);
+				IEnumerable<long> skipped = tags.GetChangedTagDescriptorRowIds(sourceTags, rowIds)
+					.Concat(tags.GetNonExistentTagDescriptorRowIds(sourceTags, rowIds))
+					.Concat(tags.GetMovedToAnotherNodeTagDescriptorRowIds(sourceTags, rowIds));
+				foreach (long rowId in rowIds.Except(skipped.ToArray())) {
+					// Column 3 of a tag descriptor row is the tag type; its tag table is named after it.
+					string tagTableName = tags.GetCellGuid(rowId, 3).ToString();
+					Table tagTable = m_tables[tagTableName];
+					Table sourceTagTable = source.Tables[tagTableName];
+					if (tagTable != null && sourceTagTable != null)
+						tagTable.MergeData(sourceTagTable, rowId, rowId, forceOverwrite);
+				}
+			}
 		}
 
 		internal void OnTableDescriptionAdded(TableDescription tableDescription) {

@@ -1,4 +1,6 @@
+using System;
 using System.Runtime.Remoting;
+using System.Windows.Forms;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
@@ -9,6 +11,16 @@ using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Reporting.Core.Model;
+using Ralvatix.Reporting.Core.Wizards;
+using Ralvatix.Tools.Parameters.Binding;
+using Ralvatix.ObjectModel.Binding.Design;
+using Ralvatix.ObjectModel.BindingTemplates;
+using Ralvatix.ObjectModel.ReBindingTemplates;
+using Ralvatix.ObjectModel.Design;
+using Ralvatix.ObjectModel.TagManaging.Design;
+using Ralvatix.ObjectModel.ScriptManaging.Design;
+using Ralvatix.ObjectModel.NotificationManaging.Design;
+using Ralvatix.ObjectModel.PresentationManaging.Design;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions;
@@ -69,6 +81,8 @@ namespace Ralvatix.ObjectModel
 			RegisterReservationServerServices();
 			PublishServers();
 			RegisterFindValidContextStrategies();
+			RegisterDragDropActions();
+			RegisterBinderEditors();
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
 			LicenseChecker.Subscribe();
 		}
@@ -79,6 +93,11 @@ namespace Ralvatix.ObjectModel
 		/// </summary>
 		private static void RegisterFindValidContextStrategies()
 		{
+			RemoteProjectItem.RegisterFindValidContextStrategies();
+			// The services a remote client's items ask the server through (acks, data sources and their timer).
+			RemoteProjectItem.AddCustomServiceFactory(new RemoteAlarmConditionServicesFactory());
+			RemoteProjectItem.AddCustomServiceFactory(new RemoteDataSourceServiceFactory());
+			RemoteProjectItem.AddCustomServiceFactory(new RemoteDataSourceUpdateTimerFactory());
 			Locator.RegisterFindValidContextStrategy(typeof(TaggedObject), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(TaggedObjectRuntime), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectRuntimeToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(TagDescriptor), typeof(ObjectTreeNode), new FindValidContextFromTagDescriptorToObjectTreeNodeStrategy());
@@ -90,6 +109,65 @@ namespace Ralvatix.ObjectModel
 			Locator.RegisterFindValidContextStrategy(typeof(PresentationProxy), typeof(ObjectTreeNode), new FindValidContextFromPresentationProxyToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(Ralvatix.Tools.DataSources.DataSourceDescriptor), typeof(ObjectTreeNode), new FindValidContextFromDataSourceDescriptorToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(Ralvatix.Tools.DataSources.DataSourceDescriptor), typeof(Presentation), new FindValidContextFromDataSourceDescriptorToPresentationStrategy());
+		}
+
+		/// <summary>
+		/// Copy, link and move of objects and folders onto the object trees, their folders and objects (the
+		/// tree's drag and drop and the "Make library" verb ask for these); tags, scripts, notifications and
+		/// presentations onto objects; types onto objects and type folders; a tag onto a tag binds it; and
+		/// rebinding templates dropped on tags.
+		/// </summary>
+		private static void RegisterDragDropActions()
+		{
+			Type[] targets = { typeof(TaggedObject), typeof(TaggedObjectLibraryTree), typeof(TaggedObjectLibraryTreeNode), typeof(TaggedObjectPrimaryTree), typeof(TaggedObjectPrimaryTreeNode) };
+			Type[] dragged = { typeof(TaggedObject), typeof(TaggedObjectLibraryTreeNode), typeof(TaggedObjectPrimaryTreeNode) };
+			foreach (Type target in targets)
+				foreach (Type item in dragged)
+				{
+					DragDropActions.RegisterDragDropAction(target, item, new CopyTaggedObjectHelper(), DragDropEffects.Copy);
+					DragDropActions.RegisterDragDropAction(target, item, new LinkTaggedObjectHelper(), DragDropEffects.Link);
+					DragDropActions.RegisterDragDropAction(target, item, new MoveTaggedObjectHelper(), DragDropEffects.Move);
+				}
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(TagDescriptor), new CopyTagToObjectHelper(), DragDropEffects.Copy);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(TagDescriptor), new MoveTagToObjectHelper(), DragDropEffects.Move);
+			DragDropActions.RegisterDragDropAction(typeof(TagDescriptor), typeof(TagDescriptor), new TagBindHelper(), DragDropEffects.Link);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(ScriptDescriptor), new CopyScriptToObjectHelper(), DragDropEffects.Copy);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(ScriptDescriptor), new MoveScriptToObjectHelper(), DragDropEffects.Move);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(INotification), new CopyNotificationToObjectHelper(), DragDropEffects.Copy);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(INotification), new MoveNotificationToObjectHelper(), DragDropEffects.Move);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(IPresentation), new CopyPresentationToObjectHelper(), DragDropEffects.Copy);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(IPresentation), new MovePresentationToObjectHelper(), DragDropEffects.Move);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(TagDescriptorType), new AddTagTypeToObjectHelper(), DragDropEffects.Copy);
+			DragDropActions.RegisterDragDropAction(typeof(TaggedObject), typeof(ScriptDescriptorType), new AddScriptTypeToObjectHelper(), DragDropEffects.Copy);
+			foreach (Type folder in new[] { typeof(TagDescriptorTypeTree), typeof(TagDescriptorTypeTreeNode) })
+			{
+				DragDropActions.RegisterDragDropAction(folder, typeof(TagDescriptorType), new CopyTagTypeToLibraryFolderHelper(), DragDropEffects.Copy);
+				DragDropActions.RegisterDragDropAction(folder, typeof(TagDescriptorType), new MoveTagTypeToLibraryFolderHelper(), DragDropEffects.Move);
+			}
+			foreach (Type folder in new[] { typeof(ScriptDescriptorTypeTree), typeof(ScriptDescriptorTypeTreeNode) })
+			{
+				DragDropActions.RegisterDragDropAction(folder, typeof(ScriptDescriptorType), new CopyScriptTypeToLibraryFolderHelper(), DragDropEffects.Copy);
+				DragDropActions.RegisterDragDropAction(folder, typeof(ScriptDescriptorType), new MoveScriptTypeToLibraryFolderHelper(), DragDropEffects.Move);
+			}
+			AdditionalDragDropActionRegistrator.Register(new TagDescriptorFilter(), new TagRebindingDragDropHelper());
+		}
+
+		/// <summary>
+		/// The editors that the binder editor form offers for this assembly's binders, the factories of
+		/// drag-and-drop binding, and the report designer's wizards of the tag data sources.
+		/// </summary>
+		private static void RegisterBinderEditors()
+		{
+			ObjectBinderEditors.Register(typeof(IAlarmConditionBinder), typeof(AlarmConditionBinderEditorControl));
+			ObjectBinderEditors.Register(typeof(DataSourceBinder), typeof(DataSourceBinderEditorControl));
+			ObjectBinderEditors.Register(typeof(ViewParameterBinder), typeof(ViewParameterBinderEditorControl));
+			ObjectBinderEditors.Register(typeof(SequenceParameterBinder), typeof(SequenceParameterBinderEditorControl));
+			ObjectBinderEditors.Register(typeof(LastLoginUserBinder), typeof(LastLoginUserBinderEditorControl));
+			ObjectBinderFactory.RegisterFactory(new AttributeBinderFactory());
+			ObjectBinderFactory.RegisterFactory(new TaggedObjectCombinedConditionBinderFactory());
+			ObjectBinderFactory.RegisterFactory(new NotificationBinderFactory());
+			ReportDataSourceWizard.Register(new TagDataSourceWizard(), typeof(TagAttributeDataSource));
+			ReportDataSourceWizard.Register(new TagGroupDataSourceWizard(), typeof(TagGroupDataSource));
 		}
 
 		/// <summary>
@@ -120,8 +198,9 @@ namespace Ralvatix.ObjectModel
 			LocalProjectItem.AddCustomServiceType(ConnectionManager.Id, typeof(ConnectionManager), ProjectItemTypes.Normal);
 			LocalProjectItem.AddCustomServiceType(ReservationManager.Id, typeof(ReservationManager), ProjectItemTypes.Normal);
 			LocalProjectItem.AddCustomServiceType(TaggedObjectScriptManager.Id, typeof(TaggedObjectScriptManager), ProjectItemTypes.Normal);
-			LocalProjectItem.AddCustomServiceType(TagScriptHandlerManager.Id, typeof(TagScriptHandlerManager), ProjectItemTypes.Normal);
-			LocalProjectItem.AddCustomServiceType(ConditionScriptHandlersManager.Id, typeof(ConditionScriptHandlersManager), ProjectItemTypes.Normal);
+			// The handlers belong to the tag types, which live in the library items; the runtime asks the type for them.
+			LocalProjectItem.AddCustomServiceType(TagScriptHandlerManager.Id, typeof(TagScriptHandlerManager), ProjectItemTypes.Library);
+			LocalProjectItem.AddCustomServiceType(ConditionScriptHandlersManager.Id, typeof(ConditionScriptHandlersManager), ProjectItemTypes.Library);
 			LocalProjectItem.AddCustomServiceType(ActiveAlarmConditionsManager.Id, typeof(ActiveAlarmConditionsManager), ProjectItemTypes.Normal);
 		}
 
@@ -253,11 +332,13 @@ namespace Ralvatix.ObjectModel
 			ObjectFactory.Register(typeof(ViewParameterBinder), ViewParameterBinder.Create);
 			ObjectFactory.Register(typeof(LastLoginUserBinder), LastLoginUserBinder.Create);
 			ObjectFactory.Register(typeof(ObjectTreeNodeLocator), ObjectTreeNodeLocator.Load);
+			ObjectFactory.Register(typeof(TagDescriptorLocator), TagDescriptorLocator.Load);
 			ObjectFactory.Register(typeof(AttributeDescriptorLocator), AttributeDescriptorLocator.Load);
 			ObjectFactory.Register(typeof(AlarmConditionLocator), AlarmConditionLocator.Load);
 			ObjectFactory.Register(typeof(AlarmConditionPropertyLocator), AlarmConditionPropertyLocator.Load);
 			ObjectFactory.Register(typeof(CombinedConditionPropertyLocator), CombinedConditionPropertyLocator.Load);
 			ObjectFactory.Register(typeof(TaggedObjectCombinedConditionLocator), TaggedObjectCombinedConditionLocator.Load);
+			CombinedConditionLocator.Register(typeof(TaggedObject), TaggedObjectCombinedConditionLocator.Load);
 			ObjectFactory.Register(typeof(NotificationLocator), NotificationLocator.Create);
 			ObjectFactory.Register(typeof(NotificationPropertyLocator), NotificationPropertyLocator.Load);
 			ObjectFactory.Register(typeof(PresentationLocator), PresentationLocator.Create);
@@ -282,6 +363,34 @@ namespace Ralvatix.ObjectModel
 			ReportDataSourceVerificationSupport.Register();
 			AlgorithmVerificationSupport.Register();
 			WebServicesManagerVerificationSupport.Register();
+
+			// The rules that the Verify verb runs on each object the visitor meets, and the visitor's
+			// library-part checks.
+			VerificationManager.RegisterRule(typeof(TaggedObject), new TaggedObjectLibraryPartShouldBeFoundRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptor), new TagDescriptorTypeShouldBeFoundRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptor), new TagBinderShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptor), new TagDescriptorOrTypeHandlerMustCompileRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptor), new TagDescriptorOrTypeConditionHandlerMustCompileRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptorType), new TagDescriptorOrTypeHandlerMustCompileRule());
+			VerificationManager.RegisterRule(typeof(TagDescriptorType), new TagDescriptorOrTypeConditionHandlerMustCompileRule());
+			VerificationManager.RegisterRule(typeof(ScriptDescriptor), new ScriptDescriptorTypeShouldBeFoundRule());
+			VerificationManager.RegisterRule(typeof(ScriptDescriptor), new ScriptDescriptorScriptMustCompileRule());
+			VerificationManager.RegisterRule(typeof(ScriptDescriptor), new ScriptDescriptorArgumentsValidRule());
+			VerificationManager.RegisterRule(typeof(ScriptDescriptorType), new ScriptDescriptorScriptMustCompileRule());
+			VerificationManager.RegisterRule(typeof(ScriptDescriptorType), new ScriptDescriptorArgumentsValidRule());
+			VerificationManager.RegisterRule(typeof(Notification), new NotificationArgumentsValidRule());
+			VerificationManager.RegisterRule(typeof(NotificationEmail), new NotificationEmailPropertiesValidRule());
+			VerificationManager.RegisterRule(typeof(NotificationSound), new NotificationSoundPropertiesValidRule());
+			VerificationManager.RegisterRule(typeof(Presentation), new DataSourcesAndParametersCyclesDependenceRule());
+			VerificationManager.RegisterRule(typeof(Ralvatix.Tools.Parameters.ViewParameter), new ParameterDescriptorShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(TagAttributeDataSource2Descriptor), new TagAttributeDataSourceDescriptorShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(TagGroupDataSource2Descriptor), new TagGroupDataSourceDescriptorShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(TagAttributeDataSource), new TagAttributeDataSourceShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(TagGroupDataSource), new TagGroupDataSourceShouldBeValidRule());
+			VerificationManager.RegisterRule(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService), new WebServiceScriptMustCompileRule());
+			VerificationVisitor.RegisterExtention(typeof(Notification), new NotificationVerificationVisitorExtention());
+			VerificationVisitor.RegisterExtention(typeof(TagDescriptor), new TagDescriptorVerificationVisitorExtention());
+			VerificationVisitor.RegisterExtention(typeof(ScriptDescriptor), new ScriptDescriptorVerificationVisitorExtention());
 		}
 
 		private static void RegisterWizards()

@@ -9,6 +9,7 @@ using System.Security.Permissions;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.Trees;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Linking;
 using Ralvatix.SCADA.WebControl.Security;
@@ -23,7 +24,7 @@ namespace Ralvatix.SCADA.WebControl
 	/// Process-wide application server shared through Instance and marshaled by reference over .NET
 	/// Remoting. It owns the sessions, project managers, port bookkeeping and settings.
 	/// </summary>
-	public class WebControlApplication : MarshalByRefObject, IDisposable
+	public class WebControlApplication : MarshalByRefObject, IDisposable, IApplicationServerManager, IApplicationServerManager2
 	{
 		#region  Constructors
 
@@ -521,7 +522,7 @@ namespace Ralvatix.SCADA.WebControl
 			return remoteProjectManager;
 		}
 
-        internal void OnEndUserSession(string dataSource, string userName, string sessionId)
+        public void EndUserSession(string dataSource, string userName, string sessionId)
         {
             lock (m_syncRoot)
             {
@@ -608,6 +609,29 @@ namespace Ralvatix.SCADA.WebControl
 			CheckUserName(dataSource, userName, sessionId);
 			var manager = CheckRemoteProjectManager(dataSource, sessionId);
 			return manager.Project.ListPresentations(projectItemId, treeId, nodeId);
+		}
+
+		#endregion
+
+		#region IApplicationServerManager
+
+		// The site lists the project through the web contract: each item of the project is a branch over its object tree.
+		WebProjectItemInfo[] IApplicationServerManager.ListProjectItems(string userName, string sessionId, string projectName)
+		{
+			return ListProjectItems(userName, sessionId, projectName).Select(item => new WebProjectItemInfo
+				{ Id = item.Id, Name = item.Name, TreeId = TaggedObjectPrimaryTree.TreeId, ProjectItemType = WebProjectItemType.Branch }).ToArray();
+		}
+
+		WebObjectTreeNodeInfo[] IApplicationServerManager.ListProjectItemTreeNodes(string userName, string sessionId, string projectName, Guid projectItemId, Guid treeId)
+		{
+			return ListProjectItemTreeNodes(userName, sessionId, projectName, projectItemId, treeId)
+				.Select(node => new WebObjectTreeNodeInfo { Id = node.Id, Name = node.Name, IsFolder = node.IsFolder }).ToArray();
+		}
+
+		WebPresentationInfo[] IApplicationServerManager.ListPresentations(string userName, string sessionId, string projectName, Guid projectItemId, Guid treeId, Guid objectId)
+		{
+			return ListPresentations(userName, sessionId, projectName, projectItemId, treeId, objectId).Select(presentation => new WebPresentationInfo(presentation.Name,
+				ApplicationServerServiceHandler.GetPresentationTypeCode(presentation.PresentationType), projectItemId, treeId, objectId, string.Empty)).ToArray();
 		}
 
 		#endregion

@@ -25,6 +25,8 @@ namespace Ralvatix.SCADA.WebControl
 
 		public const string WebControlApplicationMutexName = "{2FC64B75-8CE6-4078-AF38-33054F62321E}";
 
+		public const string ApplicationServerObjectUri = "WebControlApplication.rem";
+
 		public IOperationProgressCallback BeginInit()
 		{
 			try
@@ -35,6 +37,8 @@ namespace Ralvatix.SCADA.WebControl
 				if(File.Exists(configFileName))
 					RemotingConfiguration.Configure(configFileName, false);
 				WebControlApplication.Create();
+				// The site reaches the application server at this object URI on the channel the config opens.
+				RemotingServices.Marshal(WebControlApplication.Instance, ApplicationServerObjectUri);
 			}
 			catch(Exception ex)
 			{

@@ -61,12 +61,12 @@ namespace Ralvatix.Tools
                     {
                         String str = path.Remove(0, macros.Length);
                         // The separator after the macro is dropped because Path.Combine treats a
-                        // leading '\' as rooted and would discard pair.Value. For example, with
+                        // leading separator as rooted and would discard pair.Value. For example, with
                         // "%DATA%" mapped to "C:\Data", "%DATA%\x.bin" becomes "C:\Data\x.bin".
                         if (str.Length > 0)
                         {
-                            // if '\' is the first char remove it
-                            if (str[0] == '\\')
+                            // if '\' (or this system's separator) is the first char remove it
+                            if (str[0] == '\\' || str[0] == Path.DirectorySeparatorChar)
                             {
                                 str = str.Remove(0, 1);
                             }

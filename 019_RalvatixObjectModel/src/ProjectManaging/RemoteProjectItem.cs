@@ -922,6 +922,21 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                 }
             }
 
+            /// <summary>
+            /// The conditions are read through the project's login service, so the node makes its condition
+            /// table and manager when its item leaves design mode inside the remote project.
+            /// </summary>
+            protected override void OnDesignModeChanging(ProjectItemState state)
+            {
+                if (state == ProjectItemState.Creating && !IsFolder && m_conditionsTable == null)
+                {
+                    m_conditionsTable = new RemoteAlarmConditionTable(this);
+                    m_conditionManager = new ClientAlarmConditionsManager(this,
+                        (tag, condition) => AlarmConditionPremissionsHelper.ClientCheckConditionPremission(this, tag, condition));
+                }
+                base.OnDesignModeChanging(state);
+            }
+
             public override Guid Id
             {
                 get { return m_id; }
@@ -956,8 +971,6 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
             public bool ConditionExist(string tag, string condition)
             {
-                // The condition table and manager are never assigned in the code shown here, so
-                // these calls depend on something setting them first.
                 return m_conditionsTable.IsConditionExist(tag, condition);
             }
 

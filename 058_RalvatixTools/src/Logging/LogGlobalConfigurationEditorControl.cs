@@ -206,9 +206,9 @@ namespace Ralvatix.Tools.Logging
                     throw new ArgumentException(Strings.LogFolderMustBeAbsolute);
                 }
                 var root = Path.GetPathRoot(m_logFolderText.Text);
-                // Only drive-letter roots such as "C:\" pass; UNC paths ("\\server\share"),
-                // "\logs" and "C:logs" are rooted but are rejected.
-                if (Path.IsPathRooted(m_logFolderText.Text) && (root == null || !root.Contains(":\\")))
+                // Only drive-letter roots such as "C:\" (or the root "/" where that is the separator) pass;
+                // UNC paths ("\\server\share"), "\logs" and "C:logs" are rooted but are rejected.
+                if (Path.IsPathRooted(m_logFolderText.Text) && (root == null || !(root.Contains(":\\") || root == "/" && Path.DirectorySeparatorChar == '/')))
                 {
                     throw new ArgumentException(Strings.LogFolderMustBeAbsolute);
                 }

@@ -45,14 +45,20 @@ namespace Ralvatix.Tools.Utilities
             return result;
         }
 
+        /// <summary>
+        /// A Guid is written as the length of its bytes and the bytes (the remote client reads the
+        /// exchange answers so).
+        /// </summary>
         public static void Write(BinaryWriter writer, Guid value)
         {
-            writer.Write(value.ToByteArray());
+            byte[] bytes = value.ToByteArray();
+            writer.Write(bytes.Length);
+            writer.Write(bytes);
         }
 
         public static Guid ReadGuid(BinaryReader reader)
         {
-            return new Guid(reader.ReadBytes(16));
+            return new Guid(reader.ReadBytes(reader.ReadInt32()));
         }
 
         public static void Write(BinaryWriter writer, DateTime value)

@@ -231,5 +231,56 @@ namespace Ralvatix.Tests.DataBase
             new CustomSerializer().Serialize(stream, dataType);
             return stream.ToArray();
         }
+
+        // Job 4: a store saved from this one (the RTDB file) merged back for one object, as the project's RTDB import
+        // calls DataStore.ImportTagData: a tag's missing row is added, an existing one overwritten only when forced,
+        // a tag renamed in the source is left alone.
+        [Fact]
+        public void ImportedTagsGetTheSourceRowsAndOverwriteOnlyWhenForced()
+        {
+            Guid node = Guid.NewGuid(), type = Guid.NewGuid();
+            long[] tags;
+            DataStore target = CreateTagStore(node, type, out tags), source = CreateTagStore(node, type, out tags);
+            Table targetValues = target.Tables[type.ToString()], sourceValues = source.Tables[type.ToString()];
+            AddValue(targetValues, tags[0], 1.0);
+            AddValue(sourceValues, tags[0], 5.0);
+            AddValue(sourceValues, tags[1], 7.0);
+            AddValue(sourceValues, tags[2], 9.0);
+            source.Tables["TagDescriptorTable"].SetCell(tags[2], 2, "Renamed");
+
+            target.ImportTagData(source, new[] { node }, false);
+            Assert.Equal(new[] { 1.0 }, Values(targetValues, tags[0]));
+            Assert.Equal(new[] { 7.0 }, Values(targetValues, tags[1]));
+            Assert.Empty(Values(targetValues, tags[2]));
+
+            target.ImportTagData(source, new[] { node }, true);
+            Assert.Equal(new[] { 5.0 }, Values(targetValues, tags[0]));
+            Assert.Equal(new[] { 7.0 }, Values(targetValues, tags[1]));
+        }
+
+        // Three tags of one object and their tag table (tag id, value), as 019's TagDescriptorTable and TagTable make them.
+        private static DataStore CreateTagStore(Guid node, Guid type, out long[] tags)
+        {
+            var dataStore = new DataStore();
+            Table descriptors = CreateTagDescriptorTable(dataStore);
+            tags = new[] { AddTag(descriptors, node, "T1", type), AddTag(descriptors, node, "T2", type), AddTag(descriptors, node, "T3", type) };
+            var values = new TableDescription(type.ToString());
+            values.ColumnDescriptions.Add(new ColumnDescription("TagId", new DataTypeInt64(), true, true));
+            values.ColumnDescriptions.Add(new ColumnDescription("Value", new DataTypeDouble()));
+            dataStore.TableDescriptions.Add(values);
+            return dataStore;
+        }
+
+        private static void AddValue(Table table, long tag, double value)
+        {
+            long id = table.AddRow();
+            table.SetCell(id, 1, tag);
+            table.SetCell(id, 2, value);
+        }
+
+        private static double[] Values(Table table, long tag)
+        {
+            return table.Select(1, tag).Select(id => table.GetCellDouble(id, 2)).ToArray();
+        }
     }
 }

@@ -20,6 +20,7 @@ namespace Ralvatix.Tests.Tools
         public class EchoService : MarshalByRefObject
         {
             public string Echo(string text) => text + "!";
+            public string ClientIP() => CallContext.GetData("ClientIP")?.ToString();
         }
 
         // Records what the compression sink hands on towards the transport.
@@ -85,6 +86,8 @@ namespace Ralvatix.Tests.Tools
 
                 Assert.Equal("short!", proxy.Echo("short"));
                 Assert.Equal(large + "!", proxy.Echo(large));
+                // Job 11: the server chain hands the caller's address on to the called service (019 SecurityServer).
+                Assert.Equal("127.0.0.1", proxy.ClientIP());
 
                 var small = (object[])recorder.Requests[0];
                 var big = (object[])recorder.Requests[1];

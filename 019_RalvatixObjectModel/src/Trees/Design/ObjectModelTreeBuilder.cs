@@ -137,6 +137,11 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
 		protected void RemovePrimaryTree(ObjectTree item)
 		{
+			// An item without this builder's tree (a normal item under the library builder) has none to remove.
+			if (item == null)
+			{
+				return;
+			}
 			using (TreeViewHelper.BeginRemoveObjectFromTreeView(item))
 			{
 				if (!TreeViewHelper.IsSubNodeIsTemporaryNode(item))

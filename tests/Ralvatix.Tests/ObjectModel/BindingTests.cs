@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AttributeManaging;
+using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.Binding.Design;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.ReBindingTemplates;
+using Ralvatix.ObjectModel.Rebinding;
+using Ralvatix.ObjectModel.BindingTemplates;
+using Ralvatix.ObjectModel.TagBindingTemplates;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.ViewControllers.Trees;
+using Xunit;
+
+namespace Ralvatix.Tests.ObjectModel
+{
+    /// <summary>
+    /// Jobs 14-16 of the object model: tag binding, binding of presentation values and rebinding, in the real
+    /// host of a test's own AppDomain.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class BindingTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "om-bind-" + Guid.NewGuid().ToString("N"));
+
+        public BindingTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            return HostRunner.InDomain<BindingRunner>(runner => runner.Run(folder, scenario));
+        }
+
+        [Fact]
+        public void BoundTagTakesTheSourceValueAtRuntime_AfterSaveAndLoad()
+        {
+            IDictionary<string, string> facts = Run("TagBinding");
+
+            Assert.Equal("True", facts["binderReloaded"]);
+            Assert.Equal("42", facts["boundValue"]);
+        }
+
+        [Fact]
+        public void BinderMadeByTheRegisteredFactoryReadsAndFollowsTheValueAtRuntime()
+        {
+            IDictionary<string, string> facts = Run("ValueBinding");
+
+            Assert.Equal("True", facts["factoryOffered"]);
+            Assert.Equal("A_Value", facts["binderName"]);
+            Assert.Equal("5", facts["value"]);
+            Assert.Equal("7", facts["followed"]);
+            Assert.Equal("True", facts["notified"]);
+        }
+
+        [Fact]
+        public void PenTemplatesInProjectAndIdeScopeLoadBackWithTheirPairs()
+        {
+            IDictionary<string, string> facts = Run("PenTemplates");
+
+            Assert.Equal("True", facts["projectFile"]);
+            Assert.Equal("P:True:Value>Value|H>HiLimit,G:False:", facts["loaded"]);
+        }
+
+        [Fact]
+        public void RebindingMapsTagsByMask_UnmatchedTagsStayUnbound_TemplateRoundTripsAndApplies()
+        {
+            IDictionary<string, string> facts = Run("Rebinding");
+
+            Assert.Equal("Level:PumpA_Level:GetFromRemoteAndSetToRemote,Lonely:-,Speed:PumpA_Speed:GetFromRemoteAndSetToRemote", facts["bindings"]);
+            Assert.Equal("Speed:PumpA_Speed:GetFromRemote", facts["readOnlyBinding"]);
+            Assert.Equal("T1:GetFromRemote", facts["template"]);
+            Assert.Equal("PumpB_Speed:GetFromRemote", facts["applied"]);
+        }
+    }
+
+    public class BindingRunner : HostRunner, IValueChangedCallback
+    {
+        private int m_changes;
+
+        public string[] Run(string folder, string scenario)
+        {
+            StartHost(folder, "ObjectModel", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService");
+            return RunScenario(folder, scenario);
+        }
+
+        public void OnAttributeChanged(BoundValue sender)
+        {
+            m_changes++;
+        }
+
+        private static TagDescriptorType Type(IProjectItem library, string name, bool readOnly)
+        {
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", "Value", AttributeValue.TypeCode.Double, 0.0, readOnly));
+            // A read-only source type has a second read-only attribute (so it is another type than the writable one).
+            if (readOnly)
+                type.AttributeDescriptors.Add(new AttributeDescriptor("Status", "Status", AttributeValue.TypeCode.Int32, 0, true));
+            type = Utilities.EnsureTagDescriptorTypeExistsInLib(library, type);
+            ((ObjectTreeNode)type.Owner).Name = name;
+            return type;
+        }
+
+        private static TaggedObjectHolderTreeNode AddObject(ObjectTreeNode root, string name, TagDescriptorType type, params string[] tags)
+        {
+            var node = (TaggedObjectHolderTreeNode)root.AddTaggedObject(name, TaggedObject.Create());
+            foreach (string tag in tags)
+                node.StoredObject.TagDescriptors.Add(new TagDescriptor(tag, type));
+            return node;
+        }
+
+        private static ObjectTreeNode Prepare(string file, out LocalProjectItem library, out LocalProjectItem item)
+        {
+            Project.Create(file);
+            library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            return item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+        }
+
+        /// <summary>Job 14: a tag bound to another (ObjectModelBuilder.BindTags) takes its value at runtime after a reload.</summary>
+        private void TagBinding(string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            TagDescriptorType type = Type(library, "Analog", false);
+            ITaggedObjectTreeNode source = AddObject(root, "Source", type, "Out");
+            ITaggedObjectTreeNode target = AddObject(root, "Target", type, "In");
+            target.StoredObject.TagDescriptors["In"].BindTags(source.StoredObject.TagDescriptors["Out"]);
+            Guid itemId = item.Id, sourceId = ((ObjectTreeNode)source).Id, targetId = ((ObjectTreeNode)target).Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            ObjectTree tree = Project.Instance.ProjectItems[itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+            source = (ITaggedObjectTreeNode)tree.NodeMap[sourceId];
+            target = (ITaggedObjectTreeNode)tree.NodeMap[targetId];
+            Fact("binderReloaded", target.StoredObject.TagDescriptors["In"].TagBinder != null);
+            Project.Instance.IsDesignMode = false;
+            source.DataAccess.SetValue("Out", "Value", new AttributeValue(42.0));
+            AttributeValue value = target.DataAccess.GetValue("In", "Value");
+            for (int i = 0; i < 50 && value.AsDouble != 42.0; i++, Thread.Sleep(100))
+                value = target.DataAccess.GetValue("In", "Value");
+            Fact("boundValue", value.AsDouble);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>Job 15: a tag dropped on a presentation value: the registered factory builds an attribute binder that follows the tag at runtime.</summary>
+        private void ValueBinding(string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            TagDescriptorType type = Type(library, "Analog", false);
+            ITaggedObjectTreeNode node = AddObject(root, "Obj", type, "A");
+            var dragged = new ClipboardBoundObjectCollection { node.StoredObject.TagDescriptors["A"] };
+            ObjectBinderFactory factory = ObjectBinderFactory.GetFactories(dragged, node).FirstOrDefault(f => f is AttributeBinderFactory);
+            Fact("factoryOffered", factory != null);
+            ObjectBinderExtendedProperties made = factory.CreateBindersByAttribute(dragged, node, new[] { typeof(AttributeBinder) }, "Value").Single();
+            Fact("binderName", made.Name);
+
+            Project.Instance.IsDesignMode = false;
+            node.DataAccess.SetValue("A", "Value", new AttributeValue(5.0));
+            BoundValue value = made.Binder.ConnectToBindManager(node);
+            value.Advise(this);
+            Fact("value", value.GetValue().AsDouble);
+            node.DataAccess.SetValue("A", "Value", new AttributeValue(7.0));
+            for (int i = 0; i < 50 && m_changes == 0; i++)
+                Thread.Sleep(100);
+            Fact("followed", value.GetValue().AsDouble);
+            Fact("notified", m_changes > 0);
+            made.Binder.DisconnectFromBindManager(node);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private static string Bindings(ITaggedObjectTreeNode node)
+        {
+            return string.Join(",", node.StoredObject.TagDescriptors.Cast<TagDescriptor>().OrderBy(tag => tag.Name).Select(tag => tag.Name + ":" +
+                (tag.TagBinder == null ? "-" : ((TagDescriptor)tag.TagBinder.Locator.Find(tag)).Name + ":" + tag.TagBinder.Direction)));
+        }
+
+        /// <summary>Job 16: the rebinding wizard's group binds each tag to the source tag its mask maps to; a template saves, loads back and applies.</summary>
+        private void Rebinding(string folder, string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            TagDescriptorType writable = Type(library, "Writable", false);
+            TagDescriptorType readOnly = Type(library, "ReadOnly", true);
+            TaggedObjectHolderTreeNode target = AddObject(root, "Target", writable, "Speed", "Level", "Lonely");
+            TaggedObjectHolderTreeNode source = AddObject(root, "Source", writable, "PumpA_Speed", "PumpA_Level", "PumpB_Speed");
+            TaggedObjectHolderTreeNode target2 = AddObject(root, "Target2", writable, "Speed");
+            TaggedObjectHolderTreeNode source2 = AddObject(root, "Source2", readOnly, "PumpA_Speed");
+
+            RebindObjects(target, source);
+            Fact("bindings", Bindings(target));
+            RebindObjects(target2, source2);
+            Fact("readOnlyBinding", Bindings(target2));
+
+            var template = new TagRebindingTemplate { Name = "T1", VisibleOnlyProject = true };
+            template.DataExchangeProperties.Direction = DataExchangeDirection.GetFromRemote;
+            string path = Path.Combine(folder, "t." + LoadSaveTagRebindingTemplatesHelper.Extention);
+            LoadSaveTagRebindingTemplatesHelper.ExportTemplates(new List<TagRebindingTemplate> { template }, path, true);
+            TagRebindingTemplate loaded = LoadSaveTagRebindingTemplatesHelper.ImportTemplates(path).Single();
+            Fact("template", loaded.Name + ":" + loaded.DataExchangeProperties.Direction);
+            // What a template dropped on tags does (TagRebindingDragDropHelper): the pairs of tags it matches are bound.
+            TagDescriptor lonely = target.StoredObject.TagDescriptors["Lonely"];
+            TagRebindingTemplateApplyHelper.ApplyTemplate(new List<RebindingTagPair> { new RebindingTagPair(lonely, source.StoredObject.TagDescriptors["PumpB_Speed"]) }, loaded);
+            Fact("applied", ((TagDescriptor)lonely.TagBinder.Locator.Find(lonely)).Name + ":" + lonely.TagBinder.Direction);
+        }
+
+        /// <summary>Job 17: pen binding templates kept in project scope and in IDE scope load back with their attribute-to-pen pairs.</summary>
+        private void PenTemplates(string file)
+        {
+            Project.Create(file);
+            // The IDE's local settings folder, there once the IDE has saved its settings.
+            Directory.CreateDirectory(Path.GetDirectoryName(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.GetLocalSettingsFileName("x")));
+            var inProject = new TagToTrendBindingTemplate { Name = "P", VisibleOnlyProject = true };
+            inProject.SourceDestinyPairs.Add(new StringPairEx { First = "Value", Second = PenPropertyEnum.Value.ToString() });
+            inProject.SourceDestinyPairs.Add(new StringPairEx { First = "H", Second = PenPropertyEnum.HiLimit.ToString() });
+            var global = new TagToTrendBindingTemplate { Name = "G", VisibleOnlyProject = false };
+            LoadSaveTagToTrendTemplatesHelper.SaveTemplates(new List<TagToTrendBindingTemplate> { inProject, global });
+            Fact("projectFile", File.Exists(Path.Combine(Path.GetDirectoryName(file), LoadSaveTagToTrendTemplatesHelper.FileName + "." + LoadSaveTagToTrendTemplatesHelper.Extention)));
+            Fact("loaded", string.Join(",", LoadSaveTagToTrendTemplatesHelper.LoadTemplates().Select(template => template.Name + ":" + template.VisibleOnlyProject + ":"
+                + string.Join("|", template.SourceDestinyPairs.Select(pair => pair.First + ">" + pair.Second)))));
+        }
+
+        private static void RebindObjects(TaggedObjectHolderTreeNode target, TaggedObjectHolderTreeNode source)
+        {
+            RebinderGroup group = RebinderGroup.Create(new[] { target });
+            SourceObject added = group.AddSource(source);
+            Rebinder rebinder = group.Rebinders[0];
+            RebinderMaskInfo pumpA = rebinder.GetAllMaskSources(added).First(mask => mask.Prefix == "PumpA_");
+            rebinder.Masks.Add(new RebinderMask(rebinder, pumpA));
+            group.RebindObjects();
+        }
+    }
+}

@@ -1,0 +1,408 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AttributeManaging;
+using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.Tools;
+using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.ObjectModel
+{
+    /// <summary>
+    /// Jobs 6-11 of the object model (cache in connection strings, the object tree, the scripting builder and
+    /// browser, libraries, tag types, tags), each in the real host of its own AppDomain as in ProjectLifecycleTests.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class ObjectTreeTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "om-tree-" + Guid.NewGuid().ToString("N"));
+
+        public ObjectTreeTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private IDictionary<string, string> Run(string scenario)
+        {
+            return HostRunner.InDomain<ObjectTreeRunner>(runner => runner.Run(folder, scenario));
+        }
+
+        [Fact]
+        public void UnsavedChangesBringTheSavePrompt_CancelKeepsTheProjectOpen_AnOldItemIsWarned()
+        {
+            IDictionary<string, string> facts = Run("Prompts");
+
+            Assert.Equal("True:0", facts["cleanCloses"]);
+            Assert.Equal("False:1", facts["dirtyAsksAndCancelKeepsOpen"]);
+            Assert.Equal("True", facts["oldVersion"]);
+            Assert.Equal("2", facts["oldVersionWarned"]);
+        }
+
+        [Fact]
+        public void ConnectionStringTakesCacheKeysAndCredentialsFromTheProjectCache()
+        {
+            IDictionary<string, string> facts = Run("Cache");
+
+            Assert.Equal("Server=db1;Database={cache:unknown}", facts["format"]);
+            Assert.Equal("Server=db1;User ID=operator;Password=secret", facts["connection"]);
+        }
+
+        [Fact]
+        public void ObjectsAndFoldersAreCreatedRenamedCopiedMovedAndDeletedWithUndo_BadNamesAreRefused()
+        {
+            IDictionary<string, string> facts = Run("TreeEditing");
+
+            Assert.Equal("ArgumentException", facts["duplicateName"]);
+            Assert.Equal("ArgumentException", facts["invalidName"]);
+            Assert.Equal("Pump2", facts["renamed"]);
+            Assert.Equal("Pump1", facts["renameUndone"]);
+            Assert.Equal("Area.Pump1", facts["copy"]);
+            Assert.Equal("Area.Tank", facts["moved"]);
+            Assert.Equal("Tank", facts["moveUndone"]);
+            Assert.Equal("False", facts["deleted"]);
+            Assert.Equal("True", facts["deleteUndone"]);
+        }
+
+        [Fact]
+        public void BrowserFindsWhatTheBuilderBuilt_TypeTreeHoldsNoObjects()
+        {
+            IDictionary<string, string> facts = Run("BuildAndBrowse");
+
+            Assert.Equal("Area.Pump", facts["found"]);
+            Assert.Equal("Pump", facts["children"]);
+            Assert.Equal("True", facts["taggedObject"]);
+            Assert.Equal("True", facts["libraryPart"]);
+            Assert.Equal("True", facts["typeTreeRefuses"]);
+            Assert.Equal("True", facts["consistency"]);
+        }
+
+        [Fact]
+        public void LinkedObjectsFollowTheirLibraryPart_CopiesDoNot_AMissingPartIsReported()
+        {
+            IDictionary<string, string> facts = Run("Library");
+
+            Assert.Equal("True", facts["madeLibrary"]);
+            Assert.Equal("Level,Speed", facts["linkedTags"]);
+            Assert.Equal("Speed", facts["copiedTags"]);
+            Assert.Equal("False", facts["linkFoundAfterPartDeleted"]);
+        }
+
+        [Fact]
+        public void TagTypeAttributesAreEditedWithUndo_EnsureInLibraryAddsATypeOnce()
+        {
+            IDictionary<string, string> facts = Run("TagTypes");
+
+            Assert.Equal("True", facts["sameTypeReused"]);
+            Assert.Equal("2", facts["libraryTypes"]);
+            Assert.Equal("Value,Hi", facts["attributes"]);
+            Assert.Equal("ArgumentException", facts["duplicateAttribute"]);
+            Assert.Equal("Value", facts["attributesUndone"]);
+            Assert.Equal("Folder.Analog", facts["movedToFolder"]);
+        }
+
+        [Fact]
+        public void FindByNameReturnsTheMatchingObjectsAndTags()
+        {
+            IDictionary<string, string> facts = Run("Find");
+
+            Assert.Equal("TagDescriptor:Pump1Speed,TagDescriptor:Pump2Speed,TaggedObject:Pump1,TaggedObject:Pump2", facts["found"]);
+        }
+
+        [Fact]
+        public void TagsAreMadeFromATypeCopiedAndMovedBetweenObjects_ATagDroppedOnATagBindsIt()
+        {
+            IDictionary<string, string> facts = Run("Tags");
+
+            Assert.Equal("Value", facts["tagAttributes"]);
+            Assert.Equal("A:|B:Analog|C:Analog", facts["copiedAndMoved"]);
+            Assert.Equal("True", facts["boundToC"]);
+        }
+    }
+
+    public class ObjectTreeRunner : HostRunner
+    {
+        public string[] Run(string folder, string scenario)
+        {
+            StartHost(folder, "ObjectModel", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService");
+            // The IDE's editor manager (018) is the undo provider of an edit.
+            UndoPolicy.Provider = new EditorUndo();
+            return RunScenario(folder, scenario);
+        }
+
+        private class EditorUndo : IUndoPolicyProvider
+        {
+            public UndoPolicy UndoPolicy { get; } = new UndoPolicyNormal(Guid.NewGuid());
+        }
+
+        private static LocalProjectItem AddItem(string name, ProjectItemType type)
+        {
+            LocalProjectItem item = LocalProjectItem.Create(name, type);
+            Project.Instance.ProjectItems.Add(item);
+            return item;
+        }
+
+        private static ObjectTreeNode Root(IProjectItem item, Guid treeId)
+        {
+            return item.GetTreeByTreeId(treeId).RootNode;
+        }
+
+        private static TagDescriptorType AnalogType(IProjectItem library)
+        {
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", AttributeValue.TypeCode.Double));
+            return Utilities.EnsureTagDescriptorTypeExistsInLib(library, type);
+        }
+
+        private static string Tags(ObjectTreeNode node)
+        {
+            return string.Join(",", ((ITaggedObjectTreeNode)node).StoredObject.TagDescriptors.Cast<TagDescriptor>().Select(tag => tag.Name).OrderBy(name => name));
+        }
+
+        private void Throws(string name, Action action)
+        {
+            try
+            {
+                action();
+                Fact(name, "none");
+            }
+            catch (Exception e)
+            {
+                Fact(name, e.GetType().Name);
+            }
+        }
+
+        private static void Undo()
+        {
+            UndoManager.Instance.Undo(UndoPolicy.Current.EditorId);
+        }
+
+        /// <summary>What the tree does on a drop: the registered action of the two types and that effect (names must not collide: that asks in a dialog).</summary>
+        private static void Drop(object target, object dragged, DragDropEffects effect)
+        {
+            CustomActionBase action = DragDropActions.GetRegisteredDragDropAction(TypeProvider.GetType(target), TypeProvider.GetType(dragged), effect);
+            action.DoAction(target, new ArrayList { dragged }, UndoPolicy.Current);
+        }
+
+        /// <summary>Job 6: what 017's and 035's connectors do with a connection string before they open it.</summary>
+        private void Cache(string file)
+        {
+            Project.Create(file);
+            Project.Instance.Cache["server"] = "db1";
+            Project.Instance.Cache["login"] = "operator";
+            Project.Instance.Cache["password"] = "secret";
+            Fact("format", ProjectCacheHelper.Format(Project.Instance.Cache, "Server={cache: server };Database={cache:unknown}"));
+            Fact("connection", ProjectCacheHelper.FormatConnection(Project.Instance.Cache, "Server=db1;User ID=;Password=x"));
+        }
+
+        /// <summary>Job 7: the edits the tree's verbs and drag and drop make, each undone as one step.</summary>
+        private void TreeEditing(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            ObjectTreeNode root = Root(item, TaggedObjectPrimaryTree.TreeId);
+            ObjectTreeNode area = root.AddFolderToObjectTreeNode("Area");
+            ObjectTreeNode pump = root.AddTaggedObject("Pump1", TaggedObject.Create());
+            ObjectTreeNode tank = root.AddTaggedObject("Tank", TaggedObject.Create());
+
+            using (ViewController controller = ViewController.GetViewController(pump))
+            {
+                Throws("duplicateName", () => controller.Name = "Tank");
+                Throws("invalidName", () => controller.Name = "Pump.1");
+                controller.Name = "Pump2";
+                Fact("renamed", pump.Name);
+                Undo();
+                Fact("renameUndone", pump.Name);
+            }
+
+            Drop(area, pump, DragDropEffects.Copy);
+            Fact("copy", string.Join(",", area.Nodes.Cast<ObjectTreeNode>().Select(node => node.FullName)));
+            Drop(area, tank, DragDropEffects.Move);
+            Fact("moved", tank.FullName);
+            Undo();
+            Fact("moveUndone", tank.FullName);
+
+            using (ViewController controller = ViewController.GetViewController(tank))
+                controller.DoVerb(ViewController.DeleteVerbId);
+            Fact("deleted", root.Nodes.Contains(tank));
+            Undo();
+            Fact("deleteUndone", root.Nodes.Cast<ObjectTreeNode>().Any(node => node.Name == "Tank"));
+        }
+
+        /// <summary>Job 8: a script builds objects with ObjectModelBuilder and finds them with ObjectModelBrowser.</summary>
+        private void BuildAndBrowse(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            ObjectTreeNode part = Root(library, TaggedObjectLibraryTree.TreeId).AddTaggedObject("PumpPart", TaggedObject.Create());
+            ObjectTreeNode area = Root(item, TaggedObjectPrimaryTree.TreeId).AddFolderToObjectTreeNode("Area");
+            area.AddFromLibrary("Pump", part);
+            ObjectModelBuilder.SaveProject();
+
+            var browser = new ObjectModelBrowser();
+            browser.GoToProjectItem("Item1");
+            browser.GoToPrimaryObjectTree();
+            browser.GoToNode("Area");
+            Fact("children", string.Join(",", browser.EnumerateChildNodes().Select(node => node.Name)));
+            browser.GoToNodeWithFullName("Area.Pump");
+            Fact("found", browser.Node.FullName);
+            Fact("taggedObject", browser.TaggedObject != null);
+            Fact("libraryPart", browser.GoToLibraryPart() && browser.Node == part);
+            Fact("typeTreeRefuses", Root(library, TagDescriptorTypeTree.TreeId).AddTaggedObject("X", TaggedObject.Create()) == null);
+            Fact("consistency", ObjectModelConsistency.Check(area, (ObjectTreeNode)area.Nodes[0]));
+        }
+
+        /// <summary>Job 9: "Make library" copies an object into the library; objects linked to it follow it, copies do not.</summary>
+        private void Library(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ObjectTreeNode root = Root(item, TaggedObjectPrimaryTree.TreeId);
+            ObjectTreeNode source = root.AddTaggedObject("Pump", TaggedObject.Create());
+            ((ITaggedObjectTreeNode)source).StoredObject.TagDescriptors.Add(new TagDescriptor("Speed", type));
+
+            ObjectTreeNode libraryRoot = Root(library, TaggedObjectLibraryTree.TreeId);
+            // What the "Make library" verb does once the library folder is picked.
+            Drop(libraryRoot, source, DragDropEffects.Copy);
+            ObjectTreeNode part = libraryRoot.Nodes["Pump"];
+            Fact("madeLibrary", part is TaggedObjectLibraryTreeNode);
+
+            ObjectTreeNode linked = root.AddFromLibrary("Linked", part);
+            ObjectTreeNode copied = root.AddFromLibraryWithoutLink("Copied", part);
+            ((ITaggedObjectTreeNode)part).StoredObject.TagDescriptors.Add(new TagDescriptor("Level", type));
+            Guid itemId = item.Id, linkedId = linked.Id, copiedId = copied.Id, libraryId = library.Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            ObjectTree tree = Project.Instance.ProjectItems[itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId);
+            Fact("linkedTags", Tags((ObjectTreeNode)tree.NodeMap[linkedId]));
+            Fact("copiedTags", Tags((ObjectTreeNode)tree.NodeMap[copiedId]));
+
+            ObjectTreeNode reopenedRoot = Root((IProjectItem)Project.Instance.ProjectItems[libraryId], TaggedObjectLibraryTree.TreeId);
+            reopenedRoot.Nodes.Remove(reopenedRoot.Nodes["Pump"]);
+            var browser = new ObjectModelBrowser((ObjectTreeNode)tree.NodeMap[linkedId]);
+            Fact("linkFoundAfterPartDeleted", browser.GoToLibraryPart());
+        }
+
+        /// <summary>Job 10: a tag type in the library, its attributes edited with undo, moved to a library folder.</summary>
+        private void TagTypes(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            TagDescriptorType type = AnalogType(library);
+            Fact("sameTypeReused", AnalogType(library) == type);
+            var other = new TagDescriptorType();
+            other.AttributeDescriptors.Add(new AttributeDescriptor("State", AttributeValue.TypeCode.Boolean));
+            Utilities.EnsureTagDescriptorTypeExistsInLib(library, other);
+            ObjectTreeNode typeRoot = Root(library, TagDescriptorTypeTree.TreeId);
+            Fact("libraryTypes", typeRoot.Nodes.Count);
+
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Hi", AttributeValue.TypeCode.Double));
+            Fact("attributes", string.Join(",", type.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
+            Throws("duplicateAttribute", () => type.AttributeDescriptors.Add(new AttributeDescriptor("Hi", AttributeValue.TypeCode.Int32)));
+            Undo();
+            Fact("attributesUndone", string.Join(",", type.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
+
+            ObjectTreeNode typeNode = (ObjectTreeNode)type.Owner;
+            typeNode.Name = "Analog";
+            var typeFolder = new TagDescriptorTypeTreeNode("Folder");
+            typeRoot.Nodes.Add(typeFolder);
+            Drop(typeFolder, typeNode, DragDropEffects.Move);
+            Fact("movedToFolder", typeNode.FullName);
+        }
+
+        /// <summary>Job 36: the find window's search: its helper walks from the start object for the chosen types, then the name mask filters.</summary>
+        private void Find(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ObjectTreeNode root = Root(item, TaggedObjectPrimaryTree.TreeId);
+            foreach (string name in new[] { "Pump1", "Pump2", "Tank" })
+                ((ITaggedObjectTreeNode)root.AddTaggedObject(name, TaggedObject.Create())).StoredObject.TagDescriptors.Add(new TagDescriptor(name + "Speed", type));
+            var helper = new CommonFindHelper(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId), null);
+            List<object> found = helper.FindObjects(new[] { typeof(TaggedObject), typeof(TagDescriptor) });
+            Fact("found", string.Join(",", found.Cast<INamed>().Where(named => Ralvatix.Tools.Utilities.RegexUtilities.IsMatchWildCard("Pump*", named.Name, System.Text.RegularExpressions.RegexOptions.None))
+                .Select(named => named.GetType().Name + ":" + named.Name).OrderBy(name => name)));
+        }
+
+        /// <summary>Job 5: the close and open prompts under Xvfb; each message box shown is counted and closed (= Cancel).</summary>
+        private void Prompts(string file)
+        {
+            UiThread.Run(delegate
+            {
+                var shown = new List<string>();
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToArray())
+                        {
+                            shown.Add(form.GetType().Name);
+                            form.Close();
+                        }
+                    };
+                    timer.Start();
+                    Project.Create(file);
+                    LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+                    Project.Instance.Save();
+                    Fact("cleanCloses", PromptHelpers.IsCloseProject() + ":" + shown.Count);
+                    Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("Obj", TaggedObject.Create());
+                    Fact("dirtyAsksAndCancelKeepsOpen", PromptHelpers.IsCloseProject() + ":" + shown.Count);
+                    // An item read from a file of an older version (its internal version is what the file held).
+                    typeof(LocalProjectItem).GetField("m_projectItemInternalVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, "0.1");
+                    Fact("oldVersion", PromptHelpers.IsProjectItemOldVersion(item));
+                    PromptHelpers.LoadProjectItemWarnings(item);
+                    Fact("oldVersionWarned", shown.Count);
+                    timer.Stop();
+                }
+            });
+        }
+
+        /// <summary>Job 11: tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>
+        private void Tags(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ((ObjectTreeNode)type.Owner).Name = "Analog";
+            ObjectTreeNode root = Root(item, TaggedObjectPrimaryTree.TreeId);
+            ObjectTreeNode a = root.AddTaggedObject("A", TaggedObject.Create());
+            ObjectTreeNode b = root.AddTaggedObject("B", TaggedObject.Create());
+            ObjectTreeNode c = root.AddTaggedObject("C", TaggedObject.Create());
+            // Dropping a type on an object makes a tag of that type, named after the type.
+            Drop(a, type.Owner, DragDropEffects.Copy);
+            TagDescriptor tag = ((ITaggedObjectTreeNode)a).StoredObject.TagDescriptors["Analog"];
+            Fact("tagAttributes", string.Join(",", tag.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
+            Drop(b, tag, DragDropEffects.Copy);
+            Drop(c, tag, DragDropEffects.Move);
+            Fact("copiedAndMoved", "A:" + Tags(a) + "|B:" + Tags(b) + "|C:" + Tags(c));
+
+            TagDescriptor bTag = ((ITaggedObjectTreeNode)b).StoredObject.TagDescriptors["Analog"];
+            // Dropping one tag on another binds it (the tree's link action).
+            TagDescriptor cTag = ((ITaggedObjectTreeNode)c).StoredObject.TagDescriptors["Analog"];
+            Drop(bTag, cTag, DragDropEffects.Link);
+            Fact("boundToC", bTag.TagBinder.Locator.Find(bTag) == cTag);
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Channels;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.SCADA.Core.Server;
+using Ralvatix.SCADA.RuntimeClient;
+using Ralvatix.Tests.WebControl;
+using Xunit;
+
+namespace Ralvatix.Tests.Programs
+{
+    /// <summary>
+    /// The remote client (050) connecting to a project served on loopback as a runtime serves it, over the channel
+    /// its start registers.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class RemoteClientTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "remoteclient-" + Guid.NewGuid().ToString("N"));
+
+        public RemoteClientTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ClientConnectsToTheServedProject_CountsTheTrafficBothWays_CachesTheSchemeByItsTimeStamp()
+        {
+            using (var served = new ServedProject(folder))
+            {
+                IDictionary<string, string> facts = HostRunner.InDomain<RemoteClientRunner>(runner => runner.Run(folder, served.Port));
+
+                Assert.Equal("none", facts["error"]);
+                Assert.Equal("Item1|False", facts["project"]);
+                Assert.Equal("True|True", facts["getServiceCounted"]);
+                Assert.Equal("Obj1|640x480", facts["scheme"]);
+                Assert.Equal("True", facts["cached"]);
+            }
+        }
+    }
+
+    public class RemoteClientRunner : HostRunner
+    {
+        private int m_port;
+
+        public string[] Run(string folder, int port)
+        {
+            m_port = port;
+            StartHost(folder, "RuntimeClientConnect", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.SCADA.Core");
+            return RunScenario(folder, "Connect");
+        }
+
+        private void Connect(string file)
+        {
+            new RuntimeClientApplication();
+            IChannelSender channel = Utilities.RegisterChannel(15);
+            // ServerManager.Start connects through this helper (without reservation, to the main server) and then posts the
+            // reservation state to the status bar through a WPF Dispatcher, whose BeginInvoke Mono does not implement.
+            Type helperType = typeof(ServerManager).Assembly.GetType("Ralvatix.SCADA.RuntimeClient.ConnectToRemoteProjectHelper");
+            object helper = Activator.CreateInstance(helperType, new ConnectionSettings("Plant", "localhost", m_port, 15, 1));
+            helperType.GetMethod("Connect").Invoke(helper, new object[] { 1 });
+            var error = (Exception)helperType.GetProperty("LastError").GetValue(helper);
+            Fact("error", error == null ? "none" : error.ToString());
+            Fact("project", string.Join(",", Project.Instance.ProjectItems.Cast<IProjectItem>().Select(item => item.Name)) + "|" + Project.Instance.IsDesignMode);
+
+            // The traffic counter is the last sink provider of the channel's chain.
+            object provider = channel.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                .Select(field => field.GetValue(channel)).OfType<IClientChannelSinkProvider>().First();
+            while (!(provider is RuntimeClientApplication.CalculateTrafficChannelSinkProvider))
+                provider = ((IClientChannelSinkProvider)provider).Next;
+            Func<string, bool> counted = name => ((IDictionary<string, long>)provider.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(provider))
+                .Any(pair => pair.Key.StartsWith("Method: GetService, Type: Ralvatix.ObjectModel.Server.ProjectServer") && pair.Value > 0);
+            Fact("getServiceCounted", counted("m_outputMessages") + "|" + counted("m_inputMessages"));
+
+            // The object's scheme comes through the server's scheme provider (047) and is kept in the client's cache under its time stamp.
+            string cache = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(file), "cache")).FullName;
+            ProjectCachingHelper.Instance.Initialize(true, 100, cache);
+            var item = (RemoteProjectItem)Project.Instance.ProjectItems.Cast<IProjectItem>().Single();
+            var node = (RemoteProjectItem.RemoteTaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0];
+            var proxy = (MnemoschemePresentationProxy)node.StoredObject.Presentations["S1"];
+            Fact("scheme", node.Name + "|" + proxy.Mnemoscheme.Width + "x" + proxy.Mnemoscheme.Height);
+            DateTime stamp = ((MnemoschemeProvider)item.Server.GetService(typeof(MnemoschemeProvider))).GetMnemoschemePresentationTimeStamp(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1");
+            Fact("cached", ProjectCachingHelper.Instance.IsExistMnemoschemeInfo(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1", stamp));
+        }
+    }
+}
