@@ -864,8 +864,9 @@ namespace Ralvatix.Reporting.Designer.Controls
                 if (designer == null) return true;
 
                 // The chart itself counts as selected only while no glyph button inside it is
-                // selected.
-                return designer.GlyphManager.SelectedButton == null;
+                // selected. Without glyphs (Mono's surface has no BehaviorService, so GetGlyphs never
+                // runs and there is no manager) nothing inside it can be selected.
+                return designer.GlyphManager == null || designer.GlyphManager.SelectedButton == null;
             }
         }
 

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using TextReportItem = Ralvatix.Reporting.Core.DesignerModel.TextReportItem;
+using Ralvatix.Reporting.Core.DesignerModel.Table;
 using Ralvatix.Reporting.Designer.DataSource;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Parameters;
@@ -107,6 +110,44 @@ namespace Ralvatix.Tests.ReportingDesigner
                 provider.Changed();
                 Assert.Equal(new[] { "Boiler", "Pump" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
             }
+        }
+
+        [Fact]
+        public void FieldDroppedOnATableCellFillsTheColumn()
+        {
+            DesignerServices.Run(FieldDroppedOnATableCellFillsTheColumnTest);
+        }
+
+        private static void FieldDroppedOnATableCellFillsTheColumnTest(DesignerServices designer)
+        {
+            var host = designer.Host.DesignerHost;
+            Control body = designer.Section("Body");
+            body.Controls.Add((Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportTable")));
+            var table = body.Controls.OfType<TableLayoutPanel>().Single();
+            int details = (int)table.GetType().GetProperty("HeaderRowsCount").GetValue(table);
+            Control cell = table.GetControlFromPosition(1, details);
+
+            // The tree's drag data: a column of a source's table, wrapped as DoDragDrop wraps it.
+            Assembly designerAssembly = typeof(ReportDataSourceEditor).Assembly;
+            object field = Activator.CreateInstance(designerAssembly.GetType("Ralvatix.Reporting.Designer.DataSource.DropingDataSource"), "Production", "Tons", typeof(double));
+            var data = new System.Windows.Forms.DataObject(new Ralvatix.Reporting.Designer.DataSource.DataObject(field));
+            object cellDesigner = host.GetDesigner(cell);
+            cellDesigner.GetType().GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(cellDesigner, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+
+            // The table takes the field's table as its data set; the header above gets the field name,
+            // the footer below its sum, the cell the field.
+            TableReportItem item = designer.Template.Body.ReportItems.OfType<TableReportItem>().Single();
+            Assert.Equal("Production", item.DataSetName);
+            Assert.Equal("=Fields!Tons.Value", Text(table.GetControlFromPosition(1, details)));
+            Assert.Equal("Tons", Text(table.GetControlFromPosition(1, 0)));
+            Assert.Equal("=Sum(Fields!Tons.Value, \"Production\")", Text(table.GetControlFromPosition(1, table.RowCount - 1)));
+            Assert.Contains(item.ReportItems.OfType<TextReportItem>(), t => t.Value == "=Fields!Tons.Value");
+        }
+
+        private static string Text(Control cell)
+        {
+            return (string)cell.GetType().GetProperty("Value").GetValue(cell);
         }
     }
 }

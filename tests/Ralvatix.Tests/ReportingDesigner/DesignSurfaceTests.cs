@@ -56,7 +56,10 @@ namespace Ralvatix.Tests.ReportingDesigner
             commands.GlobalInvoke(StandardCommands.Delete);
             Assert.Contains(designer.Section("Body"), designer.Root.Controls.Cast<Control>());
 
-            selection.SetSelectedComponents(new object[] { textBox });
+            // A chart selected as a whole (no data field inside it selected) is deleted with the item.
+            var chart = (Control)host.CreateComponent(ViewType("ReportChart"));
+            designer.Section("Body").Controls.Add(chart);
+            selection.SetSelectedComponents(new object[] { textBox, chart });
             commands.GlobalInvoke(StandardCommands.Delete);
             Assert.Empty(designer.Section("Body").Controls);
             Assert.Empty(designer.Template.Body.ReportItems);

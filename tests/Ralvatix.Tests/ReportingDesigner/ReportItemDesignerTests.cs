@@ -1,6 +1,10 @@
 using System.ComponentModel.Design;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Ralvatix.Reporting.Core.DesignerModel.Table;
+using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.DesignerModel.Chart;
 using Xunit;
 
@@ -30,6 +34,77 @@ namespace Ralvatix.Tests.ReportingDesigner
             ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
             Assert.Equal(ChartType.Bar, item.ChartType);
             Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
+        }
+
+        [Fact]
+        public void LineRotatedFromItsDesignerLandsInTheModel()
+        {
+            DesignerServices.Run(LineRotatedFromItsDesignerLandsInTheModelTest);
+        }
+
+        private static void LineRotatedFromItsDesignerLandsInTheModelTest(DesignerServices designer)
+        {
+            IDesignerHost host = designer.Host.DesignerHost;
+            var line = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportLine"));
+            designer.Section("Body").Controls.Add(line);
+            LineReportItem item = designer.Template.Body.ReportItems.OfType<LineReportItem>().Single();
+            LineOrientation before = item.Orientation;
+
+            host.GetDesigner(line).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Rotate").Invoke();
+            Assert.NotEqual(before, item.Orientation);
+        }
+
+        [Fact]
+        public void TableRowsAndColumnsChangedFromTheTableDesignerLandInTheModel()
+        {
+            DesignerServices.Run(TableRowsAndColumnsChangedFromTheTableDesignerLandInTheModelTest);
+        }
+
+        private static void TableRowsAndColumnsChangedFromTheTableDesignerLandInTheModelTest(DesignerServices designer)
+        {
+            IDesignerHost host = designer.Host.DesignerHost;
+            Control body = designer.Section("Body");
+            body.Controls.Add((Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportTable")));
+            TableReportItem item = designer.Template.Body.ReportItems.OfType<TableReportItem>().Single();
+            int columns = item.ColumnsCount, details = item.DetailsRowsCount;
+            Assert.True(item.HeaderRowsCount > 0 && item.FooterRowsCount > 0);
+
+            // Each change goes to the model, which then has the table's view rebuilt from it.
+            host.GetDesigner(Table(body)).Verbs.Cast<DesignerVerb>().Single(v => v.Text == "Add column").Invoke();
+            Assert.Equal(columns + 1, item.ColumnsCount);
+            Assert.Equal(columns + 1, Table(body).ColumnCount);
+            Assert.NotNull(Table(body).GetControlFromPosition(columns, 0));
+
+            // The row and column header glyphs open these menus; Mono's surface has no BehaviorService to show the glyphs.
+            ContextMenuTests.Click(HeaderMenu(host, body, "ShowContextMenuForColumn", 0), "Delete column");
+            Assert.Equal(columns, item.ColumnsCount);
+            Assert.Equal(columns, Table(body).ColumnCount);
+
+            int detailsRow = item.HeaderRowsCount;
+            ContextMenuTests.Click(HeaderMenu(host, body, "ShowContextMenuForRow", detailsRow), "Insert row below");
+            Assert.Equal(details + 1, item.DetailsRowsCount);
+            Assert.NotNull(Table(body).GetControlFromPosition(0, detailsRow + 1));
+            ContextMenuTests.Click(HeaderMenu(host, body, "ShowContextMenuForRow", detailsRow), "Delete row");
+            Assert.Equal(details, item.DetailsRowsCount);
+            ContextMenuTests.Click(HeaderMenu(host, body, "ShowContextMenuForRow", detailsRow), "Table footer");
+            Assert.Equal(0, item.FooterRowsCount);
+            Assert.Equal(item.HeaderRowsCount + details, Table(body).RowCount);
+        }
+
+        private static TableLayoutPanel Table(Control body)
+        {
+            return body.Controls.OfType<TableLayoutPanel>().Single();
+        }
+
+        private static ToolStripDropDown HeaderMenu(IDesignerHost host, Control body, string method, int index)
+        {
+            IDesigner tableDesigner = host.GetDesigner(Table(body));
+            MethodInfo show = tableDesigner.GetType().GetMethod(method);
+            object[] arguments = show.GetParameters().Length == 2
+                ? new object[] { index, Point.Empty }
+                : new[] { tableDesigner.Component.GetType().GetMethod("GetRowType").Invoke(tableDesigner.Component, new object[] { index }), index, Point.Empty };
+            show.Invoke(tableDesigner, arguments);
+            return ContextMenuTests.ShownMenu();
         }
     }
 }

@@ -76,5 +76,46 @@ namespace Ralvatix.Tests.ReportingDesigner
                 Assert.Equal(date, picked);
             }
         }
+
+        [Fact]
+        public void ToolbarZoomAndDocumentMapReachTheViewer()
+        {
+            DesignerServices.RunIsolated(ToolbarZoomAndDocumentMapReachTheViewerTest);
+        }
+
+        private static void ToolbarZoomAndDocumentMapReachTheViewerTest()
+        {
+            var table = new DataTable("Production");
+            table.Columns.Add("Line");
+            using (var form = new Form())
+            using (var viewer = new PresentationViewer { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(viewer);
+                form.Show();
+                viewer.Load("<Report><Body /></Report>", new ReportDataSnapshot(new[] { table }, new ParameterValue[0]));
+                ReportViewer reportViewer = Find<ReportViewer>(viewer);
+                ReportViewerToolBar toolBar = Find<ReportViewerToolBar>(viewer);
+
+                var zoom = (TD.SandBar.ComboBoxItem)ToolBarItem(toolBar, "cboZoom");
+                zoom.ComboBox.SelectedIndex = zoom.ComboBox.Items.IndexOf("200%");
+                Assert.Equal(ZoomMode.Percent, reportViewer.ZoomMode);
+                Assert.Equal(200, reportViewer.ZoomPercent);
+                zoom.ComboBox.SelectedIndex = zoom.ComboBox.Items.Count - 2;
+                Assert.Equal(ZoomMode.FullPage, reportViewer.ZoomMode);
+
+                // The document map button shows the map, a second click hides it again.
+                object documentMap = ToolBarItem(toolBar, "documentMapBtn");
+                var button = (ToolStripItem)documentMap.GetType().GetProperty("HostItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(documentMap);
+                button.PerformClick();
+                Assert.False(reportViewer.DocumentMapCollapsed);
+                button.PerformClick();
+                Assert.True(reportViewer.DocumentMapCollapsed);
+            }
+        }
+
+        private static object ToolBarItem(ReportViewerToolBar toolBar, string field)
+        {
+            return typeof(ReportViewerToolBar).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toolBar);
+        }
     }
 }

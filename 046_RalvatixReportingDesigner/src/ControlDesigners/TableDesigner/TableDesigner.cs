@@ -41,12 +41,23 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.TableDesigner
         {
             get
             {
+                // Mono's ControlDesigner does not implement InheritanceAttribute (NotImplementedException):
+                // a table made on the surface is then taken as not inherited.
+                InheritanceAttribute inheritance;
+                try
+                {
+                    inheritance = base.InheritanceAttribute;
+                }
+                catch (NotImplementedException)
+                {
+                    inheritance = InheritanceAttribute.NotInherited;
+                }
                 // Plain Inherited is raised to InheritedReadOnly, so an inherited table is never
                 // editable in a derived designer.
-                return ((base.InheritanceAttribute == InheritanceAttribute.Inherited) ||
-                        (base.InheritanceAttribute == InheritanceAttribute.InheritedReadOnly))
+                return ((inheritance == InheritanceAttribute.Inherited) ||
+                        (inheritance == InheritanceAttribute.InheritedReadOnly))
                     ? InheritanceAttribute.InheritedReadOnly
-                    : base.InheritanceAttribute;
+                    : inheritance;
             }
         }
 
