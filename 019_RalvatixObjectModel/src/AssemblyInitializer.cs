@@ -82,6 +82,7 @@ namespace Ralvatix.ObjectModel
 			PublishServers();
 			RegisterFindValidContextStrategies();
 			RegisterDragDropActions();
+			RegisterTreeNodeActions();
 			RegisterBinderEditors();
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
 			LicenseChecker.Subscribe();
@@ -150,6 +151,27 @@ namespace Ralvatix.ObjectModel
 				DragDropActions.RegisterDragDropAction(folder, typeof(ScriptDescriptorType), new MoveScriptTypeToLibraryFolderHelper(), DragDropEffects.Move);
 			}
 			AdditionalDragDropActionRegistrator.Register(new TagDescriptorFilter(), new TagRebindingDragDropHelper());
+		}
+
+		/// <summary>
+		/// The nodes of the project explorer and library trees, by the type each actions class takes its item as.
+		/// </summary>
+		private static void RegisterTreeNodeActions()
+		{
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(Project), new Trees.Design.ProjectTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(IProjectItem), new Trees.Design.ProjectItemTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ObjectTree), new Trees.Design.ObjectTreeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectTree), new Trees.Design.TaggedObjectTreeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TagDescriptorTypeTree), new Trees.Design.TagDescriptorTypeTreeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ScriptDescriptorTypeTree), new Trees.Design.ScriptDescriptorTypeTreeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectHolderTreeNode), new Trees.Design.TaggedObjectHolderTreeNodeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectPrimaryTreeNode), new Trees.Design.TaggedObjectTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectLibraryTreeNode), new Trees.Design.TaggedObjectLibraryTreeNodeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TagDescriptorTypeTreeNode), new Trees.Design.TagDescriptorTypeTreeNodeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ScriptDescriptorTypeTreeNode), new Trees.Design.ScriptDescriptorTypeTreeNodeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ScriptDescriptorType), new Trees.Design.ScriptDescriptorTypeTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TagDescriptor), new Trees.Design.TagDescriptorTreeNodeActions());
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(IPresentation), new Trees.Design.PresentationTreeNodeActions());
 		}
 
 		/// <summary>

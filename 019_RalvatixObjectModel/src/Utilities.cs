@@ -205,7 +205,7 @@ namespace Ralvatix.ObjectModel
 			}
 
 			DataStore target = persistence.LoadDataStore();
-			CopyObjectValues(projectItem.DataStore, target, objectIds);
+			target.ImportTagData(projectItem.DataStore, objectIds, true);
 			persistence.SaveAll(target);
 		}
 
@@ -229,7 +229,7 @@ namespace Ralvatix.ObjectModel
 
 			DataStore source = persistence.LoadDataStore();
 			IEnumerable<Guid> ids = objectIds ?? GetObjectIds(projectItem);
-			CopyObjectValues(source, projectItem.DataStore, ids);
+			projectItem.DataStore.ImportTagData(source, ids, true);
 			projectItem.DataStore.IsDirty = true;
 		}
 
@@ -242,40 +242,6 @@ namespace Ralvatix.ObjectModel
 		private static string GetRtdbFileName(LocalProjectItem projectItem)
 		{
 			return Path.ChangeExtension(projectItem.GetFullFileName(), RtdbFileExtension);
-		}
-
-		/// <summary>
-		/// Копирует значения всех колонок тегов объектов (тег ищется по имени в объекте).
-		/// </summary>
-		private static void CopyObjectValues(DataStore source, DataStore target, IEnumerable<Guid> objectIds)
-		{
-			TagDescriptorTable sourceTags = new TagDescriptorTable(source);
-			TagDescriptorTable targetTags = new TagDescriptorTable(target);
-
-			foreach (Guid objectId in objectIds.ToArray())
-			{
-				IDictionary<string, TagDescriptorRow> targetRows = targetTags.SelectInDictionary(objectId);
-				foreach (TagDescriptorRow sourceRow in sourceTags.Select(objectId))
-				{
-					TagDescriptorRow targetRow;
-					Table sourceTable = source.Tables[sourceRow.TypeId.ToString()];
-					if (!targetRows.TryGetValue(sourceRow.Name, out targetRow) || sourceTable == null ||
-						target.Tables[targetRow.TypeId.ToString()] == null)
-						continue;
-
-					TagTable from = new TagTable(source, sourceRow.TypeId);
-					TagTable to = new TagTable(target, targetRow.TypeId);
-					ColumnDescriptionCollection targetColumns = target.Tables[targetRow.TypeId.ToString()].Owner.ColumnDescriptions;
-					// Column 0 holds record ids and column 1 the tag id; the rest are values.
-					foreach (ColumnDescription column in sourceTable.Owner.ColumnDescriptions.Skip(2))
-					{
-						if (targetColumns[column.Name] == null)
-							continue;
-						AttributeValue value = from.GetAttributeValuePlain(sourceRow.Id, column.Name);
-						to.SetAttributeValuePlain(targetRow.Id, column.Name, ref value);
-					}
-				}
-			}
 		}
 		#endregion RTDB import and export
 	}

@@ -9,6 +9,7 @@ using Ralvatix.ObjectModel.WebServiceBase;
 using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Bindings;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
+using Ralvatix.ObjectModel.WebServiceBase.Scripting;
 using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.ObjectModel.WebServices.Configuration;
 using Ralvatix.ObjectModel.WebServices.Resources;
@@ -17,6 +18,7 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.WebServices
@@ -24,9 +26,11 @@ namespace Ralvatix.ObjectModel.WebServices
     /// <summary>
     /// The Web Services manager of a project item: holds the consumed web services and the common
     /// bindings and behaviors, saves them with the item, and runs their runtime while the item runs.
+    /// It is the owner of the services' scripts: their modules (with the imported proxy code) are
+    /// compiled into one script assembly, which runs while the item runs or a service starts it.
     /// </summary>
     [Serializable]
-    public class WebSvcManager : ProjectItemBoundObject, IWebSvcManagerDescriptor, ICustomSerializable
+    public class WebSvcManager : ProjectItemBoundObject, IWebSvcManagerDescriptor, ICustomSerializable, IWebSvcScript
     {
         public static readonly Guid Id = new Guid("{3C9E1B52-7D4A-4E8F-A6B0-5F2D8C1E9A47}");
 
@@ -44,6 +48,10 @@ namespace Ralvatix.ObjectModel.WebServices
         private BehaviorDescriptorConfigurationCollection m_BehaviorsCollection;
         [NonSerialized]
         private WebSvcManagerRuntime m_Runtime;
+        [NonSerialized]
+        private WebSvcScriptAssembly m_ScriptAssembly;
+        [NonSerialized]
+        private WebSvcScript m_Script;
 
         public WebSvcManager()
             : base(true)
@@ -283,6 +291,7 @@ namespace Ralvatix.ObjectModel.WebServices
             switch (state)
             {
                 case ProjectItemState.Starting:
+                    RunScripts(null);
                     m_Runtime = new WebSvcManagerRuntime(this);
                     m_Runtime.Start();
                     break;
@@ -292,9 +301,116 @@ namespace Ralvatix.ObjectModel.WebServices
                         m_Runtime.Stop();
                         m_Runtime = null;
                     }
+                    StopScripts(null);
                     break;
             }
         }
+
+        #region IWebSvcScript
+
+        public string WebOwnerName
+        {
+            get { return FullName; }
+        }
+
+        public bool IsWebScriptEnabled
+        {
+            get { return true; }
+        }
+
+        public string AssemblyNamespace
+        {
+            get { return WebSvcScriptModule.GetAssemblyNamespace(); }
+        }
+
+        public IDictionary<Guid, string> GetWebServicesDescriptor()
+        {
+            return m_ServicesCollection.ToDictionary(service => service.Id, service => service.Name);
+        }
+
+        public byte[] GetCodeAssembly(Guid wsId)
+        {
+            var service = (ServiceDescriptor)m_ServicesCollection[wsId];
+            return service != null ? service.CompileScript() : null;
+        }
+
+        public string GetScriptLocalCode(Guid wsId)
+        {
+            var service = (ServiceDescriptor)m_ServicesCollection[wsId];
+            return service != null ? service.ScriptModule.LocalCodeUser : null;
+        }
+
+        public object GetVerificableObject(Guid wsId)
+        {
+            return m_ServicesCollection[wsId];
+        }
+
+        public ScriptModule GetCloneScriptModule(Guid wsId)
+        {
+            var service = (ServiceDescriptor)m_ServicesCollection[wsId];
+            return service != null ? CloneScriptModule(service) : null;
+        }
+
+        /// <summary>
+        /// Compiles the scripts of all services, the given one as it is now, and runs them in place of
+        /// the scripts that ran before.
+        /// </summary>
+        public bool StartScript(IScriptModuleClient webService)
+        {
+            return RunScripts(webService as ServiceDescriptor);
+        }
+
+        public void StopScripts(IScriptModuleClient webService)
+        {
+            if (m_Script != null)
+            {
+                m_Script.Dispose();
+                m_Script = null;
+            }
+            if (m_ScriptAssembly != null)
+                m_ScriptAssembly.Stop();
+        }
+
+        public IList<Type> GetTypesInExecutingAssembly(string nameSpace)
+        {
+            Type[] types = m_ScriptAssembly != null ? m_ScriptAssembly.GetExecutingTypes() : new Type[0];
+            return types.Where(type => type.Namespace == nameSpace).ToList();
+        }
+
+        public string ExecutingAssemblyFullName
+        {
+            get { return m_ScriptAssembly != null ? m_ScriptAssembly.CompiledFullName : string.Empty; }
+        }
+
+        private static ScriptModule CloneScriptModule(ServiceDescriptor service)
+        {
+            var module = (ScriptModule)service.ScriptModule.Clone();
+            module.Client = service;
+            return module;
+        }
+
+        private bool RunScripts(ServiceDescriptor started)
+        {
+            StopScripts(null);
+            var assembly = new WebSvcScriptAssembly();
+            foreach (ServiceDescriptor service in m_ServicesCollection)
+            {
+                if (started == null || service.Id != started.Id)
+                    assembly.AddModule(CloneScriptModule(service));
+            }
+            if (started != null)
+                assembly.AddModule(CloneScriptModule(started));
+            if (!assembly.Compile(false, false))
+            {
+                WebServiceClientLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, assembly.ScriptError.GenerateErrorMessage());
+                return false;
+            }
+            m_ScriptAssembly = assembly;
+            m_Script = assembly.Run(assembly.GetModules());
+            return m_Script != null;
+        }
+
+        #endregion
 
         /// <summary>
         /// Reports an error of a service's input or output to the listeners.
@@ -313,6 +429,7 @@ namespace Ralvatix.ObjectModel.WebServices
                 m_Runtime.Stop();
                 m_Runtime = null;
             }
+            StopScripts(null);
             base.Dispose();
         }
     }

@@ -142,6 +142,7 @@ namespace Ralvatix.SCADA.Core
 		private static void RegisterVerification()
 		{
 			ReactionVerificationSupport.Register();
+			VerificationManager.RegisterRule(typeof(Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction), new Ralvatix.GraphicEngine.Algorithms.ReactionRule());
 			TransformationVerificationSupport.Register();
 			VerificationManager.RegisterRule(typeof(AlgorithmCrossing), new AlgorithmCrossingShouldBeValidRule());
 			VerificationManager.RegisterRule(typeof(Ralvatix.Tools.Scripting.Algorithms.Algorithm), new AlgorithmMustCompileRule());

@@ -260,13 +260,29 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
       if (m_NativeChannel == null)
         return;
 
-      // The handlers are detached before Abort, so the abort's Closed event no longer updates
-      // State and it keeps its last value.
+      // The handlers are detached before the channel is closed, so its Closed event no longer
+      // updates State and it keeps its last value.
       m_NativeChannel.Closed -= ChannelClosed;
       m_NativeChannel.Faulted -= ChannelFaulted;
       m_NativeChannel.Opened -= ChannelOpened;
+      // An opened channel has finished its work and is closed; Abort is for a failed communication
+      // (see Abort), and under Mono it also disposes the factory's transport, so the endpoint's
+      // next channel could not be created.
       if (State == WebSvcCommunicationState.Opened)
-        Abort();
+      {
+        try
+        {
+          Close();
+        }
+        catch (CommunicationException)
+        {
+          Abort();
+        }
+        catch (TimeoutException)
+        {
+          Abort();
+        }
+      }
 
       // Only the disposable extensions are disposed here; the channel itself is aborted or left as
       // is.

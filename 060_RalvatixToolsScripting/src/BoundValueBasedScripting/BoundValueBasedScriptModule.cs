@@ -147,6 +147,10 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 			return UserCode.Length > 0 || base.HaveScripts();
 		}
 
+		public override IScriptChecker CreateScriptChecker() {
+			return new ScriptChecker(this);
+		}
+
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
 		public override void GetObjectData(SerializationInfo info, StreamingContext context) {
 			base.GetObjectData(info, context);

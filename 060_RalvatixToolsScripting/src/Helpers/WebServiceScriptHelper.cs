@@ -22,6 +22,13 @@ namespace Ralvatix.Tools.Scripting.Helpers
 				}
 				var client = item as IScriptModuleClient;
 				var modelItem = item as IModelItem;
+				// A stub owner (a service being created or re-imported) stands for the item it wraps.
+				var stub = item as ModelItemOwnerStub;
+				if (stub != null)
+				{
+					item = stub.WrappedOwner;
+					continue;
+				}
 				// A client that is its own owner object (a web service) goes on through its owner.
 				object ownerObject = client != null ? client.OwnerObject : null;
 				item = ownerObject != null && ownerObject != item ? ownerObject : modelItem != null ? (object)modelItem.Owner : null;

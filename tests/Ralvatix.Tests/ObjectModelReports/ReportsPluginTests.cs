@@ -6,10 +6,14 @@ using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Reports;
+using Ralvatix.ObjectModel.ScheduleService.Trees;
+using Ralvatix.ObjectModel.ScheduleServiceInterfaces;
+using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.ScheduleManaging;
 using Ralvatix.Tools.Scripting.BoundValueBasedScripting;
 using Xunit;
 
@@ -23,6 +27,14 @@ namespace Ralvatix.Tests.ObjectModelReports
     public class ReportsPluginTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "rep-" + Guid.NewGuid().ToString("N"));
+
+        static ReportsPluginTests()
+        {
+            // Mono shares generic code across AppDomains: once a test domain that built a runtime parameter is unloaded,
+            // the next domain to build one aborts (class.c:2060), unless the runner's own domain built one first.
+            Ralvatix.Tools.Parameters.RuntimeParameterStrategyFactory.CreateRuntimeParameter(
+                new Ralvatix.Tools.Parameters.ViewParameter("Count", typeof(int), 0), null, null);
+        }
 
         public ReportsPluginTests()
         {
@@ -54,6 +66,80 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("1", facts["countAfterSave"]);
             Assert.Equal("0", facts["countAfterClear"]);
         }
+
+        [Fact]
+        public void VerifyReportsAnUnknownScheduleAndIncompleteEmailing()
+        {
+            IDictionary<string, string> facts = Run("Verify");
+
+            Assert.Equal("", facts["fresh"]);
+            // No SMTP host on the item; empty from address, attachment name, subject, body; no recipients; a script that does not compile.
+            Assert.Equal("ProjectItemBoundObjectTrouble:1,ReportPresentationEmailParameterNotValidTrouble:5,ReportPresentationScriptNoCompileTrouble:1,ScheduleLocatorNotFoundTrouble:1",
+                facts["faults"]);
+        }
+
+        [Fact]
+        public void ViewerOpensTheReportWithItsSnapshotDates()
+        {
+            IDictionary<string, string> facts = Run("View");
+
+            Assert.Equal("ReportPresentationViewerControl", facts["control"]);
+            Assert.Equal("True", facts["opened"]);
+            Assert.Equal("True", facts["loaded"]);
+            Assert.Equal("2", facts["snapshotDates"]);
+        }
+
+        [Fact]
+        public void RemoteClientSavesAndReadsBackASnapshot()
+        {
+            IDictionary<string, string> facts = Run("Remote");
+
+            Assert.Equal("ReportPresentationProxy", facts["proxy"]);
+            Assert.Equal("RemoteReportManager", facts["manager"]);
+            Assert.Equal("1", facts["history"]);
+            Assert.Equal("True", facts["readBack"]);
+            Assert.Equal("1", facts["serverCount"]);
+        }
+
+        [Fact]
+        public void VerbsExportAndImportRdlcThroughFileDialogsAndClearSnapshots()
+        {
+            IDictionary<string, string> facts = Run("Rdlc");
+
+            Assert.Equal("True", facts["exported"]);
+            Assert.Equal("True", facts["imported"]);
+            Assert.Equal("0", facts["cleared"]);
+        }
+
+        [Fact]
+        public void EditVerbOpensTheReportDesignerInTheShell()
+        {
+            IDictionary<string, string> facts = Run("Design");
+
+            Assert.Equal("ReportPresentationEditorControl", facts["editor"]);
+            Assert.Equal("True", facts["surface"]);
+            Assert.Equal("False", facts["changes"]);
+            Assert.Equal("True", facts["closed"]);
+        }
+
+        [Fact]
+        public void ReportScriptSavesASnapshotWhenRuntimeStarts()
+        {
+            IDictionary<string, string> facts = Run("Script");
+
+            Assert.Equal("0", facts["inDesign"]);
+            Assert.Equal("1", facts["atRuntime"]);
+        }
+
+        [Fact]
+        public void ScheduleTicksSaveSnapshotsOnlyAtRuntime()
+        {
+            IDictionary<string, string> facts = Run("Schedule");
+
+            Assert.Equal("0", facts["inDesign"]);
+            Assert.NotEqual("0", facts["atRuntime"]);
+            Assert.Equal("True", facts["stoppedAfterRuntime"]);
+        }
     }
 
     [Collection("Ralvatix.Tools.Host")]
@@ -78,14 +164,56 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("passed", facts["checkAt1000"]);
             Assert.Equal("LicenseException", facts["checkAt1001"]);
         }
+
+        [Theory]
+        [InlineData("Name=Plant", "LicenseException")]
+        [InlineData("Name=Plant,Reports.Enabled=1", "passed")]
+        public void RegistrationRefusesAnyReportUnlessItEnablesReports(string registration, string expected)
+        {
+            var facts = HostRunner.InDomain<ReportsHostRunner>(runner => runner.RunLicensed(folder, registration, "OneReport"));
+            Assert.Equal("True", facts["hostInit"]);
+            Assert.Equal("passed", facts["checkWithoutReport"]);
+            Assert.Equal(expected, facts["checkWithReport"]);
+        }
     }
 
     public class ReportsHostRunner : HostRunner
     {
+        private static readonly string[] ScriptAssemblies =
+        {
+            "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
+            "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces",
+            "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.Reporting.Core", "Ralvatix.Reporting.Designer"
+        };
+
         public string[] Run(string folder, string scenario)
         {
-            Fact("hostInit", StartHost(folder, "Reports", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.Tools.Scripting", "Ralvatix.Reporting.Core", "Ralvatix.ObjectModel.Reports"));
+            // As in the IDE's and runtime's configs (the report designer's initializer included), the assemblies scripts use are vital (see RuntimeRunner).
+            Fact("hostInit", StartHost(folder, "Reports", ScriptAssemblies.Select(name => name + "\" vital=\"true")
+                .Concat(new[] { "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.ObjectModel.Reports" }).ToArray()));
+            // Report scripts are compiled against the product's assemblies, found beside the program or in the local settings folder.
+            string settings = HostConfiguration.Instance.LocalSettingsPath;
+            Directory.CreateDirectory(settings);
+            foreach (string name in ScriptAssemblies.Concat(new[] { "Ralvatix.ObjectModel.Reports", "Ralvatix.Clients.OPCClient" }))
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(settings, name + ".dll"), true);
             return RunScenario(folder, scenario);
+        }
+
+        public string[] RunLicensed(string folder, string registration, string scenario)
+        {
+            Fact("hostInit", StartHost(folder, "Reports", registration, false, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
+                "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.Reporting.Core", "Ralvatix.ObjectModel.Reports"));
+            return RunScenario(folder, scenario);
+        }
+
+        private void OneReport(string file)
+        {
+            Project.Create(file);
+            Fact("checkWithoutReport", CheckLicences());
+            Project.Instance.Dispose();
+            LocalProjectItem item;
+            CreateReport(file, out item);
+            Fact("checkWithReport", CheckLicences());
         }
 
         private static ReportPresentation CreateReport(string file, out LocalProjectItem item)
@@ -127,6 +255,219 @@ namespace Ralvatix.Tests.ObjectModelReports
             Fact("checkAt1001", CheckLicences());
         }
 
+        private static ScheduleTreeNode AddSchedule(ReportPresentation report)
+        {
+            var manager = (IScheduleManager)report.ProjectItem.GetService(typeof(IScheduleManager));
+            var builder = new ScheduleBuilder();
+            builder.ScheduleType = ScheduleType.Recurring;
+            builder.RecurringJobType = RecurringJobType.Daily;
+            builder.DailyFrequency = DailyFrequencyType.Repeatedly;
+            builder.UnitTypeForRepeatedJob = TimeUnits.Second;
+            builder.UnitsCountRepeatedDailyJob = 1;
+            var node = new ScheduleTreeNode("Daily", new Ralvatix.ObjectModel.ScheduleService.ScheduleDescriptor(builder.GetSchedule()));
+            ((Ralvatix.ObjectModel.ScheduleService.ScheduleManager)manager).ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(node);
+            return node;
+        }
+
+        private static string Verify(object target)
+        {
+            var manager = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            manager.TroubleGroups.Clear();
+            manager.Verify(target);
+            return string.Join(",", manager.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
+                .GroupBy(trouble => trouble.GetType().Name).OrderBy(g => g.Key).Select(g => g.Key + ":" + g.Count()));
+        }
+
+        private void Verify(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            Fact("fresh", Verify(report));
+            ScheduleTreeNode node = AddSchedule(report);
+            report.Schedule = new ScheduleLocator(node);
+            node.Parent.Nodes.Remove(node);
+            report.Report.IsEmailingWhenDataSnapshotSaved = true;
+            ((BoundValueBasedScriptModule)report.ScriptModule).UserCode = "this is not C#";
+            Fact("faults", Verify(report));
+        }
+
+        private void Schedule(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            report.Schedule = new ScheduleLocator(AddSchedule(report));
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            System.Threading.Thread.Sleep(1500);
+            Fact("inDesign", manager.GetDataSnaphotsCount(report));
+            Project.Instance.IsDesignMode = false;
+            System.Threading.Thread.Sleep(2500);
+            Project.Instance.IsDesignMode = true;
+            // The schedule processor stops on leaving runtime; a tick already running finishes first.
+            System.Threading.Thread.Sleep(1500);
+            int count = manager.GetDataSnaphotsCount(report);
+            Fact("atRuntime", count);
+            System.Threading.Thread.Sleep(1500);
+            Fact("stoppedAfterRuntime", manager.GetDataSnaphotsCount(report) == count);
+        }
+
+        private void Script(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            // The script editor's start section calls the presentation's public method through Client.
+            ((BoundValueBasedScriptModule)report.ScriptModule).ConstructorUser = "Client.SaveDataSnapshot();";
+            Fact("inDesign", manager.GetDataSnaphotsCount(report));
+            Project.Instance.IsDesignMode = false;
+            Fact("atRuntime", manager.GetDataSnaphotsCount(report));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private static T Find<T>(System.Windows.Forms.Control parent) where T : System.Windows.Forms.Control
+        {
+            foreach (System.Windows.Forms.Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private void View(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            manager.SaveDataSnapshoot(report);
+            System.Threading.Thread.Sleep(1100);
+            manager.SaveDataSnapshoot(report);
+            UiThread.Run(() =>
+            {
+                using (var form = new System.Windows.Forms.Form())
+                using (IPresentationControl control = report.CreateControl(null))
+                {
+                    var viewer = (System.Windows.Forms.Control)control;
+                    form.Controls.Add(viewer);
+                    form.Show();
+                    control.OpenPresentation(report);
+                    Fact("control", control.GetType().Name);
+                    Fact("opened", ReferenceEquals(control.OpenedPresentation, report));
+                    Fact("loaded", viewer.Enabled);
+                    var list = Find<Ralvatix.Reporting.Designer.Viewer.ReportViewParamsControl>(viewer);
+                    Fact("snapshotDates", Find<System.Windows.Forms.DataGridView>(list).RowCount);
+                }
+            });
+        }
+
+        private void Remote(string folder, string file)
+        {
+            LocalProjectItem item;
+            CreateReport(file, out item);
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Project.Instance.Port = port;
+            Project.Instance.IsRemoteAccessEnabled = true;
+            Project.Instance.IsDesignMode = false;
+            foreach (KeyValuePair<string, string> fact in InDomain<ReportsClientRunner>(client => client.Client(folder, port)))
+                Fact(fact.Key, fact.Value);
+            Fact("serverCount", ((IReportManager)item.GetService(typeof(IReportManager))).GetDataSnaphotsCount(
+                (ReportPresentation)((TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0]).StoredObject.Presentations["Rep1"]));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private static IEnumerable<T> FindAll<T>(System.Windows.Forms.Control parent) where T : System.Windows.Forms.Control
+        {
+            foreach (System.Windows.Forms.Control child in parent.Controls)
+            {
+                if (child is T)
+                    yield return (T)child;
+                foreach (T found in FindAll<T>(child))
+                    yield return found;
+            }
+        }
+
+        /// <summary>Runs the verb on this (UI) thread; its Open/Save file dialog is answered with the path, as a user types it and clicks the button.</summary>
+        private static void DoVerbAnswering(Ralvatix.Tools.ViewControllers.ViewController controller, Guid verb, string path, string button)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (System.Windows.Forms.Form dialog in System.Windows.Forms.Application.OpenForms)
+                    {
+                        System.Windows.Forms.ComboBox name = FindAll<System.Windows.Forms.ComboBox>(dialog)
+                            .FirstOrDefault(combo => combo.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown);
+                        System.Windows.Forms.Button ok = FindAll<System.Windows.Forms.Button>(dialog).FirstOrDefault(b => b.Text.Replace("&", "") == button);
+                        if (name != null && ok != null)
+                        {
+                            timer.Stop();
+                            name.Text = path;
+                            ok.PerformClick();
+                            return;
+                        }
+                    }
+                };
+                timer.Start();
+                controller.DoVerb(verb);
+            }
+        }
+
+        private void Rdlc(string folder, string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            manager.SaveDataSnapshoot(report);
+            string exported = Path.Combine(folder, "Exported.rdlc"), imported = Path.Combine(folder, "Imported.rdlc");
+            UiThread.Run(() =>
+            {
+                using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                {
+                    // The presentation's controller is internal to the plug-in: its verb ids are read off its type.
+                    Func<string, Guid> verb = name => (Guid)controller.GetType().GetField(name).GetValue(null);
+                    DoVerbAnswering(controller, verb("ExportRdlcVerbId"), exported, "Save");
+                    Fact("exported", File.Exists(exported) && File.ReadAllText(exported).Contains("<Width>6in</Width>"));
+                    File.WriteAllText(imported, File.ReadAllText(exported).Replace("<Width>6in</Width>", "<Width>7in</Width>"));
+                    DoVerbAnswering(controller, verb("ImportRdlcVerbId"), imported, "Open");
+                    Fact("imported", report.Report.ExportRdl().Contains("7in"));
+                    controller.DoVerb(verb("ClearSnapshotsVerbId"));
+                    Fact("cleared", manager.GetDataSnaphotsCount(report));
+                }
+            });
+        }
+
+        private void Design(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Guid edit = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId;
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                        controller.DoVerb(edit);
+                    // The controller keys the editor's window by the verb and the presentation.
+                    string cookie = edit.ToString() + report.GetHashCode();
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(cookie);
+                    Fact("editor", window == null || window.Editor == null ? "none" : window.Editor.GetType().Name);
+                    if (window == null || window.Editor == null)
+                        return;
+                    var editor = (System.Windows.Forms.Control)window.Editor;
+                    Fact("surface", FindAll<System.Windows.Forms.Control>(editor).Any(control => control is Ralvatix.Reporting.Designer.Designer.HostControl));
+                    Fact("changes", editor.GetType().GetProperty("HasChanges").GetValue(editor));
+                    window.Close();
+                    Fact("closed", Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(cookie) == null);
+                }
+            });
+        }
+
         private void CreateAndSnapshot(string file)
         {
             LocalProjectItem item;
@@ -145,6 +486,43 @@ namespace Ralvatix.Tests.ObjectModelReports
             Fact("countAfterSave", manager.GetDataSnaphotsCount(report));
             manager.ClearDataSnapshotHistory(report, DateTime.MinValue, DateTime.UtcNow.AddMinutes(1));
             Fact("countAfterClear", manager.GetDataSnaphotsCount(report));
+        }
+    }
+
+    /// <summary>A client station (as 050 connects one): its remote project item's report manager works through the server's ReportServer.</summary>
+    public class ReportsClientRunner : HostRunner
+    {
+        public string[] Client(string folder, int port)
+        {
+            StartHost(folder, "ReportsClient", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService", "Ralvatix.Tools.Scripting", "Ralvatix.Reporting.Core", "Ralvatix.ObjectModel.Reports");
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpClientChannel(), false);
+            var server = (Ralvatix.ObjectModel.Server.ProjectServer)System.Runtime.Remoting.RemotingServices.Connect(typeof(Ralvatix.ObjectModel.Server.ProjectServer),
+                "tcp://127.0.0.1:" + port + "/" + Ralvatix.ObjectModel.Server.ProjectServer.RemotingId);
+            server.ClientId = Guid.NewGuid();
+            var structure = (Ralvatix.ObjectModel.Server.ProjectStructure)server.GetService(typeof(Ralvatix.ObjectModel.Server.ProjectStructure));
+            Ralvatix.ObjectModel.Server.ProjectItemInfo info = structure.ListProjectItems().Single(i => i.ProjectItemType != ProjectItemType.Library);
+            var item = new RemoteProjectItem(server, info.Id, "127.0.0.1", 1);
+            Project.CreateRemote(server, false);
+            try
+            {
+                Project.Instance.ServerIPAddress = "127.0.0.1";
+                Project.Instance.IsDesignMode = false;
+                Project.Instance.ProjectItems.Add(item);
+                var node = (RemoteProjectItem.RemoteTaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0];
+                var proxy = (IReportPresentation)node.StoredObject.Presentations["Rep1"];
+                Fact("proxy", proxy.GetType().Name);
+                var manager = (IReportManager)item.GetService(typeof(IReportManager));
+                Fact("manager", manager.GetType().Name);
+                manager.SaveDataSnapshoot(proxy);
+                Fact("history", manager.GetDataSnapshotHistory(proxy, DateTime.MinValue, DateTime.UtcNow.AddMinutes(1)).Length);
+                Fact("readBack", manager.GetDataSnapshot(proxy, 0) != null);
+                Project.Instance.IsDesignMode = true;
+            }
+            finally
+            {
+                Project.Instance.Dispose();
+            }
+            return Facts;
         }
     }
 }

@@ -138,6 +138,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("D2", facts["currentDesktop"]);
             Assert.Equal("True", facts["targetOpened"]);
             Assert.Equal("1", facts["troubles"]);
+            Assert.Equal("1", facts["reactionWithoutAlgorithm"]);
         }
     }
 
@@ -429,6 +430,17 @@ namespace Ralvatix.Tests.SCADACore
             rule.GetType().GetMethod("Check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(rule, new object[] { crossing, group });
             Fact("troubles", group.Troubles.Count);
+
+            // The check of the mimic (047 registers 014's ReactionRule) reports a reaction without algorithm under its button.
+            button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction());
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            verification.TroubleGroups.Clear();
+            verification.Verify(s1.Mnemoscheme);
+            object noAlgorithm = typeof(Ralvatix.GraphicEngine.Algorithms.ReactionRule).Assembly.GetType("Ralvatix.GraphicEngine.Resources.Strings")
+                .GetProperty("Trouble_ReactionNoHaveAlgorithm", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            Fact("reactionWithoutAlgorithm", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(g => g.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
+                .Count(t => t.Name == (string)noAlgorithm && t.Details.StartsWith(button.GetPath(Ralvatix.Tools.Scripting.PathType.Name) + ".Reaction: ")));
         }
 
         private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup
