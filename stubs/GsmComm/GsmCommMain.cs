@@ -2,7 +2,6 @@
 // served by a registry): opens the modem's serial port and talks plain AT commands to it (AT, the
 // identification queries, text-mode SMS sending and USSD requests).
 using System;
-using System.IO.Ports;
 using System.Text;
 using GsmComm.PduConverter;
 
@@ -18,11 +17,11 @@ namespace GsmComm.GsmCommunication
 
 	public class GsmCommMain
 	{
-		private readonly SerialPort _port;
+		private readonly SerialLine _port;
 
 		public GsmCommMain(string portName, int baudRate, int timeout)
 		{
-			_port = new SerialPort(portName, baudRate) { ReadTimeout = timeout, WriteTimeout = timeout, NewLine = "\r\n" };
+			_port = new SerialLine(portName, baudRate, timeout);
 		}
 
 		public void Open()

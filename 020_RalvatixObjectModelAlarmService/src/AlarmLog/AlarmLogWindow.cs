@@ -71,7 +71,9 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             if (m_manager == null || !(m_manager is IProjectItemBoundObject) || ((IProjectItemBoundObject)m_manager).ProjectItem == null)
                 return;
             DateTime endTime = m_useDateTimeNow ? DateTime.UtcNow : m_endDateTime;
-            Alarms = GetAlarmsHelper.ReadAlarms(new AlarmLogSourceImpl(m_manager), m_manager, m_startDateTime, endTime, 0, true, false);
+            var source = new AlarmLogSourceImpl(m_manager);
+            source.Init();
+            Alarms = GetAlarmsHelper.ReadAlarms(source, m_manager, m_startDateTime, endTime, 0, true, false);
             foreach (AlarmLogItem alarm in Alarms)
             {
                 m_grid.Rows.Add(Enum.GetValues(typeof(AlarmLogItemColumnType)).Cast<AlarmLogItemColumnType>()

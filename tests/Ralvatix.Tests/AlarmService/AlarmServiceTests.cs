@@ -69,6 +69,15 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         [Fact]
+        public void ScriptCallTheAlarmServiceRefusesIsTracedUnderAlarmServiceAndRethrown()
+        {
+            IDictionary<string, string> facts = Run("HelperError");
+
+            Assert.Equal("ArgumentException", facts["thrown"]);
+            Assert.Equal("ArgumentException", facts["traced"]);
+        }
+
+        [Fact]
         public void RuntimeStoresSentEventsAndReadsThemBackFilteredExportedInAReportAndAfterARestart()
         {
             IDictionary<string, string> facts = Run("EventsStore");
@@ -194,7 +203,7 @@ namespace Ralvatix.Tests.AlarmService
             return RunScenario(folder, scenario);
         }
 
-        private static LocalProjectItem CreateProject(string file)
+        protected static LocalProjectItem CreateProject(string file)
         {
             Project.Create(file);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
@@ -220,6 +229,41 @@ namespace Ralvatix.Tests.AlarmService
             Fact("dataSourceWizards", Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("DataSourceDescriptorWizard")
                 .Count(w => w.GetType().Assembly == typeof(AlarmManager).Assembly));
             Fact("soundLibrary", PathMacroses.Macroses["%SoundLibrary%"].EndsWith("SoundLibrary"));
+        }
+
+        private sealed class Listener : System.Diagnostics.TraceListener
+        {
+            public readonly List<object> Data = new List<object>();
+
+            public override void TraceData(System.Diagnostics.TraceEventCache eventCache, string source, System.Diagnostics.TraceEventType eventType, int id, object data)
+            {
+                Data.Add(data);
+            }
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+            }
+        }
+
+        private void HelperError(string file)
+        {
+            // 020's helper behind the facade finds no alarm manager for a client that is no project item.
+            var listener = new Listener();
+            AlarmServiceLog.Trace.Listeners.Add(listener);
+            try
+            {
+                AlarmServiceHelper.SendSimpleEvent(new object(), "Source1", 1, 500, "Hello");
+                Fact("thrown", "none");
+            }
+            catch (Exception e)
+            {
+                Fact("thrown", e.GetType().Name);
+            }
+            Fact("traced", string.Join(",", listener.Data.Select(d => d.GetType().Name)));
         }
 
         private void EventsStore(string folder, string file)

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.NotificationService.Email;
 using Ralvatix.ObjectModel.NotificationService.Sms;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces;
@@ -69,12 +70,34 @@ namespace Ralvatix.Tests.NotificationService
         }
 
         [Fact]
+        public void ScriptSmsReachesTheModemForEachRecipient_ModemAnswersCheckAndBalance()
+        {
+            IDictionary<string, string> facts = Run("SmsModem");
+
+            Assert.Equal("True", facts["connected"]);
+            Assert.Equal("+12345678901:Tank 1 high|+10987654321:Tank 1 high|+15550001111:Pump stopped", facts["messages"]);
+            Assert.Equal("Balance 12.50", facts["balance"]);
+            Assert.Equal("True", facts["sentEvent"]);
+        }
+
+        [Fact]
         public void SmsRuleFindsUnsetPortBadBaudRateAndBadPhoneNumber_ThenOnlyAMissingPort()
         {
             IDictionary<string, string> facts = Run("Verify");
 
             Assert.Equal("3", facts["troublesInvalid"]);
             Assert.Equal("1", facts["troublesMissingPort"]);
+        }
+
+        [Theory]
+        [InlineData("", true, "ok")]
+        [InlineData("Name=Plant", false, "LicenseException")]
+        public void SmsLicenceRefusesAnObjectWithAnSmsNotificationUnlessLicensed(string registration, bool isTrial, string expected)
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationHostRunner>(runner => runner.RunLicensed(folder, registration, isTrial, "Licence"));
+
+            Assert.Equal("ok", facts["withoutSms"]);
+            Assert.Equal(expected, facts["withSms"]);
         }
 
         [Fact]
@@ -108,6 +131,39 @@ namespace Ralvatix.Tests.NotificationService
             Fact("init", StartHost(folder, "Notification", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.NotificationService"));
 
             return RunScenario(folder, scenario);
+        }
+
+        public string[] RunLicensed(string folder, string registration, bool isTrial, string scenario)
+        {
+            Fact("init", StartHost(folder, "Notification", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.NotificationService"));
+
+            return RunScenario(folder, scenario);
+        }
+
+        /// <summary>Runs the licence's own check (as LicenseManager.CheckLicense does for each registered licence).</summary>
+        private static string CheckLicence()
+        {
+            Type type = typeof(GSMDeviceInfo).Assembly.GetType("Ralvatix.ObjectModel.NotificationService.Licensing.SmsNotificationLicense", true);
+            object licence = Activator.CreateInstance(type, true);
+            try
+            {
+                type.GetMethod("CheckLicense", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(licence, null);
+                return "ok";
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                return e.InnerException.GetType().Name;
+            }
+        }
+
+        private void Licence(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            Ralvatix.ObjectModel.TaggedObject taggedObject = Ralvatix.ObjectModel.TaggedObject.Create();
+            Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Pump", taggedObject);
+            Fact("withoutSms", CheckLicence());
+            taggedObject.Notifications.Add(new Ralvatix.ObjectModel.NotificationManaging.NotificationSms.NotificationSMS("Sms1", taggedObject));
+            Fact("withSms", CheckLicence());
         }
 
         private static LocalProjectItem CreateProject(string file)
@@ -174,6 +230,41 @@ namespace Ralvatix.Tests.NotificationService
             Fact("unsetModem", Catch(() => SmsNotificationHelper.SendMessage(item, "", "+12345678901", "Tank 1 high")));
             Fact("unknownModem", Catch(() => SmsNotificationHelper.SendMessage(item, "NoSuchModem", "+12345678901", "Tank 1 high")));
             Fact("unknownModemConnected", SmsNotificationHelper.CheckGsmModem(item, "NoSuchModem"));
+        }
+
+        private void SmsModem(string file)
+        {
+            using (var modem = new ScriptedModem())
+            {
+                LocalProjectItem item = CreateProject(file);
+                var service = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+                service.GSMDevices.Add(new GSMDeviceInfo { Name = "Modem1", PortName = modem.PortName, BaudRate = 9600, TimeOutMilliseconds = 2000, BalanceRequestCommand = "*100#" });
+                var settings = new SMSNotificationSettings("Alarms") { GsmDeviceName = "Modem1" };
+                settings.Recipients.Add(new SMSNotificationRecipient("Duty") { PhoneNumber = "+12345678901" });
+                settings.Recipients.Add(new SMSNotificationRecipient("Chief") { PhoneNumber = "+10987654321" });
+                service.Settings.Add(settings);
+                DateTime start = DateTime.UtcNow.AddMinutes(-1);
+                Project.Instance.IsDesignMode = false;
+
+                Fact("connected", SmsNotificationHelper.CheckGsmModem(item, "Modem1"));
+                // As a script sends: to the named settings' recipients (an alarm event after sending), then to one number.
+                SmsNotificationHelper.SendMessage(item, "Alarms", "Tank 1 high");
+                SmsNotificationHelper.SendMessage(item, "Modem1", "+15550001111", "Pump stopped");
+                Fact("balance", SmsNotificationHelper.GetBalance(item, "Modem1"));
+                var watch = Stopwatch.StartNew();
+                while (watch.Elapsed < TimeSpan.FromSeconds(10))
+                {
+                    lock (modem.Messages)
+                        if (modem.Messages.Count == 3)
+                            break;
+                    Thread.Sleep(50);
+                }
+                lock (modem.Messages)
+                    Fact("messages", string.Join("|", modem.Messages));
+                Fact("sentEvent", AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddMinutes(1))
+                    .Any(e => e.Message != null && e.Message.Contains("Modem1")));
+                Project.Instance.IsDesignMode = true;
+            }
         }
 
         private void Verify(string file)

@@ -104,6 +104,17 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Assert.Equal("SqlDataGroupTrouble", facts["brokenGroup"]);
             Assert.Equal("DataSourceDescriptorTrouble", facts["missingConnector"]);
         }
+
+        // Needs PostgreSQL and its ODBC driver, as above.
+        [Fact]
+        public void ReportSourceSavedUnderTheReportsNameLoadsAsSqlDataSourceAndGivesTheGroupTable()
+        {
+            IDictionary<string, string> facts = Run("LegacyReportSource", "", true);
+
+            Assert.Equal("SqlDataSource", facts["loaded"]);
+            Assert.Equal("Old/id,val/10,20", facts["table"]);
+            Assert.Equal("SqlDataGroupDataSourceDescriptor/True", facts["descriptor"]);
+        }
     }
 
     public class SQLConnectorHostRunner : HostRunner
@@ -297,6 +308,60 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             object queryWithoutConnector = Activator.CreateInstance(typeof(SQLConnector).Assembly.GetType("Ralvatix.ObjectModel.SQLConnector.DataSources.SqlConnectorDataSourceDescriptor"),
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { "Query", group }, null);
             Fact("missingConnector", Troubles(queryWithoutConnector, "DataSourceDescriptorTrouble") == 1 ? "DataSourceDescriptorTrouble" : "none");
+        }
+
+        // Writes the names a project of the reports assembly stored for its SQL source.
+        private sealed class ReportsNames : System.Runtime.Serialization.SerializationBinder
+        {
+            public override void BindToName(Type serializedType, out string assemblyName, out string typeName)
+            {
+                assemblyName = typeName = null;
+                if (serializedType.Name == "SqlDataSource")
+                {
+                    assemblyName = "Ralvatix.ObjectModel.Reports, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null";
+                    typeName = "Ralvatix.ObjectModel.Reports.DataSources.SqlDataSource";
+                }
+            }
+
+            public override Type BindToType(string assemblyName, string typeName) { return null; }
+        }
+
+        private sealed class ObjectProviderServices : IServiceProvider
+        {
+            private readonly object m_objectProvider;
+
+            public ObjectProviderServices(object objectProvider) { m_objectProvider = objectProvider; }
+
+            public object GetService(Type serviceType)
+            {
+                return serviceType == typeof(Ralvatix.Tools.IObjectProvider) ? m_objectProvider : null;
+            }
+        }
+
+        private void LegacyReportSource(string file)
+        {
+            Execute("DROP TABLE IF EXISTS sqlconnector_report; CREATE TABLE sqlconnector_report (id integer PRIMARY KEY, val integer);"
+                + " INSERT INTO sqlconnector_report VALUES (1, 10), (2, 20);");
+            LocalProjectItem item;
+            ObjectTreeNode connectorNode = CreateProjectWithConnector(file, out item);
+            ObjectTreeNode groupNode;
+            AddOdbcGroup(connectorNode, "Group1", "SELECT id, val FROM sqlconnector_report ORDER BY id", out groupNode);
+            var locator = Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(groupNode);
+            object written = Activator.CreateInstance(typeof(SQLConnector).Assembly.GetType("Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataSource"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { "Old", locator }, null);
+            var stream = new MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new ReportsNames() }.Serialize(stream, written);
+            stream.Position = 0;
+            // As the project reads a report's sources: a BinaryFormatter over the host's Binder.
+            var source = (Ralvatix.Reporting.Core.Model.ReportDataSource)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = Binder.Instance }.Deserialize(stream);
+            Fact("loaded", source.GetType().Name);
+            var report = new Ralvatix.Reporting.Core.Model.Report(new ObjectProviderServices(connectorNode));
+            report.DataSources.Add(source);
+            System.Data.DataTable table = source.QueryTable(null);
+            Fact("table", table.TableName + "/" + string.Join(",", table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName))
+                + "/" + string.Join(",", table.Rows.Cast<System.Data.DataRow>().Select(r => r["val"])));
+            var descriptor = (Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor)source.ToDataSourceDescriptor();
+            Fact("descriptor", descriptor.GetType().Name + "/" + locator.Equals(descriptor.DataGroupLocator));
         }
 
         private void SaveLoad(string file)

@@ -63,6 +63,7 @@ namespace Ralvatix.Tests.ScheduleService
         {
             IDictionary<string, string> facts = Run("Binder");
 
+            Assert.Equal("True", facts["wrapped"]);
             Assert.Equal("True", facts["connected"]);
             Assert.NotEqual("0", facts["changes"]);
             Assert.Equal("DateTime", facts["valueType"]);
@@ -84,6 +85,19 @@ namespace Ralvatix.Tests.ScheduleService
         }
 
         [Fact]
+        public void RemoteClientMirrorsTheTreeReadOnlyAndRunsTheScheduleItself()
+        {
+            IDictionary<string, string> facts = Run("Remote");
+
+            Assert.Equal("RemoteScheduleManager", facts["manager"]);
+            Assert.Equal("Daily", facts["node"]);
+            Assert.Equal("True", facts["schedule"]);
+            Assert.Equal("NotImplementedException", facts["rename"]);
+            Assert.Equal("True", facts["advise"]);
+            Assert.NotEqual("0", facts["ticks"]);
+        }
+
+        [Fact]
         public void SchedulesSurviveProjectSaveAndReopen()
         {
             IDictionary<string, string> facts = Run("SaveAndReopen");
@@ -91,6 +105,7 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("True", facts["reopenedManager"]);
             Assert.Equal("Daily", facts["reopenedName"]);
             Assert.Equal("True", facts["reopenedSchedule"]);
+            Assert.Equal("True", facts["reopenedLibrary"]);
             Assert.Equal("True", facts["reopenedAdvise"]);
         }
     }
@@ -103,7 +118,7 @@ namespace Ralvatix.Tests.ScheduleService
             return RunScenario(folder, scenario);
         }
 
-        private static ScheduleTreeNode CreateProjectWithSchedule(string file, out ScheduleManager manager)
+        protected static ScheduleTreeNode CreateProjectWithSchedule(string file, out ScheduleManager manager)
         {
             Project.Create(file);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
@@ -127,6 +142,7 @@ namespace Ralvatix.Tests.ScheduleService
             ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
             Guid itemId = manager.ProjectItem.Id, nodeId = node.Id;
             Schedule schedule = node.StoredScheduleDescriptor.Schedule;
+            manager.LibraryTree.RootNode.Nodes.Add(new ScheduleTypeTreeNode("Type1", new ScheduleDescriptorType()));
             Project.Instance.Save();
             Project.Instance.Dispose();
 
@@ -136,6 +152,7 @@ namespace Ralvatix.Tests.ScheduleService
             var reopenedNode = (ScheduleTreeNode)reopened.GetScheduleTreeNode(nodeId);
             Fact("reopenedName", reopenedNode.Name);
             Fact("reopenedSchedule", schedule.Equals(reopenedNode.StoredScheduleDescriptor.Schedule));
+            Fact("reopenedLibrary", reopened.LibraryTree.RootNode.Nodes["Type1"] is ScheduleTypeTreeNode);
             Project.Instance.IsDesignMode = false;
             Fact("reopenedAdvise", reopened.Advise(nodeId, delegate { }));
             Project.Instance.IsDesignMode = true;
@@ -191,6 +208,12 @@ namespace Ralvatix.Tests.ScheduleService
             ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
             Project.Instance.IsDesignMode = false;
             var binder = new ScheduleBinder(new ScheduleLocator(node), new ExchangeStrategy());
+            // As a project saves a bound attribute: through the custom serialization and its registered factories.
+            var saved = new MemoryStream();
+            new BinaryFormatter().Serialize(saved, new Ralvatix.Tools.CustomSerialize.SerializationWrapper(binder));
+            saved.Position = 0;
+            var loaded = ((Ralvatix.Tools.CustomSerialize.SerializationWrapper)new BinaryFormatter().Deserialize(saved)).GetObject<ScheduleBinder>();
+            Fact("wrapped", loaded.Locator.Equals(binder.Locator) && ReferenceEquals(((ScheduleLocator)loaded.Locator).Find(null), node));
             BoundValue value = binder.ConnectToBindManager(null);
             Fact("connected", value != null);
             var counter = new ChangeCounter();
@@ -203,6 +226,24 @@ namespace Ralvatix.Tests.ScheduleService
             Interlocked.Exchange(ref counter.Changes, 0);
             Thread.Sleep(1500);
             Fact("changesAfterDisconnect", counter.Changes);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void Remote(string folder, string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Project.Instance.Port = port;
+            Project.Instance.IsRemoteAccessEnabled = true;
+            Project.Instance.IsDesignMode = false;
+            Guid nodeId = node.Id;
+            Schedule schedule = node.StoredScheduleDescriptor.Schedule;
+            foreach (KeyValuePair<string, string> fact in InDomain<ScheduleClientRunner>(client => client.Client(folder, port, nodeId, schedule)))
+                Fact(fact.Key, fact.Value);
             Project.Instance.IsDesignMode = true;
         }
 
@@ -234,6 +275,59 @@ namespace Ralvatix.Tests.ScheduleService
             Fact("locatorFinds", ReferenceEquals(locator.Find(null), node));
             Fact("hintPath", locator.GetHintPathFromItem(node, null));
             Fact("locatorType", locator.GetObjectType(null));
+        }
+    }
+
+    /// <summary>A client station (as 050 connects one) whose remote project item serves the schedules of the server's item.</summary>
+    public class ScheduleClientRunner : HostRunner
+    {
+        public string[] Client(string folder, int port, Guid nodeId, Schedule schedule)
+        {
+            StartHost(folder, "ScheduleClient", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.ScheduleServiceInterfaces", "Ralvatix.ObjectModel.ScheduleService");
+            var formatter = new System.Runtime.Remoting.Channels.BinaryClientFormatterSinkProvider
+            {
+                Next = new Ralvatix.Tools.RemotingCompression.CompressionClientChannelSinkProvider(new System.Collections.Hashtable { { "compressionThreshold", 1 } }, null)
+            };
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(
+                new System.Runtime.Remoting.Channels.Tcp.TcpClientChannel(new System.Collections.Hashtable { { "timeout", 10000 } }, formatter), false);
+            var server = (Ralvatix.ObjectModel.Server.ProjectServer)System.Runtime.Remoting.RemotingServices.Connect(typeof(Ralvatix.ObjectModel.Server.ProjectServer),
+                "tcp://127.0.0.1:" + port + "/" + Ralvatix.ObjectModel.Server.ProjectServer.RemotingId);
+            server.ClientId = Guid.NewGuid();
+            var structure = (Ralvatix.ObjectModel.Server.ProjectStructure)server.GetService(typeof(Ralvatix.ObjectModel.Server.ProjectStructure));
+            Ralvatix.ObjectModel.Server.ProjectItemInfo info = structure.ListProjectItems().Single(i => i.ProjectItemType != ProjectItemType.Library);
+            var item = new RemoteProjectItem(server, info.Id, "127.0.0.1", 1);
+            Project.CreateRemote(server, false);
+            try
+            {
+                Project.Instance.ServerIPAddress = "127.0.0.1";
+                Project.Instance.IsDesignMode = false;
+                Project.Instance.ProjectItems.Add(item);
+                var manager = (IScheduleManager)item.GetService(typeof(IScheduleManager));
+                Fact("manager", manager.GetType().Name);
+                Ralvatix.ObjectModel.Trees.ObjectTreeNode node = manager.GetScheduleTreeNode(nodeId);
+                Fact("node", node.Name);
+                var descriptor = (ScheduleDescriptor)node.GetType().GetProperty("ScheduleDescriptor").GetValue(node);
+                Fact("schedule", schedule.Equals(descriptor.Schedule));
+                try
+                {
+                    node.Name = "Renamed";
+                    Fact("rename", "none");
+                }
+                catch (Exception e)
+                {
+                    Fact("rename", e.GetType().Name);
+                }
+                int ticks = 0;
+                Fact("advise", manager.Advise(nodeId, delegate { Interlocked.Increment(ref ticks); }));
+                Thread.Sleep(2500);
+                Fact("ticks", ticks);
+                Project.Instance.IsDesignMode = true;
+            }
+            finally
+            {
+                Project.Instance.Dispose();
+            }
+            return Facts;
         }
     }
 }

@@ -116,9 +116,27 @@ namespace Ralvatix.Tests.WebControl
 
         private void Server(string folder, string file)
         {
-            var busy = new TcpListener(IPAddress.Loopback, 0);
-            busy.Start();
-            int port = ((IPEndPoint)busy.LocalEndpoint).Port;
+            // A range below the system's ephemeral ports, so no client connection of another test holds its ports.
+            TcpListener busy = null;
+            int port = 23000;
+            for (; busy == null; port += 10)
+            {
+                try
+                {
+                    busy = new TcpListener(IPAddress.Loopback, port);
+                    busy.Start();
+                    if (!IsFree(port + 1) || !IsFree(port + 2))
+                    {
+                        busy.Stop();
+                        busy = null;
+                    }
+                }
+                catch (SocketException)
+                {
+                    busy = null;
+                }
+            }
+            port -= 10;
             string config = Path.Combine(folder, "server.config");
             File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
 <configuration>
@@ -158,6 +176,21 @@ namespace Ralvatix.Tests.WebControl
             busy.Stop();
             Fact("ports", (first == port + 1 ? "skipped busy" : "took " + (first - port)) + "|" + (second == port + 2 ? "skipped recent" : "took " + (second - port)));
             server.Dispose();
+        }
+
+        private static bool IsFree(int port)
+        {
+            try
+            {
+                var probe = new TcpListener(IPAddress.Loopback, port);
+                probe.Start();
+                probe.Stop();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
         }
 
         private void Licence(string file)

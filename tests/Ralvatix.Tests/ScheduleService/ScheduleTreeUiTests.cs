@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel.ScheduleService;
+using Ralvatix.ObjectModel.ScheduleService.Trees;
+using Ralvatix.ObjectModel.ScheduleService.ViewControllers;
+using Ralvatix.ObjectModel.ScheduleService.Wizards;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tools.NameTemplates;
+using Ralvatix.Tools.ScheduleManaging;
+using Ralvatix.Tools.UIBlocks.ScheduleManaging;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.ScheduleService
+{
+    /// <summary>
+    /// The "Schedules" node as the project explorer works it (Xvfb): its view controllers' verbs with their
+    /// dialogs answered by a timer on the window thread, the name-template wizard and the drag-drop actions.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class ScheduleTreeUiTests : IDisposable
+    {
+        private readonly string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "schui-" + Guid.NewGuid().ToString("N"));
+
+        public ScheduleTreeUiTests()
+        {
+            System.IO.Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            System.IO.Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TreeVerbsCreateFoldersAndSchedules_EditSetsTheSchedule_ActionsMoveAndCopy()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ScheduleUiRunner>(runner => runner.Run(folder, "TreeVerbs"));
+
+            Assert.Equal("True", facts["init"]);
+            // Create folder: the name of an existing schedule is refused with a message, then a new one is taken.
+            Assert.Equal("2:1", facts["folderDialogs"]);
+            Assert.Equal("Folder1", facts["folder"]);
+            // Edit (the default verb) stores the edited schedule.
+            Assert.Equal("True", facts["edited"]);
+            // 034's schedule picker for a Schedule property.
+            Assert.Equal("True:True", facts["pickOk"]);
+            Assert.Equal("True", facts["pickDelete"]);
+            Assert.Equal("True", facts["pickCancel"]);
+            // Create schedule: the add-new dialog's default wizard with the schedule editor.
+            Assert.Equal("1", facts["created"]);
+            // Three schedules from a name template, sharing one schedule; a template short of names adds nothing.
+            Assert.Equal("S0,S1,S2:True", facts["templated"]);
+            Assert.Equal("SimpleMessageDialog:0", facts["badTemplate"]);
+            Assert.Equal("InvalidOperationException", facts["deleteRoot"]);
+            Assert.Equal("False", facts["folderDeleted"]);
+            Assert.Equal("False:True", facts["copyFolder"]);
+            Assert.Equal("DailyCopy:True", facts["copy"]);
+            Assert.Equal("S0:True:True", facts["moved"]);
+            Assert.Equal("SchedulesFilter", facts["filter"]);
+            Assert.Equal("True", facts["typeController"]);
+        }
+    }
+
+    public class ScheduleUiRunner : ScheduleHostRunner
+    {
+        private readonly HashSet<Form> handled = new HashSet<Form>();
+        private readonly List<string> seen = new List<string>();
+        private int nameDialogs, messages;
+        private Action<ScheduleBuilder> edit;
+        private string peekAnswer;
+        private object preselected;
+
+        // Answers the dialogs the verbs open: message boxes are confirmed, the name dialog is given the name of
+        // an existing schedule first, then a new one, the schedule editor applies the test's edit and OK.
+        private void Answer()
+        {
+            Form[] forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !handled.Contains(f)).ToArray();
+            Form box = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" || f is Ralvatix.Tools.Logging.SimpleMessageDialog);
+            if (box != null)
+            {
+                messages++;
+                seen.Add(box.GetType().Name);
+                handled.Add(box);
+                box.DialogResult = DialogResult.Yes;
+                return;
+            }
+            foreach (Form form in forms)
+            {
+                if (form is Ralvatix.Tools.UIBlocks.EnterNameDialog)
+                {
+                    nameDialogs++;
+                    form.Controls.OfType<TextBox>().First().Text = nameDialogs == 1 ? "Daily" : "Folder1";
+                    if (nameDialogs > 1)
+                        handled.Add(form);
+                    Click(form, "m_OKButton");
+                    return;
+                }
+                if (form is ScheduleParamsEditor)
+                {
+                    handled.Add(form);
+                    edit?.Invoke(((ScheduleParamsEditor)form).ScheduleBuilder);
+                    form.DialogResult = DialogResult.OK;
+                    return;
+                }
+                if (form is Ralvatix.ObjectModel.Trees.Design.PeekProjectElementForm)
+                {
+                    handled.Add(form);
+                    preselected = ((Ralvatix.ObjectModel.Trees.Design.PeekProjectElementForm)form).SelectedItem;
+                    if (peekAnswer == "ok")
+                        form.BeginInvoke(new Action(() => form.GetType().GetMethod("OnOKButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(form, new object[] { null, EventArgs.Empty })));
+                    else
+                        Click(form, peekAnswer == "delete" ? "m_deleteButton" : "m_cancelButton");
+                    return;
+                }
+                if (form is AddNewItemDialog)
+                {
+                    handled.Add(form);
+                    Click(form, "m_OKButton");
+                    return;
+                }
+            }
+        }
+
+        private static void Click(Form form, string buttonField)
+        {
+            var button = (Button)form.GetType().GetField(buttonField, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            form.BeginInvoke(new Action(button.PerformClick));
+        }
+
+        private void TreeVerbs(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode daily = CreateProjectWithSchedule(file, out manager);
+            ScheduleTree tree = manager.ProjectTree;
+            ScheduleTreeNode root = tree.RootNodeAsScheduleTreeNode;
+            ViewController rootController = ViewController.GetViewController(tree);
+            ScheduleTreeNode folderNode = null;
+            UiThread.Run(delegate
+            {
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate { Answer(); };
+                timer.Start();
+
+                rootController.DoVerb(ScheduleTreeNodeViewController.CreateFolderVerbId);
+                Fact("folderDialogs", nameDialogs + ":" + messages);
+                folderNode = (ScheduleTreeNode)root.Nodes.Cast<ScheduleTreeNode>().FirstOrDefault(n => n.IsFolder);
+                Fact("folder", folderNode == null ? "none" : folderNode.Name);
+
+                ViewController scheduleController = ViewController.GetViewController(daily);
+                edit = builder => builder.UnitsCountRepeatedDailyJob = 5;
+                Schedule before = daily.StoredScheduleDescriptor.Schedule;
+                scheduleController.DoVerb(scheduleController.DefaultVerb);
+                var expected = new ScheduleBuilder(before) { UnitsCountRepeatedDailyJob = 5 }.GetSchedule();
+                Fact("edited", !before.Equals(daily.StoredScheduleDescriptor.Schedule) && expected.Equals(daily.StoredScheduleDescriptor.Schedule));
+                edit = null;
+
+                // The Schedule property's picker: the current target preselected; OK, delete, cancel.
+                var picker = new Ralvatix.ObjectModel.ScheduleServiceInterfaces.Design.ScheduleLocatorEditor();
+                var locator = new Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding.ScheduleLocator(daily);
+                peekAnswer = "ok";
+                object picked = picker.EditValue(null, null, locator);
+                Fact("pickOk", (preselected == daily) + ":" + (picked != locator && locator.Equals(picked)));
+                peekAnswer = "delete";
+                Fact("pickDelete", picker.EditValue(null, null, locator) == null);
+                peekAnswer = "cancel";
+                Fact("pickCancel", picker.EditValue(null, null, locator) == locator);
+
+                int count = root.Nodes.Count;
+                rootController.DoVerb(ScheduleTreeNodeViewController.CreateScheduleVerbId);
+                Fact("created", root.Nodes.Count - count);
+
+                var wizard = (CreateScheduleFromScratchWizard)WizardBase.GetWizards(NewScheduleWizard.WizardCategory).First(w => w is CreateScheduleFromScratchWizard);
+                wizard.Activate("S", folderNode, 3, new Template { TemplateString = "S{1}" });
+                ScheduleTreeNode[] made = folderNode.Nodes.Cast<ScheduleTreeNode>().ToArray();
+                Fact("templated", string.Join(",", made.Select(n => n.Name)) + ":"
+                    + made.All(n => n.StoredScheduleDescriptor.Schedule == made[0].StoredScheduleDescriptor.Schedule));
+
+                var shortTemplate = new Template { TemplateString = "T{1}" };
+                ((NumberReplacement)shortTemplate.Replacements[0]).EndNumber = 3;
+                seen.Clear();
+                count = folderNode.Nodes.Count;
+                wizard.Activate("T", folderNode, 5, shortTemplate);
+                Fact("badTemplate", string.Join(",", seen) + ":" + (folderNode.Nodes.Count - count));
+
+                try
+                {
+                    rootController.DoVerb(ViewController.DeleteVerbId);
+                    Fact("deleteRoot", "none");
+                }
+                catch (Exception e)
+                {
+                    Fact("deleteRoot", e.GetType().Name);
+                }
+                var emptyFolder = new ScheduleTreeNode("Empty");
+                root.Nodes.Add(emptyFolder);
+                ViewController.GetViewController(emptyFolder).DoVerb(ViewController.DeleteVerbId);
+                Fact("folderDeleted", root.Nodes["Empty"] != null);
+                timer.Dispose();
+                // The verbs leave their dialogs to the collector; they go with this window thread.
+                foreach (Form form in handled.Where(f => !f.IsDisposed))
+                    form.Dispose();
+            });
+
+            CustomActionBase copy = DragDropActions.GetRegisteredDragDropAction(typeof(ScheduleTree), TypeProvider.GetType(daily), DragDropEffects.Copy);
+            Fact("copyFolder", copy.CheckAction(tree, folderNode) + ":" + copy.CheckAction(tree, daily));
+            copy.DoAction(tree, daily, "DailyCopy");
+            var clone = (ScheduleTreeNode)root.Nodes["DailyCopy"];
+            Fact("copy", (clone == null ? "none" : clone.Name) + ":" + (root.Nodes["Daily"] == daily));
+            ScheduleTreeNode first = folderNode.Nodes.Cast<ScheduleTreeNode>().First();
+            CustomActionBase move = DragDropActions.GetRegisteredDragDropAction(typeof(ScheduleTree), TypeProvider.GetType(first), DragDropEffects.Move);
+            if (move.CheckAction(tree, first))
+                move.DoAction(tree, first, first.Name);
+            Fact("moved", first.Name + ":" + (root.Nodes[first.Name] == first) + ":" + (folderNode.Nodes[first.Name] == null));
+            Fact("filter", Filter.GetFilter(typeof(ScheduleTreeNode)).GetType().Name);
+            Fact("typeController", ViewController.GetViewController(new ScheduleTypeTreeNode("Type1", new ScheduleDescriptorType())) != null);
+        }
+    }
+}
