@@ -180,7 +180,7 @@ namespace Ralvatix.ObjectModel.AlarmService
             IAlarmManager manager = GetManager(client);
             IEventsProtocolPrintOptions options = printOptions ??
                 new EventsProtocolPrintOptions { ColumnsSettings = EventsProtocolColumnsHelper.GetAlarmColumns() };
-            AlarmLogItem[] alarms = GetAlarmsHelper.ReadAlarms(OpenAlarmSource(manager), manager, startTime, endTime, 0, true, true);
+            AlarmLogItem[] alarms = GetAlarmsHelper.ReadAlarms(AlarmLogSourceImpl.Open(manager), manager, startTime, endTime, 0, true, true);
             using (var document = new AlarmsPrintDocument(GetProjectItemName(manager), options, alarms, manager))
                 document.Print();
         }
@@ -235,7 +235,7 @@ namespace Ralvatix.ObjectModel.AlarmService
             var options = new EventsProtocolFileExportOptions { OutputFormat = format, ColumnsSettings = EventsProtocolColumnsHelper.GetAlarmColumns() };
             new AlarmLogExportService(options,
                 new EventSelectionSettings { FetchingType = EventFetchingType.OnTimeInterval, StartTime = startTime, EndTime = endTime },
-                manager, OpenAlarmSource(manager), null, false).ExportAsync(exportPath);
+                manager, AlarmLogSourceImpl.Open(manager), null, false).ExportAsync(exportPath);
         }
 
         public void ExportAlarms(object client, string exportPath, ExportFileFormats format)
@@ -306,14 +306,6 @@ namespace Ralvatix.ObjectModel.AlarmService
             if (manager == null)
                 throw new ArgumentException(Strings.AlarmManagerNotFound, "client");
             return manager;
-        }
-
-        // The alarm log source reads 019's alarm log only once Init has opened it.
-        private static AlarmLogSourceImpl OpenAlarmSource(IAlarmManager manager)
-        {
-            var source = new AlarmLogSourceImpl(manager);
-            source.Init();
-            return source;
         }
 
         private static string GetProjectItemName(IAlarmManager manager)

@@ -25,6 +25,14 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             m_manager = manager;
         }
 
+        /// <summary>A source of the manager's alarm log, opened (Init) and ready to read.</summary>
+        internal static AlarmLogSourceImpl Open(IAlarmManager manager)
+        {
+            var source = new AlarmLogSourceImpl(manager);
+            source.Init();
+            return source;
+        }
+
         #region IAlarmsLogSource members
 
         public AlarmLogItem[] GetAlarms()

@@ -71,9 +71,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             if (m_manager == null || !(m_manager is IProjectItemBoundObject) || ((IProjectItemBoundObject)m_manager).ProjectItem == null)
                 return;
             DateTime endTime = m_useDateTimeNow ? DateTime.UtcNow : m_endDateTime;
-            var source = new AlarmLogSourceImpl(m_manager);
-            source.Init();
-            Alarms = GetAlarmsHelper.ReadAlarms(source, m_manager, m_startDateTime, endTime, 0, true, false);
+            Alarms = GetAlarmsHelper.ReadAlarms(AlarmLogSourceImpl.Open(m_manager), m_manager, m_startDateTime, endTime, 0, true, false);
             foreach (AlarmLogItem alarm in Alarms)
             {
                 m_grid.Rows.Add(Enum.GetValues(typeof(AlarmLogItemColumnType)).Cast<AlarmLogItemColumnType>()
