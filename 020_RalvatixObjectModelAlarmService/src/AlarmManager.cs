@@ -128,24 +128,10 @@ namespace Ralvatix.ObjectModel.AlarmService
 
         public List<IEventsProtocolFilterOptions> SetParametersToFilterOptions(IList<FilterParametersInfo> filterParameters, ParameterValue[] paramValues, out bool result)
         {
-            var filters = new List<IEventsProtocolFilterOptions>();
-            if (filterParameters == null || paramValues == null)
-            {
-                result = false;
-                return filters;
-            }
-            var parameters = new List<FilterParametersInfo>(filterParameters);
-            foreach (FilterParametersInfo info in parameters)
-            {
-                IEventsProtocolFilterOptions filter = m_filterSettings.GetAllFilterOptions().Find(item => item.Id == info.FilterId);
-                if (filter == null)
-                {
-                    result = false;
-                    return new List<IEventsProtocolFilterOptions>();
-                }
-                filters.Add((IEventsProtocolFilterOptions)filter.Clone());
-            }
-            result = FilterParametrizationHelper.SetParameters(filters, parameters, paramValues);
+            // All the filters, each with its parameters (one per filter, in the filters' order, as the viewer saved them).
+            List<IEventsProtocolFilterOptions> filters = m_filterSettings.GetAllFilterOptions().ConvertAll(filter => (IEventsProtocolFilterOptions)filter.Clone());
+            result = filterParameters != null && paramValues != null &&
+                FilterParametrizationHelper.SetParameters(filters, new List<FilterParametersInfo>(filterParameters), paramValues);
             return filters;
         }
 

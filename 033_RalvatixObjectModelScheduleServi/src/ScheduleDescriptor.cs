@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces;
@@ -125,8 +126,8 @@ namespace Ralvatix.ObjectModel.ScheduleService
                 Constraints.CheckNotIsReadOnly(IsReadOnly);
 
                 // Setting an equal value does nothing, so it adds no undo entry and does not mark
-                // the descriptor dirty.
-                if (Equals(_schedule, value))
+                // the descriptor dirty. Schedule compares by value only through IEquatable.
+                if (EqualityComparer<Tools.ScheduleManaging.Schedule>.Default.Equals(_schedule, value))
                 {
                     return;
                 }

@@ -73,11 +73,10 @@ namespace Ralvatix.Connectors.SQLConnector.DataSources
 
 		protected override WizardBase.ButtonsState GetButtonState()
 		{
-			WizardBase.ButtonStateEnum nextButtomState = WizardBase.ButtonStateEnum.Unvisible;
-			WizardBase.ButtonStateEnum backButtomState = WizardBase.ButtonStateEnum.Unvisible;
+			WizardBase.ButtonStateEnum nextButtomState = WizardBase.ButtonStateEnum.Enabled;
+			WizardBase.ButtonStateEnum backButtomState = WizardBase.ButtonStateEnum.Enabled;
 
-			// Next is hidden unless the selection is not valid, in which case it is shown
-			// disabled.
+			// Finish is enabled once a data group is selected, and shown disabled until then.
 			if (!m_canForward)
 			{
 				nextButtomState = WizardBase.ButtonStateEnum.Disabled;

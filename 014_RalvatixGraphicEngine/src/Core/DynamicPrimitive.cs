@@ -744,12 +744,19 @@ namespace Ralvatix.GraphicEngine
 			get { return new BasePrimitives.MnemoschemeVerbs(this); }
 		}
 
-		/// <summary>Current blink phase (0..3).</summary>
+		/// <summary>Current blink phase (0..3); each change is handed on to every primitive of the mimic.</summary>
 		[Browsable(false)]
 		public int Phase
 		{
 			get { return m_phase; }
-			set { m_phase = value; }
+			set
+			{
+				m_phase = value;
+				foreach (Primitive primitive in GetAllPrimitives())
+				{
+					primitive.RaisePhaseChanged();
+				}
+			}
 		}
 
 		/// <summary>Owner object of the mimic (the project item holding it).</summary>

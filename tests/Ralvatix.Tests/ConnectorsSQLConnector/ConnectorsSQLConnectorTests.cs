@@ -113,6 +113,18 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
         }
 
         [Fact]
+        public void ReportDesignerWizardPicksADataGroup_EditPreselectsTheSourcesGroupAndRepointsIt()
+        {
+            IDictionary<string, string> facts = Run("ReportWizard");
+
+            // Finish is offered once a data group is picked.
+            Assert.Equal("False", facts["okBeforePick"]);
+            Assert.Equal("OK", facts["created"]);
+            Assert.Equal("Group1", facts["preselected"]);
+            Assert.Equal("OK/Group2", facts["edited"]);
+        }
+
+        [Fact]
         public void ConnectorGroupAndTagsSurviveSaveAndReopen()
         {
             IDictionary<string, string> facts = Run("SaveLoad");
@@ -333,9 +345,12 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
                 .GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
-        private static T Find<T>(Form form, string name) where T : Control
+        private static T Find<T>(Control parent, string name) where T : Control
         {
-            return (T)form.Controls.Find(name, true).Single();
+            if (name == null)
+                return parent.Controls.Cast<Control>().SelectMany(child => child is T ? new[] { (T)child } : new[] { Find<T>(child, null) })
+                    .Where(found => found != null).FirstOrDefault();
+            return (T)parent.Controls.Find(name, true).Single();
         }
 
         private void Poll(string file)
@@ -409,6 +424,106 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Fact("troublesWithGroup", Troubles(sources[1]));
             second.Parent.Nodes.Remove(second);
             Fact("troublesWithoutGroup", Troubles(sources[1]));
+        }
+
+        private void ReportWizard(string file)
+        {
+            Execute("DROP TABLE IF EXISTS connectors_sql_wizard; CREATE TABLE connectors_sql_wizard (id integer PRIMARY KEY); INSERT INTO connectors_sql_wizard VALUES (1);");
+            SQLConnector connector;
+            ObjectTreeNode connectorNode = CreateOdbcConnector(file, out connector);
+            CreateGroup(connectorNode, connector, "Group1", "SELECT id FROM connectors_sql_wizard", "");
+            CreateGroup(connectorNode, connector, "Group2", "SELECT id FROM connectors_sql_wizard", "");
+            ObjectTreeNode[] groups = connectorNode.Nodes.Cast<ObjectTreeNode>().ToArray();
+            var report = new Report(new ObjectProviderServices(connectorNode));
+            string sqlKind = Ralvatix.Reporting.Core.Wizards.ReportDataSourceWizard.GetWizard(
+                typeof(SQLConnector).Assembly.GetType("Ralvatix.Connectors.SQLConnector.DataSources.SqlDataSource")).Name;
+
+            // The designer's "new data source": the SQL kind, then a data group picked in the project browser's list.
+            DialogResult created = ShowWizard(new Ralvatix.Reporting.Core.Wizards.DataSourceWizard("New", report),
+                form =>
+                {
+                    Find<ListView>(form, null).Items[sqlKind].Selected = true;
+                    Press(form, "_btnNext");
+                },
+                form =>
+                {
+                    Fact("okBeforePick", Find<Button>(form, "_btnOK").Enabled);
+                    PickInList(form, groups[0]);
+                    Press(form, "_btnOK");
+                });
+            // (The new source goes to the report's obsolete DataSources, a fresh list on each read, so it is not kept.)
+            Fact("created", created);
+
+            // 032's fix of a data source opens the edit wizard: the source's group comes preselected, another pick repoints it.
+            var factory = (ReportDataSourceFactory)Activator.CreateInstance(
+                typeof(SQLConnector).Assembly.GetType("Ralvatix.Connectors.SQLConnector.DataSources.SqlDataSourceFactory"), true);
+            ReportDataSource source = factory.CreateDataSources(new ClipboardBoundObjectCollection { groups[0] }, connectorNode).Single();
+            DialogResult edited = ShowWizard(new Ralvatix.Reporting.Core.Wizards.DataSourceWizard("Edit", report) { DataSource = source },
+                form =>
+                {
+                    Fact("preselected", ((ObjectTreeNode)Find<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(form, "m_projectViewerControl").SelectedNode).Name);
+                    PickInList(form, groups[1]);
+                    Press(form, "_btnOK");
+                });
+            var locator = (Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator)source.GetType().GetProperty("TreeNodeLocator").GetValue(source);
+            Fact("edited", edited + "/" + ((ObjectTreeNode)locator.Find(connectorNode)).Name);
+        }
+
+        // A data group is an item of its connector's list in the browser: the connector is opened in the tree (another
+        // group shown selected), then the group's row is clicked.
+        private static void PickInList(Form form, ObjectTreeNode group)
+        {
+            var browser = Find<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(form, "m_projectViewerControl");
+            browser.SelectedNode = group.Parent.Nodes.Cast<ObjectTreeNode>().First(node => node != group);
+            DataGridView grid = Find<DataGridView>(browser, null);
+            int row = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => Equals(c.FormattedValue, group.Name))).Index;
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(1, row, false);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+        }
+
+        /// <summary>Shows the wizard on a UI thread and hands its form, once shown, to each step in turn.</summary>
+        private static DialogResult ShowWizard(Ralvatix.Tools.UIBlocks.Wizard.WizardBase wizard, params Action<Form>[] steps)
+        {
+            DialogResult result = DialogResult.None;
+            Exception error = null;
+            UiThread.Run(delegate
+            {
+                int step = 0;
+                using (var timer = new Timer { Interval = 300 })
+                {
+                    timer.Tick += delegate
+                    {
+                        Form form = Application.OpenForms.OfType<Ralvatix.Tools.UIBlocks.Wizard.WizardBaseForm>().FirstOrDefault();
+                        if (form == null)
+                            return;
+                        try
+                        {
+                            steps[step++](form);
+                        }
+                        catch (Exception exception)
+                        {
+                            error = exception;
+                            form.Close();
+                        }
+                        if (error != null || step == steps.Length)
+                            timer.Stop();
+                    };
+                    timer.Start();
+                    result = wizard.Show();
+                }
+            });
+            if (error != null)
+                throw new InvalidOperationException("Wizard step failed", error);
+            return result;
+        }
+
+        private static void Press(Form form, string button)
+        {
+            var target = Find<Button>(form, button);
+            Assert.True(target.Enabled && target.Visible, button);
+            target.PerformClick();
         }
 
         private static string Troubles(object target)

@@ -128,6 +128,15 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void FindsObjectTypesListBothExporters()
+        {
+            IDictionary<string, string> facts = Run("FindTypes");
+
+            Assert.Contains("CsvExporter", facts["objects"].Split(','));
+            Assert.Contains("XmlExporter", facts["objects"].Split(','));
+        }
+
+        [Fact]
         public void IntervalGenerationRepeatsTheLastValueForEachMissedSecond()
         {
             IDictionary<string, string> facts = Run("GapFilling");
@@ -135,6 +144,17 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("5", facts["values"]);
             Assert.Equal("216", facts["generatedQuality"]);
             Assert.True(int.Parse(facts["count"]) >= 6, facts["count"]);
+        }
+
+        [Fact]
+        public void AGroupWhoseStorageFailsToOpenIsNamedInAWarningAndMakesTheManagerNonoperable_TheOtherGroupStillRecords()
+        {
+            IDictionary<string, string> facts = Run("Health");
+
+            Assert.Equal("Undefined", facts["statusAtDesignTime"]);
+            Assert.Equal("1:F", facts["warnings"]);
+            Assert.Equal("Nonoperability", facts["status"]);
+            Assert.Equal("1.5;2.5;3.5", facts["read"]);
         }
 
         [Fact]
@@ -177,6 +197,8 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1:.xml", facts["files"]);
             Assert.Equal("6;5;4", facts["values"]);
             Assert.Contains("simple.xsl", facts["stylesheet"]);
+            // The built-in stylesheet, installed in the global settings' Templates, is copied beside the file and shows its values.
+            Assert.Equal("6;5;4", facts["view"]);
         }
 
         [Theory]
@@ -429,6 +451,20 @@ namespace Ralvatix.Tests.HistoricalService
             });
         }
 
+        /// <summary>The Find dialog's type tree (019's SelectTypeTreeControl, under Xvfb): its first group, the objects, offers
+        /// the types the initializer registers for Find.</summary>
+        private void FindTypes(string folder, string file)
+        {
+            UiThread.Run(delegate
+            {
+                using (var types = new Ralvatix.ObjectModel.Trees.Design.SelectTypeTreeControl())
+                {
+                    var tree = Field<System.Windows.Forms.TreeView>(types, "_treeView");
+                    Fact("objects", string.Join(",", tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => ((Type)n.Tag).Name)));
+                }
+            });
+        }
+
         /// <summary>A pen dropped (as the clipboard carries it) on a screen element: the factory the initializer registers offers
         /// it as one bindable attribute, named tag_attribute, bound through a HistorySourceLocator of the pen's group.</summary>
         private void Binders(string folder, string file)
@@ -520,6 +556,53 @@ namespace Ralvatix.Tests.HistoricalService
                 + manager.HistorySettingsGroups[source.SettingsGroupId].Name)));
         }
 
+        /// <summary>Two groups: G (compound file) and F, a folder of streams under a path that a plain file blocks. Going to
+        /// runtime, the manager warns in a message box (answered from a timer) naming F, and reports itself Nonoperability
+        /// at once (IWorkingStatusAccess, as the reservation manager reads it); G's pen still records.</summary>
+        private void Health(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup good = AddGroup(manager, "G", Guid.Empty);
+            IHistorySettingsGroup broken = AddGroup(manager, "F", FileStorageTypeId);
+            File.WriteAllText(Path.Combine(folder, "blocker"), "");
+            broken.HistorySettingsGroupStorage.SetStoragePath(Path.Combine(folder, "blocker", "F"));
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", good.Id));
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", broken.Id));
+            Project.Instance.Save();
+            Fact("statusAtDesignTime", manager.GetCurrentStatus().Value);
+            var warnings = new List<string>();
+            UiThread.Run(delegate
+            {
+                using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (System.Windows.Forms.Form box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                            .Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToArray())
+                        {
+                            string text = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box);
+                            warnings.Add(text.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Last());
+                            box.DialogResult = System.Windows.Forms.DialogResult.OK;
+                        }
+                    };
+                    timer.Start();
+                    Project.Instance.IsDesignMode = false;
+                }
+            });
+            try
+            {
+                Fact("warnings", warnings.Count + ":" + string.Join(",", warnings));
+                Fact("status", manager.GetCurrentStatus().Value);
+                Fact("read", Record(node, manager, "G"));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
         private void Verify(string folder, string file)
         {
             ObjectTreeNode node;
@@ -561,12 +644,23 @@ namespace Ralvatix.Tests.HistoricalService
 
         private void XmlExport(string folder, string file)
         {
+            // The programs' install step: bin/Templates goes to <global settings>/Templates.
+            string templates = Path.Combine(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.GlobalSettingsPath, "Templates", "en-US");
+            Directory.CreateDirectory(templates);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates", "en-US", "simple.xsl"), Path.Combine(templates, "simple.xsl"));
             string output = Export(folder, file, "XmlExporterWizard");
             if (output == null)
                 return;
             var document = System.Xml.Linq.XDocument.Load(output);
             Fact("values", string.Join(";", document.Descendants("pen").Select(pen => pen.Value)));
             Fact("stylesheet", document.Nodes().OfType<System.Xml.Linq.XProcessingInstruction>().Select(pi => pi.Data).FirstOrDefault());
+            var view = new System.Xml.Xsl.XslCompiledTransform();
+            view.Load(Path.Combine(Path.GetDirectoryName(output), "simple.xsl"));
+            var html = new StringWriter();
+            view.Transform(output, null, html);
+            Fact("view", string.Join(";", System.Xml.Linq.XDocument.Parse(html.ToString()).Descendants("table")
+                .Single(table => table.Descendants("th").Any()).Elements("tr").Skip(1)
+                .Select(row => row.Elements("td").Last().Value)));
         }
 
         /// <summary>An exporter made by the named wizard over the pen T.Value/G (interval technique, 1-minute step, 3 rows);
@@ -614,7 +708,9 @@ namespace Ralvatix.Tests.HistoricalService
                 setup.SetValue("SourceSetup", "Make", new AttributeValue(true));
                 var watch = System.Diagnostics.Stopwatch.StartNew();
                 string[] files;
-                while ((files = Directory.GetFiles(output)).Length == 0 || setup.GetValue("SourceSetup", "Make").AsBoolean)
+                // (the XML's stylesheet copied beside it is not one of the files of the run)
+                while ((files = Directory.GetFiles(output).Where(f => Path.GetExtension(f) != ".xsl").ToArray()).Length == 0
+                    || setup.GetValue("SourceSetup", "Make").AsBoolean)
                 {
                     if (watch.Elapsed > TimeSpan.FromSeconds(20))
                         break;

@@ -90,6 +90,22 @@ namespace Ralvatix.Tests.ObjectModelExporters
         }
 
         [Fact]
+        public void EditorBuildsTheModelFromVerbsAndDroppedPens_ClosingSavesItIntoTheExporter()
+        {
+            IDictionary<string, string> facts = Run("Editor");
+
+            Assert.Equal("Exporter80020Editor:C1/P1", facts["opened"]);
+            // A pen dropped on P1 adds its channel there; dropped on C1 it makes a new point holding it.
+            Assert.Equal("01,Item1.Obj2[T.Value]", facts["pointChannels"]);
+            Assert.Equal("P1,Measuring point", facts["consumerPoints"]);
+            Assert.Equal("C1,Consumer", facts["afterAddConsumer"]);
+            Assert.Equal("P1,Measuring point,Measuring point1", facts["afterAddPoint"]);
+            Assert.Equal("C1", facts["afterDelete"]);
+            Assert.Equal("True", facts["asked"]);
+            Assert.Equal("C1:P1=01,Item1.Obj2[T.Value];Measuring point=Item1.Obj2[T.Value];Measuring point1=", facts["saved"]);
+        }
+
+        [Fact]
         public void TrialAdmitsTheExporter_ARegistrationWithoutItRefusesAProjectWithOne()
         {
             IDictionary<string, string> trial = Run("Licence");
@@ -279,6 +295,91 @@ namespace Ralvatix.Tests.ObjectModelExporters
                 if (made != null)
                     Directory.Delete(Path.GetDirectoryName(made), true);
             }
+        }
+
+        /// <summary>The Edit verb of the exporter's node in the shell (under Xvfb): the editor's tree, a pen of Obj2 dropped on
+        /// the point P1 and on the consumer C1 (the tree's drop handler, through the registered drop actions), the toolbar's Add
+        /// consumer, Add measuring point and Delete (commands routed to the view controller), then the window closed and the
+        /// save question answered Yes.</summary>
+        private void Editor(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            var manager = (HistoricalManager)exporter.ProjectItem.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G").CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            TaggedObject second = TaggedObject.Create();
+            second.TagDescriptors.Add(new TagDescriptor("T", ((ITaggedObjectTreeNode)objectNode).StoredObject.TagDescriptors[0].TagDescriptorType));
+            ObjectTreeNode secondNode = objectNode.Parent.AddTaggedObject("Obj2", second);
+            var pen = new HistorySource(ObjectTreeNodeLocator.Create(secondNode), "T", "Value", group.Id);
+            manager.HistorySources.Add(pen);
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Func<System.Windows.Forms.TreeNode, string> names = node => string.Join(",", node.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+            UiThread.Run(delegate
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Exporters test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(exporter.Owner);
+                    controller.DoVerb(new Guid("{781638D1-22E0-49d4-9A13-20364A190358}"));
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(exporter);
+                    window.Activate();
+                    System.Windows.Forms.Application.DoEvents();
+                    var editor = (Ralvatix.ObjectModel.Exporters.Exporter80020.Design.Exporter80020Editor)window.Editor;
+                    var tree = (System.Windows.Forms.TreeView)editor.GetType().GetField("_tree", Private).GetValue(editor);
+                    System.Windows.Forms.TreeNode consumerNode = editor.RootNode.Nodes[0], pointNode = consumerNode.Nodes[0];
+                    Fact("opened", editor.GetType().Name + ":" + consumerNode.Text + "/" + pointNode.Text);
+
+                    Action<System.Windows.Forms.TreeNode> drop = target =>
+                    {
+                        target.EnsureVisible();
+                        System.Drawing.Rectangle bounds = target.Bounds;
+                        System.Drawing.Point at = tree.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                        var dropped = new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection();
+                        ((System.Collections.IList)dropped).Add(pen);
+                        var data = Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectFactory.Pack(dropped);
+                        editor.GetType().GetMethod("OnTree_DragDrop", Private).Invoke(editor, new object[] { tree, new System.Windows.Forms.DragEventArgs(
+                            data, 0, at.X, at.Y, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy) });
+                    };
+                    Func<MeasuringPoint, string> channels = point => string.Join(",", point.MeasuringChannels.Select(c => string.IsNullOrEmpty(c.Code) ? c.BindingName : c.Code));
+                    drop(pointNode);
+                    Fact("pointChannels", channels((MeasuringPoint)pointNode.Tag));
+                    drop(consumerNode);
+                    Fact("consumerPoints", names(consumerNode));
+
+                    Action<string> click = button => ((System.Windows.Forms.ToolStripButton)editor.GetType().GetField(button, Private).GetValue(editor)).PerformClick();
+                    tree.SelectedNode = consumerNode;
+                    click("_toolStripButtonAddConsumer");
+                    Fact("afterAddConsumer", names(editor.RootNode));
+                    tree.SelectedNode = consumerNode;
+                    click("_toolStripButtonAddMeasuringPoint");
+                    Fact("afterAddPoint", names(consumerNode));
+                    tree.SelectedNode = editor.RootNode.Nodes[1];
+                    click("_toolStripButtonRemove");
+                    Fact("afterDelete", names(editor.RootNode));
+
+                    bool asked = false;
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                    {
+                        timer.Tick += delegate
+                        {
+                            foreach (System.Windows.Forms.Form box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                                .Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToArray())
+                            {
+                                asked = true;
+                                box.DialogResult = System.Windows.Forms.DialogResult.Yes;
+                            }
+                        };
+                        timer.Start();
+                        window.Close();
+                    }
+                    Fact("asked", asked);
+                    controller.Dispose();
+                }
+            });
+            Fact("saved", string.Join("|", exporter.ExporterModel.Consumers.Select(consumer => consumer.Name + ":" + string.Join(";",
+                consumer.MeasuringPoints.Select(point => point.Name + "=" + string.Join(",", point.MeasuringChannels.Select(c => string.IsNullOrEmpty(c.Code) ? c.BindingName : c.Code)))))));
         }
 
         private static IList<Ralvatix.Tools.VerificationServices.Trouble> Verify(object target)

@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.ScheduleService;
+using Ralvatix.ObjectModel.ScheduleService.Binding.Design;
+using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding;
 using Ralvatix.ObjectModel.ScheduleService.Trees;
 using Ralvatix.ObjectModel.ScheduleService.ViewControllers;
 using Ralvatix.ObjectModel.ScheduleService.Wizards;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tools.NameTemplates;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.ScheduleManaging;
 using Ralvatix.Tools.UIBlocks.ScheduleManaging;
+using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers;
 using Xunit;
 
@@ -45,6 +50,8 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("Folder1", facts["folder"]);
             // Edit (the default verb) stores the edited schedule.
             Assert.Equal("True", facts["edited"]);
+            // OK on an unchanged schedule adds no undo step; one undo gives the old schedule back.
+            Assert.Equal("1:1:True", facts["editUndo"]);
             // 034's schedule picker for a Schedule property.
             Assert.Equal("True:True", facts["pickOk"]);
             Assert.Equal("True", facts["pickDelete"]);
@@ -53,6 +60,8 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("1", facts["created"]);
             // Three schedules from a name template, sharing one schedule; a template short of names adds nothing.
             Assert.Equal("S0,S1,S2:True", facts["templated"]);
+            // The three are one undo step.
+            Assert.Equal("0:3", facts["templateUndo"]);
             Assert.Equal("SimpleMessageDialog:0", facts["badTemplate"]);
             Assert.Equal("InvalidOperationException", facts["deleteRoot"]);
             Assert.Equal("False", facts["folderDeleted"]);
@@ -61,6 +70,19 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("S0:True:True", facts["moved"]);
             Assert.Equal("SchedulesFilter", facts["filter"]);
             Assert.Equal("True", facts["typeController"]);
+            // Schedules and schedule types offer no project check.
+            Assert.Equal("False,False,False,False", facts["verify"]);
+        }
+
+        [Fact]
+        public void BinderEditorMakesAScheduleBinderForThePickedSchedule_EditShowsItsScheduleAndRepoints()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ScheduleUiRunner>(runner => runner.Run(folder, "BinderEditor"));
+
+            Assert.Equal("True", facts["init"]);
+            Assert.Equal("OK/ScheduleBinder/Daily", facts["created"]);
+            Assert.Equal("Daily/Item1.Daily[Daily]", facts["shown"]);
+            Assert.Equal("OK/ScheduleBinder/Weekly", facts["edited"]);
         }
     }
 
@@ -125,10 +147,66 @@ namespace Ralvatix.Tests.ScheduleService
             }
         }
 
+        private class EditorUndo : IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor) { UndoPolicy = new UndoPolicyNormal(editor); }
+            public UndoPolicy UndoPolicy { get; }
+        }
+
         private static void Click(Form form, string buttonField)
         {
             var button = (Button)form.GetType().GetField(buttonField, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
             form.BeginInvoke(new Action(button.PerformClick));
+        }
+
+        // 019's binder editor dialog with the "Schedules" page (033's ScheduleBindingEditorControl): the node picked in its
+        // project browser gives the binder on OK.
+        private void BinderEditor(string file)
+        {
+            ScheduleManager manager;
+            ScheduleTreeNode daily = CreateProjectWithSchedule(file, out manager);
+            var weekly = new ScheduleTreeNode("Weekly", new ScheduleDescriptor(daily.StoredScheduleDescriptor.Schedule));
+            manager.ProjectTree.RootNodeAsScheduleTreeNode.Nodes.Add(weekly);
+            object context = ((Ralvatix.ObjectModel.ProjectManaging.LocalProjectItem)manager.ProjectItem)
+                .GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode;
+            UiThread.Run(delegate
+            {
+                ObjectBinder created = EditBinder(null, context, "created", page => Pick(page, daily));
+                EditBinder(created, context, "edited", page =>
+                {
+                    var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)page.Controls.Find("m_projectBrowser", true).Single();
+                    Fact("shown", ((ScheduleTreeNode)browser.SelectedNode).Name + "/" + page.HintPath);
+                    Pick(page, weekly);
+                });
+            });
+        }
+
+        private static void Pick(ScheduleBindingEditorControl page, ScheduleTreeNode node)
+        {
+            ((Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)page.Controls.Find("m_projectBrowser", true).Single()).SelectedNode = node;
+        }
+
+        private ObjectBinder EditBinder(ObjectBinder binder, object context, string fact, Action<ScheduleBindingEditorControl> pick)
+        {
+            using (var dialog = new Ralvatix.ObjectModel.Binding.Design.ObjectBinderEditorForm())
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    if (!dialog.Visible)
+                        return;
+                    timer.Stop();
+                    var page = (ScheduleBindingEditorControl)dialog.Controls.Find("ScheduleBindingEditorControl", true).Single();
+                    ((TabControl)page.Parent.Parent).SelectedTab = (TabPage)page.Parent;
+                    pick(page);
+                    Click(dialog, "m_OKButton");
+                };
+                timer.Start();
+                DialogResult result = dialog.ShowDialog(binder, context, false);
+                var made = dialog.Binder as ScheduleBinder;
+                Fact(fact, result + "/" + (made == null ? "none" : made.GetType().Name + "/" + ((ScheduleTreeNode)made.Locator.Find(null)).Name));
+                return dialog.Binder;
+            }
         }
 
         private void TreeVerbs(string file)
@@ -157,6 +235,16 @@ namespace Ralvatix.Tests.ScheduleService
                 var expected = new ScheduleBuilder(before) { UnitsCountRepeatedDailyJob = 5 }.GetSchedule();
                 Fact("edited", !before.Equals(daily.StoredScheduleDescriptor.Schedule) && expected.Equals(daily.StoredScheduleDescriptor.Schedule));
                 edit = null;
+                Guid editor = Guid.NewGuid();
+                UndoPolicy.Provider = new EditorUndo(editor);
+                edit = builder => builder.UnitsCountRepeatedDailyJob = 7;
+                scheduleController.DoVerb(scheduleController.DefaultVerb);
+                int steps = UndoManager.Instance.GetUndoNames(editor).Length;
+                edit = null;
+                scheduleController.DoVerb(scheduleController.DefaultVerb);
+                int afterSame = UndoManager.Instance.GetUndoNames(editor).Length;
+                UndoManager.Instance.Undo(editor);
+                Fact("editUndo", steps + ":" + afterSame + ":" + expected.Equals(daily.StoredScheduleDescriptor.Schedule));
 
                 // The Schedule property's picker: the current target preselected; OK, delete, cancel.
                 var picker = new Ralvatix.ObjectModel.ScheduleServiceInterfaces.Design.ScheduleLocatorEditor();
@@ -174,10 +262,17 @@ namespace Ralvatix.Tests.ScheduleService
                 Fact("created", root.Nodes.Count - count);
 
                 var wizard = (CreateScheduleFromScratchWizard)WizardBase.GetWizards(NewScheduleWizard.WizardCategory).First(w => w is CreateScheduleFromScratchWizard);
+                // The add-new dialog above made the shell's editor manager the undo provider.
+                UndoPolicy.Provider = new EditorUndo(editor);
                 wizard.Activate("S", folderNode, 3, new Template { TemplateString = "S{1}" });
                 ScheduleTreeNode[] made = folderNode.Nodes.Cast<ScheduleTreeNode>().ToArray();
                 Fact("templated", string.Join(",", made.Select(n => n.Name)) + ":"
                     + made.All(n => n.StoredScheduleDescriptor.Schedule == made[0].StoredScheduleDescriptor.Schedule));
+                UndoManager.Instance.Undo(editor);
+                int undone = folderNode.Nodes.Count;
+                UndoManager.Instance.Redo(editor);
+                Fact("templateUndo", undone + ":" + folderNode.Nodes.Count);
+                UndoPolicy.Provider = null;
 
                 var shortTemplate = new Template { TemplateString = "T{1}" };
                 ((NumberReplacement)shortTemplate.Replacements[0]).EndNumber = 3;
@@ -216,7 +311,13 @@ namespace Ralvatix.Tests.ScheduleService
                 move.DoAction(tree, first, first.Name);
             Fact("moved", first.Name + ":" + (root.Nodes[first.Name] == first) + ":" + (folderNode.Nodes[first.Name] == null));
             Fact("filter", Filter.GetFilter(typeof(ScheduleTreeNode)).GetType().Name);
-            Fact("typeController", ViewController.GetViewController(new ScheduleTypeTreeNode("Type1", new ScheduleDescriptorType())) != null);
+            var typeNode = new ScheduleTypeTreeNode("Type1", new ScheduleDescriptorType());
+            manager.LibraryTree.RootNode.Nodes.Add(typeNode);
+            ViewController typeController = ViewController.GetViewController(typeNode);
+            Fact("typeController", typeController != null);
+            var verify = new Verb(ViewController.VerifyVerbId, "", "");
+            Fact("verify", string.Join(",", new[] { rootController, ViewController.GetViewController(folderNode), ViewController.GetViewController(daily), typeController }
+                .Select(controller => controller.IsVerbEnabled(verify))));
         }
     }
 }

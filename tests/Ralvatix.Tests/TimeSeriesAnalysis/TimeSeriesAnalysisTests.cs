@@ -73,6 +73,16 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void AtRuntimeAnAlarmPenMarksTheEventsOfItsConditionOnTheAlarmStrip()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<TimeSeriesAnalysisHostRunner>(runner => runner.RunWithConditions(folder, "AlarmPen"));
+
+            Assert.Equal("True", facts["active"]);
+            // The level alarm's one event, from the tag's condition, is one point of the pen's series in the alarm area.
+            Assert.Equal("AlarmArea:1", facts["alarmSeries"]);
+        }
+
+        [Fact]
         public void AddingAndDeletingAChartAreaIsOneUndoStepEach()
         {
             IDictionary<string, string> facts = Run("AreaUndo");
@@ -164,6 +174,21 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         {
             Fact("init", StartHost(folder, "TimeSeriesAnalysis", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
                 "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.TimeSeriesAnalysis"));
+            return RunScenario(folder, scenario);
+        }
+
+        /// <summary>As the runtime's config has them, the assemblies that condition scripts compile against are vital, and
+        /// (the program being the test runner) copied to the local settings folder, as RuntimeRunner does.</summary>
+        public string[] RunWithConditions(string folder, string scenario)
+        {
+            string[] scripts = { "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
+                "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces" };
+            Fact("init", StartHost(folder, "TimeSeriesAnalysis", scripts.Select(name => name + "\" vital=\"true").Concat(new[] { "Ralvatix.ObjectModel.AlarmService",
+                "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.TimeSeriesAnalysis" }).ToArray()));
+            string settings = Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath;
+            Directory.CreateDirectory(settings);
+            foreach (string name in scripts.Concat(new[] { "Ralvatix.Clients.OPCClient" }))
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(settings, name + ".dll"), true);
             return RunScenario(folder, scenario);
         }
 
@@ -262,6 +287,69 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                         }
                         Fact("series", string.Join(",", dundas.Series.Cast<Dundas.Charting.WinControl.Series>()
                             .Select(series => series.Name + ":" + string.Join(";", series.Points.Cast<Dundas.Charting.WinControl.DataPoint>().Select(point => point.YValues[0])))));
+                    }
+                });
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        /// <summary>A tag T1 of a library type with a level alarm on the object Tank; the chart's alarm pen bound to that
+        /// condition (as PenAlarmBinderEditor binds it); at runtime the alarm is raised, and the chart opened then reads the
+        /// condition's events through the alarm service (AlarmDataProvider) and marks them in the alarm area.</summary>
+        private void AlarmPen(string folder, string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = LocalProjectItem.Create("Library", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            WizardBase.GetWizards(Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard.WizardCategory)
+                .OfType<Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard>()
+                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
+            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+            var tag = new TagDescriptor("T1", typeNode.StoredObject);
+            node.StoredObject.TagDescriptors.Add(tag);
+            var alarms = (Ralvatix.ObjectModel.AlarmService.AlarmManager)item.GetService(typeof(Ralvatix.ObjectModel.AlarmServiceInterfaces.IAlarmManager));
+            alarms.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            IChartPresentation chart = AddChart(node);
+            Trend trend = chart.Chart.ActiveSettingsGroup.Trends[0];
+            var pen = new PenAlarm(trend, "A1", new PenSourceInfo())
+            {
+                AlarmSourceMode = ConstBindedValueMode.None,
+                PenAlarmConditionAlarmBind = new AlarmConditionBinder(AlarmConditionLocator.Load(tag, "Level", node, PathType.Absolute), new ExchangeStrategy())
+            };
+            trend.Pens.Add(pen);
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                node.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+                node.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+                for (int i = 0; i < 50 && !node.ConditionsAccess.GetCondition("T1", "Level").Active; i++)
+                    System.Threading.Thread.Sleep(100);
+                Fact("active", node.ConditionsAccess.GetCondition("T1", "Level").Active);
+                alarms.Flush();
+                UiThread.Run(delegate
+                {
+                    using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                    {
+                        control.Size = new System.Drawing.Size(800, 600);
+                        control.OpenPresentation(chart);
+                        var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
+                            .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                        Func<Dundas.Charting.WinControl.Series> series = () => dundas.Series.Cast<Dundas.Charting.WinControl.Series>().FirstOrDefault(s => s.Name == pen.Id.ToString());
+                        var watch = System.Diagnostics.Stopwatch.StartNew();
+                        while (watch.Elapsed < TimeSpan.FromSeconds(10) && (series() == null || series().Points.Count == 0))
+                        {
+                            Application.DoEvents();
+                            System.Threading.Thread.Sleep(20);
+                        }
+                        Fact("alarmSeries", series() == null ? "none" : series().ChartArea + ":" + series().Points.Count);
                     }
                 });
             }

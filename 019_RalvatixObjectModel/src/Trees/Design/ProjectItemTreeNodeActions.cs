@@ -77,9 +77,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
             {
                 if (projectItems[i] == this.Item)
                 {
-                    // The item's position in the project becomes its node position; this assumes
-                    // every earlier item is already shown.
-                    parentNodes.Insert(i, node);
+                    // The item's position in the project becomes its node position, at most the
+                    // end of the shown nodes (items of the other kind are not shown here); Mono's
+                    // Insert does not clamp the index as the framework's does.
+                    parentNodes.Insert(Math.Min(i, parentNodes.Count), node);
                     break;
                 }
             }

@@ -1013,16 +1013,13 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
       this.dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
       this.dataGridViewTextBoxColumn1.ReadOnly = true;
       // 
-      // dataGridViewLinkColumn1
+      // dataGridViewLinkColumn1 (in no grid: Mono's link-colour setters need the column's grid, so its colours stay default)
       // 
-      this.dataGridViewLinkColumn1.ActiveLinkColor = System.Drawing.SystemColors.HotTrack;
       this.dataGridViewLinkColumn1.DataPropertyName = "HistoryGroupName";
       this.dataGridViewLinkColumn1.FillWeight = 150F;
       resources.ApplyResources(this.dataGridViewLinkColumn1, "dataGridViewLinkColumn1");
-      this.dataGridViewLinkColumn1.LinkColor = System.Drawing.SystemColors.HotTrack;
       this.dataGridViewLinkColumn1.Name = "dataGridViewLinkColumn1";
       this.dataGridViewLinkColumn1.ReadOnly = true;
-      this.dataGridViewLinkColumn1.VisitedLinkColor = System.Drawing.SystemColors.HotTrack;
       // 
       // dataGridViewComboBoxColumn1
       // 

@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AlarmService;
+using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using Ralvatix.ObjectModel.ConditionManaging;
+using Ralvatix.ObjectModel.ConditionManaging.Wizards;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tools;
+using System.Windows.Forms;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.Security;
+using Ralvatix.Tools.Security.Design;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.AlarmService
+{
+    /// <summary>
+    /// An item with a real level alarm on a tag: its alarm log written out as a script asks for it (021's
+    /// AlarmServiceHelper), and the tag's per-condition access rights edited through its verb.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class LevelAlarmTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alarmlog-" + Guid.NewGuid().ToString("N"));
+
+        public LevelAlarmTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ExportAlarmsWritesTheActiveAlarmOfTheItem()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "ExportAlarms"));
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("True", facts["written"]);
+            Assert.Equal("True", facts["tagInFile"]);
+        }
+
+        [Fact]
+        public void TagVerbEditsWhichRolesMayAckItsCondition()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "AlarmAccess"));
+
+            Assert.Equal("True", facts["verbListed"]);
+            Assert.Equal("Level", facts["pages"]);
+            Assert.Equal("Operators", facts["roles"]);
+            Assert.Equal("True", facts["granted"]);
+        }
+    }
+
+    public class LevelAlarmRunner : RuntimeRunner
+    {
+        /// <summary>A library type with a level alarm, and an object "Tank" with a tag T1 of it.</summary>
+        private static TaggedObjectHolderTreeNode CreateLevelAlarm(string folder, string file, out LocalProjectItem item)
+        {
+            Project.Create(file);
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory).OfType<NewAlarmConditionTypeWizard>()
+                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
+            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+            node.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
+            ((AlarmManager)item.GetService(typeof(IAlarmManager))).EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            return node;
+        }
+
+        /// <summary>The same in runtime, with the alarm raised.</summary>
+        private static LocalProjectItem RaiseLevelAlarm(string folder, string file, out bool active)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(folder, file, out item);
+            Project.Instance.IsDesignMode = false;
+            node.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+            for (int i = 0; i < 50 && !node.ConditionsAccess.GetCondition("T1", "Level").Active; i++)
+                Thread.Sleep(100);
+            active = node.ConditionsAccess.GetCondition("T1", "Level").Active;
+            return item;
+        }
+
+        private void ExportAlarms(string folder, string file)
+        {
+            bool active;
+            LocalProjectItem item = RaiseLevelAlarm(folder, file, out active);
+            Fact("active", active);
+            string csv = Path.Combine(folder, "alarms.csv");
+            AlarmServiceHelper.ExportAlarms(item, csv, ExportFileFormats.Csv);
+            for (int i = 0; i < 50 && !File.Exists(csv); i++)
+                Thread.Sleep(100);
+            Thread.Sleep(200);
+            Fact("written", File.Exists(csv));
+            Fact("tagInFile", File.Exists(csv) && File.ReadAllText(csv).Contains("T1"));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void AlarmAccess(string folder, string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(folder, file, out item);
+            var operators = new ProjectRole(Guid.NewGuid(), "Operators", "");
+            Project.Instance.SecuritySettings.Roles.Add(operators);
+            TagDescriptor tag = node.StoredObject.TagDescriptors["T1"];
+            ViewController controller = ViewController.GetViewController(tag);
+            Guid verb = new Guid("{89351DBD-6096-400b-987F-B0BFF3E5DAD4}");
+            Fact("verbListed", controller.GetTasksCommandVerbs().Any(v => v.Id == verb));
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => controller.DoVerb(verb),
+                    ModalDriver.On<PropertySheetsDialog>(dialog =>
+                    {
+                        List<SecurityObjectEditor> editors = All(dialog).OfType<SecurityObjectEditor>().ToList();
+                        Fact("pages", string.Join(",", dialog.PropertySheetContainerControl.PropertySheetTree.Nodes.Cast<TreeNode>().Select(page => page.Text)));
+                        CheckedListBox roles = All(editors[0]).OfType<CheckedListBox>().First();
+                        Fact("roles", string.Join(",", roles.Items.Cast<object>()));
+                        roles.SetItemChecked(0, true);
+                        // Closed after this tick: its closing asks to save in a message box, answered by the next step.
+                        dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+            });
+            SecurityObjectCollection rights = ((AlarmConditionSecurityObject)tag.AlarmConditionSecurityObject["Level"]).SecurityObjects;
+            Fact("granted", rights.Cast<string>().Any(name => rights[name].AllowedRolesId.Contains(operators.Id)));
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}
