@@ -192,7 +192,8 @@ namespace Ralvatix.Clients.OPCAEClient
 			OPCConditionState state = (OPCConditionState)Marshal.PtrToStructure(pState, typeof(OPCConditionState));
 			Condition condition = new Condition((NewState)state.wState);
 			condition.Name = conditionName;
-			condition.ActiveSubCondition = new SubCondition
+			// An inactive condition has no active sub-condition (null names).
+			condition.ActiveSubCondition = state.szActiveSubCondition == null ? null : new SubCondition
 			{
 				Name = state.szActiveSubCondition,
 				Definition = state.szASCDefinition,

@@ -4,6 +4,8 @@ using Ralvatix.Clients.OPCAEClient;
 using Ralvatix.Clients.OPCAEClient.AEAPI;
 using Ralvatix.Clients.OPCClient;
 using Ralvatix.ObjectModel.OPCAEConnector.Resources;
+using Ralvatix.ObjectModel.OPCAEConnector.TagManaging;
+using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
@@ -78,6 +80,9 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 
 		public void Start(OPCAEServer server)
 		{
+			// The connector hands its server to its child subscriptions; events and condition
+			// changes go through it.
+			m_server = server;
 			if (m_isRefreshEnabled)
 			{
 				try
@@ -161,9 +166,10 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 		private void ChangeConditionStateOnServer(string tag, IAlarmCondition newAlarmCondition)
 		{
 			IAlarmCondition condition = GetCondition(tag, newAlarmCondition.Name);
+			string source = GetSourceName(tag);
 			if (condition.Enabled != newAlarmCondition.Enabled)
 			{
-				string[] array = new string[1] { tag };
+				string[] array = new string[1] { source };
 				if (newAlarmCondition.Enabled)
 				{
 					m_server.EnableConditionBySource(array);
@@ -183,7 +189,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 			bool flag;
 			lock (m_sourceToCookies)
 			{
-				flag = m_sourceToCookies.TryGetValue(tag, out value);
+				flag = m_sourceToCookies.TryGetValue(source, out value);
 			}
 			// Acknowledging needs the cookie from the latest active, unacknowledged event for this
 			// source; without one only an error is logged.
@@ -193,10 +199,10 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 				{
 					new EventAcknowledgement
 					{
-						ActiveTime = newAlarmCondition.LastAckTime,
+						ActiveTime = newAlarmCondition.SubCondLastActive,
 						ConditionName = newAlarmCondition.Name,
 						Cookie = value,
-						SourceName = tag
+						SourceName = source
 					}
 				});
 				return;
@@ -219,7 +225,8 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					item.EventCategoryName = m_dictionaryEventCategories[item.EventCategory];
 				}
 				SendEvent(item);
-				if (ConditionExist(item.SourceID, item.ConditionName))
+				string tag = GetTagName(item.SourceID);
+				if (ConditionExist(tag, item.ConditionName))
 				{
 					Condition conditionState = m_server.GetConditionState(item.SourceID, item.ConditionName, m_owner.GetAttributeIds(item.EventCategory));
 					// Marks the next SetCondition as coming from the server, so it is stored
@@ -229,12 +236,33 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					// The cookie map must be updated before SetCondition, because SetCondition may
 					// acknowledge using that cookie.
 					UpdateCookiesMap(item, conditionState);
-					SetCondition(item.SourceID, conditionState);
+					SetCondition(tag, conditionState);
 				}
-				SetValueInternal(item.SourceID, "Time", new AttributeValue(item.ActiveTime), false);
-				SetValueInternal(item.SourceID, "Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(item.Quality)), false);
-				SetValueInternal(item.SourceID, "QualityN", new AttributeValue(item.Quality), false);
+				SetValueInternal(tag, "Time", new AttributeValue(item.ActiveTime), false);
+				SetValueInternal(tag, "Quality", new AttributeValue(OPCQualityUtilities.GetQualityVisibleName(item.Quality)), false);
+				SetValueInternal(tag, "QualityN", new AttributeValue(item.Quality), false);
 			}
+		}
+
+		// A tag is named after its source with '.' replaced (OPCAETagDescriptor.AddToConnector); the
+		// server knows the source by its OPC name.
+		private string GetTagName(string source)
+		{
+			foreach (TagDescriptor tag in m_owner.TagDescriptors)
+			{
+				OPCAETagDescriptor opcTag = tag as OPCAETagDescriptor;
+				if (opcTag != null && opcTag.OPCName == source)
+				{
+					return opcTag.Name;
+				}
+			}
+			return source;
+		}
+
+		private string GetSourceName(string tag)
+		{
+			OPCAETagDescriptor opcTag = m_owner.TagDescriptors[tag] as OPCAETagDescriptor;
+			return opcTag != null ? opcTag.OPCName : tag;
 		}
 
 		public void SetErrorMessage(Exception e)

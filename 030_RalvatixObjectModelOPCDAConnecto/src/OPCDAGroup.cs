@@ -55,7 +55,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 		private bool m_isInitialRefreshAttributesEnabled = true;
 		private OPCDataSource m_dataSourceType = OPCDataSource.Cache;
 		private float m_deadBand;
-		private int m_initializationInterval;
+		private int m_initializationInterval = 250;
 		private bool m_isAsyncRead = true;
 		private bool m_isDeleteNoActiveGroup;
 		private bool m_isWriteWithoutSave;

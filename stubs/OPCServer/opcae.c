@@ -351,7 +351,7 @@ static Event *NewEvent(const AeCondition *condition, int changeMask, const char 
 	event->severity = active >= 0 ? condition->severities[active] : 1;
 	event->ackRequired = (condition->state & OPC_CONDITION_ACKED) == 0;
 	event->time = Now();
-	event->activeTime = condition->activeTime;
+	event->activeTime = condition->subActiveTime;
 	event->cookie = condition->cookie;
 	event->source = CopyString(condition->source, strlen(condition->source));
 	event->message = CopyString(message, strlen(message));
@@ -1021,7 +1021,7 @@ static HRESULT AeDisableConditionBySource(void *self, int32_t count, WCHAR **sou
 	return EnableConditions(OBJECT_OF(Server, self, serverVtbl), count, sources, 0, 0);
 }
 
-/* An acknowledgement names the condition's current cookie and active time. */
+/* An acknowledgement names the condition's current cookie and the active time its events carry (that of the current sub-condition). */
 static HRESULT AeAckCondition(void *self, int32_t count, const WCHAR *acknowledger, const WCHAR *comment, WCHAR **sources,
 	WCHAR **names, const int64_t *activeTimes, const int32_t *cookies, HRESULT **errors)
 {
@@ -1043,7 +1043,7 @@ static HRESULT AeAckCondition(void *self, int32_t count, const WCHAR *acknowledg
 		free(source);
 		free(name);
 		(*errors)[i] = condition == NULL || condition->cookie != cookies[i] ? E_INVALIDARG
-			: condition->activeTime != activeTimes[i] ? OPC_E_INVALIDTIME
+			: condition->subActiveTime != activeTimes[i] ? OPC_E_INVALIDTIME
 			: (condition->state & OPC_CONDITION_ACKED) != 0 ? OPC_S_ALREADYACKED : S_OK;
 		if ((*errors)[i] != S_OK)
 		{

@@ -25,6 +25,7 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
             CondLastInactive = DateTime.MinValue;
             AcknowledgerID = string.Empty;
             Comment = string.Empty;
+            Message = string.Empty;
             Acked = (state & NewState.OPC_CONDITION_ACKED) == NewState.OPC_CONDITION_ACKED;
             Active = (state & NewState.OPC_CONDITION_ACTIVE) == NewState.OPC_CONDITION_ACTIVE;
             Enabled = (state & NewState.OPC_CONDITION_ENABLED) == NewState.OPC_CONDITION_ENABLED;

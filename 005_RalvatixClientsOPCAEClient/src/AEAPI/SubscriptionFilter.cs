@@ -13,7 +13,8 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
 	/// <summary>
 	/// The event filter of a subscription: event-type bits (1 simple, 2 tracking, 4 condition),
 	/// the severity range (1..1000) and the categories, areas and sources it is limited to
-	/// (an empty list limits nothing).
+	/// (an empty list limits nothing). By default every type and severity passes, as in
+	/// SubscriptionFiltersEditor.SetDefaults.
 	/// </summary>
 	[Serializable]
 	public class SubscriptionFilter : ICloneable, ICustomSerializable
@@ -28,6 +29,7 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
 
 		public SubscriptionFilter()
 		{
+			this.EventTypes = 1 | 2 | 4;
 			this.LowSeverity = 1;
 			this.HighSeverity = 1000;
 			this.Categories = new List<int>();

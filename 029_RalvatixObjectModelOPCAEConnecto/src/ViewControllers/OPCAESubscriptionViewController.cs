@@ -151,14 +151,15 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.ViewControllers
         }
 
         /// <summary>
-        /// Does nothing unless the node is a tagged node whose data access is a connector runtime.
+        /// Does nothing unless the node is a tagged node whose data access is a subscription runtime
+        /// (a connector's or a child subscription's).
         /// </summary>
         protected override void DoRefreshVerb()
         {
             ITaggedObjectTreeNode treeNode = this.ModelItem as ITaggedObjectTreeNode;
             if (treeNode != null)
             {
-                OPCAESubscriptionRuntime runtime = treeNode.DataAccess as OPCAEConnectorRuntime;
+                OPCAESubscriptionRuntime runtime = treeNode.DataAccess as OPCAESubscriptionRuntime;
                 if (runtime != null)
                 {
                     runtime.Refresh();

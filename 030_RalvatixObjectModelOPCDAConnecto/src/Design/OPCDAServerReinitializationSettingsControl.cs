@@ -35,6 +35,8 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 			// установим текущие значения параметров
 			m_checkServerPeriodUpDown.Value = m_connector.CheckServerPeriod;
 			m_attemptsBeforeReinitUpDown.Value = m_connector.AttemptsToReinitializeServer;
+			m_checkServerPeriodUpDown.ValueChanged += OnDataChanged;
+			m_attemptsBeforeReinitUpDown.ValueChanged += OnDataChanged;
 
 			// объект доступен только для чтения
 			if( m_connector.IsReadOnly )
@@ -72,6 +74,11 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 		{
 			get { return m_isDirty; }
 			set { m_isDirty = value; }
+		}
+
+		private void OnDataChanged( object sender, EventArgs e )
+		{
+			m_isDirty = true;
 		}
 
 		#endregion

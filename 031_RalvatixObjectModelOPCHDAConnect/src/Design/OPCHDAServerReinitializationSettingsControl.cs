@@ -43,6 +43,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Design
 
 			m_checkServerPeriodUpDown.Value = m_connector.CheckServerPeriod;
 			m_attemptsBeforeReinitUpDown.Value = m_connector.AttemptsToReinitializeServer;
+			m_checkServerPeriodUpDown.ValueChanged += OnDataChanged;
+			m_attemptsBeforeReinitUpDown.ValueChanged += OnDataChanged;
 
 			if (connector.IsReadOnly)
 			{
@@ -78,6 +80,11 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Design
 		{
 			get { return m_isDirty; }
 			set { m_isDirty = value; }
+		}
+
+		private void OnDataChanged(object sender, EventArgs e)
+		{
+			m_isDirty = true;
 		}
 		#endregion
 

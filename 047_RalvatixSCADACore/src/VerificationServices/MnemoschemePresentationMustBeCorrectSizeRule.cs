@@ -20,8 +20,8 @@ namespace Ralvatix.SCADA.Core.VerificationServices
             var mStream = new MemoryStream();
             var serializer = new CustomSerializer();
             // The compiled state is read before serializing, so serialization cannot change what
-            // is checked.
-            bool isCompiled = mnemoscheme.ScriptAssembly.IsCompiled;
+            // is checked. A scheme that holds no script assembly has nothing to compile.
+            bool isCompiled = mnemoscheme.ScriptAssembly?.IsCompiled ?? true;
             serializer.Serialize(mStream, mnemoscheme);
             byte[] result = mStream.ToArray();
 

@@ -210,6 +210,57 @@ namespace Ralvatix.Tests.OPCAEClient
                 new object[] { stateCopy.Name, stateCopy.Active, stateCopy.BufferTime, stateCopy.MaxSize, stateCopy.KeepAlive });
         }
 
+        // Job 4: the picker, on a form under Xvfb, browses the areas on load (behind its wait dialog); a source of an
+        // area is checked and comes back with its area path, an area preselected comes back as an area.
+        [Fact]
+        public void PickerBrowsesAreasAndHandsBackTheCheckedSource()
+        {
+            string[] areas = null;
+            IList<KeyValuePair<string, string>> picked = null;
+            WithServer(delegate
+            {
+                UiThread.Run(delegate
+                {
+                    using (var form = new System.Windows.Forms.Form())
+                    using (var picker = new SelectOPCTagsControl { ServerInfo = new OPCServerInfo(ServerId, "Plant.AE.1", "Plant AE server"), ComputerName = "" })
+                    {
+                        form.Controls.Add(picker);
+                        form.Show();
+                        Func<string, object> field = name => typeof(SelectOPCTagsControl).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(picker);
+                        var tree = (System.Windows.Forms.TreeView)field("m_areasTreeView");
+                        var list = (System.Windows.Forms.ListView)field("m_tagsListView");
+                        areas = Flatten(tree.Nodes).ToArray();
+                        picker.SetSelectedOPCItems(new string[0], new[] { "Plant" });
+                        tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[0];
+                        DateTime end = DateTime.UtcNow.AddSeconds(10);
+                        while (list.VirtualListSize == 0 && DateTime.UtcNow < end)
+                        {
+                            System.Windows.Forms.Application.DoEvents();
+                            Thread.Sleep(20);
+                        }
+                        int level = Enumerable.Range(0, list.VirtualListSize).First(i => list.Items[i].Text == "Level");
+                        list.SelectedIndices.Add(level);
+                        typeof(System.Windows.Forms.ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(field("m_listCommandsToolBar"), new object[] { new System.Windows.Forms.ToolBarButtonClickEventArgs((System.Windows.Forms.ToolBarButton)field("m_checkSelectedButton")) });
+                        picked = picker.GetSelectedSources();
+                    }
+                });
+            });
+
+            Assert.Equal(new[] { "Root", "Plant", "Boiler" }, areas);
+            Assert.Equal(new[] { "|Plant", Path.Combine("Plant.Boiler", "Plant.Boiler.Level") + "|" }, picked.Select(p => p.Key + "|" + p.Value));
+        }
+
+        private static IEnumerable<string> Flatten(System.Windows.Forms.TreeNodeCollection nodes)
+        {
+            foreach (System.Windows.Forms.TreeNode node in nodes)
+            {
+                yield return node.Text;
+                foreach (string child in Flatten(node.Nodes))
+                    yield return child;
+            }
+        }
+
         [Fact]
         public void ServerThatCannotBeCreatedGivesOPCException()
         {

@@ -44,19 +44,24 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("7:3Area", facts["attributes"]);
         }
 
+        // Jobs 4-6: a picked source with a dotted name (as the picker hands it: area, then the qualified source name)
+        // becomes a tag; the server's events set its condition, time and quality; the project's acknowledgement and
+        // disable reach the server.
         [Fact]
         public void SourceBecomesATagWhoseConditionFollowsTheServerEvents()
         {
             IDictionary<string, string> facts = null;
             OPCAEClient.OPCAEClientTests.WithServer(sources => facts = HostRunner.InDomain<OPCAERuntimeRunner>(runner => runner.Run(folder, sources)));
 
-            Assert.Equal("System,Tank", facts["tags"]);
+            Assert.Equal("Plant_Boiler_Level,System", facts["tags"]);
             Assert.Equal("HI,HIHI", facts["subConditions"]);
             Assert.Equal("False", facts["errorAtStart"]);
             Assert.Equal("True/False/HIHI", facts["raised"]);
+            Assert.Equal("GOOD/192/True", facts["quality"]);
+            Assert.Equal("True/operator/seen", facts["ackedOnServer"]);
+            Assert.Equal("False", facts["enabledOnServer"]);
             Assert.Equal("False", facts["cleared"]);
         }
-
     }
 
     public class OPCAEConnectorHostRunner : HostRunner
@@ -133,8 +138,12 @@ namespace Ralvatix.Tests.OPCAEConnector
                 System.Threading.Thread.Sleep(50);
         }
 
-        // Job 4: the picked source becomes a tag with the server's condition type; job 5: in runtime the server's events
-        // set the tag's condition.
+        private static Ralvatix.Clients.OPCAEClient.AEAPI.Condition ServerCondition()
+        {
+            using (var server = Ralvatix.Clients.OPCAEClient.OPCAEServer.Create(OPCAEClient.OPCAEClientTests.ServerId, ""))
+                return server.GetConditionState("Plant.Boiler.Level", "LevelAlarm", null);
+        }
+
         private void Runtime(string file)
         {
             Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCAEConnector");
@@ -150,23 +159,36 @@ namespace Ralvatix.Tests.OPCAEConnector
             var node = (ITaggedObjectTreeNode)((TaggedObjectTree)root.Tree).CreateNode("Conn1", connector);
             root.Nodes.Add((ObjectTreeNode)node);
             connector.GetType().GetProperty("CheckServerPeriod").SetValue(connector, 1000);
-            var filter = (Ralvatix.Clients.OPCAEClient.AEAPI.SubscriptionFilter)connector.GetType().GetProperty("Filter").GetValue(connector);
-            filter.EventTypes = 7;
-            connector.GetType().GetMethod("SetOPCItems").Invoke(connector, new object[] { new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("Tank", "") } });
+            connector.GetType().GetMethod("SetOPCItems").Invoke(connector, new object[] { new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "") } });
             Fact("tags", string.Join(",", connector.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(t => t.Name).OrderBy(n => n)));
-            Fact("subConditions", string.Join(",", connector.TagDescriptors["Tank"].AlarmConditionTypes.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmConditionType>().Single().SubConditions.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmSubConditionType>().Select(c => c.Name)));
+            const string tag = "Plant_Boiler_Level";
+            Fact("subConditions", string.Join(",", connector.TagDescriptors[tag].AlarmConditionTypes.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmConditionType>().Single().SubConditions.Cast<Ralvatix.ObjectModel.ConditionManaging.AlarmSubConditionType>().Select(c => c.Name)));
 
             Project.Instance.IsDesignMode = false;
             try
             {
                 Fact("errorAtStart", node.DataAccess.GetValue("System", "IsError").AsString);
-                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "HIHI", "Tank");
-                WaitFor(() => node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
-                var condition = node.ConditionsAccess.GetCondition("Tank", "LevelAlarm");
+                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "HIHI");
+                WaitFor(() => node.DataAccess.GetValue(tag, "QualityN").AsInt32 == 192);
+                var condition = node.ConditionsAccess.GetCondition(tag, "LevelAlarm");
                 Fact("raised", condition.Active + "/" + condition.Acked + "/" + condition.ActiveSubCondition.Name);
-                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "", "Tank");
-                WaitFor(() => !node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
-                Fact("cleared", node.ConditionsAccess.GetCondition("Tank", "LevelAlarm").Active);
+                Fact("quality", node.DataAccess.GetValue(tag, "Quality").AsString + "/" + node.DataAccess.GetValue(tag, "QualityN").AsString
+                    + "/" + (node.DataAccess.GetValue(tag, "Time").AsDateTime > DateTime.MinValue));
+
+                condition.AckCondition("operator", "seen");
+                node.ConditionsAccess.SetCondition(tag, condition);
+                WaitFor(() => ServerCondition().Acked);
+                var onServer = ServerCondition();
+                Fact("ackedOnServer", onServer.Acked + "/" + onServer.AcknowledgerID + "/" + onServer.Comment);
+
+                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "");
+                WaitFor(() => !node.ConditionsAccess.GetCondition(tag, "LevelAlarm").Active);
+                Fact("cleared", node.ConditionsAccess.GetCondition(tag, "LevelAlarm").Active);
+                condition = node.ConditionsAccess.GetCondition(tag, "LevelAlarm");
+                ((Ralvatix.ObjectModel.ConditionManaging.AlarmCondition)condition).Enabled = false;
+                node.ConditionsAccess.SetCondition(tag, condition);
+                WaitFor(() => !ServerCondition().Enabled);
+                Fact("enabledOnServer", ServerCondition().Enabled);
             }
             finally
             {

@@ -70,9 +70,28 @@ namespace Ralvatix.Tests.Programs
             Assert.StartsWith("False|", facts["empty"]);
         }
 
+        [Fact]
+        public void ProjectLockedWithAPasswordUnlocksWithIt_AWrongOneKeepsItLocked()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.LockAndUnlock(folder)));
+
+            Assert.Equal("locked=True unlockEnabled=True afterWrong=False afterRight=True", Describe(facts, "locked", "unlockEnabled", "afterWrong", "afterRight"));
+        }
+
+        [Fact]
+        public void ClosingAChangedSchemeAsks_NoDrops_CancelKeepsOpen_YesSaves()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.CloseChangedScheme(folder)));
+
+            Assert.Equal("editorOpened=True afterNo= openAfterCancel=True afterYes=R2", Describe(facts, "editorOpened", "afterNo", "openAfterCancel", "afterYes"));
+        }
+
         private static string Describe(IDictionary<string, string> facts, params string[] names)
         {
-            return string.Join(" ", names.Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?")));
+            return string.Join(" ", names.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
+                .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?")));
         }
     }
 
@@ -186,6 +205,91 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        private static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddScheme(string name)
+        {
+            var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", Ralvatix.ObjectModel.TaggedObject.Create());
+            var wizard = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard");
+            return (Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation)wizard.AddItem(name, node.StoredObject);
+        }
+
+        /// <summary>047's project verbs (ProjectViewController, as 048's ProjectViewController2 registers it for Project) through their password dialogs.</summary>
+        public string[] LockAndUnlock(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(Project.Instance);
+                var service = (Ralvatix.Tools.IProtectionService)Project.Instance.GetService(typeof(Ralvatix.Tools.IProtectionService));
+                Action<Form, string, string> type = (form, box, text) => ModalDriver.Field<TextBox>(form, box).Text = text;
+                ModalDriver.Run(() => controller.DoVerb(Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.LockVerbId),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.InputNewPasswordDialog>(dialog =>
+                    {
+                        type(dialog, "m_newPasswordTextBox", "secret");
+                        type(dialog, "m_confirmPasswordTextBox", "secret");
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }));
+                Fact("locked", service.IsProtected);
+                Fact("unlockEnabled", controller.IsVerbEnabled(controller.GetTasksCommandVerbs().Single(verb => verb.Id == Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.UnlockVerbId)));
+                // A wrong password: the dialog says so and stays; cancelled, the project stays locked.
+                ModalDriver.Run(() => controller.DoVerb(Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.UnlockVerbId),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.InputPasswordDialog>(dialog =>
+                    {
+                        type(dialog, "m_newPasswordTextBox", "wrong");
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }),
+                    ModalDriver.Answer(DialogResult.OK),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.InputPasswordDialog>(dialog => dialog.DialogResult = DialogResult.Cancel));
+                Fact("afterWrong", service.IsTemporaryUnlocked);
+                ModalDriver.Run(() => controller.DoVerb(Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.UnlockVerbId),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.InputPasswordDialog>(dialog =>
+                    {
+                        type(dialog, "m_newPasswordTextBox", "secret");
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }));
+                Fact("afterRight", service.IsTemporaryUnlocked);
+                // Saved, so the exit asks nothing.
+                Project.Instance.Save();
+            });
+        }
+
+        /// <summary>048's scheme view controller: Edit opens the editor; closing a changed scheme asks Yes/No/Cancel.</summary>
+        public string[] CloseChangedScheme(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                scheme.Save();
+                Project.Instance.Save();
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                Func<string, Ralvatix.InterfaceProvider.Interfaces.IWnd> editWith = name =>
+                {
+                    controller.DoVerb(controller.DefaultVerb);
+                    scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = name });
+                    return Shell.Instance.GetWnd(scheme);
+                };
+                Func<string> stored = () =>
+                {
+                    scheme.ResetAllReferences();
+                    return string.Join(",", scheme.Mnemoscheme.Items.Cast<Ralvatix.GraphicEngine.Primitive>().Select(p => p.Name));
+                };
+                var window = editWith("R1");
+                Fact("editorOpened", window != null);
+                ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.No));
+                Fact("afterNo", stored());
+                window = editWith("R2");
+                ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.Cancel));
+                Fact("openAfterCancel", Shell.Instance.GetWnd(scheme) != null);
+                ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.Yes));
+                Fact("afterYes", stored());
+                Project.Instance.Save();
+            });
+        }
+
         private static object Create(string typeName)
         {
             return Activator.CreateInstance(typeof(DevEnvApplication).Assembly.GetType(typeName), true);
@@ -253,6 +357,10 @@ namespace Ralvatix.Tests.Programs
                 try
                 {
                     work(file);
+                }
+                catch (Exception e)
+                {
+                    Fact("error", e.ToString().Replace("=", ":"));
                 }
                 finally
                 {

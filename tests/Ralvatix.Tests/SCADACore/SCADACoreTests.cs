@@ -140,6 +140,15 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("1", facts["troubles"]);
             Assert.Equal("1", facts["reactionWithoutAlgorithm"]);
         }
+
+        [Fact]
+        public void VerifyingAnItemResavesAnOversizeScheme_AFittingOneIsKept()
+        {
+            IDictionary<string, string> facts = Run("SizeRule");
+
+            Assert.Equal("True", facts["oversizeResaved"]);
+            Assert.Equal("True", facts["fittingKept"]);
+        }
     }
 
     public class SCADACoreHostRunner : HostRunner
@@ -441,6 +450,30 @@ namespace Ralvatix.Tests.SCADACore
             Fact("reactionWithoutAlgorithm", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                 .SelectMany(g => g.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
                 .Count(t => t.Name == (string)noAlgorithm && t.Details.StartsWith(button.GetPath(Ralvatix.Tools.Scripting.PathType.Name) + ".Reaction: ")));
+        }
+
+        private void SizeRule(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            MnemoSchemePresentation s1 = AddScheme(owner, "S1");
+            MnemoSchemePresentation s2 = AddScheme(owner, "S2");
+            s1.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" });
+            s1.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R2" });
+            s1.Save();
+            s2.Save();
+            Project.Instance.Save();
+            // S1's stored data now holds more than the scheme: the rule writes it again, S2 stays.
+            s1.Mnemoscheme.Items.RemoveAt(1);
+            s1.Mnemoscheme.ResetDirty();
+            int storedBefore = s1.GetMnemoschemeRawData().Length;
+            DateTime stamp2 = s2.GetTimeStamp();
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            verification.TroubleGroups.Clear();
+            verification.Verify(item);
+            Fact("oversizeResaved", s1.GetMnemoschemeRawData().Length < storedBefore);
+            Fact("fittingKept", s2.GetTimeStamp() == stamp2);
         }
 
         private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using Ralvatix.Tools;
+using Ralvatix.Tools.Logging;
+using Ralvatix.Tools.UIBlocks;
+using Xunit;
+
+namespace Ralvatix.Tests.Tools
+{
+    // Job 30 (controls part): the hot-key box (018's shell settings, 014's key reactions), the interval and
+    // date/time pickers, the IP box, the strings list and LocalIpAddress give back what was entered; the trace viewer's Find
+    // dialog selects the text searched for.
+    public class ReusableControlsTests
+    {
+        private static void Raise(Control control, string method, EventArgs args)
+        {
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { args.GetType() }, null)
+                .Invoke(control, new object[] { args });
+        }
+
+        [Fact]
+        public void ControlsGiveBackWhatWasEntered()
+        {
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                {
+                    var hotKeys = new HotKeysBox();
+                    var slice = new TimeSliceEx();
+                    var dateTime = new DateTimeControl();
+                    var ip = new IPAddressControl { IPAddress = "10.0.0.1" };
+                    var strings = new StringsCollectionControl { StringsCollection = new List<string> { "a", "", "b", "a" } };
+                    form.Controls.AddRange(new Control[] { hotKeys, slice, dateTime, ip, strings });
+                    form.Show();
+
+                    hotKeys.Reset();
+                    TextBox keyText = hotKeys.Controls.OfType<TextBox>().Single();
+                    Raise(keyText, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Shift | Keys.F5));
+                    Assert.Equal("Ctrl + Shift + F5", keyText.Text);
+                    var copy = (HotKeys)hotKeys.HotKeys.Clone();
+                    Assert.Equal(copy.ToString(), new HotKeys(keyText.Text).ToString());
+                    Assert.True(copy.Control && copy.Shift && !copy.Alt && copy.KeyCode == Keys.F5);
+
+                    slice.Controls.OfType<TextBox>().Single().Text = 1.5.ToString(CultureInfo.CurrentCulture);
+                    slice.Controls.OfType<ComboBox>().Single().SelectedIndex = (int)TimeSliceEx.Units.Minute;
+                    Assert.Equal(TimeSpan.FromSeconds(90), slice.Time);
+                    slice.Controls.OfType<TextBox>().Single().Text = "x";
+                    Assert.Equal(TimeSpan.FromSeconds(90), slice.Time);
+
+                    var moment = new DateTime(2024, 3, 5, 14, 30, 15);
+                    dateTime.DateTime = moment;
+                    Assert.Equal(moment, dateTime.DateTime);
+
+                    ComboBox ipBox = ip.Controls.OfType<ComboBox>().Single();
+                    Assert.Equal("10.0.0.1", ipBox.Text);
+                    ipBox.Text = "192.168.1.20";
+                    Raise(ipBox, "OnLeave", EventArgs.Empty);
+                    Assert.Equal("192.168.1.20", ip.IPAddress);
+
+                    // 019's mask filter: the strings set are shown one a row and read back. ("Remove invalid"
+                    // refills the bound list, which Mono's DataGridView answers with ArgumentOutOfRange: not run.)
+                    var grid = strings.Controls.Find("_dataGridView", true).OfType<DataGridView>().Single();
+                    Assert.Equal(new[] { "a", "", "b", "a" }, grid.Rows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow)
+                        .Select(row => (string)row.Cells[0].Value ?? "").ToArray());
+                    Assert.Equal(new[] { "a", "", "b", "a" }, strings.StringsCollection);
+                    form.Close();
+                }
+            });
+
+            string local = LocalIpAddress.Get();
+            IPAddress address;
+            Assert.True(local.Length == 0 || IPAddress.TryParse(local, out address) && address.AddressFamily == AddressFamily.InterNetwork);
+            Assert.True(local.Length == 0 || Dns.GetHostEntry(Dns.GetHostName()).AddressList.Any(a => a.ToString() == local));
+        }
+
+        // Runs the viewer's Find button with the dialog answered "Find" for the word; true when the
+        // "text not found" box came up (answered OK). Mono's RichTextBox.Find gives the position but does
+        // not select it, so the found text is seen by the absence of that box.
+        private static bool FindShowsNotFound(TraceControl trace, string word)
+        {
+            bool notFound = false;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible);
+                var find = top as FindDialog;
+                if (find != null)
+                {
+                    find.FindText = word;
+                    find.BeginInvoke((Action)((Button)find.Controls.Find("m_findButton", true)[0]).PerformClick);
+                }
+                else if (top != null && top.GetType().Name == "MessageBoxForm")
+                {
+                    notFound = true;
+                    top.BeginInvoke((Action)top.Controls.OfType<Button>().First().PerformClick);
+                }
+            };
+            timer.Start();
+            typeof(TraceControl).GetMethod("OnFindButton", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(trace, new object[] { null, EventArgs.Empty });
+            timer.Dispose();
+            return notFound;
+        }
+
+        [Fact]
+        public void FindInTheTraceViewerTellsWhenTheTextIsMissing()
+        {
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                using (var trace = new TraceControl())
+                {
+                    form.Controls.Add(trace);
+                    form.Show();
+                    Trace.WriteLine("alpha beta gamma");
+                    Application.DoEvents();
+                    Assert.Contains("alpha beta gamma", ((RichTextBox)trace.Controls.Find("m_textBox", true)[0]).Text);
+                    Assert.False(FindShowsNotFound(trace, "beta"));
+                    Assert.True(FindShowsNotFound(trace, "zeta"));
+                    form.Close();
+                }
+            });
+        }
+    }
+}
