@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using Ralvatix.TDS.Tools.WebValue;
 
 namespace WideTrackWebService
@@ -95,7 +96,14 @@ namespace WideTrackWebService
             var host = new ServiceHost(service, new Uri(baseAddress));
             foreach (Type contract in Contracts)
                 host.AddServiceEndpoint(contract, new WSHttpBinding(SecurityMode.None) { MaxReceivedMessageSize = 1 << 20 }, contract.Name.Substring(1));
-            host.Open();
+            // Mono's WSHttp listener leaves a transaction scope current on the thread that opens it (completed at Close,
+            // never disposed), and every later ambient-transaction check on that thread throws: the host opens on a thread of its own.
+            Exception error = null;
+            var opener = new Thread(() => { try { host.Open(); } catch (Exception e) { error = e; } });
+            opener.Start();
+            opener.Join();
+            if (error != null)
+                throw error;
             return host;
         }
 
