@@ -58,6 +58,8 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 
 		private readonly Dictionary<string, int> m_sourceToCookies;
 
+		private readonly Dictionary<string, string> m_sourceToTag = new Dictionary<string, string>();
+
 		public OPCAESubscriptionRuntime(TaggedObjectPrimaryTreeNode node)
 			: base(node)
 		{
@@ -93,6 +95,16 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					foreach (EventCategory eventCategory in array)
 					{
 						m_dictionaryEventCategories.Add(eventCategory.ID, eventCategory.Name);
+					}
+					// Sources are mapped to their tags before Advise too, so that each event finds its tag.
+					m_sourceToTag.Clear();
+					foreach (TagDescriptor tag in m_owner.TagDescriptors)
+					{
+						OPCAETagDescriptor opcTag = tag as OPCAETagDescriptor;
+						if (opcTag != null && !m_sourceToTag.ContainsKey(opcTag.OPCName))
+						{
+							m_sourceToTag.Add(opcTag.OPCName, opcTag.Name);
+						}
 					}
 					// Categories are loaded before Advise so that events arriving right away can
 					// be given a category name.
@@ -248,15 +260,8 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 		// server knows the source by its OPC name.
 		private string GetTagName(string source)
 		{
-			foreach (TagDescriptor tag in m_owner.TagDescriptors)
-			{
-				OPCAETagDescriptor opcTag = tag as OPCAETagDescriptor;
-				if (opcTag != null && opcTag.OPCName == source)
-				{
-					return opcTag.Name;
-				}
-			}
-			return source;
+			string tag;
+			return m_sourceToTag.TryGetValue(source, out tag) ? tag : source;
 		}
 
 		private string GetSourceName(string tag)

@@ -308,7 +308,8 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 				var newItems = new List<OPCItem>();
 				foreach (OPCItem item in items)
 				{
-					if (!existing.Contains(item.ItemId))
+					// The picker's added row that names no item makes no tag.
+					if (!existing.Contains(item.ItemId) && !string.IsNullOrEmpty(item.ItemId))
 						newItems.Add(item);
 				}
 

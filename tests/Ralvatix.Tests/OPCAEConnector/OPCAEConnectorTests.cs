@@ -44,6 +44,19 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("7:3Area", facts["attributes"]);
         }
 
+        // Job 11: the trial's demo value 1 enables the connector; a registration that does not name it refuses, through
+        // the host's licence check, a project that holds one.
+        [Theory]
+        [InlineData("", true, "yes/Used/ok")]
+        [InlineData("Name=Plant", false, "No/Used/LicenseException: OPCAE connector not licensed")]
+        public void LicenceRefusesAProjectWithAConnectorUnlessTheRegistrationEnablesIt(string registration, bool isTrial, string expected)
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<OPCAEConnectorHostRunner>(runner => runner.Licence(folder, registration, isTrial));
+
+            Assert.Equal("ok", facts["withoutConnector"]);
+            Assert.Equal(expected, facts["withConnector"]);
+        }
+
         // Jobs 4-6: a picked source with a dotted name (as the picker hands it: area, then the qualified source name)
         // becomes a tag; the server's events set its condition, time and quality; the project's acknowledgement and
         // disable reach the server.
@@ -71,6 +84,44 @@ namespace Ralvatix.Tests.OPCAEConnector
         private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
 
         private static void Set(object target, string property, object value) => target.GetType().GetProperty(property).SetValue(target, value);
+
+        public string[] Licence(string folder, string registration, bool isTrial)
+        {
+            StartHost(folder, "OPCAELicence", registration, isTrial, "Ralvatix.Tools", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.OPCAEConnector");
+            Func<string> check = () =>
+            {
+                try
+                {
+                    Ralvatix.Tools.Security.LicenseManager.CheckLicense();
+                    return "ok";
+                }
+                catch (Exception e)
+                {
+                    return e.GetType().Name + ": " + e.InnerException?.Message;
+                }
+            };
+            Directory.CreateDirectory(Path.Combine(folder, "project"));
+            Project.Create(Path.Combine(folder, "project", "P.krproj"));
+            try
+            {
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                Fact("withoutConnector", check());
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                object connector = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCAEConnector").GetType(Namespace + "OPCAEConnectorObject")
+                    .GetMethod("Create").Invoke(null, new object[] { "Conn1", Guid.Empty, "Plant.AE.1", "Plant AE server", "" });
+                connector.GetType().GetProperty("Attributes").GetSetMethod(true).Invoke(connector, new object[] { new Dictionary<int, IList<Ralvatix.Tools.Alarms.EventAttribute>>() });
+                root.Nodes.Add(((TaggedObjectTree)root.Tree).CreateNode("Conn1", (ProjectItemBoundObject)connector));
+                Ralvatix.Tools.Security.LicenseBase licence = Ralvatix.Tools.Security.LicenseManager.Licenses.Single(l => l.ComponentName == "OPCAEConnector.Enabled");
+                Fact("withConnector", licence.LicenseInformation + "/" + licence.GetLicensedParamsInfo() + "/" + check());
+            }
+            finally
+            {
+                Project.Instance.Dispose();
+            }
+            return Facts;
+        }
 
         public string[] Run(string folder)
         {

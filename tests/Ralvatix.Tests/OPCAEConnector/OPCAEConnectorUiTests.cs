@@ -6,8 +6,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
-using Ralvatix.Tests.OPCDAConnector;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers;
@@ -17,7 +19,8 @@ namespace Ralvatix.Tests.OPCAEConnector
 {
     /// <summary>
     /// The OPC AE connector's windows and verbs as the designer runs them, against the AE stand-in (stubs/OPCServer):
-    /// the Edit verb's sheets and the Refresh verb of a subscription in imitation. Modal dialogs are answered by <see cref="ModalDriver"/>.
+    /// the wizard with its server check and subscription dialog, the Edit verb's sheets, the tag check after a server
+    /// change, and the Refresh verb of a subscription in imitation. Modal dialogs are answered by <see cref="ModalDriver"/>.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class OPCAEConnectorUiTests : IDisposable
@@ -37,8 +40,22 @@ namespace Ralvatix.Tests.OPCAEConnector
         private IDictionary<string, string> Run(string scenario)
         {
             IDictionary<string, string> facts = null;
-            OPCAEClient.OPCAEClientTests.WithServer(sources => facts = HostRunner.InDomain<OPCAEUiRunner>(runner => runner.Run(folder, scenario)));
+            OPCAEClient.OPCAEClientTests.WithServer(sources => facts = HostRunner.InDomain<OPCAEUiRunner>(runner => runner.Run(folder, sources, scenario)));
             return facts;
+        }
+
+        [Fact]
+        public void WizardCreatesTheConnectorOfTheServerChosenAndChecked_ThenOpensTheTagEditor()
+        {
+            IDictionary<string, string> facts = Run("Create");
+
+            Assert.Equal("SelectOPCServerDialog,OPCAEServerStatusDialog,OPCAEServerStatusDialog,SelectOPCServerDialog,AddSubscriptionDialog,AddOPCTagsDialog,"
+                + "SelectOPCServerDialog,AddSubscriptionDialog,AddSubscriptionDialog", facts["dialogs"]);
+            Assert.Equal("Status OK/8/Plant AE server", facts["status"]);
+            Assert.Contains("Plant AE server", facts["copied"]);
+            Assert.Equal("8", facts["refreshed"]);
+            Assert.Equal("Conn1,T0,T1", facts["nodes"]);
+            Assert.Equal(OPCAEClient.OPCAEClientTests.ServerId + "/Plant.AE.1/7", facts["connector"]);
         }
 
         [Fact]
@@ -49,6 +66,17 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("PropertySheetsDialog,MessageBoxForm", facts["dialogs"]);
             Assert.Equal("5000/7", facts["applied"]);
             Assert.Equal("1000/3", facts["undone"]);
+        }
+
+        [Fact]
+        public void ServerChangeChecksTheSources_MissingOnesAreRemovedInOneUndoStep()
+        {
+            IDictionary<string, string> facts = Run("CheckTags");
+
+            Assert.Equal("QuestionToDeleteInvalidTagsDialog", facts["dialogs"]);
+            Assert.Equal("1:Tank/0xF", facts["listed"]);
+            Assert.Equal("Plant_Boiler_Level", facts["tags"]);
+            Assert.Equal("Plant_Boiler_Level,Tank", facts["undone"]);
         }
 
         [Fact]
@@ -64,7 +92,9 @@ namespace Ralvatix.Tests.OPCAEConnector
     public class OPCAEUiRunner : HostRunner
     {
         private const string Namespace = "Ralvatix.ObjectModel.OPCAEConnector.";
+        private static readonly Guid SecondServerId = new Guid("5D1E7A30-9C42-4B6F-A8E3-2F7B6C1D0E94");
         private readonly List<string> m_dialogs = new List<string>();
+        private string m_sources;
 
         private class EditorUndo : IUndoPolicyProvider
         {
@@ -76,8 +106,9 @@ namespace Ralvatix.Tests.OPCAEConnector
             public UndoPolicy UndoPolicy { get; }
         }
 
-        public string[] Run(string folder, string scenario)
+        public string[] Run(string folder, string sources, string scenario)
         {
+            m_sources = sources;
             StartHost(folder, "OPCAEUi", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCAEConnector");
             HostConfiguration.Instance.IsUIEnabled = true;
             return RunScenario(folder, scenario);
@@ -112,23 +143,73 @@ namespace Ralvatix.Tests.OPCAEConnector
 
         private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
 
-        /// <summary>Runs the UI work on a UI thread whose modal dialogs the action answers; their type names are the fact "dialogs".</summary>
-        private void WithDialogs(Action work, Action<Form> act)
+        private static string Tags(TaggedObject connector) => string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").Select(t => t.Name).OrderBy(n => n));
+
+        private static void Click(Form form, string toolBar, string button)
         {
-            UiThread.Run(delegate
+            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(ModalDriver.Field<ToolBar>(form, toolBar), new object[] { new ToolBarButtonClickEventArgs(ModalDriver.Field<ToolBarButton>(form, button)) });
+        }
+
+        private static void Ok(Form form) => ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+
+        /// <summary>Runs the UI work on a UI thread whose modal dialogs the steps answer; the type names of the forms they met are the fact "dialogs".</summary>
+        private void WithDialogs(Action work, params ModalDriver.Step[] steps)
+        {
+            foreach (ModalDriver.Step step in steps)
             {
-                using (new ModalDriver(form =>
+                Action<Form> act = step.Act;
+                step.Act = form =>
                 {
-                    if (form.GetType().Name == "WaitAsyncOperationDialog")
-                        return;
                     m_dialogs.Add(form.GetType().Name);
                     act(form);
-                }))
-                {
-                    work();
-                }
-            });
+                };
+            }
+            UiThread.Run(() => ModalDriver.Run(work, steps));
             Fact("dialogs", string.Join(",", m_dialogs));
+        }
+
+        /// <summary>The server dialog, once its list is loaded: the stand-in chosen, then <paramref name="button"/> clicked.</summary>
+        private static ModalDriver.Step Choose(string button) => ModalDriver.OnTop("SelectOPCServerDialog", form =>
+        {
+            ModalDriver.Field<ListView>(form, "m_serversList").Items.Cast<ListViewItem>().First(i => i.Text == "Plant.AE.1").Selected = true;
+            ModalDriver.Click(ModalDriver.Field<Button>(form, button));
+        }, form => ModalDriver.Field<ListView>(form, "m_serversList").Items.Count != 0);
+
+        // Job 2: the wizard's server dialog and its Check button (job 9: the status dialog, copied and refreshed), then
+        // the subscription dialog, then the tag editor of the new connector.
+        private void Create(string file)
+        {
+            ObjectTreeNode root = NewProject(file);
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "OPCAEConnectorWizard");
+            Func<Form, bool> queried = form => ModalDriver.Field<ListView>(form, "m_listView").Items.Count == 8;
+            WithDialogs(() =>
+            {
+                wizard.Activate("Conn1", root);
+                // The template path: two connectors, each with its subscription dialog, no tag editors.
+                wizard.Activate("T", root, 2, new Ralvatix.Tools.NameTemplates.Template { TemplateString = "T{1}" });
+            }, Choose("m_checkButton"),
+                ModalDriver.OnTop("OPCAEServerStatusDialog", form =>
+                {
+                    ListView list = ModalDriver.Field<ListView>(form, "m_listView");
+                    Fact("status", ModalDriver.Field<Label>(form, "m_stateLabel").Text + "/" + list.Items.Count + "/" + list.Items[7].SubItems[1].Text);
+                    Click(form, "m_commandsToolBar", "m_copyToolBarButton");
+                    Fact("copied", Clipboard.GetText().Replace("\n", " "));
+                    list.Items.Clear();
+                    form.BeginInvoke(new Action(() => Click(form, "m_commandsToolBar", "m_refreshToolBarButton")));
+                }, queried),
+                ModalDriver.OnTop("OPCAEServerStatusDialog", form =>
+                {
+                    Fact("refreshed", ModalDriver.Field<ListView>(form, "m_listView").Items.Count);
+                    form.DialogResult = DialogResult.Cancel;
+                }, queried),
+                ModalDriver.OnTop("SelectOPCServerDialog", Ok),
+                ModalDriver.OnTop("AddSubscriptionDialog", Ok),
+                ModalDriver.OnTop("AddOPCTagsDialog", form => form.DialogResult = DialogResult.Cancel),
+                Choose("m_OKButton"), ModalDriver.OnTop("AddSubscriptionDialog", Ok), ModalDriver.OnTop("AddSubscriptionDialog", Ok));
+            Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
+            object connector = ((ITaggedObjectTreeNode)root.Nodes["Conn1"]).PeekObject();
+            Fact("connector", Get(connector, "ServerId") + "/" + Get(connector, "ServerName") + "/" + ((Ralvatix.Clients.OPCAEClient.AEAPI.SubscriptionFilter)Get(connector, "Filter")).EventTypes);
         }
 
         // Job 3: the connector's Edit verb; a change on the reinitialization sheet, OK, Yes to save, then undo.
@@ -140,21 +221,47 @@ namespace Ralvatix.Tests.OPCAEConnector
             UndoPolicy.Provider = new EditorUndo(editor);
             ViewController controller = ViewController.GetViewController(node);
             Func<string> settings = () => Get(connector, "CheckServerPeriod") + "/" + Get(connector, "AttemptsToReinitializeServer");
-            WithDialogs(() => controller.DoVerb(new Guid("31665b00-3cd4-4a08-bf14-37861f2bfc81")), form =>
+            WithDialogs(() => controller.DoVerb(new Guid("31665b00-3cd4-4a08-bf14-37861f2bfc81")), ModalDriver.On("PropertySheetsDialog", form =>
             {
-                if (form.GetType().Name == "PropertySheetsDialog")
-                {
-                    Control reinitialization = ModalDriver.Find(form, "OPCAEServerReinitializationSettingsControl");
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
-                    ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-                }
-                else
-                    form.DialogResult = DialogResult.Yes;
-            });
+                Control reinitialization = ModalDriver.Find(form, "OPCAEServerReinitializationSettingsControl");
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
+                Ok(form);
+            }), ModalDriver.Answer(DialogResult.Yes));
             Fact("applied", settings());
             UndoManager.Instance.Undo(editor);
             Fact("undone", settings());
+            UndoPolicy.Provider = null;
+        }
+
+        // Job 8: the server id changes (outside undo/redo); the source the new server does not know is listed and removed.
+        private void CheckTags(string file)
+        {
+            ObjectTreeNode node = AddConnector(NewProject(file), Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "Tank");
+            var connector = (TaggedObject)((ITaggedObjectTreeNode)node).PeekObject();
+            File.AppendAllLines(Environment.GetEnvironmentVariable("OPCENUM_SERVERS"), new[] { "{" + SecondServerId + "}\tPlant.AE.2\tSecond AE server\t{58E13251-AC87-11d1-84D5-00608CB8A7E9}" });
+            // Another plant file restarts the stand-in with its sources: the second server lacks Tank.
+            string plant = Path.Combine(Path.GetDirectoryName(file), "plant2");
+            File.WriteAllLines(plant, OPCAEClient.OPCAEClientTests.Plant.Where(line => !line.StartsWith("Tank")));
+            Environment.SetEnvironmentVariable("OPCAE_SOURCES", plant);
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            try
+            {
+                WithDialogs(() => connector.GetType().GetProperty("ServerId").SetValue(connector, SecondServerId), ModalDriver.On("QuestionToDeleteInvalidTagsDialog", form =>
+                {
+                    ListView list = ModalDriver.Field<ListView>(form, "m_listView");
+                    Fact("listed", list.VirtualListSize + ":" + list.Items[0].Text + "/" + list.Items[0].SubItems[1].Text);
+                    Ok(form);
+                }));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OPCAE_SOURCES", m_sources);
+            }
+            Fact("tags", Tags(connector));
+            UndoManager.Instance.Undo(editor);
+            Fact("undone", Tags(connector));
             UndoPolicy.Provider = null;
         }
 

@@ -8,6 +8,8 @@ using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers;
@@ -17,7 +19,7 @@ namespace Ralvatix.Tests.OPCDAConnector
 {
     /// <summary>
     /// The OPC DA connector's windows as the designer runs them, against the DA stand-in (stubs/OPCServer):
-    /// the Edit verb's three sheets and the tag check after a server change.
+    /// the wizard, the Edit verb's three sheets and the tag check after a server change.
     /// Modal dialogs are answered by <see cref="ModalDriver"/>.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
@@ -43,6 +45,25 @@ namespace Ralvatix.Tests.OPCDAConnector
         }
 
         [Fact]
+        public void WizardCreatesTheConnectorOfTheServerChosenAndChecked_ThenOpensTheTagEditor()
+        {
+            IDictionary<string, string> facts = Run("Create");
+
+            Assert.Equal("SelectOPCServerDialog,GetOPCServerStatusDialog,SelectOPCServerDialog,AddOPCTagsDialog,SelectOPCServerDialog", facts["dialogs"]);
+            Assert.Equal("Conn1,T0,T1", facts["nodes"]);
+            Assert.Equal(OPCDAClient.OPCDAClientTests.ServerId + "/Plant.DA.1", facts["connector"]);
+        }
+
+        [Fact]
+        public void CreateGroupVerbNamesTheGroup_ThenItsTagEditorAddsThePickedItem()
+        {
+            IDictionary<string, string> facts = Run("CreateGroup");
+
+            Assert.Equal("AddOPCGroupDialog,AddOPCTagsDialog", facts["dialogs"]);
+            Assert.Equal("G1:Plant_Pump", facts["groups"]);
+        }
+
+        [Fact]
         public void EditSheetsApplyServerGroupAndReinitializationSettingsAsOneUndoStep()
         {
             IDictionary<string, string> facts = Run("Settings");
@@ -62,81 +83,6 @@ namespace Ralvatix.Tests.OPCDAConnector
             Assert.StartsWith("Plant.Boiler.State\t0xC0040007\t", facts["clipboard"]);
             Assert.Equal("Plant_Pump", facts["tags"]);
             Assert.Equal("Plant_Pump,Plant_Boiler_State", facts["undone"]);
-        }
-    }
-
-    /// <summary>
-    /// Answers each modal form that the UI thread shows (once per form, from a WinForms timer): the action
-    /// gets the form and acts on it as a user would.
-    /// </summary>
-    internal sealed class ModalDriver : IDisposable
-    {
-        private readonly Timer m_timer = new Timer { Interval = 50 };
-        private readonly HashSet<Form> m_handled = new HashSet<Form>();
-        // Progress and wait windows, which close themselves when their work ends.
-        private static readonly string[] SelfClosing = { "LongProcessForm", "WaitAsyncOperationDialog" };
-
-        public ModalDriver(Action<Form> act)
-        {
-            m_timer.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    // Acted on from a posted message, not inside the tick: Mono fires no tick while one runs,
-                    // and the act may open a nested modal dialog. A failed act closes its form.
-                    if (form.Visible && !form.InvokeRequired && !SelfClosing.Contains(form.GetType().Name) && m_handled.Add(form))
-                        form.BeginInvoke(new Action(delegate
-                        {
-                            try
-                            {
-                                act(form);
-                            }
-                            catch (Exception exception)
-                            {
-                                Error = Error ?? exception;
-                                form.Close();
-                            }
-                        }));
-                }
-            };
-            m_timer.Start();
-        }
-
-        /// <summary>The first exception an act threw.</summary>
-        public Exception Error { get; private set; }
-
-        public static T Field<T>(object owner, string name)
-        {
-            for (Type type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        /// <summary>Runs the UI thread's messages until the condition holds (10 s at most).</summary>
-        public static void PumpUntil(Func<bool> done)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!done() && DateTime.UtcNow < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-        }
-
-        public static Control Find(Control root, string typeName)
-        {
-            if (root.GetType().Name == typeName)
-                return root;
-            return root.Controls.Cast<Control>().Select(child => Find(child, typeName)).FirstOrDefault(found => found != null);
-        }
-
-        public void Dispose()
-        {
-            m_timer.Dispose();
         }
     }
 
@@ -187,23 +133,73 @@ namespace Ralvatix.Tests.OPCDAConnector
 
         private static string Tags(TaggedObject connector) => string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").Select(t => t.Name));
 
-        /// <summary>Runs the UI work on a UI thread whose modal dialogs the action answers; their type names are the fact "dialogs".</summary>
-        private void WithDialogs(Action work, Action<Form> act)
+        /// <summary>Runs the UI work on a UI thread whose modal dialogs the steps answer; the type names of the forms they met are the fact "dialogs".</summary>
+        private void WithDialogs(Action work, params ModalDriver.Step[] steps)
         {
-            UiThread.Run(delegate
+            foreach (ModalDriver.Step step in steps)
             {
-                using (var driver = new ModalDriver(form =>
+                Action<Form> act = step.Act;
+                step.Act = form =>
                 {
                     m_dialogs.Add(form.GetType().Name);
                     act(form);
-                }))
-                {
-                    work();
-                    if (driver.Error != null)
-                        throw new InvalidOperationException("A dialog's act failed", driver.Error);
-                }
-            });
+                };
+            }
+            UiThread.Run(() => ModalDriver.Run(work, steps));
             Fact("dialogs", string.Join(",", m_dialogs));
+        }
+
+        private static void Ok(Form form) => ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+
+        /// <summary>The server dialog, once its list is loaded: the stand-in chosen, then <paramref name="button"/> clicked.</summary>
+        private static ModalDriver.Step Choose(string button) => ModalDriver.OnTop("SelectOPCServerDialog", form =>
+        {
+            ModalDriver.Field<ListView>(form, "m_serversList").Items.Cast<ListViewItem>().First(i => i.Text == "Plant.DA.1").Selected = true;
+            ModalDriver.Click(ModalDriver.Field<Button>(form, button));
+        }, form => ModalDriver.Field<ListView>(form, "m_serversList").Items.Count != 0);
+
+        // Job 2: the wizard's server dialog and its Check button, then the tag editor of the new connector; the
+        // template path makes two connectors without editors.
+        private void Create(string file)
+        {
+            ObjectTreeNode root = NewProject(file);
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "NewOPCDAConnectorWizard");
+            WithDialogs(() =>
+            {
+                wizard.Activate("Conn1", root);
+                wizard.Activate("T", root, 2, new Ralvatix.Tools.NameTemplates.Template { TemplateString = "T{1}" });
+            }, Choose("m_checkButton"), ModalDriver.OnTop("GetOPCServerStatusDialog", form => form.DialogResult = DialogResult.Cancel),
+                ModalDriver.OnTop("SelectOPCServerDialog", Ok), ModalDriver.OnTop("AddOPCTagsDialog", form => form.DialogResult = DialogResult.Cancel),
+                Choose("m_OKButton"));
+            Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
+            object connector = ((ITaggedObjectTreeNode)root.Nodes["Conn1"]).PeekObject();
+            Fact("connector", Get(connector, "ServerId") + "/" + Get(connector, "ServerName"));
+        }
+
+        // Job 4: the connector's "Create group" verb: the group dialog names it, then its tag editor (007's picker) adds Plant.Pump.
+        private void CreateGroup(string file)
+        {
+            ObjectTreeNode node = AddConnector(NewProject(file));
+            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("{38D35F62-862C-4e93-9689-BCF07BB2528C}")),
+                ModalDriver.On("AddOPCGroupDialog", form =>
+                {
+                    ModalDriver.Field<TextBox>(form, "m_nameTextBox").Text = "G1";
+                    Ok(form);
+                }),
+                ModalDriver.OnTop("AddOPCTagsDialog", form =>
+                {
+                    Control picker = ModalDriver.Field<Control>(form, "m_selectOPCTagsControl");
+                    TreeView tree = ModalDriver.Field<TreeView>(picker, "m_branchesTreeView");
+                    ModalDriver.PumpUntil(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count > 0);
+                    tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
+                    ListView tags = ModalDriver.Field<ListView>(picker, "m_tagsListView");
+                    ModalDriver.PumpUntil(() => tags.VirtualListSize == 1);
+                    tags.SelectedIndices.Add(0);
+                    typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Field<ToolStrip>(picker, "m_listCommandsToolBar"),
+                        new object[] { new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
+                    Ok(form);
+                }));
+            Fact("groups", string.Join(",", node.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name + ":" + Tags((TaggedObject)((ITaggedObjectTreeNode)n).PeekObject()))));
         }
 
         // Job 3: the connector's Edit verb; one change on each of its three sheets, OK, Yes to save.
@@ -217,20 +213,15 @@ namespace Ralvatix.Tests.OPCDAConnector
             Guid edit = new Guid("CCB9C4F5-502F-41c3-A171-91FEF272B49D");
             Func<string> settings = () => Get(connector, "CheckServerPeriod") + "/" + Get(connector, "AttemptsToReinitializeServer") + "/" + Get(connector, "ReadInterval") + "/"
                 + string.Join(",", ((KeyValuePair<string, string>[])Get(connector, "TagNamesChangeSettings")).Select(p => p.Key + "|" + p.Value));
-            WithDialogs(() => controller.DoVerb(edit), form =>
+            WithDialogs(() => controller.DoVerb(edit), ModalDriver.On("PropertySheetsDialog", form =>
             {
-                if (form.GetType().Name == "PropertySheetsDialog")
-                {
-                    Control reinitialization = ModalDriver.Find(form, "OPCDAServerReinitializationSettingsControl");
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
-                    ModalDriver.Field<NumericUpDown>(ModalDriver.Find(form, "OPCDAGroupSettingsControl"), "m_refreshIntervalUpDown").Value = 2500;
-                    ModalDriver.Field<DataGridView>(ModalDriver.Find(form, "OPCDAServerConnectionSettingsControl"), "m_changeTagNameSettingsGrid").Rows.Add("P9", ".");
-                    ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-                }
-                else
-                    form.DialogResult = DialogResult.Yes;
-            });
+                Control reinitialization = ModalDriver.Find(form, "OPCDAServerReinitializationSettingsControl");
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
+                ModalDriver.Field<NumericUpDown>(ModalDriver.Find(form, "OPCDAGroupSettingsControl"), "m_refreshIntervalUpDown").Value = 2500;
+                ModalDriver.Field<DataGridView>(ModalDriver.Find(form, "OPCDAServerConnectionSettingsControl"), "m_changeTagNameSettingsGrid").Rows.Add("P9", ".");
+                Ok(form);
+            }), ModalDriver.Answer(DialogResult.Yes));
             Fact("applied", settings());
             UndoManager.Instance.Undo(editor);
             Fact("undone", settings());
@@ -253,21 +244,16 @@ namespace Ralvatix.Tests.OPCDAConnector
             Environment.SetEnvironmentVariable("OPCDA_ITEMS", items);
             Guid editor = Guid.NewGuid();
             UndoPolicy.Provider = new EditorUndo(editor);
-            WithDialogs(() => connector.GetType().GetProperty("ServerId").SetValue(connector, SecondServerId), form =>
+            WithDialogs(() => connector.GetType().GetProperty("ServerId").SetValue(connector, SecondServerId), ModalDriver.On("QuestionToDeleteInvalidTagsDialog", form =>
             {
-                if (form.GetType().Name != "QuestionToDeleteInvalidTagsDialog")
-                {
-                    form.Close();
-                    return;
-                }
                 ListView list = ModalDriver.Field<ListView>(form, "m_listView");
                 Fact("listed", list.VirtualListSize + ":" + list.Items[0].Text + "/" + list.Items[0].SubItems[1].Text);
                 ToolBar toolBar = ModalDriver.Field<ToolBar>(form, "m_commandsToolBar");
                 typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(ModalDriver.Field<ToolBarButton>(form, "m_copyToolBarButton")) });
                 Fact("clipboard", Clipboard.GetText());
-                ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-            });
+                ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+            }));
             Fact("tags", Tags(connector));
             UndoManager.Instance.Undo(editor);
             Fact("undone", Tags(connector));

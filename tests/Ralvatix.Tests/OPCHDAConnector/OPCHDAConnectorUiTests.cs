@@ -13,7 +13,7 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
-using Ralvatix.Tests.OPCDAConnector;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.UndoServices;
@@ -25,7 +25,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
     /// <summary>
     /// The OPC HDA connector's windows as the designer and the runtime open them, against the HDA stand-in
     /// (stubs/OPCServer): wizard, Edit sheets, tag picker, tag check, history preview and the tag-name part
-    /// dialog. Modal dialogs are answered by 030's tests' <see cref="ModalDriver"/>.
+    /// dialog. Modal dialogs are answered by <see cref="ModalDriver"/>.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class OPCHDAConnectorUiTests : IDisposable
@@ -49,7 +49,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
         {
             IDictionary<string, string> facts = Run("Create");
 
-            Assert.Equal("SelectOPCServerDialog,GetOPCHDAServerStatusDialog,AddOPCTagsDialog,SelectOPCServerDialog,GetOPCHDAServerStatusDialog", facts["dialogs"]);
+            Assert.Equal("SelectOPCServerDialog,GetOPCHDAServerStatusDialog,SelectOPCServerDialog,AddOPCTagsDialog,SelectOPCServerDialog,GetOPCHDAServerStatusDialog,SelectOPCServerDialog", facts["dialogs"]);
             Assert.Equal("Conn1,T0,T1", facts["nodes"]);
             Assert.Equal(OPCHDAUiRunner.HistorianId + "/Plant.Historian.2/Plant historian", facts["connector"]);
         }
@@ -175,23 +175,30 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
         private static string Tags(TaggedObject connector) => string.Join(",", connector.TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").Select(t => t.Name));
 
-        private void WithDialogs(Action work, Action<Form> act)
+        /// <summary>Runs the UI work on a UI thread whose modal dialogs the steps answer; the type names of the forms they met are the fact "dialogs".</summary>
+        private void WithDialogs(Action work, params ModalDriver.Step[] steps)
         {
-            UiThread.Run(delegate
+            foreach (ModalDriver.Step step in steps)
             {
-                using (var driver = new ModalDriver(form =>
+                Action<Form> act = step.Act;
+                step.Act = form =>
                 {
                     m_dialogs.Add(form.GetType().Name);
                     act(form);
-                }))
-                {
-                    work();
-                    if (driver.Error != null)
-                        throw new InvalidOperationException("A dialog's act failed", driver.Error);
-                }
-            });
+                };
+            }
+            UiThread.Run(() => ModalDriver.Run(work, steps));
             Fact("dialogs", string.Join(",", m_dialogs));
         }
+
+        /// <summary>The server dialog, once its list is loaded: the historian chosen and checked.</summary>
+        private static ModalDriver.Step ChooseAndCheck() => ModalDriver.OnTop("SelectOPCServerDialog", form =>
+        {
+            ModalDriver.Field<ListView>(form, "m_serversList").Items.Cast<ListViewItem>().First(i => i.Text == "Plant.Historian.2").Selected = true;
+            ModalDriver.Click(ModalDriver.Field<Button>(form, "m_checkButton"));
+        }, form => ModalDriver.Field<ListView>(form, "m_serversList").Items.Count != 0);
+
+        private static void Ok(Form form) => ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
 
         // Job 2: the wizard's server dialog and its Check button, then the tag editor of the new connector.
         private void Create(string file)
@@ -203,19 +210,9 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 wizard.Activate("Conn1", root);
                 // The template path: two connectors of the server chosen, no tag editors.
                 wizard.Activate("T", root, 2, new Ralvatix.Tools.NameTemplates.Template { TemplateString = "T{1}" });
-            }, form =>
-            {
-                if (form.GetType().Name == "SelectOPCServerDialog")
-                {
-                    ListView servers = ModalDriver.Field<ListView>(form, "m_serversList");
-                    ModalDriver.PumpUntil(() => servers.Items.Count != 0);
-                    servers.Items.Cast<ListViewItem>().First(i => i.Text == "Plant.Historian.2").Selected = true;
-                    ModalDriver.Field<Button>(form, "m_checkButton").PerformClick();
-                    ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-                }
-                else
-                    form.DialogResult = DialogResult.Cancel;
-            });
+            }, ChooseAndCheck(), ModalDriver.OnTop("GetOPCHDAServerStatusDialog", form => form.DialogResult = DialogResult.Cancel), ModalDriver.OnTop("SelectOPCServerDialog", Ok),
+                ModalDriver.OnTop("AddOPCTagsDialog", form => form.DialogResult = DialogResult.Cancel),
+                ChooseAndCheck(), ModalDriver.OnTop("GetOPCHDAServerStatusDialog", form => form.DialogResult = DialogResult.Cancel), ModalDriver.OnTop("SelectOPCServerDialog", Ok));
             Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
             OPCHDAConnectorObject connector = Connector(root.Nodes["Conn1"]);
             Fact("connector", connector.ServerId + "/" + connector.ServerName + "/" + connector.ServerDescription + connector.Computer);
@@ -230,19 +227,14 @@ namespace Ralvatix.Tests.OPCHDAConnector
             UndoPolicy.Provider = new EditorUndo(editor);
             Func<string> settings = () => connector.CheckServerPeriod + "/" + connector.AttemptsToReinitializeServer + "/"
                 + string.Join(",", connector.TagNamesChangeSettings.Select(p => p.Key + "|" + p.Value));
-            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("31660B00-3CD4-4a08-BF14-37861F2BFC81")), form =>
+            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("31660B00-3CD4-4a08-BF14-37861F2BFC81")), ModalDriver.On("PropertySheetsDialog", form =>
             {
-                if (form.GetType().Name == "PropertySheetsDialog")
-                {
-                    Control reinitialization = ModalDriver.Find(form, "OPCHDAServerReinitializationSettingsControl");
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
-                    ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
-                    ModalDriver.Field<DataGridView>(ModalDriver.Find(form, "OPCHDAServerConnectionSettingsControl"), "m_changeTagNameSettingsGrid").Rows.Add("P9", ".");
-                    ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-                }
-                else
-                    form.DialogResult = DialogResult.Yes;
-            });
+                Control reinitialization = ModalDriver.Find(form, "OPCHDAServerReinitializationSettingsControl");
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_checkServerPeriodUpDown").Value = 5000;
+                ModalDriver.Field<NumericUpDown>(reinitialization, "m_attemptsBeforeReinitUpDown").Value = 7;
+                ModalDriver.Field<DataGridView>(ModalDriver.Find(form, "OPCHDAServerConnectionSettingsControl"), "m_changeTagNameSettingsGrid").Rows.Add("P9", ".");
+                Ok(form);
+            }), ModalDriver.Answer(DialogResult.Yes));
             Fact("applied", settings());
             UndoManager.Instance.Undo(editor);
             Fact("undone", settings());
@@ -253,15 +245,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
         private void PickTags(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
-            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("352C13E9-9462-4259-BAA3-974144A0B057")), form =>
+            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("352C13E9-9462-4259-BAA3-974144A0B057")), ModalDriver.On("AddOPCTagsDialog", form =>
             {
-                if (form.GetType().Name != "AddOPCTagsDialog")
-                {
-                    // 008's picker also hands back an empty item when the connector had none (see the notes); its
-                    // validation error is closed here.
-                    form.Close();
-                    return;
-                }
                 Control picker = ModalDriver.Field<Control>(form, "m_selectOPCTagsControl");
                 TreeView tree = ModalDriver.Field<TreeView>(picker, "m_branchesTreeView");
                 ModalDriver.PumpUntil(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count > 0);
@@ -274,8 +259,11 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 tags.SelectedIndices.Add(0);
                 typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Field<ToolStrip>(picker, "m_listCommandsToolBar"),
                     new object[] { new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
-                ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-            });
+                Ok(form);
+            }),
+                // 008's picker also hands back an empty item when the connector had none (see the notes); its
+                // validation error is closed here.
+                ModalDriver.On("ValidateOPCItemErrorsDialog", form => form.Close()));
             Fact("tags", string.Join(",", Connector(node).TagDescriptors.OfType<OPCHDATagDescriptor>()
                 .Select(t => t.Name + ":" + t.TagDescriptorType.AttributeDescriptors["Value"].ValueType)));
         }
@@ -287,12 +275,12 @@ namespace Ralvatix.Tests.OPCHDAConnector
             OPCHDAConnectorObject connector = Connector(node);
             Guid editor = Guid.NewGuid();
             UndoPolicy.Provider = new EditorUndo(editor);
-            WithDialogs(() => connector.ServerId = SecondHistorianId, form =>
+            WithDialogs(() => connector.ServerId = SecondHistorianId, ModalDriver.On("QuestionToDeleteInvalidTagsDialog", form =>
             {
                 ListViewItem row = ModalDriver.Find(form, "ListView") is ListView list && list.Items.Count == 1 ? list.Items[0] : null;
                 Fact("listed", row?.Text + "/" + row?.SubItems[1].Text);
                 form.DialogResult = DialogResult.OK;
-            });
+            }));
             Fact("tags", Tags(connector));
             UndoManager.Instance.Undo(editor);
             Fact("undone", Tags(connector));
@@ -329,12 +317,12 @@ namespace Ralvatix.Tests.OPCHDAConnector
             {
                 Project.Instance.IsDesignMode = false;
                 source = (ICustomHistorySource2)((ITaggedObjectTreeNode)node).DataAccess;
-            }, form =>
+            }, ModalDriver.On("ChangeTagNamesDialog", form =>
             {
                 DataGridView grid = ModalDriver.Field<DataGridView>(form, "m_tagNamesChangeSettingsGrid");
                 grid.Rows[0].Cells[1].Value = "Site";
-                ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-            });
+                Ok(form);
+            }));
             try
             {
                 using (IHistorySyncReader reader = source.QueryHistorySyncReader(connector.TagDescriptors.OfType<OPCHDATagDescriptor>().First().Name, "Value"))

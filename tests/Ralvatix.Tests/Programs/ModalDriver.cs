@@ -57,6 +57,20 @@ namespace Ralvatix.Tests.Programs
             return new Step { Find = () => Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name == typeName), Act = act };
         }
 
+        /// <summary>
+        /// The form of that type name once it is the top one (no window open over it, a wait window neither):
+        /// for a dialog met again after one it opened has closed, or one that loads behind a wait window;
+        /// <paramref name="ready"/>, if given, must hold too (e.g. its list is filled).
+        /// </summary>
+        public static Step OnTop(string typeName, Action<Form> act, Func<Form, bool> ready = null)
+        {
+            return new Step
+            {
+                Find = () => Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible) is Form top && top.GetType().Name == typeName && (ready == null || ready(top)) ? top : null,
+                Act = act,
+            };
+        }
+
         /// <summary>Answers Mono's MessageBox (a MessageBoxForm).</summary>
         public static Step Answer(DialogResult result)
         {
@@ -74,7 +88,28 @@ namespace Ralvatix.Tests.Programs
 
         public static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        /// <summary>The first control of that type name under <paramref name="root"/> (itself included).</summary>
+        public static Control Find(Control root, string typeName)
+        {
+            if (root.GetType().Name == typeName)
+                return root;
+            return root.Controls.Cast<Control>().Select(child => Find(child, typeName)).FirstOrDefault(found => found != null);
+        }
+
+        /// <summary>Runs the UI thread's messages until the condition holds (10 s at most), e.g. inside a step's act.</summary>
+        public static void PumpUntil(Func<bool> done)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(10); !done() && DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
         }
     }
 }
