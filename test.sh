@@ -14,7 +14,9 @@ dotnet build Ralvatix.sln -nologo -v:q
 packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
 runner="${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
-xvfb-run -a mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none | tee TestResults.log
+# Each AppDomain that opens a window keeps its own X connection until the process ends: Xvfb's default 256
+# clients run out before the whole run does.
+xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none | tee TestResults.log
 status=${PIPESTATUS[0]}
 set -e
 summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log | tail -1 || true)

@@ -657,7 +657,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				return this;
 			if (serviceType == typeof(IProjectItemControlService) ||
 				serviceType == typeof(IPersistenceService) ||
-				serviceType == typeof(IProjectItemPersistenceService))
+				serviceType == typeof(IProjectItemPersistenceService) ||
+				serviceType == typeof(IFileLoadService) || serviceType == typeof(IFileService))
 				return m_services;
 			if (serviceType == typeof(IProtectionService))
 				return m_protectionService;
@@ -999,13 +1000,35 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		/// <summary>
 		/// Сервисы управления жизненным циклом и сохранением элемента.
 		/// </summary>
-		private sealed class Services : MarshalByRefObject, IProjectItemControlService, IPersistenceService, IProjectItemPersistenceService
+		private sealed class Services : MarshalByRefObject, IProjectItemControlService, IPersistenceService, IProjectItemPersistenceService, IFileService
 		{
 			private readonly LocalProjectItem m_owner;
 
 			public Services(LocalProjectItem owner)
 			{
 				m_owner = owner;
+			}
+
+			// Files of the item (sounds, pictures): relative names resolve against the folder of the item file, as
+			// RemoteProjectItem does on the server.
+			public byte[] LoadFile(string fileName)
+			{
+				return FileLoadServiceHelper.LoadFile(Path.GetDirectoryName(m_owner.FileName), fileName);
+			}
+
+			public bool IsFileExist(string fileName)
+			{
+				return FileLoadServiceHelper.IsFileExist(Path.GetDirectoryName(m_owner.FileName), fileName);
+			}
+
+			public void SaveFile(string fileName, byte[] content)
+			{
+				FileLoadServiceHelper.SaveFile(Path.GetDirectoryName(m_owner.FileName), fileName, content);
+			}
+
+			public string GetAbsolutePath(string fileName)
+			{
+				return FileLoadServiceHelper.GetAbsolutePath(fileName);
 			}
 
 			public void CompleteLoading()

@@ -277,8 +277,9 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
             IsDirty = true;
 
             // Every list change marks the sheet dirty, including changes that return early below
-            // without touching the clone.
-            if (e.NewIndex < 0 || e.NewIndex >= _serviceClone.Settings.Count) return;
+            // without touching the clone. Mono's BindingSource raises ListChanged from EndInit in
+            // InitializeComponent, before Load has made the clone.
+            if (_serviceClone == null || e.NewIndex < 0 || e.NewIndex >= _serviceClone.Settings.Count) return;
             
             switch (e.ListChangedType)
             {

@@ -276,9 +276,10 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
         private void OnListChanged(object sender, ListChangedEventArgs e)
         {
             // Set before the range check, so every list change marks the panel dirty, even one
-            // that returns early.
+            // that returns early. Mono's BindingSource raises ListChanged from EndInit in
+            // InitializeComponent, before Load has made the clone.
             IsDirty = true;
-            if (e.NewIndex < 0 || e.NewIndex >= _serviceClone.Settings.Count) return;
+            if (_serviceClone == null || e.NewIndex < 0 || e.NewIndex >= _serviceClone.Settings.Count) return;
 
             switch (e.ListChangedType)
             {

@@ -43,8 +43,64 @@ namespace Ralvatix.Tests.AlarmService
         }
     }
 
+    [Collection("Ralvatix.Tools.Host")]
+    public class AlarmTabsTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alarmtabs-" + Guid.NewGuid().ToString("N"));
+
+        public AlarmTabsTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>The reactions' tab forms: events protocol and alarm log open as shell documents, and a second open reuses and renames the tab.</summary>
+        [Fact]
+        public void EventsProtocolAndAlarmLogTabsOpenInTheShellAndAreReusedUnderTheItemsName()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "Tabs"));
+
+            Assert.Equal("EventsWindow:True:Item1.Events protocol", facts["eventsTab"]);
+            Assert.Equal("AlarmLogWindow:True:Item1.Alarm log", facts["alarmLogTab"]);
+        }
+    }
+
     public class AlarmWindowsRunner : AlarmServiceHostRunner
     {
+        /// <summary>Opens a tab twice through <paramref name="open"/>: the second call finds the tab by its id and renames it.</summary>
+        private string OpenTabTwice(Func<Control> open, Guid tabId)
+        {
+            Control first = open();
+            Ralvatix.InterfaceProvider.Interfaces.IWnd tab = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(tabId);
+            bool reused = ReferenceEquals(open(), first);
+            string text = tab == null ? "none" : first.GetType().Name + ":" + reused + ":" + tab.Text;
+            tab?.Close();
+            return text;
+        }
+
+        private void Tabs(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            Project.Instance.IsDesignMode = false;
+            UiThread.Run(delegate
+            {
+                using (Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Alarm test"))
+                {
+                    frame.Show();
+                    Application.DoEvents();
+                    Fact("eventsTab", OpenTabTwice(() => AlgorithmHelper.OpenTab(manager), Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmEventsProtocol.AlgorithmEventsProtocol.TabId));
+                    Fact("alarmLogTab", OpenTabTwice(() => AlgorithmHelper.OpenAlarmLogTab(manager), Ralvatix.ObjectModel.AlarmService.Algorithms.AlgorithmAlarmLog.AlgorithmAlarmLog.TabId));
+                }
+            });
+            Project.Instance.IsDesignMode = true;
+        }
+
         private void Windows(string folder, string file)
         {
             LocalProjectItem item = CreateProject(file);

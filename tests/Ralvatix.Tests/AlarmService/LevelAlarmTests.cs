@@ -53,6 +53,16 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["tagInFile"]);
         }
 
+        /// <summary>The script's PrintAlarms reads the alarm log and prints its document through the print controller.</summary>
+        [Fact]
+        public void PrintAlarmsReadsTheAlarmLogAndRunsItsDocument()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "PrintAlarms"));
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("none", facts["thrown"]);
+        }
+
         [Fact]
         public void TagVerbEditsWhichRolesMayAckItsCondition()
         {
@@ -111,6 +121,25 @@ namespace Ralvatix.Tests.AlarmService
             Thread.Sleep(200);
             Fact("written", File.Exists(csv));
             Fact("tagInFile", File.Exists(csv) && File.ReadAllText(csv).Contains("T1"));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void PrintAlarms(string folder, string file)
+        {
+            bool active;
+            LocalProjectItem item = RaiseLevelAlarm(folder, file, out active);
+            Fact("active", active);
+            try
+            {
+                // Sent to the default printer (.ci/run's CUPS queue); under Mono the page handler then stops at the
+                // header (libgdiplus measures in pixels whatever the page unit), so no page leaves.
+                AlarmServiceHelper.PrintAlarms(item);
+                Fact("thrown", "none");
+            }
+            catch (Exception e)
+            {
+                Fact("thrown", e);
+            }
             Project.Instance.IsDesignMode = true;
         }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.NotificationService;
 using Ralvatix.ObjectModel.NotificationService.Design;
+using Ralvatix.ObjectModel.NotificationService.Email;
 using Ralvatix.ObjectModel.NotificationService.Sms;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
@@ -51,12 +52,55 @@ namespace Ralvatix.Tests.NotificationService
         }
 
         [Fact]
-        public void SmsSettingsEditorPicksTheModemAndAddsARecipient()
+        public void SmsSettingsEditorPicksTheModemAndAddsARecipient_ItsButtonsTestTheModemAndReadTheBalance()
         {
             IDictionary<string, string> facts = Run("SmsSettingsEdit");
 
             Assert.Equal("Modem1", facts["modem"]);
             Assert.Equal("1", facts["recipients"]);
+            Assert.Equal("GSM device is connected", facts["test"]);
+            Assert.Equal("Balance 12.50", facts["balance"]);
+        }
+
+        [Fact]
+        public void ManagerEditShowsBothServicesGsmVerbAddsAModemAndVerifyFindsItsUnsetPortAndTheEmailFaults()
+        {
+            IDictionary<string, string> facts = Run("ManagerEditGsmVerify");
+
+            Assert.Equal("NotificationManagerSMSEditor,NotificationManagerMailEditor", facts["sheets"]);
+            Assert.Equal("GSM modem:", facts["devices"]);
+            Assert.Equal("EmailNotificationServiceTrouble,GSMDeviceInfoTrouble,SmtpServiceSettingsTrouble,SmtpServiceSettingsTrouble", facts["troubles"]);
+        }
+
+        [Fact]
+        public void ModemAndSmtpServerEditVerbsChangeThem()
+        {
+            IDictionary<string, string> facts = Run("DeviceAndServerEdit");
+
+            Assert.Equal("19200", facts["baudRate"]);
+            Assert.Equal("mail.plant.local", facts["host"]);
+        }
+
+        [Fact]
+        public void EmailSettingsEditorPicksTheServerAndAddsARecipient()
+        {
+            IDictionary<string, string> facts = Run("EmailSettingsEdit");
+
+            Assert.Equal("Srv2", facts["server"]);
+            Assert.Equal("ops@example.com", facts["recipients"]);
+        }
+
+        [Fact]
+        public void AlarmNotificationsPickTheirSettingsSetsAndOpenTheirEditorsInTheShell_LosingTheSetsIsReported()
+        {
+            IDictionary<string, string> facts = Run("NotificationVerbs");
+
+            Assert.Equal("Night", facts["smsSelected"]);
+            Assert.Equal("Ops", facts["emailSelected"]);
+            Assert.Equal("NotificationSMSControl", facts["smsEditor"]);
+            Assert.Equal("NotificationEmailControl", facts["emailEditor"]);
+            Assert.Contains("SMS notification settings 'Night' not found", facts["troubles"].Split('|'));
+            Assert.Contains("E-mail notification settings 'Ops' not found", facts["troubles"].Split('|'));
         }
     }
 
@@ -112,19 +156,156 @@ namespace Ralvatix.Tests.NotificationService
 
         private void SmsSettingsEdit(string file)
         {
+            using (var modem = new ScriptedModem())
+            {
+                LocalProjectItem item = CreateItem(file);
+                var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+                sms.GSMDevices.Add(new GSMDeviceInfo { Name = "Modem1", PortName = modem.PortName, BaudRate = 9600, TimeOutMilliseconds = 2000, BalanceRequestCommand = "*100#" });
+                var settings = new SMSNotificationSettings("Alarms");
+                sms.Settings.Add(settings);
+
+                EditWithOk<SMSNotificationSettingsEditor>(ViewController.GetViewController(settings), new Guid("CEDCF2AB-3F3A-4fcf-9EA1-2DF113250931"), editor =>
+                {
+                    ModalDriver.Field<ComboBox>(editor, "_comboBox_gsmDevice").SelectedIndex = 1;
+                    ModalDriver.Field<ToolStripButton>(editor, "_button_addRecipient").PerformClick();
+                    // The modem's Test and Balance buttons, as the user checks the modem at design time.
+                    ModalDriver.Field<Button>(editor, "_button_test").PerformClick();
+                    ModalDriver.Field<Button>(editor, "_button_balance").PerformClick();
+                    Fact("test", ModalDriver.Field<TextBox>(editor, "_textBox_test").Text);
+                    Fact("balance", ModalDriver.Field<TextBox>(editor, "_textBox_balance").Text);
+                });
+                Fact("modem", settings.GsmDeviceName);
+                Fact("recipients", settings.Recipients.Count());
+            }
+        }
+
+        private void ManagerEditGsmVerify(string file)
+        {
             LocalProjectItem item = CreateItem(file);
             var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
-            sms.GSMDevices.Add(new GSMDeviceInfo { Name = "Modem1", PortName = "COM7", BaudRate = 19200 });
-            var settings = new SMSNotificationSettings("Alarms");
-            sms.Settings.Add(settings);
-
-            EditWithOk<SMSNotificationSettingsEditor>(ViewController.GetViewController(settings), new Guid("CEDCF2AB-3F3A-4fcf-9EA1-2DF113250931"), editor =>
+            ViewController controller = ViewController.GetViewController(item.GetService(typeof(NotificationManager)));
+            UiThread.Run(delegate
             {
-                ModalDriver.Field<ComboBox>(editor, "_comboBox_gsmDevice").SelectedIndex = 1;
-                ModalDriver.Field<ToolStripButton>(editor, "_button_addRecipient").PerformClick();
+                ModalDriver.Run(() => controller.DoVerb(new Guid("{40CAF739-C3D0-40dd-911D-FE153BFFDA71}")),
+                    ModalDriver.On<PropertySheetsDialog>(dialog =>
+                    {
+                        Fact("sheets", string.Join(",", dialog.PropertySheetContainerControl.PropertySheets.Cast<Control>().Select(sheet => sheet.GetType().Name)));
+                        dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.Cancel));
+                    }));
             });
-            Fact("modem", settings.GsmDeviceName);
-            Fact("recipients", settings.Recipients.Count());
+
+            EditWithOk<GSMDevicesEditor>(controller, new Guid("DEDF4343-1AC0-4561-878D-B0483A27ECD1"),
+                editor => All(editor).OfType<ToolStrip>().First().Items[0].PerformClick());
+            Fact("devices", string.Join(",", sms.GSMDevices.Select(d => d.Name + ":" + d.PortName)));
+
+            // E-mail faults for the e-mail rule: a server without host and with a bad sender, a recipient with a bad address.
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv") { FromAddress = "scada" });
+            var settings = new EmailNotificationSettings("Ops");
+            settings.Recipients.Add(new EmailNotificationRecipient("Duty") { eMail = "ops@" });
+            email.Settings.Add(settings);
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            verification.TroubleGroups.Clear();
+            controller.DoVerb(ViewController.VerifyVerbId);
+            Fact("troubles", string.Join(",", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name).OrderBy(name => name)));
+        }
+
+        /// <summary>Runs the notification's Select verb and ticks <paramref name="settings"/> in its list.</summary>
+        private static void Select(object notification, Guid verb, string settings)
+        {
+            ModalDriver.Run(() => ViewController.GetViewController(notification).DoVerb(verb),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    All(dialog).OfType<ListView>().First().Items.Cast<ListViewItem>().First(entry => entry.Text == settings).Checked = true;
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                }));
+        }
+
+        private static string Edit(object notification)
+        {
+            ViewController.GetViewController(notification).DoVerb(Ralvatix.ObjectModel.ViewControllers.NotificationViewController.EditVerbId);
+            Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(notification);
+            string editor = window == null || window.Editor == null ? "none" : window.Editor.GetType().Name;
+            window?.Close();
+            return editor;
+        }
+
+        private void NotificationVerbs(string file)
+        {
+            LocalProjectItem item = CreateItem(file);
+            var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+            sms.Settings.Add(new SMSNotificationSettings("Day"));
+            sms.Settings.Add(new SMSNotificationSettings("Night"));
+            ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).Settings.Add(new EmailNotificationSettings("Ops"));
+            Ralvatix.ObjectModel.TaggedObject pump = Ralvatix.ObjectModel.TaggedObject.Create();
+            Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Pump", pump);
+            var smsNotification = new Ralvatix.ObjectModel.NotificationManaging.NotificationSms.NotificationSMS("Sms1", pump);
+            var emailNotification = new Ralvatix.ObjectModel.NotificationManaging.NotificationEmail.NotificationEmail("Mail1", pump);
+            pump.Notifications.Add(smsNotification);
+            pump.Notifications.Add(emailNotification);
+
+            UiThread.Run(delegate
+            {
+                using (Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Notifications test"))
+                {
+                    frame.Show();
+                    Application.DoEvents();
+                    Select(smsNotification, new Guid("6D6D799C-04B4-428d-9321-C367F22251A5"), "Night");
+                    Select(emailNotification, new Guid("9F7E44C4-E680-4355-A149-579A65136054"), "Ops");
+                    Fact("smsEditor", Edit(smsNotification));
+                    Fact("emailEditor", Edit(emailNotification));
+                }
+            });
+            Fact("smsSelected", string.Join(",", smsNotification.SMSsettings.Select(settings => settings.SettingsGroupName)));
+            Fact("emailSelected", string.Join(",", emailNotification.EmailSettings));
+
+            // The picked sets are deleted: verifying each notification names the set it lost.
+            sms.Settings.Remove(sms.Settings.Cast<ISmsNotificationSettings>().First(settings => settings.Name == "Night"));
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.Settings.Remove(email.Settings.Cast<IEmailNotificationSettings>().First());
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            verification.TroubleGroups.Clear();
+            verification.Verify(new object[] { smsNotification, emailNotification });
+            Fact("troubles", string.Join("|", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.Name)));
+        }
+
+        private void DeviceAndServerEdit(string file)
+        {
+            LocalProjectItem item = CreateItem(file);
+            var device = new GSMDeviceInfo { Name = "Modem1", PortName = "COM7", BaudRate = 9600 };
+            ((ISmsNotificationService)item.GetService(typeof(ISmsNotificationService))).GSMDevices.Add(device);
+            var server = new SMTPServerSettings("Srv");
+            ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).SMTPServers.Add(server);
+
+            EditWithOk<GSMDeviceInfoEditor>(ViewController.GetViewController(device), new Guid("018E235D-1C0F-4703-A9E4-891B343577F7"),
+                editor => ModalDriver.Field<NumericUpDown>(editor, "_numeric_baudRate").Value = 19200);
+            EditWithOk<SmtpServerInfoEditor>(ViewController.GetViewController(server), new Guid("325C0336-19D1-4609-B20B-436310DA2E40"),
+                editor => ModalDriver.Field<TextBox>(editor, "_textBoxSmtpServerName").Text = "mail.plant.local");
+            Fact("baudRate", device.BaudRate);
+            Fact("host", server.SmtpServerName);
+        }
+
+        private void EmailSettingsEdit(string file)
+        {
+            LocalProjectItem item = CreateItem(file);
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv1"));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv2"));
+            var settings = new EmailNotificationSettings("Ops");
+            email.Settings.Add(settings);
+
+            EditWithOk<EmailNotificationSettingsEditor>(ViewController.GetViewController(settings), new Guid("A7F2829D-E9E2-4a2b-87FC-C0DB82EA8583"), editor =>
+            {
+                ModalDriver.Field<ComboBox>(editor, "_comboBox_smtp").SelectedIndex = 2;
+                ModalDriver.Field<ToolStripButton>(editor, "_button_add").PerformClick();
+                var recipient = (EmailNotificationRecipient)ModalDriver.Field<BindingSource>(editor, "_bindingSource_recipients").Current;
+                recipient.Name = "Duty";
+                recipient.eMail = "ops@example.com";
+            });
+            Fact("server", settings.SMTPServerName);
+            Fact("recipients", string.Join(",", settings.Recipients.Select(r => r.eMail)));
         }
     }
 }

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.NotificationService.Email;
@@ -44,6 +47,7 @@ namespace Ralvatix.Tests.NotificationService
             return HostRunner.InDomain<NotificationHostRunner>(runner => runner.Run(folder, scenario));
         }
 
+        /// <summary>The server refuses the first attempt: the runtime's retry delivers the message.</summary>
         [Fact]
         public void ScriptFacadeSendsEmailThroughTheItemsSmtpServerAtRuntime()
         {
@@ -128,7 +132,7 @@ namespace Ralvatix.Tests.NotificationService
 
         public string[] Run(string folder, string scenario)
         {
-            Fact("init", StartHost(folder, "Notification", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.NotificationService"));
+            Fact("init", StartHost(folder, "Notification", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.Tools.Scripting", "Ralvatix.ObjectModel.NotificationService"));
 
             return RunScenario(folder, scenario);
         }
@@ -187,16 +191,43 @@ namespace Ralvatix.Tests.NotificationService
             }
         }
 
+        /// <summary>A server in front of the sink that refuses the first connection (421) and hands the later ones on.</summary>
+        private static TcpListener RefuseOnce(SmtpSink sink)
+        {
+            var front = new TcpListener(IPAddress.Loopback, 0);
+            front.Start();
+            new Thread(delegate()
+            {
+                try
+                {
+                    using (TcpClient refused = front.AcceptTcpClient())
+                        refused.GetStream().Write(Encoding.ASCII.GetBytes("421 busy\r\n"), 0, 10);
+                    while (true)
+                    {
+                        TcpClient client = front.AcceptTcpClient();
+                        var upstream = new TcpClient("127.0.0.1", sink.Port);
+                        client.GetStream().CopyToAsync(upstream.GetStream());
+                        upstream.GetStream().CopyToAsync(client.GetStream());
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            return front;
+        }
+
         private void Email(string file)
         {
             using (var sink = new SmtpSink())
             {
+                TcpListener front = RefuseOnce(sink);
                 LocalProjectItem item = CreateProject(file);
                 var service = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
                 Fact("service", service.GetType().Name);
                 service.SMTPServers.Add(new SMTPServerSettings("Srv")
                 {
-                    SmtpServerName = "127.0.0.1", SmtpServerPort = sink.Port, SmtpLogin = "scada", SmtpPassword = "secret",
+                    SmtpServerName = "127.0.0.1", SmtpServerPort = ((IPEndPoint)front.LocalEndpoint).Port, SmtpLogin = "scada", SmtpPassword = "secret",
                     FromAddress = "scada@example.com"
                 });
                 Fact("designRuntime", service.GetService(typeof(IEmailNotificationRuntime)) != null);
@@ -215,6 +246,7 @@ namespace Ralvatix.Tests.NotificationService
                 }
                 Fact("delivered", delivered);
                 Fact("unknownServer", Catch(() => EmailNotificationHelper.AddEmailMessage(item, "NoSuchServer", false, "ops@example.com", "s", "b", 0, false)));
+                front.Stop();
             }
         }
 

@@ -11,7 +11,12 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.ObjectModel.AttributeManaging.Design;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
+using Ralvatix.Tools.NameTemplates;
+using Ralvatix.Tools.SortFilterSelect;
+using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers;
 using Xunit;
@@ -43,14 +48,25 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
-        public void UnsavedChangesBringTheSavePrompt_CancelKeepsTheProjectOpen_AnOldItemIsWarned()
+        public void UnsavedChangesBringTheSavePrompt_CancelKeepsTheProjectOpen_YesSavesBehindTheProgressWindow_AnOldItemIsWarned()
         {
             IDictionary<string, string> facts = Run("Prompts");
 
             Assert.Equal("True:0", facts["cleanCloses"]);
             Assert.Equal("False:1", facts["dirtyAsksAndCancelKeepsOpen"]);
+            Assert.Equal("True:2:True:False:False", facts["yesSavesBehindTheProgressWindow"]);
             Assert.Equal("True", facts["oldVersion"]);
-            Assert.Equal("2", facts["oldVersionWarned"]);
+            Assert.Equal("3", facts["oldVersionWarned"]);
+        }
+
+        [Fact]
+        public void GroupCommandsRenameObjectsByATemplateAsOneUndoStep_AndFillAnAttributeOnManyTags()
+        {
+            IDictionary<string, string> facts = Run("GroupCommands");
+
+            Assert.Equal("Pump0,Pump1,Pump2", facts["renamed"]);
+            Assert.Equal("A,B,C", facts["renameUndone"]);
+            Assert.Equal("5,5,5", facts["filled"]);
         }
 
         [Fact]
@@ -351,14 +367,19 @@ namespace Ralvatix.Tests.ObjectModel
             UiThread.Run(delegate
             {
                 var shown = new List<string>();
+                bool saveAnswered = false, savingShown = false;
                 using (var timer = new Timer { Interval = 50 })
                 {
                     timer.Tick += delegate
                     {
+                        savingShown |= Application.OpenForms.OfType<SavingProgressForm>().Any(form => form.Visible);
                         foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToArray())
                         {
                             shown.Add(form.GetType().Name);
-                            form.Close();
+                            if (saveAnswered)
+                                form.DialogResult = DialogResult.Yes;
+                            else
+                                form.Close();
                         }
                     };
                     timer.Start();
@@ -368,6 +389,11 @@ namespace Ralvatix.Tests.ObjectModel
                     Fact("cleanCloses", PromptHelpers.IsCloseProject() + ":" + shown.Count);
                     Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("Obj", TaggedObject.Create());
                     Fact("dirtyAsksAndCancelKeepsOpen", PromptHelpers.IsCloseProject() + ":" + shown.Count);
+                    // "Yes": saved behind the saving progress window (058), which closes when the save is done.
+                    saveAnswered = true;
+                    Fact("yesSavesBehindTheProgressWindow", PromptHelpers.IsCloseProject() + ":" + shown.Count + ":" + savingShown + ":" + Project.Instance.IsDirty
+                        + ":" + Application.OpenForms.OfType<SavingProgressForm>().Any());
+                    saveAnswered = false;
                     // An item read from a file of an older version (its internal version is what the file held).
                     typeof(LocalProjectItem).GetField("m_projectItemInternalVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, "0.1");
                     Fact("oldVersion", PromptHelpers.IsProjectItemOldVersion(item));
@@ -375,6 +401,52 @@ namespace Ralvatix.Tests.ObjectModel
                     Fact("oldVersionWarned", shown.Count);
                     timer.Stop();
                 }
+            });
+        }
+
+        /// <summary>Job 12: the group commands the collection views register for objects and tags, on their selected view controllers.</summary>
+        private void GroupCommands(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ObjectTreeNode root = Root(item, TaggedObjectPrimaryTree.TreeId);
+            List<ObjectTreeNode> nodes = new[] { "A", "B", "C" }.Select(name => root.AddTaggedObject(name, TaggedObject.Create())).ToList();
+            List<TagDescriptor> tags = nodes.Select(node =>
+            {
+                var tag = new TagDescriptor("T", type);
+                ((ITaggedObjectTreeNode)node).StoredObject.TagDescriptors.Add(tag);
+                return tag;
+            }).ToList();
+            Func<string> names = () => string.Join(",", nodes.Select(node => node.Name));
+            Func<string> values = () => string.Join(",", nodes.Select(node => ((ITaggedObjectTreeNode)node).DataAccess.GetValue("T", "Value").AsDouble));
+            IGroupAction rename = GroupActionRegistrator.GetGroupActions(new TaggedObjectFilter()).Single();
+            IGroupAction fill = GroupActionRegistrator.GetGroupActions(new TagDescriptorFilter()).Single();
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => rename.DoAction(nodes.Select(node => ViewController.GetViewController(node)).ToList()), ModalDriver.On<NameTemplatesForm>(form =>
+                {
+                    ModalDriver.Field<TextBox>(ModalDriver.Field<NameTemplateControl>(form, "nameTemplateControl1"), "_tbxTemplate").Text = "Pump{1}";
+                    ModalDriver.Click(ModalDriver.Field<Button>(form, "_btnOk"));
+                }));
+                Fact("renamed", names());
+                Undo();
+                Fact("renameUndone", names());
+
+                // Under Mono the Save button's DialogResult closes the form before its click applies the edits,
+                // so the form asks whether to save them: "Yes" applies them.
+                ModalDriver.Run(() => fill.DoAction(tags.Select(tag => ViewController.GetViewController(tag)).ToList()), new ModalDriver.Step
+                {
+                    Find = () => Application.OpenForms.OfType<AttributesFillForm>().LastOrDefault(form => form.Visible),
+                    Act = form =>
+                    {
+                        foreach (DataGridViewRow row in ModalDriver.Field<DataGridView>(form, "_dataGridView").Rows)
+                            row.Cells["Value"].Value = "5";
+                        ModalDriver.Click(ModalDriver.Field<Button>(form, "_button_save"));
+                    }
+                }, ModalDriver.Answer(DialogResult.Yes));
+                Fact("filled", values());
             });
         }
 

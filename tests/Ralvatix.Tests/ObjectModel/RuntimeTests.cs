@@ -5,13 +5,18 @@ using System.Linq;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ConditionManaging;
+using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.ConditionManaging.Wizards;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationSound;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Alarms;
+using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.Scripting.Arguments;
+using Ralvatix.Tools.Sound;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Security;
 using Xunit;
@@ -52,6 +57,16 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("False", facts["acked"]);
             Assert.Equal("ProjectSecurityException", facts["guestAck"]);
             Assert.Equal("True", facts["ackedByOperator"]);
+        }
+
+        [Fact]
+        public void ActiveAlarmStartsItsSoundNotificationWithTheItemsSoundFile_AckStopsIt()
+        {
+            IDictionary<string, string> facts = Run("Sound");
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("True:RIFF:Item1.Tank.Beep", facts["playing"]);
+            Assert.Equal("False", facts["afterAck"]);
         }
 
         [Fact]
@@ -268,6 +283,47 @@ namespace Ralvatix.Tests.ObjectModel
             security.LoginUser(true, "127.0.0.1", Project.Instance.ClientId, "op", SecurityHelper.HashPassword("op1".ToCharArray()));
             services.AckCondition(node, "T1", condition, "op", "seen");
             Fact("ackedByOperator", node.ConditionsAccess.GetCondition("T1", "Level").Acked);
+            Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>Job 25 (sound half): a sound notification on the level alarm, bound by its argument as the editors bind it.</summary>
+        private void Sound(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            string wav = Path.Combine(Path.GetDirectoryName(file), "sounds", "alarm.wav");
+            Directory.CreateDirectory(Path.GetDirectoryName(wav));
+            File.WriteAllBytes(wav, System.Text.Encoding.ASCII.GetBytes("RIFF...."));
+            var sound = (NotificationSound)WizardBase.GetWizards(NewNotificationWizard.WizardCategory).OfType<NewNotificationSoundWizard>().Single()
+                .AddItem("Beep", node.StoredObject);
+            // The editor's "file" choice: this sound rather than the one of the alarm's severity.
+            sound.FromSeverityDictionary = false;
+            sound.FileNameSound = wav;
+            TagDescriptor tag = node.StoredObject.TagDescriptors["T1"];
+            sound.ArgumentEngine.Arguments.Add(new ArgumentBuilder(new Argument("Alarm", AttributeValue.TypeCode.Object))
+            {
+                ObjectBinder = new AlarmConditionBinder(AlarmConditionLocator.Load(tag, "Level", node, PathType.Absolute), new ExchangeStrategy())
+            }.ToArgument());
+
+            Project.Instance.IsDesignMode = false;
+            SetLimits(node);
+            // A normal value first: the condition's first quality change is not notified.
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
+            WaitActive(node, false);
+            Thread.Sleep(300);
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+            IAlarmCondition condition = WaitActive(node, true);
+            Fact("active", condition.Active);
+            var tasks = (System.Collections.IDictionary)typeof(NotificationSound).GetField("m_dictionarySoundTask", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sound);
+            for (int i = 0; i < 50 && tasks.Count == 0; i++)
+                Thread.Sleep(100);
+            SoundTask task = tasks.Values.Cast<SoundTask>().Single();
+            Fact("playing", item.IsExistTask(task) + ":" + File.ReadAllText(task.FileName).Substring(0, 4) + ":" + task.ProducerName);
+            var services = (IAlarmAcknowledgementService)item.GetService(typeof(IAlarmAcknowledgementService));
+            services.AckCondition(node, "T1", condition, "op", "seen");
+            for (int i = 0; i < 50 && item.IsExistTask(task); i++)
+                Thread.Sleep(100);
+            Fact("afterAck", item.IsExistTask(task));
             Project.Instance.IsDesignMode = true;
         }
 

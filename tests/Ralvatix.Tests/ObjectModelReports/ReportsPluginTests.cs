@@ -132,6 +132,49 @@ namespace Ralvatix.Tests.ObjectModelReports
         }
 
         [Fact]
+        public void RuntimePublishesIntoTheReportsFolderPathAndAnUnreachableFtpServerBecomesAnAlarmEvent()
+        {
+            IDictionary<string, string> facts = Run("Publish");
+
+            Assert.Equal(Path.Combine("Obj1", "Rep1.xml"), facts["published"]);
+            Assert.Equal("True", facts["ftpEvent"]);
+        }
+
+        [Fact]
+        public void ManagerEditVerbShowsTheStoragePrinterEmailFolderAndFtpPages()
+        {
+            IDictionary<string, string> facts = Run("ManagerSettings");
+
+            Assert.Equal("ReportSnapshotAccessEditor,PrinterOptionsCollectionControl,EmailingOptionsCollectionControl,FolderPublishCollectionControl,FtpPublishCollectionControl", facts["pages"]);
+        }
+
+        [Fact]
+        public void ScriptBrowserOpensThePresentationsScriptInTheShell()
+        {
+            IDictionary<string, string> facts = Run("ScriptBrowser");
+
+            Assert.Equal("ScriptTextEditorView", facts["editor"]);
+        }
+
+        [Fact]
+        public void CreateToolsWindowCommandShowsTheReportToolbox()
+        {
+            IDictionary<string, string> facts = Run("ToolsWindow");
+
+            Assert.Equal("Toolbox", facts["tools"]);
+        }
+
+        [Fact]
+        public void DataSourcesPanelFollowsTheOpenReportDesigner()
+        {
+            IDictionary<string, string> facts = Run("DataSourcesPanel");
+
+            Assert.Equal("True", facts["shown"]);
+            Assert.Equal("True", facts["followsEditor"]);
+            Assert.Equal("True", facts["emptyAfterClose"]);
+        }
+
+        [Fact]
         public void ScheduleTicksSaveSnapshotsOnlyAtRuntime()
         {
             IDictionary<string, string> facts = Run("Schedule");
@@ -309,6 +352,112 @@ namespace Ralvatix.Tests.ObjectModelReports
             Fact("atRuntime", count);
             System.Threading.Thread.Sleep(1500);
             Fact("stoppedAfterRuntime", manager.GetDataSnaphotsCount(report) == count);
+        }
+
+        private void DataSourcesPanel(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                    {
+                        controller.DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId);
+                        System.Windows.Forms.Application.DoEvents();
+                        controller.DoVerb((Guid)controller.GetType().GetField("ShowDataSourcesVerbId").GetValue(null));
+                    }
+                    var panel = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(DataSourcesView.Instance);
+                    Fact("shown", panel != null && panel.IsOpen);
+                    object provider = report.Report.GetService(typeof(Ralvatix.Tools.DataSources.IDataSourcesAndParametersDescriptorsProvider));
+                    Fact("followsEditor", provider != null && DataSourcesView.Instance.ReportDataSourceEditor.Provider == provider);
+                    string cookie = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId.ToString() + report.GetHashCode();
+                    Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(cookie).Close();
+                    System.Windows.Forms.Application.DoEvents();
+                    Fact("emptyAfterClose", DataSourcesView.Instance.ReportDataSourceEditor.Provider == null);
+                    panel?.Close();
+                }
+            });
+        }
+
+        private void ToolsWindow(string file)
+        {
+            LocalProjectItem item;
+            CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    // The View menu's "Create tools window" command, as the shell runs it.
+                    Ralvatix.InterfaceProvider.Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateToolsWindowCommandId);
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(ToolsView.Instance);
+                    Fact("tools", window == null || !window.IsOpen ? "none" : string.Join(",", FindAll<System.Windows.Forms.Control>(window.Control)
+                        .Where(control => control == ToolsView.Instance.ToolBox).Select(control => control.GetType().Name)));
+                    window?.Close();
+                }
+            });
+        }
+
+        private void ScriptBrowser(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    // As 060's script browser shows a script: through the helper registered for the client's type.
+                    Ralvatix.Tools.Scripting.BrowseScripts.ScriptClientRegistrator.GetHelper(typeof(ReportPresentation)).ShowScript(report, null);
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(report.ScriptModule);
+                    Fact("editor", window == null || window.Editor == null ? "none" : window.Editor.GetType().Name);
+                    window?.Close();
+                }
+            });
+        }
+
+        private void ManagerSettings(string file)
+        {
+            LocalProjectItem item;
+            CreateReport(file, out item);
+            var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(item.GetService(typeof(IReportManager)));
+            UiThread.Run(() => Programs.ModalDriver.Run(() => controller.DoVerb(controller.DefaultVerb),
+                Programs.ModalDriver.On<Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.PropertySheetsDialog>(dialog =>
+                {
+                    Fact("pages", string.Join(",", dialog.PropertySheetContainerControl.PropertySheets.Cast<System.Windows.Forms.Control>().Select(page => page.GetType().Name)));
+                    dialog.BeginInvoke((System.Windows.Forms.MethodInvoker)(() => dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel));
+                })));
+        }
+
+        private void Publish(string folder, string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            string output = Path.Combine(folder, "published");
+            DateTime start = DateTime.UtcNow.AddMinutes(-1);
+            Project.Instance.IsDesignMode = false;
+            // As a report script publishes its newest snapshot: into a folder, and to an FTP server that is not there.
+            report.SaveDataSnapshot();
+            report.FolderPublish(0, output, "{ReportFolder}{ReportName}", "Xml");
+            report.FtpPublish(0, true, "127.0.0.1:1", "scada", "secret", "reports", "{ReportName}", "Xml");
+            bool ftpEvent = false;
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while ((!ftpEvent || !Directory.Exists(output)) && watch.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                System.Threading.Thread.Sleep(200);
+                ftpEvent = Ralvatix.ObjectModel.AlarmServiceInterfaces.AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddMinutes(1))
+                    .Any(e => e.SourceID != null && e.SourceID.EndsWith("Rep1"));
+            }
+            Project.Instance.IsDesignMode = true;
+            Fact("published", Directory.Exists(output) ? string.Join(",", Directory.GetFiles(output, "*", SearchOption.AllDirectories)
+                .Select(path => path.Substring(output.Length + 1))) : "none");
+            Fact("ftpEvent", ftpEvent);
         }
 
         private void Script(string file)

@@ -23,9 +23,9 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get 
       {
-        // When the attribute is absent the stored default is returned, so the unbox yields an
-        // empty Guid only if such a default is supplied.
-        return (Guid)this["formId"];
+        // When the attribute is absent, Mono returns no default for it (the .NET Framework an
+        // empty Guid): an absent id reads as empty.
+        return (Guid)(this["formId"] ?? Guid.Empty);
       }
       set
       {
