@@ -290,7 +290,8 @@ namespace Ralvatix.ObjectModel.WebServices
 
             switch (state)
             {
-                case ProjectItemState.Starting:
+                case ProjectItemState.Binding:
+                    // Before the tag sources start (Starting): they open their endpoints on this runtime and script assembly.
                     RunScripts(null);
                     m_Runtime = new WebSvcManagerRuntime(this);
                     m_Runtime.Start();

@@ -378,6 +378,8 @@ namespace Ralvatix.SCADA.WebControl
                 if (m_isDisposed)
                     throw new ObjectDisposedException(Strings.WebControlApplicationDisposed);
 
+                // The user signs in to the server's own view of the project too, which the listings check (CheckUserName).
+                GetRemoteProjectManager(dataSource, sessionId).Project.LogIn(userName, userPassword, Guid.NewGuid(), sessionId);
                 var session = GetWebClientSession(dataSource, sessionId);
 
 				try {
@@ -404,6 +406,7 @@ namespace Ralvatix.SCADA.WebControl
                 if (m_isDisposed)
                     throw new ObjectDisposedException(Strings.WebControlApplicationDisposed);
 
+                GetRemoteProjectManager(dataSource, sessionId).Project.LogIn(userName, userPassword, Guid.NewGuid(), sessionId);
                 var session = GetWebClientSession(dataSource, sessionId);
 
                 try

@@ -64,8 +64,9 @@ namespace Ralvatix.SCADA.WebControl.Site
                         SetRefreshTimeByDefaault();
                         LocalizePage();
                         RefreshTree();
-                        SelectRootNode();
+                        // Before the root is selected: Mono's TreeView raises SelectedNodeChanged (-> UpdateGrid) on Select().
                         LoadPropertiesList();
+                        SelectRootNode();
                         UpdateGrid();
 
                         Title = Strings.ActiveAlarmsPage;

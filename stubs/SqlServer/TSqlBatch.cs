@@ -258,7 +258,11 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
                 string statement = Convert.ToString(parameters[0].Value.Value);
                 foreach (var parameter in parameters.Skip(2))
                     m_variables[parameter.Key] = parameter.Value;
+                // As in SQL Server, SET options made inside the dynamic batch end with it.
+                bool formatOnly = m_formatOnly, browse = m_browse;
                 Run(statement, output);
+                m_formatOnly = formatOnly;
+                m_browse = browse;
                 WriteOutputParameters(parameters.Skip(2).ToList(), 2);
             }
             else
@@ -286,6 +290,8 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
         public void RunTransactionRequest(TdsReader reader, TdsWriter output)
         {
             int request = reader.UShort();
+            if (Environment.GetEnvironmentVariable("SQLSERVER_STANDIN_TRACE") != null)
+                Console.Error.WriteLine("SqlServer stand-in: transaction request " + request);
             try
             {
                 switch (request)
@@ -502,7 +508,8 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
             result.BaseTables = new string[count];
             result.BaseColumns = new string[count];
             result.Keys = new bool[count];
-            const string sql = "SELECT c.relname, a.attname, EXISTS (SELECT 1 FROM pg_index i WHERE i.indrelid = c.oid AND i.indisprimary AND a.attnum = ANY (i.indkey)) "
+            result.Identities = new bool[count];
+            const string sql = "SELECT c.relname, a.attname, EXISTS (SELECT 1 FROM pg_index i WHERE i.indrelid = c.oid AND i.indisprimary AND a.attnum = ANY (i.indkey)), a.attidentity <> '' "
                                + "FROM pg_class c JOIN pg_attribute a ON a.attrelid = c.oid WHERE c.oid = @t AND a.attnum = @n";
             for (int i = 0; i < count; i++)
             {
@@ -519,6 +526,7 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
                             result.BaseTables[i] = reader.GetString(0);
                             result.BaseColumns[i] = reader.GetString(1);
                             result.Keys[i] = reader.GetBoolean(2);
+                            result.Identities[i] = reader.GetBoolean(3);
                         }
                     }
                 }

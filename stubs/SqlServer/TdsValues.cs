@@ -312,10 +312,11 @@ namespace SqlServer
             public uint[] TableOids;
             public short[] ColumnNumbers;
             public readonly List<object[]> Rows = new List<object[]>();
-            /// <summary>Per column: base table name, base column name, key flag (set for browse mode).</summary>
+            /// <summary>Per column: base table name, base column name, key and identity flags (set for browse mode).</summary>
             public string[] BaseTables;
             public string[] BaseColumns;
             public bool[] Keys;
+            public bool[] Identities;
         }
 
         public static Result Read(NpgsqlDataReader reader, bool metadataOnly, bool browse, Dictionary<string, string> names)
@@ -370,7 +371,7 @@ namespace SqlServer
             for (int i = 0; i < count; i++)
             {
                 output.Int(0);
-                output.UShort(0x0009);
+                output.UShort(result.Identities != null && result.Identities[i] ? 0x0019 : 0x0009);
                 TypeInfo(output, result.Columns[i]);
                 output.BVarChar(result.Names[i]);
             }

@@ -29,7 +29,19 @@ namespace TD.SandDock
 		public TabPage SelectedPage
 		{
 			get { return SelectedTab as TabPage; }
-			set { SelectedTab = value; }
+			set
+			{
+				// WinForms selects the first page as it is added; setting that page still reports it, as the
+				// caller (019 CollectionEditorControl, which ignores the report while it adds pages) expects.
+				if (value != null && value == SelectedTab)
+				{
+					OnSelectedPageChanged(EventArgs.Empty);
+				}
+				else
+				{
+					SelectedTab = value;
+				}
+			}
 		}
 
 		protected override void OnControlAdded(ControlEventArgs e)
@@ -64,6 +76,11 @@ namespace TD.SandDock
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
 			base.OnSelectedIndexChanged(e);
+			OnSelectedPageChanged(e);
+		}
+
+		private void OnSelectedPageChanged(EventArgs e)
+		{
 			if (SelectedPageChanged != null)
 			{
 				SelectedPageChanged(this, e);

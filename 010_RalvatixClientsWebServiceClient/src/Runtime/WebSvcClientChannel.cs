@@ -167,7 +167,18 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
       BeforeExecute();
       // Reflection writes ref and out values back into the same array, so the caller receives them
       // through the ref parameter. Service exceptions arrive wrapped in TargetInvocationException.
-      result = m_NativeChannelType.InvokeMember(nameOperation, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, m_NativeChannel, parameters);
+      // The call blocks this thread, and Mono's HTTP transport awaits inside it: a caller's (window) context would get
+      // that continuation posted back to this blocked thread and the call would never return, so it runs without one.
+      SynchronizationContext context = SynchronizationContext.Current;
+      SynchronizationContext.SetSynchronizationContext(null);
+      try
+      {
+        result = m_NativeChannelType.InvokeMember(nameOperation, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, m_NativeChannel, parameters);
+      }
+      finally
+      {
+        SynchronizationContext.SetSynchronizationContext(context);
+      }
     }
 
     /// <summary>

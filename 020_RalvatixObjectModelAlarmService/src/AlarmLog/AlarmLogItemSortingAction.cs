@@ -24,8 +24,8 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             {
                 string name = columnType.ToString();
                 m_actions[name] = columnType == AlarmLogItemColumnType.LastChangingTime || columnType == AlarmLogItemColumnType.LastAckTime
-                    ? (ActionBase)new DateTimeSortingAction { PropertyName = name }
-                    : new TextSortingAction { PropertyName = name };
+                    ? (ActionBase)new ItemDateTimeSortingAction { PropertyName = name }
+                    : new ItemTextSortingAction { PropertyName = name, Manager = manager };
             }
         }
 
@@ -45,6 +45,30 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             var result = (AlarmLogItemSortingAction)base.Clone();
             result.m_actions = m_actions.ToDictionary(entry => entry.Key, entry => (ActionBase)entry.Value.Clone());
             return result;
+        }
+
+        /// <summary>Compares two alarms (as the alarms source sorts them) by the time of the column.</summary>
+        [Serializable]
+        private class ItemDateTimeSortingAction : DateTimeSortingAction
+        {
+            public override int Compare(object x, object y)
+            {
+                var column = (AlarmLogItemColumnType)Enum.Parse(typeof(AlarmLogItemColumnType), PropertyName);
+                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetObjectValue(column), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetObjectValue(column));
+            }
+        }
+
+        /// <summary>Compares two alarms by the text of the column.</summary>
+        [Serializable]
+        private class ItemTextSortingAction : TextSortingAction
+        {
+            public IAlarmManager Manager { get; set; }
+
+            public override int Compare(object x, object y)
+            {
+                var column = (AlarmLogItemColumnType)Enum.Parse(typeof(AlarmLogItemColumnType), PropertyName);
+                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetStringValue(column, Manager), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetStringValue(column, Manager));
+            }
         }
     }
 }

@@ -262,12 +262,11 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.ViewControllers
                     {
                         foreach (var wrongTag in wrongTags)
                         {
-                            // Removal is looked up by operation id in the connector's own tags
-                            // only, so wrong tags found in sibling groups stay in place.
-                            var tag = connector.TagDescriptors.OfType<WebServiceTagDescriptor>().FirstOrDefault(t => t.WebSvcOperationId == wrongTag.WebSvcOperationId);
-                            if (tag != null)
+                            // Each wrong tag is removed from the group that holds it, the connector or one of its groups.
+                            var group = webServiceGroups.FirstOrDefault(g => g.TagDescriptors.Contains(wrongTag));
+                            if (group != null)
                             {
-                                connector.TagDescriptors.Remove(tag);
+                                group.TagDescriptors.Remove(wrongTag);
                                 LongProcessUI.DoStep();
                             }
                         }

@@ -21,7 +21,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
 	/// <summary>
 	/// Исполняемая точка поключения WideTrack веб-сервиса
 	/// </summary>
-	internal class WtWebSvcRuntimeEndpoint : WebSvcRuntimeEndpointAsync
+	internal class WtWebSvcRuntimeEndpoint : WebSvcRuntimeEndpointAsync, IWebSvcRuntimeEndpoint
 	{
 		/// <summary>
 		/// Контекст времени выполнения операций WideTrack веб-сервиса

@@ -63,6 +63,17 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("none", facts["thrown"]);
         }
 
+        /// <summary>The alarm log window, as a reaction opens it, lists two raised alarms sorted by their change time (the alarms source sorts with the log's own comparer).</summary>
+        [Fact]
+        public void AlarmLogWindowSortsTheAlarmsByTheirChangeTime()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "AlarmLogSorting"));
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("T1,T2", facts["shown"]);
+            Assert.Equal("True", facts["sorted"]);
+        }
+
         [Fact]
         public void TagVerbEditsWhichRolesMayAckItsCondition()
         {
@@ -121,6 +132,32 @@ namespace Ralvatix.Tests.AlarmService
             Thread.Sleep(200);
             Fact("written", File.Exists(csv));
             Fact("tagInFile", File.Exists(csv) && File.ReadAllText(csv).Contains("T1"));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void AlarmLogSorting(string folder, string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(folder, file, out item);
+            node.StoredObject.TagDescriptors.Add(new TagDescriptor("T2", node.StoredObject.TagDescriptors.First().TagDescriptorType));
+            Project.Instance.IsDesignMode = false;
+            foreach (string tag in new[] { "T2", "T1" })
+                node.DataAccess.SetValue(tag, "H", new AttributeValue(80f));
+            foreach (string tag in new[] { "T1", "T2" })
+            {
+                node.DataAccess.SetValue(tag, "Value", new AttributeValue(85f));
+                for (int i = 0; i < 50 && !node.ConditionsAccess.GetCondition(tag, "Level").Active; i++)
+                    Thread.Sleep(100);
+            }
+            Fact("active", node.ConditionsAccess.GetCondition("T2", "Level").Active);
+            UiThread.Run(delegate
+            {
+                Control window = AlgorithmHelper.OpenAlarmLogWindow((IAlarmManager)item.GetService(typeof(IAlarmManager)));
+                var alarms = (Ralvatix.ObjectModel.DataBase.AlarmLogItem[])window.GetType().GetProperty("Alarms").GetValue(window);
+                Fact("shown", string.Join(",", alarms.Select(alarm => alarm.TagName).OrderBy(tag => tag)));
+                Fact("sorted", alarms.Zip(alarms.Skip(1), (a, b) => a.LastChangingTime <= b.LastChangingTime).All(ordered => ordered));
+                window.FindForm()?.Close();
+            });
             Project.Instance.IsDesignMode = true;
         }
 

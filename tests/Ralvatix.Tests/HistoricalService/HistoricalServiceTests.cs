@@ -109,6 +109,16 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void PenListInTheProjectBrowserSortsByNameAndFiltersByGroup()
+        {
+            IDictionary<string, string> facts = Run("PenList");
+
+            Assert.Equal("Item1.Obj1:T.Value/G,Item1.A:T.Value/H", facts["listed"]);
+            Assert.Equal("Item1.A:T.Value/H,Item1.Obj1:T.Value/G", facts["sorted"]);
+            Assert.Equal("Item1.Obj1:T.Value/G", facts["filtered"]);
+        }
+
+        [Fact]
         public void VerifyReportsThePensWhoseAttributeIsGone()
         {
             IDictionary<string, string> facts = Run("Verify");
@@ -449,6 +459,52 @@ namespace Ralvatix.Tests.HistoricalService
                     Fact("pensControl", pens.Controls.Count > 0);
                 }
             });
+        }
+
+        /// <summary>Job 15 (pen sort/filter): the pens of the "Historical manager" node in the project browser's list pane (019's
+        /// collection view); a left click on the Name column's sort button orders them by the pen sorter, one on the group column's
+        /// filter button keeps the pens whose group matches the mask its filter holds.</summary>
+        private void PenList(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            TaggedObject other = TaggedObject.Create();
+            other.TagDescriptors.Add(new TagDescriptor("T", ((ITaggedObjectTreeNode)node).StoredObject.TagDescriptors["T"].TagDescriptorType));
+            ObjectTreeNode second = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("A", other);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", AddGroup(manager, "G", Guid.Empty).Id));
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(second), "T", "Value", AddGroup(manager, "H", Guid.Empty).Id));
+            UiThread.Run(delegate
+            {
+                using (var form = new System.Windows.Forms.Form { Width = 900, Height = 600 })
+                {
+                    var browser = new Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl(Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Editor) { Dock = System.Windows.Forms.DockStyle.Fill };
+                    form.Controls.Add(browser);
+                    form.Show();
+                    browser.SelectedNode = manager;
+                    System.Windows.Forms.Application.DoEvents();
+                    var grid = (Ralvatix.ObjectModel.Trees.Design.CollectionEditorDataGridView)Programs.ModalDriver.Find(browser, "CollectionEditorDataGridView");
+                    Func<string> rows = () => string.Join(",", Enumerable.Range(0, grid.RowCount)
+                        .Select(i => grid.Rows[i].Cells["Name"].Value + "/" + grid.Rows[i].Cells["HistSettingsGroupName"].Value));
+                    Fact("listed", rows());
+                    ClickHeaderButton(grid, grid.Columns["Name"], 3);
+                    Fact("sorted", rows());
+                    System.Windows.Forms.DataGridViewColumn group = grid.Columns["HistSettingsGroupName"];
+                    ((Ralvatix.ObjectModel.SortingFiltering.TextFilterAction)((Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewSortFilterColumnHeaderCell)group.HeaderCell).Filter).Pattern = "G";
+                    ClickHeaderButton(grid, group, 2);
+                    Fact("filtered", rows());
+                }
+            });
+        }
+
+        /// <summary>A left click on the header's n-th button from the right (1 selector, 2 filter, 3 sort), handed to the header cell as
+        /// the .NET grid hands it on (Mono's grid gives a header click to OnColumnHeaderMouseClick only, never to the cell).</summary>
+        private static void ClickHeaderButton(System.Windows.Forms.DataGridView grid, System.Windows.Forms.DataGridViewColumn column, int n)
+        {
+            int x = column.HeaderCell.Size.Width - (16 * n + 2) + 8;
+            typeof(System.Windows.Forms.DataGridViewCell).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(column.HeaderCell, new object[] { new System.Windows.Forms.DataGridViewCellMouseEventArgs(column.Index, -1, x, 8,
+                    new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, 8, 0)) });
         }
 
         /// <summary>The Find dialog's type tree (019's SelectTypeTreeControl, under Xvfb): its first group, the objects, offers

@@ -70,6 +70,16 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void ListPaneHeaderButtonsSortAndFilterTheObjects()
+        {
+            IDictionary<string, string> facts = Run("ListHeaders");
+
+            Assert.Equal("C,A,B", facts["listed"]);
+            Assert.Equal("A,B,C", facts["sorted"]);
+            Assert.Equal("B", facts["filtered"]);
+        }
+
+        [Fact]
         public void ConnectionStringTakesCacheKeysAndCredentialsFromTheProjectCache()
         {
             IDictionary<string, string> facts = Run("Cache");
@@ -448,6 +458,49 @@ namespace Ralvatix.Tests.ObjectModel
                 }, ModalDriver.Answer(DialogResult.Yes));
                 Fact("filled", values());
             });
+        }
+
+        /// <summary>058's sort/filter header cells in the project browser's list pane (019's collection view) of an object: a left click
+        /// on the Name column's sort button orders its child objects; on its filter button it applies the name mask its filter holds.</summary>
+        private void ListHeaders(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            ObjectTreeNode area = Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("Area", TaggedObject.Create());
+            foreach (string name in new[] { "C", "A", "B" })
+                area.AddTaggedObject(name, TaggedObject.Create());
+            UiThread.Run(delegate
+            {
+                using (var form = new Form { Width = 900, Height = 600 })
+                {
+                    var browser = new Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl(Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Editor) { Dock = DockStyle.Fill };
+                    form.Controls.Add(browser);
+                    form.Show();
+                    browser.SelectedNode = area;
+                    // The list pane's "objects" tab (its first tab lists presentations).
+                    var tabs = (TabControl)ModalDriver.Find(browser, "TabControl");
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(page => page.Tag is TaggedObjectFilter);
+                    Application.DoEvents();
+                    var grid = (Ralvatix.ObjectModel.Trees.Design.CollectionEditorDataGridView)ModalDriver.Find(browser, "CollectionEditorDataGridView");
+                    Func<string> rows = () => string.Join(",", Enumerable.Range(0, grid.RowCount).Select(i => grid.GetViewController(i).Name));
+                    Fact("listed", rows());
+                    DataGridViewColumn column = grid.Columns["Name"];
+                    ClickHeaderButton(grid, column, 3);
+                    Fact("sorted", rows());
+                    ((Ralvatix.ObjectModel.SortingFiltering.TextFilterAction)((Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewSortFilterColumnHeaderCell)column.HeaderCell).Filter).Pattern = "B*";
+                    ClickHeaderButton(grid, column, 2);
+                    Fact("filtered", rows());
+                }
+            });
+        }
+
+        /// <summary>A left click on the header's n-th button from the right (1 selector, 2 filter, 3 sort), handed to the header cell as
+        /// the .NET grid hands it on (Mono's grid gives a header click to OnColumnHeaderMouseClick only, never to the cell).</summary>
+        private static void ClickHeaderButton(DataGridView grid, DataGridViewColumn column, int n)
+        {
+            int x = column.HeaderCell.Size.Width - (16 * n + 2) + 8;
+            typeof(DataGridViewCell).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(column.HeaderCell, new object[] { new DataGridViewCellMouseEventArgs(column.Index, -1, x, 8, new MouseEventArgs(MouseButtons.Left, 1, x, 8, 0)) });
         }
 
         /// <summary>Job 11: tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>

@@ -118,6 +118,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void EmailNotificationTroublesAreReadableSentences()
+        {
+            IDictionary<string, string> facts = Run("EmailTroubles");
+
+            Assert.Equal("Notification email addresses are not valid|Notification email subject is not valid|The SMTP server of the project item is not set",
+                facts["troubles"]);
+        }
+
+        [Fact]
         public void TagHandlerRunsWhenItsAttributeChanges_ABrokenOneIsReported()
         {
             IDictionary<string, string> facts = Run("TagHandler");
@@ -424,6 +433,21 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Open(file);
             var reopened = (ITaggedObjectTreeNode)Project.Instance.ProjectItems[itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[tankId];
             Fact("compactedOpens", reopened.StoredObject.TagDescriptors["T1"] != null);
+        }
+
+        /// <summary>Job 28 (notification rules): the trouble texts of an e-mail notification made by its wizard, with no addresses and its subject emptied, in an item with no SMTP server.</summary>
+        private void EmailTroubles(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            var email = (Ralvatix.ObjectModel.NotificationManaging.NotificationEmail.NotificationEmail)WizardBase.GetWizards(NewNotificationWizard.WizardCategory)
+                .OfType<NewNotificationEmailWizard>().Single().AddItem("Mail", node.StoredObject);
+            email.EmailSubject = string.Empty;
+            Ralvatix.Tools.VerificationServices.VerificationManager manager = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            manager.TroubleGroups.Clear();
+            manager.Verify(email);
+            Fact("troubles", string.Join("|", manager.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.Name).OrderBy(name => name)));
         }
 
         /// <summary>Job 21: a tag handler (as its collection editor adds one) compiles through the scripting assembly and runs when its start attribute changes; a broken one is reported by Verify.</summary>

@@ -87,6 +87,7 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("True", facts["opened"]);
             Assert.Equal("True", facts["loaded"]);
             Assert.Equal("2", facts["snapshotDates"]);
+            Assert.Equal("3", facts["refreshedDates"]);
         }
 
         [Fact]
@@ -109,6 +110,19 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("True", facts["exported"]);
             Assert.Equal("True", facts["imported"]);
             Assert.Equal("0", facts["cleared"]);
+        }
+
+        [Fact]
+        public void ClosingTheDesignerAfterItsDataSourcesChangedAsksToDropTheSnapshots()
+        {
+            IDictionary<string, string> facts = Run("DataSourcesChanged");
+
+            Assert.Equal("1", facts["snapshotsBefore"]);
+            Assert.Equal("1", facts["dropQuestions"]);
+            Assert.Equal("0", facts["snapshotsAfter"]);
+            Assert.Equal("1", facts["parameters"]);
+            // The data-source editor, closed before, no longer hears the presentation: the project closes cleanly.
+            Assert.Equal("True", facts["projectClosed"]);
         }
 
         [Fact]
@@ -383,6 +397,57 @@ namespace Ralvatix.Tests.ObjectModelReports
             });
         }
 
+        /// <summary>The property grid's context as an editor of the presentation's property receives it.</summary>
+        private sealed class GridContext : System.ComponentModel.ITypeDescriptorContext
+        {
+            public object Instance { get; set; }
+            public System.ComponentModel.IContainer Container => null;
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get; set; }
+            public object GetService(Type serviceType) => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+        }
+
+        private void DataSourcesChanged(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            manager.SaveDataSnapshoot(report);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Guid edit = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId;
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                        controller.DoVerb(edit);
+                    var designer = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode());
+                    // The property grid's editor of the presentation's data sources (019) opens its window.
+                    var property = System.ComponentModel.TypeDescriptor.GetProperties(report)["DataSourceDescriptors"];
+                    ((System.Drawing.Design.UITypeEditor)property.GetEditor(typeof(System.Drawing.Design.UITypeEditor)))
+                        .EditValue(new GridContext { Instance = report, PropertyDescriptor = property }, null, property.GetValue(report));
+                    var sources = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(report.FullName + "DataSourcesAndParametersCollectionsEditor");
+                    var editor = (Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl)sources.Editor;
+                    // Its Add button on the selected Parameters node adds a parameter; its Save (the shell's Save command) hands the
+                    // edited collections to the presentation.
+                    var tree = FindAll<System.Windows.Forms.TreeView>(editor).First();
+                    tree.SelectedNode = tree.Nodes[1];
+                    FindAll<System.Windows.Forms.ToolStrip>(editor).First(bar => bar.Name == "m_toolBar").Items[0].PerformClick();
+                    editor.Save();
+                    Fact("parameters", report.ParameterDescriptors.Count);
+                    sources.Close();
+                    // Closing the designer then asks to drop the snapshots.
+                    Fact("snapshotsBefore", manager.GetDataSnaphotsCount(report));
+                    Fact("dropQuestions", Ralvatix.Tests.Programs.ModalDriver.Run(() => designer.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes)));
+                    Fact("snapshotsAfter", manager.GetDataSnaphotsCount(report));
+                    Project.Instance.Dispose();
+                    Fact("projectClosed", Project.Instance == null);
+                }
+            });
+        }
+
         private void ToolsWindow(string file)
         {
             LocalProjectItem item;
@@ -506,6 +571,12 @@ namespace Ralvatix.Tests.ObjectModelReports
                     Fact("loaded", viewer.Enabled);
                     var list = Find<Ralvatix.Reporting.Designer.Viewer.ReportViewParamsControl>(viewer);
                     Fact("snapshotDates", Find<System.Windows.Forms.DataGridView>(list).RowCount);
+                    // The viewer's Refresh (the report viewer's ReportRefresh) reloads the report and the snapshot list.
+                    System.Threading.Thread.Sleep(1100);
+                    manager.SaveDataSnapshoot(report);
+                    System.Windows.Forms.Control reportViewer = Ralvatix.Tests.Programs.ModalDriver.Find(viewer, "ReportViewer");
+                    reportViewer.GetType().GetMethod("OnRefreshRequested").Invoke(reportViewer, null);
+                    Fact("refreshedDates", Find<System.Windows.Forms.DataGridView>(list).RowCount);
                 }
             });
         }

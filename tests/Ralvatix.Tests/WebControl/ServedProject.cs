@@ -22,12 +22,12 @@ namespace Ralvatix.Tests.WebControl
     {
         private readonly AppDomain m_domain;
 
-        public ServedProject(string folder)
+        public ServedProject(string folder, bool withUser = false)
         {
             Port = FreePort();
             m_domain = AppDomain.CreateDomain("ServedProject", null, AppDomain.CurrentDomain.SetupInformation);
             var runner = (Runner)m_domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-            string[] ids = runner.Serve(folder, Port).Split('|');
+            string[] ids = runner.Serve(folder, Port, withUser).Split('|');
             ItemId = new Guid(ids[0]);
             ObjectId = new Guid(ids[1]);
         }
@@ -60,7 +60,7 @@ namespace Ralvatix.Tests.WebControl
 
         public class Runner : HostRunner
         {
-            public string Serve(string folder, int port)
+            public string Serve(string folder, int port, bool withUser = false)
             {
                 // The plug-ins of the runtime's own configuration: the clients load the same ones and ask the server for their services.
                 string runtimeConfig = Path.Combine(Path.GetDirectoryName(typeof(Runner).Assembly.Location), "Ralvatix.SCADA.RuntimeHost.exe.config");
@@ -78,6 +78,8 @@ namespace Ralvatix.Tests.WebControl
                 scheme.Mnemoscheme.Width = 640;
                 scheme.Mnemoscheme.Height = 480;
                 scheme.Save();
+                if (withUser)
+                    Project.Instance.SecuritySettings.Users.Add(new Ralvatix.Tools.Security.ProjectUser(Guid.NewGuid(), "operator", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray())));
                 Project.Instance.IsRemoteAccessEnabled = true;
                 Project.Instance.Port = port;
                 Project.Instance.IsDesignMode = false;

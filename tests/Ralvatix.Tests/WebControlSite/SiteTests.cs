@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.Hosting;
 using Ralvatix.SCADA.WebControl;
 using Ralvatix.Tests.WebControl;
+using Ralvatix.Tests.WebControlLib;
 using Xunit;
 
 namespace Ralvatix.Tests.WebControlSite
@@ -78,16 +79,180 @@ namespace Ralvatix.Tests.WebControlSite
                 }
             }
         }
+
+        /// <summary>
+        /// Signs a session in where 053 would: under Mono the server cannot see its worker's named mutex from another process
+        /// (WebClientSession waits for it), so this page of the test holds, for its session, the worker started for that session
+        /// and signs the user in there, as the server's session does; the site's own pages then run as in a signed-in session.
+        /// </summary>
+        private const string SessionPage = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object sender, EventArgs e)
+{
+    if (Request[""User""] != null)
+        System.Web.Security.FormsAuthentication.SetAuthCookie(Request[""User""], false);
+    if (Request[""Worker""] != null)
+    {
+        var worker = (Ralvatix.SCADA.WebControl.Lib.IApplicationServerProcess)System.Runtime.Remoting.RemotingServices.Connect(
+            typeof(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProcess), Request[""Worker""]);
+        for (int i = 0; !Started(worker) && i < 120; i++)
+            System.Threading.Thread.Sleep(500);
+        worker.Login(Ralvatix.SCADA.WebControl.Site.Code.WebControlApplication.ClientId, User.Identity.Name, ""127.0.0.1"", """");
+        Session[""ServerProcess_Plant""] = worker;
+    }
+    Session[""Test""] = true;
+    Response.Write(""session="" + Session.SessionID);
+}
+private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProcess worker)
+{
+    try { return worker.IsInitializationComplete; } catch (Exception) { return false; }
+}
+</script>";
+
+        private static Process StartWorker(string folder, string serverUrl, int port, string sessionId)
+        {
+            string arguments = string.Format("/ProcessURI=\"DataRateWebControlProcess.rem\" /ProcessPort=\"{0}\" /ServerURL=\"{1}\" /DataExchangePeriod=\"1000\"" +
+                " /UserSessionLeasingTime=\"60000\" /WebRemoteControl=\"True\" /ProjectName=\"Plant\" /SessionId=\"{2}\" /CollectUnusedViews=\"False\"" +
+                " /RegistrationInfo=\"\" /RegistrationKey=\"\" /IsProtect=\"False\" /IsTrial=\"True\"", port, serverUrl, sessionId);
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "Ralvatix.SCADA.WebControlProcess.exe") + "\" " + arguments) { UseShellExecute = false, WorkingDirectory = Bin };
+            info.EnvironmentVariables["HOME"] = folder;
+            return Process.Start(info);
+        }
+
+        /// <summary>Runs the requests of a session signed in on its worker; the query of the served object's views is handed in.</summary>
+        private void SignedIn(Action<SiteRunner, string, string> requests)
+        {
+            string root = DeploySite();
+            File.WriteAllText(Path.Combine(root, "TestSession.aspx"), SessionPage);
+            string config = Path.Combine(root, "web.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("</configuration>",
+                "<location path=\"TestSession.aspx\"><system.web><authorization><allow users=\"*\" /></authorization></system.web></location></configuration>"));
+            using (var served = new ChartProject(folder))
+            {
+                var site = (SiteRunner)ApplicationHost.CreateApplicationHost(typeof(SiteRunner), "/", root);
+                string sessionId = site.Get("TestSession.aspx", "User=operator").Split('=')[1];
+                int port = ServedProject.FreePort();
+                using (Process worker = StartWorker(folder, served.ServerUrl, port, sessionId))
+                {
+                    try
+                    {
+                        Assert.Equal("session=" + sessionId, site.Get("TestSession.aspx", "Worker=tcp://localhost:" + port + "/DataRateWebControlProcess.rem"));
+                        requests(site, sessionId, string.Format("ProjectName=Plant&ProjectItemId={0}&TreeId={1}&ObjectId={2}&DesktopId={3}&ValueParameters=",
+                            served.ItemId, Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId, served.ObjectId, Guid.Empty));
+                    }
+                    finally
+                    {
+                        site.Stop();
+                        if (!worker.HasExited)
+                        {
+                            worker.Kill();
+                            worker.WaitForExit();
+                        }
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void SignedInSessionShowsTheActiveAlarmsTheEventJournalAndSoundsOfItsWorker()
+        {
+            SignedIn((site, sessionId, view) =>
+            {
+                // Job 5: the source tree (root node selected) and the worker's alarm columns to choose from; the grid is built
+                // from the selection with the default columns (it threw when the grid came before the column lists).
+                string alarms = site.Get("ActiveAlarms.aspx", view);
+                Assert.Contains("Active alarms\r\n</title>", alarms.Replace("\r\n", "\n").Replace("\n", "\r\n"));
+                Assert.Contains("id=\"AlarmTreeView_0_txt\"", alarms);
+                Assert.Contains("<option value=\"Acked alarm column type\">", alarms);
+                // Job 6: the event journal with the worker's event columns.
+                string events = site.Get("EventProtocol.aspx", view);
+                Assert.Contains("Event journal\r\n</title>", events.Replace("\r\n", "\n").Replace("\n", "\r\n"));
+                Assert.Contains("<option value=\"Event type\">", events);
+                // Job 9: the alarm sound of the session (no alarm: an empty wav); a session the worker does not serve: 503.
+                site.Get("Sound.ashx", view + "&UserName=operator&SessionId=" + sessionId);
+                Assert.Equal("200 audio/wav", site.Status);
+                site.Get("Sound.ashx", view + "&UserName=operator&SessionId=other");
+                Assert.StartsWith("503 ", site.Status);
+            });
+        }
     }
 
-    /// <summary>Runs requests of the site in the ASP.NET application domain.</summary>
+    /// <summary>Runs requests of the site in the ASP.NET application domain, as one browser: the cookies it is sent
+    /// (session, sign-in) go with the next requests.</summary>
     public class SiteRunner : MarshalByRefObject
     {
+        private readonly Dictionary<string, string> m_cookies = new Dictionary<string, string>();
+
         public string Get(string page, string query)
         {
             var writer = new StringWriter();
-            HttpRuntime.ProcessRequest(new SimpleWorkerRequest(page, query, writer));
-            return writer.ToString();
+            var request = new BrowserRequest(page, query, writer, m_cookies);
+            HttpRuntime.ProcessRequest(request);
+            Status = request.Status + " " + request.ContentType;
+            return request.Body.Length > 0 ? request.ContentType + " " + request.Body.Length + " " + Convert.ToBase64String(request.Body.ToArray()) : writer.ToString();
+        }
+
+        /// <summary>Status code and content type of the last answer.</summary>
+        public string Status { get; private set; }
+
+        private class BrowserRequest : SimpleWorkerRequest
+        {
+            public int Status = 200;
+
+            public override void SendStatus(int statusCode, string statusDescription)
+            {
+                Status = statusCode;
+                base.SendStatus(statusCode, statusDescription);
+            }
+
+            private readonly Dictionary<string, string> m_cookies;
+
+            public BrowserRequest(string page, string query, TextWriter output, Dictionary<string, string> cookies) : base(page, query, output)
+            {
+                m_cookies = cookies;
+            }
+
+            public MemoryStream Body = new MemoryStream();
+
+            public string ContentType;
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                return index == HeaderCookie ? string.Join("; ", m_cookies.Select(cookie => cookie.Key + "=" + cookie.Value)) : base.GetKnownRequestHeader(index);
+            }
+
+            public override void SendKnownResponseHeader(int index, string value)
+            {
+                if (index == HeaderSetCookie)
+                    SetCookie(value);
+                if (index == HeaderContentType)
+                    ContentType = value;
+                base.SendKnownResponseHeader(index, value);
+            }
+
+            public override void SendUnknownResponseHeader(string name, string value)
+            {
+                if (name == "Set-Cookie")
+                    SetCookie(value);
+                if (name == "Content-Type")
+                    ContentType = value;
+                base.SendUnknownResponseHeader(name, value);
+            }
+
+            private void SetCookie(string value)
+            {
+                string[] pair = value.Split(';')[0].Split(new[] { '=' }, 2);
+                m_cookies[pair[0].Trim()] = pair[1];
+            }
+
+            /// <summary>Images and sounds come as bytes.</summary>
+            public override void SendResponseFromMemory(byte[] data, int length)
+            {
+                if (ContentType != null && !ContentType.StartsWith("text/"))
+                    Body.Write(data, 0, length);
+                else
+                    base.SendResponseFromMemory(data, length);
+            }
         }
 
         /// <summary>Ends the ASP.NET application before the test removes its folder.</summary>

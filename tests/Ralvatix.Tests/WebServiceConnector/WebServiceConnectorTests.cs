@@ -3,13 +3,29 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ServiceModel;
+using System.Windows.Forms;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.WebServiceBase;
+using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
+using Ralvatix.ObjectModel.WebServiceBase.Contracts;
+using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
+using Ralvatix.ObjectModel.WebServiceBase.Factory;
+using Ralvatix.ObjectModel.WebServiceBase.Services;
+using Ralvatix.ObjectModel.WebServiceConnector;
+using Ralvatix.ObjectModel.WebServiceConnector.TagManaging;
+using Ralvatix.ObjectModel.WebServices;
+using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Security;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
+using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.ViewControllers;
 using Xunit;
 
 namespace Ralvatix.Tests.WebServiceConnector
@@ -54,6 +70,36 @@ namespace Ralvatix.Tests.WebServiceConnector
         }
 
         [Fact]
+        public void CreateGroupVerbAddsTheNamedGroupOnOkAndNothingOnCancel_EditGroupSetsItsCallSettings()
+        {
+            IDictionary<string, string> facts = Run("CreateGroup", "", true);
+
+            // OK adds the group under the typed name as one undo step; Cancel rolls the new group back.
+            Assert.Equal("Pumps:1", facts["ok"]);
+            Assert.Equal("Pumps:1", facts["cancel"]);
+            // "Edit group" writes the ticked call setting into the group as one more undo step.
+            Assert.Equal("True:2", facts["edit"]);
+        }
+
+        [Fact]
+        public void ConnectorWizardBindsTheNewConnectorToThePickedServiceEndpointAndContract()
+        {
+            IDictionary<string, string> facts = Run("CreateConnector", "", true);
+
+            Assert.Equal("Calc/ep", facts["picked"]);
+            Assert.Equal("True:True:True", facts["connector"]);
+        }
+
+        [Fact]
+        public void VerifyTagsListsTagsWhoseOperationIsGoneAndDeleteRemovesThemFromConnectorAndGroups()
+        {
+            IDictionary<string, string> facts = Run("VerifyTags", "", true);
+
+            Assert.Equal("Gone,Gone", facts["listed"]);
+            Assert.Equal("Add/", facts["left"]);
+        }
+
+        [Fact]
         public void TrialIsLicensed_ARegistrationWithoutWebServiceClientRefusesAProjectWithAConnector()
         {
             IDictionary<string, string> trial = Run("Licence", "", true);
@@ -82,7 +128,10 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServiceConnector");
+            if (scenario == "VerifyTags" || scenario == "CreateConnector")
+                StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.Tools.Scripting", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServices", "Ralvatix.ObjectModel.WebServiceConnector");
+            else
+                StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServiceConnector");
             assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceConnector");
             return RunScenario(folder, scenario);
         }
@@ -111,6 +160,147 @@ namespace Ralvatix.Tests.WebServiceConnector
             {
                 return e.GetType().Name;
             }
+        }
+
+        /// <summary>The connector's "Create group" verb, its group dialog closed with <paramref name="result"/> after the name is typed.</summary>
+        private static string CreateGroupWith(ObjectTreeNode connectorNode, Guid verb, string name, DialogResult result)
+        {
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => ViewController.GetViewController(connectorNode).DoVerb(verb), ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    dialog.Controls.Find("_textBox_groupName", true).Single().Text = name;
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = result));
+                }), ModalDriver.Answer(DialogResult.Yes));
+            });
+            return string.Join(",", connectorNode.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name));
+        }
+
+        private void CreateGroup(string file)
+        {
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            object connector = assembly.GetType(Namespace + "WebServiceConnectorObject").GetMethod("Create").Invoke(null, null);
+            ObjectTreeNode connectorNode = ((TaggedObjectTree)root.Tree).CreateNode("Conn1", (ProjectItemBoundObject)connector);
+            root.Nodes.Add(connectorNode);
+            // The designer's editor manager hands the open editor's undo policy to the model.
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            var verb = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceConnectorViewController").GetField("CREATE_GROUP_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Fact("ok", CreateGroupWith(connectorNode, verb, "Pumps", DialogResult.OK) + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
+            Fact("cancel", CreateGroupWith(connectorNode, verb, "Valves", DialogResult.Cancel) + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
+
+            // The group's "Edit group" verb: its call settings sheet, "run asynchronously" ticked, then OK.
+            ObjectTreeNode groupNode = connectorNode.Nodes.Cast<ObjectTreeNode>().Single();
+            object group = ((ITaggedObjectTreeNode)groupNode).PeekObject();
+            var edit = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceGroupViewController").GetField("EDIT_GROUP_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => ViewController.GetViewController(groupNode).DoVerb(edit), ModalDriver.On<PropertySheetsDialog>(dialog =>
+                {
+                    ((CheckBox)dialog.Controls.Find("_checkBox_asyncRun", true).Single()).Checked = true;
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                }), ModalDriver.Answer(DialogResult.Yes));
+            });
+            Fact("edit", Get(group, "RunAsynchronously") + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
+        }
+
+        /// <summary>
+        /// A connector bound to the manager's service, with a tag of its contract's "Add" and, on itself and in its group,
+        /// a tag of an operation the contract no longer has; the "verify tags" verb, its dialog answered "delete tags".
+        /// </summary>
+        /// <summary>A project whose manager has the service "Calc": contract ICalculator with "Add", binding and endpoint "ep".</summary>
+        private static ServiceDescriptor CreateProjectWithService(string file, out LocalProjectItem item, out OperationDescriptor gone)
+        {
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var manager = (WebSvcManager)item.GetService(typeof(IWebSvcManager));
+            var service = new ServiceDescriptor(manager, "Calc");
+            var contract = new ContractDescriptor(service, "ICalculator");
+            service.ContractsCollection.Add(contract);
+            var add = new OperationDescriptor(contract, "Add");
+            contract.OperationsCollection.Add(add);
+            gone = new OperationDescriptor(contract, "Gone");
+            IWebSvcBindingDescriptor binding = BaseBindingFactory.GetFactory(typeof(ServiceDescriptor)).Create(new BasicHttpBinding(), service, "basic");
+            service.BindingsCollection.Add(binding);
+            var endpoint = new EndpointDescriptor(service, "ep") { ContractId = contract.NativeName, BindingId = binding.NativeName, BehaviorId = DefaultBehaviorDescriptor.DefaultId };
+            service.EndpointsCollection.Add(endpoint);
+            manager.ServicesCollection.Add(service);
+            return service;
+        }
+
+        /// <summary>The connector wizard as the designer's "new tagged object" runs it: the connection sheet with the manager's service and endpoint picked, then OK.</summary>
+        private void CreateConnector(string file)
+        {
+            LocalProjectItem item;
+            OperationDescriptor gone;
+            ServiceDescriptor service = CreateProjectWithService(file, out item, out gone);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").Single(w => w.GetType().Name == "NewWebServiceConnectorWizard");
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => wizard.Activate("Ws1", root), ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    Fact("picked", ((ComboBox)dialog.Controls.Find("_comboBox_webServices", true).Single()).Text + "/" + ((ComboBox)dialog.Controls.Find("_comboBox_endPoint", true).Single()).Text);
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                }));
+            });
+            var connector = (WebServiceConnectorObject)((ITaggedObjectTreeNode)root.Nodes.Cast<ObjectTreeNode>().Single(n => n.Name == "Ws1")).PeekObject();
+            Fact("connector", (connector.WebServiceId == service.Id) + ":" + (connector.EndPointId == service.Endpoints[0].Id) + ":" + (connector.ContractId == service.Contracts[0].Id));
+        }
+
+        /// <summary>
+        /// A connector bound to the manager's service, with a tag of its contract's "Add" and, on itself and in its group,
+        /// a tag of an operation the contract no longer has; the "verify tags" verb, its dialog answered "delete tags".
+        /// </summary>
+        private void VerifyTags(string file)
+        {
+            LocalProjectItem item;
+            OperationDescriptor gone;
+            ServiceDescriptor service = CreateProjectWithService(file, out item, out gone);
+            ContractDescriptor contract = (ContractDescriptor)service.Contracts[0];
+            var add = (OperationDescriptor)contract.Operations[0];
+            var endpoint = service.Endpoints[0];
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var tree = (TaggedObjectTree)root.Tree;
+            WebServiceConnectorObject connector = WebServiceConnectorObject.Create();
+            ObjectTreeNode connectorNode = tree.CreateNode("Conn1", connector);
+            root.Nodes.Add(connectorNode);
+            connector.WebServiceId = service.Id;
+            connector.EndPointId = endpoint.Id;
+            WebServiceGroup group = WebServiceGroup.Create();
+            connectorNode.Nodes.Add(tree.CreateNode("G1", group));
+            connector.TagDescriptors.Add(WebServiceTagDescriptor.Create(connector, "Add", false, add));
+            connector.TagDescriptors.Add(WebServiceTagDescriptor.Create(connector, "Gone", false, gone));
+            group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Gone", false, gone));
+
+            var verify = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceConnectorViewController").GetField("VERIFY_TAGS_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => ViewController.GetViewController(connectorNode).DoVerb(verify), ModalDriver.On("ValidateTagsDialog", dialog =>
+                {
+                    Fact("listed", string.Join(",", ((IEnumerable<WebServiceTagDescriptor>)dialog.GetType().GetProperty("WrongTags").GetValue(dialog)).Select(t => t.Name)));
+                    dialog.DialogResult = DialogResult.OK;
+                }));
+            });
+            Fact("left", Tags(connector) + "/" + Tags(group));
+        }
+
+        private static string Tags(WebServiceGroup group) => string.Join(",", group.TagDescriptors.OfType<WebServiceTagDescriptor>().Select(t => t.Name));
+
+        private sealed class EditorUndo : IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor)
+            {
+                UndoPolicy = new UndoPolicyNormal(editor);
+            }
+
+            public UndoPolicy UndoPolicy { get; }
         }
 
         private void SaveAndReopen(string file)

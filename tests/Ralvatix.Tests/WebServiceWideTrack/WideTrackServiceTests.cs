@@ -70,6 +70,26 @@ namespace Ralvatix.Tests.WebServiceWideTrack
             Assert.Equal("0:Plant.Area1.Level|-536805363:", facts["verify"]);
             Assert.Equal("-536805364:null", facts["unknownNode"]);
         }
+
+        [Fact]
+        public void RuntimeClientWritesReadsHistoryAndCarriesTheHoldingTime()
+        {
+            Guid level = service.AddPoint("Area1\\Level", "Value", new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc), 1.5);
+            service.AddPoint("Area1\\Level", "Value", new DateTime(2026, 1, 1, 10, 30, 0, DateTimeKind.Utc), 2.5);
+            File.WriteAllText(Path.Combine(folder, "level.txt"), level.ToString());
+
+            IDictionary<string, string> facts = HostRunner.InDomain<WideTrackHostRunner>(runner => runner.Run(folder, "Runtime"));
+
+            // Job 5: the operative and historical endpoints, Begin/End with its callback, the history sync reader.
+            Assert.Equal("0:2.5", facts["read"]);
+            Assert.Equal("0|0:7.25", facts["write"]);
+            Assert.Equal("0:7.25|True", facts["asyncRead"]);
+            Assert.Equal("0:1.5,2.5", facts["interval"]);
+            Assert.Equal("1.5", facts["syncReader"]);
+            // Jobs 6 and 9: each request on the operative/historical endpoints, and the script API's, carries the holding time.
+            Assert.Equal("WideTrack runtime|Plant", facts["script"]);
+            Assert.Equal(new[] { "900000000", "300000000" }, service.HoldingTimes.Distinct());
+        }
     }
 
     public class WideTrackHostRunner : HostRunner
@@ -171,6 +191,63 @@ namespace Ralvatix.Tests.WebServiceWideTrack
                     Fact("unknownNode", Node(browse.GetNode(Guid.NewGuid(), null, true, true, out missing), missing));
                 }
             }
+        }
+
+        private void Runtime(string folder, string file)
+        {
+            var level = new WtTagItem(new Guid(File.ReadAllText(Path.Combine(folder, "level.txt"))), new[] { "Plant", "Area1", "Level" });
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var manager = (WebSvcManager)item.GetService(typeof(IWebSvcManager));
+            IWebSvcService service = Import(folder, manager);
+            var start = new DateTime(2026, 1, 1, 9, 0, 0, DateTimeKind.Utc);
+            var end = new DateTime(2026, 1, 1, 10, 45, 0, DateTimeKind.Utc);
+            using (var configuration = (IWtWebServiceConfiguration)((ServiceDescriptor)service).GetService(typeof(IWtWebServiceConfiguration)))
+            {
+                Guid runtimeId = configuration.GetOperativeEndpoints().Single().Id;
+                TimeSpan holding = TimeSpan.FromSeconds(-90);
+                using (IWtWebSvcRuntimeEndpointOperative operative = configuration.RuntimeDescriptor.QueryAsyncEndpointById_OperativeData(runtimeId, holding))
+                {
+                    Fact("read", Call(() => Values(operative.OperativeContract.ReadSourceDataWithAttribute(level, "Value", false).AttributeValues)));
+                    var written = new WtTagValue(level, new WtTagAttributeValue("Value", new List<AttributeValue> { new AttributeValue(7.25) }, 0));
+                    int rc = operative.OperativeContract.WriteSourceDataWithAttribute(ref written);
+                    Fact("write", rc + "|" + Values(operative.OperativeContract.ReadSourceDataWithAttribute(level, "Value", false).AttributeValues));
+                    using (var done = new ManualResetEvent(false))
+                    {
+                        IWtWebSvcAsyncResult pending = operative.BeginReadSourceDataWithAttributes(new Dictionary<WtTagItem, string[]> { { level, new[] { "Value" } } },
+                            false, result => done.Set(), null);
+                        bool called = done.WaitOne(30000);
+                        Fact("asyncRead", Values(operative.EndReadSourceDataWithAttributes(pending).Single().AttributesValues.Single()) + "|" + called);
+                    }
+                }
+                using (IWtWebSvcRuntimeEndpointHistorical historical = configuration.RuntimeDescriptor.QueryAsyncEndpointById_HistoricalData(runtimeId, holding))
+                    Fact("interval", Call(() => Values(historical.HistoricalContract.ReadSourceDataWithAttributeByInterval(level, "Value", start, end, true, 0, false).AttributeValues)));
+                using (IHistorySyncReader reader = configuration.RuntimeDescriptor.QueryEndpointHistoricalSyncReader(runtimeId, level, "Value", false, holding))
+                {
+                    AttributeValue[] points;
+                    reader.ReadRaw(start, start.AddHours(1.25), false, out points);
+                    Fact("syncReader", string.Join(",", points.Select(p => Convert.ToString(p.AsObject, System.Globalization.CultureInfo.InvariantCulture))));
+                }
+            }
+
+            // Job 9: a user script's call of the WideTrack script API while the project runs.
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                Fact("script", Call(() => string.Join("|", (string[])WtWebServiceRuntimeHelper.ExecuteOperation(item, null, service.Name, "WSHttpBinding_IWTWebServiceRuntime",
+                    "CheckConnectionWebServiceRuntime", new Dictionary<string, object>(), new Dictionary<WtExtensionParam, object> { { WtExtensionParam.ProjectHoldingTime, 30 } }))));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        protected static string Values(WtTagAttributeValue value)
+        {
+            return value.ErrorCode + ":" + string.Join(",", value.Values.Select(v => Convert.ToString(v.AsObject, System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -44,6 +44,27 @@ namespace Ralvatix.Tests.WideTrackConnector
             Assert.Equal("2500", facts["refreshInterval"]);
             Assert.Equal("False", facts["isInquiryEnabled"]);
         }
+
+        [Fact]
+        public void TagsPickedFromAWideTrackStorage_AreVerified_PolledAndGiveTheirHistory()
+        {
+            string connection = Ralvatix.Tests.DataBaseTools.WT12Historian.Connection;
+            DateTime time = Ralvatix.Tests.DataBaseTools.WT12Historian.Time;
+            IDictionary<string, string> facts = HostRunner.InDomain<WideTrackConnectorHostRunner>(runner => runner.RunHistorian(folder, connection, time));
+
+            // Each tag is named by its full WideTrack name: the keeper (a Guid), then the tag, dots made underscores.
+            Assert.Matches("^System,[0-9a-f-]{36}_Pump1_Pressure,[0-9a-f-]{36}_Valve7_State$", facts["tags"]);
+            Assert.Equal("1 row, False:Pump1.Pressure", facts["errorsOK"]);
+            Assert.Equal("1 row, True:Pump1.Pressure,Valve7.Old", facts["errorsIgnore"]);
+            Assert.Equal("False", facts["verifyErrors"]);
+            Assert.Equal("2.5", facts["polledValue"]);
+            Assert.Equal("192", facts["polledQuality"]);
+            Assert.Equal("False", facts["systemIsError"]);
+            Assert.Equal("4.5", facts["polledAfterDesign"]);
+            Assert.Equal("1.5;2.5", facts["history"]);
+            Assert.Equal("1.5:192;2.5:192|Item Value,Unit", facts["loadHistory"]);
+            Assert.Equal("Exception", facts["unknownAttribute"]);
+        }
     }
 
     public class WideTrackConnectorHostRunner : HostRunner
@@ -110,6 +131,129 @@ namespace Ralvatix.Tests.WideTrackConnector
                     Project.Instance.Dispose();
             }
             return facts.ToArray();
+        }
+
+        /// <summary>Jobs 3-6 on a version 12 storage of the SQL Server stand-in: the Edit tags dialog checks all tags of the
+        /// storage and OK applies them; the Verification verb's dialog finds no errors; in Run the connector polls the last
+        /// points; its history reader reads the points of the pump's value.</summary>
+        public string[] RunHistorian(string folder, string connectionString, DateTime time)
+        {
+            StartHost(folder, "WideTrack", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector");
+            try
+            {
+                Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector");
+                Directory.CreateDirectory(Path.Combine(folder, "project"));
+                Project.Create(Path.Combine(folder, "project", "P.krproj"));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+                var tree = (TaggedObjectTree)root.Tree;
+                var connector = (TaggedObject)assembly.GetType(Namespace + "WideTrackConnectorObject").GetMethod("Create").Invoke(null, null);
+                ObjectTreeNode connectorNode = tree.CreateNode("WT1", (ProjectItemBoundObject)connector);
+                root.Nodes.Add(connectorNode);
+                Set(connector, "ConnectionString", connectionString);
+                Set(connector, "RefreshInterval", 200);
+
+                // Edit tags (job 3): once the dialog shows, its tag picker checks all tags of all branches, then OK.
+                Type dialogType = assembly.GetType(Namespace + "Design.AddWideTrackTagsDialog");
+                BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+                UiThread.Run(() =>
+                {
+                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.GetType() == dialogType && f.Visible);
+                        if (dialog == null) return;
+                        timer.Stop();
+                        object picker = dialogType.GetField("_selectWTTagsControl", hidden).GetValue(dialog);
+                        var branches = (System.Windows.Forms.TreeView)picker.GetType().GetField("_branchesTreeView", hidden).GetValue(picker);
+                        branches.SelectedNode = branches.Nodes[0];
+                        ((System.Windows.Forms.ToolStripButton)picker.GetType().GetField("_showSubBranchesChildItemsToolStripButton", hidden).GetValue(picker)).Checked = true;
+                        picker.GetType().GetMethod("CheckAll", hidden).Invoke(picker, null);
+                        dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+                    };
+                    timer.Start();
+                    assembly.GetType(Namespace + "ViewControllers.WideTrackConnectorViewController").GetMethod("EditTagsVerb").Invoke(null, new object[] { connector });
+                    timer.Dispose();
+                });
+                string[] names = connector.TagDescriptors.Cast<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(t => t.Name).ToArray();
+                Fact("tags", string.Join(",", names));
+                string pump = names.FirstOrDefault(n => n.Contains("Pump")) ?? "Pump";
+
+                // Verification (job 4) builds the same dialog unshown, over the stored tags. While the valve's stored name
+                // differs from the storage's, the errors dialog lists it: OK keeps only the good tags, Ignore keeps all.
+                var tags = (System.Collections.IList)connector.GetType().GetMethod("GetWideTrackTags").Invoke(connector, null);
+                object valve = tags.Cast<object>().First(t => ((string)Get(t, "WideTrackName")).StartsWith("Valve"));
+                FieldInfo valveName = valve.GetType().GetField("m_wideTrackName", hidden);
+                valveName.SetValue(valve, "Valve7.Old");
+                foreach (var answer in new[] { System.Windows.Forms.DialogResult.OK, System.Windows.Forms.DialogResult.Ignore })
+                {
+                    int rows = -1;
+                    UiThread.Run(() => Programs.ModalDriver.Run(() =>
+                    {
+                        using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
+                            Fact("errors" + answer, rows + " row, " + Get(dialog, "HasErrors") + ":" + string.Join(",",
+                                ((Array)dialogType.GetMethod("GetSelectedWideTrackTags").Invoke(dialog, null)).Cast<object>().Select(t => Get(t, "Name"))));
+                    }, Programs.ModalDriver.On("ValidateWTTagsErrorsDialog", errors =>
+                    {
+                        rows = Programs.ModalDriver.Field<System.Windows.Forms.ListView>(errors, "m_listView").VirtualListSize;
+                        errors.DialogResult = answer;
+                    })));
+                }
+                valveName.SetValue(valve, "Valve7.State");
+                using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
+                    Fact("verifyErrors", dialogType.GetProperty("HasErrors").GetValue(dialog));
+
+                // Run (job 5): the runtime polls the last point of each tag.
+                Project.Instance.IsDesignMode = false;
+                var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)connectorNode).DataAccess;
+                for (int i = 0; i < 100 && runtime.GetValue(pump, "Value").Quality == 0; i++)
+                    System.Threading.Thread.Sleep(100);
+                Fact("systemError", runtime.GetValue("System", "ErrorMessage").AsString);
+                Fact("polledValue", runtime.GetValue(pump, "Value").AsString);
+                Fact("polledQuality", runtime.GetValue(pump, "Value").Quality);
+                Fact("systemIsError", runtime.GetValue("System", "IsError").AsString);
+
+                // Run -> Design -> Run: the second run (a new runtime object) reads a point written meanwhile.
+                Project.Instance.IsDesignMode = true;
+                Ralvatix.Tests.DataBaseTools.WT12Historian.WritePump(connectionString, time.AddMinutes(10), "4.5");
+                Project.Instance.IsDesignMode = false;
+                runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)connectorNode).DataAccess;
+                for (int i = 0; i < 50 && runtime.GetValue(pump, "Value").AsString != "4.5"; i++)
+                    System.Threading.Thread.Sleep(100);
+                Fact("polledAfterDesign", runtime.GetValue(pump, "Value").AsString);
+
+                // History (job 6): the trend reader of the pump's value.
+                var source = (Ralvatix.ObjectModel.HistoricalServiceInterfaces.ICustomHistorySource)runtime;
+                Ralvatix.Tools.AttributeValue[] values;
+                source.QueryHistorySyncReader(pump, "Value").ReadRaw(time.AddMinutes(-1), time.AddMinutes(5), false, out values);
+                Fact("history", string.Join(";", values.Select(v => v.AsString)));
+                try
+                {
+                    source.QueryHistorySyncReader(pump, "NoSuchAttribute");
+                    Fact("unknownAttribute", "none");
+                }
+                catch (Exception e)
+                {
+                    Fact("unknownAttribute", e.GetType().Name);
+                }
+                Project.Instance.IsDesignMode = true;
+
+                // Load history: the verb's helper over a runtime made as the verb makes it (its form, 026's
+                // PreviewHistoryForm, asks the helper for reserve settings, which it does not support).
+                object descriptor = connector.TagDescriptors.Cast<object>().First(t => Get(t, "Name").Equals(pump));
+                var helper = (Ralvatix.ObjectModel.HistoricalServiceInterfaces.ILoadHistoryHelper)Activator.CreateInstance(assembly.GetType(Namespace + "ViewControllers.WideTrackTagLoadHistoryHelper"),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { connector.CreateRuntimeObject((TaggedObjectPrimaryTreeNode)connectorNode), descriptor }, null);
+                helper.LoadHistory(time.AddMinutes(-1), time.AddMinutes(5), 0, false, out values, true, "Value");
+                Fact("loadHistory", string.Join(";", values.Select(v => v.AsString + ":" + v.Quality)) + "|" + string.Join(",", helper.GetTagAttributesList()));
+            }
+            finally
+            {
+                if (Project.Instance != null)
+                    Project.Instance.Dispose();
+            }
+            return Facts;
         }
     }
 }

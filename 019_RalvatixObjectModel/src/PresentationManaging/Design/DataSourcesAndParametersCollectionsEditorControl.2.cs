@@ -426,6 +426,10 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 				m_window.CommandSender.UnAdvise(this);
 			}
 
+			// The presentation outlives this window, so its events must not reach the disposed control.
+			m_owner.Unregistered -= OnPresentationUnregistered;
+			m_owner.NameChanged -= OwnerNameChanged;
+			m_owner.IsReadOnlyChanged -= OwnerReadOnlyChaged;
 			Dispose();
 		}
 

@@ -223,9 +223,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
                     ToolStripSplitButton spltBtn = (ToolStripSplitButton)item;
                     ContextMenuStrip menuStr = (ContextMenuStrip)spltBtn.DropDown;
 
-                    // The drop-down is detached from the split button before the menu is disposed,
-                    // so the button never refers to a disposed menu.
-                    spltBtn.DropDown = null;
+                    // Disposed without detaching it: Mono's DropDown setter refuses null.
 
                     menuStr.Dispose();
                 }));

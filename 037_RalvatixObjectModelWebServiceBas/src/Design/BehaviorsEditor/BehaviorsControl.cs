@@ -205,12 +205,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 									   {
 										   ToolStripSplitButton btn = (ToolStripSplitButton)item;
 										   // The drop-down was created in InitToolStrip and is
-										   // owned by this control, so it is detached and then
-										   // disposed here.
+										   // owned by this control, so it is disposed here.
 										   ContextMenuStrip ctxMenu = (ContextMenuStrip)btn.DropDown;
-										   // Remove ContextMenu from button
-										   btn.DropDown = null;
-										   // Dispose it
+										   // Dispose it (not detached first: Mono's DropDown setter refuses null)
 										   ctxMenu.Dispose();
 									   }
 				);

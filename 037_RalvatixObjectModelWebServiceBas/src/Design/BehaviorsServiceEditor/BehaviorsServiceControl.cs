@@ -88,9 +88,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsServiceEditor
                 {
                     ToolStripSplitButton button = (ToolStripSplitButton)item;
                     ContextMenuStrip contextMenuStrip = (ContextMenuStrip)button.DropDown;
-                    button.DropDown = null;
-                    // The menu is detached from the button first, so the button never points at a
-                    // disposed drop-down.
+                    // Disposed without detaching it: Mono's DropDown setter refuses null.
                     contextMenuStrip.Dispose();
 
                     return;

@@ -222,7 +222,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BindingsEditor
 			{
 				var btn = (ToolStripSplitButton)item;
 				var conMenu = (ContextMenuStrip)btn.DropDown;
-				btn.DropDown = null;
+				// Disposed without detaching it: Mono's DropDown setter refuses null.
 				conMenu.Dispose();
 			});
 

@@ -88,9 +88,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BindingsServiceEditor
       {
         ToolStripSplitButton splitBtn = (ToolStripSplitButton)item;
         ContextMenuStrip menu = (ContextMenuStrip)splitBtn.DropDown;
-        // The drop-down is detached from the button before it is disposed, so the button never
-        // keeps a reference to a disposed menu.
-        splitBtn.DropDown = null;
+        // Disposed without detaching it: Mono's DropDown setter refuses null.
         menu.Dispose();
       });
     }

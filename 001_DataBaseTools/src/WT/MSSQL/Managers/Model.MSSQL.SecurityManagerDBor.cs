@@ -13,7 +13,7 @@ using OBRETIX.SecurityModule.Common;
 
 namespace DataBase.Tools.WT.MSSQL.Managers
 {
-	internal class SQLSecurityDBManager : SQLCommonDBManager, ISecurityManagerDBManager
+	internal class SQLSecurityDBManager : SQLCommonDBManager, ISecurityManagerDBManager, ISecurityManagerDB
 	{
 		#region UserManager
 

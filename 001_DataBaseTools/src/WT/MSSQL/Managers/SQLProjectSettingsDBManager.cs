@@ -183,7 +183,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 // The queued operations are replayed here in the order they were queued, all
                 // inside one transaction, so an AddComponent has to be queued before an AddLink or
                 // AddTag that refers to the same component.
-                InitConnection(delegate(DBManager bdWork)
+                _sqlSettings.InitConnection(delegate(DBManager bdWork)
                 {
                     try
                     {

@@ -787,7 +787,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
             /// </summary>
             public void Commit()
             {
-                InitConnection(bdWork=>
+                _sqlSettings.InitConnection(bdWork=>
                                    {
                                        try
                                        {
