@@ -2038,11 +2038,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		private void SetStatusToShell(ServerStatusEnum serverStatus)
 		{
-			m_dispUI.BeginInvoke(new Action(() => 
+			// Normal is the priority of BeginInvoke(method, args), which Mono's WindowsBase does not implement.
+			m_dispUI.BeginInvoke(DispatcherPriority.Normal, new Action(() => 
 			{
 				string statusValue = TypeUtilities.GetEnumValueDisplayName(serverStatus, typeof(ServerStatusEnum));
 				Shell.Instance.StatusBar.SetReservationStatus(statusValue);
-			}), null);
+			}));
 		}
 
 		private void CalculateStartServerStatus()

@@ -24,8 +24,8 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             {
                 string name = columnType.ToString();
                 m_actions[name] = columnType == AlarmLogItemColumnType.LastChangingTime || columnType == AlarmLogItemColumnType.LastAckTime
-                    ? (ActionBase)new ItemDateTimeSortingAction { PropertyName = name }
-                    : new ItemTextSortingAction { PropertyName = name, Manager = manager };
+                    ? (ActionBase)new ItemDateTimeSortingAction { PropertyName = name, Column = columnType }
+                    : new ItemTextSortingAction { PropertyName = name, Column = columnType, Manager = manager };
             }
         }
 
@@ -51,10 +51,11 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
         [Serializable]
         private class ItemDateTimeSortingAction : DateTimeSortingAction
         {
+            public AlarmLogItemColumnType Column { get; set; }
+
             public override int Compare(object x, object y)
             {
-                var column = (AlarmLogItemColumnType)Enum.Parse(typeof(AlarmLogItemColumnType), PropertyName);
-                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetObjectValue(column), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetObjectValue(column));
+                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetObjectValue(Column), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetObjectValue(Column));
             }
         }
 
@@ -62,12 +63,13 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
         [Serializable]
         private class ItemTextSortingAction : TextSortingAction
         {
+            public AlarmLogItemColumnType Column { get; set; }
+
             public IAlarmManager Manager { get; set; }
 
             public override int Compare(object x, object y)
             {
-                var column = (AlarmLogItemColumnType)Enum.Parse(typeof(AlarmLogItemColumnType), PropertyName);
-                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetStringValue(column, Manager), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetStringValue(column, Manager));
+                return base.Compare(((Ralvatix.Tools.Alarms.IAlarmLogItem)x).GetStringValue(Column, Manager), ((Ralvatix.Tools.Alarms.IAlarmLogItem)y).GetStringValue(Column, Manager));
             }
         }
     }

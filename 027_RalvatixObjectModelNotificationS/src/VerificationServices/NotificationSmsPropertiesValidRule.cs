@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationSms;
 using Ralvatix.ObjectModel.NotificationService.Resources;
+using Ralvatix.ObjectModel.NotificationService.Sms;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
 using Ralvatix.ObjectModel.VerificationServices;
 using Ralvatix.Tools.VerificationServices;
@@ -10,7 +11,7 @@ namespace Ralvatix.ObjectModel.NotificationService.VerificationServices
 {
     /// <summary>
     /// Reports each SMS subscription whose settings group name matches no SMS setting in the
-    /// service.
+    /// service, and a text longer than one SMS.
     /// </summary>
     internal sealed class NotificationSmsPropertiesValidRule : Rule
     {
@@ -33,6 +34,12 @@ namespace Ralvatix.ObjectModel.NotificationService.VerificationServices
             {
                 group.Troubles.Add(new NotificationPropertyNotValidTrouble(string.Format(Strings.NotificationSMSsettingsNotFound, notExistedSetting.SettingsGroupName), Strings.NotificationSMSsettingsNotFoundDescription, notificationEmail, Strings.NotificationSubscribe));
             }
+
+            // The text must fit one message of its alphabet (160 default, 140 octets UCS2).
+            int actualLength, maxLength;
+            SMSNotificationUtilities.GetActualSmsLength(notificationEmail.SMSText ?? string.Empty, out actualLength, out maxLength);
+            if (actualLength > maxLength)
+                group.Troubles.Add(new NotificationPropertyNotValidTrouble(Strings.NotificationSMSTextTooLong, Strings.NotificationSMSTextTooLongDescription, notificationEmail, Strings.NotificationSubscribe));
         }
     }
 }

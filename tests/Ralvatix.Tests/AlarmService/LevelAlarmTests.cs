@@ -51,6 +51,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["active"]);
             Assert.Equal("True", facts["written"]);
             Assert.Equal("True", facts["tagInFile"]);
+            Assert.Equal("True", facts["reversedTagInFile"]);
         }
 
         /// <summary>The script's PrintAlarms reads the alarm log and prints its document through the print controller.</summary>
@@ -132,6 +133,13 @@ namespace Ralvatix.Tests.AlarmService
             Thread.Sleep(200);
             Fact("written", File.Exists(csv));
             Fact("tagInFile", File.Exists(csv) && File.ReadAllText(csv).Contains("T1"));
+            // A script may give the range end first: the same alarm is read.
+            string reversed = Path.Combine(folder, "reversed.csv");
+            AlarmServiceHelper.ExportAlarms(item, DateTime.UtcNow.AddHours(1), DateTime.UtcNow.AddHours(-1), reversed, ExportFileFormats.Csv);
+            for (int i = 0; i < 50 && !File.Exists(reversed); i++)
+                Thread.Sleep(100);
+            Thread.Sleep(200);
+            Fact("reversedTagInFile", File.Exists(reversed) && File.ReadAllText(reversed).Contains("T1"));
             Project.Instance.IsDesignMode = true;
         }
 

@@ -168,6 +168,15 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void AHealthyManagerTurnsOperableOnItsStatusTickAndTellsTheReservationManager()
+        {
+            IDictionary<string, string> facts = Run("HealthyTick");
+
+            Assert.Equal("True", facts["notified"]);
+            Assert.Equal("Operability", facts["status"]);
+        }
+
+        [Fact]
         public void RegisterInHistoryServiceDialogAddsThePenChecked()
         {
             IDictionary<string, string> facts = Run("Register");
@@ -652,6 +661,40 @@ namespace Ralvatix.Tests.HistoricalService
                 Fact("warnings", warnings.Count + ":" + string.Join(",", warnings));
                 Fact("status", manager.GetCurrentStatus().Value);
                 Fact("read", Record(node, manager, "G"));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        /// <summary>One healthy group. The manager's status timer (a TimerThread whose handler recomputes once 30 s have passed
+        /// since start, a constant) is woken after its start time is set back 30 s, so its real tick runs at once: the manager
+        /// turns Operability and the project item's reservation manager, subscribed at start, hears of it.</summary>
+        private void HealthyTick(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Project.Instance.Save();
+            var reservation = item.GetService(typeof(Ralvatix.ObjectModel.ReservationManaging.ReservationManager));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                Fact("statusAtStart", manager.GetCurrentStatus().Value);
+                typeof(HistoricalManager).GetField("m_lastStatusTime", flags).SetValue(manager, DateTime.UtcNow.AddSeconds(-31));
+                var timer = (Ralvatix.Tools.Synchronization.TimerThread)typeof(HistoricalManager).GetField("m_workingStatusTimerThread", flags).GetValue(manager);
+                timer.Period = timer.Period;
+                // The reservation manager's map of the statuses it subscribed to at start.
+                var statuses = (IDictionary<string, Ralvatix.ObjectModel.ReservationManaging.WorkingStatus>)reservation.GetType().GetField("m_workingStatusMap", flags).GetValue(reservation);
+                Func<string> reserved = () => statuses[manager.StatusAccessName].Value.ToString();
+                for (int i = 0; i < 50 && reserved() != "Operability"; i++)
+                    Thread.Sleep(100);
+                Fact("notified", reserved() == "Operability");
+                Fact("status", manager.GetCurrentStatus().Value);
             }
             finally
             {

@@ -84,6 +84,15 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("True", facts["sentEvent"]);
         }
 
+        /// <summary>An alarm's SMS text must fit one message: 160 characters of the GSM alphabet, 70 of another.</summary>
+        [Fact]
+        public void VerifyFindsAnAlarmSmsTextLongerThanOneMessage()
+        {
+            IDictionary<string, string> facts = Run("SmsLength");
+
+            Assert.Equal("|SMS text is too long||SMS text is too long", facts["troubles"]);
+        }
+
         [Fact]
         public void SmsRuleFindsUnsetPortBadBaudRateAndBadPhoneNumber_ThenOnlyAMissingPort()
         {
@@ -325,6 +334,23 @@ namespace Ralvatix.Tests.NotificationService
             var missingPort = new Troubles();
             check.Invoke(rule, new object[] { manager, missingPort });
             Fact("troublesMissingPort", missingPort.Troubles.Count);
+        }
+
+        private void SmsLength(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            Ralvatix.ObjectModel.TaggedObject pump = Ralvatix.ObjectModel.TaggedObject.Create();
+            Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Pump", pump);
+            var notification = new Ralvatix.ObjectModel.NotificationManaging.NotificationSms.NotificationSMS("Sms1", pump);
+            pump.Notifications.Add(notification);
+            var verification = VerificationManager.Instance;
+            Fact("troubles", string.Join("|", new[] { new string('a', 160), new string('a', 161), new string('\u0416', 70), new string('\u0416', 71) }.Select(text =>
+            {
+                notification.SMSText = text;
+                verification.TroubleGroups.Clear();
+                verification.Verify(new object[] { notification });
+                return string.Join(",", verification.TroubleGroups.Cast<TroubleGroup>().SelectMany(group => group.Troubles.Cast<Trouble>()).Select(trouble => trouble.Name));
+            })));
         }
 
         private void SaveReopen(string file)

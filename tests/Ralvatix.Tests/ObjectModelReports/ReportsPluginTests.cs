@@ -76,6 +76,8 @@ namespace Ralvatix.Tests.ObjectModelReports
             // No SMTP host on the item; empty from address, attachment name, subject, body; no recipients; a script that does not compile.
             Assert.Equal("ProjectItemBoundObjectTrouble:1,ReportPresentationEmailParameterNotValidTrouble:5,ReportPresentationScriptNoCompileTrouble:1,ScheduleLocatorNotFoundTrouble:1",
                 facts["faults"]);
+            Assert.Equal("Sender address is not valid.|Attachment name is not valid.|Subject is not valid.|Message body is not valid.|Recipient addresses are not valid.",
+                facts["emailTroubles"]);
         }
 
         [Fact]
@@ -186,6 +188,32 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("True", facts["shown"]);
             Assert.Equal("True", facts["followsEditor"]);
             Assert.Equal("True", facts["emptyAfterClose"]);
+        }
+
+        /// <summary>A tag data source whose tag is gone: verifying names it in a DataSourceTrouble, whose fix opens the designer,
+        /// the data-source panel and the data-source wizard on it (cancelled).</summary>
+        [Fact]
+        public void FixOfABrokenDataSourceOpensTheDesignerThePanelAndTheDataSourceWizard()
+        {
+            IDictionary<string, string> facts = Run("FixDataSource");
+
+            Assert.Equal("DataSourceTrouble:True", facts["trouble"]);
+            Assert.Equal("1", facts["wizards"]);
+            Assert.Equal("Data source wizard", facts["wizard"]);
+            Assert.Equal("True", facts["designer"]);
+            Assert.Equal("True", facts["panel"]);
+        }
+
+        /// <summary>A text box added on the designer's surface makes it dirty: closing asks to save, and Yes puts it in the report.</summary>
+        [Fact]
+        public void ClosingTheDesignerAfterALayoutEditAsksToSaveAndYesSavesIt()
+        {
+            IDictionary<string, string> facts = Run("SaveQuestion");
+
+            Assert.Equal("True", facts["changes"]);
+            Assert.Equal("1", facts["questions"]);
+            Assert.Equal("True", facts["closed"]);
+            Assert.Equal("1", facts["savedTextBoxes"]);
         }
 
         [Fact]
@@ -347,6 +375,9 @@ namespace Ralvatix.Tests.ObjectModelReports
             report.Report.IsEmailingWhenDataSnapshotSaved = true;
             ((BoundValueBasedScriptModule)report.ScriptModule).UserCode = "this is not C#";
             Fact("faults", Verify(report));
+            Fact("emailTroubles", string.Join("|", Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
+                .Where(trouble => trouble.GetType().Name == "ReportPresentationEmailParameterNotValidTrouble").Select(trouble => trouble.Name)));
         }
 
         private void Schedule(string file)
@@ -446,6 +477,84 @@ namespace Ralvatix.Tests.ObjectModelReports
                     Fact("projectClosed", Project.Instance == null);
                 }
             });
+        }
+
+        private void FixDataSource(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            // A tag T (library type with one attribute) on the report's object, and a tag data source of 019 over T.Value.
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
+            type.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", "Value", Ralvatix.Tools.AttributeValue.TypeCode.Double, 0.0));
+            var typeNode = new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Analog", type);
+            library.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            var tag = new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T", typeNode.StoredObject);
+            var owner = (TaggedObject)report.Owner;
+            owner.TagDescriptors.Add(tag);
+            object provider = report.Report.GetService(typeof(Ralvatix.Tools.IObjectProvider));
+            var locator = Ralvatix.ObjectModel.Binding.TagDescriptorLocator.Load(tag, provider, Ralvatix.ObjectModel.Binding.TagDescriptorLocator.GetPreferredPathType(tag, provider));
+            var source = (Ralvatix.Reporting.Core.Model.ReportDataSource)Activator.CreateInstance(typeof(TaggedObject).Assembly.GetType("Ralvatix.ObjectModel.DataSources.TagAttributeDataSource"),
+                "T", locator, new[] { "Value" });
+            report.Report.DataSources.Add(source);
+            owner.TagDescriptors.Remove(tag);
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            verification.TroubleGroups.Clear();
+            // The report's own list is obsolete (a fresh empty one each time; adding only sets the source's owner), so the
+            // source is verified on its own, as 011's SQL data source is.
+            verification.Verify(source);
+            var trouble = verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).FirstOrDefault(t => t.GetType().Name == "DataSourceTrouble");
+            Fact("trouble", trouble == null ? "none" : trouble.GetType().Name + ":" + trouble.IsHasFix);
+            if (trouble == null)
+                return;
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Fact("wizards", Ralvatix.Tests.Programs.ModalDriver.Run(() => trouble.Fix(), Ralvatix.Tests.Programs.ModalDriver.On("WizardBaseForm", form =>
+                    {
+                        Fact("wizard", form.Text);
+                        Fact("designer", Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId.ToString() + report.GetHashCode()) != null);
+                        var panel = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(DataSourcesView.Instance);
+                        Fact("panel", panel != null && panel.IsOpen);
+                        form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    })));
+                    Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(DataSourcesView.Instance)?.Close();
+                    Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId.ToString() + report.GetHashCode())?.Close();
+                }
+            });
+        }
+
+        private void SaveQuestion(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Guid edit = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId;
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                        controller.DoVerb(edit);
+                    var window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode());
+                    var editor = (System.Windows.Forms.Control)window.Editor;
+                    // A text box created on the surface and put in the body, as the root designer's CreateTool does for a picked tool.
+                    var host = FindAll<Ralvatix.Reporting.Designer.Designer.HostControl>(editor).First().DesignerHost;
+                    var textBox = (System.Windows.Forms.Control)host.CreateComponent(typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly
+                        .GetType("Ralvatix.Reporting.Designer.Controls.ReportTextBoxControl"));
+                    ((System.Windows.Forms.Control)host.RootComponent).Controls.Cast<System.Windows.Forms.Control>().Single(c => c.Name == "Body").Controls.Add(textBox);
+                    Fact("changes", editor.GetType().GetProperty("HasChanges").GetValue(editor));
+                    Fact("questions", Ralvatix.Tests.Programs.ModalDriver.Run(() => window.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes)));
+                    Fact("closed", Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode()) == null);
+                }
+            });
+            Fact("savedTextBoxes", System.Xml.Linq.XDocument.Parse(report.Report.ExportRdl()).Descendants().Count(e => e.Name.LocalName == "Textbox"));
         }
 
         private void ToolsWindow(string file)

@@ -367,17 +367,15 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 
 		public List<AlarmLogItem> GetAlarms(IProjectItem projectItem, DateTime startTime, DateTime endTime)
 		{
-			DateTime fromTime = GetTime(startTime);
-			DateTime toTime = GetTime(endTime);
 			List<AlarmLogItem> unSortedActiveAlarms = new List<AlarmLogItem>(0);
-			// The swap happens after fromTime and toTime are taken, so reversed arguments are not
-			// corrected and the range filter below then matches nothing.
 			if (startTime > endTime)
 			{
 				var buff = endTime;
 				endTime = startTime;
 				startTime = buff;
 			}
+			DateTime fromTime = GetTime(startTime);
+			DateTime toTime = GetTime(endTime);
 
 			IActiveAlarmsManager manager = GetActiveAlarmsManager(projectItem);
 			if (manager != null)

@@ -136,7 +136,7 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 			m_headerLabel.ForeColor = Color.White;
 
 			bool result1 = VisualStyleRenderer.IsSupported;
-			bool result2 = VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+			bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
 			if (result1 && result2)
 			{

@@ -285,7 +285,7 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 				Color textColor = Color.White;
 				
 				bool result1 = VisualStyleRenderer.IsSupported;
-				bool result2 = VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+				bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
 				if (result1 && result2)
 				{
@@ -300,7 +300,7 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 				Color linkColor = Color.FromArgb(0xFF, 0x45, 0x75, 0xDF);
 				
 				bool result1 = VisualStyleRenderer.IsSupported;
-				bool result2 = VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+				bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
 				if (result1 && result2)
 				{
