@@ -14,6 +14,9 @@ dotnet build Ralvatix.sln -nologo -v:q
 packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
 runner="${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
+# 019's web-service scripts take framework folders from Microsoft.Build.Utilities.Core, which finds MSBuild here
+# (set after the build: dotnet's own MSBuild would read it too).
+export MSBUILD_EXE_PATH=/usr/lib/mono/xbuild/14.0/bin/xbuild.exe
 # Each AppDomain that opens a window keeps its own X connection until the process ends: Xvfb's default 256
 # clients run out before the whole run does.
 xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none | tee TestResults.log

@@ -26,6 +26,9 @@ using Ralvatix.ObjectModel.WebServiceBase.Licensing;
 using Ralvatix.ObjectModel.WebServiceBase.Runtime;
 using Ralvatix.ObjectModel.WebServiceBase.Scripting;
 using Ralvatix.ObjectModel.WebServiceBase.Wizards;
+using Ralvatix.ObjectModel.WebServiceBase.Metadata;
+using Ralvatix.Clients.WebServiceClient.Metadata;
+using Ralvatix.Clients.WebServiceClient.Metadata.Import;
 
 namespace Ralvatix.ObjectModel.WebServices
 {
@@ -144,6 +147,10 @@ namespace Ralvatix.ObjectModel.WebServices
             BaseBehaviorElementFactory.Register(typeof(ServiceDescriptor), new BehaviorElementFactory());
             BaseBehaviorFactory.Register(typeof(ServiceDescriptor), new BehaviorFactory());
             BaseBindingFactory.Register(typeof(ServiceDescriptor), new BindingFactory());
+            // The metadata sources the create-service wizard and "Refresh metadata" offer, keyed by the import
+            // interface a metadata provider implements.
+            WebMetadataBuilderFactory.Register(MetadataSourceType.Uri, typeof(IUriImportSupport), WebServiceUriMetadataBuilder.Create);
+            WebMetadataBuilderFactory.Register(MetadataSourceType.ProxyFile, typeof(IProxyFileImportSupport), WebServiceProxyFileMetadataBuilder.Create);
         }
 
         private static void RegisterScriptClients()

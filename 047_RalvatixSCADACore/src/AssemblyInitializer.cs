@@ -68,6 +68,7 @@ namespace Ralvatix.SCADA.Core
 			LocalProjectItem.AddCustomServiceType(EmulatorManager.Id, typeof(EmulatorManager), ProjectItemTypes.Normal);
 			LocalProjectItem.AddCustomServiceType(DesktopManager.Id, typeof(DesktopManager), ProjectItemTypes.Normal);
 			LocalProjectItem.AddCustomServiceType(MacroManager.Id, typeof(MacroManager), ProjectItemTypes.Normal);
+			RemoteProjectItem.AddCustomServiceFactory(new RemoteDesktopManagerFactory());
 		}
 
 		private static void RegisterViewControllers()

@@ -1,5 +1,5 @@
 // Part of the SQL Server stand-in (see TdsServer.cs): runs the T-SQL of one client session on its PostgreSQL
-// connection (no stored procedures: the project's tested paths call none). Control statements (DECLARE, SET, SELECT @v = ..., IF/ELSE, BEGIN/END, WHILE, USE, transactions,
+// connection (stored procedures: TSqlProcedures.cs). Control statements (DECLARE, SET, SELECT @v = ..., IF/ELSE, BEGIN/END, WHILE, USE, transactions,
 // SET ROWCOUNT, SET FMTONLY) are run here; every other statement is rewritten into PostgreSQL (TSqlRewriter)
 // with its variables and parameters as PostgreSQL parameters.
 using System;
@@ -88,6 +88,14 @@ namespace SqlServer
 
         private NpgsqlConnection Connect(string database)
         {
+            // Opened under the preparation lock: a connection opened while another session prepares its database would
+            // keep the types it read before (no citext: "a type currently unknown to Npgsql").
+            lock (s_prepared)
+                return ConnectPrepared(database);
+        }
+
+        private NpgsqlConnection ConnectPrepared(string database)
+        {
             NpgsqlConnection connection;
             try
             {
@@ -118,9 +126,11 @@ namespace SqlServer
             {
                 if (s_prepared.Contains(connection.Database))
                     return;
-                if (new NpgsqlCommand("SELECT to_regprocedure('dbo.tds_prepared_3()') IS NULL", connection).ExecuteScalar() is bool missing && missing)
+                if (new NpgsqlCommand("SELECT to_regprocedure('dbo.tds_prepared_4()') IS NULL", connection).ExecuteScalar() is bool missing && missing)
                 {
                     new NpgsqlCommand(Bootstrap, connection).ExecuteNonQuery();
+                    // Idle pooled connections to this database (made before it was dropped and made again) know the old types.
+                    NpgsqlConnection.ClearPool(connection);
                     connection.ReloadTypes();
                 }
                 s_prepared.Add(connection.Database);
@@ -159,7 +169,16 @@ CREATE OR REPLACE FUNCTION dbo.objectproperty(int, text) RETURNS int LANGUAGE sq
      THEN 'F' WHEN 'isprimarykey' THEN 'PK' WHEN 'isview' THEN 'V' ELSE 'C' END) $$;
 CREATE SCHEMA IF NOT EXISTS sys;
 CREATE OR REPLACE VIEW sys.databases AS SELECT name, dbid AS database_id FROM dbo.sysdatabases;
-CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ SELECT 1 $$;
+CREATE OR REPLACE FUNCTION dbo.dateadd(text, int, timestamp) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$ SELECT $3 + ($2 || ' ' || $1)::interval $$;
+CREATE TABLE IF NOT EXISTS dbo.tds_objects (name citext PRIMARY KEY, type citext NOT NULL, definition text NOT NULL);
+CREATE OR REPLACE VIEW sys.objects AS
+  SELECT c.relname::citext AS name, c.oid::bigint::int AS object_id, 'U'::citext AS type, 'USER_TABLE'::citext AS type_desc
+  FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = 'dbo' AND c.relkind = 'r' AND c.relname <> 'tds_objects'
+  UNION ALL
+  SELECT name, 0, type, (CASE type WHEN 'P' THEN 'SQL_STORED_PROCEDURE' WHEN 'FN' THEN 'SQL_SCALAR_FUNCTION' ELSE 'SQL_TRIGGER' END)::citext
+  FROM dbo.tds_objects;
+CREATE TABLE IF NOT EXISTS sys.extended_properties (name citext NOT NULL, value citext);
+CREATE OR REPLACE FUNCTION dbo.tds_prepared_4() RETURNS int LANGUAGE sql AS $$ SELECT 1 $$;
 ";
 
         // ---------------------------------------------------------------- requests
@@ -181,12 +200,15 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
             m_done = false;
             if (Environment.GetEnvironmentVariable("SQLSERVER_STANDIN_TRACE") != null)
                 Console.Error.WriteLine("SqlServer stand-in: " + sql);
-            List<List<Token>> statements = TSqlLexer.Split(TSqlLexer.Tokenize(sql));
+            Guard(() => RunStatements(TSqlLexer.Split(TSqlLexer.Tokenize(sql))));
+        }
+
+        /// <summary>Runs a request; its T-SQL or PostgreSQL error goes back as an error token.</summary>
+        private void Guard(Action request)
+        {
             try
             {
-                int i = 0;
-                while (i < statements.Count)
-                    ExecuteOne(statements, ref i);
+                request();
             }
             catch (ReturnSignal)
             {
@@ -266,11 +288,7 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
                 WriteOutputParameters(parameters.Skip(2).ToList(), 2);
             }
             else
-            {
-                // The stand-in keeps no stored procedures.
-                output.Error(2812, 62, 16, string.Format("Could not find stored procedure '{0}'.", procedure), 1);
-                output.Done(0xFF, 0x0002, 0xE0, 0);
-            }
+                Guard(() => CallProcedure(procedure, parameters.Select(p => new KeyValuePair<string, object>(p.Key, p.Value.Value)).ToList()));
             output.Done(0xFE, 0, 0xE0, 0);
         }
 
@@ -466,6 +484,12 @@ CREATE OR REPLACE FUNCTION dbo.tds_prepared_3() RETURNS int LANGUAGE sql AS $$ S
                 End(first.Is("COMMIT"));
             else if (second != null && second.Is("DATABASE") && (first.Is("CREATE") || first.Is("DROP") || first.Is("ALTER")))
                 DataBaseStatement(first, statement[2].Text);
+            else if (first.Is("CREATE") && second != null && (second.Is("PROCEDURE") || second.Is("PROC") || second.Is("FUNCTION") || second.Is("TRIGGER")))
+                CreateRoutine(statement);
+            else if (first.Is("DROP") && second != null && (second.Is("PROCEDURE") || second.Is("PROC") || second.Is("FUNCTION") || second.Is("TRIGGER")))
+                DropRoutine(statement);
+            else if (first.Is("EXEC") || first.Is("EXECUTE"))
+                Exec(statement);
             else if (m_formatOnly && !first.Is("SELECT"))
             {
             }

@@ -229,6 +229,9 @@ namespace SqlServer
         {
             Token first = current[0];
             Token previous = current[current.Count - 1];
+            // SET NOCOUNT ON / SET XACT_ABORT OFF ... is whole.
+            if (first.Is("SET") && current.Count == 3 && current[1].Kind == TokenKind.Word)
+                return false;
             if (previous.Is("ON") || previous.Is("UNION") || previous.Is("ALL") || previous.Is("EXCEPT") || previous.Is("INTERSECT"))
                 return true;
             if (token.Is("END"))
@@ -244,7 +247,7 @@ namespace SqlServer
             if ((token.Is("DROP") || token.Is("ALTER")) && first.Is("ALTER"))
                 return next != null && (next.Is("CONSTRAINT") || next.Is("COLUMN"));
             if (token.Is("EXEC") || token.Is("EXECUTE"))
-                return first.Is("INSERT") || first.Is("GRANT");
+                return (first.Is("INSERT") && !current.Exists(t => t.Is("VALUES") || t.Is("SELECT"))) || first.Is("GRANT");
             if (token.Is("ELSE"))
                 return caseDepth > 0;
             return false;

@@ -1,6 +1,6 @@
 // Part of the SQL Server stand-in (see TdsServer.cs): rewrites one T-SQL statement into PostgreSQL, no more
 // than the project's SQL needs: [names], N'..', 'alias', @variables as parameters, @@IDENTITY, TOP, table and
-// index options, SQL Server column types, IDENTITY(seed, step), COUNT as int, ISNULL. Column types: text types are
+// index options, SQL Server column types, IDENTITY(seed, step), COUNT as int, ISNULL, DATEADD. Column types: text types are
 // citext (case-insensitive, as SQL Server's default collation); bit is smallint and sql_variant is varchar, two
 // PostgreSQL types no other column gets, so results can tell them apart (smallint and tinyint become int).
 using System;
@@ -168,6 +168,12 @@ namespace SqlServer
                         {
                             countDepths.Push(depth);
                             text = "count";
+                            break;
+                        }
+                        // DATEADD(DAY, n, date): the date part as text for the stand-in's dbo.dateadd.
+                        if (token.Kind == TokenKind.Word && previous != null && previous.IsSymbol("(") && i > 1 && tokens[i - 2].Is("DATEADD"))
+                        {
+                            text = "'" + token.Text.ToLowerInvariant() + "'";
                             break;
                         }
                         if (token.Is("ISNULL") && next != null && next.IsSymbol("("))

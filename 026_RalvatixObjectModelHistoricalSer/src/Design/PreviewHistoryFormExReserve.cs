@@ -47,6 +47,15 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 		/// <param name="pointDeleteHelper">Объект удаления точки истории из хранилища.</param>
 		/// <param name="syncAsyncSupport">синхронно-асинхронная поддержка</param>
 		public PreviewHistoryFormExReserve(ILoadHistoryHelper loadHistoryHelper, IPointDeleteFromHistoryHelper pointDeleteHelper, bool syncAsyncSupport)
+			: this(loadHistoryHelper, pointDeleteHelper, syncAsyncSupport, true)
+		{
+		}
+
+		/// <summary>
+		/// The preview with or without the reserve storages: PreviewHistoryForm shows it without, and asks its
+		/// helper for no reserve setting.
+		/// </summary>
+		protected PreviewHistoryFormExReserve(ILoadHistoryHelper loadHistoryHelper, IPointDeleteFromHistoryHelper pointDeleteHelper, bool syncAsyncSupport, bool isTrendReservation)
 		{
 			Constraints.CheckNotNull(loadHistoryHelper, "loadHistoryHelper");
 
@@ -66,9 +75,9 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			m_getHistoryBackgroundWorker.RunWorkerCompleted += OnGetHistoryBackgroundWorkerRunWorkerCompleted;
 
 			m_getDataControl.ShowReserveStorage += ShowReserveStorage;
-			m_getDataControl.IsTrendReservation = true;
-			// IsTrendReservation is set just above, so this branch always runs. That guarantees
-			// the reserve worker exists, which GetHistoryBtn_Click relies on under the same check.
+			m_getDataControl.IsTrendReservation = isTrendReservation;
+			// The reserve worker exists whenever IsTrendReservation is set, which GetHistoryBtn_Click
+			// relies on under the same check.
 			if (m_getDataControl.IsTrendReservation)
 			{
 				var anotherGroupList = m_loadHistoryHelper.GetHistorySettingsGroupsName();

@@ -296,7 +296,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
 
         /// <summary>
         /// Reads only the first item of data.Items. The callback must be a
-        /// ReserveHistorySyncReader, otherwise the cast throws. When this server is not ServerMain
+        /// ReserveHistorySyncReader, otherwise the cast throws. When this server is not the slave
         /// or the last status check failed, it returns an empty array rather than null.
         /// </summary>
         AttributeValue[] ReadRawInThread(Guid historyOwnerId, ReserveOPCHDAClientReaderData data, DateTime startTime, 
@@ -317,7 +317,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
             {
                 List<AttributeValue> values = new List<AttributeValue>();
                 // Делаем синхронное чтение
-                if (ReservationStatus == ServerStatusEnum.Master && m_serverStatus)
+                if (ReservationStatus == ServerStatusEnum.Slave && m_serverStatus)
                 {
                     IReservationHistoryValues host = (IReservationHistoryValues)Project.Instance.GetService(typeof(IReservationHistoryValues));
                     HistoryTagInfo tagInfo = new HistoryTagInfo(
@@ -476,13 +476,13 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
         }
 
         /// <summary>
-        /// Queries status only when this server is ServerMain. Otherwise m_serverStatus stays false
+        /// Queries status only when this server is the slave, the side that asks the master. Otherwise m_serverStatus stays false
         /// and reads return nothing until a timer check succeeds.
         /// </summary>
         void ConnectoToServerInThread()
         {
             // Если сторона заказчика, то проверяем, что сервер доступен для соединения
-            if (ReservationStatus == ServerStatusEnum.Master)
+            if (ReservationStatus == ServerStatusEnum.Slave)
             {
                 Stopwatch stopwatch = null;
                 // Выодим информацию на уровне отладки
@@ -708,7 +708,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
 
         /// <summary>
         /// Returns false only when the last status check failed. In every other case it returns
-        /// true, even if nothing was read or the server is not ServerMain. Values are delivered
+        /// true, even if nothing was read or the server is not the slave. Values are delivered
         /// through the callback, not returned.
         /// </summary>
         internal bool ReadRawInThread(Guid historyOwnerId, ReserveOPCHDAClientReaderData data,
@@ -738,7 +738,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
                 errors = new int[0];
 
                 // Делаем синхронное чтение
-                if (ReservationStatus == ServerStatusEnum.Master && m_serverStatus)
+                if (ReservationStatus == ServerStatusEnum.Slave && m_serverStatus)
                 {
                     IReservationHistoryValues host = (IReservationHistoryValues)Project.Instance.GetService(typeof(IReservationHistoryValues));
                     // The callback must be a ReserveHistoryAsyncReader, otherwise the cast throws

@@ -300,7 +300,8 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Design
 		private void OnDataGridView_operations_CellValueChanged(object sender, DataGridViewCellEventArgs e)
 		{
 			// Only the check column changes the selection; its value is expected to be a bool.
-			if (e.ColumnIndex == _column_check.Index)
+			// Mono raises this event while Rows.Add fills a new row, before its Tag holds the operation.
+			if (e.ColumnIndex == _column_check.Index && _dataGridView_operations.Rows[e.RowIndex].Tag != null)
 				CheckOperation(
 					(IWebSvcOperation) _dataGridView_operations.Rows[e.RowIndex].Tag,
 					(bool) _dataGridView_operations.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);

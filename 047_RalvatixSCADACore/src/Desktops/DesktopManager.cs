@@ -14,7 +14,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 	/// main window options the runtime applies.
 	/// </summary>
 	[Serializable]
-	public sealed class DesktopManager : ProjectItemBoundObject, IDeserializationCallback
+	public class DesktopManager : ProjectItemBoundObject, IDeserializationCallback
 	{
 		public static readonly Guid Id = new Guid("{8E4F0A53-6C1D-4B7A-9F3E-2D5B7C9A1E40}");
 
@@ -173,6 +173,26 @@ namespace Ralvatix.SCADA.Core.Desktops
 			if (serviceType == typeof(DesktopManager))
 				return this;
 			return base.GetService(serviceType);
+		}
+
+		/// <summary>
+		/// Takes the desktops and options of the manager a server sent (<see cref="Server.RemoteDesktopManager"/>).
+		/// </summary>
+		internal void CopyFrom(DesktopManager source)
+		{
+			foreach (Desktop desktop in source.m_desktopsList)
+			{
+				m_desktopsList.Add(desktop);
+				RegisterChild(desktop);
+			}
+			m_defaultDesktopId = source.m_defaultDesktopId;
+			m_screenSaverDesktopId = source.m_screenSaverDesktopId;
+			m_idleTimeout = source.m_idleTimeout;
+			m_showTitle = source.m_showTitle;
+			m_showMenu = source.m_showMenu;
+			m_showToolbar = source.m_showToolbar;
+			m_showStatus = source.m_showStatus;
+			m_fullScreen = source.m_fullScreen;
 		}
 
 		internal void OnDesktopsChanging(Desktop item, CollectionChangeAction action)

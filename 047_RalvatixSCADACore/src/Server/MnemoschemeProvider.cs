@@ -123,6 +123,14 @@ namespace Ralvatix.SCADA.Core.Server
 			return mnemoschemePresentation;
 		}
 
+		/// <summary>
+		/// The desktops of a project item, sent by value to the client's <see cref="RemoteDesktopManager"/>.
+		/// </summary>
+		public Desktops.DesktopManager GetDesktopManager(Guid projectItemId)
+		{
+			return (Desktops.DesktopManager)ProjectStructure.GetProjectItem(projectItemId).GetService(typeof(Desktops.DesktopManager));
+		}
+
 		public DateTime GetMnemoschemePresentationTimeStamp(Guid projectItemId, Guid treeId, Guid nodeId, string name)
 		{
 			MnemoSchemePresentation p = GetMnemoschemePresentation(projectItemId, treeId, nodeId, name);

@@ -2,7 +2,9 @@
 
 using System.Diagnostics.CodeAnalysis;
 
+using System;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.SCADA.Core.Desktops;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools.Collections;
@@ -15,7 +17,7 @@ namespace Ralvatix.SCADA.Core.Server
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling",
 		Justification = "Объединяет работу дескопнов")]
 	internal class RemoteDesktopManager :
-		ProjectItemBoundObject,
+		DesktopManager,
 		IDesktopManagerManager
 	{
 		#region Fields
@@ -33,6 +35,18 @@ namespace Ralvatix.SCADA.Core.Server
 			Constraints.CheckNotNull(server, "server");
 
 			m_server = server;
+		}
+
+		/// <summary>
+		/// The desktops of the server's project item, as its <see cref="DesktopManager"/> holds them.
+		/// </summary>
+		public RemoteDesktopManager(ProjectServer server, Guid projectItemId)
+			: this(server)
+		{
+			var provider = (MnemoschemeProvider)m_server.GetService(typeof(MnemoschemeProvider));
+			DesktopManager desktops = provider == null ? null : provider.GetDesktopManager(projectItemId);
+			if (desktops != null)
+				CopyFrom(desktops);
 		}
 		#endregion
 	}

@@ -7,6 +7,7 @@ using DataBase.Tools;
 using DataBase.Tools.WT;
 using DataBase.Tools.WT.Data;
 using DataBase.Tools.WT.MSSQL;
+using DataBase.Tools.WT.MSSQL.StrorageEnergyCity;
 using TagInfo = DataBase.Tools.WT.Data.TagInfo;
 using AttributeInfo = DataBase.Tools.WT.Data.AttributeInfo;
 using Ralvatix.Tools.Logging;
@@ -132,6 +133,8 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.False(storage.CheckDB(out canCreate));
             Assert.True(canCreate);
             Assert.Null(factory.CheckWTStorageVersion(connection));
+            // The EnergyCity check logs in to the missing database; SqlClient then refuses that database for its blocking period.
+            SqlConnection.ClearAllPools();
             storage.CreateDB();
             Assert.True(storage.CheckDB(out canCreate));
             Assert.Equal("MSSQLWT12", factory.CheckWTStorageVersion(connection).StorageNumber);
@@ -189,6 +192,42 @@ namespace Ralvatix.Tests.DataBaseTools
             string empty = SqlServerStandIn.NewDataBase("WTNoSchema", true);
             var error = Assert.Throws<ApplicationException>(() => WTTagsContainersManager.GetIWTReadContainer(empty));
             Assert.Equal("The storage has no valid structure.", error.Message);
+        }
+
+        [Fact]
+        public void EnergyCityStorage_IsCreated_WritesTrendPoints_AndTheHistorianReadsThem()
+        {
+            string connection = SqlServerStandIn.NewDataBase("EnergyCity", true);
+            string error;
+            Assert.False(EnergyCityStorage.IsCorrectStructureEC(connection, out error));
+            Assert.True(EnergyCityStorage.ComplexCheckAndUpdateDataBase(false, true, false, connection, out error), error);
+            Assert.Equal("StorageEnergyCity", new MSSQLWTFactory().CheckWTStorageVersion(connection).StorageNumber);
+            // The tag groups and their storage depth come from the EnergyCity configuration, not from this library.
+            using (var sql = new SqlConnection(connection))
+            {
+                sql.Open();
+                new SqlCommand("INSERT INTO GroupTagWT (IdGroupTag, Name, TimeDepth, MeasurementDepth) VALUES (1, 'Boilers', 30, 12)", sql).ExecuteNonQuery();
+            }
+
+            var storage = new EnergyCityStorage();
+            var cached = new List<SendPointsToBackFileCacheEventArgs>();
+            storage.SendPointsToFileCacheEvent += (sender, e) => cached.Add(e);
+            storage.Initialize(connection, new EnergyCitySettingControl().SaveSettings());
+            var tag = new KeeperTag { Name = "Boiler1.Temperature", IsTrend = true, IdDataTypeInDb = 1, IdGroupTagWt = 1 };
+            tag.ID = (int)storage.InsertTag(tag);
+            Assert.Equal(tag.ID, storage.GetTag("Boiler1.Temperature").Value.IdTag);
+            DateTime time = DateTime.UtcNow.Date.AddHours(-2);
+            storage.AddDataForWrite(new EnergyCityData(tag, time, time, 192, 1.5, 1.5, time, 0, 0));
+            storage.AddDataForWrite(new EnergyCityData(tag, time.AddMinutes(1), time.AddMinutes(1), 192, 2.5, 2.5, time, 0, 0));
+            storage.Dispose();
+            Assert.Empty(cached);
+
+            IWTReadContainer reader = WTTagsContainersManager.GetIWTReadContainer(connection);
+            Assert.IsType<EnergyCityReadContainer>(reader);
+            ReadPointData[] points = reader.ReadPoints(tag.ID, time.AddMinutes(-1), time.AddMinutes(5), false).ToArray();
+            Assert.Equal(new[] { 1.5, 2.5 }, points.Select(p => Convert.ToDouble(p.Value)).ToArray());
+            Assert.Equal(time.AddMinutes(1), points[1].TimeStamp);
+            Assert.Equal(2.5, Convert.ToDouble(reader.ReadLastPoint(tag.ID).Value));
         }
 
         [Fact]

@@ -59,6 +59,16 @@ namespace Ralvatix.Tests.OPCAEConnector
         }
 
         [Fact]
+        public void SubscriptionDialogRefusesAnEmptyAndATakenName_ProposingAUniqueOne()
+        {
+            IDictionary<string, string> facts = Run("Refusal");
+
+            Assert.Equal("SelectOPCServerDialog,AddSubscriptionDialog,MessageBoxForm,AddSubscriptionDialog,MessageBoxForm,AddSubscriptionDialog,AddOPCTagsDialog", facts["dialogs"]);
+            Assert.Equal("Enter name|Enter unique name", facts["messages"]);
+            Assert.Equal("Conn1,Subscription", facts["nodes"]);
+        }
+
+        [Fact]
         public void EditSheetsApplyReinitializationSettingsAsOneUndoStep()
         {
             IDictionary<string, string> facts = Run("Settings");
@@ -210,6 +220,36 @@ namespace Ralvatix.Tests.OPCAEConnector
             Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
             object connector = ((ITaggedObjectTreeNode)root.Nodes["Conn1"]).PeekObject();
             Fact("connector", Get(connector, "ServerId") + "/" + Get(connector, "ServerName") + "/" + ((Ralvatix.Clients.OPCAEClient.AEAPI.SubscriptionFilter)Get(connector, "Filter")).EventTypes);
+        }
+
+        // Job 2's name check: the wizard's subscription dialog under a name already taken ("Conn1"). Mono closes a modal
+        // form as soon as a button with a DialogResult is clicked, before the Click handler can refuse (README), so the
+        // OK button's DialogResult is kept None while the refusals are shown and given back for the accepted name.
+        private void Refusal(string file)
+        {
+            ObjectTreeNode root = NewProject(file);
+            AddConnector(root);
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "OPCAEConnectorWizard");
+            var messages = new List<string>();
+            Func<string, ModalDriver.Step> name = text => ModalDriver.OnTop("AddSubscriptionDialog", form =>
+            {
+                ModalDriver.Field<Button>(form, "m_OKButton").DialogResult = DialogResult.None;
+                ModalDriver.Field<Control>(form, "m_settings").GetType().GetMethod("SetName").Invoke(ModalDriver.Field<Control>(form, "m_settings"), new object[] { text });
+                Ok(form);
+            });
+            Func<ModalDriver.Step> message = () => ModalDriver.On("MessageBoxForm", form =>
+            {
+                messages.Add(ModalDriver.Field<string>(form, "msgbox_text"));
+                form.DialogResult = DialogResult.OK;
+            });
+            WithDialogs(() => wizard.Activate("Conn1", root), Choose("m_OKButton"), name(""), message(), name("Conn1"), message(),
+                ModalDriver.OnTop("AddSubscriptionDialog", form =>
+                {
+                    ModalDriver.Field<Button>(form, "m_OKButton").DialogResult = DialogResult.OK;
+                    Ok(form);
+                }), ModalDriver.OnTop("AddOPCTagsDialog", form => form.DialogResult = DialogResult.Cancel));
+            Fact("messages", string.Join("|", messages));
+            Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
         }
 
         // Job 3: the connector's Edit verb; a change on the reinitialization sheet, OK, Yes to save, then undo.

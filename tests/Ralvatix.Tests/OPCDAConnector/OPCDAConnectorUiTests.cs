@@ -64,6 +64,16 @@ namespace Ralvatix.Tests.OPCDAConnector
         }
 
         [Fact]
+        public void TagsPastTheRegisteredCountAreAddedOnlyWhenTheQuestionIsAnsweredYes()
+        {
+            IDictionary<string, string> facts = Run("UnlicensedTags");
+
+            Assert.Equal("AddOPCTagsDialog,MessageBoxForm,AddOPCTagsDialog,MessageBoxForm", facts["dialogs"]);
+            Assert.Equal("", facts["afterNo"]);
+            Assert.Equal("Plant_Pump", facts["tags"]);
+        }
+
+        [Fact]
         public void EditSheetsApplyServerGroupAndReinitializationSettingsAsOneUndoStep()
         {
             IDictionary<string, string> facts = Run("Settings");
@@ -104,7 +114,9 @@ namespace Ralvatix.Tests.OPCDAConnector
 
         public string[] Run(string folder, string scenario)
         {
-            StartHost(folder, "OPCDAUi", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCDAConnector");
+            // The registration of the licence question allows no tag (Tags.Count=0); the other scenarios run in trial.
+            string registration = scenario == "UnlicensedTags" ? "Name=Plant,OPCDA.Client=1,Tags.Count=0" : "";
+            StartHost(folder, "OPCDAUi", registration, registration == "", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.OPCDAConnector");
             HostConfiguration.Instance.IsUIEnabled = true;
             return RunScenario(folder, scenario);
         }
@@ -186,20 +198,39 @@ namespace Ralvatix.Tests.OPCDAConnector
                     ModalDriver.Field<TextBox>(form, "m_nameTextBox").Text = "G1";
                     Ok(form);
                 }),
+                PickPump());
+            Fact("groups", string.Join(",", node.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name + ":" + Tags((TaggedObject)((ITaggedObjectTreeNode)n).PeekObject()))));
+        }
+
+        /// <summary>The tag editor (007's picker): Plant.Pump checked, then OK.</summary>
+        private static ModalDriver.Step PickPump() => ModalDriver.OnTop("AddOPCTagsDialog", form =>
+        {
+            Control picker = ModalDriver.Field<Control>(form, "m_selectOPCTagsControl");
+            TreeView tree = ModalDriver.Field<TreeView>(picker, "m_branchesTreeView");
+            ModalDriver.PumpUntil(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count > 0);
+            tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
+            ListView tags = ModalDriver.Field<ListView>(picker, "m_tagsListView");
+            ModalDriver.PumpUntil(() => tags.VirtualListSize == 1);
+            tags.SelectedIndices.Add(0);
+            typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Field<ToolStrip>(picker, "m_listCommandsToolBar"),
+                new object[] { new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
+            Ok(form);
+        });
+
+        // Job 4's licence question: the registration allows no tag, so OK asks; No keeps the editor open and adds
+        // nothing, OK again and Yes adds the item past the licence.
+        private void UnlicensedTags(string file)
+        {
+            ObjectTreeNode node = AddConnector(NewProject(file));
+            var connector = (TaggedObject)((ITaggedObjectTreeNode)node).PeekObject();
+            WithDialogs(() => ViewController.GetViewController(node).DoVerb(new Guid("{05C21406-DA3D-4d1f-880C-AB0772442A91}")),
+                PickPump(), ModalDriver.Answer(DialogResult.No),
                 ModalDriver.OnTop("AddOPCTagsDialog", form =>
                 {
-                    Control picker = ModalDriver.Field<Control>(form, "m_selectOPCTagsControl");
-                    TreeView tree = ModalDriver.Field<TreeView>(picker, "m_branchesTreeView");
-                    ModalDriver.PumpUntil(() => tree.Nodes.Count == 1 && tree.Nodes[0].Nodes.Count > 0);
-                    tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Plant");
-                    ListView tags = ModalDriver.Field<ListView>(picker, "m_tagsListView");
-                    ModalDriver.PumpUntil(() => tags.VirtualListSize == 1);
-                    tags.SelectedIndices.Add(0);
-                    typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Field<ToolStrip>(picker, "m_listCommandsToolBar"),
-                        new object[] { new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
+                    Fact("afterNo", Tags(connector));
                     Ok(form);
-                }));
-            Fact("groups", string.Join(",", node.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name + ":" + Tags((TaggedObject)((ITaggedObjectTreeNode)n).PeekObject()))));
+                }), ModalDriver.Answer(DialogResult.Yes));
+            Fact("tags", Tags(connector));
         }
 
         // Job 3: the connector's Edit verb; one change on each of its three sheets, OK, Yes to save.

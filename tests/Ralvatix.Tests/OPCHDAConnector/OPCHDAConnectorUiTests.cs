@@ -85,10 +85,12 @@ namespace Ralvatix.Tests.OPCHDAConnector
         }
 
         [Fact]
-        public void LoadHistoryHelperReadsTheTagsPointsSyncAndAsyncWithFoldedQuality()
+        public void LoadHistoryVerbPreviewsTheTagsPoints_ItsHelperReadsAsyncToo()
         {
             IDictionary<string, string> facts = Run("Preview");
 
+            Assert.Equal("PreviewHistoryForm,PreviewHistoryForm", facts["dialogs"]);
+            Assert.Equal("False", facts["reserve"]);
             Assert.Equal("20.5/192,21.5/192", facts["sync"]);
             Assert.Equal("20.5/192,21.5/192", facts["async"]);
             Assert.Equal("Value", facts["attributes"]);
@@ -287,21 +289,27 @@ namespace Ralvatix.Tests.OPCHDAConnector
             UndoPolicy.Provider = null;
         }
 
-        // Job 7: what the "Load history" verb hands the preview form: a runtime of the connector and the tag's
-        // load-history helper, read sync and async (the form itself asks the helper for members 031 leaves
-        // unimplemented, see the notes).
+        // Job 7: the "Load history" verb opens the preview (without reserve storages) over a runtime of the connector;
+        // Load reads the tag's points (sync, the form's default); the same helper reads async too.
         private void Preview(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file), "Plant.Boiler.Temperature");
             OPCHDAConnectorObject connector = Connector(node);
-            var runtime = (OPCHDAConnectorRuntime)connector.CreateRuntimeObject((TaggedObjectPrimaryTreeNode)node);
-            var helper = new OPCHDATagLoadHistoryHelper(runtime, connector.TagDescriptors.OfType<OPCHDATagDescriptor>().First());
-            DateTime end = DateTime.UtcNow;
-            foreach (bool isSync in new[] { true, false })
+            OPCHDATagDescriptor tag = connector.TagDescriptors.OfType<OPCHDATagDescriptor>().First();
+            WithDialogs(() => ViewController.GetViewController(tag).DoVerb(new Guid("9BA0F867-1D5D-4418-B510-B2A7A472979D")), ModalDriver.On("PreviewHistoryForm", form =>
             {
-                TimeSpan elapsed = helper.LoadHistory(end.AddHours(-1), end, 0, false, out AttributeValue[] values, isSync, "Value");
-                Fact(isSync ? "sync" : "async", string.Join(",", values.Select(v => v.AsDouble + "/" + v.Quality)) + (elapsed > TimeSpan.Zero ? "" : " no time"));
-            }
+                Control settings = ModalDriver.Field<Control>(form, "m_getDataControl");
+                Fact("reserve", settings.GetType().GetProperty("IsTrendReservation").GetValue(settings, null).ToString());
+                ModalDriver.Click(ModalDriver.Field<Button>(form, "GetHistoryBtn"));
+            }), ModalDriver.OnTop("PreviewHistoryForm", form =>
+            {
+                Fact("sync", string.Join(",", ModalDriver.Field<List<AttributeValue>>(form, "m_pointsList").Select(v => v.AsDouble + "/" + v.Quality)));
+                form.Close();
+            }, form => ModalDriver.Field<List<AttributeValue>>(form, "m_pointsList").Count != 0));
+            var helper = new OPCHDATagLoadHistoryHelper((OPCHDAConnectorRuntime)connector.CreateRuntimeObject((TaggedObjectPrimaryTreeNode)node), tag);
+            DateTime end = DateTime.UtcNow;
+            TimeSpan elapsed = helper.LoadHistory(end.AddHours(-1), end, 0, false, out AttributeValue[] values, false, "Value");
+            Fact("async", string.Join(",", values.Select(v => v.AsDouble + "/" + v.Quality)) + (elapsed > TimeSpan.Zero ? "" : " no time"));
             Fact("attributes", string.Join(",", helper.GetTagAttributesList()));
         }
 

@@ -95,6 +95,22 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void RuntimeWhoseReservationServerGivesAFreshStatusIsAlive()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "wdt-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (var served = new Ralvatix.Tests.WebControl.ServedProject(folder))
+                    Assert.True(InServiceDomain(null, runner => runner.CheckWithServer(served.Port)));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void RestartNeedsACountBelowTheMaximumAndTheTimeoutPassed()
         {
             bool[] allowed = InServiceDomain(null, runner => runner.RestartLimits());
@@ -178,6 +194,16 @@ namespace Ralvatix.Tests.Programs
             helper.GetField("m_dtStartWorking", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow.AddMinutes(-2));
             bool later = (bool)Call(helper, "CheckServerStatus", null, 1, 1, port, "127.0.0.1");
             return new[] { first, later };
+        }
+
+        public bool CheckWithServer(int port)
+        {
+            Log.Create();
+            Type helper = ServiceType("Applications.CheckRuntimeHostHelper");
+            // An outage older than the opening timeout: only the server's own answer can count it alive.
+            helper.GetField("m_startWorkingFlag", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            helper.GetField("m_dtStartWorking", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow.AddMinutes(-2));
+            return (bool)Call(helper, "CheckServerStatus", null, 1, 1, port, "127.0.0.1");
         }
 
         public bool[] RestartLimits()

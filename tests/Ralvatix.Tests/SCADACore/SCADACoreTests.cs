@@ -149,6 +149,15 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("True", facts["oversizeResaved"]);
             Assert.Equal("True", facts["fittingKept"]);
         }
+
+        [Fact]
+        public void ToolbarsFileIsCopiedOnceFromTheGlobalSettingsAndKeptAfter()
+        {
+            IDictionary<string, string> facts = Run("Toolbars");
+
+            Assert.Equal("<Customize version=\"1\" />", facts["copied"]);
+            Assert.Equal("<Customize version=\"1\" />", facts["kept"]);
+        }
     }
 
     public class SCADACoreHostRunner : HostRunner
@@ -474,6 +483,25 @@ namespace Ralvatix.Tests.SCADACore
             verification.Verify(item);
             Fact("oversizeResaved", s1.GetMnemoschemeRawData().Length < storedBefore);
             Fact("fittingKept", s2.GetTimeStamp() == stamp2);
+        }
+
+        private void Toolbars(string folder, string file)
+        {
+            // The machine-wide and per-user settings folders of this host, pointed into the test folder.
+            var host = Ralvatix.Tools.HostFramework.HostConfiguration.Instance;
+            foreach (string name in new[] { "_globalSettingsPath", "_localSettingsPath" })
+                typeof(Ralvatix.Tools.HostFramework.HostConfiguration).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(host, Path.Combine(folder, name));
+            string toolbars = Path.GetFileName(Ralvatix.Tools.HostFramework.HostConfiguration.GetModuleName()) + ".Toolbars.config";
+            string global = host.GetGlobalSettingsFileName(toolbars, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(global));
+            File.WriteAllText(global, "<Customize version=\"1\" />");
+            Ralvatix.SCADA.Core.InterfaceProviderConfiguration.Load();
+            string local = host.GetLocalSettingsFileName(toolbars, true);
+            Fact("copied", File.ReadAllText(local));
+            File.WriteAllText(global, "<Customize version=\"2\" />");
+            Ralvatix.SCADA.Core.InterfaceProviderConfiguration.Load();
+            Fact("kept", File.ReadAllText(local));
         }
 
         private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup

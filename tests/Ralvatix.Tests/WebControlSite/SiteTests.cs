@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Hosting;
 using Ralvatix.SCADA.WebControl;
 using Ralvatix.Tests.WebControl;
-using Ralvatix.Tests.WebControlLib;
 using Xunit;
 
 namespace Ralvatix.Tests.WebControlSite
@@ -66,7 +65,7 @@ namespace Ralvatix.Tests.WebControlSite
                     Assert.Equal("Runtime", facts["sources"]);
 
                     string page = site.Get("LoginPage.aspx", "");
-                    site.Stop();
+                    AppDomain.Unload(site.Stop());
                     Assert.Contains(">Runtime</option>", page);
                 }
                 finally
@@ -127,7 +126,7 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
             string config = Path.Combine(root, "web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("</configuration>",
                 "<location path=\"TestSession.aspx\"><system.web><authorization><allow users=\"*\" /></authorization></system.web></location></configuration>"));
-            using (var served = new ChartProject(folder))
+            using (var served = new SiteProject(folder))
             {
                 var site = (SiteRunner)ApplicationHost.CreateApplicationHost(typeof(SiteRunner), "/", root);
                 string sessionId = site.Get("TestSession.aspx", "User=operator").Split('=')[1];
@@ -142,7 +141,7 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
                     }
                     finally
                     {
-                        site.Stop();
+                        AppDomain.Unload(site.Stop());
                         if (!worker.HasExited)
                         {
                             worker.Kill();
@@ -151,6 +150,61 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
                     }
                 }
             }
+        }
+
+        /// <summary>Width and height of a PNG (its header), read without GDI+.</summary>
+        private static string PngSize(string base64)
+        {
+            byte[] png = Convert.FromBase64String(base64);
+            Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(png, 1, 3));
+            return ((png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]) + "x" + ((png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23]);
+        }
+
+        [Fact]
+        public void SignedInSessionGetsTheLiveSchemeImageAndTheAnalyticalChartFromItsWorker()
+        {
+            SignedIn((site, sessionId, view) =>
+            {
+                // Job 4: the worker's live image of S1, as the page's image map loads it.
+                string image = site.Get("Mnemoscheme.ashx", view + "&Type=631377FA-CC97-40e4-9FE9-281785311CF2&Name=S1");
+                Assert.Equal("200 image/png", site.Status);
+                Assert.Equal("640x480", PngSize(image.Split(' ')[2]));
+                // Job 8: the chart's frameset names its chart page, which draws C1's trend through the worker's trend manager.
+                string frameset = site.Get("AnalyticalChartPresentation.ashx", view + "&Type=6BCB5F8F-FE12-40fe-9981-530C41CE01AD&Name=C1");
+                string chartUrl = System.Text.RegularExpressions.Regex.Match(frameset, "src=\"(AnalyticalChart\\.aspx\\?[^\"]*)\"").Groups[1].Value;
+                Assert.Contains("Name=C1", HttpUtility.UrlDecode(chartUrl));
+                string chart = site.Get("AnalyticalChart.aspx", HttpUtility.HtmlDecode(chartUrl.Substring(chartUrl.IndexOf('?') + 1)));
+                Assert.Matches("<title>\\s*C1\\s*</title>", chart);
+                string drawn = System.Text.RegularExpressions.Regex.Match(chart, "<img [^>]*src=\"data:image/png;base64,([^\"]*)\"").Groups[1].Value;
+                Assert.Equal("800x500", PngSize(drawn));
+            });
+        }
+
+        [Fact]
+        public void SignedInSessionShowsAReportWithItsSnapshot_TheCommandsFrame_AndTheErrorPageOfAFailedRequest()
+        {
+            SignedIn((site, sessionId, view) =>
+            {
+                // Job 7: the report page loads Rep1's definition through the worker, lists its one snapshot date and shows the
+                // viewer with the report's name.
+                string report = site.Get("Report.aspx", view + "&Type=CA22175B-C019-47C5-97A9-7C78F1F7BD9B&Name=Rep1");
+                Assert.Matches("<title>\\s*Rep1 - Report\\s*</title>", report);
+                Assert.Matches("id=\"m_historyTreeView_0_0_txt\"[^>]*>\\d", report);
+                Assert.DoesNotContain("m_historyTreeView_0_1_txt", report);
+                Assert.Matches("<h3>\\s*Obj1.Rep1\\s*</h3>", report);
+                Assert.Contains("<th>FullName</th><td>Obj1.Rep1</td>", report);
+                // Job 10: the commands frame shows the data source the session keeps (WebControl.aspx) and the signed-in user.
+                site.Get("WebControl.aspx", "DataSource=Plant");
+                string commands = site.Get("CommandsPage.aspx", "");
+                Assert.Contains("<span id=\"DataSource\">Plant</span>", commands);
+                Assert.Contains("<span id=\"LoginName\">operator</span>", commands);
+                // A request that fails on the worker (a desktop it does not have) ends on the error page: the worker's message
+                // and a mail to the support address of the site's settings.
+                Guid unknown = Guid.NewGuid();
+                string error = site.Get("Desktop.ashx", "DataSource=Plant&DesktopId=" + unknown);
+                Assert.Contains("Desktop &#39;" + unknown + "&#39; not found.", error);
+                Assert.Contains("mailto:support@localhost?subject=", error);
+            });
         }
 
         [Fact]
@@ -255,10 +309,16 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
             }
         }
 
-        /// <summary>Ends the ASP.NET application before the test removes its folder.</summary>
-        public void Stop()
+        /// <summary>
+        /// Ends the ASP.NET application before the test removes its folder. Its domain is unloaded by the caller, at once:
+        /// HttpRuntime.UnloadAppDomain would unload it later on a pool thread, finalizing the drawing objects the pages left
+        /// (the chart's fonts) while the next test draws; libgdiplus is not safe for that.
+        /// </summary>
+        public AppDomain Stop()
         {
-            HttpRuntime.UnloadAppDomain();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            return AppDomain.CurrentDomain;
         }
     }
 }

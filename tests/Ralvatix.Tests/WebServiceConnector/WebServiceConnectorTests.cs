@@ -100,6 +100,18 @@ namespace Ralvatix.Tests.WebServiceConnector
         }
 
         [Fact]
+        public void EditTagsVerbListsTheContractsOperationsAndOkMakesATagOfEachTickedOne()
+        {
+            IDictionary<string, string> facts = Run("EditTags", "", true);
+
+            // The group's tag of "Add" comes in ticked; "Check all" ticks "Sub" too, and OK adds its tag as one undo step.
+            Assert.Equal("Add:True,Sub:False", facts["listed"]);
+            Assert.Equal("Add,Sub", facts["selected"]);
+            Assert.Equal("Add,Sub:1", facts["tags"]);
+            Assert.Equal("True", facts["subOperation"]);
+        }
+
+        [Fact]
         public void TrialIsLicensed_ARegistrationWithoutWebServiceClientRefusesAProjectWithAConnector()
         {
             IDictionary<string, string> trial = Run("Licence", "", true);
@@ -128,7 +140,7 @@ namespace Ralvatix.Tests.WebServiceConnector
 
         public string[] Run(string folder, string scenario, string registration, bool isTrial)
         {
-            if (scenario == "VerifyTags" || scenario == "CreateConnector")
+            if (scenario == "VerifyTags" || scenario == "CreateConnector" || scenario == "EditTags")
                 StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.Tools.Scripting", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServices", "Ralvatix.ObjectModel.WebServiceConnector");
             else
                 StartHost(folder, "WebSvc", registration, isTrial, "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.WebServiceConnector");
@@ -289,6 +301,51 @@ namespace Ralvatix.Tests.WebServiceConnector
                 }));
             });
             Fact("left", Tags(connector) + "/" + Tags(group));
+        }
+
+        /// <summary>
+        /// The group's "Edit tags" verb on a connector bound to the manager's service, whose contract has "Add" (already a
+        /// tag of the group) and "Sub": the tags sheet's "Check all", then OK.
+        /// </summary>
+        private void EditTags(string file)
+        {
+            LocalProjectItem item;
+            OperationDescriptor gone;
+            ServiceDescriptor service = CreateProjectWithService(file, out item, out gone);
+            var contract = (ContractDescriptor)service.Contracts[0];
+            var add = (OperationDescriptor)contract.Operations[0];
+            var sub = new OperationDescriptor(contract, "Sub");
+            contract.OperationsCollection.Add(sub);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var tree = (TaggedObjectTree)root.Tree;
+            WebServiceConnectorObject connector = WebServiceConnectorObject.Create();
+            ObjectTreeNode connectorNode = tree.CreateNode("Conn1", connector);
+            root.Nodes.Add(connectorNode);
+            connector.WebServiceId = service.Id;
+            connector.EndPointId = service.Endpoints[0].Id;
+            WebServiceGroup group = WebServiceGroup.Create();
+            ObjectTreeNode groupNode = tree.CreateNode("G1", group);
+            connectorNode.Nodes.Add(groupNode);
+            group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Add", false, add));
+
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            var edit = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceGroupViewController").GetField("EDIT_TAGS_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            UiThread.Run(delegate
+            {
+                // The sheet fills its grids when it loads.
+                Func<Form, DataGridView> operations = form => ModalDriver.Field<DataGridView>(ModalDriver.Find(form, "WebServiceTagsControl"), "_dataGridView_operations");
+                ModalDriver.Run(() => ViewController.GetViewController(groupNode).DoVerb(edit), ModalDriver.OnTop("PropertySheetSimpleDialog", dialog =>
+                {
+                    var control = (Ralvatix.ObjectModel.WebServiceConnector.Design.WebServiceTagsControl)ModalDriver.Find(dialog, "WebServiceTagsControl");
+                    Fact("listed", string.Join(",", operations(dialog).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value + ":" + r.Cells[0].Value)));
+                    ModalDriver.Field<ToolStripButton>(control, "_toolStripButton_checkAll").PerformClick();
+                    Fact("selected", string.Join(",", control.SelectedTags.Select(t => t.Name)));
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                }, dialog => operations(dialog).Rows.Cast<DataGridViewRow>().Any(r => r.Tag != null)));
+            });
+            Fact("tags", Tags(group) + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
+            Fact("subOperation", group.TagDescriptors.OfType<WebServiceTagDescriptor>().FirstOrDefault(t => t.Name == "Sub")?.WebSvcOperationId == sub.Id);
         }
 
         private static string Tags(WebServiceGroup group) => string.Join(",", group.TagDescriptors.OfType<WebServiceTagDescriptor>().Select(t => t.Name));

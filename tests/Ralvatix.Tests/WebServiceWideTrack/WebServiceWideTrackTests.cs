@@ -54,11 +54,13 @@ namespace Ralvatix.Tests.WebServiceWideTrack
         }
 
         [Fact]
-        public void ServiceDescriptor_WritesItsVersionAfterTheBaseData_CloneIsDirty_GivesItsServices()
+        public void ServiceDescriptor_WritesItsVersionAfterTheBaseData_ReadsItBackOrRefusesAnother_CloneIsDirty_GivesItsServices()
         {
             IDictionary<string, string> facts = Run("Descriptor");
 
             Assert.Equal("1", facts["version"]);
+            Assert.Equal("WtServiceDescriptor:WT1", facts["readBack"]);
+            Assert.Equal("InvalidOperationException", facts["otherVersion"]);
             Assert.Equal("True", facts["cloneDirty"]);
             Assert.Equal("True", facts["errorProvider"]);
             Assert.Equal("0", facts["browseEndpoints"]);
@@ -197,6 +199,19 @@ namespace Ralvatix.Tests.WebServiceWideTrack
             byte[] bytes = stream.ToArray();
             // The descriptor's own part is the last Int32 of the stream, after everything the base wrote.
             Fact("version", BitConverter.ToInt32(bytes, bytes.Length - 4));
+            object copy = new CustomSerializer().Deserialize<ICustomSerializable>(new MemoryStream(bytes));
+            Fact("readBack", copy.GetType().Name + ":" + Get(copy, "Name"));
+            // A stream of another version of the descriptor is refused.
+            BitConverter.GetBytes(2).CopyTo(bytes, bytes.Length - 4);
+            try
+            {
+                new CustomSerializer().Deserialize<ICustomSerializable>(new MemoryStream(bytes));
+                Fact("otherVersion", "read");
+            }
+            catch (Exception e)
+            {
+                Fact("otherVersion", e.GetBaseException().GetType().Name);
+            }
             Fact("cloneDirty", Get(Call(service, "Clone"), "IsDirty"));
             Fact("errorProvider", ReferenceEquals(Call(service, "GetService", typeof(IWebSvcWin32ErrorProvider)),
                 Assembly.GetType(Namespace + "Errors.WtWebSvcErrors").GetField("Instance").GetValue(null)));

@@ -13,6 +13,7 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.WebServices;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.WebServiceWideTrack.Configuration;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tests.WebServiceWideTrack;
 using Ralvatix.Tools;
 using WideTrackWebService;
@@ -69,6 +70,47 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
         }
     }
 
+    /// <summary>
+    /// The tag picker of a DA group's "Edit tags" verb browses the stand-in's tree and makes a tag of each picked one
+    /// (job 3); the connector's "Verify tags" verb lists a tag the stand-in does not know and "Delete" removes it (job 6).
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class WideTrackTagPickerTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "wtpick-" + Guid.NewGuid().ToString("N"));
+        private readonly WideTrackService service = new WideTrackService();
+        private readonly ServiceHost host;
+
+        public WideTrackTagPickerTests()
+        {
+            Directory.CreateDirectory(folder);
+            string address = "http://127.0.0.1:" + WideTrackHostRunner.FreePort() + "/WideTrack";
+            host = WideTrackService.Open(service, address);
+            WideTrackService.WriteClientFiles(Path.Combine(folder, "WideTrack.cs"), Path.Combine(folder, "WideTrack.config"), address);
+        }
+
+        public void Dispose()
+        {
+            host.Close();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void EditTagsPicksTheServicesTagsAndVerifyTagsDeletesAnUnknownOne()
+        {
+            Guid level = service.AddPoint("Area1\\Level", "Value", new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc), 1.5);
+            Guid flow = service.AddPoint("Area1\\Flow", "Value", new DateTime(2026, 1, 1, 10, 0, 0, DateTimeKind.Utc), 40.0);
+
+            IDictionary<string, string> facts = HostRunner.InDomain<WideTrackConnectorHostRunner>(runner => runner.Run(folder, "PickAndVerify"));
+
+            Assert.Equal("Plant[Area1[Line1]]", facts["tree"]);
+            Assert.Equal("Flow,Level", facts["picked"]);
+            Assert.Equal("Flow=" + flow + "=Plant.Area1.Flow,Level=" + level + "=Plant.Area1.Level", facts["tags"]);
+            Assert.Equal("Gone", facts["wrong"]);
+            Assert.Equal("Flow,Level", facts["left"]);
+        }
+    }
+
     public class WideTrackConnectorHostRunner : WideTrackHostRunner
     {
         private const string Namespace = "Ralvatix.ObjectModel.WebServiceWideTrackConnector.";
@@ -103,6 +145,81 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
             for (int i = 0; i < 100 && Value(runtime, tag, "Value") != expected; i++)
                 System.Threading.Thread.Sleep(100);
             return Value(runtime, tag, "Value");
+        }
+
+        private static string Tree(TreeNode node)
+        {
+            var children = node.Nodes.Cast<TreeNode>().Where(n => n.Tag != null).ToList();
+            return node.Text + (children.Count > 0 ? "[" + string.Join(",", children.Select(Tree)) + "]" : "");
+        }
+
+        private Guid Verb(string controller, string field)
+        {
+            return (Guid)assembly.GetType(Namespace + "ViewControllers." + controller).GetField(field, Any).GetValue(null);
+        }
+
+        private static string TagNames(object owner)
+        {
+            return string.Join(",", ((TaggedObject)owner).TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").Select(t => t.Name).OrderBy(n => n));
+        }
+
+        /// <summary>
+        /// A DA connector on the imported service with one group: the group's "Edit tags" picker, Area1 selected and
+        /// "Check all", then OK; then a tag the service does not know, and the connector's "Verify tags" answered "Delete".
+        /// </summary>
+        private void PickAndVerify(string folder, string file)
+        {
+            assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceWideTrackConnector");
+            Project.Create(file);
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var manager = (WebSvcManager)item.GetService(typeof(IWebSvcManager));
+            IWebSvcService webService = Import(folder, manager);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var tree = (TaggedObjectTree)root.Tree;
+            object connector = Create("WebServiceWideTrackDAConnectorObject");
+            ObjectTreeNode connectorNode = tree.CreateNode("Conn1", (ProjectItemBoundObject)connector);
+            root.Nodes.Add(connectorNode);
+            Set(connector, "WebServiceId", webService.Id);
+            Set(connector, "MetadataEndPointId", webService.Endpoints.First(e => e.Contract.NativeName == "IWTWebServiceBrowse").Id);
+            Set(connector, "OperationalEndPointId", webService.Endpoints.First(e => e.Contract.NativeName == "IWTWebServiceRuntime").Id);
+            object group = Create("WebServiceWideTrackDAGroup");
+            ObjectTreeNode groupNode = tree.CreateNode("G1", (ProjectItemBoundObject)group);
+            connectorNode.Nodes.Add(groupNode);
+
+            UiThread.Run(delegate
+            {
+                Func<Form, TreeView> treeView = form => ModalDriver.Field<TreeView>(ModalDriver.Find(form, "SelectWideTrackTagsControl"), "_treeView_wt");
+                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(groupNode).DoVerb(Verb("WebServiceWideTrackDAGroupViewController", "EDIT_TAGS_VERB_ID")),
+                    ModalDriver.OnTop("PropertySheetSimpleDialog", dialog =>
+                    {
+                        TreeView wt = treeView(dialog);
+                        Fact("tree", Tree(wt.Nodes[0]));
+                        wt.SelectedNode = wt.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Area1");
+                        Control picker = ModalDriver.Find(dialog, "SelectWideTrackTagsControl");
+                        ModalDriver.Field<ToolStripButton>(picker, "_toolStripButton_checkAll").PerformClick();
+                        Fact("picked", string.Join(",", ((System.Collections.IEnumerable)picker.GetType().GetProperty("CheckedItems").GetValue(picker)).Cast<object>()
+                            .Select(i => ((WtTagItem)i.GetType().GetProperty("TagItem").GetValue(i)).TagName).OrderBy(n => n)));
+                        dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                    }, dialog => treeView(dialog).Nodes.Count > 0 && treeView(dialog).Nodes[0].Tag != null));
+            });
+            Fact("tags", string.Join(",", ((TaggedObject)group).TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").OrderBy(t => t.Name)
+                .Select(t => t.Name + "=" + t.GetType().GetProperty("WideTrackTagId").GetValue(t) + "=" + string.Join(".", (string[])t.GetType().GetProperty("FullPath").GetValue(t)))));
+
+            // Job 6: a tag of the group that the service does not know.
+            var gone = new WtTagItem(Guid.NewGuid(), new[] { "Plant", "Area1", "Gone" });
+            CreateTag("WebServiceWideTrackDATagDescriptor", group, gone);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(connectorNode).DoVerb(Verb("WebServiceWideTrackDAConnectorViewController", "VERIFY_TAGS_VERB_ID")),
+                    ModalDriver.On("ValidateWideTrackTagsDialog", dialog =>
+                    {
+                        Fact("wrong", string.Join(",", ((IEnumerable<WtTagItemVerificationResult>)dialog.GetType().GetProperty("WrongTags").GetValue(dialog)).Select(r => r.TagId == gone.Id ? "Gone" : r.TagId.ToString())));
+                        dialog.DialogResult = DialogResult.OK;
+                    }));
+            });
+            Fact("left", TagNames(group));
         }
 
         private void Connectors(string folder, string file)

@@ -14,6 +14,7 @@ using Ralvatix.ObjectModel.WebServicesInterfaces;
 using Ralvatix.ObjectModel.Wizards;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.WebServiceBase.Design.BindingsEditor;
+using Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor;
 using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
@@ -110,6 +111,16 @@ namespace Ralvatix.Tests.WebServices
             Assert.Equal("cancel:1:False", facts["editCancel"]);
             Assert.Equal("deleteEnabled:True,kept:False/1", facts["delete"]);
         }
+
+        [Fact]
+        public void BehaviorsEditorCommitsOrRollsBack()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<WebServicesHostRunner>(runner => runner.Run(folder, "BehaviorsEditor"));
+
+            // OK keeps the behavior added in the editor as one undo step; Cancel (its discard question answered Yes) takes it back and leaves the saved manager clean.
+            Assert.Equal("ok:1:1", facts["editOk"]);
+            Assert.Equal("cancel:1:False", facts["editCancel"]);
+        }
     }
 
     public class WebServicesHostRunner : HostRunner
@@ -160,6 +171,39 @@ namespace Ralvatix.Tests.WebServices
                     dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = result));
                 }), ModalDriver.Answer(DialogResult.Yes));
             });
+        }
+
+        private static readonly Guid EditBehaviors = new Guid("{3C69DDB3-BC05-4888-96C1-74A8F44EB1B3}");
+
+        /// <summary>The common-behaviors verb with a custom behavior added through the editor's controller, closed with <paramref name="result"/>.</summary>
+        private static void EditBehaviorsWith(ViewController controller, DialogResult result)
+        {
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => controller.DoVerb(EditBehaviors), ModalDriver.On<ObjectSheetSimpleDialog>(dialog =>
+                {
+                    var sheet = (Control)dialog.ActiveSheet;
+                    ModalDriver.Field<IWebBehaviorsSheetController>(sheet, "m_Controller").CreateBehavior(typeof(BehaviorDescriptor).GUID, 0);
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = result));
+                }), ModalDriver.Answer(DialogResult.Yes));
+            });
+        }
+
+        private void BehaviorsEditor(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var manager = (WebSvcManager)item.GetService(typeof(IWebSvcManager));
+            ViewController controller = ViewController.GetViewController(manager);
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            Project.Instance.Save();
+            EditBehaviorsWith(controller, DialogResult.OK);
+            Fact("editOk", "ok:" + manager.CommonBehaviorsCollection.Count + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
+            Project.Instance.Save();
+            EditBehaviorsWith(controller, DialogResult.Cancel);
+            Fact("editCancel", "cancel:" + manager.CommonBehaviorsCollection.Count + ":" + manager.IsDirty);
         }
 
         private void VerbsAndEditors(string file)

@@ -62,7 +62,8 @@ namespace Ralvatix.Tests.WideTrackConnector
             Assert.Equal("False", facts["systemIsError"]);
             Assert.Equal("4.5", facts["polledAfterDesign"]);
             Assert.Equal("1.5;2.5", facts["history"]);
-            Assert.Equal("1.5:192;2.5:192|Item Value,Unit", facts["loadHistory"]);
+            Assert.Equal("1.5:192;2.5:192;4.5:192", facts["previewed"]);
+            Assert.Equal("Item Value,Unit", facts["attributes"]);
             Assert.Equal("Exception", facts["unknownAttribute"]);
         }
     }
@@ -240,13 +241,19 @@ namespace Ralvatix.Tests.WideTrackConnector
                 }
                 Project.Instance.IsDesignMode = true;
 
-                // Load history: the verb's helper over a runtime made as the verb makes it (its form, 026's
-                // PreviewHistoryForm, asks the helper for reserve settings, which it does not support).
+                // Load history: the tag's verb opens the preview (without reserve storages) over a runtime of the
+                // connector; Load reads the pump's points (all of today's); the helper lists the tag's attributes.
                 object descriptor = connector.TagDescriptors.Cast<object>().First(t => Get(t, "Name").Equals(pump));
+                UiThread.Run(() => Programs.ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(descriptor).DoVerb(new Guid("9BA0F867-1D5D-4418-B510-B2A7A472979D")),
+                    Programs.ModalDriver.On("PreviewHistoryForm", form => Programs.ModalDriver.Click(Programs.ModalDriver.Field<System.Windows.Forms.Button>(form, "GetHistoryBtn"))),
+                    Programs.ModalDriver.OnTop("PreviewHistoryForm", form =>
+                    {
+                        Fact("previewed", string.Join(";", Programs.ModalDriver.Field<List<Ralvatix.Tools.AttributeValue>>(form, "m_pointsList").Select(v => v.AsString + ":" + v.Quality)));
+                        form.Close();
+                    }, form => Programs.ModalDriver.Field<List<Ralvatix.Tools.AttributeValue>>(form, "m_pointsList").Count != 0)));
                 var helper = (Ralvatix.ObjectModel.HistoricalServiceInterfaces.ILoadHistoryHelper)Activator.CreateInstance(assembly.GetType(Namespace + "ViewControllers.WideTrackTagLoadHistoryHelper"),
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { connector.CreateRuntimeObject((TaggedObjectPrimaryTreeNode)connectorNode), descriptor }, null);
-                helper.LoadHistory(time.AddMinutes(-1), time.AddMinutes(5), 0, false, out values, true, "Value");
-                Fact("loadHistory", string.Join(";", values.Select(v => v.AsString + ":" + v.Quality)) + "|" + string.Join(",", helper.GetTagAttributesList()));
+                Fact("attributes", string.Join(",", helper.GetTagAttributesList()));
             }
             finally
             {

@@ -260,7 +260,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Scripting
 			{
 				foreach( string current in m_Macros.Keys )
 				{
-					if( source[i].IndexOf( m_Macros[ current ] , StringComparison.InvariantCulture ) > -1 )
+					// A framework folder that is not installed has no path (null), and no entry holds it.
+					if( !string.IsNullOrEmpty( m_Macros[ current ] ) && source[i].IndexOf( m_Macros[ current ] , StringComparison.InvariantCulture ) > -1 )
 					{
 						shouldRemove.Add( i );
 						shouldInsert.Add( source[ i ].Replace( m_Macros[ current ] , current ) );
