@@ -11,6 +11,7 @@ using Ralvatix.ObjectModel.Resources;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
+using Ralvatix.Tools.CompoundFile;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel
@@ -183,11 +184,16 @@ namespace Ralvatix.ObjectModel
 		{
 			Constraints.CheckNotNull(projectItem, "projectItem");
 			RuntimeDataBasePersistence persistence = new RuntimeDataBasePersistence(GetRtdbFileName(projectItem));
-			using (persistence.CreateNew())
+			// Written from a copy: the item saves its store in sections changed since its last save, so
+			// the store itself would leave the rest of a new file empty, and it keeps its own changes.
+			using (Storage storage = persistence.CreateNew())
 			{
+				projectItem.DataStore.SaveStructure(storage, true);
 			}
-			persistence.SaveAll(projectItem.DataStore);
-			projectItem.DataStore.IsDirty = true;
+			DataStore copy = persistence.LoadDataStore();
+			foreach (Table table in copy.Tables)
+				table.ImportData(projectItem.DataStore.Tables[table.Name]);
+			persistence.SaveAll(copy);
 		}
 
 		/// <summary>

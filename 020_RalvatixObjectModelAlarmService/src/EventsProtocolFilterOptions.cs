@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.AlarmService
             Id = Guid.NewGuid();
             Conditions = new ReorderingCollection<IFilterCondition>(new List<IFilterCondition>());
             SecurityCollection = new SecurityObjectCollection();
-            Parameters = new FilterParametersInfo();
+            Parameters = new FilterParametersInfo { ConditionParameters = new List<ConditionParameter>() };
         }
 
         public string Name { get; set; }

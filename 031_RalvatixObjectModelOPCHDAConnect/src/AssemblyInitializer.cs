@@ -14,7 +14,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 {
 	/// <summary>
 	/// Entry point the host finds through the Initializer attribute; it registers the OPC HDA
-	/// connector's licence, wizard, view controllers and loaders.
+	/// connector's licence, wizard, view controllers and loaders, and the answer to the reservation
+	/// partner whether its OPC HDA server is up.
 	/// </summary>
 	[Initializer]
 	public class AssemblyInitializer : IInitializable
@@ -35,6 +36,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 			ObjectFactory.Register(typeof(OPCHDAConnectorObject), OPCHDAConnectorObject.Load);
 			ObjectFactory.Register(typeof(OPCHDATagDescriptor), OPCHDATagDescriptor.Load);
 			ObjectFactory.Register(typeof(OPCHDASystemTagDescriptor), OPCHDASystemTagDescriptor.Load);
+
+			HistoricalServicesRegistrator.Register(typeof(ReservationManaging.IHistoryOwnerHelper), new OPCHDAHistoryOwnerHelper());
 		}
 	}
 }

@@ -88,8 +88,10 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 			if (itemId == null)
 				return null;
 
+			// The partner is asked by tag name: it finds the tag by that name and applies its own
+			// tag-name parts.
 			IHistorySyncReader reader = IsReserve
-				? (IHistorySyncReader)new ReserveHistorySyncReader(this, itemId)
+				? (IHistorySyncReader)new ReserveHistorySyncReader(this, tag)
 				: new OPCHDAHistorySyncReader(this, itemId);
 			lock (m_readers)
 				m_readers.Add(reader);
@@ -103,7 +105,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 				return null;
 
 			IHistoryAsyncReader reader = IsReserve
-				? (IHistoryAsyncReader)new ReserveHistoryAsyncReader(this, itemId)
+				? (IHistoryAsyncReader)new ReserveHistoryAsyncReader(this, tag)
 				: new OPCHDAHistoryAsyncReader(this, itemId);
 			lock (m_readers)
 				m_readers.Add((IDisposable)reader);

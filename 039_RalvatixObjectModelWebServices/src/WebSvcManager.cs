@@ -353,8 +353,9 @@ namespace Ralvatix.ObjectModel.WebServices
         }
 
         /// <summary>
-        /// Compiles the scripts of all services, the given one as it is now, and runs them in place of
-        /// the scripts that ran before.
+        /// Compiles the scripts of all services, the given one as it is now (in place of the service of
+        /// its id or name, e.g. one whose metadata is being refreshed), and runs them in place of the
+        /// scripts that ran before.
         /// </summary>
         public bool StartScript(IScriptModuleClient webService)
         {
@@ -396,7 +397,7 @@ namespace Ralvatix.ObjectModel.WebServices
             var assembly = new WebSvcScriptAssembly();
             foreach (ServiceDescriptor service in m_ServicesCollection)
             {
-                if (started == null || service.Id != started.Id)
+                if (started == null || (service.Id != started.Id && service.Name != started.Name))
                     assembly.AddModule(CloneScriptModule(service));
             }
             if (started != null)

@@ -124,11 +124,19 @@ namespace Ralvatix.SCADA.Core.Server
 		}
 
 		/// <summary>
-		/// The desktops of a project item, sent by value to the client's <see cref="RemoteDesktopManager"/>.
+		/// The desktops of a project item, serialized for the client's <see cref="RemoteDesktopManager"/>: a manager
+		/// passed by reference would have the client register the server's desktops, a call back the server cannot make.
 		/// </summary>
-		public Desktops.DesktopManager GetDesktopManager(Guid projectItemId)
+		public byte[] GetDesktopManager(Guid projectItemId)
 		{
-			return (Desktops.DesktopManager)ProjectStructure.GetProjectItem(projectItemId).GetService(typeof(Desktops.DesktopManager));
+			object desktops = ProjectStructure.GetProjectItem(projectItemId).GetService(typeof(Desktops.DesktopManager));
+			if (desktops == null)
+				return null;
+			using (var stream = new System.IO.MemoryStream())
+			{
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, desktops);
+				return stream.ToArray();
+			}
 		}
 
 		public DateTime GetMnemoschemePresentationTimeStamp(Guid projectItemId, Guid treeId, Guid nodeId, string name)

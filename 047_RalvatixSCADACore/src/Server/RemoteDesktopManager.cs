@@ -44,9 +44,10 @@ namespace Ralvatix.SCADA.Core.Server
 			: this(server)
 		{
 			var provider = (MnemoschemeProvider)m_server.GetService(typeof(MnemoschemeProvider));
-			DesktopManager desktops = provider == null ? null : provider.GetDesktopManager(projectItemId);
+			byte[] desktops = provider == null ? null : provider.GetDesktopManager(projectItemId);
 			if (desktops != null)
-				CopyFrom(desktops);
+				using (var stream = new System.IO.MemoryStream(desktops))
+					CopyFrom((DesktopManager)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream));
 		}
 		#endregion
 	}

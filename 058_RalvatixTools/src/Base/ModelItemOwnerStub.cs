@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using Ralvatix.Tools.UndoServices;
 
@@ -7,7 +8,7 @@ namespace Ralvatix.Tools.Base
     /// Presents any model item as an <see cref="IModelItemOwner"/>: name, state and undo policy
     /// are those of the wrapped item.
     /// </summary>
-    public class ModelItemOwnerStub : IModelItemOwner
+    public class ModelItemOwnerStub : IModelItemOwner, IServiceProvider
     {
         private readonly INamelessModelItem m_owner;
 
@@ -83,6 +84,15 @@ namespace Ralvatix.Tools.Base
         public bool ContainsChildItemName<T>(string name) where T : IModelItem
         {
             return m_owner is IChildNameProvider && ((IChildNameProvider)m_owner).ContainsChildItemName<T>(name);
+        }
+
+        /// <summary>
+        /// The services of the wrapped item, which the stub stands for (e.g. the manager of a
+        /// service being created).
+        /// </summary>
+        public object GetService(Type serviceType)
+        {
+            return m_owner is IServiceProvider ? ((IServiceProvider)m_owner).GetService(serviceType) : null;
         }
 
         public event PropertyChangedEventHandler IsReadOnlyChanged

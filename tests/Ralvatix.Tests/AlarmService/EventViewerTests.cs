@@ -9,6 +9,7 @@ using Ralvatix.ObjectModel.AlarmService.Filtration;
 using Ralvatix.ObjectModel.AlarmService.GraphicalElement;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel;
 using Xunit;
 
 namespace Ralvatix.Tests.AlarmService
@@ -39,10 +40,71 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("EventViewer", facts["toolbox"]);
             Assert.Equal("Pump 2 failed;Pump 1 failed;", facts["rows"]);
         }
+
+        /// <summary>The IDE's verification of a mimic (the rule the service registers for Mnemoscheme) reports an EventViewer whose
+        /// filter condition is bound to a presentation parameter that is gone.</summary>
+        [Fact]
+        public void VerificationReportsAViewerFilterBoundToARemovedParameter()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<EventViewerRunner>(runner => runner.RunOnScheme(folder, "FilterRule"));
+
+            Assert.Equal("", facts["unbound"]);
+            Assert.Equal("", facts["bound"]);
+            Assert.Equal("EventLogPrimitiveFiltresTrouble", facts["removed"]);
+        }
     }
 
     public class EventViewerRunner : AlarmServiceHostRunner
     {
+        /// <summary>With the IDE's plug-ins that a mimic's verification needs: 047's mimic wizard, and 025's verification support of
+        /// primitives (mimics included), without which no Mnemoscheme rule runs.</summary>
+        public string[] RunOnScheme(string folder, string scenario)
+        {
+            Fact("init", StartHost(folder, "AlarmService", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService",
+                "Ralvatix.GraphicEngine", "Ralvatix.GraphicEngine.Primitives", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.SCADA.Core"));
+            return RunScenario(folder, scenario);
+        }
+
+        private static string Troubles(Mnemoscheme mimic)
+        {
+            Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Clear();
+            Ralvatix.Tools.VerificationServices.VerificationManager.Instance.Verify(mimic);
+            return string.Join(",", Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name));
+        }
+
+        private void FilterRule(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId)
+                .RootNode.AddTaggedObject("Obj1", Ralvatix.ObjectModel.TaggedObject.Create());
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            var pumps = new EventsProtocolFilterOptions { Name = "Pumps" };
+            var condition = new MessageFilterCondition { Mask = "Pump*" };
+            pumps.Conditions.Add(condition);
+            manager.FilterSettings = (IFilterSettingsDictionary)Activator.CreateInstance(
+                typeof(AlarmManager).Assembly.GetType("Ralvatix.ObjectModel.AlarmService.FilterSettingsDictionary"),
+                new Dictionary<string, IEventsProtocolFilterOptions> { { "Pumps", pumps } });
+            var scheme = (Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation)Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("S1", node.StoredObject);
+            var parameter = new Ralvatix.Tools.Parameters.ViewParameter("Mask", typeof(string), "Pump*");
+            scheme.ParameterDescriptors.Add(parameter);
+            var viewer = new EventViewer();
+            scheme.Mnemoscheme.Items.Add(viewer);
+            // As the viewer's filter editor (FilterSettingsEditor) keeps the filters' parameters on OK.
+            viewer.SaveParameters(viewer.GetFilters());
+            Fact("unbound", Troubles(scheme.Mnemoscheme));
+            // The binding of the condition to the parameter, as a saved project holds it (FilterParametersInfo's own deserializer).
+            List<IEventsProtocolFilterOptions> filters = viewer.GetFilters();
+            IEventsProtocolFilterOptions bound = filters.First(filter => filter.Name == "Pumps");
+            bound.Parameters.FilterId = bound.Id;
+            bound.Parameters.ConditionParameters.Add(new ConditionParameter { ParаmeterId = parameter.ParameterID, СonditionId = condition.Id });
+            viewer.SaveParameters(filters);
+            Fact("bound", Troubles(scheme.Mnemoscheme));
+            scheme.ParameterDescriptors.Remove(parameter);
+            Fact("removed", Troubles(scheme.Mnemoscheme));
+        }
+
         private void Viewer(string folder, string file)
         {
             LocalProjectItem item = CreateProject(file);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization.Formatters.Soap;
 using Ralvatix.ObjectModel.AlarmService;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Xunit;
@@ -11,17 +10,30 @@ using Xunit;
 namespace Ralvatix.Tests.AlarmService
 {
     /// <summary>
-    /// Import of a groups dictionary file (job 3): the editor's reader and the four ways of joining the imported
+    /// Export and import of a groups dictionary file (job 3): the editor's writer and reader and the four ways of joining the imported
     /// groups with the manager's, reached by reflection (the editor's types are internal).
     /// </summary>
     public class GroupsImportTests
     {
         private static readonly Assembly Service = typeof(AlarmManager).Assembly;
 
-        private static object ReadFile(object[,] rows)
+        private static object CreateDictionaries(AlarmManager manager)
+        {
+            return Activator.CreateInstance(Service.GetType("Ralvatix.ObjectModel.AlarmService.AlarmManagerDictionaries"),
+                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { manager }, null);
+        }
+
+        /// <summary>The groups as the editor exports them (its Save button's writer), read back by its importer.</summary>
+        private static object ExportAndRead(AlarmManager exporter)
         {
             var stream = new MemoryStream();
-            new SoapFormatter().Serialize(stream, rows);
+            UiThread.Run(delegate
+            {
+                Type editorType = Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryEditor");
+                using (var editor = (System.Windows.Forms.Control)Activator.CreateInstance(editorType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
+                    null, new[] { CreateDictionaries(exporter), exporter }, null))
+                    editorType.GetMethod("WriteDictionaryData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { stream, exporter.GroupsDictionary });
+            });
             stream.Position = 0;
             var args = new object[] { stream, null };
             bool read = (bool)Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryEditor")
@@ -35,10 +47,12 @@ namespace Ralvatix.Tests.AlarmService
             var manager = new AlarmManager();
             manager.GroupsDictionary.Add(1, "A", 1);
             manager.GroupsDictionary.Add(2, "B", 1);
-            object imported = ReadFile(new object[,] { { 2, "B2", 2 }, { 3, "C", 4 } });
+            var exporter = new AlarmManager();
+            exporter.GroupsDictionary.Add(2, "B2", 2);
+            exporter.GroupsDictionary.Add(3, "C", 4);
+            object imported = ExportAndRead(exporter);
 
-            object dictionaries = Activator.CreateInstance(Service.GetType("Ralvatix.ObjectModel.AlarmService.AlarmManagerDictionaries"),
-                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { manager }, null);
+            object dictionaries = CreateDictionaries(manager);
             Type stateType = Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryImportState");
             object state = Activator.CreateInstance(stateType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
                 null, new[] { dictionaries, imported }, null);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AlarmService;
+using Ralvatix.ObjectModel.AlarmService.AlarmLog;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ConditionManaging.Wizards;
@@ -73,6 +74,22 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("True", facts["active"]);
             Assert.Equal("T1,T2", facts["shown"]);
             Assert.Equal("True", facts["sorted"]);
+        }
+
+        /// <summary>The active-alarms and alarms-log report data sources (job 12) give the raised alarm as a row; a period that
+        /// ends before the alarm gives none.</summary>
+        [Fact]
+        public void AlarmDataSourcesGiveTheRaisedAlarmAsARow()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "AlarmDataSources"));
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("2", facts["activeColumns"]);
+            Assert.Equal("1", facts["activeRows"]);
+            Assert.Contains("True", facts["activeRow"]);
+            Assert.Equal("1", facts["logRows"]);
+            Assert.Equal(facts["activeRow"], facts["logRow"]);
+            Assert.Equal("0", facts["earlierRows"]);
         }
 
         [Fact]
@@ -166,6 +183,36 @@ namespace Ralvatix.Tests.AlarmService
                 Fact("sorted", alarms.Zip(alarms.Skip(1), (a, b) => a.LastChangingTime <= b.LastChangingTime).All(ordered => ordered));
                 window.FindForm()?.Close();
             });
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void AlarmDataSources(string folder, string file)
+        {
+            bool active;
+            LocalProjectItem item = RaiseLevelAlarm(folder, file, out active);
+            Fact("active", active);
+            var none = new Ralvatix.Tools.Parameters.ParameterValuesCollection(new List<Ralvatix.Tools.Parameters.ParameterValue>());
+            Func<System.Data.DataTable, string> row = table => string.Join("/", table.Rows[0].ItemArray);
+            string[] columns = { AlarmLogItemColumnType.SourceId.GetDisplayName(), AlarmLogItemColumnType.Active.GetDisplayName() };
+
+            var activeAlarms = new Ralvatix.ObjectModel.AlarmService.DataSources.ActiveAlarms.ActiveAlarmDataSourceDescriptor("Active", item);
+            foreach (string column in columns)
+                activeAlarms.NameOfColumns.Add(column);
+            System.Data.DataTable activeTable = activeAlarms.CreateDataSource(null).QueryTable(none);
+            Fact("activeColumns", activeTable.Columns.Count);
+            Fact("activeRows", activeTable.Rows.Count);
+            Fact("activeRow", activeTable.Rows.Count > 0 ? row(activeTable) : "");
+
+            var log = new Ralvatix.ObjectModel.AlarmService.DataSources.AlarmsLog.AlarmsLogDataSourceDescriptor("Log", item);
+            foreach (string column in columns)
+                log.NameOfColumns.Add(column);
+            log.StartDateTime = DateTime.UtcNow.AddHours(-1);
+            log.EndDateTime = DateTime.UtcNow.AddHours(1);
+            System.Data.DataTable logTable = log.CreateDataSource(null).QueryTable(none);
+            Fact("logRows", logTable.Rows.Count);
+            Fact("logRow", logTable.Rows.Count > 0 ? row(logTable) : "");
+            log.EndDateTime = DateTime.UtcNow.AddMinutes(-30);
+            Fact("earlierRows", log.CreateDataSource(null).QueryTable(none).Rows.Count);
             Project.Instance.IsDesignMode = true;
         }
 

@@ -383,7 +383,7 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             }
             // With reading paused, a change in the table does not reach the tags.
             runtime.SetValue(DataGroup.SystemTagName, DataGroup.IsRefreshEnabledAttributeName, new Ralvatix.Tools.AttributeValue(false));
-            System.Threading.Thread.Sleep(400); // a poll already under way when reading paused ends first
+            System.Threading.Thread.Sleep(1000); // a poll already under way when reading paused ends first
             Execute("UPDATE connectors_sql_poll SET val = 11 WHERE id = 1;");
             System.Threading.Thread.Sleep(800);
             Fact("paused", rows().Split(';')[0]);

@@ -57,6 +57,16 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void AGroupWithAReserveStorageFlushesEachPointIntoItsReserveFileToo()
+        {
+            IDictionary<string, string> facts = Run("RecordReserve");
+
+            Assert.Equal("1.5;2.5;3.5", facts["read"]);
+            Assert.Equal("1.5;2.5;3.5", facts["reserve"]);
+            Assert.Equal("True", facts["reserveFile"]);
+        }
+
+        [Fact]
         public void FileStorageKeepsTheHistoryInAFolderOfStreams()
         {
             IDictionary<string, string> facts = Run("RecordFile");
@@ -1009,6 +1019,28 @@ namespace Ralvatix.Tests.HistoricalService
             Project.Instance.Save();
             Fact("read", Record(node, manager, "G"));
             Fact("storageFile", Directory.GetFiles(Path.GetDirectoryName(file), "*.history", SearchOption.AllDirectories).Any());
+        }
+
+        /// <summary>Group G with the reserve storage its factory offers ("Reserve\\G.history" beside the item): the flush timer
+        /// checks the free space of both storages and flushes the pen into each; the reserve is read back at design time.</summary>
+        private void RecordReserve(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            var builder = new HistorySettingsGroupBuilder("G") { FlushPeriod = TimeSpan.FromMilliseconds(200), UseReserveStorage = true };
+            builder.SettingsGroupReserveStorage = HistorySettingsGroupStorageManager.CreateReserveStorage(builder.SettingsGroupStorage.TypeId, builder.CreateSettingsGroup());
+            IHistorySettingsGroup group = builder.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
+            manager.HistorySources.Add(source);
+            Project.Instance.Save();
+            DateTime start = DateTime.UtcNow;
+            Fact("read", Record(node, manager, "G"));
+            AttributeValue[] reserve;
+            manager.GetDataFromHistorySourcesFromReserveStorage(source, start.AddSeconds(-5), DateTime.UtcNow.AddSeconds(1), 0, false, out reserve);
+            Fact("reserve", Values(reserve));
+            Fact("reserveFile", Directory.GetFiles(Path.GetDirectoryName(file), "*.history", SearchOption.AllDirectories).Count() == 2);
         }
 
         private void RecordFile(string folder, string file)

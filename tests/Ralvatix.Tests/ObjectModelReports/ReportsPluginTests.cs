@@ -216,6 +216,37 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("1", facts["savedTextBoxes"]);
         }
 
+        /// <summary>The IDE's Edit commands reach the open report designer's surface: copy and paste make a second text box, cut and delete remove them.</summary>
+        [Fact]
+        public void ShellEditCommandsReachTheReportDesignSurface()
+        {
+            IDictionary<string, string> facts = Run("EditCommands");
+
+            Assert.Equal("1,2,1,0", facts["textBoxes"]);
+            Assert.Equal("1", facts["questions"]);
+        }
+
+        /// <summary>The viewer's Print (as the runtime's print command calls it) shows the print dialog; OK prints a job on the default printer.</summary>
+        [Fact]
+        public void ViewerPrintsTheReportThroughThePrintDialog()
+        {
+            IDictionary<string, string> facts = Run("Print");
+
+            Assert.Equal("1", facts["dialogs"]);
+            Assert.Equal("1", facts["newJobs"]);
+        }
+
+        /// <summary>A sender address typed on the e-mailing page of the manager's settings dialog is applied on OK and saved with the project.</summary>
+        [Fact]
+        public void ManagerSettingsDialogAppliesOnOkAndSavesWithTheProject()
+        {
+            IDictionary<string, string> facts = Run("ManagerSave");
+
+            Assert.Equal("2", facts["steps"]);
+            Assert.Equal("scada@plant.local", facts["applied"]);
+            Assert.Equal("scada@plant.local", facts["reopened"]);
+        }
+
         [Fact]
         public void ScheduleTicksSaveSnapshotsOnlyAtRuntime()
         {
@@ -607,6 +638,117 @@ namespace Ralvatix.Tests.ObjectModelReports
                     Fact("pages", string.Join(",", dialog.PropertySheetContainerControl.PropertySheets.Cast<System.Windows.Forms.Control>().Select(page => page.GetType().Name)));
                     dialog.BeginInvoke((System.Windows.Forms.MethodInvoker)(() => dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel));
                 })));
+        }
+
+        private void EditCommands(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    // The IDE's (048) Edit group: Cut, Copy, Paste and Delete carry the designer's standard command ids.
+                    Ralvatix.SCADA.Devenv.UICommandsRegistrator.Register();
+                    Guid edit = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId;
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                        controller.DoVerb(edit);
+                    System.Windows.Forms.Application.DoEvents();
+                    var window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode());
+                    var host = FindAll<Ralvatix.Reporting.Designer.Designer.HostControl>((System.Windows.Forms.Control)window.Editor).First().DesignerHost;
+                    var body = ((System.Windows.Forms.Control)host.RootComponent).Controls.Cast<System.Windows.Forms.Control>().Single(c => c.Name == "Body");
+                    var textBox = (System.Windows.Forms.Control)host.CreateComponent(typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly
+                        .GetType("Ralvatix.Reporting.Designer.Controls.ReportTextBoxControl"));
+                    body.Controls.Add(textBox);
+                    var selection = (System.ComponentModel.Design.ISelectionService)host.GetService(typeof(System.ComponentModel.Design.ISelectionService));
+                    Func<int> count = () => body.Controls.Cast<System.Windows.Forms.Control>().Count(c => c.GetType().Name == "ReportTextBoxControl");
+                    Action<Guid> invoke = id => Ralvatix.InterfaceProvider.Shell.Instance.InvokeCommand(Ralvatix.InterfaceProvider.Shell.Instance.GetCommand(id));
+                    var counts = new List<int> { count() };
+                    selection.SetSelectedComponents(new[] { textBox });
+                    invoke(Ralvatix.SCADA.Devenv.UICommandsRegistrator.EditCopyCommandId);
+                    invoke(Ralvatix.SCADA.Devenv.UICommandsRegistrator.EditPasteCommandId);
+                    counts.Add(count());
+                    selection.SetSelectedComponents(new[] { textBox });
+                    invoke(Ralvatix.SCADA.Devenv.UICommandsRegistrator.EditCutCommandId);
+                    counts.Add(count());
+                    selection.SetSelectedComponents(body.Controls.Cast<System.Windows.Forms.Control>().Where(c => c.GetType().Name == "ReportTextBoxControl").ToArray());
+                    invoke(Ralvatix.SCADA.Devenv.UICommandsRegistrator.EditDeleteCommandId);
+                    counts.Add(count());
+                    Fact("textBoxes", string.Join(",", counts));
+                    // The layout changed: closing asks to save; No closes without saving.
+                    Fact("questions", Ralvatix.Tests.Programs.ModalDriver.Run(() => window.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.No)));
+                }
+            });
+        }
+
+        private static int CountJobs(string printer)
+        {
+            var info = new System.Diagnostics.ProcessStartInfo("lpstat", "-W all -o " + printer) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = System.Diagnostics.Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+            }
+        }
+
+        private void Print(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            ((IReportManager)item.GetService(typeof(IReportManager))).SaveDataSnapshoot(report);
+            string printer = new System.Drawing.Printing.PrinterSettings().PrinterName;
+            int jobs = CountJobs(printer);
+            UiThread.Run(() =>
+            {
+                using (var form = new System.Windows.Forms.Form())
+                using (IPresentationControl control = report.CreateControl(null))
+                {
+                    form.Controls.Add((System.Windows.Forms.Control)control);
+                    form.Show();
+                    control.OpenPresentation(report);
+                    // The print dialog is queued by the viewer; its OK button prints on the printer it shows (the default one).
+                    bool clicked = false;
+                    Fact("dialogs", Ralvatix.Tests.Programs.ModalDriver.Run(() =>
+                    {
+                        control.Print();
+                        Ralvatix.Tests.Programs.ModalDriver.PumpUntil(() => clicked && !System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Modal));
+                    }, Ralvatix.Tests.Programs.ModalDriver.On("DialogForm", dialog =>
+                    {
+                        clicked = true;
+                        Ralvatix.Tests.Programs.ModalDriver.Click(FindAll<System.Windows.Forms.Button>(dialog).First(b => b.DialogResult == System.Windows.Forms.DialogResult.OK || b.Text.Replace("&", "") == "OK"));
+                    })));
+                }
+            });
+            for (int i = 0; i < 100 && CountJobs(printer) == jobs; i++)
+                System.Threading.Thread.Sleep(100);
+            Fact("newJobs", CountJobs(printer) - jobs);
+        }
+
+        private void ManagerSave(string file)
+        {
+            LocalProjectItem item;
+            CreateReport(file, out item);
+            Guid itemId = item.Id;
+            var manager = (IServiceProvider)item.GetService(typeof(IReportManager));
+            var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(manager);
+            UiThread.Run(() => Fact("steps", Programs.ModalDriver.Run(() => controller.DoVerb(controller.DefaultVerb),
+                Programs.ModalDriver.On<Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.PropertySheetsDialog>(dialog =>
+                {
+                    var page = dialog.PropertySheetContainerControl.PropertySheets.OfType<Ralvatix.Reporting.Core.Publishing.EmailingOptionsCollectionControl>().Single();
+                    FindAll<System.Windows.Forms.TextBox>(page).First().Text = "scada@plant.local";
+                    Programs.ModalDriver.Click(FindAll<System.Windows.Forms.Button>(dialog).First(b => b.DialogResult == System.Windows.Forms.DialogResult.OK));
+                }),
+                // "Save the configuration?"
+                Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes))));
+            Fact("applied", ((Ralvatix.Reporting.Core.ReportManager)manager.GetService(typeof(Ralvatix.Reporting.Core.ReportManager))).EmailingOptions.FromAddress);
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var reopened = (IServiceProvider)Project.Instance.ProjectItems[itemId].GetService(typeof(IReportManager));
+            Fact("reopened", ((Ralvatix.Reporting.Core.ReportManager)reopened.GetService(typeof(Ralvatix.Reporting.Core.ReportManager))).EmailingOptions.FromAddress);
         }
 
         private void Publish(string folder, string file)

@@ -88,6 +88,34 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("editorOpened=True afterNo= openAfterCancel=True afterYes=R2", Describe(facts, "editorOpened", "afterNo", "openAfterCancel", "afterYes"));
         }
 
+        [Fact]
+        public void ExportRtdbVerbWritesTheItemsTags_ImportRtdbBringsThemBack_OnlyInDesignMode()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.ExportAndImportRtdb(folder)));
+
+            Assert.Equal("exportInDesign=True file=True boxes=2 imported=5 exportInRun=False importInRun=False",
+                Describe(facts, "exportInDesign", "file", "boxes", "imported", "exportInRun", "importInRun"));
+        }
+
+        [Fact]
+        public void NewProjectDialogOffersTheBlankProjectWizard_CancelMakesNoProject()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.NewBlankProject(folder)));
+
+            Assert.Equal("okEnabled=True project=none", Describe(facts, "okEnabled", "project"));
+        }
+
+        [Fact]
+        public void VerificationWindowListsTheTroublesOfAnObjectsVerify()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.VerifyIntoWindow(folder)));
+
+            Assert.Equal("shown=True groups=Item1.Tank trouble=Trouble tag type not found: NoType", Describe(facts, "shown", "groups", "trouble"));
+        }
+
         private static string Describe(IDictionary<string, string> facts, params string[] names)
         {
             return string.Join(" ", names.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
@@ -109,6 +137,7 @@ namespace Ralvatix.Tests.Programs
       isUIEnable=""true"" CLRVersion=""v4.0"" CLRType=""wks"" initialLanguage=""en-US""
       startupType=""Ralvatix.SCADA.Devenv.DevEnvApplication, Ralvatix.SCADA.DevEnv"">
     <assemblies>
+      <add name=""Ralvatix.Tools.Scripting"" />
       <add name=""Ralvatix.DataBase"" />
       <add name=""Ralvatix.ObjectModel"" />
       <add name=""Ralvatix.ObjectModel.AlarmService"" />
@@ -133,6 +162,13 @@ namespace Ralvatix.Tests.Programs
             }
         }
 
+        private static Ralvatix.InterfaceProvider.Interfaces.IWnd ProjectWindow()
+        {
+            var windows = (System.Collections.IDictionary)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeViewBase")
+                .GetField("_activeWindowsTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            return ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeView")])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
+        }
+
         public string[] StartOpenAndExit(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -140,10 +176,7 @@ namespace Ralvatix.Tests.Programs
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 Fact("opened", Project.Instance != null && Project.Instance.FileName == file);
                 // The project window (ProjectTreeView, opened with the main frame) and the nodes of its tree.
-                var windows = (System.Collections.IDictionary)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeViewBase")
-                    .GetField("_activeWindowsTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-                var window = ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeView")])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
-                Fact("nodes", string.Join(",", AllControls(window.Control).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()).Select(node => node.Text)));
+                Fact("nodes", string.Join(",", AllControls(ProjectWindow().Control).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()).Select(node => node.Text)));
             });
         }
 
@@ -290,6 +323,106 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>ProjectViewController2's Export and Import RTDB verbs over the project's local items, each ending with its box.</summary>
+        public string[] ExportAndImportRtdb(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var typeNode = new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Analog", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType());
+                library.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+                typeNode.StoredObject.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", Ralvatix.Tools.AttributeValue.TypeCode.Single));
+                var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", Ralvatix.ObjectModel.TaggedObject.Create());
+                node.StoredObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T1", typeNode.StoredObject));
+                // Saved, then a value the item has not saved yet: the export writes the whole item all the same.
+                Project.Instance.Save();
+                node.DataAccess.SetValue("T1", "Value", new Ralvatix.Tools.AttributeValue(5f));
+
+                // ProjectViewController2's verb ids (the class is internal).
+                Guid exportRtdb = new Guid("{55E4E20D-AF83-49d4-BE83-F3C5D3FAF7FF}"), importRtdb = new Guid("{E98FCBDE-785D-4e30-B89E-3341FD3B320B}");
+                // The project node of the project window, selected; the shell's UI update (as before a context menu) puts the tree's builder in its controller's context.
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                tree.SelectedNode = tree.Nodes[0];
+                Shell.Instance.ForcedUIUpdate();
+                var controller = ((Ralvatix.Tools.ViewControllers.Trees.TreeNodeViewControllerTag)tree.Nodes[0].Tag).Controller;
+                // Offered verbs: the context menu lists the enabled ones.
+                Func<Guid, bool> enabled = id => controller.GetTasksCommandVerbs().Any(verb => verb.Id == id);
+                Fact("exportInDesign", enabled(exportRtdb));
+                // Each verb runs in LongProcessUI2 and ends with its completion box.
+                int boxes = ModalDriver.Run(() => controller.DoVerb(exportRtdb), ModalDriver.Answer(DialogResult.OK));
+                Fact("file", File.Exists(Path.Combine(Path.GetDirectoryName(file), "Item1.rtdb")));
+                node.DataAccess.SetValue("T1", "Value", new Ralvatix.Tools.AttributeValue(9f));
+                boxes += ModalDriver.Run(() => controller.DoVerb(importRtdb), ModalDriver.Answer(DialogResult.OK));
+                Fact("boxes", boxes);
+                Fact("imported", node.DataAccess.GetValue("T1", "Value").AsSingle);
+                Project.Instance.IsDesignMode = false;
+                Fact("exportInRun", enabled(exportRtdb));
+                Fact("importInRun", enabled(importRtdb));
+                Project.Instance.IsDesignMode = true;
+                Project.Instance.Save();
+            });
+        }
+
+        /// <summary>File / New blank project: the dialog lists the project wizards; the blank one with a name and a location can be accepted.</summary>
+        public string[] NewBlankProject(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
+                    ModalDriver.On("AddNewProjectForm", dialog =>
+                    {
+                        dialog.GetType().GetMethod("SelectWizard").Invoke(dialog, new object[] { blank.Category });
+                        ModalDriver.Field<TextBox>(dialog, "m_projectNameText").Text = "NewP";
+                        ModalDriver.Field<TextBox>(dialog, "m_locationText").Text = Path.Combine(folder, "new");
+                        Fact("okEnabled", ModalDriver.Field<Button>(dialog, "m_OKButton").Enabled);
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }));
+                Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
+            });
+        }
+
+        /// <summary>View / Verification window, then the Verify verb of an object whose tag type is gone: the window lists the trouble.</summary>
+        public string[] VerifyIntoWindow(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var types = library.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode;
+                var gone = new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Gone", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType());
+                types.Nodes.Add(gone);
+                var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", Ralvatix.ObjectModel.TaggedObject.Create());
+                node.StoredObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("NoType", gone.StoredObject));
+                types.Nodes.Remove(gone);
+                Project.Instance.Save();
+
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateVerificationWindowCommandId);
+                // Verify first asks its options in a dialog.
+                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(node).DoVerb(Ralvatix.Tools.ViewControllers.ViewController.VerifyVerbId),
+                    ModalDriver.On("VerificationOptionsForm", options => options.DialogResult = DialogResult.OK));
+                var viewer = ModalDriver.Field<Control>(Ralvatix.SCADA.Devenv.Views.VerificationView.Instance, "m_troublesViewerControl");
+                var groups = ModalDriver.Field<DataGridView>(viewer, "m_troubleGroupGrid");
+                var troubles = ModalDriver.Field<DataGridView>(viewer, "m_troubleGrid");
+                ModalDriver.PumpUntil(() => groups.RowCount > 0);
+                Fact("shown", viewer.Visible);
+                Fact("groups", string.Join(",", Enumerable.Range(0, groups.RowCount).Select(row => groups[1, row].Value)));
+                // The group clicked: its troubles are listed.
+                groups.Rows[0].Selected = true;
+                ModalDriver.PumpUntil(() => troubles.RowCount > 0);
+                Fact("trouble", string.Join(",", Enumerable.Range(0, troubles.RowCount).Select(row => troubles[1, row].Value)));
+            });
+        }
+
         private static object Create(string typeName)
         {
             return Activator.CreateInstance(typeof(DevEnvApplication).Assembly.GetType(typeName), true);
@@ -354,18 +487,20 @@ namespace Ralvatix.Tests.Programs
             timer.Tick += delegate
             {
                 timer.Stop();
+                bool done = false;
                 try
                 {
                     work(file);
+                    done = true;
                 }
                 catch (Exception e)
                 {
                     Fact("error", e.ToString().Replace("=", ":"));
                 }
-                finally
-                {
+                if (done)
                     Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId);
-                }
+                else // a scenario stopped half way may leave the project changed: its save question is answered No
+                    ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.No));
             };
             // Mono shows the main frame (and raises Load) only once the loop runs.
             Shell.Instance.MainFrame.Shown += delegate { timer.Start(); };

@@ -151,6 +151,35 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         [Fact]
+        public void AReactionScriptThatDoesNotCompileIsATroubleOfItsPrimitive()
+        {
+            IDictionary<string, string> facts = Run("ScriptTrouble");
+
+            Assert.Equal("", facts["troublesWhileValid"]);
+            Assert.StartsWith("PrimitiveTrouble:True:Obj1.S1.B1.", facts["trouble"]);
+            Assert.Contains("undefinedName", facts["trouble"]);
+            Assert.DoesNotContain(",", facts["trouble"]);
+        }
+
+        [Fact]
+        public void SharedLibraryWizardAddsALibraryItemToTheOpenProject()
+        {
+            IDictionary<string, string> facts = Run("SharedLibrary");
+
+            Assert.Equal("Item1:Normal,Shared:Library", facts["items"]);
+        }
+
+        [Fact]
+        public void TuningSchemesPlacesTheChildsSchemeAsASceneOnTheParentsScheme()
+        {
+            IDictionary<string, string> facts = Run("Transform");
+
+            Assert.Equal("C1.S", facts["offered"]);
+            Assert.Equal("3", facts["steps"]);
+            Assert.Equal("S", facts["scenes"]);
+        }
+
+        [Fact]
         public void ToolbarsFileIsCopiedOnceFromTheGlobalSettingsAndKeptAfter()
         {
             IDictionary<string, string> facts = Run("Toolbars");
@@ -483,6 +512,91 @@ namespace Ralvatix.Tests.SCADACore
             verification.Verify(item);
             Fact("oversizeResaved", s1.GetMnemoschemeRawData().Length < storedBefore);
             Fact("fittingKept", s2.GetTimeStamp() == stamp2);
+        }
+
+        /// <summary>A button's reaction runs a user script; verifying the scheme (with compilation on, as the IDE's verify does)
+        /// compiles it: none while it compiles, one trouble for the button once it does not.</summary>
+        private void ScriptTrouble(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation s1 = AddScheme(CreateOwner(file, out item, out node), "S1");
+            var button = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "B1" };
+            s1.Mnemoscheme.Items.Add(button);
+            var script = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int started = 1;" };
+            button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = script });
+            // Scripts find the product's assemblies beside the program or in the local settings folder (see Macros).
+            string settings = Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath;
+            Directory.CreateDirectory(settings);
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
+            Ralvatix.Tools.VerificationServices.TroubleManager.DoScriptsCompilation = true;
+            var verification = Ralvatix.Tools.VerificationServices.VerificationManager.Instance;
+            Func<string> troubles = () =>
+            {
+                verification.TroubleGroups.Clear();
+                verification.Verify(s1.Mnemoscheme);
+                return string.Join(",", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                    .SelectMany(g => g.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Where(t => t.Details.Contains(".Reaction.Start"))
+                    .Select(t => t.GetType().Name + ":" + t.IsHasFix + ":" + t.Details.Replace("=", ":")));
+            };
+            Fact("troublesWhileValid", troubles());
+            script.Expression = "undefinedName = 1;";
+            Fact("trouble", troubles());
+        }
+
+        /// <summary>The new-project wizard 047 registers for shared libraries, as the New dialog activates it without closing the project.</summary>
+        private void SharedLibrary(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            CreateOwner(file, out item, out node);
+            NewProjectWizard wizard = WizardBase.GetWizards(NewProjectWizard.WizardCategory).OfType<NewProjectWizard>()
+                .Single(w => w.GetType().Name == "NewSharedLibraryProjectItemWizard");
+            wizard.Activate(file, "Shared", false);
+            Fact("items", string.Join(",", Project.Instance.ProjectItems.Cast<IProjectItem>().Select(i => i.Name + ":" + i.ProjectItemType)));
+        }
+
+        /// <summary>019's "Tuning schemes" verb on Obj1 (scheme H) opens 047's transform wizard: the object page keeps Obj1, the
+        /// scenes page offers the child's scheme C1.S for H (ticked in the row's relation list), Next places it on H as a scene.</summary>
+        private void Transform(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            MnemoSchemePresentation host = AddScheme(owner, "H");
+            host.Mnemoscheme.Width = 800;
+            host.Mnemoscheme.Height = 600;
+            ObjectTreeNode child = node.AddTaggedObject("C1", TaggedObject.Create());
+            MnemoSchemePresentation scene = AddScheme(((TaggedObjectHolderTreeNode)child).StoredObject, "S");
+            scene.Mnemoscheme.Width = 200;
+            scene.Mnemoscheme.Height = 100;
+            Func<System.Windows.Forms.Control, string, System.Windows.Forms.Control> find = null;
+            find = (parent, typeName) => parent.GetType().Name == typeName ? parent
+                : parent.Controls.Cast<System.Windows.Forms.Control>().Select(c => find(c, typeName)).FirstOrDefault(c => c != null);
+            // The wizard's buttons take their actions by position: the enabled one tagged with the action is pressed.
+            Action<System.Windows.Forms.Form, Ralvatix.Tools.UIBlocks.Wizard.WizardAction> press = (form, action) => new[] { "_btnBack", "_btnNext", "_btnOK", "_btnCancel" }
+                .Select(name => (System.Windows.Forms.Button)form.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form))
+                .First(button => button.Visible && button.Enabled && Equals(button.Tag, action)).PerformClick();
+            int steps = 0;
+            UiThread.Run(() => steps = Ralvatix.Tests.Programs.ModalDriver.Run(
+                () => ViewController.GetViewController(node).DoVerb(new Guid("{1ECB0ADB-3D72-42ED-82F0-FFF369421C56}")),
+                Ralvatix.Tests.Programs.ModalDriver.OnTop("WizardBaseForm", form => press(form, Ralvatix.Tools.UIBlocks.Wizard.WizardAction.Next), form => find(form, "SelectTaggedObjectControl") != null),
+                Ralvatix.Tests.Programs.ModalDriver.OnTop("WizardBaseForm", form =>
+                {
+                    var grid = (System.Windows.Forms.DataGridView)find(find(form, "SelectSceneMnemoschemeControl"), "DataGridView");
+                    grid.CurrentCell = grid.Rows[0].Cells[1];
+                    typeof(System.Windows.Forms.DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewCellEventArgs(1, 0) });
+                    var list = (System.Windows.Forms.ListView)find(find(form, "RelationInfoControl"), "ListView");
+                    Fact("offered", string.Join(",", list.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
+                    list.Items[0].Checked = true;
+                    press(form, Ralvatix.Tools.UIBlocks.Wizard.WizardAction.Next);
+                }, form => find(form, "SelectSceneMnemoschemeControl") != null),
+                Ralvatix.Tests.Programs.ModalDriver.OnTop("WizardBaseForm", form => press(form, Ralvatix.Tools.UIBlocks.Wizard.WizardAction.Ok), form => find(form, "SelectInformationControl") != null)));
+            Fact("steps", steps);
+            Fact("scenes", string.Join(",", host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>()
+                .Select(s => ((IPresentation)s.EmbeddedMnemoschemeLocator.Find(host.Mnemoscheme.Context)).Name)));
         }
 
         private void Toolbars(string folder, string file)

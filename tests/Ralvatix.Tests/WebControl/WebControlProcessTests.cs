@@ -34,6 +34,11 @@ namespace Ralvatix.Tests.WebControl
         /// <summary>Starts the worker for the project server and returns the facts the work found over its service.</summary>
         internal static IDictionary<string, string> WithWorker(string folder, string serverUrl, Func<WorkerClient, string, string, string[]> work)
         {
+            return WithWorker<WorkerClient>(folder, serverUrl, work);
+        }
+
+        internal static IDictionary<string, string> WithWorker<TClient>(string folder, string serverUrl, Func<TClient, string, string, string[]> work) where TClient : WorkerClient
+        {
             int port = ServedProject.FreePort();
             string sessionId = Guid.NewGuid().ToString();
             string arguments = string.Format("/ProcessURI=\"DataRateWebControlProcess.rem\" /ProcessPort=\"{0}\" /ServerURL=\"{1}\" /DataExchangePeriod=\"1000\"" +
@@ -45,7 +50,7 @@ namespace Ralvatix.Tests.WebControl
             {
                 try
                 {
-                    return HostRunner.InDomain<WorkerClient>(client => work(client, "tcp://localhost:" + port + "/DataRateWebControlProcess.rem", sessionId));
+                    return HostRunner.InDomain<TClient>(client => work(client, "tcp://localhost:" + port + "/DataRateWebControlProcess.rem", sessionId));
                 }
                 finally
                 {
@@ -78,7 +83,7 @@ namespace Ralvatix.Tests.WebControl
         private IApplicationServerProcess m_worker;
 
         /// <summary>Connects as 053's WebClientSession does, once the worker answers and has ended its start.</summary>
-        private IApplicationServerProcess Connect(string uri)
+        protected IApplicationServerProcess Connect(string uri)
         {
             ChannelServices.RegisterChannel(new TcpClientChannel(), false);
             m_worker = (IApplicationServerProcess)RemotingServices.Connect(typeof(IApplicationServerProcess), uri);

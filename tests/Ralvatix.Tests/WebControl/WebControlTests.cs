@@ -79,6 +79,18 @@ namespace Ralvatix.Tests.WebControl
         }
 
         [Fact]
+        public void UserSignedInToTheServersViewListsTheProjectItems_AnotherSessionHasExpired()
+        {
+            using (var served = new ServedProject(folder, true))
+            {
+                IDictionary<string, string> facts = HostRunner.InDomain<WebControlRunner>(runner => runner.Listings(folder, served.ServerUrl));
+
+                Assert.Equal("Item1", facts["items"]);
+                Assert.Equal("WebControlSessionExpiredException", facts["otherSession"]);
+            }
+        }
+
+        [Fact]
         public void SessionsLicencePassesWithinTheDemoCountAndRefusesPastIt()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<WebControlRunner>(runner => runner.Run(folder, "Licence"));
@@ -112,6 +124,57 @@ namespace Ralvatix.Tests.WebControl
         {
             StartHost(folder, "WebControl", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.SCADA.WebControl");
             return RunScenario(folder, scenario);
+        }
+
+        /// <summary>
+        /// The user signs in to the server's own view of the project (RemoteProjectManager's domain) as Authenticate does
+        /// before it starts the worker; the worker's part (job 3) waits for a named mutex Mono does not share.
+        /// </summary>
+        public string[] Listings(string folder, string serverUrl)
+        {
+            StartHost(folder, "WebControl", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.SCADA.WebControl");
+            string config = Path.Combine(folder, "server.config");
+            File.WriteAllText(config, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<configuration>
+  <configSections>
+    <section name=""dataSources"" type=""Ralvatix.SCADA.WebControl.Linking.LinksSection, Ralvatix.SCADA.WebControl"" />
+  </configSections>
+  <dataSources>
+    <links>
+      <addLink name=""Plant"" uri=""" + serverUrl + @""" />
+    </links>
+  </dataSources>
+</configuration>");
+            WebControlApplication server = WebControlApplication.Instance;
+            server.LoadConfiguration(HostConfiguration.OpenCustomConfiguration(config));
+            // The project server reads the caller's address from the call context its TCP sink fills; calls between the
+            // AppDomains of one process pass by that sink, so the test puts the address there itself (as RemoteDesktopTests).
+            System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("ClientIP", "127.0.0.1");
+            try
+            {
+                lock (typeof(WebControlApplication).GetField("m_syncRoot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server))
+                {
+                    var manager = (RemoteProjectManager)typeof(WebControlApplication).GetMethod("GetRemoteProjectManager", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(server, new object[] { "Plant", "s1" });
+                    manager.Project.LogIn("operator", "secret", Guid.NewGuid(), "s1");
+                }
+                Fact("items", string.Join(",", server.ListProjectItems("operator", "s1", "Plant").Select(item => item.Name)));
+                try
+                {
+                    server.ListProjectItems("operator", "s2", "Plant");
+                    Fact("otherSession", "listed");
+                }
+                catch (Exception e)
+                {
+                    Fact("otherSession", e.GetType().Name);
+                }
+            }
+            finally
+            {
+                System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("ClientIP");
+                server.Dispose();
+            }
+            return Facts;
         }
 
         private void Server(string folder, string file)

@@ -1358,7 +1358,8 @@ namespace Ralvatix.Tools.ViewControllers.Trees
 
         private static bool IsFormatSupported(IDataObject data)
         {
-            bool canPaste = data.GetDataPresent(typeof(ClipboardBoundObjectCollection));
+            // Mono gives no data object for an empty clipboard.
+            bool canPaste = data != null && data.GetDataPresent(typeof(ClipboardBoundObjectCollection));
 
             return canPaste;
         }
