@@ -23,15 +23,21 @@ namespace Ralvatix.Tests.WebControlLib
     /// The served project of the web worker's tests (scheme S1 on Obj1), with an analytical chart C1 beside the scheme:
     /// one trend with a pen P1, made as the chart wizard makes it. Served in an AppDomain of its own until disposed.
     /// </summary>
-    internal sealed class ChartProject : IDisposable
+    internal class ChartProject : IDisposable
     {
         private readonly AppDomain m_domain;
 
         public ChartProject(string folder)
+            : this(folder, typeof(Runner))
+        {
+        }
+
+        /// <summary>Serves the project that the given <see cref="Runner"/> makes.</summary>
+        protected ChartProject(string folder, Type runnerType)
         {
             Port = ServedProject.FreePort();
-            m_domain = AppDomain.CreateDomain("ChartProject", null, AppDomain.CurrentDomain.SetupInformation);
-            var runner = (Runner)m_domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+            m_domain = AppDomain.CreateDomain(runnerType.DeclaringType.Name, null, AppDomain.CurrentDomain.SetupInformation);
+            var runner = (Runner)m_domain.CreateInstanceAndUnwrap(runnerType.Assembly.FullName, runnerType.FullName);
             string[] ids = runner.Serve(folder, Port).Split('|');
             ItemId = new Guid(ids[0]);
             ObjectId = new Guid(ids[1]);
@@ -55,7 +61,7 @@ namespace Ralvatix.Tests.WebControlLib
 
         public class Runner : MarshalByRefObject
         {
-            public string Serve(string folder, int port)
+            public virtual string Serve(string folder, int port)
             {
                 string ids = new ServedProject.Runner().Serve(folder, port);
                 ObjectTreeNode node = ((LocalProjectItem)Project.Instance.ProjectItems[new Guid(ids.Split('|')[0])])

@@ -14,41 +14,18 @@ namespace Ralvatix.Tests.WebControlSite
     /// The served project of the site's tests: the chart project (scheme S1 and chart C1 on Obj1) with a report Rep1 beside
     /// them that holds one snapshot, made as the report wizard and the report's script make them. Served until disposed.
     /// </summary>
-    internal sealed class SiteProject : IDisposable
+    internal sealed class SiteProject : ChartProject
     {
-        private readonly AppDomain m_domain;
-
         public SiteProject(string folder)
+            : base(folder, typeof(Runner))
         {
-            Port = ServedProject.FreePort();
-            m_domain = AppDomain.CreateDomain("SiteProject", null, AppDomain.CurrentDomain.SetupInformation);
-            var runner = (Runner)m_domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-            string[] ids = runner.Serve(folder, Port).Split('|');
-            ItemId = new Guid(ids[0]);
-            ObjectId = new Guid(ids[1]);
         }
 
-        public Guid ItemId { get; private set; }
-
-        public Guid ObjectId { get; private set; }
-
-        public int Port { get; private set; }
-
-        public string ServerUrl
+        public new class Runner : ChartProject.Runner
         {
-            get { return "tcp://localhost:" + Port + "/" + Ralvatix.ObjectModel.Server.ProjectServer.RemotingId; }
-        }
-
-        public void Dispose()
-        {
-            AppDomain.Unload(m_domain);
-        }
-
-        public class Runner : MarshalByRefObject
-        {
-            public string Serve(string folder, int port)
+            public override string Serve(string folder, int port)
             {
-                string ids = new ChartProject.Runner().Serve(folder, port);
+                string ids = base.Serve(folder, port);
                 var item = (LocalProjectItem)Project.Instance.ProjectItems[new Guid(ids.Split('|')[0])];
                 var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[new Guid(ids.Split('|')[1])];
                 Project.Instance.IsDesignMode = true;

@@ -27,18 +27,18 @@ using Xunit;
 namespace Ralvatix.Tests.WebServiceWideTrack
 {
     /// <summary>
-    /// A WideTrack service of the project's Web Services manager against the WideTrack web-service stand-in on loopback
-    /// (stubs/WideTrackWebService): imported from the stand-in's client proxy (job 3) and browsed (job 4).
+    /// The WideTrack web-service stand-in (stubs/WideTrackWebService) served on loopback for one test, with its client proxy
+    /// and configuration written into the test's folder for the project's import.
     /// </summary>
-    [Collection("Ralvatix.Tools.Host")]
-    public class WideTrackServiceTests : IDisposable
+    public abstract class WideTrackStandInTests : IDisposable
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wtsvc-" + Guid.NewGuid().ToString("N"));
-        private readonly WideTrackService service = new WideTrackService();
+        protected readonly string folder;
+        protected readonly WideTrackService service = new WideTrackService();
         private readonly ServiceHost host;
 
-        public WideTrackServiceTests()
+        protected WideTrackStandInTests(string prefix)
         {
+            folder = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string address = "http://127.0.0.1:" + WideTrackHostRunner.FreePort() + "/WideTrack";
             host = WideTrackService.Open(service, address);
@@ -49,6 +49,19 @@ namespace Ralvatix.Tests.WebServiceWideTrack
         {
             host.Close();
             Directory.Delete(folder, true);
+        }
+    }
+
+    /// <summary>
+    /// A WideTrack service of the project's Web Services manager against the WideTrack web-service stand-in on loopback
+    /// (stubs/WideTrackWebService): imported from the stand-in's client proxy (job 3) and browsed (job 4).
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class WideTrackServiceTests : WideTrackStandInTests
+    {
+        public WideTrackServiceTests()
+            : base("wtsvc-")
+        {
         }
 
         [Fact]

@@ -28,24 +28,11 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
     /// return the stand-in's points (job 5).
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
-    public class WideTrackConnectorServiceTests : IDisposable
+    public class WideTrackConnectorServiceTests : WideTrackStandInTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wtconnsvc-" + Guid.NewGuid().ToString("N"));
-        private readonly WideTrackService service = new WideTrackService();
-        private readonly ServiceHost host;
-
         public WideTrackConnectorServiceTests()
+            : base("wtconnsvc-")
         {
-            Directory.CreateDirectory(folder);
-            string address = "http://127.0.0.1:" + WideTrackHostRunner.FreePort() + "/WideTrack";
-            host = WideTrackService.Open(service, address);
-            WideTrackService.WriteClientFiles(Path.Combine(folder, "WideTrack.cs"), Path.Combine(folder, "WideTrack.config"), address);
-        }
-
-        public void Dispose()
-        {
-            host.Close();
-            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -75,24 +62,11 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
     /// (job 3); the connector's "Verify tags" verb lists a tag the stand-in does not know and "Delete" removes it (job 6).
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
-    public class WideTrackTagPickerTests : IDisposable
+    public class WideTrackTagPickerTests : WideTrackStandInTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wtpick-" + Guid.NewGuid().ToString("N"));
-        private readonly WideTrackService service = new WideTrackService();
-        private readonly ServiceHost host;
-
         public WideTrackTagPickerTests()
+            : base("wtpick-")
         {
-            Directory.CreateDirectory(folder);
-            string address = "http://127.0.0.1:" + WideTrackHostRunner.FreePort() + "/WideTrack";
-            host = WideTrackService.Open(service, address);
-            WideTrackService.WriteClientFiles(Path.Combine(folder, "WideTrack.cs"), Path.Combine(folder, "WideTrack.config"), address);
-        }
-
-        public void Dispose()
-        {
-            host.Close();
-            Directory.Delete(folder, true);
         }
 
         [Fact]

@@ -19,24 +19,11 @@ namespace Ralvatix.Tests.WebServicesInterfaces
     /// web-service stand-in on loopback: a sequence and a prepared operation list, each request with the holding time.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
-    public class WtRuntimeHelperTests : IDisposable
+    public class WtRuntimeHelperTests : WideTrackStandInTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wthelper-" + Guid.NewGuid().ToString("N"));
-        private readonly WideTrackService service = new WideTrackService();
-        private readonly ServiceHost host;
-
         public WtRuntimeHelperTests()
+            : base("wthelper-")
         {
-            Directory.CreateDirectory(folder);
-            string address = "http://127.0.0.1:" + WideTrackHostRunner.FreePort() + "/WideTrack";
-            host = WideTrackService.Open(service, address);
-            WideTrackService.WriteClientFiles(Path.Combine(folder, "WideTrack.cs"), Path.Combine(folder, "WideTrack.config"), address);
-        }
-
-        public void Dispose()
-        {
-            host.Close();
-            Directory.Delete(folder, true);
         }
 
         [Fact]
