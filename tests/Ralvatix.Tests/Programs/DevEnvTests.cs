@@ -423,6 +423,17 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>For the runners of other DevEnv test classes: the main frame with a saved project, and a scheme on a new item.</summary>
+        protected string[] RunInDevEnv(string folder, Action<string> work)
+        {
+            return RunInMainFrame(folder, work);
+        }
+
+        protected static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddSchemeItem(string name)
+        {
+            return AddScheme(name);
+        }
+
         private static object Create(string typeName)
         {
             return Activator.CreateInstance(typeof(DevEnvApplication).Assembly.GetType(typeName), true);

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.InterfaceProvider;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.SCADA.Devenv;
+using Ralvatix.Tools.HostFramework;
+using Xunit;
+
+namespace Ralvatix.Tests.Programs
+{
+    /// <summary>
+    /// The DevEnv's tool windows, each opened by its View command in the real main frame, showing the
+    /// content of a small project.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class DevEnvWindowsTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "devenvwnd-" + Guid.NewGuid().ToString("N"));
+
+        public DevEnvWindowsTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ViewCommandsOpenTheToolWindowsWithTheProjectsContent()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenWindows(folder)));
+
+            Assert.Equal("macros=Item1/M1 images=pump.png schemeTree=S1:R1,R2 selected=S1,R2 arguments=Level",
+                string.Join(" ", new[] { "macros", "images", "schemeTree", "selected", "arguments" }.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
+                    .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?"))));
+        }
+    }
+
+    public class DevEnvWindowsRunner : DevEnvHostRunner
+    {
+        private static IEnumerable<Control> AllControls(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in AllControls(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        /// <summary>A field of a DevEnv window class's single instance (the classes are internal).</summary>
+        private static object Field(string type, string field)
+        {
+            Type view = typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views." + type);
+            object instance = view.GetProperty("Instance") != null ? view.GetProperty("Instance").GetValue(null) : view.GetField("Instance").GetValue(null);
+            return ModalDriver.Field<object>(instance, field);
+        }
+
+        private static void Invoke(Guid command)
+        {
+            Shell.Instance.InvokeCommand(command);
+            Application.DoEvents();
+        }
+
+        public string[] OpenWindows(string folder)
+        {
+            return RunInDevEnv(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddSchemeItem("S1");
+                scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" });
+                scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R2" });
+                scheme.Save();
+                var manager = (Ralvatix.SCADA.Core.Macros.MacroManager)scheme.ProjectItem.GetService(typeof(Ralvatix.SCADA.Core.Macros.MacroManager));
+                var macro = new Ralvatix.SCADA.Core.Macros.Macro("M1");
+                manager.Macros.Add(macro);
+                macro.ScriptModule.ArgumentEngine.Arguments.Add(new Ralvatix.Tools.Scripting.Arguments.Argument("Level", Ralvatix.Tools.AttributeValue.TypeCode.Single));
+                Project.Instance.Save();
+                // The image library browses the per-language folder of the global settings.
+                string images = Path.Combine(HostConfiguration.Instance.GlobalSettingsPath, "ImageLibrary", HostConfiguration.Instance.Language, "Pumps");
+                Directory.CreateDirectory(images);
+                using (var bitmap = new Bitmap(4, 4))
+                    bitmap.Save(Path.Combine(images, "pump.png"), System.Drawing.Imaging.ImageFormat.Png);
+
+                Invoke(UICommandsRegistrator.ViewCreateMacroExplorerWindowCommandId);
+                var macros = (TreeView)Field("MacroExplorerView", "m_macroExplorerControl");
+                Fact("macros", string.Join(",", macros.Nodes.Cast<TreeNode>().SelectMany(item => item.Nodes.Cast<TreeNode>().Select(node => item.Text + "/" + node.Text))));
+
+                Invoke(UICommandsRegistrator.ViewImageLibraryViewerCommandId);
+                var viewer = (Control)Field("ImageLibraryView", "_control");
+                Fact("images", string.Join(",", AllControls(viewer).OfType<ListView>().SelectMany(list => list.Items.Cast<ListViewItem>()).Select(item => item.Text)));
+
+                // The scheme in its editor: the scheme tree lists its primitives, the selection window the selected one.
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                controller.DoVerb(controller.DefaultVerb);
+                Invoke(UICommandsRegistrator.ViewShowMnemoschemeTreeViewCommandId);
+                var tree = (Ralvatix.GraphicEngine.Design.PrimitivesTree)Field("MnemoschemeTreeView", "m_primitivesTree");
+                // Its nodes are filled when expanded.
+                tree.TreeView.Nodes[0].Expand();
+                Fact("schemeTree", tree.TreeView.Nodes[0].Text + ":" + string.Join(",", tree.TreeView.Nodes[0].Nodes.Cast<TreeNode>().Select(node => node.Text)));
+                var editor = (Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)Shell.Instance.GetWnd(scheme).Editor;
+                var host = (Ralvatix.GraphicEngine.HostOnControlDesign)editor.Mnemoscheme.Host;
+                host.Select(editor.Mnemoscheme.Items.Cast<Ralvatix.GraphicEngine.Primitive>().Single(p => p.Name == "R2"), Ralvatix.GraphicEngine.SelectModes.New);
+                Invoke(UICommandsRegistrator.ViewShowMnemoschemeSelectedGraphicalElementsTreeViewCommandId);
+                var selected = (Ralvatix.GraphicEngine.Design.PrimitivesTreeSelected)Field("MnemoschemeSelectedGraphicElementsView", "_primitivesTreeSelected");
+                // The scheme and, under it, the selected primitive only.
+                Fact("selected", string.Join(",", AllNodes(selected.TreeView.Nodes).Select(node => node.Text)));
+
+                // The macro's script in its editor: the arguments window lists the macro's arguments.
+                Invoke(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
+                Ralvatix.Tools.ViewControllers.ViewController.GetViewController(macro).DoVerb(Ralvatix.SCADA.Core.ViewControllers.MacroViewController.EditVerbId);
+                var grid = ModalDriver.Field<DataGridView>(ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl"), "m_dataGridView");
+                ModalDriver.PumpUntil(() => grid.RowCount > 0);
+                Fact("arguments", string.Join(",", Enumerable.Range(0, grid.RowCount).Select(row => grid[1, row].Value)));
+            });
+        }
+    }
+}
