@@ -84,6 +84,8 @@ namespace Ralvatix.ObjectModel
 			RegisterDragDropActions();
 			RegisterTreeNodeActions();
 			RegisterBinderEditors();
+			// The acknowledgement algorithm's default area (the conditions of the scheme's object); SCADA.Core registers the others.
+			ConditionManaging.Algorithms.AlarmAcknowledgementAlgorithm.Register(TaggedObjectAcknowledgementArea.Id, algorithm => new TaggedObjectAcknowledgementArea());
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
 			LicenseChecker.Subscribe();
 		}

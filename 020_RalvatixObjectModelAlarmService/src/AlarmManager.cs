@@ -8,11 +8,13 @@ using Ralvatix.ObjectModel.AlarmService.EventStorage;
 using Ralvatix.ObjectModel.AlarmService.Filtration;
 using Ralvatix.ObjectModel.AlarmService.FileExport;
 using Ralvatix.ObjectModel.AlarmService.Printing;
+using Ralvatix.ObjectModel.AlarmService.Resources;
 using Ralvatix.ObjectModel.AlarmService.Wrappers;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
 using Ralvatix.Tools.Parameters;
+using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 
@@ -81,7 +83,16 @@ namespace Ralvatix.ObjectModel.AlarmService
         public IEventsDictionary EventsDictionary
         {
             get { return m_eventsDictionary; }
-            set { m_eventsDictionary = (EventsDictionary)value; IsDirty = true; }
+            set
+            {
+                using (Transaction transaction = PropertyCommand<IEventsDictionary>.CreateTransaction(UndoPolicy, Strings.EventsDictionary, this, "EventsDictionary", m_eventsDictionary))
+                {
+                    m_eventsDictionary = (EventsDictionary)value;
+                    IsDirty = true;
+                    if (transaction != null)
+                        transaction.Commit();
+                }
+            }
         }
 
         public ITypesDictionary TypesDictionary
@@ -99,7 +110,16 @@ namespace Ralvatix.ObjectModel.AlarmService
         public IGroupsDictionary GroupsDictionary
         {
             get { return m_groupsDictionary; }
-            set { m_groupsDictionary = (GroupsDictionary)value; IsDirty = true; }
+            set
+            {
+                using (Transaction transaction = PropertyCommand<IGroupsDictionary>.CreateTransaction(UndoPolicy, Strings.GroupsDictionary, this, "GroupsDictionary", m_groupsDictionary))
+                {
+                    m_groupsDictionary = (GroupsDictionary)value;
+                    IsDirty = true;
+                    if (transaction != null)
+                        transaction.Commit();
+                }
+            }
         }
 
         public IEventsPrintSettingsDictionary EventsPrintSettings

@@ -3,16 +3,20 @@ using System;
 namespace Ralvatix.ObjectModel.AlarmService
 {
     /// <summary>
-    /// The dictionaries of one alarm manager as its editor pages share them: a page that replaces
-    /// a dictionary tells the other pages through the Changed events.
+    /// The dictionaries of one alarm manager as its editor pages share them while the editor is
+    /// open: copies taken when the editor opens, so that the manager changes only when a page
+    /// applies its changes (inside the editor's undo transaction) and not at all on Cancel. A page
+    /// that replaces a dictionary tells the other pages through the Changed events.
     /// </summary>
     internal sealed class AlarmManagerDictionaries
     {
-        private readonly AlarmManager m_manager;
+        private GroupsDictionary m_groupsDictionary;
+        private EventsDictionary m_eventsDictionary;
 
         public AlarmManagerDictionaries(AlarmManager manager)
         {
-            m_manager = manager;
+            m_groupsDictionary = (GroupsDictionary)manager.GroupsDictionary.Clone();
+            m_eventsDictionary = (EventsDictionary)manager.EventsDictionary.Clone();
         }
 
         public event EventHandler GroupsDictionaryChanged;
@@ -21,10 +25,10 @@ namespace Ralvatix.ObjectModel.AlarmService
 
         public GroupsDictionary GroupsDictionary
         {
-            get { return (GroupsDictionary)m_manager.GroupsDictionary; }
+            get { return m_groupsDictionary; }
             set
             {
-                m_manager.GroupsDictionary = value;
+                m_groupsDictionary = value;
                 EventHandler handler = GroupsDictionaryChanged;
                 if (handler != null) handler(this, EventArgs.Empty);
             }
@@ -32,10 +36,10 @@ namespace Ralvatix.ObjectModel.AlarmService
 
         public EventsDictionary EventsDictionary
         {
-            get { return (EventsDictionary)m_manager.EventsDictionary; }
+            get { return m_eventsDictionary; }
             set
             {
-                m_manager.EventsDictionary = value;
+                m_eventsDictionary = value;
                 EventHandler handler = EventsDictionaryChanged;
                 if (handler != null) handler(this, EventArgs.Empty);
             }

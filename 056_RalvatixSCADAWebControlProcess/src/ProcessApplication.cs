@@ -228,6 +228,8 @@ namespace Ralvatix.SCADA.WebControl.Process
                 this.ClientId = clientId;
 
                 _server.ClientId = clientId;
+                // The project checks its client's permissions (conditions, desktops) under the id the user signs in with.
+                project.ClientId = clientId;
                 security.LoginUser(false, ipAddress, clientId, userName, password);
                 User = security.LastUser;
                 WebControlProcessLog.Trace.TraceInformation("Вход пользователя: {0} выполнен.", userName);
@@ -277,6 +279,8 @@ namespace Ralvatix.SCADA.WebControl.Process
                 this.ClientId = clientId;
 
                 _server.ClientId = clientId;
+                // The project checks its client's permissions (conditions, desktops) under the id the user signs in with.
+                project.ClientId = clientId;
                 security.LoginUser(false, ipAddress, clientId, userName, passwordHash);
                 User = security.LastUser;
                 WebControlProcessLog.Trace.TraceInformation("Вход пользователя: {0} выполнен.", userName);

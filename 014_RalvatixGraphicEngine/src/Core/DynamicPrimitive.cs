@@ -110,6 +110,7 @@ namespace Ralvatix.GraphicEngine
 			: base(deserializer)
 		{
 			m_reactionsDisabled = deserializer.ReadBoolean();
+			deserializer.ReadCollection((System.Collections.IList) Reactions);
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -124,6 +125,7 @@ namespace Ralvatix.GraphicEngine
 		{
 			base.Serialize(serializer);
 			serializer.Write(m_reactionsDisabled);
+			serializer.WriteCollection((System.Collections.IList) Reactions);
 		}
 
 		public override void OnDeserialization(object sender)

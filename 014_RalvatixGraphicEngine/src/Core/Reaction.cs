@@ -1,8 +1,10 @@
 // Missing from the first commit: a reaction (events that run an algorithm) and an animation
 // (an algorithm driving a property), written from their callers in 014.
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Algorithms;
 
@@ -12,7 +14,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 	/// Runs its algorithm when one of its events is raised.
 	/// </summary>
 	[Serializable]
-	public class Reaction : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable
+	public class Reaction : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable, ICustomSerializable
 	{
 		private EventCollection m_events = new EventCollection();
 		private Algorithm m_algorithm;
@@ -200,12 +202,31 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
 			visitor.Visit(this, visitor.IsGoChild() ? (m_algorithm == null ? new object[0] : new object[] { m_algorithm }) : new object[] { Client });
 		}
 
+		/// <summary>Written with its primitive in the mimic's own format (saved projects, the mimics the web worker gets).</summary>
+		public void Serialize(ICustomSerializer serializer)
+		{
+			serializer.Write(m_name);
+			serializer.WriteCollection((IList) m_events);
+			serializer.Write(m_algorithm);
+			serializer.Write(m_securityObjects);
+		}
+
+		public void Deserialize(ICustomDeserializer deserializer)
+		{
+			m_name = deserializer.ReadString();
+			deserializer.ReadCollection((IList) m_events);
+			m_algorithm = deserializer.ReadObject<Algorithm>();
+			m_securityObjects = deserializer.ReadObject<Ralvatix.Tools.Security.SecurityObjectCollection>();
+			UpdateScript();
+		}
+
 		public object Clone()
 		{
 			Reaction clone = (Reaction) MemberwiseClone();
 			clone.m_events = (EventCollection) m_events.Clone();
 			clone.m_algorithm = m_algorithm == null ? null : (Algorithm) m_algorithm.Clone();
 			clone.m_reactionContainer = null;
+			clone.m_client = null;
 			clone.AlgorithmChanged = null;
 			return clone;
 		}

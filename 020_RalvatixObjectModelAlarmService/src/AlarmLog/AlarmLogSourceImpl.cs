@@ -28,8 +28,16 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
         /// <summary>A source of the manager's alarm log, opened (Init) and ready to read.</summary>
         internal static AlarmLogSourceImpl Open(IAlarmManager manager)
         {
+            return Open(manager, null);
+        }
+
+        /// <summary>The same, reading only the alarms that <paramref name="filter"/> lets through.</summary>
+        internal static AlarmLogSourceImpl Open(IAlarmManager manager, FilterAction filter)
+        {
             var source = new AlarmLogSourceImpl(manager);
             source.Init();
+            if (filter != null)
+                source.m_alarmsSource.SetFilteringAction(filter);
             return source;
         }
 

@@ -7,6 +7,7 @@ using Ralvatix.ObjectModel.AlarmService.Resources;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.DataBase;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tools.UIBlocks.DataGridViewExtension;
 
 namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
 {
@@ -19,6 +20,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
     {
         private readonly DataGridView m_grid;
         private IAlarmManager m_manager;
+        private AlarmLogItemFilterAction m_filter;
         private DateTime m_startDateTime = DateTime.UtcNow.AddDays(-1);
         private DateTime m_endDateTime = DateTime.UtcNow;
         private bool m_useDateTimeNow = true;
@@ -33,7 +35,12 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                 RowHeadersVisible = false
             };
             foreach (AlarmLogItemColumnType columnType in Enum.GetValues(typeof(AlarmLogItemColumnType)))
+            {
                 m_grid.Columns.Add(columnType.ToString(), columnType.GetDisplayName());
+                // The column header's filter button: what its filter lets through is read again.
+                var wrapper = new DataGridViewSortFilterColumnWrapper(m_grid.Columns[columnType.ToString()]);
+                wrapper.FilterChanged += delegate { RefreshAlarms(); };
+            }
             Controls.Add(m_grid);
         }
 
@@ -49,6 +56,12 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             set
             {
                 m_manager = value;
+                m_filter = value == null ? null : new AlarmLogItemFilterAction(value);
+                if (m_filter != null)
+                {
+                    foreach (DataGridViewColumn column in m_grid.Columns)
+                        ((DataGridViewSortFilterColumnWrapper)column.Tag).SetFilterAction(m_filter.GetActionByPropertyName(column.Name), null);
+                }
                 var boundObject = value as ProjectItemBoundObject;
                 Text = boundObject == null || boundObject.ProjectItem == null
                     ? Strings.AlarmLogName : boundObject.ProjectItem.Name + "." + Strings.AlarmLogName;
@@ -71,7 +84,7 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
             if (m_manager == null || !(m_manager is IProjectItemBoundObject) || ((IProjectItemBoundObject)m_manager).ProjectItem == null)
                 return;
             DateTime endTime = m_useDateTimeNow ? DateTime.UtcNow : m_endDateTime;
-            Alarms = GetAlarmsHelper.ReadAlarms(AlarmLogSourceImpl.Open(m_manager), m_manager, m_startDateTime, endTime, 0, true, false);
+            Alarms = GetAlarmsHelper.ReadAlarms(AlarmLogSourceImpl.Open(m_manager, m_filter), m_manager, m_startDateTime, endTime, 0, true, false);
             foreach (AlarmLogItem alarm in Alarms)
             {
                 m_grid.Rows.Add(Enum.GetValues(typeof(AlarmLogItemColumnType)).Cast<AlarmLogItemColumnType>()

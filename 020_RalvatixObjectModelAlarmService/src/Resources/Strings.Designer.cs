@@ -74,6 +74,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Resources {
             }
         }
 
+        internal static string AlarmManagerDictionariesChanged {
+            get {
+                return ResourceManager.GetString("AlarmManagerDictionariesChanged", resourceCulture);
+            }
+        }
+
         internal static string AlarmManagerNotFound {
             get {
                 return ResourceManager.GetString("AlarmManagerNotFound", resourceCulture);

@@ -25,7 +25,7 @@ namespace Ralvatix.SCADA.WebControl.Lib.HotSpots
     /// Немедленное выполнение реакции примитива.
     /// </summary>
     [Serializable]
-    public sealed class ClickApplyActionNow : Action
+    public class ClickApplyActionNow : Action
     {
     }
 

@@ -6,7 +6,7 @@ namespace Ralvatix.SCADA.WebControl.Lib.HotSpots
     /// Квитирование состояния без ввода комментария: выполняется сервером сразу по щелчку.
     /// </summary>
     [Serializable]
-    public sealed class ClickAckConditionWithoutComment : Action
+    public sealed class ClickAckConditionWithoutComment : ClickApplyActionNow
     {
     }
 }

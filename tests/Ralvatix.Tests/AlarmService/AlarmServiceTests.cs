@@ -96,7 +96,7 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         [Fact]
-        public void AlarmServerServesEventsOverLoopbackTcp()
+        public void AlarmServerServesEventsOverLoopbackTcp_ReleasesItsIdlePooledRegistrator()
         {
             IDictionary<string, string> facts = Run("Remoting");
 
@@ -104,6 +104,9 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("Open project: P;Remote hello", facts["stored"]);
             Assert.Equal("True", facts["timeStamps"]);
             Assert.Equal("Types", facts["typesDictionary"]);
+            Assert.Equal("1", facts["pooledAfterUse"]);
+            Assert.Equal("0:False", facts["pooledWhenIdle"]);
+            Assert.Equal("Again;Open project: P;Remote hello", facts["registeredAfterRelease"]);
         }
 
         [Fact]
@@ -184,7 +187,7 @@ namespace Ralvatix.Tests.AlarmService
 
     public class AlarmServiceHostRunner : HostRunner
     {
-        private sealed class Troubles : TroubleGroup
+        protected sealed class Troubles : TroubleGroup
         {
             public Troubles() : base(Guid.NewGuid())
             {
@@ -347,6 +350,21 @@ namespace Ralvatix.Tests.AlarmService
                 Fact("stored", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
                 Fact("timeStamps", proxy.ReadEventTimeStamps(item.Id, start, DateTime.UtcNow.AddSeconds(1), 0, true, null).Length == 2);
                 Fact("typesDictionary", proxy.GetTypesDictionary(item.Id).GetType(1).Name);
+
+                // The pooled registrator of the item, released by the server's leasing tick once idle over 30 s: the tick's handler
+                // is run at once (its timer's period is 30 s) after a fresh use, and again after the entry's last use is set 31 s back.
+                const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var pool = (System.Collections.IDictionary)typeof(AlarmServer).GetField("_eventRegistratorEntries", Private).GetValue(server);
+                System.Reflection.MethodInfo tick = typeof(AlarmServer).GetMethod("OnLeasingTimer", Private);
+                object entry = pool[item.Id];
+                tick.Invoke(server, new object[] { null, EventArgs.Empty });
+                Fact("pooledAfterUse", pool.Count);
+                entry.GetType().BaseType.GetField("m_lastAccessTime", Private).SetValue(entry, DateTime.UtcNow.AddSeconds(-31));
+                tick.Invoke(server, new object[] { null, EventArgs.Empty });
+                Fact("pooledWhenIdle", pool.Count + ":" + entry.GetType().GetProperty("IsActive").GetValue(entry));
+                proxy.RegisterEvent(item.Id, new EventNotificationStub { TimeStamp = DateTime.UtcNow, Time = DateTime.UtcNow, Message = "Again", SourceID = "Client" });
+                manager.Flush();
+                Fact("registeredAfterRelease", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
             }
             finally
             {

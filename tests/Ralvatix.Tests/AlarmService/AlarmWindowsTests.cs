@@ -3,10 +3,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.AlarmService;
 using Ralvatix.ObjectModel.AlarmServiceInterfaces;
+using Ralvatix.ObjectModel.AlarmService.Verification;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
+using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.VerificationServices;
+using Ralvatix.Tools.ViewControllers;
+using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
 
 namespace Ralvatix.Tests.AlarmService
@@ -69,8 +77,106 @@ namespace Ralvatix.Tests.AlarmService
         }
     }
 
+    [Collection("Ralvatix.Tools.Host")]
+    public class AlarmDictionaryEditTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alarmdict-" + Guid.NewGuid().ToString("N"));
+
+        public AlarmDictionaryEditTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Job 2: the Fix of an events-dictionary trouble runs the manager's default verb, whose dialog holds the groups page; a group
+        /// added there reaches the manager on OK (not on Cancel) as one undo step of the editor.
+        /// </summary>
+        [Fact]
+        public void GroupAddedInTheManagersDictionaryEditorIsUndoneInOneStep_CancelLeavesTheGroups()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "DictionaryUndo"));
+
+            Assert.Equal("Groups dictionary", facts["pages"]);
+            Assert.Equal("1:Pumps", facts["afterCancel"]);
+            Assert.Equal("1:Pumps,2:Valves", facts["afterOk"]);
+            Assert.Equal("Events dictionary:Valve stuck;Groups dictionary:Pumps,Valves", facts["children"]);
+            Assert.Equal("1:Pumps", facts["undone"]);
+            Assert.Equal("1:Pumps,2:Valves", facts["redone"]);
+        }
+    }
+
     public class AlarmWindowsRunner : AlarmServiceHostRunner
     {
+        private sealed class EditorUndo : IUndoPolicyProvider
+        {
+            public UndoPolicy UndoPolicy { get; } = new UndoPolicyNormal(Guid.NewGuid());
+        }
+
+        private static string Groups(AlarmManager manager)
+        {
+            return string.Join(",", manager.GroupsDictionary.EventGroups.OrderBy(g => g.Key).Select(g => g.Key + ":" + g.Value.Name));
+        }
+
+        /// <summary>The trouble's Fix opens the dictionaries dialog; a new row named "Valves" is typed into the groups page, then OK or Cancel.</summary>
+        private void EditGroups(Trouble trouble, bool ok)
+        {
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(trouble.Fix,
+                    ModalDriver.On<PropertySheetsDialog>(dialog =>
+                    {
+                        if (ok)
+                            Fact("pages", string.Join(",", dialog.PropertySheetContainerControl.PropertySheetTree.Nodes.Cast<TreeNode>().Select(page => page.Text)));
+                        var grid = (DataGridView)ModalDriver.Find(dialog, "DataGridView");
+                        int row = grid.Rows.Add(2, "New", grid.Rows[0].Cells[2].Value);
+                        grid.Rows[row].Cells[1].Value = "Valves";
+                        // What leaving the page for a button does: the page validates and shares its groups with the other pages.
+                        dialog.ValidateChildren();
+                        // Closed after this tick: its closing asks to save in a message box, answered by the next step.
+                        dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = ok ? DialogResult.OK : DialogResult.Cancel));
+                    }),
+                    ok ? ModalDriver.Answer(DialogResult.Yes) : ModalDriver.On<Form>(form => { }));
+            });
+        }
+
+        private void DictionaryUndo(string file)
+        {
+            var editor = new EditorUndo();
+            UndoPolicy.Provider = editor;
+            try
+            {
+                LocalProjectItem item = CreateProject(file);
+                var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+                manager.GroupsDictionary.Add(1, "Pumps", 1);
+                manager.EventsDictionary.Add(10, "Valve stuck", 1, 800, 0);
+                var troubles = new Troubles();
+                typeof(Rule).GetMethod("Check", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new EventsDictionaryGroupsValidRule(), new object[] { manager, troubles });
+                Trouble trouble = troubles.Troubles.Cast<Trouble>().Single();
+
+                EditGroups(trouble, false);
+                Fact("afterCancel", Groups(manager));
+                EditGroups(trouble, true);
+                Fact("afterOk", Groups(manager));
+                // The manager's node lists the dictionaries' entries through their own (read-only) controllers.
+                var provider = (IChildItemsProvider)ViewController.GetViewController(manager);
+                Fact("children", string.Join(";", provider.GetSupportedChildItems().Where(filter => filter.Text != "Types dictionary" && filter.Text != "Severity dictionary")
+                    .Select(filter => filter.Text + ":" + string.Join(",", provider.GetChildItems(filter).Cast<object>().Select(entry => ViewController.GetViewController(entry).Name)))));
+                UndoManager.Instance.Undo(editor.UndoPolicy.EditorId);
+                Fact("undone", Groups(manager));
+                UndoManager.Instance.Redo(editor.UndoPolicy.EditorId);
+                Fact("redone", Groups(manager));
+            }
+            finally
+            {
+                UndoPolicy.Provider = null;
+            }
+        }
         /// <summary>Opens a tab twice through <paramref name="open"/>: the second call finds the tab by its id and renames it.</summary>
         private string OpenTabTwice(Func<Control> open, Guid tabId)
         {

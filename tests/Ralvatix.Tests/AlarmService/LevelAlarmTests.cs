@@ -65,15 +65,20 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("none", facts["thrown"]);
         }
 
-        /// <summary>The alarm log window, as a reaction opens it, lists two raised alarms sorted by their change time (the alarms source sorts with the log's own comparer).</summary>
+        /// <summary>The alarm log window, as a reaction opens it, lists two raised alarms sorted by their change time (the alarms source sorts with the log's own comparer);
+        /// its category column's header filter lets through only the categories ticked in it.</summary>
         [Fact]
-        public void AlarmLogWindowSortsTheAlarmsByTheirChangeTime()
+        public void AlarmLogWindowSortsTheAlarmsByTheirChangeTime_CategoryHeaderFilterNarrowsThem()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<LevelAlarmRunner>(runner => runner.Run(folder, "AlarmLogSorting"));
 
             Assert.Equal("True", facts["active"]);
             Assert.Equal("T1,T2", facts["shown"]);
             Assert.Equal("True", facts["sorted"]);
+            Assert.Equal("CategoryFilterStrategy", facts["categoryFilter"]);
+            Assert.Equal("0", facts["otherCategory"]);
+            Assert.Equal("T1,T2", facts["ownCategory"]);
+            Assert.Equal("T1,T2", facts["filterOff"]);
         }
 
         /// <summary>The active-alarms and alarms-log report data sources (job 12) give the raised alarm as a row; a period that
@@ -181,6 +186,23 @@ namespace Ralvatix.Tests.AlarmService
                 var alarms = (Ralvatix.ObjectModel.DataBase.AlarmLogItem[])window.GetType().GetProperty("Alarms").GetValue(window);
                 Fact("shown", string.Join(",", alarms.Select(alarm => alarm.TagName).OrderBy(tag => tag)));
                 Fact("sorted", alarms.Zip(alarms.Skip(1), (a, b) => a.LastChangingTime <= b.LastChangingTime).All(ordered => ordered));
+
+                // The category column's header filter, as its drop-down sets it: ticked names, then the filter switched on or off.
+                var grid = (DataGridView)ModalDriver.Find(window, "DataGridView");
+                DataGridViewColumn column = grid.Columns["Category"];
+                string category = (string)grid.Rows[0].Cells[column.Index].Value;
+                var filter = (TextListFilterAction)column.HeaderCell.GetType().GetProperty("Filter").GetValue(column.HeaderCell);
+                Fact("categoryFilter", filter.GetType().Name);
+                Func<string> shownTags = () => string.Join(",", ((Ralvatix.ObjectModel.DataBase.AlarmLogItem[])window.GetType().GetProperty("Alarms").GetValue(window))
+                    .Select(alarm => alarm.TagName).OrderBy(tag => tag));
+                filter.ResultValues = new List<string> { category + " (other)" };
+                filter.Active = true;
+                Fact("otherCategory", shownTags().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length);
+                filter.ResultValues = new List<string> { category };
+                filter.IsDirty = true;
+                Fact("ownCategory", shownTags());
+                filter.Active = false;
+                Fact("filterOff", shownTags());
                 window.FindForm()?.Close();
             });
             Project.Instance.IsDesignMode = true;

@@ -381,6 +381,8 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
                 connection.Open();
                 Fact("writtenBack", command.ExecuteScalar());
             }
+            // A poll under way during the write may still give the tag the old value; the next one reads 12 back.
+            System.Threading.Thread.Sleep(800);
             // With reading paused, a change in the table does not reach the tags.
             runtime.SetValue(DataGroup.SystemTagName, DataGroup.IsRefreshEnabledAttributeName, new Ralvatix.Tools.AttributeValue(false));
             System.Threading.Thread.Sleep(1000); // a poll already under way when reading paused ends first

@@ -130,7 +130,21 @@ namespace Ralvatix.Tests.ObjectModel
         {
         }
 
-        private void StartHost(string folder)
+        /// <summary>True: the runtime runs with its UI, as 049 does (start and close on a window thread of their own).</summary>
+        protected virtual bool IsUIEnabled
+        {
+            get { return false; }
+        }
+
+        private void Run(Action action)
+        {
+            if (IsUIEnabled)
+                UiThread.Run(action);
+            else
+                action();
+        }
+
+        protected virtual void StartHost(string folder)
         {
             StartHost(folder, "Reservation", Assemblies);
             // The runtime's single-instance check is for one runtime per machine; each domain here stands for a machine.
@@ -159,8 +173,12 @@ namespace Ralvatix.Tests.ObjectModel
         {
             if (Ralvatix.Tools.HostFramework.ApplicationHost.Instance == null)
                 StartHost(folder);
-            Project.Open(ProjectFile(folder));
-            Project.Instance.IsDesignMode = false;
+            Ralvatix.Tools.HostFramework.HostConfiguration.Instance.IsUIEnabled = IsUIEnabled;
+            Run(() =>
+            {
+                Project.Open(ProjectFile(folder));
+                Project.Instance.IsDesignMode = false;
+            });
             return Project.Instance.ServerStatus.ToString();
         }
 
@@ -178,7 +196,7 @@ namespace Ralvatix.Tests.ObjectModel
         public void Stop()
         {
             if (Project.Instance != null)
-                Project.Instance.Dispose();
+                Run(() => Project.Instance.Dispose());
         }
     }
 }

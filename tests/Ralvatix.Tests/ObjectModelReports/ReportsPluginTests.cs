@@ -123,6 +123,7 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("1", facts["dropQuestions"]);
             Assert.Equal("0", facts["snapshotsAfter"]);
             Assert.Equal("1", facts["parameters"]);
+            Assert.Equal("True/True", facts["xmlView"]);
             // The data-source editor, closed before, no longer hears the presentation: the project closes cleanly.
             Assert.Equal("True", facts["projectClosed"]);
         }
@@ -499,6 +500,10 @@ namespace Ralvatix.Tests.ObjectModelReports
                     FindAll<System.Windows.Forms.ToolStrip>(editor).First(bar => bar.Name == "m_toolBar").Items[0].PerformClick();
                     editor.Save();
                     Fact("parameters", report.ParameterDescriptors.Count);
+                    // The designer's XML view (its ScintillaNET editor) follows the change: the report's RDL, indented, read-only.
+                    var xml = (ScintillaNET.Scintilla)designer.Editor.GetType().GetField("m_rtbXmlEditor", System.Reflection.BindingFlags.NonPublic
+                        | System.Reflection.BindingFlags.Instance).GetValue(designer.Editor);
+                    Fact("xmlView", xml.Text.Contains("\n  <ReportParameters>") + "/" + xml.IsReadOnly);
                     sources.Close();
                     // Closing the designer then asks to drop the snapshots.
                     Fact("snapshotsBefore", manager.GetDataSnaphotsCount(report));
