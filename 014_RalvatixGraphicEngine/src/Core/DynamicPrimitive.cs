@@ -111,6 +111,7 @@ namespace Ralvatix.GraphicEngine
 		{
 			m_reactionsDisabled = deserializer.ReadBoolean();
 			deserializer.ReadCollection((System.Collections.IList) Reactions);
+			deserializer.ReadCollection((System.Collections.IList) Transformations);
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -126,6 +127,7 @@ namespace Ralvatix.GraphicEngine
 			base.Serialize(serializer);
 			serializer.Write(m_reactionsDisabled);
 			serializer.WriteCollection((System.Collections.IList) Reactions);
+			serializer.WriteCollection((System.Collections.IList) Transformations);
 		}
 
 		public override void OnDeserialization(object sender)
@@ -134,6 +136,11 @@ namespace Ralvatix.GraphicEngine
 			if (m_reactions != null)
 			{
 				m_reactions.SetOwner(this);
+			}
+			foreach (Transformation transformation in Transformations)
+			{
+				transformation.Client = this;
+				transformation.UpdateScript();
 			}
 		}
 

@@ -244,7 +244,7 @@ namespace Ralvatix.GraphicEngine
 	/// Drives the property <see cref="Name"/> of its client by its algorithm.
 	/// </summary>
 	[Serializable]
-	public class Transformation : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable
+	public class Transformation : ICloneable, IAlgorithmContainer, Ralvatix.Tools.IHasOwner, Ralvatix.Tools.IDirtyState, Ralvatix.Tools.TreeWalking.IVisitable, ICustomSerializable
 	{
 		private string m_name;
 		private Algorithm m_algorithm;
@@ -258,6 +258,10 @@ namespace Ralvatix.GraphicEngine
 		{
 			m_name = name;
 			PropertyDisplayName = name;
+		}
+
+		private Transformation()
+		{
 		}
 
 		/// <summary>Animation of the property <paramref name="propertyName"/> of <paramref name="owner"/>.</summary>
@@ -361,6 +365,21 @@ namespace Ralvatix.GraphicEngine
 		public void AcceptVisitor(Ralvatix.Tools.TreeWalking.Visitor visitor)
 		{
 			visitor.Visit(this, visitor.IsGoChild() ? (m_algorithm == null ? new object[0] : new object[] { m_algorithm }) : new object[] { Client });
+		}
+
+		/// <summary>Written with its primitive in the mimic's own format (saved projects, the mimics the web worker gets); the primitive hands it its client when read.</summary>
+		public void Serialize(ICustomSerializer serializer)
+		{
+			serializer.Write(m_name);
+			serializer.Write(PropertyDisplayName);
+			serializer.Write(m_algorithm);
+		}
+
+		public void Deserialize(ICustomDeserializer deserializer)
+		{
+			m_name = deserializer.ReadString();
+			PropertyDisplayName = deserializer.ReadString();
+			m_algorithm = deserializer.ReadObject<Algorithm>();
 		}
 
 		public object Clone()

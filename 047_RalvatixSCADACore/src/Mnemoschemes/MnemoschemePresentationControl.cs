@@ -23,6 +23,8 @@ using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.Collections;
 using Ralvatix.SCADA.Core.Resources;
 using Ralvatix.SCADA.Core.Printing;
+using Ralvatix.SCADA.Core.DragDropHandlers;
+using Ralvatix.Tools.ViewControllers.Trees;
 using static Ralvatix.SCADA.Core.UICommandsRegistrator;
 
 namespace Ralvatix.SCADA.Core.Mnemoschemes
@@ -53,6 +55,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             };
 
             m_substrateMnemoschemeControl.DragDrop += OnDragDrop;
+            m_substrateMnemoschemeControl.DragOver += OnDragOver;
 
             MnemoParametersSplitContainer.Size = controlSize;
             MnemoParametersSplitContainer.Panel2.Controls.Add(m_substrateMnemoschemeControl);
@@ -91,6 +94,12 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         private SplitContainerWithFilling MnemoParametersSplitContainer;
         private RuntimeParamsEditControl _runtimeParamsEditControl;
         private readonly ScrollingControl m_substrateMnemoschemeControl;
+        // The catch-all history source helper stays last.
+        private static readonly IDragDropOnMnemoscheme[] s_dragDropHelpers =
+        {
+            new TaggedObjectDragDropHelper(), new PresentationDragDropHelper(), new ImageDragDropHelper(),
+            new TagDescriptorDragDropHelper(), new HistorySourceDragDropHelper()
+        };
         #endregion
 
         /// <summary>
@@ -760,6 +769,50 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         private void OnDragDrop(object sender, DragEventArgs e)
         {
             if (m_window != null) m_window.Activate();
+            ClipboardBoundObjectCollection objects;
+            IDragDropOnMnemoscheme helper = GetDragDropHelper(e.Data, out objects);
+            if (helper == null)
+                return;
+            // The drop goes where the toolbox puts a new primitive: the edit level, at the point.
+            HostOnControlDesign host = (HostOnControlDesign)m_mnemoscheme.Host;
+            PointF point = host.ScreenToHost(m_substrateMnemoschemeControl.PointToClient(new Point(e.X, e.Y)));
+            Primitive target = host.HitTest(point).Primitive;
+            if (target != null && helper.DoDragdrop(objects, m_mnemoscheme, target))
+                return;
+            if (helper is ICreatePrimitives)
+            {
+                ((ICreatePrimitives)helper).CreatePrimitives(point, objects, m_mnemoscheme);
+                return;
+            }
+            IList<Primitive> primitives = helper.DoDragdrop(objects, m_mnemoscheme);
+            host.Select(null, SelectModes.New);
+            foreach (Primitive primitive in primitives)
+            {
+                primitive.Name = Helpers.GetUniquePrimitiveNameInCollection(primitive, host.EditLevel.Items);
+                host.AddToCurrentEditLevel(point, primitive);
+                host.Select(primitive, SelectModes.Add);
+                point.Y += primitive.Height;
+            }
+            helper.AfterDoDragdrop(primitives);
+            host.Refresh();
+        }
+
+        private void OnDragOver(object sender, DragEventArgs e)
+        {
+            ClipboardBoundObjectCollection objects;
+            e.Effect = GetDragDropHelper(e.Data, out objects) != null ? DragDropEffects.Copy : DragDropEffects.None;
+        }
+
+        /// <summary>
+        /// The first helper that takes the first dragged object onto this diagram in design mode, or null.
+        /// </summary>
+        private IDragDropOnMnemoscheme GetDragDropHelper(IDataObject data, out ClipboardBoundObjectCollection objects)
+        {
+            objects = ClipboardBoundObjectFactory.Unpack(data) as ClipboardBoundObjectCollection;
+            if (objects == null || objects.Count == 0 || m_mnemoscheme == null || !m_mnemoscheme.DesignMode || m_mnemoscheme.IsReadOnly)
+                return null;
+            ClipboardBoundObjectCollection dragged = objects;
+            return s_dragDropHelpers.FirstOrDefault(helper => helper.CanDragDrop(dragged[0], m_mnemoscheme));
         }
         #endregion
 

@@ -67,6 +67,8 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("True", facts["stamped"]);
             Assert.Equal("640x480", facts["sizeAfterReopen"]);
             Assert.Equal("R1", facts["primitiveAfterReopen"]);
+            Assert.Equal("R1.Reaction.Start|int started = 1;", facts["reactionAfterReopen"]);
+            Assert.Equal("R1.Transformation.Width|Width|Width = 10;|True", facts["animationAfterReopen"]);
         }
 
         [Fact]
@@ -232,7 +234,7 @@ namespace Ralvatix.Tests.SCADACore
             new Ralvatix.Tools.HostFramework.ApplicationHost("", "", true, 30, 30, "", false).Init();
         }
 
-        private static ITaggedObject CreateOwner(string file, out LocalProjectItem item, out ObjectTreeNode node)
+        protected static ITaggedObject CreateOwner(string file, out LocalProjectItem item, out ObjectTreeNode node)
         {
             Project.Create(file);
             item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
@@ -242,7 +244,7 @@ namespace Ralvatix.Tests.SCADACore
             return ((TaggedObjectHolderTreeNode)node).StoredObject;
         }
 
-        private static MnemoSchemePresentation AddScheme(ITaggedObject owner, string name)
+        protected static MnemoSchemePresentation AddScheme(ITaggedObject owner, string name)
         {
             NewPresentationWizard wizard = WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<NewPresentationWizard>()
                 .First(w => w.GetType().Name == "NewMnemoschemeWizard");
@@ -282,7 +284,12 @@ namespace Ralvatix.Tests.SCADACore
             Guid itemId = item.Id, nodeId = node.Id;
             scheme.Mnemoscheme.Width = 640;
             scheme.Mnemoscheme.Height = 480;
-            scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" });
+            var r1 = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
+            scheme.Mnemoscheme.Items.Add(r1);
+            r1.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int started = 1;" } });
+            Transformation animation = Transformation.Create(r1, "Width");
+            r1.Transformations.Add(animation);
+            animation.Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "Width = 10;" };
             scheme.Save();
             Project.Instance.Save();
             Fact("stamped", scheme.GetTimeStamp() > DateTime.MinValue);
@@ -293,6 +300,12 @@ namespace Ralvatix.Tests.SCADACore
             var again = (MnemoSchemePresentation)((TaggedObjectHolderTreeNode)reopened).StoredObject.Presentations["S1"];
             Fact("sizeAfterReopen", again.Mnemoscheme.Width + "x" + again.Mnemoscheme.Height);
             Fact("primitiveAfterReopen", string.Join(",", again.Mnemoscheme.Items.Select(p => p.Name)));
+            var primitive = (DynamicPrimitive)again.Mnemoscheme.Items[0];
+            Fact("reactionAfterReopen", primitive.Reactions[0].FullName + "|" + primitive.Reactions[0].GetScript());
+            // The animation's script (what the runtime compiles for the primitive) is built for its client again, and finds its algorithm by id.
+            Transformation reopenedAnimation = primitive.Transformations[0];
+            Fact("animationAfterReopen", reopenedAnimation.FullName + "|" + reopenedAnimation.Algorithm.PropertyName + "|" + reopenedAnimation.GetScript()
+                + "|" + (primitive.GetAlgorithm(reopenedAnimation.Algorithm.Id) == reopenedAnimation.Algorithm && reopenedAnimation.Algorithm.Client == primitive));
         }
 
         private void Desktops(string file)

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ralvatix.GraphicEngine;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AttributeManaging;
+using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.SCADA.Core.Mnemoschemes;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools;
+using Ralvatix.Tools.ViewControllers.Trees;
+using Xunit;
+
+namespace Ralvatix.Tests.SCADACore
+{
+    /// <summary>
+    /// A tag dragged from the project tree (its data object, as 058's tree packs it) and dropped on an
+    /// open scheme in design mode. Mono's drag and drop cannot be driven, so the diagram surface gets the
+    /// DragOver and DragDrop the system would send it.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class DragDropTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "scada-" + Guid.NewGuid().ToString("N"));
+
+        public DragDropTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TagDroppedOnASchemeBecomesATextBoundToIt()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Drop"));
+            string error;
+            Assert.False(facts.TryGetValue("error", out error), error);
+
+            Assert.Equal("Copy", facts["effect"]);
+            Assert.Equal("RtfText:T1_Value", facts["primitives"]);
+            Assert.Equal("T1", facts["boundTo"]);
+            Assert.Equal("True", facts["atDropPoint"]);
+        }
+    }
+
+    public class DragDropHostRunner : SCADACoreHostRunner
+    {
+        private void Drop(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            ITaggedObject owner = CreateOwner(file, out item, out node);
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", "Value", AttributeValue.TypeCode.Double, 0.0));
+            var typeNode = new TagDescriptorTypeTreeNode("Analog", type);
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            owner.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
+            MnemoSchemePresentation scheme = AddScheme(owner, "S1");
+            var dragged = new ClipboardBoundObjectCollection();
+            dragged.Add(owner.TagDescriptors["T1"]);
+
+            UiThread.Run(() =>
+            {
+                using (Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Drop test"))
+                using (var control = (Control)scheme.CreateControl(null))
+                {
+                    ((IPresentationControl)control).OpenPresentation(scheme);
+                    Func<Control, Control> surface = null;
+                    surface = parent => parent.AllowDrop ? parent : parent.Controls.Cast<Control>().Select(surface).FirstOrDefault(c => c != null);
+                    Control target = surface(control);
+                    Point screen = target.PointToScreen(new Point(40, 30));
+                    var args = new DragEventArgs(ClipboardBoundObjectFactory.Pack(dragged), 0, screen.X, screen.Y,
+                        DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link, DragDropEffects.None);
+                    Action<string> send = name => typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
+                    send("OnDragOver");
+                    Fact("effect", args.Effect);
+                    // The tag's attributes are offered in the binding wizard: Value is ticked.
+                    ModalDriver.Run(() => send("OnDragDrop"), ModalDriver.On("AttributeAndConditionBinderQuickWizardForm", form =>
+                    {
+                        Func<Control, Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl> selector = null;
+                        selector = parent => parent as Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl
+                            ?? parent.Controls.Cast<Control>().Select(selector).FirstOrDefault(c => c != null);
+                        selector(form).SelectAttributes(new[] { "Value" });
+                        ((Button)form.GetType().GetField("m_OKButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
+                    }));
+
+                    Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;
+                    Fact("primitives", string.Join(",", mnemoscheme.Items.Select(p => p.GetType().Name + ":" +
+                        string.Join("+", p.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Select(a => a.Name)))));
+                    Primitive text = mnemoscheme.Items[0];
+                    var argument = text.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+                    object bound = argument.ObjectBinder.Locator.Find(text);
+                    Fact("boundTo", bound is TagDescriptor ? ((TagDescriptor)bound).Name : bound);
+                    Fact("atDropPoint", text.Location == mnemoscheme.Host.ScreenToHost(new PointF(40, 30)));
+                }
+            });
+        }
+    }
+}
