@@ -88,6 +88,16 @@ namespace Ralvatix.ObjectModel
 			ConditionManaging.Algorithms.AlarmAcknowledgementAlgorithm.Register(TaggedObjectAcknowledgementArea.Id, algorithm => new TaggedObjectAcknowledgementArea());
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
 			LicenseChecker.Subscribe();
+			RegisterPathMacroses();
+		}
+
+		/// <summary>
+		/// %SharedProjectItems% expands to GlobalSettingsPath\SharedProjectItems, the folder of the shared library
+		/// items (the system library a blank project takes among them).
+		/// </summary>
+		private static void RegisterPathMacroses()
+		{
+			PathMacroses.Macroses[Project.SharedProjectItemsPathMacros] = System.IO.Path.Combine(HostConfiguration.Instance.GlobalSettingsPath, "SharedProjectItems");
 		}
 
 		/// <summary>

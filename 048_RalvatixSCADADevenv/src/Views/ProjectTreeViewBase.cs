@@ -282,9 +282,10 @@ namespace Ralvatix.SCADA.Devenv.Views
 			m_windowInfo.WindowType = WindowType.Float;
 			m_windowInfo.Icon = LoadIcon ();
 
-			// The first window of a type gets the subclass Guid and manual docking; later ones
-			// carry no id and are docked.
-			m_windowInfo.DockState = DockState.Unknown;
+			// The first window of a type gets the subclass Guid; later ones carry no id. Both dock
+			// at the left: the shell places no window of an unknown dock state, and no stored
+			// layout is loaded that would place the first one by its id.
+			m_windowInfo.DockState = DockState.DockLeft;
 			Type key = GetType();
 			if (_activeWindowsTable.ContainsKey(key) &&
 				_activeWindowsTable[key].Count > 0)

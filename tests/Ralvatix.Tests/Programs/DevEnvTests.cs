@@ -108,12 +108,31 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void NewBlankProjectDialogsOkMakesAProjectWithTheSystemLibrary()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.NewBlankProjectOk(folder)));
+
+            Assert.Equal("project=" + Path.Combine(folder, "new", "NewP.krproj") + " items=System library41:Library reopened=System library41:Library",
+                Describe(facts, "project", "items", "reopened"));
+        }
+
+        [Fact]
         public void VerificationWindowListsTheTroublesOfAnObjectsVerify()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.VerifyIntoWindow(folder)));
 
             Assert.Equal("shown=True groups=Item1.Tank trouble=Trouble tag type not found: NoType", Describe(facts, "shown", "groups", "trouble"));
+        }
+
+        [Fact]
+        public void FixOfAReactionScriptTroubleOpensTheSchemeWithThePrimitiveSelected()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.FixScriptTrouble(folder)));
+
+            Assert.Equal("trouble=PrimitiveTrouble editorBefore=False editor=True selected=B1", Describe(facts, "trouble", "editorBefore", "editor", "selected"));
         }
 
         private static string Describe(IDictionary<string, string> facts, params string[] names)
@@ -162,11 +181,12 @@ namespace Ralvatix.Tests.Programs
             }
         }
 
-        private static Ralvatix.InterfaceProvider.Interfaces.IWnd ProjectWindow()
+        /// <summary>The first window of a project tree view type (ProjectTreeView, LibrariesTreeView), as ProjectTreeViewBase lists it.</summary>
+        protected static Ralvatix.InterfaceProvider.Interfaces.IWnd ProjectWindow(string view = "ProjectTreeView")
         {
             var windows = (System.Collections.IDictionary)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeViewBase")
                 .GetField("_activeWindowsTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            return ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeView")])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
+            return ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views." + view)])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
         }
 
         public string[] StartOpenAndExit(string folder)
@@ -384,6 +404,71 @@ namespace Ralvatix.Tests.Programs
                         dialog.DialogResult = DialogResult.Cancel;
                     }));
                 Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
+            });
+        }
+
+        /// <summary>File / New blank project, OK: the new project takes the system library from the shared items folder (as installed from bin/).</summary>
+        public string[] NewBlankProjectOk(string folder)
+        {
+            string project = Path.Combine(folder, "new", "NewP.krproj");
+            Func<string> items = () => string.Join(",", Project.Instance.ProjectItems.Select(item => item.Name + ":" + item.ProjectItemType));
+            return RunInMainFrame(folder, file =>
+            {
+                string shared = Path.Combine(HostConfiguration.Instance.GlobalSettingsPath, "SharedProjectItems");
+                Directory.CreateDirectory(shared);
+                foreach (string item in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(Project).Assembly.Location), "SharedProjectItems")))
+                    File.Copy(item, Path.Combine(shared, Path.GetFileName(item)));
+                var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
+                    ModalDriver.On("AddNewProjectForm", dialog =>
+                    {
+                        dialog.GetType().GetMethod("SelectWizard").Invoke(dialog, new object[] { blank.Category });
+                        ModalDriver.Field<TextBox>(dialog, "m_projectNameText").Text = "NewP";
+                        ModalDriver.Field<TextBox>(dialog, "m_locationText").Text = Path.Combine(folder, "new");
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }));
+                Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
+                Fact("items", items());
+                Project.Instance.Save();
+            }, file =>
+            {
+                Project.Open(project);
+                Fact("reopened", items());
+                Project.Instance.Dispose();
+            });
+        }
+
+        /// <summary>047's script trouble of a scheme's reaction (Verify verb of the scheme, scripts compiled), fixed: 048's scheme controller opens the editor, the primitive selected.</summary>
+        public string[] FixScriptTrouble(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                var button = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "B1" };
+                scheme.Mnemoscheme.Items.Add(button);
+                button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "undefinedName = 1;" } });
+                scheme.Save();
+                Project.Instance.Save();
+                // Scripts compile against the product's assemblies in the local settings folder (as in SCADACoreTests), when the verify options say so.
+                string settings = HostConfiguration.Instance.LocalSettingsPath;
+                Directory.CreateDirectory(settings);
+                foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                    File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
+                Ralvatix.Tools.VerificationServices.TroubleManager.DoScriptsCompilation = true;
+                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme).DoVerb(Ralvatix.Tools.ViewControllers.ViewController.VerifyVerbId),
+                    ModalDriver.On("VerificationOptionsForm", options => options.DialogResult = DialogResult.OK));
+                // The compile trouble of the button's reaction script.
+                var trouble = Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                    .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).First(t => t.Details.Contains(".Reaction.Start"));
+                Fact("trouble", trouble.GetType().Name);
+                Fact("editorBefore", Shell.Instance.GetWnd(scheme) != null);
+                trouble.Fix();
+                var window = Shell.Instance.GetWnd(scheme);
+                Fact("editor", window != null);
+                var host = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)window.Editor).Mnemoscheme.Host as Ralvatix.GraphicEngine.HostOnControlDesign;
+                Fact("selected", host == null || host.Selected == null ? "none" : host.Selected.Name);
+                Project.Instance.Save();
             });
         }
 

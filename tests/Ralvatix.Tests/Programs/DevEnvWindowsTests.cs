@@ -41,6 +41,16 @@ namespace Ralvatix.Tests.Programs
                 string.Join(" ", new[] { "macros", "images", "schemeTree", "selected", "arguments" }.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
                     .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?"))));
         }
+
+        [Fact]
+        public void LibraryEditorCommandShowsTheLibrariesWindowWithItsTree()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenLibraries(folder)));
+
+            Assert.Equal("open=True libraries=P:Lib", string.Join(" ", new[] { "open", "libraries" }.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
+                .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?"))));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -77,6 +87,26 @@ namespace Ralvatix.Tests.Programs
         {
             Shell.Instance.InvokeCommand(command);
             Application.DoEvents();
+        }
+
+        /// <summary>View / Library editor: the libraries window is on screen and its tree lists the project's library items.</summary>
+        public string[] OpenLibraries(string folder)
+        {
+            return RunInDevEnv(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+                Project.Instance.Save();
+
+                Invoke(UICommandsRegistrator.ViewCreateLibraryEditorCommandId);
+                var window = ProjectWindow("LibrariesTreeView");
+                Fact("open", window.IsOpen);
+                var tree = AllControls(window.Control).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
+                // The project and, under it, its library items only.
+                Fact("libraries", tree.Nodes[0].Text + ":" + string.Join(",", tree.Nodes[0].Nodes.Cast<TreeNode>().Select(node => node.Text)));
+            });
         }
 
         public string[] OpenWindows(string folder)

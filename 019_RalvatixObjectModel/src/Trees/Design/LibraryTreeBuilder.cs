@@ -35,8 +35,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
       protected override void AddProjectItem(IProjectItem item, bool isExpand)
       {
          Project project = Project.Instance;
-         // No item is added when no project is open.
-         if (project != null)
+         // No item is added when no project is open; only library items have library trees.
+         if (project != null && item.ProjectItemType == ProjectItemType.Library)
          {
             base.TreeViewHelper.AddObjectToTreeView(project, item, true, isExpand);
          }
