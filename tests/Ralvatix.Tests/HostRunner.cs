@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tests.ObjectModel;
 using Ralvatix.Tools.HostFramework;
+using Xunit;
 
 namespace Ralvatix.Tests
 {
@@ -41,6 +43,44 @@ namespace Ralvatix.Tests
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        /// <summary>
+        /// Runs the test of that full name again in a child run whose root file system is a tmpfs of 64 MB, in a mount namespace
+        /// of its own with every top-level folder bound in as it is (the free-space checks read the drive of a path's first
+        /// character, "/" under Linux), and asserts that it passed. Returns false when "/" already has 500 MB free or less, so
+        /// the caller does its work here.
+        /// </summary>
+        public static bool RerunOnASmallRoot(string test)
+        {
+            if (new DriveInfo("/").AvailableFreeSpace <= 500L * 1024 * 1024)
+                return false;
+            string root = Path.Combine(Path.GetTempPath(), "small-root-" + Guid.NewGuid().ToString("N"));
+            // Mono lists as drives only the mounts whose source is a /dev path: the tmpfs is named like one.
+            const string script = "set -e; mount --make-rprivate /; mount -t tmpfs -o size=64m /dev/small-root $0; " +
+                "for entry in /*; do name=${entry#/}; if [ -L $entry ]; then cp -P $entry $0/$name; " +
+                "elif [ -d $entry ]; then mkdir $0/$name; mount --rbind $entry $0/$name; fi; done; exec chroot $0 env -C $PWD \\\"$@\\\"";
+            var start = new ProcessStartInfo("unshare", string.Join(" ", "-m bash -c \"" + script + "\"", root, "mono",
+                Environment.GetCommandLineArgs()[0], typeof(HostRunner).Assembly.Location, "-noshadow -method", test))
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            Directory.CreateDirectory(root);
+            try
+            {
+                using (Process child = Process.Start(start))
+                {
+                    var error = child.StandardError.ReadToEndAsync();
+                    string output = child.StandardOutput.ReadToEnd();
+                    child.WaitForExit();
+                    Assert.True(child.ExitCode == 0 && output.Contains("Total: 1, Errors: 0, Failed: 0"), output + error.Result);
+                }
+            }
+            finally
+            {
+                Directory.Delete(root);
+            }
+            return true;
         }
 
         /// <summary>Writes the host configuration naming the assemblies and starts the real ApplicationHost on it, in trial mode.</summary>

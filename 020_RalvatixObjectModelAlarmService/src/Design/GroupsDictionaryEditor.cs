@@ -61,6 +61,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
         public void ApplyChanges()
         {
             m_manager.GroupsDictionary = AcceptChanges();
+            m_manager.EventsDictionary = m_dictionaries.EventsDictionary;
             m_manager.IsDirty = true;
             m_isDirty = false;
         }

@@ -95,6 +95,17 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("Hello 1/500;Hello 2/700;Open project: P/500", facts["report"]);
         }
 
+        /// <summary>Job 4's free-space rule: on a root drive of 500 MB free or less the store's flush is refused, and an event says so.</summary>
+        [Fact]
+        public void AStoreOnADriveWithoutFreeSpaceRefusesItsFlush_AWarningEventNamesTheDrive()
+        {
+            if (HostRunner.RerunOnASmallRoot(GetType().FullName + "." + nameof(AStoreOnADriveWithoutFreeSpaceRefusesItsFlush_AWarningEventNamesTheDrive)))
+                return;
+            IDictionary<string, string> facts = Run("NoFreeSpace");
+
+            Assert.Equal("Hello;Not free space on drive: /;Open project: P", facts["read"]);
+        }
+
         [Fact]
         public void AlarmServerServesEventsOverLoopbackTcp_ReleasesItsIdlePooledRegistrator()
         {
@@ -319,6 +330,19 @@ namespace Ralvatix.Tests.AlarmService
             Project.Instance.IsDesignMode = true;
             Project.Instance.IsDesignMode = false;
             Fact("reopened", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void NoFreeSpace(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            Project.Instance.IsDesignMode = false;
+            DateTime start = DateTime.UtcNow.AddSeconds(-1);
+            AlarmServiceHelper.SendSimpleEvent(item, "Source1", 1, 500, "Hello");
+            manager.Flush();
+            Fact("read", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
             Project.Instance.IsDesignMode = true;
         }
 

@@ -61,6 +61,37 @@ namespace Ralvatix.Tests.AlarmService
             return string.Join(",", result.EventGroups.OrderBy(g => g.Key).Select(g => g.Key + ":" + g.Value.Name + ":" + g.Value.EventType));
         }
 
+        /// <summary>Replacing every group drops the dictionary's events once the user agrees; the editor's Apply hands both to the manager.</summary>
+        [Fact]
+        public void ReplacingAllGroupsDropsTheManagersEventsOnApply()
+        {
+            var manager = new AlarmManager();
+            manager.GroupsDictionary.Add(1, "A", 1);
+            manager.EventsDictionary.Add(10, "Valve stuck", 1, 800, 0);
+            var exporter = new AlarmManager();
+            exporter.GroupsDictionary.Add(3, "C", 4);
+            object imported = ExportAndRead(exporter);
+            UiThread.Run(delegate
+            {
+                object dictionaries = CreateDictionaries(manager);
+                Type editorType = Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryEditor");
+                using (var editor = (System.Windows.Forms.Control)Activator.CreateInstance(editorType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
+                    null, new[] { dictionaries, manager }, null))
+                {
+                    Type stateType = Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryImportState");
+                    object state = Activator.CreateInstance(stateType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
+                        null, new[] { dictionaries, imported }, null);
+                    stateType.GetMethod("ReplaceAll").Invoke(state, null);
+                    Ralvatix.Tests.Programs.ModalDriver.Run(() => stateType.GetMethod("SaveChanges").Invoke(state, null),
+                        Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes));
+                    editorType.GetMethod("ApplyChanges").Invoke(editor, null);
+                }
+            });
+
+            Assert.Equal("3:C", string.Join(",", manager.GroupsDictionary.EventGroups.Select(g => g.Key + ":" + g.Value.Name)));
+            Assert.Empty(manager.EventsDictionary.Events);
+        }
+
         [Fact]
         public void EachModeJoinsTheImportedGroupsItsOwnWay()
         {

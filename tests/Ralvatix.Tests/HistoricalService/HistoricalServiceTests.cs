@@ -177,6 +177,18 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
         }
 
+        /// <summary>Job 7's free-space rule: on a root drive of 500 MB free or less a group's flush is refused and a warning event
+        /// reaches the item's alarm service through 021's AlarmServiceHelper.</summary>
+        [Fact]
+        public void AGroupOnADriveWithoutFreeSpaceRefusesItsFlushAndSendsAWarningEvent()
+        {
+            if (HostRunner.RerunOnASmallRoot(GetType().FullName + "." + nameof(AGroupOnADriveWithoutFreeSpaceRefusesItsFlushAndSendsAWarningEvent)))
+                return;
+            IDictionary<string, string> facts = Run("NoFreeSpace");
+
+            Assert.Equal("Not free space on drive: /", facts["warnings"]);
+        }
+
         [Fact]
         public void AHealthyManagerTurnsOperableOnItsStatusTickAndTellsTheReservationManager()
         {
@@ -671,6 +683,29 @@ namespace Ralvatix.Tests.HistoricalService
                 Fact("warnings", warnings.Count + ":" + string.Join(",", warnings));
                 Fact("status", manager.GetCurrentStatus().Value);
                 Fact("read", Record(node, manager, "G"));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private void NoFreeSpace(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                DateTime start = DateTime.UtcNow.AddSeconds(-1);
+                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T", "Value", new AttributeValue(1.5));
+                Thread.Sleep(1000);
+                Fact("warnings", string.Join(";", Ralvatix.ObjectModel.AlarmServiceInterfaces.AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))
+                    .Where(e => e.SourceID == manager.FullName).Select(e => e.Message)));
             }
             finally
             {
