@@ -4,7 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.ObjectModel;
 using Ralvatix.Tools.HostFramework;
 using Xunit;
@@ -107,6 +112,18 @@ namespace Ralvatix.Tests
             ObjectModelHostControl.InstanceName = "Ralvatix.Tests." + name + "." + Guid.NewGuid().ToString("N");
             HostConfiguration.Create(config);
             return new ApplicationHost(registration, "", isTrial, 30, 30, "", false).Init();
+        }
+
+        /// <summary>A library type "Level" with the level alarm its wizard makes, and an object "Tank" of the item with a tag T1 of that type.</summary>
+        protected static TaggedObjectHolderTreeNode AddLevelTank(LocalProjectItem library, LocalProjectItem item)
+        {
+            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory).OfType<NewAlarmConditionTypeWizard>()
+                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
+            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+            node.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
+            return node;
         }
 
         /// <summary>Runs this runner's scenario method of that name with (the folder and) a project file in the folder; the project is closed after.</summary>

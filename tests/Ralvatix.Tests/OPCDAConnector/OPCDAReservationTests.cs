@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ReservationManaging;
@@ -73,18 +72,7 @@ namespace Ralvatix.Tests.OPCDAConnector
 
         private static TaggedObjectRuntime Connector
         {
-            get
-            {
-                IProjectItem item = Project.Instance.ProjectItems.Cast<IProjectItem>().First(i => i.Name == "Item1");
-                return (TaggedObjectRuntime)((ITaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().First()).DataAccess;
-            }
-        }
-
-        private static string Wait(Func<string> state, string expected, int milliseconds)
-        {
-            for (int waited = 0; waited < milliseconds && state() != expected; waited += 100)
-                Thread.Sleep(100);
-            return state();
+            get { return (TaggedObjectRuntime)((ITaggedObjectTreeNode)Item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().First()).DataAccess; }
         }
 
         public string WaitForPump()

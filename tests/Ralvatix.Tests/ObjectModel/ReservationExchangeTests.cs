@@ -101,11 +101,7 @@ namespace Ralvatix.Tests.ObjectModel
 
         private static ITaggedObjectDataAccess Tank
         {
-            get
-            {
-                IProjectItem item = Project.Instance.ProjectItems.Cast<IProjectItem>().First(i => i.Name == "Item1");
-                return ((ITaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().First()).DataAccess;
-            }
+            get { return ((ITaggedObjectTreeNode)Item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().First()).DataAccess; }
         }
 
         /// <summary>The master keeps an operator's input for the standby (its runtime's IReserveUpdateDataAccess).</summary>
@@ -116,9 +112,7 @@ namespace Ralvatix.Tests.ObjectModel
 
         public string WaitForValue(string expected, int milliseconds)
         {
-            for (int waited = 0; waited < milliseconds && Tank.GetValue("T1", "SP").AsString != expected; waited += 100)
-                System.Threading.Thread.Sleep(100);
-            return Tank.GetValue("T1", "SP").AsString;
+            return Wait(() => Tank.GetValue("T1", "SP").AsString, expected, milliseconds);
         }
     }
 
@@ -157,17 +151,7 @@ namespace Ralvatix.Tests.ObjectModel
             item.IsRecordingAlarmLog = true;
             LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
             Project.Instance.ProjectItems.Add(library);
-            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
-            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
-            WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory).OfType<NewAlarmConditionTypeWizard>()
-                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
-            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
-            node.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
-        }
-
-        protected static IProjectItem Item
-        {
-            get { return Project.Instance.ProjectItems.Cast<IProjectItem>().First(i => i.Name == "Item1"); }
+            AddLevelTank(library, item);
         }
 
         protected static ITaggedObjectTreeNode Tank
@@ -178,13 +162,6 @@ namespace Ralvatix.Tests.ObjectModel
         private static IAlarmCondition Condition
         {
             get { return Tank.ConditionsAccess.GetCondition("T1", "Level"); }
-        }
-
-        protected static string Wait(Func<string> state, string expected, int milliseconds)
-        {
-            for (int waited = 0; waited < milliseconds && state() != expected; waited += 100)
-                System.Threading.Thread.Sleep(100);
-            return state();
         }
 
         /// <summary>The level's limits and value set (high limit 80); gives the alarm's "active/acked" once it follows.</summary>

@@ -184,9 +184,21 @@ namespace Ralvatix.Tests.ObjectModel
 
         public string WaitFor(ServerStatusEnum status, int milliseconds)
         {
-            for (int waited = 0; waited < milliseconds && Project.Instance.ServerStatus != status; waited += 100)
+            return Wait(() => Project.Instance.ServerStatus.ToString(), status.ToString(), milliseconds);
+        }
+
+        /// <summary>The state once it is <paramref name="expected"/>, or as it is after <paramref name="milliseconds"/>.</summary>
+        protected static string Wait(Func<string> state, string expected, int milliseconds)
+        {
+            for (int waited = 0; waited < milliseconds && state() != expected; waited += 100)
                 Thread.Sleep(100);
-            return Project.Instance.ServerStatus.ToString();
+            return state();
+        }
+
+        /// <summary>The project's item (Item1).</summary>
+        protected static IProjectItem Item
+        {
+            get { return Project.Instance.ProjectItems.Cast<IProjectItem>().First(i => i.Name == "Item1"); }
         }
 
         /// <summary>

@@ -244,13 +244,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.ProjectItems.Add(library);
             item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
-            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
-            WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory).OfType<NewAlarmConditionTypeWizard>()
-                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
-            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
-            node.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
-            return node;
+            return AddLevelTank(library, item);
         }
 
         private static void SetLimits(ITaggedObjectTreeNode node)

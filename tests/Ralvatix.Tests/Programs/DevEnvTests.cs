@@ -135,7 +135,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("trouble=PrimitiveTrouble editorBefore=False editor=True selected=B1", Describe(facts, "trouble", "editorBefore", "editor", "selected"));
         }
 
-        private static string Describe(IDictionary<string, string> facts, params string[] names)
+        internal static string Describe(IDictionary<string, string> facts, params string[] names)
         {
             return string.Join(" ", names.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
                 .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?")));
@@ -171,7 +171,7 @@ namespace Ralvatix.Tests.Programs
             return new ApplicationHost("", "", true, 30, 30, "", false).Init();
         }
 
-        private static IEnumerable<Control> AllControls(Control control)
+        protected static IEnumerable<Control> AllControls(Control control)
         {
             foreach (Control child in control.Controls)
             {
@@ -258,7 +258,7 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        private static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddScheme(string name)
+        protected static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddScheme(string name)
         {
             var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
@@ -393,18 +393,27 @@ namespace Ralvatix.Tests.Programs
         {
             return RunInMainFrame(folder, file =>
             {
-                var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
-                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
-                    ModalDriver.On("AddNewProjectForm", dialog =>
-                    {
-                        dialog.GetType().GetMethod("SelectWizard").Invoke(dialog, new object[] { blank.Category });
-                        ModalDriver.Field<TextBox>(dialog, "m_projectNameText").Text = "NewP";
-                        ModalDriver.Field<TextBox>(dialog, "m_locationText").Text = Path.Combine(folder, "new");
-                        Fact("okEnabled", ModalDriver.Field<Button>(dialog, "m_OKButton").Enabled);
-                        dialog.DialogResult = DialogResult.Cancel;
-                    }));
+                NewBlankProjectDialog(folder, dialog =>
+                {
+                    Fact("okEnabled", ModalDriver.Field<Button>(dialog, "m_OKButton").Enabled);
+                    dialog.DialogResult = DialogResult.Cancel;
+                });
                 Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
             });
+        }
+
+        /// <summary>File / New blank project: the blank wizard chosen, the name NewP and the location folder/new typed, then <paramref name="close"/>.</summary>
+        private static void NewBlankProjectDialog(string folder, Action<Form> close)
+        {
+            var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
+            ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
+                ModalDriver.On("AddNewProjectForm", dialog =>
+                {
+                    dialog.GetType().GetMethod("SelectWizard").Invoke(dialog, new object[] { blank.Category });
+                    ModalDriver.Field<TextBox>(dialog, "m_projectNameText").Text = "NewP";
+                    ModalDriver.Field<TextBox>(dialog, "m_locationText").Text = Path.Combine(folder, "new");
+                    close(dialog);
+                }));
         }
 
         /// <summary>File / New blank project, OK: the new project takes the system library from the shared items folder (as installed from bin/).</summary>
@@ -418,15 +427,7 @@ namespace Ralvatix.Tests.Programs
                 Directory.CreateDirectory(shared);
                 foreach (string item in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(Project).Assembly.Location), "SharedProjectItems")))
                     File.Copy(item, Path.Combine(shared, Path.GetFileName(item)));
-                var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
-                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
-                    ModalDriver.On("AddNewProjectForm", dialog =>
-                    {
-                        dialog.GetType().GetMethod("SelectWizard").Invoke(dialog, new object[] { blank.Category });
-                        ModalDriver.Field<TextBox>(dialog, "m_projectNameText").Text = "NewP";
-                        ModalDriver.Field<TextBox>(dialog, "m_locationText").Text = Path.Combine(folder, "new");
-                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
-                    }));
+                NewBlankProjectDialog(folder, dialog => ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton")));
                 Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
                 Fact("items", items());
                 Project.Instance.Save();
@@ -508,17 +509,6 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>For the runners of other DevEnv test classes: the main frame with a saved project, and a scheme on a new item.</summary>
-        protected string[] RunInDevEnv(string folder, Action<string> work)
-        {
-            return RunInMainFrame(folder, work);
-        }
-
-        protected static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddSchemeItem(string name)
-        {
-            return AddScheme(name);
-        }
-
         private static object Create(string typeName)
         {
             return Activator.CreateInstance(typeof(DevEnvApplication).Assembly.GetType(typeName), true);
@@ -566,7 +556,7 @@ namespace Ralvatix.Tests.Programs
                 .GetMethod("SendCommandLine").Invoke(null, new object[] { commandLine });
         }
 
-        private string[] RunInMainFrame(string folder, Action<string> work, Action<string> after = null)
+        protected string[] RunInMainFrame(string folder, Action<string> work, Action<string> after = null)
         {
             bool init = StartDevEnv(folder);
             Fact("init", init);

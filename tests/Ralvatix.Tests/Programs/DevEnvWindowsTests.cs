@@ -38,8 +38,7 @@ namespace Ralvatix.Tests.Programs
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenWindows(folder)));
 
             Assert.Equal("macros=Item1/M1 images=pump.png schemeTree=S1:R1,R2 selected=S1,R2 arguments=Level",
-                string.Join(" ", new[] { "macros", "images", "schemeTree", "selected", "arguments" }.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
-                    .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?"))));
+                DevEnvTests.Describe(facts, "macros", "images", "schemeTree", "selected", "arguments"));
         }
 
         [Fact]
@@ -48,23 +47,12 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenLibraries(folder)));
 
-            Assert.Equal("open=True libraries=P:Lib", string.Join(" ", new[] { "open", "libraries" }.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
-                .Select(name => name + "=" + (facts.ContainsKey(name) ? facts[name] : "?"))));
+            Assert.Equal("open=True libraries=P:Lib", DevEnvTests.Describe(facts, "open", "libraries"));
         }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
     {
-        private static IEnumerable<Control> AllControls(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in AllControls(child))
-                    yield return grandChild;
-            }
-        }
-
         private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
@@ -92,7 +80,7 @@ namespace Ralvatix.Tests.Programs
         /// <summary>View / Library editor: the libraries window is on screen and its tree lists the project's library items.</summary>
         public string[] OpenLibraries(string folder)
         {
-            return RunInDevEnv(folder, file =>
+            return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
@@ -111,10 +99,10 @@ namespace Ralvatix.Tests.Programs
 
         public string[] OpenWindows(string folder)
         {
-            return RunInDevEnv(folder, file =>
+            return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                var scheme = AddSchemeItem("S1");
+                var scheme = AddScheme("S1");
                 scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" });
                 scheme.Mnemoscheme.Items.Add(new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R2" });
                 scheme.Save();

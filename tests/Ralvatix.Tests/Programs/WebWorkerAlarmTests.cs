@@ -124,22 +124,29 @@ namespace Ralvatix.Tests.Programs
             Project.Instance.ProjectItems.Add(library);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
-            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
-            WizardBase.GetWizards(NewAlarmConditionTypeWizard.WizardCategory).OfType<NewAlarmConditionTypeWizard>()
-                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
-            m_node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
-            m_node.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", typeNode.StoredObject));
+            m_node = AddLevelTank(library, item);
             ((Ralvatix.ObjectModel.AlarmService.AlarmManager)item.GetService(typeof(Ralvatix.ObjectModel.AlarmServiceInterfaces.IAlarmManager))).EventsHistorySettings.FilePath = Path.Combine(folder, "events");
             Project.Instance.SecuritySettings.Users.Add(new Ralvatix.Tools.Security.ProjectUser(Guid.NewGuid(), "operator", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray())));
             Project.Instance.IsRemoteAccessEnabled = true;
             Project.Instance.Port = port;
             Project.Instance.IsDesignMode = false;
             m_node.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+            return RaiseLevel() ? item.Id : Guid.Empty;
+        }
+
+        /// <summary>Tank, the object of the level alarm.</summary>
+        protected TaggedObjectHolderTreeNode Tank
+        {
+            get { return m_node; }
+        }
+
+        /// <summary>Tank's value over the high limit (80); true once the level alarm is active.</summary>
+        protected bool RaiseLevel()
+        {
             m_node.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
             for (int i = 0; i < 50 && !m_node.ConditionsAccess.GetCondition("T1", "Level").Active; i++)
                 Thread.Sleep(100);
-            return m_node.ConditionsAccess.GetCondition("T1", "Level").Active ? item.Id : Guid.Empty;
+            return m_node.ConditionsAccess.GetCondition("T1", "Level").Active;
         }
 
         public string Acked()
@@ -152,11 +159,19 @@ namespace Ralvatix.Tests.Programs
 
     public class WebWorkerAlarmClient : WorkerClient
     {
+        /// <summary>The worker, once signed in as the served project's operator.</summary>
+        protected IApplicationServerProcess Worker { get; private set; }
+
+        public void SignIn(string uri)
+        {
+            Worker = Connect(uri);
+            Worker.Login(Guid.NewGuid(), "operator", "127.0.0.1", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray()));
+        }
+
         public string[] ListAndAck(string uri, string sessionId)
         {
-            IApplicationServerProcess worker = Connect(uri);
-            worker.Login(Guid.NewGuid(), "operator", "127.0.0.1", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray()));
-            var alarms = (IServerAlarmsHandler)worker.GetServiceHandler(new Guid("1C7A039B-C7D0-409c-96D6-7BC958C8233F"));
+            SignIn(uri);
+            var alarms = (IServerAlarmsHandler)Worker.GetServiceHandler(new Guid("1C7A039B-C7D0-409c-96D6-7BC958C8233F"));
             Fact("count", alarms.GetActiveAlarmsCount("operator", sessionId, "Plant"));
             Fact("exists", alarms.IsExistActiveAlarms("operator", sessionId, "Plant"));
             DataTable table = alarms.GetAlarmsDataSource("operator", sessionId, "Plant", alarms.GetDefaultAlarmProperties("operator", sessionId, "Plant"));
@@ -167,9 +182,8 @@ namespace Ralvatix.Tests.Programs
 
         public string[] Events(string uri, string sessionId, Guid itemId)
         {
-            IApplicationServerProcess worker = Connect(uri);
-            worker.Login(Guid.NewGuid(), "operator", "127.0.0.1", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray()));
-            var events = (IServerEventsProtocolHandler)worker.GetServiceHandler(new Guid("33465C70-DBD6-4db3-83A6-20E8B8529A43"));
+            SignIn(uri);
+            var events = (IServerEventsProtocolHandler)Worker.GetServiceHandler(new Guid("33465C70-DBD6-4db3-83A6-20E8B8529A43"));
             // No filter and no time bounds, as the journal opens: from now back, following new events.
             var filters = new EventFilterDescriptor[0];
             var timeFilter = new EventFilterConditionDescriptorFromTimeCount();

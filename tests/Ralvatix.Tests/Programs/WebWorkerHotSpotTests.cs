@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ConditionManaging.Algorithms;
@@ -76,16 +75,12 @@ namespace Ralvatix.Tests.Programs
     /// event types, the algorithm's defaults), saved, then run again with the alarm cleared.</summary>
     internal class AckSchemeServedRunner : AlarmServedRunner
     {
-        private TaggedObjectHolderTreeNode m_tank;
-
         public string ServeWithAckScheme(string folder, int port)
         {
             Guid itemId = ServeWithAlarm(folder, port);
             Project.Instance.IsDesignMode = true;
-            IProjectItem item = Project.Instance.ProjectItems[itemId];
-            m_tank = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().Single(n => n.Name == "Tank");
             var scheme = (MnemoSchemePresentation)WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<NewPresentationWizard>()
-                .First(wizard => wizard.GetType().Name == "NewMnemoschemeWizard").AddItem("S1", m_tank.StoredObject);
+                .First(wizard => wizard.GetType().Name == "NewMnemoschemeWizard").AddItem("S1", Tank.StoredObject);
             scheme.Mnemoscheme.Width = 640;
             scheme.Mnemoscheme.Height = 480;
             var button = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "Ack", X = 10, Y = 10, Width = 100, Height = 40 };
@@ -96,33 +91,23 @@ namespace Ralvatix.Tests.Programs
             reaction.Events.Add((Event)button.EventTypes.Cast<Event>().Single(e => e.OwnerEventName == "MouseLeftButtonUp").Clone());
             scheme.Save();
             Project.Instance.IsDesignMode = false;
-            m_tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
-            m_tank.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
-            return itemId + "|" + m_tank.Id;
+            Tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+            Tank.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
+            return itemId + "|" + Tank.Id;
         }
 
         public bool RaiseAlarm()
         {
-            m_tank.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
-            for (int i = 0; i < 50 && !m_tank.ConditionsAccess.GetCondition("T1", "Level").Active; i++)
-                Thread.Sleep(100);
-            return m_tank.ConditionsAccess.GetCondition("T1", "Level").Active && !m_tank.ConditionsAccess.GetCondition("T1", "Level").Acked;
+            return RaiseLevel() && !Tank.ConditionsAccess.GetCondition("T1", "Level").Acked;
         }
     }
 
-    public class WebWorkerHotSpotClient : WorkerClient
+    public class WebWorkerHotSpotClient : WebWorkerAlarmClient
     {
-        private IApplicationServerProcess m_worker;
-
-        public void SignIn(string uri)
-        {
-            m_worker = Connect(uri);
-            m_worker.Login(Guid.NewGuid(), "operator", "127.0.0.1", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray()));
-        }
 
         public string[] ClickAck(string sessionId, Guid itemId, Guid objectId)
         {
-            var handler = (IServerMnemoschemePresentationHandler)m_worker.GetServiceHandler(new Guid("631377FA-CC97-40e4-9FE9-281785311CF2"));
+            var handler = (IServerMnemoschemePresentationHandler)Worker.GetServiceHandler(new Guid("631377FA-CC97-40e4-9FE9-281785311CF2"));
             var request = new RequestParams { UserName = "operator", SessionId = sessionId, ProjectName = "Plant", ProjectItemId = itemId,
                 TreeId = TaggedObjectPrimaryTree.TreeId, ObjectId = objectId, PresentationName = "S1" };
             HotSpotBase hotSpot = handler.GetHotSpots(request).Single();

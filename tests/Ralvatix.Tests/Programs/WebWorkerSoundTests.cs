@@ -9,7 +9,6 @@ using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationSound;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
-using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.Tests.WebControl;
@@ -73,51 +72,37 @@ namespace Ralvatix.Tests.Programs
     /// sound wizard and its editor make it, the condition bound by an argument), then run again with the alarm cleared.</summary>
     internal class SoundServedRunner : AlarmServedRunner
     {
-        private TaggedObjectHolderTreeNode m_tank;
-
         public Guid ServeWithSound(string folder, int port, string wav)
         {
             Guid itemId = ServeWithAlarm(folder, port);
             Project.Instance.IsDesignMode = true;
-            IProjectItem item = Project.Instance.ProjectItems[itemId];
-            m_tank = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().Single(n => n.Name == "Tank");
             var sound = (NotificationSound)WizardBase.GetWizards(NewNotificationWizard.WizardCategory).OfType<NewNotificationSoundWizard>().Single()
-                .AddItem("Beep", m_tank.StoredObject);
+                .AddItem("Beep", Tank.StoredObject);
             // The editor's "file" choice: this sound rather than the one of the alarm's severity.
             sound.FromSeverityDictionary = false;
             sound.FileNameSound = wav;
             sound.ArgumentEngine.Arguments.Add(new ArgumentBuilder(new Argument("Alarm", AttributeValue.TypeCode.Object))
             {
-                ObjectBinder = new AlarmConditionBinder(AlarmConditionLocator.Load(m_tank.StoredObject.TagDescriptors["T1"], "Level", m_tank, PathType.Absolute), new ExchangeStrategy())
+                ObjectBinder = new AlarmConditionBinder(AlarmConditionLocator.Load(Tank.StoredObject.TagDescriptors["T1"], "Level", Tank, PathType.Absolute), new ExchangeStrategy())
             }.ToArgument());
             Project.Instance.IsDesignMode = false;
-            m_tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
-            m_tank.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
+            Tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+            Tank.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
             return itemId;
         }
 
         public bool RaiseAlarm()
         {
-            m_tank.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
-            for (int i = 0; i < 50 && !m_tank.ConditionsAccess.GetCondition("T1", "Level").Active; i++)
-                Thread.Sleep(100);
-            return m_tank.ConditionsAccess.GetCondition("T1", "Level").Active;
+            return RaiseLevel();
         }
     }
 
-    public class WebWorkerSoundClient : WorkerClient
+    public class WebWorkerSoundClient : WebWorkerAlarmClient
     {
-        private IApplicationServerProcess m_worker;
-
-        public void SignIn(string uri)
-        {
-            m_worker = Connect(uri);
-            m_worker.Login(Guid.NewGuid(), "operator", "127.0.0.1", Ralvatix.Tools.Security.SecurityHelper.HashPassword("secret".ToCharArray()));
-        }
 
         public string[] Sound(string sessionId, Guid itemId)
         {
-            var sounds = (IServerSoundHandler)m_worker.GetServiceHandler(new Guid("C35132DE-F78B-4e88-91D9-2C69E99F2B8B"));
+            var sounds = (IServerSoundHandler)Worker.GetServiceHandler(new Guid("C35132DE-F78B-4e88-91D9-2C69E99F2B8B"));
             // The site's sound page asks for the item's sound as it polls.
             byte[] wav = null;
             for (int i = 0; i < 50 && wav == null; i++, Thread.Sleep(100))

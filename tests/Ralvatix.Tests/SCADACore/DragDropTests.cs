@@ -90,11 +90,8 @@ namespace Ralvatix.Tests.SCADACore
                     // The tag's attributes are offered in the binding wizard: Value is ticked.
                     ModalDriver.Run(() => send("OnDragDrop"), ModalDriver.On("AttributeAndConditionBinderQuickWizardForm", form =>
                     {
-                        Func<Control, Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl> selector = null;
-                        selector = parent => parent as Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl
-                            ?? parent.Controls.Cast<Control>().Select(selector).FirstOrDefault(c => c != null);
-                        selector(form).SelectAttributes(new[] { "Value" });
-                        ((Button)form.GetType().GetField("m_OKButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
+                        ((Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl)ModalDriver.Find(form, "AttributeSelectorControl")).SelectAttributes(new[] { "Value" });
+                        ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
                     }));
 
                     Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;

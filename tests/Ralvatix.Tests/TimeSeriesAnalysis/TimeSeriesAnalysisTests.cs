@@ -306,14 +306,8 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Project.Instance.ProjectItems.Add(library);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            var typeNode = new TagDescriptorTypeTreeNode("Level", new TagDescriptorType());
-            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
-            WizardBase.GetWizards(Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard.WizardCategory)
-                .OfType<Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard>()
-                .First(wizard => wizard.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", typeNode.StoredObject);
-            var node = (TaggedObjectHolderTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
-            var tag = new TagDescriptor("T1", typeNode.StoredObject);
-            node.StoredObject.TagDescriptors.Add(tag);
+            TaggedObjectHolderTreeNode node = AddLevelTank(library, item);
+            TagDescriptor tag = node.StoredObject.TagDescriptors["T1"];
             var alarms = (Ralvatix.ObjectModel.AlarmService.AlarmManager)item.GetService(typeof(Ralvatix.ObjectModel.AlarmServiceInterfaces.IAlarmManager));
             alarms.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
             IChartPresentation chart = AddChart(node);
