@@ -132,7 +132,7 @@ namespace Ralvatix.ObjectModel.Wizards
 
         if (item != null)
         {
-          using (var viewController = ViewController.GetViewController(item))
+          using (var viewController = ViewController.GetViewController(item.Owner))
           {
             if (viewController != null)
             {
