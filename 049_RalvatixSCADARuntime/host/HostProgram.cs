@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Ralvatix.Tools.HostFramework;
 
 namespace Ralvatix.SCADA.Host
@@ -12,18 +10,11 @@ namespace Ralvatix.SCADA.Host
 	internal static class HostProgram
 	{
 		[STAThread]
-		private static void Main(string[] args)
+		private static void Main()
 		{
-			// The launcher hands the registration in as Name=Value arguments, as 053 does for its web-control process;
-			// without them the host starts unregistered, with each licence's demo limits.
-			Dictionary<string, string> arguments = args.Select(arg => arg.Split(new[] { '=' }, 2)).Where(pair => pair.Length == 2)
-				.ToDictionary(pair => pair[0], pair => pair[1]);
-			Func<string, string> argument = name => arguments.ContainsKey(name) ? arguments[name] : string.Empty;
-			long trialTotal, trialLeft;
-			long.TryParse(argument("TrialTotal"), out trialTotal);
-			long.TryParse(argument("TrialLeft"), out trialLeft);
-			using (ApplicationHost host = new ApplicationHost(argument("RegistrationInfo"), argument("RegistrationKey"),
-				bool.TrueString == argument("IsTrial"), trialTotal, trialLeft, argument("HardwareId"), bool.TrueString == argument("IsProtect")))
+			// The launcher that reads the hardware key is not here, so the host starts as it does without a key: no
+			// registration, no hardware id, not protected, in trial (each licence's demo limits).
+			using (ApplicationHost host = new ApplicationHost(string.Empty, string.Empty, true, 30, 30, string.Empty, false))
 			{
 				if (host.Init())
 				{

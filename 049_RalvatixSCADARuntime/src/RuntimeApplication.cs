@@ -135,8 +135,11 @@ namespace Ralvatix.SCADA.Runtime
                 Shell.Instance.CreateMainFrame(HostConfiguration.Instance.Name);
                 // Handlers are attached before the ApplicationContext is created, so they are in
                 // place when Run first shows the frame.
-                Shell.Instance.MainFrame.Load += OnMainFrameLoad;
+                // Mono's Application.Exit disposes every form at once and raises no FormClosed: the load, which may
+                // exit, runs once the loop has shown the frame, and an exit's closing closes the project as FormClosed does.
+                Shell.Instance.MainFrame.Load += (sender, e) => Shell.Instance.MainFrame.BeginInvoke(new EventHandler(OnMainFrameLoad), sender, e);
                 Shell.Instance.MainFrame.FormClosing += OnMainFrameClosing;
+                Shell.Instance.MainFrame.FormClosing += (sender, e) => { if (!e.Cancel && e.CloseReason == CloseReason.ApplicationExitCall) OnMainFrameClosed(sender, e); };
                 Shell.Instance.MainFrame.FormClosed += OnMainFrameClosed;
                 m_applicationContext = new ApplicationContext(Shell.Instance.MainFrame);
 
@@ -333,12 +336,13 @@ namespace Ralvatix.SCADA.Runtime
                 string[] args = System.Environment.GetCommandLineArgs();
                 string fileName = string.Empty;
                 // Arguments, including the executable path, are joined with spaces, so a path with
-                // spaces survives. Everything after "/proj:" becomes the file name, with a
-                // trailing space, e.g. "app.exe /proj:C:\a b.prj" gives "C:\a b.prj ".
+                // spaces survives. Everything after "/proj:" becomes the file name, e.g.
+                // "app.exe /proj:C:\a b.prj" gives "C:\a b.prj" (the space after the last one is dropped).
                 foreach (string s in args)
                 {
                     fileName += s + " ";
                 }
+                fileName = fileName.Remove(fileName.Length - 1);
                 if (fileName.Contains("/proj:"))
                 {
                     fileName = fileName.Substring(fileName.IndexOf("/proj:") + "/proj:".Length);

@@ -114,7 +114,10 @@ namespace Ralvatix.SCADA.RuntimeClient
                 Shell.Instance.RunTime = true;
                 Shell.Instance.CreateMainFrame(HostConfiguration.Instance.Name);
 
-                Shell.Instance.MainFrame.Load += OnMainFrameLoad;
+                // Mono's Application.Exit disposes every form at once and raises no FormClosed: the load, which may
+                // exit, runs once the loop has shown the frame, and an exit's closing closes the project as FormClosed does.
+                Shell.Instance.MainFrame.Load += (sender, e) => Shell.Instance.MainFrame.BeginInvoke(new EventHandler(OnMainFrameLoad), sender, e);
+                Shell.Instance.MainFrame.FormClosing += (sender, e) => { if (!e.Cancel && e.CloseReason == CloseReason.ApplicationExitCall) OnMainFrameClosed(sender, e); };
                 Shell.Instance.MainFrame.FormClosed += OnMainFrameClosed;
 
                 m_applicationContext = new ApplicationContext(Shell.Instance.MainFrame);
