@@ -37,8 +37,8 @@ namespace Ralvatix.InterfaceProvider
 		protected override void Dispose( bool disposing )
 		{
 			// The reset runs only when a handle exists, so the grid is not built up just to be
-			// disposed.
-			if ( IsHandleCreated )
+			// disposed, and never from the finalizer, whose thread must not draw.
+			if ( disposing && IsHandleCreated )
 			{
 				ResetHack();
 			}

@@ -181,6 +181,26 @@ namespace Ralvatix.Tests.InterfaceProvider
         }
 
         [Fact]
+        public void PropertyGridFinalizedOnAnotherThreadLeavesItsViewAlone()
+        {
+            ShellUi.Run(delegate
+            {
+                var grid = new ShellPropertyGrid();
+                ShellUi.Frame.Controls.Add(grid);
+                var shown = new Label();
+                grid.SelectedObject = shown;
+                // What the finalizer thread runs for a grid that was never disposed (at exit).
+                var finalizer = new System.Threading.Thread(() =>
+                    typeof(ShellPropertyGrid).GetMethod("Dispose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { false }));
+                finalizer.Start();
+                finalizer.Join();
+                Assert.Same(shown, grid.SelectedObject);
+                ShellUi.Frame.Controls.Remove(grid);
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
         public void ActivatedEditorGetsItsOwnUndoStackThatTheUndoCommandRuns()
         {
             ShellUi.Run(delegate
