@@ -66,6 +66,9 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring
 
                 Application.EnableVisualStyles();
                 Application.Run(new Design.RuntimeHostMonitoringForm());
+                // The timer's thread is a foreground thread: it is stopped once the form's loop has ended, or the
+                // process would stay.
+                m_refreshTimer.Dispose();
             }
 		}
 

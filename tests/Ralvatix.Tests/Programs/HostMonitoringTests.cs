@@ -95,6 +95,17 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ClosingTheFormEndsTheRefreshTimerThread()
+        {
+            string[] facts = null;
+            UiThread.Run(() =>
+            {
+                facts = InProgramDomain(Assembly, runner => runner.RunAndClose());
+            });
+            Assert.Equal(new[] { "3", "False" }, facts);
+        }
+
+        [Fact]
         public void TraceOfTheMonitorAppearsAsARowOfTheLogView()
         {
             string[] rows = null;
@@ -204,6 +215,21 @@ namespace Ralvatix.Tests.Programs
             object[] args = { serviceName, null };
             bool started = (bool)Call(ProgramType("Ralvatix.SCADA.RuntimeHostMonitoring.ServiceUtility"), "StartService", null, args);
             return new[] { started.ToString(), (string)args[1] };
+        }
+
+        /// <summary>
+        /// Runs the program's Main: answers that nothing is installed, closes the form and says Yes to the question;
+        /// returns the steps taken and whether the refresh timer's thread is still alive once Main has returned.
+        /// </summary>
+        public string[] RunAndClose()
+        {
+            Type program = ProgramType("Ralvatix.SCADA.RuntimeHostMonitoring.RuntimeHostMonitoringProgram");
+            int steps = ModalDriver.Run(() => Call(program, "Main", null),
+                ModalDriver.Answer(DialogResult.OK),
+                ModalDriver.On("RuntimeHostMonitoringForm", form => form.BeginInvoke(new Action(form.Close))),
+                ModalDriver.Answer(DialogResult.Yes));
+            object timer = program.GetField("m_refreshTimer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return new[] { steps.ToString(), ModalDriver.Field<Thread>(timer, "m_workerThread").IsAlive.ToString() };
         }
 
         public string[] TraceToLogView(string message)
