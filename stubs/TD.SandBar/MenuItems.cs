@@ -248,8 +248,13 @@ namespace TD.SandBar
 			get { return m_checked; }
 			set
 			{
-				m_checked = value;
-				HostItem.Invalidate();
+				// Repainted only on a change: the shell sets every item's state on each idle pass, and a repaint
+				// brings the next one.
+				if (m_checked != value)
+				{
+					m_checked = value;
+					HostItem.Invalidate();
+				}
 			}
 		}
 
