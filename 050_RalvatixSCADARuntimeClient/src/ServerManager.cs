@@ -303,8 +303,9 @@ namespace Ralvatix.SCADA.RuntimeClient
 			}
 
 			// The status bar is updated through the UI dispatcher captured in the constructor,
-			// because this can run on timer threads.
-			m_dispUI.BeginInvoke((Action) (() =>
+			// because this can run on timer threads. Normal is the priority of BeginInvoke(method, args), which Mono's
+			// WindowsBase does not implement.
+			m_dispUI.BeginInvoke(DispatcherPriority.Normal, (Action) (() =>
 				Shell.Instance.StatusBar.SetReservationStatus(reservationStatus)));
 		}
 

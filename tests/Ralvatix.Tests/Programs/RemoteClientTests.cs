@@ -63,13 +63,11 @@ namespace Ralvatix.Tests.Programs
         {
             new RuntimeClientApplication();
             IChannelSender channel = Utilities.RegisterChannel(15);
-            // ServerManager.Start connects through this helper (without reservation, to the main server) and then posts the
-            // reservation state to the status bar through a WPF Dispatcher, whose BeginInvoke Mono does not implement.
-            Type helperType = typeof(ServerManager).Assembly.GetType("Ralvatix.SCADA.RuntimeClient.ConnectToRemoteProjectHelper");
-            object helper = Activator.CreateInstance(helperType, new ConnectionSettings("Plant", "localhost", m_port, 15, 1));
-            helperType.GetMethod("Connect").Invoke(helper, new object[] { 1 });
-            var error = (Exception)helperType.GetProperty("LastError").GetValue(helper);
-            Fact("error", error == null ? "none" : error.ToString());
+            // The start's connection (without reservation, to the main server), which then posts the reservation state to
+            // the status bar through the WPF dispatcher.
+            var manager = new ServerManager(new ConnectionSettings("Plant", "localhost", m_port, 15, 1));
+            manager.Start();
+            Fact("error", manager.LastError == null ? "none" : manager.LastError.ToString());
             Fact("project", string.Join(",", Project.Instance.ProjectItems.Cast<IProjectItem>().Select(item => item.Name)) + "|" + Project.Instance.IsDesignMode);
 
             // The traffic counter is the last sink provider of the channel's chain.
