@@ -16,6 +16,7 @@
  * installed; it and other CLSIDs give REGDB_E_CLASSNOTREG. A listed CLSID in the OPC HDA 1.0
  * category is created as the HDA server stand-in of opchda.c, one in a DA 1.0/2.0 category as the
  * DA server stand-in of opcda.c, one in the AE 1.0 category as the AE server stand-in of opcae.c.
+ * ADO's Connection class is created, with or without OPCENUM_SERVERS, as the stand-in of adodb.c.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -472,6 +473,10 @@ static HRESULT CreateListedServer(const GUID *clsid, void *outer, const GUID *ii
 	return result;
 }
 
+/* ADO's Connection class (adodb.c). */
+HRESULT ADOCreateConnection(void *outer, const GUID *iid, void **object);
+static const GUID CLSID_ADOConnection = { 0x00000514, 0x0000, 0x0010, { 0x80, 0x00, 0x00, 0xAA, 0x00, 0x6D, 0x2E, 0xA4 } };
+
 HRESULT CoCreateInstance(const GUID *clsid, void *outer, ULONG context, const GUID *iid, void **object)
 {
 	if (object == NULL)
@@ -479,6 +484,10 @@ HRESULT CoCreateInstance(const GUID *clsid, void *outer, ULONG context, const GU
 		return E_POINTER;
 	}
 	*object = NULL;
+	if (SameGuid(clsid, &CLSID_ADOConnection))
+	{
+		return ADOCreateConnection(outer, iid, object);
+	}
 	if (getenv("OPCENUM_SERVERS") == NULL)
 	{
 		return REGDB_E_CLASSNOTREG;
