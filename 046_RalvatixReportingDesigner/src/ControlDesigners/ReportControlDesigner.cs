@@ -157,6 +157,23 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
             base.Dispose(disposing);
         }
 
+        protected override InheritanceAttribute InheritanceAttribute
+        {
+            get
+            {
+                // Mono's ControlDesigner does not implement InheritanceAttribute (NotImplementedException):
+                // the report is then taken as not inherited, as the table designer does.
+                try
+                {
+                    return base.InheritanceAttribute;
+                }
+                catch (NotImplementedException)
+                {
+                    return InheritanceAttribute.NotInherited;
+                }
+            }
+        }
+
         /// <summary>
         /// The surface takes mouse input only while the report control itself is selected, and
         /// never when the report is inherited read-only.

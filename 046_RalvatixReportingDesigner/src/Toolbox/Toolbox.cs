@@ -37,6 +37,9 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			set
 			{
 				m_designerHost = value;
+				// The report items window's toolbox fills its list when the first report editor hands it its host.
+				if (m_toolsList == null)
+					InitializeToolbox();
 			}
 		}
 
