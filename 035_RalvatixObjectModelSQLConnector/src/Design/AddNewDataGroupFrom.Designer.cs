@@ -102,6 +102,8 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			this.m_InsertCommnadTabPage = new System.Windows.Forms.TabPage();
 			this.m_insertQueryTextBox = new System.Windows.Forms.TextBox();
 			this.m_errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
+			// The tab pages take no error provider settings: Mono's error provider adds its window to the page's parent,
+			// a TabControl, which takes TabPages only (the dialog did not open).
 			this.m_poolingPeriodControl = new System.Windows.Forms.NumericUpDown();
 			this.m_nameTextBox = new System.Windows.Forms.TextBox();
 			this.m_OKbutton = new System.Windows.Forms.Button();
@@ -205,13 +207,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			this.m_SelectCommnadTabPage.Controls.Add(this.m_fillParametersButton);
 			this.m_SelectCommnadTabPage.Controls.Add(this.m_selectCommandTypeComboBox);
 			this.m_SelectCommnadTabPage.Controls.Add(this.m_selectCommandTypeLabel);
-			this.m_errorProvider.SetError(this.m_SelectCommnadTabPage, resources.GetString("m_SelectCommnadTabPage.Error"));
 			this.m_SelectCommnadTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_SelectCommnadTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_SelectCommnadTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_SelectCommnadTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_SelectCommnadTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_SelectCommnadTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_SelectCommnadTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_SelectCommnadTabPage, ((int)(resources.GetObject("m_SelectCommnadTabPage.IconPadding"))));
 			this.m_SelectCommnadTabPage.Name = "m_SelectCommnadTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_SelectCommnadTabPage, ((bool)(resources.GetObject("m_SelectCommnadTabPage.ShowHelp"))));
 			this.m_SelectCommnadTabPage.UseVisualStyleBackColor = true;
@@ -293,13 +292,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			this.m_UpdateCommnadTabPage.Controls.Add(this.m_updateParametersButton);
 			this.m_UpdateCommnadTabPage.Controls.Add(this.m_updateCommandTypeComboBox);
 			this.m_UpdateCommnadTabPage.Controls.Add(this.m_updateCommnadTypeLabel);
-			this.m_errorProvider.SetError(this.m_UpdateCommnadTabPage, resources.GetString("m_UpdateCommnadTabPage.Error"));
 			this.m_UpdateCommnadTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_UpdateCommnadTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_UpdateCommnadTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_UpdateCommnadTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_UpdateCommnadTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_UpdateCommnadTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_UpdateCommnadTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_UpdateCommnadTabPage, ((int)(resources.GetObject("m_UpdateCommnadTabPage.IconPadding"))));
 			this.m_UpdateCommnadTabPage.Name = "m_UpdateCommnadTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_UpdateCommnadTabPage, ((bool)(resources.GetObject("m_UpdateCommnadTabPage.ShowHelp"))));
 			this.m_UpdateCommnadTabPage.UseVisualStyleBackColor = true;
@@ -413,13 +409,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			resources.ApplyResources(this.m_parametersTabPage, "m_parametersTabPage");
 			this.m_parametersTabPage.BackgroundImage = null;
 			this.m_parametersTabPage.Controls.Add(this.m_iDataParameterEditorControl);
-			this.m_errorProvider.SetError(this.m_parametersTabPage, resources.GetString("m_parametersTabPage.Error"));
 			this.m_parametersTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_parametersTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_parametersTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_parametersTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_parametersTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_parametersTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_parametersTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_parametersTabPage, ((int)(resources.GetObject("m_parametersTabPage.IconPadding"))));
 			this.m_parametersTabPage.Name = "m_parametersTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_parametersTabPage, ((bool)(resources.GetObject("m_parametersTabPage.ShowHelp"))));
 			this.m_parametersTabPage.UseVisualStyleBackColor = true;
@@ -451,13 +444,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			this.m_resultsTabPage.BackgroundImage = null;
 			this.m_resultsTabPage.Controls.Add(this.m_dataGrid);
 			this.m_resultsTabPage.Controls.Add(this._statusStrip);
-			this.m_errorProvider.SetError(this.m_resultsTabPage, resources.GetString("m_resultsTabPage.Error"));
 			this.m_resultsTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_resultsTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_resultsTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_resultsTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_resultsTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_resultsTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_resultsTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_resultsTabPage, ((int)(resources.GetObject("m_resultsTabPage.IconPadding"))));
 			this.m_resultsTabPage.Name = "m_resultsTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_resultsTabPage, ((bool)(resources.GetObject("m_resultsTabPage.ShowHelp"))));
 			this.m_resultsTabPage.UseVisualStyleBackColor = true;
@@ -566,13 +556,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			resources.ApplyResources(this.m_DeleteCommnadTabPage, "m_DeleteCommnadTabPage");
 			this.m_DeleteCommnadTabPage.BackgroundImage = null;
 			this.m_DeleteCommnadTabPage.Controls.Add(this.m_deleteQueryTextBox);
-			this.m_errorProvider.SetError(this.m_DeleteCommnadTabPage, resources.GetString("m_DeleteCommnadTabPage.Error"));
 			this.m_DeleteCommnadTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_DeleteCommnadTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_DeleteCommnadTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_DeleteCommnadTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_DeleteCommnadTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_DeleteCommnadTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_DeleteCommnadTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_DeleteCommnadTabPage, ((int)(resources.GetObject("m_DeleteCommnadTabPage.IconPadding"))));
 			this.m_DeleteCommnadTabPage.Name = "m_DeleteCommnadTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_DeleteCommnadTabPage, ((bool)(resources.GetObject("m_DeleteCommnadTabPage.ShowHelp"))));
 			// 
@@ -600,13 +587,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			resources.ApplyResources(this.m_InsertCommnadTabPage, "m_InsertCommnadTabPage");
 			this.m_InsertCommnadTabPage.BackgroundImage = null;
 			this.m_InsertCommnadTabPage.Controls.Add(this.m_insertQueryTextBox);
-			this.m_errorProvider.SetError(this.m_InsertCommnadTabPage, resources.GetString("m_InsertCommnadTabPage.Error"));
 			this.m_InsertCommnadTabPage.Font = null;
 			this.m_helpProvider.SetHelpKeyword(this.m_InsertCommnadTabPage, null);
 			this.m_helpProvider.SetHelpNavigator(this.m_InsertCommnadTabPage, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_InsertCommnadTabPage.HelpNavigator"))));
 			this.m_helpProvider.SetHelpString(this.m_InsertCommnadTabPage, null);
-			this.m_errorProvider.SetIconAlignment(this.m_InsertCommnadTabPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_InsertCommnadTabPage.IconAlignment"))));
-			this.m_errorProvider.SetIconPadding(this.m_InsertCommnadTabPage, ((int)(resources.GetObject("m_InsertCommnadTabPage.IconPadding"))));
 			this.m_InsertCommnadTabPage.Name = "m_InsertCommnadTabPage";
 			this.m_helpProvider.SetShowHelp(this.m_InsertCommnadTabPage, ((bool)(resources.GetObject("m_InsertCommnadTabPage.ShowHelp"))));
 			// 
