@@ -111,8 +111,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		protected LocalProjectItem(string name, ProjectItemType projectItemType)
 		{
 			m_id = Guid.NewGuid();
-			m_name = name;
-			m_fileName = name + FileExtension;
+			// The new-item wizards hand in the item's file name (with its folder and extension): the item takes the file's name.
+			bool isFileName = name.EndsWith(FileExtension, StringComparison.OrdinalIgnoreCase);
+			m_name = isFileName ? Path.GetFileNameWithoutExtension(PathMacroses.ProcessPathMacroses(name)) : name;
+			m_fileName = isFileName ? name : name + FileExtension;
 			m_projectItemType = projectItemType;
 			m_projectItemInternalVersion = TypeUtilities.GetMajorMinorVersion(Assembly.GetExecutingAssembly());
 			if (projectItemType == ProjectItemType.Library)

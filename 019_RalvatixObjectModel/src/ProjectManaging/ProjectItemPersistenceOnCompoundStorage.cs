@@ -479,6 +479,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 				string ownerFileName = PathMacroses.ProcessPathMacroses(Owner == null ? fileName : Owner.FileName);
 				ownerFileName = PathUtilities.GetFullFileName(ownerFileName, Path.GetDirectoryName(projectItemFileName));
+				// A new item's file is written in its folder, made as the project's folder is.
+				if (type == PersistenceProcessType.Saving)
+					Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(ownerFileName)));
 
 				m_fileStorage = Storage.OpenCompoundFile(ownerFileName, 
 					GetOpenMode(type), GetAccessMode(type));

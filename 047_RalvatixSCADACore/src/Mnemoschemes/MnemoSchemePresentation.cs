@@ -924,6 +924,9 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
         {
             try
             {
+				// A scheme not sized yet (0 x 0) has no picture: GDI+ refuses an empty bitmap.
+				if (Mnemoscheme.Width < 1 || Mnemoscheme.Height < 1)
+					return null;
 				var m = (Mnemoscheme) Mnemoscheme.Clone();
                 m.OwnerObject = this;
                 m.ResetDirty();

@@ -414,7 +414,8 @@ namespace Ralvatix.Tools.UIBlocks
         /// <summary>
         /// Repeats until one full pass finds no node that has left this tree. Each removal restarts
         /// the scan, so the index never skips an entry. If the list is empty, the current
-        /// SelectedNode is taken in first so the list always reflects at least the focused node.
+        /// SelectedNode is taken in first so the list always reflects at least the focused node
+        /// (while it is still in this tree: Mono's SelectedNode may name a node already removed).
         /// </summary>
         private void UpdateSelectedNodes()
         {
@@ -422,7 +423,7 @@ namespace Ralvatix.Tools.UIBlocks
             do
             {
                 done = true;
-                if ((this.SelectedNode != null) && (this.m_selectedNodesList.Count == 0))
+                if ((this.SelectedNode != null) && (this.SelectedNode.TreeView == this) && (this.m_selectedNodesList.Count == 0))
                     this.m_selectedNodesList.Add(this.SelectedNode);
                 for (int i = 0; i < this.m_selectedNodesList.Count; i++)
                 {

@@ -118,6 +118,25 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void NewProjectDialogsDefaultsMakeAnItemWithOneExtensionInItsFolder_AnObjectIsAddedAndSaved()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.NewProjectWithDefaults(folder)));
+
+            Assert.Equal("file=Project item/Project item/Project item/Project item.kritem name=Project item saved=True",
+                Describe(facts, "file", "name", "saved"));
+        }
+
+        [Fact]
+        public void CloseWithTheProjectTreeShowingAsksToSaveAndReturns()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.CloseProject(folder)));
+
+            Assert.Equal("selected=Objects boxes=1 project=none", Describe(facts, "selected", "boxes", "project"));
+        }
+
+        [Fact]
         public void VerificationWindowListsTheTroublesOfAnObjectsVerify()
         {
             IDictionary<string, string> facts = null;
@@ -436,6 +455,48 @@ namespace Ralvatix.Tests.Programs
                 Project.Open(project);
                 Fact("reopened", items());
                 Project.Instance.Dispose();
+            });
+        }
+
+        /// <summary>File / New project with the dialog's defaults (the project item wizard, both folder boxes checked) under the projects folder, OK; an object added, Save all.</summary>
+        public string[] NewProjectWithDefaults(string folder)
+        {
+            string projects = Path.Combine(folder, "projects");
+            return RunInMainFrame(folder, file =>
+            {
+                new Ralvatix.SCADA.Devenv.Settings.FoldersGlobalConfigurationItem { ProjectsFolder = projects }.ApplyChanges();
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
+                    ModalDriver.On("AddNewProjectForm", dialog => ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"))));
+                var item = Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single(i => i.ProjectItemType == ProjectItemType.Normal);
+                Fact("file", item.FileName.Substring(projects.Length + 1));
+                Fact("name", item.Name);
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode,
+                    "Obj1", Ralvatix.ObjectModel.TaggedObject.Create());
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("saved", File.Exists(item.FileName) && !Project.Instance.IsDirty);
+            });
+        }
+
+        /// <summary>File / Close of a changed project with an item's folder selected in the project tree, the save question answered No.</summary>
+        public string[] CloseProject(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => tree.Nodes.Count > 0 && tree.Nodes[0].Nodes.Count > 0);
+                // A folder of the item selected (Mono's tree forgets a selected node only when that node itself is removed).
+                tree.Nodes[0].Nodes[0].Expand();
+                tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Last();
+                Fact("selected", tree.SelectedNode.Text);
+                Fact("boxes", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No)));
+                // The property window shown, the libraries window active, then the project window again: the property window asks its emptied tree for the selected nodes.
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewPROPERTYCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateLibraryEditorCommandId);
+                ProjectWindow("LibrariesTreeView").Activate();
+                ProjectWindow().Activate();
+                Fact("project", Project.Instance == null ? "none" : Project.Instance.FileName);
             });
         }
 

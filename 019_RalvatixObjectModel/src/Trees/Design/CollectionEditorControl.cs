@@ -735,7 +735,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
         private static bool IsFormatSupported(IDataObject data)
         {
-            return data.GetDataPresent(typeof(ClipboardBoundObjectCollection));
+            // Mono gives no data object for an empty clipboard.
+            return data != null && data.GetDataPresent(typeof(ClipboardBoundObjectCollection));
         }
 
         /// <summary>
