@@ -42,6 +42,24 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void CollectionListsPasteCheckTakesMonosEmptyClipboard()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.PasteCheckOfTheCollectionList(folder)));
+
+            Assert.Equal("clipboard=null owner=True canPaste=False", DevEnvTests.Describe(facts, "clipboard", "owner", "canPaste"));
+        }
+
+        [Fact]
+        public void LibraryEditorsTagTypesFolderListsItsTagTypes()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.TagTypesInTheLibraryEditor(folder)));
+
+            Assert.Equal("folder=Tag types rows=Level", DevEnvTests.Describe(facts, "folder", "rows"));
+        }
+
+        [Fact]
         public void LibraryEditorCommandShowsTheLibrariesWindowWithItsTree()
         {
             IDictionary<string, string> facts = null;
@@ -75,6 +93,56 @@ namespace Ralvatix.Tests.Programs
         {
             Shell.Instance.InvokeCommand(command);
             Application.DoEvents();
+        }
+
+        /// <summary>An object's tags in the project window's collection list, the list focused: its paste check with Mono's empty clipboard (a null data object).</summary>
+        public string[] PasteCheckOfTheCollectionList(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", Ralvatix.ObjectModel.TaggedObject.Create());
+                Project.Instance.Save();
+                Clipboard.Clear();
+                Fact("clipboard", Clipboard.GetDataObject() == null ? "null" : "data");
+                var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
+                var tree = AllControls(browser).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => { tree.ExpandAll(); return AllNodes(tree.Nodes).Any(n => n.Text == "Tank"); });
+                tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Text == "Tank");
+                // The list (internal CollectionEditorControl) shows the object's tags; its paste check runs on each click (the shell's UI update of Edit/Paste).
+                var list = ModalDriver.Field<Control>(browser, "m_collectionEditor");
+                ModalDriver.PumpUntil(() => (bool)list.GetType().GetProperty("SingleOwner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(list));
+                Fact("owner", list.GetType().GetProperty("SingleOwner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(list));
+                Fact("canPaste", list.GetType().GetMethod("CanPasteItems").Invoke(list, null));
+            });
+        }
+
+        /// <summary>View / Library editor, a library's tag types folder selected: its collection list shows the tag types.</summary>
+        public string[] TagTypesInTheLibraryEditor(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                library.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(
+                    new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Level", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType()));
+                Project.Instance.Save();
+                Invoke(UICommandsRegistrator.ViewCreateLibraryEditorCommandId);
+                var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow("LibrariesTreeView").Editor;
+                var tree = AllControls(browser).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => { tree.ExpandAll(); return AllNodes(tree.Nodes).Any(n => n.Text.Contains("ype")); });
+                tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Text.Contains("ype"));
+                Fact("folder", tree.SelectedNode.Text);
+                var grid = ((Control)ModalDriver.Field<Control>(browser, "m_collectionEditor")).Controls.OfType<DataGridView>().FirstOrDefault()
+                    ?? AllControls(ModalDriver.Field<Control>(browser, "m_collectionEditor")).OfType<DataGridView>().First();
+                ModalDriver.PumpUntil(() => grid.RowCount > 0);
+                // The grid is virtual: each cell's value comes from OnCellValueNeeded, as when it paints.
+                Fact("rows", string.Join(",", Enumerable.Range(0, grid.RowCount).Select(row => grid[1, row].Value)));
+            });
         }
 
         /// <summary>View / Library editor: the libraries window is on screen and its tree lists the project's library items.</summary>

@@ -1143,9 +1143,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 controller = GetViewController(item);
             }
 
-            // The descriptor is re-read on every cell request and may be null here, unlike
-            // InitializeColumns, which falls back to a DefaultDescriptorType.
-            _descriptorType = SortFilterRegistrator.GetDescriptor(_filter);
+            // The descriptor is re-read on every cell request; without one registered the columns' one
+            // (InitializeColumns' DefaultDescriptorType) stays.
+            _descriptorType = SortFilterRegistrator.GetDescriptor(_filter) ?? _descriptorType;
             if (e.ColumnIndex == 0)
             {
                 // Only rows currently on screen get an icon; off-screen rows get text only, so
