@@ -349,8 +349,25 @@ namespace Ralvatix.InterfaceProvider {
             MenuBarItem menu = new MenuBarItem();
             menu.Tag = new MenuTag(NodeType.ContextMenu, null);
             _contextMenus[control] = menu;
-            control.MouseUp += OnContextMenuControlMouseUp;
+            HookContextMenuMouseUp(control);
             return menu;
+        }
+
+        /// <summary>
+        /// A right click in a control inside the menu's control opens the menu too (as Windows hands an unhandled
+        /// context menu request on to the parent), so the control and the controls put into it are hooked.
+        /// </summary>
+        private void HookContextMenuMouseUp(Control control) {
+            control.MouseUp -= OnContextMenuControlMouseUp;
+            control.MouseUp += OnContextMenuControlMouseUp;
+            control.ControlAdded -= OnContextMenuControlAdded;
+            control.ControlAdded += OnContextMenuControlAdded;
+            foreach (Control child in control.Controls)
+                HookContextMenuMouseUp(child);
+        }
+
+        private void OnContextMenuControlAdded(object sender, ControlEventArgs e) {
+            HookContextMenuMouseUp(e.Control);
         }
 
         public void RemoveContextMenu(Control control, MenuBarItem menu) {
@@ -435,9 +452,16 @@ namespace Ralvatix.InterfaceProvider {
         }
 
         private void OnContextMenuControlMouseUp(object sender, MouseEventArgs e) {
+            Control clicked = (Control)sender;
+            if (e.Button != MouseButtons.Right || clicked.ContextMenuStrip != null || clicked.ContextMenu != null)
+                return;
+            // The nearest control with a menu of its own, from the clicked one up.
             MenuBarItem menu;
-            if (e.Button == MouseButtons.Right && _contextMenus.TryGetValue((Control)sender, out menu))
-                menu.Show((Control)sender, e.Location);
+            for (Control control = clicked; control != null; control = control.Parent)
+                if (_contextMenus.TryGetValue(control, out menu)) {
+                    menu.Show(clicked, e.Location);
+                    return;
+                }
         }
 
         #endregion

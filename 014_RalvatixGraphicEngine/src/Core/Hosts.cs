@@ -443,11 +443,13 @@ namespace Ralvatix.GraphicEngine
 	{
 		private readonly Control m_presentationControl;
 		private readonly Control m_control;
+		private readonly Timer m_phaseTimer = new Timer { Interval = 500 };
 
 		public HostOnControl(Control presentationControl, Control control)
 		{
 			m_presentationControl = presentationControl;
 			m_control = control;
+			m_phaseTimer.Tick += OnPhaseTimer;
 			m_control.Paint += OnPaint;
 			m_control.MouseDown += OnMouseDown;
 			m_control.MouseMove += OnMouseMove;
@@ -456,6 +458,26 @@ namespace Ralvatix.GraphicEngine
 			m_control.DoubleClick += OnDoubleClick;
 			m_control.KeyDown += OnKeyDown;
 			m_control.KeyUp += OnKeyUp;
+		}
+
+		/// <summary>Out of design mode (the runtime, or the designer's Play) the mimic's blink phases advance on a timer.</summary>
+		public override bool DesignMode
+		{
+			get { return base.DesignMode; }
+			set
+			{
+				base.DesignMode = value;
+				m_phaseTimer.Enabled = !value;
+			}
+		}
+
+		private void OnPhaseTimer(object sender, EventArgs e)
+		{
+			if (Mnemoscheme != null)
+			{
+				Mnemoscheme.Phase = (Mnemoscheme.Phase + 1) % 4;
+				Refresh();
+			}
 		}
 
 		/// <summary>The control the mimic is drawn on.</summary>
@@ -615,6 +637,7 @@ namespace Ralvatix.GraphicEngine
 			m_control.DoubleClick -= OnDoubleClick;
 			m_control.KeyDown -= OnKeyDown;
 			m_control.KeyUp -= OnKeyUp;
+			m_phaseTimer.Dispose();
 			base.Dispose();
 		}
 	}
@@ -624,12 +647,9 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	public class HostOnControlRuntime : HostOnControl
 	{
-		private readonly Timer m_phaseTimer = new Timer { Interval = 500 };
-
 		public HostOnControlRuntime(Control presentationControl, Control control)
 			: base(presentationControl, control)
 		{
-			m_phaseTimer.Tick += OnPhaseTimer;
 		}
 
 		/// <summary>Starts the run: the mimic leaves design mode and blinks.</summary>
@@ -640,22 +660,6 @@ namespace Ralvatix.GraphicEngine
 			{
 				Mnemoscheme.DesignMode = false;
 			}
-			m_phaseTimer.Start();
-		}
-
-		private void OnPhaseTimer(object sender, EventArgs e)
-		{
-			if (Mnemoscheme != null)
-			{
-				Mnemoscheme.Phase = (Mnemoscheme.Phase + 1) % 4;
-				Refresh();
-			}
-		}
-
-		public override void Dispose()
-		{
-			m_phaseTimer.Dispose();
-			base.Dispose();
 		}
 	}
 

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Ralvatix.GraphicEngine.Primitives.PrimitiveTable;
 using Ralvatix.InterfaceProvider;
+using Ralvatix.ObjectModel.AlarmService.GraphicalElement;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -40,6 +42,24 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void EventViewerOnASchemeListsTheProjectsEventsInPlay()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmsRunner>(runner => runner.EventViewerInPlay(folder)));
+
+            Assert.Equal("columns=6 design= play=Open project: P", DevEnvTests.Describe(facts, "columns", "design", "play"));
+        }
+
+        [Fact]
+        public void RightClickOnATrendInTheSchemeEditorOffersEditPens_InPlayItsTimeAxisFollowsTheClock()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmsRunner>(runner => runner.TrendContextMenu(folder)));
+
+            Assert.Equal("editPens=True pensEditor=1 axisMoves=True", DevEnvTests.Describe(facts, "editPens", "pensEditor", "axisMoves"));
+        }
+
+        [Fact]
         public void SaveAllLeavesTheUnchangedSharedSystemLibraryAsItIs()
         {
             IDictionary<string, string> facts = null;
@@ -51,6 +71,73 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvAlarmsRunner : DevEnvHostRunner
     {
+        private static void Pump(Func<bool> done)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(5); !done() && DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
+                System.Windows.Forms.Application.DoEvents();
+        }
+
+        /// <summary>An Event viewer on a scheme open in its editor, Debug / Play: the editor's host runs the scheme, whose blink phases refresh the viewer with the event store's events.</summary>
+        public string[] EventViewerInPlay(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                scheme.Mnemoscheme.Items.Add(new EventViewer());
+                scheme.Save();
+                Project.Instance.Save();
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                controller.DoVerb(controller.DefaultVerb);
+                var viewer = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)Shell.Instance.GetWnd(scheme).Editor).Mnemoscheme.Items.OfType<EventViewer>().Single();
+                int message = Enumerable.Range(0, viewer.Columns.Count).First(i => viewer.Columns[i] is EventPrimitiveColumnMessage);
+                Func<string> rows = () => string.Join(",", viewer.Rows.Cast<TableRow>().Select(row => row.Cells[message].Text).Where(text => text != ""));
+                Fact("columns", viewer.Columns.Count);
+                Fact("design", rows());
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
+                Pump(() => rows() != "");
+                Fact("play", rows());
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Project.Instance.Save();
+            });
+        }
+
+        /// <summary>A Trend on a scheme open in its editor, right-clicked: the window's context menu lists the trend's verbs; Edit pens opens the pens editor.</summary>
+        public string[] TrendContextMenu(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                scheme.Mnemoscheme.Items.Add(new Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Trend { X = 10, Y = 10, Width = 300, Height = 200 });
+                scheme.Save();
+                Project.Instance.Save();
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                controller.DoVerb(controller.DefaultVerb);
+                var window = Shell.Instance.GetWnd(scheme);
+                var surface = ((Ralvatix.GraphicEngine.HostOnControl)((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)window.Editor).Mnemoscheme.Host).Control;
+                Pump(() => surface.Visible);
+                // The right button released over the trend, in the scheme's drawing surface (the editor inside the window).
+                var point = new System.Drawing.Point(100, 100);
+                System.Windows.Forms.Cursor.Position = surface.PointToScreen(point);
+                typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(surface, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Right, 1, point.X, point.Y, 0) });
+                var menus = (System.Collections.IDictionary)ModalDriver.Field<object>(Shell.Instance.BarManager, "_contextMenus");
+                var editPens = menus.Values.Cast<TD.SandBar.MenuBarItem>().SelectMany(menu => menu.Items.Cast<TD.SandBar.ToolbarItemBase>()).FirstOrDefault(item => item.Text == "Edit pens");
+                Fact("editPens", editPens != null);
+                Fact("pensEditor", ModalDriver.Run(() => typeof(TD.SandBar.ToolbarItemBase).GetMethod("OnActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(editPens, new object[] { EventArgs.Empty }),
+                    ModalDriver.On("TrendPensEditorForm", form => form.DialogResult = System.Windows.Forms.DialogResult.Cancel)));
+                // In Play the editor's host runs the scheme: the trend's time axis follows the clock.
+                var trend = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)window.Editor).Mnemoscheme.Items.OfType<Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Trend>().Single();
+                DateTime drawn = trend.DrawingTime;
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
+                Pump(() => trend.DrawingTime > drawn.AddSeconds(1));
+                Fact("axisMoves", trend.DrawingTime > drawn.AddSeconds(1));
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Project.Instance.Save();
+            });
+        }
+
         /// <summary>Tag types / Create / New tag / Simple tag in a library: the wizard adds the type and opens its editor (its default verb).</summary>
         public string[] NewTagType(string folder)
         {
