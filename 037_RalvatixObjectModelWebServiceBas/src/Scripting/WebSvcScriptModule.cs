@@ -233,6 +233,14 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Scripting
 			MacrosToExpressions(SystemReferences);
 		}
 
+		// Nothing else called AfterSave: a module written by a formatter kept the placeholders and its
+		// script no longer compiled ("Metadata file ... could not be found").
+		[OnSerialized]
+		private void OnSerialized(StreamingContext context)
+		{
+			AfterSave();
+		}
+
 		private void MacrosToExpressions(System.Collections.Specialized.StringCollection source)
 		{
 			var replaceIndexes = new List<int>();
