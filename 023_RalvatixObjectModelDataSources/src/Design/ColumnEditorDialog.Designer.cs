@@ -38,6 +38,8 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             this.m_nameLabel = new System.Windows.Forms.Label();
             this.m_columnName = new System.Windows.Forms.TextBox();
             this.m_errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
+            // The tab pages take no error provider settings: Mono's error provider adds its window to the page's parent,
+            // a TabControl, which takes TabPages only (the dialog did not open).
             this.m_typeLabel = new System.Windows.Forms.Label();
             this.m_typeCombo = new System.Windows.Forms.ComboBox();
             this.m_tabControl = new System.Windows.Forms.TabControl();
@@ -184,10 +186,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             this.m_locatorsPage.BackgroundImage = null;
             this.m_locatorsPage.Controls.Add(this.m_grid);
             this.m_locatorsPage.Controls.Add(this.m_toolBar);
-            this.m_errorProvider.SetError(this.m_locatorsPage, resources.GetString("m_locatorsPage.Error"));
             this.m_locatorsPage.Font = null;
-            this.m_errorProvider.SetIconAlignment(this.m_locatorsPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_locatorsPage.IconAlignment"))));
-            this.m_errorProvider.SetIconPadding(this.m_locatorsPage, ((int)(resources.GetObject("m_locatorsPage.IconPadding"))));
             this.m_locatorsPage.Name = "m_locatorsPage";
             this.m_locatorsPage.UseVisualStyleBackColor = true;
             // 
@@ -306,10 +305,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             this.m_trendSettingsPage.Controls.Add(this.m_trendPeriodLabel);
             this.m_trendSettingsPage.Controls.Add(this.m_aggregateTypeLabel);
             this.m_trendSettingsPage.Controls.Add(this.m_trendColumnCheck);
-            this.m_errorProvider.SetError(this.m_trendSettingsPage, resources.GetString("m_trendSettingsPage.Error"));
             this.m_trendSettingsPage.Font = null;
-            this.m_errorProvider.SetIconAlignment(this.m_trendSettingsPage, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_trendSettingsPage.IconAlignment"))));
-            this.m_errorProvider.SetIconPadding(this.m_trendSettingsPage, ((int)(resources.GetObject("m_trendSettingsPage.IconPadding"))));
             this.m_trendSettingsPage.Name = "m_trendSettingsPage";
             this.m_trendSettingsPage.UseVisualStyleBackColor = true;
             // 

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
+using Ralvatix.Tools.Parameters;
 using Xunit;
 
 namespace Ralvatix.Tests.DataSources
@@ -47,6 +50,35 @@ namespace Ralvatix.Tests.DataSources
             string message;
             Assert.False(((Ralvatix.Tools.DataSources.Design.DataSourceDescriptorSheet)sheet).Validate(out message));
             Assert.Equal("The data source has no columns.", message);
+        }
+
+        [Fact]
+        public void AddColumnButtonOpensTheColumnEditor()
+        {
+            // As the presentation's data sources editor shows the sheet (019's AddDataSourcePage); the column editor's
+            // tab pages had error provider settings, and Mono's error provider adds its window to their TabControl.
+            var descriptors = new DataSourceDescriptorsCollection(new List<DataSourceDescriptor>());
+            DataSourceDescriptor descriptor = AggregateTableWizard().Activate("Table4", descriptors);
+            var sheet = DataSourceDescriptorWizard.GetEditor(descriptor);
+            sheet.DataSourceDescriptor = descriptor;
+            sheet.ParameterDescriptors = new ParameterDescriptorsCollection(new List<IParameterDescriptor>());
+            sheet.DataSourceDescriptors = descriptors;
+            bool opened = false;
+            UiThread.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    form.Controls.Add(sheet.CreateEditor());
+                    form.Show();
+                    var bar = (ToolStrip)ModalDriver.Find(form, "ToolBar");
+                    ModalDriver.Run(() => bar.Items[0].PerformClick(), ModalDriver.On("ColumnEditorDialog", dialog =>
+                    {
+                        opened = dialog.Visible;
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }));
+                }
+            });
+            Assert.True(opened);
         }
 
         [Fact]
