@@ -142,7 +142,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.VerifyIntoWindow(folder)));
 
-            Assert.Equal("shown=True groups=Item1.Tank trouble=Trouble tag type not found: NoType", Describe(facts, "shown", "groups", "trouble"));
+            Assert.Equal("shown=True groups=Item1.Tank trouble=The type of tag NoType was not found.", Describe(facts, "shown", "groups", "trouble"));
         }
 
         [Fact]
