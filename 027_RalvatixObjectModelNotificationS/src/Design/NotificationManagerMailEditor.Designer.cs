@@ -79,6 +79,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
             // 
             // _bindingSource
             // 
+            this._bindingSource.DataSource = typeof(EmailNotificationSettingsDataGridViewEditor);
             this._bindingSource.AddingNew += new AddingNewEventHandler(this.OnBindingSource_AddingNew);
             this._bindingSource.ListChanged += new ListChangedEventHandler(this.OnBindingSource_ListChanged);
             // 

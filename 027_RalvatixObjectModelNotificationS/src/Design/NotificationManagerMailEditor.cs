@@ -204,6 +204,10 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
         {
             if (e.RowIndex < 0 || e.RowIndex >= _dataGridView_settings.Rows.Count || _dataGridView_settings.Rows[e.RowIndex].IsNewRow) return;
 
+            // Mono's BindingSource raises no ItemChanged when the grid writes a bound item's
+            // property, so a value typed into a row marks the sheet dirty here.
+            IsDirty = true;
+
             // Only checking a box clears the others, so at most one row stays default. Unchecking
             // leaves no default. The cleared cells re-enter this handler with false and stop here.
             if (e.ColumnIndex == _column_isDefault.Index && (bool)_dataGridView_settings[e.ColumnIndex, e.RowIndex].Value)

@@ -54,6 +54,9 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			_dataGridView.AutoGenerateColumns = false;
 
 			_columnEdit.CellTemplate = new DataGridViewEditingCell();
+			// Mono's BindingSource raises no ItemChanged when the grid writes a bound item's
+			// property, so a name typed into a row marks the sheet dirty here.
+			_dataGridView.CellValueChanged += delegate { IsDirty = true; };
 
 			Dock = DockStyle.Fill;
 		}
@@ -410,6 +413,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			// 
 			// _bindingSource
 			// 
+			this._bindingSource.DataSource = typeof(SMTPServerSettings);
 			this._bindingSource.AddingNew += new System.ComponentModel.AddingNewEventHandler(this.OnBindingSource_AddingNew);
 			this._bindingSource.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.OnBindingSource_ListChanged);
 			// 

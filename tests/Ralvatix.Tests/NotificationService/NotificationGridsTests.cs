@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel.NotificationService;
+using Ralvatix.ObjectModel.NotificationService.Design;
+using Ralvatix.ObjectModel.NotificationService.Email;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.NotificationService
+{
+    /// <summary>
+    /// The grids of the "Notifications" node's editors (SMTP servers, e-mail settings sets): a name typed into a row's
+    /// cell, the cell left, OK, the project saved and reopened.
+    /// </summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class NotificationGridsTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "notifygrid-" + Guid.NewGuid().ToString("N"));
+
+        public NotificationGridsTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ServerNameTypedInTheGridIsKeptAfterSaveAndReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationGridsRunner>(runner => runner.Run(folder, "TypeServerName"));
+
+            Assert.Equal("Mail1 Mail1", facts["afterOk"] + " " + facts["reopened"]);
+        }
+
+        [Fact]
+        public void SettingsSetNamedInTheManagersEmailGridIsKeptAfterSaveAndReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationGridsRunner>(runner => runner.Run(folder, "TypeSettingsName"));
+
+            Assert.Equal("none", facts["error"]);
+            Assert.Equal("Ops Ops", facts["afterOk"] + " " + facts["reopened"]);
+        }
+    }
+
+    public class NotificationGridsRunner : NotificationHostRunner
+    {
+        private void TypeServerName(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).SMTPServers.Add(new SMTPServerSettings("Srv") { SmtpServerName = "mail.local" });
+            ViewController controller = ViewController.GetViewController(item.GetService(typeof(NotificationManager)));
+            UiThread.Run(() => ModalDriver.Run(() => controller.DoVerb(new Guid("34E3E9F0-AA52-4c17-897E-78846A0D7E1A")),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    var editor = (SmtpServersEditor)ModalDriver.Find(dialog, "SmtpServersEditor");
+                    var grid = ModalDriver.Field<DataGridView>(editor, "_dataGridView");
+                    // The user types into the server's name cell and leaves the cell.
+                    grid.CurrentCell = grid[0, 0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "Mail1";
+                    grid.NotifyCurrentCellDirty(true);
+                    grid.EndEdit();
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_btnOk"));
+                })));
+            Fact("afterOk", string.Join(",", ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).SMTPServers.Cast<ISMTPServerSettings>().Select(s => s.Name)));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var email = (IEmailNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(IEmailNotificationService));
+            Fact("reopened", string.Join(",", email.SMTPServers.Cast<ISMTPServerSettings>().Select(s => s.Name)));
+        }
+
+        private void TypeSettingsName(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ViewController controller = ViewController.GetViewController(item.GetService(typeof(NotificationManager)));
+            controller.DoVerb(new Guid("138CC2D6-B5D1-492f-ADBF-22A66D2EBE02"));
+            string error = "none";
+            UiThread.Run(() => ModalDriver.Run(() => controller.DoVerb(new Guid("{40CAF739-C3D0-40dd-911D-FE153BFFDA71}")),
+                ModalDriver.On<PropertySheetsDialog>(dialog =>
+                {
+                    // The user picks the e-mail page in the dialog's tree (the SMS page is shown first).
+                    TreeView tree = dialog.PropertySheetContainerControl.PropertySheetTree;
+                    tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Last();
+                    var grid = ModalDriver.Field<DataGridView>(ModalDriver.Find(dialog, "NotificationManagerMailEditor"), "_dataGridView_settings");
+                    ModalDriver.PumpUntil(() => grid.Rows.Count == 2);
+                    try
+                    {
+                        // The user types a name into the set's name cell and leaves the cell.
+                        grid.CurrentCell = grid[0, 0];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "Ops";
+                        grid.NotifyCurrentCellDirty(true);
+                        grid.EndEdit();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e.GetType().Name + ": " + e.Message;
+                    }
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                }),
+                ModalDriver.Answer(DialogResult.Yes)));
+            Fact("error", error);
+            Fact("afterOk", string.Join(",", ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var email = (IEmailNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(IEmailNotificationService));
+            Fact("reopened", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+        }
+    }
+}
