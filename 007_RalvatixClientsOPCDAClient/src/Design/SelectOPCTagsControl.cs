@@ -514,22 +514,29 @@ namespace Ralvatix.Clients.OPCDAClient.Design
         private void OnTagsListViewClick(object sender, EventArgs e)
         {
             ListViewHitTestInfo hitTest = m_tagsListView.HitTest(m_tagsListView.PointToClient(Control.MousePosition));
+            // Only a click on the check image changes the selection. A click elsewhere on the
+            // row only selects the row.
             if (hitTest.Location == ListViewHitTestLocations.StateImage && hitTest.Item != null)
-            {
-                ListViewItem listViewItem = hitTest.Item;
-                Item item = (Item)listViewItem.Tag;
-                // Only a click on the check image changes the selection. A click elsewhere on the
-                // row only selects the row.
-                if (item.IsSelected)
-                    RemoveFromSelected(item);
-                else
-                    AddToSelected(item);
-                // Only the clicked row is redrawn, because the other rows in the tag list have not
-                // changed.
-                m_tagsListView.Invalidate(listViewItem.Bounds);
-                UpdateSelectedTagsListViewSize();
-                m_selectedTagsDataGridView.Invalidate();
-            }
+                OnTagsListViewItemCheck(sender, new ItemCheckEventArgs(hitTest.Item.Index, CheckState.Checked, CheckState.Unchecked));
+        }
+
+        /// <summary>
+        /// Mono's list view raises ItemCheck, and no Click, for a click on the check image, and
+        /// ItemCheck for a double click on the row.
+        /// </summary>
+        private void OnTagsListViewItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            ListViewItem listViewItem = m_tagsListView.Items[e.Index];
+            Item item = (Item)listViewItem.Tag;
+            if (item.IsSelected)
+                RemoveFromSelected(item);
+            else
+                AddToSelected(item);
+            // Only the clicked row is redrawn, because the other rows in the tag list have not
+            // changed.
+            m_tagsListView.Invalidate(listViewItem.Bounds);
+            UpdateSelectedTagsListViewSize();
+            m_selectedTagsDataGridView.Invalidate();
         }
 
         private void OnBranchesTreeViewAfterSelect(object sender, TreeViewEventArgs e)
@@ -579,6 +586,10 @@ namespace Ralvatix.Clients.OPCDAClient.Design
 
         private void OnSelectedTagsDataGridViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
+            // Mono raises UserAddedRow whenever the current cell enters the new-entry row (the grid's
+            // creation too), so the new entry is made when editing begins in that row.
+            if (e.RowIndex == m_selectedTags.Count)
+                OnSelectedTagsDataGridViewUserAddedRow(sender, null);
             if (e.RowIndex < m_selectedTags.Count)
             {
                 if (e.ColumnIndex == 2)
@@ -1535,6 +1546,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             this.m_tagsListView.VirtualMode = true;
             this.m_tagsListView.RetrieveVirtualItem += new System.Windows.Forms.RetrieveVirtualItemEventHandler(this.OnTagsListViewRetrieveVirtualItem);
             this.m_tagsListView.Click += new System.EventHandler(this.OnTagsListViewClick);
+            this.m_tagsListView.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.OnTagsListViewItemCheck);
             // 
             // m_nameColumnHeader
             // 
@@ -1663,7 +1675,6 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             this.m_selectedTagsDataGridView.VirtualMode = true;
             this.m_selectedTagsDataGridView.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.OnSelectedTagsDataGridViewUserDeletingRow);
             this.m_selectedTagsDataGridView.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.OnSelectedTagsDataGridViewCellBeginEdit);
-            this.m_selectedTagsDataGridView.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnSelectedTagsDataGridViewUserAddedRow);
             this.m_selectedTagsDataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnSelectedTagsDataGridViewCellValueNeeded);
             this.m_selectedTagsDataGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnSelectedTagsDataGridViewCellValidating);
             this.m_selectedTagsDataGridView.DefaultValuesNeeded += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnSelectedTagsDataGridViewDefaultValuesNeeded);
