@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.SCADA.Core.Desktops;
+using Ralvatix.SCADA.Core.Desktops.Design;
+using Ralvatix.SCADA.Devenv;
+using Ralvatix.Tools.ViewControllers;
+using Xunit;
+
+namespace Ralvatix.Tests.Programs
+{
+    /// <summary>047's desktop editor as DevEnv opens it: the desktop's default verb.</summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class DesktopEditorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "desktop-" + Guid.NewGuid().ToString("N"));
+
+        public DesktopEditorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void DesktopsDefaultVerbOpensItsEditor_TheRegionMenuAddsARegion_YesToTheCloseQuestionSavesIt()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.AddRegion(folder)));
+
+            Assert.Equal("regionsBefore=1 regionsAfter=2 outline=Desktop(Splitter(Region,Region)) boxes=1 saved=2", DevEnvTests.Describe(facts, "regionsBefore", "regionsAfter", "outline", "boxes", "saved"));
+        }
+    }
+
+    public class DesktopEditorRunner : DevEnvHostRunner
+    {
+        private static int Leaves(DesktopRegion region) => region.FirstRegion == null ? 1 : Leaves(region.FirstRegion) + Leaves(region.SecondRegion);
+
+        private static string Outline(TreeNodeCollection nodes) =>
+            string.Join(",", nodes.Cast<TreeNode>().Select(node => node.Text + (node.Nodes.Count == 0 ? "" : "(" + Outline(node.Nodes) + ")")));
+
+        public string[] AddRegion(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var desktop = new Desktop("D1", Guid.NewGuid());
+                ((DesktopManager)item.GetService(typeof(DesktopManager))).Desktops.Add(desktop);
+                Project.Instance.Save();
+                ViewController controller = ViewController.GetViewController(desktop);
+                controller.DoVerb(controller.DefaultVerb);
+                var editor = Application.OpenForms.OfType<DesktopRegionEditorForm>().Single();
+                Func<Control[]> regions = () => AllControls(editor).Where(control => control.GetType().Name == "DesktopRegionEditorControl").ToArray();
+                Fact("regionsBefore", regions().Length);
+                // A right click on the region opens its menu (the shell's context menu); its "Add vertical splitter" entry is clicked.
+                Control region = regions()[0];
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(region, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 10, 10, 0) });
+                var menu = ModalDriver.Field<TD.SandBar.MenuBarItem>(region, "m_contextMenu");
+                TD.SandBar.MenuButtonItem add = menu.Items.Cast<TD.SandBar.MenuButtonItem>().First(i => i.Text == "Add vertical splitter");
+                ((ToolStripItem)typeof(TD.SandBar.ToolbarItemBase).GetProperty("HostItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(add)).PerformClick();
+                Fact("regionsAfter", regions().Length);
+                Form outline = Application.OpenForms.Cast<Form>().First(form => form.GetType().Name == "DesktopEditorOutlineForm");
+                Fact("outline", Outline(AllControls(outline).OfType<TreeView>().Single().Nodes));
+                // Closing the changed desktop asks whether to apply its regions: Yes writes them into the desktop.
+                Fact("boxes", ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes)));
+                Fact("saved", Leaves(desktop.RootRegion));
+                Project.Instance.Save();
+            });
+        }
+    }
+}
