@@ -59,6 +59,8 @@ namespace Ralvatix.Tests.OPCDAConnector
         private static void Click(ListView list, int x, int y, bool twice)
         {
             var items = (Control)typeof(ListView).GetField("item_control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+            // The pointer stands where the click is, as for a user's click: the picker's Click handler hit-tests the mouse position.
+            Cursor.Position = items.PointToScreen(new System.Drawing.Point(x, y));
             // WM_LBUTTONDOWN, WM_LBUTTONUP, then WM_LBUTTONDBLCLK, WM_LBUTTONUP for the second press of a double click.
             foreach (int message in twice ? new[] { 0x201, 0x202, 0x203, 0x202 } : new[] { 0x201, 0x202 })
             {
