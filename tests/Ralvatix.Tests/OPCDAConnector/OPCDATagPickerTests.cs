@@ -60,6 +60,7 @@ namespace Ralvatix.Tests.OPCDAConnector
         {
             var items = (Control)typeof(ListView).GetField("item_control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
             // The pointer stands where the click is, as for a user's click: the picker's Click handler hit-tests the mouse position.
+            var pointer = Cursor.Position;
             Cursor.Position = items.PointToScreen(new System.Drawing.Point(x, y));
             // WM_LBUTTONDOWN, WM_LBUTTONUP, then WM_LBUTTONDBLCLK, WM_LBUTTONUP for the second press of a double click.
             foreach (int message in twice ? new[] { 0x201, 0x202, 0x203, 0x202 } : new[] { 0x201, 0x202 })
@@ -67,6 +68,7 @@ namespace Ralvatix.Tests.OPCDAConnector
                 Message m = Message.Create(items.Handle, message, (IntPtr)(message == 0x202 ? 0 : 1), (IntPtr)((y << 16) | x));
                 items.WindowTarget.OnMessage(ref m);
             }
+            Cursor.Position = pointer;
         }
 
         // Job 4 with the mouse: in the Plant.Boiler branch the first item's check image is clicked and the second item
