@@ -29,7 +29,7 @@ namespace Ralvatix.ObjectModel.Wizards
         {
             ITaggedObject owner = node.StoredObject;
             using (AddNewItemDialog dialog = new AddNewItemDialog(new AddNewTagDescriptorHelper(owner), PeekStyle.PeekBoth,
-                WizardBase.GetWizards(NewTagDescriptorWizard.WizardCategory), owner.TagDescriptors, typeof(TagDescriptorTypeTreeNode), "tags"))
+                WizardBase.GetWizards(NewTagDescriptorWizard.WizardCategory), owner.TagDescriptors, typeof(TagManaging.TagDescriptorType), "tags"))
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {

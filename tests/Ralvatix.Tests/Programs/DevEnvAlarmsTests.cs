@@ -38,7 +38,16 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmsRunner>(runner => runner.NewTagType(folder)));
 
-            Assert.Equal("types=Level editor=True", DevEnvTests.Describe(facts, "types", "editor"));
+            Assert.Equal("types=Level editor=True layout=Fill Fill 150", DevEnvTests.Describe(facts, "types", "editor", "layout"));
+        }
+
+        [Fact]
+        public void TagDialogsLibraryTabListsTheLibrarysTagTypes_OkAddsATagOfTheChosenType()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmsRunner>(runner => runner.TagFromLibraryType(folder)));
+
+            Assert.Equal("listed=1 tags=Level:Level", DevEnvTests.Describe(facts, "listed", "tags"));
         }
 
         [Fact]
@@ -138,6 +147,43 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>An object's tag dialog (its tags list's create verb), Library tab, the library's Tag types: the list shows the library's type; picked, Ok adds a tag of that type.</summary>
+        public string[] TagFromLibraryType(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var types = library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode;
+                new NewSimpleTagDescriptorTypeWizard().Activate("Level", types);
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var tank = (ITaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+                ModalDriver.Run(() => AddNewTagDescriptorHelper.Create(tank), ModalDriver.On<AddNewItemDialog>(dialog =>
+                {
+                    ModalDriver.Field<System.Windows.Forms.TabControl>(dialog, "m_tabControl").SelectedTab = ModalDriver.Field<System.Windows.Forms.TabPage>(dialog, "m_libraryItemTabPage");
+                    var browser = ModalDriver.Field<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(ModalDriver.Field<object>(dialog, "m_newLibraryControl"), "m_librariesViewerControl");
+                    System.Windows.Forms.Application.DoEvents();
+                    browser.SelectNode(types);
+                    System.Windows.Forms.Application.DoEvents();
+                    var grid = AllControls(ModalDriver.Field<System.Windows.Forms.Control>(browser, "m_collectionEditor")).OfType<System.Windows.Forms.DataGridView>().First();
+                    Fact("listed", grid.RowCount);
+                    if (grid.RowCount > 0)
+                    {
+                        // The user's click on the type's row.
+                        var cell = grid.GetCellDisplayRectangle(grid.ColumnCount - 1, 0, false);
+                        var click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, cell.X + 5, cell.Y + cell.Height / 2, 0);
+                        foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                            typeof(System.Windows.Forms.DataGridView).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { click });
+                    }
+                    ModalDriver.Click(ModalDriver.Field<System.Windows.Forms.Button>(dialog, "m_OKButton"));
+                }));
+                Fact("tags", string.Join(",", tank.StoredObject.TagDescriptors.Cast<TagDescriptor>().Select(tag => tag.Name + ":" + ((ObjectTreeNode)tag.TagDescriptorType.Owner).Name)));
+                Project.Instance.Save();
+            });
+        }
+
         /// <summary>Tag types / Create / New tag / Simple tag in a library: the wizard adds the type and opens its editor (its default verb).</summary>
         public string[] NewTagType(string folder)
         {
@@ -151,6 +197,9 @@ namespace Ralvatix.Tests.Programs
                 Fact("types", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
                 var type = root.Nodes.Cast<TagDescriptorTypeTreeNode>().Select(node => node.StoredObject).FirstOrDefault();
                 Fact("editor", type != null && Shell.Instance.GetWnd(type) != null);
+                // Its editor fills the window: the page selector on the left, the page beside it.
+                var split = AllControls((System.Windows.Forms.Control)Shell.Instance.GetWnd(type).Editor).OfType<System.Windows.Forms.SplitContainer>().First();
+                Fact("layout", split.Dock + " " + split.Panel1.Controls[0].Dock + " " + split.SplitterDistance);
                 Project.Instance.Save();
             });
         }
