@@ -179,6 +179,8 @@ namespace Ralvatix.ObjectModel
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectHolderTreeNode), new Trees.Design.TaggedObjectHolderTreeNodeTreeNodeActions());
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectPrimaryTreeNode), new Trees.Design.TaggedObjectTreeNodeActions());
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObjectLibraryTreeNode), new Trees.Design.TaggedObjectLibraryTreeNodeTreeNodeActions());
+			// The lookup goes through the type provider, which names an object's node by the type of the object it holds.
+			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TaggedObject), new Trees.Design.TaggedObjectTreeNodeActions());
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(TagDescriptorTypeTreeNode), new Trees.Design.TagDescriptorTypeTreeNodeTreeNodeActions());
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ScriptDescriptorTypeTreeNode), new Trees.Design.ScriptDescriptorTypeTreeNodeTreeNodeActions());
 			Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions.RegisterActions(typeof(ScriptDescriptorType), new Trees.Design.ScriptDescriptorTypeTreeNodeActions());

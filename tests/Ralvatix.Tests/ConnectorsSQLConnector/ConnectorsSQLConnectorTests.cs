@@ -472,12 +472,12 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Fact("edited", edited + "/" + ((ObjectTreeNode)locator.Find(connectorNode)).Name);
         }
 
-        // A data group is an item of its connector's list in the browser: the connector is opened in the tree (another
-        // group shown selected), then the group's row is clicked.
+        // A data group is an item of its connector's list in the browser: the connector is selected in the tree, then the
+        // group's row is clicked.
         private static void PickInList(Form form, ObjectTreeNode group)
         {
             var browser = Find<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(form, "m_projectViewerControl");
-            browser.SelectedNode = group.Parent.Nodes.Cast<ObjectTreeNode>().First(node => node != group);
+            browser.SelectedNode = group.Parent;
             DataGridView grid = Find<DataGridView>(browser, null);
             int row = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => Equals(c.FormattedValue, group.Name))).Index;
             System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(1, row, false);

@@ -32,6 +32,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void FirstExporterAddedToAnObjectShowsInTheProjectTree_AfterReopeningItsPlusOpensItsChildren()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvExportersRunner>(runner => runner.ObjectChildrenInTree(folder)));
+
+            Assert.Equal("added=Obj1:Csv1 reopened=Obj1:Csv1", DevEnvTests.Describe(facts, "added", "reopened"));
+        }
+
+        [Fact]
         public void CsvExporterOfAnObjectWritesItsFileWhenItsMakeValueIsSetInPlay()
         {
             IDictionary<string, string> facts = null;
@@ -54,6 +63,18 @@ namespace Ralvatix.Tests.Programs
                 foreach (AssemblyInitializerAttribute attribute in assembly.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
                     ((Ralvatix.Tools.IInitializable)assembly.CreateInstance(attribute.FactoryType)).Initialize();
             }
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(All(node.Nodes)));
+        }
+
+        /// <summary>The object's nodes of the project window's tree, each with its children's names.</summary>
+        private static string ObjectNodes()
+        {
+            var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+            return string.Join(",", All(tree.Nodes).Where(node => node.Text == "Obj1").Select(node => node.Text + ":" + string.Join("|", node.Nodes.Cast<TreeNode>().Select(child => child.Text))));
         }
 
         /// <summary>A CSV exporter added under an object by its wizard over the pen T.Value/G (interval technique, 1-minute step,
@@ -131,6 +152,38 @@ namespace Ralvatix.Tests.Programs
                 Fact("makeAfter", access.GetValue("SourceSetup", "Make").AsBoolean);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Project.Instance.Save();
+            });
+        }
+
+        /// <summary>Expands the project window's tree down to the objects' nodes, as their "+" does.</summary>
+        private static void ExpandAll()
+        {
+            var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+            for (int level = 0; level < 4; level++)
+                All(tree.Nodes).ToList().ForEach(node => node.Expand());
+        }
+
+        /// <summary>An object, then a CSV exporter added under it by its wizard (as the object's Create / New object dialog does);
+        /// the project saved and opened again, the object's node expanded as its "+" does.</summary>
+        public string[] ObjectChildrenInTree(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService");
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var obj = ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", TaggedObject.Create());
+                ExpandAll();
+                Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards("NewTaggedObjectWizard").OfType<Ralvatix.ObjectModel.Wizards.NewTaggedObjectWizard>()
+                    .First(wizard => wizard.GetType().Name == "CsvExporterWizard").AddItem("Csv1", obj);
+                Fact("added", ObjectNodes());
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId);
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                ExpandAll();
+                Fact("reopened", ObjectNodes());
             });
         }
     }
