@@ -776,6 +776,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
             {
                 return false;
             }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                return false;
+            }
             if (!IsFormatSupported(dataObject))
                 return false;
 

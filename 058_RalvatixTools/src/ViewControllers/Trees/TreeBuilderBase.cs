@@ -1012,6 +1012,10 @@ namespace Ralvatix.Tools.ViewControllers.Trees
             {
                 return false;
             }
+            catch(System.Runtime.Serialization.SerializationException)
+            {
+                return false;
+            }
 
             if (!IsFormatSupported(data))
             {
