@@ -224,8 +224,8 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 
 		/// <summary>
 		/// A host that offers its own IToolboxService answers first. Otherwise the chosen tool is
-		/// returned once and the selection falls back to the pointer; the pointer or no selection
-		/// gives null.
+		/// returned until the designer reports it used (Mono's designer asks twice for one drop), when
+		/// the selection falls back to the pointer; the pointer or no selection gives null.
 		/// </summary>
 		public ToolboxItem GetSelectedToolboxItem(IDesignerHost host)
 		{
@@ -241,9 +241,7 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			{
 				return null;
 			}
-			ToolboxItem theSelectedTool = (ToolboxItem)m_toolsList.Items[m_toolsList.SelectedIndex];
-			m_toolsList.SelectedIndex = 0;
-			return theSelectedTool;
+			return (ToolboxItem)m_toolsList.Items[m_toolsList.SelectedIndex];
 		}
 
 		public ToolboxItem GetSelectedToolboxItem()
@@ -286,6 +284,7 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 
 		public void SelectedToolboxItemUsed()
 		{
+			m_toolsList.SelectedIndex = 0;
 		}
 
 		public CategoryNameCollection CategoryNames
