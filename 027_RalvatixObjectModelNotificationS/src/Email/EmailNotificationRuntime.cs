@@ -375,7 +375,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			//
 			if (String.IsNullOrEmpty(settings.SmtpLogin))
 			{
-				smtpClient.UseDefaultCredentials = true;
+				// What UseDefaultCredentials = true sets; Mono's setter throws "Default credentials are not supported".
+				smtpClient.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
 			}
 			else
 			{
