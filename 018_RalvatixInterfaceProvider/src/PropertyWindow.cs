@@ -110,6 +110,8 @@ namespace Ralvatix.InterfaceProvider
             _refreshTimer.Tick += OnRefreshTimer;
             _refreshAfterSelectObjectTimer.Interval = 100;
             _refreshAfterSelectObjectTimer.Tick += Editor_AfterSelect;
+            // The window is made on first use, often after an editor became active: it takes that editor as EditorChanged would.
+            EditorManager_AfterEditorChanged(this, null);
         }
         #region ITransactionManager Members
 

@@ -90,6 +90,16 @@ namespace Ralvatix.Tools.PropertyGridCustomize
             get { return m_property; }
         }
 
+        /// <summary>
+        /// A type descriptor, or an object the inner descriptor does not belong to, stands for the owner. Mono's grid
+        /// hands every property of a collection wrapper the owner of the first one (it keeps that owner in place of
+        /// the selected object), so the item's own properties reach the item.
+        /// </summary>
+        private bool IsForOwner(object component)
+        {
+            return component is ICustomTypeDescriptor || !m_property.ComponentType.IsInstanceOfType(component);
+        }
+
         public override Type ComponentType
         {
             get
@@ -293,7 +303,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
                 // When the grid passes an ICustomTypeDescriptor, the real target is the owner.
                 // Every per-component method here applies the same redirect so the inner
                 // descriptor always sees the owner.
-                if (component is ICustomTypeDescriptor)
+                if (IsForOwner(component))
                 {
                     m_property.AddValueChanged(m_owner, handler);
                 }
@@ -312,7 +322,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
         {
             if (m_property != null)
             {
-                if (component is ICustomTypeDescriptor)
+                if (IsForOwner(component))
                 {
                     return m_property.CanResetValue(m_owner);
                 }
@@ -325,7 +335,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
         {
             if (m_property != null)
             {
-                if (instance is ICustomTypeDescriptor)
+                if (IsForOwner(instance))
                 {
                     return m_property.GetChildProperties(m_owner, filter);
                 }
@@ -360,7 +370,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
                 // shows an empty value, while other exception types still propagate.
                 try
                 {
-                    if (component is ICustomTypeDescriptor)
+                    if (IsForOwner(component))
                     {
                         return m_property.GetValue(m_owner);
                     }
@@ -389,7 +399,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
         {
             if (m_property != null)
             {
-                if (component is ICustomTypeDescriptor)
+                if (IsForOwner(component))
                 {
                     m_property.RemoveValueChanged(m_owner, handler);
                 }
@@ -415,7 +425,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
             }
             if (m_property != null)
             {
-                if (component is ICustomTypeDescriptor)
+                if (IsForOwner(component))
                 {
                     m_property.ResetValue(m_owner);
                 }
@@ -454,7 +464,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
                     // block, including conversion, the set or the handler, is logged and
                     // cancelled, and it is never rethrown to the grid.
                     PropertyGridTransactionManager.Transaction(m_property.DisplayName);
-                    if (component is ICustomTypeDescriptor)
+                    if (IsForOwner(component))
                     {
                         m_property.SetValue(m_owner, newValue);
                     }
@@ -484,7 +494,7 @@ namespace Ralvatix.Tools.PropertyGridCustomize
         {
             if (m_property != null && component != null)
             {
-                if (component is ICustomTypeDescriptor)
+                if (IsForOwner(component))
                 {
                     return m_property.ShouldSerializeValue(m_owner);
                 }
