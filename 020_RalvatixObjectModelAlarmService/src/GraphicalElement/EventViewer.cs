@@ -997,8 +997,9 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
 
     private void RuntimeModeStopped()
     {
-      // This assumes RuntimeModeStarted ran before, because m_eventsSource is null until then.
-      m_eventsSource.Dispose();
+      // The editor puts a scheme back in design mode when it closes, also one that never ran:
+      // then m_eventsSource is still null.
+      m_eventsSource?.Dispose();
       ClearTable();
     }
 
