@@ -450,8 +450,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 try
                 {
                     // A failed save is logged and ignored so closing or switching a tab never
-                    // throws.
-                    config.Save();
+                    // throws. The section is written whole: Mono drops an entry's key that equals
+                    // the parent level's (the same file when both user levels map to it), and the
+                    // next save then meets two key-less entries ("Duplicate element in collection").
+                    config.Save(ConfigurationSaveMode.Full);
                 }
                 catch (Exception e)
                 {
