@@ -127,7 +127,7 @@ namespace TD.SandBar
 					toolBar.Renderer = m_manager.Renderer;
 				}
 				// The first toolbar added is the top line; later ones go below it.
-				toolBar.SendToBack();
+				toolBar.BringToFront();
 			}
 		}
 
