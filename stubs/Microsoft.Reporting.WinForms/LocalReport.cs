@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.Reporting.WinForms (LocalReport, ReportDataSource, ReportParameter, Warning,
 // CreateStreamCallback). A plain renderer: it keeps the report definition (RDL), the data sources and the
-// parameters, and renders the report name, the parameter values and each data source's rows as text lines
+// parameters, and renders the report name, the parameter values, the text boxes' values (as written, expressions
+// unevaluated) and each data source's rows as text lines
 // on pages of the size the device info asks for, as PDF, Excel (SpreadsheetML), XML or an image per page
 // (PNG, JPEG, TIFF, GIF, BMP; EMF as a metafile of text records). The RDL layout itself is not laid out.
 using System;
@@ -236,6 +237,18 @@ namespace Microsoft.Reporting.WinForms
             foreach (ReportParameter parameter in m_parameters)
             {
                 lines.Add(parameter.Name + " = " + string.Join(", ", new List<string>(parameter.Values).ToArray()));
+            }
+            try
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(m_definition);
+                foreach (XmlNode value in document.SelectNodes("//*[local-name()='Textbox']//*[local-name()='Value']"))
+                {
+                    lines.Add(value.InnerText);
+                }
+            }
+            catch (XmlException)
+            {
             }
             foreach (ReportDataSource source in m_dataSources)
             {
