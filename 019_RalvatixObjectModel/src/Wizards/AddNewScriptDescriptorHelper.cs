@@ -28,7 +28,7 @@ namespace Ralvatix.ObjectModel.Wizards
         public static void Create(ITaggedObject owner)
         {
             using (AddNewItemDialog dialog = new AddNewItemDialog(new AddNewScriptDescriptorHelper(owner), PeekStyle.PeekBoth,
-                WizardBase.GetWizards(NewScriptDescriptorWizard.WizardCategory), owner.ScriptDescriptors, typeof(ScriptDescriptorTypeTreeNode), "taggedobjectscripts"))
+                WizardBase.GetWizards(NewScriptDescriptorWizard.WizardCategory), owner.ScriptDescriptors, typeof(ScriptManaging.ScriptDescriptorType), "taggedobjectscripts"))
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {

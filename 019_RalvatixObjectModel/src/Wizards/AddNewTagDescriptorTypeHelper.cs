@@ -28,7 +28,7 @@ namespace Ralvatix.ObjectModel.Wizards
         public static void Create(TagDescriptorTypeTreeNode parentNode)
         {
             using (AddNewItemDialog dialog = new AddNewItemDialog(new AddNewTagDescriptorTypeHelper(parentNode), PeekStyle.PeekBoth,
-                WizardBase.GetWizards(NewTagDescriptorTypeWizard.WizardCategory), parentNode.Nodes, typeof(TagDescriptorTypeTreeNode), "tags"))
+                WizardBase.GetWizards(NewTagDescriptorTypeWizard.WizardCategory), parentNode.Nodes, typeof(TagManaging.TagDescriptorType), "tags"))
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {

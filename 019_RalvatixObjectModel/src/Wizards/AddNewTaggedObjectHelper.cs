@@ -28,7 +28,7 @@ namespace Ralvatix.ObjectModel.Wizards
         public static void Create(ObjectTreeNode parentNode)
         {
             using (AddNewItemDialog dialog = new AddNewItemDialog(new AddNewTaggedObjectHelper(parentNode), PeekStyle.PeekBoth,
-                WizardBase.GetWizards(NewTaggedObjectWizard.WizardCategory), parentNode.Nodes, typeof(TaggedObjectLibraryTreeNode), "taggedobjects"))
+                WizardBase.GetWizards(NewTaggedObjectWizard.WizardCategory), parentNode.Nodes, typeof(TaggedObject), "taggedobjects"))
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                 {
