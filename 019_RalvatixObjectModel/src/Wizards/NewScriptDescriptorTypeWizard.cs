@@ -97,7 +97,7 @@ namespace Ralvatix.ObjectModel.Wizards
       var item = AddItem(name, parentNode) as ScriptDescriptorType;
 
       // The default verb opens the new type for editing right after creation.
-      using (var viewController = ViewController.GetViewController(item))
+      using (var viewController = ViewController.GetViewController(item.Owner))
       {
         if (viewController != null)
         {

@@ -55,8 +55,7 @@ namespace Ralvatix.Tests.Programs
                 var parts = library.GetTreeByTreeId(TaggedObjectLibraryTree.TreeId).RootNode;
                 parts.AddTaggedObject("Pump", TaggedObject.Create());
                 var scripts = library.GetTreeByTreeId(ScriptDescriptorTypeTree.TreeId).RootNode;
-                // The wizard's own add (its Activate then opens the editor with the type in place of its node).
-                new NewScriptDescriptorTypeWizard().AddItem("Calc", scripts);
+                new NewScriptDescriptorTypeWizard().Activate("Calc", scripts);
                 var types = (TagDescriptorTypeTreeNode)library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode;
                 new NewSimpleTagDescriptorTypeWizard().Activate("Level", types);
                 var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
