@@ -50,22 +50,6 @@ namespace Ralvatix.Tests.Programs
             public override void WriteLine(string message) { Text += message + "\n"; }
         }
 
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
-        }
-
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds); DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
-                Application.DoEvents();
-        }
-
         /// <summary>
         /// The project node, View / Properties, the object Tank (its tags list), the project node and Tank again, then File / Exit:
         /// each change of the list's filter saves its columns' settings (the test's host maps both user levels to one file).

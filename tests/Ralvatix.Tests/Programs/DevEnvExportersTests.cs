@@ -52,19 +52,6 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvExportersRunner : DevEnvHostRunner
     {
-        /// <summary>Loads plug-ins of DevEnv's host configuration after the start, running their initializers as ApplicationHost does.</summary>
-        private static void PlugIn(params string[] names)
-        {
-            FieldInfo vital = typeof(HostConfiguration).GetField("_vitalAssemblies", BindingFlags.NonPublic | BindingFlags.Instance);
-            vital.SetValue(HostConfiguration.Instance, ((string[])vital.GetValue(HostConfiguration.Instance)).Concat(names).ToArray());
-            foreach (string name in names)
-            {
-                Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"));
-                foreach (AssemblyInitializerAttribute attribute in assembly.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
-                    ((Ralvatix.Tools.IInitializable)assembly.CreateInstance(attribute.FactoryType)).Initialize();
-            }
-        }
-
         private static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(All(node.Nodes)));

@@ -57,35 +57,6 @@ namespace Ralvatix.Tests.Programs
     {
         private readonly List<string> m_boxes = new List<string>();
 
-        /// <summary>Loads plug-ins of DevEnv's host configuration after the start, running their initializers as ApplicationHost does.</summary>
-        private static void PlugIn(params string[] names)
-        {
-            FieldInfo vital = typeof(HostConfiguration).GetField("_vitalAssemblies", BindingFlags.NonPublic | BindingFlags.Instance);
-            vital.SetValue(HostConfiguration.Instance, ((string[])vital.GetValue(HostConfiguration.Instance)).Concat(names).ToArray());
-            foreach (string name in names)
-            {
-                Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"));
-                foreach (AssemblyInitializerAttribute attribute in assembly.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
-                    ((Ralvatix.Tools.IInitializable)assembly.CreateInstance(attribute.FactoryType)).Initialize();
-            }
-        }
-
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
-        }
-
-        private static void Pump(int milliseconds)
-        {
-            for (DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds); DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
-                Application.DoEvents();
-        }
-
         /// <summary>Runs <paramref name="work"/> while every modal box met is noted (its texts) and closed.</summary>
         private void NotingBoxes(Action work)
         {

@@ -163,6 +163,35 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvHostRunner : HostRunner
     {
+        /// <summary>Loads plug-ins of DevEnv's host configuration after the start, running their initializers as ApplicationHost does.</summary>
+        protected static void PlugIn(params string[] names)
+        {
+            var vital = typeof(HostConfiguration).GetField("_vitalAssemblies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            vital.SetValue(HostConfiguration.Instance, ((string[])vital.GetValue(HostConfiguration.Instance)).Concat(names).ToArray());
+            foreach (string name in names)
+            {
+                var assembly = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"));
+                foreach (AssemblyInitializerAttribute attribute in assembly.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
+                    ((Ralvatix.Tools.IInitializable)assembly.CreateInstance(attribute.FactoryType)).Initialize();
+            }
+        }
+
+        protected static IEnumerable<System.Windows.Forms.TreeNode> AllNodes(System.Windows.Forms.TreeNodeCollection nodes)
+        {
+            foreach (System.Windows.Forms.TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (System.Windows.Forms.TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        protected static void Pump(int milliseconds)
+        {
+            for (DateTime end = DateTime.UtcNow.AddMilliseconds(milliseconds); DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
+                System.Windows.Forms.Application.DoEvents();
+        }
+
         internal static bool StartDevEnv(string folder)
         {
             string config = Path.Combine(folder, "DevEnv.config");

@@ -44,19 +44,6 @@ namespace Ralvatix.Tests.Programs
     {
         private const System.Reflection.BindingFlags Internal = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 
-        /// <summary>Loads plug-ins of DevEnv's host configuration after the start, running their initializers as ApplicationHost does.</summary>
-        private static void PlugIn(params string[] names)
-        {
-            var vital = typeof(HostConfiguration).GetField("_vitalAssemblies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            vital.SetValue(HostConfiguration.Instance, ((string[])vital.GetValue(HostConfiguration.Instance)).Concat(names).ToArray());
-            foreach (string name in names)
-            {
-                var assembly = System.Reflection.Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"));
-                foreach (AssemblyInitializerAttribute attribute in assembly.GetCustomAttributes(typeof(AssemblyInitializerAttribute), false))
-                    ((Ralvatix.Tools.IInitializable)assembly.CreateInstance(attribute.FactoryType)).Initialize();
-            }
-        }
-
         private static void Pump(Func<bool> done)
         {
             for (DateTime end = DateTime.UtcNow.AddSeconds(8); !done() && DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))

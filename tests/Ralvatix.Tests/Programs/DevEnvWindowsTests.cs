@@ -71,16 +71,6 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
     {
-        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in AllNodes(node.Nodes))
-                    yield return child;
-            }
-        }
-
         /// <summary>A field of a DevEnv window class's single instance (the classes are internal).</summary>
         private static object Field(string type, string field)
         {
