@@ -216,17 +216,24 @@ namespace Microsoft.Reporting.WinForms
                 {
                     return DisplayName;
                 }
-                try
-                {
-                    XmlDocument document = new XmlDocument();
-                    document.LoadXml(m_definition);
-                    XmlNode name = document.SelectSingleNode("//*[local-name()='Report']/@Name");
-                    return name != null ? name.Value : "Report";
-                }
-                catch (XmlException)
-                {
-                    return "Report";
-                }
+                XmlDocument document = ParseDefinition();
+                XmlNode name = document != null ? document.SelectSingleNode("//*[local-name()='Report']/@Name") : null;
+                return name != null ? name.Value : "Report";
+            }
+        }
+
+        /// <summary>The report definition as XML, or null where it is not well-formed.</summary>
+        private XmlDocument ParseDefinition()
+        {
+            try
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(m_definition);
+                return document;
+            }
+            catch (XmlException)
+            {
+                return null;
             }
         }
 
@@ -238,17 +245,13 @@ namespace Microsoft.Reporting.WinForms
             {
                 lines.Add(parameter.Name + " = " + string.Join(", ", new List<string>(parameter.Values).ToArray()));
             }
-            try
+            XmlDocument definition = ParseDefinition();
+            if (definition != null)
             {
-                XmlDocument document = new XmlDocument();
-                document.LoadXml(m_definition);
-                foreach (XmlNode value in document.SelectNodes("//*[local-name()='Textbox']//*[local-name()='Value']"))
+                foreach (XmlNode value in definition.SelectNodes("//*[local-name()='Textbox']//*[local-name()='Value']"))
                 {
                     lines.Add(value.InnerText);
                 }
-            }
-            catch (XmlException)
-            {
             }
             foreach (ReportDataSource source in m_dataSources)
             {
