@@ -46,7 +46,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvExportersRunner>(runner => runner.MakeInPlay(folder)));
 
-            Assert.Equal("editor=True files=1:.csv values=6;5;4 makeAfter=False", DevEnvTests.Describe(facts, "editor", "files", "values", "makeAfter"));
+            Assert.Equal("dirty=True editor=True files=1:.csv values=6;5;4 makeAfter=False", DevEnvTests.Describe(facts, "dirty", "editor", "files", "values", "makeAfter"));
         }
     }
 
@@ -64,8 +64,9 @@ namespace Ralvatix.Tests.Programs
             return string.Join(",", All(tree.Nodes).Where(node => node.Text == "Obj1").Select(node => node.Text + ":" + string.Join("|", node.Nodes.Cast<TreeNode>().Select(child => child.Text))));
         }
 
-        /// <summary>A CSV exporter added under an object by its wizard over the pen T.Value/G (interval technique, 1-minute step,
-        /// 3 rows, the newest first); in Play, 4, 5, 6 appended half a minute apart, then the exporter's SourceSetup tag opened from its Tags list
+        /// <summary>A CSV exporter added under an object by its wizard, its pen added in the property window (Pens "...", Add) and
+        /// bound to T.Value/G in the pen's binding wizard (Source "..."; interval technique, 1-minute step, 3 rows, the newest first);
+        /// in Play, 4, 5, 6 appended half a minute apart, then the exporter's SourceSetup tag opened from its Tags list
         /// (the tag's default verb) and True typed into the value of Make.</summary>
         public string[] MakeInPlay(string folder)
         {
@@ -100,12 +101,29 @@ namespace Ralvatix.Tests.Programs
                 exporter.FetchingTechnique = Ralvatix.ObjectModel.HistoricalService.Export.ExporterFetchingTechnique.Interval;
                 exporter.FetchStepUnit = Ralvatix.Tools.DateTimeTools.DateTimeUnit.Minute;
                 exporter.MaxFetchRowCount = 3;
-                exporter.Pens.Add(new Ralvatix.ObjectModel.HistoricalService.Export.ExporterPenInfo(exporter.Pens)
-                {
-                    Source = new Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding.PenSourceInfo(
-                        new Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding.BindingToAttribute(
-                            Ralvatix.ObjectModel.Binding.AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", exporterNode, Ralvatix.Tools.Binding.PathType.Absolute), "G"))
-                });
+                var binding = new Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding.BindingToAttribute(
+                    Ralvatix.ObjectModel.Binding.AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", exporterNode, Ralvatix.Tools.Binding.PathType.Absolute), "G");
+                ExpandAll();
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                ProjectWindow().Activate();
+                tree.Focus();
+                tree.SelectedNode = All(tree.Nodes).First(treeNode => treeNode.Text == "Csv1");
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewPROPERTYCommandId);
+                Pump(1000);
+                ModalDriver.Run(() => Edit(Shell.Instance.PropertyWindow.PropertyGrid, "Pens"),
+                    ModalDriver.On("ConcreteCollectionForm", form =>
+                    {
+                        ModalDriver.Field<Button>(form, "doAdd").PerformClick();
+                        form.BeginInvoke(new Action(() => Edit(AllControls(form).OfType<PropertyGrid>().First(), "Source")));
+                    }),
+                    ModalDriver.On("TrendSourceBindingForm", form =>
+                    {
+                        object attributeEditor = ModalDriver.Field<object[]>(form, "m_editors")[0];
+                        attributeEditor.GetType().GetProperty("Binding").SetValue(attributeEditor, binding, null);
+                        form.DialogResult = DialogResult.OK;
+                    }),
+                    ModalDriver.OnTop("ConcreteCollectionForm", form => ModalDriver.Click(ModalDriver.Field<Button>(form, "doClose"))));
+                Fact("dirty", exporter.IsDirty);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
                 DateTime now = DateTime.UtcNow;
@@ -140,6 +158,19 @@ namespace Ralvatix.Tests.Programs
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Project.Instance.Save();
             });
+        }
+
+        /// <summary>Runs the editor of a property grid's row, as its "..." button does.</summary>
+        private static void Edit(PropertyGrid grid, string property)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            Func<GridItem, IEnumerable<GridItem>> rows = null;
+            rows = item => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(rows));
+            GridItem row = rows(root).First(item => item.PropertyDescriptor != null && item.PropertyDescriptor.Name == property);
+            Control view = AllControls(grid).First(control => control.GetType().Name == "PropertyGridView");
+            row.GetType().GetMethod("EditValue").Invoke(row, new object[] { view });
         }
 
         /// <summary>Expands the project window's tree down to the objects' nodes, as their "+" does.</summary>
