@@ -6,6 +6,7 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
@@ -303,6 +304,34 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             var info = new SerializationInfo(typeof(Ralvatix.GraphicEngine.Primitives.Image), new FormatterConverter());
             library.GetObjectData(info, new StreamingContext());
             Assert.StartsWith("%ImageLibrary%", info.GetString("FilePath"));
+        }
+
+        // The text primitives' Text category (text, font, colour…) stands in a categorized property grid:
+        // Mono's grid drops a category holding a row of the category's own name.
+        [Fact]
+        public void TextPrimitivesShowTheirTextCategoryInACategorizedPropertyGrid()
+        {
+            var categories = new List<string>();
+            UiThread.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var grid = new PropertyGrid { Dock = DockStyle.Fill };
+                    form.Controls.Add(grid);
+                    form.Show();
+                    foreach (object primitive in new object[] { new TextString(), new RtfText() })
+                    {
+                        grid.SelectedObject = primitive;
+                        GridItem root = grid.SelectedGridItem;
+                        while (root.Parent != null)
+                            root = root.Parent;
+                        GridItem text = root.GridItems.Cast<GridItem>().FirstOrDefault(category => category.Label == "Text");
+                        categories.Add(text == null ? "none" : text.GridItems.Count.ToString());
+                    }
+                }
+            });
+
+            Assert.Equal(new[] { "2", "6" }, categories);
         }
 
         // Job 5: the interval factor is offered on the grid only for the Factor interval type, and the text wraps at
