@@ -52,16 +52,11 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvExportersRunner : DevEnvHostRunner
     {
-        private static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
-        {
-            return nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(All(node.Nodes)));
-        }
-
         /// <summary>The object's nodes of the project window's tree, each with its children's names.</summary>
         private static string ObjectNodes()
         {
             var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
-            return string.Join(",", All(tree.Nodes).Where(node => node.Text == "Obj1").Select(node => node.Text + ":" + string.Join("|", node.Nodes.Cast<TreeNode>().Select(child => child.Text))));
+            return string.Join(",", AllNodes(tree.Nodes).Where(node => node.Text == "Obj1").Select(node => node.Text + ":" + string.Join("|", node.Nodes.Cast<TreeNode>().Select(child => child.Text))));
         }
 
         /// <summary>A CSV exporter added under an object by its wizard, its pen added in the property window (Pens "...", Add) and
@@ -107,7 +102,7 @@ namespace Ralvatix.Tests.Programs
                 var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
                 ProjectWindow().Activate();
                 tree.Focus();
-                tree.SelectedNode = All(tree.Nodes).First(treeNode => treeNode.Text == "Csv1");
+                tree.SelectedNode = AllNodes(tree.Nodes).First(treeNode => treeNode.Text == "Csv1");
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewPROPERTYCommandId);
                 Pump(1000);
                 ModalDriver.Run(() => Edit(Shell.Instance.PropertyWindow.PropertyGrid, "Pens"),
@@ -178,7 +173,7 @@ namespace Ralvatix.Tests.Programs
         {
             var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
             for (int level = 0; level < 4; level++)
-                All(tree.Nodes).ToList().ForEach(node => node.Expand());
+                AllNodes(tree.Nodes).ToList().ForEach(node => node.Expand());
         }
 
         /// <summary>An object, then a CSV exporter added under it by its wizard (as the object's Create / New object dialog does);
