@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 	/// </summary>
 	[Serializable()]
 	[ValidParent(typeof(TaggedObject))]
-	public abstract class Notification : ProjectItemBoundObject, INotification, IScriptModuleClient, IConditionChangedCallback
+	public abstract class Notification : ProjectItemBoundObject, INotification, IScriptModuleClient, IConditionChangedCallback, ICustomSerializable
 	{
 		#region Constants
 		private const int Version = 2;	

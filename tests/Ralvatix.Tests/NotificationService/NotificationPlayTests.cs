@@ -4,11 +4,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
 using Ralvatix.ObjectModel.NotificationService.Email;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tests.ReportingCore;
+using Ralvatix.Tools;
 using Xunit;
 
 namespace Ralvatix.Tests.NotificationService
@@ -35,6 +39,25 @@ namespace Ralvatix.Tests.NotificationService
             IDictionary<string, string> facts = HostRunner.InDomain<NotificationPlayRunner>(runner => runner.Run(folder, "NoLogin"));
 
             Assert.Equal("none True", facts["play"] + " " + facts["delivered"]);
+        }
+
+        /// <summary>An object's e-mail notification survives the project's Save and a new Open (the save once failed and broke the item's file).</summary>
+        [Fact]
+        public void ObjectsEmailNotificationSurvivesSaveAndReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ObjectNotificationRunner>(runner => runner.Run(folder, "ObjectNotificationSaveReopen", "Ralvatix.ObjectModel.NotificationService"));
+
+            Assert.Equal("none", facts["saved"]);
+            Assert.Equal("NotificationEmail:Mail1:Ops", facts["reopened"]);
+        }
+
+        [Fact]
+        public void ObjectsEmailNotificationMailsItsRecipientWhenTheConditionBecomesActiveInPlay()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ObjectNotificationRunner>(runner => runner.Run(folder, "ObjectNotificationInPlay", "Ralvatix.ObjectModel.NotificationService"));
+
+            Assert.Equal("True", facts["active"]);
+            Assert.Equal("True", facts["delivered"]);
         }
     }
 
@@ -69,6 +92,73 @@ namespace Ralvatix.Tests.NotificationService
                         delivered = sink.Messages.Any(m => m.Contains("ops@example.com"));
                 }
                 Fact("delivered", delivered);
+            }
+        }
+    }
+
+    /// <summary>Runs the object's e-mail notification with its conditions' scripts compiled, as the runtime does.</summary>
+    public class ObjectNotificationRunner : Ralvatix.Tests.ObjectModel.RuntimeRunner
+    {
+        /// <summary>An object "Tank" with a level alarm whose e-mail notification "Mail1" mails the set "Ops": one recipient, through "Srv" on this machine.</summary>
+        private static TaggedObjectHolderTreeNode AddTankMailingOps(string file, int port)
+        {
+            Project.Create(file);
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv") { SmtpServerName = "127.0.0.1", SmtpServerPort = port, FromAddress = "scada@example.com" });
+            var settings = new EmailNotificationSettings("Ops") { SMTPServerName = "Srv" };
+            settings.Recipients.Add(new EmailNotificationRecipient("Operator") { eMail = "operator@example.com" });
+            email.Settings.Add(settings);
+            TaggedObjectHolderTreeNode tank = AddLevelTank(library, item);
+            var notification = new NotificationEmail("Mail1", tank.StoredObject);
+            tank.StoredObject.Notifications.Add(notification);
+            notification.EmailSettings = new List<string> { "Ops" };
+            return tank;
+        }
+
+        private void ObjectNotificationSaveReopen(string file)
+        {
+            AddTankMailingOps(file, 25);
+            string saved = "none";
+            try
+            {
+                Project.Instance.Save();
+            }
+            catch (Exception e)
+            {
+                saved = e.GetType().Name + ": " + e.Message;
+            }
+            Fact("saved", saved);
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var tank = (ITaggedObjectTreeNode)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single(item => item.Name == "Item1")
+                .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Tank"];
+            Fact("reopened", string.Join(",", tank.StoredObject.Notifications.OfType<NotificationEmail>()
+                .Select(notification => notification.GetType().Name + ":" + notification.Name + ":" + string.Join("|", notification.EmailSettings))));
+        }
+
+        private void ObjectNotificationInPlay(string file)
+        {
+            using (var sink = new SmtpSink())
+            {
+                TaggedObjectHolderTreeNode tank = AddTankMailingOps(file, sink.Port);
+                Project.Instance.IsDesignMode = false;
+                tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+                tank.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+                var watch = Stopwatch.StartNew();
+                bool delivered = false;
+                while (!delivered && watch.Elapsed < TimeSpan.FromSeconds(15))
+                {
+                    Thread.Sleep(100);
+                    lock (sink.Messages)
+                        delivered = sink.Messages.Any(m => m.Contains("operator@example.com"));
+                }
+                Fact("active", tank.ConditionsAccess.GetCondition("T1", "Level").Active);
+                Fact("delivered", delivered);
+                Project.Instance.IsDesignMode = true;
             }
         }
     }

@@ -201,10 +201,11 @@ namespace Ralvatix.Tests.ObjectModel
             "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces"
         };
 
-        public string[] Run(string folder, string scenario)
+        /// <summary>Starts the host with the alarm service and the <paramref name="plugins"/> named, and runs the scenario.</summary>
+        public string[] Run(string folder, string scenario, params string[] plugins)
         {
             // As in the runtime's config, the assemblies that scripts use are vital: condition and tag scripts are compiled against them.
-            StartHost(folder, "ObjectModel", ScriptAssemblies.Select(name => name + "\" vital=\"true").Concat(new[] { "Ralvatix.ObjectModel.AlarmService" }).ToArray());
+            StartHost(folder, "ObjectModel", ScriptAssemblies.Select(name => name + "\" vital=\"true").Concat(new[] { "Ralvatix.ObjectModel.AlarmService" }).Concat(plugins).ToArray());
             // Scripts find the product's assemblies beside the program or in the local settings folder; under the
             // test runner the program is the runner, so they are put there (as in SCADACoreTests).
             string settings = HostConfiguration.Instance.LocalSettingsPath;
