@@ -50,6 +50,15 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("none", facts["error"]);
             Assert.Equal("Ops Ops", facts["afterOk"] + " " + facts["reopened"]);
         }
+
+        [Fact]
+        public void RecipientTypedInTheEmailSettingsGridIsKeptAfterSaveAndReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationGridsRunner>(runner => runner.Run(folder, "TypeRecipient"));
+
+            Assert.Equal("False", facts["refused"]);
+            Assert.Equal("Operator:operator@example.com Operator:operator@example.com", facts["afterOk"] + " " + facts["reopened"]);
+        }
     }
 
     public class NotificationGridsRunner : NotificationHostRunner
@@ -121,6 +130,43 @@ namespace Ralvatix.Tests.NotificationService
             Project.Open(file);
             var email = (IEmailNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(IEmailNotificationService));
             Fact("reopened", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+        }
+
+        private void TypeRecipient(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var settings = new EmailNotificationSettings("Ops");
+            ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).Settings.Add(settings);
+            int steps = 0;
+            UiThread.Run(() => steps = ModalDriver.Run(() => ViewController.GetViewController(settings).DoVerb(new Guid("A7F2829D-E9E2-4a2b-87FC-C0DB82EA8583")),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    var editor = (EmailNotificationSettingsEditor)ModalDriver.Find(dialog, "EmailNotificationSettingsEditor");
+                    ModalDriver.Field<ToolStripButton>(editor, "_button_add").PerformClick();
+                    var grid = ModalDriver.Field<DataGridView>(editor, "_dataGridView_recipients");
+                    // The user types the new row's name and address, leaving each cell.
+                    foreach (var typed in new[] { "Operator", "operator@example.com" }.Select((text, column) => new { text, column }))
+                    {
+                        grid.CurrentCell = grid[typed.column, 0];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = typed.text;
+                        grid.NotifyCurrentCellDirty(true);
+                        grid.EndEdit();
+                    }
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_btnOk"));
+                }),
+                // The "data not correct" box, had the editor refused the row.
+                ModalDriver.Answer(DialogResult.OK)));
+            Fact("refused", steps == 2);
+            Func<IEmailNotificationSettings, string> recipients = set => string.Join(",", set.Recipients.Select(r => r.Name + ":" + r.eMail));
+            Fact("afterOk", recipients(settings));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var email = (IEmailNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(IEmailNotificationService));
+            Fact("reopened", recipients(email.Settings.Cast<IEmailNotificationSettings>().Single()));
         }
     }
 }
