@@ -32,6 +32,17 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
             base.InitializePrototype();
         }
 
+        /// <summary>
+        /// The settings' own name, shown in the Name column of the manager's list.
+        /// </summary>
+        public override string Name
+        {
+            get
+            {
+                return ((EmailNotificationSettings)ModelItem).Name;
+            }
+        }
+
         public override Guid DefaultVerb
         {
             get

@@ -25,6 +25,17 @@ namespace Ralvatix.ObjectModel.NotificationService.ViewControllers
         }
         #endregion
 
+        /// <summary>
+        /// The settings' own name, shown in the Name column of the manager's list.
+        /// </summary>
+        public override string Name
+        {
+            get
+            {
+                return ((NotificationService.Sms.SMSNotificationSettings)ModelItem).Name;
+            }
+        }
+
         #region IControlWindowProvider
         public override Guid DefaultVerb
         {

@@ -48,6 +48,7 @@ namespace Ralvatix.Tests.NotificationService
 
             Assert.Equal("SMS notification settings", facts["smsSettings"]);
             Assert.Equal("E-mail notification settings", facts["emailSettings"]);
+            Assert.Equal("SMS notification settings|E-mail notification settings", facts["listNames"]);
             Assert.Equal("SMTP server", facts["servers"]);
         }
 
@@ -148,6 +149,13 @@ namespace Ralvatix.Tests.NotificationService
             controller.DoVerb(new Guid("138CC2D6-B5D1-492f-ADBF-22A66D2EBE02"));
             Fact("smsSettings", string.Join(",", sms.Settings.Cast<ISmsNotificationSettings>().Select(s => s.Name)));
             Fact("emailSettings", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+            // The Name column of the manager's two lists, as the list fills a cell (no columns are registered for them).
+            Fact("listNames", string.Join("|", new object[] { sms.Settings.First(), email.Settings.First() }.Select(settings =>
+            {
+                var cell = new DataGridViewCellValueEventArgs(1, 0);
+                new Ralvatix.Tools.SortFilterSelect.DefaultDescriptorType().LoadPropertyValue(cell, "Name", ViewController.GetViewController(settings));
+                return cell.Value;
+            })));
 
             EditWithOk<SmtpServersEditor>(controller, new Guid("34E3E9F0-AA52-4c17-897E-78846A0D7E1A"),
                 editor => ModalDriver.Field<ToolStripButton>(editor, "_button_add").PerformClick());
