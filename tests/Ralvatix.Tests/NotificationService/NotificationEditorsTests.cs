@@ -82,6 +82,16 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("mail.plant.local", facts["host"]);
         }
 
+        /// <summary>OK with a port that is no number: only the editor's own check answers, and nothing is applied.</summary>
+        [Fact]
+        public void SmtpServerEditorsOkWithAPortThatIsNoNumberAnswersWithItsOwnCheckAndAppliesNothing()
+        {
+            IDictionary<string, string> facts = Run("BadPort");
+
+            Assert.Contains("SMTP server settings server port not correct", facts["box"]);
+            Assert.Equal("mail.local", facts["host"]);
+        }
+
         [Fact]
         public void EmailSettingsEditorPicksTheServerAndAddsARecipient()
         {
@@ -292,6 +302,29 @@ namespace Ralvatix.Tests.NotificationService
             EditWithOk<SmtpServerInfoEditor>(ViewController.GetViewController(server), new Guid("325C0336-19D1-4609-B20B-436310DA2E40"),
                 editor => ModalDriver.Field<TextBox>(editor, "_textBoxSmtpServerName").Text = "mail.plant.local");
             Fact("baudRate", device.BaudRate);
+            Fact("host", server.SmtpServerName);
+        }
+
+        private void BadPort(string file)
+        {
+            LocalProjectItem item = CreateItem(file);
+            var server = new SMTPServerSettings("Srv") { SmtpServerName = "mail.local" };
+            ((IEmailNotificationService)item.GetService(typeof(IEmailNotificationService))).SMTPServers.Add(server);
+            UiThread.Run(() => ModalDriver.Run(() => ViewController.GetViewController(server).DoVerb(new Guid("325C0336-19D1-4609-B20B-436310DA2E40")),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    var editor = (SmtpServerInfoEditor)ModalDriver.Find(dialog, "SmtpServerInfoEditor");
+                    ModalDriver.Field<TextBox>(editor, "_textBoxSmtpServerName").Text = "mail.plant.local";
+                    ModalDriver.Field<TextBox>(editor, "_textBoxSmtpServerPort").Text = "abc";
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_btnOk"));
+                }),
+                // The first box that answers, then the dialog is left with Cancel.
+                ModalDriver.On("MessageBoxForm", box =>
+                {
+                    Fact("box", box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box));
+                    box.DialogResult = DialogResult.OK;
+                }),
+                ModalDriver.OnTop("PropertySheetSimpleDialog", dialog => dialog.DialogResult = DialogResult.Cancel)));
             Fact("host", server.SmtpServerName);
         }
 

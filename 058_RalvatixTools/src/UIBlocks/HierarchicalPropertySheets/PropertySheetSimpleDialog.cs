@@ -109,10 +109,13 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 
                 MessageBox.Show( messages.ToString(), HostConfiguration.Instance.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1,
                                  UIUtilities.CreateMessageBoxOptions(sender) );
-
-				// Overrides the OK button's DialogResult so the form stays open and the user can
-				// correct the data.
-				DialogResult = DialogResult.None;
+			}
+			else
+			{
+				// The form closes, and its closing applies the sheet, only once the sheet is valid:
+				// the button sets no DialogResult itself, as Mono raises FormClosing as soon as it is
+				// set, before this check.
+				DialogResult = DialogResult.OK;
 			}
 		}
 
@@ -253,7 +256,6 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 
 			// m_btnOk
 			resources.ApplyResources( m_btnOk, "m_btnOk" );
-			m_btnOk.DialogResult = DialogResult.OK;
 			m_btnOk.Name = "m_btnOk";
 			m_btnOk.UseVisualStyleBackColor = true;
 			m_btnOk.Click += OnButtonOk_Click;
