@@ -111,6 +111,8 @@ namespace Ralvatix.ObjectModel
 			RemoteProjectItem.AddCustomServiceFactory(new RemoteAlarmConditionServicesFactory());
 			RemoteProjectItem.AddCustomServiceFactory(new RemoteDataSourceServiceFactory());
 			RemoteProjectItem.AddCustomServiceFactory(new RemoteDataSourceUpdateTimerFactory());
+			Locator.RegisterFindValidContextStrategy(typeof(LocalProjectItem), typeof(ObjectTreeNode), new FindValidContextFromProjectItemToObjectTreeNodeStrategy());
+			Locator.RegisterFindValidContextStrategy(typeof(RemoteProjectItem), typeof(ObjectTreeNode), new FindValidContextFromProjectItemToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(TaggedObject), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(TaggedObjectRuntime), typeof(ObjectTreeNode), new FindValidContextFromTaggedObjectRuntimeToObjectTreeNodeStrategy());
 			Locator.RegisterFindValidContextStrategy(typeof(TagDescriptor), typeof(ObjectTreeNode), new FindValidContextFromTagDescriptorToObjectTreeNodeStrategy());

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.SCADA.Core.Desktops;
 using Ralvatix.SCADA.Core.Desktops.Design;
@@ -36,6 +37,16 @@ namespace Ralvatix.Tests.Programs
             UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.AddRegion(folder)));
 
             Assert.Equal("regionsBefore=1 regionsAfter=2 outline=Desktop(Splitter(Region,Region)) boxes=1 saved=2", DevEnvTests.Describe(facts, "regionsBefore", "regionsAfter", "outline", "boxes", "saved"));
+        }
+
+        /// <summary>Issue 90: a scheme dropped on the region from the project tree; Yes on closing; a new start finds it.</summary>
+        [Fact]
+        public void SchemeDroppedOnARegionIsKeptSavedAndFoundOnReopening()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.DropScheme(folder)));
+
+            Assert.Equal("chosen=S1 kept=S1|Relative reopened=S1", DevEnvTests.Describe(facts, "chosen", "kept", "reopened"));
         }
     }
 
@@ -75,6 +86,46 @@ namespace Ralvatix.Tests.Programs
                 Fact("boxes", ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes)));
                 Fact("saved", Leaves(desktop.RootRegion));
                 Project.Instance.Save();
+            });
+        }
+
+        private static string SchemeOf(Desktop desktop) =>
+            desktop.RootRegion.Locator?.Find(desktop.ProjectItem) is Ralvatix.ObjectModel.PresentationManaging.IPresentation scheme ? scheme.Name : "none";
+
+        public string[] DropScheme(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var owner = TaggedObject.Create();
+                item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj1", owner);
+                object scheme = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(wizard => wizard.GetType().Name == "NewMnemoschemeWizard").AddItem("S1", owner);
+                var desktop = new Desktop("D1", Guid.NewGuid());
+                ((DesktopManager)item.GetService(typeof(DesktopManager))).Desktops.Add(desktop);
+                Project.Instance.Save();
+                ViewController controller = ViewController.GetViewController(desktop);
+                controller.DoVerb(controller.DefaultVerb);
+                var editor = Application.OpenForms.OfType<DesktopRegionEditorForm>().Single();
+                Control region = AllControls(editor).Single(control => control.GetType().Name == "DesktopRegionEditorControl");
+                // The scheme dragged from the project tree and dropped on the region.
+                var dragged = new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection();
+                dragged.Add((Ralvatix.Tools.ViewControllers.Trees.IClipboardBoundObject)scheme);
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(region, new object[]
+                    { new DragEventArgs(Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectFactory.Pack(dragged), 0, 10, 10, DragDropEffects.Link, DragDropEffects.Link) });
+                var chosen = (Ralvatix.ObjectModel.Binding.PresentationLocator)region.GetType().GetProperty("PresentationLocator").GetValue(region);
+                Fact("chosen", chosen?.Find(item) is Ralvatix.ObjectModel.PresentationManaging.IPresentation found ? found.Name : "none");
+                ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes));
+                Fact("kept", SchemeOf(desktop) + "|" + desktop.RootRegion.Locator?.PathType);
+                Project.Instance.Save();
+            }, file =>
+            {
+                Project.Open(file);
+                IProjectItem item = Project.Instance.ProjectItems.Cast<IProjectItem>().Single(i => i.Name == "Item1");
+                Fact("reopened", SchemeOf(((DesktopManager)item.GetService(typeof(DesktopManager))).Desktops.ToArray().Single()));
+                Project.Instance.Dispose();
             });
         }
     }

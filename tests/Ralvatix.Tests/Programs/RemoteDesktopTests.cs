@@ -62,7 +62,7 @@ namespace Ralvatix.Tests.Programs
         }
     }
 
-    /// <summary>The served project with a desktop D1 for everybody showing the scheme S1, made in design mode.</summary>
+    /// <summary>The served project with a desktop D1 for everybody showing the scheme S1 as the desktop editor puts it there, made in design mode.</summary>
     internal class DesktopServedRunner : ServedProject.Runner
     {
         public void ServeWithDesktop(string folder, int port)
@@ -75,7 +75,7 @@ namespace Ralvatix.Tests.Programs
             var manager = (DesktopManager)item.GetService(typeof(DesktopManager));
             manager.Desktops.Add(desktop);
             manager.DefaultDesktop = desktop;
-            desktop.RootRegion = new DesktopRegion { Locator = PresentationLocator.Create(owner.Presentations["S1"], item, Ralvatix.Tools.Binding.PathType.Absolute) };
+            desktop.RootRegion = new DesktopRegion { Locator = PresentationLocator.Create(owner.Presentations["S1"], item, Ralvatix.Tools.Binding.PathType.Relative) };
             Project.Instance.IsDesignMode = false;
         }
     }
