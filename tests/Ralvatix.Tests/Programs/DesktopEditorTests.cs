@@ -39,12 +39,12 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("regionsBefore=1 regionsAfter=2 outline=Desktop(Splitter(Region,Region)) boxes=1 saved=2", DevEnvTests.Describe(facts, "regionsBefore", "regionsAfter", "outline", "boxes", "saved"));
         }
 
-        /// <summary>Issue 90: a scheme dropped on the region from the project tree; Yes on closing; a new start finds it.</summary>
+        /// <summary>Issue 90: the region's link, the scheme picked in the chooser (its object in the tree, the scheme in the list), Ok; Yes on closing; a new start finds it.</summary>
         [Fact]
-        public void SchemeDroppedOnARegionIsKeptSavedAndFoundOnReopening()
+        public void SchemeChosenForARegionIsKeptSavedAndFoundOnReopening()
         {
             IDictionary<string, string> facts = null;
-            UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.DropScheme(folder)));
+            UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.ChooseScheme(folder)));
 
             Assert.Equal("chosen=S1 kept=S1|Relative reopened=S1", DevEnvTests.Describe(facts, "chosen", "kept", "reopened"));
         }
@@ -92,7 +92,7 @@ namespace Ralvatix.Tests.Programs
         private static string SchemeOf(Desktop desktop) =>
             desktop.RootRegion.Locator?.Find(desktop.ProjectItem) is Ralvatix.ObjectModel.PresentationManaging.IPresentation scheme ? scheme.Name : "none";
 
-        public string[] DropScheme(string folder)
+        public string[] ChooseScheme(string folder)
         {
             return RunInMainFrame(folder, file =>
             {
@@ -110,11 +110,21 @@ namespace Ralvatix.Tests.Programs
                 controller.DoVerb(controller.DefaultVerb);
                 var editor = Application.OpenForms.OfType<DesktopRegionEditorForm>().Single();
                 Control region = AllControls(editor).Single(control => control.GetType().Name == "DesktopRegionEditorControl");
-                // The scheme dragged from the project tree and dropped on the region.
-                var dragged = new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection();
-                dragged.Add((Ralvatix.Tools.ViewControllers.Trees.IClipboardBoundObject)scheme);
-                typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(region, new object[]
-                    { new DragEventArgs(Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectFactory.Pack(dragged), 0, 10, 10, DragDropEffects.Link, DragDropEffects.Link) });
+                // "Click here to select a presentation": in the chooser's project tree Objects > Obj1, its one view S1 in the list, Ok.
+                ModalDriver.Run(() => region.GetType().GetMethod("OnSetPresentationLocatorLink", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(region, new object[] { null, new LinkLabelLinkClickedEventArgs(null, MouseButtons.Left) }),
+                    ModalDriver.On<Ralvatix.ObjectModel.Trees.Design.PeekProjectElementForm>(form =>
+                    {
+                        var browser = ModalDriver.Field<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(form, "m_projectViewerControl");
+                        TreeView tree = AllControls(browser).OfType<TreeView>().Single();
+                        tree.ExpandAll();
+                        tree.SelectedNode = AllNodes(tree.Nodes).First(node => node.Text == "Obj1");
+                        var list = ModalDriver.Field<Control>(browser, "m_collectionEditor");
+                        var grid = (DataGridView)list.GetType().GetProperty("Grid").GetValue(list);
+                        grid.Focus();
+                        grid.CurrentCell = grid.Rows[0].Cells[0];
+                        ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
+                    }));
                 var chosen = (Ralvatix.ObjectModel.Binding.PresentationLocator)region.GetType().GetProperty("PresentationLocator").GetValue(region);
                 Fact("chosen", chosen?.Find(item) is Ralvatix.ObjectModel.PresentationManaging.IPresentation found ? found.Name : "none");
                 ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes));
