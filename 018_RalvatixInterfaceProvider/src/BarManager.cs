@@ -84,7 +84,9 @@ namespace Ralvatix.InterfaceProvider {
             // The default bars; a customization file loaded later replaces them.
             if (_mainMenu.Items.Count == 0 && _toolBars.Count == 1) {
                 foreach (GroupCommand group in Shared.CommandGroups.Values) {
-                    MenuBarItem root = (MenuBarItem)AddMenuItem(_mainMenu, NodeType.RootMenu, group.Name, Guid.Empty);
+                    // Groups of one name (the program's View and the scheme editor's zoom group) share one menu.
+                    MenuBarItem root = FindRootMenu(group.Name)
+                        ?? (MenuBarItem)AddMenuItem(_mainMenu, NodeType.RootMenu, group.Name, Guid.Empty);
                     ToolBar bar = null;
                     foreach (Command command in group) {
                         if (command.IsMenuItem)
@@ -406,6 +408,14 @@ namespace Ralvatix.InterfaceProvider {
             foreach (ToolBar bar in _toolBars) {
                 if (bar.Guid == id)
                     return bar;
+            }
+            return null;
+        }
+
+        private MenuBarItem FindRootMenu(string text) {
+            foreach (ToolbarItemBase item in _mainMenu.Items) {
+                if (item is MenuBarItem && item.Text == text)
+                    return (MenuBarItem)item;
             }
             return null;
         }

@@ -65,8 +65,8 @@ namespace Ralvatix.SCADA.Devenv.Views
 		}
 
 		/// <summary>
-		/// Returns true and shows the first window of the type when any listed window is closed;
-		/// returns false for an unknown type or an empty list.
+		/// Returns true and shows the first window of the type when any listed window is closed,
+		/// or brings the open one to the front; returns false for an unknown type or an empty list.
 		/// </summary>
 		protected static bool ShowExistWindow(Type _currentType)
 		{
@@ -81,6 +81,8 @@ namespace Ralvatix.SCADA.Devenv.Views
 						return true;
 					}
 				}
+				_activeWindowsTable[_currentType][0].Activate();
+				return true;
 			}
 			return false;
 		}

@@ -37,7 +37,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.StartOpenAndExit(folder)));
 
-            Assert.Equal("init=True opened=True nodes=P exited=True closed=True", Describe(facts, "init", "opened", "nodes", "exited", "closed"));
+            Assert.Equal("init=True opened=True nodes=P windows=1 viewMenus=1 exited=True closed=True", Describe(facts, "init", "opened", "nodes", "windows", "viewMenus", "exited", "closed"));
         }
 
         [Fact]
@@ -232,9 +232,15 @@ namespace Ralvatix.Tests.Programs
         /// <summary>The first window of a project tree view type (ProjectTreeView, LibrariesTreeView), as ProjectTreeViewBase lists it.</summary>
         protected static Ralvatix.InterfaceProvider.Interfaces.IWnd ProjectWindow(string view = "ProjectTreeView")
         {
+            return ProjectWindows(view)[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
+        }
+
+        /// <summary>The windows of a project tree view type, as ProjectTreeViewBase lists them.</summary>
+        protected static System.Collections.IList ProjectWindows(string view = "ProjectTreeView")
+        {
             var windows = (System.Collections.IDictionary)typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views.ProjectTreeViewBase")
                 .GetField("_activeWindowsTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            return ((System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views." + view)])[0] as Ralvatix.InterfaceProvider.Interfaces.IWnd;
+            return (System.Collections.IList)windows[typeof(DevEnvApplication).Assembly.GetType("Ralvatix.SCADA.Devenv.Views." + view)];
         }
 
         public string[] StartOpenAndExit(string folder)
@@ -245,6 +251,10 @@ namespace Ralvatix.Tests.Programs
                 Fact("opened", Project.Instance != null && Project.Instance.FileName == file);
                 // The project window (ProjectTreeView, opened with the main frame) and the nodes of its tree.
                 Fact("nodes", string.Join(",", AllControls(ProjectWindow().Control).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()).Select(node => node.Text)));
+                // Opening the project showed the project window again: the open one is reused.
+                Fact("windows", ProjectWindows().Count);
+                // The program's View group and the scheme editor's zoom group (its own id) share one View menu.
+                Fact("viewMenus", Shell.Instance.BarManager.MainMenu.Items.Cast<TD.SandBar.ToolbarItemBase>().Count(item => item.Text == "View"));
             });
         }
 
