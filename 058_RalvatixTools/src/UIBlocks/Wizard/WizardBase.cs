@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.Tools.UIManager;
 
@@ -58,15 +59,18 @@ namespace Ralvatix.Tools.UIBlocks.Wizard
             }
 
             /// <summary>
-            /// The buttons from left to right: Back, Next, OK, Cancel; missing ones are hidden.
+            /// The buttons from left to right: Back, Next, OK, Cancel; missing ones are hidden. A later entry
+            /// for the same action sets that action's button (pages list a default first): the earlier one is hidden.
             /// </summary>
             public ButtonsState(IList<KeyValuePair<ButtonStateEnum, WizardAction>> buttons)
             {
                 var hidden = new KeyValuePair<ButtonStateEnum, WizardAction>(ButtonStateEnum.Unvisible, WizardAction.Cancel);
-                BackButton = buttons.Count > 0 ? buttons[0] : hidden;
-                NextButton = buttons.Count > 1 ? buttons[1] : hidden;
-                OkButton = buttons.Count > 2 ? buttons[2] : hidden;
-                CancelButton = buttons.Count > 3 ? buttons[3] : hidden;
+                Func<int, KeyValuePair<ButtonStateEnum, WizardAction>> slot = index =>
+                    index < buttons.Count && !buttons.Skip(index + 1).Any(button => button.Value == buttons[index].Value) ? buttons[index] : hidden;
+                BackButton = slot(0);
+                NextButton = slot(1);
+                OkButton = slot(2);
+                CancelButton = slot(3);
             }
 
             public KeyValuePair<ButtonStateEnum, WizardAction> BackButton { get; private set; }
