@@ -499,23 +499,30 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
             // Only a click on the check image toggles the tag; a click on the text only selects
             // the row.
             if ((info.Location == ListViewHitTestLocations.StateImage) && (info.Item != null))
+                OnTagsListViewItemCheck(sender, new ItemCheckEventArgs(info.Item.Index, CheckState.Checked, CheckState.Unchecked));
+        }
+
+        /// <summary>
+        /// Mono's list view raises ItemCheck, and no Click, for a click on the check image, and
+        /// ItemCheck for a double click on the row.
+        /// </summary>
+        private void OnTagsListViewItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            ListViewItem lvi = m_tagsListView.Items[e.Index];
+            Item item = (Item)lvi.Tag;
+            if (item.IsSelected)
             {
-                ListViewItem lvi = info.Item;
-                Item item = (Item)lvi.Tag;
-                if (item.IsSelected)
-                {
-                    RemoveFromSelected(item);
-                }
-                else
-                {
-                    AddToSelected(item);
-                }
-                // Only the clicked row is repainted, but the grid is rebuilt because its row count
-                // changed.
-                m_tagsListView.Invalidate(lvi.Bounds);
-                UpdateSelectedTagsListViewSize();
-                m_selectedTagsDataGridView.Invalidate();
+                RemoveFromSelected(item);
             }
+            else
+            {
+                AddToSelected(item);
+            }
+            // Only the clicked row is repainted, but the grid is rebuilt because its row count
+            // changed.
+            m_tagsListView.Invalidate(lvi.Bounds);
+            UpdateSelectedTagsListViewSize();
+            m_selectedTagsDataGridView.Invalidate();
         }
 
         /// <summary>
@@ -593,6 +600,10 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
         /// <param name="e">Аругменты</param>
         private void OnSelectedTagsDataGridViewCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
+            // Mono raises UserAddedRow whenever the current cell enters the new-entry row (the grid's
+            // creation too), so the new entry is made when editing begins in that row.
+            if (e.RowIndex == m_selectedTags.Count)
+                OnSelectedTagsDataGridViewUserAddedRow(sender, null);
         }
 
         /// <summary>
@@ -1688,6 +1699,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
             this.m_tagsListView.VirtualMode = true;
             this.m_tagsListView.RetrieveVirtualItem += new System.Windows.Forms.RetrieveVirtualItemEventHandler(this.OnTagsListViewRetrieveVirtualItem);
             this.m_tagsListView.Click += new System.EventHandler(this.OnTagsListViewClick);
+            this.m_tagsListView.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.OnTagsListViewItemCheck);
             // 
             // m_nameColumnHeader
             // 
@@ -1817,7 +1829,6 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
             this.m_selectedTagsDataGridView.VirtualMode = true;
             this.m_selectedTagsDataGridView.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.OnSelectedTagsDataGridViewUserDeletingRow);
             this.m_selectedTagsDataGridView.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.OnSelectedTagsDataGridViewCellBeginEdit);
-            this.m_selectedTagsDataGridView.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnSelectedTagsDataGridViewUserAddedRow);
             this.m_selectedTagsDataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnSelectedTagsDataGridViewCellValueNeeded);
             this.m_selectedTagsDataGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnSelectedTagsDataGridViewCellValidating);
             this.m_selectedTagsDataGridView.DefaultValuesNeeded += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnSelectedTagsDataGridViewDefaultValuesNeeded);

@@ -69,7 +69,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
         {
             IDictionary<string, string> facts = Run("PickTags");
 
-            Assert.StartsWith("AddOPCTagsDialog", facts["dialogs"]);
+            Assert.Equal("AddOPCTagsDialog", facts["dialogs"]);
+            Assert.Equal("1", facts["count"]);
             Assert.Equal("Plant_Boiler_Temperature:Double", facts["tags"]);
         }
 
@@ -261,11 +262,10 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 tags.SelectedIndices.Add(0);
                 typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Field<ToolStrip>(picker, "m_listCommandsToolBar"),
                     new object[] { new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(picker, "m_checkSelectedButton")) });
+                // Mono's grid, created on its new-entry row, had counted an empty entry too.
+                Fact("count", picker.GetType().GetProperty("SelectedTagsCount").GetValue(picker));
                 Ok(form);
-            }),
-                // 008's picker also hands back an empty item when the connector had none (see the notes); its
-                // validation error is closed here.
-                ModalDriver.On("ValidateOPCItemErrorsDialog", form => form.Close()));
+            }));
             Fact("tags", string.Join(",", Connector(node).TagDescriptors.OfType<OPCHDATagDescriptor>()
                 .Select(t => t.Name + ":" + t.TagDescriptorType.AttributeDescriptors["Value"].ValueType)));
         }
