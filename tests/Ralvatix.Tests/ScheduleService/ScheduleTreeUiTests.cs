@@ -84,6 +84,17 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("Daily/Item1.Daily[Daily]", facts["shown"]);
             Assert.Equal("OK/ScheduleBinder/Weekly", facts["edited"]);
         }
+
+        [Fact]
+        public void EditorOffersTheSettingsOfTheKindChosen_OnceAndDailySchedulesMadeThereRun()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ScheduleUiRunner>(runner => runner.Run(folder, "EditorKinds"));
+
+            Assert.Equal("Date and time,Schedule type,Summary", facts["onceRows"]);
+            Assert.Equal("Occurs,Schedule type,Summary,Every (days),Ending at,Every,Runs in a day,Set start time,Start from a set time,Starting at,Time unit,Limited period",
+                facts["dailyRows"]);
+            Assert.Equal("1:True", facts["runs"]);
+        }
     }
 
     public class ScheduleUiRunner : ScheduleHostRunner
@@ -92,6 +103,7 @@ namespace Ralvatix.Tests.ScheduleService
         private readonly List<string> seen = new List<string>();
         private int nameDialogs, messages;
         private Action<ScheduleBuilder> edit;
+        private Action<PropertyGrid> gridEdit;
         private string peekAnswer;
         private object preselected;
 
@@ -124,6 +136,7 @@ namespace Ralvatix.Tests.ScheduleService
                 {
                     handled.Add(form);
                     edit?.Invoke(((ScheduleParamsEditor)form).ScheduleBuilder);
+                    gridEdit?.Invoke(form.Controls.OfType<PropertyGrid>().Single());
                     form.DialogResult = DialogResult.OK;
                     return;
                 }
@@ -151,6 +164,66 @@ namespace Ralvatix.Tests.ScheduleService
         {
             public EditorUndo(Guid editor) { UndoPolicy = new UndoPolicyNormal(editor); }
             public UndoPolicy UndoPolicy { get; }
+        }
+
+        // The editor's rows as its grid lists them, and a value typed into a row.
+        private static IEnumerable<GridItem> Rows(PropertyGrid grid)
+        {
+            var root = (GridItem)typeof(PropertyGrid).GetProperty("RootGridItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(grid);
+            Func<GridItemCollection, IEnumerable<GridItem>> all = null;
+            all = items => items.Cast<GridItem>().SelectMany(item => new[] { item }.Concat(all(item.GridItems)));
+            return all(root.GridItems).Where(item => item.GridItemType == GridItemType.Property);
+        }
+
+        private static void Type(PropertyGrid grid, string label, string text)
+        {
+            GridItem row = Rows(grid).Single(item => item.Label == label);
+            row.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(row, new object[] { text, null });
+        }
+
+        // Job 6: a "Once" schedule and a daily one (every second) made in the editor through its grid, then run.
+        private void EditorKinds(string file)
+        {
+            ScheduleManager manager;
+            CreateProjectWithSchedule(file, out manager);
+            ScheduleTreeNode root = manager.ProjectTree.RootNodeAsScheduleTreeNode;
+            ViewController rootController = ViewController.GetViewController(manager.ProjectTree);
+            DateTime once = DateTime.Now.AddSeconds(4);
+            UiThread.Run(delegate
+            {
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate { Answer(); };
+                timer.Start();
+                gridEdit = grid =>
+                {
+                    Fact("onceRows", string.Join(",", Rows(grid).Select(row => row.Label)));
+                    Type(grid, "Date and time", once.ToString());
+                };
+                rootController.DoVerb(ScheduleTreeNodeViewController.CreateScheduleVerbId);
+                gridEdit = grid =>
+                {
+                    Type(grid, "Schedule type", "Recurring");
+                    Type(grid, "Runs in a day", "Repeatedly");
+                    Type(grid, "Time unit", "Second");
+                    Fact("dailyRows", string.Join(",", Rows(grid).Select(row => row.Label)));
+                };
+                rootController.DoVerb(ScheduleTreeNodeViewController.CreateScheduleVerbId);
+                gridEdit = null;
+                timer.Dispose();
+                foreach (Form form in handled.Where(f => !f.IsDisposed))
+                    form.Dispose();
+            });
+            ScheduleTreeNode[] made = root.Nodes.Cast<ScheduleTreeNode>().Where(node => node.Name != "Daily").ToArray();
+            int[] ticks = new int[made.Length];
+            Ralvatix.ObjectModel.ProjectManaging.Project.Instance.IsDesignMode = false;
+            for (int i = 0; i < made.Length; i++)
+            {
+                int index = i;
+                manager.Advise(made[i].Id, (s, e) => System.Threading.Interlocked.Increment(ref ticks[index]));
+            }
+            System.Threading.Thread.Sleep(6000);
+            Ralvatix.ObjectModel.ProjectManaging.Project.Instance.IsDesignMode = true;
+            Fact("runs", made.Length == 2 ? ticks[0] + ":" + (ticks[1] > 2) : "made " + made.Length);
         }
 
         private static void Click(Form form, string buttonField)
