@@ -546,8 +546,13 @@ namespace Ralvatix.ObjectModel.Binding.Design
         {
             if (section != null)
             {
-                Location = section.WindowLocation;
-                Size = section.WindowSize;
+                // A section just created holds no bounds: its empty size (which Mono turns into a
+                // window 65531 px high) leaves the designed bounds.
+                if (!section.WindowSize.IsEmpty)
+                {
+                    Location = section.WindowLocation;
+                    Size = section.WindowSize;
+                }
                 WindowState = section.WindowState;
                 LoadControlsState(section);
             }

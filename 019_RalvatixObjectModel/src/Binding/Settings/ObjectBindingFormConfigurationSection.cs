@@ -23,8 +23,8 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get 
       {
-        // When the attribute is absent, Mono returns no default for it (the .NET Framework an
-        // empty Guid): an absent id reads as empty.
+        // When an attribute is absent, Mono returns no default for it (the .NET Framework the
+        // type's default value): here and below an absent value reads as that default.
         return (Guid)(this["formId"] ?? Guid.Empty);
       }
       set
@@ -49,7 +49,7 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get
       {
-        return (Size)this["windowSize"];
+        return (Size)(this["windowSize"] ?? Size.Empty);
       }
       set
       {
@@ -63,7 +63,7 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get
       {
-        return (Point)this["windowLocation"];
+        return (Point)(this["windowLocation"] ?? Point.Empty);
       }
       set
       {
@@ -77,7 +77,7 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get
       {
-        return (FormWindowState)this["windowState"];
+        return (FormWindowState)(this["windowState"] ?? FormWindowState.Normal);
       }
       set
       {
@@ -95,7 +95,7 @@ namespace Ralvatix.ObjectModel.Binding.Settings
     {
       get
       {
-        return (Guid)this["activeTabID"];
+        return (Guid)(this["activeTabID"] ?? Guid.Empty);
       }
       set
       {
