@@ -217,7 +217,7 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
                 string alarms = site.Get("ActiveAlarms.aspx", view);
                 Assert.Contains("Active alarms\r\n</title>", alarms.Replace("\r\n", "\n").Replace("\n", "\r\n"));
                 Assert.Contains("id=\"AlarmTreeView_0_txt\"", alarms);
-                Assert.Contains("<option value=\"Acked alarm column type\">", alarms);
+                Assert.Contains("<option value=\"Acknowledged\">", alarms);
                 // Job 6: the event journal with the worker's event columns.
                 string events = site.Get("EventProtocol.aspx", view);
                 Assert.Contains("Event journal\r\n</title>", events.Replace("\r\n", "\n").Replace("\n", "\r\n"));
