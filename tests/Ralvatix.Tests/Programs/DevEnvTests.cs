@@ -37,7 +37,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.StartOpenAndExit(folder)));
 
-            Assert.Equal("init=True opened=True nodes=P windows=1 viewMenus=1 exited=True closed=True", Describe(facts, "init", "opened", "nodes", "windows", "viewMenus", "exited", "closed"));
+            Assert.Equal("init=True opened=True nodes=P windows=1 firstMenu=File viewMenus=1 exited=True closed=True", Describe(facts, "init", "opened", "nodes", "windows", "firstMenu", "viewMenus", "exited", "closed"));
         }
 
         [Fact]
@@ -206,12 +206,12 @@ namespace Ralvatix.Tests.Programs
     <assemblies>
       <add name=""Ralvatix.Tools.Scripting"" />
       <add name=""Ralvatix.DataBase"" />
+      <add name=""Ralvatix.SCADA.DevEnv"" />
       <add name=""Ralvatix.ObjectModel"" />
       <add name=""Ralvatix.ObjectModel.AlarmService"" />
       <add name=""Ralvatix.GraphicEngine.Manager"" />
       <add name=""Ralvatix.GraphicEngine.Primitives"" />
       <add name=""Ralvatix.SCADA.Core"" />
-      <add name=""Ralvatix.SCADA.DevEnv"" />
     </assemblies>
   </hostConfiguration>
 </configuration>");
@@ -253,8 +253,11 @@ namespace Ralvatix.Tests.Programs
                 Fact("nodes", string.Join(",", AllControls(ProjectWindow().Control).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()).Select(node => node.Text)));
                 // Opening the project showed the project window again: the open one is reused.
                 Fact("windows", ProjectWindows().Count);
-                // The program's View group and the scheme editor's zoom group (its own id) share one View menu.
-                Fact("viewMenus", Shell.Instance.BarManager.MainMenu.Items.Cast<TD.SandBar.ToolbarItemBase>().Count(item => item.Text == "View"));
+                // The program, initialized first as its host lists it, leads the bar; the program's View group and the scheme
+                // editor's zoom group (its own id) share one View menu.
+                var menus = Shell.Instance.BarManager.MainMenu.Items.Cast<TD.SandBar.ToolbarItemBase>().Select(item => item.Text).ToList();
+                Fact("firstMenu", menus[0]);
+                Fact("viewMenus", menus.Count(text => text == "View"));
             });
         }
 
