@@ -95,7 +95,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                 {
                     throw new WebControlException(string.Format(Resources.Strings.DesktopNotFound, desctopId));
                 }
-                result = ParseDesktop(desktop.RootRegion, viewParametersValues);
+                result = ParseDesktop(desktop.RootRegion, viewParametersValues, desktop.ProjectItem);
                 result.DesktopId = desktop.Id;
                 result.Title = StringUtilities.Format("{3} - {0}\\{1}({2})", project.Name, desktop.ProjectItem.Name, projectName, desktop.Name);
                 result.Width = desktop.Width;
@@ -125,8 +125,9 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         /// </summary>
         /// <param name="region">Desktop region.</param>
         /// <param name="viewParametersValues">View parameters.</param>
+        /// <param name="context">The desktop's project item, which the editor's relative region locators start from.</param>
         /// <returns>Desktop description.</returns>
-        private static DesktopRegionInfo ParseDesktop(DesktopRegion region, string viewParametersValues)
+        private static DesktopRegionInfo ParseDesktop(DesktopRegion region, string viewParametersValues, object context)
         {
             if (region == null)
             {
@@ -135,7 +136,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             WebPresentationInfo webPresentationInfo = null;
             if (region.Locator != null)
             {
-                var presentation = (Ralvatix.ObjectModel.Server.PresentationProxy)region.Locator.Find(null);
+                var presentation = (Ralvatix.ObjectModel.Server.PresentationProxy)region.Locator.Find(context);
                 if (presentation == null)
                 {
                     throw new WebControlException(string.Format(Resources.Strings.PresentationNotFoundByLocator, region.Locator.SavedHintPath));
@@ -151,8 +152,8 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                     webPresentationInfo = new WebPresentationInfo(region.Locator.PresentationName, presentationTypeCode, projectItemId, treeId, objectId, viewParametersValues);
                 }
             }
-            var firstRegion = ParseDesktop(region.FirstRegion, viewParametersValues);
-            var secondRegion = ParseDesktop(region.SecondRegion, viewParametersValues);
+            var firstRegion = ParseDesktop(region.FirstRegion, viewParametersValues, context);
+            var secondRegion = ParseDesktop(region.SecondRegion, viewParametersValues, context);
             return new DesktopRegionInfo(firstRegion, secondRegion, region.SplitterPosition, region.IsVerticalSplitter, region.Color, viewParametersValues) { Locator = webPresentationInfo, Id = region.Id };
         }
 
