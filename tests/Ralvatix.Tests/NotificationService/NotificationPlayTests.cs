@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
@@ -58,6 +59,7 @@ namespace Ralvatix.Tests.NotificationService
 
             Assert.Equal("True", facts["active"]);
             Assert.Equal("True", facts["delivered"]);
+            Assert.StartsWith("Active=1 (", facts["activeLine"]);
         }
     }
 
@@ -158,6 +160,12 @@ namespace Ralvatix.Tests.NotificationService
                 }
                 Fact("active", tank.ConditionsAccess.GetCondition("T1", "Level").Active);
                 Fact("delivered", delivered);
+                // The body (base64 after the headers) as the notification's default template fills it in.
+                string message;
+                lock (sink.Messages)
+                    message = sink.Messages.FirstOrDefault(m => m.Contains("operator@example.com")) ?? "\n\n";
+                string body = Encoding.UTF8.GetString(Convert.FromBase64String(string.Concat(message.Substring(message.IndexOf("\n\n")).Split())));
+                Fact("activeLine", body.Split('\n').FirstOrDefault(line => line.StartsWith("Active=")));
                 Project.Instance.IsDesignMode = true;
             }
         }
