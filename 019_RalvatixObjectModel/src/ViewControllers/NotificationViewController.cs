@@ -186,7 +186,7 @@ namespace Ralvatix.ObjectModel.ViewControllers
                 throw new InvalidOperationException(Strings.Item_cannot_remove);
 
             if (!IsModelItemReadOnly)
-                ((NotificationManager)Notification.Owner).Notifications.Remove(Notification);
+                ((ITaggedObject)Notification.Owner).Notifications.Remove(Notification);
         }
 
         protected override void DoVerifyVerb()

@@ -112,6 +112,7 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("NotificationEmailControl", facts["emailEditor"]);
             Assert.Contains("SMS notification settings 'Night' not found", facts["troubles"].Split('|'));
             Assert.Contains("E-mail notification settings 'Ops' not found", facts["troubles"].Split('|'));
+            Assert.Equal("Sms1", facts["afterDelete"]);
         }
     }
 
@@ -287,6 +288,9 @@ namespace Ralvatix.Tests.NotificationService
             verification.Verify(new object[] { smsNotification, emailNotification });
             Fact("troubles", string.Join("|", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                 .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.Name)));
+            // The notification's Delete verb (the object's Notifications list, Bar delete).
+            ViewController.GetViewController(emailNotification).DoVerb(ViewController.DeleteVerbId);
+            Fact("afterDelete", string.Join(",", pump.Notifications.Select(notification => notification.Name)));
         }
 
         private void DeviceAndServerEdit(string file)
