@@ -344,6 +344,7 @@ namespace Ralvatix.ObjectModel
 			ObjectFactory.Register(typeof(TagManager), TagManager.Load);
 			ObjectFactory.Register(typeof(TagManager.TagBinderDeserializationInfo), TagManager.TagBinderDeserializationInfo.Load);
 			ObjectFactory.Register(typeof(ScriptManager), ScriptManager.Load);
+			ObjectFactory.Register(typeof(ScriptDescriptor), ScriptDescriptor.Load);
 			ObjectFactory.Register(typeof(PresentationManager), PresentationManager.Load);
 			ObjectFactory.Register(typeof(NotificationManager), NotificationManager.Load);
 			ObjectFactory.Register(typeof(NotificationEmail), NotificationEmail.Load);

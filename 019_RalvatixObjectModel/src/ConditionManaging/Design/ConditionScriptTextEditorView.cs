@@ -66,11 +66,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 
 		public override void Save()
 		{
-			base.Save();
 			// User code is written back only when there are edits and the script's client is not
-			// read-only.
+			// read-only; before base.Save, which resets the editor's dirty flag.
 			if(EditorControl.Dirty && !this.ScriptModule.Client.IsReadOnly)
 				((ConditionScriptHandlerScriptModule)this.ScriptModule).UserCode = EditorControl.ScriptCode;
+			base.Save();
 		}
 		
 		private void OnClosed(object sender, EventArgs e)

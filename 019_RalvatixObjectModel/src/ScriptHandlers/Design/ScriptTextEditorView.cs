@@ -62,14 +62,13 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 
         public override void Save()
         {
-            base.Save();
             // Edits are discarded when the handler is read-only, because UserCode rejects writes
-            // in that state.
+            // in that state. Written before base.Save, which resets the editor's dirty flag.
             if (EditorControl.Dirty && !ScriptModule.Client.IsReadOnly)
             {
                 ((TagScriptHandlerScriptModule)ScriptModule).UserCode = EditorControl.ScriptCode;
             }
-            
+            base.Save();
         }
 
         /// <summary>

@@ -30,13 +30,13 @@ namespace Ralvatix.ObjectModel.ScriptManaging.Design
 
         public override void Save()
         {
-            base.Save();
             // User code is written back only when edited and the owning client is writable, so
-            // read-only projects are never changed.
+            // read-only projects are never changed; before base.Save, which resets the dirty flag.
             if (EditorControl.Dirty && !ScriptModule.Client.IsReadOnly)
             {
                 ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)ScriptModule).UserCode = EditorControl.ScriptCode;
             }
+            base.Save();
         }
 
         public override object GetSelectedItem(object context)

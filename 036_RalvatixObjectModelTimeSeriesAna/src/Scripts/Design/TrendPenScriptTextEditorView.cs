@@ -54,16 +54,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 
 		public override void Save()
 		{
-			base.Save();
-
-			// The script is written back only when the editor is dirty and the owning trend is not
-			// read-only; otherwise base.Save alone runs.
+			// The script is written back (before base.Save resets the editor's dirty flag) only when
+			// the editor is dirty and the owning trend is not read-only.
 			if (EditorControl.Dirty && !m_pen.Owner.IsReadOnly)
 			{
 				m_pen.UpdateScript.Expression = EditorControl.ScriptCode;
 
 				m_pen.UpdateScriptModule();
 			}
+			base.Save();
 		}
 
 		/// <summary>

@@ -46,13 +46,12 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource.Design
 
         public override void Save()
         {
-            base.Save();
-
-            // User code is written back only when changed and the data source is editable.
+            // User code is written back (before base.Save resets the editor's dirty flag) only when changed and the data source is editable.
             if (EditorControl.Dirty && !m_scriptDataSource.IsReadOnly)
             {
                 ((DataSourceScriptModule)m_scriptDataSource.ScriptModule).UserCode = EditorControl.ScriptCode;
             }
+            base.Save();
         }
 
         public override object GetSelectedItem(object context)
