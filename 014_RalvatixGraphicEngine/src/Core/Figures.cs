@@ -393,16 +393,11 @@ namespace Ralvatix.GraphicEngine
 			return new FigureManipulator(this);
 		}
 
-		/// <summary>Builds the outline from <paramref name="primitiveProperty"/> (a rectangle by default).</summary>
+		/// <summary>Each figure builds its outline from <paramref name="primitiveProperty"/> in its override; the base is
+		/// called on the finished outline (TextString's glyphs) or on a property of no known shape, and leaves the
+		/// outline as it is.</summary>
 		public virtual void GenerateFigure(IPrimitiveProperty primitiveProperty)
 		{
-			IFigureProperty figure = primitiveProperty as IFigureProperty;
-			if (figure == null)
-			{
-				return;
-			}
-			figure.Shape.Reset();
-			figure.Shape.AddRectangle(Helpers.NormalizeRect(new RectangleF(0, 0, primitiveProperty.Width, primitiveProperty.Height)));
 		}
 
 		protected override void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)

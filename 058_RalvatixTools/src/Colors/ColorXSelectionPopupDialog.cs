@@ -22,9 +22,8 @@ namespace Ralvatix.Tools.Colors
 			_selectionControl.Dock = DockStyle.Fill;
 			_selectionControl.SelectedChanged += OnSelectionControlSelectedChanged;
 
-			// Hosted inside a drop-down, never a window of its own; it shows whenever its host does.
+			// Hosted inside a drop-down, never a window of its own; the drop-down shows it when it opens.
 			TopLevel = false;
-			Visible = true;
 			FormBorderStyle = FormBorderStyle.None;
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;

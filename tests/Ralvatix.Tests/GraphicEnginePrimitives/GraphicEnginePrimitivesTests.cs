@@ -471,5 +471,63 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
                 wnd.Close();
             });
         }
+            // Issue 91: a text string fills its glyphs, not its box: drawn on an empty bitmap, part of its box holds ink and
+        // part stays clear.
+        [Fact]
+        public void TextStringDrawsItsTextNotASolidBox()
+        {
+            var text = new TextString { Text = "Hello" };
+            using (var bitmap = new Bitmap(200, 100))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                text.Draw(g, null);
+                System.Drawing.Rectangle box = System.Drawing.Rectangle.Round(text.GetBounds(false, false));
+                int ink = 0;
+                for (int y = box.Top; y < box.Bottom; y++)
+                    for (int x = box.Left; x < box.Right; x++)
+                        if (bitmap.GetPixel(x, y).A != 0)
+                            ink++;
+                Assert.InRange(ink * 100 / (box.Width * box.Height), 5, 60);
+            }
+        }
+
+        // Issue 91: the Brush dialog of a rectangle's fill (its property's editor), its solid colour's palette dropped down and
+        // a colour clicked: the palette takes the click (Mono's modal loop had disabled the palette's form, made visible before
+        // the dialog) and the colour is the rectangle's fill.
+        [Fact]
+        public void ColourClickedInTheBrushDialogsPaletteIsTheRectanglesFill()
+        {
+            var rectangle = new Rectangle();
+            PropertyDescriptor property = TypeDescriptor.GetProperties(rectangle)["FillBrush"];
+            bool enabled = false;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.OfType<Ralvatix.Tools.BrushXDialog.BrushXEditor>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Stop();
+                var solid = (Ralvatix.Tools.UIBlocks.ColorXComboBox)form.Controls.Find("solidControl", true).Single();
+                var popup = (Control)typeof(Ralvatix.Tools.UIBlocks.ColorXComboBox).GetField("m_standartColors", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(solid);
+                solid.ShowDropDown(popup);
+                Application.DoEvents();
+                Control palette = popup.Controls.Find("ctrlStandardColor", true).Single();
+                enabled = palette.Enabled;
+                // A click on the second row's second cell (red), as the mouse sends it.
+                int cell = palette.Width / 8, x = cell + cell / 2, y = cell + cell / 2;
+                if (enabled)
+                    foreach (int message in new[] { 0x201, 0x202 })
+                    {
+                        Message m = Message.Create(palette.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)((y << 16) | x));
+                        palette.WindowTarget.OnMessage(ref m);
+                    }
+                ((Button)form.Controls.Find("buttonOk", true).Single()).PerformClick();
+            };
+            timer.Start();
+            property.SetValue(rectangle, ((System.Drawing.Design.UITypeEditor)property.GetEditor(typeof(System.Drawing.Design.UITypeEditor))).EditValue(null, null, rectangle.FillBrush));
+
+            Assert.True(enabled);
+            Assert.Equal(Color.Red.ToArgb(), rectangle.FillBrush.ForegroundColor.ToArgb());
+        }
     }
 }
