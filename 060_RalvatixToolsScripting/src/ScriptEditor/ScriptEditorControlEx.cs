@@ -158,13 +158,15 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
             m_tabs.TabPages.Clear();
             AddTab(ScriptCodePart.Script, Resources.Strings.TabScript);
             bool onlyUserCode = (SectionsView & (ScriptSectionsView.OnlyUserCode | ScriptSectionsView.AllineTabsWithoutTitles)) != 0;
+            // Other (an object script's editor) stands for the sections other than the script: local code, start and stop.
+            bool other = (SectionsView & ScriptSectionsView.Other) != 0;
             if (!onlyUserCode)
             {
-                if ((SectionsView & ScriptSectionsView.LocalCode) != 0)
+                if (other || (SectionsView & ScriptSectionsView.LocalCode) != 0)
                     AddTab(ScriptCodePart.LocalCode, Resources.Strings.TabLocalCod);
-                if ((SectionsView & ScriptSectionsView.Start) != 0)
+                if (other || (SectionsView & ScriptSectionsView.Start) != 0)
                     AddTab(ScriptCodePart.Constructor, Resources.Strings.TabConstructor);
-                if ((SectionsView & ScriptSectionsView.Stop) != 0)
+                if (other || (SectionsView & ScriptSectionsView.Stop) != 0)
                     AddTab(ScriptCodePart.Destructor, Resources.Strings.TabDestructor);
             }
         }

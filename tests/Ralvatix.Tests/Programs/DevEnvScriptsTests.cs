@@ -37,7 +37,8 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.TypeScript(folder)));
 
-            Assert.Equal("asked=1 trouble=ScriptDescriptorScriptNoCompileTrouble code=this is not valid code", DevEnvTests.Describe(facts, "asked", "trouble", "code"));
+            Assert.Equal("asked=1 trouble=ScriptDescriptorScriptNoCompileTrouble code=this is not valid code start=int started = 1;",
+                DevEnvTests.Describe(facts, "asked", "trouble", "code", "start"));
         }
 
         [Fact]
@@ -73,10 +74,11 @@ namespace Ralvatix.Tests.Programs
             var scripts = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().ToList();
             Fact("scripts", string.Join(",", scripts.Select(script => script.Name)));
             Fact("code", string.Join(",", scripts.Select(script => ((BoundValueBasedScriptModule)script.ScriptModule).UserCode)));
+            Fact("start", string.Join(",", scripts.Select(script => script.ScriptModule.ConstructorUser)));
             Project.Instance.Dispose();
         }
 
-        /// <summary>Create / script opens the script's editor; the text typed there, the tab closed (Yes to its question), Verify
+        /// <summary>Create / script opens the script's editor; the text typed in its script and start tabs, the tab closed (Yes to its question), Verify
         /// (scripts compiled) and Save all, exit; the project opened again.</summary>
         public string[] TypeScript(string folder)
         {
@@ -88,10 +90,15 @@ namespace Ralvatix.Tests.Programs
                 var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
                 var window = Shell.Instance.GetWnd(script);
                 var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)window.Editor;
-                // The script tab's text box, typed into as the user types.
-                var box = AllControls(editor.EditorControl).OfType<TabControl>().First().TabPages[0].Controls.Cast<Control>().SelectMany(AllControls).OfType<TextBox>().First();
-                box.Focus();
-                box.SelectedText = "this is not valid code";
+                // The text boxes of the script and start (Constructor) tabs, typed into as the user types.
+                var tabs = AllControls(editor.EditorControl).OfType<TabControl>().First();
+                foreach (var typed in new[] { new { Tab = 0, Text = "this is not valid code" }, new { Tab = 2, Text = "int started = 1;" } })
+                {
+                    tabs.SelectedIndex = typed.Tab;
+                    var box = tabs.TabPages[typed.Tab].Controls.Cast<Control>().SelectMany(AllControls).OfType<TextBox>().First();
+                    box.Focus();
+                    box.SelectedText = typed.Text;
+                }
                 Fact("asked", ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.Yes)));
 
                 string settings = HostConfiguration.Instance.LocalSettingsPath;
