@@ -962,7 +962,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			// that direction.
 			m_removeButton.Enabled = !readOnly
 				&& ((m_editingDataSources.Count > 0) || (m_editingParameterDescriptors.Count > 0))
-				&& (node.Level > 0);
+				&& (node != null) && (node.Level > 0);
 			m_downButton.Enabled = !readOnly
 				&& (m_removeButton.Enabled && (node.Parent.Nodes.Count > 1) &&
 			    (node.Index < (node.Parent.Nodes.Count - 1)));
@@ -1123,7 +1123,9 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 		{
 			// Paste is enabled only while the tree has focus and the clipboard's first item is a
 			// data source or parameter descriptor.
-			IList items = ClipboardBoundObjectFactory.Unpack(Clipboard.GetDataObject());
+			// Mono gives no data object for an empty clipboard.
+			IDataObject data = Clipboard.GetDataObject();
+			IList items = data == null ? null : ClipboardBoundObjectFactory.Unpack(data);
 
 			if((items == null) || (items.Count < 1) || 
 				!m_propertySheetContainerControl.PropertySheetTree.Focused)
