@@ -68,6 +68,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
             {
                 Rows.Add(new TableRow(this));
             }
+            // As a simple table's layout ends: the size the strategy rescales from is the columns' and rows'.
+            UpdateTableSize();
             UndoEnabled = true;
         }
 
