@@ -83,8 +83,9 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 					if (attributeNode.Checked)
 						attributes.Add((EventAttribute)attributeNode.Tag);
 				}
-				if (attributes.Count != 0)
-					result[((EventCategory)categoryNode.Tag).ID] = attributes;
+				// Every category the server has gets its entry, empty when none is checked: the subscription
+				// asks for each event's category.
+				result[((EventCategory)categoryNode.Tag).ID] = attributes;
 			}
 			return result;
 		}

@@ -97,6 +97,16 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("0", facts["before"]);
             Assert.Equal("192/True/OFF", facts["refreshed"]);
         }
+        [Fact]
+        public void WizardsConnectorRaisesItsAlarmOnceInRuntime_AcknowledgementReachesTheServer()
+        {
+            IDictionary<string, string> facts = Run("Alarm");
+
+            Assert.Equal("AddSubscriptionDialog", facts["dialogs"]);
+            Assert.Equal("True/HIHI/192", facts["raised"]);
+            Assert.Equal("1", facts["events"]);
+            Assert.Equal("True/operator", facts["acked"]);
+        }
     }
 
     public class OPCAEUiRunner : HostRunner
@@ -333,6 +343,49 @@ namespace Ralvatix.Tests.OPCAEConnector
             finally
             {
                 Project.Instance.IsImitation = false;
+            }
+        }
+        // Job 1 with the attributes of the wizard's subscription dialog (one entry for each category of the server, none checked):
+        // in runtime a change of the source's sub-condition raises the tag's condition, is stored once, and the acknowledgement
+        // reaches the server.
+        private void Alarm(string file)
+        {
+            ObjectTreeNode root = NewProject(file);
+            var item = (LocalProjectItem)((ObjectTreeNode)root).ProjectItem;
+            ((Ralvatix.ObjectModel.AlarmService.AlarmManager)item.GetService(typeof(Ralvatix.ObjectModel.AlarmServiceInterfaces.IAlarmManager))).EventsHistorySettings.FilePath = Path.Combine(Path.GetDirectoryName(file), "events");
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "OPCAEConnectorWizard");
+            WithDialogs(() => wizard.AddItem("Conn1", root, OPCAEClient.OPCAEClientTests.ServerId, "Plant.AE.1", "Plant AE server", "", false), ModalDriver.OnTop("AddSubscriptionDialog", Ok));
+            var node = (ITaggedObjectTreeNode)root.Nodes["Conn1"];
+            var connector = (TaggedObject)node.PeekObject();
+            connector.GetType().GetMethod("SetOPCItems").Invoke(connector, new object[] { new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "") } });
+            const string tag = "Plant_Boiler_Level";
+            Func<Func<bool>, bool> wait = done =>
+            {
+                for (DateTime end = DateTime.UtcNow.AddSeconds(15); !done() && DateTime.UtcNow < end; System.Threading.Thread.Sleep(50)) { }
+                return done();
+            };
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                OPCAEClient.OPCAEClientTests.SetLevel(m_sources, "HIHI");
+                wait(() => node.DataAccess.GetValue(tag, "QualityN").AsInt32 == 192);
+                var condition = node.ConditionsAccess.GetCondition(tag, "LevelAlarm");
+                Fact("raised", condition.Active + "/" + condition.ActiveSubCondition?.Name + "/" + node.DataAccess.GetValue(tag, "QualityN").AsString);
+                System.Threading.Thread.Sleep(1000);
+                Fact("events", Ralvatix.ObjectModel.AlarmServiceInterfaces.AlarmServiceHelper.ReadEvents(item, DateTime.MinValue, DateTime.UtcNow.AddDays(1)).Count(e => e.SourceID == "Plant.Boiler.Level"));
+                condition.AckCondition("operator", "seen");
+                node.ConditionsAccess.SetCondition(tag, condition);
+                Func<Ralvatix.Clients.OPCAEClient.AEAPI.Condition> onServer = () =>
+                {
+                    using (var server = Ralvatix.Clients.OPCAEClient.OPCAEServer.Create(OPCAEClient.OPCAEClientTests.ServerId, ""))
+                        return server.GetConditionState("Plant.Boiler.Level", "LevelAlarm", null);
+                };
+                wait(() => onServer().Acked);
+                Fact("acked", onServer().Acked + "/" + onServer().AcknowledgerID);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
             }
         }
     }
