@@ -104,6 +104,7 @@ namespace Ralvatix.GraphicEngine
 			m_reactionsDisabled = info.GetBoolean("ReactionsDisabled");
 			m_reactions = (ReactionCollection) info.GetValue("Reactions", typeof(ReactionCollection));
 			m_transformations = (TransformationCollection) info.GetValue("Transformations", typeof(TransformationCollection));
+			m_scriptModule = (ScriptModule) info.GetValue("ScriptModule", typeof(ScriptModule));
 		}
 
 		protected DynamicPrimitive(ICustomDeserializer deserializer)
@@ -112,6 +113,7 @@ namespace Ralvatix.GraphicEngine
 			m_reactionsDisabled = deserializer.ReadBoolean();
 			deserializer.ReadCollection((System.Collections.IList) Reactions);
 			deserializer.ReadCollection((System.Collections.IList) Transformations);
+			m_scriptModule = (ScriptModule) BoundValueBasedScriptModule.Load(deserializer);
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -120,6 +122,7 @@ namespace Ralvatix.GraphicEngine
 			info.AddValue("ReactionsDisabled", m_reactionsDisabled);
 			info.AddValue("Reactions", m_reactions);
 			info.AddValue("Transformations", m_transformations);
+			info.AddValue("ScriptModule", m_scriptModule);
 		}
 
 		public override void Serialize(ICustomSerializer serializer)
@@ -128,6 +131,7 @@ namespace Ralvatix.GraphicEngine
 			serializer.Write(m_reactionsDisabled);
 			serializer.WriteCollection((System.Collections.IList) Reactions);
 			serializer.WriteCollection((System.Collections.IList) Transformations);
+			ScriptModule.Serialize(serializer);
 		}
 
 		public override void OnDeserialization(object sender)
@@ -136,6 +140,10 @@ namespace Ralvatix.GraphicEngine
 			if (m_reactions != null)
 			{
 				m_reactions.SetOwner(this);
+			}
+			if (m_scriptModule != null)
+			{
+				m_scriptModule.Client = this;
 			}
 			foreach (Transformation transformation in Transformations)
 			{

@@ -41,7 +41,7 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         [Fact]
-        public void TagDroppedOnASchemeBecomesATextBoundToIt()
+        public void TagDroppedOnASchemeBecomesATextBoundToIt_KeptAfterSaveAndReopen()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Drop"));
             string error;
@@ -51,6 +51,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("RtfText:T1_Value", facts["primitives"]);
             Assert.Equal("T1", facts["boundTo"]);
             Assert.Equal("True", facts["atDropPoint"]);
+            Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
         }
     }
 
@@ -104,6 +105,16 @@ namespace Ralvatix.Tests.SCADACore
                     Fact("atDropPoint", text.Location == mnemoscheme.Host.ScreenToHost(new PointF(40, 30)));
                 }
             });
+            scheme.Save();
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Open(file);
+            ObjectTreeNode reopened = (ObjectTreeNode)Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0];
+            Primitive again = ((MnemoSchemePresentation)((TaggedObjectHolderTreeNode)reopened).StoredObject.Presentations["S1"]).Mnemoscheme.Items[0];
+            var kept = again.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+            object boundAgain = kept.ObjectBinder.Locator.Find(again);
+            Fact("afterReopen", again.GetType().Name + ":" + kept.Name + "->" + (boundAgain is TagDescriptor ? ((TagDescriptor)boundAgain).Name : boundAgain));
         }
     }
 }

@@ -251,7 +251,7 @@ namespace Ralvatix.Tests.SCADACore
             return (MnemoSchemePresentation)wizard.AddItem(name, owner);
         }
 
-        private static void Open(string file)
+        protected static void Open(string file)
         {
             try
             {
