@@ -463,6 +463,11 @@ namespace Ralvatix.ObjectModel.HistoricalService
             m_tasksQueue.Dispose();
             m_tasksQueue = null;
          }
+         if (m_reserveTasksQueue != null)
+         {
+            m_reserveTasksQueue.Dispose();
+            m_reserveTasksQueue = null;
+         }
          DisposeLoadingTimer();
          DisposeFlushTimer();
       }

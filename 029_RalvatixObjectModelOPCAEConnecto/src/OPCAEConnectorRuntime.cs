@@ -92,9 +92,9 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					break;
 			}
 
-			// Leaving for Design stops, unhooks and disposes the timer, so a later AfterRun builds
-			// a fresh one.
-			if (state == ProjectItemState.DesignTime &&
+			// Leaving for Design (the items pass Clearing, then store DesignTime) stops, unhooks and
+			// disposes the timer, so a later AfterRun builds a fresh one.
+			if (state == ProjectItemState.Clearing &&
 				  m_checkOPCServerStatusTimer != null)
 			{
 				m_checkOPCServerStatusTimer.Stop();

@@ -341,7 +341,18 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					m_isRuntime = true;
 				}
 				
-				OnDesignModeChanging(value);
+				try
+				{
+					OnDesignModeChanging(value);
+				}
+				catch when (!value)
+				{
+					// A start that fails half way stops what it started, as Stop does, so that
+					// neither a later Play nor the exit finds it running.
+					OnDesignModeChanging(true);
+					m_isRuntime = false;
+					throw;
+				}
 				m_isDesignMode = value;
 				OnDesignModeChanged(value);
 		

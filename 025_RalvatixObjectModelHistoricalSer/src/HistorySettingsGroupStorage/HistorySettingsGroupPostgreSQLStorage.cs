@@ -284,6 +284,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
                 {
                     PostgreSQLStorageUtilities.ClearAllPoolConnection();
                 }
+                // Its connection check timer runs until the container is disposed.
+                storage?.Dispose();
             }
             catch (Exception exception)
             {

@@ -59,6 +59,12 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
         // IEditor special requirement.
         private Boolean m_addingNewItem = false;
+
+        /// <summary>
+        /// Set while UpdateUI sets the grid's RowCount: Mono raises SelectionChanged as each row is
+        /// removed, and a RowCount set again from its handlers breaks the removal under way.
+        /// </summary>
+        private Boolean m_settingRowCount;
         #endregion
 
         #region Constructors.
@@ -822,7 +828,15 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
         /// </param>
         private void OnIsReadOnlyChanged(Object sender, PropertyChangedEventArgs e)
         {
-            this.m_dataGridView.CancelEdit();
+            try
+            {
+                this.m_dataGridView.CancelEdit();
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                // Mono's CancelEdit of a new row in edit removes the row, then fails to deselect
+                // it; the edit is cancelled all the same.
+            }
             this.UpdateUI(true);
         }
 
@@ -1255,7 +1269,18 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             // For example, 3 attributes in an editable grid give RowCount 4, and the same
             // attributes read-only give RowCount 3. Setting RowCount makes the virtual grid ask
             // for cells again.
-            this.m_dataGridView.RowCount = uniqueCollection != null ? uniqueCollection.Count + shift : shift;
+            if (!this.m_settingRowCount)
+            {
+                this.m_settingRowCount = true;
+                try
+                {
+                    this.m_dataGridView.RowCount = uniqueCollection != null ? uniqueCollection.Count + shift : shift;
+                }
+                finally
+                {
+                    this.m_settingRowCount = false;
+                }
+            }
             
             this.m_addButton.Enabled = !this.IsReadOnly;
             this.m_upButton.Enabled = !this.IsReadOnly;

@@ -613,7 +613,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 if (confColumn == null)
                     return;
                 column.Visible = confColumn.VisibleColumn;
-                column.Width = confColumn.ColumnWidth;
+                column.Width = Math.Max(confColumn.ColumnWidth, column.MinimumWidth);
             }
         }
 

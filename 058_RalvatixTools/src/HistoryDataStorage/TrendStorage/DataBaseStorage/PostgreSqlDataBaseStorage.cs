@@ -2450,7 +2450,8 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 m_connectionTimerThread.Dispose();
                 m_connectionTimerThread = null;
             }
-            if (CheckConnection())
+            // A closed container is not reopened to be closed.
+            if (CheckConnection(m_connection))
             {
                 m_connection.Close();
                 m_connection = null;
