@@ -1,6 +1,7 @@
 // Stand-in for the Dundas Chart for Windows Forms control. It keeps the chart model (Model.cs) and
 // draws it plainly with GDI+: title, one plot with its series as columns, bars, lines, points, areas,
-// bubbles or high-low marks, pies as slices, and the legend at its docking side.
+// bubbles or high-low marks, pies as slices, and the legend at its docking side; positioned chart
+// areas with their grid lines, axis lines and custom labels.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -113,7 +114,89 @@ namespace Dundas.Charting.WinControl
         internal RectangleF GetAreaRectangle(ChartArea area)
         {
             RectangleF r = area.Position.Auto ? new RectangleF(0, 0, 100, 100) : area.Position.ToRectangleF();
-            return new RectangleF(r.X * Width / 100f, r.Y * Height / 100f, r.Width * Width / 100f, r.Height * Height / 100f);
+            r = RectangleF.Intersect(new RectangleF(r.X * Width / 100f, r.Y * Height / 100f, r.Width * Width / 100f, r.Height * Height / 100f), ClientRectangle);
+            // The plot leaves room beside it for the labels of the shown axes (half a label past its ends).
+            bool x = HasLabels(area.AxisX) || HasLabels(area.AxisX2), y = HasLabels(area.AxisY) || HasLabels(area.AxisY2);
+            int line = (area.AxisX.LabelStyle.Font ?? Font).Height;
+            float left = HasLabels(area.AxisY) ? 6 * line : x ? 3 * line : 0, right = HasLabels(area.AxisY2) ? 6 * line : x ? 3 * line : 0;
+            float top = HasLabels(area.AxisX2) ? 2 * line + 6 : y ? line : 0, bottom = HasLabels(area.AxisX) ? 2 * line + 6 : y ? line : 0;
+            if (r.Width > left + right + 10 && r.Height > top + bottom + 10)
+                r = RectangleF.FromLTRB(r.Left + left, r.Top + top, r.Right - right, r.Bottom - bottom);
+            return r;
+        }
+
+        private static bool HasLabels(Axis axis)
+        {
+            return axis.Enabled != AxisEnabled.False && axis.CustomLabels.Count > 0;
+        }
+
+        /// <summary>
+        /// Draws an area's grid lines, or its axis lines with their labels.
+        /// </summary>
+        private void DrawAxes(Graphics g, ChartArea area, bool grid)
+        {
+            RectangleF r = GetAreaRectangle(area);
+            foreach (Axis axis in area.Axes)
+            {
+                bool isX = axis.Type == AxisName.X || axis.Type == AxisName.X2;
+                double min = axis.View.GetViewMinimum(), max = axis.View.GetViewMaximum();
+                if (axis.Enabled == AxisEnabled.False || !(max > min))
+                    continue;
+                Func<double, float> at = v => isX ? r.X + (float)((v - min) / (max - min) * r.Width) : r.Bottom - (float)((v - min) / (max - min) * r.Height);
+                if (grid)
+                {
+                    double step = axis.MajorGrid.Interval;
+                    if (!axis.MajorGrid.Enabled || !(step > 0) || (max - min) / step > 1000)
+                        continue;
+                    using (var pen = new Pen(axis.MajorGrid.LineColor, Math.Max(1, axis.MajorGrid.LineWidth)) { DashStyle = ToDashStyle(axis.MajorGrid.LineStyle) })
+                        for (double v = min + step; v < max; v += step)
+                        {
+                            if (isX)
+                                g.DrawLine(pen, at(v), r.Top, at(v), r.Bottom);
+                            else
+                                g.DrawLine(pen, r.Left, at(v), r.Right, at(v));
+                        }
+                    continue;
+                }
+                using (var pen = new Pen(axis.LineColor, Math.Max(1, axis.LineWidth)) { DashStyle = ToDashStyle(axis.LineStyle) })
+                {
+                    float edge = axis.Type == AxisName.X ? r.Bottom : axis.Type == AxisName.X2 ? r.Top : axis.Type == AxisName.Y ? r.Left : r.Right;
+                    if (isX)
+                        g.DrawLine(pen, r.Left, edge, r.Right, edge);
+                    else
+                        g.DrawLine(pen, edge, r.Top, edge, r.Bottom);
+                }
+                Font font = axis.LabelStyle.Font ?? Font;
+                using (var brush = new SolidBrush(axis.LabelStyle.FontColor))
+                    foreach (CustomLabel label in axis.CustomLabels)
+                    {
+                        double v = (label.From + label.To) / 2;
+                        if (v < min || v > max || string.IsNullOrEmpty(label.Text))
+                            continue;
+                        SizeF size = g.MeasureString(label.Text, font);
+                        switch (axis.Type)
+                        {
+                            case AxisName.X:
+                                g.DrawString(label.Text, font, brush, at(v) - size.Width / 2, r.Bottom + 2);
+                                break;
+                            case AxisName.X2:
+                                g.DrawString(label.Text, font, brush, at(v) - size.Width / 2, r.Top - 2 - size.Height);
+                                break;
+                            case AxisName.Y:
+                                g.DrawString(label.Text, font, brush, r.Left - 2 - size.Width, at(v) - size.Height / 2);
+                                break;
+                            default:
+                                g.DrawString(label.Text, font, brush, r.Right + 2, at(v) - size.Height / 2);
+                                break;
+                        }
+                    }
+            }
+        }
+
+        private static System.Drawing.Drawing2D.DashStyle ToDashStyle(ChartDashStyle style)
+        {
+            return style == ChartDashStyle.NotSet ? System.Drawing.Drawing2D.DashStyle.Solid
+                : (System.Drawing.Drawing2D.DashStyle)Enum.Parse(typeof(System.Drawing.Drawing2D.DashStyle), style.ToString());
         }
 
         private bool HasPositionedAreas()
@@ -133,6 +216,11 @@ namespace Dundas.Charting.WinControl
         {
             using (var back = new SolidBrush(BackColor))
                 g.FillRectangle(back, bounds);
+            foreach (ChartArea area in ChartAreas)
+            {
+                if (area.Visible)
+                    DrawAxes(g, area, true);
+            }
             for (int s = 0; s < Series.Count; s++)
             {
                 Series series = Series[s];
@@ -172,6 +260,7 @@ namespace Dundas.Charting.WinControl
             {
                 if (!area.Visible)
                     continue;
+                DrawAxes(g, area, false);
                 RectangleF r = GetAreaRectangle(area);
                 using (var border = new Pen(area.BorderColor, Math.Max(1, area.BorderWidth)))
                     g.DrawRectangle(border, r.X, r.Y, Math.Max(0, r.Width - 1), Math.Max(0, r.Height - 1));

@@ -70,6 +70,8 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
 
             // The pen's series: the three points, then the last one carried to the window's end.
             Assert.Equal("4;5;6;6", facts["series"].Split(':')[1]);
+            // Drawn with its time labels and grid, not the pen's line alone.
+            Assert.Equal("True/True", facts["labels"] + "/" + facts["grid"]);
         }
 
         [Fact]
@@ -287,12 +289,33 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                         }
                         Fact("series", string.Join(",", dundas.Series.Cast<Dundas.Charting.WinControl.Series>()
                             .Select(series => series.Name + ":" + string.Join(";", series.Points.Cast<Dundas.Charting.WinControl.DataPoint>().Select(point => point.YValues[0])))));
+                        Axes(dundas);
                     }
                 });
             }
             finally
             {
                 Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        /// <summary>The chart as it paints itself: its time labels below the pen's plot and a time grid line across the plot
+        /// (pixels apart from the band's and the plot's own colour).</summary>
+        private void Axes(Dundas.Charting.WinControl.Chart dundas)
+        {
+            using (var bitmap = new System.Drawing.Bitmap(dundas.Width, dundas.Height))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                dundas.PaintTo(g, dundas.ClientRectangle);
+                var area = dundas.ChartAreas[dundas.Series.Cast<Dundas.Charting.WinControl.Series>().First(series => series.Points.Count > 0).ChartArea];
+                Dundas.Charting.WinControl.Axis x = area.AxisX, y = area.AxisY;
+                int left = (int)x.ValueToPixelPosition(x.View.GetViewMinimum()), right = (int)x.ValueToPixelPosition(x.View.GetViewMaximum());
+                int top = (int)y.ValueToPixelPosition(y.View.GetViewMaximum()), bottom = (int)y.ValueToPixelPosition(y.View.GetViewMinimum());
+                var band = Enumerable.Range(left, right - left).SelectMany(px => Enumerable.Range(bottom + 3, Math.Min(20, bitmap.Height - bottom - 3)).Select(py => bitmap.GetPixel(px, py).ToArgb())).ToList();
+                int back = band.GroupBy(c => c).OrderByDescending(c => c.Count()).First().Key;
+                Fact("labels", x.CustomLabels.Count > 0 && band.Count(c => c != back) > band.Count / 200);
+                int gridX = (int)x.ValueToPixelPosition(x.View.GetViewMinimum() + x.MajorGrid.Interval), plot = bitmap.GetPixel(gridX + 5, top + 5).ToArgb();
+                Fact("grid", Enumerable.Range(gridX - 1, 3).Max(px => Enumerable.Range(top + 1, bottom - top - 2).Count(py => bitmap.GetPixel(px, py).ToArgb() != plot)) > (bottom - top) / 4);
             }
         }
 
