@@ -93,6 +93,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 		{
 			InitializeComponent();
 
+			// The form closes as its frame's close box closes it (OnClosing asks whether to keep the
+			// changes); a window without a frame closes through this button.
+			Button closeButton = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
+			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+			buttons.Controls.Add(closeButton);
+			this.Controls.Add(buttons);
+			this.CancelButton = closeButton;
+
 			// инициализация images
 			this._imageList.Images.Add(AddTrendPenImageKey,
 				Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources.LR.GetIcon("AddTrendPen.ico"));
