@@ -117,6 +117,15 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			Size = this.DefaultMinimumSize;
 		}
 
+		/// <summary>
+		/// The form's size without the reserve storage's grid, the one ShowReserveStorage returns to; the form opens
+		/// at it (Control's own default, an empty size, gave a form too small to use, under Mono 65531 px high).
+		/// </summary>
+		protected override Size DefaultMinimumSize
+		{
+			get { return new Size(588, 714); }
+		}
+
 		void ShowReserveStorage(Object sender, EventArgs e)
 		{
 			var isCheckedEventArgs = (IsCheckedEventArgs)e;
