@@ -19,7 +19,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
 		public SettingsGroupFileStorageControl(IServiceProvider provider)
 		{
-			Height = 56;
+			// Wide enough for its fields before they are anchored; it takes the width of the panel it stands in.
+			SetBounds(0, 0, 350, 56);
+			Dock = DockStyle.Top;
 			m_pathLabel.Text = Strings.SettingsGroupStorageControl_FolderPath;
 			m_pathLabel.SetBounds(0, 4, 120, 20);
 			m_pathTextBox.SetBounds(124, 2, 220, 20);

@@ -21,7 +21,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
 		public SettingsGroupPostgreSQLStorageControl(IServiceProvider provider)
 		{
-			Height = 28;
+			// Wide enough for its field before it is anchored; it takes the width of the panel it stands in.
+			SetBounds(0, 0, 350, 28);
+			Dock = DockStyle.Top;
 			m_connectionLabel.Text = Strings.SettingsGroupStorageControl_Connection;
 			m_connectionLabel.SetBounds(0, 4, 120, 20);
 			m_connectionComboBox.SetBounds(124, 2, 220, 20);
