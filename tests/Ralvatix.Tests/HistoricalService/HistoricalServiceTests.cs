@@ -83,6 +83,7 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("HistorySettingsGroupPostgreSQLStorage", facts["storage"]);
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
             Assert.Equal("3", facts["rows"]);
+            Assert.Equal("ended", facts["checkThread"]);
         }
 
         [Fact]
@@ -346,7 +347,25 @@ namespace Ralvatix.Tests.HistoricalService
             var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
             manager.HistorySources.Add(source);
             Project.Instance.Save();
+            // In Play each opened container of the storage checks its connection on a timer thread, which its close ends.
+            var checks = new HashSet<Thread>();
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            bool recording = true;
+            var watcher = new Thread(() =>
+            {
+                for (; recording; Thread.Sleep(5))
+                {
+                    object container = typeof(HistorySettingsGroupDataBaseStorage).GetField("m_storage", flags).GetValue(group.HistorySettingsGroupStorage);
+                    object timer = container?.GetType().GetField("m_connectionTimerThread", flags).GetValue(container);
+                    if (timer != null)
+                        checks.Add((Thread)timer.GetType().GetField("m_workerThread", flags).GetValue(timer));
+                }
+            });
+            watcher.Start();
             Fact("read", Record(node, manager, "Db"));
+            recording = false;
+            watcher.Join();
+            Fact("checkThread", checks.Count == 0 ? "none" : checks.Any(thread => thread.IsAlive) ? "alive" : "ended");
             // Back at design time the pen is read from the database itself.
             AttributeValue[] stored;
             manager.GetDataFromHistorySources(source, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(1), 0, false, out stored);
