@@ -400,6 +400,7 @@ namespace Ralvatix.ObjectModel.ConnectionManaging
             //
             // _bindingSource
             //
+            _bindingSource.DataSource = typeof(StorageConnection);
             _bindingSource.AddingNew += OnBindingSource_AddingNew;
             _bindingSource.ListChanged += OnBindingSource_ListChanged;
             //

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.ConnectionManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.Trees;
@@ -11,7 +13,9 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.ViewControllers;
+using Ralvatix.Tests.Programs;
 using Xunit;
 
 namespace Ralvatix.Tests.ObjectModel
@@ -54,6 +58,15 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("True", facts["taggedObjectReader"]);
             Assert.Equal("True", facts["projectStructure"]);
             Assert.Equal("True", facts["itemServices"]);
+        }
+
+        [Fact]
+        public void DatabaseConnectionsGridShowsEachConnectionAndKeepsATypedName()
+        {
+            IDictionary<string, string> facts = Run("TypeConnectionName");
+
+            Assert.Equal("Pg|Main storage", facts["shown"]);
+            Assert.Equal("Trends Trends", facts["afterOk"] + " " + facts["reopened"]);
         }
 
         [Fact]
@@ -131,6 +144,33 @@ namespace Ralvatix.Tests.ObjectModel
             ObjectTreeNode folderNode = tree.RootNode.AddFolderToObjectTreeNode("Folder1");
             objectNode = folderNode.AddTaggedObject("Obj1", TaggedObject.Create());
             return item;
+        }
+
+        private void TypeConnectionName(string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            var connections = ((IConnectionManager)item.GetService(typeof(IConnectionManager))).Connections;
+            connections.Add(new StorageConnection("Pg", "Host=localhost", "Main storage", ProviderType.PostgreSql));
+            UiThread.Run(() => ModalDriver.Run(() => ViewController.GetViewController(item).DoVerb(ProjectItemViewController.DataBaseConnectionsVerbId),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    var grid = ModalDriver.Field<DataGridView>(ModalDriver.Find(dialog, "ConnectionsEditor"), "_dataGridView_Connections");
+                    Fact("shown", grid[0, 0].FormattedValue + "|" + grid[1, 0].FormattedValue);
+                    // The user types a new name into the connection's name cell and leaves the cell.
+                    grid.CurrentCell = grid[0, 0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "Trends";
+                    grid.NotifyCurrentCellDirty(true);
+                    grid.EndEdit();
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_btnOk"));
+                })));
+            Fact("afterOk", string.Join(",", connections.Cast<StorageConnection>().Select(c => c.Name)));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var reopened = Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single();
+            Fact("reopened", string.Join(",", ((IConnectionManager)reopened.GetService(typeof(IConnectionManager))).Connections.Cast<StorageConnection>().Select(c => c.Name)));
         }
 
         private void Registration(string folder, string file)
