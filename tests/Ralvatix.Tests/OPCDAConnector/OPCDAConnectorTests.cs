@@ -65,6 +65,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Assert.Equal("Plant_Pump=7", facts["partnerData"]);
             Assert.Equal("2", facts["hashes"]);
             Assert.Equal("Operability", facts["status"]);
+            Assert.Equal("Plant_Pump:OPCDATagDescriptor,Plant_Boiler_State:OPCDATagDescriptor", facts["reopenedTags"]);
         }
 
         [Theory]
@@ -234,6 +235,14 @@ namespace Ralvatix.Tests.OPCDAConnector
             {
                 Project.Instance.IsDesignMode = true;
             }
+
+            // The picked tags are written by the project's save and read back by a new open.
+            Guid nodeId = ((ObjectTreeNode)node).Id;
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var reopened = (TaggedObject)((ITaggedObjectTreeNode)Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[nodeId]).PeekObject();
+            Fact("reopenedTags", string.Join(",", reopened.TagDescriptors.Cast<TagDescriptor>().Select(t => t.Name + ":" + t.GetType().Name)));
         }
     }
 
