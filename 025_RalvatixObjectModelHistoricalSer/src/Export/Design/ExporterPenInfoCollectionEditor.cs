@@ -5,6 +5,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
   using System.ComponentModel;
   using System.ComponentModel.Design;
   using System.Windows.Forms;
+  using Ralvatix.ObjectModel.HistoricalService.Resources;
   using Ralvatix.Tools.PropertyGridCustomize;
 
   /// <summary>
@@ -63,6 +64,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
     {
       foreach (Control control in parent.Controls)
       {
+        // Mono's form names the type of the pen that Add makes by its class name.
+        var newItemTypes = control as ComboBox;
+        if (newItemTypes != null)
+        {
+          newItemTypes.FormattingEnabled = true;
+          newItemTypes.Format += (sender, e) => e.Value = Strings.ExporterPenInfo;
+        }
         var grid = control as PropertyGrid;
         if (grid != null)
         {
