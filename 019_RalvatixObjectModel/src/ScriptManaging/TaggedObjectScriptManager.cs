@@ -86,14 +86,15 @@ namespace Ralvatix.ObjectModel.ScriptManaging
         {
             Constraints.CheckNotNull(info, "info");
            
-            // Cleared before compiling, so being saved marks the assembly as unchanged.
-            m_scriptAssembly.IsDirty = false;
             if (!m_scriptAssembly.IsCompiled)
             {
                 // Compiled before it is stored so the saved assembly is already built; the two
                 // flags are passed as false.
                 m_scriptAssembly.Compile(false, false);
             }
+            // Cleared after compiling (its first compile adds the fixed references, which marks
+            // the assembly changed), so being saved marks the assembly as unchanged.
+            m_scriptAssembly.IsDirty = false;
             info.AddValue("ScriptAssembly", m_scriptAssembly);
 
             base.GetObjectData(info, context);
