@@ -65,6 +65,15 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("afterLibrary=False afterPlay=False boxes= exited=True", DevEnvTests.Describe(facts, "afterLibrary", "afterPlay", "boxes", "exited"));
         }
+
+        [Fact]
+        public void SaveAllLeavesNothingChanged_ANewBlankProjectWithAnObjectScriptInItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.SaveAllBlankProjectThenExit(folder)));
+
+            Assert.Equal("afterSave=False boxes= exited=True", DevEnvTests.Describe(facts, "afterSave", "boxes", "exited"));
+        }
     }
 
     public class DevEnvPlayAndExitRunner : DevEnvHostRunner
@@ -215,6 +224,33 @@ namespace Ralvatix.Tests.Programs
                 Invoke(UICommandsRegistrator.DebugStopCommandId);
                 Invoke(UICommandsRegistrator.FileSaveAllCommandId);
                 Fact("afterPlay", Project.Instance.IsDirty + Dirt());
+                timer = AnswerBoxes();
+            }, file =>
+            {
+                timer.Stop();
+                Fact("boxes", string.Join(",", m_boxes));
+            });
+        }
+
+        /// <summary>File / New blank project (with the shared system library), a new item with an object, Create / New script (its editor opens; the save first compiles the item's script assembly), Save all; File / Exit at once asks nothing.</summary>
+        public string[] SaveAllBlankProjectThenExit(string folder)
+        {
+            Timer timer = null;
+            return RunInMainFrame(folder, file =>
+            {
+                string shared = Path.Combine(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.GlobalSettingsPath, "SharedProjectItems");
+                Directory.CreateDirectory(shared);
+                foreach (string sharedItem in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(Project).Assembly.Location), "SharedProjectItems")))
+                    File.Copy(sharedItem, Path.Combine(shared, Path.GetFileName(sharedItem)));
+                NewBlankProjectDialog(folder, dialog => ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton")));
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var taggedObject = TaggedObject.Create();
+                ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", taggedObject);
+                new NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                Pump(300);
+                Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("afterSave", Project.Instance.IsDirty + Dirt());
                 timer = AnswerBoxes();
             }, file =>
             {

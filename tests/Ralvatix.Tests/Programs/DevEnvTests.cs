@@ -464,7 +464,7 @@ namespace Ralvatix.Tests.Programs
         }
 
         /// <summary>File / New blank project: the blank wizard chosen, the name NewP and the location folder/new typed, then <paramref name="close"/>.</summary>
-        private static void NewBlankProjectDialog(string folder, Action<Form> close)
+        protected static void NewBlankProjectDialog(string folder, Action<Form> close)
         {
             var blank = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewProjectWizard.WizardCategory).First(wizard => wizard.GetType().Name == "NewBlankProjectWizard");
             ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateBlankProjectCommandId),
