@@ -111,7 +111,6 @@ namespace Ralvatix.Tests.Programs
                 Fact("trouble", string.Join(",", Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                     .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name).Distinct()));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
-                Project.Instance.Save();
             }, Reopen);
         }
 
@@ -125,7 +124,6 @@ namespace Ralvatix.Tests.Programs
                 var script = (ScriptDescriptor)new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().AddItem("S1", taggedObject);
                 ((BoundValueBasedScriptModule)script.ScriptModule).UserCode = "x = 1;";
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
-                Project.Instance.Save();
             }, Reopen);
         }
     }
