@@ -101,13 +101,7 @@ namespace Ralvatix.Tests.Programs
                 }
                 Fact("asked", ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.Yes)));
 
-                string settings = HostConfiguration.Instance.LocalSettingsPath;
-                Directory.CreateDirectory(settings);
-                foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
-                    File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
-                Ralvatix.Tools.VerificationServices.TroubleManager.DoScriptsCompilation = true;
-                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(script).DoVerb(Ralvatix.Tools.ViewControllers.ViewController.VerifyVerbId),
-                    ModalDriver.On("VerificationOptionsForm", options => options.DialogResult = DialogResult.OK));
+                VerifyCompilingScripts(script);
                 Fact("trouble", string.Join(",", Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                     .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name).Distinct()));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);

@@ -163,6 +163,18 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvHostRunner : HostRunner
     {
+        /// <summary>The item's Verify verb with scripts compiled: they compile against the product's assemblies in the local settings folder (as in SCADACoreTests), when the verify options say so.</summary>
+        protected static void VerifyCompilingScripts(object item)
+        {
+            string settings = HostConfiguration.Instance.LocalSettingsPath;
+            Directory.CreateDirectory(settings);
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
+            Ralvatix.Tools.VerificationServices.TroubleManager.DoScriptsCompilation = true;
+            ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(item).DoVerb(Ralvatix.Tools.ViewControllers.ViewController.VerifyVerbId),
+                ModalDriver.On("VerificationOptionsForm", options => options.DialogResult = DialogResult.OK));
+        }
+
         /// <summary>Loads plug-ins of DevEnv's host configuration after the start, running their initializers as ApplicationHost does.</summary>
         protected static void PlugIn(params string[] names)
         {
@@ -554,14 +566,7 @@ namespace Ralvatix.Tests.Programs
                 button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "undefinedName = 1;" } });
                 scheme.Save();
                 Project.Instance.Save();
-                // Scripts compile against the product's assemblies in the local settings folder (as in SCADACoreTests), when the verify options say so.
-                string settings = HostConfiguration.Instance.LocalSettingsPath;
-                Directory.CreateDirectory(settings);
-                foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
-                    File.Copy(dll, Path.Combine(settings, Path.GetFileName(dll)), true);
-                Ralvatix.Tools.VerificationServices.TroubleManager.DoScriptsCompilation = true;
-                ModalDriver.Run(() => Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme).DoVerb(Ralvatix.Tools.ViewControllers.ViewController.VerifyVerbId),
-                    ModalDriver.On("VerificationOptionsForm", options => options.DialogResult = DialogResult.OK));
+                VerifyCompilingScripts(scheme);
                 // The compile trouble of the button's reaction script.
                 var trouble = Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                     .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).First(t => t.Details.Contains(".Reaction.Start"));
