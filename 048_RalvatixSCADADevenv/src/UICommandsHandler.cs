@@ -163,6 +163,7 @@ namespace Ralvatix.SCADA.Devenv
 
 		public void OnSaveAll(Command command)
 		{
+			Shell.Instance.EditorManager.SaveEditors();
 			Project.Instance.Save();
 		}
 

@@ -80,13 +80,12 @@ namespace Ralvatix.Tests.Programs
                 editor.OnUIUpdate(paste);
                 Fact("canPaste", paste.Enabled);
                 var tree = AllControls(editor).OfType<TreeView>().First();
-                // Add on the Parameters node adds a parameter; Save hands it to the scheme.
+                // Add on the Parameters node adds a parameter; File / Save all, the editor still open, hands it to the scheme and saves it.
                 tree.SelectedNode = tree.Nodes[1];
                 AllControls(editor).OfType<ToolStrip>().First(bar => bar.Name == "m_toolBar").Items[0].PerformClick();
-                editor.Save();
-                Fact("parameters", presentation().ParameterDescriptors.Count);
-                Shell.Instance.GetWnd(presentation().FullName + "DataSourcesAndParametersCollectionsEditor").Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("parameters", presentation().ParameterDescriptors.Count);
+                ModalDriver.Run(() => Shell.Instance.GetWnd(presentation().FullName + "DataSourcesAndParametersCollectionsEditor").Close(), ModalDriver.Answer(DialogResult.No));
                 Project.Instance.Dispose();
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 editor = open();
