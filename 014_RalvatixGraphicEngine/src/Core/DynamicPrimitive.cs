@@ -411,7 +411,11 @@ namespace Ralvatix.GraphicEngine
 			DynamicPrimitive clone = (DynamicPrimitive) base.Clone();
 			clone.m_reactions = null;
 			clone.m_transformations = null;
-			clone.m_scriptModule = null;
+			clone.m_scriptModule = m_scriptModule == null ? null : (ScriptModule) m_scriptModule.Clone();
+			if (clone.m_scriptModule != null)
+			{
+				clone.m_scriptModule.Client = clone;
+			}
 			clone.MouseDown = null;
 			clone.MouseUp = null;
 			clone.Click = null;

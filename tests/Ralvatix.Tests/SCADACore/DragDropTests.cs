@@ -41,7 +41,7 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         [Fact]
-        public void TagDroppedOnASchemeBecomesATextBoundToIt_KeptAfterSaveAndReopen()
+        public void TagDroppedOnASchemeBecomesATextBoundToIt_KeptByCopyPasteAndAfterSaveAndReopen()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Drop"));
             string error;
@@ -51,6 +51,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("RtfText:T1_Value", facts["primitives"]);
             Assert.Equal("T1", facts["boundTo"]);
             Assert.Equal("True", facts["atDropPoint"]);
+            Assert.Equal("T1_Value->T1", facts["pasted"]);
             Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
         }
     }
@@ -103,6 +104,15 @@ namespace Ralvatix.Tests.SCADACore
                     object bound = argument.ObjectBinder.Locator.Find(text);
                     Fact("boundTo", bound is TagDescriptor ? ((TagDescriptor)bound).Name : bound);
                     Fact("atDropPoint", text.Location == mnemoscheme.Host.ScreenToHost(new PointF(40, 30)));
+                    // Edit / Copy, Edit / Paste of the text: the copy keeps its argument bound to the tag.
+                    var host = (HostOnControlDesign)mnemoscheme.Host;
+                    host.Select(text, SelectModes.New);
+                    host.Selection_Copy();
+                    host.Selection_Paste();
+                    Primitive pasted = mnemoscheme.Items[1];
+                    Fact("pasted", string.Join(",", pasted.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
+                        .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
+                    mnemoscheme.Items.Remove(pasted);
                 }
             });
             scheme.Save();
