@@ -175,8 +175,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
             List<object> list = new List<object>(10);
 
             // Only the visible tab is read. An item is added once for each type it matches, so an
-            // item matching two types appears twice.
-            if (m_tabControl.SelectedTab == m_projectTabPage && m_projectViewerControl.SelectedNode != null)
+            // item matching two types appears twice. The browser's own list of picks is read with no
+            // SelectedNode check: callers read it after the dialog closed, and Mono destroys a closed
+            // dialog's windows, after which a tree's SelectedNode reads null.
+            if (m_tabControl.SelectedTab == m_projectTabPage)
             {
                 foreach (object o in m_projectViewerControl.GetSelectedItems())
                 {
@@ -186,7 +188,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 }
             }
 
-            if (m_tabControl.SelectedTab == m_librariesTabPage && m_librariesViewerControl.SelectedNode != null)
+            if (m_tabControl.SelectedTab == m_librariesTabPage)
             {
                 foreach (object o in m_librariesViewerControl.GetSelectedItems())
                 {
