@@ -113,7 +113,7 @@ namespace Ralvatix.GraphicEngine
 			m_reactionsDisabled = deserializer.ReadBoolean();
 			deserializer.ReadCollection((System.Collections.IList) Reactions);
 			deserializer.ReadCollection((System.Collections.IList) Transformations);
-			m_scriptModule = (ScriptModule) BoundValueBasedScriptModule.Load(deserializer);
+			m_scriptModule = (ScriptModule) PrimitiveScriptModule.Load(deserializer);
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -349,7 +349,7 @@ namespace Ralvatix.GraphicEngine
 			{
 				if (m_scriptModule == null)
 				{
-					m_scriptModule = new BoundValueBasedScriptModule(new ArgumentEngineWithBoundValues());
+					m_scriptModule = new PrimitiveScriptModule(new ArgumentEngineWithBoundValues());
 					m_scriptModule.Client = this;
 				}
 				return m_scriptModule;
@@ -850,9 +850,53 @@ namespace Ralvatix.GraphicEngine
 			}
 		}
 
-		/// <summary>Closes the mimic: its primitives leave their hosts.</summary>
+		/// <summary>Leaving design mode runs the scripts of the mimic's primitives (their animations) in the mimic's
+		/// script assembly, made at the first run; design mode stops them.</summary>
+		protected override void OnDesignModeChanged()
+		{
+			base.OnDesignModeChanged();
+			if (!DesignMode)
+			{
+				RunScripts();
+			}
+			else if (ScriptAssembly != null)
+			{
+				ScriptAssembly.Stop();
+			}
+		}
+
+		private void RunScripts()
+		{
+			if (ScriptAssembly == null)
+			{
+				ScriptAssembly = new BoundValueBasedScriptAssembly();
+			}
+			if (ScriptAssembly.IsRunning)
+			{
+				return;
+			}
+			ScriptAssembly.RemoveModules();
+			foreach (Primitive primitive in GetAllPrimitives())
+			{
+				DynamicPrimitive dynamic = primitive as DynamicPrimitive;
+				if (dynamic != null && (dynamic.Transformations.Count > 0 || dynamic.ScriptModule.HaveScripts()))
+				{
+					ScriptAssembly.AddModule(dynamic.ScriptModule);
+				}
+			}
+			if (ScriptAssembly.IsCompiled || ScriptAssembly.Compile())
+			{
+				ScriptAssembly.Run();
+			}
+		}
+
+		/// <summary>Closes the mimic: its scripts stop, its primitives leave their hosts.</summary>
 		public void Close()
 		{
+			if (ScriptAssembly != null)
+			{
+				ScriptAssembly.Stop();
+			}
 			foreach (Primitive primitive in GetAllPrimitives())
 			{
 				primitive.InternalOnClose();
@@ -861,6 +905,52 @@ namespace Ralvatix.GraphicEngine
 			{
 				Closed(this, EventArgs.Empty);
 			}
+		}
+	}
+
+	/// <summary>
+	/// A primitive's script module: after its user code, each change of a bound value runs the primitive's
+	/// animations, each one's algorithm putting its result into the driven property.
+	/// </summary>
+	[Serializable]
+	public class PrimitiveScriptModule : BoundValueBasedScriptModule
+	{
+		public PrimitiveScriptModule(ArgumentEngine argumentEngine)
+			: base(argumentEngine)
+		{
+			// The animations' code names the in/out pairs of their algorithms without a namespace.
+			AddImport(typeof(Algorithms.StringFormaters.InOutValuePairCollection).Namespace);
+		}
+
+		protected PrimitiveScriptModule(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+		}
+
+		protected PrimitiveScriptModule(ICustomDeserializer deserializer)
+			: base(deserializer)
+		{
+		}
+
+		public static new object Load(ICustomDeserializer deserializer)
+		{
+			PrimitiveScriptModule module = new PrimitiveScriptModule(deserializer);
+			module.OnDeserialization(null);
+			return module;
+		}
+
+		protected override string QueryScriptCodeEnd()
+		{
+			System.Text.StringBuilder code = new System.Text.StringBuilder();
+			ITransformationContainer container = Client as ITransformationContainer;
+			if (container != null)
+			{
+				foreach (Transformation transformation in container.Transformations)
+				{
+					code.Append("{\n").Append(transformation.GetScript()).Append("}\n");
+				}
+			}
+			return code.ToString();
 		}
 	}
 }

@@ -344,10 +344,16 @@ namespace Ralvatix.GraphicEngine
 			get { return true; }
 		}
 
-		/// <summary>The algorithm's script code (empty without an algorithm).</summary>
+		/// <summary>The algorithm's script code (empty without an algorithm); where it computes the value
+		/// (<see cref="Algorithm.Value"/>), the value goes to the driven property, found by name as the algorithms read it.</summary>
 		public string GetScript()
 		{
-			return m_algorithm == null ? string.Empty : m_algorithm.GenerateScript();
+			string script = m_algorithm == null ? string.Empty : m_algorithm.GenerateScript();
+			if (script.Contains(Algorithm.Value))
+			{
+				script += "System.ComponentModel.TypeDescriptor.GetProperties(Client)[\"" + m_name + "\"].SetValue(Client, " + Algorithm.Value + ");\n";
+			}
+			return script;
 		}
 
 		/// <summary>Hands the algorithm its client, owner and driven property, so its script is built for them.</summary>

@@ -41,7 +41,7 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         [Fact]
-        public void TagDroppedOnASchemeBecomesATextBoundToIt_KeptByCopyPasteAndAfterSaveAndReopen()
+        public void TagDroppedOnASchemeBecomesATextBoundToIt_ShowsItsValueInPlay_KeptByCopyPasteAndAfterSaveAndReopen()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Drop"));
             string error;
@@ -52,6 +52,8 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("T1", facts["boundTo"]);
             Assert.Equal("True", facts["atDropPoint"]);
             Assert.Equal("T1_Value->T1", facts["pasted"]);
+            Assert.Equal("42.5", facts["inPlay"]);
+            Assert.Equal("True", facts["stopped"]);
             Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
         }
     }
@@ -113,6 +115,16 @@ namespace Ralvatix.Tests.SCADACore
                     Fact("pasted", string.Join(",", pasted.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
                         .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
                     mnemoscheme.Items.Remove(pasted);
+                    // Play: the text's animation shows the tag's value; Stop ends its script. The script compiler
+                    // finds the product's assemblies in the local settings folder.
+                    Directory.CreateDirectory(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath);
+                    foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                        File.Copy(dll, Path.Combine(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath, Path.GetFileName(dll)), true);
+                    Project.Instance.IsDesignMode = false;
+                    ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5));
+                    Fact("inPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
+                    Project.Instance.IsDesignMode = true;
+                    Fact("stopped", !mnemoscheme.ScriptAssembly.IsRunning);
                 }
             });
             scheme.Save();
