@@ -918,8 +918,7 @@ namespace Ralvatix.GraphicEngine
 		public PrimitiveScriptModule(ArgumentEngine argumentEngine)
 			: base(argumentEngine)
 		{
-			// The animations' code names the in/out pairs of their algorithms without a namespace.
-			AddImport(typeof(Algorithms.StringFormaters.InOutValuePairCollection).Namespace);
+			AddAlgorithmsImport();
 		}
 
 		protected PrimitiveScriptModule(SerializationInfo info, StreamingContext context)
@@ -930,6 +929,14 @@ namespace Ralvatix.GraphicEngine
 		protected PrimitiveScriptModule(ICustomDeserializer deserializer)
 			: base(deserializer)
 		{
+			AddAlgorithmsImport();
+		}
+
+		/// <summary>The animations' code names the in/out pairs of their algorithms without a namespace (modules saved
+		/// before the primitives had their own module kind lack the import).</summary>
+		private void AddAlgorithmsImport()
+		{
+			AddImport(typeof(Algorithms.StringFormaters.InOutValuePairCollection).Namespace);
 		}
 
 		public static new object Load(ICustomDeserializer deserializer)
