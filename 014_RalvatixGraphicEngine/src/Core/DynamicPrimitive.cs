@@ -672,6 +672,21 @@ namespace Ralvatix.GraphicEngine
 			}
 		}
 
+		/// <summary>The data sources run while the mimic does: they start before its primitives leave design mode (and bind to
+		/// them), and stop once the primitives are back in it.</summary>
+		public override bool DesignMode
+		{
+			get { return base.DesignMode; }
+			set
+			{
+				if (!value)
+					DataProvider.StartRuntime();
+				base.DesignMode = value;
+				if (value)
+					DataProvider.StopRuntime();
+			}
+		}
+
 		public IDataSourcesCollection GetDataSources()
 		{
 			return DataProvider.GetDataSources();
