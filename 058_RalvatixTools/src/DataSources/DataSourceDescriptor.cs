@@ -282,12 +282,12 @@ namespace Ralvatix.Tools.DataSources
         }
 
         /// <summary>
-        /// Копия описателя с новым идентификатором и без подписчиков.
+        /// Копия описателя с тем же идентификатором (по нему на описатель ссылаются привязки;
+        /// вставка из буфера дает новый сам) и без подписчиков.
         /// </summary>
         public virtual object Clone()
         {
             var clone = (DataSourceDescriptor)MemberwiseClone();
-            clone.Id = Guid.NewGuid();
             clone.PropertyChanged = null;
             clone.IsReadOnlyChanged = null;
             clone.NameChanged = null;

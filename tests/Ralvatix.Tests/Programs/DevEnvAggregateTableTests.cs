@@ -49,7 +49,8 @@ namespace Ralvatix.Tests.Programs
         /// <summary>
         /// Obj1's tag T registered in H3Group; on its scheme S1 "Data sources and parameters...", Add, Aggregate table; its Add column with
         /// T.Value, From history, H3Group, First; a table on the scheme bound to it as the data source binding dialog binds it. Debug / Play
-        /// with three points of T's history in the last hour: the scheme's table shows the first of them.
+        /// with three points of T's history in the last hour: the scheme's table shows the first of them, also after the data sources were
+        /// opened and saved again.
         /// </summary>
         public string[] TableInPlay(string folder)
         {
@@ -111,6 +112,14 @@ namespace Ralvatix.Tests.Programs
                 table.ScriptModule.ArgumentEngine.Arguments.Add(new ArgumentBuilder(new Argument("Rows", AttributeValue.TypeCode.Object)) { ObjectBinder = new DataSourceBinder(locator, new Ralvatix.Tools.Binding.ExchangeStrategy()) }.ToArgument());
                 table.DataSource = "Rows";
                 scheme.Save();
+                // The data sources opened and saved again, as when the table is edited later: the binding still finds it.
+                Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme).DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditDataSourcesAndParametersVerbId);
+                Application.DoEvents();
+                editor = (Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl)Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Editor;
+                // As an edit in its sheet marks it changed; Save then hands the scheme copies of the edited data sources.
+                editor.IsDirty = true;
+                editor.Save();
+                Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
 
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
