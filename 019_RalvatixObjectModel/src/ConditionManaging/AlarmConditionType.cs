@@ -544,6 +544,16 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 		}
 
 		/// <summary>
+		/// A save marks the condition clean with its sub-conditions, which IsDirty counts.
+		/// </summary>
+		protected override void ResetDirtyRecursive()
+		{
+			base.ResetDirtyRecursive();
+			foreach (AlarmSubConditionType subCondition in m_subConditionsList)
+				subCondition.IsDirty = false;
+		}
+
+		/// <summary>
 		/// Gets a value containing the fully qualified name of this object.
 		/// For example: <c>MyTagDescriptor.MyAlarmConditionType</c>.
 		/// </summary>

@@ -107,6 +107,14 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("1", facts["events"]);
             Assert.Equal("True/operator", facts["acked"]);
         }
+
+        [Fact]
+        public void SaveAllAfterTheWizardsConnectorLeavesNothingChanged()
+        {
+            IDictionary<string, string> facts = Run("SaveAll");
+
+            Assert.Equal("", facts["changed"]);
+        }
     }
 
     public class OPCAEUiRunner : HostRunner
@@ -348,6 +356,19 @@ namespace Ralvatix.Tests.OPCAEConnector
         // Job 1 with the attributes of the wizard's subscription dialog (one entry for each category of the server, none checked):
         // in runtime a change of the source's sub-condition raises the tag's condition, is stored once, and the acknowledgement
         // reaches the server.
+        // A connector made by the wizard with a source picked, then Save all: no project item stays changed.
+        private void SaveAll(string file)
+        {
+            ObjectTreeNode root = NewProject(file);
+            var wizard = (NewTaggedObjectWizard)WizardBase.GetWizards("NewTaggedObjectWizard").First(w => w.GetType().Name == "OPCAEConnectorWizard");
+            WithDialogs(() => wizard.AddItem("Conn1", root, OPCAEClient.OPCAEClientTests.ServerId, "Plant.AE.1", "Plant AE server", "", false), ModalDriver.OnTop("AddSubscriptionDialog", Ok));
+            var connector = (TaggedObject)((ITaggedObjectTreeNode)root.Nodes["Conn1"]).PeekObject();
+            connector.GetType().GetMethod("SetOPCItems").Invoke(connector, new object[] { new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "") } });
+            Project.Instance.Save();
+            Fact("changed", string.Join(",", Project.Instance.ProjectItems.Cast<IProjectItem>()
+                .Where(item => ((Ralvatix.Tools.IPersistenceService)item.GetService(typeof(Ralvatix.Tools.IPersistenceService)))?.IsDirty == true).Select(item => item.Name)));
+        }
+
         private void Alarm(string file)
         {
             ObjectTreeNode root = NewProject(file);

@@ -127,6 +127,8 @@ namespace Ralvatix.Tests.Programs
                 managerType.GetMethod("ShowWindow", Type.EmptyTypes).Invoke(Project.Instance.GetService(managerType), null);
                 Form form = null;
                 ModalDriver.PumpUntil(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ActiveAlarmsForm")) != null);
+                // A resize flashes the window's caption (user32's FlashWindowEx, which Mono lacks).
+                form.Width += 40;
                 var grid = AllControls(form).OfType<DataGridView>().First();
                 ModalDriver.PumpUntil(() => grid.RowCount > 0);
                 // The grid is virtual: each cell's value comes from CellValueNeeded, as when it paints.
@@ -146,14 +148,6 @@ namespace Ralvatix.Tests.Programs
                 form.Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
-                // The library made here stays changed after Save all: the exit's save question is answered No.
-                var answer = new Timer { Interval = 150 };
-                answer.Tick += delegate
-                {
-                    foreach (Form question in Application.OpenForms.Cast<Form>().Where(open => open.GetType().Name == "MessageBoxForm").ToList())
-                        question.DialogResult = DialogResult.No;
-                };
-                answer.Start();
             });
         }
     }

@@ -78,7 +78,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 				dwFlags = flag,
 				uCount = uint.MaxValue
 			};
-			FlashWindowEx(ref flashwinfo);
+			try {
+				FlashWindowEx(ref flashwinfo);
+			}
+			catch(EntryPointNotFoundException) {
+				// No user32 (Mono on Linux): the window is not flashed.
+			}
 		}
 
 		#endregion
