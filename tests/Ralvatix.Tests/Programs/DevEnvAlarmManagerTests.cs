@@ -50,8 +50,8 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmManagerRunner>(runner => runner.AlarmInPlay(folder)));
 
-            Assert.Equal("active=True viewer=True listed=Item1.Tank.T1.Level ackEnabled=True dialog=1 acked=True",
-                DevEnvTests.Describe(facts, "active", "viewer", "listed", "ackEnabled", "dialog", "acked"));
+            Assert.Equal("active=True viewer=True listed=Item1.Tank.T1.Level ackEnabled=True dialog=1 acked=True rowsOnce=True",
+                DevEnvTests.Describe(facts, "active", "viewer", "listed", "ackEnabled", "dialog", "acked", "rowsOnce"));
         }
     }
 
@@ -145,6 +145,11 @@ namespace Ralvatix.Tests.Programs
                 Func<bool> acked = () => node.ConditionsAccess.GetCondition("T1", "Level").Acked;
                 ModalDriver.PumpUntil(acked);
                 Fact("acked", acked());
+                // The viewer reads the events newer than its newest one: the acknowledgement's rows come, and none twice.
+                Func<string[]> rows = () => viewer.Rows.Cast<TableRow>().Select(row => string.Join("|", Enumerable.Range(0, viewer.Columns.Count).Select(i => row.Cells[i].Text)))
+                    .Where(text => text.Trim('|').Length > 0).ToArray();
+                ModalDriver.PumpUntil(() => rows().Any(text => text.Contains("acked")));
+                Fact("rowsOnce", rows().Any(text => text.Contains("acked")) && rows().Distinct().Count() == rows().Length);
                 form.Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);

@@ -61,8 +61,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.OPCHDA
             DateTime low = reverse ? endTime : startTime;
             DateTime high = reverse ? startTime : endTime;
 
+            // A newest-first read without bounds leaves out its end time (the start time is kept), as OPC HDA does.
             // First point at or after low; with bounds, the point before it when low is not hit.
-            int first = LowerBound(timeAt, pointsCount, low);
+            int first = !includeBounds && reverse ? UpperBound(timeAt, pointsCount, low) : LowerBound(timeAt, pointsCount, low);
             if (includeBounds && (first == pointsCount || timeAt(first) > low) && first > 0)
                 first--;
 
