@@ -50,8 +50,8 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmManagerRunner>(runner => runner.AlarmInPlay(folder)));
 
-            Assert.Equal("active=True viewer=True listed=Item1.Tank.T1.Level ackEnabled=True dialog=1 acked=True",
-                DevEnvTests.Describe(facts, "active", "viewer", "listed", "ackEnabled", "dialog", "acked"));
+            Assert.Equal("active=True viewer=True listed=Item1.Tank.T1.Level ackEnabled=True dialog=1 acked=True rowsOnce=True",
+                DevEnvTests.Describe(facts, "active", "viewer", "listed", "ackEnabled", "dialog", "acked", "rowsOnce"));
         }
     }
 
@@ -127,6 +127,8 @@ namespace Ralvatix.Tests.Programs
                 managerType.GetMethod("ShowWindow", Type.EmptyTypes).Invoke(Project.Instance.GetService(managerType), null);
                 Form form = null;
                 ModalDriver.PumpUntil(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ActiveAlarmsForm")) != null);
+                // A resize flashes the window's caption (user32's FlashWindowEx, which Mono lacks).
+                form.Width += 40;
                 var grid = AllControls(form).OfType<DataGridView>().First();
                 ModalDriver.PumpUntil(() => grid.RowCount > 0);
                 // The grid is virtual: each cell's value comes from CellValueNeeded, as when it paints.
@@ -143,17 +145,14 @@ namespace Ralvatix.Tests.Programs
                 Func<bool> acked = () => node.ConditionsAccess.GetCondition("T1", "Level").Acked;
                 ModalDriver.PumpUntil(acked);
                 Fact("acked", acked());
+                // The viewer reads the events newer than its newest one: the acknowledgement's rows come, and none twice.
+                Func<string[]> rows = () => viewer.Rows.Cast<TableRow>().Select(row => string.Join("|", Enumerable.Range(0, viewer.Columns.Count).Select(i => row.Cells[i].Text)))
+                    .Where(text => text.Trim('|').Length > 0).ToArray();
+                ModalDriver.PumpUntil(() => rows().Any(text => text.Contains("acked")));
+                Fact("rowsOnce", rows().Any(text => text.Contains("acked")) && rows().Distinct().Count() == rows().Length);
                 form.Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
-                // The library made here stays changed after Save all: the exit's save question is answered No.
-                var answer = new Timer { Interval = 150 };
-                answer.Tick += delegate
-                {
-                    foreach (Form question in Application.OpenForms.Cast<Form>().Where(open => open.GetType().Name == "MessageBoxForm").ToList())
-                        question.DialogResult = DialogResult.No;
-                };
-                answer.Start();
             });
         }
     }
