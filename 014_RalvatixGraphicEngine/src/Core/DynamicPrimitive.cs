@@ -677,8 +677,7 @@ namespace Ralvatix.GraphicEngine
 		}
 
 		/// <summary>The data sources run while the mimic does: they start before its primitives leave design mode (and bind to
-		/// them), and stop once the primitives are back in it. Leaving design mode then runs the scripts of the mimic's
-		/// primitives (their animations) in the mimic's script assembly, made at the first run; design mode stops them first.</summary>
+		/// them), and stop once the primitives are back in it.</summary>
 		public override bool DesignMode
 		{
 			get { return base.DesignMode; }
@@ -687,16 +686,8 @@ namespace Ralvatix.GraphicEngine
 				if (!value)
 					DataProvider.StartRuntime();
 				base.DesignMode = value;
-				if (!value)
-				{
-					RunScripts();
-				}
-				else
-				{
-					if (ScriptAssembly != null)
-						ScriptAssembly.Stop();
+				if (value)
 					DataProvider.StopRuntime();
-				}
 			}
 		}
 
@@ -871,6 +862,21 @@ namespace Ralvatix.GraphicEngine
 			if (PrimitiveZOrderChanged != null)
 			{
 				PrimitiveZOrderChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>Leaving design mode runs the scripts of the mimic's primitives (their animations) in the mimic's
+		/// script assembly, made at the first run; design mode stops them.</summary>
+		protected override void OnDesignModeChanged()
+		{
+			base.OnDesignModeChanged();
+			if (!DesignMode)
+			{
+				RunScripts();
+			}
+			else if (ScriptAssembly != null)
+			{
+				ScriptAssembly.Stop();
 			}
 		}
 
