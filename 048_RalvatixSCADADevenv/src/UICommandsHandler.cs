@@ -175,6 +175,7 @@ namespace Ralvatix.SCADA.Devenv
 					return;
 
 				Project project = Project.Instance;
+				Shell.Instance.EditorManager.SaveEditors();
 				project.Save();
 				string fileName = Path.Combine(dialog.SelectedPath, Path.GetFileName(project.FileName));
 				project.CopyProjectTo(fileName);

@@ -60,6 +60,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				_afterStopAction();
 			}
 
+			Shell.Instance.EditorManager.SaveEditors();
+
 			if (!project.IsDirty)
 				return true;
 

@@ -41,6 +41,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void DataSourcesEditsLeftInTheirEditorAreSavedAs_AskedForOnExit_SavedOnClosingTheProject()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvEventsRunner>(runner => runner.UnsavedDataSourcesOnSaveAsExitAndClose(folder)));
+
+            Assert.Equal("savedAs=1 exitAsked=1 stillOpen=True closeAsked=1 reopened=2 exited=True", DevEnvTests.Describe(facts, "savedAs", "exitAsked", "stillOpen", "closeAsked", "reopened", "exited"));
+        }
+
+        [Fact]
         public void TabularTrendIsPlacedOnASchemeByTheCreationTool()
         {
             IDictionary<string, string> facts = null;
@@ -67,22 +76,14 @@ namespace Ralvatix.Tests.Programs
                 Project.Instance.Save();
                 Clipboard.Clear();
                 Fact("clipboard", Clipboard.GetDataObject() == null ? "null" : "data");
-                Func<Ralvatix.ObjectModel.PresentationManaging.Presentation> presentation = () => (Ralvatix.ObjectModel.PresentationManaging.Presentation)((TaggedObjectHolderTreeNode)Project.Instance.ProjectItems.Cast<IProjectItem>()
-                    .First(i => i.Name == "Item1").GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"]).StoredObject.Presentations["S1"];
-                Func<Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl> open = () =>
-                {
-                    Ralvatix.Tools.ViewControllers.ViewController.GetViewController(presentation()).DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditDataSourcesAndParametersVerbId);
-                    Application.DoEvents();
-                    return (Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl)Shell.Instance.GetWnd(presentation().FullName + "DataSourcesAndParametersCollectionsEditor").Editor;
-                };
+                Func<Ralvatix.ObjectModel.PresentationManaging.Presentation> presentation = SchemeS1;
+                Func<Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl> open = OpenDataSources;
                 var editor = open();
                 var paste = new Ralvatix.InterfaceProvider.Command(new Ralvatix.InterfaceProvider.CommandInfo { CommandId = System.ComponentModel.Design.StandardCommands.Paste });
                 editor.OnUIUpdate(paste);
                 Fact("canPaste", paste.Enabled);
-                var tree = AllControls(editor).OfType<TreeView>().First();
                 // Add on the Parameters node adds a parameter; File / Save all, the editor still open, hands it to the scheme and saves it.
-                tree.SelectedNode = tree.Nodes[1];
-                AllControls(editor).OfType<ToolStrip>().First(bar => bar.Name == "m_toolBar").Items[0].PerformClick();
+                AddParameter(editor);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
                 Fact("parameters", presentation().ParameterDescriptors.Count);
                 ModalDriver.Run(() => Shell.Instance.GetWnd(presentation().FullName + "DataSourcesAndParametersCollectionsEditor").Close(), ModalDriver.Answer(DialogResult.No));
@@ -92,6 +93,63 @@ namespace Ralvatix.Tests.Programs
                 Fact("reopened", AllControls(editor).OfType<TreeView>().First().Nodes[1].Nodes.Count);
                 Fact("removeEnabled", AllControls(editor).OfType<ToolStrip>().First(bar => bar.Name == "m_toolBar").Items.Cast<ToolStripItem>().Skip(1).First().Enabled);
             });
+        }
+
+        /// <summary>
+        /// A parameter added in a scheme's "Data sources and parameters...", the editor left open: File / Save project as (to another folder)
+        /// saves it into the copy it opens; another one added there, File / Exit asks and Cancel keeps DevEnv open; File / Close project
+        /// asks and Yes saves it (the project opened again holds both).
+        /// </summary>
+        public string[] UnsavedDataSourcesOnSaveAsExitAndClose(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                AddScheme("S1").Save();
+                Project.Instance.Save();
+                AddParameter(OpenDataSources());
+                string copy = Path.Combine(folder, "copy");
+                Directory.CreateDirectory(copy);
+                // Mono's folder browser (its tree names its dialog); the copy, marked changed by CopyProjectTo, is closed for the one opened: its save question is answered No.
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveProjectAsCommandId),
+                    new ModalDriver.Step
+                    {
+                        Find = () => Application.OpenForms.Cast<Form>().LastOrDefault(form => ModalDriver.Find(form, "FolderBrowserTreeView") != null),
+                        Act = form =>
+                        {
+                            ModalDriver.Field<FolderBrowserDialog>(ModalDriver.Find(form, "FolderBrowserTreeView"), "parentDialog").SelectedPath = copy;
+                            form.DialogResult = DialogResult.OK;
+                        },
+                    }, ModalDriver.Answer(DialogResult.No));
+                Fact("savedAs", Project.Instance.FileName.StartsWith(copy) ? SchemeS1().ParameterDescriptors.Count : -1);
+                AddParameter(OpenDataSources());
+                Fact("exitAsked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.Cancel)));
+                Fact("stillOpen", Project.Instance != null && Shell.Instance.MainFrame.Visible);
+                Fact("closeAsked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.Yes)));
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", Path.Combine(copy, Path.GetFileName(file)) });
+                Fact("reopened", SchemeS1().ParameterDescriptors.Count);
+            });
+        }
+
+        private static Ralvatix.ObjectModel.PresentationManaging.Presentation SchemeS1()
+        {
+            return (Ralvatix.ObjectModel.PresentationManaging.Presentation)((TaggedObjectHolderTreeNode)Project.Instance.ProjectItems.Cast<IProjectItem>()
+                .First(i => i.Name == "Item1").GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"]).StoredObject.Presentations["S1"];
+        }
+
+        /// <summary>The scheme's "Data sources and parameters..." (its view controller's verb) and the editor it opens.</summary>
+        private static Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl OpenDataSources()
+        {
+            Ralvatix.Tools.ViewControllers.ViewController.GetViewController(SchemeS1()).DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditDataSourcesAndParametersVerbId);
+            Application.DoEvents();
+            return (Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl)Shell.Instance.GetWnd(SchemeS1().FullName + "DataSourcesAndParametersCollectionsEditor").Editor;
+        }
+
+        /// <summary>Add on the editor's Parameters node.</summary>
+        private static void AddParameter(Control editor)
+        {
+            AllControls(editor).OfType<TreeView>().First().SelectedNode = AllControls(editor).OfType<TreeView>().First().Nodes[1];
+            AllControls(editor).OfType<ToolStrip>().First(bar => bar.Name == "m_toolBar").Items[0].PerformClick();
         }
 
         /// <summary>The Tabular trend's tool on a scheme open in its editor: a left-button drag on the drawing surface places it, as the design handler creates a primitive.</summary>
