@@ -574,9 +574,13 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		{
 			Constraints.CheckNotNull(directory, "directory");
 			string source = m_fullFileName ?? GetFullFileName();
-			string target = Path.Combine(PathMacroses.ProcessPathMacroses(directory), Path.GetFileName(source));
+			// The item keeps its place under the project's folder: the copied project names it by the same relative path.
+			string target = Path.Combine(PathMacroses.ProcessPathMacroses(directory), Path.IsPathRooted(m_fileName) ? Path.GetFileName(source) : m_fileName);
 			if (!string.Equals(Path.GetFullPath(source), Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
 				File.Copy(source, target, true);
+			}
 			// The copied project uses the copy from now on.
 			m_fullFileName = target;
 		}

@@ -93,6 +93,7 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("True", facts["copyOpened"]);
             Assert.Equal(Path.Combine(folder, "copy", "Item1.kritem"), facts["copyItemFile"]);
+            Assert.Equal("True", facts["copySubItem"]);
             Assert.Equal("True", facts["projectBackup"]);
             Assert.Equal("True", facts["itemBackup"]);
         }
@@ -233,18 +234,20 @@ namespace Ralvatix.Tests.ObjectModel
             ObjectTreeNode objectNode;
             LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
             Guid itemId = item.Id;
+            // An item in a folder of its own, as the new-item wizard makes it: the copy, opened unsaved, finds it under the same folder.
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create(Path.Combine("Sub", "Item2.kritem"), ProjectItemType.Normal));
             Project.Instance.Save();
             string copyFolder = Path.Combine(folder, "copy");
             Directory.CreateDirectory(copyFolder);
             string copy = Path.Combine(copyFolder, "Q.krproj");
             Project.Instance.CopyProjectTo(copy);
-            Project.Instance.Save();
             Project.Instance.Dispose();
 
             Project.Open(copy);
             IProjectItem copied = Project.Instance.ProjectItems[itemId];
             Fact("copyOpened", copied != null);
             Fact("copyItemFile", copied.FileName);
+            Fact("copySubItem", Project.Instance.ProjectItems.Cast<IProjectItem>().Any(i => i.Name == "Item2"));
             BackUpHelper.SaveBackUp(Project.Instance);
             Fact("projectBackup", File.Exists(copy + ".backup"));
             Fact("itemBackup", File.Exists(Path.Combine(copyFolder, "Item1.kritem.backup")));
