@@ -93,6 +93,7 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("Date and time,Schedule type,Summary", facts["onceRows"]);
             Assert.Equal("Occurs,Schedule type,Summary,Every (days),Ending at,Every,Runs in a day,Set start time,Start from a set time,Starting at,Time unit,Limited period",
                 facts["dailyRows"]);
+            Assert.Equal("True", facts["summaryFits"]);
             Assert.Equal("1:True", facts["runs"]);
         }
     }
@@ -206,6 +207,9 @@ namespace Ralvatix.Tests.ScheduleService
                     Type(grid, "Runs in a day", "Repeatedly");
                     Type(grid, "Time unit", "Second");
                     Fact("dailyRows", string.Join(",", Rows(grid).Select(row => row.Label)));
+                    // The summary is read whole in the value half of the grid.
+                    string summary = (string)Rows(grid).Single(row => row.Label == "Summary").Value;
+                    Fact("summaryFits", TextRenderer.MeasureText(summary, grid.Font).Width < grid.ClientSize.Width / 2 - 16);
                 };
                 rootController.DoVerb(ScheduleTreeNodeViewController.CreateScheduleVerbId);
                 gridEdit = null;

@@ -51,7 +51,7 @@ namespace Ralvatix.Tools.UIBlocks.ScheduleManaging
 			Text = "Schedule";
 			StartPosition = FormStartPosition.CenterParent;
 			ShowInTaskbar = false;
-			ClientSize = new System.Drawing.Size(420, 480);
+			ClientSize = new System.Drawing.Size(900, 480);
 			AcceptButton = okButton;
 			CancelButton = cancelButton;
 			Controls.Add(grid);
