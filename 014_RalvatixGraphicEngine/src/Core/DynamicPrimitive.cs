@@ -15,6 +15,7 @@ using Ralvatix.Tools.Scripting;
 using Ralvatix.Tools.Scripting.Algorithms;
 using Ralvatix.Tools.Scripting.Arguments;
 using Ralvatix.Tools.Scripting.BoundValueBasedScripting;
+using Ralvatix.Tools.Scripting.EventsBasedScripting;
 using Ralvatix.Tools.TreeWalking;
 
 namespace Ralvatix.GraphicEngine
@@ -404,6 +405,55 @@ namespace Ralvatix.GraphicEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>Leaving design mode joins each event of the primitive's reactions to the primitive (it listens to the
+		/// primitive's event it names) and hands it to the primitive's script module as an event source whose EventRaised
+		/// runs the reaction's script; design mode parts them.</summary>
+		protected override void OnDesignModeChanged()
+		{
+			base.OnDesignModeChanged();
+			EventsBasedScriptModule module = (EventsBasedScriptModule) ScriptModule;
+			if (!DesignMode)
+			{
+				module.RemoveEventSources();
+			}
+			foreach (Reaction reaction in Reactions)
+			{
+				foreach (Event e in reaction.Events)
+				{
+					e.Owner = this;
+					e.DesignMode = DesignMode;
+					if (!DesignMode)
+					{
+						string name = EventSourceName(e);
+						module.AddEventSource(name, e.GetType());
+						module.AddEventHandler(name, "EventRaised", "On" + name);
+						module.SetEventHandlerScript(name, "EventRaised", "On" + name, reaction.GetScript());
+					}
+				}
+			}
+		}
+
+		/// <summary>The event of one of the primitive's reactions that the script module knows as <paramref name="itemName"/>.</summary>
+		public override object GetEventSourceInstance(string itemName)
+		{
+			foreach (Reaction reaction in Reactions)
+			{
+				foreach (Event e in reaction.Events)
+				{
+					if (EventSourceName(e) == itemName)
+					{
+						return e;
+					}
+				}
+			}
+			return null;
+		}
+
+		private static string EventSourceName(Event e)
+		{
+			return "_Event" + e.GUID.ToString("N");
 		}
 
 		public override object Clone()

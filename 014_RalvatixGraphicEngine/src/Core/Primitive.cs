@@ -636,7 +636,7 @@ namespace Ralvatix.GraphicEngine
 			return namedOwner == null ? FullName : namedOwner.FullName + "." + FullName;
 		}
 
-		public object GetEventSourceInstance(string itemName)
+		public virtual object GetEventSourceInstance(string itemName)
 		{
 			return this;
 		}

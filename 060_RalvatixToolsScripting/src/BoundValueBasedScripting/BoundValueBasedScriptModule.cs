@@ -12,7 +12,8 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 
 	/// <summary>
 	/// Script module whose user code runs each time the value bound to one of its arguments
-	/// changes (the sender is that argument's bound value).
+	/// changes (the sender is that argument's bound value); the handlers of its event sources run
+	/// as their events are raised.
 	/// </summary>
 	[Serializable()]
 	public class BoundValueBasedScriptModule : EventsBasedScriptModule {
@@ -120,6 +121,7 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 			if (referenсedAssemblies != null && !referenсedAssemblies.Contains(moduleName)) {
 				referenсedAssemblies.Add(moduleName);
 			}
+			AppendEventSources(script, referenсedAssemblies);
 
 			script.AddParameter("{CustomInterfaces}", QueryCustomInterfacesCode());
 			script.AddParameter("{CustomClassCode}", QueryCustomClassCode());

@@ -708,7 +708,7 @@ namespace Ralvatix.Tools.Scripting.EventsBasedScripting
         /// </summary>
         /// <param name="code">Код</param>
         /// <param name="referenvedAssemblies">Коллекция сборок, необходимых для компиляции.</param>
-		private void AppendEventSources( ScriptInResource code, ICollection<string> referenvedAssemblies )
+		protected void AppendEventSources( ScriptInResource code, ICollection<string> referenvedAssemblies )
 		{
 			StringBuilder eventSources = new StringBuilder();
 			StringBuilder eventSourcesInit = new StringBuilder();

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine;
+using Ralvatix.GraphicEngine.Algorithms;
+using Ralvatix.GraphicEngine.Algorithms.Reactions;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.PresentationManaging;
@@ -23,7 +25,7 @@ namespace Ralvatix.Tests.SCADACore
     /// <summary>
     /// A tag dragged from the project tree (its data object, as 058's tree packs it) and dropped on an
     /// open scheme in design mode. Mono's drag and drop cannot be driven, so the diagram surface gets the
-    /// DragOver and DragDrop the system would send it.
+    /// DragOver and DragDrop the system would send it; a click on the scheme in Play goes to the same surface.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class DragDropTests : IDisposable
@@ -56,6 +58,18 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("True", facts["stopped"]);
             Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
         }
+
+        [Fact]
+        public void AClickOnAPrimitiveInPlayRunsItsReactionOncePerClick_AndNotInDesignMode()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Click"));
+            string error;
+            Assert.False(facts.TryGetValue("error", out error), error);
+
+            Assert.Equal("Text!", facts["inPlay"]);
+            Assert.Equal("Text!", facts["inDesign"]);
+            Assert.Equal("Text!!", facts["playAgain"]);
+        }
     }
 
     public class DragDropHostRunner : SCADACoreHostRunner
@@ -76,56 +90,45 @@ namespace Ralvatix.Tests.SCADACore
             var dragged = new ClipboardBoundObjectCollection();
             dragged.Add(owner.TagDescriptors["T1"]);
 
-            UiThread.Run(() =>
+            InSchemeControl(scheme, (control, target) =>
             {
-                using (Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Drop test"))
-                using (var control = (Control)scheme.CreateControl(null))
+                Point screen = target.PointToScreen(new Point(40, 30));
+                var args = new DragEventArgs(ClipboardBoundObjectFactory.Pack(dragged), 0, screen.X, screen.Y,
+                    DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link, DragDropEffects.None);
+                Action<string> send = name => typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
+                send("OnDragOver");
+                Fact("effect", args.Effect);
+                // The tag's attributes are offered in the binding wizard: Value is ticked.
+                ModalDriver.Run(() => send("OnDragDrop"), ModalDriver.On("AttributeAndConditionBinderQuickWizardForm", form =>
                 {
-                    ((IPresentationControl)control).OpenPresentation(scheme);
-                    Func<Control, Control> surface = null;
-                    surface = parent => parent.AllowDrop ? parent : parent.Controls.Cast<Control>().Select(surface).FirstOrDefault(c => c != null);
-                    Control target = surface(control);
-                    Point screen = target.PointToScreen(new Point(40, 30));
-                    var args = new DragEventArgs(ClipboardBoundObjectFactory.Pack(dragged), 0, screen.X, screen.Y,
-                        DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link, DragDropEffects.None);
-                    Action<string> send = name => typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
-                    send("OnDragOver");
-                    Fact("effect", args.Effect);
-                    // The tag's attributes are offered in the binding wizard: Value is ticked.
-                    ModalDriver.Run(() => send("OnDragDrop"), ModalDriver.On("AttributeAndConditionBinderQuickWizardForm", form =>
-                    {
-                        ((Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl)ModalDriver.Find(form, "AttributeSelectorControl")).SelectAttributes(new[] { "Value" });
-                        ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
-                    }));
+                    ((Ralvatix.ObjectModel.Binding.Design.AttributeSelectorControl)ModalDriver.Find(form, "AttributeSelectorControl")).SelectAttributes(new[] { "Value" });
+                    ModalDriver.Field<Button>(form, "m_OKButton").PerformClick();
+                }));
 
-                    Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;
-                    Fact("primitives", string.Join(",", mnemoscheme.Items.Select(p => p.GetType().Name + ":" +
-                        string.Join("+", p.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Select(a => a.Name)))));
-                    Primitive text = mnemoscheme.Items[0];
-                    var argument = text.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
-                    object bound = argument.ObjectBinder.Locator.Find(text);
-                    Fact("boundTo", bound is TagDescriptor ? ((TagDescriptor)bound).Name : bound);
-                    Fact("atDropPoint", text.Location == mnemoscheme.Host.ScreenToHost(new PointF(40, 30)));
-                    // Edit / Copy, Edit / Paste of the text: the copy keeps its argument bound to the tag.
-                    var host = (HostOnControlDesign)mnemoscheme.Host;
-                    host.Select(text, SelectModes.New);
-                    host.Selection_Copy();
-                    host.Selection_Paste();
-                    Primitive pasted = mnemoscheme.Items[1];
-                    Fact("pasted", string.Join(",", pasted.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
-                        .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
-                    mnemoscheme.Items.Remove(pasted);
-                    // Play: the text's animation shows the tag's value; Stop ends its script. The script compiler
-                    // finds the product's assemblies in the local settings folder.
-                    Directory.CreateDirectory(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath);
-                    foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
-                        File.Copy(dll, Path.Combine(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath, Path.GetFileName(dll)), true);
-                    Project.Instance.IsDesignMode = false;
-                    ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5));
-                    Fact("inPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
-                    Project.Instance.IsDesignMode = true;
-                    Fact("stopped", !mnemoscheme.ScriptAssembly.IsRunning);
-                }
+                Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;
+                Fact("primitives", string.Join(",", mnemoscheme.Items.Select(p => p.GetType().Name + ":" +
+                    string.Join("+", p.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Select(a => a.Name)))));
+                Primitive text = mnemoscheme.Items[0];
+                var argument = text.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+                object bound = argument.ObjectBinder.Locator.Find(text);
+                Fact("boundTo", bound is TagDescriptor ? ((TagDescriptor)bound).Name : bound);
+                Fact("atDropPoint", text.Location == mnemoscheme.Host.ScreenToHost(new PointF(40, 30)));
+                // Edit / Copy, Edit / Paste of the text: the copy keeps its argument bound to the tag.
+                var host = (HostOnControlDesign)mnemoscheme.Host;
+                host.Select(text, SelectModes.New);
+                host.Selection_Copy();
+                host.Selection_Paste();
+                Primitive pasted = mnemoscheme.Items[1];
+                Fact("pasted", string.Join(",", pasted.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
+                    .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
+                mnemoscheme.Items.Remove(pasted);
+                // Play: the text's animation shows the tag's value; Stop ends its script.
+                CopyProductAssembliesForScripts();
+                Project.Instance.IsDesignMode = false;
+                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5));
+                Fact("inPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
+                Project.Instance.IsDesignMode = true;
+                Fact("stopped", !mnemoscheme.ScriptAssembly.IsRunning);
             });
             scheme.Save();
             Project.Instance.Save();
@@ -137,6 +140,65 @@ namespace Ralvatix.Tests.SCADACore
             var kept = again.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
             object boundAgain = kept.ObjectBinder.Locator.Find(again);
             Fact("afterReopen", again.GetType().Name + ":" + kept.Name + "->" + (boundAgain is TagDescriptor ? ((TagDescriptor)boundAgain).Name : boundAgain));
+        }
+
+        /// <summary>
+        /// A text whose reaction to the left button (an event the text offers, taken as the reactions' designer takes
+        /// it) adds "!" to the primitive it is raised on; the click goes to the scheme's surface in Play and in design.
+        /// </summary>
+        private void Click(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node;
+            MnemoSchemePresentation scheme = AddScheme(CreateOwner(file, out item, out node), "S1");
+            InSchemeControl(scheme, (control, target) =>
+            {
+                Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;
+                var text = new Ralvatix.GraphicEngine.Primitives.RtfText { Location = mnemoscheme.Host.ScreenToHost(new PointF(20, 20)), Size = new SizeF(120, 40) };
+                mnemoscheme.Items.Add(text);
+                var reaction = new Reaction { Name = "Mark", Algorithm = new AlgorithmUserScript { Expression = "((Ralvatix.GraphicEngine.Primitives.RtfText)sender).Text += \"!\";" } };
+                reaction.Events.Add((Event)text.EventTypes.Cast<Event>().First(e => e.OwnerEventName == "MouseLeftButtonDown").Clone());
+                text.Reactions.Add(reaction);
+                Action click = () =>
+                {
+                    var args = new MouseEventArgs(MouseButtons.Left, 1, 40, 35, 0);
+                    foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                        typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
+                };
+                CopyProductAssembliesForScripts();
+                foreach (string step in new[] { "inPlay", "inDesign", "playAgain" })
+                {
+                    Project.Instance.IsDesignMode = step == "inDesign";
+                    click();
+                    Fact(step, text.Text);
+                }
+                Project.Instance.IsDesignMode = true;
+            });
+        }
+
+        /// <summary>Opens the scheme in its control on the UI thread and hands the control and its diagram surface (the
+        /// control that takes drops and clicks) to <paramref name="use"/>.</summary>
+        private static void InSchemeControl(MnemoSchemePresentation scheme, Action<Control, Control> use)
+        {
+            UiThread.Run(() =>
+            {
+                using (Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Scheme test"))
+                using (var control = (Control)scheme.CreateControl(null))
+                {
+                    ((IPresentationControl)control).OpenPresentation(scheme);
+                    Func<Control, Control> surface = null;
+                    surface = parent => parent.AllowDrop ? parent : parent.Controls.Cast<Control>().Select(surface).FirstOrDefault(c => c != null);
+                    use(control, surface(control));
+                }
+            });
+        }
+
+        /// <summary>The script compiler finds the product's assemblies in the local settings folder.</summary>
+        private static void CopyProductAssembliesForScripts()
+        {
+            Directory.CreateDirectory(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath);
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Ralvatix.*.dll"))
+                File.Copy(dll, Path.Combine(Ralvatix.Tools.HostFramework.HostConfiguration.Instance.LocalSettingsPath, Path.GetFileName(dll)), true);
         }
     }
 }
