@@ -409,15 +409,12 @@ namespace Ralvatix.GraphicEngine
 
 		/// <summary>Leaving design mode joins each event of the primitive's reactions to the primitive (it listens to the
 		/// primitive's event it names) and hands it to the primitive's script module as an event source whose EventRaised
-		/// runs the reaction's script; design mode parts them.</summary>
+		/// runs the reaction's script; design mode parts them (the module keeps its event sources only while it runs).</summary>
 		protected override void OnDesignModeChanged()
 		{
 			base.OnDesignModeChanged();
 			EventsBasedScriptModule module = (EventsBasedScriptModule) ScriptModule;
-			if (!DesignMode)
-			{
-				module.RemoveEventSources();
-			}
+			module.RemoveEventSources();
 			foreach (Reaction reaction in Reactions)
 			{
 				foreach (Event e in reaction.Events)
