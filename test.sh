@@ -19,15 +19,30 @@ set +e
 export MSBUILD_EXE_PATH=/usr/lib/mono/xbuild/14.0/bin/xbuild.exe
 # Each AppDomain that opens a window keeps its own X connection until the process ends: Xvfb's default 256
 # clients run out before the whole run does.
-xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none | tee TestResults.log
-status=${PIPESTATUS[0]}
-set -e
-summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log | tail -1 || true)
+run() {
+  xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none "$@" | tee -a TestResults.log
+  return "${PIPESTATUS[0]}"
+}
+# Mono's runtime aborts (an SGen assertion in the collection of an AppDomain being unloaded) when the reports plug-in's
+# tests follow the SQL connector's in one process, whatever the GC mode: those tests run in runner processes of their own.
+separate=(Ralvatix.Tests.ObjectModelSQLConnector Ralvatix.Tests.ObjectModelReports)
 rm -f TestResults.log
-if [ -n "$summary" ]; then
-  total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
-  failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
-  skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
-  echo "$((total - failed - skipped)) passed, $failed failed, $skipped skipped"
-fi
+status=0
+exclude=()
+for name in "${separate[@]}"; do
+  exclude+=(-nonamespace "$name")
+done
+run "${exclude[@]}" || status=$?
+for name in "${separate[@]}"; do
+  run -namespace "$name" || status=$?
+done
+set -e
+total=0; failed=0; skipped=0
+while read -r summary; do
+  total=$((total + $(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")))
+  failed=$((failed + $(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")))
+  skipped=$((skipped + $(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")))
+done < <(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log || true)
+rm -f TestResults.log
+echo "$((total - failed - skipped)) passed, $failed failed, $skipped skipped"
 exit "$status"
