@@ -89,6 +89,8 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("True", facts["opened"]);
             Assert.Equal("True", facts["loaded"]);
             Assert.Equal("2", facts["snapshotDates"]);
+            Assert.Equal("185", facts["snapshotListWidth"]);
+            Assert.Equal("True", facts["parametersAbove"]);
             Assert.Equal("3", facts["refreshedDates"]);
         }
 
@@ -819,6 +821,8 @@ namespace Ralvatix.Tests.ObjectModelReports
                 using (IPresentationControl control = report.CreateControl(null))
                 {
                     var viewer = (System.Windows.Forms.Control)control;
+                    form.ClientSize = new System.Drawing.Size(900, 600);
+                    viewer.Dock = System.Windows.Forms.DockStyle.Fill;
                     form.Controls.Add(viewer);
                     form.Show();
                     control.OpenPresentation(report);
@@ -827,6 +831,16 @@ namespace Ralvatix.Tests.ObjectModelReports
                     Fact("loaded", viewer.Enabled);
                     var list = Find<Ralvatix.Reporting.Designer.Viewer.ReportViewParamsControl>(viewer);
                     Fact("snapshotDates", Find<System.Windows.Forms.DataGridView>(list).RowCount);
+                    // The toolbar's first button shows the snapshot list at its initial width, the second the
+                    // parameters above the report.
+                    var toolBar = FindAll<System.Windows.Forms.ToolStrip>(viewer).OfType<Ralvatix.Reporting.Designer.Viewer.ReportViewerToolBar>().First();
+                    ((System.Windows.Forms.ToolStrip)toolBar).Items[0].PerformClick();
+                    ((System.Windows.Forms.ToolStrip)toolBar).Items[1].PerformClick();
+                    System.Windows.Forms.Application.DoEvents();
+                    Fact("snapshotListWidth", ((System.Windows.Forms.SplitContainer)list.Parent.Parent).SplitterDistance);
+                    var parameters = Find<Ralvatix.Tools.Parameters.RuntimeParamsEditControl>(viewer);
+                    System.Windows.Forms.Control shown = Ralvatix.Tests.Programs.ModalDriver.Find(viewer, "ReportViewer");
+                    Fact("parametersAbove", parameters.PointToScreen(System.Drawing.Point.Empty).Y + parameters.Height <= shown.PointToScreen(System.Drawing.Point.Empty).Y);
                     // The viewer's Refresh (the report viewer's ReportRefresh) reloads the report and the snapshot list.
                     System.Threading.Thread.Sleep(1100);
                     manager.SaveDataSnapshoot(report);
