@@ -570,12 +570,13 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		/// <summary>
 		/// Копирует файл элемента в указанную папку (при копировании проекта).
 		/// </summary>
-		public void CopyProjectItemTo(string directory)
+		public void CopyProjectItemTo(string directory, string projectDirectory)
 		{
 			Constraints.CheckNotNull(directory, "directory");
 			string source = m_fullFileName ?? GetFullFileName();
-			// The item keeps its place under the project's folder: the copied project names it by the same relative path.
-			string target = Path.Combine(PathMacroses.ProcessPathMacroses(directory), Path.IsPathRooted(m_fileName) ? Path.GetFileName(source) : m_fileName);
+			// The item keeps its place beside the project (the copied project file names it by the same relative path).
+			string relative = PathUtilities.MakeRelative(projectDirectory, m_fileName);
+			string target = Path.Combine(PathMacroses.ProcessPathMacroses(directory), Path.IsPathRooted(relative) ? Path.GetFileName(source) : relative);
 			if (!string.Equals(Path.GetFullPath(source), Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(target));

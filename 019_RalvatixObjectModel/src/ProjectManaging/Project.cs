@@ -2286,7 +2286,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 												if (localItem != null &&
 												    CheckProjItemPath(localItem.m_fileName))
 												{
-													localItem.CopyProjectItemTo(Path.GetDirectoryName(m_fileName));
+													localItem.CopyProjectItemTo(Path.GetDirectoryName(m_fileName), Path.GetDirectoryName(PathMacroses.ProcessPathMacroses(tmp)));
 												}
 											});
 			}

@@ -234,9 +234,11 @@ namespace Ralvatix.Tests.ObjectModel
             ObjectTreeNode objectNode;
             LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
             Guid itemId = item.Id;
-            // An item in a folder of its own, as the new-item wizard makes it: the copy, opened unsaved, finds it under the same folder.
+            // An item in a folder of its own, as the new-item wizard makes it: the copy of the reopened project, opened unsaved, finds it under the same folder.
             Project.Instance.ProjectItems.Add(LocalProjectItem.Create(Path.Combine("Sub", "Item2.kritem"), ProjectItemType.Normal));
             Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
             string copyFolder = Path.Combine(folder, "copy");
             Directory.CreateDirectory(copyFolder);
             string copy = Path.Combine(copyFolder, "Q.krproj");
