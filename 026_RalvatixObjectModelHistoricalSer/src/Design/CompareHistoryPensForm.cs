@@ -611,6 +611,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
             // StopBtn
             resources.ApplyResources(StopBtn, "StopBtn");
             StopBtn.Name = "StopBtn";
+            StopBtn.DialogResult = DialogResult.Cancel;
             StopBtn.UseVisualStyleBackColor = true;
 
             // label1

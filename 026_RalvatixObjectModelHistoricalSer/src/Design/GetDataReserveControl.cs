@@ -47,6 +47,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			m_reservePanel.Controls.AddRange(new Control[] {
 				m_showReserveCheck, m_reserveTypeCombo, m_reservePathEdit, m_anotherGroupCombo, m_syncQueryCheck, m_deletePointButton});
 			Controls.Add(m_reservePanel);
+			m_reservePanel.BringToFront();
 
 			FillReserveTypes();
 		}

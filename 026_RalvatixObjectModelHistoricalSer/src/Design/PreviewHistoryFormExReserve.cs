@@ -638,6 +638,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			// 
 			resources.ApplyResources(this.StopBtn, "StopBtn");
 			this.StopBtn.Name = "StopBtn";
+			this.StopBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.StopBtn.UseVisualStyleBackColor = true;
 			// 
 			// label1
