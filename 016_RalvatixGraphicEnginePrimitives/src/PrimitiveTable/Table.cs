@@ -1540,7 +1540,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         [Browsable( true )]
         [LCategory( "DataSource" )]
         [SortIndex( 1 )]
-        [LDisplayName( "DataSource" )]
+        [LDisplayName( "DataSourceArgument" )]
         [LDescription( "DataSource_description" )]
         [TypeConverter( typeof( NameForScriptTypeConverter ) )]
         public virtual string DataSource

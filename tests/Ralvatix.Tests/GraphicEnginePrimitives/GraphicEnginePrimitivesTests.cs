@@ -306,7 +306,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.StartsWith("%ImageLibrary%", info.GetString("FilePath"));
         }
 
-        // The text primitives' Text category (text, font, colour…) stands in a categorized property grid:
+        // The text primitives' Text category (text, font, colour…) and the table's Data source category stand in a categorized property grid:
         // Mono's grid drops a category holding a row of the category's own name.
         [Fact]
         public void TextPrimitivesShowTheirTextCategoryInACategorizedPropertyGrid()
@@ -332,6 +332,9 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             });
 
             Assert.Equal(new[] { "2", "6" }, categories);
+            // The table's data source row stands apart from its category's name too (its list needs DevEnv's editor).
+            PropertyDescriptor dataSource = TypeDescriptor.GetProperties(typeof(Ralvatix.GraphicEngine.Primitives.PrimitiveTable.Table))["DataSource"];
+            Assert.NotEqual(dataSource.Category, dataSource.DisplayName);
         }
 
         // Job 5: the interval factor is offered on the grid only for the Factor interval type, and the text wraps at
