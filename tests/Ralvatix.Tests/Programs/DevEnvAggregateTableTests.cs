@@ -126,6 +126,8 @@ namespace Ralvatix.Tests.Programs
                 DateTime now = DateTime.UtcNow;
                 Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.AppendRange(node, "T", "Value", "H3Group",
                     new[] { 3.0, 7.0, 5.0 }.Select((value, i) => new AttributeValue(value) { LastChangingTime = now.AddMinutes(-30 + 10 * i).Ticks, Quality = 0xC0 }).ToArray());
+                // The table reads its rows once, as the scheme opens: the group has written the points by then.
+                Pump(() => Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.ReadRaw(node, "T", "Value", "H3Group", now.AddHours(-1), now, false).Length == 3);
                 var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
                 controller.DoVerb(controller.DefaultVerb);
                 var running = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)Shell.Instance.GetWnd(scheme).Editor).Mnemoscheme.Items.OfType<Table>().Single();
