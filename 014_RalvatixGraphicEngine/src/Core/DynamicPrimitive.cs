@@ -35,8 +35,7 @@ namespace Ralvatix.GraphicEngine
 	{
 		internal static readonly string[] MouseButtonEvents =
 		{
-			"MouseLeftButtonDown", "MouseLeftButtonUp", "MouseRightButtonDown", "MouseRightButtonUp", "DoubleClick",
-			"Click", "MouseDown", "MouseUp"
+			"MouseLeftButtonDown", "MouseLeftButtonUp", "MouseRightButtonDown", "MouseRightButtonUp", "DoubleClick"
 		};
 
 		private readonly DynamicPrimitive m_owner;
@@ -156,15 +155,6 @@ namespace Ralvatix.GraphicEngine
 		#region Operator input (the events reactions listen to; the host raises them)
 
 		[Reaction]
-		public event MouseEventHandler MouseDown;
-
-		[Reaction]
-		public event MouseEventHandler MouseUp;
-
-		[Reaction]
-		public event EventHandler Click;
-
-		[Reaction]
 		public event EventHandler DoubleClick;
 
 		[Reaction]
@@ -272,30 +262,6 @@ namespace Ralvatix.GraphicEngine
 		public override void RaiseKeyUp(object sender, KeyEventArgs e)
 		{
 			OnKeyUp(e);
-		}
-
-		public virtual void OnMouseDown(MouseEventArgs e)
-		{
-			if (MouseDown != null)
-			{
-				MouseDown(this, e);
-			}
-		}
-
-		public virtual void OnMouseUp(MouseEventArgs e)
-		{
-			if (MouseUp != null)
-			{
-				MouseUp(this, e);
-			}
-		}
-
-		public virtual void OnClick(EventArgs e)
-		{
-			if (Click != null)
-			{
-				Click(this, e);
-			}
 		}
 
 		public virtual void OnDoubleClick(EventArgs e)
@@ -463,9 +429,6 @@ namespace Ralvatix.GraphicEngine
 			{
 				clone.m_scriptModule.Client = clone;
 			}
-			clone.MouseDown = null;
-			clone.MouseUp = null;
-			clone.Click = null;
 			clone.DoubleClick = null;
 			clone.KeyDown = null;
 			clone.KeyUp = null;

@@ -60,15 +60,16 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         [Fact]
-        public void AClickOnAPrimitiveInPlayRunsItsReactionOncePerClick_AndNotInDesignMode()
+        public void AClickOnAPrimitiveInPlayRunsTheReactionsOnEachButtonEventItOffersOncePerClick_AndNotInDesignMode()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<DragDropHostRunner>(runner => runner.Run(folder, "Click"));
             string error;
             Assert.False(facts.TryGetValue("error", out error), error);
 
-            Assert.Equal("Text!", facts["inPlay"]);
-            Assert.Equal("Text!", facts["inDesign"]);
-            Assert.Equal("Text!!", facts["playAgain"]);
+            Assert.Equal("DoubleClick;MouseLeftButtonDown;MouseLeftButtonUp;MouseRightButtonDown;MouseRightButtonUp", facts["offered"]);
+            Assert.Equal("Text;MouseLeftButtonDown;MouseLeftButtonUp", facts["inPlay"]);
+            Assert.Equal(facts["inPlay"], facts["inDesign"]);
+            Assert.Equal(facts["inPlay"] + ";MouseLeftButtonDown;MouseLeftButtonUp;MouseRightButtonDown;MouseRightButtonUp;DoubleClick", facts["playAgain"]);
         }
     }
 
@@ -143,8 +144,8 @@ namespace Ralvatix.Tests.SCADACore
         }
 
         /// <summary>
-        /// A text whose reaction to the left button (an event the text offers, taken as the reactions' designer takes
-        /// it) adds "!" to the primitive it is raised on; the click goes to the scheme's surface in Play and in design.
+        /// A text with a reaction on each button event it offers (taken as the reactions' designer takes it), adding the
+        /// event's name to the primitive it is raised on; the clicks go to the scheme's surface in Play and in design.
         /// </summary>
         private void Click(string file)
         {
@@ -156,20 +157,30 @@ namespace Ralvatix.Tests.SCADACore
                 Mnemoscheme mnemoscheme = ((MnemoschemePresentationControl)control).Mnemoscheme;
                 var text = new Ralvatix.GraphicEngine.Primitives.RtfText { Location = mnemoscheme.Host.ScreenToHost(new PointF(20, 20)), Size = new SizeF(120, 40) };
                 mnemoscheme.Items.Add(text);
-                var reaction = new Reaction { Name = "Mark", Algorithm = new AlgorithmUserScript { Expression = "((Ralvatix.GraphicEngine.Primitives.RtfText)sender).Text += \"!\";" } };
-                reaction.Events.Add((Event)text.EventTypes.Cast<Event>().First(e => e.OwnerEventName == "MouseLeftButtonDown").Clone());
-                text.Reactions.Add(reaction);
-                Action click = () =>
+                List<string> offered = text.EventTypes.Cast<Event>().Select(e => e.OwnerEventName)
+                    .Where(name => !name.StartsWith("Key") && new[] { "Click", "Down", "Up" }.Any(name.EndsWith)).OrderBy(name => name).ToList();
+                Fact("offered", string.Join(";", offered));
+                foreach (string name in offered)
                 {
-                    var args = new MouseEventArgs(MouseButtons.Left, 1, 40, 35, 0);
-                    foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
-                        typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
+                    var reaction = new Reaction { Name = name, Algorithm = new AlgorithmUserScript { Expression = "((Ralvatix.GraphicEngine.Primitives.RtfText)sender).Text += \";" + name + "\";" } };
+                    reaction.Events.Add((Event)text.EventTypes.Cast<Event>().First(e => e.OwnerEventName == name).Clone());
+                    text.Reactions.Add(reaction);
+                }
+                Action<MouseButtons, string[]> send = (button, names) =>
+                {
+                    foreach (string name in names)
+                        typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { new MouseEventArgs(button, 1, 40, 35, 0) });
                 };
                 CopyProductAssembliesForScripts();
                 foreach (string step in new[] { "inPlay", "inDesign", "playAgain" })
                 {
                     Project.Instance.IsDesignMode = step == "inDesign";
-                    click();
+                    send(MouseButtons.Left, new[] { "OnMouseDown", "OnMouseUp" });
+                    if (step == "playAgain")
+                    {
+                        send(MouseButtons.Right, new[] { "OnMouseDown", "OnMouseUp" });
+                        send(MouseButtons.Left, new[] { "OnMouseMove", "OnDoubleClick" });
+                    }
                     Fact(step, text.Text);
                 }
                 Project.Instance.IsDesignMode = true;
