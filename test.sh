@@ -17,32 +17,21 @@ set +e
 # 019's web-service scripts take framework folders from Microsoft.Build.Utilities.Core, which finds MSBuild here
 # (set after the build: dotnet's own MSBuild would read it too).
 export MSBUILD_EXE_PATH=/usr/lib/mono/xbuild/14.0/bin/xbuild.exe
+# Mono's file dialogs keep their last folder in $HOME/.mono/mwf_config; when it no longer exists (the bin/ of an
+# earlier clone), the AppDomain of a test whose file dialog opened cannot be unloaded and the runtime aborts: the
+# tests get a home of their own.
+export HOME="$(mktemp -d)"
 # Each AppDomain that opens a window keeps its own X connection until the process ends: Xvfb's default 256
 # clients run out before the whole run does.
-run() {
-  xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none "$@" | tee -a TestResults.log
-  return "${PIPESTATUS[0]}"
-}
-# Mono's runtime aborts (an SGen assertion in the collection of an AppDomain being unloaded) when the reports plug-in's
-# tests follow the SQL connector's in one process, whatever the GC mode: those tests run in runner processes of their own.
-separate=(Ralvatix.Tests.ObjectModelSQLConnector Ralvatix.Tests.ObjectModelReports)
-rm -f TestResults.log
-status=0
-exclude=()
-for name in "${separate[@]}"; do
-  exclude+=(-nonamespace "$name")
-done
-run "${exclude[@]}" || status=$?
-for name in "${separate[@]}"; do
-  run -namespace "$name" || status=$?
-done
+xvfb-run -a -s "-screen 0 1280x1024x24 -maxclients 2048" mono "$runner" bin/Ralvatix.Tests.dll -noshadow -parallel none | tee TestResults.log
+status=${PIPESTATUS[0]}
 set -e
-total=0; failed=0; skipped=0
-while read -r summary; do
-  total=$((total + $(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")))
-  failed=$((failed + $(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")))
-  skipped=$((skipped + $(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")))
-done < <(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log || true)
+summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" TestResults.log | tail -1 || true)
 rm -f TestResults.log
-echo "$((total - failed - skipped)) passed, $failed failed, $skipped skipped"
+if [ -n "$summary" ]; then
+  total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
+  failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
+  skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
+  echo "$((total - failed - skipped)) passed, $failed failed, $skipped skipped"
+fi
 exit "$status"
