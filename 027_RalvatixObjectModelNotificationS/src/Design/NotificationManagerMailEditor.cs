@@ -23,6 +23,9 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
             this._column_edit.CellTemplate = new DataGridViewEditingCell();
 
             Dock = DockStyle.Fill;
+
+            // The binding source's ListChanged in InitializeComponent is no change: a page never shown (never loaded) applies nothing.
+            IsDirty = false;
         }
 
         public NotificationManagerMailEditor(IEmailNotificationService notificationService) : this()

@@ -97,6 +97,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
             // Edit link text.
             _column_smsSettingsColumn.CellTemplate = new DataGridViewEditingCell();
             Dock = DockStyle.Fill;
+            // The binding source's ListChanged in InitializeComponent is no change: a page never shown (never loaded) applies nothing.
+            IsDirty = false;
         }
 
         public NotificationManagerSMSEditor(ISmsNotificationService smsNotificationService)
@@ -407,6 +409,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
             // 
             // _bindingSource
             // 
+            this._bindingSource.DataSource = typeof(SmsNotificationSettingsDataGridViewEditor);
             this._bindingSource.AddingNew += new AddingNewEventHandler(this.OnAddingNew);
             this._bindingSource.ListChanged += new ListChangedEventHandler(this.OnListChanged);
             // 

@@ -51,6 +51,16 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("Ops Ops", facts["afterOk"] + " " + facts["reopened"]);
         }
 
+        /// <summary>OK in the manager's settings with the e-mail page never opened neither asks nor empties its sets; the SMS page names its set.</summary>
+        [Fact]
+        public void OkInTheManagersSettingsWithoutOpeningTheEmailPageKeepsTheEmailSets()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationGridsRunner>(runner => runner.Run(folder, "OkWithoutEmailPage"));
+
+            Assert.Equal("False Ops", facts["asked"] + " " + facts["emailSets"]);
+            Assert.Equal("Night", facts["smsPageName"]);
+        }
+
         [Fact]
         public void RecipientTypedInTheEmailSettingsGridIsKeptAfterSaveAndReopen()
         {
@@ -130,6 +140,32 @@ namespace Ralvatix.Tests.NotificationService
             Project.Open(file);
             var email = (IEmailNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(IEmailNotificationService));
             Fact("reopened", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+        }
+
+        private void OkWithoutEmailPage(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.Settings.Add(new EmailNotificationSettings("Ops"));
+            ((Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms.ISmsNotificationService)item.GetService(typeof(Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms.ISmsNotificationService)))
+                .Settings.Add(new Ralvatix.ObjectModel.NotificationService.Sms.SMSNotificationSettings("Night"));
+            ViewController controller = ViewController.GetViewController(item.GetService(typeof(NotificationManager)));
+            int steps = 0;
+            UiThread.Run(() => steps = ModalDriver.Run(() => controller.DoVerb(new Guid("{40CAF739-C3D0-40dd-911D-FE153BFFDA71}")),
+                ModalDriver.On<PropertySheetsDialog>(dialog =>
+                {
+                    // The SMS page, shown first, is looked at; the e-mail page is never opened.
+                    var grid = ModalDriver.Field<DataGridView>(ModalDriver.Find(dialog, "NotificationManagerSMSEditor"), "_dataGridView");
+                    ModalDriver.PumpUntil(() => grid.Rows.Count == 2);
+                    Fact("smsPageName", grid[0, 0].FormattedValue);
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                }),
+                // "Save the changes to the settings?", had a page counted as changed.
+                ModalDriver.Answer(DialogResult.Yes)));
+            Fact("asked", steps == 2);
+            Fact("emailSets", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
         }
 
         private void TypeRecipient(string file)
