@@ -443,6 +443,7 @@ namespace Ralvatix.ObjectModel
 			WizardBase.Register(NewScriptDescriptorWizard.WizardCategory, new NewScriptDescriptorWizard());
 			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationEmailWizard());
 			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationSoundWizard());
+			WizardBase.Register(NewNotificationWizard.WizardCategory, new NewNotificationSMSWizard());
 			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewLevelConditionTypeWizard());
 			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewDeviationConditionTypeWizard());
 			WizardBase.Register(NewAlarmConditionTypeWizard.WizardCategory, new NewChangeRateConditionTypeWizard());

@@ -1039,6 +1039,18 @@ namespace Ralvatix.ObjectModel.Resources {
             }
         }
         
+        internal static string NewNotificationSMSWizard_category {
+            get {
+                return ResourceManager.GetString("NewNotificationSMSWizard_category", resourceCulture);
+            }
+        }
+        
+        internal static string NewNotificationSMSWizard_description {
+            get {
+                return ResourceManager.GetString("NewNotificationSMSWizard_description", resourceCulture);
+            }
+        }
+        
         internal static string NewNotificationSoundWizard_category {
             get {
                 return ResourceManager.GetString("NewNotificationSoundWizard_category", resourceCulture);

@@ -7,6 +7,10 @@ using System.Text;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
+using Ralvatix.ObjectModel.NotificationManaging.NotificationSms;
+using Ralvatix.ObjectModel.NotificationService.Sms;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
+using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.NotificationService.Email;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
@@ -60,6 +64,17 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("True", facts["active"]);
             Assert.Equal("True", facts["delivered"]);
             Assert.StartsWith("Active=1 (", facts["activeLine"]);
+        }
+
+        /// <summary>An object's SMS notification made by its wizard is saved, reopened, and in Play its condition texts the set's recipient through the GSM device (a scripted modem on a pseudo-terminal).</summary>
+        [Fact]
+        public void ObjectsSmsNotificationMadeByItsWizardSurvivesReopenAndTextsItsRecipientThroughTheModemInPlay()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ObjectNotificationRunner>(runner => runner.Run(folder, "ObjectSmsNotificationInPlay", "Ralvatix.ObjectModel.NotificationService"));
+
+            Assert.Equal("Sms1:Alarms", facts["reopened"]);
+            Assert.Equal("True", facts["active"]);
+            Assert.StartsWith("+12345678901:Item1.Tank[T1.Level] <- T1:Level", facts["message"]);
         }
     }
 
@@ -140,6 +155,48 @@ namespace Ralvatix.Tests.NotificationService
                 .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Tank"];
             Fact("reopened", string.Join(",", tank.StoredObject.Notifications.OfType<NotificationEmail>()
                 .Select(notification => notification.GetType().Name + ":" + notification.Name + ":" + string.Join("|", notification.EmailSettings))));
+        }
+
+        private void ObjectSmsNotificationInPlay(string file)
+        {
+            using (var modem = new ScriptedModem())
+            {
+                Project.Create(file);
+                LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var sms = (ISmsNotificationService)item.GetService(typeof(ISmsNotificationService));
+                sms.GSMDevices.Add(new GSMDeviceInfo { Name = "Modem1", PortName = modem.PortName, BaudRate = 9600, TimeOutMilliseconds = 2000 });
+                var settings = new SMSNotificationSettings("Alarms") { GsmDeviceName = "Modem1" };
+                settings.Recipients.Add(new SMSNotificationRecipient("Duty") { PhoneNumber = "+12345678901" });
+                sms.Settings.Add(settings);
+                TaggedObjectHolderTreeNode tank = AddLevelTank(library, item);
+                var notification = (NotificationSMS)WizardBase.GetWizards(NewNotificationWizard.WizardCategory).OfType<NewNotificationSMSWizard>().Single().AddItem("Sms1", tank.StoredObject);
+                notification.SMSsettings.Add(new SettingsInfo("Alarms"));
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(file);
+                var reopened = (ITaggedObjectTreeNode)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single(projectItem => projectItem.Name == "Item1")
+                    .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Tank"];
+                Fact("reopened", string.Join(",", reopened.StoredObject.Notifications.OfType<NotificationSMS>()
+                    .Select(sent => sent.Name + ":" + string.Join("|", sent.SMSsettings.Select(info => info.SettingsGroupName)))));
+                Project.Instance.IsDesignMode = false;
+                reopened.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+                reopened.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+                var watch = Stopwatch.StartNew();
+                while (watch.Elapsed < TimeSpan.FromSeconds(15))
+                {
+                    lock (modem.Messages)
+                        if (modem.Messages.Count > 0)
+                            break;
+                    Thread.Sleep(100);
+                }
+                Fact("active", reopened.ConditionsAccess.GetCondition("T1", "Level").Active);
+                lock (modem.Messages)
+                    Fact("message", modem.Messages.FirstOrDefault());
+                Project.Instance.IsDesignMode = true;
+            }
         }
 
         private void ObjectNotificationInPlay(string file)
