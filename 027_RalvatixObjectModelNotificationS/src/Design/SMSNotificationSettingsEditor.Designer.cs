@@ -261,6 +261,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			// 
 			// _bindingSource_recipients
 			// 
+			this._bindingSource_recipients.DataSource = typeof(Ralvatix.ObjectModel.NotificationService.Sms.SMSNotificationRecipient);
 			this._bindingSource_recipients.AddingNew += new System.ComponentModel.AddingNewEventHandler(this.OnBindingSource_recipients_AddingNew);
 			this._bindingSource_recipients.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.OnBindingSource_recipients_ListChanged);
 			// 

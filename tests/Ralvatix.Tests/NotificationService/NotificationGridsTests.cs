@@ -7,6 +7,7 @@ using Ralvatix.ObjectModel.NotificationService;
 using Ralvatix.ObjectModel.NotificationService.Design;
 using Ralvatix.ObjectModel.NotificationService.Email;
 using Ralvatix.ObjectModel.NotificationServiceInterfaces.Email;
+using Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tests.Programs;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
@@ -59,6 +60,16 @@ namespace Ralvatix.Tests.NotificationService
 
             Assert.Equal("False Ops", facts["asked"] + " " + facts["emailSets"]);
             Assert.Equal("Night", facts["smsPageName"]);
+        }
+
+        /// <summary>The SMS set's Phone number cell (a masked cell) takes a typed number (its editing control once failed a cast under Mono).</summary>
+        [Fact]
+        public void PhoneNumberTypedInTheSmsSettingsGridIsKeptAfterSaveAndReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<NotificationGridsRunner>(runner => runner.Run(folder, "TypePhoneNumber"));
+
+            Assert.Equal("none", facts["error"]);
+            Assert.Equal("+12345678901 +12345678901", facts["afterOk"] + " " + facts["reopened"]);
         }
 
         [Fact]
@@ -149,7 +160,7 @@ namespace Ralvatix.Tests.NotificationService
             Project.Instance.ProjectItems.Add(item);
             var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
             email.Settings.Add(new EmailNotificationSettings("Ops"));
-            ((Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms.ISmsNotificationService)item.GetService(typeof(Ralvatix.ObjectModel.NotificationServiceInterfaces.Sms.ISmsNotificationService)))
+            ((ISmsNotificationService)item.GetService(typeof(ISmsNotificationService)))
                 .Settings.Add(new Ralvatix.ObjectModel.NotificationService.Sms.SMSNotificationSettings("Night"));
             ViewController controller = ViewController.GetViewController(item.GetService(typeof(NotificationManager)));
             int steps = 0;
@@ -166,6 +177,45 @@ namespace Ralvatix.Tests.NotificationService
                 ModalDriver.Answer(DialogResult.Yes)));
             Fact("asked", steps == 2);
             Fact("emailSets", string.Join(",", email.Settings.Cast<IEmailNotificationSettings>().Select(s => s.Name)));
+        }
+
+        private void TypePhoneNumber(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var settings = new Ralvatix.ObjectModel.NotificationService.Sms.SMSNotificationSettings("Alarms");
+            ((ISmsNotificationService)item.GetService(typeof(ISmsNotificationService))).Settings.Add(settings);
+            string error = "none";
+            UiThread.Run(() => ModalDriver.Run(() => ViewController.GetViewController(settings).DoVerb(new Guid("CEDCF2AB-3F3A-4fcf-9EA1-2DF113250931")),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    var editor = ModalDriver.Find(dialog, "SMSNotificationSettingsEditor");
+                    ModalDriver.Field<ToolStripButton>(editor, "_button_addRecipient").PerformClick();
+                    var grid = ModalDriver.Field<DataGridView>(editor, "_dataGridView_recipients");
+                    try
+                    {
+                        // The user types the number into the new row's Phone number cell and leaves it.
+                        grid.CurrentCell = grid[1, 0];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "+12345678901";
+                        grid.NotifyCurrentCellDirty(true);
+                        grid.EndEdit();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e.GetType().Name + ": " + e.Message;
+                    }
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_btnOk"));
+                })));
+            Fact("error", error);
+            Func<ISmsNotificationSettings, string> recipients = set => string.Join(",", set.Recipients.Select(r => r.PhoneNumber));
+            Fact("afterOk", recipients(settings));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var sms = (ISmsNotificationService)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single().GetService(typeof(ISmsNotificationService));
+            Fact("reopened", recipients(sms.Settings.Cast<ISmsNotificationSettings>().Single()));
         }
 
         private void TypeRecipient(string file)

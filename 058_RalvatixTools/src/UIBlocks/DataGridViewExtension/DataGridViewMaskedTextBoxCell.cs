@@ -11,7 +11,9 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
         {
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             var maskTextBoxColumn = (DataGridViewMaskedTextBoxColumn)OwningColumn;
-            var cellMaskTextBox = (MaskedTextBoxControl)DataGridView.EditingControl;
+            var cellMaskTextBox = DataGridView.EditingControl as MaskedTextBoxControl;
+            // Mono's text box cell puts its own text box in the grid's editing control: the value is typed there, without the mask.
+            if (cellMaskTextBox == null) return;
             cellMaskTextBox.Mask = maskTextBoxColumn.Mask;
             cellMaskTextBox.PromptChar = maskTextBoxColumn.PromptChar;
             cellMaskTextBox.ValidatingType = maskTextBoxColumn.ValidatingType;
@@ -29,7 +31,9 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
         public override void PositionEditingControl(bool setLocation, bool setSize, Rectangle cellBounds, Rectangle cellClip, DataGridViewCellStyle cellStyle, bool singleVerticalBorderAdded, bool singleHorizontalBorderAdded, bool isFirstDisplayedColumn, bool isFirstDisplayedRow)
         {
             base.PositionEditingControl(setLocation, setSize, cellBounds, cellClip, cellStyle, singleVerticalBorderAdded, singleHorizontalBorderAdded, isFirstDisplayedColumn, isFirstDisplayedRow);
-            this.DataGridView.EditingControl.Location = new Point(4, 4);
+            // Only the cell's own masked box (Mono's text box, put in its place, stays over the cell).
+            if (this.DataGridView.EditingControl is MaskedTextBoxControl)
+                this.DataGridView.EditingControl.Location = new Point(4, 4);
         }
 
         public override Type EditType
