@@ -33,12 +33,17 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			_toolStrip.GripStyle = ToolStripGripStyle.Hidden;
 			_toolStrip.Enabled = !modelIsReadOnly;
 			_toolStrip.Items.Add("+", null, (sender, e) => _gsmDevices.Add(new GSMDeviceInfo { Name = GetUniqueName() }));
-			_toolStrip.Items.Add("-", null, OnButton_remove_Click);
+			// A minus sign: a ToolStrip makes a separator of an item named "-".
+			_toolStrip.Items.Add("\u2212", null, OnButton_remove_Click);
 
 			_dataGridView.Dock = DockStyle.Fill;
 			_dataGridView.ReadOnly = modelIsReadOnly;
 			_dataGridView.AllowUserToAddRows = false;
 			_dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+			// The device's settings under the names its editor gives them, not every property of the device.
+			_dataGridView.AutoGenerateColumns = false;
+			foreach (string[] column in new[] { new[] { "Name", "Name" }, new[] { "PortName", "Port" }, new[] { "BaudRate", "Baud rate" }, new[] { "TimeOutMilliseconds", "Timeout, ms" }, new[] { "Description", "Description" }, new[] { "BalanceRequestCommand", "Balance request" } })
+				_dataGridView.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = column[0], HeaderText = column[1] });
 			_dataGridView.DataSource = _gsmDevices;
 
 			Controls.Add(_dataGridView);
