@@ -46,7 +46,10 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
       Constraints.CheckNotNull(channel, "channel");
       m_ClientChannelFactory = factory;
       m_NativeChannel = channel;
-      m_NativeChannelType = m_NativeChannel.GetType();
+      // Operations are looked up on the contract the factory was made for (ChannelFactory<contract>): the channel's own
+      // type under Mono can be IClientChannel, which has none of them.
+      var owner = factory as WebSvcClientChannelFactory;
+      m_NativeChannelType = owner != null ? owner.NativeFactoryType.GetGenericArguments()[0] : m_NativeChannel.GetType();
       // After construction, these handlers are what move State forward. Open and Close do not set
       // it themselves.
       m_NativeChannel.Opened += ChannelOpened;
@@ -117,7 +120,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
     /// <returns>True when specified method exists in service contract; false otherwize</returns>
     public bool IsMethodExists(string operation)
     {
-      // The lookup is made on the runtime channel type. Overloaded names make GetMethod throw
+      // The lookup is made on the contract type. Overloaded names make GetMethod throw
       // AmbiguousMatchException.
       return !string.IsNullOrEmpty(operation) && (null != m_NativeChannelType.GetMethod(operation, BindingFlags.Public | BindingFlags.Instance));
     }

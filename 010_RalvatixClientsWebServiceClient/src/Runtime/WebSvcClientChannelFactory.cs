@@ -124,7 +124,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
     /// <summary>
     /// Get Native ChannelFactory Type representation
     /// </summary>
-    protected Type NativeFactoryType { get { return m_NativeFactoryType; } }
+    protected internal Type NativeFactoryType { get { return m_NativeFactoryType; } }
 
     /// <summary>
     /// Factory endpoint address

@@ -79,6 +79,24 @@ namespace Ralvatix.Tests.WebServices
         }
     }
 
+    /// <summary>The WideTrack stand-in (WSHttp) imported from its proxy file as a plain web service, called by a connector's tag (038 job 4).</summary>
+    [Collection("Ralvatix.Tools.Host")]
+    public class WebServiceConnectorWideTrackTests : WideTrackStandInTests
+    {
+        public WebServiceConnectorWideTrackTests()
+            : base("websvcwt-")
+        {
+        }
+
+        [Fact]
+        public void ConnectorTagRunsAnOperationOfAnImportedWSHttpService()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<WebServiceRuntimeHostRunner>(runner => runner.Run(folder, "WideTrackConnectorTag"));
+
+            Assert.Equal("_CheckConnectionWebServiceBrowse_Result:WideTrack browse: 3 tags,IsExecuting:False,IsError:False,ErrorMessage:", facts["tag"]);
+        }
+    }
+
     public class WebServiceRuntimeHostRunner : WideTrackHostRunner
     {
         protected override string[] PlugIns
@@ -109,16 +127,17 @@ namespace Ralvatix.Tests.WebServices
         }
 
         /// <summary>A project item whose manager holds the service "Calc", imported as the create-service wizard runs it (NewWebServiceWizard.AddItem).</summary>
-        private static IWebSvcService CreateProject(string folder, string file, out LocalProjectItem item)
+        private static IWebSvcService CreateProject(string folder, string file, out LocalProjectItem item, string proxy = "Calculator")
         {
             Project.Create(file);
             Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
             item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
             var manager = (WebSvcManager)item.GetService(typeof(IWebSvcManager));
-            string proxyFile = Path.Combine(folder, "Calculator.cs");
-            string configFile = Path.Combine(folder, "Calculator.config");
-            WriteProxy(proxyFile, configFile, File.ReadAllText(Path.Combine(folder, "address.txt")));
+            string proxyFile = Path.Combine(folder, proxy + ".cs");
+            string configFile = Path.Combine(folder, proxy + ".config");
+            if (proxy == "Calculator")
+                WriteProxy(proxyFile, configFile, File.ReadAllText(Path.Combine(folder, "address.txt")));
             Assembly webServiceBase = typeof(ServiceDescriptor).Assembly;
             Type providerType = webServiceBase.GetType("Ralvatix.ObjectModel.WebServiceBase.Metadata.WebServiceMetadataProvider");
             object options = Activator.CreateInstance(webServiceBase.GetType("Ralvatix.ObjectModel.WebServiceBase.Metadata.WebServiceImportOptions"), true);
@@ -163,14 +182,14 @@ namespace Ralvatix.Tests.WebServices
         }
 
         /// <summary>A web-service connector on the service's endpoint with a sync and an async group, each with an "Add" tag.</summary>
-        private static WebServiceTagDescriptor[] CreateConnectorTags(LocalProjectItem item, IWebSvcService service)
+        private static WebServiceTagDescriptor[] CreateConnectorTags(LocalProjectItem item, IWebSvcService service, string operation = "Add", string endpointName = null)
         {
             ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
             var tree = (TaggedObjectTree)root.Tree;
             WebServiceConnectorObject connector = WebServiceConnectorObject.Create();
             ObjectTreeNode connectorNode = tree.CreateNode("Conn1", connector);
             root.Nodes.Add(connectorNode);
-            IWebSvcEndpoint endpoint = service.Endpoints.First();
+            IWebSvcEndpoint endpoint = service.Endpoints.First(e => endpointName == null || e.Name == endpointName);
             connector.WebServiceId = service.Id;
             connector.EndPointId = endpoint.Id;
             connector.ContractId = endpoint.Contract.Id;
@@ -179,18 +198,21 @@ namespace Ralvatix.Tests.WebServices
                 WebServiceGroup group = WebServiceGroup.Create();
                 connectorNode.Nodes.Add(tree.CreateNode(isAsync ? "Async" : "Sync", group));
                 group.RunAsynchronously = isAsync;
-                WebServiceTagDescriptor tag = WebServiceTagDescriptor.Create(group, "Add", isAsync, endpoint.Contract.Operations["Add"]);
+                WebServiceTagDescriptor tag = WebServiceTagDescriptor.Create(group, operation, isAsync, endpoint.Contract.Operations[operation]);
                 group.TagDescriptors.Add(tag);
                 return tag;
             }).ToArray();
         }
 
         /// <summary>The tag's inputs set, its operation run as the first line of its script runs it; the attributes after.</summary>
-        private static string RunTag(WebServiceTagDescriptor tag)
+        private static string RunTag(WebServiceTagDescriptor tag, bool addInputs = true)
         {
             var runtime = (TaggedObjectRuntime)((TaggedObjectPrimaryTreeNode)((WebServiceGroup)tag.Owner).Owner).DataAccess;
-            runtime.SetValue(tag.Name, "a", new AttributeValue(2));
-            runtime.SetValue(tag.Name, "b", new AttributeValue(3));
+            if (addInputs)
+            {
+                runtime.SetValue(tag.Name, "a", new AttributeValue(2));
+                runtime.SetValue(tag.Name, "b", new AttributeValue(3));
+            }
             WebServiceOperationExecuteHelper.ExecuteOperation(tag);
             for (int i = 0; i < 100 && (bool)runtime.GetValue(tag.Name, "IsExecuting").AsObject; i++)
                 Thread.Sleep(50);
@@ -207,6 +229,23 @@ namespace Ralvatix.Tests.WebServices
             {
                 foreach (WebServiceTagDescriptor tag in tags)
                     Fact("tag" + ((WebServiceGroup)tag.Owner).RunAsynchronously, RunTag(tag));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        /// <summary>A connector's sync tag on the browse endpoint's CheckConnectionWebServiceBrowse, run once the project runs.</summary>
+        private void WideTrackConnectorTag(string folder, string file)
+        {
+            LocalProjectItem item;
+            IWebSvcService service = CreateProject(folder, file, out item, "WideTrack");
+            WebServiceTagDescriptor tag = CreateConnectorTags(item, service, "CheckConnectionWebServiceBrowse", "WSHttpBinding_IWTWebServiceBrowse")[0];
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                Fact("tag", RunTag(tag, false));
             }
             finally
             {
