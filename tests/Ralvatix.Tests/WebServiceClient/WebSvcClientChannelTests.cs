@@ -1,6 +1,10 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Ralvatix.Clients.WebServiceClient.Bindings;
@@ -57,6 +61,29 @@ namespace Ralvatix.Tests.WebServiceClient
             public CustomBinding UnWrapCustom() { return new CustomBinding(UnWrap()); }
         }
 
+        // A channel whose GetType() answers IClientChannel, as Mono's channel proxy does once it has been cast to that
+        // first (DevEnv's case); each call is handed on to the factory's channel.
+        private sealed class ClientChannelView : RealProxy, IRemotingTypeInfo
+        {
+            private readonly object m_Channel;
+            public ClientChannelView(object channel) : base(typeof(IClientChannel)) { m_Channel = channel; }
+            public string TypeName { get; set; }
+            public bool CanCastTo(Type fromType, object o) { return fromType.IsInstanceOfType(m_Channel); }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                try
+                {
+                    return new ReturnMessage(call.MethodBase.Invoke(m_Channel, call.Args), null, 0, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException e)
+                {
+                    return new ReturnMessage(e.InnerException, call);
+                }
+            }
+        }
+
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -89,7 +116,7 @@ namespace Ralvatix.Tests.WebServiceClient
                 object native = factory.CreateChannel();
                 WebSvcClientChannel channel = clientClass
                     ? new WebSvcClient(factory, WebSvcClient.GetChannel(native), native)
-                    : new WebSvcClientChannel(factory, (IClientChannel)native);
+                    : new WebSvcClientChannel(factory, (IClientChannel)new ClientChannelView(native).GetTransparentProxy());
                 channel.Open();
                 object result = run(channel);
                 channel.Close();
