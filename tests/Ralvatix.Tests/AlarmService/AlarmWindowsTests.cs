@@ -110,6 +110,32 @@ namespace Ralvatix.Tests.AlarmService
         }
     }
 
+    [Collection("Ralvatix.Tools.Host")]
+    public class AlarmColumnsEditorTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "alarmcols-" + Guid.NewGuid().ToString("N"));
+
+        public AlarmColumnsEditorTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>The active alarms window's "Edit the alarm columns": the picked column shows its settings, and a header typed there reaches the window on OK.</summary>
+        [Fact]
+        public void ColumnsEditorShowsThePickedColumnsSettingsAndChangesItsHeader()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "ColumnsEditor"));
+
+            Assert.Equal("Changed", facts["header"]);
+            Assert.Equal(facts["picked"], facts["changed"]);
+        }
+    }
+
     public class AlarmWindowsRunner : AlarmServiceHostRunner
     {
         private sealed class EditorUndo : IUndoPolicyProvider
@@ -205,6 +231,32 @@ namespace Ralvatix.Tests.AlarmService
                 }
             });
             Project.Instance.IsDesignMode = true;
+        }
+
+        private void ColumnsEditor(string folder, string file)
+        {
+            CreateProject(file);
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                {
+                    var window = new Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmConditionsWindow { Dock = DockStyle.Fill };
+                    form.Controls.Add(window);
+                    form.Show();
+                    Application.DoEvents();
+                    ModalDriver.Run(() => window.GetType().GetMethod("OnToolButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { window, EventArgs.Empty }),
+                        ModalDriver.On("AlarmsWindowColumnEditor", dialog =>
+                        {
+                            object column = ModalDriver.Field<PropertyGrid>(dialog, "m_property").SelectedObject;
+                            Fact("picked", ModalDriver.Field<ListBox>(dialog, "m_listSelectedColumns").SelectedItem);
+                            System.ComponentModel.TypeDescriptor.GetProperties(column)["ColumnHeaderText"].SetValue(column, "Changed");
+                            ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                        }));
+                    DataGridViewColumn changed = ModalDriver.Field<DataGridView>(window, "m_dgvActiveAlarms").Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.HeaderText == "Changed");
+                    Fact("header", changed == null ? "none" : changed.HeaderText);
+                    Fact("changed", changed == null ? "none" : Ralvatix.Tools.Utilities.TypeUtilities.GetEnumValueDisplayName(Enum.Parse(typeof(Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmColumnType), changed.Name), typeof(Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmColumnType)));
+                }
+            });
         }
 
         private void Windows(string folder, string file)

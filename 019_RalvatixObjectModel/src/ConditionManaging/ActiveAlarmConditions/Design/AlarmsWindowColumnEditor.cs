@@ -121,7 +121,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             // Wrapping every selected ColumnInfo lets the property grid edit header text and width
             // of several columns at once. The edits change only the ColumnInfo objects and reach
             // the grid on OK.
-            CustomTypeDescriptorWrapper[] wrapperArray = new CustomTypeDescriptorWrapper[this.m_listSelectedColumns.SelectedItems.Count];
+            object[] wrapperArray = new object[this.m_listSelectedColumns.SelectedItems.Count];
             for (int i = 0; i < this.m_listSelectedColumns.SelectedItems.Count; i++)
             {
                 wrapperArray[i] = new CustomTypeDescriptorWrapper(this.m_listSelectedColumns.SelectedItems[i], false);
