@@ -170,13 +170,15 @@ namespace Ralvatix.ObjectModel.DataSources
         /// </summary>
         protected override DataTable QuerySchema( ParameterValuesCollection parameters, bool fullRefresh )
         {
-            m_dataTable = new DataTable( TableName );
+            // Built in a local table: the scheme's reads and the update timer query at once, and a
+            // shared table took each other's columns (a duplicate column, and the query lost its rows).
+            DataTable table = new DataTable( TableName );
             foreach(ColumnSettings column in m_columns)
             {
-                m_dataTable.Columns.Add( new DataColumn( column.Name, AttributeValue.GetValueTypeAsType( column.Type ) ) );
+                table.Columns.Add( new DataColumn( column.Name, AttributeValue.GetValueTypeAsType( column.Type ) ) );
             }
 
-            return m_dataTable;
+            return m_dataTable = table;
         }
 
         public override string GetInfoExportToExcel()

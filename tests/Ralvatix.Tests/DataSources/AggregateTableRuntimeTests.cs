@@ -54,6 +54,7 @@ namespace Ralvatix.Tests.DataSources
             // One row per locator index: T.Other's live value, then the maximum, mean and first point of T.Value's pen
             // over the last hour; T.Other has no pen (null), and the shorter columns give null in the second row.
             Assert.Equal("8|7|5|3;|||", facts["rows"]);
+            Assert.Equal("32", facts["parallel"]);
         }
     }
 
@@ -182,6 +183,9 @@ namespace Ralvatix.Tests.DataSources
                 Fact("rows", string.Join(";", table.Rows.Cast<DataRow>().Select(row =>
                     string.Join("|", row.ItemArray.Select(cell => Convert.ToString(cell, System.Globalization.CultureInfo.InvariantCulture))))));
                 dataSource.Dispose();
+                // The scheme's reads and the update timer query one descriptor at once: each gets its rows.
+                Fact("parallel", Enumerable.Range(0, 32).AsParallel().WithDegreeOfParallelism(8)
+                    .Count(i => descriptor.CreateDataSource(report.Report).QueryTable()?.Rows.Count == 2));
             }
             finally
             {

@@ -34,12 +34,14 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAggregateTableRunner>(runner => runner.TableInPlay(folder)));
 
-            Assert.Equal("groups=Default,H3Group rows=1 first=3", DevEnvTests.Describe(facts, "groups", "rows", "first"));
+            Assert.Equal("groups=Default,H3Group rows=1 first=3 period=5", DevEnvTests.Describe(facts, "groups", "rows", "first", "period"));
         }
     }
 
     public class DevEnvAggregateTableRunner : DevEnvHostRunner
     {
+        private Guid m_itemId, m_nodeId;
+
         private static void Pump(Func<bool> done)
         {
             for (DateTime end = DateTime.UtcNow.AddSeconds(8); !done() && DateTime.UtcNow < end; System.Threading.Thread.Sleep(20))
@@ -63,6 +65,8 @@ namespace Ralvatix.Tests.Programs
                 Project.Instance.ProjectItems.Add(item);
                 var taggedObject = TaggedObject.Create();
                 ObjectTreeNode node = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj1", taggedObject);
+                m_itemId = item.Id;
+                m_nodeId = node.Id;
                 WizardBase.GetWizards(NewTagDescriptorWizard.WizardCategory).OfType<NewTagDescriptorWizard>().First(w => w.GetType().Name == "NewTagDescriptorSawtoothWizard").AddItem("T", taggedObject);
                 var manager = (Ralvatix.ObjectModel.HistoricalService.HistoricalManager)item.GetService(typeof(Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistoricalManager));
                 var group = new Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupBuilder("H3Group") { FlushPeriod = TimeSpan.FromMilliseconds(200) }.CreateSettingsGroup();
@@ -100,6 +104,8 @@ namespace Ralvatix.Tests.Programs
                     aggregates.SelectedItem = aggregates.Items.Cast<Ralvatix.Tools.Utilities.EnumBinder>().First(entry => Equals(entry.Value, Ralvatix.ObjectModel.DataSources.AggregateType.First));
                     ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
                 }));
+                // The sheet's Update period, in its default unit (seconds).
+                AllControls(editor).OfType<NumericUpDown>().First(box => box.Name == "_nudUpdatePeriod").Value = 5;
                 editor.Save();
                 Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Close();
 
@@ -136,6 +142,13 @@ namespace Ralvatix.Tests.Programs
                 Fact("first", running.GetObjectFromDataSource(0, 0));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Project.Instance.Save();
+            }, file =>
+            {
+                Project.Open(file);
+                var reopened = (TaggedObject)((ITaggedObjectTreeNode)Project.Instance.ProjectItems[m_itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[m_nodeId]).PeekObject();
+                var scheme = reopened.Presentations.OfType<Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation>().Single();
+                Fact("period", scheme.DataSourceDescriptors.Cast<DataSourceDescriptor>().Single().RefreshPeriod);
+                Project.Instance.Dispose();
             });
         }
     }
