@@ -104,8 +104,6 @@ namespace Ralvatix.Tests.Programs
                     aggregates.SelectedItem = aggregates.Items.Cast<Ralvatix.Tools.Utilities.EnumBinder>().First(entry => Equals(entry.Value, Ralvatix.ObjectModel.DataSources.AggregateType.First));
                     ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
                 }));
-                // The sheet's Update period, in its default unit (seconds).
-                AllControls(editor).OfType<NumericUpDown>().First(box => box.Name == "_nudUpdatePeriod").Value = 5;
                 editor.Save();
                 Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Close();
 
@@ -141,7 +139,15 @@ namespace Ralvatix.Tests.Programs
                 Fact("rows", running.DataSourceRowsCount);
                 Fact("first", running.GetObjectFromDataSource(0, 0));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
-                Project.Instance.Save();
+                // The table's sheet: its Update period, in its default unit (seconds), then Save all.
+                Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme).DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditDataSourcesAndParametersVerbId);
+                Application.DoEvents();
+                editor = (Ralvatix.ObjectModel.PresentationManaging.Design.DataSourcesAndParametersCollectionsEditorControl)Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Editor;
+                tree = AllControls(editor).OfType<TreeView>().First();
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                Application.DoEvents();
+                AllControls(editor).OfType<NumericUpDown>().First(box => box.Name == "_nudUpdatePeriod").Value = 5;
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             }, file =>
             {
                 Project.Open(file);
