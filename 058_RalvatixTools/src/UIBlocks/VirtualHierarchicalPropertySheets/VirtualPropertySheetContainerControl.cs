@@ -25,7 +25,7 @@ namespace Ralvatix.Tools.UIBlocks.VirtualHierarchicalPropertySheets
 
         public VirtualPropertySheetContainerControl()
         {
-            m_split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 172 };
+            m_split = new SplitContainer { Size = new Size(692, 443), Dock = DockStyle.Fill, SplitterDistance = 172 };
             m_split.Panel2.AutoScroll = true;
             m_propertySheetTree = new TreeView
             {
