@@ -21,13 +21,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 		public TrendSourceBindingForm(object context, object bindingContext, ITrendSourceBinding binding)
 		{
 			Text = Strings.TrendSourceBindingForm_Title;
-			ClientSize = new Size(900, 480);
+			ClientSize = new Size(1060, 620);
 			StartPosition = FormStartPosition.CenterParent;
 			MinimizeBox = false;
 			ShowInTaskbar = false;
 
 			m_editors = new ITrendSourceBindingEditor[] { new AttributeDescriptorLocatorEditor(), new BindingToDataSourceEditor() };
-			m_tabControl.SetBounds(8, 8, 884, 404);
+			m_tabControl.SetBounds(8, 8, 1044, 544);
 			m_tabControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			foreach (ITrendSourceBindingEditor editor in m_editors)
 			{
@@ -48,17 +48,17 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			}
 			m_tabControl.SelectedIndexChanged += (sender, e) => UpdateState();
 
-			m_hintLabel.SetBounds(8, 418, 884, 20);
+			m_hintLabel.SetBounds(8, 558, 1044, 20);
 			m_hintLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
 			m_okButton.Text = Strings.TrendPensEditorForm_OK;
 			m_okButton.DialogResult = DialogResult.OK;
-			m_okButton.SetBounds(720, 448, 84, 24);
+			m_okButton.SetBounds(880, 588, 84, 24);
 			m_okButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 
 			m_cancelButton.Text = Strings.TrendPensEditorForm_Cancel;
 			m_cancelButton.DialogResult = DialogResult.Cancel;
-			m_cancelButton.SetBounds(808, 448, 84, 24);
+			m_cancelButton.SetBounds(968, 588, 84, 24);
 			m_cancelButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 
 			Controls.AddRange(new Control[] { m_tabControl, m_hintLabel, m_okButton, m_cancelButton });
