@@ -218,11 +218,13 @@ namespace Ralvatix.ObjectModel.WebServices
             set { }
         }
 
+        [Browsable(false)]
         public string FullName
         {
             get { return ProjectItem != null ? ProjectItem.Name + "." + Name : Name; }
         }
 
+        [Browsable(false)]
         public bool IsVisibleName
         {
             get { return true; }
@@ -309,16 +311,19 @@ namespace Ralvatix.ObjectModel.WebServices
 
         #region IWebSvcScript
 
+        [Browsable(false)]
         public string WebOwnerName
         {
             get { return FullName; }
         }
 
+        [Browsable(false)]
         public bool IsWebScriptEnabled
         {
             get { return true; }
         }
 
+        [Browsable(false)]
         public string AssemblyNamespace
         {
             get { return WebSvcScriptModule.GetAssemblyNamespace(); }
@@ -379,6 +384,7 @@ namespace Ralvatix.ObjectModel.WebServices
             return types.Where(type => type.Namespace == nameSpace).ToList();
         }
 
+        [Browsable(false)]
         public string ExecutingAssemblyFullName
         {
             get { return m_ScriptAssembly != null ? m_ScriptAssembly.CompiledFullName : string.Empty; }

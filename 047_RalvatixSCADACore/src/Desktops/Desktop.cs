@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.SCADA.Core.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
 
@@ -72,6 +73,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		[field: NonSerialized]
 		public event PropertyChangedEventHandler NameChanged;
 
+		[LDisplayName("Name"), LDescription("DesktopNameDescription")]
 		public string Name
 		{
 			get { return m_name; }
@@ -90,33 +92,39 @@ namespace Ralvatix.SCADA.Core.Desktops
 			}
 		}
 
+		[Browsable(false)]
 		public string FullName
 		{
 			get { return ProjectItem != null ? ProjectItem.Name + "." + m_name : m_name; }
 		}
 
+		[Browsable(false)]
 		public bool IsVisibleName
 		{
 			get { return true; }
 		}
 
+		[LDisplayName("Id"), LDescription("DesktopIdDescription")]
 		public Guid Id
 		{
 			get { return m_id; }
 		}
 
+		[LDisplayName("Width"), LDescription("DesktopWidthDescription")]
 		public int Width
 		{
 			get { return m_width; }
 			set { SetValue(ref m_width, value); }
 		}
 
+		[LDisplayName("Height"), LDescription("DesktopHeightDescription")]
 		public int Height
 		{
 			get { return m_height; }
 			set { SetValue(ref m_height, value); }
 		}
 
+		[Browsable(false)]
 		public DesktopRegion RootRegion
 		{
 			get { return m_rootRegion; }
@@ -130,6 +138,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// The user, role or role group this desktop is given to; empty for everybody.
 		/// </summary>
+		[Browsable(false)]
 		public Guid AllowUserId
 		{
 			get { return m_allowUserId; }
@@ -139,24 +148,28 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// Whether the main window is sized to the desktop when it opens.
 		/// </summary>
+		[LDisplayName("ResizeToDesktop"), LDescription("ResizeToDesktopDescription")]
 		public bool ResizeToDesktop
 		{
 			get { return m_resizeToDesktop; }
 			set { SetValue(ref m_resizeToDesktop, value); }
 		}
 
+		[LDisplayName("AutoScalePresentation"), LDescription("AutoScalePresentationDescription")]
 		public bool AutoScalePresentation
 		{
 			get { return m_autoScalePresentation; }
 			set { SetValue(ref m_autoScalePresentation, value); }
 		}
 
+		[LDisplayName("ScaleMode"), LDescription("ScaleModeDescription")]
 		public ScaleMode ScaleMode
 		{
 			get { return m_scaleMode; }
 			set { SetValue(ref m_scaleMode, value); }
 		}
 
+		[Browsable(false)]
 		public int SplitPanelMinSize
 		{
 			get { return DefaultSplitPanelMinSize; }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.ProjectManaging;
+using Ralvatix.SCADA.Core.Resources;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.SCADA.Core.Desktops
@@ -101,6 +102,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 			get { return m_desktopsList.Count >= MaxDesktops; }
 		}
 
+		[LDisplayName("DefaultDesktop"), LDescription("DefaultDesktopDescription")]
 		public Desktop DefaultDesktop
 		{
 			get { return m_desktops[m_defaultDesktopId]; }
@@ -110,6 +112,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// The desktop opened after <see cref="IdleTimeout"/> minutes without input; null for none.
 		/// </summary>
+		[LDisplayName("ScreenSaverDesktop"), LDescription("ScreenSaverDesktopDescription")]
 		public Desktop ScreenSaverDesktop
 		{
 			get { return m_desktops[m_screenSaverDesktopId]; }
@@ -119,6 +122,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// Minutes without input before the screen-saver desktop opens.
 		/// </summary>
+		[LDisplayName("IdleTimeout"), LDescription("IdleTimeoutDescription")]
 		public int IdleTimeout
 		{
 			get { return m_idleTimeout; }
@@ -129,30 +133,35 @@ namespace Ralvatix.SCADA.Core.Desktops
 			}
 		}
 
+		[LDisplayName("ShowTitle"), LDescription("ShowTitleDescription")]
 		public bool ShowTitle
 		{
 			get { return m_showTitle; }
 			set { SetValue(ref m_showTitle, value); }
 		}
 
+		[LDisplayName("ShowMenu"), LDescription("ShowMenuDescription")]
 		public bool ShowMenu
 		{
 			get { return m_showMenu; }
 			set { SetValue(ref m_showMenu, value); }
 		}
 
+		[LDisplayName("ShowToolbar"), LDescription("ShowToolbarDescription")]
 		public bool ShowToolbar
 		{
 			get { return m_showToolbar; }
 			set { SetValue(ref m_showToolbar, value); }
 		}
 
+		[LDisplayName("ShowStatus"), LDescription("ShowStatusDescription")]
 		public bool ShowStatus
 		{
 			get { return m_showStatus; }
 			set { SetValue(ref m_showStatus, value); }
 		}
 
+		[LDisplayName("FullScreen"), LDescription("FullScreenDescription")]
 		public bool FullScreen
 		{
 			get { return m_fullScreen; }
