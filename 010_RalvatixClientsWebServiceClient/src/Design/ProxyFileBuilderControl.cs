@@ -74,11 +74,12 @@ namespace Ralvatix.Clients.WebServiceClient.Design
         {
             // The anonymous type's property names must match the ValueMember and DisplayMember
             // strings below. Renaming one of them silently breaks the binding. Each item reads as
-            // "name (display name)", e.g. "utf-8 (Unicode (UTF-8))".
+            // "name (display name)", e.g. "utf-8 (Unicode (UTF-8))". Mono's EncodingInfo.DisplayName
+            // gives its resource key ("Globalization.cp_65001"); the encoding's own name is that text.
             m_CodePagesSource.DataSource = Encoding.GetEncodings().Select(i => new
             {
                 Id = i.CodePage,
-                Name = String.Format("{0} ({1})", i.Name, i.DisplayName)
+                Name = String.Format("{0} ({1})", i.Name, i.GetEncoding().EncodingName)
             })
                 .ToList();
 
