@@ -43,7 +43,7 @@ namespace Ralvatix.Tests.AlarmServiceInterfaces
         [Fact]
         public void ColumnsAndQualitiesGetTheirDisplayNames()
         {
-            Assert.Equal("Event has a valid quality", EventColumnTypeHelper.GetQualityAsString(192));
+            Assert.Equal("Good", EventColumnTypeHelper.GetQualityAsString(192));
             Assert.Equal("216", EventColumnTypeHelper.GetQualityAsString(216));
             ColumnType columnType;
             Assert.True("Severity name".TryGetColumnType(out columnType));

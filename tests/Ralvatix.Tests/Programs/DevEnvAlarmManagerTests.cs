@@ -148,8 +148,8 @@ namespace Ralvatix.Tests.Programs
                 // The viewer reads the events newer than its newest one: the acknowledgement's rows come, and none twice.
                 Func<string[]> rows = () => viewer.Rows.Cast<TableRow>().Select(row => string.Join("|", Enumerable.Range(0, viewer.Columns.Count).Select(i => row.Cells[i].Text)))
                     .Where(text => text.Trim('|').Length > 0).ToArray();
-                ModalDriver.PumpUntil(() => rows().Any(text => text.Contains("acked")));
-                Fact("rowsOnce", rows().Any(text => text.Contains("acked")) && rows().Distinct().Count() == rows().Length);
+                ModalDriver.PumpUntil(() => rows().Any(text => text.Contains("Acknowledged")));
+                Fact("rowsOnce", rows().Any(text => text.Contains("Acknowledged")) && rows().Distinct().Count() == rows().Length);
                 form.Close();
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
