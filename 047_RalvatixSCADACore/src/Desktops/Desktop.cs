@@ -148,21 +148,21 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// Whether the main window is sized to the desktop when it opens.
 		/// </summary>
-		[LDisplayName("ResizeToDesktop"), LDescription("ResizeToDesktopDescription")]
+		[LDisplayName("Desktop_ResizeToDesktop"), LDescription("ResizeToDesktopDescription")]
 		public bool ResizeToDesktop
 		{
 			get { return m_resizeToDesktop; }
 			set { SetValue(ref m_resizeToDesktop, value); }
 		}
 
-		[LDisplayName("AutoScalePresentation"), LDescription("AutoScalePresentationDescription")]
+		[LDisplayName("Desktop_AutoScalePresentation"), LDescription("AutoScalePresentationDescription")]
 		public bool AutoScalePresentation
 		{
 			get { return m_autoScalePresentation; }
 			set { SetValue(ref m_autoScalePresentation, value); }
 		}
 
-		[LDisplayName("ScaleMode"), LDescription("ScaleModeDescription")]
+		[LDisplayName("Desktop_ScaleMode"), LDescription("ScaleModeDescription")]
 		public ScaleMode ScaleMode
 		{
 			get { return m_scaleMode; }

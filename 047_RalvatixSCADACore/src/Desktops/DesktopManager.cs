@@ -102,7 +102,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 			get { return m_desktopsList.Count >= MaxDesktops; }
 		}
 
-		[LDisplayName("DefaultDesktop"), LDescription("DefaultDesktopDescription")]
+		[LDisplayName("DesktopManager_DefaultDesktop"), LDescription("DefaultDesktopDescription")]
 		public Desktop DefaultDesktop
 		{
 			get { return m_desktops[m_defaultDesktopId]; }
@@ -112,7 +112,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// The desktop opened after <see cref="IdleTimeout"/> minutes without input; null for none.
 		/// </summary>
-		[LDisplayName("ScreenSaverDesktop"), LDescription("ScreenSaverDesktopDescription")]
+		[LDisplayName("DesktopManager_ScreenSaverDesktop"), LDescription("ScreenSaverDesktopDescription")]
 		public Desktop ScreenSaverDesktop
 		{
 			get { return m_desktops[m_screenSaverDesktopId]; }
@@ -122,7 +122,7 @@ namespace Ralvatix.SCADA.Core.Desktops
 		/// <summary>
 		/// Minutes without input before the screen-saver desktop opens.
 		/// </summary>
-		[LDisplayName("IdleTimeout"), LDescription("IdleTimeoutDescription")]
+		[LDisplayName("DesktopManager_IdleTimeout"), LDescription("IdleTimeoutDescription")]
 		public int IdleTimeout
 		{
 			get { return m_idleTimeout; }
@@ -133,35 +133,35 @@ namespace Ralvatix.SCADA.Core.Desktops
 			}
 		}
 
-		[LDisplayName("ShowTitle"), LDescription("ShowTitleDescription")]
+		[LDisplayName("DesktopManager_ShowTitle"), LDescription("ShowTitleDescription")]
 		public bool ShowTitle
 		{
 			get { return m_showTitle; }
 			set { SetValue(ref m_showTitle, value); }
 		}
 
-		[LDisplayName("ShowMenu"), LDescription("ShowMenuDescription")]
+		[LDisplayName("DesktopManager_ShowMenu"), LDescription("ShowMenuDescription")]
 		public bool ShowMenu
 		{
 			get { return m_showMenu; }
 			set { SetValue(ref m_showMenu, value); }
 		}
 
-		[LDisplayName("ShowToolbar"), LDescription("ShowToolbarDescription")]
+		[LDisplayName("DesktopManager_ShowToolbar"), LDescription("ShowToolbarDescription")]
 		public bool ShowToolbar
 		{
 			get { return m_showToolbar; }
 			set { SetValue(ref m_showToolbar, value); }
 		}
 
-		[LDisplayName("ShowStatus"), LDescription("ShowStatusDescription")]
+		[LDisplayName("DesktopManager_ShowStatus"), LDescription("ShowStatusDescription")]
 		public bool ShowStatus
 		{
 			get { return m_showStatus; }
 			set { SetValue(ref m_showStatus, value); }
 		}
 
-		[LDisplayName("FullScreen"), LDescription("FullScreenDescription")]
+		[LDisplayName("DesktopManager_FullScreen"), LDescription("FullScreenDescription")]
 		public bool FullScreen
 		{
 			get { return m_fullScreen; }
