@@ -400,9 +400,11 @@ namespace Ralvatix.GraphicEngine
 		{
 		}
 
-		protected override void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
+		/// <summary>A change of size, or of what the outline is made of (a text's string or font), rebuilds the
+		/// outline.</summary>
+		protected override void OnBoundsChanged()
 		{
-			base.OnChangeSizes(fOldWidth, fOldHeight, fNewWidth, fNewHeight);
+			base.OnBoundsChanged();
 			if (m_shape != null && !IsLockUpdate)
 			{
 				GenerateFigure(this);

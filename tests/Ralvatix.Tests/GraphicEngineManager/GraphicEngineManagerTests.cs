@@ -140,6 +140,47 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
+        // Issue 103: a text primitive's string set through its property (as the property window sets it) is what the
+        // scheme's window draws, not the old "Text": past where "Text" ends, the screen gains the new string's ink.
+        [Fact]
+        public void TextSetThroughItsPropertyIsWhatTheSchemeDraws()
+        {
+            ShellUi.Run(delegate
+            {
+                Form form;
+                ScrollingControl surface;
+                Mnemoscheme mimic;
+                OpenWindow(out form, out surface, out mimic);
+                form.Show();
+                var text = new TextString();
+                mimic.Items.Add(text);
+                Func<int> ink = () =>
+                {
+                    for (int i = 0; i < 20; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    using (var shot = new Bitmap(300, 40))
+                    {
+                        using (Graphics g = Graphics.FromImage(shot))
+                            g.CopyFromScreen(surface.PointToScreen(Point.Empty), Point.Empty, shot.Size);
+                        int dark = 0;
+                        for (int y = 0; y < shot.Height; y++)
+                            for (int x = 70; x < shot.Width; x++)
+                                if (shot.GetPixel(x, y).GetBrightness() < 0.3f)
+                                    dark++;
+                        return dark;
+                    }
+                };
+                int before = ink();
+                System.ComponentModel.TypeDescriptor.GetProperties(text)["Text"].SetValue(text, "Pump 1 running");
+                int after = ink();
+                form.Dispose();
+                Assert.True(after > before + 100, before + " " + after);
+            });
+        }
+
         // Job 5: at run time a press over a primitive raises its button reaction, and a drag of a primitive
         // whose reactions follow the drag reaches it on the handler's timer.
         [Fact]
