@@ -55,6 +55,10 @@ namespace Ralvatix.ObjectModel.Views
             _refreshTimer.Interval = 100;
             _refreshTimer.Tick += OnTimer_Tick;
 
+            // A document opened before the view was first shown raised its change before the view listened.
+            Subscribe(em.ActiveDocumentEditor);
+            if (em.ActiveDocumentEditor != null)
+                SetSelectedItem(em.ActiveDocumentEditor.Editor);
         }
 
         // Operations
