@@ -201,6 +201,8 @@ namespace Ralvatix.ObjectModel
 			ObjectBinderEditors.Register(typeof(ViewParameterBinder), typeof(ViewParameterBinderEditorControl));
 			ObjectBinderEditors.Register(typeof(SequenceParameterBinder), typeof(SequenceParameterBinderEditorControl));
 			ObjectBinderEditors.Register(typeof(LastLoginUserBinder), typeof(LastLoginUserBinderEditorControl));
+			ObjectBinderEditors.Register(typeof(AttributeBinder), typeof(AttributeBinderEditorControl));
+			ProjectItemBinderFillers.Register(typeof(TagDescriptor), typeof(TagDescriptorAttributeBinderFiller));
 			ObjectBinderFactory.RegisterFactory(new AttributeBinderFactory());
 			ObjectBinderFactory.RegisterFactory(new TaggedObjectCombinedConditionBinderFactory());
 			ObjectBinderFactory.RegisterFactory(new NotificationBinderFactory());

@@ -5,6 +5,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.Binding.Design;
+using Ralvatix.ObjectModel.TagManaging;
+using Ralvatix.ObjectModel.Trees.Design;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.ScriptManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -48,6 +51,18 @@ namespace Ralvatix.Tests.Programs
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.SaveScript(folder)));
 
             Assert.Equal("scripts=S1 code=x = 1;", DevEnvTests.Describe(facts, "scripts", "code"));
+        }
+
+        // Issue 103: the arguments window, opened with the script's editor already open, follows the script; its "Add an argument
+        // bound to a tag attribute" dialog has the Attribute tab, where the object's tag and its Value are picked; in Play the
+        // script's start code reads and writes the tag through the argument.
+        [Fact]
+        public void ArgumentBoundToATagAttributeInItsDialogIsReadAndWrittenByTheScriptInPlay()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.BindArgument(folder)));
+
+            Assert.Equal("title=Arguments - Obj1.S1 tab=True binding=AttributeBinder:Value value=7 box=? error=?", DevEnvTests.Describe(facts, "title", "tab", "binding", "value", "box", "error"));
         }
     }
 
@@ -106,6 +121,62 @@ namespace Ralvatix.Tests.Programs
                     .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name).Distinct()));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             }, Reopen);
+        }
+
+        /// <summary>An object with a tag of a library type; its script's editor, then View / Arguments; the window's add-with-binding
+        /// button, the dialog's Attribute tab: the tag in the browser, Value in its list, OK; start code adding 7 to the argument; Play.</summary>
+        public string[] BindArgument(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var taggedObject = AddObject();
+                var typeNode = new TagDescriptorTypeTreeNode("Analog", new TagDescriptorType());
+                Project.Instance.ProjectItems.Cast<IProjectItem>().Single(i => i.Name == "Lib").GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+                typeNode.StoredObject.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", Ralvatix.Tools.AttributeValue.TypeCode.Single));
+                var tag = new TagDescriptor("T", typeNode.StoredObject);
+                taggedObject.TagDescriptors.Add(tag);
+                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
+                var arguments = ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl");
+                ModalDriver.PumpUntil(() => arguments.Parent != null && arguments.Parent.Text.Contains(" - "));
+                Fact("title", arguments.Parent.Text);
+
+                ModalDriver.Run(() => ModalDriver.Field<ToolStripButton>(arguments, "_addArgumentWithBindingButton").PerformClick(),
+                    ModalDriver.On<ObjectBinderEditorForm>(form =>
+                    {
+                        var tabs = ModalDriver.Field<TabControl>(form, "m_tabControl");
+                        TabPage page = tabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Controls[0] is AttributeBinderEditorControl);
+                        Fact("tab", page != null);
+                        tabs.SelectedTab = page;
+                        var editor = page.Controls[0];
+                        // The user's click on the tag in the browser's list, then on its Value.
+                        ModalDriver.Field<ProjectBrowserControl>(editor, "m_projectViewerControl").SelectedNode = tag;
+                        Application.DoEvents();
+                        ListView list = ModalDriver.Field<AttributeSelectorControl>(editor, "m_attributeSelectorControl").AttributeListView;
+                        list.Items.Cast<ListViewItem>().Single(item => item.Text == "Value").Selected = true;
+                        ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+                var argument = script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+                Fact("binding", argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name + ":" + argument.ObjectBinder.Locator.GetName(taggedObject.Owner));
+                script.ScriptModule.ConstructorUser = argument.NameForScript + " = " + argument.NameForScript + " + 7;";
+                // As in the program's config, the assemblies scripts use are vital and found in the local settings folder (as in DevEnvAlarmManagerTests).
+                string[] vital = { "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
+                    "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces" };
+                System.Reflection.FieldInfo vitalField = typeof(HostConfiguration).GetField("_vitalAssemblies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                vitalField.SetValue(HostConfiguration.Instance, ((string[])vitalField.GetValue(HostConfiguration.Instance)).Concat(vital).Distinct().ToArray());
+                Directory.CreateDirectory(HostConfiguration.Instance.LocalSettingsPath);
+                foreach (string name in vital)
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(HostConfiguration.Instance.LocalSettingsPath, name + ".dll"), true);
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId), ModalDriver.On("MessageBoxForm", form => { Fact("box", ModalDriver.Field<string>(form, "msgbox_text").Replace("=", ":")); form.DialogResult = DialogResult.Yes; }));
+                var node = (ITaggedObjectTreeNode)taggedObject.Owner;
+                ModalDriver.PumpUntil(() => node.DataAccess.GetValue("T", "Value").AsSingle == 7);
+                Fact("value", node.DataAccess.GetValue("T", "Value").AsSingle);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            });
         }
 
         /// <summary>An object with a script whose code is set, Save all, exit; the project opened again.</summary>
