@@ -49,6 +49,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ExitAfterPlayAndStopEndsThePostgreSqlHistoryStoragesCheckThreads()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitAfterPlayWithPostgreSqlHistory(folder)));
+
+            Assert.Equal("checks=True exited=True checksAlive=0", DevEnvTests.Describe(facts, "checks", "exited", "checksAlive"));
+        }
+
+        [Fact]
         public void ASavedColumnWidthBelowTheMinimumOpensTheViewsTabAtTheMinimum()
         {
             IDictionary<string, string> facts = null;
@@ -164,6 +173,96 @@ namespace Ralvatix.Tests.Programs
                 Invoke(UICommandsRegistrator.DebugStopCommandId);
                 Project.Instance.Save();
             }, file => Fact("timerAlive", worker != null && worker.IsAlive));
+        }
+
+        /// <summary>
+        /// A PostgreSQL history storage (the item's database connection, its database made as the storage dialog makes it), a settings group
+        /// storing to it, an object's tag registered in it: Play, values set, Stop, Save all, File / Exit; afterwards no container of the
+        /// storage (each checks its connection on a timer thread) has its check thread alive.
+        /// </summary>
+        public string[] ExitAfterPlayWithPostgreSqlHistory(string folder)
+        {
+            string dataBase = "playexit_" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var super = new Npgsql.NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("RALVATIX_PG_SUPERUSER") ?? "Host=localhost;Username=postgres;Password=postgres");
+            string storage = new Npgsql.NpgsqlConnectionStringBuilder { Host = super.Host, Port = super.Port, Database = dataBase, Username = dataBase + "_User", Password = "history" }.ConnectionString;
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var containers = new HashSet<object>();
+            bool watching = true;
+            try
+            {
+                return RunInMainFrame(folder, file =>
+                {
+                    PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService");
+                    DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                    var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                    Project.Instance.ProjectItems.Add(library);
+                    var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
+                    type.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", "Value", Ralvatix.Tools.AttributeValue.TypeCode.Double, 0.0));
+                    var typeNode = new TagDescriptorTypeTreeNode("Analog", type);
+                    library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+                    var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                    Project.Instance.ProjectItems.Add(item);
+                    var taggedObject = TaggedObject.Create();
+                    taggedObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T", typeNode.StoredObject));
+                    ObjectTreeNode node = ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", taggedObject);
+                    var superUser = new KeyValuePair<string, string>(super.Username, super.Password);
+                    Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateStorageDataBaseWithUser(storage, superUser);
+                    Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateTrendStorage(storage, superUser, item.Id);
+                    ((Ralvatix.ObjectModel.ConnectionManaging.StorageConnectionCollection)((Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager)item.GetService(typeof(Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager))).Connections)
+                        .Add(new Ralvatix.ObjectModel.ConnectionManaging.StorageConnection("Pg", storage, "", Ralvatix.ObjectModel.ConnectionManaging.ProviderType.PostgreSql));
+                    var manager = (Ralvatix.ObjectModel.HistoricalService.HistoricalManager)item.GetService(typeof(Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistoricalManager));
+                    var builder = new Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupBuilder("Db") { FlushPeriod = TimeSpan.FromMilliseconds(200) };
+                    builder.SettingsGroupStorage = Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupStorageManager.CreateStorage(new Guid("{20A0D381-C597-491B-A649-0BF75602C89F}"), builder.CreateSettingsGroup());
+                    var group = builder.CreateSettingsGroup();
+                    manager.HistorySettingsGroups.Add(group);
+                    manager.HistorySources.Add(new Ralvatix.ObjectModel.HistoricalService.HistorySource(Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+                    Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                    // Each container the group's storage opens (the one its trends keep writing through too).
+                    var watcher = new System.Threading.Thread(() =>
+                    {
+                        for (; watching; System.Threading.Thread.Sleep(5))
+                        {
+                            object container = typeof(Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupDataBaseStorage).GetField("m_storage", flags).GetValue(group.HistorySettingsGroupStorage);
+                            if (container != null)
+                                lock (containers)
+                                    containers.Add(container);
+                        }
+                    });
+                    watcher.Start();
+                    Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                    foreach (double value in new[] { 1.5, 2.5 })
+                    {
+                        ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T", "Value", new Ralvatix.Tools.AttributeValue(value));
+                        Pump(300);
+                    }
+                    Pump(1000);
+                    Invoke(UICommandsRegistrator.DebugStopCommandId);
+                    watching = false;
+                    watcher.Join();
+                    Fact("checks", containers.Count > 0);
+                    Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                }, file => Fact("checksAlive", CheckThreads(containers, flags).Count(thread => thread.IsAlive)));
+            }
+            finally
+            {
+                watching = false;
+                Npgsql.NpgsqlConnection.ClearAllPools();
+                using (var connection = new Npgsql.NpgsqlConnection(new Npgsql.NpgsqlConnectionStringBuilder(super.ConnectionString) { Database = "postgres" }.ConnectionString))
+                {
+                    connection.Open();
+                    foreach (string sql in new[] { "DROP DATABASE IF EXISTS \"" + dataBase + "\" WITH (FORCE)", "DROP ROLE IF EXISTS \"" + dataBase + "_User\"" })
+                        using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+                            command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>The connection-check threads the containers run now.</summary>
+        private static IEnumerable<System.Threading.Thread> CheckThreads(IEnumerable<object> containers, System.Reflection.BindingFlags flags)
+        {
+            lock (containers)
+                return containers.Select(container => container.GetType().GetField("m_connectionTimerThread", flags).GetValue(container))
+                    .Where(timer => timer != null).Select(timer => (System.Threading.Thread)timer.GetType().GetField("m_workerThread", flags).GetValue(timer)).Where(thread => thread != null).ToList();
         }
 
         /// <summary>An object's Views tab after its list's per-user column settings hold a width below a column's minimum.</summary>

@@ -2444,11 +2444,11 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         public void Dispose()
         {
             // The timer is released first, because its tick reopens the connection through
-            // CheckConnection.
+            // CheckConnection. It stays set, so a later reopen (the trends write through this
+            // container after it is closed) starts no new timer that nothing would end.
             if (m_connectionTimerThread != null)
             {
                 m_connectionTimerThread.Dispose();
-                m_connectionTimerThread = null;
             }
             // A closed container is not reopened to be closed.
             if (CheckConnection(m_connection))
