@@ -306,6 +306,8 @@ namespace TD.SandDock
 				m_floatingForm.Controls.Remove(this);
 				m_floatingForm.Hide();
 			}
+			// Hidden until it is opened again (the shell shows a window only while it is not displayed).
+			Visible = false;
 			OnClosed(EventArgs.Empty);
 			if (manager != null)
 			{

@@ -67,6 +67,24 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("open=True libraries=P:Lib", DevEnvTests.Describe(facts, "open", "libraries"));
         }
+
+        [Fact]
+        public void PropertiesWindowClosedByItsCloseButtonComesBackFromTheViewMenu()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.ReopenProperties(folder)));
+
+            Assert.Equal("shown=True hidden=True again=True", DevEnvTests.Describe(facts, "shown", "hidden", "again"));
+        }
+
+        [Fact]
+        public void FindObjectsDoubleClickOnAFoundObjectSelectsItInTheProjectTree()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.SelectFoundObject(folder)));
+
+            Assert.Equal("failure= selected=Pump", DevEnvTests.Describe(facts, "failure", "selected"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -152,6 +170,65 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
                 // The project and, under it, its library items only.
                 Fact("libraries", tree.Nodes[0].Text + ":" + string.Join(",", tree.Nodes[0].Nodes.Cast<TreeNode>().Select(node => node.Text)));
+            });
+        }
+
+        /// <summary>View / Properties, the window's close button (its dock container's X closes the selected window), View / Properties again.</summary>
+        public string[] ReopenProperties(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var properties = Shell.Instance.PropertyWindow;
+                Invoke(UICommandsRegistrator.ViewPROPERTYCommandId);
+                Fact("shown", properties.Displayed);
+                var window = (TD.SandDock.DockControl)ModalDriver.Field<object>(properties, "_wnd");
+                window.Close();
+                Application.DoEvents();
+                Fact("hidden", !properties.Displayed);
+                Invoke(UICommandsRegistrator.ViewPROPERTYCommandId);
+                Fact("again", properties.Displayed && window.IsOpen);
+            });
+        }
+
+        /// <summary>Edit / Find objects found the object Pump (in the folder Plant): a double-click on its row selects it in the project window.</summary>
+        public string[] SelectFoundObject(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var plant = Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Plant", Ralvatix.ObjectModel.TaggedObject.Create());
+                var pump = Ralvatix.ObjectModel.TaggedObject.Create();
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject((Ralvatix.ObjectModel.Trees.ObjectTreeNode)plant, "Pump", pump);
+                Project.Instance.Save();
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
+                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
+                {
+                    form.Show();
+                    // The search's result as the form's worker hands it in.
+                    form.GetType().GetMethod("OnFindWork_RunWorkerCompleted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { null, new System.ComponentModel.RunWorkerCompletedEventArgs(new List<object> { pump }, null, false) });
+                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
+                    list.Items[0].Selected = true;
+                    try
+                    {
+                        form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                        Fact("failure", "");
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        Fact("failure", e.InnerException.GetType().Name);
+                    }
+                    Application.DoEvents();
+                    var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
+                    var selected = browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode>().Select(node => node.StoredObject == pump ? "Pump" : ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)node).Name);
+                    Fact("selected", string.Join(",", selected));
+                    form.Close();
+                }
             });
         }
 
