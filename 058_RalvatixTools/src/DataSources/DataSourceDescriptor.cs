@@ -296,8 +296,9 @@ namespace Ralvatix.Tools.DataSources
 
         private void SetProperty<T>(ref T field, T value, string propertyName)
         {
-            Constraints.CheckNotIsReadOnly(IsReadOnly);
+            // An unchanged value is no change, even on a read-only descriptor (its editor hands its text back on closing).
             if (EqualityComparer<T>.Default.Equals(field, value)) return;
+            Constraints.CheckNotIsReadOnly(IsReadOnly);
 
             using (var transaction = PropertyCommand<T>.CreateTransaction(UndoPolicy, Strings.ItemChanged, this, propertyName, field))
             {

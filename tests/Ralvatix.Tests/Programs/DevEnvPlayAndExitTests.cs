@@ -58,6 +58,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ExitAfterPlayAndStopWithADataSourcesEditorOpenEnds()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitWithDataSourcesEditor(folder)));
+
+            Assert.Equal("greyed=True readOnlyBox=False exited=True closed=True", DevEnvTests.Describe(facts, "greyed", "readOnlyBox", "exited", "closed"));
+        }
+
+        [Fact]
         public void ASavedColumnWidthBelowTheMinimumOpensTheViewsTabAtTheMinimum()
         {
             IDictionary<string, string> facts = null;
@@ -263,6 +272,46 @@ namespace Ralvatix.Tests.Programs
             lock (containers)
                 return containers.Select(container => container.GetType().GetField("m_connectionTimerThread", flags).GetValue(container))
                     .Where(timer => timer != null).Select(timer => (System.Threading.Thread)timer.GetType().GetField("m_workerThread", flags).GetValue(timer)).Where(thread => thread != null).ToList();
+        }
+
+        /// <summary>
+        /// A scheme's "Data sources and parameters..." with an aggregate table added, saved, its description box focused; Play, Stop with the
+        /// editor open (its fields greyed), File / Exit (its save question answered): no error box, the program ends.
+        /// </summary>
+        public string[] ExitWithDataSourcesEditor(string folder)
+        {
+            Timer timer = null;
+            return RunInMainFrame(folder, file =>
+            {
+                PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.DataSources");
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                scheme.Save();
+                Project.Instance.Save();
+                Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme).DoVerb(Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditDataSourcesAndParametersVerbId);
+                Application.DoEvents();
+                var editor = (Control)Shell.Instance.GetWnd(scheme.FullName + "DataSourcesAndParametersCollectionsEditor").Editor;
+                AllControls(editor).OfType<TreeView>().First().SelectedNode = AllControls(editor).OfType<TreeView>().First().Nodes[0];
+                ModalDriver.Run(() => AllControls(editor).OfType<ToolStrip>().First(bar => bar.Name == "m_toolBar").Items[0].PerformClick(),
+                    ModalDriver.On<AddNewItemDialog>(dialog =>
+                    {
+                        ModalDriver.Field<ListView>(ModalDriver.Field<Control>(dialog, "m_newObjectControl"), "_smartSelectionListView").Items.Cast<ListViewItem>().First(entry => entry.Text == "Aggregate table").Selected = true;
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }));
+                Application.DoEvents();
+                timer = AnswerBoxes();
+                Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                var description = ModalDriver.Field<TextBox>(AllControls(editor).First(control => control is Ralvatix.Tools.DataSources.Design.DataSourceDescriptorEditor), "_tbDescription");
+                description.Focus();
+                m_boxes.Clear();
+                Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                Invoke(UICommandsRegistrator.DebugStopCommandId);
+                Fact("greyed", !description.Enabled);
+            }, file =>
+            {
+                timer.Stop();
+                Fact("readOnlyBox", m_boxes.Any(box => box.Contains("read-only")));
+            });
         }
 
         /// <summary>An object's Views tab after its list's per-user column settings hold a width below a column's minimum.</summary>
