@@ -420,6 +420,10 @@ namespace Ralvatix.Tests.HistoricalService
             {
                 IExternalResourcesLoadingController loading = manager.QueryExternalResourcesLoadingController("G");
                 loading.LoadData();
+                // The loading timer's first load, started once the item is in Runtime, may still run: LoadData then starts
+                // none, and IsLoading stays true until that load ends.
+                for (int i = 0; i < 600 && loading.IsLoading; i++)
+                    Thread.Sleep(100);
                 Fact("isLoaded", loading.IsLoaded);
             }
             finally
