@@ -124,10 +124,11 @@ namespace Ralvatix.Tests.Programs
 
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
                 DateTime now = DateTime.UtcNow;
-                Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.AppendRange(node, "T", "Value", "H3Group",
+                // Past points go in through the pen's sync update: an append after the emulator's first live value of T is refused as out of order.
+                Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.GetHistorySyncUpdate(node, node.Id, "T", "Value", "H3Group").InsertRange(
                     new[] { 3.0, 7.0, 5.0 }.Select((value, i) => new AttributeValue(value) { LastChangingTime = now.AddMinutes(-30 + 10 * i).Ticks, Quality = 0xC0 }).ToArray());
                 // The table reads its rows once, as the scheme opens: the group has written the points by then.
-                Pump(() => Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.ReadRaw(node, "T", "Value", "H3Group", now.AddHours(-1), now, false).Length == 3);
+                Pump(() => Ralvatix.ObjectModel.HistoricalServiceInterfaces.HistoricalServiceHelper.ReadRaw(node, "T", "Value", "H3Group", now.AddHours(-1), now, false).Length >= 3);
                 var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
                 controller.DoVerb(controller.DefaultVerb);
                 var running = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoschemePresentationControl)Shell.Instance.GetWnd(scheme).Editor).Mnemoscheme.Items.OfType<Table>().Single();
