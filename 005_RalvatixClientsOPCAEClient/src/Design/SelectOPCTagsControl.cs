@@ -778,7 +778,8 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 					item.Tag.Name, string.Format( "{0}\\{1}", item.ParentNames, item.Tag.QualifiedName )
 				} ) {
 					Tag = item,
-					StateImageIndex = item.IsSelected ? 1 : 0
+					StateImageIndex = item.IsSelected ? 1 : 0,
+					Checked = item.IsSelected
 				};
 			}
 		}
