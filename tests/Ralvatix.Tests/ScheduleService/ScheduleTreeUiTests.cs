@@ -189,7 +189,8 @@ namespace Ralvatix.Tests.ScheduleService
             CreateProjectWithSchedule(file, out manager);
             ScheduleTreeNode root = manager.ProjectTree.RootNodeAsScheduleTreeNode;
             ViewController rootController = ViewController.GetViewController(manager.ProjectTree);
-            DateTime once = DateTime.Now.AddSeconds(4);
+            // Far enough ahead that the two editors are answered before Play starts, on a loaded machine too.
+            DateTime once = DateTime.Now.AddSeconds(15);
             UiThread.Run(delegate
             {
                 var timer = new Timer { Interval = 50 };
@@ -225,7 +226,7 @@ namespace Ralvatix.Tests.ScheduleService
                 int index = i;
                 manager.Advise(made[i].Id, (s, e) => System.Threading.Interlocked.Increment(ref ticks[index]));
             }
-            System.Threading.Thread.Sleep(6000);
+            System.Threading.Thread.Sleep(Math.Max(3000, (int)(once - DateTime.Now).TotalMilliseconds + 2000));
             Ralvatix.ObjectModel.ProjectManaging.Project.Instance.IsDesignMode = true;
             Fact("runs", made.Length == 2 ? ticks[0] + ":" + (ticks[1] > 2) : "made " + made.Length);
         }
