@@ -257,8 +257,6 @@ namespace Ralvatix.ObjectModel
 			ViewController.RegisterPrototype(typeof(TaggedObjectPrimaryTree), new TaggedObjectPrimaryTreeViewController());
 			ViewController.RegisterPrototype(typeof(TaggedObjectLibraryTree), new TaggedObjectLibraryTreeViewController());
 			ViewController.RegisterPrototype(typeof(TaggedObject), new TaggedObjectViewController());
-			// Its controller works on the object's tree node (a found object is selected through it).
-			ViewController.RegisterModelItemProvider(typeof(TaggedObject), new FindValidContextFromRemoteTaggedObjectToObjectTreeNodeStrategy());
 			ViewController.RegisterPrototype(typeof(TagDescriptor), new TagDescriptorViewController());
 			ViewController.RegisterPrototype(typeof(TagDescriptorTypeTreeNode), new TagDescriptorTypeTreeNodeViewController());
 			ViewController.RegisterPrototype(typeof(TagDescriptorTypeTree), new TagDescriptorTypeTreeViewController());
