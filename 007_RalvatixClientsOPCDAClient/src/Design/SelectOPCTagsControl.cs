@@ -507,6 +507,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
                 {
                     Tag = item,
                     StateImageIndex = item.IsSelected ? 1 : 0,
+                    Checked = item.IsSelected,
                 };
             }
         }
