@@ -485,6 +485,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
                 // The state image indexes match m_tagsListStateImageList: 0 is unchecked and 1 is
                 // checked.
                 e.Item.StateImageIndex = item.IsSelected ? 1 : 0;
+                e.Item.Checked = item.IsSelected;
             }
         }
 
