@@ -108,6 +108,17 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("1:Pumps", facts["undone"]);
             Assert.Equal("1:Pumps,2:Valves", facts["redone"]);
         }
+
+        /// <summary>A group's Event type cell is edited in a combo box of the event types (under Mono a text box took its
+        /// place, and the typed text failed the page's cast); the type picked there reaches the manager on OK.</summary>
+        [Fact]
+        public void EventTypePickedInTheGroupsEditorsComboBoxReachesTheManager()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "EventTypeEdit"));
+
+            Assert.Equal("Simple,Tracking,Condition", facts["choices"]);
+            Assert.Equal("1:Pumps:4", facts["groups"]);
+        }
     }
 
     [Collection("Ralvatix.Tools.Host")]
@@ -203,6 +214,33 @@ namespace Ralvatix.Tests.AlarmService
                 UndoPolicy.Provider = null;
             }
         }
+
+        private void EventTypeEdit(string file)
+        {
+            var manager = (AlarmManager)CreateProject(file).GetService(typeof(IAlarmManager));
+            manager.GroupsDictionary.Add(1, "Pumps", 1);
+            ViewController controller = ViewController.GetViewController(manager);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => controller.DoVerb(controller.DefaultVerb),
+                    ModalDriver.On<PropertySheetsDialog>(dialog =>
+                    {
+                        var grid = (DataGridView)ModalDriver.Find(dialog, "DataGridView");
+                        grid.CurrentCell = grid.Rows[0].Cells["m_colEventType"];
+                        grid.BeginEdit(true);
+                        var combo = grid.EditingControl as ComboBox;
+                        Fact("choices", combo == null ? grid.EditingControl.GetType().Name : string.Join(",", combo.Items.Cast<object>()));
+                        if (combo != null)
+                            combo.SelectedIndex = 2;
+                        grid.EndEdit();
+                        dialog.ValidateChildren();
+                        dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+            });
+            Fact("groups", string.Join(",", manager.GroupsDictionary.EventGroups.Select(g => g.Key + ":" + g.Value.Name + ":" + g.Value.EventType)));
+        }
+
         /// <summary>Opens a tab twice through <paramref name="open"/>: the second call finds the tab by its id and renames it.</summary>
         private string OpenTabTwice(Func<Control> open, Guid tabId)
         {

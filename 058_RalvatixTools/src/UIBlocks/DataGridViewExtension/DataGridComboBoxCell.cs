@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
@@ -19,14 +20,22 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             get { return typeof(object); }
         }
 
+        /// <summary>The item picked in the combo box is the cell's value.</summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            return formattedValue;
+        }
+
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // No text box cell's base call: Mono's puts its own text box in the grid in place of the combo box.
             var control = DataGridView.EditingControl as DataGridComboBoxControl;
             var column = OwningColumn as DataGridComboBoxColumn;
             if (control == null || column == null)
                 return;
 
+            // Mono hands the control its grid only after this call; a selection change below needs it.
+            control.EditingControlDataGridView = DataGridView;
             control.DropDownStyle = column.DropDownStyle;
             control.Items.Clear();
             if (column.Items != null)
