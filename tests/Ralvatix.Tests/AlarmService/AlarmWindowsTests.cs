@@ -44,7 +44,7 @@ namespace Ralvatix.Tests.AlarmService
             IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "Windows"));
 
             Assert.Equal("True", facts["init"]);
-            Assert.Equal("EventsWindow:EventsViewForm:Item1.Events protocol", facts["eventsWindow"]);
+            Assert.Equal("EventsWindow:EventsViewForm:Item1.Event log", facts["eventsWindow"]);
             Assert.Equal("Hello 1;Hello 2;Open project: P", facts["shown"]);
             Assert.Equal("True", facts["reused"]);
             Assert.Equal("AlarmLogWindow:AlarmLogFormEx:0", facts["alarmLog"]);
@@ -72,7 +72,7 @@ namespace Ralvatix.Tests.AlarmService
         {
             IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "Tabs"));
 
-            Assert.Equal("EventsWindow:True:Item1.Events protocol", facts["eventsTab"]);
+            Assert.Equal("EventsWindow:True:Item1.Event log", facts["eventsTab"]);
             Assert.Equal("AlarmLogWindow:True:Item1.Alarm log", facts["alarmLogTab"]);
         }
     }

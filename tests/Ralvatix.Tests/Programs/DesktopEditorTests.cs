@@ -72,12 +72,12 @@ namespace Ralvatix.Tests.Programs
                 var editor = Application.OpenForms.OfType<DesktopRegionEditorForm>().Single();
                 Func<Control[]> regions = () => AllControls(editor).Where(control => control.GetType().Name == "DesktopRegionEditorControl").ToArray();
                 Fact("regionsBefore", regions().Length);
-                // A right click on the region opens its menu (the shell's context menu); its "Add vertical splitter" entry is clicked.
+                // A right click on the region opens its menu (the shell's context menu); its "Split into left and right" entry is clicked.
                 Control region = regions()[0];
                 typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(region, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 10, 10, 0) });
                 var menu = ModalDriver.Field<TD.SandBar.MenuBarItem>(region, "m_contextMenu");
-                TD.SandBar.MenuButtonItem add = menu.Items.Cast<TD.SandBar.MenuButtonItem>().First(i => i.Text == "Add vertical splitter");
+                TD.SandBar.MenuButtonItem add = menu.Items.Cast<TD.SandBar.MenuButtonItem>().First(i => i.Text == "Split into left and right");
                 ((ToolStripItem)typeof(TD.SandBar.ToolbarItemBase).GetProperty("HostItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(add)).PerformClick();
                 Fact("regionsAfter", regions().Length);
                 Form outline = Application.OpenForms.Cast<Form>().First(form => form.GetType().Name == "DesktopEditorOutlineForm");
