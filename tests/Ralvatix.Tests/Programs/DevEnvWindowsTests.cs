@@ -76,6 +76,15 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("shown=True hidden=True again=True", DevEnvTests.Describe(facts, "shown", "hidden", "again"));
         }
+
+        [Fact]
+        public void FindObjectsDoubleClickOnAFoundObjectSelectsItInTheProjectTree()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.SelectFoundObject(folder)));
+
+            Assert.Equal("failure= selected=Pump", DevEnvTests.Describe(facts, "failure", "selected"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -182,6 +191,46 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>Edit / Find objects found the object Pump (in the folder Plant): a double-click on its row selects it in the project window.</summary>
+        public string[] SelectFoundObject(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var plant = Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Plant", Ralvatix.ObjectModel.TaggedObject.Create());
+                var pump = Ralvatix.ObjectModel.TaggedObject.Create();
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject((Ralvatix.ObjectModel.Trees.ObjectTreeNode)plant, "Pump", pump);
+                Project.Instance.Save();
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
+                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
+                {
+                    form.Show();
+                    // The search's result as the form's worker hands it in.
+                    form.GetType().GetMethod("OnFindWork_RunWorkerCompleted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { null, new System.ComponentModel.RunWorkerCompletedEventArgs(new List<object> { pump }, null, false) });
+                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
+                    list.Items[0].Selected = true;
+                    try
+                    {
+                        form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                        Fact("failure", "");
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        Fact("failure", e.InnerException.GetType().Name);
+                    }
+                    Application.DoEvents();
+                    var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
+                    var selected = browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode>().Select(node => node.StoredObject == pump ? "Pump" : ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)node).Name);
+                    Fact("selected", string.Join(",", selected));
+                    form.Close();
+                }
+            });
+        }
 
         public string[] OpenWindows(string folder)
         {

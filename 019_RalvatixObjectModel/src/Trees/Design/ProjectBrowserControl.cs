@@ -451,7 +451,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
             {
                 if (obj is ITaggedObject)
                 {
-                    using (ViewController controller = ViewController.GetViewController(obj))
+                    // The controller of a tagged object works on its tree node, the object's Owner.
+                    using (ViewController controller = ViewController.GetViewController(((ITaggedObject)obj).Owner))
                     {
                         ObjectTreeNode objectTreeNode = controller.ModelItemOwner as ObjectTreeNode;
                         if (objectTreeNode != null)
