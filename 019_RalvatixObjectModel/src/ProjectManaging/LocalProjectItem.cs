@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 	/// </summary>
 	[Serializable]
 	public class LocalProjectItem : MarshalByRefObject, IProjectItem, IReadOnlyState, IServiceProvider, IVisitable,
-		ISound, IEmailManager2, ISerializable, IDeserializationCallback, IDisposable
+		ISound, IEmailManager2, ISerializable, IDeserializationCallback, IDisposable, INamed
 	{
 		#region Constants
 		private const int Version = 1;
@@ -416,6 +416,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		public string FullName
 		{
 			get { return Project.Instance == null ? Name : Project.Instance.Name + "." + Name; }
+		}
+
+		[Browsable(false)]
+		public bool IsVisibleName
+		{
+			get { return true; }
 		}
 
 		/// <summary>
