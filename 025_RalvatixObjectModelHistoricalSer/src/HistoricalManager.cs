@@ -2331,6 +2331,12 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         m_settingsGroupsToSourcesMap[runtimeGroup] = runtimeSources;
                     }
                 }
+                else
+                {
+                    // Left out of the map (its storage failed to open or no source runtime was made), it is not
+                    // cleared at Stop: the task queue that OpenStorage started ends here.
+                    runtimeGroup.Dispose();
+                }
             }
         }
 

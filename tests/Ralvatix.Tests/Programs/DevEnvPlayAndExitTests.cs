@@ -58,6 +58,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ExitAfterPlayAndStopEndsTheTaskQueueOfAHistoryGroupWhoseStorageDidNotOpen()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitAfterPlayWithAnUnopenedPostgreSqlHistory(folder)));
+
+            Assert.Equal("queue=True boxes=1 exited=True queueAlive=False", DevEnvTests.Describe(facts, "queue", "boxes", "exited", "queueAlive"));
+        }
+
+        [Fact]
         public void ExitAfterPlayAndStopWithADataSourcesEditorOpenEnds()
         {
             IDictionary<string, string> facts = null;
@@ -201,31 +210,9 @@ namespace Ralvatix.Tests.Programs
             {
                 return RunInMainFrame(folder, file =>
                 {
-                    PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService");
-                    DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                    var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
-                    Project.Instance.ProjectItems.Add(library);
-                    var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
-                    type.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", "Value", Ralvatix.Tools.AttributeValue.TypeCode.Double, 0.0));
-                    var typeNode = new TagDescriptorTypeTreeNode("Analog", type);
-                    library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
-                    var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
-                    Project.Instance.ProjectItems.Add(item);
-                    var taggedObject = TaggedObject.Create();
-                    taggedObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T", typeNode.StoredObject));
-                    ObjectTreeNode node = ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", taggedObject);
-                    var superUser = new KeyValuePair<string, string>(super.Username, super.Password);
-                    Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateStorageDataBaseWithUser(storage, superUser);
-                    Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateTrendStorage(storage, superUser, item.Id);
-                    ((Ralvatix.ObjectModel.ConnectionManaging.StorageConnectionCollection)((Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager)item.GetService(typeof(Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager))).Connections)
-                        .Add(new Ralvatix.ObjectModel.ConnectionManaging.StorageConnection("Pg", storage, "", Ralvatix.ObjectModel.ConnectionManaging.ProviderType.PostgreSql));
-                    var manager = (Ralvatix.ObjectModel.HistoricalService.HistoricalManager)item.GetService(typeof(Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistoricalManager));
-                    var builder = new Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupBuilder("Db") { FlushPeriod = TimeSpan.FromMilliseconds(200) };
-                    builder.SettingsGroupStorage = Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupStorageManager.CreateStorage(new Guid("{20A0D381-C597-491B-A649-0BF75602C89F}"), builder.CreateSettingsGroup());
-                    var group = builder.CreateSettingsGroup();
-                    manager.HistorySettingsGroups.Add(group);
-                    manager.HistorySources.Add(new Ralvatix.ObjectModel.HistoricalService.HistorySource(Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
-                    Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                    Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateStorageDataBaseWithUser(storage, new KeyValuePair<string, string>(super.Username, super.Password));
+                    var group = AddPostgreSqlHistory(file, storage, item => Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage.PostgreSQLStorageUtilities.CreateTrendStorage(storage,
+                        new KeyValuePair<string, string>(super.Username, super.Password), item.Id), out ObjectTreeNode node);
                     // Each container the group's storage opens (the one its trends keep writing through too).
                     var watcher = new System.Threading.Thread(() =>
                     {
@@ -264,6 +251,66 @@ namespace Ralvatix.Tests.Programs
                             command.ExecuteNonQuery();
                 }
             }
+        }
+
+        /// <summary>
+        /// Opens the project with the history service, an item whose object's tag is registered in a settings group "Db" that stores to the
+        /// PostgreSQL storage of the item's database connection (made by <paramref name="prepare"/> for the item), and saves all.
+        /// </summary>
+        private static Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistorySettingsGroup AddPostgreSqlHistory(string file, string storage, Action<LocalProjectItem> prepare, out ObjectTreeNode node)
+        {
+            PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService");
+            DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+            var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
+            type.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", "Value", Ralvatix.Tools.AttributeValue.TypeCode.Double, 0.0));
+            var typeNode = new TagDescriptorTypeTreeNode("Analog", type);
+            library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+            var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            var taggedObject = TaggedObject.Create();
+            taggedObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T", typeNode.StoredObject));
+            node = ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", taggedObject);
+            prepare(item);
+            ((Ralvatix.ObjectModel.ConnectionManaging.StorageConnectionCollection)((Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager)item.GetService(typeof(Ralvatix.ObjectModel.ConnectionManaging.IConnectionManager))).Connections)
+                .Add(new Ralvatix.ObjectModel.ConnectionManaging.StorageConnection("Pg", storage, "", Ralvatix.ObjectModel.ConnectionManaging.ProviderType.PostgreSql));
+            var manager = (Ralvatix.ObjectModel.HistoricalService.HistoricalManager)item.GetService(typeof(Ralvatix.ObjectModel.HistoricalServiceInterfaces.IHistoricalManager));
+            var builder = new Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupBuilder("Db") { FlushPeriod = TimeSpan.FromMilliseconds(200) };
+            builder.SettingsGroupStorage = Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupStorageManager.CreateStorage(new Guid("{20A0D381-C597-491B-A649-0BF75602C89F}"), builder.CreateSettingsGroup());
+            var group = builder.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySources.Add(new Ralvatix.ObjectModel.HistoricalService.HistorySource(Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+            return group;
+        }
+
+        /// <summary>
+        /// The same storage whose database the server refuses (a wrong password): Play (the group's storage does not open, its box is
+        /// answered), Stop, File / Exit; afterwards the task queue thread that opening the group's storage started is not alive.
+        /// </summary>
+        public string[] ExitAfterPlayWithAnUnopenedPostgreSqlHistory(string folder)
+        {
+            var super = new Npgsql.NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("RALVATIX_PG_SUPERUSER") ?? "Host=localhost;Username=postgres;Password=postgres");
+            string storage = new Npgsql.NpgsqlConnectionStringBuilder { Host = super.Host, Port = super.Port, Database = "postgres", Username = super.Username, Password = super.Password + "_wrong" }.ConnectionString;
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            System.Threading.Thread queue = null;
+            Timer timer = null;
+            return RunInMainFrame(folder, file =>
+            {
+                var group = AddPostgreSqlHistory(file, storage, item => { }, out ObjectTreeNode node);
+                timer = AnswerBoxes();
+                Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                Invoke(UICommandsRegistrator.DebugStopCommandId);
+                object tasks = typeof(Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupDataBaseStorage).GetField("m_taskQueue", flags).GetValue(group.HistorySettingsGroupStorage);
+                queue = tasks == null ? null : (System.Threading.Thread)tasks.GetType().GetField("m_workerThread", flags).GetValue(tasks);
+                Fact("queue", queue != null);
+            }, file =>
+            {
+                timer.Stop();
+                Fact("boxes", m_boxes.Count);
+                Fact("queueAlive", queue != null && queue.IsAlive);
+            });
         }
 
         /// <summary>The connection-check threads the containers run now.</summary>
