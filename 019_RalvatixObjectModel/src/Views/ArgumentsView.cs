@@ -296,6 +296,10 @@ namespace Ralvatix.ObjectModel.Views
             // A checker is created only when the control does not already have one.
             if (m_editorControl.ScriptChecker == null)
                 m_editorControl.ScriptChecker = m_scriptModule.CreateScriptChecker();
+            // The checker compiles a copy of the module as it was made, so an argument added or
+            // changed in the arguments window while the editor is open makes a new one.
+            if (m_scriptModule.ArgumentEngine != null)
+                m_scriptModule.ArgumentEngine.ArgumentsChanged += OnArgumentsChanged;
 
             m_editorControl.ScriptNeedSave += new EventHandler(ScriptNeedSave);
             Project.Instance.ProjectDesignModeChanged += ProjectDesignModeChanged;
@@ -380,6 +384,8 @@ namespace Ralvatix.ObjectModel.Views
 
         public void Dispose()
         {
+            if (m_scriptModule.ArgumentEngine != null)
+                m_scriptModule.ArgumentEngine.ArgumentsChanged -= OnArgumentsChanged;
             if (m_editorControl != null)
                 m_editorControl.Dispose();
         }
@@ -473,6 +479,11 @@ namespace Ralvatix.ObjectModel.Views
                     return;
                 }
             }
+        }
+
+        void OnArgumentsChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e)
+        {
+            m_editorControl.ScriptChecker = m_scriptModule.CreateScriptChecker();
         }
 
         #pragma warning disable IDE0060 // Удалите неиспользуемый параметр

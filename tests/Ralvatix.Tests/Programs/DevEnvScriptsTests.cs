@@ -55,14 +55,15 @@ namespace Ralvatix.Tests.Programs
 
         // Issue 103: the arguments window, opened with the script's editor already open, follows the script; its "Add an argument
         // bound to a tag attribute" dialog has the Attribute tab, where the object's tag and its Value are picked; in Play the
-        // script's start code reads and writes the tag through the argument.
+        // script's start code reads and writes the tag through the argument; the script's editor, open before, checks its text reading it.
         [Fact]
         public void ArgumentBoundToATagAttributeInItsDialogIsReadAndWrittenByTheScriptInPlay()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.BindArgument(folder)));
 
-            Assert.Equal("title=Arguments - Obj1.S1 tab=True binding=AttributeBinder:Value value=7 box=? error=?", DevEnvTests.Describe(facts, "title", "tab", "binding", "value", "box", "error"));
+            Assert.Equal("title=Arguments - Obj1.S1 tab=True binding=AttributeBinder:Value check=? errors=0 value=7 box=? error=?",
+                DevEnvTests.Describe(facts, "title", "tab", "binding", "check", "errors", "value", "box", "error"));
         }
     }
 
@@ -170,6 +171,14 @@ namespace Ralvatix.Tests.Programs
                 Directory.CreateDirectory(HostConfiguration.Instance.LocalSettingsPath);
                 foreach (string name in vital)
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(HostConfiguration.Instance.LocalSettingsPath, name + ".dll"), true);
+                // The editor, open since before the argument was added: its script tab reads the argument, its Check compiles it.
+                var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)Shell.Instance.GetWnd(script).Editor;
+                var scriptBox = AllControls(editor.EditorControl).OfType<TabControl>().First().TabPages[0].Controls.Cast<Control>().SelectMany(AllControls).OfType<TextBox>().First();
+                scriptBox.Focus();
+                scriptBox.SelectedText = "object read = " + argument.NameForScript + ";";
+                ModalDriver.Run(() => AllControls(editor.EditorControl).OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().Single(item => item.Text == "Check").PerformClick(),
+                    ModalDriver.On("MessageBoxForm", form => { Fact("check", ModalDriver.Field<string>(form, "msgbox_text")); form.DialogResult = DialogResult.OK; }));
+                Fact("errors", AllControls(editor.EditorControl).OfType<ListView>().First().Items.Count);
                 ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId), ModalDriver.On("MessageBoxForm", form => { Fact("box", ModalDriver.Field<string>(form, "msgbox_text").Replace("=", ":")); form.DialogResult = DialogResult.Yes; }));
                 var node = (ITaggedObjectTreeNode)taggedObject.Owner;
                 ModalDriver.PumpUntil(() => node.DataAccess.GetValue("T", "Value").AsSingle == 7);
