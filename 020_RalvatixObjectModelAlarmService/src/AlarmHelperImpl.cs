@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Ralvatix.ObjectModel.AlarmService.AlarmLog;
 using Ralvatix.ObjectModel.AlarmService.FileExport;
@@ -257,6 +258,8 @@ namespace Ralvatix.ObjectModel.AlarmService
             IEventsProtocolFileExportOptions options = manager.EventsFileExportSettings.GetSettings(exportSettingsName) ?? new EventsProtocolFileExportOptions();
             string path = FileExportUtilities.GetOutputFilePath(options.ExportFolder, options.FileNameTemplate, options.Name,
                 options.OutputFormat, GetProjectItemName(manager));
+            // The folder as the export dialogs make it: the template's folder part names a subfolder ("Export\").
+            Directory.CreateDirectory(Path.GetDirectoryName(path.Replace('\\', Path.DirectorySeparatorChar)));
             new EventsExportService(options, selection, manager, null, filters, false).Export(path);
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ralvatix.ObjectModel.AlarmService.Design;
+using Ralvatix.ObjectModel.AlarmService.FileExport.Design;
 using Ralvatix.ObjectModel.AlarmService.Resources;
 using Ralvatix.Tools;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
@@ -97,7 +98,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 		#endregion
 
 		/// <summary>
-		/// The dictionaries' pages in one dialog; what they apply goes through the manager's undo
+		/// The dictionaries' pages and the events' file export settings in one dialog; what they apply goes through the manager's undo
 		/// policy as one undo step.
 		/// </summary>
 		private void DoEditVerb()
@@ -111,6 +112,7 @@ namespace Ralvatix.ObjectModel.AlarmService.ViewControllers
 				propSheetDlg.ShowInTaskbar = false;
 				var dictionaries = new AlarmManagerDictionaries(manager);
 				propSheetDlg.PropertySheetContainerControl.PropertySheets.Add(new GroupsDictionaryEditor(dictionaries, manager), Strings.GroupsDictionary, LR.GetIcon("GroupBalans.ico"));
+				propSheetDlg.PropertySheetContainerControl.PropertySheets.Add(new FileExportSettingsEditor(manager), Strings.FileExportSettingsEditor, LR.GetIcon("Excel.ico"));
 				propSheetDlg.ShowDialog();
 			}
 		}

@@ -93,7 +93,7 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         /// <summary>
-        /// Job 2: the Fix of an events-dictionary trouble runs the manager's default verb, whose dialog holds the groups page; a group
+        /// Job 2: the Fix of an events-dictionary trouble runs the manager's default verb, whose dialog holds the groups and file export pages; a group
         /// added there reaches the manager on OK (not on Cancel) as one undo step of the editor.
         /// </summary>
         [Fact]
@@ -101,7 +101,7 @@ namespace Ralvatix.Tests.AlarmService
         {
             IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "DictionaryUndo"));
 
-            Assert.Equal("Groups dictionary", facts["pages"]);
+            Assert.Equal("Groups dictionary,File export settings", facts["pages"]);
             Assert.Equal("1:Pumps", facts["afterCancel"]);
             Assert.Equal("1:Pumps,2:Valves", facts["afterOk"]);
             Assert.Equal("Events dictionary:Valve stuck;Groups dictionary:Pumps,Valves", facts["children"]);
@@ -118,6 +118,19 @@ namespace Ralvatix.Tests.AlarmService
 
             Assert.Equal("Simple,Tracking,Condition", facts["choices"]);
             Assert.Equal("1:Pumps:4", facts["groups"]);
+        }
+
+        /// <summary>
+        /// The dialog's file export page: Add opens the settings form, and the set named there ("Daily", a folder, XML) reaches
+        /// the manager on OK; the helper's export by that name writes the item's events into that folder in that format.
+        /// </summary>
+        [Fact]
+        public void ExportSettingsAddedOnTheFileExportPageAreKeptAndExportByTheirName()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "ExportSettings"));
+
+            Assert.Equal("Daily:" + Path.Combine(folder, "exports") + ":Xml", facts["settings"]);
+            Assert.Equal("True:1", facts["exported"]);
         }
     }
 
@@ -239,6 +252,49 @@ namespace Ralvatix.Tests.AlarmService
                     ModalDriver.Answer(DialogResult.Yes));
             });
             Fact("groups", string.Join(",", manager.GroupsDictionary.EventGroups.Select(g => g.Key + ":" + g.Value.Name + ":" + g.Value.EventType)));
+        }
+
+        private void ExportSettings(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            string exports = Path.Combine(folder, "exports");
+            ViewController controller = ViewController.GetViewController(manager);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => controller.DoVerb(controller.DefaultVerb),
+                    ModalDriver.On<PropertySheetsDialog>(dialog =>
+                    {
+                        TreeView pages = dialog.PropertySheetContainerControl.PropertySheetTree;
+                        pages.SelectedNode = pages.Nodes[1];
+                        Control editor = ModalDriver.Find(dialog, "FileExportSettingsEditor");
+                        editor.BeginInvoke(new Action(ModalDriver.Field<ToolStripButton>(editor, "toolStripButtonAdd").PerformClick));
+                    }),
+                    ModalDriver.On<Ralvatix.ObjectModel.AlarmService.FileExport.Design.FileExportSettingsForm>(form =>
+                    {
+                        ModalDriver.Field<TextBox>(form, "settingsName").Text = "Daily";
+                        ModalDriver.Field<TextBox>(form, "m_folderEdit").Text = exports;
+                        ComboBox formats = ModalDriver.Field<ComboBox>(form, "m_cbOutputFormat");
+                        formats.SelectedItem = formats.Items.Cast<object>().Single(format => format.ToString() == "XML file");
+                        ModalDriver.Click(ModalDriver.Field<Button>(form, "ok_button"));
+                    }),
+                    ModalDriver.OnTop("PropertySheetsDialog", dialog => dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK))),
+                    ModalDriver.Answer(DialogResult.Yes));
+            });
+            Fact("settings", string.Join(",", manager.EventsFileExportSettings.Names().Select(name =>
+            {
+                IEventsProtocolFileExportOptions options = manager.EventsFileExportSettings.GetSettings(name);
+                return name + ":" + options.ExportFolder + ":" + options.OutputFormat;
+            })));
+
+            Project.Instance.IsDesignMode = false;
+            AlarmServiceHelper.SendSimpleEvent(item, "Source1", 1, 500, "Hello");
+            manager.Flush();
+            AlarmServiceHelper.ExportEvents(item, "Daily", null);
+            Fact("exported", string.Join(",", Directory.GetFiles(exports, "*", SearchOption.AllDirectories).Select(path =>
+                Path.GetFileName(path).EndsWith(" Daily.XML file") + ":" + System.Xml.Linq.XDocument.Load(path).Root.Elements("Event").Count(e => e.Value.Contains("Hello")))));
+            Project.Instance.IsDesignMode = true;
         }
 
         /// <summary>Opens a tab twice through <paramref name="open"/>: the second call finds the tab by its id and renames it.</summary>
