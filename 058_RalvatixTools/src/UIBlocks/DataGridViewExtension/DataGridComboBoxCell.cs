@@ -20,10 +20,14 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             get { return typeof(object); }
         }
 
-        /// <summary>The item picked in the combo box is the cell's value.</summary>
+        /// <summary>
+        /// The item picked in the combo box is the cell's value; a list that takes no typed text hands back an empty
+        /// text when nothing was picked, and then the value stays.
+        /// </summary>
         public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
         {
-            return formattedValue;
+            var column = OwningColumn as DataGridComboBoxColumn;
+            return column != null && column.DropDownStyle == ComboBoxStyle.DropDownList && string.Empty.Equals(formattedValue) ? Value : formattedValue;
         }
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
