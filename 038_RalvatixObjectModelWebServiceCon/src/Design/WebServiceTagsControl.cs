@@ -28,14 +28,15 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Design
 
 		public class SelectedTagItem
 		{
-			private static readonly Icon _statusOk;
-			private static readonly Icon _statusError;
+			private static readonly Image _statusOk;
+			private static readonly Image _statusError;
 
 			/// <summary>
 			/// Shows an error when no operation was resolved, or when the stored tag reports its
-			/// operation has changed. New entries have no Tag and show OK.
+			/// operation has changed. New entries have no Tag and show OK. The icons are handed out as
+			/// bitmaps: Mono's image cell draws only an Image and converts no Icon to one.
 			/// </summary>
-			public Icon Status
+			public Image Status
 			{
 				get
 				{
@@ -59,8 +60,8 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Design
 			/// </summary>
 			static SelectedTagItem()
 			{
-				_statusOk = LR.GetIcon("check.ico");
-				_statusError = LR.GetIcon("exclamation_small.ico");
+				_statusOk = LR.GetIcon("check.ico").ToBitmap();
+				_statusError = LR.GetIcon("exclamation_small.ico").ToBitmap();
 			}
 		}
 

@@ -104,9 +104,11 @@ namespace Ralvatix.Tests.WebServiceConnector
         {
             IDictionary<string, string> facts = Run("EditTags", "", true);
 
-            // The group's tag of "Add" comes in ticked; "Check all" ticks "Sub" too, and OK adds its tag as one undo step.
+            // The group's tag of "Add" comes in ticked; "Check all" ticks "Sub" too, whose row the selected tags' grid paints
+            // with its status image, and OK adds its tag as one undo step.
             Assert.Equal("Add:True,Sub:False", facts["listed"]);
             Assert.Equal("Add,Sub", facts["selected"]);
+            Assert.Equal("Add:True,Sub:True", facts["shown"]);
             Assert.Equal("Add,Sub:1", facts["tags"]);
             Assert.Equal("True", facts["subOperation"]);
         }
@@ -341,6 +343,11 @@ namespace Ralvatix.Tests.WebServiceConnector
                     Fact("listed", string.Join(",", operations(dialog).Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value + ":" + r.Cells[0].Value)));
                     ModalDriver.Field<ToolStripButton>(control, "_toolStripButton_checkAll").PerformClick();
                     Fact("selected", string.Join(",", control.SelectedTags.Select(t => t.Name)));
+                    // The selected tags' grid is painted with each row's status image (an icon gave InvalidCastException).
+                    var grid = ModalDriver.Field<DataGridView>(control, "_dataGridView_selected");
+                    using (var bitmap = new System.Drawing.Bitmap(grid.Width, grid.Height))
+                        grid.DrawToBitmap(bitmap, grid.ClientRectangle);
+                    Fact("shown", string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value + ":" + (r.Cells[0].FormattedValue is System.Drawing.Image))));
                     dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK));
                 }, dialog => operations(dialog).Rows.Cast<DataGridViewRow>().Any(r => r.Tag != null)));
             });
