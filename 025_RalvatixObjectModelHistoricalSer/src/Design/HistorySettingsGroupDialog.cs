@@ -371,8 +371,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			m_generateTypeLabel.Enabled = check;
 		}
 		/// <summary>
-		/// The OK button's DialogResult is OK, so a click would close the form. Resetting it to
-		/// None keeps the dialog open while errors remain.
+		/// The form closes with OK only once the checks pass: the OK button sets no DialogResult
+		/// itself, as Mono closes a modal form as soon as it is set, before this check.
 		/// </summary>
 		private void OnOKButton(object sender, EventArgs e)
 		{
@@ -463,6 +463,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			{
 				_builder.UnitIntervalGenerate = IntervalTimeUnits.Millisecond;
 			}
+			DialogResult = DialogResult.OK;
 		}
 
 		/// <summary>
@@ -484,10 +485,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 		{
 			m_errorProvider.Clear();
 
+			string errors = string.Empty;
 			string errorMessage;
 			if (!_callback.CheckName(_builder, m_nameTextBox.Text, out errorMessage))
 			{
 				m_errorProvider.SetError(m_nameTextBox, errorMessage);
+				errors += errorMessage;
 			}
 
 			var settingsGroupBuilders = new List<HistorySettingsGroupBuilder>(_callback.GetSettingsGroupBuilders(_builder));
@@ -497,6 +500,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 					settingsGroupBuilders.ConvertAll(builder => builder.SettingsGroupStorage), out errorMessage))
 			{
 				m_errorProvider.SetError(m_storageControlPanel, errorMessage);
+				errors += errorMessage;
 				// A negative padding draws the icon inside the panel's edge.
 				m_errorProvider.SetIconPadding(m_storageControlPanel, -10);
 			}
@@ -508,11 +512,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 						settingsGroupBuilders.ConvertAll(builder => builder.SettingsGroupStorage), out errorMessage))
 				{
 					m_errorProvider.SetError(m_reserveStorageControlPanel, errorMessage);
+					errors += errorMessage;
 					m_errorProvider.SetIconPadding(m_reserveStorageControlPanel, -10);
 				}
 			}
 
-			return errorMessage;
+			return errors;
 		}
 
 		/// <summary>
@@ -669,7 +674,6 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			// m_OKButton
 			// 
 			resources.ApplyResources(m_OKButton, "m_OKButton");
-			m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			m_errorProvider.SetError(m_OKButton, resources.GetString("m_OKButton.Error"));
 			helpProvider1.SetHelpKeyword(m_OKButton, resources.GetString("m_OKButton.HelpKeyword"));
 			helpProvider1.SetHelpNavigator(m_OKButton, ((System.Windows.Forms.HelpNavigator)(resources.GetObject("m_OKButton.HelpNavigator"))));

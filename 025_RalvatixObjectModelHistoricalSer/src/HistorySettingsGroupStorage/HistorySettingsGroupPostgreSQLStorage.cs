@@ -141,7 +141,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 
         public override string GetHistorySourceLocation()
         {
-            return Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.System));
+            // The system drive's root; under Mono the system folder is empty, and the separator alone is the root.
+            return Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.System) + Path.DirectorySeparatorChar);
         }
 
         public override void SetStoragePath(string storagePath)

@@ -84,6 +84,8 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
             Assert.Equal("3", facts["rows"]);
             Assert.Equal("ended", facts["checkThread"]);
+            // Each flush's free-space check reads the storage's location, the system drive's root (issue 109).
+            Assert.Equal("", facts["exceptions"]);
         }
 
         [Fact]
@@ -117,6 +119,17 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Contains("G", facts["groups"].Split(','));
             Assert.Equal("G/True", facts["groupDialog"]);
             Assert.Equal("True", facts["pensControl"]);
+        }
+
+        [Fact]
+        public void SettingsGroupDialogRefusesAnEmptyNameOnOkAndStaysOpen_NoGroupIsAdded()
+        {
+            IDictionary<string, string> facts = Run("AddGroupWithoutName");
+
+            Assert.Equal("Resolve the errors first.", facts["box"]);
+            Assert.Equal("The settings group name is empty.", facts["nameError"]);
+            Assert.Equal("True", facts["stillOpen"]);
+            Assert.Equal("Default", facts["groups"]);
         }
 
         [Fact]
@@ -362,7 +375,11 @@ namespace Ralvatix.Tests.HistoricalService
                 }
             });
             watcher.Start();
+            var listener = new ExceptionListener();
+            Ralvatix.Tools.Logging.Log.All.Listeners.Add(listener);
             Fact("read", Record(node, manager, "Db"));
+            Ralvatix.Tools.Logging.Log.All.Listeners.Remove(listener);
+            Fact("exceptions", listener.Names);
             recording = false;
             watcher.Join();
             Fact("checkThread", checks.Count == 0 ? "none" : checks.Any(thread => thread.IsAlive) ? "alive" : "ended");
@@ -511,6 +528,41 @@ namespace Ralvatix.Tests.HistoricalService
                 {
                     pens.CreateControl();
                     Fact("pensControl", pens.Controls.Count > 0);
+                }
+            });
+        }
+
+        /// <summary>Trend manager > Edit settings groups... > Add: the new group's dialog with its name emptied, OK.</summary>
+        private void AddGroupWithoutName(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (var groups = (System.Windows.Forms.Control)Activator.CreateInstance(typeof(HistoricalManager).Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Design.HistorySettingsGroupsControl", true), flags | System.Reflection.BindingFlags.Public, null, new object[] { manager }, null))
+                {
+                    var add = new System.Windows.Forms.ToolBarButtonClickEventArgs(Field<System.Windows.Forms.ToolBarButton>(groups, "m_addButton"));
+                    Programs.ModalDriver.Run(() => groups.GetType().GetMethod("OnToolBarButton", flags).Invoke(groups, new object[] { null, add }),
+                        Programs.ModalDriver.On("HistorySettingsGroupDialog", dialog =>
+                        {
+                            Field<System.Windows.Forms.TextBox>(dialog, "m_nameTextBox").Text = "";
+                            Programs.ModalDriver.Click(Field<System.Windows.Forms.Button>(dialog, "m_OKButton"));
+                        }),
+                        Programs.ModalDriver.On("MessageBoxForm", box =>
+                        {
+                            Fact("box", box.GetType().GetField("msgbox_text", flags).GetValue(box));
+                            box.DialogResult = System.Windows.Forms.DialogResult.OK;
+                        }),
+                        Programs.ModalDriver.OnTop("HistorySettingsGroupDialog", dialog =>
+                        {
+                            Fact("nameError", Field<System.Windows.Forms.ErrorProvider>(dialog, "m_errorProvider").GetError(Field<System.Windows.Forms.TextBox>(dialog, "m_nameTextBox")));
+                            Fact("stillOpen", dialog.Visible);
+                            dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                        }));
+                    Fact("groups", string.Join(",", Field<System.Windows.Forms.ListView>(groups, "m_listView").Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
                 }
             });
         }
@@ -1023,6 +1075,26 @@ namespace Ralvatix.Tests.HistoricalService
             IHistorySettingsGroup group = builder.CreateSettingsGroup();
             manager.HistorySettingsGroups.Add(group);
             return group;
+        }
+
+        /// <summary>The type names of the exceptions a trace source logs.</summary>
+        private sealed class ExceptionListener : System.Diagnostics.TraceListener
+        {
+            public string Names = "";
+
+            public override void TraceData(System.Diagnostics.TraceEventCache eventCache, string source, System.Diagnostics.TraceEventType eventType, int id, object data)
+            {
+                if (data is Exception)
+                    Names += data.GetType().Name + ";";
+            }
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+            }
         }
 
         private static AttributeValue Point(double value, DateTime time)
