@@ -971,6 +971,13 @@ namespace Ralvatix.GraphicEngine
 			return module;
 		}
 
+		/// <summary>The primitive shows the values its arguments are bound to as soon as it starts, not only at their next change
+		/// (as 016's slider reads its bound value once it has subscribed).</summary>
+		protected override string QueryLoadCode()
+		{
+			return "OnAttributeChanged(null);";
+		}
+
 		protected override string QueryScriptCodeEnd()
 		{
 			System.Text.StringBuilder code = new System.Text.StringBuilder();

@@ -60,7 +60,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				_afterStopAction();
 			}
 
-			Shell.Instance.EditorManager.SaveEditors();
+			// Edits left in the open editors are asked about too; a project already changed asks first, so that No writes
+			// nothing (a scheme's editor writes its project item).
+			if (!project.IsDirty)
+				Shell.Instance.EditorManager.SaveEditors();
 
 			if (!project.IsDirty)
 				return true;
@@ -84,7 +87,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 							return false;
 						}
 						if (saveResult == DialogResult.Yes)
+						{
+							Shell.Instance.EditorManager.SaveEditors();
 							SaveAndShowSavingProgress(project);
+						}
 						
 					}
 					catch (Exception exc)

@@ -86,6 +86,13 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 		}
 
 		/// <summary>
+		/// Code run when the script loads, once it has subscribed to its bound values.
+		/// </summary>
+		protected virtual string QueryLoadCode() {
+			return string.Empty;
+		}
+
+		/// <summary>
 		/// Code put before the user code.
 		/// </summary>
 		protected virtual string QueryScriptCodeBegin() {
@@ -130,6 +137,7 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 			script.AddParameter("{LocalUserCode}", WrapSection("/*{2D1BD2D2-1F38-4fca-ACF5-A6258A876063}*/", LocalCodeUser));
 			script.AddParameter("{StartUserCode}", WrapSection("/*{320260F9-4B18-4957-BAA1-412C448BEDE7}*/", ConstructorUser));
 			script.AddParameter("{StopUserCode}", WrapSection("/*{5BEF8C42-CA35-4422-9352-4B0B823408F5}*/", DestructorUser));
+			script.AddParameter("{LoadCode}", QueryLoadCode());
 			script.AddParameter("{ScriptCodeBegin}", QueryScriptCodeBegin());
 			script.AddParameter("{ScriptCodeEnd}", QueryScriptCodeEnd());
 			script.AddParameter("{ScriptUserCode}", WrapSection("/*{A14830FF-566E-4523-8C2B-C9C5D9A1D9B7}*/", UserCode));

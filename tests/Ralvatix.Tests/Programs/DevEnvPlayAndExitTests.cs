@@ -76,6 +76,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ExitAnsweredNoAfterPlayAndStopWithASchemeOpenLeavesTheProjectsFilesAsLastSaved()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitAnsweredNoWithSchemeOpen(folder)));
+
+            Assert.Equal("asked=1 changed= exited=True closed=True", DevEnvTests.Describe(facts, "asked", "changed", "exited", "closed"));
+        }
+
+        [Fact]
         public void ASavedColumnWidthBelowTheMinimumOpensTheViewsTabAtTheMinimum()
         {
             IDictionary<string, string> facts = null;
@@ -359,6 +368,32 @@ namespace Ralvatix.Tests.Programs
                 timer.Stop();
                 Fact("readOnlyBox", m_boxes.Any(box => box.Contains("read-only")));
             });
+        }
+
+        /// <summary>
+        /// A scheme with a text, saved, open in its tab: Play, a value shown on the text (as its animation puts one there), Stop, File / Exit
+        /// answered No; afterwards the project's files are those Save all wrote (the item's event journal, which Play writes, aside).
+        /// </summary>
+        public string[] ExitAnsweredNoWithSchemeOpen(string folder)
+        {
+            Func<string, Dictionary<string, string>> files = file => Directory.GetFiles(Path.GetDirectoryName(file), "*", SearchOption.AllDirectories).Where(path => !path.EndsWith(".events"))
+                .ToDictionary(path => path, path => Convert.ToBase64String(File.ReadAllBytes(path)));
+            Dictionary<string, string> saved = null;
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                var text = new Ralvatix.GraphicEngine.Primitives.RtfText { Text = "Design" };
+                scheme.Mnemoscheme.Items.Add(text);
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                controller.DoVerb(controller.DefaultVerb);
+                Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                saved = files(file);
+                Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                text.Text = "77.25";
+                Invoke(UICommandsRegistrator.DebugStopCommandId);
+                Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.No)));
+            }, file => Fact("changed", string.Join(",", files(file).Where(pair => !saved.ContainsKey(pair.Key) || saved[pair.Key] != pair.Value).Select(pair => Path.GetFileName(pair.Key)))));
         }
 
         /// <summary>An object's Views tab after its list's per-user column settings hold a width below a column's minimum.</summary>

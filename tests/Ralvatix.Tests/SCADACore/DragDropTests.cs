@@ -54,6 +54,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("T1", facts["boundTo"]);
             Assert.Equal("True", facts["atDropPoint"]);
             Assert.Equal("T1_Value->T1", facts["pasted"]);
+            Assert.Equal("41.5", facts["atPlay"]);
             Assert.Equal("42.5", facts["inPlay"]);
             Assert.Equal("True", facts["stopped"]);
             Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
@@ -123,9 +124,11 @@ namespace Ralvatix.Tests.SCADACore
                 Fact("pasted", string.Join(",", pasted.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
                     .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
                 mnemoscheme.Items.Remove(pasted);
-                // Play: the text's animation shows the tag's value; Stop ends its script.
+                // Play: the text's animation shows the tag's value, the one it holds when Play starts and each new one; Stop ends its script.
                 CopyProductAssembliesForScripts();
+                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(41.5));
                 Project.Instance.IsDesignMode = false;
+                Fact("atPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
                 ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5));
                 Fact("inPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
                 Project.Instance.IsDesignMode = true;
