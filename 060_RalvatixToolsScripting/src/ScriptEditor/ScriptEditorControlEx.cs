@@ -384,7 +384,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
         #region Checking
 
         /// <summary>
-        /// Checks the script text with the module's script checker and lists the errors.
+        /// Checks the text of every tab with the module's script checker and lists the errors.
         /// </summary>
         public bool Check(bool showErrorMessageBoxes)
         {
@@ -392,6 +392,17 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
             if (ScriptChecker == null)
             {
                 return true;
+            }
+            if (m_scriptModule != null)
+            {
+                // A checker compiles the copy of the module it takes when made: one made from a copy holding the tabs' texts.
+                var module = (ScriptModule)m_scriptModule.Clone();
+                module.LocalCodeUser = LocalCode;
+                module.ConstructorUser = Constructor;
+                module.DestructorUser = Destructor;
+                module.Client = m_scriptModule.Client;
+                module.ScriptAssembly = m_scriptModule.ScriptAssembly;
+                ScriptChecker = module.CreateScriptChecker();
             }
             ScriptChecker.ShowErrorMessageBoxes = showErrorMessageBoxes;
             ScriptChecker.SetScriptCode(ScriptCode);

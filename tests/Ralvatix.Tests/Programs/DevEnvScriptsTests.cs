@@ -65,6 +65,16 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("title=Arguments - Obj1.S1 tab=True binding=AttributeBinder:Value check=? errors=0 value=7 box=? error=?",
                 DevEnvTests.Describe(facts, "title", "tab", "binding", "check", "errors", "value", "box", "error"));
         }
+
+        // Issue 111: the editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
+        [Fact]
+        public void CheckInTheScriptEditorListsAnErrorOfItsConstructorTab()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.CheckConstructor(folder)));
+
+            Assert.Equal("errors=CS0103 The name `Missing_Arg' does not exist in the current context", DevEnvTests.Describe(facts, "errors"));
+        }
     }
 
     public class DevEnvScriptsRunner : DevEnvHostRunner
@@ -80,6 +90,18 @@ namespace Ralvatix.Tests.Programs
             m_nodeId = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj1", taggedObject).Id;
             m_itemId = item.Id;
             return taggedObject;
+        }
+
+        /// <summary>As in the program's config, the assemblies scripts use are vital and found in the local settings folder (as in DevEnvAlarmManagerTests).</summary>
+        private static void UseScriptAssemblies()
+        {
+            string[] vital = { "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
+                "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces" };
+            System.Reflection.FieldInfo vitalField = typeof(HostConfiguration).GetField("_vitalAssemblies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            vitalField.SetValue(HostConfiguration.Instance, ((string[])vitalField.GetValue(HostConfiguration.Instance)).Concat(vital).Distinct().ToArray());
+            Directory.CreateDirectory(HostConfiguration.Instance.LocalSettingsPath);
+            foreach (string name in vital)
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(HostConfiguration.Instance.LocalSettingsPath, name + ".dll"), true);
         }
 
         /// <summary>The object's scripts, with their user code, in the project as a new open reads it.</summary>
@@ -163,14 +185,7 @@ namespace Ralvatix.Tests.Programs
                 var argument = script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
                 Fact("binding", argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name + ":" + argument.ObjectBinder.Locator.GetName(taggedObject.Owner));
                 script.ScriptModule.ConstructorUser = argument.NameForScript + " = " + argument.NameForScript + " + 7;";
-                // As in the program's config, the assemblies scripts use are vital and found in the local settings folder (as in DevEnvAlarmManagerTests).
-                string[] vital = { "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmServiceInterfaces",
-                    "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.WebServicesInterfaces", "Ralvatix.ObjectModel.NotificationServiceInterfaces" };
-                System.Reflection.FieldInfo vitalField = typeof(HostConfiguration).GetField("_vitalAssemblies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                vitalField.SetValue(HostConfiguration.Instance, ((string[])vitalField.GetValue(HostConfiguration.Instance)).Concat(vital).Distinct().ToArray());
-                Directory.CreateDirectory(HostConfiguration.Instance.LocalSettingsPath);
-                foreach (string name in vital)
-                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll"), Path.Combine(HostConfiguration.Instance.LocalSettingsPath, name + ".dll"), true);
+                UseScriptAssemblies();
                 // The editor, open since before the argument was added: its script tab reads the argument, its Check compiles it.
                 var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)Shell.Instance.GetWnd(script).Editor;
                 var scriptBox = AllControls(editor.EditorControl).OfType<TabControl>().First().TabPages[0].Controls.Cast<Control>().SelectMany(AllControls).OfType<TextBox>().First();
@@ -184,6 +199,28 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.PumpUntil(() => node.DataAccess.GetValue("T", "Value").AsSingle == 7);
                 Fact("value", node.DataAccess.GetValue("T", "Value").AsSingle);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            });
+        }
+
+        /// <summary>Create / script opens the script's editor; a line naming nothing typed in its start (Constructor) tab, the editor's Check.</summary>
+        public string[] CheckConstructor(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                UseScriptAssemblies();
+                var taggedObject = AddObject();
+                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)Shell.Instance.GetWnd(taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single()).Editor;
+                var tabs = AllControls(editor.EditorControl).OfType<TabControl>().First();
+                tabs.SelectedIndex = 2;
+                var box = tabs.TabPages[2].Controls.Cast<Control>().SelectMany(AllControls).OfType<TextBox>().First();
+                box.Focus();
+                box.SelectedText = "Missing_Arg = 5;";
+                ModalDriver.Run(() => AllControls(editor.EditorControl).OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().Single(item => item.Text == "Check").PerformClick(),
+                    ModalDriver.On("MessageBoxForm", form => form.DialogResult = DialogResult.OK));
+                Fact("errors", string.Join(",", AllControls(editor.EditorControl).OfType<ListView>().First().Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text + " " + item.SubItems[2].Text)));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             });
         }
