@@ -242,6 +242,8 @@ namespace Ralvatix.ObjectModel
 			LocalProjectItem.AddCustomServiceType(TagScriptHandlerManager.Id, typeof(TagScriptHandlerManager), ProjectItemTypes.Library);
 			LocalProjectItem.AddCustomServiceType(ConditionScriptHandlersManager.Id, typeof(ConditionScriptHandlersManager), ProjectItemTypes.Library);
 			LocalProjectItem.AddCustomServiceType(ActiveAlarmConditionsManager.Id, typeof(ActiveAlarmConditionsManager), ProjectItemTypes.Normal);
+			// The presentations' data sources refresh at their Update period on its tick while the item runs (a remote item gets its own).
+			LocalProjectItem.AddCustomServiceType(DataSourcesUpdateTimer.Id, typeof(DataSourcesUpdateTimer), ProjectItemTypes.Normal);
 		}
 
 		private static void RegisterViewControllers()

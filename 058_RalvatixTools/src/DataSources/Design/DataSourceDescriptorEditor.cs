@@ -28,6 +28,7 @@ namespace Ralvatix.Tools.DataSources.Design
 			// be in place before Initialize assigns a stored period that may be large.
 			_nudUpdatePeriod.Maximum = int.MaxValue;
 			_nudUpdatePeriod.Increment = 250;
+			_nudUpdatePeriod.Leave += OnNudUpdatePeriodLeave;
 
 			Sheet = sheet;
 			// Read once here, so a change to AllowAutoRefresh later on does not update the enabled
@@ -353,6 +354,17 @@ namespace Ralvatix.Tools.DataSources.Design
 				// descriptor already holds.
 				_nudUpdatePeriod.Value = Sheet.DataSourceDescriptor.RefreshPeriod;
 			}
+		}
+
+		/// <summary>
+		/// Mono's up-down box drops a typed number when its text was left unchanged by its last update from the program
+		/// (EndInit, for a new data source's 0): the number typed is taken as the box is left (Tab or a click elsewhere).
+		/// </summary>
+		private void OnNudUpdatePeriodLeave(object sender, EventArgs e)
+		{
+			decimal typed;
+			if (decimal.TryParse(_nudUpdatePeriod.Text, out typed) && typed >= _nudUpdatePeriod.Minimum && typed <= _nudUpdatePeriod.Maximum)
+				_nudUpdatePeriod.Value = typed;
 		}
 
 		private void OnUpdatePeriodParamSelectedIndexChanged(object sender, EventArgs e)
