@@ -49,8 +49,8 @@ namespace Ralvatix.ObjectModel.Trees
                     delegate(
                     Object visited)
                     {
-                        // Types are matched exactly, so subclasses of a listed type are not
-                        // matched.
+                        // An object of exactly a listed type; the target types added below
+                        // take in their subclasses too.
                         return types.Contains(visited.GetType());
                     });
 

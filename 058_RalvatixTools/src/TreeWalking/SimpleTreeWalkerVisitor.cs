@@ -20,8 +20,8 @@ namespace Ralvatix.Tools.TreeWalking
         }
 
         /// <summary>
-        /// Collects only the visited objects that <paramref name="filter"/> accepts (and that are
-        /// of the target types, when any are given).
+        /// Collects also the visited objects that <paramref name="filter"/> accepts, besides those
+        /// of the target types.
         /// </summary>
         public SimpleTreeWalkerVisitor(Predicate<object> filter)
         {
@@ -53,8 +53,8 @@ namespace Ralvatix.Tools.TreeWalking
             if (handler != null)
                 handler(this, EventArgs.Empty);
 
-            if ((m_targetTypes.Count == 0 || m_targetTypes.Exists(type => type.IsInstanceOfType(visitObject)))
-                && (m_filter == null || m_filter(visitObject)))
+            if ((m_targetTypes.Count == 0 && m_filter == null) || m_targetTypes.Exists(type => type.IsInstanceOfType(visitObject))
+                || (m_filter != null && m_filter(visitObject)))
                 m_treeElements.Add(visitObject);
 
             base.Visit(visitObject, objectsToVisit);

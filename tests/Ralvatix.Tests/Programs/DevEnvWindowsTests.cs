@@ -85,6 +85,15 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("failure= selected=Pump", DevEnvTests.Describe(facts, "failure", "selected"));
         }
+
+        [Fact]
+        public void FindObjectsFindsAnEmulatedTagByItsNameAndADoubleClickSelectsIt()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.SelectFoundTag(folder)));
+
+            Assert.Equal("tags=Tag found=Sawtooth:Sawtooth selected=Sawtooth", DevEnvTests.Describe(facts, "tags", "found", "selected"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -227,6 +236,46 @@ namespace Ralvatix.Tests.Programs
                     var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
                     var selected = browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.Trees.ITaggedObjectTreeNode>().Select(node => node.StoredObject == pump ? "Pump" : ((Ralvatix.ObjectModel.Trees.ObjectTreeNode)node).Name);
                     Fact("selected", string.Join(",", selected));
+                    form.Close();
+                }
+            });
+        }
+
+        /// <summary>Edit / Find objects, Tags ticked in its Type list and the name Sawtooth: the object Boiler's emulated tag is found, and a double-click on its row selects it in the project window.</summary>
+        public string[] SelectFoundTag(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                // The emulated tag's type goes into a library.
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var boiler = Ralvatix.ObjectModel.TaggedObject.Create();
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Boiler", boiler);
+                Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewTagDescriptorWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.Wizards.NewTagDescriptorWizard>().First(w => w.GetType().Name == "NewTagDescriptorSawtoothWizard").AddItem("Sawtooth", boiler);
+                Project.Instance.Save();
+                var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
+                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
+                {
+                    form.Show();
+                    var types = ModalDriver.Field<TreeView>(ModalDriver.Field<Control>(ModalDriver.Field<Control>(form, "_findTypeCombo"), "typeTree"), "_treeView");
+                    TreeNode tags = types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Tags");
+                    Fact("tags", string.Join(",", tags.Nodes.Cast<TreeNode>().Select(node => node.Text)));
+                    // Ticking the group ticks its types.
+                    tags.Checked = true;
+                    ModalDriver.Field<TextBox>(form, "_nameTextBox").Text = "Sawtooth";
+                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
+                    // Nothing found shows a message box, which the driver closes.
+                    ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
+                    Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
+                    list.Items[0].Selected = true;
+                    form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                    Application.DoEvents();
+                    var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
+                    Fact("selected", string.Join(",", browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(tag => tag.Name)));
                     form.Close();
                 }
             });

@@ -394,9 +394,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
                         // the status label.
                         foreach (INamed iNamed in _findObjects.OfType<INamed>())
                         {
-                            object[] attrs = iNamed.GetType().GetCustomAttributes(typeof(DisplayNameAttribute), true);
-                            // The display name is used only when exactly one DisplayNameAttribute
-                            // is found. Otherwise the full runtime type name is shown.
+                            object[] attrs = iNamed.GetType().GetCustomAttributes(typeof(DisplayNameAttribute), false);
+                            // The display name is used only when the type itself declares exactly
+                            // one, as in the type list. Otherwise the full runtime type name is shown.
                             string typeName = attrs.Length == 1 ? ((DisplayNameAttribute)attrs[0]).DisplayName : iNamed.GetType().ToString();
                             ListViewItem item = new ListViewItem(new[] { iNamed.Name, typeName, iNamed.FullName }) { Tag = iNamed, ToolTipText = iNamed.FullName };
                             _findObjectsList.Items.Add(item);
