@@ -24,6 +24,7 @@ namespace Ralvatix.InterfaceProvider {
 
         private readonly List<ToolBar> _toolBars = new List<ToolBar>();
         private readonly Dictionary<Control, MenuBarItem> _contextMenus = new Dictionary<Control, MenuBarItem>();
+        private readonly Dictionary<Command, bool[]> _shownStates = new Dictionary<Command, bool[]>();
         private readonly ToolStripRenderer _toolBarRender = new WhidbeyRenderer();
         private readonly SandBarManager _sandBarManager = new SandBarManager();
         private readonly ToolBarContainer _topContainer = new ToolBarContainer();
@@ -390,6 +391,12 @@ namespace Ralvatix.InterfaceProvider {
         public void OnCommandStateChange(Command command) {
             if (command == null)
                 return;
+            // The shell reports every command on each idle pass, changed or not: the bars are walked only when the
+            // command's state differs from the one they were last given (an item added later takes it when added).
+            bool[] shown;
+            if (_shownStates.TryGetValue(command, out shown) && shown[0] == command.Enabled && shown[1] == command.Pushed)
+                return;
+            _shownStates[command] = new[] { command.Enabled, command.Pushed };
             foreach (ToolBar bar in _toolBars)
                 UpdateItems(bar.Items, command);
         }
