@@ -197,6 +197,13 @@ namespace Ralvatix.Tools.ScheduleManaging
             {
                 try
                 {
+                    // A tick that passed the check above while Stop and Clear ran takes the mutex
+                    // after Clear has released it: the table is gone and the tick ends here.
+                    if (_schedulesTable == null)
+                    {
+                        return;
+                    }
+
                     HostConfiguration.Instance.ApplyLanguageToThread();
 
                     List<Guid> removeScheduleIds = new List<Guid>(_schedulesTable.Count);

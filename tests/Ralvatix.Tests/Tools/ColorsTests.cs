@@ -248,7 +248,17 @@ namespace Ralvatix.Tests.Tools
             using (var form = new Form())
             {
                 form.Controls.Add(control);
+                bool painted = false;
+                form.Paint += (s, e) => painted = true;
                 form.Show();
+                // The dropper takes the colour under the cursor: the cursor goes onto this form's own background, and the
+                // click waits until the form has painted it (else the read is of whatever other window lies there).
+                Cursor.Position = form.PointToScreen(new Point(form.ClientSize.Width - 10, form.ClientSize.Height - 10));
+                for (int i = 0; i < 500 && !painted; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
                 bool picked = false;
                 control.SelectedChanged += (s, e) => picked = true;
                 Find<Button>(control, "pipetkaButton").PerformClick();
