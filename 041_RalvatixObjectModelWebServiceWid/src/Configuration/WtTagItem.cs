@@ -15,7 +15,6 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Configuration
 		public WtTagItem(Guid id, string name, bool isReadOnly)
 		{
 			Id = id;
-			TagName = name;
 			IsReadOnly = isReadOnly;
 			FullIdParts = new[] { name };
 		}
@@ -27,12 +26,14 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Configuration
 		{
 			Id = id;
 			FullIdParts = fullIdParts;
-			TagName = fullIdParts != null && fullIdParts.Length != 0 ? fullIdParts[fullIdParts.Length - 1] : null;
 		}
 
 		public Guid Id { get; private set; }
 
-		public string TagName { get; private set; }
+		public string TagName
+		{
+			get { return FullIdParts != null && FullIdParts.Length != 0 ? FullIdParts[FullIdParts.Length - 1] : null; }
+		}
 
 		public bool IsReadOnly { get; private set; }
 
