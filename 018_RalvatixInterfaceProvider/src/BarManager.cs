@@ -209,6 +209,7 @@ namespace Ralvatix.InterfaceProvider {
         public static void RemoveToolBar(ToolBar toolBar) {
             Instance._toolBars.Remove(toolBar);
             toolBar.ButtonClick -= Instance.OnButtonClick;
+            toolBar.ItemAdded -= OnBarItemAdded;
             if (toolBar.Parent != null)
                 toolBar.Parent.Controls.Remove(toolBar);
             toolBar.Dispose();
@@ -228,12 +229,8 @@ namespace Ralvatix.InterfaceProvider {
 
         public void AddButtonToBar(Guid barId, ButtonItemBase button) {
             ToolBar bar = FindBar(barId);
-            if (bar != null) {
+            if (bar != null)
                 bar.Items.Add(button);
-                Command command = button.Tag as Command;
-                if (command != null)
-                    UpdateItem(button, command);
-            }
         }
 
         public void AddButtonToBar(Guid barId, Command command, bool beginGroup) {
@@ -408,6 +405,7 @@ namespace Ralvatix.InterfaceProvider {
         private void AddBar(ToolBar bar) {
             _toolBars.Add(bar);
             bar.ButtonClick += OnButtonClick;
+            bar.ItemAdded += OnBarItemAdded;
             _topContainer.Controls.Add(bar);
         }
 
@@ -453,6 +451,17 @@ namespace Ralvatix.InterfaceProvider {
             MenuButtonItem menuItem = item as MenuButtonItem;
             if (menuItem != null)
                 menuItem.Checked = command.Pushed;
+        }
+
+        /// <summary>
+        /// An item put on a bar takes its command's state there, as a menu item does when added: the settings page
+        /// adds its buttons straight to the bar, and the bars are walked only when a command's state changes.
+        /// </summary>
+        private static void OnBarItemAdded(object sender, ToolStripItemEventArgs e) {
+            ToolbarItemBase item = e.Item.Tag as ToolbarItemBase;
+            Command command = item == null ? null : item.Tag as Command;
+            if (command != null)
+                UpdateItem(item, command);
         }
 
         private void OnButtonClick(object sender, ToolBarItemEventArgs e) {

@@ -369,6 +369,7 @@ namespace Ralvatix.InterfaceProvider
 			Command.StateChange += new EventHandler( OnCommandStateChange );
 			GlobalConfiguration.ConfigurationChanged += new EventHandler( OnSettingsProviderCommitEdit );
 			GlobalConfiguration.ConfigurationChangeCanceled += new EventHandler( OnSettingsProviderRollbackEdit );
+			GlobalConfiguration.RegisterItem( typeof( ShellSettingsGroup ), ShellSettingsGroup.Create );
 
 			Application.Idle += new EventHandler( OnApplicationIdle );
 			Application.AddMessageFilter( _mesFilter );

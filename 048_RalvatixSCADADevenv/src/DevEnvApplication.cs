@@ -69,6 +69,7 @@ namespace Ralvatix.SCADA.Devenv
 			// A second start hands its command line to this instance through the receiver.
 			CommandLineReceiver.Initialize();
 			GlobalConfiguration.RegisterGroupMarker("InterfaceProvider");
+			GlobalConfiguration.RegisterGroupMarker("DevEnv");
 		}
 
 		public void Run()

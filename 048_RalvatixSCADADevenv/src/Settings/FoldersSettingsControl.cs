@@ -1,14 +1,15 @@
 using System;
 using System.Windows.Forms;
 using Ralvatix.SCADA.Devenv.Resources;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 
 namespace Ralvatix.SCADA.Devenv.Settings
 {
 	/// <summary>
 	/// Settings page of the folders: the projects folder, typed or chosen with a browse button,
-	/// written to its configuration item as it changes.
+	/// written to its configuration item as it changes; the settings dialog validates and applies the item through it.
 	/// </summary>
-	internal class FoldersSettingsControl : UserControl
+	internal class FoldersSettingsControl : UserControl, IPropertySheet
 	{
 		private readonly FoldersGlobalConfigurationItem m_item;
 		private readonly TextBox m_folderTextBox = new TextBox();
@@ -16,6 +17,8 @@ namespace Ralvatix.SCADA.Devenv.Settings
 		public FoldersSettingsControl(FoldersGlobalConfigurationItem item)
 		{
 			m_item = item;
+			// The width the controls below are laid out in, so their anchors keep the box and the button on the page.
+			Width = 352;
 
 			var label = new Label { Text = Strings.Location, Left = 8, Top = 10, AutoSize = true };
 			m_folderTextBox.SetBounds(8, 30, 300, 20);
@@ -26,6 +29,16 @@ namespace Ralvatix.SCADA.Devenv.Settings
 			browseButton.Click += OnBrowse;
 			Controls.AddRange(new Control[] { label, m_folderTextBox, browseButton });
 		}
+
+		public bool IsDirty { get { return m_item.IsDirty; } set { m_item.IsDirty = value; } }
+
+		public bool IsHelpAvailable { get { return m_item.IsHelpAvailable; } }
+
+		public void ShowHelp() { m_item.ShowHelp(); }
+
+		public bool Validate(out string message) { return m_item.Validate(out message); }
+
+		public void ApplyChanges() { m_item.ApplyChanges(); }
 
 		private void OnFolderTextChanged(object sender, EventArgs e)
 		{

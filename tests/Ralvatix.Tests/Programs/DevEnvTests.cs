@@ -154,6 +154,16 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("trouble=PrimitiveTrouble editorBefore=False editor=True selected=B1", Describe(facts, "trouble", "editorBefore", "editor", "selected"));
         }
 
+        [Fact]
+        public void ViewSettingsListsItsPages_AButtonAddedTakesItsCommandsState_AFolderChangedIsReadAgainAfterOk()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.SettingsPages(folder)));
+
+            Assert.Equal("pages=Logging,Script editor,Folders,Environment,Menus and toolbars button=Close False/False folder=" + Path.Combine(folder, "projects"),
+                Describe(facts, "pages", "button", "folder"));
+        }
+
         internal static string Describe(IDictionary<string, string> facts, params string[] names)
         {
             return string.Join(" ", names.Concat(facts.ContainsKey("error") ? new[] { "error" } : new string[0])
@@ -643,6 +653,46 @@ namespace Ralvatix.Tests.Programs
             }
             Fact("periods", string.Join(",", periods));
             return Facts;
+        }
+
+        /// <summary>
+        /// View / Settings...: on Menus and toolbars the File toolbar takes a button of Close (disabled: no project is open), on
+        /// Folders a projects folder is typed, then OK and Yes. A new settings form, the folders item registered again as a new
+        /// start does, shows the folder read back from the configuration.
+        /// </summary>
+        public string[] SettingsPages(string folder)
+        {
+            Func<Form, TextBox> foldersBox = dialog => ((Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.PropertySheetsDialog)dialog).PropertySheetContainerControl
+                .PropertySheets.First(page => page.GetType().Name == "FoldersSettingsControl").Controls.OfType<TextBox>().Single();
+            return RunInMainFrame(folder, file =>
+            {
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewShowSettingsEditorFormCommandId),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.PropertySheetsDialog>(dialog =>
+                    {
+                        var pages = AllNodes(dialog.PropertySheetContainerControl.PropertySheetTree.Nodes).ToList();
+                        Fact("pages", string.Join(",", pages.Select(node => node.Text)));
+                        dialog.PropertySheetContainerControl.PropertySheetTree.SelectedNode = pages.Last();
+                        var page = dialog.PropertySheetContainerControl.PropertySheets.OfType<Ralvatix.InterfaceProvider.Settings.ShellSettingsControl>().Single();
+                        var bars = ModalDriver.Field<TreeView>(page, "treeBars");
+                        var commands = ModalDriver.Field<TreeView>(page, "_treeCommands");
+                        bars.SelectedNode = AllNodes(bars.Nodes).First(node => node.Text == "File" && node.Parent?.Text == "Toolbars");
+                        commands.SelectedNode = AllNodes(commands.Nodes).First(node => node.Text == "Close" && node.Parent?.Text == "File");
+                        ModalDriver.Field<Button>(page, "btnAddCommand").PerformClick();
+                        foldersBox(dialog).Text = Path.Combine(folder, "projects");
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+                Pump(500);
+                var button = Shell.Instance.BarManager.GetToolBars().First(bar => bar.Text == "File").Items.Cast<TD.SandBar.ToolbarItemBase>().Last();
+                Fact("button", ((Command)button.Tag).Text + " " + ((Command)button.Tag).Enabled + "/" + button.Enabled);
+                GlobalConfiguration.RegisterItem(typeof(Ralvatix.SCADA.Devenv.Settings.FoldersGlobalConfigurationItem), Ralvatix.SCADA.Devenv.Settings.FoldersGlobalConfigurationItem.Create);
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewShowSettingsEditorFormCommandId),
+                    ModalDriver.On<Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets.PropertySheetsDialog>(dialog =>
+                    {
+                        Fact("folder", foldersBox(dialog).Text);
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }));
+            });
         }
 
         public string[] ValidateLocations(string folder)
