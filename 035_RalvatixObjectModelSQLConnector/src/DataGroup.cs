@@ -756,6 +756,7 @@ namespace Ralvatix.ObjectModel.SQLConnector
 
 				m_backupData[DataFlowDirectionProperty] = m_dataFlowDirection;
 				m_backupData[DateTimeKindProperty] = _dateTimeKind;
+				m_backupData["IsDirty"] = IsDirty;
 				m_isEdited = true;
 			}
 		}
@@ -874,9 +875,9 @@ namespace Ralvatix.ObjectModel.SQLConnector
 
 				m_dataFlowDirection = (DataFlowDirection)m_backupData[DataFlowDirectionProperty];
 				_dateTimeKind = (DateTimeSpecify)m_backupData[DateTimeKindProperty];
+				IsDirty = (bool)m_backupData["IsDirty"];
 				m_backupData = null;
 				m_isEdited = false;
-				IsDirty = false;
 			}
 		}
 

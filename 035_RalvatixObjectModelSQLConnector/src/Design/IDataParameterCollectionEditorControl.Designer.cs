@@ -266,6 +266,9 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design {
 					return new Ralvatix.ObjectModel.SQLConnector.TypeConverters.ParameterDirectionTypeConverter();
 				if (this.Name.Equals("SourceVersion"))
 					return new Ralvatix.ObjectModel.SQLConnector.TypeConverters.DataRowVersionTypeConverter();
+				// Mono's DbParameter.Value has no string converter, so its row would take no typed text.
+				if (this.Name.Equals("Value"))
+					return new System.ComponentModel.StringConverter();
 				return converter;
 			}
 		}
