@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
@@ -109,6 +111,16 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Assert.Equal("True", facts["region"]);
             Assert.Equal("Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.LineStyle", facts["lineStyleBinding"]);
             Assert.Equal("Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendPenDataSource", facts["dataSourceBinding"]);
+        }
+
+        [Fact]
+        public void ChartWithAPenClonesAsThePropertiesDialogDoesAndTheCloneKeepsThePensLimits()
+        {
+            IDictionary<string, string> facts = Run("Clone");
+
+            // The pen's high alarm limit: its constant and its line colour, in the clone of the new chart and after a reload.
+            Assert.Equal("Constant:90:Green", facts["made"]);
+            Assert.Equal("Constant:90:Green", facts["loaded"]);
         }
 
         [Fact]
@@ -429,6 +441,30 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Fact("lineStyleBinding", Binder.Instance.BindToType("Ralvatix.ObjectModel.TimeSeriesAnalysis", "Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.LineStyle").FullName);
             Fact("dataSourceBinding", Binder.Instance.BindToType("Ralvatix.ObjectModel.TimeSeriesAnalysis", "Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource.TrendPenDataSource").FullName);
 
+        }
+
+        /// <summary>The chart cloned as TrendPropertiesForm.ShowFormDialog takes its backup, made and after a save and a new open.</summary>
+        private void Clone(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            PenTrend pen = AddPen(chart, node);
+            pen.PenLimitBindings[(int)LimitType.HighAlarmLimit].Source.BindingToConstant = new BindingToConstantInfo { Value = new AttributeValue(90.0) };
+            pen.HighAlarmLimit.Color = System.Drawing.Color.Green;
+            Func<IChartPresentation, string> limit = presentation =>
+            {
+                var copy = (PenTrend)((AnalyticChart)presentation.Chart.Clone()).ActiveSettingsGroup.Trends[0].Pens[0];
+                PenLimitBindingInfo binding = copy.PenLimitBindings[(int)LimitType.HighAlarmLimit].Source;
+                return binding.BindingType + ":" + binding.BindingToConstant.Value.AsString + ":" + copy.HighAlarmLimit.Color.Name;
+            };
+            Fact("made", limit(chart));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+
+            Project.Open(file);
+            ObjectTreeNode reopened = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
+            Fact("loaded", limit((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)reopened).StoredObject).Presentations["C1"]));
         }
 
         private void Remote(string file)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.Tools.CustomSerialize;
@@ -69,6 +70,16 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits
         public void Deserialize(ICustomDeserializer deserializer)
         {
             throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Перечисляет заданные пределы: слот, который владелец не заполняет (HAAverage у пера аналитического тренда), пропускается.
+        /// </summary>
+        public new IEnumerator<TLimitData> GetEnumerator()
+        {
+            foreach (TLimitData limitData in m_limits)
+                if (limitData != null)
+                    yield return limitData;
         }
 
         public object Clone()
