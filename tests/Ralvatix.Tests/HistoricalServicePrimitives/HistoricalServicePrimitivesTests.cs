@@ -72,12 +72,15 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
         }
 
         [Fact]
-        public void PenReadsTheRecordedHistoryOfItsAttributeAndShowsItsConstantLimit()
+        public void PenReadsTheRecordedHistoryOfItsAttributeAlsoWhatIsStoredAfterItsFirstReadAndShowsItsConstantLimit()
         {
             IDictionary<string, string> facts = Run("PenReading");
 
             Assert.Equal("True", facts["open"]);
             Assert.Equal("10;11;12", facts["points"]);
+            // Points stored after the first read, inside the part of the window already read, appear at the next update of
+            // the moved window (the cache is on, as a new pen has it).
+            Assert.Equal("10;11;12;13;14", facts["moved"]);
             Assert.Equal("True", facts["good"]);
             Assert.Equal("True:90", facts["highAlarm"]);
             Assert.Equal("False", facts["lowAlarm"]);
@@ -171,11 +174,16 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             {
                 pen.OpenDataSource(trend, manager);
                 Fact("open", pen.IsDataSourceOpen);
-                pen.Read(start, DateTime.UtcNow, 0);
-                Fact("points", string.Join(";", Enumerable.Range(0, pen.PointCount).Select(i => pen.GetPointAt(i).Y)));
+                DateTime end = DateTime.UtcNow;
+                pen.Read(start, end, 0);
+                Func<string> points = () => string.Join(";", Enumerable.Range(0, pen.PointCount).Select(i => pen.GetPointAt(i).Y));
+                Fact("points", points());
                 Fact("good", pen.PointCount > 0 && pen.IsGoodQualityAt(0));
                 Fact("highAlarm", pen.IsLimitVisible(LimitType.HighAlarmLimit) + ":" + pen.GetVisibleLimitValue(LimitType.HighAlarmLimit));
                 Fact("lowAlarm", pen.IsLimitVisible(LimitType.LowAlarmLimit));
+                HistoricalServiceHelper.AppendRange(node, "T", "Value", "G", new[] { Point(13.0, start.AddMinutes(4)), Point(14.0, start.AddMinutes(5)) });
+                pen.Read(start.AddSeconds(30), end.AddSeconds(30), 0);
+                Fact("moved", points());
                 pen.CloseDataSource();
                 pen.ClearCache();
                 Fact("afterClose", pen.PointCount);

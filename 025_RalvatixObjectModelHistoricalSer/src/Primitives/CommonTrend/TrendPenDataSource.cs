@@ -225,25 +225,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 
             UpdateBoundLimits();
 
+            // Окно читается целиком при каждом обновлении: точки, сохраненные после прошлого чтения, попадают и в уже прочитанную его часть.
             TimePeriod period = new TimePeriod(lowerTime, upperTime);
-            bool needFullUpdate = true;
-            TimePeriod leftPeriod = null;
-            TimePeriod rightPeriod = null;
-            if (m_cacheTrends)
-                m_trendCache.DetermineUpToDateDomains(period, out needFullUpdate, out leftPeriod, out rightPeriod);
-
-            if (needFullUpdate)
-            {
-                m_trendCache.Update(m_penReader.ReadRaw(lowerTime, upperTime, count, includeBounds), period);
-            }
-            else
-            {
-                if (leftPeriod != null)
-                    m_trendCache.AddLeftUpToDate(m_penReader.ReadRaw(leftPeriod.LowerTime, leftPeriod.UpperTime, count, includeBounds), leftPeriod.LowerTime);
-                if (rightPeriod != null)
-                    m_trendCache.AddRightUpToDate(m_penReader.ReadRaw(rightPeriod.LowerTime, rightPeriod.UpperTime, count, includeBounds), rightPeriod.UpperTime);
-                m_trendCache.RemoveOutOfDate(period);
-            }
+            m_trendCache.Update(m_penReader.ReadRaw(lowerTime, upperTime, count, includeBounds), period);
 
             UpdateValues(period, intervalsCount);
 
