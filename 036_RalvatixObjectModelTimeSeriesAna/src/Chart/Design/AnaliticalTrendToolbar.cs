@@ -132,17 +132,20 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
         }
 
         /// <summary>
-        /// Navigation works only outside design mode; the rest follows the trend's settings.
+        /// The buttons work only outside design mode; navigation in time belongs to the light pen, without which the chart
+        /// follows the clock (ChartManager.CanTimerRefresh). The rest follows the trend's settings.
         /// </summary>
         private void UpdateState()
         {
             bool running = _service != null && !_service.IsDesignMode();
-            foreach (ToolStripItem item in new ToolStripItem[] { _stepToBackEnd, _stepPageToBack, _stepToBack, _time, _stepToForward, _stepPageToForward, _stepToForwardEnd, _lightPen, _zooming, _synchronize })
+            Trend trend = _service == null ? null : _service.Trend;
+            foreach (ToolStripItem item in new ToolStripItem[] { _stepToBackEnd, _stepPageToBack, _stepToBack, _time, _stepToForward, _stepPageToForward, _stepToForwardEnd })
+                item.Enabled = running && trend != null && trend.LightPenEnable;
+            foreach (ToolStripItem item in new ToolStripItem[] { _lightPen, _zooming, _synchronize })
                 item.Enabled = running;
             if (_service == null)
                 return;
             _timeWindow.Text = _service.GetTimeWindowText();
-            Trend trend = _service.Trend;
             if (trend != null)
             {
                 _autoBounds.Checked = trend.LimitMode == LimitMode.Automatic;
