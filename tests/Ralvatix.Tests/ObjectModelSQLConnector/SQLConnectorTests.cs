@@ -294,8 +294,13 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Fact("validPasses", Troubles(source, "SqlDataGroupTrouble") == 0);
 
             Project.Instance.IsDesignMode = false;
-            System.Threading.Thread.Sleep(300);
-            System.Data.DataTable table = source.CreateDataSource(null).QueryTable();
+            // The runtime's first poll fills the table; a loaded machine takes longer than a moment.
+            System.Data.DataTable table = null;
+            for (int i = 0; i < 100 && (table == null || table.Rows.Count == 0); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                table = source.CreateDataSource(null).QueryTable();
+            }
             Fact("table", table.TableName + ":" + string.Join(",", table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName))
                 + ":" + string.Join(",", table.Rows.Cast<System.Data.DataRow>().Select(r => r["val"])));
             Project.Instance.IsDesignMode = true;
