@@ -87,6 +87,8 @@ namespace Ralvatix.ObjectModel
 			// The acknowledgement algorithm's default area (the conditions of the scheme's object); SCADA.Core registers the others.
 			ConditionManaging.Algorithms.AlarmAcknowledgementAlgorithm.Register(TaggedObjectAcknowledgementArea.Id, algorithm => new TaggedObjectAcknowledgementArea());
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
+			// The name template dialog loads and saves its templates through this helper (<project>/NameTemplates.tmpls).
+			Tools.NameTemplates.LoadSaveTemplateHelperRegistrator.RegisterType(new NameTemplates.LoadSaveTemplatesHelper());
 			LicenseChecker.Subscribe();
 			RegisterPathMacroses();
 		}

@@ -70,6 +70,14 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void NameTemplateSavedInTheDialogIsReadByANewDialogAfterTheProjectReopens()
+        {
+            IDictionary<string, string> facts = Run("NameTemplates");
+
+            Assert.Equal("Pumps:Pump{1}", facts["reread"]);
+        }
+
+        [Fact]
         public void ListPaneHeaderButtonsSortAndFilterTheObjects()
         {
             IDictionary<string, string> facts = Run("ListHeaders");
@@ -457,6 +465,39 @@ namespace Ralvatix.Tests.ObjectModel
                     }
                 }, ModalDriver.Answer(DialogResult.Yes));
                 Fact("filled", values());
+            });
+        }
+
+        /// <summary>The name template dialog (058) saves through the object model's helper, which its initializer registers: a
+        /// template kept only in this project, made with New and named in the Save template dialog, is read by a new dialog.</summary>
+        private void NameTemplates(string file)
+        {
+            Project.Create(file);
+            Project.Instance.Save();
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => new NameTemplatesForm().ShowDialog(), ModalDriver.On<NameTemplatesForm>(form =>
+                {
+                    var control = ModalDriver.Field<NameTemplateControl>(form, "nameTemplateControl1");
+                    ModalDriver.Field<TextBox>(control, "_tbxTemplate").Text = "Pump{1}";
+                    ModalDriver.Click(ModalDriver.Field<Button>(control, "_btnNewTemplate"));
+                }), ModalDriver.On<SaveTemplateDialog>(dialog =>
+                {
+                    ModalDriver.Field<TextBox>(dialog, "_tbxName").Text = "Pumps";
+                    ModalDriver.Field<CheckBox>(dialog, "_chbxOnlyProject").Checked = true;
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "_btnOk"));
+                }), ModalDriver.OnTop("NameTemplatesForm", form => form.DialogResult = DialogResult.Cancel));
+            });
+            Project.Instance.Dispose();
+            Project.Open(file);
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => new NameTemplatesForm().ShowDialog(), ModalDriver.On<NameTemplatesForm>(form =>
+                {
+                    var templates = ModalDriver.Field<ComboBox>(ModalDriver.Field<NameTemplateControl>(form, "nameTemplateControl1"), "_comboTemplates").Items.Cast<Template>();
+                    Fact("reread", string.Join(",", templates.Where(template => template.VisibleOnlyProject).Select(template => template.Name + ":" + template.TemplateString)));
+                    form.DialogResult = DialogResult.Cancel;
+                }));
             });
         }
 
