@@ -88,6 +88,10 @@ namespace Ralvatix.SCADA.Devenv
 					config.Sections.Add(LastOpenedProjectFolder.SectionName, section);
 				}
 				section.SetRecentProject(fileName);
+				// The project just opened or made starts its auto-backup when the settings ask for it.
+				var autoBackup = (AutoBackupProjectConfigurationSection)config.Sections[AutoBackupProjectConfigurationSection.SectionName];
+				if (autoBackup != null && bool.TryParse(autoBackup.IsAutosave, out bool isAutosave) && isAutosave)
+					Project.Instance.InitAutobackup(int.Parse(autoBackup.SavingPeriod));
 				try
 				{
 					config.Save();

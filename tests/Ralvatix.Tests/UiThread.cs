@@ -14,7 +14,7 @@ namespace Ralvatix.Tests
         // under Mono that posts WM_QUIT to the foster window of the first thread that used WinForms, so
         // the loop of any later thread never ends.) Mono posts background worker completions to the
         // thread that first made a WinForms synchronization context, so meanwhile it is pointed here.
-        public static void Run(Action action)
+        public static void Run(Action action, int timeout = 60000)
         {
             FieldInfo postTarget = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
             ExceptionDispatchInfo error = null;
@@ -42,7 +42,7 @@ namespace Ralvatix.Tests
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            Assert.True(thread.Join(60000));
+            Assert.True(thread.Join(timeout));
             error?.Throw();
         }
     }

@@ -61,6 +61,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void ProjectOpenedWithAutoBackupOnWritesItsBackup_RestoreFromBackupListsIt()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.AutoBackup(folder)), 150000);
+
+            Assert.Equal("backup=P.krproj.backup1 listed=P.krproj.backup1", Describe(facts, "backup", "listed"));
+        }
+
+        [Fact]
         public void LocationValidatorTakesAnAbsolutePathAndRefusesOthersWithTheirErrors()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.ValidateLocations(folder));
@@ -643,6 +652,39 @@ namespace Ralvatix.Tests.Programs
             }
             Fact("periods", string.Join(",", periods));
             return Facts;
+        }
+
+        /// <summary>
+        /// DevEnv's settings as shipped, with auto-backup turned on every minute (the file beside the host's config), and a
+        /// project opened: its backup is written into the project's Backup folder, where File > Restore from backup lists it.
+        /// </summary>
+        public string[] AutoBackup(string folder)
+        {
+            const string settings = "Ralvatix.SCADA.DevEnv.dll.config";
+            File.WriteAllText(Path.Combine(folder, settings), File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings))
+                .Replace(@"isAutosave=""False"" savingPeriod=""10""", @"isAutosave=""True"" savingPeriod=""1"""));
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                string backup = Path.Combine(Path.GetDirectoryName(file), "Backup");
+                for (DateTime end = DateTime.UtcNow.AddSeconds(90); !File.Exists(Path.Combine(backup, "P.krproj.backup1")) && DateTime.UtcNow < end; System.Threading.Thread.Sleep(100))
+                    Application.DoEvents();
+                Fact("backup", string.Join(",", Directory.GetFiles(backup, "*.krproj*").Select(Path.GetFileName)));
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileRestoreFromBackUpCommandId), new ModalDriver.Step
+                {
+                    Find = () => Application.OpenForms.Cast<Form>().LastOrDefault(form => ModalDriver.Find(form, "MWFFileView") != null),
+                    Act = dialog =>
+                    {
+                        // The dialog's file name box, given the Backup folder, goes there.
+                        AllControls(dialog).OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = backup;
+                        AllControls(dialog).OfType<Button>().First(button => button.Text.Replace("&", "") == "Open").PerformClick();
+                        var files = (ListView)ModalDriver.Find(dialog, "MWFFileView");
+                        ModalDriver.PumpUntil(() => files.Items.Count > 0);
+                        Fact("listed", string.Join(",", files.Items.Cast<ListViewItem>().Select(item => item.Text)));
+                        dialog.DialogResult = DialogResult.Cancel;
+                    },
+                });
+            });
         }
 
         public string[] ValidateLocations(string folder)
