@@ -654,6 +654,19 @@ namespace Ralvatix.Tests.Programs
             return Facts;
         }
 
+        public string[] ValidateLocations(string folder)
+        {
+            StartHost(folder, "DevEnvValidate", "Ralvatix.Tools");
+            object validator = Create("Ralvatix.SCADA.Devenv.LocalUncPathValidator");
+            foreach (var pair in new[] { new[] { "absolute", Path.Combine(folder, "new") }, new[] { "relative", "projects/new" }, new[] { "empty", " " } })
+            {
+                object[] args = { pair[1], null };
+                bool valid = (bool)validator.GetType().GetMethod("Validate").Invoke(validator, args);
+                Fact(pair[0], valid + "|" + string.Join(";", (string[])args[1]));
+            }
+            return Facts;
+        }
+
         /// <summary>
         /// DevEnv's settings as shipped, with auto-backup turned on every minute (the file beside the host's config), and a
         /// project opened: its backup is written into the project's Backup folder, where File > Restore from backup lists it.
@@ -685,19 +698,6 @@ namespace Ralvatix.Tests.Programs
                     },
                 });
             });
-        }
-
-        public string[] ValidateLocations(string folder)
-        {
-            StartHost(folder, "DevEnvValidate", "Ralvatix.Tools");
-            object validator = Create("Ralvatix.SCADA.Devenv.LocalUncPathValidator");
-            foreach (var pair in new[] { new[] { "absolute", Path.Combine(folder, "new") }, new[] { "relative", "projects/new" }, new[] { "empty", " " } })
-            {
-                object[] args = { pair[1], null };
-                bool valid = (bool)validator.GetType().GetMethod("Validate").Invoke(validator, args);
-                Fact(pair[0], valid + "|" + string.Join(";", (string[])args[1]));
-            }
-            return Facts;
         }
 
         private static bool CommandLineReceiverSend(string[] commandLine)
