@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Collections;
 using Ralvatix.Tools.Logging;
@@ -112,6 +113,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			if (!File.Exists(backupFileName))
 				return;
 			RestoreBackUpFile(backupFileName);
+			// An indexed copy (the auto-backup's) restores the items' copies of the same index beside it.
+			string backupIndex = backupFileName.Substring(RemoveBackupExtention(backupFileName).Length + BackupFileExt.Length);
 			ProjectPersistentSettings pps = ProjectPersistence.Load(RemoveBackupExtention(backupFileName));
 			foreach (var li in pps.LocalItems)
 			{
@@ -119,7 +122,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				// are left alone.
 				if (!PathMacroses.IsMustProcessPathMacroses(li.Path))
 				{
-					string liBackFileName = GetBackUpFileName(li.Path);
+					string liBackFileName = GetBackUpFileName(li.Path) + backupIndex;
 					RestoreBackUpFile(liBackFileName);
 				}
 			}
@@ -127,19 +130,19 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		private static void RestoreBackUpFile(string backupFileName)
 		{
 			Constraints.CheckNotNullOrEmpty(backupFileName, "backupFileName");
-			// Names that do not end in ".backup" are ignored, so an indexed backup such as
-			// "x.backup3" is never restored here.
-			if (!backupFileName.EndsWith(BackupFileExt)) return;
+			// Names that do not end in ".backup" or an indexed ".backup3" are ignored.
 			string realFileName = RemoveBackupExtention(backupFileName);
+			if (realFileName == backupFileName) return;
 			if (!File.Exists(backupFileName)) return;
 			File.Copy(backupFileName, realFileName, true);
 		}
 		public static string RemoveBackupExtention(string backupFilePath)
 		{
 			Constraints.CheckNotNullOrEmpty(backupFilePath, "backupFilePath");
-			if (!backupFilePath.EndsWith(BackupFileExt)) return backupFilePath;
-			// Example: "a.proj.backup" becomes "a.proj"; other names come back unchanged.
-			return backupFilePath.Substring(0, backupFilePath.Length - BackupFileExt.Length);
+			int extension = backupFilePath.LastIndexOf(BackupFileExt, StringComparison.Ordinal);
+			if (extension < 0 || !backupFilePath.Substring(extension + BackupFileExt.Length).All(char.IsDigit)) return backupFilePath;
+			// Example: "a.proj.backup" and "a.proj.backup2" become "a.proj"; other names come back unchanged.
+			return backupFilePath.Substring(0, extension);
 		}
 		private static string GetBackUpFileName(string name)
 		{

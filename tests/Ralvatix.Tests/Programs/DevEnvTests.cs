@@ -61,12 +61,12 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
-        public void ProjectOpenedWithAutoBackupOnWritesItsBackup_RestoreFromBackupListsIt()
+        public void ProjectOpenedWithAutoBackupOnWritesItsBackup_RestoreFromBackupListsAndOpensIt()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.AutoBackup(folder)), 150000);
 
-            Assert.Equal("backup=P.krproj.backup1 listed=P.krproj.backup1", Describe(facts, "backup", "listed"));
+            Assert.Equal("backup=P.krproj.backup1 listed=P.krproj.backup1 restored=/project/Backup/P.krproj Item1", Describe(facts, "backup", "listed", "restored"));
         }
 
         [Fact]
@@ -719,7 +719,8 @@ namespace Ralvatix.Tests.Programs
 
         /// <summary>
         /// DevEnv's settings as shipped, with auto-backup turned on every minute (the file beside the host's config), and a
-        /// project opened: its backup is written into the project's Backup folder, where File > Restore from backup lists it.
+        /// project opened: its backup is written into the project's Backup folder, where File > Restore from backup lists it and
+        /// opens it with its item restored beside it.
         /// </summary>
         public string[] AutoBackup(string folder)
         {
@@ -729,6 +730,8 @@ namespace Ralvatix.Tests.Programs
             return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+                Project.Instance.Save();
                 string backup = Path.Combine(Path.GetDirectoryName(file), "Backup");
                 for (DateTime end = DateTime.UtcNow.AddSeconds(90); !File.Exists(Path.Combine(backup, "P.krproj.backup1")) && DateTime.UtcNow < end; System.Threading.Thread.Sleep(100))
                     Application.DoEvents();
@@ -744,9 +747,11 @@ namespace Ralvatix.Tests.Programs
                         var files = (ListView)ModalDriver.Find(dialog, "MWFFileView");
                         ModalDriver.PumpUntil(() => files.Items.Count > 0);
                         Fact("listed", string.Join(",", files.Items.Cast<ListViewItem>().Select(item => item.Text)));
-                        dialog.DialogResult = DialogResult.Cancel;
+                        AllControls(dialog).OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = "P.krproj.backup1";
+                        AllControls(dialog).OfType<Button>().First(button => button.Text.Replace("&", "") == "Open").PerformClick();
                     },
                 });
+                Fact("restored", Project.Instance.FileName.Substring(folder.Length) + " " + string.Join(",", Project.Instance.ProjectItems.Select(item => item.Name)));
             });
         }
 
