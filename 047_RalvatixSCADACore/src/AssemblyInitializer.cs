@@ -55,6 +55,7 @@ namespace Ralvatix.SCADA.Core
 			RegisterTreeNodeActions();
 			RegisterScriptClients();
 			RegisterSerializationFactories();
+			RegisterBinderFactories();
 			RegisterProjectServerServices();
 			RegisterFindValidContextStrategies();
 			RegisterAlgorithms();
@@ -109,10 +110,16 @@ namespace Ralvatix.SCADA.Core
 			ObjectFactory.Register(typeof(TagDescriptorIncrement), TagDescriptorIncrement.Load);
 			ObjectFactory.Register(typeof(TagDescriptorRandom), TagDescriptorRandom.Load);
 			ObjectFactory.Register(typeof(TagDescriptorSawtooth), TagDescriptorSawtooth.Load);
+			ObjectFactory.Register(typeof(TagDescriptorSinus), TagDescriptorSinus.Load);
 			ObjectFactory.Register(typeof(TagDescriptorSquare), TagDescriptorSquare.Load);
 			ObjectFactory.Register(typeof(TagDescriptorTriangle), TagDescriptorTriangle.Load);
 			ObjectFactory.Register(typeof(OpenedPresentationBinder), OpenedPresentationBinder.Load);
 			ObjectFactory.Register(typeof(MnemoschemeDataSource2Descriptor), MnemoschemeDataSource2Descriptor.Load);
+		}
+
+		private static void RegisterBinderFactories()
+		{
+			ObjectBinderFactory.RegisterFactory(new OpenedPresentationBinderFactory());
 		}
 
 		private static void RegisterProjectServerServices()
@@ -168,6 +175,8 @@ namespace Ralvatix.SCADA.Core
 			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new NewTagDescriptorSawtoothWizard());
 			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new NewTagDescriptorRandomWizard());
 			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new NewTagDescriptorDigitalNoiseWizard());
+			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new NewEmulatedTagDescriptorWizard("Sinus", (item, name) => new TagDescriptorSinus(item, name)));
+			WizardBase.Register(NewTagDescriptorWizard.WizardCategory, new NewEmulatedTagDescriptorWizard("Increment", (item, name) => new TagDescriptorIncrement(item, name)));
 			WizardBase.Register(DataSourceDescriptorWizard.WizardCategory, new MnemoschemeDataSource2Wizard());
 			WizardExtension.Register(typeof(ILibraryObjectTransformSupport), LibraryObjectTransformWizard.Create);
 		}

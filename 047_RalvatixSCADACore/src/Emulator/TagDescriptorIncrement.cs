@@ -86,13 +86,13 @@ namespace Ralvatix.SCADA.Core.Emulator
 		}
 		#region template override: OnDesignModeChanging
 		/// <summary>
-		/// A new Runtime is created on entering Runtime state and disposed on returning to Design,
+		/// A new Runtime is created when the item is Starting (Play) and disposed when it is Stopping,
 		/// which detaches it from the timer and from attribute notifications.
 		/// </summary>
 		protected override void OnDesignModeChanging(ProjectItemState state)
 		{
 			base.OnDesignModeChanging(state);
-			if(state == ProjectItemState.Runtime)
+			if(state == ProjectItemState.Starting)
 			{
 				m_runtime = new Runtime(this);
 			}

@@ -68,6 +68,17 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("editPens=True pensEditor=1 axisMoves=True", DevEnvTests.Describe(facts, "editPens", "pensEditor", "axisMoves"));
         }
 
+        // Issue 120, item 6: the sine and increment emulator tags had no wizard (and the sine no loader), and their runtime started on a
+        // state the item never passes.
+        [Fact]
+        public void TagDialogOffersSineAndIncrement_ASineTagChangesInPlayAndIsReadBackAfterSaveAll()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAlarmsRunner>(runner => runner.SineTag(folder)));
+
+            Assert.Equal("offered=Sine+Increment tag=TagDescriptorSinus changes=True reopened=Sine:TagDescriptorSinus", DevEnvTests.Describe(facts, "offered", "tag", "changes", "reopened"));
+        }
+
         [Fact]
         public void SaveAllLeavesTheUnchangedSharedSystemLibraryAsItIs()
         {
@@ -144,6 +155,45 @@ namespace Ralvatix.Tests.Programs
                 Fact("axisMoves", trend.DrawingTime > drawn.AddSeconds(1));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
                 Project.Instance.Save();
+            });
+        }
+
+        /// <summary>An object's tag dialog (its tags list's create verb), New tab: Sine picked, Ok; Debug / Play, Stop, Save all, exit; the project opened again.</summary>
+        public string[] SineTag(string folder)
+        {
+            Guid itemId = Guid.Empty, nodeId = Guid.Empty;
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                // The library the emulator's tag types go to (a blank project's system library).
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Lib", ProjectItemType.Library));
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var tank = (ITaggedObjectTreeNode)item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+                itemId = item.Id;
+                nodeId = ((ObjectTreeNode)tank).Id;
+                ModalDriver.Run(() => AddNewTagDescriptorHelper.Create(tank), ModalDriver.On<AddNewItemDialog>(dialog =>
+                {
+                    var templates = ModalDriver.Field<System.Windows.Forms.ListView>(ModalDriver.Field<System.Windows.Forms.Control>(dialog, "m_newObjectControl"), "_smartSelectionListView").Items
+                        .Cast<System.Windows.Forms.ListViewItem>().ToList();
+                    Fact("offered", string.Join("+", templates.Select(entry => entry.Text).Where(text => text == "Sine" || text == "Increment")));
+                    templates.First(entry => entry.Text == "Sine").Selected = true;
+                    ModalDriver.Click(ModalDriver.Field<System.Windows.Forms.Button>(dialog, "m_OKButton"));
+                }));
+                TagDescriptor tag = tank.StoredObject.TagDescriptors.Cast<TagDescriptor>().Single();
+                Fact("tag", tag.GetType().Name);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugPlayCommandId);
+                double first = tank.DataAccess.GetValue(tag.Name, "Value").AsDouble;
+                Pump(() => tank.DataAccess.GetValue(tag.Name, "Value").AsDouble != first);
+                Fact("changes", tank.DataAccess.GetValue(tag.Name, "Value").AsDouble != first);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            }, file =>
+            {
+                Project.Open(file);
+                var tank = (ITaggedObjectTreeNode)Project.Instance.ProjectItems[itemId].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap[nodeId];
+                Fact("reopened", string.Join(",", tank.StoredObject.TagDescriptors.Cast<TagDescriptor>().Select(tag => tag.Name + ":" + tag.GetType().Name)));
+                Project.Instance.Dispose();
             });
         }
 

@@ -14,6 +14,7 @@ using Ralvatix.ObjectModel.Trees;
 using Ralvatix.SCADA.Devenv;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Scripting.BoundValueBasedScripting;
+using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
 
 namespace Ralvatix.Tests.Programs
@@ -64,6 +65,16 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("title=Arguments - Obj1.S1 tab=True binding=AttributeBinder:Value check=? errors=0 value=7 box=? error=?",
                 DevEnvTests.Describe(facts, "title", "tab", "binding", "check", "errors", "value", "box", "error"));
+        }
+
+        // Issue 120, item 5: 047's binder factory of "scheme is open" was registered with no factory list, so the window refused the scheme.
+        [Fact]
+        public void SchemeDroppedOnTheArgumentsWindowBecomesItsSchemeIsOpenArgument()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.DropScheme(folder)));
+
+            Assert.Equal("effect=Copy argument=Panel:Boolean:OpenedPresentationBinder", DevEnvTests.Describe(facts, "effect", "argument"));
         }
 
         // Issue 111: the editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
@@ -199,6 +210,35 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.PumpUntil(() => node.DataAccess.GetValue("T", "Value").AsSingle == 7);
                 Fact("value", node.DataAccess.GetValue("T", "Value").AsSingle);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            });
+        }
+
+        /// <summary>An object with a scheme and a script in its editor, View / Arguments; the scheme's row dragged from the project window's list
+        /// (its data object, as the list packs it) over the window's grid and dropped there.</summary>
+        public string[] DropScheme(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var taggedObject = AddObject();
+                var scheme = (IClipboardBoundObject)Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("Panel", taggedObject);
+                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
+                var arguments = ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl");
+                ModalDriver.PumpUntil(() => arguments.Parent != null && arguments.Parent.Text.Contains(" - "));
+                var grid = ModalDriver.Field<DataGridView>(arguments, "m_dataGridView");
+                var dragged = new ClipboardBoundObjectCollection();
+                dragged.Add(scheme);
+                var args = new DragEventArgs(ClipboardBoundObjectFactory.Pack(dragged), 0, 10, 10, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link, DragDropEffects.None);
+                Action<string> send = name => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { args });
+                send("OnDragOver");
+                Fact("effect", args.Effect);
+                send("OnDragDrop");
+                Fact("argument", string.Join(",", script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
+                    .Select(argument => argument.Name + ":" + argument.TypeCode + ":" + (argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name))));
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             });
         }
