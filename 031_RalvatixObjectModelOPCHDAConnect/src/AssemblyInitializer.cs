@@ -6,6 +6,7 @@ using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
+using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Security;
 using Ralvatix.Tools.ViewControllers;
@@ -36,6 +37,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 			ObjectFactory.Register(typeof(OPCHDAConnectorObject), OPCHDAConnectorObject.Load);
 			ObjectFactory.Register(typeof(OPCHDATagDescriptor), OPCHDATagDescriptor.Load);
 			ObjectFactory.Register(typeof(OPCHDASystemTagDescriptor), OPCHDASystemTagDescriptor.Load);
+
+			FindObjectRegistrator.RegisterType(typeof(OPCHDAConnectorObject), FindTypeGroup.Objects);
 
 			HistoricalServicesRegistrator.Register(typeof(ReservationManaging.IHistoryOwnerHelper), new OPCHDAHistoryOwnerHelper());
 		}

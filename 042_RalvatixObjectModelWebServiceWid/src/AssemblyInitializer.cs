@@ -75,8 +75,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
 
             ViewController.RegisterPrototype(typeof(WebServiceWideTrackHDAConnectorObject), new ViewControllers.WebServiceWideTrackHDAConnectorViewController());
-            // The HDA system tag descriptor reuses the DA system tag descriptor view controller.
-            ViewController.RegisterPrototype(typeof(TagManaging.WebServiceWideTrackHDASystemTagDescriptor), new ViewControllers.WebServiceWideTrackDASystemTagDescriptorViewController());
+            ViewController.RegisterPrototype(typeof(TagManaging.WebServiceWideTrackHDASystemTagDescriptor), new ViewControllers.WebServiceWideTrackHDASystemTagDescriptorViewController());
             ViewController.RegisterPrototype(typeof(TagManaging.WebServiceWideTrackHDATagDescriptor), new ViewControllers.WebServiceWideTrackHDATagDescriptorViewController());
         }
 

@@ -37,7 +37,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
         }
 
         [Fact]
-        public void HostRegistersWizard_ConnectorSettingsSurviveSaveAndReopen()
+        public void HostRegistersWizardAndFindType_ConnectorSettingsSurviveSaveAndReopen()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<OPCHDAConnectorHostRunner>(runner => runner.Run(folder));
 
@@ -45,6 +45,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
             Assert.Equal("00:00=20.5/262336 01:00=21.5/262336 02:00=22.5/262208", facts["history"]);
             Assert.Equal("first: 01:00=21.5 02:00=22.5", facts["asyncHistory"]);
             Assert.Equal("1", facts["wizards"]);
+            // Issue 120, item 7: Edit / Find offers the types its registrator lists.
+            Assert.Equal("Objects", facts["findType"]);
             Assert.Equal("Ralvatix.Opc.HdaSim", facts["serverName"]);
             Assert.Equal("5000", facts["checkPeriod"]);
             Assert.Equal("7", facts["attempts"]);
@@ -93,6 +95,8 @@ namespace Ralvatix.Tests.OPCHDAConnector
             try
             {
                 facts.Add("wizards=" + WizardBase.GetWizards("NewTaggedObjectWizard").Count(w => w.GetType().Name == "NewOPCHDAConnectorWizard"));
+                Ralvatix.Tools.FindServices.FindTypeGroup group;
+                facts.Add("findType=" + (Ralvatix.Tools.FindServices.FindObjectRegistrator.GetTypesList().TryGetValue(typeof(Ralvatix.ObjectModel.OPCHDAConnector.OPCHDAConnectorObject), out group) ? group.ToString() : "none"));
 
                 Directory.CreateDirectory(Path.Combine(folder, "project"));
                 Project.Create(Path.Combine(folder, "project", "P.krproj"));
