@@ -63,7 +63,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                         }
                         else if (itemDir != null)
                         {
-                            var itemDirParts = itemDir.Split('\\');
+                            var itemDirParts = itemDir.Split('\\', Path.DirectorySeparatorChar);
                             var itemDirLastName = itemDirParts[itemDirParts.Length - 1];
                             // An item whose directory is named after the item gets a subfolder of
                             // that name, keeping its layout; any other directory is flattened into

@@ -66,7 +66,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.AutoBackup(folder)), 150000);
 
-            Assert.Equal("backup=P.krproj.backup1 listed=P.krproj.backup1 restored=/project/Backup/P.krproj Item1", Describe(facts, "backup", "listed", "restored"));
+            Assert.Equal("backup=P.krproj.backup1 listed=Item1,P.krproj.backup1 restored=/project/Backup/P.krproj Item1", Describe(facts, "backup", "listed", "restored"));
         }
 
         [Fact]
@@ -730,7 +730,8 @@ namespace Ralvatix.Tests.Programs
             return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+                // An item in a folder of its own name, as the new-item wizard makes it.
+                Project.Instance.ProjectItems.Add(LocalProjectItem.Create(Path.Combine(Path.GetDirectoryName(file), "Item1", "Item1.kritem"), ProjectItemType.Normal));
                 Project.Instance.Save();
                 string backup = Path.Combine(Path.GetDirectoryName(file), "Backup");
                 for (DateTime end = DateTime.UtcNow.AddSeconds(90); !File.Exists(Path.Combine(backup, "P.krproj.backup1")) && DateTime.UtcNow < end; System.Threading.Thread.Sleep(100))
