@@ -8,6 +8,7 @@ using Ralvatix.Tools.FindServices;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.SortFilterSelect;
 using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.Scripting.BrowseScripts;
 using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Reporting.Core.Model;
@@ -84,6 +85,7 @@ namespace Ralvatix.ObjectModel
 			RegisterDragDropActions();
 			RegisterTreeNodeActions();
 			RegisterBinderEditors();
+			RegisterShowScriptHelpers();
 			// The acknowledgement algorithm's default area (the conditions of the scheme's object); SCADA.Core registers the others.
 			ConditionManaging.Algorithms.AlarmAcknowledgementAlgorithm.Register(TaggedObjectAcknowledgementArea.Id, algorithm => new TaggedObjectAcknowledgementArea());
 			VerificationManager.Instance.ProjectItemsPacker = CompressionManager.Instance;
@@ -208,6 +210,18 @@ namespace Ralvatix.ObjectModel
 			ObjectBinderFactory.RegisterFactory(new NotificationBinderFactory());
 			ReportDataSourceWizard.Register(new TagDataSourceWizard(), typeof(TagAttributeDataSource));
 			ReportDataSourceWizard.Register(new TagGroupDataSourceWizard(), typeof(TagGroupDataSource));
+		}
+
+		/// <summary>
+		/// What opens the script of a found script (Edit / Find) or of a verification trouble, by the type of
+		/// the script's client.
+		/// </summary>
+		private static void RegisterShowScriptHelpers()
+		{
+			ScriptClientRegistrator.RegisterType(typeof(ScriptDescriptor), new ScriptDescriptorShowHelper());
+			ScriptClientRegistrator.RegisterType(typeof(TagScriptHandler), new TagScriptHandlerShowScriptHelper());
+			ScriptClientRegistrator.RegisterType(typeof(ConditionScriptHandler), new ConditionScriptHandlerShowScriptHelper());
+			ScriptClientRegistrator.RegisterType(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService), new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServiceShowScriptHelper());
 		}
 
 		/// <summary>

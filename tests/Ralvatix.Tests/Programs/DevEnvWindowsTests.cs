@@ -94,6 +94,16 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("tags=Tag found=Sawtooth:Sawtooth selected=Sawtooth", DevEnvTests.Describe(facts, "tags", "found", "selected"));
         }
+
+        // Issue 120: the script show helpers of 019 were registered by nothing, so a double-click on a found script did nothing.
+        [Fact]
+        public void FindObjectsFindsAWebServicesScriptAndADoubleClickOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder)));
+
+            Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -278,6 +288,42 @@ namespace Ralvatix.Tests.Programs
                     Fact("selected", string.Join(",", browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(tag => tag.Name)));
                     form.Close();
                 }
+            });
+        }
+
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service is found, and a double-click on its row opens its editor.</summary>
+        public string[] OpenFoundScript(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
+                var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
+                manager.WebServices.Add(service);
+                service.ScriptModule.LocalCodeUser = "int x = 1;";
+                Project.Instance.Save();
+                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
+                {
+                    form.Show();
+                    var types = ModalDriver.Field<TreeView>(ModalDriver.Field<Control>(ModalDriver.Field<Control>(form, "_findTypeCombo"), "typeTree"), "_treeView");
+                    types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Scripts").Nodes.Cast<TreeNode>().Single(node => node.Text == "Script").Checked = true;
+                    ModalDriver.Field<TextBox>(form, "_nameTextBox").Text = "*";
+                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
+                    ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
+                    Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
+                    list.Items[0].Selected = true;
+                    form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                    Application.DoEvents();
+                    var editor = Shell.Instance.GetWnd(service);
+                    Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
+                    form.Close();
+                    if (editor != null)
+                        editor.Close(true);
+                }
+                // The item stays changed after a save (its web service); its close question is answered No.
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
             });
         }
 
