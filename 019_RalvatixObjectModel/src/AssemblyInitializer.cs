@@ -205,6 +205,7 @@ namespace Ralvatix.ObjectModel
 			ObjectBinderEditors.Register(typeof(LastLoginUserBinder), typeof(LastLoginUserBinderEditorControl));
 			ObjectBinderEditors.Register(typeof(AttributeBinder), typeof(AttributeBinderEditorControl));
 			ProjectItemBinderFillers.Register(typeof(TagDescriptor), typeof(TagDescriptorAttributeBinderFiller));
+			ProjectItemBinderFillers.Register(typeof(Notification), typeof(NotificationPropertyBinderFiller));
 			ObjectBinderFactory.RegisterFactory(new AttributeBinderFactory());
 			ObjectBinderFactory.RegisterFactory(new TaggedObjectCombinedConditionBinderFactory());
 			ObjectBinderFactory.RegisterFactory(new NotificationBinderFactory());

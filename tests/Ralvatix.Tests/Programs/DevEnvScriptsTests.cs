@@ -66,6 +66,16 @@ namespace Ralvatix.Tests.Programs
                 DevEnvTests.Describe(facts, "title", "tab", "binding", "check", "errors", "value", "box", "error"));
         }
 
+        // Issue 120: the notification filler was not registered, so the binding dialog's Attribute tab never listed a notification.
+        [Fact]
+        public void ArgumentsBindingDialogListsTheObjectsNotificationAndBindsItsProperty()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.BindNotification(folder)));
+
+            Assert.Equal("properties=Notification enabled,Notify on return to normal binding=NotificationPropertyBinder", DevEnvTests.Describe(facts, "properties", "binding"));
+        }
+
         // Issue 111: the editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
         [Fact]
         public void CheckInTheScriptEditorListsAnErrorOfItsConstructorTab()
@@ -199,6 +209,42 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.PumpUntil(() => node.DataAccess.GetValue("T", "Value").AsSingle == 7);
                 Fact("value", node.DataAccess.GetValue("T", "Value").AsSingle);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.DebugStopCommandId);
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            });
+        }
+
+        /// <summary>An object with an e-mail notification and a script; View / Arguments, the add-with-binding button, the dialog's Attribute
+        /// tab: the notification in the browser, its first property, OK.</summary>
+        public string[] BindNotification(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var taggedObject = AddObject();
+                var notification = new Ralvatix.ObjectModel.Wizards.NewNotificationEmailWizard().AddItem("N1", taggedObject);
+                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
+                var arguments = ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl");
+                ModalDriver.PumpUntil(() => arguments.Parent != null && arguments.Parent.Text.Contains(" - "));
+                ModalDriver.Run(() => ModalDriver.Field<ToolStripButton>(arguments, "_addArgumentWithBindingButton").PerformClick(),
+                    ModalDriver.On<ObjectBinderEditorForm>(form =>
+                    {
+                        var tabs = ModalDriver.Field<TabControl>(form, "m_tabControl");
+                        TabPage page = tabs.TabPages.Cast<TabPage>().First(p => p.Controls[0] is AttributeBinderEditorControl);
+                        tabs.SelectedTab = page;
+                        var editor = page.Controls[0];
+                        // The user's click on the notification in the browser.
+                        ModalDriver.Field<ProjectBrowserControl>(editor, "m_projectViewerControl").SelectedNode = notification;
+                        Application.DoEvents();
+                        ListView list = ModalDriver.Field<AttributeSelectorControl>(editor, "m_attributeSelectorControl").AttributeListView;
+                        Fact("properties", string.Join(",", list.Items.Cast<ListViewItem>().Select(item => item.Text)));
+                        list.Items[0].Selected = true;
+                        ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+                var argument = script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+                Fact("binding", argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             });
         }
