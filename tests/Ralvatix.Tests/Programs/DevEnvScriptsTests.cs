@@ -77,6 +77,16 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("effect=Copy argument=Panel:Boolean:OpenedPresentationBinder", DevEnvTests.Describe(facts, "effect", "argument"));
         }
 
+        // Issue 120: the notification filler was not registered, so the binding dialog's Attribute tab never listed a notification.
+        [Fact]
+        public void ArgumentsBindingDialogListsTheObjectsNotificationAndBindsItsProperty()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.BindNotification(folder)));
+
+            Assert.Equal("properties=Notification enabled,Notify on return to normal binding=NotificationPropertyBinder", DevEnvTests.Describe(facts, "properties", "binding"));
+        }
+
         // Issue 111: the editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
         [Fact]
         public void CheckInTheScriptEditorListsAnErrorOfItsConstructorTab()
@@ -218,20 +228,12 @@ namespace Ralvatix.Tests.Programs
         /// (its data object, as the list packs it) over the window's grid and dropped there.</summary>
         public string[] DropScheme(string folder)
         {
-            return RunInMainFrame(folder, file =>
+            return InArgumentsWindow(folder, taggedObject => Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("Panel", taggedObject), (scheme, script, arguments) =>
             {
-                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                var taggedObject = AddObject();
-                var scheme = (IClipboardBoundObject)Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
-                    .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("Panel", taggedObject);
-                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
-                var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
-                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
-                var arguments = ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl");
-                ModalDriver.PumpUntil(() => arguments.Parent != null && arguments.Parent.Text.Contains(" - "));
                 var grid = ModalDriver.Field<DataGridView>(arguments, "m_dataGridView");
                 var dragged = new ClipboardBoundObjectCollection();
-                dragged.Add(scheme);
+                dragged.Add((IClipboardBoundObject)scheme);
                 var args = new DragEventArgs(ClipboardBoundObjectFactory.Pack(dragged), 0, 10, 10, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link, DragDropEffects.None);
                 Action<string> send = name => typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(grid, new object[] { args });
                 send("OnDragOver");
@@ -239,6 +241,51 @@ namespace Ralvatix.Tests.Programs
                 send("OnDragDrop");
                 Fact("argument", string.Join(",", script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>()
                     .Select(argument => argument.Name + ":" + argument.TypeCode + ":" + (argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name))));
+            });
+        }
+
+        /// <summary>An object with an e-mail notification and a script; View / Arguments, the add-with-binding button, the dialog's Attribute
+        /// tab: the notification in the browser, its first property, OK.</summary>
+        public string[] BindNotification(string folder)
+        {
+            return InArgumentsWindow(folder, taggedObject => new Ralvatix.ObjectModel.Wizards.NewNotificationEmailWizard().AddItem("N1", taggedObject), (notification, script, arguments) =>
+            {
+                ModalDriver.Run(() => ModalDriver.Field<ToolStripButton>(arguments, "_addArgumentWithBindingButton").PerformClick(),
+                    ModalDriver.On<ObjectBinderEditorForm>(form =>
+                    {
+                        var tabs = ModalDriver.Field<TabControl>(form, "m_tabControl");
+                        TabPage page = tabs.TabPages.Cast<TabPage>().First(p => p.Controls[0] is AttributeBinderEditorControl);
+                        tabs.SelectedTab = page;
+                        var editor = page.Controls[0];
+                        // The user's click on the notification in the browser.
+                        ModalDriver.Field<ProjectBrowserControl>(editor, "m_projectViewerControl").SelectedNode = notification;
+                        Application.DoEvents();
+                        ListView list = ModalDriver.Field<AttributeSelectorControl>(editor, "m_attributeSelectorControl").AttributeListView;
+                        Fact("properties", string.Join(",", list.Items.Cast<ListViewItem>().Select(item => item.Text)));
+                        list.Items[0].Selected = true;
+                        ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
+                    }),
+                    ModalDriver.Answer(DialogResult.Yes));
+                var argument = script.ScriptModule.ArgumentEngine.Arguments.Cast<Ralvatix.Tools.Scripting.Arguments.Argument>().Single();
+                Fact("binding", argument.ObjectBinder == null ? "-" : argument.ObjectBinder.GetType().Name);
+            });
+        }
+
+        /// <summary>The project opened, an object with what <paramref name="add"/> makes and a script, View / Arguments showing the script's
+        /// arguments; <paramref name="work"/> is handed what was made, the script and the window's control; then Save all.</summary>
+        private string[] InArgumentsWindow(string folder, Func<TaggedObject, object> add, Action<object, ScriptDescriptor, Control> work)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var taggedObject = AddObject();
+                object added = add(taggedObject);
+                new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S1", taggedObject);
+                var script = taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single();
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.ViewCreateArgumentWindowCommandId);
+                var arguments = ModalDriver.Field<Control>(Ralvatix.ObjectModel.Views.ArgumentsView.Instance, "m_argumentsControl");
+                ModalDriver.PumpUntil(() => arguments.Parent != null && arguments.Parent.Text.Contains(" - "));
+                work(added, script, arguments);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             });
         }
