@@ -65,6 +65,9 @@ namespace Ralvatix.Tests.Programs
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.AutoBackup(folder)), 150000);
+            // Mono's file dialog keeps the Backup folder, which goes with this test, as its last one: a later test's file dialog would
+            // open there and its domain could not be unloaded (README's Mono list).
+            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "mwf_config"));
 
             Assert.Equal("backup=P.krproj.backup1 listed=Item1,P.krproj.backup1 restored=/project/Backup/P.krproj Item1", Describe(facts, "backup", "listed", "restored"));
         }
