@@ -157,6 +157,18 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 			return UserCode.Length > 0 || base.HaveScripts();
 		}
 
+		/// <summary>
+		/// The user code is the client's own script (named as the client, as its neighbours' modules name theirs), before the
+		/// scripts of its event sources' algorithms.
+		/// </summary>
+		public override List<ScriptName> GetScriptsName() {
+			List<ScriptName> names = base.GetScriptsName() ?? new List<ScriptName>();
+			if (UserCode.Length > 0) {
+				names.Insert(0, new ScriptName { FullName = NameUtilities.GetFullName(Client), Id = Guid.NewGuid(), Client = Client });
+			}
+			return names;
+		}
+
 		public override IScriptChecker CreateScriptChecker() {
 			return new ScriptChecker(this);
 		}

@@ -36,13 +36,13 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
-        public void ScriptTypedInItsEditorIsAskedForOnClose_VerifyListsItsCompileError_SaveAllKeepsItForTheNextOpen()
+        public void ScriptTypedInItsEditorIsAskedForOnClose_VerifyListsItsCompileError_ItsFixOpensTheScript_SaveAllKeepsItForTheNextOpen()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.TypeScript(folder)));
 
-            Assert.Equal("asked=1 trouble=ScriptDescriptorScriptNoCompileTrouble code=this is not valid code start=int started = 1;",
-                DevEnvTests.Describe(facts, "asked", "trouble", "code", "start"));
+            Assert.Equal("asked=1 trouble=ScriptDescriptorScriptNoCompileTrouble fix=ScriptTextEditorView:True code=this is not valid code start=int started = 1;",
+                DevEnvTests.Describe(facts, "asked", "trouble", "fix", "code", "start"));
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Ralvatix.Tests.Programs
         }
 
         /// <summary>Create / script opens the script's editor; the text typed in its script and start tabs, the tab closed (Yes to its question), Verify
-        /// (scripts compiled) and Save all, exit; the project opened again.</summary>
+        /// (scripts compiled), its first error's Fix, and Save all, exit; the project opened again.</summary>
         public string[] TypeScript(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -161,8 +161,14 @@ namespace Ralvatix.Tests.Programs
                 Fact("asked", ModalDriver.Run(() => window.Close(), ModalDriver.Answer(DialogResult.Yes)));
 
                 VerifyCompilingScripts(script);
-                Fact("trouble", string.Join(",", Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
-                    .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.GetType().Name).Distinct()));
+                var troubles = Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                    .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).ToList();
+                Fact("trouble", string.Join(",", troubles.Select(trouble => trouble.GetType().Name).Distinct()));
+                // The Verification window's Fix of the first error, with the script's editor closed.
+                troubles.First(trouble => trouble.IsHasFix).Fix();
+                Application.DoEvents();
+                window = Shell.Instance.GetWnd(script);
+                Fact("fix", window == null ? "none" : window.Editor.GetType().Name + ":" + window.IsOpen);
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             }, Reopen);
         }

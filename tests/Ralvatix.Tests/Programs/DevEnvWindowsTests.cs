@@ -104,6 +104,16 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
+
+        // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened.
+        [Fact]
+        public void FindObjectsFindsAnObjectsScriptAndADoubleClickOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundObjectScript(folder)));
+
+            Assert.Equal("found=S1:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -268,26 +278,17 @@ namespace Ralvatix.Tests.Programs
                 Project.Instance.Save();
                 var tree = AllControls(ProjectWindow().Control).OfType<TreeView>().First();
                 ModalDriver.PumpUntil(() => tree.Nodes.Count > 0);
-                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
+                DoubleClickFirstFound(Project.Instance, types =>
                 {
-                    form.Show();
-                    var types = ModalDriver.Field<TreeView>(ModalDriver.Field<Control>(ModalDriver.Field<Control>(form, "_findTypeCombo"), "typeTree"), "_treeView");
                     TreeNode tags = types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Tags");
                     Fact("tags", string.Join(",", tags.Nodes.Cast<TreeNode>().Select(node => node.Text)));
                     // Ticking the group ticks its types.
-                    tags.Checked = true;
-                    ModalDriver.Field<TextBox>(form, "_nameTextBox").Text = "Sawtooth";
-                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
-                    // Nothing found shows a message box, which the driver closes.
-                    ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
-                    Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
-                    list.Items[0].Selected = true;
-                    form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
-                    Application.DoEvents();
+                    return tags;
+                }, "Sawtooth", () =>
+                {
                     var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
                     Fact("selected", string.Join(",", browser.GetSelectedObjects().OfType<Ralvatix.ObjectModel.TagManaging.TagDescriptor>().Select(tag => tag.Name)));
-                    form.Close();
-                }
+                });
             });
         }
 
@@ -304,27 +305,61 @@ namespace Ralvatix.Tests.Programs
                 manager.WebServices.Add(service);
                 service.ScriptModule.LocalCodeUser = "int x = 1;";
                 Project.Instance.Save();
-                using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
-                {
-                    form.Show();
-                    var types = ModalDriver.Field<TreeView>(ModalDriver.Field<Control>(ModalDriver.Field<Control>(form, "_findTypeCombo"), "typeTree"), "_treeView");
-                    types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Scripts").Nodes.Cast<TreeNode>().Single(node => node.Text == "Script").Checked = true;
-                    ModalDriver.Field<TextBox>(form, "_nameTextBox").Text = "*";
-                    var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
-                    ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
-                    Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
-                    list.Items[0].Selected = true;
-                    form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
-                    Application.DoEvents();
-                    var editor = Shell.Instance.GetWnd(service);
-                    Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
-                    form.Close();
-                    if (editor != null)
-                        editor.Close(true);
-                }
+                OpenFirstFoundScript(Project.Instance, service);
                 // The item stays changed after a save (its web service); its close question is answered No.
                 ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
             });
+        }
+
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the object's script is found, and a double-click on its row opens its editor.</summary>
+        public string[] OpenFoundObjectScript(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var taggedObject = Ralvatix.ObjectModel.TaggedObject.Create();
+                var node = Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", taggedObject);
+                var script = new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().AddItem("S1", taggedObject);
+                ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)((Ralvatix.ObjectModel.ScriptManaging.ScriptDescriptor)script).ScriptModule).UserCode = "x = 1;";
+                Project.Instance.Save();
+                OpenFirstFoundScript(node, script);
+            });
+        }
+
+        /// <summary>Edit / Find objects on <paramref name="start"/>, Script ticked in its Type list and the name *; the first row double-clicked, and the editor of
+        /// <paramref name="client"/> that it opened.</summary>
+        private void OpenFirstFoundScript(object start, object client)
+        {
+            DoubleClickFirstFound(start, types => types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Scripts").Nodes.Cast<TreeNode>().Single(node => node.Text == "Script"), "*", () =>
+            {
+                var editor = Shell.Instance.GetWnd(client);
+                Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
+                if (editor != null)
+                    editor.Close(true);
+            });
+        }
+
+        /// <summary>Edit / Find objects on <paramref name="start"/>, the type node that <paramref name="tick"/> picks ticked in its Type list and <paramref name="name"/>
+        /// typed: the rows found, then a double-click on the first; <paramref name="opened"/> looks at what it opened before the form closes.</summary>
+        private void DoubleClickFirstFound(object start, Func<TreeView, TreeNode> tick, string name, Action opened)
+        {
+            using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(start, null)))
+            {
+                form.Show();
+                tick(ModalDriver.Field<TreeView>(ModalDriver.Field<Control>(ModalDriver.Field<Control>(form, "_findTypeCombo"), "typeTree"), "_treeView")).Checked = true;
+                ModalDriver.Field<TextBox>(form, "_nameTextBox").Text = name;
+                var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
+                // Nothing found shows a message box, which the driver closes.
+                ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
+                Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
+                list.Items[0].Selected = true;
+                form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                Application.DoEvents();
+                opened();
+                form.Close();
+            }
         }
 
         public string[] OpenWindows(string folder)
