@@ -223,6 +223,7 @@ namespace Ralvatix.ObjectModel
 		{
 			ScriptClientRegistrator.RegisterType(typeof(ScriptDescriptor), new ScriptDescriptorShowHelper());
 			ScriptClientRegistrator.RegisterType(typeof(ConditionScriptHandler), new ConditionScriptHandlerShowScriptHelper());
+			ScriptClientRegistrator.RegisterType(typeof(TagScriptHandler), new TagScriptHandlerShowScriptHelper());
 			ScriptClientRegistrator.RegisterType(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService), new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServiceShowScriptHelper());
 		}
 
@@ -267,6 +268,8 @@ namespace Ralvatix.ObjectModel
 			ViewController.RegisterTypeProvider(typeof(TaggedObjectHolderTreeNode), new TaggedObjectHolderTreeNodeTypeProvider());
 			ViewController.RegisterTypeProvider(typeof(TagDescriptorTypeTreeNode), new TagDescriptorTypeTreeNodeTypeProvider());
 			ViewController.RegisterTypeProvider(typeof(ScriptDescriptorTypeTreeNode), new ScriptDescriptorTypeTreeNodeTypeProvider());
+			// A tag type's controller (TagDescriptorTypeViewController) works on the type's tree node.
+			ViewController.RegisterModelItemProvider(typeof(TagDescriptorType), new FindValidContextFromTagDescriptorTypeToObjectTreeNodeStrategy());
 
 			ViewController.RegisterPrototype(typeof(ProjectItemBoundObject), new ProjectItemBoundObjectViewController());
 			ViewController.RegisterPrototype(typeof(IProjectItem), new ProjectItemViewController());

@@ -338,7 +338,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers {
 		[Browsable(false)]
 		public string FullName {
 			get {
-				return string.Empty;
+				return Owner != null ? ((INamed)Owner).FullName + "." + Name : Name;
 			}
 		}
 

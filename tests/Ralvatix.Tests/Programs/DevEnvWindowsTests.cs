@@ -100,9 +100,19 @@ namespace Ralvatix.Tests.Programs
         public void FindObjectsFindsAWebServicesScriptAndADoubleClickOpensItsEditor()
         {
             IDictionary<string, string> facts = null;
-            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder)));
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder, false)));
 
             Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+        }
+
+        // Issue 120: a tag type's handler script opens through the tag type's controller, which works on the type's tree node.
+        [Fact]
+        public void FindObjectsFindsATagTypesHandlerScriptAndADoubleClickOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder, true)));
+
+            Assert.Equal("found=Handler:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
     }
 
@@ -291,18 +301,33 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service is found, and a double-click on its row opens its editor.</summary>
-        public string[] OpenFoundScript(string folder)
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service (or of a library tag type's handler) is found, and a double-click on its row opens its editor.</summary>
+        public string[] OpenFoundScript(string folder, bool tagTypesHandler)
         {
             return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                var item = LocalProjectItem.Create("Item1", tagTypesHandler ? ProjectItemType.Library : ProjectItemType.Normal);
                 Project.Instance.ProjectItems.Add(item);
-                var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
-                var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
-                manager.WebServices.Add(service);
-                service.ScriptModule.LocalCodeUser = "int x = 1;";
+                object client;
+                if (tagTypesHandler)
+                {
+                    var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Pump", type));
+                    var handler = new Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler("Handler");
+                    type.TagScriptHandlers.Add(handler);
+                    // What the handler's editor saves (the module class is internal).
+                    handler.ScriptModule.GetType().GetProperty("UserCode").SetValue(handler.ScriptModule, "int x = 1;");
+                    client = handler;
+                }
+                else
+                {
+                    var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
+                    var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
+                    manager.WebServices.Add(service);
+                    service.ScriptModule.LocalCodeUser = "int x = 1;";
+                    client = service;
+                }
                 Project.Instance.Save();
                 using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
                 {
@@ -316,7 +341,7 @@ namespace Ralvatix.Tests.Programs
                     list.Items[0].Selected = true;
                     form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
                     Application.DoEvents();
-                    var editor = Shell.Instance.GetWnd(service);
+                    var editor = Shell.Instance.GetWnd(client);
                     Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
                     form.Close();
                     if (editor != null)
