@@ -100,7 +100,7 @@ namespace Ralvatix.Tests.Programs
         public void FindObjectsFindsAWebServicesScriptAndADoubleClickOpensItsEditor()
         {
             IDictionary<string, string> facts = null;
-            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder)));
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder, false)));
 
             Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
@@ -113,6 +113,16 @@ namespace Ralvatix.Tests.Programs
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundObjectScript(folder)));
 
             Assert.Equal("found=S1:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+        }
+
+        // Issue 120: a tag type's handler script opens through the tag type's controller, which works on the type's tree node.
+        [Fact]
+        public void FindObjectsFindsATagTypesHandlerScriptAndADoubleClickOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder, true)));
+
+            Assert.Equal("found=Handler:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
     }
 
@@ -292,20 +302,35 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service is found, and a double-click on its row opens its editor.</summary>
-        public string[] OpenFoundScript(string folder)
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service (or of a library tag type's handler) is found, and a double-click on its row opens its editor.</summary>
+        public string[] OpenFoundScript(string folder, bool tagTypesHandler)
         {
             return RunInMainFrame(folder, file =>
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
-                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                var item = LocalProjectItem.Create("Item1", tagTypesHandler ? ProjectItemType.Library : ProjectItemType.Normal);
                 Project.Instance.ProjectItems.Add(item);
-                var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
-                var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
-                manager.WebServices.Add(service);
-                service.ScriptModule.LocalCodeUser = "int x = 1;";
+                object client;
+                if (tagTypesHandler)
+                {
+                    var type = new Ralvatix.ObjectModel.TagManaging.TagDescriptorType();
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Pump", type));
+                    var handler = new Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler("Handler");
+                    type.TagScriptHandlers.Add(handler);
+                    // What the handler's editor saves (the module class is internal).
+                    handler.ScriptModule.GetType().GetProperty("UserCode").SetValue(handler.ScriptModule, "int x = 1;");
+                    client = handler;
+                }
+                else
+                {
+                    var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
+                    var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
+                    manager.WebServices.Add(service);
+                    service.ScriptModule.LocalCodeUser = "int x = 1;";
+                    client = service;
+                }
                 Project.Instance.Save();
-                OpenFirstFoundScript(Project.Instance, service);
+                OpenFirstFoundScript(Project.Instance, client);
                 // The item stays changed after a save (its web service); its close question is answered No.
                 ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
             });
