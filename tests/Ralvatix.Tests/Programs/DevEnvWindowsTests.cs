@@ -124,6 +124,17 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("found=Handler:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
+
+        // Issue 120: an alarm condition's script handler, found by Edit > Find, opens in its editor; so does the Verification window's Fix of its compile error.
+        [Fact]
+        public void FindObjectsFindsAnAlarmConditionsHandlerAndADoubleClickOrTheVerificationFixOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundConditionScript(folder)));
+
+            Assert.Equal("found=ConditionScript:Script editor=ConditionScriptTextEditorView:True fixed=ConditionScriptTextEditorView:True",
+                DevEnvTests.Describe(facts, "found", "editor", "fixed"));
+        }
     }
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
@@ -350,6 +361,34 @@ namespace Ralvatix.Tests.Programs
                 ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)((Ralvatix.ObjectModel.ScriptManaging.ScriptDescriptor)script).ScriptModule).UserCode = "x = 1;";
                 Project.Instance.Save();
                 OpenFirstFoundScript(node, script);
+            });
+        }
+
+        /// <summary>A library's tag type with a Level alarm condition (its wizard gives it a script handler): Find and double-click, then its Verify with a compile error and the trouble's Fix.</summary>
+        public string[] OpenFoundConditionScript(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var type = new Ralvatix.ObjectModel.Trees.TagDescriptorTypeTreeNode("Analog", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType());
+                library.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(type);
+                Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard>().First(w => w.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", type.StoredObject);
+                var handler = ((Ralvatix.ObjectModel.ConditionManaging.AttributeAlarmConditionType)type.StoredObject.AlarmConditionTypes["Level"]).ScriptHandlers[0];
+                Project.Instance.Save();
+                OpenFirstFoundScript(Project.Instance, handler);
+                // The handler's code as its editor sets it (the module class is internal).
+                handler.ScriptModule.GetType().GetProperty("UserCode").SetValue(handler.ScriptModule, "this is not C#");
+                VerifyCompilingScripts(type);
+                Ralvatix.Tools.VerificationServices.VerificationManager.Instance.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
+                    .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Single().Fix();
+                var editor = Shell.Instance.GetWnd(handler);
+                Fact("fixed", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
+                if (editor != null)
+                    editor.Close(true);
+                Project.Instance.Save();
             });
         }
 
