@@ -19,6 +19,7 @@ using Ralvatix.ObjectModel.WebServicesInterfaces.Runtime;
 using Ralvatix.Tools.Base;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting;
+using Ralvatix.Tools.TreeWalking;
 using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.WebServices
@@ -280,6 +281,15 @@ namespace Ralvatix.ObjectModel.WebServices
             if (serviceType == typeof(IWebSvcManager) || serviceType == typeof(IWebSvcManagerDescriptor) || serviceType == typeof(WebSvcManager))
                 return this;
             return base.GetService(serviceType);
+        }
+
+        /// <summary>
+        /// A visitor going down (the search, the verification) is handed the services, whose scripts
+        /// are below them; one going up, the project item.
+        /// </summary>
+        public override void AcceptVisitor(Visitor visitor)
+        {
+            visitor.Visit(this, visitor.IsGoChild() ? m_ServicesList.Cast<object>().ToArray() : new object[] { Owner });
         }
 
         /// <summary>

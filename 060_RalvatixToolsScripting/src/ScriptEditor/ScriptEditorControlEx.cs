@@ -151,15 +151,19 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
         #region Sections
 
         /// <summary>
-        /// Builds the tabs of the sections that SectionsView shows; the script section is always shown.
+        /// Builds the tabs of the sections that SectionsView shows; the script section is shown unless
+        /// the sections are TabSeparated.
         /// </summary>
         public void LoadScriptInTabs()
         {
             m_tabs.TabPages.Clear();
-            AddTab(ScriptCodePart.Script, Resources.Strings.TabScript);
+            // TabSeparated (a web service's editor): the module has no script of its own, only its local code, start and stop, each in a tab.
+            bool separated = (SectionsView & ScriptSectionsView.TabSeparated) != 0;
+            if (!separated)
+                AddTab(ScriptCodePart.Script, Resources.Strings.TabScript);
             bool onlyUserCode = (SectionsView & (ScriptSectionsView.OnlyUserCode | ScriptSectionsView.AllineTabsWithoutTitles)) != 0;
             // Other (an object script's editor) stands for the sections other than the script: local code, start and stop.
-            bool other = (SectionsView & ScriptSectionsView.Other) != 0;
+            bool other = separated || (SectionsView & ScriptSectionsView.Other) != 0;
             if (!onlyUserCode)
             {
                 if (other || (SectionsView & ScriptSectionsView.LocalCode) != 0)

@@ -102,7 +102,8 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder)));
 
-            Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+            Assert.Equal("found=WebService:Script,Svc1:Script editor=WebServiceScriptTextEditorView,WebSvcScriptTextEditorView tabs=Local code:int y = 2;,Constructor,Destructor",
+                DevEnvTests.Describe(facts, "found", "editor", "tabs"));
         }
     }
 
@@ -291,11 +292,12 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the script of the item's web service is found, and a double-click on its row opens its editor.</summary>
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the scripts of the item's web services are found, and a double-click on a row opens its editor.</summary>
         public string[] OpenFoundScript(string folder)
         {
             return RunInMainFrame(folder, file =>
             {
+                PlugIn("Ralvatix.ObjectModel.WebServices");
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
                 Project.Instance.ProjectItems.Add(item);
@@ -303,6 +305,11 @@ namespace Ralvatix.Tests.Programs
                 var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
                 manager.WebServices.Add(service);
                 service.ScriptModule.LocalCodeUser = "int x = 1;";
+                // A web service of the item's Web Services node (039), as Create web service adds it.
+                var services = (Ralvatix.ObjectModel.WebServices.WebSvcManager)item.GetService(typeof(Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcManager));
+                var svc = new Ralvatix.ObjectModel.WebServiceBase.Services.ServiceDescriptor(services, "Svc1");
+                services.ServicesCollection.Add(svc);
+                svc.ScriptModule.LocalCodeUser = "int y = 2;";
                 Project.Instance.Save();
                 using (var form = new Ralvatix.ObjectModel.Trees.Design.FindObjectsForm(null, null, true, new Ralvatix.ObjectModel.Trees.CommonFindHelper(Project.Instance, null)))
                 {
@@ -313,14 +320,22 @@ namespace Ralvatix.Tests.Programs
                     var list = ModalDriver.Field<ListView>(form, "_findObjectsList");
                     ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
                     Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
-                    list.Items[0].Selected = true;
-                    form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
-                    Application.DoEvents();
+                    foreach (ListViewItem row in list.Items)
+                    {
+                        list.SelectedItems.Clear();
+                        row.Selected = true;
+                        form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
+                        Application.DoEvents();
+                    }
                     var editor = Shell.Instance.GetWnd(service);
-                    Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
+                    var svcEditor = Shell.Instance.GetWnd(svc);
+                    Fact("editor", string.Join(",", new[] { editor, svcEditor }.Select(wnd => wnd == null ? "none" : wnd.Editor.GetType().Name)));
+                    // The web service's editor shows its module's sections, the script in its Local code tab.
+                    var tabs = AllControls(((Ralvatix.ObjectModel.Views.ScriptTextEditorViewBase)svcEditor.Editor).EditorControl).OfType<TabPage>();
+                    Fact("tabs", string.Join(",", tabs.Select(tab => tab.Text + (tab.Controls[0].Text.Length > 0 ? ":" + tab.Controls[0].Text : ""))));
                     form.Close();
-                    if (editor != null)
-                        editor.Close(true);
+                    foreach (var wnd in new[] { editor, svcEditor }.Where(wnd => wnd != null))
+                        wnd.Close(true);
                 }
                 // The item stays changed after a save (its web service); its close question is answered No.
                 ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
