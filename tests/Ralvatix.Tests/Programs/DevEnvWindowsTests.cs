@@ -102,7 +102,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundScript(folder, false)));
 
-            Assert.Equal("found=WebService:Script editor=WebServiceScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+            Assert.Equal("found=Svc1:Script editor=WebSvcScriptTextEditorView:True tabs=Local code:int y = 2;,Constructor,Destructor", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
         }
 
         // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened.
@@ -318,6 +318,8 @@ namespace Ralvatix.Tests.Programs
         {
             return RunInMainFrame(folder, file =>
             {
+                if (!tagTypesHandler)
+                    PlugIn("Ralvatix.ObjectModel.WebServices");
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 var item = LocalProjectItem.Create("Item1", tagTypesHandler ? ProjectItemType.Library : ProjectItemType.Normal);
                 Project.Instance.ProjectItems.Add(item);
@@ -334,15 +336,15 @@ namespace Ralvatix.Tests.Programs
                 }
                 else
                 {
-                    var manager = (Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager)item.GetService(typeof(Ralvatix.ObjectModel.ProjectManaging.WebServices.WebServicesManager));
-                    var service = new Ralvatix.ObjectModel.ProjectManaging.WebServices.WebService(manager);
-                    manager.WebServices.Add(service);
-                    service.ScriptModule.LocalCodeUser = "int x = 1;";
+                    // A web service of the item's Web Services node (039), as Create web service adds it.
+                    var services = (Ralvatix.ObjectModel.WebServices.WebSvcManager)item.GetService(typeof(Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcManager));
+                    var service = new Ralvatix.ObjectModel.WebServiceBase.Services.ServiceDescriptor(services, "Svc1");
+                    services.ServicesCollection.Add(service);
+                    service.ScriptModule.LocalCodeUser = "int y = 2;";
                     client = service;
                 }
                 Project.Instance.Save();
                 OpenFirstFoundScript(Project.Instance, client);
-                // The item stays changed after a save (its web service); its close question is answered No.
                 ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
             });
         }
@@ -400,6 +402,10 @@ namespace Ralvatix.Tests.Programs
             {
                 var editor = Shell.Instance.GetWnd(client);
                 Fact("editor", editor == null ? "none" : editor.Editor.GetType().Name + ":" + editor.IsOpen);
+                // The editor's section tabs, each with its text.
+                var view = editor == null ? null : editor.Editor as Ralvatix.ObjectModel.Views.ScriptTextEditorViewBase;
+                if (view != null && view.EditorControl != null)
+                    Fact("tabs", string.Join(",", AllControls(view.EditorControl).OfType<TabPage>().Select(tab => tab.Text + (tab.Controls[0].Text.Length > 0 ? ":" + tab.Controls[0].Text : ""))));
                 if (editor != null)
                     editor.Close(true);
             });
