@@ -204,15 +204,21 @@ namespace Ralvatix.ObjectModel.AlarmService
 
         /// <summary>
         /// The events store lives while the project runs: it is opened when the design mode is
-        /// left and flushed and closed when it is entered again.
+        /// left (Creating, before the scripts and conditions start on Starting) and flushed and
+        /// closed when it is entered again.
         /// </summary>
+        protected override void OnDesignModeChanging(ProjectItemState state)
+        {
+            base.OnDesignModeChanging(state);
+            if (state == ProjectItemState.Creating)
+                OpenEventsStore();
+        }
+
         protected override void OnDesignModeChanged()
         {
             base.OnDesignModeChanged();
             if (IsDesignMode)
                 CloseEventsStore();
-            else
-                OpenEventsStore();
         }
 
         public override void Dispose()

@@ -145,6 +145,14 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("stopped", facts["backInDesign"]);
         }
 
+        [Fact]
+        public void ObjectScriptExportsTheEventsFromItsConstructorWhenRuntimeStarts()
+        {
+            IDictionary<string, string> facts = Run("ObjectScriptExport");
+
+            Assert.Equal("True", facts["exported"]);
+        }
+
         /// <summary>Needs PostgreSQL on localhost (postgres/postgres, or RALVATIX_PG_SUPERUSER), as .ci/run starts it.</summary>
         [Fact]
         public void PostgreSqlStorageIsCreatedWithASuperuserAndThenChecksClean()
@@ -506,6 +514,21 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("runtime", AppDomain.CurrentDomain.GetData("scriptState"));
             Project.Instance.IsDesignMode = true;
             Fact("backInDesign", AppDomain.CurrentDomain.GetData("scriptState"));
+        }
+
+        /// <summary>An object's script exports the events from its start (Constructor) section: the events store is open before the scripts run.</summary>
+        private void ObjectScriptExport(string folder, string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            var wizard = WizardBase.GetWizards(NewScriptDescriptorWizard.WizardCategory).OfType<NewScriptDescriptorWizard>().Single();
+            var script = (Ralvatix.ObjectModel.ScriptManaging.ScriptDescriptor)wizard.AddItem("S1", node.StoredObject);
+            string csv = Path.Combine(folder, "start.csv");
+            ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)script.ScriptModule).ConstructorUser =
+                "Ralvatix.ObjectModel.AlarmServiceInterfaces.AlarmServiceHelper.ExportEvents(Client, @\"" + csv + "\", Ralvatix.ObjectModel.AlarmServiceInterfaces.ExportFileFormats.Csv, null);";
+            Project.Instance.IsDesignMode = false;
+            Fact("exported", File.Exists(csv));
+            Project.Instance.IsDesignMode = true;
         }
 
         /// <summary>Job 35: the registered PostgreSQL storage factory (the "DataBase connections" editor's Create and Check) against the local server.</summary>
