@@ -102,6 +102,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		private ProjectItemState m_projectItemState;
 		private bool m_designMode;
 		private bool m_isDirty;
+		private bool m_isDirtyBeforeRuntime;
 		#endregion Fields
 
 		#region Constructors
@@ -893,7 +894,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					changing(this, new PropertyChangedEventArgs("IsDesignMode"));
 			}
 			if (newState == ProjectItemState.Creating)
+			{
 				m_designMode = false;
+				m_isDirtyBeforeRuntime = IsDirty;
+			}
 
 			EventHandler<ProjectItemStateChangedEventArgs> stateChanging = ProjectItemStateChanging;
 			if (stateChanging != null)
@@ -907,6 +911,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			else if (newState == ProjectItemState.Clearing)
 			{
 				StopEmail();
+				// The runtime writes the tags' values into the item's tables; an item unchanged before Play stays unchanged.
+				if (!m_isDirtyBeforeRuntime && m_dataStore != null)
+					m_dataStore.IsDirty = false;
 				m_designMode = true;
 				m_projectItemState = ProjectItemState.DesignTime;
 			}

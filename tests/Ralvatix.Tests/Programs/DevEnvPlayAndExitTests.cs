@@ -110,6 +110,15 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("afterSave=False boxes= exited=True", DevEnvTests.Describe(facts, "afterSave", "boxes", "exited"));
         }
+
+        [Fact]
+        public void ExitAfterSaveAllPlayATagsValueAndStopAsksNothing()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitAfterPlayWithATagsValue(folder)));
+
+            Assert.Equal("asked=0 exited=True closed=True", DevEnvTests.Describe(facts, "asked", "exited", "closed"));
+        }
     }
 
     public class DevEnvPlayAndExitRunner : DevEnvHostRunner
@@ -486,6 +495,30 @@ namespace Ralvatix.Tests.Programs
             {
                 timer.Stop();
                 Fact("boxes", string.Join(",", m_boxes));
+            });
+        }
+
+        /// <summary>An object with a tag, Save all; Play, a value given to the tag (its runtime writes it into the item's tag table), Stop; File / Exit.</summary>
+        public string[] ExitAfterPlayWithATagsValue(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var typeNode = new TagDescriptorTypeTreeNode("Analog", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType());
+                library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(typeNode);
+                typeNode.StoredObject.AttributeDescriptors.Add(new Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor("Value", Ralvatix.Tools.AttributeValue.TypeCode.Double));
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var taggedObject = TaggedObject.Create();
+                var node = ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", taggedObject);
+                taggedObject.TagDescriptors.Add(new Ralvatix.ObjectModel.TagManaging.TagDescriptor("T", typeNode.StoredObject));
+                Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T", "Value", new Ralvatix.Tools.AttributeValue(2.5));
+                Invoke(UICommandsRegistrator.DebugStopCommandId);
+                Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.No)));
             });
         }
 
