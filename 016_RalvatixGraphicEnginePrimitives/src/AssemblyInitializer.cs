@@ -46,6 +46,7 @@ namespace Ralvatix.GraphicEngine.Primitives
         {
             PrimitiveShowScriptHelper primitiveShowScriptHelper = new PrimitiveShowScriptHelper();
             ScriptClientRegistrator.RegisterType(typeof(Primitive), primitiveShowScriptHelper);
+            Ralvatix.Tools.Scripting.Algorithms.AlgorithmScriptRegistrator.RegisterType(typeof(AlgorithmUserScript));
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
     /// </summary>
     [Serializable]
     [TypeDescriptionProvider(typeof(TrendTypeDescriptionProvider))]
-    public sealed class Trend : IDeserializationCallback, IDisposable, ICloneable, IReadOnlyState, IDirtyState, INotifyPropertyChanged, IServiceProvider, IScriptModuleClient, Ralvatix.Tools.TreeWalking.IVisitable
+    public sealed class Trend : IDeserializationCallback, IDisposable, ICloneable, IReadOnlyState, IDirtyState, INotifyPropertyChanged, IServiceProvider, IScriptModuleClient, Ralvatix.Tools.TreeWalking.IVisitable, INamed
     {
         private Guid _id = Guid.NewGuid();
         private string _name;
@@ -115,6 +115,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         public string FullName
         {
             get { return _owner == null ? _name : _owner.Name + "." + _name; }
+        }
+
+        [Browsable(false)]
+        public bool IsVisibleName
+        {
+            get { return true; }
         }
 
         [Browsable(false)]

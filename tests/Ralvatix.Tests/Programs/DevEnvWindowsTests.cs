@@ -105,6 +105,16 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("found=Svc1:Script editor=WebSvcScriptTextEditorView:True tabs=Local code:int y = 2;,Constructor,Destructor", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
         }
 
+        // Issue 120: a trend pen's script in an analytical chart named no Script row (no algorithm type registered, the trend no INamed), so its helper was never reached.
+        [Fact]
+        public void FindObjectsFindsATrendPensScriptAndADoubleClickOpensItsEditor()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundPenScript(folder)));
+
+            Assert.Equal("found=P1:Script editor=TrendPenScriptTextEditorView:True tabs=Script:int x = 1;", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
+        }
+
         // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened.
         [Fact]
         public void FindObjectsFindsAnObjectsScriptAndADoubleClickOpensItsEditor()
@@ -139,6 +149,29 @@ namespace Ralvatix.Tests.Programs
 
     public class DevEnvWindowsRunner : DevEnvHostRunner
     {
+        /// <summary>An analytical chart's trend with a pen P1 whose script its editor set: Edit / Find objects, Script ticked and the name *, a double-click on the row.</summary>
+        public string[] OpenFoundPenScript(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.TimeSeriesAnalysis");
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(
+                    item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", Ralvatix.ObjectModel.TaggedObject.Create());
+                var chart = (Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.AnaliticalChartPresentation)Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.TimeSeriesAnalysis.Wizards.AnaliticalChartWizard>().First().AddItem("C1", node.StoredObject);
+                var trend = chart.Chart.ActiveSettingsGroup.Trends[0];
+                var pen = new Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.PenTrend(trend, "P1");
+                trend.Pens.Add(pen);
+                // The pen's script as its editor saves it (the property is internal).
+                ((Ralvatix.Tools.Scripting.Algorithms.Algorithm)pen.GetType().GetProperty("UpdateScript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pen)).Expression = "int x = 1;";
+                OpenFirstFoundScript(Project.Instance, trend.ScriptModule);
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
+            });
+        }
+
         /// <summary>A field of a DevEnv window class's single instance (the classes are internal).</summary>
         private static object Field(string type, string field)
         {
