@@ -194,6 +194,9 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
                 if (settings != null)
                 {
                     editor.Font = settings.EditorFont;
+                    // The margins of line numbers and of breakpoints, as the debugger's viewer sizes them.
+                    editor.Margins.Margin0.Width = settings.ShowLineNumbers ? 30 : 0;
+                    editor.Margins.Margin1.Width = settings.ShowBreakpoints ? 15 : 0;
                 }
                 editor.TextChanged += OnTextChanged;
                 editor.TextInserted += (sender, e) => RegisterUndo(new InsertTextUndoCommand(editor, e));

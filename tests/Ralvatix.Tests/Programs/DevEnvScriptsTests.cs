@@ -96,6 +96,16 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("errors=CS0103 The name `Missing_Arg' does not exist in the current context", DevEnvTests.Describe(facts, "errors"));
         }
+
+        // Issue 126: the editor took only the font of View > Settings... > Script editor; Show line numbers changed nothing.
+        [Fact]
+        public void ShowLineNumbersOfTheScriptEditorSettingsGivesTheObjectsScriptEditorItsNumbersMargin()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.LineNumbers(folder)));
+
+            Assert.Equal("True=30 False=0", DevEnvTests.Describe(facts, "True", "False"));
+        }
     }
 
     public class DevEnvScriptsRunner : DevEnvHostRunner
@@ -314,6 +324,25 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.Run(() => AllControls(editor.EditorControl).OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().Single(item => item.Text == "Check").PerformClick(),
                     ModalDriver.On("MessageBoxForm", form => form.DialogResult = DialogResult.OK));
                 Fact("errors", string.Join(",", AllControls(editor.EditorControl).OfType<ListView>().First().Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text + " " + item.SubItems[2].Text)));
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            });
+        }
+
+        /// <summary>Show line numbers set on the script editor's settings page, Yes then No; each time a new script of the object opened by Create / script.</summary>
+        public string[] LineNumbers(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var taggedObject = AddObject();
+                var settings = (Ralvatix.Tools.Scripting.ScriptEditorSettings.ScriptEditorGlobalConfigurationItem)GlobalConfiguration.GetItem(typeof(Ralvatix.Tools.Scripting.ScriptEditorSettings.ScriptEditorGlobalConfigurationItem));
+                foreach (bool show in new[] { true, false })
+                {
+                    settings.ShowLineNumbers = show;
+                    new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S" + show, taggedObject);
+                    var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)Shell.Instance.GetWnd(taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single(script => script.Name == "S" + show)).Editor;
+                    Fact(show.ToString(), AllControls(editor.EditorControl).OfType<ScintillaNET.Scintilla>().First().Margins.Margin0.Width);
+                }
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
             });
         }
