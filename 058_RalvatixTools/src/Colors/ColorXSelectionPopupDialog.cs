@@ -22,7 +22,7 @@ namespace Ralvatix.Tools.Colors
 			_selectionControl.Dock = DockStyle.Fill;
 			_selectionControl.SelectedChanged += OnSelectionControlSelectedChanged;
 
-			// Hosted inside a drop-down, never a window of its own; the drop-down shows it when it opens.
+			// Hosted inside a drop-down, never a window of its own; it shows itself while it is in one (OnParentChanged).
 			TopLevel = false;
 			FormBorderStyle = FormBorderStyle.None;
 			ShowInTaskbar = false;
@@ -53,6 +53,16 @@ namespace Ralvatix.Tools.Colors
 		public bool IsModalDialogColorSelecting
 		{
 			get { return _selectionControl.IsModalDialogColorSelecting; }
+		}
+
+		/// <summary>
+		/// Shown when put in a drop-down, hidden when taken out: Mono's property grid adds it to its drop-down without
+		/// showing it and, when closing, only takes it out, so the color editor's wait sees it shown and hidden.
+		/// </summary>
+		protected override void OnParentChanged(EventArgs e)
+		{
+			base.OnParentChanged(e);
+			Visible = Parent != null;
 		}
 
 		private void OnSelectionControlSelectedChanged(object sender, EventArgs e)

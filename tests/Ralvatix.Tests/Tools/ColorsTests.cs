@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
@@ -11,6 +13,7 @@ using Ralvatix.Tools.Colors;
 using Ralvatix.Tools.Colors.BrushXDialog;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.PropertyGridCustomize;
 using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UIBlocks.ColorCustomize;
 using Ralvatix.Tools.UIBlocks.ColorCustomize.Colors;
@@ -169,12 +172,14 @@ namespace Ralvatix.Tests.Tools
         }
 
         /// <summary>
-        /// The property grid's side of a drop-down editor.
+        /// The property grid's side of a drop-down editor, as Mono's grid does it: the control goes into a window of the
+        /// grid's own, which is shown, and DropDownControl returns once that window is hidden (by a pick, or by a click
+        /// outside); closing hides the window and takes the control out.
         /// </summary>
         private class DropDownService : IServiceProvider, IWindowsFormsEditorService
         {
             public Action<Control> OnDropDown;
-            public bool IsClosed;
+            private readonly Form window = new Form { FormBorderStyle = FormBorderStyle.None, ShowInTaskbar = false };
 
             public object GetService(Type serviceType)
             {
@@ -183,12 +188,17 @@ namespace Ralvatix.Tests.Tools
 
             public void DropDownControl(Control control)
             {
+                window.Controls.Add(control);
+                window.Show();
                 OnDropDown(control);
+                while (window.Visible)
+                    Application.DoEvents();
             }
 
             public void CloseDropDown()
             {
-                IsClosed = true;
+                window.Hide();
+                window.Controls.Clear();
             }
 
             public DialogResult ShowDialog(Form dialog)
@@ -197,18 +207,35 @@ namespace Ralvatix.Tests.Tools
             }
         }
 
+        // Issue 125: a colour row's drop-down in the property grids shows the palette, a colour picked there is the
+        // edited value, and a drop-down closed without a pick gives back the old colour.
         [Fact]
-        public void StandardColourPickedInTheDropDownIsTheEditedValue()
+        public void ColourRowsDropDownShowsThePaletteReturnsThePickedColourAndTheOldOneWhenClosed()
         {
-            var service = new DropDownService
+            var editor = (UITypeEditor)TypeDescriptor.GetProperties(new CustomTypeDescriptorWrapper(new Label()))["ForeColor"].GetEditor(typeof(UITypeEditor));
+            bool shown = false;
+            var service = new DropDownService();
+            service.OnDropDown = popup =>
             {
-                OnDropDown = popup => Find<CtrlStandardColor>(popup, "ctrlStandardColor").SelectedColor = Color.Teal
+                shown = Find<CtrlStandardColor>(popup, "ctrlStandardColor").Visible;
+                Find<CtrlStandardColor>(popup, "ctrlStandardColor").SelectedColor = Color.Teal;
             };
+            Assert.Equal(Color.Teal, editor.EditValue(null, service, Color.Red));
+            Assert.True(shown);
 
-            object edited = new ColorXEditor().EditValue(null, service, new ColorX(Color.Red));
-
-            Assert.Equal(Color.Teal, edited);
-            Assert.True(service.IsClosed);
+            // Closed as by a click outside. Should the editor still wait, a pick of black after a while ends it.
+            CtrlStandardColor palette = null;
+            service.OnDropDown = popup =>
+            {
+                palette = Find<CtrlStandardColor>(popup, "ctrlStandardColor");
+                service.CloseDropDown();
+            };
+            var timer = new Timer { Interval = 2000 };
+            timer.Tick += (s, e) => palette.SelectedColor = Color.Black;
+            timer.Start();
+            object edited = editor.EditValue(null, service, Color.Red);
+            timer.Dispose();
+            Assert.Equal(Color.Red, edited);
         }
 
         private class OpenableColorXComboBox : ColorXComboBox
