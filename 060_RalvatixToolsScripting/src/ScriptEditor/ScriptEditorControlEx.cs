@@ -204,6 +204,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
                 editor.KeyDown += OnEditorKeyDown;
                 if (part == ScriptCodePart.Script)
                 {
+                    editor.Margins.Margin1.IsClickable = true;
                     editor.MarginClick += OnMarginClick;
                 }
                 m_editors.Add(part, editor);

@@ -98,13 +98,14 @@ namespace Ralvatix.Tests.Programs
         }
 
         // Issue 126: the editor took only the font of View > Settings... > Script editor; Show line numbers changed nothing.
+        // A click in its breakpoint margin was not reported to the editor (the margin was not clickable), so it set no breakpoint.
         [Fact]
-        public void ShowLineNumbersOfTheScriptEditorSettingsGivesTheObjectsScriptEditorItsNumbersMargin()
+        public void ShowLineNumbersOfTheScriptEditorSettingsGivesTheObjectsScriptEditorItsNumbersMargin_AClickInItsBreakpointMarginSetsABreakpoint()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvScriptsRunner>(runner => runner.LineNumbers(folder)));
 
-            Assert.Equal("True=30 False=0", DevEnvTests.Describe(facts, "True", "False"));
+            Assert.Equal("True=30 False=0 breakpoints=1", DevEnvTests.Describe(facts, "True", "False", "breakpoints"));
         }
     }
 
@@ -328,7 +329,8 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>Show line numbers set on the script editor's settings page, Yes then No; each time a new script of the object opened by Create / script.</summary>
+        /// <summary>Show line numbers set on the script editor's settings page, Yes then No; each time a new script of the object opened by Create / script.
+        /// In the last editor, once laid out, a click in the breakpoint margin beside the first line, then Save all.</summary>
         public string[] LineNumbers(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -336,14 +338,19 @@ namespace Ralvatix.Tests.Programs
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 var taggedObject = AddObject();
                 var settings = (Ralvatix.Tools.Scripting.ScriptEditorSettings.ScriptEditorGlobalConfigurationItem)GlobalConfiguration.GetItem(typeof(Ralvatix.Tools.Scripting.ScriptEditorSettings.ScriptEditorGlobalConfigurationItem));
+                Control margin = null;
                 foreach (bool show in new[] { true, false })
                 {
                     settings.ShowLineNumbers = show;
                     new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().Activate("S" + show, taggedObject);
                     var editor = (Ralvatix.ObjectModel.ScriptManaging.Design.ScriptTextEditorView)Shell.Instance.GetWnd(taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single(script => script.Name == "S" + show)).Editor;
                     Fact(show.ToString(), AllControls(editor.EditorControl).OfType<ScintillaNET.Scintilla>().First().Margins.Margin0.Width);
+                    margin = AllControls(editor.EditorControl).First(control => control.GetType().Name == "MarginPanel");
                 }
+                Application.DoEvents();
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(margin, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("breakpoints", taggedObject.ScriptDescriptors.Cast<ScriptDescriptor>().Single(script => script.Name == "SFalse").ScriptModule.Breakpoints.Count(breakpoint => breakpoint.LineNumber == 1));
             });
         }
 
