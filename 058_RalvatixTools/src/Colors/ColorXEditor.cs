@@ -87,8 +87,9 @@ namespace Ralvatix.Tools.Colors
 		public override void PaintValue(PaintValueEventArgs e)
 		{
 			// Both branches delegate to the standard Color editor so the swatch looks the same for
-			// Color and ColorX.
-			if (e.Context.PropertyDescriptor.PropertyType == typeof(Color))
+			// Color and ColorX. A grid that paints with no context (Mono's) has the value's type stand for the property's.
+			Type propertyType = e.Context != null ? e.Context.PropertyDescriptor.PropertyType : e.Value?.GetType();
+			if (propertyType == typeof(Color))
 			{
 				UITypeEditor uiEditor = TypeDescriptor.GetEditor(typeof(Color), typeof(UITypeEditor)) as UITypeEditor;
 				if (uiEditor != null)
@@ -97,7 +98,7 @@ namespace Ralvatix.Tools.Colors
 				}
 			}
 
-			if (e.Context.PropertyDescriptor.PropertyType == typeof(ColorX))
+			if (propertyType == typeof(ColorX))
 			{
 				PaintValueEventArgs paintValueEventArgs = new PaintValueEventArgs(e.Context, ((ColorX)e.Value).Color, e.Graphics, e.Bounds);
 				UITypeEditor uiEditor = TypeDescriptor.GetEditor(typeof(Color), typeof(UITypeEditor)) as UITypeEditor;

@@ -238,6 +238,19 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal(Color.Red, edited);
         }
 
+        // A colour row's swatch, painted as Mono's property grid paints it (with no context), is in the row's colour.
+        [Fact]
+        public void ColourRowsSwatchIsPaintedInItsColour()
+        {
+            var editor = (UITypeEditor)TypeDescriptor.GetProperties(new CustomTypeDescriptorWrapper(new Label()))["ForeColor"].GetEditor(typeof(UITypeEditor));
+            using (var swatch = new Bitmap(20, 14))
+            using (Graphics graphics = Graphics.FromImage(swatch))
+            {
+                editor.PaintValue(Color.Teal, graphics, new Rectangle(0, 0, 20, 14));
+                Assert.Equal(Color.Teal.ToArgb(), swatch.GetPixel(10, 7).ToArgb());
+            }
+        }
+
         private class OpenableColorXComboBox : ColorXComboBox
         {
             public void Open()
