@@ -8,6 +8,8 @@ namespace Ralvatix.InterfaceProvider
 {
 	public class ShellPropertyGrid : System.Windows.Forms.PropertyGrid
 	{
+		private object[] m_selectedObjects = new object[0];
+
 		public ShellPropertyGrid()
 		{
 			DrawFlatToolbar = true;
@@ -29,9 +31,28 @@ namespace Ralvatix.InterfaceProvider
 				}
 				else
 				{
-					base.SelectedObject = value;
+					SelectedObjects = new[] { value };
 				}
 			}
+		}
+
+		/// <summary>
+		/// Mono's grid writes each row's property owner into the array it is given (a wrapper's rows give the wrapped
+		/// object), and its Refresh shows that array again: it is handed a copy, and Refresh shows the objects again.
+		/// </summary>
+		public new object[] SelectedObjects
+		{
+			get { return base.SelectedObjects; }
+			set
+			{
+				m_selectedObjects = value ?? new object[0];
+				base.SelectedObjects = (object[])m_selectedObjects.Clone();
+			}
+		}
+
+		public override void Refresh()
+		{
+			SelectedObjects = m_selectedObjects;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -59,6 +80,7 @@ namespace Ralvatix.InterfaceProvider
 		{
 			base.SelectedObject = new Mock();
 			base.SelectedObject = null;
+			m_selectedObjects = new object[0];
 		}
 
 		protected override void OnHandleCreated( EventArgs e )

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
+using Ralvatix.InterfaceProvider;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.NameTemplates;
 using Ralvatix.Tools.PropertyGridCustomize;
@@ -65,6 +67,25 @@ namespace Ralvatix.Tests.Tools
             {
                 PropertyGridTransactionManager.TransactionManager(null);
             }
+        }
+
+        // The property window's grid, refreshed (as after each change of the shown object) once its rows have been read
+        // (as they are painted), still shows the wrapper's rows, not the wrapped object's own.
+        [Fact]
+        public void ShellGridRefreshedShowsTheWrappersRowsAgain()
+        {
+            UiThread.Run(delegate
+            {
+                using (var grid = new ShellPropertyGrid())
+                {
+                    grid.SelectedObject = new CustomTypeDescriptorWrapper(new Label());
+                    _ = grid.SelectedGridItem.Value;
+                    grid.Refresh();
+                    GridItem root = grid.SelectedGridItem.Parent.Parent;
+                    Assert.All(root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()),
+                        row => Assert.IsAssignableFrom<PropertyDescriptorWrapper>(row.PropertyDescriptor));
+                }
+            });
         }
     }
 }
