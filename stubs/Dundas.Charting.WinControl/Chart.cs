@@ -250,10 +250,14 @@ namespace Dundas.Charting.WinControl
                 Color color = series.Color.IsEmpty ? GetColor(s) : series.Color;
                 using (var pen = new Pen(color, Math.Max(1, series.BorderWidth)))
                 {
+                    // The series is clipped to its plot: points beyond the axes' views come in from the plot's edge.
+                    System.Drawing.Drawing2D.GraphicsState state = g.Save();
+                    g.SetClip(r, System.Drawing.Drawing2D.CombineMode.Intersect);
                     if (line.Count > 1)
                         g.DrawLines(pen, line.ToArray());
                     else
                         g.DrawEllipse(pen, line[0].X - 2, line[0].Y - 2, 4, 4);
+                    g.Restore(state);
                 }
             }
             foreach (ChartArea area in ChartAreas)

@@ -81,6 +81,9 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             // Points stored after the first read, inside the part of the window already read, appear at the next update of
             // the moved window (the cache is on, as a new pen has it).
             Assert.Equal("10;11;12;13;14", facts["moved"]);
+            // A window after the last stored point, read as the analytical trend reads (an interval request, ten points a
+            // pixel), holds none of its own: the point stored before it (the bound) is its value.
+            Assert.Equal("14", facts["afterLast"]);
             Assert.Equal("True", facts["good"]);
             Assert.Equal("True:90", facts["highAlarm"]);
             Assert.Equal("False", facts["lowAlarm"]);
@@ -184,6 +187,9 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
                 HistoricalServiceHelper.AppendRange(node, "T", "Value", "G", new[] { Point(13.0, start.AddMinutes(4)), Point(14.0, start.AddMinutes(5)) });
                 pen.Read(start.AddSeconds(30), end.AddSeconds(30), 0);
                 Fact("moved", points());
+                pen.DrawingMode = PenDrawingMode.BrokenLine;
+                pen.Read(start.AddMinutes(6), end, 8000);
+                Fact("afterLast", points());
                 pen.CloseDataSource();
                 pen.ClearCache();
                 Fact("afterClose", pen.PointCount);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 
@@ -294,7 +295,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
             if (m_trendRequestType == TrendRequestType.Interval)
             {
                 int pointCount = intervalsCount > 0 ? intervalsCount : m_referencePointCount;
-                m_values = new IntervalTrendApproximator(pointCount).Approximate(m_trendCache.Values, period);
+                // Only the window's own points are thinned: the bound points read beside it (IncludeBounds) are kept, so the
+                // line holds the value stored before the window from its left edge.
+                AttributeValue[] values = m_trendCache.Values;
+                long lower = period.LowerTime.Ticks, upper = period.UpperTime.Ticks;
+                AttributeValue[] inWindow = values.Where(v => v.LastChangingTime >= lower && v.LastChangingTime <= upper).ToArray();
+                m_values = values.Where(v => v.LastChangingTime < lower)
+                    .Concat(new IntervalTrendApproximator(pointCount).Approximate(inWindow, period))
+                    .Concat(values.Where(v => v.LastChangingTime > upper)).ToArray();
             }
             else
             {
