@@ -43,7 +43,7 @@ namespace Ralvatix.Clients.OPCAEClient
 				Type serverType = string.IsNullOrEmpty(computerName)
 					? Type.GetTypeFromCLSID(serverId, true)
 					: Type.GetTypeFromCLSID(serverId, computerName, true);
-				return new OPCAEServer((IOPCEventServer)Activator.CreateInstance(serverType));
+				return new OPCAEServer((IOPCEventServer)ComActivator.CreateInstance(serverType, computerName));
 			}
 			catch (Exception exception)
 			{

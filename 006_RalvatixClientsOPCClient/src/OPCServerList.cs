@@ -24,7 +24,7 @@ namespace Ralvatix.Clients.OPCClient
 					? Type.GetTypeFromCLSID(new Guid("{13486D51-4821-11D2-A494-3CB306C10000}"), true)
 					: Type.GetTypeFromCLSID(new Guid("{13486D51-4821-11D2-A494-3CB306C10000}"), remoteMachine, true);
 
-				m_serverList = (IOPCServerList)Activator.CreateInstance(serverList);
+				m_serverList = (IOPCServerList)ComActivator.CreateInstance(serverList, remoteMachine);
 			}
 			catch (Exception serverListFailure)
 			{

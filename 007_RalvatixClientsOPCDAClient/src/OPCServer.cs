@@ -51,7 +51,7 @@ namespace Ralvatix.Clients.OPCDAClient
                     serverType = Type.GetTypeFromCLSID(id, remoteMachine, true);
                 }
 
-                Init(serverType);
+                Init(serverType, remoteMachine);
             }
             catch (Exception exception)
             {
@@ -82,7 +82,7 @@ namespace Ralvatix.Clients.OPCDAClient
                     serverType = Type.GetTypeFromProgID(id, remoteMachine, true);
                 }
 
-                Init(serverType);
+                Init(serverType, remoteMachine);
             }
             catch (Exception exception)
             {
@@ -241,7 +241,7 @@ namespace Ralvatix.Clients.OPCDAClient
             GC.SuppressFinalize(this);
         }
 
-        private void Init(Type serverType)
+        private void Init(Type serverType, string remoteMachine)
         {
             Exception exception = null;
 
@@ -251,7 +251,7 @@ namespace Ralvatix.Clients.OPCDAClient
             {
                 try
                 {
-                    m_server = (IOPCServer)Activator.CreateInstance(serverType);
+                    m_server = (IOPCServer)ComActivator.CreateInstance(serverType, remoteMachine);
                     // Cleared so the error from an earlier failed attempt does not survive a later
                     // success.
                     exception = null;

@@ -63,7 +63,7 @@ namespace Ralvatix.Clients.OPCHDAClient
                 // looked up and created through DCOM on that host. The true argument makes an
                 // unknown CLSID throw instead of returning null.
                 var type = string.IsNullOrEmpty(remoteMachine) ? Type.GetTypeFromCLSID(id, true) : Type.GetTypeFromCLSID(id, remoteMachine, true);
-                Init(type);
+                Init(type, remoteMachine);
             }
             catch (Exception e)
             {
@@ -91,7 +91,7 @@ namespace Ralvatix.Clients.OPCHDAClient
                 // Same as the CLSID constructor, but resolved by ProgID; an unknown ProgID throws
                 // here rather than returning null.
                 var type = string.IsNullOrEmpty(remoteMachine) ? Type.GetTypeFromProgID(id, true) : Type.GetTypeFromProgID(id, remoteMachine, true);
-                Init(type);
+                Init(type, remoteMachine);
             }
             catch (Exception e)
             {
@@ -536,9 +536,10 @@ namespace Ralvatix.Clients.OPCHDAClient
         /// Инициализация объекта.
         /// </summary>
         /// <param name="serverType">Тип OPC сервера.</param>
-        private void Init(Type serverType)
+        /// <param name="remoteMachine">Удаленный узел.</param>
+        private void Init(Type serverType, string remoteMachine)
         {
-            m_server = (IOPCHDAServer)Activator.CreateInstance(serverType);
+            m_server = (IOPCHDAServer)ComActivator.CreateInstance(serverType, remoteMachine);
             m_syncRead = (IOPCHDASyncRead)m_server;
             try
             {

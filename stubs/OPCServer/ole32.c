@@ -1,7 +1,8 @@
 /*
  * Stand-in for the OPC Core Components' OPCEnum (OPC server browser, CLSID
- * {13486D51-4821-11D2-A494-3CB306C10000}, interface IOPCServerList) and for the one ole32 entry
- * that Mono's COM interop calls to create it: CoCreateInstance.
+ * {13486D51-4821-11D2-A494-3CB306C10000}, interface IOPCServerList) and for the ole32 entries
+ * that create it: CoCreateInstance, which Mono's COM interop calls, and CoCreateInstanceEx, which the
+ * OPC clients call under Mono (006's ComActivator).
  *
  * Under Mono on Linux, Type.GetTypeFromCLSID gives a System.__ComObject type, and
  * Activator.CreateInstance on it calls CoCreateInstance from "ole32.dll". Built as libole32.so in
@@ -36,6 +37,7 @@ typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 #define CLASS_E_NOAGGREGATION ((HRESULT)0x80040110)
 #define REGDB_E_CLASSNOTREG ((HRESULT)0x80040154)
 #define CO_E_CLASSSTRING ((HRESULT)0x800401F3)
+#define CO_S_NOTALLINTERFACES ((HRESULT)0x00080012)
 
 static const GUID IID_IUnknown = { 0x00000000, 0x0000, 0x0000, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
 static const GUID IID_IEnumGUID = { 0x0002E000, 0x0000, 0x0000, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
@@ -511,4 +513,28 @@ HRESULT CoCreateInstance(const GUID *clsid, void *outer, ULONG context, const GU
 	HRESULT result = list->vtbl->QueryInterface(list, iid, object);
 	list->vtbl->Release(list);
 	return result;
+}
+
+/* Creates the object as CoCreateInstance does and asks it for each interface of the list; the server
+   name is not read. */
+typedef struct { const GUID *iid; void *object; HRESULT result; } MULTI_QI;
+typedef struct { HRESULT (*QueryInterface)(void *self, const GUID *iid, void **object); ULONG (*AddRef)(void *self); ULONG (*Release)(void *self); } UnknownVtbl;
+
+HRESULT CoCreateInstanceEx(const GUID *clsid, void *outer, ULONG context, void *server, ULONG count, MULTI_QI *results)
+{
+	const UnknownVtbl **object = NULL;
+	HRESULT result = CoCreateInstance(clsid, outer, context, &IID_IUnknown, (void **)&object);
+	ULONG found = 0;
+	for (ULONG i = 0; i < count; i++)
+	{
+		results[i].object = NULL;
+		results[i].result = result < 0 ? result : (*object)->QueryInterface(object, results[i].iid, &results[i].object);
+		found += results[i].result >= 0;
+	}
+	if (result < 0)
+	{
+		return result;
+	}
+	(*object)->Release(object);
+	return found == count ? S_OK : found > 0 ? CO_S_NOTALLINTERFACES : E_NOINTERFACE;
 }
