@@ -304,13 +304,16 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		private void SaveCustomObject(Guid id, Action<Stream> write)
 		{
+			// Written in full first, so that a failed serialization leaves the stored object as it was.
+			MemoryStream buffer = new MemoryStream();
+			write(buffer);
 			BeginCustomObjectProcess(PersistenceProcessType.Saving);
 			try
 			{
 				using (Stream stream = OpenCustomObjectStream(StringUtilities.GuidToName(id), PersistenceProcessType.Saving))
 				{
 					stream.SetLength(0);
-					write(stream);
+					buffer.WriteTo(stream);
 				}
 			}
 			finally

@@ -187,7 +187,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         [Browsable(false)]
         public bool IsDirty
         {
-            get { return _isDirty || _axisTime.IsDirty || _axisValue.IsDirty || _scrollbar.IsDirty || _pens.Exists(pen => pen.IsDirty); }
+            get { return _isDirty || _axisTime.IsDirty || _axisValue.IsDirty || _scrollbar.IsDirty || _pens.Exists(pen => pen.IsDirty) || _scriptModule.IsDirty; }
             set { _isDirty = value; }
         }
 
@@ -858,6 +858,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             _axisValue.RecursiveResetDirty();
             _scrollbar.IsDirty = false;
             _pens.ForEach(pen => pen.IsDirty = false);
+            _scriptModule.IsDirty = false;
         }
 
         public bool GetPropertyReadOnlyState(string propertyName)

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.Serialization;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.Scripting.Resources;
 using Ralvatix.Tools.Utilities;
@@ -18,6 +19,7 @@ namespace Ralvatix.Tools.Scripting.EventsBasedScripting
 		string _name;
 		Type _type;
 		Type _returnType;
+		[NonSerialized]
 		ParameterInfo[] _handlerParams;
 		EventHandlerItemCollection _eventHandlers = new EventHandlerItemCollection();
 
@@ -69,6 +71,16 @@ namespace Ralvatix.Tools.Scripting.EventsBasedScripting
 
 		public Type ReturnType { get { return _returnType; } }
 		public ParameterInfo[] HandlerParams { get { return _handlerParams; } }
+
+		/// <summary>
+		/// The formatter does not store the parameters either (Mono's ParameterInfo cannot be
+		/// serialized); they are rebuilt from the delegate type, as Deserialize does.
+		/// </summary>
+		[OnDeserialized]
+		void OnDeserialized(StreamingContext context)
+		{
+			_handlerParams = _type.GetMethod("Invoke").GetParameters();
+		}
 
 		/// <summary>
 		/// Add an event handler to this event, e.g. Item1_OnClick

@@ -154,13 +154,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
-        public void PenUpdateScriptIsHandledByTheTrendsScriptModuleOnDataReceived()
+        public void PenUpdateScriptIsHandledByTheTrendsScriptModuleAndKeptThroughSaves()
         {
             IDictionary<string, string> facts = Run("UpdateScript");
 
             Assert.Equal("True", facts["source"]);
             Assert.Equal("True", facts["handler"]);
             Assert.Equal("P1", facts["instance"]);
+            Assert.Equal("int x = 1;", facts["kept"]);
+            Assert.Equal("SerializationException:stored", facts["failedSave"]);
         }
 
         [Fact]
@@ -555,11 +557,32 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             IChartPresentation chart = AddChart(node);
             PenTrend pen = AddPen(chart, node);
             // The pen's script is made on first use (the script editor asks for it the same way).
-            var script = (Ralvatix.Tools.Scripting.Algorithms.Algorithm)typeof(PenTrend).GetProperty("UpdateScript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pen);
+            Func<PenTrend, Ralvatix.Tools.Scripting.Algorithms.Algorithm> updateScript = owner =>
+                (Ralvatix.Tools.Scripting.Algorithms.Algorithm)typeof(PenTrend).GetProperty("UpdateScript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+            var script = updateScript(pen);
             var module = (Ralvatix.Tools.Scripting.EventsBasedScripting.EventsBasedScriptModule)pen.Owner.ScriptModule;
             Fact("source", module.ContainsEventSource(script.PropertyName));
             Fact("handler", module.ContainsEventHandler(script.PropertyName, "DataReceived", "On" + script.PropertyName));
             Fact("instance", ((PenTrend)pen.Owner.GetEventSourceInstance(script.PropertyName)).Name);
+            // Saved with its script, whose handler's parameters the formatter refused (issue 124), and opened again; then
+            // typed as the script's editor writes it (a change of the trend's script module alone), saved and read back.
+            Func<PenTrend> reopen = () =>
+            {
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                Project.Open(file);
+                ObjectTreeNode reopened = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
+                return (PenTrend)((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)reopened).StoredObject).Presentations["C1"]).Chart.ActiveSettingsGroup.Trends[0].Pens[0];
+            };
+            PenTrend loaded = reopen();
+            updateScript(loaded).Expression = "int x = 1;";
+            typeof(PenTrend).GetMethod("UpdateScriptModule", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(loaded, null);
+            Fact("kept", updateScript(reopen()).Expression);
+            // A save that fails leaves what was stored before.
+            var persistence = (IProjectItemPersistenceService)Project.Instance.ProjectItems[item.Id].GetService(typeof(IProjectItemPersistenceService));
+            Guid id = Guid.NewGuid();
+            persistence.SaveCustomObject(id, "stored");
+            Fact("failedSave", Record.Exception(() => persistence.SaveCustomObject(id, new System.Diagnostics.Stopwatch())).GetType().Name + ":" + persistence.LoadCustomObject(id));
         }
 
         private void Print(string file)
