@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Ralvatix.InterfaceProvider;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -35,6 +36,18 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("shown=True fits=True", DevEnvTests.Describe(facts, "shown", "fits"));
         }
+
+        // Issue 127: closing the editor after its Handlers page set the grid's RowCount again while Mono removed its rows; Mono adds the
+        // condition grids' bound rows without RowsAdded, so their Number and Edit cells stayed empty and opened nothing.
+        [Fact]
+        public void TagTypesEditorOpensTheConditionAndItsHandlersScriptFromTheirEditCellsAndClosesAfterAHandlerWasAdded()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvEditorsRunner>(runner => runner.TagTypeEditor(folder)));
+
+            Assert.Equal("added=1 condition=Edit:AlarmConditionTypeEditorControl scripts=1:ConditionScript:True:Edit script=ConditionScriptTextEditorView typeClosed=True",
+                DevEnvTests.Describe(facts, "added", "condition", "scripts", "script", "typeClosed"));
+        }
     }
 
     public class DevEnvEditorsRunner : DevEnvHostRunner
@@ -63,6 +76,63 @@ namespace Ralvatix.Tests.Programs
                     }));
                 Project.Instance.Save();
             });
+        }
+
+        /// <summary>A library tag type Pump with a handler and a Level alarm condition, opened by its default verb as the library opens it: the Handlers
+        /// page's Add; the Alarm condition page's Edit cell clicked, and in the condition's editor the Script handlers tab's Edit; the type's editor closed.</summary>
+        public string[] TagTypeEditor(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+                Project.Instance.ProjectItems.Add(library);
+                var node = new TagDescriptorTypeTreeNode("Pump", new Ralvatix.ObjectModel.TagManaging.TagDescriptorType());
+                library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(node);
+                Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard>().First(w => w.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", node.StoredObject);
+                var condition = (Ralvatix.ObjectModel.ConditionManaging.AttributeAlarmConditionType)node.StoredObject.AlarmConditionTypes["Level"];
+                node.StoredObject.TagScriptHandlers.Add(new Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler("Handler"));
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(node);
+                controller.DoVerb(controller.DefaultVerb);
+                var window = Shell.Instance.GetWnd(node.StoredObject);
+                var pages = AllControls(window.Control).OfType<TreeView>().First();
+                pages.SelectedNode = pages.Nodes[1];
+                Application.DoEvents();
+                int before = node.StoredObject.TagScriptHandlers.Count;
+                AllControls(AllControls(window.Control).OfType<Ralvatix.ObjectModel.ScriptHandlers.Design.TagScriptHandlerCollectionEditorControl>().First()).OfType<ToolStrip>().First().Items[0].PerformClick();
+                Fact("added", node.StoredObject.TagScriptHandlers.Count - before);
+                pages.SelectedNode = pages.Nodes[2];
+                Application.DoEvents();
+                var grid = AllControls(AllControls(window.Control).OfType<Ralvatix.ObjectModel.ConditionManaging.Design.AlarmConditionTypeCollectionEditorControl>().First()).OfType<DataGridView>().First();
+                ClickCell(grid, grid.ColumnCount - 1);
+                var conditionWindow = Shell.Instance.GetWnd(condition);
+                Fact("condition", grid[grid.ColumnCount - 1, 0].FormattedValue + ":" + (conditionWindow == null ? "none" : conditionWindow.Editor.GetType().Name));
+                var tabs = AllControls(conditionWindow.Control).OfType<TabControl>().First();
+                tabs.SelectedIndex = 1;
+                Application.DoEvents();
+                var scripts = AllControls(tabs.TabPages[1]).OfType<DataGridView>().First();
+                // Number, Name, Active and Edit of each row.
+                Fact("scripts", string.Join(",", scripts.Rows.Cast<DataGridViewRow>().Select(row => string.Join(":", row.Cells.Cast<DataGridViewCell>().Select(cell => cell.FormattedValue)))));
+                ClickCell(scripts, 3);
+                var script = Shell.Instance.GetWnd(condition.ScriptHandlers[0]);
+                Fact("script", script == null ? "none" : script.Editor.GetType().Name);
+                script.Close(true);
+                conditionWindow.Close(true);
+                window.Close(true);
+                Fact("typeClosed", Shell.Instance.GetWnd(node.StoredObject) == null);
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
+            });
+        }
+
+        /// <summary>The user's click on the first row's cell of <paramref name="column"/>, where its text stands.</summary>
+        private static void ClickCell(DataGridView grid, int column)
+        {
+            var cell = grid.GetCellDisplayRectangle(column, 0, false);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + cell.Height / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                typeof(DataGridView).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { click });
+            Application.DoEvents();
         }
     }
 }

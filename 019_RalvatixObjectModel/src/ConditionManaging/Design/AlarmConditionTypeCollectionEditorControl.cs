@@ -343,6 +343,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			}
 		}
 
+		private void m_dataGridView_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
+		{
+			// Mono adds bound rows without RowsAdded and asks here for the Edit cell's text.
+			if(e.ColumnIndex == EditColumnC) e.Value = Strings.Edit;
+		}
+
 		private void m_dataGridView_RowHeaderMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
 		{
 			EditItem(e.RowIndex);
@@ -687,6 +693,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
             this.m_dataGridView.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
             this.m_dataGridView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.m_dataGridView.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.m_dataGridView_RowsAdded);
+            this.m_dataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.m_dataGridView_CellValueNeeded);
             this.m_dataGridView.RowHeaderMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.m_dataGridView_RowHeaderMouseDoubleClick);
             this.m_dataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.OnDataError);
             this.m_dataGridView.SelectionChanged += new System.EventHandler(this.OnSelectionChanged);

@@ -227,6 +227,17 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			}
 		}
 
+		private void m_dataGridView_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
+		{
+			// Mono adds bound rows without RowsAdded and asks here for the cells it would have filled.
+			if( e.ColumnIndex == NumberColumn )
+				e.Value = e.RowIndex + 1;
+			else if( e.ColumnIndex == ActiveColumn )
+				e.Value = m_conditionType.ActiveScriptHandler == Collection[ e.RowIndex ].Name;
+			else if( e.ColumnIndex == EditColumn )
+				e.Value = Strings.Edit;
+		}
+
 		private void m_dataGridView_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
 		{
 			UpdateRowNumbers();

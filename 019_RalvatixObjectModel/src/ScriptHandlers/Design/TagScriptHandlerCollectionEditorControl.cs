@@ -41,6 +41,9 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 		private DataGridViewTextBoxColumn m_numberColumn;
 		private DataGridViewTextBoxColumn m_nameColumn;
 		private DataGridViewTextBoxColumn m_editColumn;
+		// Set while UpdateUI sets the grid's RowCount: Mono raises SelectionChanged as each row is
+		// removed, and a RowCount set again from its handler breaks the removal under way.
+		private bool m_settingRowCount;
 		#endregion Variables
 		
         #region Construction/destruction
@@ -404,7 +407,18 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 			// kept for the new-row placeholder, e.g. 3 handlers give RowCount 4 when editable and
 			// 3 when read-only.
 			int offset = enabled ? 1 : 0;
-			m_dataGridView.RowCount = (collection != null) ? collection.Count + offset : offset;
+			if (!m_settingRowCount)
+			{
+				m_settingRowCount = true;
+				try
+				{
+					m_dataGridView.RowCount = (collection != null) ? collection.Count + offset : offset;
+				}
+				finally
+				{
+					m_settingRowCount = false;
+				}
+			}
 
 			m_addButton.Enabled = !IsReadOnly;
 			m_upButton.Enabled = !IsReadOnly;
