@@ -435,6 +435,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 			// Only the active group's dirty flags are cleared before writing. Other groups are
 			// saved with their flags as they are.
 			ActiveSettingsGroup.RecursiveResetDirty();
+			// The list is written whole, so its own flag (a group added or removed) is cleared.
+			SettingsGroups.IsDirty = false;
 
 			info.AddValue("SettingsGroups", new List<SettingsGroup>(SettingsGroups));
 			// The name is taken from the group itself, so it always matches an entry in the saved

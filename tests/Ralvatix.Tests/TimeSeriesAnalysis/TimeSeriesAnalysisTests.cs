@@ -106,6 +106,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         {
             IDictionary<string, string> facts = Run("SaveLoad");
 
+            Assert.Equal("False", facts["dirtyAfterSave"]);
             Assert.Equal("2", facts["trends"]);
             Assert.Equal("P1", facts["pen"]);
             Assert.Equal("True", facts["region"]);
@@ -429,6 +430,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Trend second = group.Trends[1];
             second.TrendTitleMode = TrendTitleMode.Attribute;
             Project.Instance.Save();
+            Fact("dirtyAfterSave", Project.Instance.IsDirty);
             Project.Instance.Dispose();
 
             Project.Open(file);
