@@ -344,7 +344,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         public bool LightPenEnable
         {
             get { return _lightPenEnable; }
-            set { SetProperty("LightPenEnable", _lightPenEnable, value, v => _lightPenEnable = v); }
+            set { SetLightPenSwitch("LightPenEnable", _lightPenEnable, value, v => _lightPenEnable = v); }
         }
 
         [LCategory("Category_LightPen")]
@@ -354,7 +354,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         public bool LightPenZoom
         {
             get { return _lightPenZoom; }
-            set { SetProperty("LightPenZoom", _lightPenZoom, value, v => _lightPenZoom = v); }
+            set { SetLightPenSwitch("LightPenZoom", _lightPenZoom, value, v => _lightPenZoom = v); }
         }
 
         [LCategory("Category_LightPen")]
@@ -930,6 +930,18 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 setter(v);
                 NotifyPropertyChanged(propertyName);
             });
+        }
+
+        /// <summary>
+        /// In Play the trend's toolbar switches the light pen and its zoom, and the trend control switches them off again at
+        /// Stop (AnaliticalTrendUnitControl.StateChange): outside design time that leaves nothing to save.
+        /// </summary>
+        private void SetLightPenSwitch(string propertyName, bool oldValue, bool newValue, Action<bool> setter)
+        {
+            bool isDirty = _isDirty;
+            SetProperty(propertyName, oldValue, newValue, setter);
+            if (!IsDesigntime)
+                _isDirty = isDirty;
         }
 
         private void NotifyPropertyChanged(string propertyName)

@@ -119,6 +119,15 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("asked=0 exited=True closed=True", DevEnvTests.Describe(facts, "asked", "exited", "closed"));
         }
+
+        [Fact]
+        public void ExitAfterSaveAllPlayWithAnAnalyticalTrendsLightPenAndStopAsksNothing()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitAfterPlayWithTheLightPen(folder)));
+
+            Assert.Equal("asked=0 exited=True closed=True", DevEnvTests.Describe(facts, "asked", "exited", "closed"));
+        }
     }
 
     public class DevEnvPlayAndExitRunner : DevEnvHostRunner
@@ -517,6 +526,31 @@ namespace Ralvatix.Tests.Programs
                 Invoke(UICommandsRegistrator.FileSaveAllCommandId);
                 Invoke(UICommandsRegistrator.DebugPlayCommandId);
                 ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T", "Value", new Ralvatix.Tools.AttributeValue(2.5));
+                Invoke(UICommandsRegistrator.DebugStopCommandId);
+                Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.No)));
+            });
+        }
+
+        /// <summary>An object's analytical chart open in its tab, Save all; Play, the chart toolbar's Light pen pushed, Stop; File / Exit.</summary>
+        public string[] ExitAfterPlayWithTheLightPen(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                PlugIn("Ralvatix.ObjectModel.AlarmServiceInterfaces", "Ralvatix.ObjectModel.HistoricalServiceInterfaces", "Ralvatix.ObjectModel.HistoricalService", "Ralvatix.ObjectModel.TimeSeriesAnalysis");
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var taggedObject = TaggedObject.Create();
+                ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode, "Obj1", taggedObject);
+                WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<Ralvatix.ObjectModel.TimeSeriesAnalysis.Wizards.AnaliticalChartWizard>().First().AddItem("C1", taggedObject);
+                Invoke(UICommandsRegistrator.FileSaveAllCommandId);
+                // The project opened again from its files, as a new start does (its close asks: the saved chart keeps a flag).
+                ModalDriver.Run(() => DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file }), ModalDriver.Answer(DialogResult.No));
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(((TaggedObjectHolderTreeNode)Project.Instance.ProjectItems.Cast<IProjectItem>()
+                    .First(i => i.Name == "Item1").GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"]).StoredObject.Presentations["C1"]);
+                controller.DoVerb(controller.DefaultVerb);
+                Invoke(UICommandsRegistrator.DebugPlayCommandId);
+                AllControls(Shell.Instance.MainFrame).OfType<Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design.AnaliticalTrendUnitControl>().Single().SetLightPen(true);
                 Invoke(UICommandsRegistrator.DebugStopCommandId);
                 Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileExitCommandId), ModalDriver.Answer(DialogResult.No)));
             });
