@@ -79,10 +79,11 @@ namespace Ralvatix.ObjectModel.ScriptHandlers
         {
             Constraints.CheckNotNull(info, "info");
 
-            // The dirty flag is cleared before writing, so the stored assembly is saved as clean.
-            m_scriptAssembly.IsDirty = false;
             // Compilation is forced before saving so the stored assembly carries compiled output.
             if (!m_scriptAssembly.IsCompiled) m_scriptAssembly.Compile(false, false);
+            // The dirty flag is cleared after compiling (its first compile adds the fixed
+            // references, which marks the assembly changed), so the stored assembly is saved as clean.
+            m_scriptAssembly.IsDirty = false;
             info.AddValue("ScriptAssembly", m_scriptAssembly);
             base.GetObjectData(info, context);
         }

@@ -38,15 +38,18 @@ namespace Ralvatix.Tests.Programs
         }
 
         // Issue 127: closing the editor after its Handlers page set the grid's RowCount again while Mono removed its rows; Mono adds the
-        // condition grids' bound rows without RowsAdded, so their Number and Edit cells stayed empty and opened nothing.
+        // condition grids' bound rows without RowsAdded, so their Number and Edit cells stayed empty and opened nothing. Mono raises
+        // UserAddedRow as the Handlers grid's current cell enters its new-entry row, so showing the page added a handler; the first
+        // save compiled the handlers' script assemblies after clearing their changed flag, so Close still asked to save.
         [Fact]
         public void TagTypesEditorOpensTheConditionAndItsHandlersScriptFromTheirEditCellsAndClosesAfterAHandlerWasAdded()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvEditorsRunner>(runner => runner.TagTypeEditor(folder)));
 
-            Assert.Equal("added=1 condition=Edit:AlarmConditionTypeEditorControl scripts=1:ConditionScript:True:Edit script=ConditionScriptTextEditorView typeClosed=True",
-                DevEnvTests.Describe(facts, "added", "condition", "scripts", "script", "typeClosed"));
+            Assert.Equal("shown=0 added=Handler:Open condition=Edit:AlarmConditionTypeEditorControl subConditions=1,2,3,4 scripts=1:ConditionScript:True:Edit " +
+                "script=ConditionScriptTextEditorView typeClosed=True asked=0",
+                DevEnvTests.Describe(facts, "shown", "added", "condition", "subConditions", "scripts", "script", "typeClosed", "asked"));
         }
     }
 
@@ -78,8 +81,9 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>A library tag type Pump with a handler and a Level alarm condition, opened by its default verb as the library opens it: the Handlers
-        /// page's Add; the Alarm condition page's Edit cell clicked, and in the condition's editor the Script handlers tab's Edit; the type's editor closed.</summary>
+        /// <summary>A library tag type Pump with a Level alarm condition, opened by its default verb as the library opens it: the Handlers
+        /// page's Add and a name typed into its new-entry row; the Alarm condition page's Edit cell clicked, and in the condition's editor the
+        /// Sub conditions' numbers and the Script handlers tab's Edit; the type's editor closed; Save all, then File / Close.</summary>
         public string[] TagTypeEditor(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -92,16 +96,21 @@ namespace Ralvatix.Tests.Programs
                 Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard.WizardCategory)
                     .OfType<Ralvatix.ObjectModel.ConditionManaging.NewAlarmConditionTypeWizard>().First(w => w.GetType().Name == "NewLevelConditionTypeWizard").AddItem("Level", node.StoredObject);
                 var condition = (Ralvatix.ObjectModel.ConditionManaging.AttributeAlarmConditionType)node.StoredObject.AlarmConditionTypes["Level"];
-                node.StoredObject.TagScriptHandlers.Add(new Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler("Handler"));
                 var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(node);
                 controller.DoVerb(controller.DefaultVerb);
                 var window = Shell.Instance.GetWnd(node.StoredObject);
                 var pages = AllControls(window.Control).OfType<TreeView>().First();
                 pages.SelectedNode = pages.Nodes[1];
                 Application.DoEvents();
-                int before = node.StoredObject.TagScriptHandlers.Count;
-                AllControls(AllControls(window.Control).OfType<Ralvatix.ObjectModel.ScriptHandlers.Design.TagScriptHandlerCollectionEditorControl>().First()).OfType<ToolStrip>().First().Items[0].PerformClick();
-                Fact("added", node.StoredObject.TagScriptHandlers.Count - before);
+                var handlersEditor = AllControls(window.Control).OfType<Ralvatix.ObjectModel.ScriptHandlers.Design.TagScriptHandlerCollectionEditorControl>().First();
+                Fact("shown", node.StoredObject.TagScriptHandlers.Count);
+                AllControls(handlersEditor).OfType<ToolStrip>().First().Items[0].PerformClick();
+                var handlers = AllControls(handlersEditor).OfType<DataGridView>().First();
+                handlers.CurrentCell = handlers[1, handlers.RowCount - 1];
+                handlers.BeginEdit(true);
+                handlers.EditingControl.Text = "Open";
+                handlers.EndEdit();
+                Fact("added", string.Join(":", node.StoredObject.TagScriptHandlers.Cast<Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler>().Select(handler => handler.Name)));
                 pages.SelectedNode = pages.Nodes[2];
                 Application.DoEvents();
                 var grid = AllControls(AllControls(window.Control).OfType<Ralvatix.ObjectModel.ConditionManaging.Design.AlarmConditionTypeCollectionEditorControl>().First()).OfType<DataGridView>().First();
@@ -109,6 +118,7 @@ namespace Ralvatix.Tests.Programs
                 var conditionWindow = Shell.Instance.GetWnd(condition);
                 Fact("condition", grid[grid.ColumnCount - 1, 0].FormattedValue + ":" + (conditionWindow == null ? "none" : conditionWindow.Editor.GetType().Name));
                 var tabs = AllControls(conditionWindow.Control).OfType<TabControl>().First();
+                Fact("subConditions", string.Join(",", AllControls(tabs.TabPages[0]).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].FormattedValue)));
                 tabs.SelectedIndex = 1;
                 Application.DoEvents();
                 var scripts = AllControls(tabs.TabPages[1]).OfType<DataGridView>().First();
@@ -121,7 +131,8 @@ namespace Ralvatix.Tests.Programs
                 conditionWindow.Close(true);
                 window.Close(true);
                 Fact("typeClosed", Shell.Instance.GetWnd(node.StoredObject) == null);
-                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+                Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No)));
             });
         }
 

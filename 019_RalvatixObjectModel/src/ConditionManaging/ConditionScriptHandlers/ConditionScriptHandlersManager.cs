@@ -74,12 +74,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
 		{
 			base.GetObjectData(info, context);
 
-			// Cleared before writing so a serialized copy never reports itself as having unsaved
-			// script changes.
-			m_scriptAssembly.IsDirty = false;
 			// Avoid sending scripts in an invalid state to the server.
 			if (!m_scriptAssembly.IsCompiled)
 				m_scriptAssembly.Compile(false, false);
+			// Cleared after the compile (its first compile adds the fixed references, which marks
+			// the assembly changed), so a serialized copy never reports unsaved script changes.
+			m_scriptAssembly.IsDirty = false;
 			// Added after the compile attempt, so the stored assembly carries the result of that
 			// compile.
 			info.AddValue("ScriptAssembly", m_scriptAssembly);

@@ -225,6 +225,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
             UpdateRowNumbers();
         }
 
+        private void m_dataGridView_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
+        {
+            // Mono adds bound rows without RowsAdded and asks here for the Number cell's text.
+            if (e.ColumnIndex == NumberColumn) e.Value = e.RowIndex + 1;
+        }
+
         #region UI methods
 
         private void OnDataGridView_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
@@ -510,6 +516,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
             this.m_dataGridView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.m_dataGridView.CellBeginEdit += new System.Windows.Forms.DataGridViewCellCancelEventHandler(this.OnDataGridView_CellBeginEdit);
             this.m_dataGridView.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.m_dataGridView_RowsAdded);
+            this.m_dataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.m_dataGridView_CellValueNeeded);
             this.m_dataGridView.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnDataGridView_CellEndEdit);
             this.m_dataGridView.DefaultValuesNeeded += new System.Windows.Forms.DataGridViewRowEventHandler(this.m_dataGridView_DefaultValuesNeeded);
             this.m_dataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.OnDataError);

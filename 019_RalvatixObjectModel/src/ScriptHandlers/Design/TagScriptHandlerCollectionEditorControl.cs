@@ -42,7 +42,8 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 		private DataGridViewTextBoxColumn m_nameColumn;
 		private DataGridViewTextBoxColumn m_editColumn;
 		// Set while UpdateUI sets the grid's RowCount: Mono raises SelectionChanged as each row is
-		// removed, and a RowCount set again from its handler breaks the removal under way.
+		// removed, and a RowCount set again from its handler breaks the removal under way. Set too
+		// while a handler is added for an edit pushed from the new-entry row (OnCellValuePushed).
 		private bool m_settingRowCount;
 		#endregion Variables
 		
@@ -150,8 +151,9 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 		private void OnCellValidating(object sender, DataGridViewCellValidatingEventArgs e)
 		{
 			TagScriptHandlerCollection collection = Collection;
-			// Rows at or past Count are the placeholder and are not checked.
-			if (collection == null || e.RowIndex < 0 || e.RowIndex >= collection.Count)
+			// Rows past Count are not checked; the placeholder's name is, as its handler is added
+			// when that name is pushed (OnCellValuePushed).
+			if (collection == null || e.RowIndex < 0 || e.RowIndex > collection.Count)
 				return;
 			
 			try
@@ -173,6 +175,23 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 		private void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
 		{
 			TagScriptHandlerCollection collection = Collection;
+			// Mono raises UserAddedRow whenever the current cell enters the new-entry row (the page's
+			// showing too), and adds the row itself when an edit in it ends: the handler is added as
+			// that edit is pushed, and keeps its own name when none was typed.
+			if (collection != null && e.RowIndex == collection.Count)
+			{
+				m_settingRowCount = true;
+				try
+				{
+					OnUserAddedRow(sender, null);
+				}
+				finally
+				{
+					m_settingRowCount = false;
+				}
+				if (String.IsNullOrEmpty(e.Value as string))
+					return;
+			}
 			if (collection == null || e.RowIndex < 0 || e.RowIndex >= collection.Count)
 				return;
 
@@ -493,7 +512,6 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 			this.m_dataGridView.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
 			this.m_dataGridView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
 			this.m_dataGridView.VirtualMode = true;
-			this.m_dataGridView.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnUserAddedRow);
 			this.m_dataGridView.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.OnUserDeletingRow);
 			this.m_dataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnCellValueNeeded);
 			this.m_dataGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnCellValidating);
