@@ -71,13 +71,19 @@ namespace Ralvatix.ObjectModel.ConnectionManaging
 			get
 			{
 				// Counts as dirty when the manager itself, the collection, or any single
-				// connection is dirty; setting only clears the manager's own flag.
+				// connection is dirty; clearing it clears the connections' flags too (ResetDirtyRecursive).
 				return base.IsDirty || Connections.IsDirty || Connections.Any(s => s.IsDirty);
 			}
 			set
 			{
 				base.IsDirty = value;
 			}
+		}
+
+		protected override void ResetDirtyRecursive()
+		{
+			base.ResetDirtyRecursive();
+			Connections.ToList().ForEach(s => s.IsDirty = false);
 		}
 
 		#endregion ISavable Members

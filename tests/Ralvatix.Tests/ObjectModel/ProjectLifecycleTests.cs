@@ -67,6 +67,7 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("Pg|Main storage", facts["shown"]);
             Assert.Equal("Trends Trends", facts["afterOk"] + " " + facts["reopened"]);
+            Assert.Equal("False", facts["dirtyAfterSave"]);
         }
 
         [Fact]
@@ -168,6 +169,7 @@ namespace Ralvatix.Tests.ObjectModel
                 })));
             Fact("afterOk", string.Join(",", connections.Cast<StorageConnection>().Select(c => c.Name)));
             Project.Instance.Save();
+            Fact("dirtyAfterSave", Project.Instance.IsDirty);
             Project.Instance.Dispose();
             Project.Open(file);
             var reopened = Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single();
