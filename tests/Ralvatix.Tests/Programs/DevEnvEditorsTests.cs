@@ -39,17 +39,18 @@ namespace Ralvatix.Tests.Programs
 
         // Issue 127: closing the editor after its Handlers page set the grid's RowCount again while Mono removed its rows; Mono adds the
         // condition grids' bound rows without RowsAdded, so their Number and Edit cells stayed empty and opened nothing. Mono raises
-        // UserAddedRow as the Handlers grid's current cell enters its new-entry row, so showing the page added a handler; the first
-        // save compiled the handlers' script assemblies after clearing their changed flag, so Close still asked to save.
+        // UserAddedRow as a grid's current cell enters its new-entry row, so showing the Attributes or Handlers page added an attribute
+        // or a handler, and the name typed there was lost; the first save compiled the handlers' script assemblies after clearing their
+        // changed flag, so Close still asked to save.
         [Fact]
         public void TagTypesEditorOpensTheConditionAndItsHandlersScriptFromTheirEditCellsAndClosesAfterAHandlerWasAdded()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvEditorsRunner>(runner => runner.TagTypeEditor(folder)));
 
-            Assert.Equal("shown=0 added=Handler:Open condition=Edit:AlarmConditionTypeEditorControl subConditions=1,2,3,4 scripts=1:ConditionScript:True:Edit " +
+            Assert.Equal("attributes=Value:HH:H:L:LL:Position:Flow shown=0 added=Handler:Open condition=Edit:AlarmConditionTypeEditorControl subConditions=1,2,3,4 scripts=1:ConditionScript:True:Edit " +
                 "script=ConditionScriptTextEditorView typeClosed=True asked=0",
-                DevEnvTests.Describe(facts, "shown", "added", "condition", "subConditions", "scripts", "script", "typeClosed", "asked"));
+                DevEnvTests.Describe(facts, "attributes", "shown", "added", "condition", "subConditions", "scripts", "script", "typeClosed", "asked"));
         }
     }
 
@@ -81,9 +82,10 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>A library tag type Pump with a Level alarm condition, opened by its default verb as the library opens it: the Handlers
-        /// page's Add and a name typed into its new-entry row; the Alarm condition page's Edit cell clicked, and in the condition's editor the
-        /// Sub conditions' numbers and the Script handlers tab's Edit; the type's editor closed; Save all, then File / Close.</summary>
+        /// <summary>A library tag type Pump with a Level alarm condition, opened by its default verb as the library opens it: a name typed
+        /// into the new-entry row of its Attributes page; the Handlers page's Add and a name typed into its new-entry row; the Alarm
+        /// condition page's Edit cell clicked, and in the condition's editor the Sub conditions' numbers and the Script handlers tab's
+        /// Edit; the type's editor closed; Save all, then File / Close.</summary>
         public string[] TagTypeEditor(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -99,17 +101,16 @@ namespace Ralvatix.Tests.Programs
                 var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(node);
                 controller.DoVerb(controller.DefaultVerb);
                 var window = Shell.Instance.GetWnd(node.StoredObject);
+                TypeIntoNewRow(AllControls(AllControls(window.Control).OfType<Ralvatix.ObjectModel.AttributeManaging.Design.AttributeDescriptorCollectionEditorControl>().First())
+                    .OfType<DataGridView>().First(), "Flow");
+                Fact("attributes", string.Join(":", node.StoredObject.AttributeDescriptors.Cast<Ralvatix.ObjectModel.AttributeManaging.AttributeDescriptor>().Select(attribute => attribute.Name)));
                 var pages = AllControls(window.Control).OfType<TreeView>().First();
                 pages.SelectedNode = pages.Nodes[1];
                 Application.DoEvents();
                 var handlersEditor = AllControls(window.Control).OfType<Ralvatix.ObjectModel.ScriptHandlers.Design.TagScriptHandlerCollectionEditorControl>().First();
                 Fact("shown", node.StoredObject.TagScriptHandlers.Count);
                 AllControls(handlersEditor).OfType<ToolStrip>().First().Items[0].PerformClick();
-                var handlers = AllControls(handlersEditor).OfType<DataGridView>().First();
-                handlers.CurrentCell = handlers[1, handlers.RowCount - 1];
-                handlers.BeginEdit(true);
-                handlers.EditingControl.Text = "Open";
-                handlers.EndEdit();
+                TypeIntoNewRow(AllControls(handlersEditor).OfType<DataGridView>().First(), "Open");
                 Fact("added", string.Join(":", node.StoredObject.TagScriptHandlers.Cast<Ralvatix.ObjectModel.ScriptHandlers.TagScriptHandler>().Select(handler => handler.Name)));
                 pages.SelectedNode = pages.Nodes[2];
                 Application.DoEvents();
@@ -134,6 +135,15 @@ namespace Ralvatix.Tests.Programs
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
                 Fact("asked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No)));
             });
+        }
+
+        /// <summary><paramref name="name"/> typed into the Name cell of <paramref name="grid"/>'s new-entry row, and the edit ended.</summary>
+        private static void TypeIntoNewRow(DataGridView grid, string name)
+        {
+            grid.CurrentCell = grid[1, grid.RowCount - 1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = name;
+            grid.EndEdit();
         }
 
         /// <summary>The user's click on the first row's cell of <paramref name="column"/>, where its text stands.</summary>

@@ -62,7 +62,8 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
 
         /// <summary>
         /// Set while UpdateUI sets the grid's RowCount: Mono raises SelectionChanged as each row is
-        /// removed, and a RowCount set again from its handlers breaks the removal under way.
+        /// removed, and a RowCount set again from its handlers breaks the removal under way. Set too
+        /// while an edit pushed from the new-entry row adds its attribute (OnCellValuePushed).
         /// </summary>
         private Boolean m_settingRowCount;
         #endregion
@@ -514,8 +515,22 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
         /// <seealso cref="OnCellValidating"/>
         private void OnCellValuePushed(Object sender, DataGridViewCellValueEventArgs e)
         {
+            // Mono raises UserAddedRow whenever the current cell enters the new-entry row (the page's
+            // showing too), and adds the row itself when an edit in it ends: the attribute is added
+            // as that edit is pushed, and keeps its own values when none was typed.
+            Boolean isNewRow = this.Collection != null && e.RowIndex == this.Collection.Count;
+            this.m_settingRowCount = isNewRow;
             try
             {
+                if (isNewRow)
+                {
+                    this.OnUserAddedRow(sender, null);
+                    if (String.IsNullOrEmpty(Convert.ToString(e.Value)))
+                    {
+                        return;
+                    }
+                }
+
                 AttributeDescriptorBuilder builder = this.GetBuilderBasedOnNewValues(e.RowIndex,
                     e.ColumnIndex, e.Value);
 
@@ -545,6 +560,10 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             {
                 Log.TraceException(ObjectModelLog.Trace,
                     TraceEventType.Verbose, exception, this);
+            }
+            finally
+            {
+                this.m_settingRowCount = false;
             }
         }
 
@@ -832,10 +851,11 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             {
                 this.m_dataGridView.CancelEdit();
             }
-            catch (ArgumentOutOfRangeException)
+            catch (ArgumentException)
             {
                 // Mono's CancelEdit of a new row in edit removes the row, then fails to deselect
-                // it; the edit is cancelled all the same.
+                // it (with no attribute, UpdateUI sets a RowCount of 0 meanwhile, refused while
+                // rows may be added); the edit is cancelled all the same.
             }
             this.UpdateUI(true);
         }
@@ -1343,12 +1363,16 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
         {
             AttributeDescriptorCollection uniqueCollection = this.Collection;
 
-            if (uniqueCollection == null || rowIndex < 0 || rowIndex >= uniqueCollection.Count)
+            // A value typed into the new-entry row is checked on the attribute that its push adds
+            // (OnCellValuePushed); an empty one adds nothing to check.
+            if (uniqueCollection == null || rowIndex < 0 || rowIndex > uniqueCollection.Count ||
+                (rowIndex == uniqueCollection.Count && String.IsNullOrEmpty(Convert.ToString(value))))
             {
                 return null;
             }
 
-            AttributeDescriptorBuilder builder = new AttributeDescriptorBuilder(uniqueCollection[rowIndex]);
+            AttributeDescriptorBuilder builder = new AttributeDescriptorBuilder(rowIndex < uniqueCollection.Count ? uniqueCollection[rowIndex] :
+                new AttributeDescriptor(ArrayUtilities.CreateUniqueName(uniqueCollection, Resources.Strings.Attribute), TypeCode.Int32));
 
             switch (columnIndex)
             {
@@ -1615,7 +1639,6 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             this.m_dataGridView.VirtualMode = true;
             this.m_dataGridView.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.OnUserDeletingRow);
             this.m_dataGridView.CellLeave += new System.Windows.Forms.DataGridViewCellEventHandler(this.OnCellLeave);
-            this.m_dataGridView.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.OnUserAddedRow);
             this.m_dataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnCellValueNeeded);
             this.m_dataGridView.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.m_dataGridView_CellFormatting);
             this.m_dataGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnCellValidating);
