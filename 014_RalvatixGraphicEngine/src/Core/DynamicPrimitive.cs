@@ -978,6 +978,14 @@ namespace Ralvatix.GraphicEngine
 			return "OnAttributeChanged(null);";
 		}
 
+		/// <summary>The scripts of the primitive's reactions and animations are the module's in design mode too, where the
+		/// reactions are no event sources of it.</summary>
+		public override bool HaveScripts()
+		{
+			DynamicPrimitive primitive = Client as DynamicPrimitive;
+			return base.HaveScripts() || (primitive != null && (primitive.Reactions.Count > 0 || primitive.Transformations.Count > 0));
+		}
+
 		protected override string QueryScriptCodeEnd()
 		{
 			System.Text.StringBuilder code = new System.Text.StringBuilder();

@@ -19,7 +19,7 @@ namespace Ralvatix.GraphicEngine
 	/// </summary>
 	[Serializable]
 	public abstract class Primitive : ICloneable, ISerializable, ICustomSerializable, IDisposable, IVisitable,
-		IScriptModuleClient, IDeserializationCallback
+		IScriptModuleClient, IDeserializationCallback, Ralvatix.Tools.INamed
 	{
 		protected float m_fX;
 		protected float m_fY;
@@ -172,6 +172,12 @@ namespace Ralvatix.GraphicEngine
 				}
 				return m_parent.FullName + "." + Name;
 			}
+		}
+
+		[Browsable(false)]
+		public bool IsVisibleName
+		{
+			get { return true; }
 		}
 
 		#endregion

@@ -105,24 +105,29 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("found=Svc1:Script editor=WebSvcScriptTextEditorView:True tabs=Local code:int y = 2;,Constructor,Destructor", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
         }
 
-        // Issue 120: a trend pen's script in an analytical chart named no Script row (no algorithm type registered, the trend no INamed), so its helper was never reached.
+        // Issue 120: a trend pen's script in an analytical chart named no Script row (no algorithm type registered, the trend no INamed), so its helper was never reached;
+        // its row's path began with the type name of the trend's script module.
         [Fact]
         public void FindObjectsFindsATrendPensScriptAndADoubleClickOpensItsEditor()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundPenScript(folder)));
 
-            Assert.Equal("found=P1:Script editor=TrendPenScriptTextEditorView:True tabs=Script:int x = 1;", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
+            Assert.Equal("found=P1:Script paths=Default.Chart.P1 editor=TrendPenScriptTextEditorView:True tabs=Script:int x = 1;",
+                DevEnvTests.Describe(facts, "found", "paths", "editor", "tabs"));
         }
 
-        // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened.
+        // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened. In design mode
+        // a reaction's script on the object's scheme gave none either (no event sources in its primitive's module); one on a group whose items have scripts
+        // broke the search (a primitive was no INamed).
         [Fact]
         public void FindObjectsFindsAnObjectsScriptAndADoubleClickOpensItsEditor()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.OpenFoundObjectScript(folder)));
 
-            Assert.Equal("found=S1:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
+            Assert.Equal("found=S1:Script,Start:Script,Open:Script paths=Tank.S1,G1.R1.R1.Reaction.Start,G1.G1.Reaction.Open editor=ScriptTextEditorView:True",
+                DevEnvTests.Describe(facts, "found", "paths", "editor"));
         }
 
         // Issue 120: a tag type's handler script opens through the tag type's controller, which works on the type's tree node.
@@ -382,7 +387,8 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
-        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the object's script is found, and a double-click on its row opens its editor.</summary>
+        /// <summary>Edit / Find objects, Script ticked in its Type list and the name *: the object's script is found, and so are the reaction scripts of its scheme's
+        /// group and of the rectangle in it; a double-click on the object script's row opens its editor.</summary>
         public string[] OpenFoundObjectScript(string folder)
         {
             return RunInMainFrame(folder, file =>
@@ -394,6 +400,15 @@ namespace Ralvatix.Tests.Programs
                 var node = Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode, "Tank", taggedObject);
                 var script = new Ralvatix.ObjectModel.Wizards.NewScriptDescriptorWizard().AddItem("S1", taggedObject);
                 ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)((Ralvatix.ObjectModel.ScriptManaging.ScriptDescriptor)script).ScriptModule).UserCode = "x = 1;";
+                var scheme = (Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation)Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("M1", taggedObject);
+                var group = new Ralvatix.GraphicEngine.Group { Name = "G1" };
+                scheme.Mnemoscheme.Items.Add(group);
+                var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
+                group.Items.Add(rectangle);
+                rectangle.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 3;" } });
+                group.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Open", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 4;" } });
+                scheme.Save();
                 Project.Instance.Save();
                 OpenFirstFoundScript(node, script);
             });
@@ -457,6 +472,7 @@ namespace Ralvatix.Tests.Programs
                 // Nothing found shows a message box, which the driver closes.
                 ModalDriver.Run(() => { ModalDriver.Field<Button>(form, "_findBtn").PerformClick(); ModalDriver.PumpUntil(() => list.Items.Count > 0); });
                 Fact("found", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.Text + ":" + row.SubItems[1].Text)));
+                Fact("paths", string.Join(",", list.Items.Cast<ListViewItem>().Select(row => row.SubItems[2].Text)));
                 list.Items[0].Selected = true;
                 form.GetType().GetMethod("FindObjectsList_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { list, EventArgs.Empty });
                 Application.DoEvents();
