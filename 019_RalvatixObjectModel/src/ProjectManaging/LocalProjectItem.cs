@@ -407,8 +407,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			get
 			{
 				Project project = Project.Instance;
+				// The item's own mode stands for the project's run: at Stop the items, back in design mode,
+				// tell their read-only state before the project leaves its run.
 				return !IsDesignMode ||
-					(project != null && project.IsReadOnly) ||
+					(project != null && project.IsDesignMode && project.IsReadOnly) ||
 					m_protectionService.IsProtected && !m_protectionService.IsTemporaryUnlocked;
 			}
 		}

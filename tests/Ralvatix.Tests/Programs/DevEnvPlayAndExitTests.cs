@@ -36,7 +36,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.PlayWithTypeEditor(folder)));
 
-            Assert.Equal("inEdit=True play=True again=True boxes= exited=True closed=True", DevEnvTests.Describe(facts, "inEdit", "play", "again", "boxes", "exited", "closed"));
+            Assert.Equal("inEdit=True play=True again=True newRow=True boxes= exited=True closed=True", DevEnvTests.Describe(facts, "inEdit", "play", "again", "newRow", "boxes", "exited", "closed"));
         }
 
         [Fact]
@@ -67,7 +67,7 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
-        public void ExitAfterPlayAndStopWithADataSourcesEditorOpenEnds()
+        public void ExitInPlayWithADataSourcesEditorOpenEnds()
         {
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvPlayAndExitRunner>(runner => runner.ExitWithDataSourcesEditor(folder)));
@@ -184,6 +184,7 @@ namespace Ralvatix.Tests.Programs
                 Invoke(UICommandsRegistrator.DebugPlayCommandId);
                 Fact("again", !Project.Instance.IsDesignMode);
                 Invoke(UICommandsRegistrator.DebugStopCommandId);
+                Fact("newRow", grid.AllowUserToAddRows);
                 Project.Instance.Save();
             }, file =>
             {
@@ -349,7 +350,7 @@ namespace Ralvatix.Tests.Programs
         }
 
         /// <summary>
-        /// A scheme's "Data sources and parameters..." with an aggregate table added, saved, its description box focused; Play, Stop with the
+        /// A scheme's "Data sources and parameters..." with an aggregate table added, saved, its description box focused; Play with the
         /// editor open (its fields greyed), File / Exit (its save question answered): no error box, the program ends.
         /// </summary>
         public string[] ExitWithDataSourcesEditor(string folder)
@@ -379,7 +380,6 @@ namespace Ralvatix.Tests.Programs
                 description.Focus();
                 m_boxes.Clear();
                 Invoke(UICommandsRegistrator.DebugPlayCommandId);
-                Invoke(UICommandsRegistrator.DebugStopCommandId);
                 Fact("greyed", !description.Enabled);
             }, file =>
             {
