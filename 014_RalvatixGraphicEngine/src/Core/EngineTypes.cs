@@ -424,5 +424,16 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		{
 			m_defaultName = name;
 		}
+
+		/// <summary>Its editor saved the code: the owner (a reaction or animation) marks its mimic changed, as the input field's settings do.</summary>
+		public override void OnAlgorithmChanged()
+		{
+			var dirtyState = Owner as Ralvatix.Tools.IDirtyState;
+			if (dirtyState != null)
+			{
+				dirtyState.IsDirty = true;
+			}
+			base.OnAlgorithmChanged();
+		}
 	}
 }

@@ -130,6 +130,16 @@ namespace Ralvatix.Tests.Programs
                 DevEnvTests.Describe(facts, "found", "paths", "editor"));
         }
 
+        // A reaction's script on a scheme whose editor is closed, typed in the editor that Find opened and kept (Yes), was lost at Save all: nothing marked the scheme changed.
+        [Fact]
+        public void AReactionsScriptTypedInTheEditorThatFindOpenedIsSavedWithItsClosedScheme()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.SaveFoundReactionScript(folder)));
+
+            Assert.Equal("editor=AlgorithmUserScriptViewController:True saved=int z = 3; int w = 7;", DevEnvTests.Describe(facts, "editor", "saved"));
+        }
+
         // Issue 120: a tag type's handler script opens through the tag type's controller, which works on the type's tree node.
         [Fact]
         public void FindObjectsFindsATagTypesHandlerScriptAndADoubleClickOpensItsEditor()
@@ -414,6 +424,35 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>Scheme M1 with a rectangle whose reaction Start has a script, the scheme not open: Find and double-click, a line typed in the reaction's editor,
+        /// closed with Yes, Save all; the reaction's script in the project opened again.</summary>
+        public string[] SaveFoundReactionScript(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("M1");
+                var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
+                scheme.Mnemoscheme.Items.Add(rectangle);
+                rectangle.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 3;" } });
+                scheme.Save();
+                Project.Instance.Save();
+                OpenFirstFoundScript(Project.Instance, rectangle, editor =>
+                {
+                    AllControls(editor.Control).OfType<TabPage>().First().Controls[0].Text += " int w = 7;";
+                    ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes));
+                });
+                Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
+            }, file =>
+            {
+                Project.Open(file);
+                var node = (Ralvatix.ObjectModel.Trees.TaggedObjectHolderTreeNode)Project.Instance.ProjectItems.Cast<IProjectItem>().Single().GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
+                var rectangle = ((Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation)node.StoredObject.Presentations["M1"]).Mnemoscheme.Items[0];
+                Fact("saved", ((Ralvatix.GraphicEngine.Primitives.Rectangle)rectangle).Reactions[0].Algorithm.Expression);
+                Project.Instance.Dispose();
+            });
+        }
+
         /// <summary>A library's tag type with a Level alarm condition (its wizard gives it a script handler): Find and double-click, then its Verify with a compile error and the trouble's Fix.</summary>
         public string[] OpenFoundConditionScript(string folder)
         {
@@ -443,8 +482,8 @@ namespace Ralvatix.Tests.Programs
         }
 
         /// <summary>Edit / Find objects on <paramref name="start"/>, Script ticked in its Type list and the name *; the first row double-clicked, and the editor of
-        /// <paramref name="client"/> that it opened.</summary>
-        private void OpenFirstFoundScript(object start, object client)
+        /// <paramref name="client"/> that it opened, closed by <paramref name="edit"/> when given.</summary>
+        private void OpenFirstFoundScript(object start, object client, Action<Ralvatix.InterfaceProvider.Interfaces.IWnd> edit = null)
         {
             DoubleClickFirstFound(start, types => types.Nodes.Cast<TreeNode>().Single(node => node.Text == "Scripts").Nodes.Cast<TreeNode>().Single(node => node.Text == "Script"), "*", () =>
             {
@@ -454,7 +493,9 @@ namespace Ralvatix.Tests.Programs
                 var view = editor == null ? null : editor.Editor as Ralvatix.ObjectModel.Views.ScriptTextEditorViewBase;
                 if (view != null && view.EditorControl != null)
                     Fact("tabs", string.Join(",", AllControls(view.EditorControl).OfType<TabPage>().Select(tab => tab.Text + (tab.Controls[0].Text.Length > 0 ? ":" + tab.Controls[0].Text : ""))));
-                if (editor != null)
+                if (edit != null)
+                    edit(editor);
+                else if (editor != null)
                     editor.Close(true);
             });
         }
