@@ -353,6 +353,15 @@ namespace Ralvatix.Tests.Programs
             });
         }
 
+        /// <summary>A rectangle added to a scheme's or group's items, with a reaction Start whose script is <paramref name="code"/>.</summary>
+        protected static Ralvatix.GraphicEngine.Primitives.Rectangle AddScriptedRectangle(Ralvatix.GraphicEngine.PrimitiveCollection items, string name, string code)
+        {
+            var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = name };
+            items.Add(rectangle);
+            rectangle.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = code } });
+            return rectangle;
+        }
+
         protected static Ralvatix.SCADA.Core.Mnemoschemes.MnemoSchemePresentation AddScheme(string name)
         {
             var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
@@ -583,9 +592,7 @@ namespace Ralvatix.Tests.Programs
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 var scheme = AddScheme("S1");
-                var button = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "B1" };
-                scheme.Mnemoscheme.Items.Add(button);
-                button.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "undefinedName = 1;" } });
+                AddScriptedRectangle(scheme.Mnemoscheme.Items, "B1", "undefinedName = 1;");
                 scheme.Save();
                 Project.Instance.Save();
                 VerifyCompilingScripts(scheme);

@@ -414,9 +414,7 @@ namespace Ralvatix.Tests.Programs
                     .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(w => w.GetType().Name == "NewMnemoschemeWizard").AddItem("M1", taggedObject);
                 var group = new Ralvatix.GraphicEngine.Group { Name = "G1" };
                 scheme.Mnemoscheme.Items.Add(group);
-                var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
-                group.Items.Add(rectangle);
-                rectangle.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 3;" } });
+                AddScriptedRectangle(group.Items, "R1", "int z = 3;");
                 group.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Open", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 4;" } });
                 scheme.Save();
                 Project.Instance.Save();
@@ -432,9 +430,7 @@ namespace Ralvatix.Tests.Programs
             {
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
                 var scheme = AddScheme("M1");
-                var rectangle = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "R1" };
-                scheme.Mnemoscheme.Items.Add(rectangle);
-                rectangle.Reactions.Add(new Ralvatix.GraphicEngine.Algorithms.Reactions.Reaction { Name = "Start", Algorithm = new Ralvatix.GraphicEngine.Algorithms.AlgorithmUserScript { Expression = "int z = 3;" } });
+                var rectangle = AddScriptedRectangle(scheme.Mnemoscheme.Items, "R1", "int z = 3;");
                 scheme.Save();
                 Project.Instance.Save();
                 OpenFirstFoundScript(Project.Instance, rectangle, editor =>
