@@ -254,7 +254,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
                 }
 
                 // Skipped when the read throws, so readers from a failed read stay until the next
-                // successful load clears them.
+                // successful load or the close of the Load history window (the runtime's Dispose)
+                // clears them.
                 m_connector.ClearingReaders();
 
                 stopwatch.Stop();

@@ -339,6 +339,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ViewControllers
                 if (connectorRuntime != null)
                 {
                     // The helper and runtime live only for the lifetime of this modal form.
+                    using (connectorRuntime)
                     using (var form = new PreviewHistoryForm(new OPCHDATagLoadHistoryHelper(connectorRuntime,
                         (OPCHDATagDescriptor) ModelItem), null, true))
                     {

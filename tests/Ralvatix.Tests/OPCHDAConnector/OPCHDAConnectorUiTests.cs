@@ -1,10 +1,13 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.Clients.OPCHDAClient;
+using Ralvatix.Clients.OPCHDAClient.SharedClient;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.OPCHDAConnector;
@@ -16,6 +19,7 @@ using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.Synchronization;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers;
 using Xunit;
@@ -95,6 +99,16 @@ namespace Ralvatix.Tests.OPCHDAConnector
             Assert.Equal("20.5/192,21.5/192", facts["sync"]);
             Assert.Equal("20.5/192,21.5/192", facts["async"]);
             Assert.Equal("Value", facts["attributes"]);
+        }
+
+        [Fact]
+        public void LoadHistoryThatFailsToRead_LeavesNoHDAClientThreadOnceItsWindowIsClosed()
+        {
+            IDictionary<string, string> facts = Run("PreviewFails");
+
+            Assert.Equal("PreviewHistoryForm,PreviewHistoryForm", facts["dialogs"]);
+            Assert.Equal("0 points, 2 client threads", facts["loaded"]);
+            Assert.Equal("0", facts["alive"]);
         }
 
         [Fact]
@@ -311,6 +325,29 @@ namespace Ralvatix.Tests.OPCHDAConnector
             TimeSpan elapsed = helper.LoadHistory(end.AddHours(-1), end, 0, false, out AttributeValue[] values, false, "Value");
             Fact("async", string.Join(",", values.Select(v => v.AsDouble + "/" + v.Quality)) + (elapsed > TimeSpan.Zero ? "" : " no time"));
             Fact("attributes", string.Join(",", helper.GetTagAttributesList()));
+        }
+
+        // Issue 133: with the server down (its history file gone) Load shows no points; once the window is closed, the
+        // shared client's worker and timer threads, which kept DevEnv from ending, are gone.
+        private void PreviewFails(string folder, string file)
+        {
+            File.Delete(Path.Combine(folder, "history"));
+            ObjectTreeNode node = AddConnector(NewProject(file), "Plant.Boiler.Temperature");
+            OPCHDATagDescriptor tag = Connector(node).TagDescriptors.OfType<OPCHDATagDescriptor>().First();
+            var clients = new List<object>();
+            Func<int> alive = () => clients.Sum(client => (ModalDriver.Field<WorkerThread>(client, "m_serverThread").Thread.IsAlive ? 1 : 0)
+                + (ModalDriver.Field<Thread>(ModalDriver.Field<TimerThread>(client, "m_timerThread"), "m_workerThread").IsAlive ? 1 : 0));
+            WithDialogs(() => ViewController.GetViewController(tag).DoVerb(new Guid("9BA0F867-1D5D-4418-B510-B2A7A472979D")),
+                ModalDriver.On("PreviewHistoryForm", form => ModalDriver.Click(ModalDriver.Field<Button>(form, "GetHistoryBtn"))), ModalDriver.OnTop("PreviewHistoryForm", form =>
+                {
+                    clients.AddRange(((IDictionary)typeof(Clients.OPCHDAClient.SharedClient.OPCHDAClient).GetField("Clients", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Values.Cast<object>());
+                    Fact("loaded", ModalDriver.Field<List<AttributeValue>>(form, "m_pointsList").Count + " points, " + alive() + " client threads");
+                    form.Close();
+                }, form => ModalDriver.Field<AttributeValue[]>(form, "m_values") != null));
+            Fact("alive", alive());
+            // Readers the window left behind are released here, so that the test's domain can unload.
+            foreach (object client in clients)
+                ModalDriver.Field<List<OPCHDAClientReader>>(client, "m_clientReaders").ToList().ForEach(reader => reader.Dispose());
         }
 
         // Job 9: starting the runtime asks for the tag-name parts; "Site" for "Plant" makes the tag read Site.Boiler.Temperature.
