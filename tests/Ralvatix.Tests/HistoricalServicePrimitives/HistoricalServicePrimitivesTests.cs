@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Ralvatix.GraphicEngine;
+using Ralvatix.GraphicEngine.Primitives.PrimitiveTable;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
@@ -13,7 +14,9 @@ using Ralvatix.ObjectModel.HistoricalService;
 using Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Binding;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.Limits;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTrend;
 using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend;
+using Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.StyleParams;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces.TrendBinding;
 using Ralvatix.ObjectModel.PresentationManaging;
@@ -31,9 +34,9 @@ using Xunit;
 namespace Ralvatix.Tests.HistoricalServicePrimitives
 {
     /// <summary>
-    /// The Trend primitive and the history report data source of the history service as the host loads them: each test
+    /// The Trend and Tabular trend primitives and the history report data source of the history service as the host loads them: each test
     /// runs the real ApplicationHost in an AppDomain of its own with the history service and the report plug-ins,
-    /// creates a project whose tagged object has a pen in a settings group, and works through the primitive's pens or
+    /// creates a project whose tagged object has a pen in a settings group, and works through the primitive's pens, a scheme in Play or
     /// a report's data source.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
@@ -99,6 +102,14 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             Assert.Equal("4", facts["columns"]);
             Assert.Equal("10;11;12", facts["values"]);
             Assert.Equal("192", facts["quality"]);
+        }
+
+        [Fact]
+        public void TabularTrendOnASchemeInPlayShowsTheRecordedValuesWithItsColumnsDecimalCount()
+        {
+            IDictionary<string, string> facts = Run("TabularTrendPlay");
+
+            Assert.Equal("12.00;11.00;10.00", facts["values"]);
         }
     }
 
@@ -234,6 +245,35 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             }
             finally
             {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private void TabularTrendPlay(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            Record(node, (HistoricalManager)item.GetService(typeof(IHistoricalManager)));
+
+            // A tabular trend of the last ten minutes on a scheme, its pen column bound to T.Value in "G" with two decimals.
+            var trend = new TabularTrend { TimeTypeMode = TimeTypeMode.Minutes, TimeWindowWidth = 10 };
+            var scheme = new Mnemoscheme { Name = "Screen", OwnerObject = item };
+            scheme.Items.Add(trend);
+            var column = (PenColumn)trend.Columns[1];
+            column.PenSource.Binding = new BindingToAttribute(ValueLocator(node), "G");
+            column.DecimalNumericCount = 2;
+
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                // As the runtime host plays a scheme: it leaves design mode, then its blink phase advances.
+                scheme.DesignMode = false;
+                scheme.Phase = 1;
+                Fact("values", string.Join(";", trend.Rows.Cast<TableRow>().Select(row => row.Cells[1].Text).Distinct()));
+            }
+            finally
+            {
+                scheme.DesignMode = true;
                 Project.Instance.IsDesignMode = true;
             }
         }

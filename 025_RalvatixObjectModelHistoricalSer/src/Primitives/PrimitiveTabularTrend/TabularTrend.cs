@@ -253,7 +253,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
                     }
                     else if (values != null)
                     {
-                        cell.Text = FormatValue((PenColumn)Columns[columnIndex], values, rowTime);
+                        cell.Text = FormatValue((PenColumn)Columns[columnIndex], cell, values, rowTime);
                     }
                 }
             }
@@ -278,7 +278,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
             }
         }
 
-        private string FormatValue(PenColumn column, AttributeValue[] values, DateTime rowTime)
+        private string FormatValue(PenColumn column, TableItem cell, AttributeValue[] values, DateTime rowTime)
         {
             if (values.Length == 0)
                 return m_style.NullValue;
@@ -291,7 +291,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
                 case ColumnAttributeValueType.Quality:
                     return value.Quality.ToString(CultureInfo.CurrentCulture);
                 default:
-                    return value.AsStringCurrentLocale;
+                    return cell.ConvertObject(value.AsObject);
             }
         }
 
