@@ -77,6 +77,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void InDesignAPenAddedBeforeTheChartHasATimeWindowDrawsNoLine()
+        {
+            IDictionary<string, string> facts = Run("NewPenInDesign");
+
+            // No random demo point stands for the whole trend.
+            Assert.Equal("0", facts["points"]);
+        }
+
+        [Fact]
         public void AtRuntimeAnAlarmPenMarksTheEventsOfItsConditionOnTheAlarmStrip()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<TimeSeriesAnalysisHostRunner>(runner => runner.RunWithConditions(folder, "AlarmPen"));
@@ -312,6 +321,28 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             {
                 Project.Instance.IsDesignMode = true;
             }
+        }
+
+        /// <summary>In design mode, the chart just opened (its trend not read yet), a pen of T.Value added as the Properties
+        /// dialog adds it, then a trend property changed (the chart reads its pens): the points of the pen's series.</summary>
+        private void NewPenInDesign(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            UiThread.Run(delegate
+            {
+                using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                {
+                    control.Size = new System.Drawing.Size(800, 600);
+                    control.OpenPresentation(chart);
+                    PenTrend pen = AddPen(chart, node);
+                    pen.Owner.AxisTimeLabelsCount = 4;
+                    var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
+                        .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                    Fact("points", dundas.Series.Cast<Dundas.Charting.WinControl.Series>().Where(series => series.Name == pen.Id.ToString()).Sum(series => series.Points.Count));
+                }
+            });
         }
 
         /// <summary>The chart as it paints itself: its time labels below the pen's plot and a time grid line across the plot

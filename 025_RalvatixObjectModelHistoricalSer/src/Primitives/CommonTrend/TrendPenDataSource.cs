@@ -250,11 +250,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
         {
             m_trendCache.Clear();
             const int stepCount = 24;
-            long step = Math.Max(1, (endTime - startTime).Ticks / stepCount);
+            long step = (endTime - startTime).Ticks / stepCount;
             Random random = new Random();
 
+            // An empty window (the chart has not read its trend yet) gets no points.
             List<AttributeValue> trends = new List<AttributeValue>(stepCount + 1);
-            for (long time = startTime.Ticks; time <= endTime.Ticks; time += step)
+            for (long time = startTime.Ticks; step > 0 && time <= endTime.Ticks; time += step)
             {
                 AttributeValue value = new AttributeValue(lowerValue + random.Next(20, 80) / 100.0 * (upperValue - lowerValue));
                 value.LastChangingTime = time;
