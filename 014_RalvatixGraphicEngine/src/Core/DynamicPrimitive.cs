@@ -986,6 +986,14 @@ namespace Ralvatix.GraphicEngine
 			return base.HaveScripts() || (primitive != null && (primitive.Reactions.Count > 0 || primitive.Transformations.Count > 0));
 		}
 
+		/// <summary>A bound value changes on its tag's thread: the change goes to the host's thread with BeginInvoke, as 016's
+		/// slider moves its element, since the animations touch the host's control (a windowless host runs them at once).</summary>
+		protected override string QueryScriptCodeBegin()
+		{
+			return "Ralvatix.GraphicEngine.HostBase _RalvatixHost = Client.Host;\n" +
+				"if (_RalvatixHost != null && _RalvatixHost.InvokeRequired) { _RalvatixHost.BeginInvoke(new System.Action<Ralvatix.Tools.Binding.BoundValue>(OnAttributeChanged), sender); return; }\n";
+		}
+
 		protected override string QueryScriptCodeEnd()
 		{
 			System.Text.StringBuilder code = new System.Text.StringBuilder();

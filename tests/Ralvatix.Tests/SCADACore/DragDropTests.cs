@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Ralvatix.GraphicEngine;
 using Ralvatix.GraphicEngine.Algorithms;
@@ -56,6 +57,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("T1_Value->T1", facts["pasted"]);
             Assert.Equal("41.5", facts["atPlay"]);
             Assert.Equal("42.5", facts["inPlay"]);
+            Assert.Equal("invalidated on scheme's thread, text on scheme's thread", facts["threads"]);
             Assert.Equal("True", facts["stopped"]);
             Assert.Equal("RtfText:T1_Value->T1", facts["afterReopen"]);
         }
@@ -125,12 +127,29 @@ namespace Ralvatix.Tests.SCADACore
                     .Select(a => a.Name + "->" + ((TagDescriptor)a.ObjectBinder.Locator.Find(pasted)).Name)));
                 mnemoscheme.Items.Remove(pasted);
                 // Play: the text's animation shows the tag's value, the one it holds when Play starts and each new one; Stop ends its script.
+                // Both reach the text on other threads (the scripts start on pool threads; a tag changes on its own, the emulator's
+                // timer or an OPC client's): the text takes them, and its surface is invalidated, on the scheme's thread.
                 CopyProductAssembliesForScripts();
+                var shown = (Ralvatix.GraphicEngine.Primitives.RtfText)text;
+                Func<string, string> wait = value =>
+                {
+                    for (DateTime end = DateTime.UtcNow.AddSeconds(10); shown.Text != value && DateTime.UtcNow < end; Thread.Sleep(20))
+                        Application.DoEvents();
+                    return shown.Text;
+                };
+                int schemeThread = Thread.CurrentThread.ManagedThreadId;
+                var threads = new SortedSet<string>();
+                Func<string, string> on = what => what + " on " + (Thread.CurrentThread.ManagedThreadId == schemeThread ? "scheme's thread" : "another");
+                text.PropertyChanged += (sender, e) => threads.Add(on("text"));
+                target.Invalidated += (sender, e) => threads.Add(on("invalidated"));
                 ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(41.5));
                 Project.Instance.IsDesignMode = false;
-                Fact("atPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
-                ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5));
-                Fact("inPlay", ((Ralvatix.GraphicEngine.Primitives.RtfText)text).Text);
+                Fact("atPlay", wait("41.5"));
+                var worker = new Thread(() => ((ITaggedObjectTreeNode)node).DataAccess.SetValue("T1", "Value", new AttributeValue(42.5)));
+                worker.Start();
+                worker.Join();
+                Fact("inPlay", wait("42.5"));
+                Fact("threads", string.Join(", ", threads));
                 Project.Instance.IsDesignMode = true;
                 Fact("stopped", !mnemoscheme.ScriptAssembly.IsRunning);
             });
