@@ -302,8 +302,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     {
                         control.Size = new System.Drawing.Size(800, 600);
                         control.OpenPresentation(chart);
-                        var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
-                            .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                        var dundas = DundasChart(control);
                         // The chart refreshes on its timer and draws what its reader brought in.
                         var watch = System.Diagnostics.Stopwatch.StartNew();
                         while (watch.Elapsed < TimeSpan.FromSeconds(10) && !dundas.Series.Cast<Dundas.Charting.WinControl.Series>().Any(series => series.Points.Count > 0))
@@ -338,8 +337,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     control.OpenPresentation(chart);
                     PenTrend pen = AddPen(chart, node);
                     pen.Owner.AxisTimeLabelsCount = 4;
-                    var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
-                        .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                    var dundas = DundasChart(control);
                     Fact("points", dundas.Series.Cast<Dundas.Charting.WinControl.Series>().Where(series => series.Name == pen.Id.ToString()).Sum(series => series.Points.Count));
                 }
             });
@@ -403,8 +401,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     {
                         control.Size = new System.Drawing.Size(800, 600);
                         control.OpenPresentation(chart);
-                        var dundas = (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
-                            .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
+                        var dundas = DundasChart(control);
                         Func<Dundas.Charting.WinControl.Series> series = () => dundas.Series.Cast<Dundas.Charting.WinControl.Series>().FirstOrDefault(s => s.Name == pen.Id.ToString());
                         var watch = System.Diagnostics.Stopwatch.StartNew();
                         while (watch.Elapsed < TimeSpan.FromSeconds(10) && (series() == null || series().Points.Count == 0))
@@ -420,6 +417,13 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             {
                 Project.Instance.IsDesignMode = true;
             }
+        }
+
+        /// <summary>The charting control that the trend area of <paramref name="control"/> draws on.</summary>
+        private static Dundas.Charting.WinControl.Chart DundasChart(Control control)
+        {
+            return (Dundas.Charting.WinControl.Chart)typeof(AnaliticalTrendUnitControl)
+                .GetProperty("Chart", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FindArea(control));
         }
 
         private static AnaliticalTrendUnitControl FindArea(Control control)
