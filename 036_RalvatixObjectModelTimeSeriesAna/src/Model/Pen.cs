@@ -106,7 +106,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         [Browsable(false)]
         public string FullName
         {
-            get { return _owner == null ? _name : _owner.Name + "." + _name; }
+            get { return _name; }
         }
 
         [Browsable(false)]

@@ -155,6 +155,14 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void PensAddedInPropertiesAndFromTheLegendGetNamesOfTheirOwn()
+        {
+            IDictionary<string, string> facts = Run("NewPenNames");
+
+            Assert.Equal("Pen,Pen1,Pen2", facts["names"]);
+        }
+
+        [Fact]
         public void PenBindingTemplatesAreValidatedAgainstTheProject()
         {
             IDictionary<string, string> facts = Run("Bindings");
@@ -570,6 +578,23 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     Fact("afterAlarmPen", string.Join(",", trend.Pens.Select(pen => pen.GetType().Name)));
                 }
             });
+        }
+
+        /// <summary>Two pens added as Properties > Add trend pen adds them (TrendPropertiesForm.AddTrendPen), then an alarm pen
+        /// from the first one's legend menu.</summary>
+        private void NewPenNames(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            Trend trend = AddChart(node).Chart.ActiveSettingsGroup.Trends[0];
+            trend.Pens.Add(new PenTrend(trend, trend.GetNewPenName(), new PenSourceInfo()));
+            trend.Pens.Add(new PenTrend(trend, trend.GetNewPenName(), new PenSourceInfo()));
+            UiThread.Run(delegate
+            {
+                using (var legend = new PenLegendControl(trend.Pens[0]))
+                    ClickMenu(legend, "_contextMenu_AddAlarmPen");
+            });
+            Fact("names", string.Join(",", trend.Pens.Select(pen => pen.Name)));
         }
 
         private void Bindings(string file)
