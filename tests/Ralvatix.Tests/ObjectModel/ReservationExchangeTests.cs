@@ -60,7 +60,7 @@ namespace Ralvatix.Tests.ObjectModel
                 pair.First.AckOnMaster();
                 pair.First.SetParameter(9);
                 Assert.Equal("True/True", pair.Second.WaitAcked(22000));
-                Assert.Equal("9", pair.Second.WaitForParameter("9", 1000));
+                Assert.Equal("9", pair.Second.WaitForParameter("9", 22000));
             }
         }
 

@@ -306,6 +306,10 @@ namespace Ralvatix.Tests.ScheduleService
                 folderNode = (ScheduleTreeNode)root.Nodes.Cast<ScheduleTreeNode>().FirstOrDefault(n => n.IsFolder);
                 Fact("folder", folderNode == null ? "none" : folderNode.Name);
 
+                // A schedule built by the editor carries the current minute (ScheduleBuilder's one-time default,
+                // which Schedule.Equals compares): the edits below are compared within one minute.
+                while (DateTime.Now.Second > 30)
+                    System.Threading.Thread.Sleep(500);
                 ViewController scheduleController = ViewController.GetViewController(daily);
                 edit = builder => builder.UnitsCountRepeatedDailyJob = 5;
                 Schedule before = daily.StoredScheduleDescriptor.Schedule;
