@@ -22,7 +22,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 		{
 			Text = Strings.TrendSourceBindingForm_Title;
 			ClientSize = new Size(1060, 620);
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			MinimizeBox = false;
 			ShowInTaskbar = false;
 

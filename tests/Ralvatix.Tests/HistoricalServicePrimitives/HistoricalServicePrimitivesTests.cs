@@ -105,11 +105,22 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
         }
 
         [Fact]
-        public void TabularTrendOnASchemeInPlayShowsTheRecordedValuesWithItsColumnsDecimalCount()
+        public void TabularTrendOnASchemeShowsInPlayTheRecordedValuesWithItsColumnsDecimalCountAndItsNullValueBeforeThemAndNothingAfterStop()
         {
             IDictionary<string, string> facts = Run("TabularTrendPlay");
 
-            Assert.Equal("12.00;11.00;10.00", facts["values"]);
+            // The oldest row (the window's start, the last row bottom up) lies a minute before the first recorded point.
+            Assert.Equal("12.00;11.00;10.00;Null", facts["values"]);
+            Assert.Equal("Null", facts["oldest"]);
+            Assert.Equal("", facts["afterStop"]);
+        }
+
+        [Fact]
+        public void PenBindingDialogOfAPenColumnOpensWhollyOnTheScreen()
+        {
+            IDictionary<string, string> facts = Run("PenBindingDialog");
+
+            Assert.Equal("True", facts["onScreen"]);
         }
     }
 
@@ -270,12 +281,43 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
                 scheme.DesignMode = false;
                 scheme.Phase = 1;
                 Fact("values", string.Join(";", trend.Rows.Cast<TableRow>().Select(row => row.Cells[1].Text).Distinct()));
+                Fact("oldest", ((TableRow)trend.Rows[trend.Rows.Count - 1]).Cells[1].Text);
+                scheme.DesignMode = true;
+                Fact("afterStop", string.Join(";", trend.Rows.Cast<TableRow>().SelectMany(row => row.Cells.Cast<TableItem>()).Select(cell => cell.Text).Distinct()));
             }
             finally
             {
                 scheme.DesignMode = true;
                 Project.Instance.IsDesignMode = true;
             }
+        }
+
+        /// <summary>A pen column's Pen binding "..." (the tabular trend's pen binding wizard), opened over the table's Columns dialog
+        /// where DevEnv shows it on a 1280x1024 screen: at the window system's next stacked place, 242,242 or beyond.</summary>
+        private void PenBindingDialog(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var trend = new TabularTrend();
+            new Mnemoscheme { Name = "Screen", OwnerObject = item }.Items.Add(trend);
+            Type wizard = typeof(TabularTrend).Assembly.GetType("Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTrend.Design.PenBindingWizard", true);
+            UiThread.Run(delegate
+            {
+                var opened = new List<System.Windows.Forms.Form>();
+                do
+                {
+                    opened.Add(new System.Windows.Forms.Form { Size = new Size(560, 420) });
+                    opened[opened.Count - 1].Show();
+                }
+                while (opened[opened.Count - 1].Left < 242 && opened.Count < 20);
+                Programs.ModalDriver.Run(() => wizard.GetMethod("ChangeAttributeAndHistorySettingsGroup").Invoke(null, new object[] { trend.Columns[1] }),
+                    Programs.ModalDriver.On("TrendSourceBindingForm", form =>
+                    {
+                        Fact("onScreen", System.Windows.Forms.Screen.FromControl(form).WorkingArea.Contains(form.Bounds));
+                        form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    }));
+                opened.ForEach(form => form.Dispose());
+            });
         }
 
         private static LocalProjectItem CreateProject(string file, out ObjectTreeNode objectNode)

@@ -202,6 +202,23 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
         protected override void OnDesignModeChanged()
         {
             m_lastRefreshTime = DateTime.MinValue;
+            if (DesignMode)
+            {
+                // Back in design mode the rows drop what Play read, as a table drops its data source's rows.
+                UndoEnabled = false;
+                foreach (TableRow row in Rows)
+                {
+                    for (int columnIndex = 0; columnIndex < row.Cells.Count && columnIndex < Columns.Count; columnIndex++)
+                    {
+                        TimeCell timeCell = row.Cells[columnIndex] as TimeCell;
+                        if (timeCell != null)
+                            timeCell.ResetValue();
+                        else if (Columns[columnIndex] is PenColumn)
+                            row.Cells[columnIndex].Text = string.Empty;
+                    }
+                }
+                UndoEnabled = true;
+            }
             base.OnDesignModeChanged();
         }
 
@@ -280,7 +297,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
 
         private string FormatValue(PenColumn column, TableItem cell, AttributeValue[] values, DateTime rowTime)
         {
-            if (values.Length == 0)
+            // A row before the first recorded point has no value (the read holds the point before the
+            // window when there is one).
+            if (values.Length == 0 || rowTime.Ticks < values[0].LastChangingTime)
                 return m_style.NullValue;
 
             AttributeValue value = TrendUtilites.FindNearestPoint(rowTime, values);
