@@ -986,6 +986,13 @@ namespace Ralvatix.GraphicEngine
 			return base.HaveScripts() || (primitive != null && (primitive.Reactions.Count > 0 || primitive.Transformations.Count > 0));
 		}
 
+		/// <summary>A primitive follows every value it is bound to, whether its argument starts a script or not (047's drag and drop
+		/// leaves it unticked, 014's reaction rule clears it).</summary>
+		public override bool IsStartScript(Ralvatix.Tools.Binding.BoundValue value)
+		{
+			return true;
+		}
+
 		/// <summary>A bound value changes on its tag's thread: the change goes to the host's thread with BeginInvoke, as 016's
 		/// slider moves its element, since the animations touch the host's control (a windowless host runs them at once).</summary>
 		protected override string QueryScriptCodeBegin()

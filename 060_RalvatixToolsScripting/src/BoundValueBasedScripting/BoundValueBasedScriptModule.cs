@@ -5,15 +5,16 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 	using System.Runtime.Serialization;
 	using System.Security.Permissions;
 	using System.Text;
+	using Ralvatix.Tools.Binding;
 	using Ralvatix.Tools.CustomSerialize;
 	using Ralvatix.Tools.Scripting.Arguments;
 	using Ralvatix.Tools.Scripting.EventsBasedScripting;
 	using Ralvatix.Tools.Utilities;
 
 	/// <summary>
-	/// Script module whose user code runs each time the value bound to one of its arguments
-	/// changes (the sender is that argument's bound value); the handlers of its event sources run
-	/// as their events are raised.
+	/// Script module whose user code runs each time the value bound to one of its arguments that
+	/// starts the script changes (the sender is that argument's bound value); the handlers of its
+	/// event sources run as their events are raised.
 	/// </summary>
 	[Serializable()]
 	public class BoundValueBasedScriptModule : EventsBasedScriptModule {
@@ -62,6 +63,19 @@ namespace Ralvatix.Tools.Scripting.BoundValueBasedScripting {
 				m_userCode = value;
 				IsDirty = true;
 			}
+		}
+
+		/// <summary>
+		/// Whether a change of the value runs the user code: not when it is bound to an argument whose "Starts script" is
+		/// unticked (the script's output); a call without a value (the first run, a macro's Run) runs it.
+		/// </summary>
+		public virtual bool IsStartScript(BoundValue value) {
+			foreach (Argument argument in ((ArgumentEngine)ArgumentEngine).Arguments) {
+				if (value != null && argument.BoundValue == value && !argument.IsStartScript) {
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>

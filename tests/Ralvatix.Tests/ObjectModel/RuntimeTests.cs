@@ -145,6 +145,15 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("stopped", facts["backInDesign"]);
         }
 
+        // Issue 138: a script writing an argument whose "Starts script" is unticked ran itself again, without end.
+        [Fact]
+        public void ObjectScriptRunsOnEachChangeOfItsStartingArgumentAndNotOnItsOwnWriteOfAnUntickedOne()
+        {
+            IDictionary<string, string> facts = Run("ObjectScriptArguments");
+
+            Assert.Equal("runs=2 H=2", facts["runs"]);
+        }
+
         [Fact]
         public void ObjectScriptExportsTheEventsFromItsConstructorWhenRuntimeStarts()
         {
@@ -514,6 +523,31 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("runtime", AppDomain.CurrentDomain.GetData("scriptState"));
             Project.Instance.IsDesignMode = true;
             Fact("backInDesign", AppDomain.CurrentDomain.GetData("scriptState"));
+        }
+
+        /// <summary>An object's script with two arguments bound to its tag's attributes: Value starts it, H (unticked) it writes;
+        /// at most five runs, so that a script run again by its own write ends.</summary>
+        private void ObjectScriptArguments(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            var script = (Ralvatix.ObjectModel.ScriptManaging.ScriptDescriptor)WizardBase.GetWizards(NewScriptDescriptorWizard.WizardCategory)
+                .OfType<NewScriptDescriptorWizard>().Single().AddItem("S1", node.StoredObject);
+            foreach (string attribute in new[] { "Value", "H" })
+                script.ScriptModule.ArgumentEngine.Arguments.Add(new ArgumentBuilder(attribute, AttributeValue.TypeCode.Single)
+                {
+                    ObjectBinder = new AttributeBinder(AttributeDescriptorLocator.Load(node.StoredObject.TagDescriptors["T1"], attribute, node, PathType.Absolute), new ExchangeStrategy()),
+                    IsStartScript = attribute == "Value"
+                }.ToArgument());
+            ((Ralvatix.Tools.Scripting.BoundValueBasedScripting.BoundValueBasedScriptModule)script.ScriptModule).UserCode =
+                "int runs = (int)(AppDomain.CurrentDomain.GetData(\"runs\") ?? 0) + 1; AppDomain.CurrentDomain.SetData(\"runs\", runs); if (runs < 5) H = H + 1;";
+            Project.Instance.IsDesignMode = false;
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(60f));
+            for (int i = 0; i < 50 && (int)(AppDomain.CurrentDomain.GetData("runs") ?? 0) < 2; i++) Thread.Sleep(100);
+            Thread.Sleep(500);
+            Fact("runs", "runs=" + AppDomain.CurrentDomain.GetData("runs") + " H=" + node.DataAccess.GetValue("T1", "H").AsSingle);
+            Project.Instance.IsDesignMode = true;
         }
 
         /// <summary>An object's script exports the events from its start (Constructor) section: the events store is open before the scripts run.</summary>

@@ -353,7 +353,7 @@ namespace Ralvatix.Tests.Scripting
             TestHost.Start();
             var binder = new MemoryBinder();
             var engine = new ArgumentEngineWithBoundValues();
-            engine.Arguments.Add(new ArgumentBuilder("Level", AttributeValue.TypeCode.Double) { ObjectBinder = binder }.ToArgument());
+            engine.Arguments.Add(new ArgumentBuilder("Level", AttributeValue.TypeCode.Double) { ObjectBinder = binder, IsStartScript = true }.ToArgument());
             var client = new TestScriptClient();
             var module = new BoundValueBasedScriptModule(engine) { Client = client, UserCode = "AppDomain.CurrentDomain.SetData(\"ScriptingTests.Bound\", Level * 2);" };
             client.ScriptModule = module;
