@@ -9,7 +9,7 @@ namespace Ralvatix.Tools.CustomSerialize
     /// Binary serializer of <see cref="ICustomSerializable"/> objects. Each object is stored with
     /// the id it was registered under in <see cref="ObjectFactory"/>, which creates it again when
     /// read; an object of a type that is not registered is stored with its type and filled through
-    /// <see cref="ICustomSerializable.Deserialize"/>.
+    /// <see cref="CustomSerializerHelper.ReadObject"/> (Deserialize, then OnDeserialization where it has one).
     /// </summary>
     public class CustomSerializer : ICustomFormatter, ICustomSerializer, ICustomDeserializer
     {
@@ -181,7 +181,7 @@ namespace Ralvatix.Tools.CustomSerialize
                     return (T)ObjectFactory.Create(ReadString(), this);
                 default:
                     var value = (ICustomSerializable)Activator.CreateInstance(ReadType(), true);
-                    value.Deserialize(this);
+                    CustomSerializerHelper.ReadObject(this, value);
                     return (T)value;
             }
         }

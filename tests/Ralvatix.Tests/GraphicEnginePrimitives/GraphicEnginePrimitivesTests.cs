@@ -436,6 +436,22 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             table.DesignMode = true;
         }
 
+        // A table read back through the custom serializer, as a saved scheme's table is, keeps each row's cells in its
+        // item list: a column's decimal count set afterwards reaches the cells of every row.
+        [Fact]
+        public void ReloadedTablesColumnDecimalCountReachesTheCellsOfEveryRow()
+        {
+            StartPlugIn();
+            var stream = new MemoryStream();
+            new CustomSerializer().Serialize(stream, new Ralvatix.GraphicEngine.Primitives.PrimitiveTable.Table());
+            stream.Position = 0;
+            var table = new CustomSerializer().Deserialize<Ralvatix.GraphicEngine.Primitives.PrimitiveTable.Table>(stream);
+
+            ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)table.Columns[1]).DecimalNumericCount = 2;
+            Assert.Equal(new[] { 2, 2 }, table.Rows.Cast<Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableRow>()
+                .Select(row => ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)row.Cells[1]).DecimalNumericCount));
+        }
+
         // Jobs 2 and 3: in the designer a shape's property change is one undo step, and the shell's Undo command
         // restores it; an inserted vertex is undone the same way.
         [Fact]
