@@ -163,6 +163,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void PensAddedFromBindingInPropertiesAskOnCloseAndAreKept()
+        {
+            IDictionary<string, string> facts = Run("PensFromBinding");
+
+            Assert.Equal("True", facts["asked"]);
+            Assert.Equal("Item1.Obj1.T.Value[G]", facts["pens"]);
+        }
+
+        [Fact]
         public void PenBindingTemplatesAreValidatedAgainstTheProject()
         {
             IDictionary<string, string> facts = Run("Bindings");
@@ -597,19 +606,80 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Fact("names", string.Join(",", trend.Pens.Select(pen => pen.Name)));
         }
 
-        private void Bindings(string file)
+        /// <summary>The chart's binding group B1 with the template "Good" of T.Value in the history group G.</summary>
+        private static BindingGroup AddBindingGroup(IChartPresentation chart, ObjectTreeNode node)
         {
-            LocalProjectItem item;
-            ObjectTreeNode node = CreateProject(file, out item);
-            IChartPresentation chart = AddChart(node);
             ITaggedObject taggedObject = ((ITaggedObjectTreeNode)node).StoredObject;
             var locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", node, PathType.Absolute);
             var group = new BindingGroup("B1");
             chart.Chart.BindingGroups.Add(group);
             group.BindingForPens.Add(new BindingForPen(group, new PenSourceInfo(new BindingToAttribute(locator, "G"))) { Name = "Good" });
+            return group;
+        }
+
+        private void Bindings(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            BindingGroup group = AddBindingGroup(AddChart(node), node);
             group.BindingForPens.Add(new BindingForPen(group, new PenSourceInfo()) { Name = "Unbound" });
             Fact("valid", string.Join(",", group.BindingForPens.Select(binding => binding.IsValid)));
             Fact("names", string.Join(",", group.BindingForPens.Select(binding => binding.Name)));
+        }
+
+        /// <summary>The chart's Properties (TrendPropertiesService, as the chart's menu opens them) at design time with undo on:
+        /// Add pens from binding, the template "Good" ticked and OK, then Close, answered Yes if asked.</summary>
+        private void PensFromBinding(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            BindingForPen binding = AddBindingGroup(chart, node).BindingForPens[0];
+            UndoPolicy.Provider = new EditorUndo(Guid.NewGuid());
+            Trend trend = chart.Chart.ActiveSettingsGroup.Trends[0];
+            bool asked = false, added = false, closed = false;
+            System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.Visible).ToArray())
+                        {
+                            if (form.GetType().Name == "MessageBoxForm")
+                            {
+                                asked = true;
+                                form.DialogResult = DialogResult.Yes;
+                            }
+                            else if (form is AddPensFromBindingForm)
+                            {
+                                var tree = (PenBindingsTreeView)typeof(AddPensFromBindingForm).GetField("_penBindingsTreeView", any).GetValue(form);
+                                TreeNode bindingNode = tree.IsInProgress ? null : tree.GetNode(binding);
+                                if (bindingNode == null)
+                                    continue;
+                                tree.CheckNode(bindingNode, true);
+                                form.DialogResult = DialogResult.OK;
+                            }
+                            else if (form is TrendPropertiesForm && !added)
+                            {
+                                added = true;
+                                var button = (ToolStripButton)typeof(TrendPropertiesForm).GetField("_toolStripButton_addPenTrendBind", any).GetValue(form);
+                                form.BeginInvoke((Action)button.PerformClick);
+                            }
+                            else if (form is TrendPropertiesForm && trend.Pens.Count > 0 && !closed)
+                            {
+                                closed = true;
+                                form.BeginInvoke((Action)form.Close);
+                            }
+                        }
+                    };
+                    timer.Start();
+                    new TrendPropertiesService().ShowSettings(trend);
+                }
+            });
+            Fact("asked", asked);
+            Fact("pens", string.Join(",", trend.Pens.Select(pen => pen.Name)));
         }
 
         private void UpdateScript(string file)

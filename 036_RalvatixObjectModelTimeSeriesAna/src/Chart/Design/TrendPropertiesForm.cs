@@ -650,7 +650,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 			{
 				return;
 			}
+			int count = trend.Pens.Count;
 			AddPensFromBindingForm.AddPensFromBinding(this._chart.BindingGroups, trend);
+			this._isDirty |= trend.Pens.Count != count;
 			this.UpdateBranch(trend);
 		}
 
