@@ -379,7 +379,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             }
             
             SaveBindingGroups();
-            Bindings.IsDirty = false;
+            Bindings.SetDirtyRecursive(false);
 
             if(chart.IsDirty)
             {

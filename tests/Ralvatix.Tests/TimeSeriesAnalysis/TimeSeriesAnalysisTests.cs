@@ -172,6 +172,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void SaveAllWithTheChartOpenLeavesItsNewBindingGroupSavedAndClean()
+        {
+            IDictionary<string, string> facts = Run("SaveAllBindingGroup");
+
+            Assert.Equal("True,False,False", facts["dirty"]);
+            Assert.Equal("B1", facts["reopened"]);
+        }
+
+        [Fact]
         public void PenBindingTemplatesAreValidatedAgainstTheProject()
         {
             IDictionary<string, string> facts = Run("Bindings");
@@ -680,6 +689,39 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             });
             Fact("asked", asked);
             Fact("pens", string.Join(",", trend.Pens.Select(pen => pen.Name)));
+        }
+
+        private static IChartPresentation OpenChart(string file, Guid item, out ObjectTreeNode node)
+        {
+            Project.Open(file);
+            node = Project.Instance.ProjectItems[item].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
+            return (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C1"];
+        }
+
+        /// <summary>A saved chart opened again, a binding group added, then Save all: the chart's editor saved (as
+        /// EditorManager.SaveEditors does) and the project saved; the Binding window asks on close while the groups are dirty.</summary>
+        private void SaveAllBindingGroup(string file)
+        {
+            LocalProjectItem item;
+            AddChart(CreateProject(file, out item));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            ObjectTreeNode node;
+            IChartPresentation chart = OpenChart(file, item.Id, out node);
+            AddBindingGroup(chart, node);
+            bool before = Project.Instance.IsDirty;
+            UiThread.Run(delegate
+            {
+                using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                {
+                    control.OpenPresentation(chart);
+                    control.Save();
+                }
+            });
+            Project.Instance.Save();
+            Fact("dirty", before + "," + Project.Instance.IsDirty + "," + chart.Chart.BindingGroups.IsDirty);
+            Project.Instance.Dispose();
+            Fact("reopened", string.Join(",", OpenChart(file, item.Id, out node).Chart.BindingGroups.Select(group => group.Name)));
         }
 
         private void UpdateScript(string file)
