@@ -116,6 +116,17 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			bool isFileName = name.EndsWith(FileExtension, StringComparison.OrdinalIgnoreCase);
 			m_name = isFileName ? Path.GetFileNameWithoutExtension(PathMacroses.ProcessPathMacroses(name)) : name;
 			m_fileName = isFileName ? name : name + FileExtension;
+			// A new item is on disk only once saved, so the wizards' file check misses an unsaved item of the
+			// same name: the new one takes a name unique in the project, in its file and in a folder named after it.
+			string unique = Project.Instance == null ? m_name : Project.Instance.ProjectItems.ToArray().Select(item => item.Name).ToArray().CreateUniqueName(m_name);
+			if (unique != m_name)
+			{
+				string folder = m_fileName.Substring(0, m_fileName.Length - m_name.Length - FileExtension.Length), parent = folder.TrimEnd('/', '\\');
+				if (Path.GetFileName(parent) == m_name)
+					folder = parent.Substring(0, parent.Length - m_name.Length) + unique + folder.Substring(parent.Length);
+				m_fileName = folder + unique + FileExtension;
+				m_name = unique;
+			}
 			m_projectItemType = projectItemType;
 			m_projectItemInternalVersion = TypeUtilities.GetMajorMinorVersion(Assembly.GetExecutingAssembly());
 			if (projectItemType == ProjectItemType.Library)

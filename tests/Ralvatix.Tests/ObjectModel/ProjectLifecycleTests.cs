@@ -7,7 +7,9 @@ using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ConnectionManaging;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Server;
+using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.ViewControllers;
 using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
@@ -124,6 +126,14 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("True", facts["rightPassword"]);
             Assert.Equal("False", facts["readOnlyWhenUnlocked"]);
             Assert.Equal("True", facts["readOnlyAfterReopen"]);
+        }
+
+        [Fact]
+        public void SecondLibraryOfTheSameNameTakesItsOwnNameAndFile_BothKeepTheirTagTypesOverReopen()
+        {
+            IDictionary<string, string> facts = Run("TwoLibrariesOfOneName");
+
+            Assert.Equal("Library:Level,Library1:Flow", facts["reopenedLibraries"]);
         }
     }
 
@@ -295,6 +305,30 @@ namespace Ralvatix.Tests.ObjectModel
 
             Project.Open(file);
             Fact("readOnlyAfterReopen", Project.Instance.ProjectItems[itemId].IsReadOnly);
+        }
+
+        private void TwoLibrariesOfOneName(string file)
+        {
+            Project.Create(file);
+            // The new-item dialog hands the library wizard the same file for the default name while the first is unsaved.
+            string itemFile = Path.Combine(Path.GetDirectoryName(file), "Library", "Library.kritem");
+            foreach (string type in new[] { "Level", "Flow" })
+            {
+                new NewLibraryProjectItemWizard().Activate(file, itemFile, false);
+                var library = (LocalProjectItem)Project.Instance.ProjectItems.Last();
+                library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(new TagDescriptorTypeTreeNode(type, new TagDescriptorType()));
+            }
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            try
+            {
+                Project.Open(file);
+            }
+            catch (CompoundException)
+            {
+            }
+            Fact("reopenedLibraries", string.Join(",", Project.Instance.ProjectItems.OfType<LocalProjectItem>().Select(library => library.Name + ":"
+                + string.Join("|", library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().Select(type => type.Name)))));
         }
     }
 
