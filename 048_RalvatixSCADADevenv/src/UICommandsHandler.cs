@@ -138,7 +138,7 @@ namespace Ralvatix.SCADA.Devenv
 
 		public void OnCreateLibraryProjectItem(Command command)
 		{
-			ShowAddNewProjectForm(true, null);
+			ShowAddNewProjectForm(true, Ralvatix.ObjectModel.Wizards.NewLibraryProjectItemWizard.NewLibraryProjectItemWizardCategory);
 		}
 
 		public void OnOpenFile(Command command)

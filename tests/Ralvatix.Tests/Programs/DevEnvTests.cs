@@ -140,6 +140,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void LibraryProjectCommandOpensTheDialogOnTheLibraryTemplate_OkAddsALibrary()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.NewLibraryProjectItem(folder)));
+
+            Assert.Equal("selected=Project items/Library items=Library:Library", Describe(facts, "selected", "items"));
+        }
+
+        [Fact]
         public void CloseWithTheProjectTreeShowingAsksToSaveAndReturns()
         {
             IDictionary<string, string> facts = null;
@@ -559,6 +568,23 @@ namespace Ralvatix.Tests.Programs
                     "Obj1", Ralvatix.ObjectModel.TaggedObject.Create());
                 Shell.Instance.InvokeCommand(UICommandsRegistrator.FileSaveAllCommandId);
                 Fact("saved", File.Exists(item.FileName) && !Project.Instance.IsDirty);
+            });
+        }
+
+        /// <summary>File / Library project over the open project: the template the dialog opens on, then OK.</summary>
+        public string[] NewLibraryProjectItem(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCreateLibraryProjectItemCommandId),
+                    ModalDriver.On("AddNewProjectForm", dialog =>
+                    {
+                        Fact("selected", ModalDriver.Field<Ralvatix.Tools.UIBlocks.NewObjectControl>(dialog, "m_newObjectControl").SelectedNewObject.Path);
+                        ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                    }));
+                Fact("items", string.Join(",", Project.Instance.ProjectItems.Select(item => item.Name + ":" + item.ProjectItemType)));
+                Project.Instance.Save();
             });
         }
 
