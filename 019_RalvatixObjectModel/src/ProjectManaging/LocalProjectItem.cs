@@ -259,12 +259,36 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				Constraints.CheckNotIsReadOnly(IsReadOnly);
 				if (m_name == value)
 					return;
+				OnNameChanging(value);
 				m_name = value;
 				m_isDirty = true;
 				PropertyChangedEventHandler handler = NameChanged;
 				if (handler != null)
 					handler(this, new PropertyChangedEventArgs("Name"));
 			}
+		}
+
+		/// <summary>
+		/// The item's file takes the new name, as the project's own file does, and the project file then names it.
+		/// </summary>
+		private void OnNameChanging(string name)
+		{
+			string source = m_fullFileName ?? GetFullFileName();
+			string target = Path.Combine(Path.GetDirectoryName(source), name + FileExtension);
+			bool isSaved = File.Exists(source);
+			try
+			{
+				if (isSaved)
+					File.Move(source, target);
+			}
+			catch (IOException ex)
+			{
+				throw new InvalidOperationException(Strings.Cannot_rename_file, ex);
+			}
+			m_fileName = m_fileName.Substring(0, m_fileName.Length - Path.GetFileName(source).Length) + name + FileExtension;
+			m_fullFileName = m_fullFileName == null ? null : target;
+			if (isSaved)
+				Project.Instance.OnProjectItemFileNameChanged();
 		}
 
 		[LCategory("General")]

@@ -135,6 +135,14 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("Library:Level,Library1:Flow", facts["reopenedLibraries"]);
         }
+
+        [Fact]
+        public void RenamedItemTakesItsFileAlong_ANewItemOfTheOldNameKeepsItsOwn()
+        {
+            IDictionary<string, string> facts = Run("RenameItem");
+
+            Assert.Equal("Plant:True,Item1:False", facts["reopenedItems"]);
+        }
     }
 
     public class ObjectModelHostRunner : HostRunner
@@ -305,6 +313,28 @@ namespace Ralvatix.Tests.ObjectModel
 
             Project.Open(file);
             Fact("readOnlyAfterReopen", Project.Instance.ProjectItems[itemId].IsReadOnly);
+        }
+
+        private void RenameItem(string file)
+        {
+            ObjectTreeNode objectNode;
+            LocalProjectItem item = CreateProjectWithItem(file, out objectNode);
+            Guid objectId = objectNode.Id;
+            Project.Instance.Save();
+            // The explorer's rename of a saved item; then a new item of the old name.
+            ViewController.GetViewController(item).Name = "Plant";
+            Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            try
+            {
+                Project.Open(file);
+            }
+            catch (CompoundException)
+            {
+            }
+            Fact("reopenedItems", string.Join(",", Project.Instance.ProjectItems.OfType<LocalProjectItem>().Select(reopened => reopened.Name + ":"
+                + reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap.Contains(objectId))));
         }
 
         private void TwoLibrariesOfOneName(string file)
