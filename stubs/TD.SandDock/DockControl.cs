@@ -324,6 +324,8 @@ namespace TD.SandDock
 					m_floatingForm.Dispose();
 					m_floatingForm = null;
 				}
+				// The hosted control is the shell's to dispose (WindowInfo.DoNotDisposeControl), not the window's.
+				Controls.Clear();
 				Dispose();
 			}
 		}
@@ -379,8 +381,9 @@ namespace TD.SandDock
 			{
 				if (e.CloseReason == CloseReason.UserClosing && Controls.Contains(m_owner))
 				{
+					// Closed once the close is handled: Mono's title bar repaints the form after its close button's click.
 					e.Cancel = true;
-					m_owner.Close();
+					BeginInvoke(new MethodInvoker(m_owner.Close));
 				}
 				base.OnFormClosing(e);
 			}

@@ -77,6 +77,17 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("shown=True hidden=True again=True", DevEnvTests.Describe(facts, "shown", "hidden", "again"));
         }
 
+        // The floating Debugging window closed by its title bar's x: the docking stand-in disposed its form within that click, which Mono's title bar
+        // then repainted (ObjectDisposedException), and disposed the hosted control that DebugView keeps for the next View / Debug window.
+        [Fact]
+        public void DebugWindowClosedByItsTitleBarsCloseButtonComesBackFromTheViewMenu()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.ReopenDebugWindow(folder)));
+
+            Assert.Equal("hidden=True again=True", DevEnvTests.Describe(facts, "hidden", "again"));
+        }
+
         [Fact]
         public void FindObjectsDoubleClickOnAFoundObjectSelectsItInTheProjectTree()
         {
@@ -286,6 +297,27 @@ namespace Ralvatix.Tests.Programs
                 Fact("hidden", !properties.Displayed);
                 Invoke(UICommandsRegistrator.ViewPROPERTYCommandId);
                 Fact("again", properties.Displayed && window.IsOpen);
+            });
+        }
+
+        /// <summary>View / Debug window floats the Debugging window; a click on its title bar's x as Mono's title bar takes it; View / Debug window again.</summary>
+        public string[] ReopenDebugWindow(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var control = ModalDriver.Field<Control>(Ralvatix.SCADA.Core.Views.DebugView.Instance, "m_debugControl");
+                Invoke(UICommandsRegistrator.ViewCreateDebugWindowCommandId);
+                Form form = control.FindForm();
+                // The x stands 13 px left of the form's right edge and 11 px below its top, in screen coordinates.
+                var lParam = (IntPtr)(((form.Top + 11) << 16) | (form.Right - 13));
+                var wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                foreach (int msg in new[] { 0xA1, 0xA2 }) // WM_NCLBUTTONDOWN, WM_NCLBUTTONUP
+                    wndProc.Invoke(form, new object[] { Message.Create(form.Handle, msg, (IntPtr)20, lParam) });
+                Application.DoEvents();
+                Fact("hidden", !form.Visible && !control.IsDisposed);
+                Invoke(UICommandsRegistrator.ViewCreateDebugWindowCommandId);
+                Fact("again", control.FindForm() != null && control.FindForm().Visible);
             });
         }
 
