@@ -54,6 +54,7 @@ namespace Ralvatix.Tests.ObjectModel
             using (var pair = new ReservationPair<AckParameterExchangeRunner>(folder))
             {
                 Assert.Equal("Master/Slave", pair.FirstStatus + "/" + pair.SecondStatus);
+                Assert.Equal("0", pair.Second.OpenScheme());
                 Assert.Equal("True/False", pair.Second.Alarm(85f));
                 Assert.Equal("True/False", pair.First.Alarm(85f));
 
@@ -210,6 +211,12 @@ namespace Ralvatix.Tests.ObjectModel
             scheme.Save();
         }
 
+        /// <summary>
+        /// The scheme as the window that shows it holds it: the presentation keeps a loaded scheme only weakly, and
+        /// one loaded again after a collection starts its parameters at their defaults.
+        /// </summary>
+        private static Ralvatix.GraphicEngine.Mnemoscheme s_shown;
+
         private static IRuntimeParameter Count
         {
             get
@@ -217,6 +224,13 @@ namespace Ralvatix.Tests.ObjectModel
                 IPresentation scheme = Tank.PeekObject().Presentations["S1"];
                 return scheme.GetRuntimeProvider().GetRuntimeParameters().Cast<IRuntimeParameter>().First(p => p.Name == "Count");
             }
+        }
+
+        /// <summary>An operator opens the scheme (the runtime's window shows the presentation's own scheme); gives "Count".</summary>
+        public string OpenScheme()
+        {
+            s_shown = ((MnemoSchemePresentation)Tank.PeekObject().Presentations["S1"]).Mnemoscheme;
+            return Convert.ToString(Count.Value.ResultValue.Value);
         }
 
         /// <summary>An operator sets the scheme's parameter (as its runtime parameters panel does).</summary>
@@ -227,7 +241,8 @@ namespace Ralvatix.Tests.ObjectModel
 
         public string WaitForParameter(string expected, int milliseconds)
         {
-            return Wait(() => Convert.ToString(Count.Value.ResultValue.Value), expected, milliseconds);
+            // A collection may come at any time in a long run: the value must stay with the scheme that is shown.
+            return Wait(() => { GC.Collect(); return Convert.ToString(Count.Value.ResultValue.Value); }, expected, milliseconds);
         }
     }
 }
