@@ -324,6 +324,14 @@ namespace Ralvatix.Tests.ObjectModel
             // The explorer's rename of a saved item; then a new item of the old name.
             ViewController.GetViewController(item).Name = "Plant";
             Project.Instance.ProjectItems.Add(LocalProjectItem.Create("Item1", ProjectItemType.Normal));
+            SaveAndReopen(file);
+            Fact("reopenedItems", string.Join(",", Project.Instance.ProjectItems.OfType<LocalProjectItem>().Select(reopened => reopened.Name + ":"
+                + reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap.Contains(objectId))));
+        }
+
+        // Saves and opens the project again; an item that fails to load is left out (the project's load errors).
+        private static void SaveAndReopen(string file)
+        {
             Project.Instance.Save();
             Project.Instance.Dispose();
             try
@@ -333,8 +341,6 @@ namespace Ralvatix.Tests.ObjectModel
             catch (CompoundException)
             {
             }
-            Fact("reopenedItems", string.Join(",", Project.Instance.ProjectItems.OfType<LocalProjectItem>().Select(reopened => reopened.Name + ":"
-                + reopened.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).NodeMap.Contains(objectId))));
         }
 
         private void TwoLibrariesOfOneName(string file)
@@ -348,15 +354,7 @@ namespace Ralvatix.Tests.ObjectModel
                 var library = (LocalProjectItem)Project.Instance.ProjectItems.Last();
                 library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Add(new TagDescriptorTypeTreeNode(type, new TagDescriptorType()));
             }
-            Project.Instance.Save();
-            Project.Instance.Dispose();
-            try
-            {
-                Project.Open(file);
-            }
-            catch (CompoundException)
-            {
-            }
+            SaveAndReopen(file);
             Fact("reopenedLibraries", string.Join(",", Project.Instance.ProjectItems.OfType<LocalProjectItem>().Select(library => library.Name + ":"
                 + string.Join("|", library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId).RootNode.Nodes.Cast<ObjectTreeNode>().Select(type => type.Name)))));
         }
