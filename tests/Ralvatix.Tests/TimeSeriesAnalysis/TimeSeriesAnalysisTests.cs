@@ -527,9 +527,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Project.Instance.Save();
             Project.Instance.Dispose();
 
-            Project.Open(file);
-            ObjectTreeNode reopened = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
-            Fact("loaded", limit((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)reopened).StoredObject).Presentations["C1"]));
+            Fact("loaded", limit(OpenChart(file, item.Id, out node)));
         }
 
         private void Remote(string file)
@@ -744,9 +742,8 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             {
                 Project.Instance.Save();
                 Project.Instance.Dispose();
-                Project.Open(file);
-                ObjectTreeNode reopened = Project.Instance.ProjectItems[item.Id].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
-                return (PenTrend)((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)reopened).StoredObject).Presentations["C1"]).Chart.ActiveSettingsGroup.Trends[0].Pens[0];
+                ObjectTreeNode reopened;
+                return (PenTrend)OpenChart(file, item.Id, out reopened).Chart.ActiveSettingsGroup.Trends[0].Pens[0];
             };
             PenTrend loaded = reopen();
             updateScript(loaded).Expression = "int x = 1;";
