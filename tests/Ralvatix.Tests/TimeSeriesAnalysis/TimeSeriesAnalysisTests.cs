@@ -35,7 +35,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
     /// history service (025) beside it, on a project made through Project.Create(); each test in an AppDomain of its own.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
-    public class TimeSeriesAnalysisTests : IDisposable
+    public partial class TimeSeriesAnalysisTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "tsa-" + Guid.NewGuid().ToString("N"));
 
@@ -210,7 +210,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
     }
 
-    public class TimeSeriesAnalysisHostRunner : HostRunner
+    public partial class TimeSeriesAnalysisHostRunner : HostRunner
     {
         private class EditorUndo : IUndoPolicyProvider
         {

@@ -377,9 +377,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 		}
 
 		/// <summary>
-		/// Every mouse move disposes the hover editor and, over an item, creates a new
-		/// PenLegendControl exactly on top of it. Example: in a row with PenLegendLength 150,
-		/// scrolled 100 px, X=220 maps to content X 320, which is index 2.
+		/// A mouse move over an item puts a PenLegendControl exactly on top of it, replacing the
+		/// hover editor of another item; the editor of the item still under the pointer stays.
+		/// Example: in a row with PenLegendLength 150, scrolled 100 px, X=220 maps to content X
+		/// 320, which is index 2.
 		/// </summary>
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
@@ -405,11 +406,18 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 					? new Rectangle(index * _trend.PenLegendLength, 0, _trend.PenLegendLength, DEFAULT_HEIGHT)
 					: new Rectangle(0, index * DEFAULT_HEIGHT, _trend.PenLegendLength, DEFAULT_HEIGHT);
 
-				ClearPenLegendEditor();
 				var pens = _trend.GetLoadablePens().ToArray();
+				var overPen = penBounds.Contains(point) && index < pens.Length;
+				// Under X11 a new editor under the pointer brings another move at the same point.
+				if (overPen && _legendEditor != null && _legendEditor.Pen == pens[index])
+				{
+					return;
+				}
+
+				ClearPenLegendEditor();
 
 				// Past the last loadable pen no editor is created.
-				if (penBounds.Contains(point) && index < pens.Length)
+				if (overPen)
 				{
 					var pen = pens[index];
 					_legendEditor = new PenLegendControl(pen)
