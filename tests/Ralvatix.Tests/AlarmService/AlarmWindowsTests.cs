@@ -158,6 +158,16 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("Changed", facts["header"]);
             Assert.Equal(facts["picked"], facts["changed"]);
         }
+
+        /// <summary>Columns picked in the editor as Message, then Active: the active alarms window, closed and opened again, shows them in that order.</summary>
+        [Fact]
+        public void ColumnsArrangedInTheEditorKeepTheirOrderWhenTheWindowOpensAgain()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "ColumnsOrder"));
+
+            Assert.Equal("m_colStateImage,Message,Active", facts["arranged"]);
+            Assert.Equal(facts["arranged"], facts["reopened"]);
+        }
     }
 
     public class AlarmWindowsRunner : AlarmServiceHostRunner
@@ -349,6 +359,49 @@ namespace Ralvatix.Tests.AlarmService
                     DataGridViewColumn changed = ModalDriver.Field<DataGridView>(window, "m_dgvActiveAlarms").Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.HeaderText == "Changed");
                     Fact("header", changed == null ? "none" : changed.HeaderText);
                     Fact("changed", changed == null ? "none" : Ralvatix.Tools.Utilities.TypeUtilities.GetEnumValueDisplayName(Enum.Parse(typeof(Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmColumnType), changed.Name), typeof(Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmColumnType)));
+                }
+            });
+        }
+
+        private static string ShownColumns(Form form)
+        {
+            var window = ModalDriver.Find(form, "ActiveAlarmConditionsWindow");
+            return string.Join(",", ModalDriver.Field<DataGridView>(window, "m_dgvActiveAlarms").Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).Select(c => c.Name));
+        }
+
+        private void ColumnsOrder(string folder, string file)
+        {
+            CreateProject(file);
+            UiThread.Run(delegate
+            {
+                using (var form = new Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmsForm())
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var window = ModalDriver.Find(form, "ActiveAlarmConditionsWindow");
+                    ModalDriver.Run(() => window.GetType().GetMethod("OnToolButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { window, EventArgs.Empty }),
+                        ModalDriver.On("AlarmsWindowColumnEditor", dialog =>
+                        {
+                            ModalDriver.Field<Button>(dialog, "m_btnUnSelectAll").PerformClick();
+                            ListBox available = ModalDriver.Field<ListBox>(dialog, "m_listColumns");
+                            foreach (string name in new[] { "Message", "Active" })
+                            {
+                                available.ClearSelected();
+                                available.SelectedItem = available.Items.Cast<object>().First(item => item.ToString() == name);
+                                ModalDriver.Field<Button>(dialog, "m_btnSelect").PerformClick();
+                            }
+                            ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                        }));
+                    Fact("arranged", ShownColumns(form));
+                    // Closing the window saves its columns; the next window reads them back.
+                    form.Close();
+                }
+                using (var form = new Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design.ActiveAlarmsForm())
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Fact("reopened", ShownColumns(form));
+                    form.Close();
                 }
             });
         }

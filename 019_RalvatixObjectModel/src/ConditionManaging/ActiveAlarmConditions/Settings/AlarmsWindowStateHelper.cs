@@ -106,7 +106,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Settings
 					}
 				}
 			}
-			// Added in one call so the saved display indexes are applied together.
+			// Added in one call, in their saved on-screen order: Mono's grid numbers the display
+			// indexes of added columns in turn, in the order they come.
+			cols.Sort((left, right) => left.DisplayIndex.CompareTo(right.DisplayIndex));
 			gridView.Columns.AddRange(cols.ToArray());
 			return true;
 		}
