@@ -51,6 +51,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         {
             _id = Guid.NewGuid();
             this.Chart = new Model.AnalyticChart(){Owner = this};
+            _bindingGroups = new List<BindingGroup>();
+            Chart.ResetBingingGroupsChanges();
         }
 
         /// <summary>
@@ -187,6 +189,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 if(_bindingGroups != null && _bindingGroups.Count > 0)
                 {
                     SaveBindingGroups();
+                    Bindings.SetDirtyRecursive(false);
                 }
             }
         }
@@ -196,15 +199,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             AnaliticalChartPresentation presentation = (AnaliticalChartPresentation) base.CloneWithContext(context);
 
             presentation._id = Guid.NewGuid();
+            presentation._bindingsCollectionId = Guid.NewGuid();
             presentation.PropertyChanged = null;
 
             presentation._chart = (Model.AnalyticChart)Chart.Clone();
             presentation._chart.Owner = presentation;
+            presentation._chart.ResetBingingGroupsChanges();
 
-            if(_bindingGroups != null)
-            {
-                presentation._bindingGroups = new List<BindingGroup>(_bindingGroups);
-            }
+            presentation._bindingGroups = BindingGroups.ConvertAll(group => (BindingGroup)group.Clone());
+            presentation._bindingGroups.ForEach(group => group.Owner = presentation._chart);
 
             return presentation;
         }
@@ -422,12 +425,13 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
         /// <summary>
         /// Reads the chart from its own stream of the project item; a presentation whose stream
-        /// is missing gets an empty chart.
+        /// is missing gets an empty chart. Either builds its binding groups over this presentation's.
         /// </summary>
         private Model.AnalyticChart LoadChart()
         {
             var chart = (Model.AnalyticChart)LoadCustomObject(_id) ?? new Model.AnalyticChart();
             chart.Owner = this;
+            chart.ResetBingingGroupsChanges();
             return chart;
         }
 
@@ -447,7 +451,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
 
         private Guid _id = Guid.Empty;
-        private readonly Guid _bindingsCollectionId = Guid.NewGuid();
+        private Guid _bindingsCollectionId = Guid.NewGuid();
 
         #endregion
 

@@ -171,13 +171,24 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Assert.Equal("Item1.Obj1.T.Value[G]", facts["pens"]);
         }
 
-        [Fact]
-        public void SaveAllWithTheChartOpenLeavesItsNewBindingGroupSavedAndClean()
+        [Theory]
+        [InlineData("SaveAllBindingGroup")]
+        [InlineData("SaveAllNewChartBindingGroup")]
+        [InlineData("SaveAllWithTheBindingWindowOnly")]
+        public void SaveAllLeavesTheChartsNewBindingGroupSavedAndClean(string scenario)
         {
-            IDictionary<string, string> facts = Run("SaveAllBindingGroup");
+            IDictionary<string, string> facts = Run(scenario);
 
             Assert.Equal("True,False,False", facts["dirty"]);
-            Assert.Equal("B1", facts["reopened"]);
+            Assert.Equal("B1:Good", facts["reopened"]);
+        }
+
+        [Fact]
+        public void ATrendCopiedToItsObjectKeepsItsBindingGroupsToItselfThroughASave()
+        {
+            IDictionary<string, string> facts = Run("CopyBindingGroups");
+
+            Assert.Equal("B1:Good / B1:Good+X,B2:", facts["groups"]);
         }
 
         [Fact]
@@ -696,30 +707,80 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             return (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C1"];
         }
 
-        /// <summary>A saved chart opened again, a binding group added, then Save all: the chart's editor saved (as
-        /// EditorManager.SaveEditors does) and the project saved; the Binding window asks on close while the groups are dirty.</summary>
-        private void SaveAllBindingGroup(string file)
+        /// <summary>The chart's binding groups and their templates, as "group:template+template,group:".</summary>
+        private static string BindingNames(IChartPresentation chart)
+        {
+            return string.Join(",", chart.Chart.BindingGroups.Select(group => group.Name + ":" + string.Join("+", group.BindingForPens.Select(binding => binding.Name))));
+        }
+
+        /// <summary>C1 with its binding group copied to its object as C2 (the presentation dropped on the object); the copy
+        /// gets the template X in its B1 and a group B2; saved and opened again.</summary>
+        private void CopyBindingGroups(string file)
         {
             LocalProjectItem item;
-            AddChart(CreateProject(file, out item));
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            AddBindingGroup(chart, node);
+            new Ralvatix.ObjectModel.PresentationManaging.Design.CopyPresentationToObjectHelper().DoAction(node, chart, "C2");
+            var copy = (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C2"];
+            copy.Chart.BindingGroups[0].BindingForPens.Add(new BindingForPen(copy.Chart.BindingGroups[0], new PenSourceInfo()) { Name = "X" });
+            copy.Chart.BindingGroups.Add(new BindingGroup("B2"));
             Project.Instance.Save();
             Project.Instance.Dispose();
-            ObjectTreeNode node;
-            IChartPresentation chart = OpenChart(file, item.Id, out node);
+            chart = OpenChart(file, item.Id, out node);
+            Fact("groups", BindingNames(chart) + " / " + BindingNames((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C2"]));
+        }
+
+        private void SaveAllBindingGroup(string file)
+        {
+            SaveAllWithABindingGroup(file, true, true);
+        }
+
+        private void SaveAllNewChartBindingGroup(string file)
+        {
+            SaveAllWithABindingGroup(file, false, true);
+        }
+
+        private void SaveAllWithTheBindingWindowOnly(string file)
+        {
+            SaveAllWithABindingGroup(file, false, false);
+        }
+
+        /// <summary>A saved chart opened again (or one just made by the wizard), a binding group added, then Save all: the
+        /// open editor saved (as EditorManager.SaveEditors does), the chart's or only the Binding window, and the project
+        /// saved; the Binding window asks on close while the groups are dirty.</summary>
+        private void SaveAllWithABindingGroup(string file, bool reopenFirst, bool chartEditor)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
+            if (reopenFirst)
+            {
+                Project.Instance.Save();
+                Project.Instance.Dispose();
+                chart = OpenChart(file, item.Id, out node);
+            }
             AddBindingGroup(chart, node);
             bool before = Project.Instance.IsDirty;
             UiThread.Run(delegate
             {
-                using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
-                {
-                    control.OpenPresentation(chart);
-                    control.Save();
-                }
+                if (chartEditor)
+                    using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
+                    {
+                        control.OpenPresentation(chart);
+                        control.Save();
+                    }
+                else
+                    using (var window = new PenBindingsPresentationControl())
+                    {
+                        window.SetPresentation((AnaliticalChartPresentation)chart);
+                        window.Save();
+                    }
             });
             Project.Instance.Save();
             Fact("dirty", before + "," + Project.Instance.IsDirty + "," + chart.Chart.BindingGroups.IsDirty);
             Project.Instance.Dispose();
-            Fact("reopened", string.Join(",", OpenChart(file, item.Id, out node).Chart.BindingGroups.Select(group => group.Name)));
+            Fact("reopened", BindingNames(OpenChart(file, item.Id, out node)));
         }
 
         private void UpdateScript(string file)
