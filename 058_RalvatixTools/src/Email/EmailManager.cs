@@ -195,12 +195,11 @@ namespace Ralvatix.Tools.Email
         {
             while (!m_dispose)
             {
-                // Reset happens before the wait, so a Set made after this line is still seen; a
-                // Set made while the previous batch was being sent is cleared here, and entries
-                // queued at that moment wait for the next AddEmailMessage or Dispose.
-                m_eventAddMessage.Reset();
                 // Ожидать сообщения
                 m_eventAddMessage.WaitOne();
+                // Reset after the wait: a Set made before it (a mail queued before this thread first
+                // got here, or after the last drain) is seen, and one made after it is seen by the drain below.
+                m_eventAddMessage.Reset();
 
                 if (m_dispose)
                     break;
