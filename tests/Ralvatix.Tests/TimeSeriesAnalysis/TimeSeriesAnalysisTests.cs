@@ -704,7 +704,12 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         {
             Project.Open(file);
             node = Project.Instance.ProjectItems[item].GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Obj1"];
-            return (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C1"];
+            return Chart(node, "C1");
+        }
+
+        private static IChartPresentation Chart(ObjectTreeNode node, string name)
+        {
+            return (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations[name];
         }
 
         /// <summary>The chart's binding groups and their templates, as "group:template+template,group:".</summary>
@@ -722,13 +727,13 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             IChartPresentation chart = AddChart(node);
             AddBindingGroup(chart, node);
             new Ralvatix.ObjectModel.PresentationManaging.Design.CopyPresentationToObjectHelper().DoAction(node, chart, "C2");
-            var copy = (IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C2"];
+            var copy = Chart(node, "C2");
             copy.Chart.BindingGroups[0].BindingForPens.Add(new BindingForPen(copy.Chart.BindingGroups[0], new PenSourceInfo()) { Name = "X" });
             copy.Chart.BindingGroups.Add(new BindingGroup("B2"));
             Project.Instance.Save();
             Project.Instance.Dispose();
             chart = OpenChart(file, item.Id, out node);
-            Fact("groups", BindingNames(chart) + " / " + BindingNames((IChartPresentation)((ITaggedObject)((TaggedObjectHolderTreeNode)node).StoredObject).Presentations["C2"]));
+            Fact("groups", BindingNames(chart) + " / " + BindingNames(Chart(node, "C2")));
         }
 
         private void SaveAllBindingGroup(string file)
