@@ -56,6 +56,7 @@ namespace Ralvatix.Tools.UIBlocks
 			// m_OKButton
 			//
 			resources.ApplyResources(this.m_OKButton, "m_OKButton");
+			this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_OKButton.Name = "m_OKButton";
 			//
 			// m_dataGridView
@@ -64,7 +65,9 @@ namespace Ralvatix.Tools.UIBlocks
 			this.m_dataGridView.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
 			this.m_oldName,
 			this.m_newName});
+			this.m_dataGridView.AllowUserToAddRows = false;
 			this.m_dataGridView.Name = "m_dataGridView";
+			this.m_dataGridView.VirtualMode = true;
 			this.m_dataGridView.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnCellValueNeeded);
 			this.m_dataGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnCellValidating);
 			this.m_dataGridView.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnCellValuePushed);
