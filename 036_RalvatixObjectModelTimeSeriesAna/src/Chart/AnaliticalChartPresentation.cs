@@ -92,6 +92,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             if(version == 2)
             {
                 _bindingsCollectionId = CustomSerializerHelper.ReadGuid(deserializer);
+                if (!(deserializer.Context is ProjectSerializationContext))
+                {
+                    _bindingGroups = (List<BindingGroup>)CustomSerializerHelper.ReadWithBinaryFormatter(deserializer);
+                    _bindingGroups.ForEach(bindingGroup => bindingGroup.Owner = _chart);
+                }
             }
 
             // cannot load version greater than this class version
@@ -288,6 +293,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
             //Serialize bindingsGroupsObjectId
             CustomSerializerHelper.WriteGuid(serializer, _bindingsCollectionId);
+            if (!(serializer.Context is ProjectSerializationContext))
+            {
+                CustomSerializerHelper.WriteWithBinaryFormatter(serializer, BindingGroups);
+            }
         }
 
         public override object GetService(Type serviceType)

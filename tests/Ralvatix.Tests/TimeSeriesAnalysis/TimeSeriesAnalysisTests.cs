@@ -26,6 +26,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.UndoServices;
+using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
 
 namespace Ralvatix.Tests.TimeSeriesAnalysis
@@ -189,6 +190,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             IDictionary<string, string> facts = Run("CopyBindingGroups");
 
             Assert.Equal("B1:Good / B1:Good+X,B2:", facts["groups"]);
+        }
+
+        [Fact]
+        public void ATrendPastedOnAnotherObjectBringsItsBindingGroupsAsItsOwn()
+        {
+            IDictionary<string, string> facts = Run("PasteBindingGroups");
+
+            Assert.Equal("", facts["errors"]);
+            Assert.Equal("B1:Good / B1:Good+X", facts["groups"]);
         }
 
         [Fact]
@@ -734,6 +744,32 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Project.Instance.Dispose();
             chart = OpenChart(file, item.Id, out node);
             Fact("groups", BindingNames(chart) + " / " + BindingNames(Chart(node, "C2")));
+        }
+
+        /// <summary>C1 with its binding group put on the clipboard as Edit > Copy puts it (058's ClipboardBoundObjectCollection,
+        /// which travels serialized) and pasted on Obj2 (019's copy helper, as Paste runs it); the copy's B1 gets the template X;
+        /// saved and opened again.</summary>
+        private void PasteBindingGroups(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            ObjectTreeNode other = node.Parent.AddTaggedObject("Obj2", TaggedObject.Create());
+            AddBindingGroup(AddChart(node), node);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, new ClipboardBoundObjectCollection { (IClipboardBoundObject)Chart(node, "C1") });
+            stream.Position = 0;
+            var log = new StringWriter();
+            ObjectModelLog.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(log));
+            ObjectModelLog.Trace.Switch.Level = System.Diagnostics.SourceLevels.Error;
+            new Ralvatix.ObjectModel.PresentationManaging.Design.CopyPresentationToObjectHelper().DoAction(other, ((ClipboardBoundObjectCollection)formatter.Deserialize(stream))[0], "C1");
+            Fact("errors", log);
+            var copy = Chart(other, "C1");
+            copy.Chart.BindingGroups[0].BindingForPens.Add(new BindingForPen(copy.Chart.BindingGroups[0], new PenSourceInfo()) { Name = "X" });
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            IChartPresentation chart = OpenChart(file, item.Id, out node);
+            Fact("groups", BindingNames(chart) + " / " + BindingNames(Chart(node.Parent.Nodes["Obj2"], "C1")));
         }
 
         private void SaveAllBindingGroup(string file)
