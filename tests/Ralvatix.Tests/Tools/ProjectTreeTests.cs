@@ -7,6 +7,8 @@ using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.Trees.Design;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.UndoServices;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
@@ -34,12 +36,24 @@ namespace Ralvatix.Tests.Tools
         [Fact]
         public void ObjectIsSelectedCopiedAndPastedIntoAFolder()
         {
-            IDictionary<string, string> facts = HostRunner.InDomain<ProjectTreeRunner>(runner => runner.Run(folder));
+            IDictionary<string, string> facts = HostRunner.InDomain<ProjectTreeRunner>(runner => runner.Run(folder, "Tree"));
 
             Assert.Equal("True", facts["init"]);
             Assert.Equal("True", facts["selected"]);
             Assert.Equal("Pump1", facts["selectedNode"]);
             Assert.Equal("Pump1", facts["pasted"]);
+        }
+
+        // Issue 145: pasted onto its own parent, the item's name is taken, so CustomActionBase.DoAction asks for a new
+        // one in CollisionNamesDialog: its row shows the name and a proposed one, and the name typed there names the copy.
+        [Fact]
+        public void PasteOntoItsOwnParentTakesTheNameTypedInTheCollisionDialog()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ProjectTreeRunner>(runner => runner.Run(folder, "PasteOnOwnParent"));
+
+            Assert.Equal("Pump1 | Pump2", facts["row"]);
+            Assert.Equal("Pump1Copy", facts["result"]);
+            Assert.Equal("Pump1,Pump1Copy", facts["pasted"]);
         }
     }
 
@@ -50,22 +64,24 @@ namespace Ralvatix.Tests.Tools
             public UndoPolicy UndoPolicy { get; } = new UndoPolicyNormal(Guid.NewGuid());
         }
 
-        public string[] Run(string folder)
+        public string[] Run(string folder, string scenario)
         {
             Fact("init", StartHost(folder, "ProjectTree", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel"));
             UndoPolicy.Provider = new EditorUndo();
-            return RunScenario(folder, "Tree");
+            return RunScenario(folder, scenario);
         }
 
-        private void Tree(string file)
+        private static ObjectTreeNode CreateRoot(string file)
         {
             Project.Create(file);
             LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
             Project.Instance.ProjectItems.Add(item);
-            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
-            ObjectTreeNode area = root.AddFolderToObjectTreeNode("Area");
-            ObjectTreeNode pump = root.AddTaggedObject("Pump1", TaggedObject.Create());
+            return item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+        }
 
+        /// <summary>Runs the act on the project explorer's tree, loaded from the project in a shown form.</summary>
+        private static void InTree(Action<TreeView, ProjectTreeBuilder> act)
+        {
             UiThread.Run(delegate
             {
                 using (var form = new Form())
@@ -76,15 +92,54 @@ namespace Ralvatix.Tests.Tools
                     using (var builder = new ProjectTreeBuilder(tree, TreeBuilderBase.TreeBuilderMode.All))
                     {
                         builder.LoadProject();
-                        Fact("selected", builder.SelectNode(pump));
-                        Fact("selectedNode", tree.SelectedNode == null ? "" : tree.SelectedNode.Text);
-                        builder.CopyItems();
-                        builder.SelectNode(area);
-                        builder.PasteItems();
-                        Fact("pasted", string.Join(",", area.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
+                        act(tree, builder);
                         builder.UnLoadProject();
                     }
                 }
+            });
+        }
+
+        private void Tree(string file)
+        {
+            ObjectTreeNode root = CreateRoot(file);
+            ObjectTreeNode area = root.AddFolderToObjectTreeNode("Area");
+            ObjectTreeNode pump = root.AddTaggedObject("Pump1", TaggedObject.Create());
+
+            InTree((tree, builder) =>
+            {
+                Fact("selected", builder.SelectNode(pump));
+                Fact("selectedNode", tree.SelectedNode == null ? "" : tree.SelectedNode.Text);
+                builder.CopyItems();
+                builder.SelectNode(area);
+                builder.PasteItems();
+                Fact("pasted", string.Join(",", area.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
+            });
+        }
+
+        private void PasteOnOwnParent(string file)
+        {
+            ObjectTreeNode root = CreateRoot(file);
+            ObjectTreeNode pump = root.AddTaggedObject("Pump1", TaggedObject.Create());
+
+            InTree((tree, builder) =>
+            {
+                builder.SelectNode(pump);
+                builder.CopyItems();
+                builder.SelectNode(root);
+                ModalDriver.Run(builder.PasteItems, ModalDriver.On<CollisionNamesDialog>(dialog =>
+                {
+                    var grid = ModalDriver.Field<DataGridView>(dialog, "m_dataGridView");
+                    Fact("row", string.Join(", ", grid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + " | " + row.Cells[1].Value)));
+                    // The user types a name of his own into the New name cell and confirms it.
+                    grid.CurrentCell = grid[1, 0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "Pump1Copy";
+                    grid.NotifyCurrentCellDirty(true);
+                    grid.EndEdit();
+                    dialog.FormClosed += delegate { Fact("result", string.Join(",", dialog.QueryResult().Values)); };
+                    ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
+                }));
+                Fact("pasted", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
             });
         }
     }
