@@ -91,12 +91,13 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
         /// <summary>
         /// Commits pending edits for the template being left before the selection moves, and stores
         /// the editor's template back on that node. AfterSelect then loads the next template into
-        /// the same editor, so without this step the unapplied edits would be lost.
+        /// the same editor, so without this step the unapplied edits would be lost. A node the rebuilt
+        /// tree no longer holds (Mono still returns it as SelectedNode after Nodes.Clear) is skipped.
         /// </summary>
         private void OnProjectTreeViewBeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
             TreeNode selectedNode = _projectTreeView.SelectedNode;
-            if (selectedNode != null && selectedNode.Tag is TagRebindingTemplate)
+            if (selectedNode != null && selectedNode.TreeView != null && selectedNode.Tag is TagRebindingTemplate)
             {
                 _bindingTemplateControl.ApplyChanges();
                 selectedNode.Tag = _bindingTemplateControl.Template;
@@ -115,7 +116,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
         private void OnDevEnvTreeViewBeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
             TreeNode selectedNode = _devEnvTreeView.SelectedNode;
-            if (selectedNode != null && selectedNode.Tag is TagRebindingTemplate)
+            if (selectedNode != null && selectedNode.TreeView != null && selectedNode.Tag is TagRebindingTemplate)
             {
                 _bindingTemplateControl.ApplyChanges();
                 selectedNode.Tag = _bindingTemplateControl.Template;

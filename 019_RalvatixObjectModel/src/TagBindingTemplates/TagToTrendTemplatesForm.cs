@@ -102,13 +102,14 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 
 		/// <summary>
 		/// BeforeSelect fires while the old node is still selected. That node's edits are pulled
-		/// from the editor before the selection moves.
+		/// from the editor before the selection moves. A node the rebuilt tree no longer holds (Mono
+		/// still returns it as SelectedNode after Nodes.Clear) is not the one being left.
 		/// </summary>
 		private void OnProjectTreeViewBeforeSelect(object sender, TreeViewCancelEventArgs e)
 		{
 			TreeNode selectedNode = _projectTreeView.SelectedNode;
 
-			if(selectedNode != null && selectedNode.Tag is TagToTrendBindingTemplate)
+			if(selectedNode != null && selectedNode.TreeView != null && selectedNode.Tag is TagToTrendBindingTemplate)
 			{
 				// Must run before EmptyTemplate is read, so the check sees the user's latest
 				// edits.
@@ -147,7 +148,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 		{
 			TreeNode selectedNode = _devEnvTreeView.SelectedNode;
 
-			if(selectedNode != null && selectedNode.Tag is TagToTrendBindingTemplate)
+			if(selectedNode != null && selectedNode.TreeView != null && selectedNode.Tag is TagToTrendBindingTemplate)
 			{
 				_bindingTemplateControl.ApplyChanges();
 

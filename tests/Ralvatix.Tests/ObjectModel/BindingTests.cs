@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
@@ -16,6 +17,7 @@ using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
+using Ralvatix.Tools.UIBlocks;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
 
@@ -73,6 +75,15 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("True", facts["projectFile"]);
             Assert.Equal("P:True:Value>Value|H>HiLimit,G:False:", facts["loaded"]);
+        }
+
+        [Fact]
+        public void RebindingTemplatePastedUnderItsTakenNameTakesTheNameProposedInTheConflictDialog()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = Run("TemplatePastedUnderATakenName"));
+
+            Assert.Equal("Rebinding template,Rebinding template1", facts["templates"]);
         }
 
         [Fact]
@@ -219,6 +230,29 @@ namespace Ralvatix.Tests.ObjectModel
             TagDescriptor lonely = target.StoredObject.TagDescriptors["Lonely"];
             TagRebindingTemplateApplyHelper.ApplyTemplate(new List<RebindingTagPair> { new RebindingTagPair(lonely, source.StoredObject.TagDescriptors["PumpB_Speed"]) }, loaded);
             Fact("applied", ((TagDescriptor)lonely.TagBinder.Locator.Find(lonely)).Name + ":" + lonely.TagBinder.Direction);
+        }
+
+        /// <summary>
+        /// A rebinding template copied and pasted in its own list (Ctrl+C, Ctrl+V in the form its toolbar button opens): the taken
+        /// name brings up the name-conflict dialog, whose OK pastes the copy under the proposed name.
+        /// </summary>
+        private void TemplatePastedUnderATakenName(string file)
+        {
+            Project.Create(file);
+            using (var form = new RebindingTagsTemplatesForm())
+            using (var watchdog = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                watchdog.Tick += delegate { foreach (var dialog in System.Windows.Forms.Application.OpenForms.OfType<CollisionNamesDialog>().ToList()) dialog.DialogResult = System.Windows.Forms.DialogResult.OK; };
+                watchdog.Start();
+                form.Show();
+                form.GetType().GetMethod("OnAddButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                var tree = (System.Windows.Forms.TreeView)form.GetType().GetField("_projectTreeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                tree.Focus();
+                MethodInfo keyDown = form.GetType().GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(System.Windows.Forms.KeyEventArgs) }, null);
+                keyDown.Invoke(form, new object[] { form, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C) });
+                keyDown.Invoke(form, new object[] { form, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V) });
+                Fact("templates", string.Join(",", tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(node => node.Text)));
+            }
         }
 
         /// <summary>Job 17: pen binding templates kept in project scope and in IDE scope load back with their attribute-to-pen pairs.</summary>
