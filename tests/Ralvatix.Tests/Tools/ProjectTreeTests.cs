@@ -55,6 +55,16 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal("Pump1Copy", facts["result"]);
             Assert.Equal("Pump1,Pump1Copy", facts["pasted"]);
         }
+
+        // A copy made in an object's Views list (019 CollectionEditorControl.CopyItems, with the focus there) after a paste
+        // in the tree: the tree's next paste inserts the item now on the clipboard, not the one it pasted before.
+        [Fact]
+        public void PasteAfterACopyInTheListInsertsTheNewItem()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ProjectTreeRunner>(runner => runner.Run(folder, "PasteAfterCopyInList"));
+
+            Assert.Equal("Pump1/Valve1", facts["pasted"]);
+        }
     }
 
     public class ProjectTreeRunner : HostRunner
@@ -140,6 +150,33 @@ namespace Ralvatix.Tests.Tools
                     ModalDriver.Click(ModalDriver.Field<Button>(dialog, "m_OKButton"));
                 }));
                 Fact("pasted", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
+            });
+        }
+
+        private void PasteAfterCopyInList(string file)
+        {
+            ObjectTreeNode root = CreateRoot(file);
+            ObjectTreeNode first = root.AddFolderToObjectTreeNode("First");
+            ObjectTreeNode second = root.AddFolderToObjectTreeNode("Second");
+            ObjectTreeNode pump = root.AddTaggedObject("Pump1", TaggedObject.Create());
+            ObjectTreeNode valve = root.AddTaggedObject("Valve1", TaggedObject.Create());
+
+            InTree((tree, builder) =>
+            {
+                builder.SelectNode(pump);
+                builder.CopyItems();
+                builder.SelectNode(first);
+                builder.PasteItems();
+                // The user goes to the list beside the tree, copies there and comes back to the tree.
+                var list = new ListView();
+                tree.Parent.Controls.Add(list);
+                list.Focus();
+                Clipboard.SetDataObject(ClipboardBoundObjectFactory.Pack(new ClipboardBoundObjectCollection { valve }));
+                tree.Focus();
+                builder.SelectNode(second);
+                builder.PasteItems();
+                Fact("pasted", string.Join(",", first.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)) + "/"
+                    + string.Join(",", second.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name)));
             });
         }
     }

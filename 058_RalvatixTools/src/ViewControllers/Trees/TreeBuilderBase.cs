@@ -460,6 +460,7 @@ namespace Ralvatix.Tools.ViewControllers.Trees
         private void AdviseTreeView()
         {
             m_treeView.BeforeExpand += new TreeViewCancelEventHandler(TreeView_BeforeExpand);
+            m_treeView.GotFocus += new EventHandler(TreeView_GotFocus);
 
             if ((m_mode & TreeBuilderMode.LabelEdit) == TreeBuilderMode.LabelEdit)
             {
@@ -493,6 +494,7 @@ namespace Ralvatix.Tools.ViewControllers.Trees
         private void UnAdviseTreeView()
         {
             m_treeView.BeforeExpand -= new TreeViewCancelEventHandler(TreeView_BeforeExpand);
+            m_treeView.GotFocus -= new EventHandler(TreeView_GotFocus);
 
             if ((m_mode & TreeBuilderMode.LabelEdit) == TreeBuilderMode.LabelEdit)
             {
@@ -520,6 +522,15 @@ namespace Ralvatix.Tools.ViewControllers.Trees
             {
                 m_treeView.DragDrop -= new DragEventHandler(TreeView_DragDrop);
             }
+        }
+
+        /// <summary>
+        /// A copy made elsewhere (such as an object's Views list) needs the focus there, so the
+        /// clipboard may have changed: the next paste or paste check unpacks it again.
+        /// </summary>
+        private void TreeView_GotFocus(object sender, EventArgs e)
+        {
+            m_clipboardData = null;
         }
 
         private static void TreeView_BeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
@@ -1022,8 +1033,8 @@ namespace Ralvatix.Tools.ViewControllers.Trees
                 return false;
             }
 
-            // Fills the same cache that PasteItems and PluralPasteItems reuse, so checking paste
-            // availability also decides what a later paste inserts.
+            // Fills the same cache that PasteItems and PluralPasteItems reuse; it is cleared
+            // whenever the clipboard may have changed, so a paste inserts what is on it now.
             if (m_clipboardData == null)
             {
                 m_clipboardData = ClipboardBoundObjectFactory.Unpack(data);
@@ -1157,6 +1168,7 @@ namespace Ralvatix.Tools.ViewControllers.Trees
                 if (isCut == true)
                 {
                     Clipboard.SetDataObject(ClipboardBoundObjectFactory.Pack(values));
+                    m_clipboardData = null;
                 }
             }
             catch (OperationCanceledException)
@@ -1188,9 +1200,8 @@ namespace Ralvatix.Tools.ViewControllers.Trees
                 m_isPasteOperation = true;
 
                 IList children;
-                // The unpacked clipboard list is cached; it is cleared only by CopyItems, so a cut
-                // or an outside change to the clipboard is not picked up while a cached list
-                // exists.
+                // The unpacked clipboard list is cached; it is cleared by CopyItems, by a cut and
+                // whenever the tree gets the focus (a copy made elsewhere needs the focus there).
                 if (m_clipboardData == null)
                 {
                     children = ClipboardBoundObjectFactory.Unpack(Clipboard.GetDataObject());
