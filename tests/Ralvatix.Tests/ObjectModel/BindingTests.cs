@@ -15,6 +15,7 @@ using Ralvatix.ObjectModel.BindingTemplates;
 using Ralvatix.ObjectModel.TagBindingTemplates;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
+using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.UIBlocks;
@@ -240,17 +241,15 @@ namespace Ralvatix.Tests.ObjectModel
         {
             Project.Create(file);
             using (var form = new RebindingTagsTemplatesForm())
-            using (var watchdog = new System.Windows.Forms.Timer { Interval = 100 })
             {
-                watchdog.Tick += delegate { foreach (var dialog in System.Windows.Forms.Application.OpenForms.OfType<CollisionNamesDialog>().ToList()) dialog.DialogResult = System.Windows.Forms.DialogResult.OK; };
-                watchdog.Start();
                 form.Show();
                 form.GetType().GetMethod("OnAddButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
-                var tree = (System.Windows.Forms.TreeView)form.GetType().GetField("_projectTreeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                var tree = ModalDriver.Field<System.Windows.Forms.TreeView>(form, "_projectTreeView");
                 tree.Focus();
                 MethodInfo keyDown = form.GetType().GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(System.Windows.Forms.KeyEventArgs) }, null);
                 keyDown.Invoke(form, new object[] { form, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C) });
-                keyDown.Invoke(form, new object[] { form, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V) });
+                ModalDriver.Run(() => keyDown.Invoke(form, new object[] { form, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V) }),
+                    ModalDriver.On<CollisionNamesDialog>(dialog => dialog.DialogResult = System.Windows.Forms.DialogResult.OK));
                 Fact("templates", string.Join(",", tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(node => node.Text)));
             }
         }
