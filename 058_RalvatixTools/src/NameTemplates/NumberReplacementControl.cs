@@ -12,6 +12,7 @@ namespace Ralvatix.Tools.NameTemplates
         /// The caller's instance. It changes only in SaveChanges.
         /// </summary>
         private readonly NumberReplacement _numberReplacement;
+        private readonly CustomTypeDescriptorWrapper _wrapper;
 
         public NumberReplacementControl(NumberReplacement numberReplacement)
         {
@@ -20,7 +21,7 @@ namespace Ralvatix.Tools.NameTemplates
             _numberReplacement = numberReplacement;
             // The grid edits a clone, so closing without SaveChanges leaves the original
             // unchanged.
-            _propertyGrid.SelectedObject = new CustomTypeDescriptorWrapper(numberReplacement.Clone());
+            _propertyGrid.SelectedObject = _wrapper = new CustomTypeDescriptorWrapper(numberReplacement.Clone());
         }
 
 
@@ -31,7 +32,7 @@ namespace Ralvatix.Tools.NameTemplates
 
         public void SaveChanges()
         {
-            var rep = (NumberReplacement)((CustomTypeDescriptorWrapper)_propertyGrid.SelectedObject).Unwrap;
+            var rep = (NumberReplacement)_wrapper.Unwrap;
 
             // The write order keeps StartNumber from passing EndNumber between the two writes. For
             // 1..10 → 20..30 the end is written first (1..30, then 20..30). For 5..10 → 1..3 the

@@ -13,6 +13,7 @@ namespace Ralvatix.Tools.NameTemplates
     public class LetterReplacementControl : UserControl, ISaveChanges
     {
         private readonly LetterReplacement _letterReplacement;
+        private readonly CustomTypeDescriptorWrapper _wrapper;
         private readonly PropertyGrid _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false };
 
         public LetterReplacementControl(LetterReplacement letterReplacement)
@@ -20,12 +21,12 @@ namespace Ralvatix.Tools.NameTemplates
             Constraints.ParameterNotNull(letterReplacement, "letterReplacement");
             _letterReplacement = letterReplacement;
             Controls.Add(_propertyGrid);
-            _propertyGrid.SelectedObject = new CustomTypeDescriptorWrapper(letterReplacement.Clone());
+            _propertyGrid.SelectedObject = _wrapper = new CustomTypeDescriptorWrapper(letterReplacement.Clone());
         }
 
         public void SaveChanges()
         {
-            var rep = (LetterReplacement)((CustomTypeDescriptorWrapper)_propertyGrid.SelectedObject).Unwrap;
+            var rep = (LetterReplacement)_wrapper.Unwrap;
 
             // Written in the order that keeps the start letter below the end letter in between.
             if (rep.StartLetter[0] >= _letterReplacement.EndLetter[0])

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
 using Ralvatix.Tools.NameTemplates;
+using Ralvatix.Tools.SortFilterSelect;
 using Xunit;
 
 namespace Ralvatix.Tests.Tools
@@ -37,6 +40,43 @@ namespace Ralvatix.Tests.Tools
         {
             Assert.Equal("Item2", NameGenerator.GetUniqueName("Item", new List<string> { "Item", "Item1", "Item3" }));
             Assert.Equal("Free", NameGenerator.GetUniqueName("Free", new List<string> { "Item" }));
+        }
+
+        // The name template's Edit... / New... opens the replacement's control in a ScalablePropertiesForm; the bounds typed
+        // into its grid reach the replacement at OK.
+        [Fact]
+        public void ReplacementDialogsOkWritesTheBoundsSetInTheirGrid()
+        {
+            var number = new NumberReplacement();
+            var letter = new LetterReplacement();
+            UiThread.Run(delegate
+            {
+                EditAndOk(number, "EndNumber", 7, "StartNumber", 5);
+                EditAndOk(letter, "EndLetter", "E", "StartLetter", "C");
+            });
+            Assert.Equal(new[] { 5, 7 }, new[] { number.StartNumber, number.EndNumber });
+            Assert.Equal(new[] { "C", "E" }, new[] { letter.StartLetter, letter.EndLetter });
+        }
+
+        /// <summary>Sets rows of the replacement's grid (name, value, ...) as typed in, then clicks the dialog's OK.</summary>
+        private static void EditAndOk(Replacement replacement, params object[] namesAndValues)
+        {
+            using (var form = new ScalablePropertiesForm(null, replacement.Name, replacement.CreateControl()))
+            {
+                form.Show();
+                GridItem root = form.Controls[0].Controls.OfType<PropertyGrid>().Single().SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                var rows = root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()).ToList();
+                for (int i = 0; i < namesAndValues.Length; i += 2)
+                {
+                    GridItem row = rows.Single(item => item.PropertyDescriptor.Name == (string)namesAndValues[i]);
+                    // The grid row's SetValue(value, out error), as its text box calls it on Enter.
+                    var arguments = new[] { namesAndValues[i + 1], null };
+                    Assert.True((bool)row.GetType().GetMethod("SetValue").Invoke(row, arguments), (string)arguments[1]);
+                }
+                ((Button)form.AcceptButton).PerformClick();
+            }
         }
     }
 }
