@@ -57,6 +57,16 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("42", facts["boundValue"]);
         }
 
+        // Issue 149: Mono's PropertyGrid hands back the owner of the first property in place of the wrapper the dialog gave it.
+        [Fact]
+        public void TagBindingDialogsOkBindsTheTagToTheChosenTarget()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = Run("TagBindingDialog"));
+
+            Assert.Equal("T:U:GetFromRemote", facts["binding"]);
+        }
+
         [Fact]
         public void BinderMadeByTheRegisteredFactoryReadsAndFollowsTheValueAtRuntime()
         {
@@ -169,6 +179,22 @@ namespace Ralvatix.Tests.ObjectModel
                 value = target.DataAccess.GetValue("In", "Value");
             Fact("boundValue", value.AsDouble);
             Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>T's binding cell edited as the tag list does it (TagBindingEditAction): U chosen in the dialog's project tree, OK.</summary>
+        private void TagBindingDialog(string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            ITaggedObjectTreeNode node = AddObject(root, "Obj1", Type(library, "Analog", false), "T", "U");
+            TagDescriptor tag = node.StoredObject.TagDescriptors["T"];
+            ModalDriver.Run(() => new Ralvatix.ObjectModel.SortingFiltering.TagBindingEditAction().DoAction(tag, "TagBinder"),
+                ModalDriver.On<TagBinderEditorForm>(form =>
+                {
+                    ModalDriver.Field<Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl>(form, "m_projectViewerControl").SelectedNode = node.StoredObject.TagDescriptors["U"];
+                    ModalDriver.Field<System.Windows.Forms.Button>(form, "m_OKButton").PerformClick();
+                }));
+            Fact("binding", Bindings(node).Split(',')[0]);
         }
 
         /// <summary>Job 15: a tag dropped on a presentation value: the registered factory builds an attribute binder that follows the tag at runtime.</summary>

@@ -37,6 +37,8 @@ namespace Ralvatix.ObjectModel.Binding.Design
         private readonly Icon _errorIcon = LR.GetIcon("exclamation_small.ico");
         private readonly TagDescriptor _bindingTag;
         private TagDescriptor _bindTargetTag;
+        /// <summary>The object given to the attribute grid: Mono's grid hands back the owner of its first property instead.</summary>
+        private TagBinderBuilderCustomTypeDescriptorWrapper _gridObject;
         private ProjectBrowserControl _currentProjectViewer = null;
         private readonly string _savedText;
         private const string ProjectViewerControlStateKey = "Ralvatix.ObjectModel.Binding.Design.TagBinderEditorForm.ProjectEditorControlEx";
@@ -96,7 +98,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             set
             {
                 _bindTargetTag = value;
-                m_bindedAttributesGrid.SelectedObject = _bindTargetTag != null
+                m_bindedAttributesGrid.SelectedObject = _gridObject = _bindTargetTag != null
                                                             ? TagBinderBuilderCustomTypeDescriptorWrapper.Create(
                                                                 _bindingTag, _bindTargetTag)
                                                             : null;
@@ -208,8 +210,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
         {
             if (BindTargetTag == null)
                 return;
-            TagBinderBuilderCustomTypeDescriptorWrapper tagBinderBuilderCustomTypeDescriptorWrapper =
-                (TagBinderBuilderCustomTypeDescriptorWrapper) m_bindedAttributesGrid.SelectedObject;
+            TagBinderBuilderCustomTypeDescriptorWrapper tagBinderBuilderCustomTypeDescriptorWrapper = _gridObject;
             TagBinderBuilder tagBinderBuilder = (TagBinderBuilder) tagBinderBuilderCustomTypeDescriptorWrapper.Unwrap;
             tagBinderBuilder.Locator =
                 (Locator)
@@ -363,8 +364,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
         {
             if(m_bindedAttributesGrid.SelectedObject != null)
             {
-                TagBinderBuilderCustomTypeDescriptorWrapper tagBinderBuilderCustomTypeDescriptorWrapper =
-                    (TagBinderBuilderCustomTypeDescriptorWrapper)m_bindedAttributesGrid.SelectedObject;
+                TagBinderBuilderCustomTypeDescriptorWrapper tagBinderBuilderCustomTypeDescriptorWrapper = _gridObject;
                 if (tagBinderBuilderCustomTypeDescriptorWrapper != null)
                 {
                     TagBinderBuilder tagBinderBuilder = (TagBinderBuilder)tagBinderBuilderCustomTypeDescriptorWrapper.Unwrap;
