@@ -12,6 +12,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 	public partial class BindingTemplateControl : UserControl
 	{
 		TagRebindingTemplate _template;
+		CustomTypeDescriptorWrapper _properties;
 
 		readonly BindingSource _binding = new BindingSource();
 		BindingList<StringPairEx> _bindingList = new BindingList<StringPairEx>();
@@ -47,7 +48,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
         /// </summary>
 		public void ApplyChanges()
 		{
-			var dprops = (CustomTypeDescriptorWrapper)_propertyGrid.SelectedObject;
+			var dprops = _properties;
 
 			_template.ApplyToAttributes = _rebindAttributesCheckBox.Checked;
 			_template.DataExchangeProperties = (DataExchangeProperties)dprops.Unwrap;
@@ -124,7 +125,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 			}
 			_rebindAttributesCheckBox.Checked = _template.ApplyToAttributes;
 			object temp = _template.DataExchangeProperties.Clone();
-			_propertyGrid.SelectedObject = new CustomTypeDescriptorWrapper(temp);
+			_propertyGrid.SelectedObject = _properties = new CustomTypeDescriptorWrapper(temp);
 			_bindingList = new BindingList<StringPairEx>();
 			_template.SourceDestinyPairs.ForEach(_bindingList.Add);
 			_bindingList.AllowNew = true;
@@ -193,9 +194,8 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 		bool IsValid(DataGridViewCellValidatingEventArgs e)
 		{
 			DataGridViewRow row = _dgv.Rows[e.RowIndex];
-			string source = row.Cells[0].EditedFormattedValue.ToString();
-			string dest = row.Cells[1].EditedFormattedValue.ToString();
-			if((!String.IsNullOrEmpty(source)) && (!String.IsNullOrEmpty(dest)))
+			string value = row.Cells[e.ColumnIndex].EditedFormattedValue.ToString();
+			if(!String.IsNullOrEmpty(value))
 			{
 				return true;				
 			}

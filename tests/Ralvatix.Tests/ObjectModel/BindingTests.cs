@@ -88,6 +88,16 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void RebindingTemplateEditedInItsFormIsSavedWithTheRebindAttributesTickAndAPairTypedCellByCell()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = Run("TemplateEditedInItsForm"));
+
+            Assert.Equal("0:The cell cannot be empty.", facts["emptied"]);
+            Assert.Equal("True:Value>Hi", facts["saved"]);
+        }
+
+        [Fact]
         public void RebindingMapsTagsByMask_UnmatchedTagsStayUnbound_TemplateRoundTripsAndApplies()
         {
             IDictionary<string, string> facts = Run("Rebinding");
@@ -252,6 +262,38 @@ namespace Ralvatix.Tests.ObjectModel
                     ModalDriver.On<CollisionNamesDialog>(dialog => dialog.DialogResult = System.Windows.Forms.DialogResult.OK));
                 Fact("templates", string.Join(",", tree.Nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Select(node => node.Text)));
             }
+        }
+
+        /// <summary>
+        /// A rebinding template edited in the form its toolbar button opens: Add, the "Rebind attributes" tick, the pair Add button,
+        /// a pair typed cell by cell in the grid, OK; the saved template holds the tick and the pair.
+        /// </summary>
+        private void TemplateEditedInItsForm(string file)
+        {
+            Project.Create(file);
+            using (var form = new RebindingTagsTemplatesForm())
+            {
+                form.Show();
+                form.GetType().GetMethod("OnAddButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                var editor = ModalDriver.Field<BindingTemplateControl>(form, "_bindingTemplateControl");
+                var tick = ModalDriver.Field<System.Windows.Forms.CheckBox>(editor, "_rebindAttributesCheckBox");
+                typeof(System.Windows.Forms.CheckBox).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tick, new object[] { EventArgs.Empty });
+                ModalDriver.Field<System.Windows.Forms.ToolStripButton>(editor, "_addButton").PerformClick();
+                var grid = ModalDriver.Field<System.Windows.Forms.DataGridView>(editor, "_dgv");
+                foreach (var cell in new[] { Tuple.Create(0, "Value"), Tuple.Create(1, "Hi"), Tuple.Create(0, "") })
+                {
+                    grid.CurrentCell = grid[cell.Item1, 0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = cell.Item2;
+                }
+                // The emptied cell is refused when it is left; its edit is then given up.
+                grid.CurrentCell = grid[1, 0];
+                Fact("emptied", grid.CurrentCell.ColumnIndex + ":" + grid.Rows[0].ErrorText);
+                grid.CancelEdit();
+                ModalDriver.Field<System.Windows.Forms.Button>(form, "_OKButton").PerformClick();
+            }
+            TagRebindingTemplate saved = LoadSaveTagRebindingTemplatesHelper.LoadTemplates().Single();
+            Fact("saved", saved.ApplyToAttributes + ":" + string.Join("|", saved.SourceDestinyPairs.Select(pair => pair.First + ">" + pair.Second)));
         }
 
         /// <summary>Job 17: pen binding templates kept in project scope and in IDE scope load back with their attribute-to-pen pairs.</summary>
