@@ -245,7 +245,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 		/// </summary>
 		void OnPropertyGridPropertyValueChanged(object s,	PropertyValueChangedEventArgs e)
 		{
-			_propertyGrid.Refresh();
+			_propertyGrid.SelectedObject = _properties; // Mono's Refresh shows the unwrapped object
             ApplyChanges();
 		}
 
