@@ -285,6 +285,17 @@ namespace TD.SandDock
 			}
 		}
 
+		/// <summary>The focus going into the window (a click in it) makes it the active window, as in SandDock.</summary>
+		protected override void OnEnter(EventArgs e)
+		{
+			base.OnEnter(e);
+			SandDockManager manager = Manager;
+			if (manager != null)
+			{
+				manager.OnDockControlActivated(new DockControlEventArgs(this));
+			}
+		}
+
 		/// <summary>
 		/// Closes the window unless a Closing handler cancels; then hides or disposes it by CloseAction.
 		/// </summary>

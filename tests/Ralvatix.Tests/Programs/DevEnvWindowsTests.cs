@@ -50,6 +50,17 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("clipboard=null owner=True canPaste=False", DevEnvTests.Describe(facts, "clipboard", "owner", "canPaste"));
         }
 
+        // Issue 150: a scheme's tab opened (the document has the focus), then a row of an object's Views list clicked and Edit /
+        // Copy: the copy takes the row, and the tree's Paste on another object inserts it.
+        [Fact]
+        public void AViewsRowCopiedAfterADocumentHadTheFocusIsPastedByTheTree()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvWindowsRunner>(runner => runner.CopyAViewsRowAfterADocument(folder)));
+
+            Assert.Equal("copied=S1 pasted=S1", DevEnvTests.Describe(facts, "copied", "pasted"));
+        }
+
         [Fact]
         public void LibraryEditorsTagTypesFolderListsItsTagTypes()
         {
@@ -234,6 +245,49 @@ namespace Ralvatix.Tests.Programs
                 ModalDriver.PumpUntil(() => (bool)list.GetType().GetProperty("SingleOwner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(list));
                 Fact("owner", list.GetType().GetProperty("SingleOwner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(list));
                 Fact("canPaste", list.GetType().GetMethod("CanPasteItems").Invoke(list, null));
+            });
+        }
+
+        /// <summary>Obj1 with a scheme S1, and Obj2; S1's tab opened; in the project window Obj1, S1's row clicked, Edit / Copy; Obj2 clicked in the tree, Edit / Paste.</summary>
+        public string[] CopyAViewsRowAfterADocument(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+                Project.Instance.ProjectItems.Add(item);
+                var root = item.GetTreeByTreeId(Ralvatix.ObjectModel.Trees.TaggedObjectPrimaryTree.TreeId).RootNode;
+                var obj1 = Ralvatix.ObjectModel.TaggedObject.Create();
+                var obj2 = Ralvatix.ObjectModel.TaggedObject.Create();
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(root, "Obj1", obj1);
+                Ralvatix.ObjectModel.ObjectModelBuilder.AddTaggedObject(root, "Obj2", obj2);
+                object scheme = Ralvatix.ObjectModel.Wizards.WizardBase.GetWizards(Ralvatix.ObjectModel.Wizards.NewPresentationWizard.WizardCategory)
+                    .OfType<Ralvatix.ObjectModel.Wizards.NewPresentationWizard>().First(wizard => wizard.GetType().Name == "NewMnemoschemeWizard").AddItem("S1", obj1);
+                Project.Instance.Save();
+                Clipboard.Clear();
+                var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(scheme);
+                controller.DoVerb(controller.DefaultVerb);
+                Application.DoEvents();
+                var browser = (Ralvatix.ObjectModel.Trees.Design.ProjectBrowserControl)ProjectWindow().Editor;
+                var tree = AllControls(browser).OfType<TreeView>().First();
+                ModalDriver.PumpUntil(() => { tree.ExpandAll(); return AllNodes(tree.Nodes).Any(n => n.Text == "Obj2"); });
+                tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Text == "Obj1");
+                var list = ModalDriver.Field<Control>(browser, "m_collectionEditor");
+                var grid = (DataGridView)list.GetType().GetProperty("Grid").GetValue(list);
+                ModalDriver.PumpUntil(() => grid.RowCount > 0);
+                // The row clicked: the list takes the focus from the scheme's tab.
+                grid.Focus();
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                Invoke(UICommandsRegistrator.EditCopyCommandId);
+                // Mono gives no data object for an empty clipboard.
+                IDataObject data = Clipboard.GetDataObject();
+                var copied = data == null ? null : Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectFactory.Unpack(data);
+                Fact("copied", copied == null ? "" : string.Join(",", copied.OfType<Ralvatix.ObjectModel.PresentationManaging.IPresentation>().Select(view => view.Name)));
+                tree.Focus();
+                tree.SelectedNode = AllNodes(tree.Nodes).First(n => n.Text == "Obj2");
+                Invoke(UICommandsRegistrator.EditPasteCommandId);
+                Fact("pasted", string.Join(",", obj2.Presentations.Cast<Ralvatix.ObjectModel.PresentationManaging.IPresentation>().Select(view => view.Name)));
+                ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.No));
             });
         }
 
