@@ -144,6 +144,10 @@ namespace DataBase.Tools
                 break;
               }
             }
+            if (_cmbProviderName.SelectedIndex < 0)
+            {
+              _cmbProviderName.SelectedIndex = 0;
+            }
           }
         }
         // With only one choice, the list is shown but cannot be changed.
@@ -169,6 +173,10 @@ namespace DataBase.Tools
           {
             // Unsubscribe before disposing so the old page can no longer mark the wizard dirty.
             m_page.SetDirtyEvent -= new SetDirtyDelegate(SetDirty);
+            while (m_page.Control.Controls.Count > 0)
+            {
+              m_page.Control.Controls[0].Dispose();
+            }
             m_page.Control.Controls.Clear();
             m_page.Control.Dispose();
             m_page = null;
