@@ -241,6 +241,9 @@ namespace DataBase.Tools
 		private string Do_ConnectionStringCallbackProxy_Release(XmlWrapper xmlWrp)
 		{
 			var id = xmlWrp.ReadAttributeValue(DMSDictionary.ID);
+			List<string> stids;
+			if(m_csc.TryGetValue(id, out stids))
+				foreach(string cid in stids) m_controls.Remove(cid);
 			m_csc.Remove(id);
 			return XmlWrapper.MakeResponse(xmlWriter =>
 				{
@@ -279,7 +282,7 @@ namespace DataBase.Tools
 
 			object callback = DMSFactories.GetFactory(dmsName).CreateConnectionStringControlCalback();
 			// The new control id is recorded under its parent and in the control table; on release
-			// only the parent entry is removed and the m_controls entry stays.
+			// of the parent its m_controls entries are removed as well.
 			stids.Add(id2);
 			m_controls.Add(id2, callback);
 			return XmlWrapper.MakeResponse(xmlWriter =>
