@@ -48,7 +48,8 @@ namespace DataBase.Tools.Forms
 			Dictionary<string, string> collection = new Dictionary<string, string>();
 			for (int i = 0; i < optionsListView.Items.Count; i++)
 			{
-				collection.Add(optionsListView.Items[i].SubItems[0].Text, optionsListView.Items[i].SubItems[1].Text);
+				string value = optionsListView.Items[i].SubItems[1].Text;
+				collection.Add(optionsListView.Items[i].SubItems[0].Text, value == EmptyValue ? string.Empty : value);
 			}
 			return collection;
 		}
@@ -80,9 +81,17 @@ namespace DataBase.Tools.Forms
 			}
 
 			ListViewItem item = optionsListView.GetItemAt(e.X, e.Y);
-			_editItemIndex = item.Index;
+			if (item == null)
+			{
+				return;
+			}
 
 			ListViewItem.ListViewSubItem subItem = item.GetSubItemAt(e.X, e.Y);
+			if (subItem == null)
+			{
+				return;
+			}
+			_editItemIndex = item.Index;
 			_editSubItemIndex = item.SubItems.IndexOf(subItem);
 			
 			Rectangle itemRect = subItem.Bounds;
