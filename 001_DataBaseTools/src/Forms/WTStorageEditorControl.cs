@@ -43,21 +43,23 @@ namespace DataBase.Tools.Forms
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
+            IWTStorageEditor storageEditor;
             switch (connectWizard.DMSName)
             {
                 case "MSSQL":
-                    _storageEditor = new MSSQLWTStorageEditor();
+                    storageEditor = new MSSQLWTStorageEditor();
                     break;
                 default:
                     throw new Exception(String.Format("Not supported DMS: {0}", connectWizard.DMSName));
             }
-            _storageEditor.ConnectionString = connectWizard.ConnectionString;
-            if(!_storageEditor.CheckDB())
+            storageEditor.ConnectionString = connectWizard.ConnectionString;
+            if(!storageEditor.CheckDB())
             {
                 MessageBox.Show(this, Strings.CheckError, Strings.Error, 
                     MessageBoxButtons.OK, MessageBoxIcon.Error); 
                 return;
             }
+            _storageEditor = storageEditor;
             //Очищаем список и таблицу
             if (_isConnectToStorage)
             {
@@ -76,6 +78,8 @@ namespace DataBase.Tools.Forms
             {
                 MessageBox.Show(this, Strings.EmptyStorageError, Strings.Error,
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
+                SetButtonsEnable(false);
+                _isConnectToStorage = false;
                 return;
             }
             foreach (Guid objectID in _keeperList.Keys)
@@ -175,6 +179,7 @@ namespace DataBase.Tools.Forms
             }
             else
             {
+                tagDataGridView.RowCount = 0;
                 noTagLabel.Visible = true;
                 tagDataGridView.Enabled = false;
             }
