@@ -147,7 +147,7 @@ namespace DataBase.Tools.MySQL
             resources.ApplyResources(this.portNumericUpDown, "portNumericUpDown");
             this.portNumericUpDown.Font = null;
             this.portNumericUpDown.Maximum = new decimal(new int[] {
-            65536,
+            65535,
             0,
             0,
             0});
