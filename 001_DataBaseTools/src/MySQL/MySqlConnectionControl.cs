@@ -46,7 +46,7 @@ namespace DataBase.Tools.MySQL
                 // applies.
                 if (!this.defaultPortCheckBox.Checked)
                 {
-                    // The designer limits the value to 1 through 65536, so the conversion to uint
+                    // The designer limits the value to 1 through 65535, so the conversion to uint
                     // cannot overflow.
                     conn.Port = Convert.ToUInt32(this.portNumericUpDown.Value);
                 }
@@ -72,11 +72,15 @@ namespace DataBase.Tools.MySQL
                     this.dataBaseComboBox.Text = conn.Database;
 
                     // Only a port other than 3306 unticks the default box. With 3306, the box
-                    // keeps whatever state it already had.
+                    // is ticked.
                     if (conn.Port != 3306)
                     {
                         this.defaultPortCheckBox.Checked = false;
                         this.portNumericUpDown.Value = (decimal)conn.Port;
+                    }
+                    else
+                    {
+                        this.defaultPortCheckBox.Checked = true;
                     }
 
                     this.loginTextBox.Text = conn.UserID;
@@ -181,12 +185,12 @@ namespace DataBase.Tools.MySQL
         /// <param name="e">Parameter unused.</param>
         private void DataBaseComboBox_DropDown(object sender, EventArgs e)
         {
-            // The database list is fetched only once per server name. The flag is cleared when the
+            // The database list is fetched once per server name, unless a fetch returns nothing.
+            // The flag is cleared when the
             // server name changes, and both server name and login must be filled in before any
             // fetch. SetCallback must have been called first.
             if (!this.m_isLoadDb && this.computerNameTextBox.Text.Length > 0 && this.loginTextBox.Text.Length > 0)
             {
-                this.m_isLoadDb = true;
                 List<String> dbName = new List<string>();
                 // The connection string is read from the controls here, before the work delegate
                 // is built, so the delegate reads no control state itself.
@@ -202,6 +206,7 @@ namespace DataBase.Tools.MySQL
                 // The list stays empty if the delegate never assigns a result, so nothing is added
                 // in that case.
                 this.dataBaseComboBox.Items.AddRange(dbName.ToArray());
+                this.m_isLoadDb = dbName.Count > 0;
             }
         }
 
