@@ -379,7 +379,7 @@ namespace DataBase.Tools.OLEDB
 
                             using (OleDbCommand rowCommand = new OleDbCommand(sqlQuery, connection))
                             {
-                                int rowsCount = (int)rowCommand.ExecuteScalar();
+                                int rowsCount = Convert.ToInt32(rowCommand.ExecuteScalar());
 
                                 return new TableInfo(tableName, columnInfos, rowsCount);
                             }
