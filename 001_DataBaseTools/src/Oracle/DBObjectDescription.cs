@@ -87,10 +87,10 @@ namespace DataBase.Tools.Oracle
             RegistryKey hKey = Registry.LocalMachine;
             try
             {
-                RegistryKey hSubKey = hKey.OpenSubKey("Software");
+                using (RegistryKey hSubKey = hKey.OpenSubKey("Software"))
                 if (hSubKey != null)
                 {
-                    RegistryKey hOracleSubKey = hSubKey.OpenSubKey("Oracle");
+                    using (RegistryKey hOracleSubKey = hSubKey.OpenSubKey("Oracle"))
                     if (hOracleSubKey != null)
                     {
                         string FileName = (string)hOracleSubKey.GetValue("ORACLE_HOME");
@@ -153,6 +153,8 @@ namespace DataBase.Tools.Oracle
 
             foreach (Match Match1 in matchCol1)
             {
+                hostStr = null;
+                DBstr = null;
 
                 MatchCollection matchCol2 = Regex.Matches(Match1.ToString(), pattern2, RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.IgnorePatternWhitespace);
                 foreach (Match Match2 in matchCol2)
@@ -169,7 +171,10 @@ namespace DataBase.Tools.Oracle
                         hostStr = Match3.ToString();
                     }
                 }
-                AddTwinStr(hostStr, DBstr);
+                if (hostStr != null && DBstr != null)
+                {
+                    AddTwinStr(hostStr, DBstr);
+                }
             }// фор 1
         }
     }
