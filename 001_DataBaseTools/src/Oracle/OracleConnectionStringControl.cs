@@ -257,6 +257,10 @@ namespace DataBase.Tools.Oracle
                 {
                     optionsNameComboBox.Items.AddRange(os.DataBase.ToArray());
                 }
+                if (optionsNameComboBox.Items.Contains(item))
+                {
+                    optionsNameComboBox.Text = item;
+                }
             }
             else
             {
@@ -290,7 +294,7 @@ namespace DataBase.Tools.Oracle
                 optionsNameComboBox.Items.Clear();
 
                 serverComboBox.Items.Add(OracleStrings.AllServers);
-                bool isExist = false;
+                bool isExist = activeServer.Equals(OracleStrings.AllServers);
 
                 foreach (OracleServer os in m_dbAndServer)
                 {
