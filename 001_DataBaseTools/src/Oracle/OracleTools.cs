@@ -128,12 +128,12 @@ namespace DataBase.Tools.Oracle
 
                             using(OracleDataReader reader = command.ExecuteReader())
                             {
-                                if(reader.Read())
+                                if(reader.FieldCount > 0)
                                 {
                                     for (int idxFilds = 0; idxFilds < reader.FieldCount; idxFilds++)
                                     {
                                         string name = reader.GetName(idxFilds);
-                                        Type type = reader[idxFilds].GetType();
+                                        Type type = reader.GetFieldType(idxFilds);
 
                                         tableColumns.Add(new ColumnInfo(name, type));
                                     }
@@ -290,7 +290,7 @@ namespace DataBase.Tools.Oracle
 
         private static void Expand(OracleCommand command)
         {
-            KeyValuePair<string, object>[] parameters = new KeyValuePair<string, object>[] {new KeyValuePair<string, object>("@LastTime", DateTime.Now)};
+            KeyValuePair<string, object>[] parameters = new KeyValuePair<string, object>[] {new KeyValuePair<string, object>(":LastTime", DateTime.Now)};
 
             if (parameters.Length > 0)
             {
@@ -470,7 +470,7 @@ namespace DataBase.Tools.Oracle
                         {
                             int length = Int32.Parse(command.ExecuteOracleScalar().ToString());
 
-                            command.CommandText = "select column_name, data_type, data_length from USER_TAB_COLUMNS where table_name like :tableName";
+                            command.CommandText = "select column_name, data_type, data_length from USER_TAB_COLUMNS where table_name = :tableName";
                             command.Parameters.Add(new OracleParameter("tableName", tableName.ToUpper()));
 
                             var tableColumns = new List<ColumnInfo>();
