@@ -29,17 +29,23 @@ namespace DataBase.Tools.Proxy
 
 		public DMSToolsProxy CreateDMSTools(string dmsName)
 		{
-			return new DMSToolsProxy(dmsName, this);
+			var proxy = new DMSToolsProxy(dmsName, this);
+			m_list.Add(proxy);
+			return proxy;
 		}
 
 		public ConnectionStringCallbackProxy CreateConnectionStringCallback()
 		{
-			return new ConnectionStringCallbackProxy(this);
+			var proxy = new ConnectionStringCallbackProxy(this);
+			m_list.Add(proxy);
+			return proxy;
 		}
 
 		public SqlQueryCallbackProxy CreateSqlQueryCallback(string dmsName)
 		{
-			return new SqlQueryCallbackProxy(dmsName, this);
+			var proxy = new SqlQueryCallbackProxy(dmsName, this);
+			m_list.Add(proxy);
+			return proxy;
 		}
 
 
