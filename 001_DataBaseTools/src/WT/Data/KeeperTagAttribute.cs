@@ -99,7 +99,6 @@ namespace DataBase.Tools.WT.Data {
             // Проверяем корректность обращения.
             Constraints.CheckNotNull(attribute, "attribute");
 
-            // IsValue is not copied, so a copy always has IsValue false.
             ID = attribute.ID;
             Name = attribute.Name;
             Type = attribute.Type;
@@ -108,6 +107,7 @@ namespace DataBase.Tools.WT.Data {
             OrderNumber = attribute.OrderNumber;
             HaveErrorValue = attribute.HaveErrorValue;
             HaveNullValue = attribute.HaveNullValue;
+            IsValue = attribute.IsValue;
         }
 
         #endregion [ Конструкторы ]
