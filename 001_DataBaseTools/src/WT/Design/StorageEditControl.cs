@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DataBase.Tools.Data;
@@ -32,6 +33,14 @@ namespace DataBase.Tools.WT.Design
 		/// Флаг говорит о том, что клик по кнопке фильтр уже произведен.
 		/// </summary>
 		private bool _tsbSwitchFilterWasClicked;
+
+		/// <summary>
+		/// The list whose rows the grid shows: the filtered one while a filter is on.
+		/// </summary>
+		private IList<KeeperTag> ShownTags
+		{
+			get { return _tsbSwitchFilterWasClicked ? _filteredTagList : m_currentTagList; }
+		}
 
 
 		/// <summary>
@@ -208,7 +217,7 @@ namespace DataBase.Tools.WT.Design
 				// Помечаем что кликали по кнопке фильтра - 
 				// значит заполняем _filteredTagList, а не m_currentTagList,
 				// а при отрисовке DGV, меняем выборку на _filteredTagList
-				var maskAnalizer = new Regex("^" + Regex.Escape(tstbFilter.Text).Replace("\\*", ".*").Replace("\\?", ".") + "$");
+				var maskAnalizer = new Regex("^" + Regex.Escape(tffi).Replace("\\*", ".*").Replace("\\?", ".") + "$");
 
 				// The filtered list is reused on every filtering pass and is emptied first so
 				// earlier matches do not remain.
@@ -262,6 +271,7 @@ namespace DataBase.Tools.WT.Design
 			    // Clearing the current list before loading makes CellValueNeeded return early for
 			    // any repaint during the load.
 			    m_currentTagList = null;
+			    _tsbSwitchFilterWasClicked = false;
                 
                 var keeperId = ((StorageKeeper) lbKeepers.Items[lbKeepers.SelectedIndex]).ID;
 
@@ -305,10 +315,6 @@ namespace DataBase.Tools.WT.Design
 				case 1: e.Value = tag.Name; break;
 				case 2: e.Value = tag.Count; break;
 			}
-
-			// Если закончили заполнять список, сбрасываем флаг фильтрации тегов
-			if (e.RowIndex == _filteredTagList.Count - 1)
-				_tsbSwitchFilterWasClicked = false;
 		}
 
 		/// <summary>
@@ -353,25 +359,27 @@ namespace DataBase.Tools.WT.Design
 						var listIdTag = GetSelectedRow(dgvTags);
 						int currentNumber;
 
-						foreach (var keyValue in listIdTag)
+						foreach (var keyValue in listIdTag.OrderByDescending(kv => kv.Key))
 						{
 							// если преобразовалось, то корректное имя метки, удаляем запись
 							if (int.TryParse(keyValue.Value, out currentNumber))
 							{
 								m_storageEditor.DeleteTag(currentNumber, _timeout);
-								m_currentTagList.RemoveAt(keyValue.Key);
+								var tag = ShownTags[keyValue.Key];
+								m_currentTagList.Remove(tag);
+								_filteredTagList.Remove(tag);
 							}
 						}
 					}))
                     process.Execute();
 
-				dgvTags.RowCount = m_currentTagList.Count;
+				dgvTags.RowCount = ShownTags.Count;
 			}
 			catch (Exception exc)
 			{
 				// Some tags may already be removed when an error occurs, so the row count is
 				// resynchronised here too.
-				dgvTags.RowCount = m_currentTagList.Count;
+				dgvTags.RowCount = ShownTags.Count;
 				Log.TraceException(DataBaseLog.Trace,
 								   TraceEventType.Error,
 								   new Exception(Resources.ErrorDelTags, exc),
@@ -410,8 +418,9 @@ namespace DataBase.Tools.WT.Design
 			if (dgvTags.SelectedRows.Count == 0)
 				return;
 
+			var tag = ShownTags[dgvTags.SelectedRows[0].Index];
 			using (var tagEditForm = new TagEditForm(((StorageKeeper) lbKeepers.Items[lbKeepers.SelectedIndex]).ID,
-													 new KeeperTag(m_currentTagList[dgvTags.SelectedRows[0].Index]),
+													 new KeeperTag(tag),
 													 m_storageEditor))
 			{
 				if (tagEditForm.ShowDialog(this) == DialogResult.OK)
@@ -422,7 +431,8 @@ namespace DataBase.Tools.WT.Design
 
 					// The list entry is replaced only after UpdateTag has returned, so a failed
 					// update leaves the grid showing the old tag.
-					m_currentTagList[dgvTags.SelectedRows[0].Index] = tagEditForm.EditTag;
+					m_currentTagList[m_currentTagList.IndexOf(tag)] = tagEditForm.EditTag;
+					ShownTags[dgvTags.SelectedRows[0].Index] = tagEditForm.EditTag;
 
 					dgvTags.Refresh();
 				}
