@@ -91,6 +91,7 @@ namespace DataBase.Tools.WT.MSSQL.Design
         private void deleteAllCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             deletePointNumericUpDown.Enabled = !deleteAllCheckBox.Checked;
+            monthsComboBox_SelectedIndexChanged(null, null);
         }
 
         public bool OnOk()
@@ -327,6 +328,7 @@ namespace DataBase.Tools.WT.MSSQL.Design
                                                                    0
                                                                });
             deletePointNumericUpDown.Name = "deletePointNumericUpDown";
+            deletePointNumericUpDown.ValueChanged += monthsComboBox_SelectedIndexChanged;
             deletePointNumericUpDown.Value = new decimal(new int[]
                                                              {
                                                                  1000,
