@@ -653,6 +653,7 @@ namespace DataBase.Tools.WT.MSSQL
                         if (!dataSet.Tables[0].Columns.Contains("TypeID") ||
                             dataSet.Tables[0].Columns["TypeID"].DataType != Type.GetType("System.Int32"))
                         {
+                            isCorrectFormat = false;
                             SendMessage(String.Format(Strings.UncorrectFiled, "TypeID"),
                                             Ralvatix.TDS.Tools.CSManager.MessageType.Error);
                         }
@@ -660,6 +661,7 @@ namespace DataBase.Tools.WT.MSSQL
                         if (!dataSet.Tables[0].Columns.Contains("Name") ||
                             (dataSet.Tables[0].Columns["Name"].DataType != Type.GetType("System.String")))
                         {
+                            isCorrectFormat = false;
                             SendMessage(String.Format(Strings.UncorrectFiled, "Name"),
                                             Ralvatix.TDS.Tools.CSManager.MessageType.Error);
                         }
@@ -669,6 +671,7 @@ namespace DataBase.Tools.WT.MSSQL
                         if (!dataSet.Tables[0].Columns.Contains("System") ||
                             (dataSet.Tables[0].Columns["System"].DataType != Type.GetType("System.Boolean")))
                         {
+                            isCorrectFormat = false;
                             SendMessage(String.Format(Strings.UncorrectFiled, "System"),
                                             Ralvatix.TDS.Tools.CSManager.MessageType.Error);
                         }
@@ -676,6 +679,7 @@ namespace DataBase.Tools.WT.MSSQL
                         if (!dataSet.Tables[0].Columns.Contains("Description") ||
                             (dataSet.Tables[0].Columns["Description"].DataType != Type.GetType("System.String")))
                         {
+                            isCorrectFormat = false;
                             SendMessage(String.Format(Strings.UncorrectFiled, "Description"),
                                             Ralvatix.TDS.Tools.CSManager.MessageType.Error);
                         }
