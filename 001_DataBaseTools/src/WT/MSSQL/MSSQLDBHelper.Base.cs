@@ -65,7 +65,7 @@ namespace DataBase.Tools.WT.MSSQL
         protected static SqlConnection OpenConnection(String connectionString)
         {
             Constraints.CheckNotNullOrEmpty(connectionString, "connectionString");
-            // If Open throws, this connection object is not disposed before the wrapped exception
+            // If Open throws, this connection object is disposed before the wrapped exception
             // is raised.
             SqlConnection AConnection = new SqlConnection(connectionString);
 
@@ -75,12 +75,14 @@ namespace DataBase.Tools.WT.MSSQL
             }
             catch (DbException ex)
             {
+                AConnection.Dispose();
                 // The message carries the connection string with its password masked, so a failed
                 // connect does not leak credentials into logs.
                 throw new DBConnectionErrorException(String.Format("{0} Error:{1}", HidePassword(connectionString), ex.Message), ex);
             }
             catch (InvalidOperationException ex)
             {
+                AConnection.Dispose();
                 throw new DBConnectionErrorException(String.Format("{0} Error:{1}", HidePassword(connectionString), ex.Message), ex);
             }
             return AConnection;
