@@ -1346,15 +1346,15 @@ namespace DataBase.Tools.WT.MSSQL
         }
 
         /// <summary>
-        /// Returns null only when the tag row does not exist. A tag with no last point gives
-        /// DBNull, which is not null.
+        /// Returns null when the tag row does not exist or when the tag has no last point yet
+        /// (DBNull).
         /// </summary>
         private StorageSavedPoint ReadLastPoint(int tagID, SqlCommand sqlCommand)
         {
             sqlCommand.CommandText = string.Format("SELECT IDlastpoint FROM Tag WHERE IDtag = '{0}'", tagID);
             object obj = sqlCommand.ExecuteScalar();
 
-            if (obj != null)
+            if (obj != null && obj != DBNull.Value)
             {
                 return ReadPoint((long)obj, sqlCommand.Connection);
             }
@@ -2047,7 +2047,7 @@ namespace DataBase.Tools.WT.MSSQL
 
                     if (!dataSet.Tables[0].Columns.Contains("Name") || dataSet.Tables[0].Columns["Name"].DataType != Type.GetType("System.String"))
                     {
-                        sqlQueryList.Add(string.Format(RecreatePrefixedColumnQuery, tablePrefix, "Attribute", "Name", "int", "NOT NULL"));
+                        sqlQueryList.Add(string.Format(RecreatePrefixedColumnQuery, tablePrefix, "Attribute", "Name", "nvarchar(255)", string.Empty));
                     }
 
                     if (!dataSet.Tables[0].Columns.Contains("Trend") || dataSet.Tables[0].Columns["Trend"].DataType != Type.GetType("System.Boolean"))
