@@ -309,6 +309,7 @@ namespace DataBase.Tools.WT.MSSQL
                                 if (!readTagInfo.Code.Equals(savedTag.Code))
                                 {
                                     command.CommandText = String.Format("UPDATE ODBTag SET Code = @Code WHERE IDtag = {0}", readTagInfo.ID);
+                                    command.Parameters.Clear();
                                     command.Parameters.Add(new SqlParameter("@Code", savedTag.Code));
                                     command.ExecuteNonQuery();
                                 }
@@ -329,7 +330,7 @@ namespace DataBase.Tools.WT.MSSQL
                                             if (readAttribute.Type != savedTag[i].Type || readAttribute.IsTrend != savedTag[i].IsTrend)
                                             {
                                                 command.CommandText = String.Format("UPDATE ODBAttribute SET Trend = {0}, Type = {1} WHERE IDattr = {2}",
-                                                                                    Convert.ToInt32(savedTag[i].IsTrend), Convert.ToInt32(savedTag[i].Type), savedTag[i].ID);
+                                                                                    Convert.ToInt32(savedTag[i].IsTrend), Convert.ToInt32(savedTag[i].Type), readAttribute.ID);
                                                 command.ExecuteNonQuery();
                                             }
                                             savedTag[i].ID = readAttribute.ID;
