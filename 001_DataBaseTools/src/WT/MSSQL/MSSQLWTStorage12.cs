@@ -10,6 +10,7 @@ using Ralvatix.TDS.Tools.DataKeeper;
 using System.Threading;
 using Ralvatix.TDS.Tools.LogSupport;
 using System.Text;
+using System.Globalization;
 using Ralvatix.TDS.Tools;
 using Ralvatix.TDS.Tools.Exceptions;
 using DataBase.Tools.WT.MSSQL.Design;
@@ -516,7 +517,10 @@ namespace DataBase.Tools.WT.MSSQL
 					if (_lastMonthNumber != DateTime.UtcNow.Month)
 						if (CreateArhiveTables(DateTime.UtcNow.AddMonths(1)))
 						{
-							_keepingDepthData = DateTime.UtcNow.AddDays(-1*_keepingDepth);
+							if (_keepingDepth == 0)
+								_keepingDepthData = MSSQLWTStorageTools.GetMinTime();
+							else
+								_keepingDepthData = DateTime.UtcNow.AddDays(-1*_keepingDepth);
 							_lastMonthNumber = DateTime.UtcNow.Month;
 							// If a purge pass is still running, the queued table list is left as
 							// it is and the flag is cleared. The next call then starts DeletePoint
@@ -1188,13 +1192,14 @@ namespace DataBase.Tools.WT.MSSQL
 			using (SqlConnection sqlConnection = OpenConnection())
 			using (SqlCommand sqlCommand = new SqlCommand(string.Empty, sqlConnection))
 			{
-				sqlCommand.CommandText = "INSERT INTO KeepersProperties(IDKeeper , PropertieName , PropertieValue) VALUES(@IdKeeper , @Name , @Value)";
+				sqlCommand.CommandText = "UPDATE KeepersProperties SET PropertieValue = @Value WHERE IDKeeper = @IdKeeper AND PropertieName = @Name " +
+					"IF @@ROWCOUNT = 0 INSERT INTO KeepersProperties(IDKeeper , PropertieName , PropertieValue) VALUES(@IdKeeper , @Name , @Value)";
 				sqlCommand.Parameters.Add(new SqlParameter("@IDKeeper", _keeperID));
 				sqlCommand.Parameters.Add(new SqlParameter("@Name", string.Empty));
 				sqlCommand.Parameters.Add(new SqlParameter("@Value", string.Empty));
 
-				// One row is inserted per property without checking for existing ones, so writing
-				// a name again adds a second row. A reader then keeps the first row it finds.
+				// An existing property row gets the new value; a row is inserted only when the
+				// name is not stored yet.
 				foreach (string name in options.Keys)
 				{
 					sqlCommand.Parameters["@Name"].Value = name;
@@ -1696,7 +1701,7 @@ namespace DataBase.Tools.WT.MSSQL
 											GetTableTimeFormat(point.TimeStamp),
 											point.TrendAttribute[j].AttributeID,
 											pointID,
-											point.TrendAttribute[j].Value);
+											FormatSqlValue(point.TrendAttribute[j].Value));
 											// Numeric and date inserts pile up in one batch until
 											// adding the next would pass MaxQueryLength (32000
 											// characters). The batch is then sent and the pending
@@ -1787,6 +1792,18 @@ namespace DataBase.Tools.WT.MSSQL
 		}
 
 		/// <summary>
+		/// Форматировать значение для текста SQL независимо от культуры
+		/// </summary>
+		/// <param name="value">Значение</param>
+		/// <returns>Строка значения</returns>
+		private static string FormatSqlValue(object value)
+		{
+			if (value is DateTime)
+				return ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
+			return Convert.ToString(value, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
 		/// Удалить устаревшие данные
 		/// </summary>
 		/// <param name="sqlConnection">Соединение</param>
@@ -1831,8 +1848,8 @@ namespace DataBase.Tools.WT.MSSQL
 					return false;
 				}
 
-				// The remaining row count is read once per table, after the first slice, and then
-				// only counted down locally.
+				// The remaining row count is read once per table, after the first slice, with that
+				// slice added back, and then only counted down locally.
 				if (_curentPointCount == DefaultValue.UndefainedInt)
 				{
 					sqlCommand.CommandText = string.Format("SELECT COUNT(*) FROM Point_{0} WHERE Timestamp < @Timestamp " +
@@ -1840,7 +1857,7 @@ namespace DataBase.Tools.WT.MSSQL
 					                                       _toDeleteTables[0]);
 					try
 					{
-						_curentPointCount = Convert.ToInt32(sqlCommand.ExecuteScalar());
+						_curentPointCount = Convert.ToInt32(sqlCommand.ExecuteScalar()) + _deletePointNumber;
 					}
 					catch(DbException ex)
 					{
