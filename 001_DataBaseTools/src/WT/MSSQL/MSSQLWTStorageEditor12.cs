@@ -269,7 +269,7 @@ namespace DataBase.Tools.WT.MSSQL
 					while (reader.Read())
 					{
 						// If one row fails to read, the list goes back to its old contents and
-						// reading goes on. Later good rows are added after the restored entries.
+						// the error is passed on. No later rows are read.
 						try
 						{
 							tables.Add(reader.GetDateTime(0));
@@ -278,6 +278,7 @@ namespace DataBase.Tools.WT.MSSQL
 						{
 							tables.Clear();
 							tables.AddRange(tempList);
+							throw;
 						}
 					}
 				}
