@@ -16,7 +16,7 @@ namespace DataBase.Tools.WT.MSSQL
             dateTime = GetSQLServerTime(dateTime);
             // The value is clamped first and then quoted, ready to embed in SQL text in a
             // culture-independent format.
-            return "'" + dateTime.ToString(DateTimeFormat) + "'";
+            return "'" + dateTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture) + "'";
         }
 
         #endregion
