@@ -589,12 +589,14 @@ namespace DataBase.Tools.WT.MSSQL.Managers
 				for(int i = 0; i < dbComp._dataSet.Tables[0].Rows.Count; i++)
 				{
 					DataRow row = dbComp._dataSet.Tables[0].Rows[i];
+					sessionInfos[i] = new SessionInfo();
 					sessionInfos[i].ID = (Guid)row["ID"];
 					sessionInfos[i].UserID = (Guid)row["UserID"];
 					sessionInfos[i].IPaddress = (string)row["IPadress"];
 					sessionInfos[i].RemotingPortType = (int)row["RemotingPortType"];
 					sessionInfos[i].BeginDateTime = (DateTime)row["BeginDateTime"];
 					sessionInfos[i].EndDateTime = ((row["EndDateTime"] is DBNull) ? new DateTime() : (DateTime)row["EndDateTime"]);
+					sessionInfos[i].IsClosed = (bool)row["IsClosed"];
 				}
 			}
 			else
