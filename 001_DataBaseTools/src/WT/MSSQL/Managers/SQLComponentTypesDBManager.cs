@@ -142,7 +142,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         private void UnregisterComponentType(Guid vTypeID, SQLCommonDBManager.DBManager dbComp)
         {
             // Проверяем, есть ли у данного типа компонента созданные компоненты
-            dbComp._sqlCommand.CommandText = string.Format("SELECT COUNT(*) FROM InstanceOfComponent WHERE ParentGUID = '{0}';", vTypeID);
+            dbComp._sqlCommand.CommandText = string.Format("SELECT COUNT(*) FROM InstanceOfComponent WHERE GUIDcomp = '{0}';", vTypeID);
             // COUNT(*) returns a SQL int, so the direct cast to int is valid.
             int count = (int)dbComp._sqlCommand.ExecuteScalar();
             if (count == 0)
