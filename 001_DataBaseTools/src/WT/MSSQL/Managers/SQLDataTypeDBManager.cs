@@ -187,9 +187,9 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 dataTypeInfo.sName = (string)dbComp._sqlDataReader["Name"];
                 dataTypeInfo.Type = (ECompoundTypeType)(dbComp._sqlDataReader["Type"]);
                 dataTypeInfo.nLastAccess = (DateTime)dbComp._sqlDataReader["LastAccessTime"];
-                // This cast throws if ComponentGuid is NULL, which is how AddDataType stores
+                // ComponentGuid is NULL when AddDataType stored Guid.Empty, so NULL reads back as
                 // Guid.Empty.
-                dataTypeInfo.vComponentID = (Guid)dbComp._sqlDataReader["ComponentGuid"];
+                dataTypeInfo.vComponentID = dbComp._sqlDataReader["ComponentGuid"] as Guid? ?? Guid.Empty;
             }
             // The reader has to be closed before the same connection can run the adapter query.
             dbComp._sqlDataReader.Close();
