@@ -204,11 +204,11 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             // Update sends only the one added row, because FillSchema loaded no existing rows.
             dbManager._sqlDataAdapter.Update(dbManager._dataSet);
 
-            dbManager._sqlCommand.CommandText = "SELECT MAX(ID) FROM Schedule;";
+            dbManager._sqlCommand.CommandText = "SELECT @@IDENTITY;";
 
-            // The new schedule's ID is taken as the largest ID in the table after the insert, not
-            // read back from the inserted row.
-            int ID = (int)dbManager._sqlCommand.ExecuteScalar();
+            // The new schedule's ID is the last identity value generated on this connection by the
+            // insert above, so inserts made through other connections do not affect it.
+            int ID = Convert.ToInt32(dbManager._sqlCommand.ExecuteScalar());
 
             return ID;
         }
