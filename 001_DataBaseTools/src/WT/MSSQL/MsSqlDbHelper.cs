@@ -153,6 +153,14 @@ namespace DataBase.Tools.WT.MSSQL
                 bool ignore = false;
                 using (var command = new SqlCommand(string.Empty, connection))
                 {
+                    if (parametersList[0] != null)
+                    {
+                        foreach (var p0 in parametersList[0])
+                        {
+                            command.Parameters.Add(p0.Make());
+                        }
+                    }
+
                     command.CommandText = queriesList[0];
                     command.ExecuteNonQuery();
 
@@ -388,8 +396,7 @@ namespace DataBase.Tools.WT.MSSQL
         public bool ExecuteTransaction(IsolationLevel isolationLevel, IEnumerable<KeyValuePair<string, IEnumerable<SqlParameterInfo>>> queries, int timeout)
         {
             CheckConnectionString(ConnectionString);
-            // Only the connect timeout is set; each command keeps the default 30-second command
-            // timeout.
+            // The same value serves as connect timeout and command timeout.
             var connectionStringBuilder = new SqlConnectionStringBuilder(ConnectionString)
             {
                 ConnectTimeout = timeout
@@ -406,6 +413,7 @@ namespace DataBase.Tools.WT.MSSQL
                         {
                             using (var command = new SqlCommand(query.Key, connection, transaction))
                             {
+                                command.CommandTimeout = timeout;
                                 var parameters = query.Value;
                                 if (parameters != null)
                                 {
