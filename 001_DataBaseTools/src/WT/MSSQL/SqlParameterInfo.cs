@@ -17,6 +17,12 @@ namespace DataBase.Tools.WT.MSSQL
         public SqlParameterInfo(string name, object value)
         {
             m_name = name;
+            // SqlClient has no signed-byte type, so widening to Int16 keeps values such as -5
+            // intact.
+            if(value is sbyte)
+            {
+                value = Convert.ToInt16(value);
+            }
             m_value = value;
             m_isType = false;
             m_type = (SqlDbType)(-1);
