@@ -34,6 +34,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             m_tablesName = new List<DateTime>();
             m_keepingDepthValue = -1;
             m_lastMonthNumber = -1;
+            m_connectionTimeout = ConnectionTimeoutForWriteData;
 
             m_dbHelper = new MsSqlDbHelper();
             _storageTool = new MSSQLWTStorageTools();
@@ -225,7 +226,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 		List<KeeperTag> GetTagsFromStorageOnQuery(string query, params SqlParameter[] parameters)
 		{
             List<KeeperTag> tags = new List<KeeperTag>();
-            using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(ConnectionTimeoutForWriteData))
+            using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(m_connectionTimeout))
             {
                 using (SqlCommand sqlCommand = new SqlCommand(query, sqlConnection))
                 {
@@ -343,7 +344,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 		public List<KeeperTag> GetFixedSizeListTagsFromIndex(int index, int size)
 		{
 			List<KeeperTag> tags = new List<KeeperTag>();
-			using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(ConnectionTimeoutForWriteData))
+			using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(m_connectionTimeout))
             {
                 // SET ROWCOUNT @offset stops the first SELECT after that many rows, so
                 // @offset_idTag ends at the IDTag of row number @offset in id order. From there
@@ -409,7 +410,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 		
 		public int GetCountTagsInStorage()
 		{
-			using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(ConnectionTimeoutForWriteData))
+			using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(m_connectionTimeout))
             {
 				using (SqlCommand sqlCommand = new SqlCommand("SELECT COUNT(*) FROM Tag", sqlConnection))
 				{
@@ -440,7 +441,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             CompoundException exception = new CompoundException();
             try
             {
-                using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(ConnectionTimeoutForWriteData))
+                using (SqlConnection sqlConnection = m_dbHelper.OpenConnection(m_connectionTimeout))
                 {
                     // One connection is shared by all entries. A failure in one entry is recorded
                     // and the loop moves on to the next entry.
@@ -465,7 +466,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
                 // When creation fails, the number is not updated, so the next write tries again.
                 if (nowTime.Day == 1)
                 {
-                    if (m_lastMonthNumber != DateTime.UtcNow.Month)
+                    if (m_lastMonthNumber != nowTime.Month)
                     {
                         if (CreateArhiveTables(nowTime.AddMonths(1)))
                         {
@@ -1608,9 +1609,9 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             }
 
             DateTime startTime = GetStartTime(pointTime);
-            // The month ends at its last day, 23:59:59. For February 2024 the current calendar
-            // reports 29 days, so the end date is 2024-02-29 23:59:59.
-            DateTime endTime = new DateTime(pointTime.Year, pointTime.Month, Thread.CurrentThread.CurrentCulture.Calendar.GetDaysInMonth(pointTime.Year, pointTime.Month), 23, 59, 59);
+            // The month ends at its last day, 23:59:59. For February 2024 the Gregorian calendar
+            // gives 29 days, so the end date is 2024-02-29 23:59:59.
+            DateTime endTime = new DateTime(pointTime.Year, pointTime.Month, DateTime.DaysInMonth(pointTime.Year, pointTime.Month), 23, 59, 59);
             SqlParameterInfo[] prms =
                 new[] {
                             new SqlParameterInfo(TableNameParameterName, SqlDbType.NVarChar, GetTableTimeFormat(pointTime)),
