@@ -363,8 +363,8 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             Constraints.CheckParamPositive(tagId);
 
             List<DateTime> table = new List<DateTime>();
-            // When reading TableList fails, the error is only logged and the list stays empty, so
-            // no point rows are deleted and DeleteTag still goes on to remove the tag itself.
+            // When reading TableList fails, the error is logged and rethrown, so no point rows
+            // are deleted and DeleteTag does not go on to remove the tag itself.
             FillArhiveTableList(table);
 
             foreach (DateTime dateTime in table)
@@ -470,6 +470,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             catch (DbException ex)
             {
                 DBEnvironment.Instance.WriteException(ex);
+                throw;
             }
         }
 
