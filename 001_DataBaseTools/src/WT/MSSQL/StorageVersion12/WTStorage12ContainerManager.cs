@@ -173,8 +173,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
                 if (oldIdTag != -1 && !idTag.Equals(oldIdTag))
                 {
                     // A tag whose rows held no main-value attribute keeps Id 0 and is not emitted.
-                    // Its collected attributes are not cleared, so they carry over into the next
-                    // tag.
+                    // Its collected attributes are discarded before the next tag is read.
                     if (wtTag.Id != 0)
                     {
                         wtTag.Attributes = new List<WTTagAttribute>(listWTTagAttributes);
@@ -182,6 +181,10 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
                         yield return wtTag;
 
                         wtTag = new WTTag();
+                    }
+                    else
+                    {
+                        listWTTagAttributes.Clear();
                     }
 
                 }
