@@ -94,6 +94,8 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 			}
 			// Notifications are suppressed while the controls are filled, and restored at the end.
 			this._isLoad = false;
+			try
+			{
 			string optionsValue;
 			if ((optionsValue = settingsHelper.GetOptionsValue("Type")) != null)
 			{
@@ -122,7 +124,11 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 			{
 				this.nudTimeout.Value = int.Parse(settingsHelper.GetOptionsValue("ConnectionTimeout"));
 			}
+			}
+			finally
+			{
 			this._isLoad = true;
+			}
 		}
 
 		public string SaveSettings()
