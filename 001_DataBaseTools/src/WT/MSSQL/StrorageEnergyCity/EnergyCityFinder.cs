@@ -31,8 +31,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             {
                 // Scans the whole table once per distinct tag, so the cost grows with tags × rows.
                 IList<EnergyCityData> listAllTagRecords = GetAllDataForTag(dataTable, tagName);
-                // The list is never empty here, because the name came from the same table, unless
-                // every row for the tag has a null value.
+                // The list is empty when every row for the tag has a null value; such a tag is
+                // skipped.
+                if (listAllTagRecords.Count == 0)
+                    continue;
                 EnergyCityData lastTagRecord = GetLastRecord(listAllTagRecords);
                 listAllTagLastRecords.Add(lastTagRecord);
             }
@@ -72,7 +74,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             try
             {
                 // Заполнить список недопустимыми словами
-                var badWords = new List<String> { "nan", "-Infinity", "Infinity", "нет значения", "отсуствует значение", "-бесконечность", "бесконечность" };
+                var badWords = new HashSet<String>(StringComparer.OrdinalIgnoreCase) { "nan", "-Infinity", "Infinity", "нет значения", "отсуствует значение", "-бесконечность", "бесконечность" };
                 
                 // Новый лист для залива туда DataRow с плохими данными
                 var badDataRows = new List<DataRow>();
@@ -80,8 +82,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 // Перебираем значения в дата таблице
                 foreach (DataRow row in dataTable.Rows)
                 {
-                    // Column 1 is the value and column 6 the source value; matching uses the
-                    // exact, case-sensitive text, so "NaN" does not match "nan".
+                    // Column 1 is the value and column 6 the source value; matching ignores
+                    // case, so "NaN" matches "nan".
                     string updValue = row[1].ToString();
                     string srcValue = row[6].ToString();
 
@@ -144,10 +146,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             foreach (DataRow dataRow in dataTable.Rows)
             {
                 // Columns: 0 id, 1 value, 2 timestamp, 3 write time, 4 quality, 5 state, 6 source
-                // value, 7 source time, 8 algorithm. A DBNull value is not equal to null, so it
-                // passes this check and then fails in the constructor's null check only if it is a
-                // real null.
-                if (dataRow[0].ToString().Equals(tagName) && dataRow[1] != null)
+                // value, 7 source time, 8 algorithm. Rows whose value is DBNull are skipped by
+                // this check.
+                if (dataRow[0].ToString().Equals(tagName) && !dataRow.IsNull(1))
                 {
                     var nec = new EnergyCityData((Int64)dataRow[0], (DateTime)dataRow[2], (DateTime)dataRow[3], Int32.Parse(dataRow[4].ToString()), dataRow[1],
                         dataRow[6], (DateTime)dataRow[7], (Int32)dataRow[5], (Int32)dataRow[8]);
