@@ -230,6 +230,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             DateTime timeStamp;
             DateTime timeServerStamp;
             List<StorageSavedAttribute> storageAttributes;
+            ReadPointData boundedPoint = null;
+            bool boundedEnd = false;
 
             GetEnergyCityIdDataType(tagId, sqlHelper, out idDataType, out idGroupTag);
             // GetEnergyCityIdDataType leaves both ids at 0 when the tag has no row, so a zero in
@@ -247,7 +249,6 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 if (beginTime > archTable.EndDateTime)
                     continue;
 
-                ReadPointData boundedPoint = null;
                 // The bounded flag makes the "point before beginTime" query run only once, against
                 // the first archive table whose range is not wholly before beginTime. Later tables
                 // never repeat it.
@@ -335,9 +336,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 
                 #region Добор концевой точки
                 // prevPointTime carries the timestamp of the last in-range row seen so far, across
-                // all tables. The point after endTime is fetched for each table where that
-                // timestamp is not exactly endTime and bounds are wanted.
-                if (prevPointTime != endTime && includeBounds)
+                // all tables. The point after endTime is taken from the first table that has one,
+                // when that timestamp is not exactly endTime and bounds are wanted.
+                if (prevPointTime != endTime && includeBounds && !boundedEnd)
                 {
                     query = string.Format(EnergyCityQuery.SelectPointByTagMoreThenEndInterval, archTable.Name);
                     sqlParams = new[]
@@ -358,6 +359,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                         storageAttribute.Timestamp = timeStamp;
                         storageAttribute.Quality = Convert.ToDouble(row[2]);
                         storageAttributes.Add(storageAttribute);
+                        boundedEnd = true;
                         yield return new ReadPointData(tagId, Convert.ToDouble(row[2]), timeStamp, timeServerStamp, storageAttribute.Type, row[0], storageAttributes);
                     }
                 }
