@@ -81,6 +81,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 SetDefaultSettings();
                 _isLoad = true;
             }
+            finally
+            {
+                _isLoad = true;
+            }
         }
 
         public string SaveSettings()
