@@ -58,12 +58,16 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         /// </summary>
         public bool CheckStructure(string connectionString)
         {
-            // The missing stored procedures are added before the structure is checked, so the
-            // check sees the procedures from the script folder.
+            // The structure is checked first. Only then are the missing stored procedures
+            // from the script folder added.
             m_sqlHelper.Initialize(connectionString);
-            CheckIfNotExistStoredProceduresThenAddIts();
             string errMessage;
-            return IsCorrectStructureEC(connectionString, out errMessage);
+            if (!IsCorrectStructureEC(connectionString, out errMessage))
+            {
+                return false;
+            }
+            CheckIfNotExistStoredProceduresThenAddIts();
+            return true;
         }
 
         /// <summary>
@@ -636,15 +640,14 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                     errMessage = "Отсутствует в подкаталоге Scripts файл UpdateToEC12.sql";
                     return false;
                 }
-                // The old CreateTable and CheckTables procedures are dropped outside the
-                // transaction below, just before their new bodies are recreated inside it.
-                sqlHelper.ExecuteNonQuery(EnergyCityQuery.DropProcCreateTable, null);
-                sqlHelper.ExecuteNonQuery(EnergyCityQuery.DropProcCheckTables, null);
+                // The old CreateTable and CheckTables procedures are dropped inside the
+                // transaction below, just before their new bodies are recreated in it.
                 var procedureCreateNames = GetListStoredProcedures("CreateTable.sql");
                 var procedureCheckNames = GetListStoredProcedures("CheckTables.sql");
                 var proceduresCreateBodiesByName = GetBodiesAllStoredProcedures(string.Empty, procedureCreateNames);
                 var proceduresCheckBodiesByName = GetBodiesAllStoredProcedures(string.Empty, procedureCheckNames);
-                var scriptsUpdate = new List<string>(proceduresCreateBodiesByName.Values);
+                var scriptsUpdate = new List<string> { EnergyCityQuery.DropProcCreateTable, EnergyCityQuery.DropProcCheckTables };
+                scriptsUpdate.AddRange(proceduresCreateBodiesByName.Values);
                 scriptsUpdate.AddRange(proceduresCheckBodiesByName.Values);
                 var batches = new List<KeyValuePair<string, IEnumerable<SqlParameterInfo>>>();
                 scripts = GetListStoredProcedures("WriteData.sql");
@@ -1036,6 +1039,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 m_timeWaitCurrentData = DateTime.Parse(settingsHelper.GetOptionsValue(TimeWaitCurrentAttributeName));
             }
             catch (ArgumentException)
+            {
+                SetDefaultSettings();
+            }
+            catch (FormatException)
             {
                 SetDefaultSettings();
             }
