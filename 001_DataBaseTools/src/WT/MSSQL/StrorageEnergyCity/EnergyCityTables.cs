@@ -28,7 +28,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     #region Fields
 
     /// <summary>
-    /// Only added to, never pruned, so tables dropped by the hourly procedure stay in this list.
+    /// Reloaded from the database after each hourly cleanup, so tables dropped by the procedure leave this list.
     /// </summary>
     private readonly List<ArchiveTable> _mTables = new List<ArchiveTable>();
     private readonly MsSqlDbHelper _mSqlHeleper = new MsSqlDbHelper();
@@ -149,6 +149,13 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         sqlHelper.Initialize(ConnectionString);
 
         sqlHelper.ExecuteNonQuery(false, commands, null);
+
+        lock (_mTables)
+        {
+          var currentTables = new List<object[]>(sqlHelper.ExecuteReader(EnergyCityQuery.GetArchiveTables, null));
+          _mTables.Clear();
+          TryCreateArchiveTableObject(currentTables, false);
+        }
       }
       catch (Exception exc)
       {
@@ -234,24 +241,30 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     /// </summary>
     public bool IsExistOrCreateTable(EnergyCityData data)
     {
-      foreach (var archiveTable in _mTables)
+      lock (_mTables)
       {
-        if (archiveTable.IsDataInRangeTable(data))
-          return true;
+        foreach (var archiveTable in _mTables)
+        {
+          if (archiveTable.IsDataInRangeTable(data))
+            return true;
+        }
+
+        if (!InitializeNewArchiveTable(data))
+          return false;
+
+        return true;
       }
-
-      if (!InitializeNewArchiveTable(data))
-        return false;
-
-      return true;
     }
 
     public string GetTableName(EnergyCityData data)
     {
-      foreach (var archiveTable in _mTables)
+      lock (_mTables)
       {
-        if (archiveTable.IsDataInRangeTable(data))
-          return archiveTable.Name;
+        foreach (var archiveTable in _mTables)
+        {
+          if (archiveTable.IsDataInRangeTable(data))
+            return archiveTable.Name;
+        }
       }
 
       // An empty name comes back when nothing matches; callers must check IsExistOrCreateTable
