@@ -127,8 +127,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 
       lock (m_sync)
       {
-        // A row with a null Value or SourceValue is silently dropped, yet AddDataToContainer still
-        // returns true.
+        // A row with a null Value or SourceValue is dropped; AddDataToContainer rejects such data
+        // beforehand and returns false.
         if ((data.Value == null) || (data.SourceValue == null)) return;
 
         var newRow = table.NewRow();
@@ -177,12 +177,15 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     {
       var tableName = GetTableNameForData(data);
 
-      if (!m_dataContainer.ContainsKey(tableName))
+      lock (m_sync)
       {
-        AddNewDataTable(tableName, data.IdDataType);
-      }
+        if (!m_dataContainer.ContainsKey(tableName))
+        {
+          AddNewDataTable(tableName, data.IdDataType);
+        }
 
-      return m_dataContainer[tableName];
+        return m_dataContainer[tableName];
+      }
     }
 
     #endregion Private Methods
@@ -198,6 +201,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
       if (!CheckTablesForWriteData(data))
         return false;
 
+      if ((data.Value == null) || (data.SourceValue == null))
+        return false;
+
       var dataTable = GetDataTable(data);
 
       AddDataInTable(dataTable, data);
@@ -210,11 +216,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     /// </summary>
     public DataTable GetTableForWrite(string name)
     {
-      var storageTable = m_dataContainer[name];
-
       var resultTable = new DataTable(name);
       lock (m_sync)
       {
+        var storageTable = m_dataContainer[name];
         resultTable.Merge(storageTable);
         storageTable.Rows.Clear();
       }
@@ -228,10 +233,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
     /// </summary>
     public void ReturnDataForWriteIntoTable(DataTable dataTable)
     {
-      var storageTable = m_dataContainer[dataTable.TableName];
-
       lock (m_sync)
       {
+        var storageTable = m_dataContainer[dataTable.TableName];
+
         foreach (DataRow row in dataTable.Rows)
         {
           var newRow = storageTable.NewRow();
