@@ -417,7 +417,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
                         m_odbKeeperTags = new Dictionary<string, KeeperTag>(keeperTagsOdb.Count);
                         for (int i = 0; i < keeperTagsOdb.Count; i++)
                         {
-                            m_odbKeeperTags.Add(keeperTags[i].Name, keeperTagsOdb[i]);
+                            m_odbKeeperTags.Add(keeperTagsOdb[i].Name, keeperTagsOdb[i]);
                         }
                         break;
                     }
@@ -1031,7 +1031,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
         private bool CheckTables(out bool allTablesExists)
         {
             var tableNames =
-                new List<string> {"Keeper", "KeepersProperties", "Tag", "Attribute", "ValueInt", "ValueFloat", "ValueString", "ValueDateTime"};
+                new List<string> {"Keeper", "KeepersProperties", "Tag", "Attribute", "Point", "ValueInt", "ValueFloat", "ValueString", "ValueDateTime"};
             if (m_workMode == KeeperWorkMode.TwoDBMode)
             {
                 string prefix = SQLQueryText11.ODBPrefix;
@@ -1039,6 +1039,7 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
                                                  {
                                                      "Tag",
                                                      "Attribute",
+                                                     "Point",
                                                      "ValueInt",
                                                      "ValueFloat",
                                                      "ValueString",
