@@ -214,15 +214,20 @@ namespace DataBase.Tools.WT.MSSQL
             // If no tag matches, a default WTTag with Id 0 is returned, so the caller cannot tell
             // it apart from a real tag with id 0 by the Id alone.
             WTTag findTag = new WTTag();
+            if (this.m_rootContainer == null)
+            {
+                this.GetRootContainer(this.m_connectionString);
+            }
             foreach (WTTag innerTag in m_commonContainerManager.GetTagsAtAnyNodeHierarchy(this.m_rootContainer, true, this.m_connectionString, "*"))
             {
                 if (innerTag.Id.Equals(id))
                 {
                     findTag = innerTag;
-                    break;
+                    containerName = m_commonContainerManager.CurrentContainerName;
+                    return findTag;
                 }
             }
-            // This matches the tag id against the ids of second-level containers and then takes
+            // If no tag was found above, this matches the tag id against the ids of second-level containers and then takes
             // the parent's name. The name is found only when such a container id equals the tag
             // id; otherwise containerName stays empty.
             foreach (WTTagsContainer child in this.m_rootContainer.Children)
@@ -251,8 +256,11 @@ namespace DataBase.Tools.WT.MSSQL
         {
             containerNames = new List<KeyValuePair<int, string>>();
             List<WTTag> tags = new List<WTTag>();
-            // A null ids list throws here. This method does not check for initialization, so
-            // calling it before GetRootContainer fails on the null manager.
+            if (this.m_commonContainerManager == null)
+            {
+                throw new ApplicationException(MSSQL.Strings.NeedInicialization);
+            }
+            // A null ids list throws here.
             int count = ids.Count;
             if (count.Equals(0))
             {
@@ -488,14 +496,14 @@ namespace DataBase.Tools.WT.MSSQL
                 }
                 else
                 {
-                    indexCounter++;
-                    resultOfserch.Add(new KeyValuePair<WTTag, string>(tag, m_commonContainerManager.CurrentContainerName));
-                    counter++;
-                    // Counter is checked after the add, so a size of 0 still returns one tag.
+                    // Counter is checked before the add, so a size of 0 returns no tags.
                     if (counter.Equals(size))
                     {
                         break;
                     }
+                    indexCounter++;
+                    resultOfserch.Add(new KeyValuePair<WTTag, string>(tag, m_commonContainerManager.CurrentContainerName));
+                    counter++;
                 }
             }
             return resultOfserch;
