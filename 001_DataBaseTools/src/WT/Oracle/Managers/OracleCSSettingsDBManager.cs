@@ -101,8 +101,9 @@ namespace DataBase.Tools.WT.Oracle.Managers
 			dbManager._sqlCommand.Parameters.AddWithValue("optionsName", (object)optionsName ?? DBNull.Value);
 			dbManager._sqlCommand.CommandText = "SELECT OptionsValue FROM CSSettings WHERE OptionsName = :optionsName";
 			// A missing row yields null, which is turned into DBQueryException. A row whose value
-			// is DBNull makes this cast throw instead.
-			optionsValue = (string)dbManager._sqlCommand.ExecuteScalar();
+			// is DBNull yields an empty string.
+			object scalarValue = dbManager._sqlCommand.ExecuteScalar();
+			optionsValue = scalarValue == DBNull.Value ? string.Empty : (string)scalarValue;
 			dbManager._sqlCommand.Parameters.Clear();
 			if (optionsValue == null)
 				throw new DBQueryException(string.Format("Options not found: {0}", optionsName));
