@@ -91,7 +91,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
             // Deletion is refused while any instance or data type still refers to this type.
             // Instances are checked first, so when both exist the caller gets the instances
             // message.
-            dbComp._sqlCommand.CommandText = String.Format("SELECT COUNT(*) FROM InstanceOfComponent WHERE ParentGUID = '{0}'", vTypeID);
+            dbComp._sqlCommand.CommandText = String.Format("SELECT COUNT(*) FROM InstanceOfComponent WHERE GUIDcomp = '{0}'", vTypeID);
             int countComponent = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar());
             if (countComponent == 0)
             {
