@@ -285,6 +285,8 @@ namespace DataBase.Tools.WT.Oracle.Managers
         /// <param name="info">Информация о событиях.</param>
         private void AddEvent(ref SEventInfo[] info, DBManager dbComp)
         {
+            lock (this)
+            {
             dbComp._sqlTransaction = dbComp._sqlConnection.BeginTransaction();
             dbComp._sqlCommand.Transaction = dbComp._sqlTransaction;
             dbComp._sqlCommand.CommandText = "SELECT Count(*) FROM Event";
@@ -329,6 +331,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
 
             dbComp._sqlDataAdapter.Update(dbComp._dataSet);
             dbComp._sqlTransaction.Commit();
+            }
         }
 
         /// <summary>
