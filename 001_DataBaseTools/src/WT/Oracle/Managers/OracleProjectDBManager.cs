@@ -23,13 +23,13 @@ namespace DataBase.Tools.WT.Oracle.Managers
         public void AddProject(ref SProjectInfoFull sProject)
         {
             // A copy is taken because a ref parameter cannot be used inside an anonymous method,
-            // so the ID assigned during the insert stays in the copy and is not seen by the
-            // caller.
+            // so the copy is written back afterwards to pass the assigned ID to the caller.
             SProjectInfoFull tmpProject = sProject;
             InitConnection(delegate(DBManager dbComp)
             {
                 AddProject(ref tmpProject, dbComp);
             });
+            sProject = tmpProject;
         }
 
         /**
