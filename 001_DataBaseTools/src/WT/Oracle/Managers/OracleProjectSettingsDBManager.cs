@@ -473,7 +473,8 @@ namespace DataBase.Tools.WT.Oracle.Managers
             // Тэг 
             string strTableName = GetTagTableName(eType);
             bdWork._sqlCommand.CommandText = string.Format("SELECT SavedData FROM {0} WHERE ID = '{1}'", strTableName, nID);
-            pData = bdWork._sqlCommand.ExecuteScalar().ToString();
+            object sqlResult = bdWork._sqlCommand.ExecuteScalar();
+            pData = sqlResult == null ? string.Empty : sqlResult.ToString();
         }
 
         private void setTagData(ETagType eType, Guid nID, string pData, DBManager bdWork)
@@ -582,9 +583,9 @@ namespace DataBase.Tools.WT.Oracle.Managers
             else
             {
                 // A separate command is used because the shared command's text was already used
-                // for the SELECT that the adapter relies on. This command has no Transaction set,
-                // which Oracle requires while a transaction is open on the connection.
-                var tmpCommand = new OracleCommand{CommandText = string.Format("SELECT ID FROM Project WHERE Name = '{0}'", EscapeSqlString(ProjectName)), Connection = bdWork._sqlConnection};
+                // for the SELECT that the adapter relies on. This command takes the open
+                // transaction, which Oracle requires while a transaction is open on the connection.
+                var tmpCommand = new OracleCommand{CommandText = string.Format("SELECT ID FROM Project WHERE Name = '{0}'", EscapeSqlString(ProjectName)), Connection = bdWork._sqlConnection, Transaction = bdWork._sqlTransaction};
                 int projectId = Convert.ToInt32(tmpCommand.ExecuteScalar());
                 var workRow = bdWork._dataSet.Tables[0].NewRow();
                 workRow["IDproject"] = projectId;
