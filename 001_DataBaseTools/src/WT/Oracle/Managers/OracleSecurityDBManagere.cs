@@ -1093,6 +1093,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 {
                     DataRow row = dbComp._dataSet.Tables[0].Rows[i];
 
+                    sessionInfos[i] = new SessionInfo();
                     sessionInfos[i].ID = new Guid(row["ID"].ToString());
                     sessionInfos[i].UserID = new Guid(row["UserID"].ToString());
                     sessionInfos[i].IPaddress = row["IPadress"].ToString();
@@ -1101,6 +1102,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
                     sessionInfos[i].EndDateTime = row["EndDateTime"] is DBNull
                                                       ? new DateTime()
                                                       : (DateTime) row["EndDateTime"];
+                    sessionInfos[i].IsClosed = row["IsClosed"].ToString().Equals("1");
                 }
             }
             else
