@@ -189,8 +189,7 @@ namespace DataBase.Tools.WT.Oracle
                         try
                         {
                             // Numeric columns accept the exported "true"/"false" flags as 1/0, and
-                            // an empty value as 0. Other values must parse as an int, so "2.5"
-                            // fails.
+                            // an empty value as 0. Other values must parse as a number.
                             if (dataSet.Tables[lineRecord.TableName].Columns[cell.FieldName].DataType.Equals(typeof(decimal)))
                             {
                                 if (cell.FieldValue.ToLower().Equals("true") || cell.FieldValue.ToLower().Equals("false"))
@@ -199,7 +198,7 @@ namespace DataBase.Tools.WT.Oracle
                                 }
                                 else if (cell.FieldValue != string.Empty)
                                 {
-                                    lineTable[cell.FieldName] = int.Parse(cell.FieldValue);
+                                    lineTable[cell.FieldName] = decimal.Parse(cell.FieldValue);
                                 }
                                 else
                                 {
@@ -293,15 +292,29 @@ namespace DataBase.Tools.WT.Oracle
                                         // column order, so they line up with the column list.
                                         fVal.AppendFormat(":v{0},", valParams.Count);
                                         valParams.Add(new OracleParameter("v" + valParams.Count, line[colName, DataRowVersion.Current]));
-                                        fWhere.AppendFormat(" = :w{0} and", whereParams.Count);
-                                        whereParams.Add(new OracleParameter("w" + whereParams.Count, line[colName, DataRowVersion.Current]));
+                                        if (line.IsNull(colName))
+                                        {
+                                            fWhere.AppendFormat(" is null and");
+                                        }
+                                        else
+                                        {
+                                            fWhere.AppendFormat(" = :w{0} and", whereParams.Count);
+                                            whereParams.Add(new OracleParameter("w" + whereParams.Count, line[colName, DataRowVersion.Current]));
+                                        }
                                     }
                                     else if (colName.DataType.Equals(typeof(DateTime)))
                                     {
                                         fVal.AppendFormat(":v{0},", valParams.Count);
                                         valParams.Add(new OracleParameter("v" + valParams.Count, line[colName, DataRowVersion.Current]));
-                                        fWhere.AppendFormat(" = :w{0} and", whereParams.Count);
-                                        whereParams.Add(new OracleParameter("w" + whereParams.Count, line[colName, DataRowVersion.Current]));
+                                        if (line.IsNull(colName))
+                                        {
+                                            fWhere.AppendFormat(" is null and");
+                                        }
+                                        else
+                                        {
+                                            fWhere.AppendFormat(" = :w{0} and", whereParams.Count);
+                                            whereParams.Add(new OracleParameter("w" + whereParams.Count, line[colName, DataRowVersion.Current]));
+                                        }
                                     }
                                     else if (line[colName, DataRowVersion.Current].ToString().Length > 4000)
                                     {
@@ -360,10 +373,11 @@ namespace DataBase.Tools.WT.Oracle
                                     string query = string.Format("select {0} from z${1} where {2} for update", column, item, fWhere.ToString());
                                     command = new OracleCommand(query, connection);
                                     command.Parameters.AddRange(whereParams.ToArray());
+                                    trans1 = connection.BeginTransaction();
+                                    command.Transaction = trans1;
                                     using (OracleDataReader reader = command.ExecuteReader())
                                     {
                                         reader.Read();
-                                        trans1 = connection.BeginTransaction();
                                         OracleLob lob = reader.GetOracleLob(0);
                                         // The text is written as UTF-16 bytes, two per character.
                                         // A 5000-character value gives 10000 bytes.
@@ -441,7 +455,8 @@ namespace DataBase.Tools.WT.Oracle
                     XmlWriterSettings settings = new XmlWriterSettings();
                     settings.Indent = true;
                     settings.NewLineOnAttributes = true;
-                    XmlWriter writer = XmlWriter.Create(fileName, settings);
+                    using (XmlWriter writer = XmlWriter.Create(fileName, settings))
+                    {
 
                     writer.WriteStartDocument();
                     writer.WriteStartElement("Tables");
@@ -520,6 +535,7 @@ namespace DataBase.Tools.WT.Oracle
                     writer.WriteEndDocument();
                     writer.Flush();
                     writer.Close();
+                    }
                     result = true;
                     connection.Close();
                 }
