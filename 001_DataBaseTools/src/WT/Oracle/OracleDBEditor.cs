@@ -264,12 +264,13 @@ namespace DataBase.Tools.WT.Oracle
                         //добавляем словари в базу
                         using (OracleCommand sqlCommand1 = new OracleCommand(string.Empty, sqlConnect))
                         {
-                            // This step runs after all three branches: create, recreate, and the
-                            // branch where the operator answers No and the result is Exists. The
+                            // This step runs after create and recreate, and is skipped when the
+                            // operator answers No and the result is Exists. The
                             // inserts go through the same open connection. If an insert throws,
                             // the catch blocks below replace whatever result was already set with
                             // Error.
-                            AfterCreate(sqlCommand1);
+                            if (resultOfWork != WorkResult.Exists)
+                                AfterCreate(sqlCommand1);
                         }
                         // Close is called explicitly before the using block disposes the
                         // connection. On an exception, only the dispose runs.
