@@ -140,7 +140,7 @@ namespace DataBase.Tools.WT.Oracle
                 // The connection is closed before wrapping the error, so a failed open does not
                 // keep it. The DbException is passed on as the inner exception.
                 conn.Close();
-                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", m_connectionString, ex.Message), ex);
+                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", conn.DataSource, ex.Message), ex);
             }
             return conn;
         }
@@ -162,9 +162,8 @@ namespace DataBase.Tools.WT.Oracle
             catch (DbException ex)
             {
                 conn.Close();
-                // The message uses the stored m_connectionString, not the connectionString
-                // argument.
-                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", m_connectionString, ex.Message), ex);
+                // The message names the data source of the connectionString argument.
+                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", conn.DataSource, ex.Message), ex);
             }
             return conn;
         }
