@@ -1045,7 +1045,7 @@ namespace DataBase.Tools.WT.Oracle
                             if (Convert.ToInt32(oracleCommand.ExecuteScalar()) > 0)
                             {
                                 oracleCommand.CommandText = String.Format("SELECT PropertieValue FROM KeepersProperties WHERE IDKeeper = '{0}' AND PropertieName = '{1}'", _keeperID, ToSqlText(enumerator.Current));
-                                result.Add((string)oracleCommand.ExecuteScalar());
+                                result.Add(Convert.ToString(oracleCommand.ExecuteScalar()));
                             }
                             else
                             {
@@ -2175,7 +2175,7 @@ namespace DataBase.Tools.WT.Oracle
             oracleCommand.CommandText = String.Format("SELECT IDlastpoint FROM Tag WHERE IDTag = {0}", tagID);
             object rawResult = oracleCommand.ExecuteScalar();
 
-            if(rawResult != null)
+            if(rawResult != null && rawResult != DBNull.Value)
             {
                 return ReadPoint(Convert.ToInt64(rawResult), oracleCommand.Connection);
             }
@@ -2189,7 +2189,7 @@ namespace DataBase.Tools.WT.Oracle
         /// </summary>
         private void UpdatePoint(long pointID, StorageSavedPoint savedPoint, String tablePrefix, OracleCommand oracleCommand)
         {
-            oracleCommand.CommandText = String.Format("UPDATE {0}Point SET PointTimestamp = TO_DATE('{1}','DD.MM.YYYY HH24:MI:SS') , PointTimestampMillisecond = {2} , PointTimestampSTD = TO_Date('{3}','DD.MM.YYYY HH24:MI:SS') , PointTimestampSTDMillisecond = {4} , Quality = {5} WHERE IDpoint = {6}", tablePrefix, savedPoint.TimeStamp.ToString("dd.MM.yyyy HH:mm:ss"), savedPoint.TimeStampSTD.Millisecond, savedPoint.TimeStampSTD.ToString("dd.MM.yyyy HH:mm:ss"), savedPoint.TimeStampSTD.Millisecond, savedPoint.Quality.ToString(_numberInfo), pointID);
+            oracleCommand.CommandText = String.Format("UPDATE {0}Point SET PointTimestamp = TO_DATE('{1}','DD.MM.YYYY HH24:MI:SS') , PointTimestampMillisecond = {2} , PointTimestampSTD = TO_Date('{3}','DD.MM.YYYY HH24:MI:SS') , PointTimestampSTDMillisecond = {4} , Quality = {5} WHERE IDpoint = {6}", tablePrefix, savedPoint.TimeStamp.ToString("dd.MM.yyyy HH:mm:ss"), savedPoint.TimeStamp.Millisecond, savedPoint.TimeStampSTD.ToString("dd.MM.yyyy HH:mm:ss"), savedPoint.TimeStampSTD.Millisecond, savedPoint.Quality.ToString(_numberInfo), pointID);
             oracleCommand.ExecuteNonQuery();
 
             for (int i = 0; i < savedPoint.Attributes.Count; i++)
@@ -2267,6 +2267,8 @@ namespace DataBase.Tools.WT.Oracle
             {
                 using (OracleCommand oracleCommand = new OracleCommand(String.Empty, oracleConnection, oracleTransaction))
                 {
+                    long lastPointBefore = savedData.Tag.IDLastPoint;
+                    long lastPointOdbBefore = savedData.Tag.IDLastPointODB;
                     try
                     {
                         if (savedData.Tag.KeeperTagInfo.IsTrend)
@@ -2459,6 +2461,9 @@ namespace DataBase.Tools.WT.Oracle
                     }
                     catch (DbException ex)
                     {
+                        savedData.Tag.IDLastPoint = lastPointBefore;
+                        savedData.Tag.IDLastPointODB = lastPointOdbBefore;
+
                         // A failed rollback is only logged, so that the original query error is
                         // the exception that reaches the caller.
                         try
