@@ -773,7 +773,7 @@ namespace DataBase.Tools.WT.Oracle
             using (OracleConnection oracleConnection = OpenConnection())
             {
                 using (OracleCommand cmd = new OracleCommand(
-                       string.Format(@"SELECT MAX(IDPoint) FROM Point WHERE IDTag = {0} AND PointTimestamp < TO_DATE('{1}','DD.MM.YYYY HH24:MI:SS') AND PointTimestampMillisecond < {2}",
+                       string.Format(@"SELECT MAX(IDPoint) FROM Point WHERE IDTag = {0} AND (PointTimestamp < TO_DATE('{1}','DD.MM.YYYY HH24:MI:SS') OR (PointTimestamp = TO_DATE('{1}' , 'DD.MM.YYYY HH24:MI:SS') AND PointTimestampMillisecond < {2}))",
                        tagID , minTime.ToString("dd.MM.yyyy HH:mm:ss") , minTime.Millisecond) , oracleConnection))
                 {
                     // The point just before the range comes first, before the range itself.
@@ -1265,7 +1265,7 @@ namespace DataBase.Tools.WT.Oracle
                         oracleCommand.CommandText = string.Format(
                             @"UPDATE {0}{1} SET EditedValue = TO_DATE('{2}','DD.MM.YYYY HH24:MI:SS') , EditedValueMillisecond = {3} WHERE IDpoint = {4} AND IDAttribute = {5}",
                             tablePrefix, WTStorageTools.GetValueTableName(KeeperVersion, savedPoint.Attributes[i].Type), EscapeSqlString(savedPoint.Attributes[i].Value),
-                            FormatSqlNumber(savedPoint.Attributes[i].EditedValue), savedPoint.ID, savedPoint.Attributes[i].ID);
+                            Convert.ToDateTime(savedPoint.Attributes[i].Value).Millisecond, savedPoint.ID, savedPoint.Attributes[i].ID);
                         break;
                     case KeeperValueType.Int:
                     case KeeperValueType.Float:
@@ -1342,6 +1342,8 @@ namespace DataBase.Tools.WT.Oracle
             {
                 using (OracleCommand cmd = new OracleCommand(string.Empty, oracleConnection, transaction))
                 {
+                    long lastPointBefore = savedData.Tag.IDLastPoint;
+                    long lastPointOdbBefore = savedData.Tag.IDLastPointODB;
                     try
                     {
                         // Если в записях есть тренды то просто вставляем в БД записи, т.к. тренды могут быть часты по времени
@@ -1571,6 +1573,9 @@ namespace DataBase.Tools.WT.Oracle
                         // The error is logged before the rollback, so the original cause is
                         // recorded even if the rollback itself fails.
                         DBEnvironment.Instance.WriteException(dbEx);
+
+                        savedData.Tag.IDLastPoint = lastPointBefore;
+                        savedData.Tag.IDLastPointODB = lastPointOdbBefore;
 
                         try
                         {
