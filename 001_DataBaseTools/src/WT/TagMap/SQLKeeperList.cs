@@ -55,9 +55,18 @@ namespace DataBase.Tools.WT.TagMap
         /// <param name="sqlKeeperList">список хранителей</param>
         public SQLKeeperList(List<SQLKeeperDescription> sqlKeeperList)
         {
-            // Only the keeper list is replaced; the other three lists stay empty, so Save or
-            // ToString on a non-empty list would index past their ends.
+            // Only the keeper list is replaced; the other three lists are filled with default
+            // values so that they stay the same length.
             KeeperList = sqlKeeperList;
+            if (sqlKeeperList != null)
+            {
+                for (int i = 0; i < sqlKeeperList.Count; i++)
+                {
+                    m_isTrendList.Add(false);
+                    m_isSaveList.Add(false);
+                    m_tagDbNameList.Add("");
+                }
+            }
         }
 
         /// <summary>
