@@ -13,17 +13,19 @@ namespace WebSitesEnumerator
         {
             try
             {
-                View comboBoxView = session.Database.OpenView("select * from ComboBox");
-                View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites");
+                using (View comboBoxView = session.Database.OpenView("select * from ComboBox"))
+                using (View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites"))
                 // Reads sites through the IIS metabase path; the 60 variant reads them through
                 // ServerManager instead.
-                DirectoryEntry W3Svc = new DirectoryEntry("IIS://localhost/W3SVC");
+                using (DirectoryEntry W3Svc = new DirectoryEntry("IIS://localhost/W3SVC"))
+                {
                 int i = 1;
                 foreach (DirectoryEntry currentWebSite in W3Svc.Children)
                 {
                     // Only web server entries are listed, and the administration site is left out
                     // of the choice.
-                    if (currentWebSite.SchemaClassName.ToLower() == "iiswebserver" && currentWebSite.Name.ToLower() != "administration web site")
+                    using (currentWebSite)
+                    if (currentWebSite.SchemaClassName.ToLower() == "iiswebserver" && Convert.ToString(currentWebSite.Properties["ServerComment"].Value).ToLower() != "administration web site")
                     {
                         StoreWebSiteDataInComboBoxTable(currentWebSite, i, comboBoxView);
                         StoreWebSiteDataInAvailableWebSitesTable(currentWebSite, availableWebSitesView);
@@ -35,6 +37,7 @@ namespace WebSitesEnumerator
                         }
                         i++;
                     }
+                }
                 }
             }
             catch (Exception ex)
@@ -50,10 +53,11 @@ namespace WebSitesEnumerator
         {
             try
             {
-                View comboBoxView = session.Database.OpenView("select * from ComboBox");
-                View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites");
+                using (View comboBoxView = session.Database.OpenView("select * from ComboBox"))
+                using (View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites"))
 
-                ServerManager serverManager = new ServerManager();
+                using (ServerManager serverManager = new ServerManager())
+                {
                 SiteCollection sites = serverManager.Sites;
                 int k = 1;
                 foreach (Site currentWebSite in sites)
@@ -68,6 +72,7 @@ namespace WebSitesEnumerator
                         session["WEBSITE"] = k.ToString(); // Setting Default combobox item when combo box is fill up
                     }
                     k++;
+                }
                 }
             }
             catch (Exception e)
@@ -108,7 +113,7 @@ namespace WebSitesEnumerator
 
         private static void StoreWebSiteDataInAvailableWebSitesTable(DirectoryEntry webSite, View availableWebSitesView)
         {
-            string webSiteBindings = (string)webSite.Properties["ServerBindings"].Value;
+            string webSiteBindings = (string)webSite.Properties["ServerBindings"][0];
             // The ServerBindings value is split as IP:port:host header, e.g. ":80:" gives an empty
             // IP, port "80" and an empty host header; a binding with fewer than two colons throws
             // here and fails the whole action.
@@ -122,7 +127,8 @@ namespace WebSitesEnumerator
             record[3] = webSitePort;
             record[4] = webSiteIpAddress;
             record[5] = webSiteHeader;
-            record[6] = (string)webSite.Children.Find("ROOT", "IIsWebVirtualDir").Properties["Path"].Value;
+            using (DirectoryEntry root = webSite.Children.Find("ROOT", "IIsWebVirtualDir"))
+                record[6] = (string)root.Properties["Path"].Value;
             availableWebSitesView.Modify(ViewModifyMode.InsertTemporary, record);
         }
 
@@ -156,9 +162,9 @@ namespace WebSitesEnumerator
             record[4] = ip;
             record[5] = binding.Host;
             string physicalPath = webSite.Applications["/"].VirtualDirectories[0].PhysicalPath;
-            // Only this environment variable is expanded, and always to C:, so a path using any
-            // other variable stays unexpanded in INSTALL_PATH.
-            physicalPath = physicalPath.Replace("%SystemDrive%", "C:");
+            // Environment variables in the stored path, such as %SystemDrive%, are expanded for
+            // this machine before the path is stored in INSTALL_PATH.
+            physicalPath = Environment.ExpandEnvironmentVariables(physicalPath);
             record[6] = physicalPath;
             availableWebSitesView.Modify(ViewModifyMode.InsertTemporary, record);
         }
@@ -172,9 +178,12 @@ namespace WebSitesEnumerator
                 session.Log("CA: Found web site id: " + webSiteId);
                 // WEBSITE must parse as an integer; a non-numeric value throws and returns
                 // Failure.
-                View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites where WebSiteNo=" + int.Parse(webSiteId));
-                availableWebSitesView.Execute();
-                Record webSiterecord = availableWebSitesView.Fetch();
+                Record webSiterecord;
+                using (View availableWebSitesView = session.Database.OpenView("select * from AvailableWebSites where WebSiteNo=" + int.Parse(webSiteId)))
+                {
+                    availableWebSitesView.Execute();
+                    webSiterecord = availableWebSitesView.Fetch();
+                }
                 // Column 1 holds the order number as text for sites read through ServerManager, so
                 // it compares equal to WEBSITE only when the selected value matches; otherwise the
                 // properties keep their previous values.
@@ -219,16 +228,19 @@ namespace WebSitesEnumerator
         {
             try
             {
-                DirectoryEntry directoryEntry = new DirectoryEntry(string.Format("IIS://localhost/W3SVC/{0}/ROOT", session["WEBSITE_NAME"]));
+                using (DirectoryEntry directoryEntry = new DirectoryEntry(string.Format("IIS://localhost/W3SVC/{0}/ROOT", session["WEBSITE_NAME"])))
+                {
                 // Cleared first so a previous run's result does not remain when no match is found.
                 session["VIRTUALDIRFOUND"] = null;
                 foreach (DirectoryEntry dir in directoryEntry.Children)
                 {
+                    using (dir)
                     if (dir.Name == session["TARGETVDIR"])
                     {
                         session["VIRTUALDIRFOUND"] = "1";
                         break;
                     }
+                }
                 }
             }
             catch (Exception ex)
@@ -244,7 +256,8 @@ namespace WebSitesEnumerator
         {
             try
             {
-                ServerManager serverManager = new ServerManager();
+                using (ServerManager serverManager = new ServerManager())
+                {
                 // Sites are looked up by their name, which is stored as the description column for
                 // ServerManager rows.
                 Site webSiteName = serverManager.Sites[session["WEBSITE_DESCRIPTION"]];
@@ -252,13 +265,14 @@ namespace WebSitesEnumerator
                 session["VIRTUALDIRFOUND"] = null;
                 foreach (Application vDir in webSiteName.Applications)
                 {
-                    // Application paths start with a slash, so TARGETVDIR must include it to
-                    // match.
-                    if (vDir.Path == session["TARGETVDIR"])
+                    // Application paths start with a slash, so one is put before TARGETVDIR when
+                    // it has none.
+                    if (vDir.Path == "/" + session["TARGETVDIR"].TrimStart('/'))
                     {
                         session["VIRTUALDIRFOUND"] = "1";
                         break;
                     }
+                }
                 }
             }
             catch (Exception ex)

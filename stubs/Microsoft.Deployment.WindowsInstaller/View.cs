@@ -1,6 +1,6 @@
 // Stand-in for View and ViewModifyMode of the WiX DTF installer library (Microsoft.Deployment.WindowsInstaller):
 // a query over one table of the in-memory Database; Execute runs it, Fetch hands on the rows one by one
-// (null after the last), Modify inserts a record as a row.
+// (null after the last), Modify inserts a record as a row; Dispose closes the view.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,7 @@ namespace Microsoft.Deployment.WindowsInstaller
         InsertTemporary
     }
 
-    public class View
+    public class View : IDisposable
     {
         private readonly Database.Table table;
         private readonly int column;
@@ -61,6 +61,11 @@ namespace Microsoft.Deployment.WindowsInstaller
                 row[i] = Convert.ToString(record[i + 1], CultureInfo.InvariantCulture);
             }
             this.table.Rows.Add(row);
+        }
+
+        public void Dispose()
+        {
+            this.result = null;
         }
     }
 }

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Web.Administration
 {
-    public class ServerManager
+    public class ServerManager : IDisposable
     {
         public ServerManager()
         {
@@ -22,5 +22,10 @@ namespace Microsoft.Web.Administration
         }
 
         public SiteCollection Sites { get; private set; }
+
+        // The file is read and closed in the constructor: nothing stays open to release.
+        public void Dispose()
+        {
+        }
     }
 }
