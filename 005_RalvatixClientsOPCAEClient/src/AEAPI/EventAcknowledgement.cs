@@ -37,7 +37,6 @@ namespace Ralvatix.Clients.OPCAEClient.AEAPI
             ConditionName = notification.ConditionName;
             ActiveTime    = notification.ActiveTime;
             Cookie        = notification.Cookie;
-            ActiveTime    = DateTime.MinValue;
         }
         #endregion
 
