@@ -201,7 +201,7 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 			}
 
 			// After a refresh the tree is rebuilt, so the first node is selected if none is;
-			// otherwise the root area's sources are shown in the current mode.
+			// otherwise the selected area's sources are shown in the current mode.
 			if ( m_areasTreeView.SelectedNode == null )
 			{
 				if ( m_areasTreeView.Nodes.Count != 0 )
@@ -210,9 +210,9 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 			else
 			{
 				if ( !m_showTagsInSubAreasButton.Pushed )
-					ShowSourcesInArea( m_rootArea );
+					ShowSourcesInArea( (Area) m_areasTreeView.SelectedNode.Tag );
 				else
-					ShowSourcesInAreaThrowAllLevels( m_rootArea );
+					ShowSourcesInAreaThrowAllLevels( (Area) m_areasTreeView.SelectedNode.Tag );
 			}
 		}
 
@@ -791,7 +791,7 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 
 			// Only a click on the state image toggles the check; clicks elsewhere just select the
 			// row.
-			if ( info.Location == ListViewHitTestLocations.StateImage && info.Item != null )
+			if ( info.Location == ListViewHitTestLocations.StateImage && info.Item != null && info.Item.Tag != null )
 			{
 				ListViewItem item = info.Item;
 				var tag = (Item) item.Tag;
@@ -883,7 +883,7 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 			if ( e.Row.Index < m_selectedTags.Count )
 				RemoveFromSelected( m_selectedTags[ e.Row.Index ] );
 
-			if ( e.Row.Index == m_selectedTags.Count && e.Row.Index != 0 )
+			else if ( e.Row.Index == m_selectedTags.Count && e.Row.Index != 0 )
 				RemoveFromSelected( m_selectedTags[ e.Row.Index - 1 ] );
 		}
 
@@ -934,9 +934,9 @@ namespace Ralvatix.Clients.OPCAEClient.Design
 		private static bool FindItemByIndexInAreaThrowAllLevelsRecursive( Area area, int index,
 			ref int currentIndex, out Item item )
 		{
-			// Callers reach this only after GetAreasNeedRefreshRecursive found no area with null
-			// Items, so every area in the tree has a list here.
-			for ( int i = 0; i < area.Items.Count; i++ )
+			// An area whose sources are not loaded yet has null Items and contributes no rows, the
+			// same as in the count.
+			for ( int i = 0; area.Items != null && i < area.Items.Count; i++ )
 			{
 				if ( currentIndex == index )
 				{
