@@ -16,8 +16,7 @@ namespace Ralvatix.Clients.OPCClient
 		/// </summary>
 		public ResultID Result
 		{
-			// Holds E_FAIL when the exception is rebuilt by the serialization constructor, because
-			// that constructor never reads a result back from the serialization info.
+			// The serialization constructor reads the result back from the serialization info.
 			get { return m_result; }
 		}
 
@@ -76,6 +75,19 @@ namespace Ralvatix.Clients.OPCClient
 			System.Runtime.Serialization.StreamingContext context) :
 			base (info, context)
 		{
+			m_result = (ResultID)info.GetValue("Result", typeof(ResultID));
+		}
+
+		/// <summary>
+		/// Writes the result to the serialization info.
+		/// </summary>
+		/// <param name="info">Serialization info.</param>
+		/// <param name="context">Serialization context.</param>
+		public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info,
+			System.Runtime.Serialization.StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("Result", m_result, typeof(ResultID));
 		}
 
 		#endregion //Serialization Constructors
