@@ -56,6 +56,7 @@ namespace Ralvatix.Clients.OPCClient
 			TreeNodeCollection nodes = branchesTreeView.Nodes;
 			TreeNode currNode = null;
 			foreach (string nodeName in nodeNames) {
+				currNode = null;
 				//Искать в коллекции нод
 				foreach (TreeNode node in nodes) {
 					// Takes the first sibling with matching text, so a duplicate name always
@@ -65,8 +66,8 @@ namespace Ralvatix.Clients.OPCClient
 						break;
 					}
 				}
-				// currNode is not reset on each level, so when a later segment is missing the
-				// search continues from the previous match.
+				// currNode is reset on each level, so when a later segment is missing no node
+				// is found.
 				if (currNode==null) {
 					return null;
 				} else {
