@@ -517,7 +517,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             ListViewHitTestInfo hitTest = m_tagsListView.HitTest(m_tagsListView.PointToClient(Control.MousePosition));
             // Only a click on the check image changes the selection. A click elsewhere on the
             // row only selects the row.
-            if (hitTest.Location == ListViewHitTestLocations.StateImage && hitTest.Item != null)
+            if (hitTest.Location == ListViewHitTestLocations.StateImage && hitTest.Item != null && hitTest.Item.Tag != null)
                 OnTagsListViewItemCheck(sender, new ItemCheckEventArgs(hitTest.Item.Index, CheckState.Checked, CheckState.Unchecked));
         }
 
@@ -529,6 +529,9 @@ namespace Ralvatix.Clients.OPCDAClient.Design
         {
             ListViewItem listViewItem = m_tagsListView.Items[e.Index];
             Item item = (Item)listViewItem.Tag;
+            // A blank filler row has no tag behind it.
+            if (item == null)
+                return;
             if (item.IsSelected)
                 RemoveFromSelected(item);
             else
@@ -809,7 +812,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             {
                 m_allViewItem.Clear();
                 FillTagInBranch(branch);
-                UpdateTagsListViewSize(branch.Items != null ? branch.Items.Count : 0);
+                UpdateTagsListViewSize(m_allViewItem.FindAll(x => CheckRegexpMask(x.FullId)).Count);
             }
         }
 
@@ -1217,8 +1220,10 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             }
             if (results.Count != 0)
             {
-                ValidateOPCItemErrorsDialog errorsDialog = new ValidateOPCItemErrorsDialog(results);
-                errorsDialog.ShowDialog();
+                using (ValidateOPCItemErrorsDialog errorsDialog = new ValidateOPCItemErrorsDialog(results))
+                {
+                    errorsDialog.ShowDialog();
+                }
             }
             else
                 MessageBox.Show(Strings.ValidateItemsOK, HostConfiguration.Instance.Name, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(this));
