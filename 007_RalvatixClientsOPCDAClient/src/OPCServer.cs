@@ -145,8 +145,6 @@ namespace Ralvatix.Clients.OPCDAClient
                 // the others.
                 Guid iidGroup = typeof(IOPCItemMgt).GUID;
 
-                langId = 0;
-
                 m_server.AddGroup(name,
                     isActive ? 1 : 0, (uint)requestedUpdateRate,
                     clientGroupId, ref timeBias, ref percentDeadband,
