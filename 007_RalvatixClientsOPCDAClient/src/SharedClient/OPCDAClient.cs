@@ -289,18 +289,25 @@ namespace Ralvatix.Clients.OPCDAClient.SharedClient
         {
             // This is set before any worker call so that loops already running on the worker
             // (attribute reads and attribute lists) stop at their next item instead of finishing
-            // every tag. The flag belongs to the client and is not cleared here.
+            // every tag. The flag is cleared again once the group has been released.
             IsRemoving = true;  // сообщаем о том, что группа удаляется
             
             // если сервер жив, то освобождаем свойства группы
-            m_serverThread.Invoke(new SimpleAction(() =>
+            try
             {
-                if (m_server == null)
+                m_serverThread.Invoke(new SimpleAction(() =>
                 {
-                    return;
-                }
-                DisposeClientGroupInThread(clientGroup);
-            }));
+                    if (m_server == null)
+                    {
+                        return;
+                    }
+                    DisposeClientGroupInThread(clientGroup);
+                }));
+            }
+            finally
+            {
+                IsRemoving = false;
+            }
 
             var isStop = false;
             // The last group leaving and the removal from Clients happen under the same lock that
