@@ -143,8 +143,8 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
 
 			// These rows are shown only until the first refresh completes, which clears and
 			// rebuilds the list.
-			AddProperty(Strings.IdProperty, m_serverInfo.Name);
-			AddProperty(Strings.NameProperty, m_serverInfo.ProgramId);
+			AddProperty(Strings.IdProperty, m_serverInfo.Id.ToString("B"));
+			AddProperty(Strings.NameProperty, m_serverInfo.Name);
 			AddProperty(Strings.ComputerProperty, computerName);
 		}
 
