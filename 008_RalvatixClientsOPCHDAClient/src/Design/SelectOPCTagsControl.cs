@@ -1371,8 +1371,10 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
 
             if (results.Count > 0)
             {
-                ValidateOPCItemErrorsDialog dialog = new ValidateOPCItemErrorsDialog(results);
-                dialog.ShowDialog();
+                using (ValidateOPCItemErrorsDialog dialog = new ValidateOPCItemErrorsDialog(results))
+                {
+                    dialog.ShowDialog();
+                }
             }
             else
             {
