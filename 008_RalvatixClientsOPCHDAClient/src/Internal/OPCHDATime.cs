@@ -181,14 +181,13 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// Equality and hashing use only Time. Two instances that differ only in TimeAsString
-			// compare equal and hash alike.
-			return Time.GetHashCode();
+			// Equality and hashing use both Time and TimeAsString.
+			return Time.GetHashCode() ^ (TimeAsString == null ? 0 : TimeAsString.GetHashCode());
 		}
 
 		/// <summary>
 		/// Determines whether the specified <see cref="OPCHDATime" /> instances are considered equal.
-		/// Compares <see cref="Time"/>.
+		/// Compares <see cref="Time"/> and <see cref="TimeAsString"/>.
 		/// </summary>
 		/// <param name="other">The other <see cref="OPCHDATime" /> instance.</param>
 		/// <returns>True when equal.</returns>
@@ -202,7 +201,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
 		/// </summary>
 		public static bool operator ==(OPCHDATime left, OPCHDATime right)
 		{
-			return left.Time == right.Time;
+			return left.Time == right.Time && left.TimeAsString == right.TimeAsString;
 		}
 
 		/// <summary>Determines whether the specified <see cref="OPCHDATime" /> instances are not considered equal.
