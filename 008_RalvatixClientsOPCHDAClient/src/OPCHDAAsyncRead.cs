@@ -205,31 +205,43 @@ namespace Ralvatix.Clients.OPCHDAClient
                     // Write advances position, so position is reset to 0 before each buffer. Each
                     // time is written from the start of its own block.
                     var position = 0;
-                    var time = new OPCHDATime(startTime);
-                    time.Write(m_startTime, ref position);
 
-                    position = 0;
-                    time = new OPCHDATime(endTime);
-                    time.Write(m_endTime, ref position);
+                    try
+                    {
+                        var time = new OPCHDATime(startTime);
+                        time.Write(m_startTime, ref position);
 
-                    // In an unchecked context these casts keep the bit pattern. A transactionId of
-                    // -1 reaches the server as 4294967295, and a negative numberOfValues becomes a
-                    // very large count.
-                    m_reader.ReadRaw(
-                        (uint)transactionId,
-                        m_startTime,
-                        m_endTime,
-                        (uint)numberOfValues,
-                        bounds ? 1 : 0,
-                        (uint)m_serverIds.Length,
-                        m_serverIds,
-                        out uint cid,
-                        out IntPtr pErrors);
+                        position = 0;
+                        time = new OPCHDATime(endTime);
+                        time.Write(m_endTime, ref position);
 
-                    // The uint cancel id is cast to int here and back to uint in Cancel. Ids above
-                    // int.MaxValue therefore survive the round trip as negative ints.
-                    cancelId = (int)cid;
-                    errors = results.GetResults(pErrors);
+                        // In an unchecked context these casts keep the bit pattern. A transactionId of
+                        // -1 reaches the server as 4294967295, and a negative numberOfValues becomes a
+                        // very large count.
+                        m_reader.ReadRaw(
+                            (uint)transactionId,
+                            m_startTime,
+                            m_endTime,
+                            (uint)numberOfValues,
+                            bounds ? 1 : 0,
+                            (uint)m_serverIds.Length,
+                            m_serverIds,
+                            out uint cid,
+                            out IntPtr pErrors);
+
+                        // The uint cancel id is cast to int here and back to uint in Cancel. Ids above
+                        // int.MaxValue therefore survive the round trip as negative ints.
+                        cancelId = (int)cid;
+                        errors = results.GetResults(pErrors);
+                    }
+                    finally
+                    {
+                        position = 0;
+                        OPCHDATime.Free(m_startTime, ref position);
+
+                        position = 0;
+                        OPCHDATime.Free(m_endTime, ref position);
+                    }
                 }
             }
             catch (Exception excep)
@@ -504,7 +516,10 @@ namespace Ralvatix.Clients.OPCHDAClient
         {
             // Only this path releases server item handles, and it does so before the native memory
             // is freed.
-            _server.ReleaseItemHandles(this.m_serverIds);
+            if (this.m_reader != null)
+            {
+                _server.ReleaseItemHandles(this.m_serverIds);
+            }
 
             this.DisposeImpl();
 #pragma warning disable S3971 // finalizers should not be called
