@@ -43,9 +43,8 @@ namespace Ralvatix.Clients.OPCHDAClient
         /// </returns>
         public static bool IsSpecificQuality(this int quality, OPCHDAQualityDetailed targetQuality)
         {
-            // The whole upper half must equal targetQuality, so a quality whose detail has an
-            // extra bit set does not match.
-            return (int)(quality & 0xFFFF0000) == (int)targetQuality;
+            // Every bit of targetQuality must be set in quality; other detail bits may also be set.
+            return (quality & (int)targetQuality) == (int)targetQuality;
         }
     }
 }
