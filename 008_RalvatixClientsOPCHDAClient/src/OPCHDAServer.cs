@@ -182,9 +182,11 @@ namespace Ralvatix.Clients.OPCHDAClient
                 string si, ss;
                 uint mrv;
                 short major, minor, build;
-                // Only the status is kept; the timestamp pointers returned here are not read or
+                // Only the status is kept; the timestamp pointers returned here are not read, only
                 // freed.
                 m_server.GetHistorianStatus(out status, out ct, out cst, out major, out minor, out build, out mrv, out si, out ss);
+                Marshal.FreeCoTaskMem(ct);
+                Marshal.FreeCoTaskMem(cst);
             }
             catch (Exception ex)
             {
@@ -208,6 +210,8 @@ namespace Ralvatix.Clients.OPCHDAClient
                 uint mrv;
                 short major, minor, build;
                 m_server.GetHistorianStatus(out retval, out ct, out cst, out major, out minor, out build, out mrv, out si, out ss);
+                Marshal.FreeCoTaskMem(ct);
+                Marshal.FreeCoTaskMem(cst);
                 // A null status string from the server is reported as an empty string.
                 if (!string.IsNullOrEmpty(si))
                     stString = si;
