@@ -152,6 +152,8 @@ namespace Ralvatix.Clients.OPCHDAClient
 						// Each Write gets a counter that starts at zero, so each time goes to the
 						// start of its own block.
 						int localValue = 0;
+						try
+						{
 						new OPCHDATime(startTime).Write(m_startTime, ref localValue);
 						localValue = 0;
 						new OPCHDATime(endTime).Write(m_endTime, ref localValue);
@@ -179,6 +181,14 @@ namespace Ralvatix.Clients.OPCHDAClient
 						for (int i = 0; i < m_serverIds.Length; i++)
 						{
 							items[i].Error = itemErrors1[i];
+						}
+						}
+						finally
+						{
+							localValue = 0;
+							OPCHDATime.Free(m_startTime, ref localValue);
+							localValue = 0;
+							OPCHDATime.Free(m_endTime, ref localValue);
 						}
 					}
 				}
@@ -376,7 +386,10 @@ namespace Ralvatix.Clients.OPCHDAClient
 		{
 			// Handles are released on the server before the local native memory is freed. The
 			// finalizer path skips this step.
-			_server.ReleaseItemHandles(m_serverIds);
+			if (m_reader != null)
+			{
+				_server.ReleaseItemHandles(m_serverIds);
+			}
 			DisposeImpl();
 			GC.SuppressFinalize(this);
 		}
