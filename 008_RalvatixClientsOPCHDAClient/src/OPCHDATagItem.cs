@@ -111,9 +111,9 @@ namespace Ralvatix.Clients.OPCHDAClient
         /// </returns>
         public override int GetHashCode()
         {
-            // Id must not be null here, while a null FullId hashes as 0. Equal items always hash
+            // A null Id or a null FullId hashes as 0. Equal items always hash
             // the same because every compared field is included.
-            return Id.GetHashCode() ^
+            return (Id != null ? Id.GetHashCode() : 0) ^
                    (FullId != null ? FullId.GetHashCode() : 0) ^ RequestedDataType.GetHashCode();
         }
 
