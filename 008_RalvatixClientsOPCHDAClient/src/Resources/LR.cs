@@ -95,13 +95,19 @@ namespace Ralvatix.Clients.OPCHDAClient.Resources
                 {
                     // The target was collected, so the icon is loaded again and the existing weak
                     // reference is pointed at it.
-                    icon = new System.Drawing.Icon(LR.GetResourceStream("Icons", name));
+                    using (Stream stream = LR.GetResourceStream("Icons", name))
+                    {
+                        icon = new System.Drawing.Icon(stream);
+                    }
                     reference.Target = icon;
                 }
             }
             else
             {
-                icon = new System.Drawing.Icon(LR.GetResourceStream("Icons", name));
+                using (Stream stream = LR.GetResourceStream("Icons", name))
+                {
+                    icon = new System.Drawing.Icon(stream);
+                }
                 reference = new WeakReference(icon);
                 IconCache[name] = reference;
             }
