@@ -267,9 +267,9 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
             OPCHDAItem[] itemValues
         )
         {
-            // A read result is dropped when any returned client id cannot be mapped back to an
-            // item id; zero is still returned to the server.
-            if (!ConvertResult(itemValues, false, out ItemData[] values))
+            // A read result is dropped when the server passes no item array or when any returned
+            // client id cannot be mapped back to an item id; zero is still returned to the server.
+            if (itemValues == null || !ConvertResult(itemValues, false, out ItemData[] values))
             {
                 return 0;
             }
