@@ -46,8 +46,8 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
             this.InitializeComponent();
             // These rows show until the first query finishes. The completion handler then clears
             // and rewrites them.
-            AddProperty(Strings.IdProperty, this.m_serverInfo.Name);
-            AddProperty(Strings.NameProperty, this.m_serverInfo.ProgramId);
+            AddProperty(Strings.IdProperty, this.m_serverInfo.Id.ToString("B"));
+            AddProperty(Strings.NameProperty, this.m_serverInfo.Name);
             AddProperty(Strings.ComputerProperty, computerName);
         }
 
