@@ -778,7 +778,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
             {
                 RemoveFromSelected(m_selectedTags[e.Row.Index]);
             }
-            if (e.Row.Index == m_selectedTags.Count && e.Row.Index != 0)
+            else if (e.Row.Index == m_selectedTags.Count && e.Row.Index != 0)
             {
                 RemoveFromSelected(m_selectedTags[e.Row.Index - 1]);
             }
@@ -898,8 +898,8 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
         {
             // Flat order: this branch's own tags first, then each sub branch in turn. Example:
             // root with 2 tags, sub A with 3, sub B with 1 gives indices 0–1 root, 2–4 A, 5 B.
-            // Every branch visited must have Items loaded.
-            for (int ii = 0; ii < branch.Items.Count; ii++)
+            // Branches not loaded yet contribute no tags.
+            for (int ii = 0; branch.Items != null && ii < branch.Items.Count; ii++)
             {
                 if (currentIndex == index)
                 {
@@ -1329,10 +1329,12 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
 
             if (results.Count > 0)
             {
-                ValidateOPCItemErrorsDialog dialog = new ValidateOPCItemErrorsDialog(results);
-                // The error list is shown while the wait dialog is still open; the wait dialog is
-                // closed only after it.
-                dialog.ShowDialog();
+                using (ValidateOPCItemErrorsDialog dialog = new ValidateOPCItemErrorsDialog(results))
+                {
+                    // The error list is shown while the wait dialog is still open; the wait dialog is
+                    // closed only after it.
+                    dialog.ShowDialog();
+                }
             }
             else
             {
