@@ -344,7 +344,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
             [In] uint count,
             [In, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] Int32[] attributeIds,
             [In, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] OPCHDAOperatorCodes[] operatorCodes,
-            [In] object[] filters,
+            [In, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.Struct)] object[] filters,
             [MarshalAs(UnmanagedType.IUnknown)] out object browser,
             [Out] out IntPtr errors
         );
