@@ -74,6 +74,10 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
 
 				// These variant addresses are what InternalDispose later passes to VariantClear.
 				m_variantsToClear.AddRange(variantsToClear);
+
+				m_ptrsToClear.Add(timesToClear);
+				m_ptrsToClear.Add(qualitiesToClear);
+				m_ptrsToClear.Add(valuesToClear);
 			}
 
 			return results;
