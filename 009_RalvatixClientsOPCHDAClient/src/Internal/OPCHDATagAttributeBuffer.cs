@@ -77,6 +77,8 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
 				results[i] = new OPCHDATagAttribute(m_unmanagedItems, ref position, out dataTypePtr, out valuesPtr, out variantsToClear);
 
 				m_variantsToClear.AddRange(variantsToClear);
+				m_ptrsToClear.Add(dataTypePtr);
+				m_ptrsToClear.Add(valuesPtr);
 			}
 
 			return results;
