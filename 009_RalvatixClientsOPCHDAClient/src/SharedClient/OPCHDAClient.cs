@@ -144,11 +144,16 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
             {
                 clientKey = new KeyValuePair<Guid, string>(serverId, computerName);
                 OPCHDAClient client;
-                // m_server is read here without going through the worker thread, and it is null
-                // while the connection is down.
-                if (Clients.TryGetValue(clientKey, out client) && client.m_server != null)
+                // m_server is read on the worker thread, and it is null while the connection is
+                // down.
+                if (Clients.TryGetValue(clientKey, out client))
                 {
-                    return client.m_server.IsAsyncSupported;
+                    bool result = true;
+                    client.m_serverThread.Invoke(new SimpleAction(() =>
+                    {
+                        if (client.m_server != null) result = client.m_server.IsAsyncSupported;
+                    }));
+                    return result;
                 }
             }
             // Определить нельзя - будет создано новое подключение.
@@ -239,14 +244,20 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
             // Releasing the server-side objects happens outside the Clients lock, so a slow server
             // call does not block other connections. When the connection is down there is nothing
             // to release on the server.
-            m_serverThread.Invoke(new SimpleAction(() =>
+            try
             {
-                if (m_server == null) return;
-                DisposeClientReaderInThread(clientReader);
-            }));
-            // Stop disposes both threads, so it must come last, after the worker thread has run
-            // the release above.
-            if (stop) Stop();
+                m_serverThread.Invoke(new SimpleAction(() =>
+                {
+                    if (m_server == null) return;
+                    DisposeClientReaderInThread(clientReader);
+                }));
+            }
+            finally
+            {
+                // Stop disposes both threads, so it must come last, after the worker thread has run
+                // the release above.
+                if (stop) Stop();
+            }
         }
 
         /// <summary>
@@ -566,7 +577,19 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
                 clientReader.Initialize(CreateReaderHelperInThread(clientReader.Data, out addResult), out helper);
                 if (helper != null)
                 {
-                    DisposeHelperInThread(helper);
+                    try
+                    {
+                        DisposeHelperInThread(helper);
+                    }
+                    catch (Exception disposeException)
+                    {
+                        if (OPCHDAClientLog.Trace.Switch.ShouldTrace(TraceEventType.Information))
+                        {
+                            OPCHDAClientLog.Trace.TraceData(TraceEventType.Information, 0,
+                              new OPCException(string.Format("OPCHDA Клиент - ошибка удаления серверных объектов чтения {0}", FormatServerName()),
+                                disposeException));
+                        }
+                    }
                 }
             }
             catch (Exception exception)
