@@ -126,9 +126,9 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
         /// <returns>Успешность обработки события - <c>S_OK</c>, <c>E_FAIL</c>.</returns>
         public override int OnReadComplete(int transactionId, int status, OPCHDAItem[] itemValues)
         {
-            // ConvertResult reads values.Length, so it must not receive a null array; the null
-            // check further down comes after this call.
-            ItemData[] dataValues = ConvertResult(itemValues, false);
+            // ConvertResult reads values.Length, so it must not receive a null array; a failed
+            // transaction with no items yields an empty result instead.
+            ItemData[] dataValues = itemValues != null ? ConvertResult(itemValues, false) : new ItemData[0];
 
             if (OPCHDAClientLog.Trace.Switch.ShouldTrace(TraceEventType.Information))
             {
@@ -153,9 +153,9 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
                 }
             }
 
-            // The application callback is skipped when no values arrived, so a failed transaction
-            // with no items reaches no callback at all.
-            if (m_data.Callback != null && itemValues != null)
+            // When no values arrived the application callback still runs with an empty array, so a
+            // failed transaction with no items reports its status.
+            if (m_data.Callback != null)
             {
                 // Issue callback for Application object/code when we have a non-null callback pointer
                 m_data.Callback.OnDataReceived(transactionId, status, dataValues);
