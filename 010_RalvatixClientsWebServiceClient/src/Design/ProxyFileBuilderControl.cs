@@ -388,6 +388,7 @@ namespace Ralvatix.Clients.WebServiceClient.Design
             {
                 ctrl_ProxyFileTextBox.Text = dialog.FileName;
             }
+            dialog.Dispose();
             // This also runs when the dialog is cancelled, so the error icon and the search button
             // reflect the current text.
             UpdateUI();
