@@ -49,8 +49,10 @@ namespace Ralvatix.Clients.WebServiceClient.Design.Settings
             get
             {
                 string[] result;
-                // Throws if the stored value is null or not valid Base64; an empty stored string
-                // decodes to no bytes and the XML read fails.
+                // An absent or empty stored value yields an empty list; otherwise throws if the
+                // stored value is not valid Base64.
+                if (string.IsNullOrEmpty(UriAddressesInternal))
+                    return new string[0];
                 using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(UriAddressesInternal)))
                 {
                     // DTDs are prohibited and no external resolver is used while reading the
