@@ -455,7 +455,7 @@ namespace Ralvatix.Clients.WebServiceClient.Design
             // On an empty list there is nothing to remove, and nothing else changes.
             if (this.ctrl_ComboBoxUri.Items.Count < 1) return;
 
-            int objectIndex = ((index < 0) || (index > this.ctrl_ComboBoxUri.Items.Count)) ? -1 : index;
+            int objectIndex = ((index < 0) || (index > this.ctrl_ComboBoxUri.Items.Count)) ? (this.ctrl_ComboBoxUri.Items.Count - 1) : index;
             // A non-empty value takes priority over the index. If the value is not found, nothing
             // is removed, even when the index was valid.
             if (!string.IsNullOrEmpty(value))
