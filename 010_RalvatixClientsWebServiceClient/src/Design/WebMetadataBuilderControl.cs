@@ -99,6 +99,7 @@ namespace Ralvatix.Clients.WebServiceClient.Design
                     // sheet before the tool strip, so index 0 is the sheet.
                     ctrl_SplitContainer.Panel1.Controls[0].Dispose();
                     ctrl_SplitContainer.Panel1.Controls.Clear();
+                    ctrl_ToolStripBottom.Dispose();
 
                 }
 
