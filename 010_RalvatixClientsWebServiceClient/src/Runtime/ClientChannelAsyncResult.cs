@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using Ralvatix.Tools;
 
@@ -10,6 +11,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
         {
             AsyncCallback m_Callback;
             Object m_State;
+            SimpleAction m_Action;
 
             Object[] ToArray(Object[] source)
             {
@@ -24,11 +26,25 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
 
             void EndMethodCall(IAsyncResult ar)
             {
-                if (m_Callback != null)
+                m_AsyncResult = ar;
+                try
                 {
-                    // The outer callback receives this wrapper, not the delegate's result, so
-                    // callers see their own AsyncState.
-                    m_Callback((IAsyncResult)this);
+                    m_Action.EndInvoke(ar);
+                }
+                catch (Exception ex)
+                {
+                    // Traced, not rethrown: an exception leaving this thread-pool callback would
+                    // end the process.
+                    Trace.TraceError(ex.ToString());
+                }
+                finally
+                {
+                    if (m_Callback != null)
+                    {
+                        // The outer callback receives this wrapper, not the delegate's result, so
+                        // callers see their own AsyncState.
+                        m_Callback((IAsyncResult)this);
+                    }
                 }
             }
 
@@ -39,6 +55,7 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
             {
                 m_Callback = callback;
                 m_State = state;
+                m_Action = action;
                 // The delegate's own state is null; the caller's state is kept in m_State instead.
                 m_AsyncResult = action.BeginInvoke(new AsyncCallback(EndMethodCall), null);
             }
