@@ -233,8 +233,21 @@ namespace Ralvatix.Clients.WebServiceClient.Runtime
       if (m_NativeFactory == null)
         return;
 
-      // Close acts only from Opened; a faulted factory is just detached.
-      Close();
+      // Close acts only from Opened; a factory left in any other state is aborted, then detached.
+      try
+      {
+        Close();
+        if (State != WebSvcCommunicationState.Closed)
+          m_NativeFactory.Abort();
+      }
+      catch (CommunicationException)
+      {
+        m_NativeFactory.Abort();
+      }
+      catch (TimeoutException)
+      {
+        m_NativeFactory.Abort();
+      }
       m_NativeFactory.Closed -= FactoryClosed;
       m_NativeFactory.Faulted -= FactoryFaulted;
       m_NativeFactory.Opened -= FactoryOpened;
