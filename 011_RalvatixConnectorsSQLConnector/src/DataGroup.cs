@@ -475,7 +475,7 @@ namespace Ralvatix.Connectors.SQLConnector
                 {
                     ((IEditableObject)this).CancelEdit();
 
-                    m_isEdited = true;
+                    BeginEdit();
                     throw;
                 }
             }
@@ -484,7 +484,7 @@ namespace Ralvatix.Connectors.SQLConnector
         private static List<string> GetUserParameters(CommandType commandType, IEnumerable<IDataParameter> dataParameters)
         {
             List<string> list = new List<string>();
-            foreach (IDataParameter parameter in dataParameters)
+            foreach (IDataParameter parameter in dataParameters ?? new IDataParameter[0])
             {
                 string p = string.Empty;
                 // When data parameters count is not equal with parameters count in text,
@@ -505,18 +505,22 @@ namespace Ralvatix.Connectors.SQLConnector
                 list = provider.GetParameters(text);
             else if (commandType == CommandType.StoredProcedure)
             {
-                IDbConnection connection = provider.CreateConnection();
-                connection.ConnectionString = m_connector.ConnectionString;
-                DbCommand command = (DbCommand)provider.CreateCommand(connection);
-                command.CommandText = text;
-                command.CommandType = commandType;
-                if (command.Connection.State != ConnectionState.Open) command.Connection.Open();
-                if (command.Connection.State == ConnectionState.Open)
+                using (IDbConnection connection = provider.CreateConnection())
                 {
-                    provider.DeriveParameters(command);
-                    foreach (DbParameter parameter in command.Parameters)
-                        list.Add(parameter.ParameterName + parameter.Direction + parameter.DbType);
-                    command.Connection.Close();
+                    connection.ConnectionString = m_connector.ConnectionString;
+                    using (DbCommand command = (DbCommand)provider.CreateCommand(connection))
+                    {
+                        command.CommandText = text;
+                        command.CommandType = commandType;
+                        if (command.Connection.State != ConnectionState.Open) command.Connection.Open();
+                        if (command.Connection.State == ConnectionState.Open)
+                        {
+                            provider.DeriveParameters(command);
+                            foreach (DbParameter parameter in command.Parameters)
+                                list.Add(parameter.ParameterName + parameter.Direction + parameter.DbType);
+                            command.Connection.Close();
+                        }
+                    }
                 }
             }
             return list;
