@@ -123,7 +123,12 @@ namespace Ralvatix.Connectors.SQLConnector
 				// attributes.
 				if (attributeName.Equals("IsRefreshEnabled"))
 				{
+					bool wasRefreshEnabled = m_isRefreshEnabled;
 					m_isRefreshEnabled = value.AsBoolean;
+					if (!wasRefreshEnabled && m_isRefreshEnabled && !m_isStop)
+					{
+						StartTimer(m_dataGroup.PoolingPeriod);
+					}
 				}
 
 			}
@@ -159,17 +164,17 @@ namespace Ralvatix.Connectors.SQLConnector
 						{
 							try
 							{
-								// A non-zero row count returns at once, so the update error
-								// attribute is not cleared on this path.
+								// A non-zero row count returns at once, after the update error
+								// attribute has been cleared.
 								int result = dataAdapter.Update(m_dataTable);
+
+								//clear all errors
+								SetValueInternal(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName, new AttributeValue(String.Empty), false);
 
 								if (result != 0)
 								{
 									return;
 								}
-
-								//clear all errors
-								SetValueInternal(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName, new AttributeValue(String.Empty), false);
 
 							}
 							catch (Exception exception)
@@ -202,7 +207,7 @@ namespace Ralvatix.Connectors.SQLConnector
 
 		/// <summary>
 		/// Nothing starts while refresh is disabled; m_isRefreshEnabled is not read again here
-		/// until the next Start.
+		/// until the next Start or until refresh is enabled through the system tag.
 		/// </summary>
 		private void StartTimer(int interval)
 		{
