@@ -31,7 +31,7 @@ namespace Ralvatix.Connectors.SQLConnector.Design
 			// matches.
 			MutablePropertiesStrategy properties = (MutablePropertiesStrategy)PropertiesStrategy;
 
-			foreach(PropertyDescriptor prop in properties.Properties)
+			foreach(PropertyDescriptor prop in new ArrayList(properties.Properties))
 			{
 				// Each property is taken out and only put back as a wrapper, so a property that
 				// fails the name test below stays hidden.
