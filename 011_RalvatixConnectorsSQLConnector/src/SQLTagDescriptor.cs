@@ -58,7 +58,7 @@ namespace Ralvatix.Connectors.SQLConnector
         #endregion
 
         #region Properties
-        public string Name
+        public override string Name
         {
             get { return base.Name; }
             set
@@ -66,7 +66,7 @@ namespace Ralvatix.Connectors.SQLConnector
                 // Any different name throws. Assigning the current name is accepted and changes
                 // nothing.
                 if (value != base.Name)
-                    throw new ArgumentException("Name", Strings.NotSupported_ReadOnly);
+                    throw new ArgumentException(Strings.NotSupported_ReadOnly, "Name");
             }
         }
         #endregion
