@@ -278,8 +278,8 @@ namespace Ralvatix.DataBase.ColumnTypes
 
         public override bool Set(int index, object value)
         {
-            // This overload writes the strip directly and never touches the index, so uniqueness
-            // is not checked here.
+            // This overload writes through SetStripValue, so the index and uniqueness are kept
+            // when the value changes.
             DateTime val = default;
             if (value is IConvertible convertible)
             {
@@ -298,9 +298,7 @@ namespace Ralvatix.DataBase.ColumnTypes
 
             if (m_strip[index] != val)
             {
-                m_strip[index] = val;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(val, index);
                 return true;
             }
             return false;
@@ -329,9 +327,12 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (column.m_strip.Count != rows)
                 column.m_descSections.Init(column.m_strip.Count);
 
-            // The copied index maps values to the original row numbers, not the compacted ones.
+            // The clone's index is rebuilt from the compacted strip so it maps to the new row numbers.
             if (m_valueToIndexMap != null)
-                column.m_valueToIndexMap = new Dictionary<DateTime, int>(m_valueToIndexMap);
+            {
+                column.m_valueToIndexMap = new Dictionary<DateTime, int>(column.m_strip.Count);
+                column.BuildValueToIndexMap();
+            }
             return column;
         }
 
@@ -438,8 +439,9 @@ namespace Ralvatix.DataBase.ColumnTypes
                     if (i != index)
                         throw new DataBaseException(Utilities.PrepareColumnTraceEvent(this, Resources.NotUniqKeyAdded));
                 }
-                // The old key for this row is not removed, so a replaced value remains mapped to
-                // this row.
+                // The old key for this row is removed, so a replaced value no longer maps to it.
+                if (m_valueToIndexMap.TryGetValue(m_strip[index], out var old) && old == index)
+                    m_valueToIndexMap.Remove(m_strip[index]);
                 m_valueToIndexMap[key] = index;
             }
         }
