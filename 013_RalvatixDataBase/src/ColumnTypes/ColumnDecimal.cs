@@ -280,8 +280,8 @@ namespace Ralvatix.DataBase.ColumnTypes
 
         public override bool Set(int index, object value)
         {
-            // This overload writes the strip directly and never touches the index, so uniqueness
-            // is not checked.
+            // This overload writes through SetStripValue like the others, so the index and
+            // uniqueness are kept.
             decimal val = default;
             if (value is IConvertible convertible)
             {
@@ -298,11 +298,14 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (val == decimal.Zero && value is decimal)
                 val = (decimal) value;
 
+            if (m_valueToIndexMap != null && !ValueExistInHashtable(val))
+            {
+                SetStripValue(val, index);
+                return true;
+            }
             if (m_strip[index] != val)
             {
-                m_strip[index] = val;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(val, index);
                 return true;
             }
             return false;
@@ -331,9 +334,20 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (column.m_strip.Count != rows)
                 column.m_descSections.Init(column.m_strip.Count);
 
-            // The copied index maps values to the original row numbers, not the compacted ones.
+            // The index is remapped to the compacted row numbers.
             if (m_valueToIndexMap != null)
-                column.m_valueToIndexMap = new Dictionary<decimal, int>(m_valueToIndexMap);
+            {
+                column.m_valueToIndexMap = new Dictionary<decimal, int>(m_valueToIndexMap.Count);
+                int newRow = 0;
+                for (int row = 0; row < m_strip.Count; row++)
+                {
+                    if (deleteStates[row])
+                        continue;
+                    if (m_valueToIndexMap.TryGetValue(m_strip[row], out var mapped) && mapped == row)
+                        column.m_valueToIndexMap[m_strip[row]] = newRow;
+                    newRow++;
+                }
+            }
             return column;
         }
 
@@ -433,8 +447,10 @@ namespace Ralvatix.DataBase.ColumnTypes
                     if (i != index)
                         throw new DataBaseException(Utilities.PrepareColumnTraceEvent(this, Resources.NotUniqKeyAdded));
                 }
-                // The old key for this row is not removed, so a replaced value stays mapped to
+                // The old key for this row is removed, so a replaced value no longer maps to
                 // this row.
+                if (m_strip[index] != key && m_valueToIndexMap.TryGetValue(m_strip[index], out var old) && old == index)
+                    m_valueToIndexMap.Remove(m_strip[index]);
                 m_valueToIndexMap[key] = index;
             }
         }
