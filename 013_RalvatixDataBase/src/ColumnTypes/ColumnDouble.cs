@@ -283,8 +283,7 @@ namespace Ralvatix.DataBase.ColumnTypes
 
         public override bool Set(int index, object value)
         {
-            // This overload writes the strip directly and never touches the index, so uniqueness
-            // is not checked.
+            // This overload writes through SetStripValue, so the index and uniqueness are kept.
             double val = 0;
             if (value is IConvertible convertible)
             {
@@ -303,9 +302,7 @@ namespace Ralvatix.DataBase.ColumnTypes
 
             if (m_strip[index] != val)
             {
-                m_strip[index] = val;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(val, index);
                 return true;
             }
             return false;
@@ -334,9 +331,20 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (column.m_strip.Count != rows)
                 column.m_descSections.Init(column.m_strip.Count);
 
-            // The copied index maps values to the original row numbers, not the compacted ones.
+            // The copied index maps values to the compacted row numbers; deleted rows are dropped.
             if (m_valueToIndexMap != null)
-                column.m_valueToIndexMap = new Dictionary<double, int>(m_valueToIndexMap);
+            {
+                int[] newRows = new int[m_strip.Count];
+                int next = 0;
+                for (int i = 0; i < newRows.Length; i++)
+                    newRows[i] = (i < deleteStates.Count && deleteStates[i]) ? -1 : next++;
+                column.m_valueToIndexMap = new Dictionary<double, int>(m_valueToIndexMap.Count);
+                foreach (var pair in m_valueToIndexMap)
+                {
+                    if (pair.Value < newRows.Length && newRows[pair.Value] >= 0)
+                        column.m_valueToIndexMap[pair.Key] = newRows[pair.Value];
+                }
+            }
             return column;
         }
 
@@ -434,8 +442,11 @@ namespace Ralvatix.DataBase.ColumnTypes
                     if (i != index)
                         throw new DataBaseException(Utilities.PrepareColumnTraceEvent(this, Resources.NotUniqKeyAdded));
                 }
-                // The old key for this row is not removed, so a replaced value stays mapped to
-                // this row.
+                // The old key for this row is removed, so a replaced value no longer maps to this
+                // row.
+                double oldKey = m_strip[index];
+                if (!oldKey.Equals(key) && m_valueToIndexMap.TryGetValue(oldKey, out var oldRow) && oldRow == index)
+                    m_valueToIndexMap.Remove(oldKey);
                 m_valueToIndexMap[key] = index;
             }
         }
