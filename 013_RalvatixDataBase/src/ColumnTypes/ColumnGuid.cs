@@ -313,7 +313,7 @@ namespace Ralvatix.DataBase.ColumnTypes
             {
                 try
                 {
-                    temp = (Guid)iConvValue.ToType (typeof(Guid), CultureInfo.InvariantCulture);
+                    temp = value is string strValue ? new Guid(strValue) : (Guid)iConvValue.ToType (typeof(Guid), CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
@@ -330,12 +330,10 @@ namespace Ralvatix.DataBase.ColumnTypes
                     temp = (Guid)value;
             }
 
-            // This path writes the cell directly, without calling AddKeyValue.
+            // This path writes the cell through SetStripValue, so the map is kept in step.
             if (m_strip[index] != temp)
             {
-                m_strip[index] = temp;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(temp, index);
                 return true;
             }
             return false;
@@ -367,9 +365,12 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (flags.m_strip.Count != oldNumStripRows)
                 flags.m_descSections.Init(flags.m_strip.Count);
 
-            // The map is copied so that the clone and the live column do not share one dictionary.
+            // The clone gets its own map, rebuilt from the compacted strip so it maps to the new row numbers.
             if (m_valueToIndexMap != null)
-                flags.m_valueToIndexMap = new Dictionary<Guid, int>(m_valueToIndexMap);
+            {
+                flags.m_valueToIndexMap = new Dictionary<Guid, int>(flags.m_strip.Count);
+                flags.BuildValueToIndexMap();
+            }
 
             return flags;
         }
@@ -434,7 +435,10 @@ namespace Ralvatix.DataBase.ColumnTypes
         [SuppressMessage("ReSharper", "MemberHidesStaticFromOuterClass")]
         void SetStripValue(Guid value, int index)
         {
+            var oldValue = m_strip[index];
             AddKeyValue(value, index);
+            if (m_valueToIndexMap != null && !oldValue.Equals(value) && m_valueToIndexMap.TryGetValue(oldValue, out var oldRow) && oldRow == index)
+                m_valueToIndexMap.Remove(oldValue);
             m_strip[index] = value;
             m_descSections.SetSectionDirtyByCellIndex(index);
             IsDirty = true;
