@@ -314,12 +314,10 @@ namespace Ralvatix.DataBase.ColumnTypes
                     temp = (int)value;
             }
 
-            // This path writes the cell without updating the value-to-row map.
+            // This path writes the cell and updates the value-to-row map.
             if (m_strip[index] != temp)
             {
-                m_strip[index] = temp;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(temp, index);
                 return true;
             }
             return false;
@@ -349,9 +347,12 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (columnInt32.m_strip.Count != oldNumStripRows)
                 columnInt32.m_descSections.Init(columnInt32.m_strip.Count);
 
-            // A separate dictionary, so later edits to either column do not leak into the other.
+            // A separate dictionary, rebuilt from the compacted strip so it maps to the new row numbers.
             if (m_valueToIndexMap != null)
-                columnInt32.m_valueToIndexMap = new Dictionary<int, int>(m_valueToIndexMap);
+            {
+                columnInt32.m_valueToIndexMap = new Dictionary<int, int>(columnInt32.m_strip.Count);
+                columnInt32.BuildValueToIndexMap();
+            }
 
             return columnInt32;
         }
@@ -417,6 +418,9 @@ namespace Ralvatix.DataBase.ColumnTypes
         {
             // Checking uniqueness first means a duplicate throws before anything is modified.
             AddKeyValue(value, index);
+            var oldValue = m_strip[index];
+            if (m_valueToIndexMap != null && oldValue != value && m_valueToIndexMap.TryGetValue(oldValue, out var oldRow) && oldRow == index)
+                m_valueToIndexMap.Remove(oldValue);
             m_strip[index] = value;
             m_descSections.SetSectionDirtyByCellIndex(index);
             IsDirty = true;
