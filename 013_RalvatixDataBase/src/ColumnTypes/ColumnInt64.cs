@@ -301,12 +301,10 @@ namespace Ralvatix.DataBase.ColumnTypes
             }
 
 
-            // Written directly, without touching the value-to-row map.
+            // Written through SetStripValue, which keeps the value-to-row map in step.
             if (m_strip[index] != temp)
             {
-                m_strip[index] = temp;
-                m_descSections.SetSectionDirtyByCellIndex(index);
-                IsDirty = true;
+                SetStripValue(temp, index);
                 return true;
             }
             return false;
@@ -337,7 +335,10 @@ namespace Ralvatix.DataBase.ColumnTypes
                 columnInt64.m_descSections.Init(columnInt64.m_strip.Count);
 
             if (m_valueToIndexMap != null)
-                columnInt64.m_valueToIndexMap = new Dictionary<long, int>(m_valueToIndexMap);
+            {
+                columnInt64.m_valueToIndexMap = new Dictionary<long, int>(columnInt64.m_strip.Count);
+                columnInt64.BuildValueToIndexMap();
+            }
 
             return columnInt64;
         }
@@ -399,6 +400,9 @@ namespace Ralvatix.DataBase.ColumnTypes
         {
             // The uniqueness check comes first, so a duplicate leaves the cell unchanged.
             AddKeyValue(value, index);
+            var oldValue = m_strip[index];
+            if (m_valueToIndexMap != null && oldValue != value && m_valueToIndexMap.TryGetValue(oldValue, out var oldRow) && oldRow == index)
+                m_valueToIndexMap.Remove(oldValue);
             m_strip[index] = value;
             m_descSections.SetSectionDirtyByCellIndex(index);
             IsDirty = true;
