@@ -89,7 +89,7 @@ namespace Ralvatix.DataBase.ColumnTypes
 
 		/// <summary>
 		/// Every getter returns the type's default (false, MinValue, 0, Empty) for a null cell, a
-		/// non-IConvertible value or a failed conversion, and never throws for those.
+		/// value it cannot convert or a failed conversion, and never throws for those.
 		/// </summary>
 		public override bool GetBoolean(int index)
 		{
@@ -207,6 +207,8 @@ namespace Ralvatix.DataBase.ColumnTypes
 			object value;
 			if ((value = _strip[index]) == null)
 				return Guid.Empty;
+			if (value is Guid)
+				return (Guid)value;
 			if (value is IConvertible)
 			{
 				try
@@ -378,9 +380,15 @@ namespace Ralvatix.DataBase.ColumnTypes
 		}
 		private void SetStripValue(object value, int index)
 		{
+			object oldValue = _strip[index];
 			// Null values are kept in the strip but never enter the lookup.
 			if (value != null)
 				AddKeyValue(value.GetHashCode(), index);
+			int oldIndex;
+			if (_valueToIndexMap != null && oldValue != null
+				&& (value == null || oldValue.GetHashCode() != value.GetHashCode())
+				&& _valueToIndexMap.TryGetValue(oldValue.GetHashCode(), out oldIndex) && oldIndex == index)
+				_valueToIndexMap.Remove(oldValue.GetHashCode());
 			// The lookup entry is added before the cell is assigned, so a duplicate throws without
 			// changing the stored value.
 			_strip[index] = value;
