@@ -185,10 +185,14 @@ namespace Ralvatix.DataBase.ColumnTypes
 			if (value.Length > maxSize) 
 				newValue = value.Substring(0, maxSize);
 
+			string oldValue = m_values[index];
+			// The key stored is the truncated text kept in the cell.
+			AddKeyValue(newValue, index);
+			int oldIndex;
+			if (m_valueToIndexMap != null && oldValue != newValue
+				&& m_valueToIndexMap.TryGetValue(oldValue, out oldIndex) && oldIndex == index)
+				m_valueToIndexMap.Remove(oldValue);
 			m_values[index] = newValue;			
-			// The key stored is the untruncated value, so it can differ from the text kept in the
-			// cell.
-			AddKeyValue(value, index);
 
 			// Only the 512-row section containing this cell is marked for rewrite.
 			m_descSections.SetSectionDirtyByCellIndex(index);
@@ -237,7 +241,11 @@ namespace Ralvatix.DataBase.ColumnTypes
 			if (rtn.m_values.Count != parentCount)
 				rtn.m_descSections.Init(rtn.m_values.Count);
 			if (m_valueToIndexMap != null)
-				rtn.m_valueToIndexMap = new Dictionary<string, int>(m_valueToIndexMap);
+			{
+				rtn.m_valueToIndexMap = new Dictionary<string, int>(rtn.m_values.Count);
+				for (int i = 0; i < rtn.m_values.Count; ++i)
+					rtn.m_valueToIndexMap[rtn.m_values[i]] = i;
+			}
 			return rtn;
 		}
 		protected override void LoadDataImpl(BinaryReader reader, int version)
