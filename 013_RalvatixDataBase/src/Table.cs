@@ -97,10 +97,9 @@ namespace Ralvatix.DataBase
                 var column = (ColumnBoolean) GetColumn(columnIndex);
                 if (column != null)
                 {
-                    // When the table description asks for an index, only the single position
-                    // returned by FindIndexByValue is checked. If that row is deleted, the method
-                    // fails even when another live row holds the same value. The linear scan below
-                    // does not have this limit.
+                    // When the table description asks for an index, the position returned by
+                    // FindIndexByValue is tried first. If that row is deleted or missing, the
+                    // linear scan below still looks for another live row with the same value.
                     if (column.Owner.IsCreateIndex)
                     {
                         int index = column.FindIndexByValue(key);
@@ -110,7 +109,6 @@ namespace Ralvatix.DataBase
                             return true;
                         }
                     }
-                    else
                     {
                         for (int i = 0; i < Rows; i++)
                             if (column.GetBoolean(i) == key && !m_columns[0].GetBoolean(i))
@@ -673,7 +671,7 @@ namespace Ralvatix.DataBase
         }
 
         /// <summary>
-        /// Calls Equals on the stored value, so a row holding null throws NullReferenceException. A
+        /// Calls Equals on the stored value; a row holding null is skipped. A
         /// null key never matches.
         /// </summary>
         public long[] Select(int columnIndex, string key)
@@ -685,7 +683,7 @@ namespace Ralvatix.DataBase
                 {
                     var result = new List<long>(10);
                     for (int i = 0; i < Rows; i++)
-                        if (column.GetString(i).Equals(key) && !m_columns[0].GetBoolean(i))
+                        if (column.GetString(i) != null && column.GetString(i).Equals(key) && !m_columns[0].GetBoolean(i))
                             result.Add(GetRecordIdByIndex(i));
 
                     return result.ToArray();
@@ -716,7 +714,7 @@ namespace Ralvatix.DataBase
                     else
                     {
                         for (int i = 0; i < Rows; i++)
-                            if (column.GetString(i).Equals(key) && !m_columns[0].GetBoolean(i))
+                            if (column.GetString(i) != null && column.GetString(i).Equals(key) && !m_columns[0].GetBoolean(i))
                             {
                                 id = GetRecordIdByIndex(i);
                                 return true;
@@ -761,7 +759,7 @@ namespace Ralvatix.DataBase
 
 
         /// <summary>
-        /// Calls Equals on the stored object, so a null cell throws NullReferenceException. There
+        /// Calls Equals on the stored object; a null cell is skipped. There
         /// is no indexed path for object keys.
         /// </summary>
         public long[] Select(int columnIndex, object key)
@@ -773,7 +771,7 @@ namespace Ralvatix.DataBase
                 {
                     var result = new List<long>(10);
                     for (int i = 0; i < Rows; i++)
-                        if (column.GetObject(i).Equals(key) && !m_columns[0].GetBoolean(i))
+                        if (column.GetObject(i) != null && column.GetObject(i).Equals(key) && !m_columns[0].GetBoolean(i))
                             result.Add(GetRecordIdByIndex(i));
 
                     return result.ToArray();
@@ -796,7 +794,7 @@ namespace Ralvatix.DataBase
                 Column column = GetColumn(columnIndex);
                 if (column != null)
                     for (int i = 0; i < Rows; i++)
-                        if (column.GetObject(i).Equals(key) && !m_columns[0].GetBoolean(i))
+                        if (column.GetObject(i) != null && column.GetObject(i).Equals(key) && !m_columns[0].GetBoolean(i))
                         {
                             id = GetRecordIdByIndex(i);
                             return true;
@@ -1029,7 +1027,7 @@ namespace Ralvatix.DataBase
         }
 
         /// <summary>
-        /// Truncates all columns to zero rows. m_index and m_nextRecordId are left untouched.
+        /// Truncates all columns to zero rows. m_index is emptied; m_nextRecordId is left untouched.
         /// </summary>
         public void Clear()
         {
@@ -1037,6 +1035,7 @@ namespace Ralvatix.DataBase
             {
                 m_isDirty = true;
                 m_rows = 0;
+                m_index.Clear();
                 foreach (Column column in m_columns)
                     column.ChangeRows(0);
             }
@@ -1111,14 +1110,15 @@ namespace Ralvatix.DataBase
         }
 
         /// <summary>
-        /// Resets id numbering to 0 only when every row is soft-deleted or none exist. Deleted rows
-        /// keep their old ids, so new ids can then repeat them.
+        /// Resets id numbering to 0 only when no rows exist, soft-deleted ones included, so new
+        /// ids cannot repeat ids still held by rows.
         /// </summary>
         public void NullingNextRowId()
         {
-            if (m_nextRecordId > 0)
-                if (GetRealRowsCount() == 0)
-                    m_nextRecordId = 0;
+            using (new Lock(Synchronizer))
+                if (m_nextRecordId > 0)
+                    if (m_rows == 0)
+                        m_nextRecordId = 0;
         }
 
         #endregion
