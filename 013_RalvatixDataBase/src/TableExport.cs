@@ -202,12 +202,14 @@ namespace Ralvatix.DataBase
                 throw new DataBaseException(string.Format(Strings.InvalidTagTable, Name));
 
             var srcCucIDColIdx = srctagTable.Owner.ColumnDescriptions.IndexByName(cucID);
+            var liveSrcRecIds = new HashSet<long>(srctagTable);
         
-            // Walks the source index, so deleted source rows are included as well. The record id
+            // Walks the source index, skipping deleted source rows. The record id
             // is matched against the value in the named column of this table.
             foreach (KeyValuePair<long, int> pair in srctagTable.Index)
             {
                 var srctagRecId = pair.Key;
+                if (!liveSrcRecIds.Contains(srctagRecId)) continue;
                 var existingTags = Select(srcCucIDColIdx, srctagRecId);
                 var tagTableRecId = existingTags.Length == 0 ? AddRow() : existingTags[0];
                 if (existingTags.Length == 0)
