@@ -67,13 +67,14 @@ namespace Ralvatix.DataBase
 
         /// <summary>
         /// Assumes both tables have the same column layout in the same order, and does not check
-        /// it. m_nextRecordId is not copied.
+        /// it. m_nextRecordId is copied as well.
         /// </summary>
         public void ImportData(Table sourceTable)
         {
             for (int i = 0; i < m_columns.Count; i++)
                 m_columns[i].ImportData(sourceTable.m_columns[i]);
             m_rows = sourceTable.m_rows;
+            m_nextRecordId = sourceTable.m_nextRecordId;
             BuildIndex();
         }
 
