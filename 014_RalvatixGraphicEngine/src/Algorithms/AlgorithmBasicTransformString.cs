@@ -95,7 +95,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 			AlgorithmBasicTransformString clone = (AlgorithmBasicTransformString)base.Clone();
 			// The clone builds its own panel on first use of StringAddedControl.
 			clone._stringAddedControl = null ;			
-			clone._formatter = (GeneralFormater)_formatter.Clone() ;
+			clone._formatter = _formatter == null ? null : (GeneralFormater)_formatter.Clone() ;
 			return clone ;
 		}
 
