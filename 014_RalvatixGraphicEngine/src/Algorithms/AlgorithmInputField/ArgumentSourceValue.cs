@@ -177,6 +177,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
             // The copy drops the original's subscribers, so their handlers do not react to the
             // clone's changes.
             result.PropertyChanged = null;
+            result._valueStrategy = null;
             return result;
         }
         #endregion
