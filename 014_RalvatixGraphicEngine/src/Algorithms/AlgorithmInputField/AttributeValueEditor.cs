@@ -65,6 +65,8 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
                        EventHandler(ListBox_SelectedIndexChanged);
                     // Display the user interface for the editor.
                     m_editService.DropDownControl(lLstKeep);
+                    lLstKeep.SelectedIndexChanged -= ListBox_SelectedIndexChanged;
+                    lLstKeep.Dispose();
                 }
 
             // DropDownControl blocks until the drop-down closes, so m_value already holds any pick
