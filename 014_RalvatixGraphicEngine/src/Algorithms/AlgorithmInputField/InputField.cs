@@ -709,10 +709,10 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
 
 			if (attrValue.IsNumeric())
 			{
-				// The typed value is parsed with the current UI culture, so the decimal separator
+				// The typed value is parsed with the current culture, so the decimal separator
 				// must match what the operator sees. Text that cannot be parsed throws here.
 				// OnCommit only traces that exception; it does not show it.
-				double inputValue = double.Parse(value.ToString(), CultureInfo.CurrentUICulture);
+				double inputValue = double.Parse(value.ToString(), CultureInfo.CurrentCulture);
 				double resultValue = 0;
 
 				// Truncation cuts toward zero instead of rounding. With 3 places, 1.23456 becomes
