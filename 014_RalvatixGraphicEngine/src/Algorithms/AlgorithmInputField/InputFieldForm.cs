@@ -78,7 +78,8 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField
                 // Unhooked first so focus moving during Commit or Close does not queue a second
                 // close.
                 Deactivate -= CloseForm;
-                _editControl.Commit();
+                if (_editControl != null)
+                    _editControl.Commit();
             }
             if ((keyData == Keys.Return) || (keyData == Keys.Escape))
             {
