@@ -329,6 +329,7 @@ namespace Ralvatix.GraphicEngine.Algorithms {
 			IWnd window = Shell.Instance.GetWnd(m_algorithm.Client);
 			if(window != null) {
 				window.Show();
+				UpdateAlgorithm(null);
 				return;
 			}
 			IReadOnlyState readOnly;
@@ -400,17 +401,19 @@ namespace Ralvatix.GraphicEngine.Algorithms {
 		/// </summary>
 		/// <param name="algorithm">Алгоритм.</param>
 		private void UpdateAlgorithm(AlgorithmUserScript algorithm) {
-			// A null algorithm still detaches the old handlers further down, but keeps m_algorithm
-			// unchanged; Window_Closing relies on this call to unsubscribe.
-			if(algorithm == null)
-				return;
-
 			// Handlers must be detached from the previous owner before m_algorithm is replaced, or
 			// that owner would keep closing this window.
 			if(m_iAlgorithmContainer != null)
 				m_iAlgorithmContainer.AlgorithmChanged -= Algorithm_Changed;
 			if(m_reaction != null)
 				m_reaction.ReactionContainer.Reactions.Changed -= Reaction_Changed;
+			m_iAlgorithmContainer = null;
+			m_reaction = null;
+
+			// A null algorithm still detaches the old handlers above, but keeps m_algorithm
+			// unchanged; Window_Closing relies on this call to unsubscribe.
+			if(algorithm == null)
+				return;
 
 			m_algorithm = algorithm;
 
