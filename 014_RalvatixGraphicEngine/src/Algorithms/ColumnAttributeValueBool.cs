@@ -38,6 +38,8 @@ namespace Ralvatix.GraphicEngine.Algorithms
 			string instantText, bool cellIsVisible)
 		{
 			base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
+			if (readOnly)
+				return;
 			isEditing = true;
 			currentRow = rowNum;
 			currentSource = source;
@@ -122,6 +124,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 			Font fnt = SystemInformation.MenuFont;
 			Brush br = SystemBrushes.WindowText;
 			g.DrawString(LBooleanConverter.ToString(value), fnt, br, bounds.X, bounds.Y);
+			fnt.Dispose();
 			
 		}
 		
