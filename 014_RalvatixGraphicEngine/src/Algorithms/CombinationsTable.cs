@@ -187,10 +187,9 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// <param name="logicName">Имя логики.</param>
 		public void RemoveLogic(string logicName)
 		{
-			// Removes the set at index i while i increases, so every other column is taken from a
-			// list that is already shorter; with 3 expressions, positions 0, 1 and 2 of a
-			// shrinking list are removed. An unknown name throws NullReferenceException.
-			for (int i=0; i < _expressions.Count; i++)
+			// Removes the sets from the last column down to the first, so each index is still
+			// within the shrinking list. An unknown name throws NullReferenceException.
+			for (int i=_expressions.Count - 1; i >= 0; i--)
             {
 				_logics.GetLogicByName(logicName).Sets.RemoveSet(i);//Убираем столбец
             }
