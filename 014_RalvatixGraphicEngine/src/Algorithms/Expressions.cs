@@ -51,10 +51,11 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// </summary>
 		/// <param name="EL">Список выражений.</param>
 		private Expressions(ArrayList EL) {
-			// Only the list is copied: the clone holds the same Expression objects as the source.
+			// Each cloneable item is copied, so the clone does not share Expression objects with the source.
 			_expressionsList = new ArrayList();
 			foreach(object temp	in EL) {
-				_expressionsList.Add(temp);
+				ICloneable cloneable = temp as ICloneable;
+				_expressionsList.Add(cloneable != null ? cloneable.Clone() : temp);
 			}
 		}
 		#endregion .ctor
