@@ -133,8 +133,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// </summary>
 		public LogicBrush()
 		{
-			// Only the default constructor sets the value type; the (name, sets, brush)
-			// constructor used by Clone leaves it at the enum's default.
+			// Both constructors set the value type; this one also sets a white solid brush.
 			LogicValueType = CombinationsTableValueType.Brush;
 			BrushValue = BrushX.CreateSolid(Color.White);
 		}
@@ -148,6 +147,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 			: base(name, sets)
 		{
 			// The brush is stored by reference, so a clone and its source share one BrushX.
+			LogicValueType = CombinationsTableValueType.Brush;
 			BrushValue = brush;
 		}
 
@@ -228,8 +228,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// Конструктор.
 		/// </summary>
 		public LogicColor() {
-			// Only the default constructor sets the Color value type; the constructor used by
-			// Clone does not.
+			// Both constructors set the Color value type.
 			LogicValueType = CombinationsTableValueType.Color;
 			LogicColorValue = Color.White;
 		}
@@ -242,6 +241,7 @@ namespace Ralvatix.GraphicEngine.Algorithms
 		/// <param name="color">Цвет.</param>
 		public LogicColor(string name, Sets sets, Color color)
 			: base(name, sets) {
+			LogicValueType = CombinationsTableValueType.Color;
 			LogicColorValue = color;
 		}
 
