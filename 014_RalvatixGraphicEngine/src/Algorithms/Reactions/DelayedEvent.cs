@@ -168,6 +168,13 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         protected override void UnAdvise()
         {
             base.UnAdvise();
+            if ( _delayTimer != null )
+            {
+                _delayTimer.Stop();
+                _delayTimer.Dispose();
+                _delayTimer = null;
+            }
+            _sender = _eventArgs = null;
             if ( string.IsNullOrEmpty( OwnerResetDelayEventName ) )
             {
                 return;
