@@ -206,10 +206,9 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
                     return;
                 }
 
-                // The flag is set before subscribing, so if Advise throws the object still reports
-                // run-time mode without handlers.
-                _designMode = value;
-                if ( !_designMode )
+                // The flag is set only after subscribing or unsubscribing succeeds, so if either
+                // throws the object keeps its previous mode.
+                if ( !value )
                 {
                     Advise();
                 }
@@ -217,6 +216,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
                 {
                     UnAdvise();
                 }
+                _designMode = value;
             }
         }
         /// <summary>
@@ -249,7 +249,18 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         public object Owner
         {
             get { return _owner; }
-            set { _owner = value; }
+            set
+            {
+                if ( !_designMode && _owner != null )
+                {
+                    UnAdvise();
+                }
+                _owner = value;
+                if ( !_designMode && _owner != null )
+                {
+                    Advise();
+                }
+            }
         }
         /// <summary>
         /// Specifies a name of event for _owner
@@ -257,7 +268,18 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         public string OwnerEventName
         {
             get { return _ownerEventName; }
-            set { _ownerEventName = value; }
+            set
+            {
+                if ( !_designMode && _owner != null )
+                {
+                    UnAdvise();
+                }
+                _ownerEventName = value;
+                if ( !_designMode && _owner != null )
+                {
+                    Advise();
+                }
+            }
         }
 
         #endregion
