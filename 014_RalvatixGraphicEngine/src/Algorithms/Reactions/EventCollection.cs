@@ -81,11 +81,12 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         }
         #endregion
         /// <summary>
-        /// Empty override: no type check is made, so items of any type can be stored; the typed
+        /// Only the base null check is made: no type check is made, so items of any type can be stored; the typed
         /// indexer and Clone then throw InvalidCastException on a non-Event item.
         /// </summary>
         protected override void OnValidate( object value )
         {
+            base.OnValidate( value );
         }
     }
 }
