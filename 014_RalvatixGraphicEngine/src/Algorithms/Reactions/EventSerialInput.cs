@@ -117,10 +117,12 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
             var keys = new HotKeys(e.Alt, e.Control, e.Shift, e.KeyCode);
             HotKeysCollection hkc = HotKeyses;
             // With an empty sequence the index is always at or past the count, so the event never
-            // fires.
+            // fires. A cursor left past the end of a shortened sequence starts over at this key.
             if (_nextKeyIndex >= hkc.Count)
             {
-                return;
+                _nextKeyIndex = 0;
+                if (hkc.Count == 0)
+                    return;
             }
             if (hkc[_nextKeyIndex].Equals(keys))
             {
@@ -137,7 +139,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
             else
             {
                 // Reset
-                _nextKeyIndex = 0;
+                _nextKeyIndex = hkc[0].Equals(keys) ? 1 : 0;
             }
         }
 
@@ -148,7 +150,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     // Replaced in place, so the object returned by HotKeyses stays the same; the
-                    // cursor is not reset and may point past the new end until a wrong key.
+                    // cursor is not reset and may point past the new end until the next key.
                     HotKeyses.Clear();
                     foreach (HotKeys keys in dlg.HotKeyses)
                     {
