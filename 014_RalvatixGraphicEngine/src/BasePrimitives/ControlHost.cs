@@ -206,6 +206,7 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
             catch (Exception ex)
             {
                 Log.TraceWarning(GraphicEngineLog.Trace, ex);
+                throw;
             }
         }
 
@@ -544,6 +545,10 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
                     {
                         m_controlType = m_control.GetType();
                     }
+                    else
+                    {
+                        m_controlType = null;
+                    }
 
                     // если ActiveX контрол, то устансавливаем OcxState == null
                     if (m_control is AxHost)
@@ -743,27 +748,33 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
                 //если не является ресурсом GAC, то добавляем ссылку в ScriptAssembly реакции
                 if (!type.Assembly.GlobalAssemblyCache)
                 {
-                    string assemblyFilePath = type.Assembly.Location;
-                    if (String.IsNullOrEmpty(assemblyFilePath))
-                    {
-                        //если это контрола пользователя, то добавим ссылку на проект
-                        var provider = (IPathProvider)OwnerObject;
-                        if (provider == null) //если проекта нет, делаем ссылку в текущий
-                        {
-                            assemblyFilePath = type.Assembly.ManifestModule.ScopeName;
-                        }
-                        else//если проект имеется, делаем ссылку в текущем проекте
-                        {
-                            string dir = Path.GetDirectoryName(provider.FullFileName);
-                            assemblyFilePath = Path.Combine(dir, type.Assembly.ManifestModule.ScopeName);  
-                        }
-                    }
-                    ((ScriptAssembly) (Mnemoscheme.ScriptAssembly)).AddReference(assemblyFilePath);
+                    ((ScriptAssembly) (Mnemoscheme.ScriptAssembly)).AddReference(GetReferencePath(type));
                 }
                 
                 // размещаем контрол
                 SetControlBounds(new RectangleF(X, Y, Width, Height));
             }
+        }
+
+        // путь ссылки на сборку контрола, как он добавляется в ScriptAssembly
+        private string GetReferencePath(Type type)
+        {
+            string assemblyFilePath = type.Assembly.Location;
+            if (String.IsNullOrEmpty(assemblyFilePath))
+            {
+                //если это контрола пользователя, то добавим ссылку на проект
+                var provider = (IPathProvider)OwnerObject;
+                if (provider == null) //если проекта нет, делаем ссылку в текущий
+                {
+                    assemblyFilePath = type.Assembly.ManifestModule.ScopeName;
+                }
+                else//если проект имеется, делаем ссылку в текущем проекте
+                {
+                    string dir = Path.GetDirectoryName(provider.FullFileName);
+                    assemblyFilePath = Path.Combine(dir, type.Assembly.ManifestModule.ScopeName);  
+                }
+            }
+            return assemblyFilePath;
         }
 
         // удаляем контрол с хоста
@@ -781,8 +792,10 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
 
             if (hostOnControl.Control != null && hostOnControl.Control.Controls.Contains(m_control))
             {
+                // сохраняем состояние контрола перед его разрушением
+                PrepareControlState();
                 var type = m_control.GetType();
-                ((ScriptAssembly)Mnemoscheme.ScriptAssembly).RemoveReference(type.Assembly.Location);
+                ((ScriptAssembly)Mnemoscheme.ScriptAssembly).RemoveReference(GetReferencePath(type));
                 hostOnControl.Control.Controls.Remove(m_control);
                 m_control.Dispose();
                 m_control = null;
