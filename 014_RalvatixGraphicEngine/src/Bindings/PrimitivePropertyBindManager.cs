@@ -81,15 +81,15 @@ namespace Ralvatix.GraphicEngine.Bindings
         /// </summary>
         public virtual void UnregisterBinder(ObjectBinder binder)
         {
-            for (int i = 0; i < m_binders.Count; i++)
+            for (int i = m_binders.Count - 1; i >= 0; i--)
             {
                 ObjectPropertyBoundValue binderWorker = m_binders[i] as ObjectPropertyBoundValue;
                 if (binderWorker != null && binderWorker.Binder == binder)
                 {
                     binderWorker.Deactivate();
-                    // Removing inside the forward loop shifts later items down, so the entry right
-                    // after a removed one is not examined in this pass.
-                    m_binders.Remove(binderWorker);
+                    // The loop runs backwards, so removing an entry does not shift the ones
+                    // still to be examined.
+                    m_binders.RemoveAt(i);
                 }
             }
         }
