@@ -40,7 +40,7 @@ namespace Ralvatix.GraphicEngine.Bindings
 
             if (propertyName.Length == 0)
             {
-                throw new ArgumentException(propertyName, Resources.Strings.ArgumentNull);
+                throw new ArgumentException(Resources.Strings.ArgumentNull, "propertyName");
             }
 
             _propertyName = propertyName;
