@@ -30,6 +30,10 @@ namespace Ralvatix.GraphicEngine
 				return null;
 			}
 			System.Drawing.Drawing2D.DashStyle dashStyle = (System.Drawing.Drawing2D.DashStyle)value;
+			if (destinationType == typeof(System.Drawing.Drawing2D.DashStyle))
+			{
+				return dashStyle;
+			}
 			if (destinationType == typeof(string)) 
 			{
 				// Any value not listed falls through to the base EnumConverter and keeps its enum
