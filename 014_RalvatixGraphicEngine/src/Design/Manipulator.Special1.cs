@@ -32,11 +32,12 @@ namespace Ralvatix.GraphicEngine.Design
 
             float penWidth = 20.0f * zoom;
             using (Pen _selectPen = new Pen(Color.Black, penWidth))
+            using (System.Drawing.Drawing2D.HatchBrush hatchBrush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.SmallConfetti, Color.Gray, Color.Transparent))
             {
                 // Outset keeps the thick hatched band outside the frame instead of covering the
                 // hosted control.
                 _selectPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Outset;
-                _selectPen.Brush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.SmallConfetti, Color.Gray, Color.Transparent);
+                _selectPen.Brush = hatchBrush;
 
                 RectangleF normalizedRect = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
                 normalizedRect = Helpers.NormalizeRect(normalizedRect);
