@@ -277,11 +277,16 @@ namespace Ralvatix.GraphicEngine.Design
 						//we add one node to allow the user to expand to see its primitives
 						parentNode.Nodes.Add("__foo__");
 					}
-					else if (parentNode.IsExpanded == true)
+					else if (parentNode.IsExpanded == true || !(parentNode.Nodes.Count == 1 && parentNode.Nodes[0].Tag == null && parentNode.Nodes[0].Text == "__foo__"))
 					{
-						// The node is inserted at the primitive's index in its parent's Items, so
-						// the tree order matches the scheme order.
+						// The node is inserted at the primitive's index in its parent's Items, after
+						// the Properties group if present, so the tree order matches the scheme order.
 						int	index	= primitive.Parent.Items.IndexOf(primitive);
+
+						if (index != -1 && parentNode.Nodes.Count > 0 && parentNode.Nodes[0].Tag == null)
+						{
+							index++;
+						}
 
 						AddPrimitive(primitive, parentNode, index);
 					}
@@ -578,10 +583,10 @@ namespace Ralvatix.GraphicEngine.Design
 
 		private void Expand(TreeNode treeNode)
 		{
-			// A single child with a null Tag is the "__foo__" placeholder, which means the
-			// children have not been loaded yet. Once it is replaced, later expansions skip this
+			// A single child with a null Tag and the "__foo__" text is the placeholder, which means
+			// the children have not been loaded yet. Once it is replaced, later expansions skip this
 			// block, so children are built only once per node.
-			if (treeNode.Nodes.Count == 1 && treeNode.Nodes[0].Tag == null)
+			if (treeNode.Nodes.Count == 1 && treeNode.Nodes[0].Tag == null && treeNode.Nodes[0].Text == "__foo__")
 			{
 				treeNode.Nodes.Clear();
 
