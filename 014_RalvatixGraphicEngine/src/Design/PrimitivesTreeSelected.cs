@@ -520,7 +520,7 @@ namespace Ralvatix.GraphicEngine.Design
 
         // If the parent node was never expanded, it gets a "__foo__" placeholder so that it shows
         // an expand arrow. The real child is built later in Expand. An expanded parent gets the
-        // child inserted at its model index straight away.
+        // child inserted at its tree position straight away.
         var treeNode = (TreeNode)_primitiveToTreeNodeMap[(primitive.Parent)];
         if (treeNode != null)
         {
@@ -530,7 +530,7 @@ namespace Ralvatix.GraphicEngine.Design
           }
           else if (treeNode.IsExpanded)
           {
-            var index = primitive.Parent.Items.IndexOf(primitive);
+            var index = primitive.Parent.Items.Count - primitive.Parent.Items.IndexOf(primitive) - 1;
             AddPrimitive(primitive, treeNode, index, true);
           }
         }
@@ -538,6 +538,11 @@ namespace Ralvatix.GraphicEngine.Design
       else if (e.Action == CollectionChangeAction.Remove)
       {
         var treeNode = (TreeNode)_primitiveToTreeNodeMap[e.Element];
+        if (treeNode == null)
+        {
+          _isSeletedInMnemoscheme = false;
+          return;
+        }
 
         // An empty group loses its tag subscriptions and its own map entry. Its subtree entries
         // are left in the map (the false argument), so only the group entry is removed before the
@@ -600,7 +605,10 @@ namespace Ralvatix.GraphicEngine.Design
 
       var hostOnControlDesign = _mnemoscheme.Host as HostOnControlDesign;
       if (hostOnControlDesign == null || !hostOnControlDesign.DesignMode)
+      {
+        _isSeletedInTree = false;
         return;
+      }
 
       var treeNode = _primitivesTreeView.SelectedNode;
       Primitive primitive = null;
@@ -1219,6 +1227,7 @@ namespace Ralvatix.GraphicEngine.Design
       // The diagram becomes the single root node, and all other nodes hang below it.
       AddPrimitive(_mnemoscheme, null, -1, true);
 
+      _mnemoscheme.PrimitivesChanged += Mnemoscheme_PrimitivesChanged;
       _mnemoscheme.PrimitiveZOrderChanged += Mnemoscheme_PrimitiveZOrderChanged;
 
       if (_mnemoscheme.Host != null)
