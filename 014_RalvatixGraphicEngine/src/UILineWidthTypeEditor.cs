@@ -49,7 +49,9 @@ namespace Ralvatix.GraphicEngine
 			m_edSrv.DropDownControl(m_List);
 
 			// If nothing was picked, the incoming value is returned unchanged.
-			return ((m_List.SelectedIndex==(-1))?value:(float)m_List.SelectedItem); 
+			object result=((m_List.SelectedIndex==(-1))?value:(float)m_List.SelectedItem);
+			m_List.Dispose();
+			return result; 
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
