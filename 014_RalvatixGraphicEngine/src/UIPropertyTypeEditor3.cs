@@ -64,13 +64,17 @@ namespace Ralvatix.GraphicEngine
 			m_edSrv.DropDownControl(m_List);
 			// The handler is detached after closing because it refers to this list.
 			m_List.MouseUp -= new MouseEventHandler(MouseUp);
-			if(m_List.SelectedIndex==-1) {
-				return(value);
+			try {
+				if(m_List.SelectedIndex==-1) {
+					return(value);
+				}
+				string str=m_List.Items[m_List.SelectedIndex] as string;
+				str=str.Trim('%');
+				// Returns the percentage as a number from 0 to 100, not as a fraction.
+				return(Convert.ToSingle(str,CultureInfo.InvariantCulture));
+			} finally {
+				m_List.Dispose();
 			}
-			string str=m_List.Items[m_List.SelectedIndex] as string;
-			str=str.Trim('%');
-			// Returns the percentage as a number from 0 to 100, not as a fraction.
-			return(Convert.ToSingle(str,CultureInfo.InvariantCulture));
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
@@ -113,9 +117,9 @@ namespace Ralvatix.GraphicEngine
 			m_List.Height=m_List.ItemHeight*m_List.Items.Count;
 			m_List.BorderStyle=BorderStyle.None;
 
-			// The value is not checked for null here; it is read as a fraction, so 0.75 matches
+			// A null value preselects nothing; otherwise it is read as a fraction, so 0.75 matches
 			// "75%".
-			for (int i=0; i<m_List.Items.Count; i++) {
+			for (int i=0; value!=null && i<m_List.Items.Count; i++) {
 				string s=m_List.Items[i] as string;
 				string w=s.Trim('%');
 				float zval=Convert.ToSingle(w,CultureInfo.InvariantCulture);
@@ -128,13 +132,17 @@ namespace Ralvatix.GraphicEngine
 			m_List.MouseUp+=new MouseEventHandler(MouseUp);
 			m_edSrv.DropDownControl(m_List);
 
-			if(m_List.SelectedIndex==(-1)) {
-				return(value);
+			try {
+				if(m_List.SelectedIndex==(-1)) {
+					return(value);
+				}
+				string str=m_List.Items[m_List.SelectedIndex] as string;
+				str=str.Trim('%');
+				// Returns a fraction; "150%" becomes 1.5.
+				return(Convert.ToSingle(str,CultureInfo.InvariantCulture)/100.0f);
+			} finally {
+				m_List.Dispose();
 			}
-			string str=m_List.Items[m_List.SelectedIndex] as string;
-			str=str.Trim('%');
-			// Returns a fraction; "150%" becomes 1.5.
-			return(Convert.ToSingle(str,CultureInfo.InvariantCulture)/100.0f);
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
