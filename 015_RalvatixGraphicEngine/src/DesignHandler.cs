@@ -527,8 +527,15 @@ namespace Ralvatix.GraphicEngine
                     if (htInfo.Element == PrimitiveElements.RotateHandle)
                     {
                         // Устанавливаем определенный в ресурсах курсор для вращающего хэндла
-                        m_control.Cursor = new Cursor(Assembly.GetExecutingAssembly().GetManifestResourceStream(
-                        "Ralvatix.GraphicEngine.Manager.Resources.Cursors.CursorRotate.cur"));
+                        if (m_rotateCursor == null)
+                        {
+                            using (var cursorStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(
+                            "Ralvatix.GraphicEngine.Manager.Resources.Cursors.CursorRotate.cur"))
+                            {
+                                m_rotateCursor = new Cursor(cursorStream);
+                            }
+                        }
+                        m_control.Cursor = m_rotateCursor;
                         return;
                     }
                 }
@@ -1225,6 +1232,11 @@ namespace Ralvatix.GraphicEngine
                 shell.MainFrame.Activated -= new System.EventHandler(MainFrame_Activated);
             }
 
+            if (m_control != null)
+            {
+                m_control.Paint -= OnControlPaint;
+            }
+
             if (m_timer != null)
             {
                 m_timer.Tick -= new EventHandler(Timer_Tick);
@@ -1245,6 +1257,9 @@ namespace Ralvatix.GraphicEngine
         private static readonly int ScrollFrequency = 30;
 
         private readonly System.Windows.Forms.Timer m_timer;
+
+        //Курсор для вращающего хэндла, загружается один раз
+        private Cursor m_rotateCursor;
 
         #endregion Fields
     }
