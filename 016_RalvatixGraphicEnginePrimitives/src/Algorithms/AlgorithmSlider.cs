@@ -457,7 +457,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
                 // Inverse of the map in AttributeChanged: value = MinValue + L * range / length.
                 // Example: L 50, length 200 and range 0..100 give 25.
                 float dL = (L - posMin) * (maxValue - minValue);
-                if ((maxValue - minValue) != 0)
+                if ((posMax - posMin) != 0)
                 {
                     dL = dL / (posMax - posMin);
                 }
