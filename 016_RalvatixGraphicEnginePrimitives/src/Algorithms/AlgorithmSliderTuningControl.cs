@@ -55,6 +55,10 @@ namespace Ralvatix.GraphicEngine.Primitives.Algorithms
 				{
 					components.Dispose();
 				}
+				if (_sliderInfo != null)
+				{
+					_sliderInfo.NeedRefresh -= new EventHandler(this._sliderInfo_NeedRefresh);
+				}
 			}
 			base.Dispose( disposing );
 		}
