@@ -365,8 +365,8 @@ namespace Ralvatix.GraphicEngine.Primitives
 			get
 			{
                 // A new Icon is built on each read of this property.
-                System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveArc.ico");
-                return new System.Drawing.Icon(stream);
+                using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveArc.ico"))
+                    return new System.Drawing.Icon(stream);
 			}
 		}
 		#endregion Методы
