@@ -496,9 +496,11 @@ namespace Ralvatix.GraphicEngine.Primitives
 		protected override void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
 		{
 			// Scales the band in proportion to the resize. Example: a width going from 100 to 50
-			// turns a band of 10 into 5. An old size of 0 divides by zero.
-			m_fArcWidthX = Math.Abs(fNewWidth * m_fArcWidthX / fOldWidth);
-			m_fArcWidthY = Math.Abs(fNewHeight * m_fArcWidthY / fOldHeight);
+			// turns a band of 10 into 5. An old size of 0 leaves the band as it is.
+			if (fOldWidth != 0)
+				m_fArcWidthX = Math.Abs(fNewWidth * m_fArcWidthX / fOldWidth);
+			if (fOldHeight != 0)
+				m_fArcWidthY = Math.Abs(fNewHeight * m_fArcWidthY / fOldHeight);
 			base.OnChangeSizes(fOldWidth, fOldHeight, fNewWidth, fNewHeight);
 		}
 
@@ -519,8 +521,10 @@ namespace Ralvatix.GraphicEngine.Primitives
 			get
 			{
 				// A new Icon is created on every get, so each caller owns the one it receives.
-				System.IO.Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveBigArc.ico");
-				return new Icon(iconStream);
+				using (System.IO.Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveBigArc.ico"))
+				{
+					return new Icon(iconStream);
+				}
 			}
 		}
 	}
