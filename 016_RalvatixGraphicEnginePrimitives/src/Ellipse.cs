@@ -135,8 +135,10 @@ namespace Ralvatix.GraphicEngine.Primitives
 			get
 			{
 				// As with BigArc, each read opens a new stream and returns a new Icon.
-				System.IO.Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveEllipse.ico");
-				return new Icon(iconStream);
+				using (System.IO.Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveEllipse.ico"))
+				{
+					return new Icon(iconStream);
+				}
 			}
 		}
 	}
