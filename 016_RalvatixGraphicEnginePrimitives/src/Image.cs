@@ -456,7 +456,7 @@ namespace Ralvatix.GraphicEngine.Primitives
             {
                 if (value != m_pathType)
                 {
-                    if (!string.IsNullOrEmpty(FilePath) && (value == ImageFilePathType.Relative) && (ConvertFilePathToRelative(FilePath).Equals(FilePath)))
+                    if (!string.IsNullOrEmpty(FilePath) && (value == ImageFilePathType.Relative) && string.Equals(ConvertFilePathToRelative(FilePath) ?? FilePath, FilePath))
                     {
                         throw new ArgumentException(Strings.CannotBeRelative, "value");
                     }
@@ -564,7 +564,7 @@ namespace Ralvatix.GraphicEngine.Primitives
                     OnPrimitiveChanged();
                     // Из-за бага - https://connect.microsoft.com/VisualStudio/feedback/details/355627/type-converters-do-not-contain-meta-story-about-nested-attribute
                     // приходится выкидывать обнову свойств
-                    PathType = (ConvertFilePathToRelative(FilePath).Equals(FilePath))
+                    PathType = string.Equals(ConvertFilePathToRelative(FilePath) ?? FilePath, FilePath)
                                    ? ImageFilePathType.Absolute
                                    : ImageFilePathType.Relative;
                 }
@@ -748,9 +748,10 @@ namespace Ralvatix.GraphicEngine.Primitives
         protected override void OnDraw(System.Drawing.Graphics g, Region rg)
         {
             System.Drawing.Image bitmap;
+            System.Drawing.Image ownedBitmap = null;
             if (m_animateImage.Animated)
             {
-                bitmap = new System.Drawing.Bitmap(m_animateImage.GetImage);
+                bitmap = ownedBitmap = new System.Drawing.Bitmap(m_animateImage.GetImage);
             }
             else
             {
@@ -813,6 +814,10 @@ namespace Ralvatix.GraphicEngine.Primitives
                         GraphicsUnit.Pixel,
                         imageAttributes);
                 }
+            }
+            if (ownedBitmap != null)
+            {
+                ownedBitmap.Dispose();
             }
         }
 
