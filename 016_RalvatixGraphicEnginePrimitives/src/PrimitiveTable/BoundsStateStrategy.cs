@@ -162,9 +162,8 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                 int columnIdx = _table.ColumnHeaders.InnerList.IndexOf(columnHeader);
                 int cellIdx = columnHeader.Cells.InnerList.IndexOf(tableItem);
 
-                // columnIdx below zero means the header was not found in ColumnHeaders; the top is
-                // then reported as editable.
-                bool topEnabled = (columnIdx < 0) || (_table.Headers.Count > 0);
+                // The top borders the previous column header or, for the first one, the last header.
+                bool topEnabled = (columnIdx > 0) || (_table.Headers.Count > 0);
                 bool leftEnabled = (columnIdx < _table.ColumnHeaders.Count - 1) ||
                                     _table.RowHeaders.Count > 0 ||
                                     _table.Footers.Count > 0;
@@ -328,7 +327,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         }
 
         /// <summary>
-        /// Mirrors ChangeColumnHeaderCellBounds for the column header as a whole; its Left side is
+        /// Mirrors ChangeColumnHeaderCellBounds for the column header as a whole; its Right side is
         /// shared with cell 0.
         /// </summary>
         private void ChangeColumnHeaderBounds(int idx, TableBounds newBounds, TableBounds prevBounds)
@@ -363,9 +362,9 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                 }
             }
 
-            // A column header's Left is read back from its first cell, so the change is pushed
+            // A column header's Right is shared with its first cell's Left, so the change is pushed
             // into cell 0.
-            if (newBounds.Left != prevBounds.Left)
+            if (newBounds.Right != prevBounds.Right)
             {
                 UpdateColumnHeaderCellBounds(idx, 0);
             }
@@ -1164,7 +1163,8 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                 }
                 // With two cells this compares the first cell's Bottom to the second's Top; a
                 // mismatch makes Horz Mixed.
-                if (horzBounds != rowHeader.Cells[rowHeader.Cells.Count - 1].Bounds.Top)
+                if (rowHeader.Cells.Count > 1 &&
+                    horzBounds != rowHeader.Cells[rowHeader.Cells.Count - 1].Bounds.Top)
                 {
                     horzBounds = TableBoundStyle.Mixed;
                 }
@@ -1377,9 +1377,9 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             {
                 TableColumnHeader columnHeader = (TableColumnHeader)_table.ColumnHeaders[_table.ColumnHeaders.Count - 1];
                 topBounds = columnHeader.Cells[0].Bounds.Bottom;
-                // This loop compares only the middle cells of the last column header; its last
-                // cell is not included.
-                for (int i = 1; i < columnHeader.Cells.Count - 1; i++)
+                // This loop compares the remaining cells of the last column header, its last cell
+                // included.
+                for (int i = 1; i < columnHeader.Cells.Count; i++)
                 {
                     if (topBounds != columnHeader.Cells[i].Bounds.Bottom)
                     {
