@@ -524,7 +524,11 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                 if ((object)m_textAlign != (object)value)
                 {
                     object transaction = BeginTransaction(Strings.Property_Table_TextAlign, @"TextAlign", m_textAlign);
+                    if (m_textAlign != null)
+                        m_textAlign.AlignChanging -= OnAlignChanging;
                     m_textAlign = value;
+                    if (m_textAlign != null)
+                        m_textAlign.AlignChanging += OnAlignChanging;
                     CommitTransaction(transaction);
                 }
             }
@@ -687,8 +691,9 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         {
             get
             {
-                // -1 means not yet found. The first lookup result is kept, and cells whose
+                // -1 means not yet found. The lookup is repeated on every call, and cells whose
                 // collection belongs to a TableRowHeader stay at -1.
+                m_columnndex = -1;
                 if (m_columnndex == -1)
                 {
                     for (int i = 0; i < Owner.Count; i++)
@@ -711,7 +716,8 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             get
             {
                 // The row is found by locating the owning TableRow among m_table.Rows. Cells not
-                // owned by a row stay at -1, and the first result found is kept.
+                // owned by a row stay at -1, and the lookup is repeated on every call.
+                m_rowIndex = -1;
                 if (m_rowIndex == -1)
                 {
                     for (int i = 0; i < m_table.Rows.Count; i++)
@@ -809,8 +815,8 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                         textColor = m_table.HighlightColor;
                 }
                 using (Brush brush = new SolidBrush(textColor))
+                using (StringFormat format = new StringFormat())
                 {
-                    StringFormat format = new StringFormat();
                     // The casts rely on the alignment values matching the StringAlignment members.
                     format.Alignment = (StringAlignment) textAlign.HorizontalAlign;
                     format.LineAlignment = (StringAlignment) textAlign.VerticalAlign;
@@ -1059,6 +1065,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             // changes.
             object transaction = BeginTransaction(@"TableItemCollection_Insert", index, value,
                                                   TableItemCollectionAction.Insert);
+            value.Owner = this;
             m_innerList.Insert(index, value);
             if (InsertEvent != null)
                 InsertEvent(this, new CollectionEventArgs(index, value));
