@@ -162,7 +162,7 @@ namespace DataBase.Tools.WT.Design
 			foreach (KeyValuePair<int, String> item in selected)
 			{
 				m_tag.RemoveAttribute(item.Value);
-				m_attributes.RemoveAt(item.Key);
+				m_attributes.RemoveAll(attribute => attribute.Name.Equals(item.Value));
 			}
 			dgvAttributes.RowCount = m_attributes.Count;
 		}
