@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DataBase.Tools;
 using DataBase.Tools.Data;
@@ -10,6 +11,7 @@ using TableInfo = DataBase.Tools.Data.TableInfo;
 using DataBase.Tools.Forms;
 using DataBase.Tools.Proxy;
 using DataBase.Tools.WT;
+using DataBase.Tools.WT.Design;
 using DataBase.Tools.WT.MSSQL;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks.Wizard;
@@ -77,6 +79,13 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal("db.example", mySql.Server);
             Assert.Equal("plant", mySql.Database);
             Assert.Equal("op", mySql.UserID);
+
+            // A system the application does not offer falls back to the first one it offers.
+            wizard = new ConnectionStringWizard("ORACLE", "Data Source=db.example;Initial Catalog=Plant;User ID=op;Password=pw", new[] { "MSSQL" });
+            wizard.ShowConfirmationWindow = false;
+            AnswerWizard();
+            Assert.Equal(DialogResult.OK, wizard.Show());
+            Assert.Equal("MSSQL", wizard.DMSName);
         }
 
         [Fact]
@@ -223,8 +232,56 @@ namespace Ralvatix.Tests.DataBaseTools
 
                 IDMSTools tools = proxy.CreateDMSTools("MSSQL");
                 Assert.False(tools.TestConnection(UnreachableMSSQL));
+                proxy.Dispose();
+                // Disposing the channel releases the tools on the serving side.
+                Assert.ThrowsAny<Exception>(() => tools.TestConnection(UnreachableMSSQL));
             }
         }
+        [Fact]
+        public void StorageEditControl_KeepsShowingTheFilteredTags_AndDeletesTheSelectedRows()
+        {
+            string connection = SqlServerStandIn.NewDataBase("WT12Filter");
+            IWTStorage storage = new MSSQLWTFactory().GetWTStorageVersion("MSSQLWT12").GetStorage();
+            storage.Initialize(connection);
+            storage.CreateDB();
+            storage.RegisterDataKeeper(Guid.NewGuid());
+            storage.PrepareForInsertTags();
+            foreach (string name in new[] { "Pump1.Pressure", "Valve7.State", "Valve8.State", "Valve9.State" })
+                storage.InsertTag(MSSQLStorageTests.NewTag(name));
+            var shown = new List<string>();
+            UiThread.Run(() => Programs.ModalDriver.Run(() =>
+            {
+                using (var control = new StorageEditControl())
+                {
+                    control.CreateControl();
+                    // As after the connection wizard's OK (tsbCreateConnection_Click).
+                    typeof(StorageEditControl).GetField("m_connectionInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, new ConnectionInfo("MSSQL", connection));
+                    Invoke(control, "FillTagList");
+                    var keepers = Programs.ModalDriver.Field<ListBox>(control, "lbKeepers");
+                    keepers.SelectedIndex = keepers.Items.Count - 1;
+                    var grid = Programs.ModalDriver.Field<DataGridView>(control, "dgvTags");
+                    Func<string> names = () => string.Join(",", grid.Rows.Cast<DataGridViewRow>().Select(row => (string)row.Cells[1].Value));
+                    Programs.ModalDriver.Field<ToolStripTextBox>(control, "tstbFilter").Text = "Valve*";
+                    Invoke(control, "FilterTags");
+                    // Each repaint reads the rows again.
+                    shown.Add(names());
+                    shown.Add(names());
+                    grid.ClearSelection();
+                    grid.Rows[0].Selected = true;
+                    grid.Rows[2].Selected = true;
+                    Invoke(control, "tsbDeleteTags_Click", null, EventArgs.Empty);
+                    shown.Add(names());
+                }
+            }, Programs.ModalDriver.Answer(DialogResult.Yes)));
+            Assert.Equal(new[] { "Valve7.State,Valve8.State,Valve9.State", "Valve7.State,Valve8.State,Valve9.State", "Valve8.State" }, shown);
+            Assert.Equal(new[] { "Pump1.Pressure", "Valve8.State" }, storage.GetTagsOnMask("*").Select(t => t.Name).OrderBy(n => n).ToArray());
+        }
+
+        private static void Invoke(object owner, string method, params object[] arguments)
+        {
+            owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, arguments);
+        }
+
         [Fact]
         public void HistorianReaders_NeedAReachableStorage()
         {
