@@ -9,6 +9,7 @@ using DataBase.Tools.Data;
 using SqlQueryInfo = DataBase.Tools.Data.SqlQueryInfo;
 using TableInfo = DataBase.Tools.Data.TableInfo;
 using DataBase.Tools.Forms;
+using DataBase.Tools.MySQL;
 using DataBase.Tools.Proxy;
 using DataBase.Tools.WT;
 using DataBase.Tools.WT.Design;
@@ -118,6 +119,34 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal(DialogResult.OK, wizard.Show());
             Assert.Equal("OLEDB", wizard.DMSName);
             Assert.Equal("Provider=MSDASQL;DSN=Plant", wizard.ConnectionString);
+        }
+
+        // Refuses the first login, as a server does for a wrong password, and lists one database after that.
+        private class DataBasesCallback : IMySQLConnectionStringCallback
+        {
+            private int m_calls;
+
+            public List<string> GetDataBasesNames(string connectionString)
+            {
+                if (m_calls++ == 0) throw new Exception("Access denied for user 'op'");
+                return new List<string> { "plant" };
+            }
+        }
+
+        [Fact]
+        public void MySqlConnectionControl_FetchesTheDataBasesAgain_AfterAFailedFetch()
+        {
+            UiThread.Run(() =>
+            {
+                using (var control = new MySqlConnectionControl())
+                {
+                    control.SetCallback(new DataBasesCallback());
+                    control.ConnectionString = "Server=db.example;Database=;User Id=op;Password=wrong";
+                    Assert.ThrowsAny<Exception>(() => Invoke(control, "DataBaseComboBox_DropDown", null, EventArgs.Empty));
+                    Invoke(control, "DataBaseComboBox_DropDown", null, EventArgs.Empty);
+                    Assert.Equal(new object[] { "plant" }, Programs.ModalDriver.Field<ComboBox>(control, "dataBaseComboBox").Items.Cast<object>().ToArray());
+                }
+            });
         }
 
         [Fact]
