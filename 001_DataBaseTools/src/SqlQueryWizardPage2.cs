@@ -211,6 +211,10 @@ namespace DataBase.Tools
 		private void _lvColumns_MouseDoubleClick(object sender, MouseEventArgs e)
 		{
 			ListViewItem item = _lvColumns.GetItemAt(e.X, e.Y);
+			if (item == null)
+			{
+				return;
+			}
 			ListViewItem.ListViewSubItem subItem = item.GetSubItemAt(e.X, e.Y);
 			int idx = item.SubItems.IndexOf(subItem);
 
