@@ -181,6 +181,18 @@ namespace Ralvatix.Tests.DataBaseTools
             ReadPointData[] points = reader.ReadPoints(WT12Historian.PumpId, WT12Historian.Time.AddMinutes(-1), WT12Historian.Time.AddMinutes(5), false).ToArray();
             Assert.Equal(new[] { 1.5, 2.5 }, points.Select(p => Convert.ToDouble(p.Attributes.Single(a => a.Trend).Value)).ToArray());
             Assert.Equal(WT12Historian.Time, points[0].TimeStamp);
+            // Under a Finnish culture times format with dots (10.05.03); the SQL text of the history read takes none of it.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+            try
+            {
+                int attribute = points[0].Attributes.Single(a => a.Trend).ID;
+                Assert.Equal(2, reader.ReadPointsByAttributeId(WT12Historian.PumpId, attribute, WT12Historian.Time.AddMinutes(-1), WT12Historian.Time.AddMinutes(5), 10, false).Count());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             var manager = new WTTagsContainersManager();
             WTTagsContainer root = manager.GetRootContainer(connection);
@@ -257,6 +269,14 @@ namespace Ralvatix.Tests.DataBaseTools
             }
             Assert.Equal(WorkResult.Complete, editor.ClearDB());
             Assert.DoesNotContain(messages, m => m.StartsWith("Error"));
+
+            // A table whose column is missing fails the check.
+            using (var sql = new SqlConnection(connection))
+            {
+                sql.Open();
+                new SqlCommand("ALTER TABLE AttributeDictionary DROP COLUMN Description", sql).ExecuteNonQuery();
+            }
+            Assert.Equal(WorkResult.Error, editor.CheckDB(false));
         }
 
         [Fact]
@@ -298,10 +318,23 @@ namespace Ralvatix.Tests.DataBaseTools
             Guid[] roles;
             security.GetUserRolesIds(user.ID, out roles);
             Assert.Equal(new[] { role.ID }, roles);
+            var session = new OBRETIX.SecurityModule.Common.SessionInfo { ID = Guid.NewGuid(), UserID = user.ID, IPaddress = "127.0.0.1", BeginDateTime = DateTime.Now };
+            security.CreateSession(session);
+            security.CloseSession(session.ID, DateTime.Now);
+            OBRETIX.SecurityModule.Common.SessionInfo[] sessions;
+            security.GetSessionInfosList(out sessions);
+            Assert.True(sessions.Single().IsClosed);
 
             // The project file is stored as one transaction batch.
             var file = (Ralvatix.PPD.IProjectFile)Activator.CreateInstance(typeof(IDBEditor).Assembly.GetType("DataBase.Tools.WT.MSSQL.Managers.SQLProjectSettingsDBManager"), true);
             file.Init(sets);
+            // A data type of no component is stored with a NULL component and read back.
+            var dataType = new Ralvatix.TDS.Tools.DataTypes.SCompoundTypeInfo { vID = Guid.NewGuid(), sName = "Flow", nLastAccess = DateTime.Now };
+            file.TypeManager.AddDataType(dataType, new Ralvatix.TDS.Tools.DataTypes.SAttributeInfo[0]);
+            Ralvatix.TDS.Tools.DataTypes.SCompoundTypeInfo dataTypeRead;
+            Ralvatix.TDS.Tools.DataTypes.SAttributeInfo[] dataTypeAttributes;
+            file.TypeManager.GetDataType(dataType.vID, out dataTypeRead, out dataTypeAttributes);
+            Assert.Equal("Flow", dataTypeRead.sName);
             var type = new Ralvatix.ControlService.SComponentTypeInfo { vID = Guid.NewGuid(), sName = "Pump", sClassifer = "Units", sDllName = "Pumps.dll", vClassName = "Pumps.Pump" };
             db.GetComponentTypesBD().RegisterComponentType(type);
             Ralvatix.ControlService.SComponentTypeInfo typeRead;
