@@ -219,6 +219,7 @@ namespace Ralvatix.Tests.DataBaseTools
             {
                 sql.Open();
                 new SqlCommand("INSERT INTO GroupTagWT (IdGroupTag, Name, TimeDepth, MeasurementDepth) VALUES (1, 'Boilers', 30, 12)", sql).ExecuteNonQuery();
+                new SqlCommand("INSERT INTO GroupTagWT (IdGroupTag, Name, TimeDepth, MeasurementDepth) VALUES (2, 'Meters', 0, 0)", sql).ExecuteNonQuery();
             }
 
             var storage = new EnergyCityStorage();
@@ -231,6 +232,12 @@ namespace Ralvatix.Tests.DataBaseTools
             DateTime time = DateTime.UtcNow.Date.AddHours(-2);
             storage.AddDataForWrite(new EnergyCityData(tag, time, time, 192, 1.5, 1.5, time, 0, 0));
             storage.AddDataForWrite(new EnergyCityData(tag, time.AddMinutes(1), time.AddMinutes(1), 192, 2.5, 2.5, time, 0, 0));
+            // A meter of a group kept without limit, with one point in each of three archive tables (40 days apart).
+            var meter = new KeeperTag { Name = "Meter1.Energy", IsTrend = true, IdDataTypeInDb = 1, IdGroupTagWt = 2 };
+            meter.ID = (int)storage.InsertTag(meter);
+            DateTime old = time.AddDays(-80);
+            for (int i = 0; i < 3; i++)
+                storage.AddDataForWrite(new EnergyCityData(meter, old.AddDays(40 * i), old.AddDays(40 * i), 192, 10.0 + i, 10.0 + i, old, 0, 0));
             storage.Dispose();
             Assert.Empty(cached);
 
@@ -240,6 +247,8 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal(new[] { 1.5, 2.5 }, points.Select(p => Convert.ToDouble(p.Value)).ToArray());
             Assert.Equal(time.AddMinutes(1), points[1].TimeStamp);
             Assert.Equal(2.5, Convert.ToDouble(reader.ReadLastPoint(tag.ID).Value));
+            // With bounds, the point of the first table is followed by the one next point, not by one of each later table.
+            Assert.Equal(new[] { 10.0, 11.0 }, reader.ReadPoints(meter.ID, old.AddMinutes(-1), old.AddMinutes(1), true).Select(p => Convert.ToDouble(p.Value)).ToArray());
         }
 
         [Fact]
