@@ -169,6 +169,16 @@ namespace Ralvatix.Tests.DataBaseTools
 
             storage.WriteKeeperProperties(new Dictionary<string, string> { { "Owner", "Line 2" } });
             Assert.Equal("Line 2", storage.ReadKeeperProperties(new[] { "Owner" })["Owner"]);
+
+            // A tag without a main value is left out of the tag list and lends its attributes to no later tag.
+            var gate = new KeeperTag { Name = "Gate3.Position", Code = "Gate3.code", IsSave = true };
+            gate.AddAttribute(new KeeperTagAttribute("Unit", KeeperValueType.String, true, false, 0) { IsSave = true });
+            storage.InsertTag(gate);
+            storage.InsertTag(NewTag("Pump2.Pressure"));
+            var manager = new WTTagsContainersManager();
+            WTTag[] listed = manager.GetTagsByMask("*", manager.GetRootContainer(connection), true).Select(t => t.Key).ToArray();
+            Assert.Equal(new[] { "Pump1.Pressure", "Valve7.State", "Pump2.Pressure" }, listed.Select(t => t.Name).ToArray());
+            Assert.Equal(new[] { "Item Value", "Unit" }, listed[2].Attributes.Select(a => a.Name).ToArray());
         }
 
         [Fact]
