@@ -216,7 +216,7 @@ namespace Ralvatix.Tests.OPCAEClient
         public void PickerBrowsesAreasAndHandsBackTheCheckedSource()
         {
             string[] areas = null;
-            IList<KeyValuePair<string, string>> picked = null;
+            IList<KeyValuePair<string, string>> picked = null, left = null;
             WithServer(delegate
             {
                 UiThread.Run(delegate
@@ -243,12 +243,19 @@ namespace Ralvatix.Tests.OPCAEClient
                         typeof(System.Windows.Forms.ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                             .Invoke(field("m_listCommandsToolBar"), new object[] { new System.Windows.Forms.ToolBarButtonClickEventArgs((System.Windows.Forms.ToolBarButton)field("m_checkSelectedButton")) });
                         picked = picker.GetSelectedSources();
+
+                        // Deleting the last row of the selected list (Level) leaves the area above it.
+                        var grid = (System.Windows.Forms.DataGridView)field("m_selectedTagsDataGridView");
+                        typeof(System.Windows.Forms.DataGridView).GetMethod("OnUserDeletingRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(grid, new object[] { new System.Windows.Forms.DataGridViewRowCancelEventArgs(grid.Rows[1]) });
+                        left = picker.GetSelectedSources();
                     }
                 });
             });
 
             Assert.Equal(new[] { "Root", "Plant", "Boiler" }, areas);
             Assert.Equal(new[] { "|Plant", Path.Combine("Plant.Boiler", "Plant.Boiler.Level") + "|" }, picked.Select(p => p.Key + "|" + p.Value));
+            Assert.Equal(new[] { "|Plant" }, left.Select(p => p.Key + "|" + p.Value));
         }
 
         private static IEnumerable<string> Flatten(System.Windows.Forms.TreeNodeCollection nodes)

@@ -214,6 +214,7 @@ namespace Ralvatix.Tests.OPCDAClient
                     group.Advise(callback);
                     group.GetProperties(out int rate, out bool active, out string name, out int bias, out float deadband, out int langId, out int clientId, out int serverId);
                     Assert.Equal("Boiler", name);
+                    Assert.Equal(System.Globalization.CultureInfo.CurrentUICulture.LCID, langId);
                     group.SetProperties(rate, true, name, bias, deadband, langId, clientId);
                     Assert.Equal("change 0: 11=21/192 12=Running/192", callback.Next());
 
@@ -260,6 +261,7 @@ namespace Ralvatix.Tests.OPCDAClient
 
             public void OnAttributesChanged(IEnumerable<AttributesData> data, Exception exception)
             {
+                Add("attributes " + (exception != null ? "error" : string.Join(" ", data.Select(d => d.ItemId + "=" + (d.Attributes == null ? "none" : d.Attributes.Length.ToString())))));
             }
 
             public void OnError(Exception exception)
@@ -326,6 +328,30 @@ namespace Ralvatix.Tests.OPCDAClient
             });
         }
     
+        // Removing one group of a server leaves the attribute reads of the groups that come after it on that server.
+        [Fact]
+        public void GroupAddedAfterAnotherWasRemovedGetsItsAttributes()
+        {
+            WithServer(delegate
+            {
+                Func<string, SharedCallback, OPCDAClientGroupData> data = (name, callback) => new OPCDAClientGroupData
+                {
+                    ServerId = ServerId, ComputerName = "", ServerCheckPeriod = 200, Name = name, UpdateRate = 50,
+                    DataSource = OPCDataSource.Cache, IsLoadAttributesOnStart = true, Callback = callback,
+                    Items = new[] { new ItemToAdd { ItemId = "Plant.Pump", AccessPath = "" } },
+                };
+                using (SharedDAClient.AddGroup(data("Kept", new SharedCallback())))
+                {
+                    SharedDAClient.AddGroup(data("Removed", new SharedCallback())).Dispose();
+                    SharedCallback added = new SharedCallback();
+                    using (SharedDAClient.AddGroup(data("Added", added)))
+                    {
+                        added.WaitFor("attributes Plant.Pump=5");
+                    }
+                }
+            });
+        }
+
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

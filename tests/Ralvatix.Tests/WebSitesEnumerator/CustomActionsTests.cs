@@ -64,10 +64,13 @@ namespace Ralvatix.Tests.WebSitesEnumerator
         [Fact]
         public void EnumerateWebSites60_ListsEverySitePreferringItsHttpBinding()
         {
+            // Windows installed on drive E: the site's %SystemDrive% folder is read there.
+            Environment.SetEnvironmentVariable("SystemDrive", "E:");
             Assert.Equal(ActionResult.Success, CustomActions.EnumerateWebSites60(this.session));
+            Environment.SetEnvironmentVariable("SystemDrive", null);
 
             Assert.Equal(new[] { "WEBSITE|1|1|Default Web Site", "WEBSITE|2|2|Shop" }, this.Rows("ComboBox", 4));
-            Assert.Equal(new[] { @"1|Default Web Site|80|||C:\inetpub\wwwroot", @"2|Shop|8443|127.0.0.1|shop.example|D:\Shop" }, this.Rows("AvailableWebSites", 6));
+            Assert.Equal(new[] { @"1|Default Web Site|80|||E:\inetpub\wwwroot", @"2|Shop|8443|127.0.0.1|shop.example|D:\Shop" }, this.Rows("AvailableWebSites", 6));
             Assert.Equal("1", this.session["WEBSITE"]);
         }
 
@@ -111,6 +114,10 @@ namespace Ralvatix.Tests.WebSitesEnumerator
         {
             this.session["WEBSITE_DESCRIPTION"] = "Default Web Site";
             this.session["TARGETVDIR"] = "/App";
+            Assert.Equal(ActionResult.Success, CustomActions.FindVirtualDirectory60(this.session));
+            Assert.Equal("1", this.session["VIRTUALDIRFOUND"]);
+            // The name as the install folder is joined from it, without the leading slash.
+            this.session["TARGETVDIR"] = "App";
             Assert.Equal(ActionResult.Success, CustomActions.FindVirtualDirectory60(this.session));
             Assert.Equal("1", this.session["VIRTUALDIRFOUND"]);
 
