@@ -47,6 +47,6 @@ namespace Ralvatix.Clients.OPCHDAClient.Internal
 		/// position. browser is returned as IUnknown and must be cast to IOPCHDABrowser.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		void CreateBrowse([In] uint count, [In][MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] attributeIds, [In][MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] OPCHDAOperatorCodes[] operatorCodes, [In] object[] filters, [MarshalAs(UnmanagedType.IUnknown)] out object browser, out IntPtr errors);
+		void CreateBrowse([In] uint count, [In][MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] attributeIds, [In][MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] OPCHDAOperatorCodes[] operatorCodes, [In][MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.Struct)] object[] filters, [MarshalAs(UnmanagedType.IUnknown)] out object browser, out IntPtr errors);
 	}
 }
