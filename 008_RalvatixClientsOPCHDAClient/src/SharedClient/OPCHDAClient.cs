@@ -198,9 +198,11 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
                 var key = new KeyValuePair<Guid, string>(serverId, computerName);
                 if (Clients.TryGetValue(key, out client))
                 {
-                    if (client.m_server != null)
+                    // Read once: the worker thread sets m_server to null while it reconnects.
+                    var server = client.m_server;
+                    if (server != null)
                     {
-                        asyncSupport = client.m_server.IsAsyncSupported;
+                        asyncSupport = server.IsAsyncSupported;
                     }
                 }
             }
