@@ -191,6 +191,7 @@ namespace Ralvatix.Tests.OPCHDAClient
                         Assert.Equal("00:00=20.5/GOOD (Raw) 01:00=21.5/GOOD (Raw) 02:00=22.5/UNCERTAIN (Raw)", Show(items[0]));
                         Assert.Equal("00:30=Running/GOOD (Raw)", Show(items[1]));
                         Assert.True(items[0].Qualities[2].IsSpecificQuality(OPCHDAQualityDetailed.Raw));
+                        Assert.True((items[0].Qualities[2] | (int)OPCHDAQualityDetailed.Extradata).IsSpecificQuality(OPCHDAQualityDetailed.Raw));
                         Assert.True(read.TryGetItemIdFromClientId(items[1].ClientId, out string itemId));
                         Assert.Equal("Plant.Boiler.State", itemId);
 
@@ -375,6 +376,9 @@ namespace Ralvatix.Tests.OPCHDAClient
                 {
                     using (GetOPCHDAServerStatusDialog dialog = new GetOPCHDAServerStatusDialog(new OPCServerInfo(HistorianId, "Plant.Historian.1", "Plant historian"), string.Empty))
                     {
+                        // The rows shown while the first status query runs.
+                        Assert.Equal(new[] { "Id " + HistorianId.ToString("B"), "Name Plant historian" },
+                            Field<ListView>(dialog, "m_listView").Items.Cast<ListViewItem>().Take(2).Select(i => i.Text + " " + i.SubItems[1].Text));
                         dialog.Show();
                         Dictionary<string, string> rows = Field<ListView>(dialog, "m_listView").Items.Cast<ListViewItem>().ToDictionary(i => i.Text, i => i.SubItems[1].Text);
                         Assert.Equal("OK", Field<Label>(dialog, "m_stateLabel").Text);
