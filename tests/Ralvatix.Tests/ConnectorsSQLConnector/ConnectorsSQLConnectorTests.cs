@@ -66,6 +66,10 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Assert.Equal("id,val", facts["attributes"]);
             Assert.Equal("val;id", facts["sourceColumns"]);
             Assert.Equal("SELECT id, val FROM connectors_sql_group ORDER BY id", facts["afterCancel"]);
+            // OK on a query that fails twice, then Cancel: the group keeps its query.
+            Assert.Equal("SELECT id, val FROM connectors_sql_group ORDER BY id", facts["afterFailedOk"]);
+            // A row tag keeps the name its row is read into, also through a plain TagDescriptor.
+            Assert.Equal("Tag# 0", facts["renamed"]);
         }
 
         [Fact]
@@ -78,6 +82,9 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Assert.Equal("Tag# 0/11;Tag# 1/20", facts["polled"]);
             Assert.Equal("12", facts["writtenBack"]);
             Assert.Equal("Tag# 0/12", facts["paused"]);
+            // A write the table refuses shows its error on the system tag; the next write that succeeds clears it.
+            Assert.NotEqual("", facts["updateError"]);
+            Assert.Equal("", facts["updateErrorAfterWrite"]);
         }
 
         [Fact]
@@ -337,6 +344,20 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
                 }, () => { ViewController.GetViewController(groupNode).DoVerb(editVerb); return 0; });
             });
             Fact("afterCancel", group.SelectCommandText);
+
+            // The dialog's OK with a query that does not run, twice, then its Cancel.
+            group.BeginEdit();
+            foreach (string select in new[] { "SELECT nope FROM connectors_sql_group", "SELECT none FROM connectors_sql_group" })
+            {
+                group.SelectCommandText = select;
+                try { group.EndEdit(); } catch (Exception) { }
+            }
+            group.CancelEdit();
+            Fact("afterFailedOk", group.SelectCommandText);
+
+            TagDescriptor row = group.TagDescriptors["Tag# 0"];
+            try { row.Name = "Renamed"; } catch (ArgumentException) { }
+            Fact("renamed", row.Name);
         }
 
         private static Guid VerbId(string controller, string field)
@@ -355,7 +376,7 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
 
         private void Poll(string file)
         {
-            Execute("DROP TABLE IF EXISTS connectors_sql_poll; CREATE TABLE connectors_sql_poll (id integer PRIMARY KEY, val integer);"
+            Execute("DROP TABLE IF EXISTS connectors_sql_poll; CREATE TABLE connectors_sql_poll (id integer PRIMARY KEY, val integer CHECK (val < 100));"
                 + " INSERT INTO connectors_sql_poll VALUES (1, 10), (2, 20);");
             SQLConnector connector;
             ObjectTreeNode connectorNode = CreateOdbcConnector(file, out connector);
@@ -389,6 +410,10 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Execute("UPDATE connectors_sql_poll SET val = 11 WHERE id = 1;");
             System.Threading.Thread.Sleep(800);
             Fact("paused", rows().Split(';')[0]);
+            runtime.SetValue("Tag# 0", "val", new Ralvatix.Tools.AttributeValue(500));
+            Fact("updateError", runtime.GetValue(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName).AsString);
+            runtime.SetValue("Tag# 0", "val", new Ralvatix.Tools.AttributeValue(13));
+            Fact("updateErrorAfterWrite", runtime.GetValue(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName).AsString);
             Project.Instance.IsDesignMode = true;
         }
 

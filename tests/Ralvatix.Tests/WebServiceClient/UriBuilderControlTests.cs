@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Ralvatix.Clients.WebServiceClient;
@@ -54,6 +55,32 @@ namespace Ralvatix.Tests.WebServiceClient
                     form.Show();
                     Application.DoEvents();
                     Assert.Equal(0, Addresses(sheet).Items.IndexOf(address));
+                    form.Close();
+                }
+            });
+        }
+
+        // The sheet keeps sixteen addresses: the seventeenth drops the oldest from the list and from the combo box alike.
+        [Fact]
+        public void SeventeenthAddressDropsTheOldestFromTheOfferedAddresses()
+        {
+            string plant = "http://plant" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            UiThread.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var sheet = new UriBuilderControl(new Controller());
+                    form.Controls.Add(sheet);
+                    form.Show();
+                    Application.DoEvents();
+                    for (int i = 0; i < 17; i++)
+                    {
+                        Addresses(sheet).Text = plant + "/calc" + i;
+                        typeof(UriBuilderControl).GetMethod("ctrl_ButtonSearch_Click", Any).Invoke(sheet, new object[] { sheet, EventArgs.Empty });
+                    }
+                    var saved = (List<string>)typeof(UriBuilderControl).GetField("m_Addresses", Any).GetValue(sheet);
+                    Assert.Equal(16, saved.Count);
+                    Assert.Equal(saved, Addresses(sheet).Items.Cast<string>());
                     form.Close();
                 }
             });
