@@ -382,11 +382,9 @@ namespace Ralvatix.DataBase.ColumnTypes {
         newValue = (bool)value;
       }
 
-      // Unlike the typed overloads, this path bypasses the unique index and does not update it.
+      // Like the typed overloads, this path writes through SetStripValue and keeps the unique index.
       if (m_strip[index] != newValue) {
-        m_strip[index] = newValue;
-        m_descSections.SetSectionDirtyByCellIndex(index);
-        IsDirty = true;
+        SetStripValue(newValue, index);
 
         return true;
       }
@@ -427,8 +425,9 @@ namespace Ralvatix.DataBase.ColumnTypes {
       }
 
       if (m_valueToIndexMap != null) {
-        // The copied index still holds the row numbers from before deleted rows were dropped.
-        clone.m_valueToIndexMap = new Dictionary<bool, int>(m_valueToIndexMap);
+        // The clone's index is rebuilt from the compacted strip so it maps to the new row numbers.
+        clone.m_valueToIndexMap = new Dictionary<bool, int>(clone.m_strip.Count);
+        clone.BuildValueToIndexMap();
       }
 
       return clone;
@@ -545,7 +544,10 @@ namespace Ralvatix.DataBase.ColumnTypes {
           olgdIndex != index) {
           throw new DataBaseException(Utilities.PrepareColumnTraceEvent(this, Strings.NotUniqKeyAdded));
         }
-        // The old row of this cell's previous value is never removed here.
+        // The cell's previous value no longer maps to this row.
+        if (m_strip[index] != key && m_valueToIndexMap.TryGetValue(m_strip[index], out var oldIndex) && oldIndex == index) {
+          m_valueToIndexMap.Remove(m_strip[index]);
+        }
         m_valueToIndexMap[key] = index;
       }
     }
