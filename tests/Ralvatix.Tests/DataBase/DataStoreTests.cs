@@ -107,6 +107,12 @@ namespace Ralvatix.Tests.DataBase
             Assert.False(table.Select(1, 300L, out found));
             Assert.Throws<DataBaseException>(() => table.SetCell(second, 1, 100L));
             Assert.Equal(200L, table.GetCellInt64(second, 1));
+
+            // A value given up by one row may be taken by another, and is found there.
+            table.SetCell(first, 1, 300L);
+            table.SetCell(second, 1, 100L);
+            Assert.True(table.Select(1, 100L, out found));
+            Assert.Equal(second, found);
         }
 
         [Fact]
@@ -181,6 +187,17 @@ namespace Ralvatix.Tests.DataBase
                 Assert.Equal(i % 3 == 0, back.GetCellBoolean(i, 8));
             }
             Assert.Equal(rows, back.AddRow());
+
+            // As Utilities.ExportRtdb: a store loaded with only the structure takes the rows by ImportData and numbers on after them.
+            string copyPath = this.path + ".rtdb";
+            Storage.OpenCompoundFile(copyPath, OpenMode.CreateNew, AccessMode.Write).Dispose();
+            using (Storage s = Storage.OpenCompoundFile(copyPath, OpenMode.OpenExisting, AccessMode.Write))
+                dataStore.SaveStructure(s, true);
+            using (Storage s = Storage.OpenCompoundFile(copyPath, OpenMode.OpenExisting, AccessMode.Read))
+                loaded = DataStore.Load(s);
+            File.Delete(copyPath);
+            loaded.Tables["Values"].ImportData(table);
+            Assert.Equal(rows, loaded.Tables["Values"].AddRow());
         }
 
         [Fact]
@@ -201,6 +218,7 @@ namespace Ralvatix.Tests.DataBase
 
                 Assert.Null(table.Owner.ColumnDescriptions["Comment"]);
                 Assert.Null(table.GetColumn(4));
+                Assert.Equal("TagTypeGuid", table.GetColumn(3).Name);
                 Assert.Equal("T1", table.GetCellString(row, 2));
             }
             finally
@@ -252,6 +270,9 @@ namespace Ralvatix.Tests.DataBase
             Assert.Equal(new[] { 1.0 }, Values(targetValues, tags[0]));
             Assert.Equal(new[] { 7.0 }, Values(targetValues, tags[1]));
             Assert.Empty(Values(targetValues, tags[2]));
+            long row; // an added tag is found by its indexed id, as 019's TagTable looks tags up
+            Assert.True(targetValues.Select(1, tags[1], out row));
+            Assert.Equal(7.0, targetValues.GetCellDouble(row, 2));
 
             target.ImportTagData(source, new[] { node }, true);
             Assert.Equal(new[] { 5.0 }, Values(targetValues, tags[0]));
