@@ -487,14 +487,9 @@ namespace Ralvatix.GraphicEngine.Primitives
 		protected internal void DoVerbAddVertex(Guid guid, PointF ptLocal, object tag)
 		{
 			using(GraphicsPath gp = new GraphicsPath())
+			// Lines thinner than 5 get a 5-wide hit pen so the user can still hit them.
+			using(Pen pen = LineWidth < 5 ? new Pen(Color.Black, 5) : LinePen)
 			{
-				Pen pen;
-				// Lines thinner than 5 get a 5-wide hit pen so the user can still hit them.
-				if (LineWidth < 5)
-					pen = new Pen(Color.Black, 5);
-				else
-					pen = LinePen;
-
 				// The final pass tests the closing segment from the last vertex back to the first;
 				// a hit there inserts at index Count, which appends.
 				for (int i = 1; i <= m_vertexList.Count; i++)
@@ -526,9 +521,9 @@ namespace Ralvatix.GraphicEngine.Primitives
 			for (int i = 0; i < m_vertexList.Count; i++)
 			{
 				PointF pt = (PointF) m_vertexList[i];
-				// The handle box here is not scaled by zoom, unlike in GetVerbByPointHelper.
-				if (ptLocal.X >= pt.X - Defines.HandleSize / 2 && ptLocal.X <= pt.X + Defines.HandleSize / 2 &&
-					ptLocal.Y >= pt.Y - Defines.HandleSize / 2 && ptLocal.Y <= pt.Y + Defines.HandleSize/ 2)
+				// The handle box here is scaled by zoom, as in GetVerbByPointHelper.
+				if (ptLocal.X >= pt.X - Defines.HandleSize/2 / this.Host.Zoom && ptLocal.X <= pt.X + Defines.HandleSize/2 / this.Host.Zoom &&
+					ptLocal.Y >= pt.Y - Defines.HandleSize/2 / this.Host.Zoom && ptLocal.Y <= pt.Y + Defines.HandleSize/2 / this.Host.Zoom)
 				{
 					RemoveVertex(i);
 					return;
