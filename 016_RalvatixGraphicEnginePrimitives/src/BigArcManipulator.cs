@@ -99,8 +99,10 @@ namespace Ralvatix.GraphicEngine.Primitives
 		/// </summary>
 		protected override void OnChangeSizes(float fOldWidth, float fOldHeight, float fNewWidth, float fNewHeight)
 		{
-			m_fArcWidthX = Math.Abs(fNewWidth * m_fArcWidthX / fOldWidth);
-			m_fArcWidthY = Math.Abs(fNewHeight * m_fArcWidthY / fOldHeight);
+			if (fOldWidth != 0)
+				m_fArcWidthX = Math.Abs(fNewWidth * m_fArcWidthX / fOldWidth);
+			if (fOldHeight != 0)
+				m_fArcWidthY = Math.Abs(fNewHeight * m_fArcWidthY / fOldHeight);
 			base.OnChangeSizes(fOldWidth, fOldHeight, fNewWidth, fNewHeight);
 		}
 
