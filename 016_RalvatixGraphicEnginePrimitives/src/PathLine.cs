@@ -45,10 +45,9 @@ namespace Ralvatix.GraphicEngine.Primitives
 		{
 			get
 			{
-				System.IO.Stream str = System.Reflection.Assembly.GetExecutingAssembly().
-					GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitivePathLine.ico");
-
-				return str != null ? new System.Drawing.Icon(str) : null;
+				using (System.IO.Stream str = System.Reflection.Assembly.GetExecutingAssembly().
+					GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitivePathLine.ico"))
+					return str != null ? new System.Drawing.Icon(str) : null;
 			}
 		}
 	}
