@@ -367,8 +367,8 @@ namespace Ralvatix.GraphicEngine.Primitives
                 var a = Assembly.GetExecutingAssembly();
                 // The resource name must match the embedded icon's qualified name. A new Icon is
                 // created on every get.
-                var stream = a.GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveSector.ico");
-			    return new Icon(stream);
+                using (var stream = a.GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveSector.ico"))
+			        return new Icon(stream);
 			}
         }
         #endregion
