@@ -294,7 +294,8 @@ namespace Ralvatix.GraphicEngine.Primitives
       {
         // A new Icon is built from the embedded resource on every read, so callers receive their
         // own instance each time.
-        return new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveTextString.ico"));
+        using (System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveTextString.ico"))
+          return new Icon(stream);
       }
     }  
 	}
