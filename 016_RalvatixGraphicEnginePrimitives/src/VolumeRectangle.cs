@@ -878,8 +878,9 @@ namespace Ralvatix.GraphicEngine.Primitives
       {
         // Each read creates a new Icon from the embedded resource. The resource name must match
         // the manifest name of the embedded icon file.
-        return new Icon(System.Reflection.Assembly.GetExecutingAssembly().
-            GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveVolumeRect.ico"));
+        using (System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().
+            GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveVolumeRect.ico"))
+          return new Icon(stream);
       }
     }
     #endregion
