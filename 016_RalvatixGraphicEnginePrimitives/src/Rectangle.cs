@@ -131,7 +131,8 @@ namespace Ralvatix.GraphicEngine.Primitives
 			{
 				// A new Icon is created on every get; the resource name must match the embedded
 				// file exactly.
-				return new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveRectangle.ico"));
+				using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveRectangle.ico"))
+					return new Icon(stream);
 			}
 		}
 
