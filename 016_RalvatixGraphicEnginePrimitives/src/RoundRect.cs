@@ -448,9 +448,9 @@ namespace Ralvatix.GraphicEngine.Primitives
         {
             get
             {
-                return
-                    new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(
-                        "Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveRoundRect.ico"));
+                using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(
+                        "Ralvatix.GraphicEngine.Primitives.Resources.Icons.PrimitiveRoundRect.ico"))
+                    return new Icon(stream);
             }
         }
 
