@@ -113,6 +113,13 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(10f, copy.RoundRadiusX);
             Assert.Equal(40f, copy.Width);
             Assert.Equal(new System.Drawing.Rectangle(0, 0, 40, 30), System.Drawing.Rectangle.Round(copy.Shape.GetBounds()));
+
+            // A big arc flattened to no height on the way (a handle dragged across) is sized again: its band stays a number.
+            var arc = new BigArc();
+            arc.SetWidthAndHeight(100, 0);
+            arc.SetWidthAndHeight(100, 60);
+            Assert.Equal(10f, arc.ArcWidthX);
+            Assert.Equal(0f, arc.ArcWidthY);
         }
     
         // Job 3: in the designer's form edit mode a polyline offers "add vertex" on its stroke and "delete vertex"
@@ -152,6 +159,17 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.True(polygon.DoVerb(addToPolygon.Id, onClosingEdge, null));
             Assert.Equal(5, polygon.VertexList.Count);
             Assert.Equal(onClosingEdge, (PointF)polygon.VertexList[4]);
+
+            // Zoomed out, the vertex handle covers more of the shape: "delete vertex" offered near a vertex removes it.
+            host.Zoom = 0.5f;
+            var zoomed = new Polyline { X = 10, Y = 200 };
+            zoomed.SetWidthAndHeight(100, 50);
+            mimic.Items.Add(zoomed);
+            Assert.True(zoomed.DoVerb(add.Id, middle, null));
+            var nearFirst = new PointF(5, 5);
+            Assert.Equal(delete.Id, ((Verb)Assert.Single(zoomed.GetVerbByPoint(nearFirst))).Id);
+            Assert.True(zoomed.DoVerb(delete.Id, nearFirst, null));
+            Assert.Equal(2, zoomed.VertexList.Count);
             host.Dispose();
         }
 
@@ -194,6 +212,9 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             slider.SliderInfo.ScaleDirection = ScaleDirection.InverseScale;
             drag(110);
             Assert.Equal(45f, tank.Width);
+            path.SetWidthAndHeight(0, 0);   // both ends of the path line at one point: MinValue (mirrored: 100), not NaN
+            drag(110);
+            Assert.Equal(100f, tank.Width);
             mimic.BindManager.Stop();
         }
 
@@ -304,6 +325,12 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             var info = new SerializationInfo(typeof(Ralvatix.GraphicEngine.Primitives.Image), new FormatterConverter());
             library.GetObjectData(info, new StreamingContext());
             Assert.StartsWith("%ImageLibrary%", info.GetString("FilePath"));
+
+            // An image on no owned scheme takes an absolute path as it is and refuses a relative one.
+            var loose = new Ralvatix.GraphicEngine.Primitives.Image();
+            loose.FilePath = "/plant/project/pictures/pump.png";
+            Assert.Equal(ImageFilePathType.Absolute, loose.PathType);
+            Assert.Throws<ArgumentException>(() => loose.PathType = ImageFilePathType.Relative);
         }
 
         // The text primitives' Text category (text, font, colour…) and the table's Data source category stand in a categorized property grid:
@@ -450,6 +477,23 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)table.Columns[1]).DecimalNumericCount = 2;
             Assert.Equal(new[] { 2, 2 }, table.Rows.Cast<Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableRow>()
                 .Select(row => ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)row.Cells[1]).DecimalNumericCount));
+        }
+
+        // A column and a row inserted in front, as the table's editor inserts them: the new cells belong to their row
+        // and the cells behind move to the next column and row number, which drawing and row highlighting read.
+        [Fact]
+        public void CellsOfAColumnAndARowInsertedInFrontTakeTheirPlaces()
+        {
+            var table = new Ralvatix.GraphicEngine.Primitives.PrimitiveTable.Table();
+            var row = (Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableRow)table.Rows[0];
+            var cell = (Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)row.Cells[0];
+            Assert.Equal(0, cell.ColumnIndex);
+            Assert.Equal(0, cell.RowIndex);
+            table.Columns.Insert(0, new Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableColumn(table));
+            table.Rows.Insert(0, new Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableRow(table));
+            Assert.Equal(0, ((Ralvatix.GraphicEngine.Primitives.PrimitiveTable.TableItem)row.Cells[0]).ColumnIndex);
+            Assert.Equal(1, cell.ColumnIndex);
+            Assert.Equal(1, cell.RowIndex);
         }
 
         // Jobs 2 and 3: in the designer a shape's property change is one undo step, and the shell's Undo command
