@@ -775,7 +775,7 @@ namespace Ralvatix.ObjectModel.SQLConnector
 				catch
 				{
 					(this as IEditableObject).CancelEdit();
-					m_isEdited = true;
+					BeginEdit();
 					throw;
 				}
 			}
@@ -803,21 +803,25 @@ namespace Ralvatix.ObjectModel.SQLConnector
 				parameters = dataProvider.GetParameters(text);
 			else if (commandType == CommandType.StoredProcedure)
 			{
-				IDbConnection connection = dataProvider.CreateConnection();
-				connection.ConnectionString = m_connector.ConnectionString;
-				DbCommand command = (DbCommand)dataProvider.CreateCommand(connection);
-				command.CommandText = text;
-				command.CommandType = commandType;
-				if (command.Connection.State != ConnectionState.Open)
-					command.Connection.Open();
-
-				if (command.Connection.State == ConnectionState.Open)
+				using (IDbConnection connection = dataProvider.CreateConnection())
 				{
-					dataProvider.DeriveParameters(command);
+					connection.ConnectionString = m_connector.ConnectionString;
+					using (DbCommand command = (DbCommand)dataProvider.CreateCommand(connection))
+					{
+						command.CommandText = text;
+						command.CommandType = commandType;
+						if (command.Connection.State != ConnectionState.Open)
+							command.Connection.Open();
 
-					foreach (DbParameter p in command.Parameters)
-						parameters.Add(p.ParameterName + p.Direction + p.DbType);
-					command.Connection.Close();
+						if (command.Connection.State == ConnectionState.Open)
+						{
+							dataProvider.DeriveParameters(command);
+
+							foreach (DbParameter p in command.Parameters)
+								parameters.Add(p.ParameterName + p.Direction + p.DbType);
+							command.Connection.Close();
+						}
+					}
 				}
 			}
 			return parameters;
