@@ -214,13 +214,9 @@ namespace Ralvatix.ObjectModel.SQLConnector
                     {
                         try
                         {
-                            // UpdateError is cleared only when Update reports zero affected rows;
-                            // a successful update of one or more rows leaves the previous error
-                            // text in place.
-                            if ( adapter.Update( m_dataTable ) == 0 )
-                            {
-                                SetValueInternal( DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName, new AttributeValue( string.Empty ), false );
-                            }
+                            // A successful update, of any number of rows, clears UpdateError.
+                            adapter.Update( m_dataTable );
+                            SetValueInternal( DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName, new AttributeValue( string.Empty ), false );
                         }
                         catch ( Exception ex )
                         {
