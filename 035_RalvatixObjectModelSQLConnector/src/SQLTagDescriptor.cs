@@ -83,14 +83,12 @@ namespace Ralvatix.ObjectModel.SQLConnector
 		/// <exception cref="ArgumentException">Set operation and <i>value</i> differs from the current name.</exception>
 		///
 		/// <inheritdoc />
-		public string Name
+		public override string Name
 		{
 			get { return base.Name; }
 			set
 			{
-				// This Name hides rather than overrides the base property, so the rule applies
-				// only when called through SQLTagDescriptor; assigning the same name is allowed
-				// and any other value throws.
+				// Assigning the same name is allowed and any other value throws.
 				if (value != base.Name)
 				{
 					throw new ArgumentException(Strings.NotSupported_ReadOnly, "Name");
