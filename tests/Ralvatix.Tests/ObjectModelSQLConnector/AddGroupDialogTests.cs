@@ -107,6 +107,16 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             ObjectTreeNode groupNode = AddGroupWithQuery(CreateConnector(file), "SELECT 1 AS a", form => { });
             ModalDriver.Run(() => ViewController.GetViewController(groupNode).DoVerb(new Guid("{8D6FC6E3-CDBC-4198-A491-AFEF8F29F5DF}")),
                 ModalDriver.On("AddNewDataGroupFrom", form => form.DialogResult = DialogResult.Cancel));
+            // OK on a query that does not run keeps the dialog open; twice, then Cancel.
+            Func<Form, bool> refused = form => form.DialogResult == DialogResult.None;
+            ModalDriver.Run(() => ViewController.GetViewController(groupNode).DoVerb(new Guid("{8D6FC6E3-CDBC-4198-A491-AFEF8F29F5DF}")),
+                ModalDriver.On("AddNewDataGroupFrom", form =>
+                {
+                    ModalDriver.Field<Control>(form, "m_selectQueryScintilla").Text = "SELECT nope";
+                    ModalDriver.Field<Button>(form, "m_OKbutton").PerformClick();
+                }),
+                ModalDriver.OnTop("AddNewDataGroupFrom", form => ModalDriver.Field<Button>(form, "m_OKbutton").PerformClick(), refused),
+                ModalDriver.OnTop("AddNewDataGroupFrom", form => form.DialogResult = DialogResult.Cancel, refused));
             Fact("reopened", ((DataGroup)SaveAndReopen(file, groupNode).StoredObject).SelectCommandText);
         }
 

@@ -78,6 +78,11 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             Assert.Equal("2", facts["rowCount"]);
             Assert.Equal("System/;Tag# 0/11;Tag# 1/20", facts["polled"]);
             Assert.Equal("12", facts["writtenBack"]);
+            // A write the table refuses shows its error on the system tag; the next write that succeeds clears it.
+            Assert.NotEqual("", facts["updateError"]);
+            Assert.Equal("", facts["updateErrorAfterWrite"]);
+            // A row tag keeps the name its row is read into, also through a plain TagDescriptor.
+            Assert.Equal("Tag# 0", facts["renamed"]);
         }
 
         [Fact]
@@ -168,7 +173,7 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
 
         private void Poll(string file)
         {
-            Execute("DROP TABLE IF EXISTS sqlconnector_poll; CREATE TABLE sqlconnector_poll (id integer PRIMARY KEY, val integer);"
+            Execute("DROP TABLE IF EXISTS sqlconnector_poll; CREATE TABLE sqlconnector_poll (id integer PRIMARY KEY, val integer CHECK (val < 100));"
                 + " INSERT INTO sqlconnector_poll VALUES (1, 10), (2, 20);");
             LocalProjectItem item;
             ObjectTreeNode connectorNode = CreateProjectWithConnector(file, out item);
@@ -211,7 +216,14 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
                 connection.Open();
                 Fact("writtenBack", command.ExecuteScalar());
             }
+            runtime.SetValue("Tag# 0", "val", new Ralvatix.Tools.AttributeValue(500));
+            Fact("updateError", runtime.GetValue(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName).AsString);
+            runtime.SetValue("Tag# 0", "val", new Ralvatix.Tools.AttributeValue(13));
+            Fact("updateErrorAfterWrite", runtime.GetValue(DataGroup.SystemTagName, DataGroup.UpdateErrorAttributeName).AsString);
             Project.Instance.IsDesignMode = true;
+            Ralvatix.ObjectModel.TagManaging.TagDescriptor row = group.TagDescriptors["Tag# 0"];
+            try { row.Name = "Renamed"; } catch (ArgumentException) { }
+            Fact("renamed", row.Name);
         }
 
         private class EditorUndo : Ralvatix.Tools.UndoServices.IUndoPolicyProvider
