@@ -302,16 +302,23 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
             // Setting the flag first makes a check or reinitialization already in progress on the
             // worker stop early instead of rebuilding objects for a reader that is going away.
             IsRemoving = true;
-            m_serverThread.Invoke(new SimpleAction(
-                () =>
-                {
-                    if (m_server == null)
+            try
+            {
+                m_serverThread.Invoke(new SimpleAction(
+                    () =>
                     {
-                        return;
-                    }
+                        if (m_server == null)
+                        {
+                            return;
+                        }
 
-                    DisposeClientReaderInThread(clientReader);
-                }));
+                        DisposeClientReaderInThread(clientReader);
+                    }));
+            }
+            finally
+            {
+                IsRemoving = false;
+            }
 
             bool removing;
             lock (((ICollection)Clients).SyncRoot)
