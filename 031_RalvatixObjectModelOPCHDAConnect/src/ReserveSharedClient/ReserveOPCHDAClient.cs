@@ -258,9 +258,16 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
         /// </summary>
         internal void RemoveReader(ReserveOPCHDAClientReader clientReader)
         {
-            // Once set, timer ticks skip the server check for this client.
+            // While set, timer ticks skip the server check for this client.
             IsRemoving = true;
-            m_serverThread.Invoke(new SimpleAction(() => DisposeClientReaderInThread(clientReader)));
+            try
+            {
+                m_serverThread.Invoke(new SimpleAction(() => DisposeClientReaderInThread(clientReader)));
+            }
+            finally
+            {
+                IsRemoving = false;
+            }
             bool isToRemove;
 
             lock (((ICollection)Clients).SyncRoot)
