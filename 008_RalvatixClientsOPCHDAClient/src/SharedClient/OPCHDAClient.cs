@@ -198,9 +198,11 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
                 var key = new KeyValuePair<Guid, string>(serverId, computerName);
                 if (Clients.TryGetValue(key, out client))
                 {
-                    if (client.m_server != null)
+                    // Read once: the worker thread sets m_server to null while it reconnects.
+                    var server = client.m_server;
+                    if (server != null)
                     {
-                        asyncSupport = client.m_server.IsAsyncSupported;
+                        asyncSupport = server.IsAsyncSupported;
                     }
                 }
             }
@@ -300,16 +302,23 @@ namespace Ralvatix.Clients.OPCHDAClient.SharedClient
             // Setting the flag first makes a check or reinitialization already in progress on the
             // worker stop early instead of rebuilding objects for a reader that is going away.
             IsRemoving = true;
-            m_serverThread.Invoke(new SimpleAction(
-                () =>
-                {
-                    if (m_server == null)
+            try
+            {
+                m_serverThread.Invoke(new SimpleAction(
+                    () =>
                     {
-                        return;
-                    }
+                        if (m_server == null)
+                        {
+                            return;
+                        }
 
-                    DisposeClientReaderInThread(clientReader);
-                }));
+                        DisposeClientReaderInThread(clientReader);
+                    }));
+            }
+            finally
+            {
+                IsRemoving = false;
+            }
 
             bool removing;
             lock (((ICollection)Clients).SyncRoot)

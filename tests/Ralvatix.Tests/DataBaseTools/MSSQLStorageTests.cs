@@ -169,6 +169,16 @@ namespace Ralvatix.Tests.DataBaseTools
 
             storage.WriteKeeperProperties(new Dictionary<string, string> { { "Owner", "Line 2" } });
             Assert.Equal("Line 2", storage.ReadKeeperProperties(new[] { "Owner" })["Owner"]);
+
+            // A tag without a main value is left out of the tag list and lends its attributes to no later tag.
+            var gate = new KeeperTag { Name = "Gate3.Position", Code = "Gate3.code", IsSave = true };
+            gate.AddAttribute(new KeeperTagAttribute("Unit", KeeperValueType.String, true, false, 0) { IsSave = true });
+            storage.InsertTag(gate);
+            storage.InsertTag(NewTag("Pump2.Pressure"));
+            var manager = new WTTagsContainersManager();
+            WTTag[] listed = manager.GetTagsByMask("*", manager.GetRootContainer(connection), true).Select(t => t.Key).ToArray();
+            Assert.Equal(new[] { "Pump1.Pressure", "Valve7.State", "Pump2.Pressure" }, listed.Select(t => t.Name).ToArray());
+            Assert.Equal(new[] { "Item Value", "Unit" }, listed[2].Attributes.Select(a => a.Name).ToArray());
         }
 
         [Fact]
@@ -181,6 +191,18 @@ namespace Ralvatix.Tests.DataBaseTools
             ReadPointData[] points = reader.ReadPoints(WT12Historian.PumpId, WT12Historian.Time.AddMinutes(-1), WT12Historian.Time.AddMinutes(5), false).ToArray();
             Assert.Equal(new[] { 1.5, 2.5 }, points.Select(p => Convert.ToDouble(p.Attributes.Single(a => a.Trend).Value)).ToArray());
             Assert.Equal(WT12Historian.Time, points[0].TimeStamp);
+            // Under a Finnish culture times format with dots (10.05.03); the SQL text of the history read takes none of it.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+            try
+            {
+                int attribute = points[0].Attributes.Single(a => a.Trend).ID;
+                Assert.Equal(2, reader.ReadPointsByAttributeId(WT12Historian.PumpId, attribute, WT12Historian.Time.AddMinutes(-1), WT12Historian.Time.AddMinutes(5), 10, false).Count());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             var manager = new WTTagsContainersManager();
             WTTagsContainer root = manager.GetRootContainer(connection);
@@ -207,6 +229,7 @@ namespace Ralvatix.Tests.DataBaseTools
             {
                 sql.Open();
                 new SqlCommand("INSERT INTO GroupTagWT (IdGroupTag, Name, TimeDepth, MeasurementDepth) VALUES (1, 'Boilers', 30, 12)", sql).ExecuteNonQuery();
+                new SqlCommand("INSERT INTO GroupTagWT (IdGroupTag, Name, TimeDepth, MeasurementDepth) VALUES (2, 'Meters', 0, 0)", sql).ExecuteNonQuery();
             }
 
             var storage = new EnergyCityStorage();
@@ -219,6 +242,12 @@ namespace Ralvatix.Tests.DataBaseTools
             DateTime time = DateTime.UtcNow.Date.AddHours(-2);
             storage.AddDataForWrite(new EnergyCityData(tag, time, time, 192, 1.5, 1.5, time, 0, 0));
             storage.AddDataForWrite(new EnergyCityData(tag, time.AddMinutes(1), time.AddMinutes(1), 192, 2.5, 2.5, time, 0, 0));
+            // A meter of a group kept without limit, with one point in each of three archive tables (40 days apart).
+            var meter = new KeeperTag { Name = "Meter1.Energy", IsTrend = true, IdDataTypeInDb = 1, IdGroupTagWt = 2 };
+            meter.ID = (int)storage.InsertTag(meter);
+            DateTime old = time.AddDays(-80);
+            for (int i = 0; i < 3; i++)
+                storage.AddDataForWrite(new EnergyCityData(meter, old.AddDays(40 * i), old.AddDays(40 * i), 192, 10.0 + i, 10.0 + i, old, 0, 0));
             storage.Dispose();
             Assert.Empty(cached);
 
@@ -228,6 +257,8 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal(new[] { 1.5, 2.5 }, points.Select(p => Convert.ToDouble(p.Value)).ToArray());
             Assert.Equal(time.AddMinutes(1), points[1].TimeStamp);
             Assert.Equal(2.5, Convert.ToDouble(reader.ReadLastPoint(tag.ID).Value));
+            // With bounds, the point of the first table is followed by the one next point, not by one of each later table.
+            Assert.Equal(new[] { 10.0, 11.0 }, reader.ReadPoints(meter.ID, old.AddMinutes(-1), old.AddMinutes(1), true).Select(p => Convert.ToDouble(p.Value)).ToArray());
         }
 
         [Fact]
@@ -257,6 +288,14 @@ namespace Ralvatix.Tests.DataBaseTools
             }
             Assert.Equal(WorkResult.Complete, editor.ClearDB());
             Assert.DoesNotContain(messages, m => m.StartsWith("Error"));
+
+            // A table whose column is missing fails the check.
+            using (var sql = new SqlConnection(connection))
+            {
+                sql.Open();
+                new SqlCommand("ALTER TABLE AttributeDictionary DROP COLUMN Description", sql).ExecuteNonQuery();
+            }
+            Assert.Equal(WorkResult.Error, editor.CheckDB(false));
         }
 
         [Fact]
@@ -298,10 +337,23 @@ namespace Ralvatix.Tests.DataBaseTools
             Guid[] roles;
             security.GetUserRolesIds(user.ID, out roles);
             Assert.Equal(new[] { role.ID }, roles);
+            var session = new OBRETIX.SecurityModule.Common.SessionInfo { ID = Guid.NewGuid(), UserID = user.ID, IPaddress = "127.0.0.1", BeginDateTime = DateTime.Now };
+            security.CreateSession(session);
+            security.CloseSession(session.ID, DateTime.Now);
+            OBRETIX.SecurityModule.Common.SessionInfo[] sessions;
+            security.GetSessionInfosList(out sessions);
+            Assert.True(sessions.Single().IsClosed);
 
             // The project file is stored as one transaction batch.
             var file = (Ralvatix.PPD.IProjectFile)Activator.CreateInstance(typeof(IDBEditor).Assembly.GetType("DataBase.Tools.WT.MSSQL.Managers.SQLProjectSettingsDBManager"), true);
             file.Init(sets);
+            // A data type of no component is stored with a NULL component and read back.
+            var dataType = new Ralvatix.TDS.Tools.DataTypes.SCompoundTypeInfo { vID = Guid.NewGuid(), sName = "Flow", nLastAccess = DateTime.Now };
+            file.TypeManager.AddDataType(dataType, new Ralvatix.TDS.Tools.DataTypes.SAttributeInfo[0]);
+            Ralvatix.TDS.Tools.DataTypes.SCompoundTypeInfo dataTypeRead;
+            Ralvatix.TDS.Tools.DataTypes.SAttributeInfo[] dataTypeAttributes;
+            file.TypeManager.GetDataType(dataType.vID, out dataTypeRead, out dataTypeAttributes);
+            Assert.Equal("Flow", dataTypeRead.sName);
             var type = new Ralvatix.ControlService.SComponentTypeInfo { vID = Guid.NewGuid(), sName = "Pump", sClassifer = "Units", sDllName = "Pumps.dll", vClassName = "Pumps.Pump" };
             db.GetComponentTypesBD().RegisterComponentType(type);
             Ralvatix.ControlService.SComponentTypeInfo typeRead;
