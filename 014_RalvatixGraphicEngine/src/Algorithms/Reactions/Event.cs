@@ -249,18 +249,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         public object Owner
         {
             get { return _owner; }
-            set
-            {
-                if ( !_designMode && _owner != null )
-                {
-                    UnAdvise();
-                }
-                _owner = value;
-                if ( !_designMode && _owner != null )
-                {
-                    Advise();
-                }
-            }
+            set { ChangeSubscription( () => _owner = value ); }
         }
         /// <summary>
         /// Specifies a name of event for _owner
@@ -268,21 +257,25 @@ namespace Ralvatix.GraphicEngine.Algorithms.Reactions
         public string OwnerEventName
         {
             get { return _ownerEventName; }
-            set
-            {
-                if ( !_designMode && _owner != null )
-                {
-                    UnAdvise();
-                }
-                _ownerEventName = value;
-                if ( !_designMode && _owner != null )
-                {
-                    Advise();
-                }
-            }
+            set { ChangeSubscription( () => _ownerEventName = value ); }
         }
 
         #endregion
+        /// <summary>
+        /// At run time the handler moves with a change of the owner or its event name.
+        /// </summary>
+        private void ChangeSubscription( Action change )
+        {
+            if ( !_designMode && _owner != null )
+            {
+                UnAdvise();
+            }
+            change();
+            if ( !_designMode && _owner != null )
+            {
+                Advise();
+            }
+        }
         /// <summary>
         /// Creates a default Event-object editor dialog.
         /// </summary>
