@@ -277,7 +277,7 @@ namespace Ralvatix.GraphicEngine.Design
 						//we add one node to allow the user to expand to see its primitives
 						parentNode.Nodes.Add("__foo__");
 					}
-					else if (parentNode.IsExpanded == true || !(parentNode.Nodes.Count == 1 && parentNode.Nodes[0].Tag == null && parentNode.Nodes[0].Text == "__foo__"))
+					else if (parentNode.IsExpanded == true || !HasOnlyPlaceholder(parentNode))
 					{
 						// The node is inserted at the primitive's index in its parent's Items, after
 						// the Properties group if present, so the tree order matches the scheme order.
@@ -581,12 +581,17 @@ namespace Ralvatix.GraphicEngine.Design
 			m_primitiveToTreeNodeMap[primitive]	= node;
 		}
 
+		private static bool HasOnlyPlaceholder(TreeNode treeNode)
+		{
+			return treeNode.Nodes.Count == 1 && treeNode.Nodes[0].Tag == null && treeNode.Nodes[0].Text == "__foo__";
+		}
+
 		private void Expand(TreeNode treeNode)
 		{
 			// A single child with a null Tag and the "__foo__" text is the placeholder, which means
 			// the children have not been loaded yet. Once it is replaced, later expansions skip this
 			// block, so children are built only once per node.
-			if (treeNode.Nodes.Count == 1 && treeNode.Nodes[0].Tag == null && treeNode.Nodes[0].Text == "__foo__")
+			if (HasOnlyPlaceholder(treeNode))
 			{
 				treeNode.Nodes.Clear();
 
