@@ -120,16 +120,6 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// </summary>
         private string m_columnName = string.Empty;
 
-        /// <summary>
-        /// Номер ячейки в строке
-        /// </summary>
-        [NonSerialized] private int m_columnndex = -1;
-
-        /// <summary>
-        /// Номер строки в таблице
-        /// </summary>
-        [NonSerialized] private int m_rowIndex = -1;
-
         #endregion
         #endregion
 
@@ -691,19 +681,16 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         {
             get
             {
-                // -1 means not yet found. The lookup is repeated on every call, and cells whose
+                // -1 means not found. The lookup is repeated on every call, and cells whose
                 // collection belongs to a TableRowHeader stay at -1.
-                m_columnndex = -1;
-                if (m_columnndex == -1)
-                {
-                    for (int i = 0; i < Owner.Count; i++)
-                        if (!(Owner.Owner is TableRowHeader) && Owner[i] == this)
-                        {
-                            m_columnndex = i;
-                            break;
-                        }
-                }
-                return m_columnndex;
+                int columnIndex = -1;
+                for (int i = 0; i < Owner.Count; i++)
+                    if (!(Owner.Owner is TableRowHeader) && Owner[i] == this)
+                    {
+                        columnIndex = i;
+                        break;
+                    }
+                return columnIndex;
             }
         }
 
@@ -717,20 +704,17 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             {
                 // The row is found by locating the owning TableRow among m_table.Rows. Cells not
                 // owned by a row stay at -1, and the lookup is repeated on every call.
-                m_rowIndex = -1;
-                if (m_rowIndex == -1)
+                int rowIndex = -1;
+                for (int i = 0; i < m_table.Rows.Count; i++)
                 {
-                    for (int i = 0; i < m_table.Rows.Count; i++)
+                    TableRow row = Owner.Owner as TableRow;
+                    if (row != null && m_table.Rows[i] == row)
                     {
-                        TableRow row = Owner.Owner as TableRow;
-                        if (row != null && m_table.Rows[i] == row)
-                        {
-                            m_rowIndex = i;
-                            break;
-                        }
+                        rowIndex = i;
+                        break;
                     }
                 }
-                return m_rowIndex;
+                return rowIndex;
             }
         }
         #endregion
