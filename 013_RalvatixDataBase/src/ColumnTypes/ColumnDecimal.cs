@@ -334,19 +334,11 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (column.m_strip.Count != rows)
                 column.m_descSections.Init(column.m_strip.Count);
 
-            // The index is remapped to the compacted row numbers.
+            // The clone's index is rebuilt from the compacted strip so it maps to the new row numbers.
             if (m_valueToIndexMap != null)
             {
-                column.m_valueToIndexMap = new Dictionary<decimal, int>(m_valueToIndexMap.Count);
-                int newRow = 0;
-                for (int row = 0; row < m_strip.Count; row++)
-                {
-                    if (deleteStates[row])
-                        continue;
-                    if (m_valueToIndexMap.TryGetValue(m_strip[row], out var mapped) && mapped == row)
-                        column.m_valueToIndexMap[m_strip[row]] = newRow;
-                    newRow++;
-                }
+                column.m_valueToIndexMap = new Dictionary<decimal, int>(column.m_strip.Count);
+                column.BuildValueToIndexMap();
             }
             return column;
         }

@@ -331,19 +331,11 @@ namespace Ralvatix.DataBase.ColumnTypes
             if (column.m_strip.Count != rows)
                 column.m_descSections.Init(column.m_strip.Count);
 
-            // The copied index maps values to the compacted row numbers; deleted rows are dropped.
+            // The clone's index is rebuilt from the compacted strip so it maps to the new row numbers.
             if (m_valueToIndexMap != null)
             {
-                int[] newRows = new int[m_strip.Count];
-                int next = 0;
-                for (int i = 0; i < newRows.Length; i++)
-                    newRows[i] = (i < deleteStates.Count && deleteStates[i]) ? -1 : next++;
-                column.m_valueToIndexMap = new Dictionary<double, int>(m_valueToIndexMap.Count);
-                foreach (var pair in m_valueToIndexMap)
-                {
-                    if (pair.Value < newRows.Length && newRows[pair.Value] >= 0)
-                        column.m_valueToIndexMap[pair.Key] = newRows[pair.Value];
-                }
+                column.m_valueToIndexMap = new Dictionary<double, int>(column.m_strip.Count);
+                column.BuildValueToIndexMap();
             }
             return column;
         }
