@@ -517,7 +517,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             ListViewHitTestInfo hitTest = m_tagsListView.HitTest(m_tagsListView.PointToClient(Control.MousePosition));
             // Only a click on the check image changes the selection. A click elsewhere on the
             // row only selects the row.
-            if (hitTest.Location == ListViewHitTestLocations.StateImage && hitTest.Item != null && hitTest.Item.Tag != null)
+            if (hitTest.Location == ListViewHitTestLocations.StateImage && hitTest.Item != null)
                 OnTagsListViewItemCheck(sender, new ItemCheckEventArgs(hitTest.Item.Index, CheckState.Checked, CheckState.Unchecked));
         }
 
