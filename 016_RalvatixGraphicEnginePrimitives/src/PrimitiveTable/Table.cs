@@ -166,6 +166,18 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         private DataTable m_dataSourceData;
 
         /// <summary>
+        /// Guards the data of data source.
+        /// </summary>
+        [NonSerialized]
+        private readonly object m_dataSourceSync = new object();
+
+        /// <summary>
+        /// Version of the data of data source.
+        /// </summary>
+        [NonSerialized]
+        private int m_dataSourceVersion;
+
+        /// <summary>
         /// Guid of data source.
         /// </summary>
         private Guid m_dataSource;
@@ -770,9 +782,11 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         public override void Serialize(ICustomSerializer serializer)
         {
             // The flag hides the child list from the base while it serializes. It is cleared at
-            // the end, though not if the write throws.
+            // the end, also when the write throws.
             serializeProgress = true;
 
+            try
+            {
             base.Serialize(serializer);
 
             // The field order here must match the order read by the deserializing constructor.
@@ -814,8 +828,11 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             CustomSerializerHelper.WriteColor(serializer, ProgressColor);
 
             serializer.Write(ProgressDelay);
-
-            serializeProgress = false;
+            }
+            finally
+            {
+                serializeProgress = false;
+            }
         }
 
         /// <summary>
@@ -1458,8 +1475,8 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                     // thread and can still be null when drawing or reading cells starts.
                     new Action( ReadFromDataSource ).BeginInvoke( null, null );
                     // Advise comes after the read has been started, so a change notification can
-                    // arrive while the first read is still running. Both paths assign the same
-                    // field, and the last one to finish wins.
+                    // arrive while the first read is still running. A read that started before a
+                    // newer change or an unbind does not assign the field.
                     m_bindedValue.Advise( this );
                 }
             }
@@ -1475,8 +1492,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// <param name="binder">The binder.</param>
         private void UnadviseDataSourceBinding( ObjectBinder binder )
         {
-            // DisposeProgress assumes CreateProgress ran earlier. That holds only when
-            // ShowProgress has kept the same value since the binder was advised.
+            // DisposeProgress skips the progress objects that CreateProgress has not created.
             if ( m_showProgress )
             {
                 DisposeProgress();
@@ -1491,7 +1507,12 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             // and cells fall back to their own text.
             binder.DisconnectFromBindManager( this );
 
-            m_dataSourceData = null;
+            lock ( m_dataSourceSync )
+            {
+                m_dataSourceVersion++;
+                m_bindedValue = null;
+                m_dataSourceData = null;
+            }
         }
 
         /// <summary>
@@ -1509,8 +1530,15 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// </summary>
         private void DisposeProgress()
         {
-            m_progressManager.Dispose();
-            m_progressHost.Dispose();
+            if ( m_progressManager != null )
+            {
+                m_progressManager.Dispose();
+            }
+
+            if ( m_progressHost != null )
+            {
+                m_progressHost.Dispose();
+            }
         }
 
         /// <summary>
@@ -1521,16 +1549,47 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             // The progress host is used only when ShowProgress was on at bind time, because
             // CreateProgress runs only in that case. Changing ShowProgress after binding does not
             // create or remove the host.
+            int version;
+            BoundValue boundValue;
+
+            lock ( m_dataSourceSync )
+            {
+                version = m_dataSourceVersion;
+                boundValue = m_bindedValue;
+            }
+
+            if ( boundValue == null )
+            {
+                return;
+            }
+
             if ( m_showProgress )
             {
                 m_progressHost.ReadData();
             }
 
-            m_dataSourceData = m_bindedValue.GetValue().AsObject as DataTable;
-
-            if ( m_showProgress )
+            try
             {
-                m_progressHost.RecivedData();
+                DataTable data = boundValue.GetValue().AsObject as DataTable;
+
+                lock ( m_dataSourceSync )
+                {
+                    if ( version == m_dataSourceVersion )
+                    {
+                        m_dataSourceData = data;
+                    }
+                }
+            }
+            catch ( Exception e )
+            {
+                GraphicEngineLog.Trace.TraceData( TraceEventType.Error, 0/*EventID*/, e );
+            }
+            finally
+            {
+                if ( m_showProgress )
+                {
+                    m_progressHost.RecivedData();
+                }
             }
         }
 
@@ -2446,7 +2505,12 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         {
             // A bound value that is not a DataTable clears the data, because the "as" cast yields
             // null.
-            m_dataSourceData = boundValue.GetValue().AsObject as DataTable;
+            DataTable data = boundValue.GetValue().AsObject as DataTable;
+            lock ( m_dataSourceSync )
+            {
+                m_dataSourceVersion++;
+                m_dataSourceData = data;
+            }
             Update();
         }
 
@@ -2971,13 +3035,13 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
                 // condition under which VerifyEditable throws.
                 if ( !Mnemoscheme.IsReadOnly || !Mnemoscheme.DesignMode )
                 {
-                    ptHost = Parent.HostToLocal( ptHost, true );
+                    PointF ptLocal = Parent.HostToLocal( ptHost, true );
 
                     // m_fX and m_fY are subtracted to turn host coordinates into offsets inside
                     // the table. Those offsets are then matched against the row-header widths and
                     // the header heights.
-                    int rowIndex = GetRowIndex( ptHost.Y - m_fY );
-                    int columnIndex = GetColumnIndex( ptHost.X - m_fX );
+                    int rowIndex = GetRowIndex( ptLocal.Y - m_fY );
+                    int columnIndex = GetColumnIndex( ptLocal.X - m_fX );
 
                     // A click on a header, a footer or outside the data area changes nothing. The
                     // selection moves only when both a data row and a data column were hit.
@@ -3134,11 +3198,13 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         /// </summary>
         public void BeginTableLayoutEdit()
         {
-            // This calls UndoPolicy without a null check, so it requires an undo policy to be
-            // present.
-            object undoID = UndoPolicy.BeginTransaction( new TableUndoCommand( "BeginTableLayoutEdit", this, TableUndoCommandActionEnum.BeginEdit ) );
+            // The marker is recorded only when undo is enabled and an undo policy is present.
+            if ( UndoEnabled && UndoPolicy != null )
+            {
+                object undoID = UndoPolicy.BeginTransaction( new TableUndoCommand( "BeginTableLayoutEdit", this, TableUndoCommandActionEnum.BeginEdit ) );
 
-            UndoPolicy.CommitTransaction( undoID );
+                UndoPolicy.CommitTransaction( undoID );
+            }
         }
 
         /// <summary>
@@ -3156,9 +3222,12 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             UndoEnabled = save;
 
             // The EndEdit marker pairs with the BeginEdit marker from BeginTableLayoutEdit.
-            object undoID = UndoPolicy.BeginTransaction( new TableUndoCommand( "EndTableLayoutEdit", this, TableUndoCommandActionEnum.EndEdit ) );
+            if ( UndoEnabled && UndoPolicy != null )
+            {
+                object undoID = UndoPolicy.BeginTransaction( new TableUndoCommand( "EndTableLayoutEdit", this, TableUndoCommandActionEnum.EndEdit ) );
 
-            UndoPolicy.CommitTransaction( undoID );
+                UndoPolicy.CommitTransaction( undoID );
+            }
 
             Update();
         }
@@ -3625,12 +3694,12 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
         public object GetCellValue(int rowIndex, int columnIndex)
         {
             // Check for row exists
-            if(Rows.Count > rowIndex)
+            if(rowIndex >= 0 && Rows.Count > rowIndex)
             {
                 TableItemCollection cells = ((TableRow)Rows[rowIndex]).Cells;
 
                 // Check for cell exists
-                if(cells.Count > columnIndex)
+                if(columnIndex >= 0 && cells.Count > columnIndex)
                 {
                     string cellText = cells[columnIndex].Text;
 
