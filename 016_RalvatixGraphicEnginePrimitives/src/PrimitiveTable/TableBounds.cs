@@ -173,7 +173,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable {
             if (ReferenceEquals(this, obj)) return true;
             // The exact type check makes a derived instance never equal a plain TableBounds, even
             // when all six styles match.
-            if (obj.GetType() != typeof(TableBounds)) return false;
+            if (obj.GetType() != GetType()) return false;
             return Equals((TableBounds)obj);
         }
         public bool Equals(TableBounds other) {
