@@ -135,6 +135,11 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
         private void m_tsbNew_MouseEnter(object sender, EventArgs e)
         {
             // Описание на подсказке по кнопке
+            if (m_cells.SelectedNodes.Count < 1)
+            {
+                m_tsbNew.Text = string.Empty;
+                return;
+            }
             var node = GetRootNode(m_cells.SelectedNodes[0]);
             switch (node.Name)
             {
