@@ -81,7 +81,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
                 }
                 set
                 {
-                    m_readOnly = true;
+                    m_readOnly = value;
                 }
             }
         }
