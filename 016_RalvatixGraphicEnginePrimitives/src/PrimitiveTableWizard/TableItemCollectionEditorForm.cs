@@ -450,11 +450,16 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTableWizard
 			m_cancelButton.Enabled = true;
 
 			// Need to update any changed item names in the listbox
-			foreach ( ListItem item in m_itemsList.Items )
+			for ( int i = 0; i < m_itemsList.Items.Count; ++i )
 			{
+				ListItem item = (ListItem)m_itemsList.Items[i];
 				// The list shows ListItem.ToString, so the cached text is refreshed from the
 				// item's current Name.
-				item.Text = item.Item.Name;
+				if ( item.Text != item.Item.Name )
+				{
+					item.Text = item.Item.Name;
+					m_itemsList.Items[i] = item;
+				}
 			}
 		}
 
