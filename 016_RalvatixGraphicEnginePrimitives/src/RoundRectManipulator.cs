@@ -41,8 +41,8 @@ namespace Ralvatix.GraphicEngine.Primitives
 
         public RoundRectManipulator(RoundRect oPrimitive) : base(oPrimitive)
         {
-            m_fRoundRadiusX = oPrimitive.RoundRadiusX;
-            m_fRoundRadiusY = oPrimitive.RoundRadiusY;
+            m_fRoundRadiusX = Math.Min(oPrimitive.RoundRadiusX, Math.Abs(oPrimitive.Width) / 2) * Math.Sign(oPrimitive.Width);
+            m_fRoundRadiusY = Math.Min(oPrimitive.RoundRadiusY, Math.Abs(oPrimitive.Height) / 2) * Math.Sign(oPrimitive.Height);
 
             // Handle 0 is the only form handle, and its X and Y are the two radii.
             m_oEditFormHandles = new HandleList(1);
