@@ -338,12 +338,11 @@ namespace Ralvatix.GraphicEngine.Primitives
 				}
 				try
 				{
-					PropertyBeforeChange("Font");
-					OnPrimitiveChanging();
 					m_font = value;
 					PropertyAfterChange("Font");
 					Update();
 					m_textRenderer.Font = value;
+					m_textRenderer.Interval = GetTextRenderInterval();
 				}
 				catch (Exception)
 				{
@@ -499,8 +498,6 @@ namespace Ralvatix.GraphicEngine.Primitives
 				}
 				try
 				{
-					PropertyBeforeChange("TextColor");
-					OnPrimitiveChanging();
 					m_textColor = value;
 					PropertyAfterChange("TextColor");
 					Update();
@@ -948,6 +945,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 
 			// A 1x1 bitmap supplies a Graphics object for MeasureString when no drawing surface is
 			// at hand.
+			using (stringFormat)
 			using (Bitmap bitmap = new Bitmap(1, 1))
 			using (Graphics graphics = Graphics.FromImage(bitmap))
 			{
