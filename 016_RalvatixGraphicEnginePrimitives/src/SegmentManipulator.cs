@@ -130,6 +130,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				if (fi == M_PI_2 || fi == -M_PI_2)
 				{
 					m_fBeginAngle = -m_fEndAngle;
+					OnManipulatorChanged();
 					return true;
 				}
 
@@ -252,8 +253,7 @@ namespace Ralvatix.GraphicEngine.Primitives
 				}
 			}
 
-			// Only this path raises the change notification; the early collapse returns above skip
-			// it.
+			// The early collapse returns above skip the change notification.
 			OnManipulatorChanged();
 			return true;
 		}
