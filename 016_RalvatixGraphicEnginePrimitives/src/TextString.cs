@@ -168,12 +168,13 @@ namespace Ralvatix.GraphicEngine.Primitives
         }
         try
         {
-          // Only a change in size or unit alters the outline extent, so only then are the path and
-          // the stored width and height rebuilt. A change of family or style alone keeps the old
-          // box.
+          // A change in size, unit, family or style alters the outline extent, so then the path and
+          // the stored width and height are rebuilt.
           bool needRegerate = false;
           if (m_oFont.Size != value.Size ||
-            m_oFont.Unit != value.Unit)
+            m_oFont.Unit != value.Unit ||
+            m_oFont.Name != value.Name ||
+            m_oFont.Style != value.Style)
             needRegerate = true;
           m_oFont = value;
           if (needRegerate)
