@@ -48,11 +48,21 @@ namespace Ralvatix.GraphicEngine.Primitives
 			get
 			{
 				// point 배열을 다시 arrayList로 바꾸어 준다
+				ArrayList _original = (ArrayList)m_vertexPoints.Clone();
 				m_vertexPoints.Clear();
 				// The caller's list is cleared and refilled in place, whatever the dialog result.
 				for(int i = 0; i < m_points.Length ; i++)
 				{
 					Point _point = m_points[i];
+					if(i < _original.Count && _original[i] is PointF)
+					{
+						PointF _orig = (PointF)_original[i];
+						if((int)_orig.X == _point.X && (int)_orig.Y == _point.Y)
+						{
+							m_vertexPoints.Add(_orig);
+							continue;
+						}
+					}
 					m_vertexPoints.Add(new PointF(_point.X, _point.Y));
 				}
 				return m_vertexPoints;
