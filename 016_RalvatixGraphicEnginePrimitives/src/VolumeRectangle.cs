@@ -244,7 +244,7 @@ namespace Ralvatix.GraphicEngine.Primitives
     [LDescription("Description_VolumeRect_TopBound")]
     [LDisplayName("Property_VolumeRect_TopBound")]
     [Transform]
-    [DefaultValue(2f)]
+    [DefaultValue(3f)]
     [SortIndex(50)]
     public virtual float TopBound
     {
@@ -321,7 +321,7 @@ namespace Ralvatix.GraphicEngine.Primitives
     [LDescription("Description_VolumeRect_BottomBound")]
     [LDisplayName("Property_VolumeRect_BottomBound")]
     [Transform]
-    [DefaultValue(2f)]
+    [DefaultValue(3f)]
     [SortIndex(51)]
     public virtual float BottomBound
     {
@@ -342,7 +342,7 @@ namespace Ralvatix.GraphicEngine.Primitives
               "value",
               string.Format(
                 Strings.ArgumentOutOfRange,
-                Strings.Description_VolumeRect_BottomBound,
+                Strings.Property_VolumeRect_BottomBound,
                 value,
                 MinBound,
                 MaxBound));
