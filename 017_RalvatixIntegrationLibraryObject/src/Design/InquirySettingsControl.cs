@@ -32,6 +32,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 			// 100 to 1000000.
 			m_refreshIntervalEdit.Value = m_connector.RefreshInterval;
 			m_enableRefreshCheck.Checked = m_connector.IsInquiryEnabled;
+			IsDirty = false;
 			// Only the inputs are disabled, so the page still shows the connector's values.
 			if (connector.IsReadOnly)
 			{
