@@ -199,7 +199,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 
 		/// <summary>
 		/// Replaces the whole checked list. An empty list skips the database entirely and only
-		/// clears the grid. ToDictionary throws if two descriptors share a WideTrackId.
+		/// clears the grid. Descriptors that share a WideTrackId are verified once, by the first.
 		/// </summary>
 		public void SetSelectedWideTrackTags(List<WideTrackTagDescriptor> selectedTags, out bool hasErrors)
 		{
@@ -211,7 +211,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 				// The tree must be loaded first, because verification and the later lookups go
 				// through the same manager the tree was filled from.
 				this.RefreshBranches();
-				Dictionary<int, string> tagsCollection = selectedTags.ToDictionary((WideTrackTagDescriptor wideTrackTagDescriptor) => wideTrackTagDescriptor.WideTrackId, (WideTrackTagDescriptor wideTrackTagDescriptor) => wideTrackTagDescriptor.WideTrackName);
+				Dictionary<int, string> tagsCollection = selectedTags.GroupBy((WideTrackTagDescriptor wideTrackTagDescriptor) => wideTrackTagDescriptor.WideTrackId).ToDictionary((IGrouping<int, WideTrackTagDescriptor> group) => group.Key, (IGrouping<int, WideTrackTagDescriptor> group) => group.First().WideTrackName);
 				Tuple<List<WTTagError>, DialogResult> verifyTags = this.VerifyTags(tagsCollection, false);
 				this.SetSelectedWTTagsAfterVerifyTags(selectedTags, verifyTags, out hasErrors);
 			}
@@ -354,6 +354,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 				{
 					checkableWTTag.Checked = false;
 					this._checkedTags.RemoveAt(i);
+					i--;
 				}
 			}
 		}
@@ -472,10 +473,10 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 			this._checkedTagsMaskTextBox.Enabled = this._selectByMaskCheckedTagsButton.Checked;
 			this._checkedTagsDataGridView.ClearSelection();
 			string formattedMask = this.GetFormattedMask(this._checkedTagsMaskTextBox.Text);
-			// Dots are escaped before '*' becomes ".*", so the dots added by that step stay
-			// wildcards. For example, "Area1.*" becomes "^Area1[.].*$", and '?' matches exactly
+			// The mask is escaped before '*' becomes ".*", so the dots added by that step stay
+			// wildcards. For example, "Area1.*" becomes "^Area1\..*$", and '?' matches exactly
 			// one character.
-			Regex regex = new Regex("^" + formattedMask.Replace(".", "[.]").Replace("*", ".*").Replace("?", ".") + "$");
+			Regex regex = new Regex("^" + Regex.Escape(formattedMask).Replace("\\*", ".*").Replace("\\?", ".") + "$");
 			for (int i = 0; i < this._checkedTagsDataGridView.Rows.Count; i++)
 			{
 				DataGridViewRow dataGridViewRow = this._checkedTagsDataGridView.Rows[i];
@@ -669,8 +670,10 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 					}
 					return new Tuple<List<WTTagError>, DialogResult>(new List<WTTagError>(), DialogResult.None);
 				}
-				ValidateWTTagsErrorsDialog validateWTTagsErrorsDialog = new ValidateWTTagsErrorsDialog(list);
-				item = validateWTTagsErrorsDialog.ShowDialog();
+				using (ValidateWTTagsErrorsDialog validateWTTagsErrorsDialog = new ValidateWTTagsErrorsDialog(list))
+				{
+					item = validateWTTagsErrorsDialog.ShowDialog();
+				}
 			}
             catch (SqlException ex)
 			{
@@ -865,7 +868,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 
 		private void OnVerifyButtonClick(object sender, EventArgs e)
 		{
-			Dictionary<int, string> tagsCollection = this._checkedTags.ToDictionary((CheckableWTTag checkedTag) => checkedTag.Tag.Id, (CheckableWTTag checkedTag) => checkedTag.Tag.Name);
+			Dictionary<int, string> tagsCollection = this._checkedTags.GroupBy((CheckableWTTag checkedTag) => checkedTag.Tag.Id).ToDictionary((IGrouping<int, CheckableWTTag> group) => group.Key, (IGrouping<int, CheckableWTTag> group) => group.First().Tag.Name);
 			Tuple<List<WTTagError>, DialogResult> verifyTagsResult = this.VerifyTags(tagsCollection);
 			// Only an OK in the errors dialog removes the failing tags. Any other answer leaves
 			// the checked list as it was.
