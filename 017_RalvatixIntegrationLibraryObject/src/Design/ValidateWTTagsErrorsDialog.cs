@@ -157,7 +157,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
                         xmlWriter.WriteStartElement("Error");
                         xmlWriter.WriteElementString("TagId", tagError.TagId.ToString(CultureInfo.InvariantCulture));
                         xmlWriter.WriteElementString("TagName", tagError.TagName.ToString(CultureInfo.InvariantCulture));
-                        xmlWriter.WriteElementString("Code", tagError.ErrorCode.ToString(CultureInfo.CurrentUICulture));
+                        xmlWriter.WriteElementString("Code", tagError.ErrorCode.ToString(CultureInfo.InvariantCulture));
                         xmlWriter.WriteElementString("Description", tagError.ErrorDescription);
                         xmlWriter.WriteEndElement();
                     }
