@@ -181,7 +181,15 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.ViewControl
 			DataBaseConnectionSettingsControl dbSettingsControl=new DataBaseConnectionSettingsControl(connector);
 			dialog.PropertySheetContainerControl.PropertySheets.Add( dbSettingsControl, Strings.DBConnectionControlName, 0);
 			dialog.PropertySheetContainerControl.PropertySheets.Add(new InquirySettingsControl(connector), Strings.RetrievingDataSettingsControlName, 1);
-			dialog.ShowDialog();
+			try
+			{
+				dialog.ShowDialog();
+			}
+			finally
+			{
+				dialog.Dispose();
+				imageList.Dispose();
+			}
 		}
 
 		private void EditTagsVerb()
