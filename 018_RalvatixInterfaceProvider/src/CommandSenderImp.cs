@@ -57,7 +57,7 @@ namespace Ralvatix.InterfaceProvider {
 		public void UnAdvise(ICommandSink sink) {
 			// Removal is put off during dispatch; removing from _sinkList now would break the
 			// running enumeration.
-			if(_OnCommandInProgress) _OnCommandSinkListUnAdvised.Add(sink);
+			if(_OnCommandInProgress) { _OnCommandSinkListAdvised.Remove(sink); _OnCommandSinkListUnAdvised.Add(sink); }
 			else _sinkList.Remove(sink);
 		}
 
