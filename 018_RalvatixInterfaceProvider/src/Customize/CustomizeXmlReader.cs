@@ -88,11 +88,10 @@ namespace Ralvatix.InterfaceProvider.Customize
          */
 		public void Load(string fileName)
 		{
-            // The exception's parameter name is the file name value itself, so for null or empty
-            // it carries no useful name.
+            // The exception names the fileName parameter.
             if (string.IsNullOrEmpty(fileName))
             {
-                throw new ArgumentNullException(fileName);
+                throw new ArgumentNullException("fileName");
             }
             // The path is remembered before the file is opened, so a later failure still leaves
             // Save() pointed at this file.
