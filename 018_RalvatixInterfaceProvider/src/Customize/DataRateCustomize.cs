@@ -208,6 +208,10 @@ namespace Ralvatix.InterfaceProvider.Customize
                     {
                         LoadMAINMENURecur_X(_INDEX, menu);
                     }
+                    else
+                    {
+                        SkipMAINMENUChildren_X(_INDEX);
+                    }
                 }
                 catch (Exception  ex)
                 {
@@ -266,6 +270,10 @@ namespace Ralvatix.InterfaceProvider.Customize
                             {
                                 LoadMAINMENURecur_X(_INDEX, menu);
                             }
+                            else
+                            {
+                                SkipMAINMENUChildren_X(_INDEX);
+                            }
                         }
                         else
                         {
@@ -287,6 +295,21 @@ namespace Ralvatix.InterfaceProvider.Customize
                     Log.TraceWarning(Shared.Trace, ex);
                     return;
                 }
+            }
+        }
+
+        private void SkipMAINMENUChildren_X(int parentINDEX)
+        {
+            while (_index + 1 < _tabMAINMENU.Rows.Count)
+            {
+                int _INDEX = Int32.Parse((string)(_tabMAINMENU.Rows[_index + 1]["INDEX"]), NumberFormatInfo.InvariantInfo);
+                int _PARENTINDEX = Int32.Parse((string)(_tabMAINMENU.Rows[_index + 1]["PARENTINDEX"]), NumberFormatInfo.InvariantInfo);
+                if (_PARENTINDEX != parentINDEX)
+                {
+                    return;
+                }
+                _index++;
+                SkipMAINMENUChildren_X(_INDEX);
             }
         }
 
@@ -334,17 +357,18 @@ namespace Ralvatix.InterfaceProvider.Customize
         /// </summary>
         private void LoadTOOLBARSBTN()
         {
-            // Layout stays suspended while every button is rebuilt; an exception not caught below,
-            // such as a bad TOOLBARGUID, skips the resume.
+            // Layout stays suspended while every button is rebuilt; an exception not caught below
+            // skips the resume.
             BarManager.Instance.BarsSuspendLayout();
             BarManager.Instance.RemoveAllButtonFromAllBars();
             foreach (DataRow row in _tabTOOLBARSBTN.Rows)
             {
-                Guid barGUID = new Guid((string)row["TOOLBARGUID"]);
+                Guid barGUID;
                 ToolBarButtonStyle btnStyle;
                 ButtonItemBase btn;
                 try
                 {
+                    barGUID = new Guid((string)row["TOOLBARGUID"]);
                     btnStyle = (ToolBarButtonStyle)Enum.Parse(typeof(ToolBarButtonStyle), (string)row["BTNSTYLE"]);
                 }
                 catch (Exception ex)
@@ -421,10 +445,9 @@ namespace Ralvatix.InterfaceProvider.Customize
             }
             foreach (DataRow row in _tabHOTKEYS.Rows)
             {
-                // This parse is outside the try, so one bad COMMANDGUID aborts the whole load.
-                Guid cmdGUID = new Guid((string)row["COMMANDGUID"]);
                 try
                 {
+                    Guid cmdGUID = new Guid((string)row["COMMANDGUID"]);
                     // Every command with a matching GUID gets the key; an unparsable key skips
                     // only that command and logs a warning.
                     foreach (KeyValuePair<Guid, Command> item in Shared.Commands)
