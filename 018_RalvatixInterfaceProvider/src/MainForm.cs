@@ -51,7 +51,7 @@ public class MainForm : System.Windows.Forms.Form, IFormShowOptions
     {
         get
         {
-            return BarManager.Instance.IsHiddenMenu;
+            return !BarManager.Instance.IsHiddenMenu;
         }
 
         private set
@@ -67,7 +67,7 @@ public class MainForm : System.Windows.Forms.Form, IFormShowOptions
     {
         get
         {
-            return BarManager.Instance.IsHiddenToolbars;
+            return !BarManager.Instance.IsHiddenToolbars;
         }
 
         private set
