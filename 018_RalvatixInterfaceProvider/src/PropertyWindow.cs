@@ -746,6 +746,7 @@ namespace Ralvatix.InterfaceProvider
                     if (obj != null)
                     {
                         AdvisePropertyChangedHandler(obj);
+                        _objectList.Add(obj);
                     }
                 }
                 complexProps[j] = new CustomTypeDescriptorWrapperForObjectCollection(objectList, false, new ExcludeUniquePropertiesStrategyForObjectCollecton() );    
@@ -791,8 +792,8 @@ namespace Ralvatix.InterfaceProvider
                 foreach (System.Type objType in _hashTabs.Keys)
                 {
                     // IsSubclassOf is true only for strict base types, so a key equal to the
-                    // object's own type does not match here.
-                    if (currentObjectType.IsSubclassOf(objType))
+                    // object's own type is matched separately.
+                    if (currentObjectType == objType || currentObjectType.IsSubclassOf(objType))
                     {
                         List<System.Type> listTabsForObject = new List<System.Type>();
 
