@@ -233,6 +233,10 @@ namespace Ralvatix.InterfaceProvider.Settings
         {
           components.Dispose();
         }
+        if (_imageListTree != null)
+          _imageListTree.Dispose();
+        if (btnAddCommand != null && btnAddCommand.ImageList != null)
+          btnAddCommand.ImageList.Dispose();
       }
       base.Dispose( disposing );
     }
@@ -521,9 +525,10 @@ namespace Ralvatix.InterfaceProvider.Settings
           oToolBar = (ToolBar)targetObj;
 
         ButtonItem oButton = new ButtonItem();
-        // A command with a null Icon throws here, though CreateNodeCommand falls back to
+        // A command with a null Icon gets no image here; CreateNodeCommand falls back to
         // IMG_COMMAND for the same case.
-        oButton.Image = oCommand.Icon.ToBitmap();
+        if (oCommand.Icon != null)
+          oButton.Image = oCommand.Icon.ToBitmap();
         oButton.ItemImportance = ItemImportance.Important;
         oButton.ToolTipText = oCommand.ToolTipText;
         if (oCommand.ToolTipText == null) oButton.ToolTipText = "";
@@ -812,11 +817,11 @@ namespace Ralvatix.InterfaceProvider.Settings
 
             ShellSettingsGroup.IsDirty = true;
 
+            int targetNodeIndex = target.Index;
             source.Remove();          
-            // The tree node is inserted at the toolbar item index. This keeps the tree in step
-            // only while every toolbar item has a node; items with a null Tag get no node, and
-            // their presence shifts the two positions apart.
-            target.Parent.Nodes.Insert(targetIndex, source);
+            // The tree node is inserted at the target node's own index, read before the source
+            // is removed, so items with a null Tag and no node do not shift the positions apart.
+            target.Parent.Nodes.Insert(targetNodeIndex, source);
             treeBars.SelectedNode = source;
 
             return;
@@ -899,10 +904,9 @@ namespace Ralvatix.InterfaceProvider.Settings
           ShellSettingsGroup.IsDirty = true;
 
           source.Remove();          
-          // This uses the main menu's item index as a tree position. Context menus are skipped
-          // when the tree is built, so any of them earlier in the menu bar put the two out of
-          // step.
-          target.Parent.Nodes.Insert(targetIndex, source);
+          // The node goes just before the target node, matching the menu bar, since context
+          // menus are skipped when the tree is built.
+          target.Parent.Nodes.Insert(target.Index, source);
           treeBars.SelectedNode = source;
 
           return;
@@ -1001,10 +1005,11 @@ namespace Ralvatix.InterfaceProvider.Settings
         {
           int menuitemindex = node.Index;
           menuitemindex += 1;
-          // The submenu is added at the end of the parent menu while its node is inserted after
-          // the selected item. The tree order and the menu order can therefore differ until the
-          // tree is rebuilt.
-          MenuItemBase oMenuItemBase = BarManager.AddSubMenuItem(GetMenuItem(node.Parent), Resources.Strings.S_SUBMENU, NOINDEX);
+          // The submenu is added after the selected item in the parent menu, and its node is
+          // inserted after the selected node.
+          MenuItemBase parentMenuItem = GetMenuItem(node.Parent);
+          int menuIndex = parentMenuItem.Items.IndexOf(GetMenuItem(node)) + 1;
+          MenuItemBase oMenuItemBase = BarManager.AddSubMenuItem(parentMenuItem, Resources.Strings.S_SUBMENU, menuIndex);
           TreeNode newnode = CreateNode(node.Parent.Nodes, Resources.Strings.S_SUBMENU, 
           NodeType.SubMenu, oMenuItemBase, menuitemindex, IMG_SUBMENU, true);
           return;
@@ -1419,6 +1424,7 @@ namespace Ralvatix.InterfaceProvider.Settings
       // key.
       HotKeys hotkey = (HotKeys) this.oHotKeyBox.HotKeys.Clone();
       bool flag     = true;
+      List<KeyValuePair<Command, HotKeys>> pendingRemovals = new List<KeyValuePair<Command, HotKeys>>();
 
       // Every command is scanned for the same key, including the selected one. For each clash the
       // user chooses either to take the key from the other command or to cancel the assignment.
@@ -1441,9 +1447,8 @@ namespace Ralvatix.InterfaceProvider.Settings
                 MessageBoxIcon.Question, 
                 MessageBoxDefaultButton.Button1, opt))
             {
-              // Removing inside the indexed loop shifts the next key into slot i, and the loop
-              // then skips it. Only one duplicate per command is expected.
-              item.Value.HotKeys.Remove(item.Value.HotKeys[i]);
+              // The key is taken from the other command only once every clash is accepted.
+              pendingRemovals.Add(new KeyValuePair<Command, HotKeys>(item.Value, (HotKeys)item.Value.HotKeys[i]));
             }
             else
             {
@@ -1454,6 +1459,8 @@ namespace Ralvatix.InterfaceProvider.Settings
       }
       if (flag)
       {
+        foreach (KeyValuePair<Command, HotKeys> pending in pendingRemovals)
+          pending.Key.HotKeys.Remove(pending.Value);
         // The list is refilled before the key is added to the command. The Items.Add that follows
         // then shows the new key once.
         this.Fill_lstboxCurHotKey(comand);
