@@ -441,10 +441,10 @@ namespace Ralvatix.InterfaceProvider
 			{
 				// The active editor gets the command first, then the command's own group.
 				// OnCommandComplete fires even if either throws.
-				if ( _activeEditor != null )
+				if ( _activeEditor != null && command != null )
 					_activeEditor.CommandSender.OnCommand( command );
 
-				if ( command.GroupCommand != null )
+				if ( command != null && command.GroupCommand != null )
 				{
 					command.GroupCommand.CommandSender.OnCommand( command );
 				}
