@@ -131,6 +131,9 @@ namespace Ralvatix.InterfaceProvider {
 				_clock.Tick -= new EventHandler(Clock_Tick);
 				_clock.Dispose();
 			}
+			if (disposing && components != null) {
+				components.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
