@@ -14,7 +14,7 @@ namespace Ralvatix.InterfaceProvider.WinAPI {
 		/// <summary>
 		/// Отправляется потоку для определения статуса активации объекта.
 		/// </summary>
-		public const int WM_NCACTIVATE = 0x0202;
+		public const int WM_NCACTIVATE = 0x0086;
 		
 		/// <summary>
 		/// Posted when the user releases the left mouse button while the cursor is in the client area of a window. 
