@@ -305,9 +305,14 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                 else
                 {
                     ITaggedObjectDataAccess dataAccess = GetDataAccess( td );
-                    AttributeValue attributeValue = dataAccess.GetValue( td.Name, ad.Name );
+                    if( dataAccess != null )
+                    {
+                        AttributeValue attributeValue = dataAccess.GetValue( td.Name, ad.Name );
 
-                    e.Value = attributeValue.AsObject;
+                        e.Value = attributeValue.AsObject;
+                    }
+                    else
+                        e.Value = ad.DefaultValue.AsObject;
 
                     if( ad.IsValueReadOnly )
                     {
@@ -708,11 +713,15 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             CsvClipboardHelper csv = CsvClipboardHelper.FromDataObjectCache(e.Data);
             PasteValuesIntoSelectedCells(csv);
             CsvClipboardHelper.ResetClipboardCache();
+            _enteredRowIndex = -1;
+            _enteredColumnIndex = -1;
         }
 
         private void OnDataGridView_DragLeave(object sender, EventArgs e)
         {
             CsvClipboardHelper.ResetClipboardCache();
+            _enteredRowIndex = -1;
+            _enteredColumnIndex = -1;
         }
 
         private void OnToolStripButton_copy_Click(object sender, EventArgs e)
@@ -1214,6 +1223,8 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             catch (ArgumentException)
             {
                 td.TagBinder = oldTagBinder;
+                ResetChangesOn(viewController, _Column_tag_binding.Name);
+                return;
             }
 
             if (oldTagBinder != null && tagBinder != null && oldTagBinder.Locator != null && tagBinder.Locator != null && oldTagBinder.Locator.Equals(tagBinder.Locator) ||
@@ -1468,7 +1479,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             this._button_save.AccessibleName = null;
             resources.ApplyResources(this._button_save, "_button_save");
             this._button_save.BackgroundImage = null;
-            this._button_save.DialogResult = DialogResult.OK;
+            this._button_save.DialogResult = DialogResult.None;
             this._button_save.Font = null;
             this._helpProvider.SetHelpKeyword(this._button_save, null);
             this._helpProvider.SetHelpNavigator(this._button_save, ((HelpNavigator)(resources.GetObject("_button_save.HelpNavigator"))));
