@@ -104,7 +104,7 @@ namespace Ralvatix.ObjectModel.Binding
                     var bookmark = m_boundValues[i];
                     if (bookmark.Binder == binder)
                     {
-                        if (!ProjectItem.IsDesignMode)
+                        if (ProjectItem != null && !ProjectItem.IsDesignMode)
                         {
                             bookmark.Deactivate();
                         }
@@ -201,7 +201,7 @@ namespace Ralvatix.ObjectModel.Binding
                 {
                     var bookmark = m_boundValues[i];
                     var attribute = e.Node;
-                    if (bookmark.Node == attribute)
+                    if (bookmark.Node == attribute && ProjectItem != null && !ProjectItem.IsDesignMode)
                     {
                         bookmark.Activate();
                     }
