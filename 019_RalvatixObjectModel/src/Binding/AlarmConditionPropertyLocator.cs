@@ -231,9 +231,9 @@ namespace Ralvatix.ObjectModel.Binding
         /// <returns>Адресатор, соответствующий <see cref="PathType.Absolute"/> -типу.</returns>
         protected override Locator ConvertToAbsoluteImpl( object locatedEntity, object context )
         {
-            // The property name is not passed here, so the call does not go to the five-argument
-            // Load defined in this class.
-            return Load( (TagDescriptor) locatedEntity, AlarmConditionName, context, PathType.Absolute );
+            // The property name is passed here, so the call goes to the five-argument Load
+            // defined in this class.
+            return Load( (TagDescriptor) locatedEntity, AlarmConditionName, m_propertyName, context, PathType.Absolute );
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Ralvatix.ObjectModel.Binding
         /// <returns>Адресатор, соответствующий <see cref="PathType.Relative"/> -типу.</returns>
         protected override Locator ConvertToRelativeImpl( object locatedEntity, object context )
         {
-            return Load( (TagDescriptor) locatedEntity, AlarmConditionName, context, PathType.Relative );
+            return Load( (TagDescriptor) locatedEntity, AlarmConditionName, m_propertyName, context, PathType.Relative );
         }
 
         /// <summary>
