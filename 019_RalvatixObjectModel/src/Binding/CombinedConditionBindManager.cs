@@ -128,18 +128,21 @@ namespace Ralvatix.ObjectModel.Binding
             CombinedConditionBoundValue value = new CombinedConditionBoundValue(binder,
                 ownerNode as ObjectModel.Trees.ITaggedObjectTreeNode, context2 as ObjectModel.Trees.ITaggedObjectTreeNode, conditionLocators);
 
-            IProjectItem item = ProjectItem;
-
-            // активация привязки
-            if (item != null && !item.IsDesignMode)
+            lock (SyncRoot)
             {
-                // In design mode the value is stored but not activated; OnDesignModeChanging
-                // activates it later when the item enters Binding.
-                value.Activate();
-            }
+                IProjectItem item = ProjectItem;
 
-            // Добавление нового значения в массив
-            AddConditionBoundValue(value);
+                // активация привязки
+                if (item != null && !item.IsDesignMode)
+                {
+                    // In design mode the value is stored but not activated; OnDesignModeChanging
+                    // activates it later when the item enters Binding.
+                    value.Activate();
+                }
+
+                // Добавление нового значения в массив
+                AddConditionBoundValue(value);
+            }
 
             return value;
         }
