@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Ralvatix.ObjectModel.Resources;
@@ -12,7 +13,7 @@ namespace Ralvatix.ObjectModel.Binding
     [Serializable]
     public class DataSourceBinder : ObjectBinder
     {
-        private BoundValue m_savedValue;
+        private readonly List<KeyValuePair<object, BoundValue>> m_savedValues = new List<KeyValuePair<object, BoundValue>>();
 
         public DataSourceBinder(Locator locator, ExchangeStrategy exchangeStrategy) :
             base(locator, exchangeStrategy)
@@ -31,21 +32,22 @@ namespace Ralvatix.ObjectModel.Binding
 
         public override BoundValue ConnectToBindManager(object context)
         {
-            // Only the most recent bound value is kept, and disconnecting deactivates just that
-            // one.
-            m_savedValue = this.CreateBoundValue(context);
-            m_savedValue.Activate();
+            // Every bound value is kept with its context (a table and its script engine connect
+            // the same binder at once), so disconnecting deactivates each value of that context.
+            BoundValue newValue = this.CreateBoundValue(context);
+            newValue.Activate();
+            m_savedValues.Add(new KeyValuePair<object, BoundValue>(context, newValue));
 
-            return m_savedValue;
+            return newValue;
         }
 
         public override void DisconnectFromBindManager(object context)
         {
             // Disconnecting twice, or without a connect, does nothing.
-            if (m_savedValue != null)
+            foreach (KeyValuePair<object, BoundValue> savedValue in m_savedValues.FindAll(pair => Equals(pair.Key, context)))
             {
-                m_savedValue.Deactivate();
-                m_savedValue = null;
+                savedValue.Value.Deactivate();
+                m_savedValues.Remove(savedValue);
             }
         }
 
