@@ -336,6 +336,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             // The flag is cleared only after OnBinderChanged, so the selection it makes is also
             // treated as part of loading.
             m_isLoad = false;
+            base.OnLoad(e);
         }
 
 		/// <summary>
@@ -344,7 +345,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
 		/// <param name="disposing">true to release managed resources.</param>
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing)
+			if (disposing && m_isInitialized)
 			{
 				// The handler is detached before the selector is disposed, so disposal cannot call
 				// back into this control.
