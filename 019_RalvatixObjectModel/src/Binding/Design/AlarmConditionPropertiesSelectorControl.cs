@@ -90,6 +90,10 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 {
                     m_conditionsListView.CheckBoxes = true;
                     m_propertiesList.IsSingleSelection = false;
+                    if (m_selectedPropertiesToConditions == null)
+                    {
+                        FillSelectedPropertiesMap(new Dictionary<string, IList<string>>());
+                    }
                     // Switching to multiple mode checks the first selected row so the old choice
                     // stays visible as a check.
                     foreach (ListViewItem lvItem in m_conditionsListView.Items)
