@@ -164,7 +164,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
 
         public void SelectProperties(TagDescriptor tag, IDictionary<string, IList<string>> selectedPropertiesToConditions)
         {
-            if (!m_isSingleSelection)
+            if (m_isSingleSelection)
             {
                 throw new ArgumentException("Контрол в режиме выбора одного элемента");
             }
@@ -525,13 +525,14 @@ namespace Ralvatix.ObjectModel.Binding.Design
             var value = (bool)m_dgvConditions[e.ColumnIndex, e.RowIndex].Value;
             var conditionName = (string)m_dgvConditions.SelectedRows[0].Tag;
 
-            // Unticking drops the condition entirely. Ticking maps it to every AlarmCondition
-            // property.
+            // Unticking drops the condition entirely. Ticking a condition with no properties maps
+            // it to every AlarmCondition property.
             if (m_selectedPropertiesToConditions.ContainsKey(conditionName) && !value)
             {
                 m_selectedPropertiesToConditions.Remove(conditionName);
             }
-            else if (value)
+            else if (value && (!m_selectedPropertiesToConditions.ContainsKey(conditionName) ||
+                m_selectedPropertiesToConditions[conditionName].Count == 0))
             {
                 m_selectedPropertiesToConditions[conditionName] = GetFullPropertiesList();
             }
@@ -577,7 +578,10 @@ namespace Ralvatix.ObjectModel.Binding.Design
 
             if ((bool)m_dgvProperties[m_colPropertySelected.Index, e.RowIndex].Value)
             {
-                conditionsList.Add((string)m_dgvProperties.Rows[e.RowIndex].Tag);
+                if (!conditionsList.Contains((string)m_dgvProperties.Rows[e.RowIndex].Tag))
+                {
+                    conditionsList.Add((string)m_dgvProperties.Rows[e.RowIndex].Tag);
+                }
             }
             else
             {
