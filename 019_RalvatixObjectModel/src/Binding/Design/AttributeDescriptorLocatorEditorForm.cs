@@ -248,7 +248,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 if (false == ((PathTypeCustomTypeDescriptorWrapper)m_locatorProperties.SelectedObject).IsPathTypeSupported(newAttributePathType))
                 {
                     m_hintPath.Text = Strings.InvalidPathType;
-                    m_hintPathPictureBox.Image = m_errorIcon.ToBitmap();
+                    SetHintImage(m_errorIcon.ToBitmap());
                     return;
                 }
 
@@ -261,7 +261,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 catch (Exception e)
                 {
                     m_hintPath.Text = e.Message;
-                    m_hintPathPictureBox.Image = m_errorIcon.ToBitmap();
+                    SetHintImage(m_errorIcon.ToBitmap());
                 }
             }
         }
@@ -269,6 +269,16 @@ namespace Ralvatix.ObjectModel.Binding.Design
         private void UpdateUI()
         {
             UpdateUI(false);
+        }
+
+        private void SetHintImage(System.Drawing.Image image)
+        {
+            System.Drawing.Image oldImage = m_hintPathPictureBox.Image;
+            m_hintPathPictureBox.Image = image;
+            if (null != oldImage && !ReferenceEquals(oldImage, image))
+            {
+                oldImage.Dispose();
+            }
         }
 
         /// <summary>
@@ -293,12 +303,12 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 {
                     m_hintPath.Text = Strings.NoLocatorAssigned;
                     isClearButtonEnabled = false;
-                    m_hintPathPictureBox.Image = null;
+                    SetHintImage(null);
                 }
                 else if(null == m_locator)
                 {
                     m_hintPath.Text = String.Format(CultureInfo.InvariantCulture, Strings.AttributeNotFoundInPath, m_oldLocator.GetHintPath(m_context));
-                    m_hintPathPictureBox.Image = m_errorIcon.ToBitmap();
+                    SetHintImage(m_errorIcon.ToBitmap());
                 }
             }
             else
@@ -309,13 +319,13 @@ namespace Ralvatix.ObjectModel.Binding.Design
                     if(null == tag)
                     {
                         m_hintPath.Text = Strings.Object_not_tag;
-                        m_hintPathPictureBox.Image = null;
+                        SetHintImage(null);
                     }
                     else
                     {
                         // The text is left as CreateLocator set it, either the invalid path type
                         // or the load error message.
-                        m_hintPathPictureBox.Image = m_errorIcon.ToBitmap();
+                        SetHintImage(m_errorIcon.ToBitmap());
                     }
                 }
             }
@@ -325,7 +335,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             if(null != m_locator)
             {
                 m_hintPath.Text = String.Format(CultureInfo.InvariantCulture, Strings.AttributeFoundInPath, m_locator.GetHintPath(m_context));
-                m_hintPathPictureBox.Image = m_OKIcon.ToBitmap();
+                SetHintImage(m_OKIcon.ToBitmap());
             }
 
             // Clear is offered only when the dialog was opened with an existing binding, even one
@@ -343,6 +353,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 // Both viewers are disposed explicitly, alongside the container below.
                 m_projectViewerControl.Dispose();
                 m_librariesViewerControl.Dispose();
+                SetHintImage(null);
 
                 if (components != null) 
                 {
