@@ -47,7 +47,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 {
                     m_isSingleSelection = value;
                     // Controls created later do not get this value from here; SelectTagDescriptors
-                    // does not set it on new controls.
+                    // sets it on new controls.
                     if (m_attributeSelectorControls != null)
                     {
                         foreach (AttributeSelectorControl control in m_attributeSelectorControls)
@@ -106,6 +106,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 foreach (TagDescriptor tagDescriptor in tags)
                 {
                     m_attributeSelectorControls[index] = new AttributeSelectorControl();
+                    m_attributeSelectorControls[index].IsSingleSelection = m_isSingleSelection;
                     List<AttributeSelectorControl.AttributeInfo> attributeInfoList = new List<AttributeSelectorControl.AttributeInfo>();
 
                     foreach (AttributeDescriptor attribute in tagDescriptor.AttributeDescriptors)
