@@ -139,19 +139,18 @@ namespace Ralvatix.ObjectModel.Binding.Design
         }
 
         /// <summary>
-        /// Matching items are checked, but items that are already checked are never unchecked. The
-        /// result is the union of the given names and the existing checks.
+        /// Matching items are checked and all other items are unchecked, so the result is exactly
+        /// the given names.
         /// </summary>
         private void SelectProperties(string[] properties)
         {
             foreach (ListViewItem lvItem in m_lvProperties.Items)
             {
                 string selectedProperty = (string)lvItem.Tag;
-                if (Array.Exists(properties, delegate(string property)
+                lvItem.Checked = Array.Exists(properties, delegate(string property)
                 {
                     return selectedProperty == property;
-                }))
-                    lvItem.Checked = true;
+                });
             }
         }
 
