@@ -120,9 +120,9 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 int i = 0;
                 foreach (TagDescriptor tag in tags)
                 {
-                    // New controls keep their default IsSingleSelection. Only controls that exist
-                    // when the property is set receive the current mode.
+                    // New controls receive the current IsSingleSelection mode.
                     m_conditionsSelectorControls[i] = new AlarmConditionPropertiesSelectorControl();
+                    m_conditionsSelectorControls[i].IsSingleSelection = m_isSingleSelection;
                     m_conditionsSelectorControls[i].SelectTagDescriptor(tag);
                     i++;
                 }
@@ -153,6 +153,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 foreach (ObjectTreeNode itemTreeNode in nodes)
                 {
                     m_conditionsSelectorControls[i] = new AlarmConditionPropertiesSelectorControl();
+                    m_conditionsSelectorControls[i].IsSingleSelection = m_isSingleSelection;
                     // The stored object of each node becomes the condition owner.
                     // GetObjectTreeNodes and the node lookup later recover the node through that
                     // owner's Owner.
