@@ -81,7 +81,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             {
                 // The getter builds a new extend-columns binder on every read. An empty label
                 // column is allowed here, while CreateBinder requires both columns.
-                if (IsExtendColumnsInfo && !String.IsNullOrEmpty(ValueColumnName))
+                if (m_binder != null && IsExtendColumnsInfo && !String.IsNullOrEmpty(ValueColumnName))
                 {
                     string labelColumn = String.Empty;
                     if(!String.IsNullOrEmpty(LabelColumnName))
@@ -116,7 +116,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
         {
             get
             {
-                if (m_binder != null && m_selectedDataSource != null && SelectColumnsCheckBox.Checked)
+                if (m_selectedDataSource != null && SelectColumnsCheckBox.Checked)
                 {
                     return true;
                 }
