@@ -98,9 +98,10 @@ namespace Ralvatix.ObjectModel.Binding.Design
                     // Throws InvalidCastException for any binder that is not a
                     // LastLoginUserBinder.
                     _binder = (LastLoginUserBinder)value;
-                    // Setting the check boxes from the binder fires CheckedChanged, which
-                    // recomputes HintPath from the restored event types.
+                    // Setting the check boxes from the binder fires CheckedChanged only when a box
+                    // changes, so HintPath is recomputed from the restored event types here too.
                     UpdateUIState();
+                    UpdateHintPath();
                 }
                 else
                 {
