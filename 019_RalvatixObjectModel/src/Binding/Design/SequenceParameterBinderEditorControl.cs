@@ -418,6 +418,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
       this.m_tbFormatString.Name = "m_tbFormatString";
       this.m_tbFormatString.DragDrop += new DragEventHandler(this.m_tbFormatString_DragDrop);
       this.m_tbFormatString.DragEnter += new DragEventHandler(this.m_tbFormatString_DragEnter);
+      this.m_tbFormatString.TextChanged += new EventHandler(this.OnFormatChanged);
       //
       // label2
       //
