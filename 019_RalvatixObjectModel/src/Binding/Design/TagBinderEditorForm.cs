@@ -250,6 +250,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
         {
             bool IsReadOnly = false;
             bool CanDelete = true;
+            Image oldImage = m_hintPathPictureBox.Image;
 
             // A read-only TagBinder property blocks both OK and Clear, and adds a suffix to the
             // title. The title is always rebuilt from _savedText, so the suffix is never added
@@ -338,6 +339,8 @@ namespace Ralvatix.ObjectModel.Binding.Design
             // Clear is offered only when the tag had a link on opening and the property is
             // writable.
             m_ClearButton.Enabled = CanDelete && _oldBinder != null;
+            if (oldImage != null && oldImage != m_hintPathPictureBox.Image)
+                oldImage.Dispose();
 
             // With a binder present, OK also needs at least one mapped attribute pair. So a target
             // with an empty mapping cannot be accepted.
@@ -387,11 +390,11 @@ namespace Ralvatix.ObjectModel.Binding.Design
                 if (pairs.Length > 0)
                     AttributesBinded = true;
 
-                m_OKButton.Enabled = BindTargetTag != null &&
+                m_OKButton.Enabled = !_bindingTag.GetPropertyReadOnlyState("TagBinder") && BindTargetTag != null &&
                                      AttributesBinded;
             }
             else
-                m_OKButton.Enabled = BindTargetTag != null;
+                m_OKButton.Enabled = !_bindingTag.GetPropertyReadOnlyState("TagBinder") && BindTargetTag != null;
 
         }
 
