@@ -125,8 +125,10 @@ namespace Ralvatix.ObjectModel.Binding.Design
                                 // The mask is tested against the dictionary key held in Tag, not
                                 // against either displayed path.
                                 if (RegexUtilities.IsMatchWildCard(maskDialog.Mask, m_tagsListView.Items[i].Tag.ToString(), RegexOptions.None))
+                                {
                                     indexes.Add(i);
-                                m_tagsListView.Items[i].StateImageIndex = 1;
+                                    m_tagsListView.Items[i].StateImageIndex = 1;
+                                }
                             }
                         }
                     }
@@ -208,7 +210,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
 
                 string  sheet1Name = Strings.RebindingTitle;
                 sb.AppendLine(sheet1Name);
-                sb.AppendLine(Strings.CurrentBind + "\t\t" + Strings.NewBind);
+                sb.AppendLine(Strings.CurrentBind + "\t" + Strings.NewBind);
 
                 foreach (ListViewItem item in m_tagsListView.Items)
                 {
