@@ -307,8 +307,8 @@ namespace Ralvatix.ObjectModel.Binding.Design
 					string newName = name.Replace(m_sourceSubName, m_destSubName);
 					locat = TagDescriptorLocator.ChangeName(locat, newName);
 					// The renamed path is resolved from m_node. A miss is recorded for the errors
-					// dialog, keyed by the renamed locator's hint path. A repeated path makes Add
-					// throw, and the whole run rolls back in RebindFromSameObject.
+					// dialog, keyed by the renamed locator's hint path. A repeated path is recorded
+					// once.
 					if (locat.Find(m_node) != null)
 					{
 						TagBinder newBinder = new TagBinder(locat, descriptor.TagBinder.GetAttributePairs(), descriptor.TagBinder.Direction, descriptor.TagBinder.ExchangeStrategy, 
@@ -320,7 +320,8 @@ namespace Ralvatix.ObjectModel.Binding.Design
 					else
 					{
 						// Дескриптор не нашелся, т.е. переименнованной структуры не существует, по идее надо сохранить:
-						m_oldTagDescriptors.Add(locat.SavedHintPath, descriptor);
+						if (!m_oldTagDescriptors.ContainsKey(locat.SavedHintPath))
+							m_oldTagDescriptors.Add(locat.SavedHintPath, descriptor);
 					}
 				}
 			}
