@@ -19,7 +19,7 @@ namespace Ralvatix.ObjectModel.Binding
             // The cast throws if a non-null owner is not a DataSourceDescriptor.
             var descriptor = (DataSourceDescriptor)locatorOwner;
             var projectItem = descriptor.Owner as PresentationManaging.Presentation;
-            if(projectItem == null)
+            if(projectItem == null || projectItem.Owner == null)
                 return null;
 
             return projectItem.Owner.Owner;
