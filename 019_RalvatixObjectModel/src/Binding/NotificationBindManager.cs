@@ -127,8 +127,9 @@ namespace Ralvatix.ObjectModel.Binding
                     NotificationBoundValue boundValue = this.m_boundValues[i];
                     if (boundValue.Binder == binder)
                     {
-                        // Unlike RegisterBinder, ProjectItem is not checked for null here.
-                        if (!ProjectItem.IsDesignMode)
+                        // As in RegisterBinder, a missing project item means the value is inactive.
+                        IProjectItem projectItem = ProjectItem;
+                        if ((projectItem != null) && (!projectItem.IsDesignMode))
                         {
                             boundValue.Deactivate();
                         }
