@@ -300,7 +300,7 @@ namespace Ralvatix.ObjectModel.Binding
 			ObjectTreeNode validContext = (ObjectTreeNode)AdjustContext(ValidContextTypeForThisType, context);
 
 			if (validContext == null)
-				return false;
+				return pathType == PathType.Absolute;
 
 			return validContext.IsPathTypeSupported(targetNode, pathType);
 		}
