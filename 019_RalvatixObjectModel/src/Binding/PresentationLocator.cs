@@ -273,7 +273,7 @@ namespace Ralvatix.ObjectModel.Binding
 
 		public override Type GetObjectType(object context)
 		{
-			return typeof (bool);
+			return typeof (IPresentation);
 		}
 		#endregion
 
