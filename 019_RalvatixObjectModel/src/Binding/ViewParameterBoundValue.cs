@@ -54,9 +54,9 @@ namespace Ralvatix.ObjectModel.Binding
             // A null value is ignored, so the parameter keeps its previous value.
             if (value.AsObject != null)
             {
-                // A UTC or Unspecified DateTime is passed through ToUniversalTime. A Local
+                // A Local or Unspecified DateTime is passed through ToUniversalTime. A UTC
                 // DateTime is passed unchanged.
-                if (value.AsObject is DateTime && (((DateTime)value.AsObject).Kind == DateTimeKind.Utc || ((DateTime)value.AsObject).Kind == DateTimeKind.Unspecified))
+                if (value.AsObject is DateTime && (((DateTime)value.AsObject).Kind == DateTimeKind.Local || ((DateTime)value.AsObject).Kind == DateTimeKind.Unspecified))
                 {
                     parameter.SetValue(((DateTime)value.AsObject).ToUniversalTime());
                 }
