@@ -203,11 +203,13 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 				return;
 			}
 
-			// The saved list replaces the whole set without taking the list lock the readers take.
+			// The saved list replaces the whole set under the list lock the readers take.
 			List<IAlarmLogItem> savedAlarms = node.DirectConditionsAccess.GetSavedConditions();
-			m_unActiveUnAckedAlarmsMap.Clear();
-			foreach (IAlarmLogItem alarmLogItem in savedAlarms) {
-				m_unActiveUnAckedAlarmsMap.Add(((AlarmLogItem)alarmLogItem));
+			lock (m_unActiveUnAckedAlarmsMap) {
+				m_unActiveUnAckedAlarmsMap.Clear();
+				foreach (IAlarmLogItem alarmLogItem in savedAlarms) {
+					m_unActiveUnAckedAlarmsMap.Add(((AlarmLogItem)alarmLogItem));
+				}
 			}
 		}
 
@@ -467,8 +469,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 					node.DirectConditionsAccess.UnadviseAll(m_subscriberId, this);
 				}
 			}
-			// The map is not cleared here; AdviseConditions replaces it on the next start.
-			m_activeCount = 0;
+			// The map is cleared here; AdviseConditions replaces it on the next start.
+			lock (m_conditionsMap) {
+				m_conditionsMap.Clear();
+				m_activeCount = 0;
+			}
 		}
 		/// <summary>
 		/// Вызывается при инициализации после загрузки проекта
@@ -519,7 +524,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 									alarm = null;
 								}
 								// Add throws if the same node, tag and condition turns up twice.
-								m_conditionsMap.Add(new ConditionInfo(((ObjectTreeNode)node), tagDescriptor.Name, alarmCondition.Name), alarm);
+								lock (m_conditionsMap) {
+									m_conditionsMap.Add(new ConditionInfo(((ObjectTreeNode)node), tagDescriptor.Name, alarmCondition.Name), alarm);
+								}
 							}
 						}
 					}
