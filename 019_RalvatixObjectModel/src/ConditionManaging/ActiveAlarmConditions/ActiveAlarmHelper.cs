@@ -186,7 +186,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
                 {
                     try
                     {
-                        count = activeAlarmsManager.GetFullUnAckedAlarmsCount(objectTreeNode);
+                        count += activeAlarmsManager.GetFullUnAckedAlarmsCount(objectTreeNode);
                     }
                     catch (Exception ex)
                     {
@@ -206,7 +206,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
                 {
                     try
                     {
-                        count = activeAlarmsManager.GetFullUnAckedAlarmsCount(objectTreeNode, tagName);
+                        count += activeAlarmsManager.GetFullUnAckedAlarmsCount(objectTreeNode, tagName);
                     }
                     catch (Exception ex)
                     {
@@ -226,7 +226,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
                 {
                     try
                     {
-                        count = activeAlarmsManager.GetFullUnAckedAlarmsCount();
+                        count += activeAlarmsManager.GetFullUnAckedAlarmsCount();
                     }
                     catch (Exception ex)
                     {
@@ -245,7 +245,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						severity = activeAlarmsManager.GetMaxSeverityActiveAlarms();
+						severity = Math.Max(severity, activeAlarmsManager.GetMaxSeverityActiveAlarms());
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
@@ -261,7 +261,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						severity = activeAlarmsManager.GetMaxSeverityActiveAlarms(objectTreeNode, tagName);
+						severity = Math.Max(severity, activeAlarmsManager.GetMaxSeverityActiveAlarms(objectTreeNode, tagName));
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
@@ -277,7 +277,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						severity = activeAlarmsManager.GetMaxSeverityActiveAlarms(objectTreeNode);
+						severity = Math.Max(severity, activeAlarmsManager.GetMaxSeverityActiveAlarms(objectTreeNode));
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
@@ -323,7 +323,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						count = activeAlarmsManager.GetUnActiveAlarmsCount(objectTreeNode, tagName);
+						count += activeAlarmsManager.GetUnActiveAlarmsCount(objectTreeNode, tagName);
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
@@ -339,7 +339,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						count = activeAlarmsManager.GetUnActiveAlarmsCount(objectTreeNode);
+						count += activeAlarmsManager.GetUnActiveAlarmsCount(objectTreeNode);
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
@@ -355,7 +355,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 				IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(item);
 				if (activeAlarmsManager != null) {
 					try {
-						count = activeAlarmsManager.GetUnActiveAlarmsCount();
+						count += activeAlarmsManager.GetUnActiveAlarmsCount();
 					}
 					catch (Exception ex) {
 						ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
