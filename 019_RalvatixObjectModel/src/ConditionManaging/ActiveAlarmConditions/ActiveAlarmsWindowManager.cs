@@ -247,10 +247,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 		/// Показать окно активных тревог.
 		/// </summary>
 		private void ShowWindowInternal() {
-			// CompareExchange installs the new form only when no window is stored; if one already
-			// exists, the freshly built form is discarded undisposed and the existing one is
-			// activated instead.
-			Form findWindow = Interlocked.CompareExchange(ref m_activeAlarmsWindow, new ActiveAlarmsForm(), null);
+			// A new form is built and installed only when no window is stored; if one already
+			// exists, the existing one is activated instead.
+			Form findWindow = m_activeAlarmsWindow ?? Interlocked.CompareExchange(ref m_activeAlarmsWindow, new ActiveAlarmsForm(), null);
 			if(findWindow != null) {
 				findWindow.Activate();
 			}
@@ -269,7 +268,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 		/// </summary>
 		/// <param name="client">Настройки линзы.</param>
 		private void ShowWindowInternal(IScriptModuleClient client) {
-			Form findWindow = Interlocked.CompareExchange(ref m_activeAlarmsWindow, new ActiveAlarmsForm(), null);
+			Form findWindow = m_activeAlarmsWindow ?? Interlocked.CompareExchange(ref m_activeAlarmsWindow, new ActiveAlarmsForm(), null);
 			if(findWindow != null) {
 				findWindow.Activate();
 			}
@@ -559,10 +558,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 			}
 			else {
 				// Read into a local because StopTimer may null the field concurrently; a timer
-				// disposed in between ignores the Change call.
+				// disposed in between is not re-armed.
 				var timer = m_watchAlarmsTimer;
 				if(timer != null) {
-					timer.Change(TimerPeriod, Timeout.Infinite);
+					try {
+						timer.Change(TimerPeriod, Timeout.Infinite);
+					}
+					catch(ObjectDisposedException) {
+					}
 				}
 			}
 		}
@@ -587,7 +590,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions {
 			if(m_activeAlarmsWindow.WindowState == FormWindowState.Minimized) {
 				// Flag 1 starts caption flashing, which the uCount set in Flash keeps going until
 				// the window is restored.
-				UpdateWindow(() => ActiveAlarmsWindowManager.Flash(m_activeAlarmsWindow.Handle, 1));
+				UpdateWindow(() => {
+					Form window = m_activeAlarmsWindow;
+					if(window != null) {
+						ActiveAlarmsWindowManager.Flash(window.Handle, 1);
+					}
+				});
 			}
 		}
 	}
