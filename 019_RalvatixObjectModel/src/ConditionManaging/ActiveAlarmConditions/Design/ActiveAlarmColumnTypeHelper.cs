@@ -156,9 +156,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
 					}
 					return string.Empty;
 				case ActiveAlarmColumnType.EventGroup:
-					// This reads ActiveSubCondition without a null check, unlike the other
-					// subcondition cases.
-					return alarm.ActiveSubCondition.GetGroupName();
+					if (alarm.ActiveSubCondition != null)
+					{
+						return alarm.ActiveSubCondition.GetGroupName();
+					}
+					return string.Empty;
 				default:
 					throw new ArgumentOutOfRangeException("columnType");
 			}
