@@ -551,6 +551,10 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             // The image keys must match those added in InitProjectTreeImageList.
             if (colIndex == m_colStateImage.Index)
             {
+                if (alarmCondition == null)
+                {
+                    return null;
+                }
                 if (alarmCondition.Active)
                 {
                     return alarmCondition.Acked ? m_projectTreeImageList.Images["ActiveAckedAlarm"]
