@@ -273,11 +273,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
         /// </summary>
         private void OnActiveAlarmsUpdated()
         {
-            // The delegate field is read twice, so a subscriber removed between the check and the
-            // call on another thread can make this call a null delegate.
-            if (AlarmsUpdated != null)
+            // The delegate field is read once into a local, so a subscriber removed on another
+            // thread cannot make this call a null delegate.
+            EventHandler handler = AlarmsUpdated;
+            if (handler != null)
             {
-                AlarmsUpdated(this, EventArgs.Empty);
+                handler(this, EventArgs.Empty);
             }
         }
 
