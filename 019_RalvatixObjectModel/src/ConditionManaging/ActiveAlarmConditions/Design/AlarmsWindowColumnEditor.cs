@@ -213,7 +213,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
 
         private void Initialize()
         {
-            ImageList list = new ImageList();
+            this.components = new System.ComponentModel.Container();
+            ImageList list = new ImageList(this.components);
             list.Images.Add(LR.GetIcon("UpArrow.ico"));
             list.Images.Add(LR.GetIcon("DownArrow.ico"));
             list.Images.Add(LR.GetIcon("SelectColumn.ico"));
