@@ -919,7 +919,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
         }
 
         /// <summary>
-        /// This always sends, without checking SendEvents or whether a registrator is null. The
+        /// This sends without checking SendEvents, and skips sending when there is no registrator. The
         /// arguments 0 and 1 are passed as given.
         /// </summary>
         private void SendTrackingNotification(string message)
@@ -927,13 +927,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             var alarmManager = GetAlarmManager();
             using (var registrator = alarmManager.GetEventRegistrator())
             {
-                registrator.RegisterTrackingEvent(
-                    GetSourceId(),
-                    DateTime.UtcNow,
-                    0,
-                    1,
-                    message,
-                    "DataRate");
+                if (registrator != null)
+                    registrator.RegisterTrackingEvent(
+                        GetSourceId(),
+                        DateTime.UtcNow,
+                        0,
+                        1,
+                        message,
+                        "DataRate");
             }
         }
 
