@@ -127,12 +127,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging
                 int unactiveUnAcked = active - unactive;
                 if (unactiveUnAcked > 0)
                 {
-                    // The alarm manager is looked up once, from the first node that has inactive
-                    // alarms, and reused for every later locator in the area.
+                    // The alarm manager is looked up from the first node that has inactive
+                    // alarms and yields one, and reused for every later locator in the area.
                     if (alarmManager == null)
                     {
                         alarmManager = GetAlarmManager(currentNode);
                     }
+                    if (alarmManager == null)
+                        continue;
                     Project project = Project.Instance;
                     if (project == null)
                         throw new Exception(Strings.ProjectNotFound);
