@@ -217,7 +217,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 
 				// A null or empty value is stored as an empty string.
 				string comment = (string.IsNullOrEmpty(value) ? "" : value);
-				if (m_comment.Equals(value))
+				if (m_comment.Equals(comment))
 					return;
 
 				using (Transaction transaction = PropertyCommand<string>.CreateTransaction(
@@ -255,7 +255,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 
 				// A null or empty value is stored as an empty string, as in Comment.
 				string sourceAttribute = (string.IsNullOrEmpty(value) ? "" : value);
-				if (m_sourceAttribute.Equals(value))
+				if (m_sourceAttribute.Equals(sourceAttribute))
 					return;
 
 				using (Transaction transaction = PropertyCommand<string>.CreateTransaction(
