@@ -98,7 +98,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 			{
 				// Either this collection or its owning condition type being read-only blocks every
 				// change.
-				Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+				Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 				Constraints.CheckNameNotExist(item.Name, this, "item");
 
 				Owner.OnAlarmSubConditionTypeChanging(item, CollectionChangeAction.Add);
@@ -135,7 +135,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 		{
 			using (Lock syncLock = new Lock(Synchronizer))
 			{
-				Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+				Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 				// The name check skips the slot being replaced, so an item can be replaced by one
 				// with the same name.
 				Constraints.CheckNameNotExist(item.Name, this, index, "item");
@@ -165,7 +165,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 		{
 			using (Lock syncLock = new Lock(Synchronizer))
 			{
-				Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+				Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 				// An out-of-range index is ignored silently, unlike MoveUp and MoveDown which
 				// throw.
 				if (index < 0 || index >= Count)
@@ -194,7 +194,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 
 		protected override void ClearItems()
 		{
-			Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+			Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 			using (TransactionSequence ts = TransactionSequence.Create(Owner.UndoPolicy, Strings.AlarmConditionTypes_cleared))
 			{
 
@@ -216,7 +216,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 		{
 			using (Lock syncLock = new Lock(Synchronizer))
 			{
-				Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+				Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 				// Index 0 cannot move up, so valid indexes are 1 to Count-1.
 				if (index < 1 || index >= InnerList.Count)
 				{
@@ -250,7 +250,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 		{
 			using (Lock syncLock = new Lock(Synchronizer))
 			{
-				Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
+				Constraints.CheckNotIsReadOnly(IsReadOnly || m_isReadOnly || Owner.IsReadOnly);
 				// The last item cannot move down, so valid indexes are 0 to Count-2.
 				if (index < 0 || index >= InnerList.Count - 1)
 				{
