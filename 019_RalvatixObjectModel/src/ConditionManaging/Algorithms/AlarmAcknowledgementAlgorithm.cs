@@ -55,12 +55,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
             // Data saved before this flag existed defaults to server acknowledgement, matching the
             // constructor.
             m_isServerAcknowledgement = SerializationUtilities.IsValueExists(info, "IsServerAcknowledgement") ? info.GetBoolean("IsServerAcknowledgement") : true;
+            m_needAckUnactiveAlarms = SerializationUtilities.IsValueExists(info, "NeedAckUnactiveAlarms") ? info.GetBoolean("NeedAckUnactiveAlarms") : false;
 
         }
 
         /// <summary>
-        /// NeedAckUnactiveAlarms is not written here, so this serialization path always restores it
-        /// as false.
+        /// NeedAckUnactiveAlarms is written here. Data saved without it restores the flag as false.
         /// </summary>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
@@ -68,6 +68,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
             info.AddValue("AreaID", this.m_areaID);
             info.AddValue("NeedComment", this.m_needComment);
             info.AddValue("IsServerAcknowledgement", m_isServerAcknowledgement);
+            info.AddValue("NeedAckUnactiveAlarms", m_needAckUnactiveAlarms);
         }
 
         public override void Serialize(ICustomSerializer serializer)
@@ -442,9 +443,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
             if (acknowledgementService == null)
                 throw new ArgumentException(string.Format(Resources.Strings.ServiceNotFound, "IAlarmAcknowledgementService"));
 
-            // The acknowledgement runs on a background thread. The worker has no completion
-            // handler, so exceptions thrown inside DoWork are not reported to the catch blocks in
-            // AckConditions.
+            // The acknowledgement runs on a background thread. Exceptions thrown inside DoWork do
+            // not reach the catch blocks in AckConditions; the completion handler reports them.
             BackgroundWorker bgWorker = new BackgroundWorker();
             bgWorker.WorkerReportsProgress = false;
             bgWorker.DoWork += (_sender, _e) =>
@@ -455,6 +455,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
                 else
                     acknowledgementService.AckConditions(ownedPresentation, this.AcknowledgementArea, userName, comment);
             };
+            bgWorker.RunWorkerCompleted += OnAckWorkerCompleted;
             bgWorker.RunWorkerAsync();
         }
 
@@ -476,7 +477,26 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
                 else
                     acknowledgementService.LocalAckConditions(ownedPresentation, this.AcknowledgementArea, userName, comment);
             };
+            bgWorker.RunWorkerCompleted += OnAckWorkerCompleted;
             bgWorker.RunWorkerAsync();
+        }
+
+        private static void OnAckWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+                return;
+            ProjectSecurityException securityException = e.Error as ProjectSecurityException;
+            if (securityException != null)
+            {
+                using (var dlg = new SimpleMessageDialog(securityException))
+                {
+                    dlg.ShowDialog();
+                }
+            }
+            else
+            {
+                ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, e.Error);
+            }
         }
 
         #endregion
