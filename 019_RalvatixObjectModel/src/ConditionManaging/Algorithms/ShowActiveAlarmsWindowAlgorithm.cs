@@ -165,10 +165,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Algorithms
                 throw new NotImplementedException(StringUtilities.Format(Resources.Strings.InvalidVersion, version));
             }
 
-            // Version 1 data has no flag, so the current field value is kept.
+            // Version 1 data has no flag, so it is set to false.
             if (version >=2)
             {
                 m_usePrimitivePos = deserializer.ReadBoolean();
+            }
+            else
+            {
+                m_usePrimitivePos = false;
             }
         }
 
