@@ -162,17 +162,18 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             }
 
             IAlarmCondition[] newConditions;
+            ChangeMask mask;
             lock (conditionsMap)
             {
                 // Overwrites by key, so repeated notifications for the same node, tag and
                 // condition replace one entry and never add a duplicate.
                 conditionsMap[conditionInfo] = newCondition;
-                // The snapshot is taken under the lock, so state is computed and subscribers are
+                // The snapshot is taken and state is computed under the lock; subscribers are
                 // called outside it.
                 newConditions = conditionsMap.Values.ToArray();
+                mask = UpdateState(newConditions);
             }
 
-            var mask = UpdateState(newConditions);
             SendNotifications(mask);
         }
 
@@ -239,11 +240,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging
                 {
                     LastInactive = DateTime.UtcNow;
                 }
+                int oldSeverity = ActiveSubCondSeverity;
                 ActiveSubCondition = activeSub;
                 mask |= ChangeMask.SubCondition;
-                // ActiveSubCondition is already assigned here, so both sides are the same severity
-                // and this test cannot set the Severity bit.
-                if (activeSub != null && ActiveSubCondSeverity != activeSub.Severity)
+                // The previous severity is read before ActiveSubCondition is assigned, so a
+                // changed severity sets the Severity bit.
+                if (activeSub != null && oldSeverity != activeSub.Severity)
                 {
                     mask |= ChangeMask.Severity;
                 }
@@ -272,9 +274,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             if (m_calculatedEnabled != all)
             {
                 m_calculatedEnabled = all;
-                // This setter writes m_enabled, so the calculated state also overwrites the
-                // user-set flag.
-                Enabled = all;
+                // Only the calculated flag changes here; the user-set flag is left as it is.
                 mask |= ChangeMask.Enabled;
             }
 
@@ -435,7 +435,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             // from another thread inside its callback waits until notification ends.
             lock (subscribers)
             {
-                foreach (IConditionChangedCallback subscriber in subscribers)
+                foreach (IConditionChangedCallback subscriber in subscribers.ToArray())
                 {
                     // The sender is null and the tag empty; receivers identify the summary by its
                     // Name alone.
