@@ -58,8 +58,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging
         readonly CheckConditionAccess m_checkAccess;
 
         /// <summary>
-        /// Keyed by tag and condition concatenated, so distinct pairs such as "ab"+"c" and "a"+"bc"
-        /// share one entry. Cleared whenever the login user changes.
+        /// Keyed by the tag length, the tag and the condition, so distinct pairs such as "ab"+"c" and
+        /// "a"+"bc" get separate entries. Cleared whenever the login user changes.
         /// </summary>
         readonly Dictionary<string, AlarmInfo> m_accessConditionsCach = new Dictionary<string, AlarmInfo>();
         readonly Dictionary<StringPair, List<IConditionChangedCallback>> m_tagConditionToCallback = new Dictionary<StringPair, List<IConditionChangedCallback>>();
@@ -158,7 +158,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
         public void OnConditionStateChanged(ITaggedObjectConditionsAccess sender, string tag, string condition, ChangeMask changeMask)
         {
             // The access result is computed once per key and then reused until the user changes.
-            var key = tag + condition;
+            var key = (tag == null ? 0 : tag.Length) + ":" + tag + condition;
 
             AlarmInfo alarmInfo;
 
