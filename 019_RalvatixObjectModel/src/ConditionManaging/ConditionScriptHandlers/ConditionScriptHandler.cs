@@ -517,10 +517,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
 
                     string name = ArrayUtilities.CreateUniqueName(list, newItem.Name);
 
-                    IList<string> list2 = new List<string>(dictionary.Keys);
+                    IList<string> list2 = new List<string>(dictionary.Values);
 
-                    // The alias is also made unique against argument names, not against existing
-                    // aliases.
+                    // The alias is made unique against the existing argument aliases.
                     string nameAlias = ArrayUtilities.CreateUniqueName(list2, newItem.UserName);
 
                     arguments.Add(new Argument(name, nameAlias, newItem.ValueType, false));
