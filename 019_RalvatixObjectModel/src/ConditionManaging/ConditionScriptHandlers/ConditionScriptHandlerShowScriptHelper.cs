@@ -40,8 +40,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
                                 break;
                             }
                         }
-                        // If no handler matched, handler is still null when it is passed here and
-                        // to the editor view.
+                        // If no handler matched, there is no script to show.
+                        if (handler == null)
+                            return;
                         IWnd pane = Shell.Instance.GetWnd(handler);
                         if (pane != null)
                         {
