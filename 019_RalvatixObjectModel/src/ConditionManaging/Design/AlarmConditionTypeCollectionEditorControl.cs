@@ -390,6 +390,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 				{
 					NewAlarmConditionTypeWizard wizard = (NewAlarmConditionTypeWizard)addDialog.SelectedWizard;
 					int quantityOfElements = addDialog.GetQuantityOfElements();
+					int countBefore = Collection.Count;
 					Template nameTemplate = addDialog.GetNameTemplate();
 
 					if(wizard != null)	// Пользователь нажал ok для типизированного класса
@@ -407,11 +408,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 							}
 						}
 
-                        // The new condition is taken to be the last item, the one the wizard
-                        // appended, and is hooked for property notifications.
-                        if (Collection.Count > 0)
+                        // The new conditions are taken to be the items the wizard appended after
+                        // the previous last item, and each is hooked for property notifications.
+                        for (int i = countBefore; i < Collection.Count; i++)
                         {
-                            var ata = Collection[Collection.Count - 1];
+                            var ata = Collection[i];
                             ata.PropertyChanging += OnAlarmConditionTypePropertyChanging;
                             ata.PropertyChanged += OnAlarmConditionTypePropertyChanged;
                         }
@@ -548,6 +549,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 				
 				m_colName.ReadOnly = !isEditable;
 				m_colComment.ReadOnly = !isEditable;
+				m_colNormalMessage.ReadOnly = !isEditable;
+				NormalCategory.ReadOnly = !isEditable;
+				m_colAckedMessage.ReadOnly = !isEditable;
+				AckedCategory.ReadOnly = !isEditable;
+				m_colSourceAttribute.ReadOnly = !isEditable;
 				m_colAckRequired.ReadOnly = !isEditable;
 				m_colEnabled.ReadOnly = !isEditable;
 			}
