@@ -434,7 +434,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
                 {
                     m_upButton.Enabled = false;
                 }
-                else if (m_dataGridView.SelectedRows[0].Index == m_dataGridView.RowCount - 1)
+                if (m_dataGridView.SelectedRows[0].Index == collection.Count - 1)
                 {
                     m_downButton.Enabled = false;
                 }
