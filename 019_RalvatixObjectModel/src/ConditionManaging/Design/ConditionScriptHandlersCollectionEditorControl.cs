@@ -149,7 +149,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			List<ComplexObject> clones = new List<ComplexObject>();
 			foreach(DataGridViewRow selectedRow in m_dataGridView.SelectedRows)
 			{
-				clones.Add( new ComplexObject(new ArrayList(){ Collection[selectedRow.Index]}) );
+				if( Collection != null && selectedRow.Index < Collection.Count )
+					clones.Add( new ComplexObject(new ArrayList(){ Collection[selectedRow.Index]}) );
 			}
 			return clones.ToArray();
 		}
@@ -222,6 +223,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Design
 			// active only when its name matches the active handler name.
 			for( int i = 0; i < e.RowCount; i++ )
 			{
+				if( Collection == null || e.RowIndex + i >= Collection.Count )
+					continue;
 				m_dataGridView.Rows[ e.RowIndex + i ].Cells[ActiveColumn].Value = m_conditionType.ActiveScriptHandler == Collection[ e.RowIndex + i ].Name;
 				m_dataGridView.Rows[ e.RowIndex + i ].Cells[EditColumn].Value = Strings.Edit;
 			}
