@@ -209,7 +209,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
           ClientAlarmCondition oldAlarmCondition = (ClientAlarmCondition)m_conditions[index];
 
           // Хранение LastActiveSubCondition
-          if (alarmCondition.LastActiveSubCondition == null && oldAlarmCondition.LastActiveSubCondition != null)
+          if (alarmCondition.LastActiveSubCondition == null && oldAlarmCondition != null
+            && oldAlarmCondition.LastActiveSubCondition != null)
           {
             // A new value without LastActiveSubCondition inherits the previous one, so the last
             // active sub-condition is not lost on replacement.
