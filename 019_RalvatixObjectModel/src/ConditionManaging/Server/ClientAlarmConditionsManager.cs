@@ -22,8 +22,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 		private IDirectConditionsAccessTreeNode m_directAccessNode;
 
 		/// <summary>
-		/// Local overrides are keyed by tag and condition joined with no separator: tag "T1" and
-		/// condition "Hi" give "T1Hi".
+		/// Local overrides are keyed by tag length, tag and condition: tag "T1" and
+		/// condition "Hi" give "2:T1Hi".
 		/// </summary>
 		private readonly Dictionary<string, IAlarmCondition> m_localConditions;
 
@@ -74,7 +74,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 		public IAlarmCondition GetCondition(string tag, string condition)
 		{
 			IAlarmCondition ac;
-			string name = tag + condition;
+			string name = GetLocalKey(tag, condition);
 			// A locally stored condition takes precedence over the server copy.
 			lock (m_localConditions)
 			{
@@ -124,7 +124,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 
 			IAlarmCondition oldAc;
 			bool existOldAc;
-			string name = tag + alarmCondition.Name;
+			string name = GetLocalKey(tag, alarmCondition.Name);
 			lock (m_localConditions)
 			{
 				existOldAc = m_localConditions.TryGetValue(name, out oldAc);
@@ -203,7 +203,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 
         public void OnConditionStateChanged(ITaggedObjectConditionsAccess sender, string tag, string condition, ChangeMask changeMask)
         {
-            string name = tag + condition;
+            string name = GetLocalKey(tag, condition);
             IAlarmCondition localCondition;
             bool existLocal;
             lock (m_localConditions)
@@ -348,6 +348,12 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
 		private string GetAlarmFullName(string tag, string alarm)
 		{
 			return String.Format("{0}.{1}.{2}", (m_directAccessNode as INamed).FullName, tag, alarm);
+		}
+
+		private static string GetLocalKey(string tag, string condition)
+		{
+			string t = tag ?? string.Empty;
+			return t.Length + ":" + t + condition;
 		}
 
 		private void SendNotifications(ITaggedObjectConditionsAccess sender, string tag, string condition, ChangeMask changeMask)
