@@ -86,7 +86,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             
             // Если описание не из словаря, то сравнение осуществляется по самому описанию
             if (DictionaryId == -1)
-                return Description == other.Description;
+                return other.DictionaryId == -1 && Description == other.Description;
             
             return DictionaryId == other.DictionaryId;
         }
