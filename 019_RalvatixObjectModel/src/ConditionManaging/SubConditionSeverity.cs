@@ -10,7 +10,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 {
     /// <summary>
     /// A severity is held in one of three forms: a dictionary id (DictionaryId above -1), a direct
-    /// value in 1..1000, or a name; Equals, ToString and GetSeverity test them in that order.
+    /// value in 1..1000, or a name; Equals and ToString test the id, then the name when it is set,
+    /// then the value; GetSeverity tests the id, then the name.
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(SubConditionSeverityTypeConverter))]
@@ -137,19 +138,33 @@ namespace Ralvatix.ObjectModel.ConditionManaging
             }
 
             // Value is at least MinValue in every constructor, so for non-dictionary severities
-            // this compares Value and the Name branch is reached only if a deserialized Value is 0
-            // or less.
+            // a set Name is compared first and Value only when both Names are empty.
             if (DictionaryId != -1)
             {
                 return DictionaryId == other.DictionaryId;
             }
 
-            if (Value > 0)
+            if (Name.Length == 0)
             {
-                return Value == other.Value;
+                return other.DictionaryId == -1 && other.Name.Length == 0 && Value == other.Value;
             }
 
             return Name == other.Name;
+        }
+
+        public override int GetHashCode()
+        {
+            if (DictionaryId != -1)
+            {
+                return DictionaryId;
+            }
+
+            if (Name.Length == 0)
+            {
+                return Value;
+            }
+
+            return Name.GetHashCode();
         }
 
         public override string ToString()
@@ -159,7 +174,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
                 return string.Format(Strings.IdInSeveritiesDictionary, DictionaryId);
             }
 
-            if (Value > 0)
+            if (Name.Length == 0)
             {
                 return Value.ToString();
             }
