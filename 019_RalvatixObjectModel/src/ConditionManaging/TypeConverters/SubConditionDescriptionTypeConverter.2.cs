@@ -71,10 +71,10 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                     while (residualValue.Length > 0)
                     {
                         int startPos = residualValue.IndexOf('{');
-                        int finishPos = residualValue.IndexOf('}');
-                        // A position must be greater than 0, so a '{' at index 0 of the remaining
-                        // text ends the scan. For example "{a} x" collects no properties.
-                        if ((startPos > 0) && (finishPos > 0))
+                        int finishPos = (startPos >= 0) ? residualValue.IndexOf('}', startPos) : -1;
+                        // The '}' is searched only after the '{'. If either is missing, the scan
+                        // ends. For example "{a} x" collects ["a"].
+                        if ((startPos >= 0) && (finishPos > startPos))
                         {
                             string prop = residualValue.Substring(startPos + 1, finishPos - startPos - 1);
                             lstProps.Add(prop);
