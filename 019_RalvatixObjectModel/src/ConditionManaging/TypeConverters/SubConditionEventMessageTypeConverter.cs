@@ -91,6 +91,10 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                             return new SubConditionEventMessage(dictionaryId, optionalParams);
                         }
                     }
+                    else
+                    {
+                        return new SubConditionEventMessage(inputString, null);
+                    }
                 }
                 else
                 {
@@ -102,10 +106,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                     while (text.Length != 0)
                     {
                         int indexLeft = text.IndexOf('{');
-                        int indexRight = text.IndexOf('}');
-                        // A brace at index zero fails the greater-than-zero test and stops the
-                        // scan, so a message starting with "{" gets no parameters.
-                        if (indexLeft > 0 && indexRight > 0)
+                        int indexRight = text.IndexOf('}', indexLeft + 1);
+                        // The scan stops when no opening brace is followed by a closing brace.
+                        if (indexLeft >= 0 && indexRight > 0)
                         {
                             string param = text.Substring(indexLeft + 1, indexRight - indexLeft - 1);
                             optionalParams.Add(param);
