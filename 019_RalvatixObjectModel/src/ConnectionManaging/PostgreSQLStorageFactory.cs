@@ -60,7 +60,7 @@ namespace Ralvatix.ObjectModel.ConnectionManaging
                         {
                             res2 = PostgreSQLStorageUtilities.CreateTrendStorage(connection.ConnectionString, superUserLoginPsw, projectItemId);
                             // When CreateTrendStorage returns false without throwing, control
-                            // falls through to the empty-string return, not to a failure message.
+                            // falls through to the "not created" return below.
                             if (res1 && res2)
                             {
                                 return string.Format(Strings.PostgreSQLStorageCreateSuccess, connection.Name);
@@ -78,8 +78,8 @@ namespace Ralvatix.ObjectModel.ConnectionManaging
 
 
                 // Reached when either creation step returns false without an exception; the caller
-                // gets an empty message.
-                return string.Empty;
+                // gets the "not created" message.
+                return string.Format(Strings.PostgreSQLStorageNotCreated, connection.Name);
             }
             catch (Exception exce)
             {
