@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel
         private TagDescriptor _destinationTag;
         private readonly List<ExtendedAttributeDescriptor> _extendedSourceTagAttributeDescriptors = new List<ExtendedAttributeDescriptor>();
         /// <summary>
-        /// Value the source cell held when its editor opened; the selection handler releases this
+        /// Value the source cell's editor last showed; the selection handler releases this
         /// attribute before claiming the new one.
         /// </summary>
         private object _lastSelectedSourceTagAttributeCellValue;
@@ -117,6 +117,7 @@ namespace Ralvatix.ObjectModel
                 if (extendedAttribute != null)
                     extendedAttribute.IsUsed = true;
             }
+            _lastSelectedSourceTagAttributeCellValue = comboBox.EditingControlFormattedValue;
 
             // Other rows' lists are rebuilt so the newly claimed attribute leaves them and the
             // released one comes back.
@@ -203,7 +204,7 @@ namespace Ralvatix.ObjectModel
             // The cell being edited keeps its list, so the open dropdown is not rebuilt under the
             // user.
             DataGridViewCell currentCell = _attributesDataGridView.CurrentCell;
-            if (currentCell.RowIndex == rowIndex && currentCell.ColumnIndex == columnIndex)
+            if (currentCell != null && currentCell.RowIndex == rowIndex && currentCell.ColumnIndex == columnIndex)
                 return;
 
             DataGridViewCell destinationAttributeNameCell = GetDataGridViewCell(rowIndex, DestinationTagColumn.Index);
