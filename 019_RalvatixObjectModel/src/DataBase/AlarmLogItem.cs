@@ -18,8 +18,7 @@ namespace Ralvatix.ObjectModel.DataBase
             string activeSubCondition, string conditionTypeName)
         {
             this.AlarmParameterValue = alarmParameterValue;
-            // Unspecified kinds are taken as UTC; a Local time matches neither branch, so the
-            // property keeps its default value.
+            // Unspecified kinds are taken as UTC; a Local time is converted to UTC.
             if (lastChangingTime.Kind == DateTimeKind.Unspecified)
             {
                 this.LastChangingTime = DateTime.SpecifyKind(lastChangingTime, DateTimeKind.Utc);
@@ -28,6 +27,10 @@ namespace Ralvatix.ObjectModel.DataBase
             {
                 this.LastChangingTime = lastChangingTime;
             }
+            if (lastChangingTime.Kind == DateTimeKind.Local)
+            {
+                this.LastChangingTime = lastChangingTime.ToUniversalTime();
+            }
             if (lastAckTime.Kind == DateTimeKind.Unspecified)
             {
                 this.LastAckTime = DateTime.SpecifyKind(lastAckTime, DateTimeKind.Utc);
@@ -35,6 +38,10 @@ namespace Ralvatix.ObjectModel.DataBase
             if (lastAckTime.Kind == DateTimeKind.Utc)
             {
                 this.LastAckTime = lastAckTime;
+            }
+            if (lastAckTime.Kind == DateTimeKind.Local)
+            {
+                this.LastAckTime = lastAckTime.ToUniversalTime();
             }
             this.SourceId = sourceId;
             this.Message = message;
