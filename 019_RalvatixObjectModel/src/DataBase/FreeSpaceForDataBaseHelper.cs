@@ -27,9 +27,15 @@ namespace Ralvatix.ObjectModel.DataBase
                 return false;
             }
 
-            string driveName = inputPath.Length < 2 ? inputPath : inputPath.Substring(0, 1);
+            string driveName = inputPath;
             try
             {
+                driveName = Path.GetPathRoot(Path.GetFullPath(inputPath));
+                if (driveName.StartsWith(@"\\", StringComparison.Ordinal))
+                {
+                    return true;
+                }
+
                 var drive = new DriveInfo(driveName);
                 long availableFreeSpace = drive.AvailableFreeSpace;
                 if (availableFreeSpace <= FreeSpaceLimit * 1024 * 1024)
