@@ -1188,7 +1188,7 @@ namespace Ralvatix.ObjectModel.DataBase
             }
 
             // This branch needs the project item to be a LocalProjectItem.
-            ProjectManaging.LocalProjectItem localProject = (ProjectManaging.LocalProjectItem)objectTreeNode.ProjectItem;
+            ProjectManaging.LocalProjectItem localProject = objectTreeNode.ProjectItem as ProjectManaging.LocalProjectItem;
 
             if (localProject != null)
             {
