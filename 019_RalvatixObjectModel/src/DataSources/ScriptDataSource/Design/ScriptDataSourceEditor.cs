@@ -145,10 +145,10 @@ namespace Ralvatix.ObjectModel.DataSources.ScriptDataSource.Design
 
         private void UpdateButtonsState()
         {
-            // With zero or one row both move buttons stay disabled; these also override the
-            // read-only state set earlier.
-            m_tbMoveDown.Enabled = m_bindingSource.Count > 1 && m_bindingSource.Position != m_bindingSource.Count - 1;
-            m_tbMoveUp.Enabled = m_bindingSource.Count > 1 && m_bindingSource.Position != 0;
+            // With zero or one row both move buttons stay disabled; in read-only state they stay
+            // disabled as well.
+            m_tbMoveDown.Enabled = !m_dgvColumns.ReadOnly && m_bindingSource.Count > 1 && m_bindingSource.Position != m_bindingSource.Count - 1;
+            m_tbMoveUp.Enabled = !m_dgvColumns.ReadOnly && m_bindingSource.Count > 1 && m_bindingSource.Position != 0;
         }
 
         /// <summary>
