@@ -141,6 +141,10 @@ namespace Ralvatix.ObjectModel.DataSources
                 // same type CreateLocator uses.
                 this.canForward = TagDescriptorLocator.IsPathTypeSupported(descriptor, service, TagDescriptorLocator.GetPreferredPathType(descriptor, service));
             }
+            else
+            {
+                this.canForward = false;
+            }
             if (originalState != this.canForward)
             {
                 this.OnSetDirtyEvent();
