@@ -180,8 +180,7 @@ namespace Ralvatix.ObjectModel.DataSources
         void Initialize()
         {
             Context = DataSourceDescriptor.GetOnwnerNode();
-            if (DataSourceDescriptor.TagGroup != null)
-                TagGroup = DataSourceDescriptor.TagGroup.ToArray();
+            TagGroup = DataSourceDescriptor.TagGroup != null ? DataSourceDescriptor.TagGroup.ToArray() : null;
         }
 
         void AddTag()
