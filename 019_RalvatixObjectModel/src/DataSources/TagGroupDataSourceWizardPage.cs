@@ -60,10 +60,10 @@ namespace Ralvatix.ObjectModel.DataSources
                 }
                 catch
                 {
-                    // A failed assignment is swallowed after rollback, so the wizard continues
-                    // without reporting the error.
+                    // A failed assignment is rolled back and the error is passed on to the wizard.
                     if (m_report.UndoPolicy.CanUndo())
                         m_report.UndoPolicy.RollbackTransactionSequence(commandID);
+                    throw;
                 }
             }
             else
