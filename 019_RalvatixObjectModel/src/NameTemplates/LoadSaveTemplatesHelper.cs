@@ -63,6 +63,7 @@ namespace Ralvatix.ObjectModel.NameTemplates
       {
         var exception = new Exception(Strings.ProjectProbablyNotSaved,  ex);        
         Log.TraceWarning(ObjectModelLog.Trace, exception);
+        MessageBox.Show(Strings.ProjectProbablyNotSaved, String.Empty, MessageBoxButtons.OK, MessageBoxIcon.Warning);
       }
       finally
       {
