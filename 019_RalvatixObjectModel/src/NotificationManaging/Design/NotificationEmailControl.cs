@@ -79,15 +79,33 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
         #region IDocumentControl Members
 
         /// <summary>
-        /// Throws on null. Handlers are attached on every call, so opening twice doubles each
-        /// TextChanged and Click subscription.
+        /// Throws on null. Handlers from an earlier call are detached before they are attached
+        /// again.
         /// </summary>
         public void Open(INotificationEmail notificationEmail)
         {
             Constraints.CheckNotNull(notificationEmail, "notification");
+            NotificationEmail.NotificationEmail previous = this.Owner as NotificationEmail.NotificationEmail;
+            if (previous != null)
+            {
+                previous.PropertyChanged -= this.OnPropertyChanged;
+                previous.IsReadOnlyChanged -= this.OnPropertyChanged;
+                previous.EmailAddressesChanged -= this.OnPropertyChanged;
+            }
             this.Owner = notificationEmail;
             if (this.Owner != null)
             {
+                this.m_emailOptionsSenderControl.FromEdit.TextChanged -= new EventHandler(this.FromTextChanged);
+                this.m_emailOptionsSenderControl.ReplyEdit.TextChanged -= new EventHandler(this.ReplyTextChanged);
+                this.m_emailOptionsSenderControl.SubjectEdit.TextChanged -= new EventHandler(this.SubjectTextChanged);
+                this.m_emailOptionsSenderControl.NameEdit.TextChanged -= new EventHandler(this.NameTextChanged);
+                this.m_emailOptionsSenderControl.BodyEdit.TextChanged -= new EventHandler(this.BodyTextChanged);
+                this.m_emailOptionsSenderControl.SampleText.TextChanged -= new EventHandler(this.SampleTextChanged);
+                this.m_emailOptionsSenderControl.SubjectButton.Click -= new EventHandler(this.OnSelectSubjectTemplateButton);
+                this.m_emailOptionsSenderControl.NameButton.Click -= new EventHandler(this.OnSelectAttachmentTemplateButton);
+                this.m_emailOptionsSenderControl.BodyButton.Click -= new EventHandler(this.OnSelectBodyTemplateButton);
+                this.m_dataGridView.RowValidating -= this.OnRowValidating;
+                this.m_dataGridView.RowsRemoved -= this.OnRowsRemoved;
                 // Fills the editors before the TextChanged handlers are attached, so this first
                 // fill does not write the same values back to the owner.
                 this.OnPropertyChanged(this, EventArgs.Empty);
@@ -247,7 +265,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
         /// <summary>
         /// Collects the non-empty grid addresses and assigns them only when they differ from the
         /// owner's list. This avoids a change notification on every row validation.
-        /// Owner.EmailAddresses must be non-null here, or EqualLists throws.
+        /// A null Owner.EmailAddresses always counts as different.
         /// </summary>
         private void RefreshData()
         {
@@ -265,7 +283,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
                     resultAddresses.Add(str);
                 }
             }
-            if (!EqualLists(resultAddresses, Owner.EmailAddresses))
+            if ((Owner.EmailAddresses == null) || !EqualLists(resultAddresses, Owner.EmailAddresses))
             {
                 NotificationEmail.NotificationEmail notification = 
                     Owner as NotificationEmail.NotificationEmail;
@@ -426,8 +444,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
 
         /// <summary>
         /// Detaches from the owner's events so the owner does not keep this disposed control alive
-        /// or call into it. EmailAddressesChanged is not handled here because it is only attached
-        /// briefly inside RefreshData.
+        /// or call into it. EmailAddressesChanged is detached as well, since RefreshData leaves it
+        /// attached.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -439,6 +457,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
                 {
                     notification.PropertyChanged -= OnPropertyChanged;
                     notification.IsReadOnlyChanged -= OnPropertyChanged;
+                    notification.EmailAddressesChanged -= OnPropertyChanged;
                 }
                 components.Dispose();
             }
