@@ -49,8 +49,20 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Design
         /// <summary>Задание настраиваемого оповещения.</summary>
         public void Open(INotificationSound notificationSound)
         {
-            // Open replaces Owner, and each call adds the control handlers again.
+            // Open replaces Owner and moves the handlers from the previous alert to the new one.
             Constraints.CheckNotNull(notificationSound, "notification");
+
+            var previousSound = Owner as NotificationSound.NotificationSound;
+            if (previousSound != null)
+            {
+                previousSound.PropertyChanged -= OnPropertyChanged;
+                previousSound.IsReadOnlyChanged -= OnPropertyChanged;
+            }
+
+            textBoxPlayTime.TextChanged -= PlayTimeTextChanged;
+            checkBoxUseDictionary.CheckedChanged -= UseDictionaryCheckedChanged;
+            m_fileSelectControl.FileNameTextBox.TextChanged -= FileNameTextChanged;
+            m_fileSelectControl.FileSelect.Click -= SelectFile;
 
             Owner = notificationSound;
 
