@@ -120,9 +120,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 		{
 			Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
 
-			// Out-of-range indexes are ignored silently instead of throwing. Only index == Count
-			// passes this check and is still out of range.
-			if (index < 0 || index > Count)
+			// Out-of-range indexes are ignored silently instead of throwing.
+			if (index < 0 || index >= Count)
 				return;
 
 			INotification item = InnerList[index];
