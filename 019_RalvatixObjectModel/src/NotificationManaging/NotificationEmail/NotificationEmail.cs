@@ -287,6 +287,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationEmail
 			if( clparVer == 1 )
 			{
 				m_emailSettings = new List<string>();
+				m_addMessageToEventLog = true;
 			}
 		}
 
