@@ -35,6 +35,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 
 		private CollectionChangeEventHandler m_notificationsChangedEventHandlerStorage;
 
+		private bool m_assigningLibraryPart;
+
 		#endregion
 
 		#region Construction
@@ -62,7 +64,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 			// instance.
 			if (SerializationUtilities.IsValueExists("NotificationListTyped", info))
 			{
-				IList<Notification> alarmListTyped = SerializationUtilities.GetValue<IList<Notification>>(info, "NotificationListTyped");
+				IList<INotification> alarmListTyped = SerializationUtilities.GetValue<IList<INotification>>(info, "NotificationListTyped");
 				Notifications = new NotificationCollection(this, alarmListTyped.OfType<INotification>().ToList());
 			}
 		}
@@ -205,6 +207,21 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 		/// <param name="libraryPart">The library part.</param>
 		internal void AssignLibraryPart(NotificationManager libraryPart)
 		{
+			// The read-only check of OnNotificationsChanging is suspended while library items are
+			// removed and added here.
+			m_assigningLibraryPart = true;
+			try
+			{
+				AssignLibraryItems(libraryPart);
+			}
+			finally
+			{
+				m_assigningLibraryPart = false;
+			}
+		}
+
+		private void AssignLibraryItems(NotificationManager libraryPart)
+		{
 			bool itemRemoved;
 			do
 			{
@@ -219,8 +236,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 						continue;
 
 					// The child is unregistered here and the removal is made through the public
-					// collection. Note that OnNotificationsChanging throws for library items,
-					// which this loop removes.
+					// collection.
 					Owner.UnregisterChild(notificationInternal, false, true);
 					Notifications.RemoveAt(i);
 					itemRemoved = true;
@@ -251,7 +267,6 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 					// that library.
 					Notification newNotificationInternal = libItem.CloneWithContext(CloneContext.AssignLibraryPart);
 					Notifications.Add(newNotificationInternal);
-					Owner.RegisterChild(newNotificationInternal);
 				}
 			}
 		}
@@ -270,7 +285,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 		{
 			// Library notifications are read-only, and this blocks add, remove and reorder alike.
 			// Items that are not a Notification throw InvalidCastException.
-			if (((Notification)item).IsLibrary)
+			if (((Notification)item).IsLibrary && !m_assigningLibraryPart)
 				throw new InvalidOperationException(Resources.Strings.Library_read_only);
 		}
 
@@ -291,7 +306,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 					break;
 				case CollectionChangeAction.Remove:
 					// Remove unregisters the child; Refresh (reorder) changes no registration.
-					Owner.UnregisterChild(owner, true);
+					if (!m_assigningLibraryPart)
+						Owner.UnregisterChild(owner, true);
 					break;
 			}
 
