@@ -267,7 +267,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
         }
         /// <summary>
         /// Loads the sound through the file load service and writes it to a new temporary file;
-        /// returns that path, or an empty string if nothing was created.
+        /// returns that path, or throws if the file could not be made.
         /// </summary>
         private String CopyFile(IServiceProvider projectItem, String serverFileName)
         {
@@ -288,10 +288,12 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
                 Ralvatix.ObjectModel.Server.RemoteErrorPublisher.Publish(this, ex1);
                 if (tempFileName != String.Empty)
                 {
-                    // On failure after the temp file was made, it is removed, but its name is
-                    // still returned.
+                    // On failure after the temp file was made, it is removed, and the error
+                    // reaches the caller.
                     DeleteFile(tempFileName);
                 }
+
+                throw;
             }
             return tempFileName;
         }
@@ -424,8 +426,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
                 }
                 sFileNameSound = NotificationSound.GetFullFileName(sFileNameSound);
                 String clientFullFileName;
-                // Each sound file is copied once and the copy reused; a failed copy is cached too,
-                // as an empty path.
+                // Each sound file is copied once and the copy reused; a failed copy is not cached,
+                // so it is tried again.
                 lock (m_dictionaryFiles)
                 {
                     if (m_dictionaryFiles.ContainsKey(sFileNameSound))
