@@ -65,9 +65,9 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 			sound.PlayTime = playTime;
 			foreach (Argument argument in arguments)
 			{
-				// The stored Argument instances are added directly rather than cloned again, so
-				// two calls on the same info share the same argument objects.
-				sound.ArgumentEngine.Arguments.Add(argument);
+				// The stored Argument instances are cloned again, so two calls on the same info
+				// do not share argument objects.
+				sound.ArgumentEngine.Arguments.Add((Argument)argument.Clone());
 			}
 
 			return sound;
