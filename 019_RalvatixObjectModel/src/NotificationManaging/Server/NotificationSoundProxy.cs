@@ -163,9 +163,11 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Server
                 {
                     DeleteFile(clientFileName);
                 }
+
+                throw;
             }
 
-            // After a failure the returned name may point to a file already deleted, or be empty.
+            // After a failure nothing is returned; the error reaches the caller.
             return clientFileName;
         }
 
