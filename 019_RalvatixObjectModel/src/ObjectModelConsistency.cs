@@ -105,7 +105,8 @@ namespace Ralvatix.ObjectModel
             throw new ArgumentNullException("child", Strings.Name_is_null);
 
          // проверяем сначала саму проверяемую вершину дерева
-         bool result = Check(parent.GetType(), TypeProvider.GetType(child)) ||
+         bool result = Check(TypeProvider.GetType(parent), TypeProvider.GetType(child)) ||
+         Check(parent.GetType(), TypeProvider.GetType(child)) ||
          Check(parent.GetType(), child.GetType());
          // если ок, проверяем остальных детей
          if (result)
