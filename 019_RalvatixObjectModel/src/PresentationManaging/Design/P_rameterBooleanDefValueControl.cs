@@ -45,7 +45,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			}
 			else
 			{
-				BoolValueComboBox.SelectedIndex = 0;
+				BoolValueComboBox.SelectedIndex = 1;
 				ParameterDescriptor = parameterDescriptor;
 				ParameterDescriptor.DefaultValue = false;
 			}
@@ -58,11 +58,11 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			{
 				// The default is written only when it differs, but the change event below is
 				// raised on every selection change.
-				if ((string)comboBox.SelectedItem == Strings.BooleanTrue && (bool?)ParameterDescriptor.DefaultValue != true)
+				if ((string)comboBox.SelectedItem == Strings.BooleanTrue && (ParameterDescriptor.DefaultValue as bool?) != true)
 				{
 					ParameterDescriptor.DefaultValue = true;
 				}
-				else if ((string)comboBox.SelectedItem == Strings.BooleanFalse && (bool?)ParameterDescriptor.DefaultValue != false)
+				else if ((string)comboBox.SelectedItem == Strings.BooleanFalse && (ParameterDescriptor.DefaultValue as bool?) != false)
 				{
 					ParameterDescriptor.DefaultValue = false;
 				}
