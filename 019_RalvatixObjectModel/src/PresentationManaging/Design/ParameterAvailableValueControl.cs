@@ -123,7 +123,12 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         {
             // The panel holds only the current editor, and that editor's change events are routed
             // to the descriptor.
+            var oldEditor = _editor as IParameterValueEditor;
+            if (oldEditor != null)
+                oldEditor.ParameterValueChanged -= AvailableDefaulValueChangedInEditor;
             m_availableValuePanel.Controls.Clear();
+            if (_editor != null)
+                _editor.Dispose();
             _editor = CreateAvailableValueEditorControl();
             if (_editor != null)
             {
