@@ -18,7 +18,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
     {
       InitializeComponent();
       ParameterDescriptor = parameterDescriptor;
-      CultureInfo culture = CultureInfo.CurrentUICulture;
+      CultureInfo culture = CultureInfo.CurrentCulture;
       if (ParameterDescriptor != null && ParameterDescriptor.DefaultValue != null)
       {
         // A default whose runtime type is exactly object has no meaningful text, so the box stays
