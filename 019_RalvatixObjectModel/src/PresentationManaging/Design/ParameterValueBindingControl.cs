@@ -335,7 +335,11 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                                                   {ParameterValue = EditableValue, DataType = DataType});
                     InitLocatorControls(null);
                 }
+                var savedLabelField = EditableValue.LabelField;
+                var savedValueField = EditableValue.ValueField;
                 LoadDataSourceColumns(EditableValue.Binder);
+                EditableValue.LabelField = savedLabelField;
+                EditableValue.ValueField = savedValueField;
 
                 // Saved column names are selected only after the lists are rebuilt, because a
                 // selection needs the items to be present.
@@ -357,6 +361,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         /// </summary>
         private void InitLocatorControls(Locator locator)
         {
+            var oldImage = m_pbBindingState.Image;
             if (locator == null)
             {
                 m_bindingTextBox.Text = string.Empty;
@@ -369,6 +374,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                                              ? LR.GetIcon("Ok_small.ico").ToBitmap()
                                              : LR.GetIcon("exclamation_small.ico").ToBitmap();
             }
+            if (oldImage != null)
+                oldImage.Dispose();
         }
     }
 }
