@@ -73,10 +73,10 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
             if (table.Rows.Count > 0 && _dataType == typeof(DateTime))
             {
-                // commit all changes
-                table.AcceptChanges();
-
                 DataTable localTable = table.Copy();
+
+                // commit all changes
+                localTable.AcceptChanges();
 
                 var converter = System.ComponentModel.TypeDescriptor.GetConverter(_dataType);
                 foreach (DataRow row in localTable.Rows)
@@ -161,6 +161,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
         private void m_addButton_Activate(object sender, EventArgs e)
         {
+            if (_valuesTable == null) return;
+
             object typedEmptyValue;
             // The label is computed before the row is added, so it never matches itself.
             string label = GetUniqueName();
@@ -367,9 +369,9 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             // shown ones, nothing is rebuilt, and this keeps the grid's current edit and
             // selection.
             DataTable valuesTable = values as DataTable;
-            // This compares raw values. A DateTime table arrives in UTC while _valuesTable holds
-            // local times, so the two match only when the local offset is zero.
-            if (CompareValues(valuesTable))
+            // A DateTime table arrives in UTC while _valuesTable holds local times, so it is
+            // converted to local time before the values are compared.
+            if (CompareValues(_dataType == typeof(DateTime) ? ToLocalTime(valuesTable) : valuesTable))
             {
                 return;
             }
@@ -384,6 +386,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             if (valuesTable == null)
             {
                 m_parameterValuesGrid.DataSource = null;
+                _valuesTable = null;
                 // The handlers are left detached here and are attached again only by a later call
                 // with a non-null table.
                 return;
