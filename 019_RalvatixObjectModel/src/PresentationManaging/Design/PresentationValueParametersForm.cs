@@ -227,7 +227,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
 		private void m_dataGridViewCellEnter(object sender, DataGridViewCellEventArgs e)
 		{
-			var parameter = m_dictionary[GetNameCurrentTabPage()][e.RowIndex];
+			var parameter = (PresentationValueParameters)m_dataGridView.Rows[e.RowIndex].Tag;
 			var par = GetParameterFromPresentationValueParameters(parameter);
 			if (par == null)
 				return;
@@ -263,7 +263,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 		private void m_dataGridViewCellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
 			var cellValue = m_dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
-			var parameter = m_dictionary[GetNameCurrentTabPage()][e.RowIndex];
+			var parameter = (PresentationValueParameters)m_dataGridView.Rows[e.RowIndex].Tag;
 
 			if (e.ColumnIndex == ColumnType.Index)
 			{
@@ -353,7 +353,11 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                         ? ArgumentIdToName((DynamicPrimitive)argsContext, par.Binding)
 						: par.Binding;
 
-					m_dataGridView.Rows.Add(new object[] { parDesc.Name, name, parBinging });
+					// The row carries its parameter before it is added, since adding the first row
+					// already raises CellEnter.
+					var row = new DataGridViewRow { Tag = par };
+					row.CreateCells(m_dataGridView, parDesc.Name, name, parBinging);
+					m_dataGridView.Rows.Add(row);
 				}
 			}
         }
