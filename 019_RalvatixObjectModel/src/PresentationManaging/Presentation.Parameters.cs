@@ -181,7 +181,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
 			}
 			// GetBuffer returns the whole internal buffer, which can include unused bytes after
 			// the written data.
-			return Convert.ToBase64String(stream.GetBuffer());
+			return Convert.ToBase64String(stream.GetBuffer(), 0, (int)stream.Length);
 		}
 	}
 }
