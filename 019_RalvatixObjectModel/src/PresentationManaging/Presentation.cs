@@ -88,7 +88,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
       {
         // The list field is still null while this constructor runs, so GetType() here would throw;
         // the type passed must be the list's declared type instead.
-        m_dataSourcesList = (List<DataSourceDescriptor>)info.GetValue("DataSourcesList", m_dataSourcesList.GetType());
+        m_dataSourcesList = (List<DataSourceDescriptor>)info.GetValue("DataSourcesList", typeof(List<DataSourceDescriptor>));
       }
       else
       {
@@ -96,7 +96,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
       }
       if (SerializationUtilities.IsValueExists("ParametersList", info))
       {
-        m_parametersList = (List<IParameterDescriptor>)info.GetValue("ParametersList", m_parametersList.GetType());
+        m_parametersList = (List<IParameterDescriptor>)info.GetValue("ParametersList", typeof(List<IParameterDescriptor>));
       }
       else
       {
