@@ -581,11 +581,10 @@ namespace Ralvatix.ObjectModel.PresentationManaging
                 IParameterDescriptor parameterDescriptor = presentation.ParameterDescriptors[parameter.ParameterID] as IParameterDescriptor;
 
                 string value = null;
-                if (parametersEtsimated.TryGetValue(parameter.ParameterID, out value))
+                // A runtime parameter with no descriptor in the presentation is skipped.
+                if ((parameterDescriptor != null) && parametersEtsimated.TryGetValue(parameter.ParameterID, out value))
                 {
                     AttributeValue attributeValue = new AttributeValue(value);
-                    // The descriptor lookup is not null-checked, so a runtime parameter whose id
-                    // appears in the string but has no descriptor in the presentation throws here.
                     object tvalue = attributeValue.GetValue(parameterDescriptor.DataType);
                     SetValue(parameter, parameterDescriptor.DataType, tvalue);
                 }
