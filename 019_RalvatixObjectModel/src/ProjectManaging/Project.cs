@@ -356,8 +356,6 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				m_isDesignMode = value;
 				OnDesignModeChanged(value);
 		
-				OnProjectDesignModeChanged();
-
 				if (value)
 				{
 					m_isRuntime = false;
@@ -1506,10 +1504,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				        try
 				        {
 				            IPEndPoint myEndpoint = new IPEndPoint(isLocalhost ? IPAddress.Any : IPAddress.Parse(serverIp), serverPort);
-				            System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-				            socket.Bind(myEndpoint);
-				            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-				            socket.Close();
+				            using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+				            {
+				                socket.Bind(myEndpoint);
+				                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
+				                socket.Close();
+				            }
 				        }
 				        catch (Exception e)
 				        {
@@ -1607,7 +1607,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		        }
 		        else
 		        {
-		            ChannelServices.UnregisterChannel(m_monitoringChannel);
+		            if (m_monitoringChannel != null)
+		            {
+		                ChannelServices.UnregisterChannel(m_monitoringChannel);
+		                m_monitoringChannel = null;
+		            }
 		        }
 		    }
 
@@ -1630,12 +1634,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     try
                     {
                         IPEndPoint myEndpoint = new IPEndPoint(IPAddress.Parse(serverIp), port);
-                        System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(
-                            AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(
+                            AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                        {
 
-                        socket.Bind(myEndpoint);
-                        socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-                        socket.Close();
+                            socket.Bind(myEndpoint);
+                            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
+                            socket.Close();
+                        }
                         return port;
                     }
                     catch (Exception e)
@@ -1814,10 +1820,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
             try
             {
                 IPEndPoint myEndpoint = new IPEndPoint(IPAddress.Parse(serverIp), port);
-                System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                socket.Bind(myEndpoint);
-                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-                socket.Close();
+                using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    socket.Bind(myEndpoint);
+                    socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
+                    socket.Close();
+                }
                 result = true;
             }
             catch (Exception e)
@@ -1868,10 +1876,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                         bool isLocalhost = string.IsNullOrEmpty(serverIp) || serverIp == "localhost";
 
                         IPEndPoint myEndpoint = new IPEndPoint(isLocalhost ? IPAddress.Any : IPAddress.Parse(serverIp), serverPort);
-                        System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                        socket.Bind(myEndpoint);
-                        socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-                        socket.Close();
+                        using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                        {
+                            socket.Bind(myEndpoint);
+                            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
+                            socket.Close();
+                        }
                         
                         BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider
                             {
@@ -2012,6 +2022,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			m_reservationAckService.StartSlaveWorking();
             m_reservationAlarmLogService.StartSlaveWorking();
 			m_reservationDataSourcesParametersService.StartSlaveWorking();
+			ChangeServerStatus -= OnChangeServerStatus;
 			ChangeServerStatus += OnChangeServerStatus;
 			SetStatusToShell(m_serverStatus);
 		}
@@ -2059,7 +2070,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		private void CalculateStartServerStatus()
 		{
-		    TcpClientChannel testChannel = CreateChannelForReservationOnSlaveMode(5000);
+		    TcpClientChannel testChannel = CreateChannelForReservationOnSlaveMode(5);
             if (testChannel != null)
             {
                 var result = GetMasterAndOwnIpAddress(out var masterIpAddress, out var ownIpAddress);
@@ -2107,6 +2118,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                             ReservationSlaveLog.Trace.TraceData(TraceEventType.Error, 0,
                                 m_slaveModeHelper.LastError.Message);
                             m_serverStatus = ServerStatusEnum.Undefined;
+                            ChannelServices.UnregisterChannel(testChannel);
                             throw new ReservationException(m_slaveModeHelper.LastError.Message);
                         }
                         else
@@ -2122,6 +2134,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                 {
                     ReservationSlaveLog.Trace.TraceData(TraceEventType.Error, 0,
                         Strings.ConnectIPAddressException);
+                    ChannelServices.UnregisterChannel(testChannel);
                     m_serverStatus = ServerStatusEnum.Undefined;
                     throw new ReservationException(Strings.ConnectIPAddressException +
                                                           "\n" + Strings.ReservationDenied);
@@ -2274,6 +2287,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		{
 			Constraints.CheckNotNull(filePath, "filePath");
 			string tmp = m_fileName;
+			string tmpName = m_name;
 			m_fileName = filePath;
 			m_name = Path.GetFileNameWithoutExtension(m_fileName);
 			m_isDirty = true;
@@ -2293,6 +2307,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			catch (IOException ex)
 			{
 				m_fileName = tmp;
+				m_name = tmpName;
 				throw new InvalidOperationException(string.Format(Strings.Cannot_copy_file, filePath), ex);
 			}
 
@@ -2841,8 +2856,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				bool canTryConnect = false;
 				foreach (var ckl in m_clientsId2Users)
 				{
-					if (ckl.Key == clientId
-						&& ckl.Value.Name == name)
+					if (ckl.Key == clientId)
 						canTryConnect = true;
 				}
 
@@ -2902,13 +2916,15 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 				bool loginSuccess;
 				try
 				{
-					var ldapConnection = new System.DirectoryServices.Protocols.LdapConnection(
-					      new System.DirectoryServices.Protocols.LdapDirectoryIdentifier((string) null, false, false));
-					var credential = new NetworkCredential(user.DomainUser, password, user.DomainName);
-					ldapConnection.Credential = credential;
-					ldapConnection.AuthType = System.DirectoryServices.Protocols.AuthType.Negotiate;
-					ldapConnection.Bind(credential);
-					loginSuccess = true;
+					using (var ldapConnection = new System.DirectoryServices.Protocols.LdapConnection(
+					      new System.DirectoryServices.Protocols.LdapDirectoryIdentifier((string) null, false, false)))
+					{
+						var credential = new NetworkCredential(user.DomainUser, password, user.DomainName);
+						ldapConnection.Credential = credential;
+						ldapConnection.AuthType = System.DirectoryServices.Protocols.AuthType.Negotiate;
+						ldapConnection.Bind(credential);
+						loginSuccess = true;
+					}
 				}
 				catch (System.DirectoryServices.Protocols.LdapException)
 				{
@@ -3040,7 +3056,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					m_clientsId2Users.Remove(clientId);
 				}
 				SendMessage(string.Format(Strings.LogoffUser, name));
-				OnUserChanged(m_lastUser, UserAction.Logoff);
+				OnUserChanged(user, UserAction.Logoff);
 			}
 
 			public bool CheckPremission(SecurityObjectCollection securityObjects, string actionName, object owner)
@@ -3186,6 +3202,15 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			private void AddRoles(ProjectUser user, Guid clientId)
 			{
 				AddRolesIds(user.RolesId, clientId);
+
+				foreach (var groupId in user.RolesGroupsId)
+				{
+					var rolesGroup = m_owner.SecuritySettings.GetRolesGroup(groupId);
+					if (rolesGroup != null)
+					{
+						AddRolesIds(rolesGroup.RolesId, clientId);
+					}
+				}
 				
 			}
 
@@ -3336,6 +3361,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 						}
 						if (unallowedRoles.Count > 0 &&
                             unallowedRoles.Any(activeRoles.Contains))
+						{
+							return Premission.Unallowed;
+						}
+						if (allowedRoles.Count > 0)
 						{
 							return Premission.Unallowed;
 						}
