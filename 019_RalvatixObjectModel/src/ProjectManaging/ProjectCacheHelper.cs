@@ -62,11 +62,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     if (cache.TryGetValue(key, out valueAsString))
                     {
                         if(match.Groups[2].Value.Length>0)
-                            sb = sb.Replace(match.Groups[2].Value, valueAsString.ToString());
+                        {
+                            sb = sb.Remove(match.Groups[2].Index+offset, match.Groups[2].Length).Insert(match.Groups[2].Index+offset, valueAsString.ToString());
+                            offset += valueAsString.ToString().Length - match.Groups[2].Length;
+                        }
                         else
                         {
                             // Empty values are filled by inserting at the match position; offset
-                            // adds the length of earlier inserts so later positions still point at
+                            // tracks the length change of earlier edits so later positions still point at
                             // the right place.
                             sb = sb.Insert(match.Groups[2].Index+offset, valueAsString.ToString());
                             offset += valueAsString.ToString().Length;
