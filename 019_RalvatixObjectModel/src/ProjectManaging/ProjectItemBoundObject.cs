@@ -257,14 +257,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                 }
 
                 // Breadth-first order: direct children come before grandchildren. The whole tree
-                // is walked under this object's lock only; each child's own lock is never taken.
+                // is walked under this object's lock; each child's list is copied under its own lock.
                 while ( childNodesQueue.Count > 0 )
                 {
                     ProjectItemBoundObject curChild = childNodesQueue.Dequeue( );
 
                     if ( curChild.m_childItems != null )
                     {
-                        foreach ( NodeType childItem in curChild.m_childItems.OfType< NodeType >( ) )
+                        foreach ( NodeType childItem in curChild.ChildItemsAsArray( ).OfType< NodeType >( ) )
                         {
                             childNodesQueue.Enqueue( childItem );
                         }
