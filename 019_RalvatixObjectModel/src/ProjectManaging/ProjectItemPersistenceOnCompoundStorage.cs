@@ -209,7 +209,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			try
 			{
 				List<string> names = GetStorageNames();
-				string ownerFileName = Owner.FileName;
+				string ownerFileName = PathMacroses.ProcessPathMacroses(Owner.FileName);
+				if (Project.Instance != null)
+					ownerFileName = PathUtilities.GetFullFileName(ownerFileName, Path.GetDirectoryName(Project.Instance.FileName));
 
 				if (File.Exists(ownerFileName))
 				{
@@ -448,8 +450,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					if (!projectItemStorage.IsExist(VersionStreamName))
 						return null;
 
-					Stream stream = projectItemStorage.OpenStream(VersionStreamName,
-						GetOpenMode(PersistenceProcessType.Loading), GetAccessMode(PersistenceProcessType.Loading));
+					using (Stream stream = projectItemStorage.OpenStream(VersionStreamName,
+						GetOpenMode(PersistenceProcessType.Loading), GetAccessMode(PersistenceProcessType.Loading)))
+					{
 
 					if (stream != null)
 					{
@@ -459,6 +462,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 						ifrmtr.Binder = Binder.Instance;
 						
 						version = (string)ifrmtr.Deserialize(stream);
+					}
 					}
 				}
 			}
