@@ -150,10 +150,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			{
 				Cache cache = Cache.Instance;
                 // The structure proxy is shared through the process-wide cache for one minute
-                // under a fixed key, so all remote items use the same server's proxy within that
-                // window.
-                var result = cache.Get("RemoteProjectStructure") as ProjectStructure
-                    ?? cache.AddItem("RemoteProjectStructure", m_server.GetService(typeof(ProjectStructure)), TimeSpan.FromMinutes(1)) as ProjectStructure;
+                // under a key per server object, so remote items on the same server share it.
+                string cacheKey = "RemoteProjectStructure" + RuntimeHelpers.GetHashCode(m_server).ToString(CultureInfo.InvariantCulture);
+                var result = cache.Get(cacheKey) as ProjectStructure
+                    ?? cache.AddItem(cacheKey, m_server.GetService(typeof(ProjectStructure)), TimeSpan.FromMinutes(1)) as ProjectStructure;
 				// A null here means the server did not provide the service; the cache lookup falls
 				// through to a fresh GetService each time.
 				if (result == null)
@@ -320,7 +320,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
         public virtual object GetService(Type serviceType)
 		{
             if (serviceType == typeof(IReadOnlyState))
-                return m_services;
+                return this;
             else
                 if (serviceType == typeof(IFileLoadService) || serviceType == typeof(IFileService))
                     return m_services;
@@ -417,15 +417,18 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
             m_root.DesignModeChanging(state);
 
-            // The Changed event is raised from the Changing hook, before the new state has been
+            // The Changing event is raised from the Changing hook, before the new state has been
             // stored.
-            var stateChanged = ProjectItemStateChanged;
-            if (stateChanged != null) stateChanged(this, new ProjectItemStateChangedEventArgs(state));
+            var stateChanging = ProjectItemStateChanging;
+            if (stateChanging != null) stateChanging(this, new ProjectItemStateChangedEventArgs(state));
         }
 
         protected virtual void OnProjectItemStateChanged()
         {
             m_root.DesignModeChanged();
+
+            var stateChanged = ProjectItemStateChanged;
+            if (stateChanged != null) stateChanged(this, new ProjectItemStateChangedEventArgs(m_projectItemState));
 
             if (m_projectItemState == ProjectItemState.Starting)
                 m_attributeExchangeTimer.Start();
@@ -1481,9 +1484,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     children.AddRange(TagDescriptors);
                     children.AddRange(ScriptDescriptors);
                     children.AddRange(Presentations);
-                    // Notifications are null until SetNotifications runs, so a visitor walking
-                    // into children before that gets a null collection.
-                    children.AddRange(Notifications);
+                    // Notifications are null until SetNotifications runs, so they are skipped
+                    // before that.
+                    var notifications = Notifications;
+                    if (notifications != null)
+                        children.AddRange(notifications);
                 }
                 else
                     children.Add(Owner);
