@@ -24,10 +24,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 		/// <summary>
 		/// Users for whom the permission caches were last filled; a different set clears both
-		/// caches before the next lookup. Also used as a lock object, and since it is reassigned
-		/// under its own lock, two threads can end up locking different arrays.
+		/// caches before the next lookup. Read and replaced under UsersLocker.
 		/// </summary>
 		private static string[] _users = new string[0];
+
+		private static readonly object UsersLocker = new object();
 
 		private static readonly Cache PermissionsCache = new Cache();
 
@@ -265,7 +266,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
         private bool CheckNodePermission(string[] userNames, string actionName, SecurityObjectCollection securityObjects, ObjectTreeNode node)
         {
-            lock (_users)
+            lock (UsersLocker)
             {
                 // Cache entries hold only for the user set they were computed with. Reset before
                 // any read so a stale allow or deny is never returned.
@@ -276,12 +277,15 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     {
                         PermissionsCache.Reset();
                     }
+                    lock (PermissionMap)
+                    {
+                        PermissionMap.Clear();
+                    }
                 }
             }
-            // The cache key is the action name joined to the collection's hash code, so the node
-            // itself is not part of the key. Two nodes that share one SecurityObjectCollection and
-            // action return the same cached answer.
-            string hash = actionName + securityObjects.GetHashCode();
+            // The cache key is the action name joined to the collection's hash code and the node's
+            // identity, so two nodes that share one collection and action get their own answers.
+            string hash = actionName + securityObjects.GetHashCode() + "|N|" + node.ProjectItem.Id + "|" + node.Tree.TypeId + "|" + node.Id;
             lock (PermissionsCache)
             {
                 bool? value = (bool?)PermissionsCache.Get(hash);
@@ -298,7 +302,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
         private bool CheckNodePermission(Guid clientId, string[] userNames, string actionName, SecurityObjectCollection securityObjects, ObjectTreeNode node)
         {
-            lock (_users)
+            lock (UsersLocker)
             {
                 if (!Compare(_users, userNames))
                 {
@@ -306,6 +310,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     lock (PermissionsCache)
                     {
                         PermissionsCache.Reset();
+                    }
+                    lock (PermissionMap)
+                    {
+                        PermissionMap.Clear();
                     }
                 }
             }
@@ -327,7 +335,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
         private bool CheckPresentationPermission(string[] userNames, string actionName, SecurityObjectCollection securityObjects,
                                                  PresentationProxy proxy)
         {
-            lock (_users)
+            lock (UsersLocker)
             {
                 if (!Compare(_users, userNames))
                 {
@@ -336,6 +344,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     {
                         PermissionsCache.Reset();
                     }
+                    lock (PermissionMap)
+                    {
+                        PermissionMap.Clear();
+                    }
                 }
             }
             // Assumes the presentation's owner's owner is an ObjectTreeNode; any other owner makes
@@ -343,7 +355,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
             var node = (ObjectTreeNode)proxy.Owner.Owner;
             Guid treeId = node.Tree.TypeId;
             Guid nodeId = node.Id;
-            string hash = actionName + securityObjects.GetHashCode();
+            string hash = actionName + securityObjects.GetHashCode() + "|P|" + proxy.ProjectItem.Id + "|" + treeId + "|" + nodeId + "|" + proxy.Info.Name;
             lock (PermissionsCache)
             {
                 bool? value = (bool?)PermissionsCache.Get(hash);
@@ -360,7 +372,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
         private bool CheckPresentationPermission(Guid clientId, string[] userNames, string actionName, SecurityObjectCollection securityObjects,
                                                  PresentationProxy proxy)
         {
-            lock (_users)
+            lock (UsersLocker)
             {
                 if (!Compare(_users, userNames))
                 {
@@ -368,6 +380,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     lock (PermissionsCache)
                     {
                         PermissionsCache.Reset();
+                    }
+                    lock (PermissionMap)
+                    {
+                        PermissionMap.Clear();
                     }
                 }
             }
@@ -390,7 +406,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
         private bool CheckAlarmPremission(string[] userNames, string actionName, AlarmProxy alarmProxy)
         {
-            lock (_users)
+            lock (UsersLocker)
             {
                 if (!Compare(_users, userNames))
                 {
@@ -398,6 +414,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     lock (PermissionMap)
                     {
                         PermissionMap.Clear();
+                    }
+                    lock (PermissionsCache)
+                    {
+                        PermissionsCache.Reset();
                     }
                 }
             }
@@ -435,7 +455,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                 return false;
             }
 
-            lock (_users)
+            lock (UsersLocker)
             {
                 if (!Compare(_users, userNames))
                 {
@@ -443,6 +463,10 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     lock (PermissionMap)
                     {
                         PermissionMap.Clear();
+                    }
+                    lock (PermissionsCache)
+                    {
+                        PermissionsCache.Reset();
                     }
                 }
             }
