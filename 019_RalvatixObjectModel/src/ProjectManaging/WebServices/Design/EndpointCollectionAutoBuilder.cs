@@ -98,8 +98,8 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
             if (passportMex.Scheme.StartsWith("http", StringComparison.InvariantCultureIgnoreCase))
             {
                 // Quotas are set to the maximum so large metadata documents are not rejected, and
-                // security is off so plain metadata endpoints can be read. The timeout is three
-                // minutes.
+                // security is off for http so plain metadata endpoints can be read, while https
+                // uses transport security only. The timeout is three minutes.
                 mexClient = new MetadataExchangeClient(
                     new WSHttpBinding
                     {
@@ -115,7 +115,9 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
                         },
                         Security =
                         {
-                            Mode = SecurityMode.None,
+                            Mode = String.Equals(passportMex.Scheme, Uri.UriSchemeHttps, StringComparison.OrdinalIgnoreCase)
+                                ? SecurityMode.Transport
+                                : SecurityMode.None,
                             Transport =
                             {
                                     ClientCredentialType = HttpClientCredentialType.None,
