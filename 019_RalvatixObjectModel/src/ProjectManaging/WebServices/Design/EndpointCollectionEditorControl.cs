@@ -499,6 +499,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
     /// <param name="disposing">истинно, если управляемый ресурс должен быть удален; иначе ложно.</param>
     protected override void Dispose(Boolean disposing)
     {
+      if (disposing && m_OwnerWebService != null)
+      {
+        m_OwnerWebService.IsReadOnlyChanged -= OnIsReadOnlyChanged;
+        m_OwnerWebService.EndpointsCollectionChanged -= OnEndpointsChanged;
+        m_OwnerWebService = null;
+      }
       if (disposing && (components != null))
       {
         components.Dispose();
