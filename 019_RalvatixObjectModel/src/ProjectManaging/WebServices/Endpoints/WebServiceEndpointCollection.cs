@@ -415,12 +415,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints
                        (WebServiceEndpoint oldItem, WebServiceEndpoint newItem) =>
                        {
                            // Notifications carry the old item rather than the new one. The
-                           // replaced endpoint keeps its PropertyChanged subscription and the new
-                           // one is not subscribed here.
+                           // replaced endpoint loses its PropertyChanged subscription and the new
+                           // one is subscribed here.
                            base.SetItem(index, newItem);
                            _sync.Dispose();
                            NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                            Owner.OnEndpointsCollectionChanged(oldItem, CollectionChangeAction.Refresh);
+                           oldItem.PropertyChanged -= OnEndpointsPropertiesChanged;
+                           newItem.PropertyChanged += OnEndpointsPropertiesChanged;
                        }
                    );
 
