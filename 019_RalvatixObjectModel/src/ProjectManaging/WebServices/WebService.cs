@@ -118,6 +118,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
 		/// </summary>
 		protected WebService(ICustomDeserializer deserializer)
 		{
+			m_EndPointsList = new List<WebServiceEndpoint>();
 			Deserialize(deserializer);
 			OnDeserialization(null);
 		}
