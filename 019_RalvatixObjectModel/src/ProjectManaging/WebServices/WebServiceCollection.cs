@@ -336,6 +336,11 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices
                     // Notices carry the replaced item, not the new one.
                     NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                     Owner.OnWebServicesCollectionChanged(oldItem, CollectionChangeAction.Refresh);
+
+                    oldItem.WebEditorChanged -= new WebEditorChangedEventHandler(OnWebEditorWebServicesChanged);
+                    oldItem.PropertyChanged -= new PropertyChangedEventHandler(OnWebServicesPropertiesChanged);
+                    newItem.PropertyChanged += new PropertyChangedEventHandler(OnWebServicesPropertiesChanged);
+                    newItem.WebEditorChanged += new WebEditorChangedEventHandler(OnWebEditorWebServicesChanged);
                 });
             }
             catch (Exception ex)
