@@ -147,6 +147,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 			_binding.DataSource = null;
 			_binding.AllowNew = false;
 			_dgv.DataSource = null;			
+			UpdateUI();
 		}
 
 		void OnLoad(object sender, EventArgs e)
