@@ -77,6 +77,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 
         private void OnTabControlSelectedIndexChanged(object sender, EventArgs e)
         {
+            ApplyEditorChanges();
             if (_tabControl.SelectedTab == _projectTabPage)
             {
                 LoadProjectTabPage();
@@ -278,6 +279,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 
         private void OnOKButtonClick(object sender, System.EventArgs e)
         {
+            ApplyEditorChanges();
             SaveTemplates();
         }
 
@@ -467,6 +469,28 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
             UpdateUI();
         }
 
+        private void ApplyEditorChanges()
+        {
+            if (_bindingTemplateControl.Template != null)
+            {
+                _bindingTemplateControl.ApplyChanges();
+            }
+        }
+
+        private void SwapTemplates(TreeNode first, TreeNode second)
+        {
+            var firstTemplate = first.Tag as TagRebindingTemplate;
+            var secondTemplate = second.Tag as TagRebindingTemplate;
+            int firstIndex = _templates.IndexOf(firstTemplate);
+            int secondIndex = _templates.IndexOf(secondTemplate);
+            if (firstIndex < 0 || secondIndex < 0)
+            {
+                return;
+            }
+            _templates[firstIndex] = secondTemplate;
+            _templates[secondIndex] = firstTemplate;
+        }
+
 		private string GetUniqueName(List<string> names, string name)
 		{
 			string str = ArrayUtilities.CreateUniqueName(names.ToArray(), name);
@@ -560,8 +584,11 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
             if (_tabControl.SelectedTab == _projectTabPage)
             {
                 UpdateProjectTreeView();
-                TreeNode node = _projectTreeView.Nodes[0];
-                _projectTreeView.SelectedNode = node.LastNode;
+                if (_projectTreeView.Nodes.Count > 0)
+                {
+                    TreeNode node = _projectTreeView.Nodes[0];
+                    _projectTreeView.SelectedNode = node.LastNode;
+                }
             }
             else if (_tabControl.SelectedTab == _devEnvTabPage)
             {
@@ -659,6 +686,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 
             // Removing the node clears its selection, so it is selected again after the insert.
             // For A,B,C with C at 2: removing gives A,B, and inserting at 1 gives A,C,B.
+            SwapTemplates(node, parent.Nodes[index - 1]);
             parent.Nodes.RemoveAt(index);
             parent.Nodes.Insert(index - 1, node);
 
@@ -688,6 +716,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 
             // RemoveAt shrinks the list by one, so index + 1 lands after the former next node. For
             // A,B,C with A at 0: removing gives B,C, and inserting at 1 gives B,A,C.
+            SwapTemplates(node, parent.Nodes[index + 1]);
             parent.Nodes.RemoveAt(index);
             // We need insert after next index.
             parent.Nodes.Insert(index + 1, node);
@@ -706,8 +735,9 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
             {
                 dlg.Filter = Strings.TagRebindingTemplatesFilesFilter;
                 dlg.DefaultExt = Extention;
-                string templatesFileName = string.Format("{0}_TagRebindingTemplates", Project.Instance.Name);
-                dlg.FileName = _tabControl.SelectedTab == _projectTabPage ? templatesFileName : DevEnvTemplatesFileName;
+                dlg.FileName = _tabControl.SelectedTab == _projectTabPage
+                                   ? string.Format("{0}_TagRebindingTemplates", Project.Instance.Name)
+                                   : DevEnvTemplatesFileName;
 
                 DialogResult result = dlg.ShowDialog();
 
