@@ -162,8 +162,10 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 			// is shown here.
 			if (TagRebindingTemplateApplyHelper.ErrorsInfo.Count > 0)
 			{
-				var form = new RebindingErrorForm(TagRebindingTemplateApplyHelper.ErrorsInfo);
-				form.ShowDialog();
+				using (var form = new RebindingErrorForm(TagRebindingTemplateApplyHelper.ErrorsInfo))
+				{
+					form.ShowDialog();
+				}
 			}
 		}
 
@@ -284,11 +286,11 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 						writer.Write(stringBuilder.ToString());
 					}
 				}
-				catch (IOException)
+				catch (IOException ex)
 				{
 					int errorCode = Marshal.GetLastWin32Error();
 					// Error code 32 is the sharing violation: the file is open in another program.
-					// Only this case gets a message; other IO errors close without notice.
+					// This case gets its own message; other IO errors show the error text.
 					if (errorCode == 32)
 					{
 						string errorMessage =
@@ -297,6 +299,12 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 						MessageBox.Show(
 							string.Format("{0}.\n\n{1}.", errorMessage,
 								Ralvatix.ObjectModel.Resources.Strings.CloseFileAndTryAgain),
+							Ralvatix.ObjectModel.Resources.Strings.CouldnotGetAccessToTheFile, MessageBoxButtons.OK,
+							MessageBoxIcon.Warning);
+					}
+					else
+					{
+						MessageBox.Show(ex.Message,
 							Ralvatix.ObjectModel.Resources.Strings.CouldnotGetAccessToTheFile, MessageBoxButtons.OK,
 							MessageBoxIcon.Warning);
 					}
@@ -332,6 +340,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 		{
 			_templatesForm = new RebindingTagsTemplatesForm();
 			_templatesForm.ShowDialog();
+			_templatesForm.Dispose();
 
 			_templates = LoadSaveTagRebindingTemplatesHelper.LoadTemplates();
 			// A "default settings" template is always added after the stored ones, so the list is
@@ -518,6 +527,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 			_showSelectTemplateDialogButton.ToolTipText = Ralvatix.ObjectModel.Resources.Strings.GroupRebindingTemplateAskTooltip;
 			_showSelectTemplateDialogButton.Icon = Ralvatix.ObjectModel.Resources.LR.GetIcon("RebindingWindow.ico");
 			_showSelectTemplateDialogButton.Checked = ShowTemplateSelectDialog;
+			_showSelectTemplateDialogButton.Activate -= OnShowSelectTemplateDialog_Activate;
 			_showSelectTemplateDialogButton.Activate += OnShowSelectTemplateDialog_Activate;
 			_showSelectTemplateDialogButton.Tag = this;
 			items.Add(_showSelectTemplateDialogButton);
