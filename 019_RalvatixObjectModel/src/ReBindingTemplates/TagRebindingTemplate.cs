@@ -187,10 +187,9 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
         public object Clone()
         {
             DataExchangeProperties result = (DataExchangeProperties)MemberwiseClone();
-            // Clones the private strategy field into the public property. The ExchangeStrategy
-            // property is a separate auto-property, so the copy's value may differ from what the
-            // original exposes.
-            result.ExchangeStrategy = (Ralvatix.Tools.Binding.ExchangeStrategy)_exchangeStrategy.Clone();
+            // Clones the strategy the original exposes; when none is set, the private default
+            // strategy field is cloned instead.
+            result.ExchangeStrategy = (Ralvatix.Tools.Binding.ExchangeStrategy)(ExchangeStrategy ?? _exchangeStrategy).Clone();
             return result;
         }
     }
