@@ -89,7 +89,8 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
                     // The rebuilt binder keeps the locator, direction, strategy and aperture from
                     // the first pass. A failure is recorded for this tag and the loop goes on.
                     tagDescriptor.TagBinder = new TagBinder(tagDescriptor.TagBinder.Locator,
-                        attributePairs, tagDescriptor.TagBinder.Direction, tagDescriptor.TagBinder.ExchangeStrategy, tagDescriptor.TagBinder.Aperture);
+                        attributePairs, tagDescriptor.TagBinder.Direction, tagDescriptor.TagBinder.ExchangeStrategy, tagDescriptor.TagBinder.Aperture,
+                        template.DataExchangeProperties.UseRegex, template.DataExchangeProperties.DestinationTagRegex, template.DataExchangeProperties.SourceTagRegex);
                 }
                 catch (Exception exc)
                 {
