@@ -68,11 +68,14 @@ namespace Ralvatix.ObjectModel.Rebinding.DataGridViewExtensions
             }
             set 
             {
-                // A value that is not a Rebinder becomes null here, and Text then keeps its
-                // previous summary rather than being cleared.
+                // A value that is not a Rebinder becomes null here, and Text is then cleared
+                // rather than keeping its previous summary.
                 _maskControl.Rebinder = value as Rebinder;
                 if (_maskControl.Rebinder == null)
+                {
+                    Text = string.Empty;
                     return;
+                }
 
                 Text = _maskControl.Rebinder.RebindingMaskSummary;
             }
