@@ -106,7 +106,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
     {
       get
       {
-        Project project = Ralvatix.ObjectModel.ProjectManaging.Project.Instance;
+        Project project = Project;
           
         return project.Id;
       }
