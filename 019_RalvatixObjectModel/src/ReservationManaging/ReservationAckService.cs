@@ -73,13 +73,16 @@ namespace Ralvatix.ObjectModel.ReservationManaging
 
         private void StopTimer()
         {
-            m_watchAckTimer.Stop();
-
             // Exchange takes the timer and clears the field in one step, so a later StartTimer
             // sees null and builds a new one.
-            TimerThread timer = Interlocked.Exchange(ref m_watchAckTimer, null);
+            TimerThread timer;
+            lock (m_syncObject)
+                timer = Interlocked.Exchange(ref m_watchAckTimer, null);
             if (timer != null)
+            {
+                timer.Stop();
                 timer.Dispose();
+            }
 
             ReservationSlaveLog.Trace.TraceData(TraceEventType.Information, 0, Strings.WatchAckTimerStopped);
         }
@@ -90,7 +93,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             {
                 lock (m_syncObject)
                 {
-                    if (m_watchAckTimer == null)
+                    if (m_watchAckTimer == null && Interlocked.Read(ref m_isWorked) == 1)
                     {
                         // Reset so the first tick counts as overdue; the value set after the block
                         // then overwrites it.
