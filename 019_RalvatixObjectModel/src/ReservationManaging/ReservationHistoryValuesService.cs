@@ -102,6 +102,10 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                 Guid projectItemId = keyValuePair.Key;
 
                 result = m_owner.SlaveModeDataHelper.QueryOPCHDAServerStatus(projectItemId, serverId, computerName);
+                if (result)
+                {
+                    break;
+                }
             }
 
             return result;
