@@ -357,8 +357,11 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                 // The loop runs over a copy of the map so it can be counted while
                 // OnWorkingStatusChanged replaces values. Replacing a value under a key does not
                 // change the key set.
-                List<KeyValuePair<string, WorkingStatus>> keyValuePairs =
-                    new List<KeyValuePair<string, WorkingStatus>>(m_workingStatusMap);
+                List<KeyValuePair<string, WorkingStatus>> keyValuePairs;
+                lock (m_syncObject)
+                {
+                    keyValuePairs = new List<KeyValuePair<string, WorkingStatus>>(m_workingStatusMap);
+                }
                 for (int i = 0; i < keyValuePairs.Count; i++)
                 {
                     WorkingStatus item = keyValuePairs[i].Value;
@@ -601,20 +604,23 @@ namespace Ralvatix.ObjectModel.ReservationManaging
 
             // This caps the queue. Once it holds more than 100 entries, everything queued so far
             // is dropped rather than trimmed, and those values never reach the standby server.
-            if (m_inputUserData.Count > 100)
+            lock (m_syncObject)
             {
-                m_inputUserData.Clear();
-            }
+                if (m_inputUserData.Count > 100)
+                {
+                    m_inputUserData.Clear();
+                }
 
-            // A duplicate, as decided by InputUserValue equality, is neither queued again nor
-            // moves the change time. That way the standby server does not see a new batch for a
-            // repeated value.
-            if (!m_inputUserData.Contains(inputValue))
-            {
-                m_inputUserData.Add(inputValue);
-                // The change time moves only when something is actually queued. The standby server
-                // compares it with its own read time to decide whether to fetch.
-                m_lastMasterInputChangeTime = DateTime.UtcNow;
+                // A duplicate, as decided by InputUserValue equality, is neither queued again nor
+                // moves the change time. That way the standby server does not see a new batch for a
+                // repeated value.
+                if (!m_inputUserData.Contains(inputValue))
+                {
+                    m_inputUserData.Add(inputValue);
+                    // The change time moves only when something is actually queued. The standby server
+                    // compares it with its own read time to decide whether to fetch.
+                    m_lastMasterInputChangeTime = DateTime.UtcNow;
+                }
             }
         }
 
@@ -696,10 +702,9 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             // untouched, so the caller has to re-read the master time before retrying.
             if (m_lastMasterInputChangeTime.Equals(lastMasterChangeTime))
             {
-                // This locks a freshly created object, so no two callers ever contend for it. The
-                // copy and the Clear are therefore not guarded against a concurrent Save on the
-                // same list.
-                lock (new object())
+                // This locks the shared synchronisation object, so the copy and the Clear do not
+                // overlap a concurrent Save on the same list.
+                lock (m_syncObject)
                 {
                     foreach (InputUserValue inputUserValue in m_inputUserData)
                     {
