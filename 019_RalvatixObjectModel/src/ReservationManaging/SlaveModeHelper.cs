@@ -168,6 +168,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
       try
       {
         m_connectResult = false;
+        m_lastError = null;
 
         string address = m_settings.Address;
         if (string.IsNullOrEmpty(address))
@@ -335,6 +336,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
         if (success)
         {
           socket.EndConnect(e);
+          socket.Close();
           result = true;
         }
         else
