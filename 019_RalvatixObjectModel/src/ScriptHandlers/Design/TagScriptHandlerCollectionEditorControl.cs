@@ -230,6 +230,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 			// Only the collection is changed here. The grid rebuilds its rows from it on the next
 			// UpdateUI.
 			collection.RemoveAt(e.Row.Index);
+			e.Cancel = true;
 		}
 
 		private void OnCellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
@@ -263,7 +264,7 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 			if (collection == null)
 				return;
 			
-			string name = ArrayUtilities.CreateUniqueName(collection, Strings.Attribute);
+			string name = ArrayUtilities.CreateUniqueName(collection, Strings.Handler);
 			// Numbers the pending row after the existing ones, e.g. 3 handlers give 4.
 			e.Row.Cells[NumberColumn].Value = collection.Count + 1;
 			e.Row.Cells[NameColumn].Value = name;
@@ -469,6 +470,14 @@ namespace Ralvatix.ObjectModel.ScriptHandlers.Design
 		
         protected override void Dispose(bool disposing)
 		{
+			if (disposing && m_tagDescriptorType != null)
+			{
+				m_tagDescriptorType.IsReadOnlyChanged -=
+					new PropertyChangedEventHandler(OnIsReadOnlyChanged);
+				m_tagDescriptorType.TagScriptHandlersChanged -=
+					OnTagScriptHandlersChanged;
+				m_tagDescriptorType = null;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
