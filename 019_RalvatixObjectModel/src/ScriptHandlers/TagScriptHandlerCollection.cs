@@ -92,9 +92,8 @@ namespace Ralvatix.ObjectModel.ScriptHandlers {
 		/// </devdoc>
 		protected override void RemoveItem(int index) {
 			Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
-			// Out-of-range indexes are skipped silently; an index equal to Count still reaches
-			// InnerList and throws.
-			if(index < 0 || index > Count)
+			// Out-of-range indexes, including an index equal to Count, are skipped silently.
+			if(index < 0 || index >= Count)
 				return;
 			TagScriptHandler item = InnerList[index];
 			Owner.OnTagScriptHandlersChanging(item, CollectionChangeAction.Remove);
