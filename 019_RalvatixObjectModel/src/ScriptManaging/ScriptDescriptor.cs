@@ -97,9 +97,8 @@ namespace Ralvatix.ObjectModel.ScriptManaging
 		{
 			get 
 			{
-				// The same name substitution as in Name; here Owner is not checked for null, so
-				// this path needs an owner.
-				if (m_name.Equals(ScriptTypeName))
+				// The same name substitution as in Name, applied only when there is an owner.
+				if (Owner != null && m_name.Equals(ScriptTypeName))
 					return ((INamed)Owner).FullName;
 
 				INamed owner = (INamed)Owner;
