@@ -174,6 +174,7 @@ namespace Ralvatix.ObjectModel.ScriptManaging
       // The base clone shares this instance's list, collection and event handlers. Each of these
       // is replaced below, so the clone never changes the original.
       ScriptManager clone = (ScriptManager) base.Clone();
+      clone.m_scriptDescriptorListForDeserialization = null;
 
       clone.m_scriptDescriptorList = new List<ScriptDescriptor>(ScriptDescriptorList.Count);
       for (int i = 0; i < ScriptDescriptorList.Count; i++)
