@@ -79,13 +79,11 @@ namespace Ralvatix.ObjectModel.Server
 					string attrName = reader.ReadString();
 					if(tagName.Length == 0 || attrName.Length == 0)
 						break;
+					Tools.AttributeValue.TypeCode tc = (Tools.AttributeValue.TypeCode)reader.ReadInt32();
+					Tools.AttributeValue value = new Tools.AttributeValue(tc);
+					value.ReadData(reader);
 					if(dataAccess != null)
-					{
-						Tools.AttributeValue.TypeCode tc = (Tools.AttributeValue.TypeCode)reader.ReadInt32();
-						Tools.AttributeValue value = new Tools.AttributeValue(tc);
-						value.ReadData(reader);
 						dataAccess.SetValue(tagName, attrName, value);
-					}
 				}
 			}
         }
@@ -165,8 +163,11 @@ namespace Ralvatix.ObjectModel.Server
                 }
 
                 // end
-                writer.Write(String.Empty);
-                writer.Write(String.Empty);
+                if (dataAccess != null)
+                {
+                    writer.Write(String.Empty);
+                    writer.Write(String.Empty);
+                }
             }
         }
 	}
