@@ -125,11 +125,9 @@ namespace Ralvatix.ObjectModel.Server
 			/// Decrease counter and destroy object if after decreasing counter is equal zero</summary>
 			public void Release()
 			{
-				// The check after the decrement is a separate read, so two concurrent Release
-				// calls may both see zero; Dispose tolerates this because it reads and nulls the
-				// field.
-				System.Threading.Interlocked.Decrement(ref m_referenceCounter);
-				if (m_referenceCounter == 0)
+				// The result of the atomic decrement decides, so only one Release call can see
+				// zero and dispose the entry.
+				if (System.Threading.Interlocked.Decrement(ref m_referenceCounter) == 0)
 					Dispose();
 			}
 			/// <summary>
@@ -218,6 +216,7 @@ namespace Ralvatix.ObjectModel.Server
 			// is dropped.
 			m_leasingTimer.Interval = 30000; //30c - длина интервала проверки очистки запасов - через какое время автоматически вызывается очистка запасов
 			m_leasingTimer.Elapsed += OnLeasingTimer;
+			m_leasingTimer.Start();
 		}
 
 		public override object InitializeLifetimeService()
