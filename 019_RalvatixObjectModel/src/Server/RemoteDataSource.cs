@@ -40,7 +40,9 @@ namespace Ralvatix.ObjectModel.Server
 		private static object m_locker = new object();
 		private ProjectServer m_server;
 		private DataSourceDescriptor[] m_lastDataSourceDescriptors;
+		private string m_lastDataSourceDescriptorsId;
 		private IParameterDescriptor[] m_parameterDescriptor;
+		private string m_parameterDescriptorId;
 		/// <summary>
 		/// Кэш настроек
 		/// </summary>
@@ -89,12 +91,13 @@ namespace Ralvatix.ObjectModel.Server
 
 		public DataSourceDescriptor[] GetDataSourcesDescriptors(IPresentation presentation)
 		{
+			string serverId = null;
 			try
 			{
 				var node = (ObjectTreeNode)presentation.Owner.Owner;
 				// The cache key joins the project item, tree type, node and presentation name, so
 				// each presentation of a node has its own entry.
-				var serverId = node.ProjectItem.Id.ToString() + node.Tree.TypeId + node.Id + presentation.Name;
+				serverId = node.ProjectItem.Id.ToString() + node.Tree.TypeId + node.Id + presentation.Name;
 
 				var retVal = (DataSourceDescriptor[])m_dataSourceDescriptorsCache.Get(serverId);
 				if (retVal == null)
@@ -107,6 +110,7 @@ namespace Ralvatix.ObjectModel.Server
 					m_dataSourceDescriptorsCache.AddItem(serverId, retVal);
 				}
 				m_lastDataSourceDescriptors = retVal;
+				m_lastDataSourceDescriptorsId = serverId;
 				return retVal;
 			}
 			catch (System.Runtime.Serialization.SerializationException)
@@ -118,14 +122,14 @@ namespace Ralvatix.ObjectModel.Server
 			catch (System.Net.Sockets.SocketException ex)
 			{
 				RemoteErrorPublisher.Publish(this, ex);
-				// Returns the last successful result from any presentation, or null if no call has
-				// succeeded yet.
-				return m_lastDataSourceDescriptors;
+				// Returns the last successful result for the same presentation, or null if there
+				// is none.
+				return serverId == m_lastDataSourceDescriptorsId ? m_lastDataSourceDescriptors : null;
 			}
 			catch (System.Runtime.Remoting.RemotingException ex)
 			{
 				RemoteErrorPublisher.Publish(this, ex);
-				return m_lastDataSourceDescriptors;
+				return serverId == m_lastDataSourceDescriptorsId ? m_lastDataSourceDescriptors : null;
 			}
 			catch (Exception exc)
 			{
@@ -136,10 +140,11 @@ namespace Ralvatix.ObjectModel.Server
 
 		public IParameterDescriptor[] GetParameters(IPresentation presentation)
 		{
+			string serverId = null;
 			try
 			{
 				var node = (ObjectTreeNode)presentation.Owner.Owner;
-				var serverId = node.ProjectItem.Id.ToString() + node.Tree.TypeId + node.Id + presentation.Name;
+				serverId = node.ProjectItem.Id.ToString() + node.Tree.TypeId + node.Id + presentation.Name;
 
 				var retVal = (IParameterDescriptor[])m_parametersCache.Get(serverId);
 				if (retVal == null)
@@ -151,17 +156,18 @@ namespace Ralvatix.ObjectModel.Server
 					retVal = (IParameterDescriptor[])m_parametersCache.AddItem(serverId, parameters.ToArray(), m_cacheRenewalInterval);
 				}
 				m_parameterDescriptor = retVal;
+				m_parameterDescriptorId = serverId;
 				return retVal;
 			}
 			catch (System.Net.Sockets.SocketException ex)
 			{
 				RemoteErrorPublisher.Publish(this, ex);
-				return m_parameterDescriptor;
+				return serverId == m_parameterDescriptorId ? m_parameterDescriptor : null;
 			}
 			catch (System.Runtime.Remoting.RemotingException ex)
 			{
 				RemoteErrorPublisher.Publish(this, ex);
-				return m_parameterDescriptor;
+				return serverId == m_parameterDescriptorId ? m_parameterDescriptor : null;
 			}
 			catch (Exception exc)
 			{
