@@ -13,6 +13,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
         public BooleanSimpleFilterControl()
         {
             InitializeComponent();
+            UpdateValidateState();
         }
 
         /// <summary>
