@@ -43,6 +43,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 
                 // Clamped because DateTimePicker throws ArgumentOutOfRangeException for a Value
                 // outside MinDate and MaxDate.
+                m_dateTimeStart.MaxDate = DateTimePicker.MaxDateTime;
                 m_dateTimeStart.Value = (dtStart < m_dateTimeStart.MinDate) ? m_dateTimeStart.MinDate : (dtStart > m_dateTimeStart.MaxDate) ? m_dateTimeStart.MaxDate : dtStart;
                 // Called directly so bounds and IsValid update even if Value did not change. Start
                 // is set first so the end picker's MinDate is already start when end is clamped.
@@ -107,7 +108,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
         private void UpdateValidateState()
         {
             // An end equal to the start is invalid.
-            if (this.EndTime > this.StartTime)
+            if (this.UseDateTimeNow || this.EndTime > this.StartTime)
             {
                 IsValid = true;
             }
