@@ -36,8 +36,11 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
             }
             // The edited profile's own name is removed, so keeping the current name is not
             // reported as a duplicate. Remove drops only the first match.
-            if (_projectNames.Contains(settings.Name)) _projectNames.Remove(settings.Name);
-            if (_globalNames.Contains(settings.Name)) _globalNames.Remove(settings.Name);
+            if (settings.VisibilityType == Tools.SortFilterSelect.SortFilterConfigureType.Project)
+            {
+                if (_projectNames.Contains(settings.Name)) _projectNames.Remove(settings.Name);
+            }
+            else if (_globalNames.Contains(settings.Name)) _globalNames.Remove(settings.Name);
 
             InitializeComponent();
             // Negative padding draws the error icon over the right edge of the text box instead of
