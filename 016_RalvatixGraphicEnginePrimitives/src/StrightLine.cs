@@ -501,7 +501,7 @@ namespace Ralvatix.GraphicEngine.Primitives
                     // A filled round cap uses the path as its fill; a hollow one uses it as its
                     // stroke.
                     rlineCap = new System.Drawing.Drawing2D.CustomLineCap(
-                    (isFilled ? null: path), (isFilled ? path : null), LineCap.Flat, fDiam1);
+                    (isFilled ? path : null), (isFilled ? null : path), LineCap.Flat, fDiam1);
                     return rlineCap;
                 }
             }
