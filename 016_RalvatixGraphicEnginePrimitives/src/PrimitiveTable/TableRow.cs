@@ -91,11 +91,17 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 		public override void Serialize (ICustomSerializer serializer)
 		{
 		    serializeProgress = true;
+			try
+			{
 			base.Serialize (serializer);
 			// Format version tag; Deserialize accepts only 1 and throws for any other value.
 			serializer.Write(1);
 			CustomSerializerHelper.WriteObject (serializer, Cells);
+			}
+			finally
+			{
 		    serializeProgress = false;
+			}
 		}
 
 		public override void Deserialize (ICustomDeserializer deserializer)
