@@ -81,11 +81,17 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
 		public override void Serialize (ICustomSerializer serializer)
 		{
 		    serializeProgress = true;
+			try
+			{
 			base.Serialize (serializer);
 			// Format version; only 1 is read back and any other value throws.
 			serializer.Write(1);
 			CustomSerializerHelper.WriteObject (serializer, Cells);
+			}
+			finally
+			{
 		    serializeProgress = false;
+			}
 		}
 
 		public override void Deserialize (ICustomDeserializer deserializer)
