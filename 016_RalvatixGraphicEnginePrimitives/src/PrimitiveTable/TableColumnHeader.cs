@@ -86,12 +86,15 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable {
             // While this is set, Items returns null so that base serialization does not also write
             // the cells; Cells are written separately below.
             serializeProgress = true;
+            try {
             base.Serialize(serializer);
             serializer.Write(1);
             CustomSerializerHelper.WriteObject(serializer, Cells);
             serializer.Write(HeaderWidth);
-
+            }
+            finally {
             serializeProgress = false;
+            }
         }
 
         public override void Deserialize(ICustomDeserializer deserializer) {
