@@ -461,6 +461,10 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(1, table.SelectedRowNumber);
             Assert.Equal(1, table.SelectedColumnNumber);
             table.DesignMode = true;
+
+            // Progress switched on in the designer and the designer entered again: none was made, none is disposed.
+            table.ShowProgress = true;
+            table.DesignMode = true;
         }
 
         // A table read back through the custom serializer, as a saved scheme's table is, keeps each row's cells in its
@@ -551,6 +555,23 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
                         if (bitmap.GetPixel(x, y).A != 0)
                             ink++;
                 Assert.InRange(ink * 100 / (box.Width * box.Height), 5, 60);
+            }
+        }
+
+        // A line's hollow round cap is stroked as a ring round the line's end (a custom cap's fill path is not drawn
+        // under Mono's libgdiplus, so the filled round cap shows no ring there).
+        [Fact]
+        public void StrightLinesHollowRoundCapIsARing()
+        {
+            var line = new StrightLine { BeginCap = CapStyle.HollowRound, BeginCapSize = CapSize.Large, LineWidth = 3 };
+            line.SetWidthAndHeight(40, 0);
+            using (var bitmap = new Bitmap(60, 40))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.TranslateTransform(10, 20);
+                line.Draw(g, null);
+                Assert.NotEqual(0, bitmap.GetPixel(20, 8).A);   // the ring above the line
+                Assert.Equal(0, bitmap.GetPixel(20, 14).A);     // hollow inside
             }
         }
 
