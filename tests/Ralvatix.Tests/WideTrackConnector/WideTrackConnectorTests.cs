@@ -65,6 +65,9 @@ namespace Ralvatix.Tests.WideTrackConnector
             Assert.Equal("1.5:192;2.5:192;4.5:192", facts["previewed"]);
             Assert.Equal("Item Value,Unit", facts["attributes"]);
             Assert.Equal("Exception", facts["unknownAttribute"]);
+            Assert.Equal("0", facts["maskSelected"]);
+            Assert.Equal("Pump1.Pressure", facts["reverified"]);
+            Assert.Equal("True:3", facts["reopened"]);
         }
     }
 
@@ -254,6 +257,63 @@ namespace Ralvatix.Tests.WideTrackConnector
                 var helper = (Ralvatix.ObjectModel.HistoricalServiceInterfaces.ILoadHistoryHelper)Activator.CreateInstance(assembly.GetType(Namespace + "ViewControllers.WideTrackTagLoadHistoryHelper"),
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { connector.CreateRuntimeObject((TaggedObjectPrimaryTreeNode)connectorNode), descriptor }, null);
                 Fact("attributes", string.Join(",", helper.GetTagAttributesList()));
+
+                // A tag renamed in the storage, kept (Ignore) under its old full name and checked again under its new one:
+                // Verify, answered OK, drops both rows of that tag; the connector given both rows opens its tag dialog again.
+                tags = (System.Collections.IList)connector.GetType().GetMethod("GetWideTrackTags").Invoke(connector, null);
+                valve = tags.Cast<object>().First(t => ((string)Get(t, "WideTrackName")).StartsWith("Valve"));
+                valve.GetType().GetField("m_wideTrackName", hidden).SetValue(valve, "Valve7.Old");
+                FieldInfo valveFullName = valve.GetType().GetField("m_wideTrackFullName", hidden);
+                valveFullName.SetValue(valve, ((string)valveFullName.GetValue(valve)).Replace("Valve7.State", "Valve7.Old"));
+                Array both = null;
+                UiThread.Run(() => Programs.ModalDriver.Run(() =>
+                {
+                    using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
+                    {
+                        object picker = dialogType.GetField("_selectWTTagsControl", hidden).GetValue(dialog);
+                        var branches = (System.Windows.Forms.TreeView)picker.GetType().GetField("_branchesTreeView", hidden).GetValue(picker);
+                        branches.SelectedNode = branches.Nodes[0];
+                        ((System.Windows.Forms.ToolStripButton)picker.GetType().GetField("_showSubBranchesChildItemsToolStripButton", hidden).GetValue(picker)).Checked = true;
+                        picker.GetType().GetMethod("CheckAll", hidden).Invoke(picker, null);
+                        both = (Array)dialogType.GetMethod("GetSelectedWideTrackTags").Invoke(dialog, null);
+                        // The checked list's mask box takes any text: a bracket is a plain character there.
+                        Programs.ModalDriver.Field<System.Windows.Forms.ToolStripTextBox>(picker, "_checkedTagsMaskTextBox").Text = "*Valve7.(*";
+                        try
+                        {
+                            picker.GetType().GetMethod("SelectCheckedTagsByMask", hidden).Invoke(picker, null);
+                            Fact("maskSelected", Programs.ModalDriver.Field<System.Windows.Forms.DataGridView>(picker, "_checkedTagsDataGridView").SelectedRows.Count);
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            Fact("maskSelected", e.InnerException.GetType().Name);
+                        }
+                        try
+                        {
+                            picker.GetType().GetMethod("OnVerifyButtonClick", hidden).Invoke(picker, new object[] { null, EventArgs.Empty });
+                            Fact("reverified", string.Join(",", ((Array)dialogType.GetMethod("GetSelectedWideTrackTags").Invoke(dialog, null)).Cast<object>().Select(t => Get(t, "Name"))));
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            Fact("reverified", e.InnerException.GetType().Name);
+                        }
+                    }
+                }, Programs.ModalDriver.On("ValidateWTTagsErrorsDialog", errors => errors.DialogResult = System.Windows.Forms.DialogResult.Ignore),
+                   Programs.ModalDriver.OnTop("ValidateWTTagsErrorsDialog", errors => errors.DialogResult = System.Windows.Forms.DialogResult.OK,
+                       errors => errors.DialogResult == System.Windows.Forms.DialogResult.None)));
+                connector.GetType().GetMethod("UpdateTagDescriptorsFromWideTrackTags").Invoke(connector, new object[] { both });
+                tags = (System.Collections.IList)connector.GetType().GetMethod("GetWideTrackTags").Invoke(connector, null);
+                UiThread.Run(() => Programs.ModalDriver.Run(() =>
+                {
+                    try
+                    {
+                        using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
+                            Fact("reopened", Get(dialog, "HasErrors") + ":" + ((Array)dialogType.GetMethod("GetSelectedWideTrackTags").Invoke(dialog, null)).Length);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Fact("reopened", e.InnerException.GetType().Name);
+                    }
+                }, Programs.ModalDriver.On("ValidateWTTagsErrorsDialog", errors => errors.DialogResult = System.Windows.Forms.DialogResult.Ignore)));
             }
             finally
             {
