@@ -246,9 +246,18 @@ namespace Ralvatix.InterfaceProvider.Customize
 
 			foreach(XmlNode n in rootHotKeys.ChildNodes)
 			{
-				// A missing CommandId attribute or a malformed Guid throws and aborts the rest of
-				// the load; unknown commands are skipped.
-				Guid id = new Guid(n.Attributes[_cmdIdAttrName].Value);
+				// A missing CommandId attribute or a malformed Guid is logged and that node skipped;
+				// unknown commands are skipped.
+				Guid id;
+				try
+				{
+					id = new Guid(n.Attributes[_cmdIdAttrName].Value);
+				}
+				catch(Exception ex)
+				{
+					Log.TraceWarning(Shared.Trace, ex);
+					continue;
+				}
 				Command command = Shell.Instance.GetCommand(id);
 				
 				if(command != null)
@@ -413,13 +422,25 @@ namespace Ralvatix.InterfaceProvider.Customize
 			
 			foreach(XmlNode n in rootBtns.ChildNodes)
 			{
-				Guid id = new Guid(n.Attributes[_barIdAttrName].Value);
+				Guid id;
+				ToolBarButtonStyle style;
+				Guid cmdId;
+				// A malformed button is logged and skipped, so the layout is still resumed.
+				try
+				{
+					id = new Guid(n.Attributes[_barIdAttrName].Value);
 				
-				ToolBarButtonStyle style = 
-					(ToolBarButtonStyle)Enum.Parse(typeof(ToolBarButtonStyle), 
-					n.Attributes[_btnStyleAttrName].Value);
+					style = 
+						(ToolBarButtonStyle)Enum.Parse(typeof(ToolBarButtonStyle), 
+						n.Attributes[_btnStyleAttrName].Value);
 				
-				Guid cmdId = new Guid(n.Attributes[_cmdIdAttrName].Value);
+					cmdId = new Guid(n.Attributes[_cmdIdAttrName].Value);
+				}
+				catch(Exception ex)
+				{
+					Log.TraceWarning(Shared.Trace, ex);
+					continue;
+				}
 				
 				// Buttons whose command is no longer registered are dropped silently.
 				if(Shared.Commands.ContainsKey(cmdId))
