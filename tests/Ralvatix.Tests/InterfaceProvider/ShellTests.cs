@@ -354,6 +354,61 @@ namespace Ralvatix.Tests.InterfaceProvider
         }
 
         [Fact]
+        public void MalformedRowsOfACustomizeFileAreSkippedAndTheRestLoads()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                ShellUi.Run(delegate
+                {
+                    Form frame = ShellUi.Frame;
+                    GroupCommand group = ShellUi.CreateGroup();
+                    Command command = Shell.CreateCommand(group, new CommandInfo { GUID = Guid.NewGuid(), Text = "Kept command", Icon = System.Drawing.SystemIcons.Application });
+                    Guid barId = Guid.NewGuid();
+                    string file = Path.Combine(folder, "Broken.Toolbars.config");
+                    File.WriteAllText(file, string.Format(@"<CustomizeSettings>
+  <ToolBars><ToolBar Name=""Kept bar"" Id=""{0}"" /></ToolBars>
+  <ToolBarsButtons>
+    <Button Name=""Broken"" BarId=""not-a-guid"" CommandId=""{1}"" Style=""ToggleButton"" />
+    <Button Name=""Kept command"" BarId=""{0}"" CommandId=""{1}"" Style=""ToggleButton"" />
+  </ToolBarsButtons>
+  <HotKeys>
+    <Command Name=""Broken"" CommandId=""not-a-guid""><HotKey>Ctrl + F11</HotKey></Command>
+    <Command Name=""Kept command"" CommandId=""{1}""><HotKey>Ctrl + F11</HotKey></Command>
+  </HotKeys>
+  <MainMenu><Item Text=""Kept menu"" Visible=""True"" /></MainMenu>
+</CustomizeSettings>", barId, command.GUID));
+
+                    Shell.LoadCustomizeSettings(file);
+                    Assert.Equal(new HotKeys(false, true, false, Keys.F11), command.HotKeys[0]);
+                    Assert.Same(command, Shell.BarManager.GetToolBars().Single(b => b.Guid == barId).Items[0].Tag);
+                    Assert.Equal("Kept menu", Shell.BarManager.MainMenu.Items[0].Text);
+
+                    // The same rows in the older data-set format.
+                    Guid legacyBarId = Guid.NewGuid();
+                    File.WriteAllText(file, string.Format(@"<SHELLDATASET>
+  <HOTKEYS><GROUPGUID>{0}</GROUPGUID><COMMANDGUID>not-a-guid</COMMANDGUID><HOTKEY>Ctrl + F12</HOTKEY></HOTKEYS>
+  <HOTKEYS><GROUPGUID>{0}</GROUPGUID><COMMANDGUID>{1}</COMMANDGUID><HOTKEY>Ctrl + F12</HOTKEY></HOTKEYS>
+  <USERTOOLBARS><TOOLBARGUID>{2}</TOOLBARGUID><NAME>Legacy bar</NAME></USERTOOLBARS>
+  <TOOLBARSBTN><TOOLBARGUID>not-a-guid</TOOLBARGUID><GROUPGUID>{0}</GROUPGUID><COMMANDID>{1}</COMMANDID><BTNSTYLE>PushButton</BTNSTYLE></TOOLBARSBTN>
+  <TOOLBARSBTN><TOOLBARGUID>{2}</TOOLBARGUID><GROUPGUID>{0}</GROUPGUID><COMMANDID>{1}</COMMANDID><BTNSTYLE>PushButton</BTNSTYLE></TOOLBARSBTN>
+  <MAINMENU><INDEX>1</INDEX><PARENTINDEX>0</PARENTINDEX><TYPE>RootMenu</TYPE><TEXT>Legacy menu</TEXT><GROUPGUID>0</GROUPGUID><COMMANDID>0</COMMANDID><BEGINGROUP>False</BEGINGROUP></MAINMENU>
+</SHELLDATASET>", group.GUID, command.GUID, legacyBarId));
+
+                    Shell.LoadCustomizeSettings(file);
+                    Assert.Equal(new HotKeys(false, true, false, Keys.F12), command.HotKeys[0]);
+                    Assert.Same(command, Shell.BarManager.GetToolBars().Single(b => b.Guid == legacyBarId).Items[0].Tag);
+                    Assert.Equal("Legacy menu", Shell.BarManager.MainMenu.Items[0].Text);
+                });
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void CustomizePageCommitSavesTheFile()
         {
             string folder = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"));
