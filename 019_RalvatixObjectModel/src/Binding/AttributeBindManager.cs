@@ -200,7 +200,7 @@ namespace Ralvatix.ObjectModel.Binding
             {
                 foreach (var bookmark in m_boundValues)
                 {
-                    if (bookmark.Node == e.Node)
+                    if (bookmark.Node == e.Node && ProjectItem != null && !ProjectItem.IsDesignMode)
                     {
                         bookmark.Activate();
                     }
