@@ -165,7 +165,7 @@ namespace Ralvatix.ObjectModel.Binding
                     if (value.Binder == binder)
                     {
                         // Проверяем, находится ли объект в режиме проектирования
-                        if (!this.ProjectItem.IsDesignMode)
+                        if (this.ProjectItem != null && !this.ProjectItem.IsDesignMode)
                         {
                             value.Deactivate();
                         }
@@ -282,7 +282,7 @@ namespace Ralvatix.ObjectModel.Binding
             lock (SyncRoot)
             {
                 foreach (CombinedConditionBoundValue value in from value in m_boundValues
-                                                              where value.OwnerNode == e.Node
+                                                              where value.OwnerNode == e.Node && ProjectItem != null && !ProjectItem.IsDesignMode
                                                               select value)
                 {
                     value.Activate();
