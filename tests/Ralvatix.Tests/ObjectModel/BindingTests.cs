@@ -80,6 +80,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void ConditionPropertyBindingConvertedToRelativeOrAbsolutePathStillAddressesTheProperty()
+        {
+            IDictionary<string, string> facts = Run("ConditionPropertyLocatorConverted");
+
+            Assert.Equal("AlarmConditionPropertyLocator:Hi.Active", facts["Relative"]);
+            Assert.Equal("AlarmConditionPropertyLocator:Hi.Active", facts["Absolute"]);
+        }
+
+        [Fact]
         public void PenTemplatesInProjectAndIdeScopeLoadBackWithTheirPairs()
         {
             IDictionary<string, string> facts = Run("PenTemplates");
@@ -232,6 +241,25 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("notified", m_changes > 0);
             made.Binder.DisconnectFromBindManager(node);
             Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>
+        /// A binding to an alarm condition's property, its path made relative or absolute (as a copy made from a library
+        /// type's prototype does), still addresses that property and not the condition.
+        /// </summary>
+        private void ConditionPropertyLocatorConverted(string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            ITaggedObjectTreeNode node = AddObject(root, "Obj", Type(library, "Analog", false), "T");
+            TagDescriptor tag = node.StoredObject.TagDescriptors["T"];
+            Locator locator = AlarmConditionPropertyLocator.Load(tag, "Hi", "Active", node, PathType.Absolute);
+            foreach (Locator converted in new[] { locator.ConvertToRelative(node), locator.ConvertToAbsolute(node) })
+            {
+                var property = converted as AlarmConditionPropertyLocator;
+                Fact(converted.PathType.ToString(), converted.GetType().Name + ":" + ((AlarmConditionLocator)converted).AlarmConditionName +
+                    (property == null ? "" : "." + property.PropertyName));
+            }
         }
 
         private static string Bindings(ITaggedObjectTreeNode node)
