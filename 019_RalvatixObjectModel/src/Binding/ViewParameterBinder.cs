@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Ralvatix.ObjectModel.PresentationManaging;
 using Ralvatix.ObjectModel.Resources;
@@ -16,10 +17,10 @@ namespace Ralvatix.ObjectModel.Binding
     public sealed class ViewParameterBinder : ObjectBinder
     {
         /// <summary>
-        /// Holds the bound value from the last connect so that disconnect can deactivate it. It is
-        /// null before any connect and after a disconnect.
+        /// Holds each connected bound value with its context so that disconnect can deactivate the
+        /// values of that context. A context has no entry before any connect and after a disconnect.
         /// </summary>
-        private BoundValue m_savedValue;
+        private readonly List<KeyValuePair<object, BoundValue>> m_savedValues = new List<KeyValuePair<object, BoundValue>>();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewParameterBinder"/> class.
@@ -59,11 +60,12 @@ namespace Ralvatix.ObjectModel.Binding
         public override BoundValue ConnectToBindManager(object context)
         {
             // The value is activated before it is returned, so the caller always receives a live
-            // value. A repeated connect replaces the stored reference.
-            m_savedValue = CreateBoundValue(context);
-            m_savedValue.Activate();
+            // value. A repeated connect keeps the earlier value too, for its own disconnect.
+            BoundValue newValue = CreateBoundValue(context);
+            newValue.Activate();
+            m_savedValues.Add(new KeyValuePair<object, BoundValue>(context, newValue));
 
-            return m_savedValue;
+            return newValue;
         }
 
         /// <summary>
@@ -72,12 +74,12 @@ namespace Ralvatix.ObjectModel.Binding
         /// <param name="context">The context.</param>
         public override void DisconnectFromBindManager(object context)
         {
-            // The null check makes disconnect harmless before any connect. Clearing the field
-            // means a second disconnect never deactivates the same value twice.
-            if (m_savedValue != null)
+            // Disconnect is harmless before any connect. Removing the entries means a second
+            // disconnect never deactivates the same value twice.
+            foreach (KeyValuePair<object, BoundValue> savedValue in m_savedValues.FindAll(pair => Equals(pair.Key, context)))
             {
-                m_savedValue.Deactivate();
-                m_savedValue = null;
+                savedValue.Value.Deactivate();
+                m_savedValues.Remove(savedValue);
             }
         }
 
