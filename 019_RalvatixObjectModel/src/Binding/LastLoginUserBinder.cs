@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.Utilities;
 using Ralvatix.Tools.CustomSerialize;
@@ -9,7 +10,7 @@ namespace Ralvatix.ObjectModel.Binding
     [Serializable]
     public sealed class LastLoginUserBinder : ObjectBinder
     {
-        BoundValue _savedValue;
+        readonly List<KeyValuePair<object, BoundValue>> _savedValues = new List<KeyValuePair<object, BoundValue>>();
 
         public LastLoginUserBinder(Locator locator, ExchangeStrategy exchangeStrategy)
             : base(locator, exchangeStrategy)
@@ -34,19 +35,21 @@ namespace Ralvatix.ObjectModel.Binding
 
         public override BoundValue ConnectToBindManager(object context)
         {
-            // The bound value does not use the context and is built from the binder alone.
-            _savedValue = new LastLoginUserBoundValue(this);
-            _savedValue.Activate();
-            return _savedValue;
+            // The bound value does not use the context and is built from the binder alone; it is
+            // kept with its context so that a repeated connect's values are each disconnected.
+            BoundValue newValue = new LastLoginUserBoundValue(this);
+            newValue.Activate();
+            _savedValues.Add(new KeyValuePair<object, BoundValue>(context, newValue));
+            return newValue;
         }
 
         public override void DisconnectFromBindManager(object context)
         {
             // Disconnecting twice, or without a connect, does nothing.
-            if (_savedValue != null)
+            foreach (KeyValuePair<object, BoundValue> savedValue in _savedValues.FindAll(pair => Equals(pair.Key, context)))
             {
-                _savedValue.Deactivate();
-                _savedValue = null;
+                savedValue.Value.Deactivate();
+                _savedValues.Remove(savedValue);
             }
         }
     }
