@@ -48,8 +48,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                     else if (resources.Length > 1)
                     {
                         // For example "7, {a}, b" gives id 7 and properties ["a", "b"]. If the
-                        // first part is not a non-negative integer, nothing is returned and the
-                        // base converter rejects the value.
+                        // first part is not a non-negative integer, the text is kept as it is.
                         if (Int32.TryParse(resources[0], out valueId) && (valueId > -1))
                         {
                             for (int i = 1; i < resources.Length; i++)
@@ -62,6 +61,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                             }
                             return new SubConditionDescription(valueId, lstProps);
                         }
+                        return new SubConditionDescription(strValue, null);
                     }
                 }
                 else
