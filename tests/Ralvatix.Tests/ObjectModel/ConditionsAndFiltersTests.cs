@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Ralvatix.ObjectModel.ConditionManaging;
 using Ralvatix.ObjectModel.SortingFiltering;
 using Ralvatix.Tools;
@@ -39,6 +40,25 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.False(new TextFilterAction("A;B", PatternMode.StringsCollection, true).Match("AB"));
             // A switched-off filter passes everything.
             Assert.True(new TextFilterAction("Pump*", PatternMode.Mask, false).Match("Valve1"));
+        }
+
+        [Fact]
+        public void SubConditionTextsTypedInTheEditorKeepTheirPlaceholdersAndNames()
+        {
+            TypeConverter messages = TypeDescriptor.GetConverter(typeof(SubConditionEventMessage));
+            // A placeholder at the start of the text is an argument like any other.
+            var message = (SubConditionEventMessage)messages.ConvertFrom("{Value} is above {HH}");
+            Assert.Equal(new[] { "Value", "HH" }, message.Arguments);
+            // Text that starts with a digit but is no dictionary id stays text.
+            Assert.Equal("2 pumps, 1 valve", messages.ConvertFrom("2 pumps, 1 valve").ToString());
+            TypeConverter descriptions = TypeDescriptor.GetConverter(typeof(SubConditionDescription));
+            var description = (SubConditionDescription)descriptions.ConvertFrom("{Value} high");
+            Assert.Equal(new[] { "Value" }, description.Arguments);
+            Assert.Equal("2 pumps, 1 valve", descriptions.ConvertFrom("2 pumps, 1 valve").ToString());
+            // A severity typed as a name shows and compares by that name.
+            TypeConverter severities = TypeDescriptor.GetConverter(typeof(SubConditionSeverity));
+            Assert.Equal("High", severities.ConvertFrom("High").ToString());
+            Assert.False(severities.ConvertFrom("High").Equals(severities.ConvertFrom("Low")));
         }
     }
 }
