@@ -56,6 +56,15 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("NotificationEmail:Mail1:Ops", facts["reopened"]);
         }
 
+        /// <summary>A notification added to a library part reaches the object linked to it when the project is opened again.</summary>
+        [Fact]
+        public void NotificationAddedToALibraryPartReachesTheLinkedObjectOnReopen()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ObjectNotificationRunner>(runner => runner.Run(folder, "LibraryNotification", "Ralvatix.ObjectModel.NotificationService"));
+
+            Assert.Equal("Mail1:True", facts["reopened"]);
+        }
+
         [Fact]
         public void ObjectsEmailNotificationMailsItsRecipientWhenTheConditionBecomesActiveInPlay()
         {
@@ -155,6 +164,25 @@ namespace Ralvatix.Tests.NotificationService
                 .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Tank"];
             Fact("reopened", string.Join(",", tank.StoredObject.Notifications.OfType<NotificationEmail>()
                 .Select(notification => notification.GetType().Name + ":" + notification.Name + ":" + string.Join("|", notification.EmailSettings))));
+        }
+
+        private void LibraryNotification(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = LocalProjectItem.Create("Lib", ProjectItemType.Library);
+            Project.Instance.ProjectItems.Add(library);
+            LocalProjectItem item = LocalProjectItem.Create("Item1", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(item);
+            ObjectTreeNode part = library.GetTreeByTreeId(TaggedObjectLibraryTree.TreeId).RootNode.AddTaggedObject("PumpPart", TaggedObject.Create());
+            item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddFromLibrary("Pump", part);
+            ITaggedObject partObject = ((ITaggedObjectTreeNode)part).StoredObject;
+            partObject.Notifications.Add(new NotificationEmail("Mail1", partObject));
+            Project.Instance.Save();
+            Project.Instance.Dispose();
+            Project.Open(file);
+            var linked = (ITaggedObjectTreeNode)Project.Instance.ProjectItems.OfType<LocalProjectItem>().Single(projectItem => projectItem.Name == "Item1")
+                .GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes["Pump"];
+            Fact("reopened", string.Join(",", linked.StoredObject.Notifications.OfType<NotificationEmail>().Select(notification => notification.Name + ":" + notification.IsLibrary)));
         }
 
         private void ObjectSmsNotificationInPlay(string file)
