@@ -317,7 +317,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     }
                 }
             }
-            string hash = actionName + securityObjects.GetHashCode();
+            string hash = actionName + securityObjects.GetHashCode() + "|N|" + node.ProjectItem.Id + "|" + node.Tree.TypeId + "|" + node.Id;
             lock (PermissionsCache)
             {
                 bool? value = (bool?)PermissionsCache.Get(hash);
@@ -390,7 +390,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
             var node = (ObjectTreeNode)proxy.Owner.Owner;
             Guid treeId = node.Tree.TypeId;
             Guid nodeId = node.Id;
-            string hash = actionName + securityObjects.GetHashCode();
+            string hash = actionName + securityObjects.GetHashCode() + "|P|" + proxy.ProjectItem.Id + "|" + treeId + "|" + nodeId + "|" + proxy.Info.Name;
             lock (PermissionsCache)
             {
                 bool? value = (bool?)PermissionsCache.Get(hash);
