@@ -110,12 +110,16 @@ namespace Ralvatix.ObjectModel.ReservationManaging
         /// </summary>
         private void StopTimer()
         {
-            m_watchTimer.Stop();
             // The atomic swap clears the field before disposal, so a later StartTimer builds a
             // fresh timer.
-            TimerThread watchTimer = Interlocked.Exchange(ref m_watchTimer, null);
+            TimerThread watchTimer;
+            lock (m_syncObject)
+            {
+                watchTimer = Interlocked.Exchange(ref m_watchTimer, null);
+            }
             if (watchTimer != null)
             {
+                watchTimer.Stop();
                 watchTimer.Dispose();
             }
 
@@ -133,7 +137,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             {
                 lock (m_syncObject)
                 {
-                    if (m_watchTimer == null)
+                    if (m_watchTimer == null && Interlocked.Read(ref m_isWorked) == 1)
                     {
                         m_lastCheckAlarmLog = DateTime.MinValue;
 
