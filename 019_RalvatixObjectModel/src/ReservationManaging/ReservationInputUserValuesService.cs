@@ -65,12 +65,15 @@ namespace Ralvatix.ObjectModel.ReservationManaging
 
         private void StopTimer()
         {
-            m_watchInputUserValuesTimer.Stop();
-
             // Clears the field atomically so a restart builds a new timer.
-            TimerThread timer = Interlocked.Exchange(ref m_watchInputUserValuesTimer, null);
+            TimerThread timer;
+            lock (m_syncObject)
+                timer = Interlocked.Exchange(ref m_watchInputUserValuesTimer, null);
             if (timer != null)
+            {
+                timer.Stop();
                 timer.Dispose();
+            }
 
             ReservationSlaveLog.Trace.TraceData(TraceEventType.Information, 0, Strings.WatchInputUserValuesTimerStopped);
         }
@@ -81,7 +84,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             {
                 lock (m_syncObject)
                 {
-                    if (m_watchInputUserValuesTimer == null)
+                    if (m_watchInputUserValuesTimer == null && Interlocked.Read(ref m_isWorked) == 1)
                     {
                         m_lastCheckInputUserValues = DateTime.MinValue;
                         string threadName = string.Format("Ralvatix.ObjectModel.ReservationManaging.InputUserValuesServiceThread[{0}]", m_owner.Name);
