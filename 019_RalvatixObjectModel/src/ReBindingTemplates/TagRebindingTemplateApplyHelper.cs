@@ -101,7 +101,10 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
             // ShowDialog is modal, so the caller blocks until the error form is closed.
             if (ErrorsInfo.Count > 0)
             {
-                new RebindingErrorForm(ErrorsInfo).ShowDialog();
+                using (var form = new RebindingErrorForm(ErrorsInfo))
+                {
+                    form.ShowDialog();
+                }
             }
         }
             
