@@ -15,6 +15,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.HostFramework;
 using Ralvatix.Tools.Logging;
+using Ralvatix.Tools.Security;
 using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.ViewControllers;
 using Ralvatix.Tests.Programs;
@@ -142,6 +143,24 @@ namespace Ralvatix.Tests.ObjectModel
             IDictionary<string, string> facts = Run("RenameItem");
 
             Assert.Equal("Plant:True,Item1:False", facts["reopenedItems"]);
+        }
+
+        [Fact]
+        public void AnActionAllowedToOneRoleIsDeniedToAUserOfAnotherRole()
+        {
+            IDictionary<string, string> facts = Run("RolePermission");
+
+            Assert.Equal("True", facts["operator"]);
+            Assert.Equal("False", facts["viewer"]);
+        }
+
+        [Fact]
+        public void CachedLoginAndPasswordReplaceOnlyTheirOwnValuesInAConnectionString()
+        {
+            var cache = new Dictionary<string, object> { { "login", "operator" }, { "password", "pw" } };
+
+            Assert.Equal("Server=db;User ID=operator;Password=pw;Database=sales",
+                ProjectCacheHelper.FormatConnection(cache, "Server=db;User ID=sa;Password=sa;Database=sales"));
         }
     }
 
@@ -295,6 +314,33 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("designState", item.ProjectItemState);
             Fact("designReadOnly", item.IsReadOnly);
             Fact("designRuntimeObject", ((ITaggedObjectTreeNode)objectNode).DataAccess is TaggedObjectRuntime);
+        }
+
+        private void RolePermission(string file)
+        {
+            ObjectTreeNode objectNode;
+            CreateProjectWithItem(file, out objectNode);
+            var operators = new ProjectRole(Guid.NewGuid(), "Operators", "");
+            var viewers = new ProjectRole(Guid.NewGuid(), "Viewers", "");
+            Project.Instance.SecuritySettings.Roles.AddRange(new[] { operators, viewers });
+            var node = (TaggedObjectHolderTreeNode)objectNode;
+            node.SecurityObjects = new SecurityObjectCollection(new Dictionary<string, SecurityObject>
+            {
+                { "AckCondition", new SecurityObject(new[] { operators.Id }, new Guid[0], new Guid[0], new Guid[0]) }
+            });
+            var security = (Project.RuntimeSecurityService)Project.Instance.RunTimeSecurity;
+            Project.Instance.IsDesignMode = false;
+            foreach (ProjectRole role in new[] { operators, viewers })
+            {
+                string name = role == operators ? "operator" : "viewer";
+                var user = new ProjectUser(Guid.NewGuid(), name, SecurityHelper.HashPassword("pw".ToCharArray()));
+                user.RolesId.Add(role.Id);
+                Project.Instance.SecuritySettings.Users.Add(user);
+                Guid client = Guid.NewGuid();
+                security.LoginUser(false, "127.0.0.1", client, name, SecurityHelper.HashPassword("pw".ToCharArray()));
+                Fact(name, security.CheckPremissionForUsers(client, new[] { name }, node.SecurityObjects, "AckCondition", node));
+            }
+            Project.Instance.IsDesignMode = true;
         }
 
         private void Protection(string folder, string file)
