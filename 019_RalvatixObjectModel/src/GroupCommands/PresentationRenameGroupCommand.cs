@@ -108,6 +108,11 @@ namespace Ralvatix.ObjectModel.GroupCommands
 				if( ex.Count != 0 )
 				{
 					Log.TraceWarning( ObjectModelLog.Trace, ex );
+
+					using( SimpleMessageDialog errorDlg = new SimpleMessageDialog( ex ) )
+					{
+						errorDlg.ShowDialog();
+					}
 				}
 			}
 		}
