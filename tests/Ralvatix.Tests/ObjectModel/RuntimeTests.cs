@@ -184,6 +184,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void ValueExchangeSkipsANodeTheServerDoesNotHave_AndStillSetsAndReadsTheNextOne()
+        {
+            IDictionary<string, string> facts = Run("Exchange");
+
+            Assert.Equal("33", facts["set"]);
+            Assert.Equal("T1.Value=33", facts["read"]);
+        }
+
+        [Fact]
         public void ActiveAlarmsListFollowsAnAlarmUntilItIsAckedAndCleared()
         {
             IDictionary<string, string> facts = Run("ActiveAlarms");
@@ -614,6 +623,63 @@ namespace Ralvatix.Tests.ObjectModel
                 Fact(fact.Key, fact.Value);
             Fact("ackedOnServer", node.ConditionsAccess.GetCondition("T1", "Level").Acked);
             Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>Job 33's value exchange as a remote client polls it, naming first a node the server does not have.</summary>
+        private void Exchange(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            var exchange = new Ralvatix.ObjectModel.Server.AttributeValueExchange();
+            Guid[] nodes = { Guid.NewGuid(), node.Id };
+            byte[] query = ExchangeQuery(nodes, writer =>
+            {
+                var value = new AttributeValue(33f);
+                writer.Write((int)value.ValueType);
+                value.WriteData(writer);
+            });
+            exchange.SetValues(item.Id, node.Tree.TypeId, ref query);
+            Fact("set", node.DataAccess.GetValue("T1", "Value").AsDouble);
+
+            query = ExchangeQuery(nodes, null);
+            var read = new List<string>();
+            using (var reader = new BinaryReader(new MemoryStream(exchange.GetValues(item.Id, node.Tree.TypeId, ref query)), System.Text.Encoding.Unicode))
+            {
+                reader.ReadInt32();
+                while (Ralvatix.Tools.Utilities.StreamUtilities.ReadGuid(reader) != Guid.Empty)
+                    for (string tag = reader.ReadString(), attribute = reader.ReadString(); tag.Length > 0; tag = reader.ReadString(), attribute = reader.ReadString())
+                    {
+                        var value = new AttributeValue((AttributeValue.TypeCode)reader.ReadInt32());
+                        value.ReadData(reader);
+                        read.Add(tag + "." + attribute + "=" + value.AsDouble);
+                    }
+            }
+            Fact("read", string.Join(",", read));
+        }
+
+        /// <summary>A query as the remote item writes it: per node its id, for a read the non-template flag, then T1.Value.</summary>
+        private static byte[] ExchangeQuery(Guid[] nodes, Action<BinaryWriter> value)
+        {
+            using (var stream = new MemoryStream())
+            {
+                var writer = new BinaryWriter(stream, System.Text.Encoding.Unicode);
+                writer.Write(Ralvatix.ObjectModel.Server.AttributeValueExchange.Version);
+                foreach (Guid id in nodes)
+                {
+                    Ralvatix.Tools.Utilities.StreamUtilities.Write(writer, id);
+                    if (value == null)
+                        writer.Write(false);
+                    writer.Write("T1");
+                    writer.Write("Value");
+                    if (value != null)
+                        value(writer);
+                    writer.Write(string.Empty);
+                    writer.Write(string.Empty);
+                }
+                Ralvatix.Tools.Utilities.StreamUtilities.Write(writer, Guid.Empty);
+                writer.Flush();
+                return stream.ToArray();
+            }
         }
 
         /// <summary>Job 20: the item's active alarms manager, the source the active alarms window lists, follows an alarm until it is acked and clears.</summary>
