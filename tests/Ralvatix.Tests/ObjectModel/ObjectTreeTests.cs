@@ -452,8 +452,8 @@ namespace Ralvatix.Tests.ObjectModel
                 Undo();
                 Fact("renameUndone", names());
 
-                // Under Mono the Save button's DialogResult closes the form before its click applies the edits,
-                // so the form asks whether to save them: "Yes" applies them.
+                // Under Mono setting the form's DialogResult closes it at once, before Save's click has applied the
+                // edits, so the form asks whether to save them: "Yes" applies them.
                 ModalDriver.Run(() => fill.DoAction(tags.Select(tag => ViewController.GetViewController(tag)).ToList()), new ModalDriver.Step
                 {
                     Find = () => Application.OpenForms.OfType<AttributesFillForm>().LastOrDefault(form => form.Visible),
