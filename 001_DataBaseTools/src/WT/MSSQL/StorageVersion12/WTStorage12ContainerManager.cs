@@ -130,16 +130,14 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
         }
 
         /// <summary>
-        /// Mask syntax: "*" matches any run of characters, "?" matches one character, and "." is
-        /// literal. Other regex metacharacters in the mask pass through unescaped. The match is
+        /// Mask syntax: "*" matches any run of characters, "?" matches one character, and every
+        /// other character, "." and regex metacharacters included, is literal. The match is
         /// made against "group.tagName", so with group "G" the mask "G.T*" matches tag "T1".
         /// </summary>
         public override IEnumerable<WTTag> GetListTagsByGroup(WTTagsContainer group, string connectionString, string maska)
         {
 
-            // The dot must be replaced before "*" and "?". Otherwise the dots produced by ".*"
-            // would be turned into "[.]".
-            Regex re = new Regex("^" + maska.Replace(".", "[.]").Replace("*", ".*").Replace("?", ".") + "$");
+            Regex re = new Regex("^" + Regex.Escape(maska).Replace("\\*", ".*").Replace("\\?", ".") + "$");
             MsSqlDbHelper sqlHelper = new MsSqlDbHelper();
             sqlHelper.Initialize(connectionString);
             //params
@@ -254,7 +252,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
         /// </summary>
         internal int GetCountTagsByGroup(WTTagsContainer group, string connectionString, string maska)
         {
-            Regex re = new Regex("^" + maska.Replace(".", "[.]").Replace("*", ".*").Replace("?", ".") + "$");
+            Regex re = new Regex("^" + Regex.Escape(maska).Replace("\\*", ".*").Replace("\\?", ".") + "$");
             MsSqlDbHelper sqlHelper = new MsSqlDbHelper();
             sqlHelper.Initialize(connectionString);
 
