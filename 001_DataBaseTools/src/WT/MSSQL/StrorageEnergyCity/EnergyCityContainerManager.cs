@@ -175,9 +175,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
         {
             // Turns the wildcard mask into an anchored regex: '.' becomes a literal dot, '*' means
             // any run of characters and '?' means exactly one character, so "Grp.T?*" matches
-            // "Grp.T1a" but not "GrpXT1". Other regex metacharacters in the mask are left
-            // unescaped, and a null mask throws here, before anything is enumerated.
-            var maskRegEx = new Regex('^'+maska.Replace(".","[.]").Replace("*", ".*").Replace("?", ".")+'$');
+            // "Grp.T1a" but not "GrpXT1". Other regex metacharacters in the mask are literal, and
+            // a null mask throws here, before anything is enumerated.
+            var maskRegEx = new Regex('^'+Regex.Escape(maska).Replace("\\*", ".*").Replace("\\?", ".")+'$');
 
             MsSqlDbHelper sqlHelper = new MsSqlDbHelper();
             sqlHelper.Initialize(connectionString);
