@@ -122,8 +122,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
 		protected override void RemoveItem(int index)
 		{
 			Constraints.CheckNotIsReadOnly(IsReadOnly || Owner.IsReadOnly);
-			// A negative index returns silently, with no events and no undo record.
-			if (index < 0 || index > Count)
+			// An out-of-range index, including one equal to Count, returns silently, with no events
+			// and no undo record.
+			if (index < 0 || index >= Count)
 			{
 				return;
 			}
