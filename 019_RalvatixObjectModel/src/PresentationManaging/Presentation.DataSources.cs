@@ -99,9 +99,9 @@ namespace Ralvatix.ObjectModel.PresentationManaging
 			using (new Lock(Synchronizer))
 			{
 				Constraints.CheckNotIsReadOnly(IsReadOnly);
-				// An out-of-range index returns quietly instead of throwing. Index equal to Count
-				// passes this check and reaches InnerList.
-				if (index < 0 || index > Count)
+				// An out-of-range index, including one equal to Count, returns quietly instead of
+				// throwing.
+				if (index < 0 || index >= Count)
 				{
 					return;
 				}
