@@ -151,12 +151,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
           string conditionName = reader.ReadString();
           if (tagName.Length == 0 || conditionName.Length == 0)
             break;
-          // The enabled flag is read only when the node has an accessor, so a record for a node
-          // without one consumes only its two strings.
+          // The enabled flag is read for every record, so a node without an accessor keeps the
+          // stream in step.
+          bool enabled = reader.ReadBoolean();
           if (accessor != null)
           {
-            bool enabled = reader.ReadBoolean();
-
             // GetCondition from the table returns a clone, so setting Enabled here changes only
             // that copy.
             IAlarmCondition condition = accessor.GetCondition(tagName, conditionName);
