@@ -1241,14 +1241,25 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 					if (storedObjectId == Guid.Empty)
 						break;
 
-					// Ids not in the local node map are skipped without consuming their payload,
-					// so an unknown id in the middle of an answer leaves the reader misaligned for
-					// the following records.
+					// Ids not in the local node map are skipped with their payload, so the reader
+					// stays in step for the following records.
 					var node = tree.NodeMap[storedObjectId] as RemoteTaggedObjectTreeNode;
 					if (node != null)
 					{
 						if (!node.IsFolder)
 							node.ParseGetAnswer(version, reader);
+					}
+					else
+					{
+						for (;;)
+						{
+							string tag = reader.ReadString();
+							string attribute = reader.ReadString();
+							if (tag.Length == 0 || attribute.Length == 0)
+								break;
+							var value = new AttributeValue((AttributeValue.TypeCode)reader.ReadInt32());
+							value.ReadData(reader);
+						}
 					}
 				}
 			}
