@@ -321,13 +321,17 @@ namespace Ralvatix.ObjectModel.HistoricalService
             string absoluteFileStorageDir = GetAbsolutePath(historySettingsGroupStorage.GetHistorySourceLocation(), manager);
             if (string.IsNullOrEmpty(absoluteFileStorageDir) == false)
             {
-                // Only the first character of the path is passed to DriveInfo, so "D:\History" is
-                // checked as drive "D". A rooted path that does not start with a drive letter,
-                // such as a UNC share, yields a character that names no drive, and DriveInfo then
-                // throws ArgumentException.
-                string drive = absoluteFileStorageDir.Length < 2 ? absoluteFileStorageDir : absoluteFileStorageDir.Substring(0, 1);
+                // The root of the path is passed to DriveInfo, so "D:\History" is checked as drive
+                // "D:\". A UNC share names no drive and is not checked.
+                string drive = absoluteFileStorageDir;
                 try
                 {
+                    drive = Path.GetPathRoot(absoluteFileStorageDir);
+                    if (drive.StartsWith(@"\\", StringComparison.Ordinal))
+                    {
+                        return true;
+                    }
+
                     DriveInfo di = new DriveInfo(drive);
                     // The limit is in megabytes: 500 * 1024 * 1024 = 524,288,000 bytes. The
                     // product is computed in int, which fits for 500 but overflows above 2047, so
@@ -381,9 +385,15 @@ namespace Ralvatix.ObjectModel.HistoricalService
             string absoluteFileStorageDir = GetAbsolutePath(historySettingsGroupStorage.GetHistorySourceLocation(), manager);
             if (string.IsNullOrEmpty(absoluteFileStorageDir) == false)
             {
-                string drive = absoluteFileStorageDir.Length < 2 ? absoluteFileStorageDir : absoluteFileStorageDir.Substring(0, 1);
+                string drive = absoluteFileStorageDir;
                 try
                 {
+                    drive = Path.GetPathRoot(absoluteFileStorageDir);
+                    if (drive.StartsWith(@"\\", StringComparison.Ordinal))
+                    {
+                        return true;
+                    }
+
                     DriveInfo di = new DriveInfo(drive);
                     if (di.AvailableFreeSpace <= FreeSpaceLimit*1024*1024)
                     {
