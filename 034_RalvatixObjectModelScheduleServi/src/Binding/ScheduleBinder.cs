@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Ralvatix.ObjectModel.Server;
 using Ralvatix.ObjectModel.ScheduleServiceInterfaces.Resources;
 using Ralvatix.Tools;
@@ -13,7 +14,7 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding
 	[Serializable]
 	public class ScheduleBinder : ObjectBinder
     {
-        private BoundValue m_savedValue;
+        private readonly List<KeyValuePair<object, BoundValue>> m_savedValues = new List<KeyValuePair<object, BoundValue>>();
 
         /// <summary>
         /// Инициализация ScheduleBinder-а
@@ -23,7 +24,6 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding
         public ScheduleBinder(Locator locator, ExchangeStrategy exchangeStrategy)
             : base(locator, exchangeStrategy)
 		{
-            m_savedValue = null;
 		}
 
 		#region Сериализация
@@ -72,11 +72,13 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding
             }
             if (scheduleManager != null)
             {
-                // The value is kept so that DisconnectFromBindManager can deactivate it. A null
-                // return means no schedule manager was found and nothing is subscribed.
-                m_savedValue = new ScheduleBoundValue(this, scheduleManager);
-                m_savedValue.Activate();
-                return m_savedValue;
+                // The value is kept with its context so that DisconnectFromBindManager can
+                // deactivate it. A null return means no schedule manager was found and nothing is
+                // subscribed.
+                BoundValue newValue = new ScheduleBoundValue(this, scheduleManager);
+                newValue.Activate();
+                m_savedValues.Add(new KeyValuePair<object, BoundValue>(context, newValue));
+                return newValue;
             }
             return null;
         }
@@ -86,12 +88,12 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Binding
         /// </summary>
         public override void DisconnectFromBindManager(object context)
         {
-            if (m_savedValue != null)
+            foreach (KeyValuePair<object, BoundValue> savedValue in m_savedValues.FindAll(pair => Equals(pair.Key, context)))
             {
                 // Deactivate unsubscribes from the schedule, so it must run before the reference
                 // is dropped, or the callback stays registered.
-                m_savedValue.Deactivate();
-                m_savedValue = null;
+                savedValue.Value.Deactivate();
+                m_savedValues.Remove(savedValue);
             }
         }
 
