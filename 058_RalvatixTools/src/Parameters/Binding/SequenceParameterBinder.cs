@@ -22,7 +22,7 @@ namespace Ralvatix.Tools.Parameters.Binding
         private readonly string m_format;
 
         [NonSerialized]
-        private BoundValue m_savedValue;
+        private readonly List<KeyValuePair<object, BoundValue>> m_savedValues = new List<KeyValuePair<object, BoundValue>>();
 
         public SequenceParameterBinder(Locator locator, ExchangeStrategy exchangeStrategy, string format)
             : base(locator, exchangeStrategy)
@@ -87,17 +87,20 @@ namespace Ralvatix.Tools.Parameters.Binding
             if (provider == null)
                 throw new ArgumentException(Strings.ArgumentInvalidType, "context");
 
-            m_savedValue = new SequenceParameterBoundValue(this, provider);
-            m_savedValue.Activate();
-            return m_savedValue;
+            // Every bound value is kept with its context, so disconnecting deactivates each value
+            // of that context.
+            BoundValue newValue = new SequenceParameterBoundValue(this, provider);
+            newValue.Activate();
+            m_savedValues.Add(new KeyValuePair<object, BoundValue>(context, newValue));
+            return newValue;
         }
 
         public override void DisconnectFromBindManager(object context)
         {
-            if (m_savedValue != null)
+            foreach (KeyValuePair<object, BoundValue> savedValue in m_savedValues.FindAll(pair => Equals(pair.Key, context)))
             {
-                m_savedValue.Deactivate();
-                m_savedValue = null;
+                savedValue.Value.Deactivate();
+                m_savedValues.Remove(savedValue);
             }
         }
 
