@@ -111,6 +111,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 
 			SortFilterConfigurationManager.Instance.RemoveConfigurations(sortFilterConfigList);
 			RefreshListView();
+			CheckSettingsName();
 			UpdateUI();
 		}
 
@@ -168,7 +169,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
 
 		private void SaveCurrentSortFilterConfig()
 		{
-			_setting.Name = _configureNameTextBox.Text;
+			_setting.Name = _configureNameTextBox.Text.Trim();
 			_setting.VisibilityType = _locationTypeCheckBox.Checked
 					? SortFilterConfigureType.Project
 					: SortFilterConfigureType.Global;
