@@ -79,7 +79,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             string projectFolder = GetPathToProjectFolder();
             if (string.IsNullOrEmpty(projectFolder))
             {
-                throw new ArgumentException("The path is empty.");
+                return;
             }
             List<SortFilterSettings> localSettings = new List<SortFilterSettings>();
             foreach (SortFilterSettings setting in settings)
@@ -107,13 +107,26 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             FileStream fs = null;
             try
             {
-                fs = new FileStream(pathToFile, FileMode.Create);
+                fs = new FileStream(pathToFile + ".tmp", FileMode.Create);
                 BinaryFormatter bfSaver = new BinaryFormatter();
                 bfSaver.Serialize(fs, settings);
+                fs.Close();
+                fs = null;
+                File.Copy(pathToFile + ".tmp", pathToFile, true);
+                File.Delete(pathToFile + ".tmp");
             }
             catch (Exception ex)
             {
                 ObjectModelLog.Trace.TraceData(TraceEventType.Information, (int)0, ex);
+                if (fs != null)
+                {
+                    fs.Close();
+                    fs = null;
+                }
+                if (File.Exists(pathToFile + ".tmp"))
+                {
+                    File.Delete(pathToFile + ".tmp");
+                }
             }
             finally
             {
@@ -210,7 +223,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
                 switch (visibilityType)
                 {
                     case SortFilterConfigureType.Project:
-                        return Path.Combine(GetPathToProjectFolder(), ConfigureFileName);
+                        return string.IsNullOrEmpty(GetPathToProjectFolder()) ? string.Empty : Path.Combine(GetPathToProjectFolder(), ConfigureFileName);
                     case SortFilterConfigureType.Global:
                         return Path.Combine(GetPathToSettingsFolder(), ConfigureFileName);
                 }
