@@ -41,10 +41,11 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             // when it is set. Singleline lets '.' also match line breaks.
             Regex regex = new Regex(Pattern, RegexOptions.Singleline);
             
-            Match match = regex.Match(text);
             // A match counts only if it captured at least one character, so a pattern that can
             // match the empty string, such as "a*", only passes text where it consumes something.
-            return !String.IsNullOrEmpty(match.Value);
+            for (Match match = regex.Match(text); match.Success; match = match.NextMatch())
+                if (match.Length > 0) return true;
+            return false;
         }
         #endregion
 
