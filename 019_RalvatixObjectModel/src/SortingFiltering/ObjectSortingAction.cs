@@ -263,6 +263,8 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
             int result;
 
+            if (Enable == false) return 0;
+
             //Если обьекты null, то не имеют смысла сравнения.
             if (descriptorX == null && descriptorY == null) return 0;
             // Null nodes come before non-null ones; for example, comparing null with a node gives
