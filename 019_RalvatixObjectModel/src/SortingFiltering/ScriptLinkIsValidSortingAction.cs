@@ -42,9 +42,9 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             }
             else
             {
-                // The sign is the opposite of the library sort: with SortForIsValid true, a valid
-                // link sorts after an invalid one, for example +1 for valid x against invalid y.
-                result = isValid1 ? +1 : -1;
+                // The sign follows the library sort: with SortForIsValid true, a valid
+                // link sorts before an invalid one, for example -1 for valid x against invalid y.
+                result = isValid1 ? -1 : +1;
             }
             if (!SortForIsValid)
             {
