@@ -54,15 +54,17 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 		public List<SortFilterSettings> GetConfigures()
 		{
 			var project = Project.Instance;
-			// GetConfigures reloads on a project change but leaves _projectId as is, so until
-			// SettingsCollection is read every call here reloads again.
+			// GetConfigures reloads on a project change and records the new project's Id.
 			if (_settings == null || (project != null && _projectId != project.Id))
 			{
+				if (project != null)
+					_projectId = project.Id;
+
 				_settings = LoadSaveConfigureHelper.LoadConfigures();
 				_settingsCollection.LoadItems(_settings);
 			}
 
-			return _settings;
+			return new List<SortFilterSettings>(_settingsCollection);
 		}
 
 		public void SaveConfigurations()
