@@ -209,12 +209,13 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
             // Only the binding column gets this underlined font, which makes its cells look like
             // links; 204 is the charset byte passed to the font.
-            style.Font = FontHelper.CreateFont(
-                "Microsoft Sans Serif",
-                8.25F,
-                System.Drawing.FontStyle.Underline,
-                System.Drawing.GraphicsUnit.Point,
-                ((byte) (204)));
+            if (nameProperty == "TagBinder")
+                style.Font = FontHelper.CreateFont(
+                    "Microsoft Sans Serif",
+                    8.25F,
+                    System.Drawing.FontStyle.Underline,
+                    System.Drawing.GraphicsUnit.Point,
+                    ((byte) (204)));
 
 
             switch (nameProperty)
