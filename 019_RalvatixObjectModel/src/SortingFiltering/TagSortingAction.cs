@@ -65,13 +65,13 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
         public override object Clone()
         {
-            // Each sub-action is cloned so edits to the copy don't change the original. The
-            // readonly library action can't be reassigned here and stays shared with the source.
+            // Each sub-action is cloned so edits to the copy don't change the original.
             var result = (TagSortingAction)base.Clone();
             result._nameSorting = (TagNameSortingAction)_nameSorting.Clone();
             result._fullNameSorting = (TagFullNameSortingAction)_fullNameSorting.Clone();
             result._linkSortingAction = (LinkSortingAction)_linkSortingAction.Clone();
             result._tagIsPenSortingAction = (TagIsTrendingSortingAction)_tagIsPenSortingAction.Clone();
+            result._librarianSortingAction = (LibrarySortingAction)_librarianSortingAction.Clone();
             return result;
         }
         #endregion Overrides and Overloads
@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         private TagFullNameSortingAction _fullNameSorting;
         private LinkSortingAction _linkSortingAction;
         private TagIsTrendingSortingAction _tagIsPenSortingAction;
-        private readonly LibrarySortingAction _librarianSortingAction;
+        private LibrarySortingAction _librarianSortingAction;
         
         #endregion
 
@@ -311,13 +311,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         {
             if (!_linkSignedSorter.Active && !_linkTextSorter.Active && !_linkValidSorting.Active)
             {
-                // With every criterion inactive, distinct items always compare as -1, so the order
-                // is not antisymmetric and depends on the sort algorithm.
-                if (x != y)
-                {
-                    return -1;
-                }
-
+                // With every criterion inactive, all items compare as equal.
                 return 0;
             }
 
@@ -672,14 +666,9 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
             bool xIsPen = IsHasPen(tx);
             bool yIsPen = IsHasPen(ty);
-            // When both tags have the same pen status, distinct tags return -1 even if they would
-            // otherwise be equal, so the comparer is inconsistent within a group.
+            // When both tags have the same pen status, they compare as equal.
             if ((xIsPen == false && yIsPen == false) || (xIsPen && yIsPen))
             {
-                if (!ReferenceEquals(tx, ty))
-                {
-                    return -1;
-                }
                 return 0;
             }
 
@@ -788,14 +777,9 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 
             bool xIsLib = IsTagLibrarian(tx);
             bool yIsLib = IsTagLibrarian(ty);
-            // The same tie rule as the trend sort: equal library status with distinct objects
-            // yields -1.
+            // The same tie rule as the trend sort: equal library status yields 0.
             if ((xIsLib == false && yIsLib == false) || (xIsLib && yIsLib))
             {
-                if (!ReferenceEquals(tx, ty))
-                {
-                    return -1;
-                }
                 return 0;
             }
 
