@@ -89,7 +89,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
             List<TagToTrendBindingTemplate> outputTemplatesList;
             try
             {
-                fileStream = new FileStream(pathToTemplatesFile, FileMode.Open);
+                fileStream = new FileStream(pathToTemplatesFile, FileMode.Open, FileAccess.Read);
                 BinaryFormatter binFormatter = new BinaryFormatter();
 
                 outputTemplatesList = (List<TagToTrendBindingTemplate>)binFormatter.Deserialize(fileStream);
@@ -124,14 +124,14 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
         private static List<TagToTrendBindingTemplate> Load(string path)
         {
             if (!File.Exists(path))
-                return null;
+                return new List<TagToTrendBindingTemplate>();
 
             List<TagToTrendBindingTemplate> outputTemplatesList;
             FileStream fileStream = null;
             try
             {
                 var binFormatter = new BinaryFormatter();
-                fileStream = new FileStream(path, FileMode.Open);
+                fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
                 outputTemplatesList = (List<TagToTrendBindingTemplate>)binFormatter.Deserialize(fileStream);
             } 
             catch (ArgumentNullException argumentNull)
