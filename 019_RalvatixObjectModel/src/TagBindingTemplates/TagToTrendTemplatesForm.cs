@@ -417,6 +417,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 
 			if (!string.IsNullOrEmpty(message))
 			{
+				m_isDirty = true;
 				MessageBox.Show(message, Strings.ImportResult, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 		}
@@ -758,9 +759,12 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 			{
 				UpdateProjectTreeView();
 
-				TreeNode projectNode = _projectTreeView.Nodes[0];
+				if(_projectTreeView.Nodes.Count > 0)
+				{
+					TreeNode projectNode = _projectTreeView.Nodes[0];
 
-				_projectTreeView.SelectedNode = projectNode.LastNode;
+					_projectTreeView.SelectedNode = projectNode.LastNode;
+				}
 			}
 			else if(_tabControl.SelectedTab == _devEnvTabPage)
 			{
@@ -860,6 +864,8 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 				return;
 			}
 
+			SwapTemplates(node, parentNode.Nodes[pos - 1]);
+
 			parentNode.Nodes.RemoveAt(pos);
 			parentNode.Nodes.Insert(pos - 1, node);
 
@@ -894,12 +900,31 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 				return;
 			}
 
+			SwapTemplates(node, parentNode.Nodes[pos + 1]);
+
 			parentNode.Nodes.RemoveAt(pos);
 			parentNode.Nodes.Insert(pos + 1, node);
 
 			node.TreeView.SelectedNode = node;
 
 			UpdateUI();
+		}
+
+		private void SwapTemplates(TreeNode first, TreeNode second)
+		{
+			TagToTrendBindingTemplate a = first.Tag as TagToTrendBindingTemplate;
+			TagToTrendBindingTemplate b = second.Tag as TagToTrendBindingTemplate;
+
+			int i = _templates.IndexOf(a);
+			int j = _templates.IndexOf(b);
+
+			if(a == null || b == null || i < 0 || j < 0)
+			{
+				return;
+			}
+
+			_templates[i] = b;
+			_templates[j] = a;
 		}
 
 		private void Export()
@@ -911,7 +936,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 
 				// For example, a project named Plant1 gives "Plant1_TagToTrendTemplates", and
 				// DefaultExt adds ".tmpls".
-				string projectTemplatesFileName = string.Format ("{0}_TagToTrendTemplates", Project.Instance.Name);
+				string projectTemplatesFileName = string.Format ("{0}_TagToTrendTemplates", Project.Instance?.Name);
 
 				sfd.FileName = _tabControl.SelectedTab == _projectTabPage ? projectTemplatesFileName : DevEnvTemplatesFileName;
 
