@@ -241,20 +241,19 @@ namespace Ralvatix.ObjectModel.TagManaging
                             var oldLocator = tag.TagDescriptorTypeLocator;
                             tag.TagDescriptorTypeLocator = newLocator;
                             // When the assignment leaves a tag's locator equal to its old value,
-                            // the method returns and the remaining owners are not processed.
+                            // that tag is skipped and the remaining owners are still processed.
                             if (tag.TagDescriptorTypeLocator.Equals(oldLocator))
                             {
-                                return value;
+                                continue;
                             }
 
                             var historyService = HistoricalServicesRegistrator.GetHistoricalServiceHelper(typeof(ITagDescriptorTypeLocatorChange)) as ITagDescriptorTypeLocatorChange;
-                            // Without the history service, pens are not updated and the remaining
-                            // owners are left unchanged.
-                            if (historyService == null)
+                            // Without the history service, pens are not updated; the remaining
+                            // owners are still processed.
+                            if (historyService != null)
                             {
-                                return value;
+                                historyService.UpdatePens(tag);
                             }
-                            historyService.UpdatePens(tag);
                         }
                     }
                 }
