@@ -233,8 +233,8 @@ namespace Ralvatix.ObjectModel.TagManaging
     [Browsable(false)]
     public event CollectionChangeEventHandler AttributeDescriptorsChanged
     {
-      add { m_type.AttributeDescriptorsChanged += value; }
-      remove { m_type.AttributeDescriptorsChanged -= value; }
+      add { TagDescriptorType.AttributeDescriptorsChanged += value; }
+      remove { TagDescriptorType.AttributeDescriptorsChanged -= value; }
     }
 
     #endregion
@@ -635,7 +635,7 @@ namespace Ralvatix.ObjectModel.TagManaging
 
         // Если требовалось обновление - создаем тип по умолчанию и выполняем обновление
         bool needUpdate = m_type == null;
-        if ((m_type != null) && (type == null))
+        if ((m_type != null) && (type == null) && (m_typeLocator != null))
           m_type = new TagDescriptorType();
         else if (m_type == null)
           m_type = (type != null) ? type : new TagDescriptorType();
