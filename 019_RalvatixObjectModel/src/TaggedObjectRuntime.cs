@@ -228,9 +228,9 @@ namespace Ralvatix.ObjectModel
         /// <param name="callback">Подписываемый обработчик.</param>
         public void Advise(string tag, string attribute, IAttributeChangedCallback callback)
         {
-            // The key is the plain concatenation of tag and attribute, so the pairs ("ab","c") and
-            // ("a","bc") share one callback list.
-            string key = tag + attribute;
+            // The key combines the tag length, the tag and the attribute, so distinct pairs never
+            // share one callback list.
+            string key = MakeCallbackKey(tag, attribute);
             lock (m_tagAttributeToCallback)
             {
                 List<IAttributeChangedCallback> list;
@@ -253,7 +253,7 @@ namespace Ralvatix.ObjectModel
         /// <param name="callback">Обработчик, который требуется отписать.</param>
 		public void Unadvise(string tag, string attribute, IAttributeChangedCallback callback)
         {
-            string key = tag + attribute;
+            string key = MakeCallbackKey(tag, attribute);
             lock (m_tagAttributeToCallback)
             {
                 List<IAttributeChangedCallback> list;
@@ -455,7 +455,10 @@ namespace Ralvatix.ObjectModel
         public virtual void Dispose()
         {
             // Очищаем внутренние коллекции.
-            m_tagNameToTagInfo.Clear();
+            if (m_tagNameToTagInfo != null)
+            {
+                m_tagNameToTagInfo.Clear();
+            }
 
             foreach (IList<IAttributeChangedCallback> list in m_tagAttributeToCallback.Values)
             {
@@ -942,7 +945,7 @@ namespace Ralvatix.ObjectModel
                 return;
             }
 
-            if (databaseService.IsRecordingAlarmLog)
+            if (databaseService.IsRecordingAlarmLog && alarmLogItems.Count > 0)
             {
                 // Удаляем все неподтвержденные сообщения для данного объекта.
                 string sourceId = alarmLogItems[0].SourceId;
@@ -1366,7 +1369,7 @@ namespace Ralvatix.ObjectModel
             lock (m_tagAttributeToCallback)
             {
                 List<IAttributeChangedCallback> callbackList;
-                if (m_tagAttributeToCallback.TryGetValue(tag + attribute, out callbackList))
+                if (m_tagAttributeToCallback.TryGetValue(MakeCallbackKey(tag, attribute), out callbackList))
                 {
                     callbackArray = callbackList.ToArray();
                 }
@@ -1379,6 +1382,12 @@ namespace Ralvatix.ObjectModel
                 }
             }
         }
+        private static string MakeCallbackKey(string tag, string attribute)
+        {
+            string safeTag = tag ?? string.Empty;
+            return safeTag.Length.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + safeTag + attribute;
+        }
+
         private void PerformBinding()
         {
             // Для каждого тега выполняем привязывание данных
@@ -1422,9 +1431,12 @@ namespace Ralvatix.ObjectModel
 
             foreach (KeyValuePair<string, TagInfo> pair in m_tagNameToTagInfo)
             {
-                // The indexer throws if a tag in the runtime map no longer has a stored
-                // descriptor.
-                TagDescriptor tagDescriptor = map[pair.Key];
+                // A tag in the runtime map that no longer has a stored descriptor is skipped.
+                TagDescriptor tagDescriptor;
+                if (!map.TryGetValue(pair.Key, out tagDescriptor) || tagDescriptor == null)
+                {
+                    continue;
+                }
 
                 if (tagDescriptor.TagDescriptorType != null)
                 {
