@@ -245,8 +245,14 @@ namespace Ralvatix.ObjectModel.Trees.Design
             _collectionEditor.SuspendRefresh();
             // Refresh is suspended so that the grid redraws once after the action instead of once
             // for each item it changes.
-            groupAction.DoAction(SelectedItems);
-            _collectionEditor.ResumeRefresh();
+            try
+            {
+                groupAction.DoAction(SelectedItems);
+            }
+            finally
+            {
+                _collectionEditor.ResumeRefresh();
+            }
         }
 
         void OnSelectionChanged(object sender, EventArgs e)
@@ -505,6 +511,11 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 _collectionEditor.SelectedItems.Select(viewController => (ViewController)viewController.Clone()).ToArray();
         }
 
+        private void DataGridViewHandleCreated(object sender, EventArgs e)
+        {
+            _handleDestroyedcollection = null;
+        }
+
         /// <summary>
         /// The two sort/filter template items have their own handlers. Clicking them must not reach
         /// the code below, which reads _owners[0] and would throw with no owner.
@@ -527,19 +538,22 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 if ((e.Item == m_toolBarButtonNewItem) && (OwnerAsIChildItemsProvider(owner) != null))
                 {
                     _collectionEditor.SuspendRefresh();
-
-                    var verbId = OwnerAsIChildItemsProvider(owner).GetNewCommandVerbId(_filter);
-                    if (Guid.Empty != verbId)
+                    try
                     {
-                        owner.DoVerb(verbId);
+                        var verbId = OwnerAsIChildItemsProvider(owner).GetNewCommandVerbId(_filter);
+                        if (Guid.Empty != verbId)
+                        {
+                            owner.DoVerb(verbId);
+                        }
                     }
-
-                    _collectionEditor.ResumeRefresh();
+                    finally
+                    {
+                        _collectionEditor.ResumeRefresh();
+                    }
                 }
 
                 if (e.Item == m_toolBarButtonDeleteItem && SelectedItemsCount != 0)
                 {
-                    _collectionEditor.SuspendRefresh();
                     TransactionSequence transactionSequence = null;
                     // A single delete needs no grouping. Two or more deletes are wrapped in one
                     // transaction sequence so that one undo restores them all.
@@ -547,6 +561,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
                     {
                         transactionSequence = TransactionSequence.Create(UndoPolicy, Strings.DeleteOperation);
                     }
+                    _collectionEditor.SuspendRefresh();
                     try
                     {
                         using (new LongProcessUI(SelectedItemsCount, Strings.DeleteOperation))
@@ -570,11 +585,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
                         {
                             transactionSequence.Dispose();
                         }
+                        _collectionEditor.ResumeRefresh();
                     }
-                    
-                    // This ResumeRefresh is skipped when a delete throws, because it sits outside
-                    // the finally block.
-                    _collectionEditor.ResumeRefresh();
                 }
 
                 if ((e.Item == m_toolBarButtonUp) && (ItemsCollection != null) && (_collectionEditor.SelectedItemsCount != 0))
@@ -847,32 +859,38 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 return;
 
             // The flag blocks re-entrant paste, for example a second shortcut while the unpack
-            // progress UI pumps messages. It is reset only on the normal path.
+            // progress UI pumps messages. It is reset when the paste ends, also on error.
             if (SingleOwner)
             {
                 m_isPasteOperation = true;
-                var owner = _owners[0];
-                IList children = null;
-
-                if (m_clipboardData == null)
+                try
                 {
-                    // The single-step progress UI is shown only when the clipboard has to be
-                    // unpacked; cached data is used directly.
-                    using (new LongProcessUI(1, Strings.UnpackingClipboard, true))
+                    var owner = _owners[0];
+                    IList children = null;
+
+                    if (m_clipboardData == null)
                     {
-                        LongProcessUI.DoStep();
-                        children = ClipboardBoundObjectFactory.Unpack(Clipboard.GetDataObject());
-                        m_clipboardData = children;
+                        // The single-step progress UI is shown only when the clipboard has to be
+                        // unpacked; cached data is used directly.
+                        using (new LongProcessUI(1, Strings.UnpackingClipboard, true))
+                        {
+                            LongProcessUI.DoStep();
+                            children = ClipboardBoundObjectFactory.Unpack(Clipboard.GetDataObject());
+                            m_clipboardData = children;
+                        }
                     }
-                }
-                else
-                {
-                    children = m_clipboardData;
-                }
+                    else
+                    {
+                        children = m_clipboardData;
+                    }
 
-                if (children != null && children.Count > 0)
-                    DoActions(owner, children, DragDropEffects.Copy);
-                m_isPasteOperation = false;
+                    if (children != null && children.Count > 0)
+                        DoActions(owner, children, DragDropEffects.Copy);
+                }
+                finally
+                {
+                    m_isPasteOperation = false;
+                }
             }
         }
 
@@ -904,7 +922,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
                     // The clipboard is written only after all deletes succeeded, so a cancelled
                     // cut leaves the clipboard unchanged.
                     if (isCut)
+                    {
                         Clipboard.SetDataObject(ClipboardBoundObjectFactory.Pack(buffer));
+                        m_clipboardData = null;
+                    }
                 }
                 catch (OperationCanceledException)
                 {
@@ -992,7 +1013,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
             // Only a refresh of the active template is applied; refreshes of other templates just
             // rebuild the dropdown list.
-            if (sortFilterSettings.Id == _activeSortFilterConfigure.Id)
+            if (_activeSortFilterConfigure != null && sortFilterSettings.Id == _activeSortFilterConfigure.Id)
             {
                 SetActiveSettings(sortFilterSettings);
             }
@@ -1125,13 +1146,17 @@ namespace Ralvatix.ObjectModel.Trees.Design
             SortingAction sorter = SortFilterRegistrator.GetSorter(_filter);
             FilterAction filter = SortFilterRegistrator.GetFilter(_filter);
             FilterAction selector = SortFilterRegistrator.GetSelector(_filter);
-            // The buttons are turned on when any sorter, filter or selector is registered. They
-            // are never turned off here for a non-null filter, so they keep an enabled state left
-            // over from a previous filter.
+            // The buttons are turned on when any sorter, filter or selector is registered, and
+            // turned off otherwise.
             if (sorter != null || filter != null || selector != null)
             {
                 _dropdownProps.Enabled = true;
                 _sortFilterProps.Enabled = true;
+            }
+            else
+            {
+                _dropdownProps.Enabled = false;
+                _sortFilterProps.Enabled = false;
             }
         }
 
@@ -1177,6 +1202,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
             // The handler keeps a snapshot of the selection when the grid handle goes, so
             // SelectedItems still works afterwards.
             _collectionEditor.HandleDestroyed += DataGridViewHandleDestroyed;
+            _collectionEditor.HandleCreated += DataGridViewHandleCreated;
             _collectionEditor.MouseMove += CollectionEditorOnMouseMove;
             _collectionEditor.ShowCellToolTips = false;
             _contextMenu = Shell.Instance.BarManager.CreateContextMenu(_collectionEditor);
