@@ -73,6 +73,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
    public class FiltersPopupMenu : PopupMenu
    {
+      private bool _keepOpen;
+
       #region Public constructors
 
       public FiltersPopupMenu(MenuItemBase menuItem, IPopupMenuHost host)
@@ -88,6 +90,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
       protected override void OnMouseDown(MouseEventArgs e)
       {
          base.OnMouseDown(e);
+         _keepOpen = false;
 
          // Every child is cast to FiltersMenuItem, so only FiltersMenuItem entries may be added to
          // this menu. A click on a toggled icon repaints the menu.
@@ -95,6 +98,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
          {
             if (item.MouseDown(e.Location))
             {
+               _keepOpen = true;
                this.Invalidate();
             }
          }
@@ -104,8 +108,13 @@ namespace Ralvatix.ObjectModel.Trees.Design
       {
          base.OnClosing(e);
 
-         // Cancels every close request, so clicking an entry toggles it and leaves the menu open.
-         e.Cancel = true;
+         // Cancels the close request that follows a toggle, so clicking an entry's icon toggles it
+         // and leaves the menu open.
+         if (_keepOpen)
+         {
+            _keepOpen = false;
+            e.Cancel = true;
+         }
       }
 
       protected override void PaintChildItems(PaintEventArgs e)
