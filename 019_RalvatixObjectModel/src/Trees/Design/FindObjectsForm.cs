@@ -262,7 +262,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
         private void OnFindObjectsList_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if(_extender == null)
+            if(_extender == null || _splitContainer.Panel2.Controls.Count == 0)
                 return;
 
             // Pending edits are applied before the panel switches to the new selection, so they go
@@ -297,7 +297,10 @@ namespace Ralvatix.ObjectModel.Trees.Design
                 if (peekForm.ShowDialog() == DialogResult.OK)
                 {
                     object selected = peekForm.SelectedItem;
-                    _findHelper.StartObject = selected;
+                    if (_findHelper != null)
+                    {
+                        _findHelper.StartObject = selected;
+                    }
                     // The peek form is limited to the types above, which this cast expects to
                     // implement INamed.
                     string text = ((INamed)selected).FullName;
@@ -382,10 +385,14 @@ namespace Ralvatix.ObjectModel.Trees.Design
             {
                 _findObjectsList.BeginUpdate();
                 _findObjectsList.Items.Clear();
-                // BackgroundWorker throws when Result is read on a cancelled run, so the result is
-                // read only when the run was not cancelled. A cancelled run (no types) just leaves
-                // the list cleared.
-                if (!e.Cancelled)
+                // BackgroundWorker throws when Result is read on a cancelled or failed run, so the
+                // result is read only when the run neither failed nor was cancelled. A failed run is
+                // logged, and a cancelled run (no types) just leaves the list cleared.
+                if (e.Error != null)
+                {
+                    ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, e.Error);
+                }
+                else if (!e.Cancelled)
                 {
                     _findObjects = (List<object>)e.Result;
                     if (_findObjects.Count > 0)
@@ -415,7 +422,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
             _objectsFoundLabel.Text = string.Format(Strings.ObjectsFound, (_findObjects == null) ? 0 : _findObjects.Count);
 
-            if(_extender != null)
+            if(_extender != null && _splitContainer.Panel2.Controls.Count > 0)
             {
                 // Passing null clears the side panel's selection, because the list items it
                 // referred to were replaced.
