@@ -232,6 +232,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
         override protected void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             m_librariesViewerControl.SetShowTypes(m_typeToSelects);
             m_projectViewerControl.SetShowTypes(m_typeToSelects);
 
@@ -257,6 +258,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
         override protected void OnClosed(EventArgs e)
         {
+            base.OnClosed(e);
             TreeViewState.GetState(ProjectViewerControlStateKey).Save(m_projectViewerControl.TreeBuilder.TreeView);
             TreeViewState.GetState(LibraryViewerControlStateKey).Save(m_librariesViewerControl.TreeBuilder.TreeView);
         }
