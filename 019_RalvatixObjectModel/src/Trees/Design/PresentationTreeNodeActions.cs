@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
                             tag = this.Owner.TreeViewHelper.GetTagByObject(taggedObject.TagDescriptors[0]);
                             if (parentNodes.Contains(tag.Owner))
                             {
-                                index += taggedObject.TagDescriptors.Count;
+                                index = taggedObject.TagDescriptors.Count;
                             }
                         }
                     }
