@@ -858,8 +858,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
 				}
 
 				// Without a list filter, the first new-item verb is run. With a filter, the verb
-				// id comes from the controller as IChildItemsProvider. A null there, when the
-				// controller is not a provider, fails at this call.
+				// id comes from the controller as IChildItemsProvider. When the controller is not
+				// a provider, nothing is run.
 				if (m_collectionEditor.Filter == null)
 				{
 					Verb[] verbs = controller.GetNewCommandVerbs();
@@ -872,8 +872,12 @@ namespace Ralvatix.ObjectModel.Trees.Design
 				else
 				{
 					// OwnerAsIChildItemsProvider returns null for non-provider controllers.
-					Guid aa = OwnerAsIChildItemsProvider(controller).GetNewCommandVerbId(m_collectionEditor.Filter);
-					controller.DoVerb(aa);
+					IChildItemsProvider provider = OwnerAsIChildItemsProvider(controller);
+					if (provider != null)
+					{
+						Guid aa = provider.GetNewCommandVerbId(m_collectionEditor.Filter);
+						controller.DoVerb(aa);
+					}
 				}
 			}
 		}
@@ -1037,6 +1041,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
 				m_treeBuilder.Dispose();
 			}
 
+			m_treeViewContextMenuX.BeforePopup -= TreeViewContextMenu_BeforePopup;
+
 			TreeBuilderBase builder = null;
 			if (projectType == ProjectItemType.Library)
 			{
@@ -1052,9 +1058,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
 					// an explorer builder runs with all modes on except those two checks. A viewer
 					// builder uses ComparePointers only.
 					builder = new LibraryTreeBuilder(TreeView, ~(TreeBuilderBase.TreeBuilderMode.CheckChild | TreeBuilderBase.TreeBuilderMode.CheckSibling));
-					// Only explorer mode attaches the context-menu handler. Each call to
-					// Initialize in explorer mode adds the handler again, and Dispose removes only
-					// one subscription.
+					// Only explorer mode attaches the context-menu handler. Any earlier
+					// subscription is removed at the start of Initialize, so at most one is
+					// attached.
 					m_treeViewContextMenuX.BeforePopup += TreeViewContextMenu_BeforePopup;
 					m_collectionEditor.IsReadOnly = false;
 					this.Text = Strings.Library_explorer;
