@@ -156,15 +156,15 @@ namespace Ralvatix.ObjectModel.Trees.Design {
             set {
                 this.m_selectedElement = value;
                 if(this.m_tabControl.SelectedTab == this.m_projectTabPage) {
-                    // The tree's node is assigned only when the tree has no selection yet, so an
-                    // existing selection in the open tab is never overridden. The field still
+                    // The tree's node is assigned whenever a non-null element is given, replacing
+                    // any existing selection in the open tab. The field still
                     // takes the new value, and UpdateUI may then replace it with the tree's node.
-                    if(this.m_projectViewerControl.SelectedNode == null && this.m_selectedElement != null) {
+                    if(this.m_selectedElement != null) {
                         this.m_projectViewerControl.SelectedNode = this.m_selectedElement;
                     }
                 }
                 if(this.m_tabControl.SelectedTab == this.m_librariesTabPage) {
-                    if(this.m_librariesViewerControl.SelectedNode == null && this.m_selectedElement != null) {
+                    if(this.m_selectedElement != null) {
                         this.m_librariesViewerControl.SelectedNode = this.m_selectedElement;
                     }
                 }
