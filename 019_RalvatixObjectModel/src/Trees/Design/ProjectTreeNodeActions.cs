@@ -12,6 +12,8 @@ namespace Ralvatix.ObjectModel.Trees.Design
 	/// </summary>
 	public class ProjectTreeNodeActions : Ralvatix.Tools.ViewControllers.Trees.TreeNodeActions
 	{
+		private Project subscribedProject;
+
 		#region Protected methods
 
 		protected override void Initialize()
@@ -19,6 +21,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
 			base.Initialize();
 			// With no current project, no handler is attached, and Dispose then detaches nothing.
 			Project project = Project.Instance;
+			this.subscribedProject = project;
 
 			if ( project != null )
 			{
@@ -29,9 +32,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
 
 		public override void Dispose()
 		{
-			// Detaches from whatever project is current now; if Project.Instance has changed, the
-			// handler on the first project stays attached.
-			Project project = Project.Instance;
+			// Detaches from the project that the handler was attached to in Initialize, even if
+			// Project.Instance has changed since.
+			Project project = this.subscribedProject;
 			
 			if ( project != null )
 			{
