@@ -89,6 +89,7 @@ namespace Ralvatix.ObjectModel.Trees.Design
             if (disposing)
             {
                 typeTree.Dispose();
+                m_infoTooltip.Dispose();
                 // Unhooks the handler so the tree no longer calls back into this combo box after
                 // disposal.
                 typeTree.SelectTypeChanged -= typeTree_SelectTypeChanged;
@@ -104,6 +105,9 @@ namespace Ralvatix.ObjectModel.Trees.Design
         {
             this.Text = e.TypeNames;
             this.Invalidate();
+            EventHandler handler = SelectTypeChanged;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
         }
 
         protected override void OnPaintValue(Graphics g, Rectangle boundingBox)
