@@ -151,7 +151,7 @@ namespace Ralvatix.ObjectModel.Trees
 		/// <summary>
 		/// Dictionary of all the object in a tree. 
 		/// </summary>
-		private readonly Dictionary<Guid, ObjectTreeNode> m_nodeMap = new Dictionary<Guid, ObjectTreeNode>();
+		private Dictionary<Guid, ObjectTreeNode> m_nodeMap = new Dictionary<Guid, ObjectTreeNode>();
 
 		/// <summary>
 		/// Gets the node map.
@@ -308,12 +308,13 @@ namespace Ralvatix.ObjectModel.Trees
 				throw new ArgumentNullException( "node", Strings.ArgumentNull );
 			}
 
-			// The old root is detached and unowned before the replacement is taken, but its
-			// entries stay in the node map.
+			// The old root is detached and unowned before the replacement is taken, and its
+			// entries are cleared from the node map.
 			if( m_rootNode != null )
 			{
 				UnregisterChild( m_rootNode, true );
 				m_rootNode.ChangeTree( null );
+				m_nodeMap.Clear();
 			}
 
 			m_rootNode = node;
@@ -362,6 +363,7 @@ namespace Ralvatix.ObjectModel.Trees
 			// original never hear about changes to the copy.
 			ObjectTree result = (ObjectTree)base.Clone();
 			result.m_rootNode = (ObjectTreeNode)m_rootNode.Clone();
+			result.m_nodeMap = new Dictionary<Guid, ObjectTreeNode>();
 
 			result.NodesChanged = null;
 			result.NodesRecursivelyChanged = null;
