@@ -207,6 +207,7 @@ namespace Ralvatix.ObjectModel.Trees
             }
             else
             {
+                EnsureStoredObjectLoaded();
                 ReloadObject((TaggedObject)LoadCustomObject(Id));
             }
         }
