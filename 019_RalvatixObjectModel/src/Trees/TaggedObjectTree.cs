@@ -131,9 +131,9 @@ namespace Ralvatix.ObjectModel.Trees
 		protected virtual void DemandAdd(ObjectTreeNode parent, ObjectTreeNode node)
 		{
 			ObjectTreeNode indexNode = parent;
-			// Walks from the parent upward but stops before the node with no Parent, so the
-			// topmost node's stored object is never compared with the child's.
-			while (indexNode.Parent != null)
+			// Walks from the parent upward, including the topmost node with no Parent, so every
+			// ancestor's stored object is compared with the child's.
+			while (indexNode != null)
 			{
 				Object parentItem = ((ITaggedObjectTreeNode)indexNode).StoredObject;
 				Object childItem = ((ITaggedObjectTreeNode)node).StoredObject;
@@ -241,6 +241,7 @@ namespace Ralvatix.ObjectModel.Trees
 			obj.TaggedObjectReloaded = null;
 			obj.Reloading = null;
 			obj.Reloaded = null;
+			obj.ReloadFailed = null;
 
 			return obj;
 		}
