@@ -29,10 +29,9 @@ namespace Ralvatix.ObjectModel.VerificationServices
         public override TroubleGroup CreateGroup(object target)
         {
             var alg = target as Algorithm;
-            if (alg != null)
+            if (alg != null && alg.Client != null)
             {
-                // Unlike GetGroupId, this requires a non-null client and uses only the owner, not
-                // the context.
+                // Unlike GetGroupId, this uses only the owner, not the context.
                 var pr = alg.Client.OwnerObject as Presentation;
                 if (pr != null)
                     return base.CreateGroup(pr);
@@ -43,7 +42,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
         public override string GetFullName(object target)
         {
             var alg = target as Algorithm;
-            if (alg != null)
+            if (alg != null && alg.Client != null)
             {
                 var pr = alg.Client.OwnerObject as Presentation;
                 // Example: project "P", item "I", presentation "Main" give "P.I.Main".
