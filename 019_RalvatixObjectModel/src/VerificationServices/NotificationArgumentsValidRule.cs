@@ -48,8 +48,8 @@ namespace Ralvatix.ObjectModel.VerificationServices
                                                                                notification, Strings.PropertyArguments));
                 }
 
-                // An argument with no binder fails here, yet the per-argument trouble below reads
-                // its Locator, so that path needs a binder.
+                // An argument with no binder fails here; the per-argument trouble below then gives
+                // it an empty hint path.
                 Argument[] failedArguments = scriptModule.ArgumentEngine.Arguments.Where(arg => arg.ObjectBinder == null || !arg.ObjectBinder.Locator.CheckValid(notification)).ToArray();
                 if (failedArguments.Length == 0)
                     return;
@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                                                                                          StringUtilities.Format(
                                                                                                  Strings.Trouble_ArgumentReference_details2,
                                                                                                  notification.FullName + "." + failedArgument.NameAlias + ": ",
-                                                                                                 failedArgument.ObjectBinder.Locator.GetHintPath(notification)),
+                                                                                                 failedArgument.ObjectBinder != null ? failedArgument.ObjectBinder.Locator.GetHintPath(notification) : string.Empty),
                                                                                          notificationDesc,
                                                                                          failedArgument)));
 
