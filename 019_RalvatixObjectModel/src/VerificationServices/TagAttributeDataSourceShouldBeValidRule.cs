@@ -40,7 +40,9 @@ namespace Ralvatix.ObjectModel.VerificationServices
             sb.Append(tagdds.Name);
             // Finding the tagged object node first separates a missing object from a missing tag
             // on an existing object.
-            ITaggedObjectTreeNode node = tagdds.TagLocator.BaseLocator.Find(objectProvider) as ITaggedObjectTreeNode;
+            ITaggedObjectTreeNode node = tagdds.TagLocator != null
+                ? tagdds.TagLocator.BaseLocator.Find(objectProvider) as ITaggedObjectTreeNode
+                : null;
             
             if (node == null)
             {
@@ -52,7 +54,7 @@ namespace Ralvatix.ObjectModel.VerificationServices
                 group.Troubles.Add(Trouble.Factory.Create(
                                        "DataSourceTrouble",
                                        String.Format(Strings.TaggedObjectNotFound,
-                                                     tagdds.TagLocator.TagDescriptorName),
+                                                     tagdds.TagLocator != null ? tagdds.TagLocator.TagDescriptorName : null),
                                        String.Format(Strings.TaggedObjectNotFoundDescription, tagdds.Name),
                                        details, owner, tagdds));
             }
