@@ -79,9 +79,9 @@ namespace Ralvatix.ObjectModel.VerificationServices
 			{
 				foreach (StringPair sp in intersections)
 				{
-					// XOR flags a pair where exactly one side is missing; a pair missing on both
-					// sides passes.
-					if((td.AttributeDescriptors[sp.First] == null) ^
+					// A pair is flagged when either side is missing, including when both sides
+					// are missing.
+					if((td.AttributeDescriptors[sp.First] == null) ||
 						(
 							parent.AttributeDescriptors[sp.Second] == null))
 					{
