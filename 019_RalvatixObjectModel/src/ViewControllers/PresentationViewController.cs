@@ -329,9 +329,11 @@ namespace Ralvatix.ObjectModel.ViewControllers
 
         private void DoEditPenBindingsTemplatesVerb()
         {
-            var pbForm = new TagToTrendTemplatesForm();
-            // A modal dialog that is not tied to this view.
-            pbForm.ShowDialog();
+            using (var pbForm = new TagToTrendTemplatesForm())
+            {
+                // A modal dialog that is not tied to this view.
+                pbForm.ShowDialog();
+            }
         }
         #endregion
     }
