@@ -92,6 +92,9 @@ namespace Ralvatix.ObjectModel.ViewControllers
                 catch (Exception exc)
                 {
                     Log.TraceWarning(this.TraceSource, exc, window.Control);
+                    // A failed save keeps the window open, so the changes are not lost.
+                    if (result == DialogResult.Yes)
+                        e.Cancel = true;
                 }
             }
         }
