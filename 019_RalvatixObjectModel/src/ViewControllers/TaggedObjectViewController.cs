@@ -245,11 +245,15 @@ namespace Ralvatix.ObjectModel.ViewControllers
       return GetNewCommandVerbId(filter);
     }
 
+    // The tree whose NodesChanged was subscribed, so that the handler is removed from it also
+    // after the node has left the tree.
+    private ObjectTree m_subscribedTree;
+
     void IChildItemsProvider.ChildItemsCollectionChanged(Filter filter, CollectionChangeAction action,
                               CollectionChangeEventHandler eventHandler)
     {       
-      // A node not yet attached to a tree subscribes and unsubscribes nothing.
-      if(ModelItemAsObjectTreeNode.Tree==null)
+      // A node not yet attached to a tree subscribes nothing.
+      if(ModelItemAsObjectTreeNode.Tree==null && action == CollectionChangeAction.Add)
         return;
      
       if (action == CollectionChangeAction.Add)
@@ -257,7 +261,8 @@ namespace Ralvatix.ObjectModel.ViewControllers
         if (filter is TaggedObjectFilter)
         {
           // Node changes are watched on the whole tree, not just this node.
-          ModelItemAsObjectTreeNode.Tree.NodesChanged +=eventHandler;
+          m_subscribedTree = ModelItemAsObjectTreeNode.Tree;
+          m_subscribedTree.NodesChanged +=eventHandler;
         }
         else if (filter is PresentationFilter)
           ((TaggedObject) TaggedObject).PresentationsChanged += eventHandler;
@@ -272,7 +277,8 @@ namespace Ralvatix.ObjectModel.ViewControllers
       {
         if (filter is TaggedObjectFilter)
         {
-          ModelItemAsObjectTreeNode.Tree.NodesChanged -= eventHandler;
+          if (m_subscribedTree != null)
+            m_subscribedTree.NodesChanged -= eventHandler;
         }
         else if (filter is PresentationFilter)
           ((TaggedObject) TaggedObject).PresentationsChanged -= eventHandler;
