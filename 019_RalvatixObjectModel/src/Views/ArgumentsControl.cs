@@ -262,6 +262,7 @@ namespace Ralvatix.ObjectModel.Views
 			{
 				int gridRowIndex = this.m_dataGridView.Rows.Add();
 				DataGridViewRow row = this.m_dataGridView.Rows[gridRowIndex];
+				row.Tag = arg;
 				if (arg.ObjectBinder == null || arg.ObjectBinder.Locator == null)
 				{
 					row.Cells[0].Value = this.m_noneImage;
@@ -295,7 +296,7 @@ namespace Ralvatix.ObjectModel.Views
 
 			// Востанавливаем позицию скрола и выделенные строки
 			if (m_firstVisibleRowIndex > -1)
-				this.m_dataGridView.FirstDisplayedScrollingRowIndex = m_firstVisibleRowIndex;
+				this.m_dataGridView.FirstDisplayedScrollingRowIndex = Math.Min(m_firstVisibleRowIndex, this.m_dataGridView.Rows.Count - 1);
 			// The selection is restored only when the old row index still exists. After a removal
 			// that leaves fewer rows, nothing is selected.
 			if (selectedIndex > -1 && selectedIndex < this.m_dataGridView.Rows.Count)
@@ -312,6 +313,14 @@ namespace Ralvatix.ObjectModel.Views
 		{
 			foreach (DataGridViewRow row in this.m_dataGridView.SelectedRows)
 				row.Selected = false;
+		}
+
+		private int GetArgumentIndex(int rowIndex)
+		{
+			if (rowIndex < 0 || rowIndex >= m_dataGridView.Rows.Count)
+				return rowIndex;
+			var argument = m_dataGridView.Rows[rowIndex].Tag as Ralvatix.Tools.Scripting.Arguments.Argument;
+			return argument == null ? rowIndex : m_argumentHolder.ArgumentEngine.Arguments.IndexOf(argument);
 		}
 
 		#endregion
@@ -393,7 +402,7 @@ namespace Ralvatix.ObjectModel.Views
 
 			// По клику мышью на колонке Binding открываем окно редактирования привязки
 			if (e.ColumnIndex == 5)
-				this.EditBinding(e.RowIndex);
+				this.EditBinding(GetArgumentIndex(e.RowIndex));
 		}
 
 		private void OnCellDoubleClick(object sender, DataGridViewCellEventArgs e)
@@ -401,7 +410,7 @@ namespace Ralvatix.ObjectModel.Views
 			if (this.m_argumentHolder == null || this.m_argumentHolder.ArgumentEngine == null || e.RowIndex >= this.m_argumentHolder.ArgumentEngine.Arguments.Count)
 				return;
 			if (e.ColumnIndex == 0)
-				this.EditBinding(e.RowIndex);
+				this.EditBinding(GetArgumentIndex(e.RowIndex));
 		}
 
 		private void OnCellValueValidating(object sender, DataGridViewCellValidatingEventArgs e)
@@ -512,10 +521,10 @@ namespace Ralvatix.ObjectModel.Views
 						// a new name into the collection. Several binders from one drop therefore
 						// still get distinct names.
 						List<string> argsNames = argumentCollection.Select(argument => argument.Name).ToList();
-						// Uniqueness is checked before whitespace is replaced. Two source names
-						// that differ only in spacing can map to the same result.
-						string name = ArrayUtilities.CreateUniqueName(argsNames, extendedBinder.Name);
-						string newName = regex.Replace(name, "_");
+						// Whitespace is replaced before uniqueness is checked, so the final name
+						// is unique in the collection.
+						string name = regex.Replace(extendedBinder.Name, "_");
+						string newName = ArrayUtilities.CreateUniqueName(argsNames, name);
 
 						ArgumentBuilder builder = new ArgumentBuilder(newName, extendedBinder.TypeCode)
 						{
@@ -745,7 +754,7 @@ namespace Ralvatix.ObjectModel.Views
 			IArgumentCollection collection = this.m_argumentHolder.ArgumentEngine.Arguments;
 			if (e.RowIndex < 0 || e.RowIndex >= collection.Count)
 				return;
-			Ralvatix.Tools.Scripting.Arguments.Argument argument = collection[e.RowIndex];
+			Ralvatix.Tools.Scripting.Arguments.Argument argument = collection[GetArgumentIndex(e.RowIndex)];
 
 			// The validity icon is recomputed on every paint. A locator that becomes valid or
 			// invalid without a collection change still shows its current state.
@@ -774,7 +783,7 @@ namespace Ralvatix.ObjectModel.Views
 				{
 					foreach (DataGridViewRow item in m_dataGridView.SelectedRows)
 					{
-						int rowIndex = item.Index;
+						int rowIndex = GetArgumentIndex(item.Index);
 						Ralvatix.Tools.Scripting.Arguments.Argument argument = m_argumentHolder.ArgumentEngine.Arguments[rowIndex];
 						if (argument.ObjectBinder != null)
 						{
@@ -836,7 +845,7 @@ namespace Ralvatix.ObjectModel.Views
 									}
 								}
 								if (argumentHolderArgument == null)
-									break;
+									continue;
 								IArgumentHolder owner = argumentHolder4.GetHolder(argumentHolderArgument);
 								collection = owner.ArgumentEngine.Arguments as ArgumentCollection;
 								if (collection != null)
