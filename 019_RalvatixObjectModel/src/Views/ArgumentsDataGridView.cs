@@ -259,7 +259,9 @@ namespace Ralvatix.ObjectModel.Views
             IDataObject data = new DataObject();
             var buffer = new System.Collections.Generic.List<Argument>();
             foreach (DataGridViewRow row in SelectedRows)
-                buffer.Add((Argument)_argumentHolder.ArgumentEngine.Arguments[row.Index].Clone());
+                if (row.Index >= 0 &&
+                    row.Index < _argumentHolder.ArgumentEngine.Arguments.Count)
+                    buffer.Add((Argument)_argumentHolder.ArgumentEngine.Arguments[row.Index].Clone());
 
             try
             {
