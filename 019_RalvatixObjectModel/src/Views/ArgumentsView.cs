@@ -96,6 +96,8 @@ namespace Ralvatix.ObjectModel.Views
             if (m_argumentsControl != null)
                 m_argumentsControl.Dispose();
 
+            _refreshTimer.Dispose();
+
             IShell sh = Shell.Instance;
             if (sh == null)
             {
@@ -114,8 +116,6 @@ namespace Ralvatix.ObjectModel.Views
             em.DocumentEditorChanged -= new Ralvatix.InterfaceProvider.EditorManagerEventHandler(OnEditorChanged);
             em.EditorClosed -= new Ralvatix.InterfaceProvider.EditorManagerEventHandler(OnDocumentClosed);
             em.EditorsSaving -= new EventHandler(OnEditorsSaving);
-
-            _refreshTimer.Dispose();
         }
         #endregion
 
@@ -337,12 +337,12 @@ namespace Ralvatix.ObjectModel.Views
         }
 
         /// <summary>
-        /// Saves only when the editor is dirty and the client is not read-only, and it dereferences
-        /// Client. ResetDirty runs last, so if any copy step throws, the editor stays dirty.
+        /// Saves only when the editor is dirty and the client, if any, is not read-only.
+        /// ResetDirty runs last, so if any copy step throws, the editor stays dirty.
         /// </summary>
         public virtual void Save()
         {
-            if (m_editorControl.Dirty && !m_scriptModule.Client.IsReadOnly)
+            if (m_editorControl.Dirty && (m_scriptModule.Client == null || !m_scriptModule.Client.IsReadOnly))
             {
                 m_scriptModule.DestructorUser = m_editorControl.Destructor;
 				m_scriptModule.ConstructorUser = m_editorControl.Constructor;
@@ -386,6 +386,8 @@ namespace Ralvatix.ObjectModel.Views
         {
             if (m_scriptModule.ArgumentEngine != null)
                 m_scriptModule.ArgumentEngine.ArgumentsChanged -= OnArgumentsChanged;
+            if (Project.Instance != null)
+                Project.Instance.ProjectDesignModeChanged -= ProjectDesignModeChanged;
             if (m_editorControl != null)
                 m_editorControl.Dispose();
         }
@@ -444,8 +446,8 @@ namespace Ralvatix.ObjectModel.Views
                     return;
 
                 IShell sh = Shell.Instance;
-                if (m_scriptModule.Client.IsReadOnly)
-                    cmd.Enabled = false;
+                if (m_scriptModule.Client != null && m_scriptModule.Client.IsReadOnly && !cmd.GUID.Equals(CopyCommand))
+                    { cmd.Enabled = false; return; }
 
                 // Cut and Copy need a shell and selected text. Delete is always disabled. Paste
                 // needs only a shell.
