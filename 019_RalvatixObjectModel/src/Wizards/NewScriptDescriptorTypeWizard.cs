@@ -172,16 +172,11 @@ namespace Ralvatix.ObjectModel.Wizards
         var ownerTypesNames = new List<string>();
         foreach (ObjectTreeNode childNode in parent.Nodes)
         {
-          var treeNode = childNode as ITaggedObjectTreeNode;
-          if (treeNode != null)
+          // Only children that are script descriptor type nodes count as existing names.
+          var typeNode = childNode as ScriptDescriptorTypeTreeNode;
+          if (typeNode != null)
           {
-            // Compares the stored object against the tree-node type, so only children storing such
-            // a node count as existing names.
-            var taggedObject = treeNode.StoredObject as ScriptDescriptorTypeTreeNode;
-            if (taggedObject != null)
-            {
-              ownerTypesNames.Add(taggedObject.Name);
-            }
+            ownerTypesNames.Add(typeNode.Name);
           }
         }
         return ownerTypesNames;
