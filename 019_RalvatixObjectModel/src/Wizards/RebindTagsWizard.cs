@@ -64,11 +64,17 @@ namespace Ralvatix.ObjectModel.Wizards
                 // once for each ObjectRebinded event.
                 using (new LongProcessUI (control.Group.Rebinders.Count))
                 {
-                    // Subscribed only for the duration of the rebind; if RebindObjects throws, the
-                    // unsubscribe is skipped and the static handler stays attached to the group.
+                    // Subscribed only for the duration of the rebind; the handler is detached from the
+                    // group even if RebindObjects throws.
                     control.Group.ObjectRebinded += GroupOnObjectRebinded;
-                    control.Group.RebindObjects();
-                    control.Group.ObjectRebinded -= GroupOnObjectRebinded;
+                    try
+                    {
+                        control.Group.RebindObjects();
+                    }
+                    finally
+                    {
+                        control.Group.ObjectRebinded -= GroupOnObjectRebinded;
+                    }
                 }
             }
         }
