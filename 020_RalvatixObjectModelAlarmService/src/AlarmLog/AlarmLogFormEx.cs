@@ -113,11 +113,17 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
 		public Control OpenWindow(IAlarmManager alarmManager, List<FilterInfo> filterInfos, bool unification, List<FilterParametersInfo> parameters, IDataSourcesAndParametersRuntimeProvider provider)
 		{
 			// Opening again for the same project item only brings the window forward; the
-			// subscription and configuration load below run once per bound item.
+			// subscription runs once per bound item and the configuration load once per form.
 			if (((ProjectItemBoundObject)alarmManager).ProjectItem == ProjectItem)
 			{
 				ActivateWindow();
 				return m_window;
+			}
+
+			var previousItem = ProjectItem;
+			if (previousItem != null)
+			{
+				previousItem.DesignModeChanging -= DisignModeChanging;
 			}
 
 			m_window.AlarmManager = alarmManager;
@@ -132,6 +138,11 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
 
 			Text = projectItem.Name + "." + Strings.AlarmLogName;
 			projectItem.DesignModeChanging += DisignModeChanging;
+			if (_newTabControl != null)
+			{
+				ActivateWindow();
+				return m_window;
+			}
 			// Default size applied before LoadConfiguration so a saved size, when present and
 			// non-empty, overrides it.
 			Size = new Size(1780, 700);
