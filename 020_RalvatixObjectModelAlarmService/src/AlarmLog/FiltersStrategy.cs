@@ -293,10 +293,10 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
         public override object Clone()
         {
             TextListFilterAction clone = (TextListFilterAction)MemberwiseClone();
-            // The clone and the original share the same SourceValues and ResultValues lists, so
-            // changing the selection on one changes it on the other.
-            clone.SourceValues = SourceValues;
-            clone.ResultValues = ResultValues;
+            // The clone gets its own copies of the SourceValues and ResultValues lists, so
+            // changing the selection on one does not change it on the other.
+            clone.SourceValues = SourceValues == null ? null : new List<string>(SourceValues);
+            clone.ResultValues = ResultValues == null ? null : new List<string>(ResultValues);
             return clone;
         }
 
@@ -333,10 +333,11 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                 string[] results = filteringValue.Split('*');
                 if(results.Length > 0)
                 {
+                    ResultValues.Clear();
                     foreach(var res in results)
                     {
-                        // Appends to whatever ResultValues already holds; it is not cleared first,
-                        // so restoring twice duplicates entries. Text "A*B" adds "A" and "B".
+                        // ResultValues is cleared first, so it holds only the restored entries.
+                        // Text "A*B" gives "A" and "B".
                         ResultValues.Add(res);
                     }
                 }
