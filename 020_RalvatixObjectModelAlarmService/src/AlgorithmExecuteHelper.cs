@@ -105,6 +105,7 @@ namespace Ralvatix.ObjectModel.AlarmService
 			    {
 			        wnd2.Closed += WndClosed;
 			    }
+			    ((ProjectItemBoundObject)manager).ProjectItem.DesignModeChanged -= DesignModeChanged;
 			    ((ProjectItemBoundObject)manager).ProjectItem.DesignModeChanged += DesignModeChanged;
 			}
 			// Runs on both paths, so a reused tab also gets the new filters.
@@ -160,6 +161,7 @@ namespace Ralvatix.ObjectModel.AlarmService
                 {
                     wnd2.Closed += WndClosed;
                 }
+                ((ProjectItemBoundObject)manager).ProjectItem.DesignModeChanged -= DesignModeChanged;
                 ((ProjectItemBoundObject)manager).ProjectItem.DesignModeChanged += DesignModeChanged;
 			}
 			return win;
@@ -182,6 +184,7 @@ namespace Ralvatix.ObjectModel.AlarmService
                     ((AlarmLogWindow)win).SaveState();
 				
 				wnd.Closed -= WndClosed;
+				win.Dispose();
 			}
 		}
 
