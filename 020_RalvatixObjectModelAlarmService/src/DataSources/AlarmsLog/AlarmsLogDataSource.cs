@@ -228,9 +228,9 @@ namespace Ralvatix.ObjectModel.AlarmService.DataSources.AlarmsLog
 					}
 				}
 
-				// A row is added only when at least two of its columns map to an alarm log field.
-				// With 5 columns and 4 unknown, 4 < 4 is false and the row is dropped.
-				if (unknownColumns < dataTable.Columns.Count - 1)
+				// A row is added only when at least one of its columns maps to an alarm log field.
+				// With 5 columns and 5 unknown, 5 < 5 is false and the row is dropped.
+				if (unknownColumns < dataTable.Columns.Count)
 					dataTable.Rows.Add(row);
 			}
 
