@@ -41,7 +41,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
                         filterIndex = openFileDlg.FilterIndex;
                         return true;
                     }
-                    catch (IOException ex)
+                    catch (Exception ex)
                     {
                         stream = null;
                         filterIndex = -1;
