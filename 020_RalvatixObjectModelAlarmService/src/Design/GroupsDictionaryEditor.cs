@@ -201,6 +201,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
                     catch (Exception ex)
                     {
                         AlarmServiceLog.Trace.TraceData(TraceEventType.Warning, 0, ex);
+                        MessageBox.Show(ex.Message, Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     finally
                     {
@@ -453,6 +454,10 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose( bool disposing )
         {
+            if (disposing)
+            {
+                m_dictionaries.GroupsDictionaryChanged -= GroupsDictionaryChanged;
+            }
             if( disposing && (components != null) )
             {
                 components.Dispose();
