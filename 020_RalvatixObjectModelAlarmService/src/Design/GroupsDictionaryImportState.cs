@@ -122,10 +122,10 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
             }
 
             //Удаляем записи справочника событий, которые используют записи из уже существущих групп
+            int eventsBefore = m_resultEventsDict.Events.Count;
             DeleteEvents(duplicatesId);
-            // This holds the number of replaced groups, not the number of events DeleteEvents
-            // removed, so the warning can report a figure different from the actual deletions.
-            m_deletedEventsCount = duplicatesId.Count;
+            // This holds the number of events DeleteEvents removed.
+            m_deletedEventsCount = eventsBefore - m_resultEventsDict.Events.Count;
         }
 
         /// <summary>
@@ -175,6 +175,8 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
                 }
                 m_resultGroupsDict.Add(newId, (DictionaryEventGroup)m_importDictionary.EventGroups[id].Clone());
             }
+
+            m_deletedEventsCount = 0;
         }
 
         /// <summary>
