@@ -166,6 +166,7 @@ namespace Ralvatix.ObjectModel.AlarmService
                 Message = message,
                 ConditionName = conditionName,
                 SubConditionName = subConditionName,
+                ChangeMask = changeMask,
                 NewState = newState,
                 Quality = quality,
                 AckRequired = ackRequired,
