@@ -221,8 +221,11 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             }
             catch (Exception ex)
             {
-                // Failures are only logged and the dialog stays open.
+                // Failures are logged and shown, and the dialog stays open.
                 Log.TraceWarning(Log.System, ex, null, true);
+                m_btnExport.Enabled = true;
+                m_btnOk.Enabled = true;
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -337,8 +340,10 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             string sample = FileExportUtilities.GenerateNameFromTemplate(m_nameTemplateEdit.Text, name, m_sampleDate);
             try
             {
-                string extension = TypeUtilities.GetEnumValueDisplayName(m_fileExportOptions.OutputFormat, typeof (ExportFileFormats));
-                m_nameTemplateSampleEdit.Text = Path.Combine(st, sample + extension);
+                var selectedFormat = m_cbOutputFormat.SelectedItem as ExportFormatComboBoxItem;
+                ExportFileFormats format = selectedFormat != null ? selectedFormat.Format : m_fileExportOptions.OutputFormat;
+                string extension = TypeUtilities.GetEnumValueDisplayName(format, typeof (ExportFileFormats));
+                m_nameTemplateSampleEdit.Text = Path.Combine(st, sample + "." + extension);
             }
             catch(Exception exception)
             {
