@@ -262,6 +262,8 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             catch (Exception ex)
             {
                 Log.TraceWarning(Log.System, ex, null, true);
+                m_btnExport.Enabled = true;
+                m_btnOk.Enabled = true;
             }
         }
 
@@ -271,6 +273,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
         private void m_btnOk_Click(object sender, EventArgs e)
         {
             AcceptChanges();
+            m_fileExportOptions.OutputFormat = ((ExportFormatComboBoxItem)m_cbOutputFormat.SelectedItem).Format;
 
             // The dialog then closes through the button's DialogResult.OK, and the caller reads
             // the settings through the properties.
@@ -471,8 +474,8 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
 
                 try
                 {
-                    string extension = TypeUtilities.GetEnumValueDisplayName(m_fileExportOptions.OutputFormat, typeof(ExportFileFormats));
-                    m_nameTemplateSampleEdit.Text = Path.Combine(folderName, nameFromTemplate + extension);
+                    string extension = TypeUtilities.GetEnumValueDisplayName(((ExportFormatComboBoxItem)m_cbOutputFormat.SelectedItem).Format, typeof(ExportFileFormats));
+                    m_nameTemplateSampleEdit.Text = Path.Combine(folderName, nameFromTemplate + "." + extension);
                 }
                 catch (Exception ex)
                 {
@@ -654,10 +657,10 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             m_udLastCount.Value = m_selectionSettings.LastCount;
             // Each stored time fills both its date picker and its time picker; GetTime later takes
             // only the date part from one and the time part from the other.
-            m_tpFirstDate.Value = m_selectionSettings.StartTime;
-            m_tpFirstTime.Value = m_selectionSettings.StartTime;
-            m_tpSecondDate.Value = m_selectionSettings.EndTime;
-            m_tpSecondTime.Value = m_selectionSettings.EndTime;
+            m_tpFirstDate.Value = m_selectionSettings.StartTime.ToLocalTime();
+            m_tpFirstTime.Value = m_selectionSettings.StartTime.ToLocalTime();
+            m_tpSecondDate.Value = m_selectionSettings.EndTime.ToLocalTime();
+            m_tpSecondTime.Value = m_selectionSettings.EndTime.ToLocalTime();
 
             m_folderEdit.Text = m_fileExportOptions.ExportFolder;
             m_nameTemplateEdit.Text = m_fileExportOptions.FileNameTemplate;
