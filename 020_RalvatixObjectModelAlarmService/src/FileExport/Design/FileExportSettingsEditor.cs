@@ -120,7 +120,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
                 return;
             }
             // The new entry starts with BaseName made unique against the names already listed.
-            var editForm = new FileExportSettingsForm(new EventsProtocolFileExportOptions {Name = ArrayUtilities.CreateUniqueName(Names(), BaseName)}, IsUniqueName);
+            using (var editForm = new FileExportSettingsForm(new EventsProtocolFileExportOptions {Name = ArrayUtilities.CreateUniqueName(Names(), BaseName)}, IsUniqueName))
             if (editForm.ShowDialog() == DialogResult.OK)
             {
                 string name = editForm.FileExportOptions.Name;
