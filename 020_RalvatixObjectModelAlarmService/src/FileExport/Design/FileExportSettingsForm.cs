@@ -25,6 +25,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
         public delegate string UniqueNameValidator( string name, EventsProtocolFileExportOptions options );
 
         private readonly EventsProtocolFileExportOptions _fileExportOptions;
+        private readonly EventsProtocolFileExportOptions _sourceOptions;
         private readonly UniqueNameValidator _nameValidator;
         private bool _isDesignMode = true;
 
@@ -81,6 +82,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             // Edits go to a clone, so the caller's object is untouched. Callers read the result
             // through FileExportOptions, which returns this clone, not the object passed in.
             _fileExportOptions = (EventsProtocolFileExportOptions)options.Clone();
+            _sourceOptions = options;
 
             foreach ( string s in FileExportUtilities.FileExportNameTemplateParts )
             {
@@ -90,9 +92,9 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             _nameValidator = nameValidator;
 
             settingsName.Text = _fileExportOptions.Name;
-            // Attached after the initial text is set, so construction does not run the validator.
-            // The designer's settingsName_TextChanged is attached earlier and runs first, so the
-            // validator sees options whose Name already holds the new text.
+            // Attached after the initial text is set, so construction does not run this handler.
+            // The validator gets the caller's options, so the edited entry does not clash with
+            // its own name.
             settingsName.TextChanged += OnSettingsNameChanged;
 
             isPrintHeader.Checked = _fileExportOptions.PrintHeaderOnPages;
@@ -176,7 +178,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
         {
             if ( _nameValidator != null )
             {
-                string validationResult = _nameValidator( settingsName.Text, _fileExportOptions );
+                string validationResult = _nameValidator( settingsName.Text, _sourceOptions );
                 m_errorProvider.SetError( settingsName, validationResult );
                 // Only null counts as valid. An empty string disables OK but shows no error icon.
                 return validationResult == null;
@@ -253,7 +255,8 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
         {
             if ( !PathUtilities.IsValidPath( m_folderEdit.Text ) )
             {
-                // Cancelling keeps focus in the folder box until the path is valid.
+                // Cancelling marks the path invalid; the form allows focus to move so Cancel and
+                // close still work.
                 e.Cancel = true;
                 m_errorProvider.SetError( m_folderButton, Strings.InvalidPath );
             }
@@ -275,14 +278,14 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             {
                 m_errorProvider.SetError( m_folderButton, Strings.InvalidPath );
                 m_errorProvider.SetIconAlignment( m_folderButton, ErrorIconAlignment.MiddleRight );
-                // Both this path check and the name validator set ok_button.Enabled, so whichever
-                // ran last decides it.
+                // Both this path check and the name validator set ok_button.Enabled. A valid path
+                // below still defers to the name validator.
                 ok_button.Enabled = false;
                 return;
             }
             // An empty message removes the error icon.
             m_errorProvider.SetError( m_folderButton, String.Empty );
-            ok_button.Enabled = true;
+            ok_button.Enabled = ValidateData();
 
             // A rooted folder is shown as typed. A relative one is shown after the EmptyFolderName
             // text, which affects only the preview.
@@ -502,6 +505,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             // cancel_button
             // 
             resources.ApplyResources( cancel_button, "cancel_button" );
+            cancel_button.CausesValidation = false;
             cancel_button.DialogResult = DialogResult.Cancel;
             cancel_button.Name = "cancel_button";
             helpProvider1.SetShowHelp( cancel_button, (bool)resources.GetObject( "cancel_button.ShowHelp" ) );
@@ -639,6 +643,7 @@ namespace Ralvatix.ObjectModel.AlarmService.FileExport.Design
             // FileExportSettingsForm
             // 
             AcceptButton = ok_button;
+            AutoValidate = AutoValidate.EnableAllowFocusChange;
             resources.ApplyResources( this, "$this" );
             AutoScaleMode = AutoScaleMode.Font;
             CancelButton = cancel_button;
