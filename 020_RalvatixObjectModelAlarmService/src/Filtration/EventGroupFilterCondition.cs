@@ -102,7 +102,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Filtration
             // offered again in the left box.
             foreach (var group in groups)
             {
-                list.RemoveAt(list.FindIndex(0, t => t == group));
+                list.Remove(group);
             }
 
             // Two list boxes share the width left after the 24-pixel button column and about 20
