@@ -30,6 +30,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.EventCache
 			m_reader = reader;
 			m_eventsTimeStampCache = new System.Collections.Generic.List<DateTime>();
 			m_filters = new IEventNotificationFilter[0];
+			_updater = new EventCacheDispatcher(this);
 		}
 
 		public TimeStampEventSourceCache(IEventSyncReader reader, int updatePartSize, DateTime startTime, DateTime endTime,
@@ -41,8 +42,6 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.EventCache
 			SetStartTime(startTime);
 			SetEndTime(endTime);
 			m_filters = filters;
-
-			_updater = new EventCacheDispatcher(this);
 		}
 
 		public int Count
@@ -95,10 +94,13 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.EventCache
 			if (count == 0 && m_isUpdateProgress) {
 				eventNotifications = TryGetEvents(requestRowsCount);
 			}
-			else if (Count != 0)
+			else if (startIndex < Count)
 				eventNotifications = SyncReadBlock(m_eventsTimeStampCache[startIndex].ToUniversalTime(), DateTime.MinValue, count);
-			else
+			else if (Count == 0)
 				eventNotifications = SyncReadBlock(StartTime.ToUniversalTime(), DateTime.MinValue, count);
+			else
+				// Loading has ended and the page starts past the last cached row: no rows there.
+				eventNotifications = new System.Collections.Generic.List<IEventNotification>(0);
 			return eventNotifications;
 		}
 
@@ -132,8 +134,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.EventCache
 			StopUpdate();
 			Clear();
 
-			m_startTime = startTime;
-			m_endTime = endTime;
+			SetStartTime(startTime);
+			SetEndTime(endTime);
 
 			StartUpdate();
 		}
