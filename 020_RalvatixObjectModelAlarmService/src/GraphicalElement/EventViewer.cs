@@ -181,6 +181,9 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
       m_unification = SerializationUtilities.IsValueExists("Unification", info) 
         ? (bool) info.GetValue("Unification", typeof(bool)) 
         : false;
+      m_filterParameters = SerializationUtilities.IsValueExists("FilterParameters", info) 
+        ? (IList<FilterParametersInfo>) info.GetValue("FilterParameters", typeof(IList<FilterParametersInfo>)) 
+        : new List<FilterParametersInfo>();
     }
 
     /// <summary>
@@ -201,6 +204,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
       info.AddValue("IsAsync", m_isAsync);
       info.AddValue("Filters", m_filters);
       info.AddValue("Unification", m_unification);
+      info.AddValue("FilterParameters", m_filterParameters);
     }
 
     /// <summary>
