@@ -749,6 +749,14 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
             {
                 m_eventsController.EventsCountChanged -=  EventsCountChanged;
                 m_eventsController.FilterBlockComplete -= FilterBlockComplete;
+                m_eventsController.Dispose();
+            }
+
+            if (m_startTimer != null)
+            {
+                m_startTimer.Stop();
+                m_startTimer.Dispose();
+                m_startTimer = null;
             }
 
             m_eventsController = new EventsWindowController(m_manager);
@@ -1190,6 +1198,13 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+
+            if (disposing && m_startTimer != null)
+            {
+                m_startTimer.Stop();
+                m_startTimer.Dispose();
+                m_startTimer = null;
             }
             
             // The controller is disposed on every call, whether or not disposing is set.
