@@ -123,7 +123,15 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive.EventRead
                 {
                     m_asyncOperationComplete = false;
                     // запустим чтение
-                    m_asyncReader.BeginReadEvents(startTime, endTime, count, includeBounds, filters, EndReadRaw, null);
+                    try
+                    {
+                        m_asyncReader.BeginReadEvents(startTime, endTime, count, includeBounds, filters, EndReadRaw, null);
+                    }
+                    catch
+                    {
+                        m_asyncOperationComplete = true;
+                        throw;
+                    }
                 }
             }
             lock (m_currentEvents)
@@ -134,11 +142,12 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive.EventRead
             // обрежем до нужного количества
             int firstIndex, lastIndex;
             // The cached events are cut down to the requested interval and count. Each one is
-            // wrapped as a HistoryEvent for the helper.
-            HDATimeIntervalHelper.GetInterval<HistoryEvent>(allEvents.ConvertAll<HistoryEvent>(delegate(IEventNotification item)
+            // wrapped as a HistoryEvent for the helper, which finds none in an empty cache.
+            if (!HDATimeIntervalHelper.GetInterval<HistoryEvent>(allEvents.ConvertAll<HistoryEvent>(delegate(IEventNotification item)
             {
                 return new HistoryEvent(item);
-            }), startTime, endTime, includeBounds, count, out firstIndex, out lastIndex);
+            }), startTime, endTime, includeBounds, count, out firstIndex, out lastIndex))
+                return new IEventNotification[0];
 
             // The second GetRange argument is a count. lastIndex is passed as that count.
             return allEvents.GetRange(firstIndex, lastIndex).ToArray();
