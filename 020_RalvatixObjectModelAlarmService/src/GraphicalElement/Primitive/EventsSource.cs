@@ -165,6 +165,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive
                 return new IEventNotification[0];
             }
             // сохраняем временную метку последнего события
+            DateTime previousLatestEventTimeStamp = m_latestEventTimeStamp;
             m_latestEventTimeStamp = latestEventTimeStamp;
             // если нет уже ожидания чтения (может идти одновременно опрос окружения и таймер) 
             // то читаем
@@ -186,7 +187,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive
                     start = m_events[m_events.Count - 1].TimeStamp;
                     // начинаем чтение с найденной временной метки
                     // если оно равно последней кэшированной метке, вернем пустое множество
-                    if (start == m_latestEventTimeStamp)
+                    if (start == m_latestEventTimeStamp && !envChanged)
                     {
                         m_loading = false;
                         return new IEventNotification[0];
@@ -243,6 +244,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive
                             }
                             else
                             {
+                                m_loading = false;
                                 if (envChanged)
                                 {
                                     return null;
@@ -254,8 +256,10 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Primitive
                     }
                     catch (Exception er)
                     {
-                        // A failed read is only logged. The current cache is still returned below.
+                        // A failed read is logged and the saved stamp put back, so the next call
+                        // reads again. The current cache is still returned below.
                         AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, er);
+                        m_latestEventTimeStamp = previousLatestEventTimeStamp;
                     }
                 }
                 List<IEventNotification> eventCached = new List<IEventNotification>(m_events);
