@@ -482,6 +482,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			if (IsFiltersActive)
 			{
 				int lastSeenEventNumber;
+				bool needStop = false;
+				bool needRefilter = false;
 
 				lock (m_sync)
 				{
@@ -493,8 +495,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 						if (lastSavedSystemNumber < 0)
 						{
 							//сброс фильтра и пересборка всего
-							StopFiltering();
-							m_filteredEventsNumbers = new List<int>();
+							needStop = true;
 
 							//подгружать numberLastAdded до начала.
 							lastSeenEventNumber = lastSystemNumber - eventsCount;
@@ -508,12 +509,11 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 					{
 						if (lastSavedSystemNumber > 0)
 						{
-							// FilterAllEvents is called while m_sync is held. It takes m_sync
-							// again on the same thread, which Monitor allows, and StopFiltering
-							// joins a thread that also locks m_sync.
+							// FilterAllEvents is called after m_sync is released, because
+							// StopFiltering joins a thread that also locks m_sync.
 							if (m_lastSavedNumber < 0)
 							{
-								FilterAllEvents();
+								needRefilter = true;
 							}
 							lastSeenEventNumber = lastSavedSystemNumber;
 						}
@@ -522,6 +522,18 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 							lastSeenEventNumber = lastSystemNumber - eventsCount;
 						}
 					}
+				}
+				if (needStop)
+				{
+					StopFiltering();
+					lock (m_sync)
+					{
+						m_filteredEventsNumbers = new List<int>();
+					}
+				}
+				if (needRefilter)
+				{
+					FilterAllEvents();
 				}
 				m_lastSavedNumber = lastSavedSystemNumber;
 
@@ -1049,8 +1061,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 				{
 					// Shrinks the final block so it ends where the previous block started.
 					// Example: startFilteringFrom 7000, firstSystemNumber 3000, blockStep 5000
-					// gives blockStep 4001 starting at 3000.
-					blockStep = startFilteringFrom - firstSystemNumber + 1;
+					// gives blockStep 4000 starting at 3000.
+					blockStep = startFilteringFrom - firstSystemNumber;
 					startFilteringFrom = firstSystemNumber;
 
 					isLastBlock = true;
