@@ -377,12 +377,18 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 				try
 				{
 					reader.BeginReadEventTimeStamps(startTime, endTime, count, includeBounds, filters, callback, state);
+					return;
 				}
 				catch (Exception e)
 				{
 					AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, e);
 				}
 			}
+			// The callback will not run, so release what waits for it.
+			if (callback == new AsyncCallback(EndReadNewTimeStamps))
+				m_readTimeStampsOperation = false;
+			else
+				m_canReadNew = true;
 		}
 
 		private static IEnumerable<DateTime> EndReadTimeStamps(IEventAsyncReader reader, IAsyncResult ar)
