@@ -249,7 +249,19 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
                 if (m_updateStopped)
                     return;
 
-                var times = new List<DateTime>(EndReadTimeStamps(m_asyncReader, ar));
+                var reader = m_asyncReader;
+                if (reader == null)
+                    return;
+                List<DateTime> times;
+                try
+                {
+                    times = new List<DateTime>(reader.EndReadEventTimeStamps(ar));
+                }
+                catch (Exception ex)
+                {
+                    AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
+                    return;
+                }
 
                 AlarmServiceLog.Trace.TraceData(TraceEventType.Information, 0,
                                                 string.Format("завершено чтение новых событий: start {0}, end {1}, count {2}",
@@ -376,6 +388,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
                 catch (Exception e)
                 {
                     AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, e);
+                    if (callback == (AsyncCallback)EndReadNewTimeStamps)
+                        m_readTimeStampsOperation = false;
                 }
             }
         }
