@@ -188,7 +188,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			if (baseIntervals[startIndex].Start < newInterval.Start)
 			{
 				startMergedTime = baseIntervals[startIndex].Start;
-				mergedItems.AddRange(baseIntervals[startIndex].Items);
+				mergedItems.AddRange(baseIntervals[startIndex].Items.Where(item => item.TimeStamp <= newInterval.Start));
 			}
 			else
 			{
@@ -196,7 +196,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 				mergedItems.AddRange(newInterval.Items);
 			}
 
-			if (baseIntervals[startIndex].End <= newInterval.Start && newInterval.End <= baseIntervals[endIndex].Start)
+			if (baseIntervals[startIndex].Start < newInterval.Start)
 				mergedItems.AddRange(newInterval.Items);
 
 			DateTime endMergedTime;
@@ -204,12 +204,11 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			if (baseIntervals[endIndex].End > newInterval.End)
 			{
 				endMergedTime = baseIntervals[endIndex].End;
-				mergedItems.AddRange(baseIntervals[endIndex].Items);
+				mergedItems.AddRange(baseIntervals[endIndex].Items.Where(item => item.TimeStamp > newInterval.End));
 			}
 			else
 			{
 				endMergedTime = newInterval.End;
-				mergedItems.AddRange(newInterval.Items);
 			}
 
 			TimeInterval<T> merged = new TimeInterval<T>(startMergedTime, endMergedTime, mergedItems);
