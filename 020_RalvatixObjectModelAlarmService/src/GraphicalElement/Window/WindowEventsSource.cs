@@ -36,6 +36,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 		private bool m_lastEventsBufferFilled;
 		private bool m_updateEventsOperation;
 		private bool m_isFreeze;
+		private volatile int m_generation;
 		private readonly List<IEventNotificationFilter> m_filters;
 
         #endregion
@@ -175,7 +176,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 		{
 			m_lastEventsBufferFilled = false;
 			OnSourceFillBegin();
-			BeginReadEvents(m_reader, EndDateTime, StartDateTime, BufferSize, false, Filters, LastEventsReadComplete, null);
+			var generation = m_generation;
+			BeginReadEvents(m_reader, EndDateTime, StartDateTime, BufferSize, false, Filters, ar => { if (generation == m_generation) LastEventsReadComplete(ar); else EndReadEvents(m_reader, ar); }, null);
 		}
 
 		private void LastEventsReadComplete(IAsyncResult ar)
@@ -219,7 +221,18 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			var start = (m_lastEventsBuffer.Count > 0) ?
 				((ITimed) m_lastEventsBuffer[m_lastEventsBuffer.Count - 1]).TimeStamp : StartDateTime;
 
-			BeginReadEvents(m_reader, EndDateTime, start, 0, false, Filters, UpdateEventsComplete, null);
+			var generation = m_generation;
+			var reader = m_reader;
+			try
+			{
+				if (reader != null)
+					reader.BeginReadEvents(EndDateTime, start, 0, false, Filters, ar => { if (generation == m_generation) UpdateEventsComplete(ar); else EndReadEvents(reader, ar); }, null);
+			}
+			catch (Exception ex)
+			{
+				AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
+				m_updateEventsOperation = false;
+			}
 		}
 
 		private void UpdateEventsComplete(IAsyncResult ar)
@@ -240,8 +253,10 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			// cache, and the first 500 stay in the buffer.
 			if (newEvents.Count > BufferSize)
 			{
-				needInEvents = new List<IEventNotification>(newEvents.GetRange(BufferSize, newEvents.Count - BufferSize));
-				needInEvents.AddRange(m_lastEventsBuffer);
+				needInEvents = new List<IEventNotification>(m_lastEventsBuffer);
+				var overflow = newEvents.GetRange(BufferSize, newEvents.Count - BufferSize);
+				overflow.Reverse();
+				needInEvents.AddRange(overflow);
 				remains = newEvents.GetRange(0, BufferSize);
 			}
 			else
@@ -264,8 +279,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			remains.Reverse();
 			lock (m_lastEventsBuffer)
 				m_lastEventsBuffer.AddRange(remains);
-			lock (m_sync)
-				Count = Count + newEvents.Count;
+			AddCount(newEvents.Count);
 
 			m_updateEventsOperation = false;
 		}
@@ -275,7 +289,8 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			// While frozen, block reading stops, and EndFill is not raised for this fill.
 			if (m_isFreeze == true)
 				return;
-			BeginReadEventTimeStamps(m_reader, startTime, StartDateTime, ReadBlockSize, false, Filters, EndReadEventsBlock, null);
+			var generation = m_generation;
+			BeginReadEventTimeStamps(m_reader, startTime, StartDateTime, ReadBlockSize, false, Filters, ar => { if (generation == m_generation) EndReadEventsBlock(ar); else EndReadEventTimeStamps(m_reader, ar); }, null);
 		}
 
 		private static void BeginReadEventTimeStamps(IEventAsyncReader reader, DateTime startTime, DateTime endTime, int count, bool includeBounds, IEventNotificationFilter[] filters, AsyncCallback callback, object state)
@@ -313,8 +328,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			var timeStamps = new List<DateTime>(EndReadEventTimeStamps(m_reader, ar));
 			lock (m_eventsTimeStampCache)
 				m_eventsTimeStampCache.AddRange(timeStamps);
-			lock (m_sync)
-				Count = Count + timeStamps.Count;
+			AddCount(timeStamps.Count);
 
 			// A full block of 5000 means more history may remain, so reading continues from the
 			// last, oldest timestamp; a shorter block ends the fill.
@@ -478,6 +492,19 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			if (handler != null) handler(this, EventArgs.Empty);
 		}
 
+		private void AddCount(int delta)
+		{
+			int num;
+			lock (m_sync)
+			{
+				if (delta == 0) return;
+				m_count += delta;
+				num = m_count;
+			}
+
+			OnEventsCountChanged(num);
+		}
+
 		private void OnEventsCountChanged(int count)
 		{
 			var handler = CountChanged;
@@ -489,6 +516,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			// Clears all buffers and the cache, then refills from scratch. It is used whenever
 			// filters change or a freeze ends, because cached positions no longer match the new
 			// result set.
+			m_generation++;
 			Count = 0;
 			lock (m_lastEventsBuffer)
 				m_lastEventsBuffer = new CircleList<IEventNotification>(BufferSize);
