@@ -145,6 +145,12 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			}
 			// Runs only once the reader and dictionaries are obtained; a null end time leaves the
 			// range open so that events keep arriving.
+			if (m_timeStampsCache != null)
+			{
+				m_timeStampsCache.CountChanged -= new EventHandler<CountChangedEventArgs>(OnEventsCountChanged);
+				m_timeStampsCache.EndUpdate();
+				m_timeStampsCache.Dispose();
+			}
 			m_timeStampsCache = CreateTimeStampsCache(Filters);
 
 			m_timeStampsCache.BeginUpdate(StartDateTime, (UseDateTimeNow) ? (DateTime?)null : (DateTime?)EndDateTime);
@@ -166,6 +172,12 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 				typesDictionary = null;
 				severityDictionary = null;
 				return false;
+			}
+			if (m_timeStampsCache != null)
+			{
+				m_timeStampsCache.CountChanged -= new EventHandler<CountChangedEventArgs>(OnEventsCountChanged);
+				m_timeStampsCache.EndUpdate();
+				m_timeStampsCache.Dispose();
 			}
 			m_timeStampsCache = CreateTimeStampsCache(Filters);
 
@@ -324,6 +336,7 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 				{
 					m_timeStampsCache.CountChanged -= new EventHandler<CountChangedEventArgs>(OnEventsCountChanged);
 					m_timeStampsCache.EndUpdate();
+					m_timeStampsCache.Dispose();
 				}
 				m_timeStampsCache = CreateTimeStampsCache(Filters);
 			}
