@@ -589,6 +589,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 					drawFormat.Alignment = EventsProtocolColumnsHelper.ConvertToSystemStringAlignment(_eventsProtocolPrintOptions.ColumnsSettings[i].Alignment);
 					RectangleF drawRect = new RectangleF(xPos, currentPos, colWidths[i], entryHeight);
 					gr.DrawString(dataString, _plainTextFont, textBrush, drawRect, drawFormat);
+					drawFormat.Dispose();
 					gr.DrawRectangle(_blackThinPen, drawRect.Left, drawRect.Top, drawRect.Width, drawRect.Height);
 					xPos += colWidths[i];
 					i++;
