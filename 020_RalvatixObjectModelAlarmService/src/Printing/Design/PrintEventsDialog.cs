@@ -200,6 +200,9 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing.Design
 
          // Each layout gets a new print document, so printer and page changes made before
          // switching layouts are not carried over.
+         if (m_printDocument != null) {
+            m_printDocument.Dispose();
+         }
          m_printDocument = new EventsProtocolPrintDocument(m_projectItemFullName, m_manager) {Options = m_printOptions};
          UpdateUI();
       }
@@ -277,13 +280,16 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing.Design
          m_udLastCount.Value = m_selectionSettings.LastCount;
          // Each stored time fills both its date picker and its time picker, since GetTime later
          // takes the date part from one and the clock part from the other.
-         m_tpFirstDate.Value = m_selectionSettings.StartTime;
-         m_tpFirstTime.Value = m_selectionSettings.StartTime;
-         m_tpSecondDate.Value = m_selectionSettings.EndTime;
-         m_tpSecondTime.Value = m_selectionSettings.EndTime;
+         m_tpFirstDate.Value = m_selectionSettings.StartTime.ToLocalTime();
+         m_tpFirstTime.Value = m_selectionSettings.StartTime.ToLocalTime();
+         m_tpSecondDate.Value = m_selectionSettings.EndTime.ToLocalTime();
+         m_tpSecondTime.Value = m_selectionSettings.EndTime.ToLocalTime();
 
          // A second document is built here after the one from the layout selection handler; only
          // the latest one is kept in m_printDocument.
+         if (m_printDocument != null) {
+            m_printDocument.Dispose();
+         }
          m_printDocument = new EventsProtocolPrintDocument(m_projectItemFullName, m_manager) { Options = m_printOptions };
          UpdateUI();
       }
