@@ -436,7 +436,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			StringFormat format = new StringFormat( StringFormatFlags.NoClip | StringFormatFlags.NoWrap )
 				{Alignment = StringAlignment.Far};
 			//Измеряем размер строки вывода после форматирования.
-			SizeF footerTextSize = g.MeasureString( footerText, _documentHeaderFont, freeSpaceArea.Size, format );
+			SizeF footerTextSize = g.MeasureString( footerText, _plainTextFont, freeSpaceArea.Size, format );
 			if ( footerTextSize.Height >= freeSpaceArea.Height )
 				return footerTextSize.Height;
 
@@ -564,6 +564,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 						};
 					RectangleF printRect = new RectangleF( offset, currentPos, colWidths[i], entryHeight );
 					g.DrawString( textForPrint, _plainTextFont, foreBrush, printRect, format );
+					format.Dispose();
 					g.DrawRectangle( _blackThinPen, printRect.Left, printRect.Top, printRect.Width, printRect.Height );
 					offset += colWidths[i];
 				}
