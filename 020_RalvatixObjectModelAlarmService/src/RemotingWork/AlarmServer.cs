@@ -175,11 +175,16 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             {
                 if(entry != null)
                 {
-                    // This releases only the reference taken for this call. The Remove below runs
-                    // without the lock and removes the id whether or not other callers still hold
-                    // the entry.
-                    entry.Release();
-                    _syncReaderEntries.Remove(projectItemId);
+                    // This releases the reference taken for this call. The id is then removed under
+                    // the lock, with the dictionary's own reference, only if it still maps to this
+                    // entry; callers that still hold it release it when they finish.
+                    lock (this)
+                    {
+                        entry.Release();
+                        EventsSyncReaderEntry current;
+                        if (_syncReaderEntries.TryGetValue(projectItemId, out current) && current == entry && _syncReaderEntries.Remove(projectItemId))
+                            entry.Release();
+                    }
                 }
             }
         }
@@ -207,8 +212,13 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             {
                 if (entry != null)
                 {
-                    entry.Release();
-                    _syncReaderEntries.Remove(projectItemId);
+                    lock (this)
+                    {
+                        entry.Release();
+                        EventsSyncReaderEntry current;
+                        if (_syncReaderEntries.TryGetValue(projectItemId, out current) && current == entry && _syncReaderEntries.Remove(projectItemId))
+                            entry.Release();
+                    }
                 }
             }
         }
@@ -249,7 +259,14 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             if (resTask != null)
             {
                 // If the inner task has not finished yet, Result blocks without any time limit.
-                return resTask.Result;
+                try
+                {
+                    return resTask.Result;
+                }
+                catch (AggregateException ex)
+                {
+                    AlarmServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
+                }
             }
             return DateTime.MinValue;
         }
@@ -266,9 +283,12 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
 
                 // This also returns MinValue when no active reader could be obtained for the
                 // project, because no cache entry is created in that case.
-                if (m_lastEventTimeStampFoProjItem.Keys.Contains(projectItemId))
+                lock (m_lastEventTimeStampFoProjItem)
                 {
-                    return m_lastEventTimeStampFoProjItem[projectItemId].Value;
+                    if (m_lastEventTimeStampFoProjItem.Keys.Contains(projectItemId))
+                    {
+                        return m_lastEventTimeStampFoProjItem[projectItemId].Value;
+                    }
                 }
             }
             return DateTime.MinValue;
@@ -283,9 +303,12 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             DateTime lastEventTime = new DateTime();
             TimeSpan diff = new TimeSpan();
 
-            if (m_lastEventTimeStampFoProjItem.Keys.Contains(projectItemId))
+            KeyValuePair<DateTime, DateTime> storedValue;
+            bool hasStored;
+            lock (m_lastEventTimeStampFoProjItem)
+                hasStored = m_lastEventTimeStampFoProjItem.TryGetValue(projectItemId, out storedValue);
+            if (hasStored)
             {
-                KeyValuePair<DateTime, DateTime> storedValue = m_lastEventTimeStampFoProjItem[projectItemId];
 
                 lastEventTime = storedValue.Key;
                 diff = curTime - lastEventTime;
@@ -304,8 +327,8 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
                                 entry = new EventsSyncReaderEntry(projectItemId);
                                 _syncReaderEntries.Add(projectItemId, entry);
                             }
-                            // This takes a reference that this method never releases, so the entry
-                            // outlives the leasing cleanup until its count reaches zero.
+                            // This takes a reference for this call, released once the timestamp
+                            // has been read.
                             entry.AddReference();
                         }
                     }
@@ -315,8 +338,10 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
                         if (entry.IsActive)
                         {
                             DateTime eventDateTime = entry.GetLatestEventTimeStamp();
-                            m_lastEventTimeStampFoProjItem[projectItemId] = new KeyValuePair<DateTime, DateTime>(curTime, eventDateTime);
+                            lock (m_lastEventTimeStampFoProjItem)
+                                m_lastEventTimeStampFoProjItem[projectItemId] = new KeyValuePair<DateTime, DateTime>(curTime, eventDateTime);
                         }
+                        entry.Release();
 
                     }
                 }
@@ -343,8 +368,10 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
                     if (entry.IsActive)
                     {
                         DateTime eventDateTime = entry.GetLatestEventTimeStamp();
-                        m_lastEventTimeStampFoProjItem[projectItemId] = new KeyValuePair<DateTime, DateTime>(curTime, eventDateTime);
+                        lock (m_lastEventTimeStampFoProjItem)
+                            m_lastEventTimeStampFoProjItem[projectItemId] = new KeyValuePair<DateTime, DateTime>(curTime, eventDateTime);
                     }
+                    entry.Release();
                 }
             }
 
@@ -469,10 +496,9 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
 
             public void Release()
             {
-                Interlocked.Decrement(ref m_referenceCounter);
-                // The counter is read again after the decrement, outside the atomic operation, so
-                // this check and the Dispose call are not tied to this thread's own decrement.
-                if (m_referenceCounter == 0)
+                // The value returned by the atomic decrement is tested, so exactly one caller sees
+                // zero and disposes the entry.
+                if (Interlocked.Decrement(ref m_referenceCounter) == 0)
                     Dispose();
             }
         }
