@@ -30,7 +30,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
         private DateTime m_noDataSource = DateTime.MaxValue;
         private Exception m_noDataSourceException;
 
-        private readonly Cache m_cache = new Cache();
+        private Cache m_cache = new Cache();
 
         public RemoteAlarmManager(ProjectServer server)
         {
@@ -260,6 +260,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             lock (m_locker)
             {
                 m_server = server;
+                m_cache = new Cache();
             }
         }
 
