@@ -97,6 +97,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
                 Message = message,
                 ConditionName = conditionName,
                 SubConditionName = subConditionName,
+                ChangeMask = mask,
                 NewState = newState,
                 Quality = quality,
                 AckRequired = ackRequired,
