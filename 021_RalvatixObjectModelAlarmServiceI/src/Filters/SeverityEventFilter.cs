@@ -83,6 +83,8 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces.Filters
                 // thrown here rejects the edit and leaves the stored value unchanged.
                 if (value > LIMIT_SEVERITY)
                     throw new ArgumentOutOfRangeException("value", "Maximum severity cannot be more 1000");
+                else if (value < m_minSeverity)
+                    throw new ArgumentOutOfRangeException("value", "Minimum severity cannot be more maximum severity");
                 else
                     m_maxSeverity = value;
             }
@@ -101,10 +103,12 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces.Filters
             }
             set
             {
-                // The same cap as MaximumSeverity applies to the lower bound, so any value up to
-                // 1000 is accepted.
+                // The same cap as MaximumSeverity applies to the lower bound, and the value may not
+                // exceed the current maximum.
                 if (value > LIMIT_SEVERITY)
                     throw new ArgumentOutOfRangeException("value", "Maximum severity cannot be more 1000");
+                else if (value > m_maxSeverity)
+                    throw new ArgumentOutOfRangeException("value", "Minimum severity cannot be more maximum severity");
                 else
                     m_minSeverity = value;
             }
