@@ -470,8 +470,11 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces {
         /// <summary>
         /// Инициализирует экземпляр.
         /// </summary>
-        public DictionaryEvent() : 
-                this(string.Empty, 0, 0, 0) {
+        public DictionaryEvent() {
+            this.m_message = string.Empty;
+            this.m_type = 0;
+            this.m_severity = 0;
+            this.m_group = 0;
         }
         
         /// <summary>
