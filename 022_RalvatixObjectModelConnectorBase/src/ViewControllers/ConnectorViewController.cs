@@ -100,6 +100,7 @@ namespace Ralvatix.ObjectModel.ConnectorBase.ViewControllers
             {
                 connector.UndoPolicy.RollbackTransactionSequence(obj);
                 Log.TraceError(ObjectModelLog.Trace, exception);
+                return;
             }
             connector.UndoPolicy.CommitTransactionSequence(obj);
         }
