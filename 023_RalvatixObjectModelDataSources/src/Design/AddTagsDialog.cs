@@ -168,21 +168,41 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             {
                 SetAllTagsStatus(false);
             }
+
+            // New picks and the bulk commands change the ticks without a tag grid event.
+            m_isSelectTags = HasSelectedTagsElsewhere(null);
+            AttributesGridCellValueChanged(m_attributesGrid, null);
         }
 
         void SelectTagsControlSelectionChanging(object sender, CountEventArgs e)
         {
-            if (e.Count >= 1)
+            if (e.Count >= 1 || HasSelectedTagsElsewhere(sender))
             {
                 m_isSelectTags = true;
+                AttributesGridCellValueChanged(m_attributesGrid, null);
             }
             else
             {
                 m_isSelectTags = false;
-                // With no tags selected, OK is disabled at once. A nonzero count only records the
-                // state, and OK waits for an attribute tick in the grid.
+                // With no tags selected, OK is disabled at once. Otherwise the attribute ticks in
+                // the grid are checked again.
                 m_OKButton.Enabled = false;
             }
+        }
+
+        bool HasSelectedTagsElsewhere(object sender)
+        {
+            for (int i = 0; i < m_selectedObjects.Count; i++)
+            {
+                if (m_tabControl.TabPages[i].Controls[0] == sender)
+                    continue;
+                foreach (TagDescriptorViewModel tdv in m_selectedObjects[i].Tags)
+                {
+                    if (tdv.IsSelected)
+                        return true;
+                }
+            }
+            return false;
         }
 
         void AttributesGridCellValueChanged(object sender, DataGridViewCellEventArgs e)
@@ -305,7 +325,15 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             // mirror ticks onto the new ones.
             m_selectedObjects.Clear();
             //clear old data   
+            List<TabPage> oldPages = new List<TabPage>();
+            foreach (TabPage page in m_tabControl.TabPages)
+                oldPages.Add(page);
             m_tabControl.TabPages.Clear();
+            foreach (TabPage page in oldPages)
+            {
+                ((SelectTagsControl)page.Controls[0]).SelectionChanging -= SelectTagsControlSelectionChanging;
+                page.Dispose();
+            }
             //add new tags and tabs
             foreach (object obj in selectedTags)
             {
