@@ -225,7 +225,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
 
         private void OnUserDeletedRow(object sender, DataGridViewRowEventArgs e)
         {
-            if (e.Row.Index > 0 && e.Row.Index < m_locators.Count)
+            if (e.Row.Index >= 0 && e.Row.Index < m_locators.Count)
                 m_locators.RemoveAt(e.Row.Index);
             UpdateDataGridView();
         }
