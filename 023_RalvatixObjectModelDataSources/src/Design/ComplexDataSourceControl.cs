@@ -85,6 +85,11 @@ namespace Ralvatix.ObjectModel.DataSources.Design
         /// </summary>
         private DataGridView m_grid;
 
+        /// <summary>
+        /// Underlined font shared by the locator columns.
+        /// </summary>
+        private Font m_underlineFont;
+
         #endregion
 
         #region Events
@@ -167,8 +172,9 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                     m_columns[i] = (ColumnSettings)m_columns[i].Clone();
                 }
 
-                // Index -1 adds one grid column per entry, after the existing grid columns, and
-                // resets the row count.
+                // Index -1 strips the old locator columns, then adds one grid column per entry,
+                // and resets the row count.
+                UpdateDataGridView(CollectionChangeAction.Remove, -1);
                 UpdateDataGridView(CollectionChangeAction.Add, -1);
             }
         }
@@ -471,6 +477,14 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                                             // existing array in place, and the ColumnSettings
                                             // instance itself is not replaced.
                                             column.Locators[e.RowIndex] = dialog.AttributeDescriptorLocator;
+                                            m_grid.Invalidate();
+
+                                            // Fire the data changed event.
+                                            EventHandler handler = DataChanged;
+                                            if (handler != null)
+                                            {
+                                                handler(this, EventArgs.Empty);
+                                            }
                                         }
                                     }
                                 });
@@ -608,7 +622,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                                     CellTemplate = new Ralvatix.Tools.UIBlocks.DataGridViewTextBoxLikeLinkCell(),
                                     DefaultCellStyle =
                                     {
-                                        Font = new Font(Font, FontStyle.Underline)
+                                        Font = GetUnderlineFont()
                                     }
                                 });
                             }
@@ -622,7 +636,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                                 CellTemplate = new Ralvatix.Tools.UIBlocks.DataGridViewTextBoxLikeLinkCell(),
                                 DefaultCellStyle =
                                 {
-                                    Font = new Font(Font, FontStyle.Underline)
+                                    Font = GetUnderlineFont()
                                 }
                             });
                         }
@@ -691,6 +705,19 @@ namespace Ralvatix.ObjectModel.DataSources.Design
         }
 
         /// <summary>
+        /// Gets the underlined font shared by the locator columns.
+        /// </summary>
+        private Font GetUnderlineFont()
+        {
+            if (m_underlineFont == null)
+            {
+                m_underlineFont = new Font(Font, FontStyle.Underline);
+            }
+
+            return m_underlineFont;
+        }
+
+        /// <summary>
         /// Gets the invalid names for the specified column name.
         /// </summary>
         /// <param name="columnName">Name of the column.</param>
@@ -747,6 +774,12 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                 if (components != null)
                 {
                     components.Dispose();
+                }
+
+                if (m_underlineFont != null)
+                {
+                    m_underlineFont.Dispose();
+                    m_underlineFont = null;
                 }
             }
 
