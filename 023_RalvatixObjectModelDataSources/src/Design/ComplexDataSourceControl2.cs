@@ -36,6 +36,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
         DropDownMenuItem m_removeColumnMenu;
         DataGridView m_grid;
         DataGridViewTextBoxColumn m_numberColumn;
+        Font m_linkFont;
         /// <summary>
         /// Grid column i + StartColumnIndex shows m_columns[i]. Every change to this list must be
         /// followed by the matching UpdateDataGridView call and then OnDataChanged.
@@ -361,6 +362,15 @@ namespace Ralvatix.ObjectModel.DataSources.Design
 
         #region Methods
 
+        Font GetLinkFont()
+        {
+            if (m_linkFont == null)
+            {
+                m_linkFont = FontHelper.CreateFont(Font, FontStyle.Underline);
+            }
+            return m_linkFont;
+        }
+
         static ColumnSettings GetColumnSettings(ColumnEditorDialog dialog)
         {
             return new ColumnSettings(
@@ -424,7 +434,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                                         Name = settings.Name,
                                         HeaderText = settings.Name,
                                         CellTemplate = new DataGridViewTextBoxLikeLinkCell(),
-                                        DefaultCellStyle = new DataGridViewCellStyle { Font = FontHelper.CreateFont(Font, FontStyle.Underline) }
+                                        DefaultCellStyle = new DataGridViewCellStyle { Font = GetLinkFont() }
                                     });
                         }
                     } else
@@ -435,7 +445,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
                                 Name = m_columns[index].Name,
                                 HeaderText = m_columns[index].Name,
                                 CellTemplate = new DataGridViewTextBoxLikeLinkCell(),
-                                DefaultCellStyle = new DataGridViewCellStyle { Font = FontHelper.CreateFont(Font, FontStyle.Underline) }
+                                DefaultCellStyle = new DataGridViewCellStyle { Font = GetLinkFont() }
                             });
                     }
 
@@ -535,6 +545,12 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            // CreateFont may hand back the shared DefaultFont, which must stay undisposed.
+            if (disposing && m_linkFont != null && m_linkFont != FontHelper.DefaultFont)
+            {
+                m_linkFont.Dispose();
+                m_linkFont = null;
             }
             base.Dispose(disposing);
         }
