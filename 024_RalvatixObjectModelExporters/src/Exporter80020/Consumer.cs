@@ -122,7 +122,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
                 // current name.
                 if (!ExporterVerificationHelper.VerifyInn(value))
                     throw new ArgumentException(string.Format(Strings.Exporter80020_ConsumerInnNotValid,
-                                                              Exporter.Owner.Name, Name),
+                                                              Exporter?.Owner.Name, Name),
                                                               Strings.Property_Consumer_INN);
 
                 if (_inn == value) return;
