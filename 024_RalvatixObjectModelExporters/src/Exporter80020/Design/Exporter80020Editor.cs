@@ -624,6 +624,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
             break;
 
           case ListChangedType.Reset://The list was Reset.
+            Nodes.Clear();
             Init();
             break;
         }
@@ -700,6 +701,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
             break;
 
           case ListChangedType.Reset://The list was Reset.
+            Nodes.Clear();
             Init();
             break;
         }
