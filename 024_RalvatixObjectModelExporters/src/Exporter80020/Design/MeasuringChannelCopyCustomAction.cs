@@ -30,9 +30,12 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
     {
         public override void DoAction(object parent, object child, string newName)
         {
-            // A move is a copy followed by deleting the source; the source is deleted even when
+            // A move is a copy followed by deleting the source; the source is kept when
             // the copy was skipped as a duplicate.
+            var point = (Exporter80020Editor.MeasuringPointNode)parent;
+            var countBefore = point.Channels.Count();
             base.DoAction(parent, child, newName);
+            if (point.Channels.Count() == countBefore) return;
             ((MeasuringChannel) child).Delete();
         }
     }
