@@ -195,6 +195,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
             Exporter80020Object clone = (Exporter80020Object) base.Clone();
             // Клонируем модель
             clone._exporterModel = (Exporter80020Model) _exporterModel.Clone();
+            clone._exporterModel.Owner = clone;
             clone.IsDirty = false;
             return clone;
         }
