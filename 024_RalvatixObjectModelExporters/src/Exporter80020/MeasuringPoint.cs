@@ -125,10 +125,10 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020 {
       // original's subscribers.
       result.PropertyChanged = null;
       result.IsReadOnlyChanged = null;
-      result.IsDirty = false;
       // The channel list is deep-cloned and owned by the copy, so the copy and the original share
       // no channels.
       result._measuringChannels = new MeasuringChannelCollection(result, _measuringChannels.DeepClone());
+      result.IsDirty = false;
       return result;
     }
     #endregion
@@ -212,7 +212,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020 {
         // pass it.
         if (!ExporterVerificationHelper.ValidateMeasuringCode(value))
         {
-          throw new ArgumentException(string.Format(Strings.Exporter80020_PointCodeNotValid, Consumer.Exporter.Owner.Name, Consumer.Name, Name));
+          throw new ArgumentException(string.Format(Strings.Exporter80020_PointCodeNotValid, Consumer?.Exporter?.Owner?.Name, Consumer?.Name, Name));
         }
 
         if (_code == value)
