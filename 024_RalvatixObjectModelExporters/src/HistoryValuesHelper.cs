@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.Exporters
         {
             // One result per interval between consecutive timestamps, so N timestamps give N - 1
             // values; fewer than two timestamps give an empty list.
-            List<AttributeValue> result = new List<AttributeValue>(timeStamps.Count - 1);
+            List<AttributeValue> result = new List<AttributeValue>(Math.Max(timeStamps.Count - 1, 0));
 
             for (Int32 i = 1, count = timeStamps.Count; i < count; i++)
             {
