@@ -64,14 +64,20 @@ namespace Ralvatix.ObjectModel.Exporters.Resources
 
                 if (icon == null)
                 {
-                    // Reload after collection. The stream is not disposed here.
-                    icon = new Icon(GetResourceStream(@"Icons", name));
+                    // Reload after collection.
+                    using (Stream stream = GetResourceStream(@"Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     wr.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream(@"Icons", name));
+                using (Stream stream = GetResourceStream(@"Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 wr = new System.WeakReference(icon);
                 IconCache[name] = wr;
             }
