@@ -252,8 +252,8 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
             _window.Closing += OnWindow_Closing;
             _window.Closed += OnWindow_Closed;
             ((ObjectTreeNode)Exporter.Owner).NameChanged += OnExporter80020ViewController_NameChanged;
-            // The Unregistered subscription is not removed in OnWindow_Closed, so it stays
-            // attached to the owner after the window closes.
+            // The Unregistered subscription is removed in OnWindow_Closed together with the
+            // others.
             Exporter.Owner.Unregistered += Exporter80020ViewController_Unregistered;
             Project.Closed += OnProject_Closed;
         }
@@ -332,6 +332,7 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
         void OnWindow_Closed(object sender, EventArgs e)
         {
             ((ObjectTreeNode)Exporter.Owner).NameChanged -= OnExporter80020ViewController_NameChanged;
+            Exporter.Owner.Unregistered -= Exporter80020ViewController_Unregistered;
 
             _window.CommandSender.UnAdvise(this);
             _window.Closing -= OnWindow_Closing;
@@ -445,13 +446,15 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
             {
                 // Paste is enabled only if the clipboard holds serializable data that the
                 // drag-and-drop rules accept as a Copy onto the selected node; if the clipboard
-                // holds no such data, cmd.Enabled is not assigned in this branch.
+                // holds no such data, paste is disabled.
                 if (Clipboard.ContainsData(DataFormats.Serializable))
                 {
-                    IList draggedObjects = (IList)Clipboard.GetData(DataFormats.Serializable);
+                    IList draggedObjects = Clipboard.GetData(DataFormats.Serializable) as IList;
                     cmd.Enabled = draggedObjects != null && (DragDropActions.GetSummaryEffectsForMultipleObjects(_editor.SelectedNode, draggedObjects)
                         & DragDropEffects.Copy) == DragDropEffects.Copy;
                 }
+                else
+                    cmd.Enabled = false;
             }
             // The editor's own toolbar item is synced with the command state that was just
             // computed.
@@ -523,8 +526,11 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
         void Cut()
         {
             // Order matters: Copy must read the selection before Delete removes the selected
-            // consumers and points from the tree.
+            // consumers and points from the tree; selected channels are removed from the selected
+            // point node.
             Copy();
+            if (_editor.SelectedNode is Exporter80020Editor.MeasuringPointNode)
+                RemoveMeasuringChannel();
             Delete();
         }
         
