@@ -11,7 +11,7 @@ namespace Ralvatix.ObjectModel.Exporters.ViewControllers
     /// </summary>
     internal sealed class ExporterEmailPublicationSetupTagViewController : TagDescriptorViewController
     {
-        public override bool IsNameEditable => true;
+        public override bool IsNameEditable => false;
 
         public override string Name
         {
