@@ -96,10 +96,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
             }
             lock (m_sync)
             {
-                // Only the batch's last point is checked against the last stored time stamp.
-                // Points earlier in the batch are not checked, so the batch is expected to be in
+                // Only the batch's first point is checked against the last stored time stamp.
+                // Points later in the batch are not checked, so the batch is expected to be in
                 // ascending order.
-                if (points[points.Count - 1].TimeStamp < m_lastPointTimeStamp)
+                if (points[0].TimeStamp < m_lastPointTimeStamp)
                 {
                     throw new HistoryDataTrendException(Strings.TryWriteWrongData);
                 }
