@@ -166,7 +166,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			try
 			{
 				long storageLength = base.StreamService.GetStorageLength();
-				int num = this.FileSize * 1024 * 1024;
+				long num = (long)this.FileSize * 1024 * 1024;
 				return storageLength > num;
 			}
 			catch (Exception ex)
@@ -189,7 +189,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			try
 			{
 				long storageLength = base.StreamService.GetStorageLength();
-				int num = this.FileSize * 1024 * 1024;
+				long num = (long)this.FileSize * 1024 * 1024;
 				long num2 = (long)(entrySize * valuesCount);
 				long num3 = storageLength + num2;
 				if (num3 > num)
