@@ -224,6 +224,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 		public void Dispose()
 		{
 			IsClosed = true;
+			if (m_cacheQueue.Count > 0)
+			{
+				SavePenTrendValueToFileCache(m_cacheQueue);
+			}
 		}
 
 		public string ID
@@ -355,7 +359,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 		{
 			Constraints.CheckNotNull(cacheQueue, "cacheQueue");
 
-			if (cacheQueue.Count != MaxCacheCount)
+			if (cacheQueue.Count == 0)
 			{
 				return;
 			}
@@ -441,11 +445,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 								compressStream.Close();
 							}
 
-							while (queue.Count > 0)
+							foreach (PenTrendValue<TrendValue<T>> queueItem in cacheQueue)
 							{
-								PenTrendValue<TrendValue<T>> queueItem = queue.Dequeue();
-								cacheQueue.Enqueue(queueItem);
+								queue.Enqueue(queueItem);
 							}
+							cacheQueue = queue;
 						}
 
 						fstream.Close();
@@ -650,7 +654,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 
 				m_state.BeforeWriteData(dataForWrite);
 
-				container.ReplaceRange(ID, points);
+				container.ReplaceRange(ID, dataForWrite);
 				m_lastPointTimeStamp = container.GetLastPointTimeStamp(ID);
 
 				m_state.AfterWriteData();
@@ -824,7 +828,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.AppendFormat(string.Format("{0}:{1}; ", Strings.TimeStamp, ToStringTimeStamp()));
 			sb.AppendFormat(string.Format("{0}:{1}; ", Strings.Quality, Clients.OPCHDAClient.OPCHDAQualityUtilities.GetHDAQualityVisibleName(m_quality)));
-			sb.AppendFormat(string.Format("{0}:{1}; ", Strings.Value, m_value));
+			sb.Append(string.Format("{0}:{1}; ", Strings.Value, m_value));
 			return sb.ToString();
 		}
 
