@@ -289,7 +289,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                 var itemFound = false;
                 for (var i = 0; i < m_dateTimeIntervalControl.GranulationItems.Count; i++)
                 {
-                    if (((IParameterDescriptor)m_intervalParameterCombo.Items[i]).Name == DataSourceDescriptor.GranulationParameter)
+                    if (((IParameterDescriptor)m_dateTimeIntervalControl.GranulationItems[i]).Name == DataSourceDescriptor.GranulationParameter)
                     {
                         m_dateTimeIntervalControl.GranulationSelectedIndex = i;
                         itemFound = true;
@@ -607,8 +607,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             switch (e.ColumnIndex)
             {
                 case 0:
-                    // A new Bitmap is made on every request for column 0.
-                    e.Value = new Bitmap(_list[e.RowIndex].LocatorValid);
+                    // Column 0 shows the builder's own image, without making a copy per request.
+                    e.Value = _list[e.RowIndex].LocatorValid;
                     break;
                 case 1:
                     e.Value = _list[e.RowIndex].LocatorName;
