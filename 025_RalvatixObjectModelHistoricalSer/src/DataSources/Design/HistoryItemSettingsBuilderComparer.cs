@@ -92,6 +92,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                 sortDirection = intX.CompareTo(intY);
             }
 
+            else if (x.GetType() == typeof(bool))
+            {
+                var boolX = (bool) x;
+                var boolY = (bool) y;
+
+                sortDirection = boolX.CompareTo(boolY);
+            }
+
             else if (x.GetType() == typeof(DateTime))
             {
                 var dateTimeX = (DateTime) x;
