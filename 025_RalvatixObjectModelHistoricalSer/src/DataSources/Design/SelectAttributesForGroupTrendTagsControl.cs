@@ -557,14 +557,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             // This index is the count of system groups after the add, minus one. For example, with
             // the default group plus one new system group it is 1, which puts the column at grid
             // index 5.
-            AddNewComboBoxItem(NewSystemSetingsGroupIndex - 1, m_allSetingsGroupNames.Last(), isVisible);
+            AddNewComboBoxItem(NewSystemSetingsGroupIndex - 1, new KeyValuePair<string, TypeSettingsGroup>(name, TypeSettingsGroup.System), isVisible);
         }
         void AddNewLibrarySetingsGroupName(string name, bool isVisible)
         {
             m_allSetingsGroupNames.Add(name, TypeSettingsGroup.Library);
             // Library groups follow all system groups. With 2 system and 3 library groups after
             // the add, the index is 4 and the column display index is FixedColumnsCount + 4 = 8.
-            AddNewComboBoxItem(NewLibrarySetingsGroupIndex - 1, m_allSetingsGroupNames.Last(), isVisible);
+            AddNewComboBoxItem(NewLibrarySetingsGroupIndex - 1, new KeyValuePair<string, TypeSettingsGroup>(name, TypeSettingsGroup.Library), isVisible);
         }
         void RenameLibrarySetingsGroupName(string  newname, KeyValuePair<string, TypeSettingsGroup> tagvalue)
         {
@@ -866,6 +866,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                         continue;
 
                     DataGridViewCheckBoxCell gridCboxcell = (DataGridViewCheckBoxCell)dgrRow.Cells[dgrCol.Index];
+                    this.UncheckAttributeAuto(gridCboxcell);
                     object celvalue = gridCboxcell.Value;
                     if (celvalue != gridCboxcell.FalseValue)
                         gridCboxcell.Value = gridCboxcell.FalseValue;
