@@ -71,7 +71,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
                 m_dgvAttributes.Columns[1].Visible = m_isMultiSelect;
                 m_toolBar.Visible = m_isMultiSelect;
                 m_dgvAttributes.SelectionMode = m_isMultiSelect ? 
-                    DataGridViewSelectionMode.FullRowSelect : DataGridViewSelectionMode.CellSelect;
+                    DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.FullRowSelect;
             }
         }
 
