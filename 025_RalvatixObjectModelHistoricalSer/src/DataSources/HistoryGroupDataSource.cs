@@ -229,18 +229,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			}
 			ReportParameter granulationParameter = Array.Find(parameters, parameter =>
 				String.Equals(parameter.Name, m_granulationParameter));
-			// Granulation replaces the stored interval itself, so it persists on this instance
-			// after the query and affects later calls and the step splitting in FillTable.
+			// Granulation replaces the stored interval for this query only, including the step
+			// splitting in FillTable; the stored interval stays as it is.
+			DateTimeInterval interval = m_interval;
 			if (granulationParameter != null && granulationParameter.Value != null && granulationParameter.DataType == typeof(int))
 			{
 				DateTimeIntervalBuilder builder = new DateTimeIntervalBuilder(m_interval);
 				builder.Granulation = (int)granulationParameter.Value;
-				m_interval = builder.ToDateTimeInterval();
+				interval = builder.ToDateTimeInterval();
 			}
 			DateTime startTime, endTimeInterval;
 			// Bounds are computed in local time zone rules, so the same parameters can give a
 			// different range on a machine with another time zone.
-			m_interval.GetIntervalBounds(endTime, overridedInterval, out startTime, out endTimeInterval, TimeZone.CurrentTimeZone);
+			interval.GetIntervalBounds(endTime, overridedInterval, out startTime, out endTimeInterval, TimeZone.CurrentTimeZone);
 			object itemsFactory = Owner.GetService(typeof(IObjectProvider));
 			// Keyed by the settings object, so the lookup in FillTable relies on the same
 			// instances from m_historyGroup being used for both the fill and the lookup.
@@ -260,7 +261,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			}
 			// The end time, not the start time, is passed as the initial time; the splitting
 			// method receives it together with the same override used for the bounds.
-			FillTable(table, endTime, overridedInterval, buffer);
+			FillTable(table, endTime, interval, overridedInterval, buffer);
 			return table;
 		}
 
@@ -331,13 +332,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		/// </summary>
 		/// <param name="table">Заполняемая таблица данных</param>
 		/// <param name="initialTime">Время (UTC) начала интервала в запросе</param>
+		/// <param name="interval">The stored interval, or a copy with the query's granulation</param>
 		/// <param name="overridedInterval">Указанный в запросе интервал</param>
 		/// <param name="values">Сгруппированные по архивному параметру значения</param>
-		private void FillTable(DataTable table, DateTime initialTime, int overridedInterval, IDictionary<HistoryItemSettings, AttributeValue[]> values)
+		private void FillTable(DataTable table, DateTime initialTime, DateTimeInterval interval, int overridedInterval, IDictionary<HistoryItemSettings, AttributeValue[]> values)
 		{
 			// Split points bound the steps; N points give N - 1 rows, each stamped with the end of
 			// its step. Example: points 10:00, 11:00, 12:00 give rows 11:00 and 12:00.
-			DateTime[] intervalTable = m_interval.GetSplittedInterval(initialTime, false, TimeZone.CurrentTimeZone, overridedInterval);
+			DateTime[] intervalTable = interval.GetSplittedInterval(initialTime, false, TimeZone.CurrentTimeZone, overridedInterval);
 			// With no split points the rows stay empty; with one point no rows are added either.
 			if (intervalTable.Length == 0)
 				return;
