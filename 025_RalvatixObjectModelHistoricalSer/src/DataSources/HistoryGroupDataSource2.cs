@@ -84,6 +84,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 				}
 			}
 			Int32 interval = Descriptor.Interval.Interval;
+			DateTimeInterval dateTimeInterval = Descriptor.Interval;
 			if (!string.IsNullOrEmpty(this.Descriptor.IntervalParameter))
 			{
 				ParameterValue intervalPrm = parameters[this.Descriptor.IntervalParameter];
@@ -114,10 +115,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 					// instead of a table.
 					if ((Int32)granulationPrm.Value > 0)
 					{
-						// Writing the rebuilt interval back into the descriptor means the
-						// granulation also applies to later queries through this descriptor.
-						var ib = new DateTimeIntervalBuilder(Descriptor.Interval) { Interval = interval, Granulation = (Int32)granulationPrm.Value };
-						this.Descriptor.Interval = ib.ToDateTimeInterval();
+						// The granulation applies to this query only; the descriptor keeps its
+						// own interval.
+						var ib = new DateTimeIntervalBuilder(Descriptor.Interval) { Granulation = (Int32)granulationPrm.Value };
+						dateTimeInterval = ib.ToDateTimeInterval();
 					}
 					else
 					{
@@ -129,7 +130,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			}
 			DateTime startTime;
 			DateTime endTime;
-			this.Descriptor.Interval.GetIntervalBounds(reportingEndTime, interval, out startTime, out endTime, TimeZone.CurrentTimeZone);
+			dateTimeInterval.GetIntervalBounds(reportingEndTime, interval, out startTime, out endTime, TimeZone.CurrentTimeZone);
 
             var node = this.Descriptor.GetOnwnerNode();
             var values = new Dictionary<HistoryItemSettings, AttributeValue[]>(this.Descriptor.HistoryGroup.Count);
@@ -137,11 +138,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
             {
                 // HistoryOperationException is followed by a wait of AttemptTimeout (5000 ms)
                 // before the next try. A successful query stores its result and ends the loop.
+                values[setting] = new AttributeValue[0];
                 Int32 queryCounter = 0;
                 for (int i = 0; i < MaxOperationAttempts; i++)
                 {
                     queryCounter++;
-                    if (queryCounter < MaxOperationAttempts)
+                    if (queryCounter <= MaxOperationAttempts)
                     {
                         try
                         {
@@ -157,7 +159,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
                     }
                 }
             }
-			this.FillTable(table, reportingEndTime, interval, values);
+			this.FillTable(table, reportingEndTime, dateTimeInterval, interval, values);
 			return table;
 		}
 
@@ -195,9 +197,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		/// reportingTimes holds n boundaries and yields n-1 rows. Row j-1 covers
 		/// reportingTimes[j-1] to reportingTimes[j] and is stamped with the end time.
 		/// </summary>
-		public void FillTable(DataTable table, DateTime initialTime, Int32 overridedInterval, IDictionary<HistoryItemSettings, AttributeValue[]> values)
+		public void FillTable(DataTable table, DateTime initialTime, DateTimeInterval dateTimeInterval, Int32 overridedInterval, IDictionary<HistoryItemSettings, AttributeValue[]> values)
 		{
-			DateTime[] reportingTimes = this.Descriptor.Interval.GetSplittedInterval(initialTime, false, TimeZone.CurrentTimeZone, overridedInterval);
+			DateTime[] reportingTimes = dateTimeInterval.GetSplittedInterval(initialTime, false, TimeZone.CurrentTimeZone, overridedInterval);
 			if (reportingTimes.Length == 0)
 				return;
 			for (Int32 j = 1; j < reportingTimes.Length; j++)
