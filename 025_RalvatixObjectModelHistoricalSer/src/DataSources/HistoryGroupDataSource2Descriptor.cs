@@ -413,7 +413,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
             clone.m_historyGroup = new List<HistoryItemSettings>(m_historyGroup);
 
             // Deep copy `interval`
-            clone.m_interval = (DateTimeInterval)m_interval.Clone();
+            clone.m_interval = m_interval != null ? (DateTimeInterval)m_interval.Clone() : null;
 
             return clone;
         }
