@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			long initialTime = m_startTime.Ticks;
 			long intervalTicks = m_interval.Ticks;
 			// Сэмплинг случай 1: запрошено 0 слотов - ничего не выводим
-			if (m_pointCount < 1)
+			if (m_pointCount < 1 || values.Length == 0)
 				return new AttributeValue[0];
 			// For two slots the second target is start plus one interval, the same as the general
 			// loop.
