@@ -187,6 +187,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 		{
 			// OnSetDirtyEvent is raised only when forward availability actually changes.
 			var oldValue = m_canForward;
+			m_tag = null;
 
 			var tag = m_control.SelectedElement as TagDescriptor;
 			if (tag != null)
@@ -231,6 +232,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
         private bool VerifyHistorySource(IHistorySource source, out string message)
         {
             message = string.Empty;
+            m_tag = null;
             var node = source.Node.Find(m_report.GetService(typeof (IObjectProvider))) as ITaggedObjectTreeNode;
             if ((node == null) || (node.StoredObject == null))
             {
