@@ -59,7 +59,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
                     for (int i = 0; i < MaxOperationAttempts; i++)
                     {
                         attemptCounter++;
-                        if (attemptCounter < MaxOperationAttempts)
+                        if (attemptCounter <= MaxOperationAttempts)
                         {
                             try
                             {
