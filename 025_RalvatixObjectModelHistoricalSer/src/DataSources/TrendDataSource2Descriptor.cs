@@ -107,9 +107,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
 			double last = values[0].AsDouble;
 			list.Add(values[0]);
 
-			// The loop starts again from index 0, so the first point is tested against itself; its
-			// difference is 0, so it is added a second time whenever the threshold is 0 or below.
-			foreach (var value in values)
+			// The loop starts from index 1, since the first point is already kept and must not be
+			// tested against itself.
+			foreach (var value in values.Skip(1))
 			{
 				double args = Math.Abs(value.AsDouble - last);
 				// A point is kept only when it differs from the last kept point by at least the
@@ -447,7 +447,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
             clone.m_owner = null;
             // Time settings are copied so edits to the clone do not change the original's time
             // window.
-            clone.m_timeSettings = (TrendTimeSettings)this.m_timeSettings.Clone();
+            clone.m_timeSettings = this.m_timeSettings != null ? (TrendTimeSettings)this.m_timeSettings.Clone() : null;
             return clone;
         }
 
