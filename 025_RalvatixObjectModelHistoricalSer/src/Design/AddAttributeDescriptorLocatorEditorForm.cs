@@ -195,6 +195,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
           // The tag editor is cleared so that attributes ticked for tags are not shown while pens
           // are chosen.
           m_historySourcesForTagEditor.LoadSources(null);
+          m_lastSelTags = new List<TagDescriptor>();
 
           var historySources = new List<HistorySource>();
           if (m_currentProjectViewer != null)
@@ -297,6 +298,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         m_hintPathPictureBox.Image = m_okIcon;
       }
+      else
+      {
+        m_hintPath.Text = string.Empty;
+        m_hintPathPictureBox.Image = null;
+      }
 
       m_ClearButton.Enabled = allowEdit;
       m_OKButton.Enabled = allowEdit;
@@ -324,6 +330,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         m_hintPathPictureBox.Image = m_okIcon;
       }
+      else
+      {
+        m_hintPath.Text = string.Empty;
+        m_hintPathPictureBox.Image = null;
+      }
 
       m_ClearButton.Enabled = allowEdit;
       m_OKButton.Enabled = allowEdit;
@@ -334,11 +345,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
       var sorceBuilders = m_historySourcesForTagEditor.GetBuilders();
       if (sorceBuilders != null && sorceBuilders.Count > 0)
       {
-        // The builders are replaced only when the editor returns some. An empty or null result
-        // leaves the previous list in place.
+        // The builders are replaced with the editor's result. An empty or null result
+        // leaves an empty list.
         m_tagHistorySourceBuilders = new List<TagHistorySourceBuilder>();
         m_tagHistorySourceBuilders.AddRange(sorceBuilders);
       }
+      else
+        m_tagHistorySourceBuilders = new List<TagHistorySourceBuilder>();
 
       UpdateUI();
     }
@@ -637,6 +650,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
         // components.
         m_projectViewerControl.Dispose();
         m_librariesViewerControl.Dispose();
+        m_okIcon.Dispose();
+        m_errorIcon.Dispose();
 
         if (components != null)
         {
