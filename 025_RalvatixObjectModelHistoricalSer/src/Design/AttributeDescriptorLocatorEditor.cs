@@ -470,6 +470,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     BindingHintPathDescription = string.Format(CultureInfo.InvariantCulture, Strings.AttributeFoundInPath, locator.GetHintPath(Context));
                     return;
                 }
+                var selectedAttributes = m_attributeSelectorControl.GetSelectedAttributes();
+                if (selectedAttributes != null && selectedAttributes.Length > 0)
+                {
+                    // The hint already holds the reason the locator could not be created.
+                    IsBinding = false;
+                    return;
+                }
             }
 
             IsBinding = false;
@@ -492,7 +499,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
         #region Реализация ITrendSourceBindingEditor
         public void SaveState()
         {
-            TreeViewState.GetState(ProjectViewerControlStateKey).Save(m_currentProjectViewer.TreeBuilder.TreeView);
+            TreeViewState.GetState(m_currentProjectViewer == m_librariesViewerControl ? LibraryViewerControlStateKey : ProjectViewerControlStateKey).Save(m_currentProjectViewer.TreeBuilder.TreeView);
         }
 
         public ConfigurationElementWithCachedProperties GetConfigurationElement()
@@ -516,7 +523,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
             var controlElement = (ObjectBindingControlConfigurationElement) element;
             m_splitContainer.SplitterDistance = controlElement.MainSplitterDistance;
-            TreeViewState.GetState(ProjectViewerControlStateKey).Update(m_currentProjectViewer.TreeBuilder.TreeView);
+            TreeViewState.GetState(m_currentProjectViewer == m_librariesViewerControl ? LibraryViewerControlStateKey : ProjectViewerControlStateKey).Update(m_currentProjectViewer.TreeBuilder.TreeView);
             m_currentProjectViewer.SetSplitterDistance(controlElement.SecondarySplitterDistance);
         }
         #endregion
@@ -698,7 +705,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 				IsBinding = true;
                 // Example: node path "Area1", tag "T1" and attribute "Value" give the hint
                 // "<PenFound> - Area1.T1.Value".
-                BindingHintPathDescription = string.Format(CultureInfo.InvariantCulture, Strings.PenFound + " - " +	historySource.Node.SavedHintPath + "." + historySource.Tag + "." + historySource.Attribute);
+                BindingHintPathDescription = string.Format(CultureInfo.InvariantCulture, Strings.PenFound + " - {0}.{1}.{2}", historySource.Node.SavedHintPath, historySource.Tag, historySource.Attribute);
 				HelpTopicId = "336TrendPenLink";
             }
             else
@@ -748,8 +755,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
             m_currentProjectViewer.SelectedNode = source;
             IsBinding = true;
-            BindingHintPathDescription = string.Format(CultureInfo.InvariantCulture, Strings.PenFound + " - " +
-                source.Node.SavedHintPath + "." + source.Tag + "." + source.Attribute);
+            BindingHintPathDescription = string.Format(CultureInfo.InvariantCulture, Strings.PenFound + " - {0}.{1}.{2}",
+                source.Node.SavedHintPath, source.Tag, source.Attribute);
         }
 
         private void SelectNodeForAttribute(AttributeDescriptorLocator locator)
