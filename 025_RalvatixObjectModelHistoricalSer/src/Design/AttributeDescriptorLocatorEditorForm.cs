@@ -290,8 +290,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			TreeViewState.GetState("Ralvatix.ObjectModel.HistoricalService.Design.AttributeDescriptorLocatorEditorForm.ProjectViewerControl").Update(m_projectViewerControl.TreeBuilder.TreeView);
 			TreeViewState.GetState("Ralvatix.ObjectModel.HistoricalService.Design.AttributeDescriptorLocatorEditorForm.LibraryViewerControl").Update(m_librariesViewerControl.TreeBuilder.TreeView);
 			// This test runs before CheckInputData, so m_historySource is still its default here
-			// and the title depends on whether a locator was passed in.
-			if (m_oldLocator == null && m_historySource == null)
+			// and the title depends on whether a locator or a source was passed in.
+			if (m_oldLocator == null && m_oldHistorySource == null)
 			{
 				Text = Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CreatePen;
 				m_helpString = "334TrendAddPens";
@@ -516,7 +516,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 		{
 			if (m_historySource != null)
 			{
-				m_hintPath.Text = string.Format(CultureInfo.InvariantCulture, Ralvatix.ObjectModel.HistoricalService.Resources.Strings.PenFound + " - " + m_historySource.Node.SavedHintPath + "." + m_historySource.Tag + "." + m_historySource.Attribute);
+				m_hintPath.Text = string.Format(CultureInfo.InvariantCulture, "{0} - {1}.{2}.{3}", Ralvatix.ObjectModel.HistoricalService.Resources.Strings.PenFound, m_historySource.Node.SavedHintPath, m_historySource.Tag, m_historySource.Attribute);
 				m_hintPathPictureBox.Image = m_OKIcon;
 			}
 			// Clear is offered only when the dialog was opened with an existing source, since a
@@ -601,9 +601,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			{
 				return null;
 			}
-			// The preferred path type is checked against the wrapper's supported set before
+			// The chosen path type is checked against the wrapper's supported set before
 			// loading, so an unsupported type shows a message instead of failing inside Load.
-			Ralvatix.Tools.Binding.PathType preferredPathType = TagDescriptorLocator.GetPreferredPathType(m_attributeSelectorControl.ProjectItemBoundObject, m_context);
+			Ralvatix.Tools.Binding.PathType preferredPathType = ((PathTypeCustomTypeDescriptorWrapper)m_locatorProperties.SelectedObject).PathType;
 			// This cast assumes the grid holds a wrapper; CheckSelectedAttribute sets one just
 			// before calling here.
 			if (!((PathTypeCustomTypeDescriptorWrapper)m_locatorProperties.SelectedObject).IsPathTypeSupported(preferredPathType))
@@ -783,6 +783,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 				m_projectViewerControl.Dispose();
 				m_librariesViewerControl.Dispose();
 				components?.Dispose();
+				m_OKIcon.Dispose();
+				m_errorIcon.Dispose();
 			}
 			base.Dispose(disposing);
 		}
