@@ -265,7 +265,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 				m_treeView.SelectNode(removeNode, false);
 			}
 
-			if (m_treeView.SelectedNode.Tag is IHistorySettingsGroup)
+			if (m_treeView.SelectedNode != null && m_treeView.SelectedNode.Tag is IHistorySettingsGroup)
 			{
 				m_treeView.SelectedNode = null;
 			}
