@@ -190,6 +190,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             {
                 resultString = resultString + String.Format(Strings.GetHistoryAndValuesCompareError, secondGroupRuntime.Name);
             }
+            // finish history processing for the runtime that did open
+            if (isContains1)
+                m_manager.BeforeGetDataFromHistory(firstGroupRuntime);
+            if (isContains2)
+                m_manager.BeforeGetDataFromHistory(secondGroupRuntime);
             checkResults = m_checkResults;
         }
 
@@ -611,10 +616,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             {
                 HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
             }
-            // On any exception the error is logged and null is returned rather than rethrown, so
-            // callers receive a null array.
+            // On any exception the error is logged and an empty array is returned rather than
+            // rethrown, so callers treat the point as having no data.
             loadingTime = TimeSpan.Zero;
-            return null;
+            return new AttributeValue[] { };
         }
 
         private AttributeValue[] GetHistoryFromReserveStorageEx(GetDataSettings settings, HistorySource historySource, out TimeSpan reserveLoadingTime, string masterStorageId, HistorySettingsGroupRuntime reserveGroupRuntime)
