@@ -253,8 +253,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     ui.Execute();
                 }
                 
-                // When no rows are exported, no message is shown at all. An exception here is only
-                // logged.
+                // When no rows are exported, no message is shown at all. An exception here is
+                // logged and reported to the user.
                 if (totalCount > 0)
                 {
                     MessageBox.Show(res
@@ -272,6 +272,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             catch (Exception e)
             {
                 Log.TraceError(HistoricalServiceLog.Trace, e, null);
+                MessageBox.Show(Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistoryNotSuccess,
+                                Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistory);
             }
         }
 
@@ -375,7 +377,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         private void ResultPathButtonClick(object sender, EventArgs e)
         {
-            var path = string.Empty;
+            var path = m_resultPathTextBox.Text;
             using (var dlg = new FolderBrowserDialog())
             {
                 dlg.Description = Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistoryResultsBrowseFolder;
@@ -385,7 +387,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     path = dlg.SelectedPath;
                 }
             }
-            // Cancelling the folder dialog leaves path empty and so clears the output folder.
+            // Cancelling the folder dialog keeps the current output folder.
             m_resultPathTextBox.Text = path;
         }
 
@@ -539,6 +541,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     // is also shown in a message box.
                     if ((m_checkResults.Count == 0) && (!string.IsNullOrEmpty(resultString)))
                     {
+                        sw.Stop();
                         MessageBox.Show(resultString, Ralvatix.ObjectModel.HistoricalService.Resources.Strings.CheckHistoryGetHistoryData);
                     }
                 }
