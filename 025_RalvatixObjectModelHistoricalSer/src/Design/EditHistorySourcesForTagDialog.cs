@@ -370,7 +370,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                                 {
                                     // A name listed twice for one group counts twice, so the count
                                     // can exceed attrCount and the cell then shows undecided.
-                                    if (str == attrName && GetAttributeType(kvp.Value, str) == attrType)
+                                    if (str == attrName && m_attributes[kvp.Key].Exists(
+                                        delegate(AttributeDescriptor attrDescr)
+                                        {
+                                            return attrDescr.Name == str && attrDescr.ValueType == attrType;
+                                        }))
                                     {
                                         count++;
                                     }
