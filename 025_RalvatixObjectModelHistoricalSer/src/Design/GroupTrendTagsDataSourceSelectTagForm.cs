@@ -455,10 +455,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                             (!String.IsNullOrEmpty(i.Value.Value)) &&
                             (i.Value.Key.Equals(_tag))))
                     {
-                        // Counts a builder for this tag only when its stored attribute matches by
-                        // name and value type; the same builder can be counted once for each
-                        // shared attribute it matches.
-                        if (tagAttrsComparator.Equals(selAttrBuilder.Value.Key.AttributeDescriptors[attrDescr.Name],
+                        // Counts a builder for this tag only when its stored attribute matches this
+                        // shared attribute by name and value type.
+                        if (tagAttrsComparator.Equals(selAttrBuilder.Value.Key.AttributeDescriptors[selAttrBuilder.Value.Value],
                                                       tag.AttributeDescriptors[attrDescr.Name]))
                         {
                             if (!hisBuild.ContainsKey(selAttrBuilder.Key.HistoryGroup))
@@ -474,10 +473,6 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                 }
             }
 
-            // Attributes that CheckTrending rejects are left out of the expected count used below,
-            // so they do not stop a group from showing as ticked for the others.
-            int numAttrForbidxGr = tagAttrDescrs.Count(attrDescr => !m_attributesControl.CheckTrending(attrDescr));
-
             foreach (var attrDescrSettGroup in attrDescrSettGroups)
             {
                 var selInf = new SelectedTagSourceInfo
@@ -489,11 +484,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
                 foreach (var gr in attrDescrSettGroup.Value)
                 {
-                    // A group is ticked only when every tracked attribute of every selected tag
-                    // has it: the expected count is (attributes that can be trended) × (selected
-                    // tags). Example: 3 shared attributes, 1 not trendable, 4 tags gives 2 × 4 =
-                    // 8; a group counted 8 times shows as ticked, fewer shows unticked.
-                    selInf.SettingsGroupNames[gr.Key] = (gr.Value == (attrDescrSettGroups.Count - numAttrForbidxGr) * m_SelectedObjects.Count);
+                    // A group is ticked for an attribute only when every selected tag records that
+                    // attribute in it. Example: 4 tags, a group counted 4 times shows as ticked,
+                    // fewer shows unticked.
+                    selInf.SettingsGroupNames[gr.Key] = (gr.Value == m_SelectedObjects.Count);
                 }
                 selInfo.Add(selInf);
             }
