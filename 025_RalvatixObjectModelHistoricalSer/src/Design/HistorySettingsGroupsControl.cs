@@ -414,10 +414,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     var builder = new HistorySettingsGroupBuilder(ArrayUtilities.CreateUniqueName(GetNames(null), Strings.OneSettingsGroup));
                     var settingGroupStorageFactory = Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.HistorySettingsGroupStorageManager.FindFactory(item.SettingsGroupStorage.TypeId);
                     builder.SettingsGroupStorage = settingGroupStorageFactory.Create(item.CreateSettingsGroup());
-                    // Sources are looked up in the manager by the copied group's name. This relies
-                    // on a group with that name existing in the applied project.
+                    // Sources are looked up in the manager by the copied group's name. A group not
+                    // yet applied has no sources there, so none are copied.
                     IHistorySettingsGroup settingsGroup = (IHistorySettingsGroup)((INamedItemCollection)_manager.HistorySettingsGroups)[name];
-                    List<IHistorySource> sources = _manager.GetHistorySourcesByGroupId(settingsGroup.Id);
+                    List<IHistorySource> sources = settingsGroup != null ? _manager.GetHistorySourcesByGroupId(settingsGroup.Id) : new List<IHistorySource>();
                     if (sources.Count > 0)
                     {
                         foreach (var source in sources)
@@ -561,8 +561,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                     selectedItems.Add(_sourceReplication.Builders[i]);
                 }
             }
-            // This overwrites any earlier request, so a deletion without sources clears the flag.
-            _needSynchronizeSources = selectedItems.Count > 0;
+            // An earlier request is kept, and a deletion with sources also sets the flag.
+            _needSynchronizeSources |= selectedItems.Count > 0;
             if (selectedItems.Count > 0)
             {
                 using (var dlg = new RemoveSettingsGroupDialogBox())
@@ -588,8 +588,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
         void DeleteAllSettingsGroups()
         {
-            // Nothing happens without a selection, even though all groups are deleted.
-            if (m_listView.SelectedItems.Count == 0)
+            // Nothing happens when only the protected group remains.
+            if (m_listView.Items.Count <= 1)
             {
                 return;
             }
