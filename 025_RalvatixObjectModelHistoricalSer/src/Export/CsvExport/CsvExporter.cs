@@ -102,6 +102,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
       m_headers = (CsvHeadlineCollection)info.GetValue("Headers", typeof(CsvHeadlineCollection));
       m_footers = (CsvHeadlineCollection)info.GetValue("Footers", typeof(CsvHeadlineCollection));
       m_separator = info.GetString("Separator");
+      m_currentVersion = Version;
     }
     
     /// <summary>
@@ -459,7 +460,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
     }
   }
 
-  internal class CsvSeparatorConverter : TypeConverter
+  internal class CsvSeparatorConverter : StringConverter
   {
     public CsvSeparatorConverter()
     {
@@ -542,9 +543,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
           return false;
       
         WriteFooters(writer, separator);
-        // After a full write this returns state.IsCancel, so it is false unless cancellation came
+        // After a full write this returns !state.IsCancel, so it is true unless cancellation came
         // in while the footers were written.
-        return state.IsCancel;
+        return !state.IsCancel;
       }
     }
 
@@ -955,9 +956,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.CsvExport
       // comes out as one quoted field, e.g. a"b becomes "a""b".
       value = value.Replace("\"", "\"\"");
 
-      // The reserved set is fixed to ';' and '"' and does not follow the configured separator, so
-      // a value containing ',' is not wrapped even when ',' separates the columns.
-      if (value.IndexOfAny(_reservedChars) > -1)
+      // A value is wrapped when it contains ';', '"' or the effective separator.
+      if (value.IndexOfAny(_reservedChars) > -1 || value.Contains(separator))
         value = string.Format(@"""{0}""", value);
 
       return value;
