@@ -32,9 +32,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
         object headline = null;
 
         var type = o.GetType();
-        // Exact type match only, so a subclass of ExporterHeadline is passed to the dialog as
-        // null.
-        if (type == typeof(ExporterHeadline))
+        // Subclasses of ExporterHeadline are matched as well; GetPropertyOwner has already taken
+        // a headline out of its type descriptor wrapper.
+        if (o is ExporterHeadline)
           headline = (ExporterHeadline)o;
 
         // If the dialog is cancelled, the base editor result is returned instead of a new binder.
