@@ -52,7 +52,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
     /// <returns></returns>
     public override PropertyDescriptorCollection GetProperties()
     {
-      // With no instance nothing is built, so the result stays null.
+      // With no instance nothing is built, so the unfiltered base properties are returned.
       if ((instance != null) && (collection == null))
       {
         var coll = base.GetProperties();
@@ -61,7 +61,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
 
         collection = new PropertyDescriptorCollection(editingProperties, false);
       }
-      return collection;
+      return collection ?? base.GetProperties();
     }
 
     /// <param name="attributes"></param>
@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
         propertyCollection.CopyTo(editingProperties, 0);
         collection = new PropertyDescriptorCollection(editingProperties, false);
       }
-      return collection;
+      return collection ?? base.GetProperties(attributes);
     }
 
     /// <param name="properties"></param>
