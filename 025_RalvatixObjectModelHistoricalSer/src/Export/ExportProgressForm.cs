@@ -26,10 +26,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
 			// Zero means the step count is unknown, so the bar animates instead of counting.
 			if (maxSteps == 0)
 			{
+				this.m_progressBar.Style = ProgressBarStyle.Marquee;
 				this.m_progressBar.MarqueeAnimationSpeed = 250;
 			}
 			else
 			{
+				this.m_progressBar.Style = ProgressBarStyle.Blocks;
 				this.m_progressBar.MarqueeAnimationSpeed = 0;
 				this.m_progressBar.Minimum = 0;
 				this.m_progressBar.Maximum = maxSteps;
@@ -47,10 +49,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
 				return;
 			if (maxSteps == 0)
 			{
+				this.m_progressBar.Style = ProgressBarStyle.Marquee;
 				this.m_progressBar.MarqueeAnimationSpeed = 250;
 			}
 			else
 			{
+				this.m_progressBar.Style = ProgressBarStyle.Blocks;
 				this.m_progressBar.MarqueeAnimationSpeed = 0;
 				this.m_progressBar.Minimum = 0;
 				this.m_progressBar.Maximum = maxSteps;
