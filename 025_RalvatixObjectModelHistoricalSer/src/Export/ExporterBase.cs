@@ -493,9 +493,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
 			set
 			{
 				// The new value is converted to UTC before it is stored. The undo command receives
-				// the current stored value, which is UTC.
+				// the current value in local time, the same form the getter returns.
 				SetUndoHoldProperty(PresetTimeAttribute, 
-					Strings.Property_ExporterBase_PresetTime, m_presetTime,
+					Strings.Property_ExporterBase_PresetTime, m_presetTime.ToLocalTime(),
 					value, newValue => { m_presetTime = newValue.ToUniversalTime(); });
 			}
 		}
@@ -646,9 +646,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
 			get { return m_noDataValue; }
 			set
 			{
-				// The name passed for undo and PropertyChanged here is "ExporterNoDataValue",
-				// which differs from the property name NoDataValue. Listeners receive that string.
-				SetUndoHoldProperty(nameof(ExporterNoDataValue),
+				// The name passed for undo and PropertyChanged here is the property name
+				// NoDataValue. Listeners receive that string.
+				SetUndoHoldProperty(nameof(NoDataValue),
 					Strings.Property_ExporterBase_ExporterNoDataValue, m_noDataValue,
 					value, newValue => { m_noDataValue = newValue; });
 			}
