@@ -706,6 +706,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
                         {
                             return PrepareDataByChangeInternal(state, pens, currentTime, timeDirection, outputDirection, maxFetchRowCount);
                         }
+                        catch (AggregateException aggregate) when (aggregate.Flatten().InnerExceptions.Any(inner => inner is HistoryOperationException))
+                        {
+                            Thread.Sleep(5000);
+                            continue;
+                        }
                         catch (HistoryOperationException)
                         {
                             Thread.Sleep(5000);
@@ -767,8 +772,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             }
 
             // All pens are fetched in parallel. WaitAll rethrows a task fault as
-            // AggregateException, and the outer catch in PrepareDataByChange turns that into a
-            // cancel.
+            // AggregateException. PrepareDataByChange retries when it wraps a
+            // HistoryOperationException and otherwise turns it into a cancel.
             Task.WaitAll(tasks);
             
             if (state.IsCancel)
@@ -1058,7 +1063,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
                             {
                                 if (emtyInterval == time)
                                 {
-                                    emptyIntervalsDic[time]++;
+                                    lock (emptyIntervalsDic)
+                                    {
+                                        emptyIntervalsDic[time]++;
+                                    }
                                 }
                             }
                         }
