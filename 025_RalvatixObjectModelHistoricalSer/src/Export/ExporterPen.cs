@@ -474,12 +474,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export {
           return;
         }
         // A read error from any step is wrapped in HistoryOperationException. On a failure the
-        // data source is not closed here.
-        AttributeValue[] realValues = ReadRealData(dataSource, direction, lowerTime, upperTime, count, state);
-        if(realValues != null && realValues.Length != 0) {
-          AddPoints(state, realValues);
+        // data source is still closed here.
+        try {
+          AttributeValue[] realValues = ReadRealData(dataSource, direction, lowerTime, upperTime, count, state);
+          if(realValues != null && realValues.Length != 0) {
+            AddPoints(state, realValues);
+          }
+        } finally {
+          dataSource.Close();
         }
-        dataSource.Close();
       } catch (Exception exc) {
         throw new HistoryOperationException("UpdateRealDataError", exc);
       }
@@ -501,9 +504,12 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export {
         return null;
       }
 
-      System.Collections.Generic.ICollection<AttributeValue> values = dataSource.ReadPointsByFullInterval(lowerTime, upperTime);
-
-      dataSource.Close();
+      System.Collections.Generic.ICollection<AttributeValue> values;
+      try {
+        values = dataSource.ReadPointsByFullInterval(lowerTime, upperTime);
+      } finally {
+        dataSource.Close();
+      }
 
       return values;
     }
