@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using Ralvatix.ObjectModel.HistoricalService.Resources;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
@@ -180,13 +181,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
                 {
                     using(var stream = OpenFile(fileName))
                     {
+                        fileName = stream.Name;
                         try
                         {
                             SaveDataCore(state, stream);
                         }
-                        catch
+                        catch (Exception e)
                         {
-                            DiskFull = true;
+                            // Only the Win32 disk-full errors mark the disk as full.
+                            var code = Marshal.GetHRForException(e) & 0xFFFF;
+                            if (e is IOException && (code == 0x70 || code == 0x27))
+                            {
+                                DiskFull = true;
+                            }
                             throw;
                         }
                     }
@@ -307,7 +314,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
             var headerExtension = Path.GetExtension(FileNameHeader);            
             // Only the file-name part of the header is used, then a millisecond time stamp, e.g.
             // Exp1_2024_01_31_13_05_09_123.xml.
-            string fileName = Path.GetFileName(FileNameHeader) + DateTime.Now.ToString("_yyyy_MM_dd_HH_mm_ss_fff") + 
+            string fileName = Path.GetFileNameWithoutExtension(FileNameHeader) + DateTime.Now.ToString("_yyyy_MM_dd_HH_mm_ss_fff") + 
                 (string.IsNullOrEmpty(headerExtension) ? m_owner.GetDefaultExt() : headerExtension);
 
             var fullName = Path.Combine(path, fileName);
@@ -375,8 +382,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
                         fileName = GetUniqueFileName(fileName);
                     }
                 }
-                // The renamed path from GetUniqueFileName is not returned to SaveData, so the
-                // later delete uses the original name.
+                // The renamed path from GetUniqueFileName reaches SaveData through the stream's
+                // Name, so the later delete uses the opened name.
                 return new FileStream(fileName, FileMode.Create);
             }
         }
