@@ -2717,6 +2717,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Resources
             }
         }
 
+        public static string Property_XmlExporter_Footers
+        {
+            get
+            {
+                return ResourceManager.GetString("Property_XmlExporter_Footers", resourceCulture);
+            }
+        }
+
         public static string Property_XmlExporter_Heads
         {
             get

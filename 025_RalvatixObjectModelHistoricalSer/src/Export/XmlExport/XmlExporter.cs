@@ -205,9 +205,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.XmlExport
                     throw new ArgumentNullException("value");
                 }
 
-                // Unlike Heads, a footer replacement is assigned directly and is not recorded for
-                // undo.
-                m_footers = value;
+                SetUndoHoldProperty<XmlHeadlineCollection>(
+                    "Footers",
+                    Strings.Property_XmlExporter_Footers,
+                    m_footers,
+                    value,
+                    delegate(XmlHeadlineCollection newValue)
+                    {
+                        m_footers = newValue;
+                    });
             }
         }
 
