@@ -68,8 +68,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.XmlExport
                 writer.WriteEndElement();
                 writer.WriteEndDocument();
                 // At this point IsCancel has just been checked and was false, so a run that
-                // completes returns false here, while the early exits above return false too.
-                return state.IsCancel;
+                // completes returns true here, while the early exits above return false.
+                return !state.IsCancel;
             }
         }
 
