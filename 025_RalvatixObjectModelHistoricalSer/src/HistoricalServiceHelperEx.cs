@@ -175,9 +175,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
                             {
                                 var syncReader = new HistorySyncReaderWrapper(runtime);
                                 AttributeValue[] attributeValues;
-                                // Count 0 is passed in both branches, and numberOfValues is never
-                                // read.
-                                syncReader.ReadRaw(startTime, endTime, 0, bounds, out attributeValues);
+                                // numberOfValues is passed as the count in both branches.
+                                syncReader.ReadRaw(startTime, endTime, numberOfValues, bounds, out attributeValues);
                                 return new List<AttributeValue>(attributeValues);
                             }
                         }
@@ -196,7 +195,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         if (historySyncReader != null)
                         {
                             AttributeValue[] attributeValues;
-                            historySyncReader.ReadRaw(startTime, endTime, 0, bounds, out attributeValues);
+                            historySyncReader.ReadRaw(startTime, endTime, numberOfValues, bounds, out attributeValues);
                             return new List<AttributeValue>(attributeValues);
                         }
                     }
