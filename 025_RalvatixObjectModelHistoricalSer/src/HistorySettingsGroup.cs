@@ -122,6 +122,17 @@ namespace Ralvatix.ObjectModel.HistoricalService
             m_useIntervalGenerate = false;
         }
 
+        /// <summary>
+        /// Field initializers do not run on deserialization, so the timer intervals that older data
+        /// lacks start from their default of five minutes; a stored value, zero included, replaces it.
+        /// </summary>
+        [OnDeserializing]
+        private void SetLoadingTimerDefaults(StreamingContext context)
+        {
+            m_loadingTimerIntervalInMinutes = 5;
+            m_reserveLoadingTimerIntervalInMinutes = 5;
+        }
+
         [OnDeserialized]
         private void OnDeserializing(StreamingContext context)
         {
