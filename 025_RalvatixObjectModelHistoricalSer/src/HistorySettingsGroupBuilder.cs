@@ -595,10 +595,9 @@ namespace Ralvatix.ObjectModel.HistoricalService
         /// <filterpriority>2</filterpriority>
         public override int GetHashCode()
         {
-            // The hash includes the dirty flag, so it changes when a setter first marks the
-            // builder dirty; a builder kept in a hashed collection can't be found again after an
-            // edit.
-            return m_result.Id.GetHashCode() ^ m_isDirty.GetHashCode();
+            // The hash uses only the id, matching Equals, so it stays the same when a setter
+            // marks the builder dirty.
+            return m_result.Id.GetHashCode();
         }
 
         /// <summary>
