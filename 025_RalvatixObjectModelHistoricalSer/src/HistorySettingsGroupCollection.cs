@@ -196,7 +196,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             Constraints.CheckNotIsReadOnly(IsReadOnly);
             // Index 0 and negative indexes are ignored without an exception, so the default group
             // can never be removed this way.
-            if (index < 1 || index > Count)
+            if (index < 1 || index >= Count)
                 return;
 
             IHistorySettingsGroup item = this[index];
@@ -318,7 +318,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                 for (int i = 0; i < InnerList.Count; i++)
                     if (InnerList[i].Name.Equals(name))
                     {
-                        InnerList[i] = newItem;
+                        SetItem(i, newItem);
                         found = true;
                         break;
                     }
