@@ -40,6 +40,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 
 		private int m_version;
 
+		private readonly HashSet<string> m_convertedStreams = new HashSet<string>();
+
 		#endregion
 
 		#region Public methods
@@ -83,7 +85,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 			AccessMode accessMode)
 		{
 			// Update all old trends
-			if (!((CompoundStorage)m_storage).IsNew && m_version != AttributeValueQueueHeader.CurrentVersion)
+			if (!((CompoundStorage)m_storage).IsNew && m_version != AttributeValueQueueHeader.CurrentVersion
+				&& !m_convertedStreams.Contains(id))
 			{
 				try
 				{
@@ -96,6 +99,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 						HistoricalServiceLog.Trace.TraceData(TraceEventType.Information, 0,
 							string.Format(Strings.PenDataFormatVersionChanged, id));
 					}
+
+					m_convertedStreams.Add(id);
 				}
 				finally
 				{
