@@ -223,7 +223,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
 
         /// <summary>
         /// Reopens the shared container read-write and always closes it in finally, so it is closed
-        /// afterwards even if it was open before. Errors are logged, not thrown. If m_storage is
+        /// afterwards even if it was open before. Errors are logged and rethrown. If m_storage is
         /// null, Close in finally throws a NullReferenceException.
         /// </summary>
         private void ClearStorage<T>(string id, TypeCode attributeType)
@@ -245,6 +245,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
             catch (Exception exception)
             {
                 HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, exception);
+                throw;
             }
             finally
             {
