@@ -62,9 +62,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         #region Open/Close
 
         /// <summary>
-        /// Up to MaxAttemptsCount tries, 10 s apart, but only while attemptsCount is below the
-        /// limit. With a limit of 3, attempts 1 and 2 run and the third pass does nothing, so two
-        /// attempts are made before the final exception.
+        /// Up to MaxAttemptsCount tries, 10 s apart, while attemptsCount does not exceed the
+        /// limit. With a limit of 3, three attempts are made before the final exception.
         /// </summary>
         public override void Open(string projectItemFileName, IHistorySettingsGroup group, TrendStorageTasksQueue taskQueue, string storageId, AccessMode accessMode)
         {
@@ -76,7 +75,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
                 {
                     attemptsCount++;
 
-                    if (attemptsCount < MaxAttemptsCount)
+                    if (attemptsCount <= MaxAttemptsCount)
                     {
                         try
                         {
@@ -219,7 +218,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
         }
 
         /// <summary>
-        /// GetLocalProjectItem may return null, and dereferencing its Id would then throw; the
+        /// GetLocalProjectItem may return null, and false is then returned with a message; the
         /// connection string is empty when no matching connection is found.
         /// </summary>
         public override bool CheckStorageState(string groupName, Guid groupId, out string errorMessage)
@@ -227,6 +226,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage
             var connectionString = this.GetConnectionString();
 
             LocalProjectItem localProjectItem = GetLocalProjectItem();
+
+            if (localProjectItem == null)
+            {
+                errorMessage = "Local project item not found.";
+                HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, errorMessage);
+                return false;
+            }
 
             var ok = PostgreSQLStorageUtilities.CheckGroupStatus(connectionString, groupName, groupId, localProjectItem.Id, out errorMessage);
 
