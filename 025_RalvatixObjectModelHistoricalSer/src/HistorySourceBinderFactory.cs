@@ -31,6 +31,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
             foreach( HistorySource source1 in source )
             {
                 TagDescriptor descriptor = GetTagDescriptorFromHistorySource( source1 );
+                if( descriptor == null )
+                    continue;
                 // The locator is tied to the source's own settings group, so two sources on the
                 // same attribute in different groups get separate binders.
                 HistorySourceLocator locator = GetHistorySourceLocatorFromHistorySource( source1, context, descriptor, source1.SettingsGroupId );
@@ -67,6 +69,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
             foreach( HistorySource source1 in source )
             {
                 TagDescriptor descriptor = GetTagDescriptorFromHistorySource( source1 );
+                if( descriptor == null )
+                    continue;
                 HistorySourceLocator locator = GetHistorySourceLocatorFromHistorySource( source1, context, descriptor, source1.SettingsGroupId );
 
                 AttributeDescriptor attributeDescriptor = descriptor.AttributeDescriptors[ source1.Attribute ];
