@@ -215,7 +215,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 		/// </returns>
 		public override int GetHashCode()
 		{
-			return m_historySource.Id.GetHashCode() ^ m_dirty.GetHashCode();
+			return m_historySource.Id.GetHashCode();
 		}
 
 		#endregion
