@@ -176,15 +176,16 @@ namespace Ralvatix.ObjectModel.HistoricalService
             if (sender == null)
                 throw new ArgumentNullException("sender");
 
+            AttributeValue sourceValue = sender.GetValue(tag, attribute);
             AttributeValue attributeValue;
-            if (!TryConvertValueToTrendType(sender.GetValue(tag, attribute), out attributeValue))
+            if (!TryConvertValueToTrendType(sourceValue, out attributeValue))
             {
                 HistoricalServiceLog.Trace.TraceData(
                     System.Diagnostics.TraceEventType.Warning,
                     0,
                     string.Format(
                         Strings.CannotConvertAttributeValueToTrendType,
-                        attributeValue.ValueType,
+                        sourceValue.ValueType,
                         GetAttributeFullPath(sender, tag, attribute),
                         m_trend.AttributeType,
                         Id));
@@ -463,12 +464,12 @@ namespace Ralvatix.ObjectModel.HistoricalService
             // Если свойство ConstrainTrendDepthByDays включено,
             // то в тренд не будут записываться значения, таймштампы которых
             // имеют предел - количество дней глубины тренда
-            if (CheckConstrainTrendDepthByDays(value))
+            if (CheckConstrainTrendDepthByDays(attributeValue))
                 return;
 
-            if (CheckCorrectTimeStampsAndQuality(value))
+            if (CheckCorrectTimeStampsAndQuality(attributeValue))
             {
-                SafeAppendTrend(value);
+                SafeAppendTrend(attributeValue);
             }
         }
 
@@ -1444,7 +1445,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             List<AttributeValue> iValues = new List<AttributeValue>(values);
             for (int i = 0; i < iValues.Count; i++)
             {
-                AttributeValue val = values[i];
+                AttributeValue val = iValues[i];
                 List<AttributeValue> alteredValues;
                 CheckDuplicateTimeStamp(val, iValues, out alteredValues);
                 iValues = alteredValues;
