@@ -55,10 +55,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             object transaction = null;
 
-            // A transaction is opened only when undo is possible, and it is committed only if the
-            // dialog was accepted.
-            if (undoPolicy.CanUndo())
-                transaction = undoPolicy.BeginTransactionSequence(this.OperationName);
+            // A transaction is opened only when undo is possible and the dialog was accepted,
+            // and it is then committed.
 
             bool visionCheck = false;
             bool titleCheck = false;
@@ -76,6 +74,9 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             if (visionCheck)
             {
+                if (undoPolicy.CanUndo())
+                    transaction = undoPolicy.BeginTransactionSequence(this.OperationName);
+
                 ITaggedObjectTreeNode node = parent as ITaggedObjectTreeNode;
                 if (node != null)
                 {
@@ -221,8 +222,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
         }
 
         /// <summary>
-        /// If any item starts with name, the result is name, underscore, one more than the last
-        /// number found in the remainder of the last such item. For "Pen" with items "Pen_2" and
+        /// If any item starts with name, the result is name, underscore, one more than the highest
+        /// of the last numbers found in the remainders of such items. For "Pen" with items "Pen_2" and
         /// "Pen_5" this gives "Pen_6"; with no match the name is kept as it is.
         /// </summary>
         public static string GetUniqueName(string name, StringCollection items)
@@ -240,9 +241,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
                     Match m = Regex.Match(name1, "(\\d+)(?!.*\\d)");
                     if (!string.IsNullOrEmpty(m.Value))
                     {
-                        // Only the last matching item decides the count, so the result is not
-                        // always above every suffix in the list.
-                        count1 = Convert.ToInt32(m.Value);
+                        // The highest suffix among matching items decides the count.
+                        count1 = Math.Max(count1, Convert.ToInt32(m.Value));
                     }
                 }
             }
