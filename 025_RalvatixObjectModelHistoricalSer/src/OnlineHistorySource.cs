@@ -30,6 +30,10 @@ namespace Ralvatix.ObjectModel.HistoricalService
 		/// method copies it to a local once, and null means disposed.
 		/// </summary>
 		volatile IAttributeValueTrend m_trend;
+		/// <summary>
+		/// Guards replacing and clearing m_trend.
+		/// </summary>
+		readonly object m_sync = new object();
 		#endregion
 
 
@@ -285,8 +289,12 @@ namespace Ralvatix.ObjectModel.HistoricalService
 			// Unsubscribes first so no callback appends during disposal; m_trend is cleared before
 			// Dispose so concurrent readers see null and skip.
 			Unadvise();
-			IAttributeValueTrend trend = m_trend;
-			m_trend = null;
+			IAttributeValueTrend trend;
+			lock(m_sync)
+			{
+				trend = m_trend;
+				m_trend = null;
+			}
 			if(trend != null) trend.Dispose();
 		}
 
@@ -338,6 +346,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
 		void CheckAttributeTypeChanged(AttributeValue.TypeCode newAttributeType)
 		{
+			lock(m_sync)
+			{
 			IAttributeValueTrend trend = m_trend;
 			if(trend == null) return;
 
@@ -352,7 +362,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
 				// fresh online trend of the same id and capacity.
 				m_trend = newAttributeType == AttributeValue.TypeCode.Undefined
 					? AttributeValueTrendFactory.CreateNullTrend(newAttributeType) : AttributeValueTrendFactory.CreateOnlineTrend(id, m_capacity,
-					default(AttributeValue.TypeCode));
+					newAttributeType);
+			}
 			}
 		}
 
