@@ -226,9 +226,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend
 
             if (index < m_values.Count - 1)
             {
-                // The count stops one short of the end, so the last value is always kept. For
-                // example, with 10 values and index 4, values 4 to 8 are removed.
-                m_values.RemoveRange(index, m_values.Count - 1 - index);
+                // The edge value at index is kept and everything after it is removed. For
+                // example, with 10 values and index 4, values 5 to 9 are removed.
+                m_values.RemoveRange(index + 1, m_values.Count - 1 - index);
 
                 m_cachePeriod.UpperTime = timePeriod.UpperTime;
             }
