@@ -58,7 +58,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
 
             // For a 0 to 1000 tick period and 5 points, the step is 250 and each slot takes values
             // within 125 ticks of its centre.
-            var partLength = (upperInterval - lowerInterval) / (m_pointCount - 1);
+            var partLength = Math.Max(1L, (upperInterval - lowerInterval) / (m_pointCount - 1));
 
             var arrayIndex = 0;
 
