@@ -288,10 +288,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.CommonTrend.TrendDat
 
                     // Delegate BeginInvoke runs the read on a thread-pool thread; EndInvoke then
                     // reports completion through the caller's callback.
-                    m_resulte = action.BeginInvoke(EndInvoke, null);
+                    m_resulte = action.BeginInvoke(EndInvoke, action);
                 }
                 private void EndInvoke(IAsyncResult ar)
                 {
+                    ((SimpleAction)ar.AsyncState).EndInvoke(ar);
                     if (m_callBack != null)
                         m_callBack(this);
                 }
