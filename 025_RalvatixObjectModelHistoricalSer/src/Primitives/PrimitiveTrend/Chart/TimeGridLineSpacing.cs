@@ -93,7 +93,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		/// Coefficients are counts of the chosen unit; the base sets carry values beyond the unit
 		/// limit, which move the step up to the next unit.
 		/// </summary>
-		private static readonly int[] DayGridLineSpaceCoefs = new int[] { 1, 2, 5, 10, 30, 90, 356 };
+		private static readonly int[] DayGridLineSpaceCoefs = new int[] { 1, 2, 5, 10, 30, 90, 365 };
 
 		private bool m_considerDaylightSavingTime;
 		private NumericGridLineSpacing m_splitSecGridLineSpacing;
@@ -137,9 +137,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 				// here we analyze whether DST is on (at origin)
 				DateTime dt = new DateTime(origin, DateTimeKind.Utc);
 				// Without DST the origin is moved back one hour, so time grid lines line up with
-				// local hour marks. IsDaylightSavingTime on a UTC DateTime is always false, so
-				// with this option the shift is always applied.
-				if (!dt.IsDaylightSavingTime())
+				// local hour marks. The UTC origin is converted to local time before the check.
+				if (!dt.ToLocalTime().IsDaylightSavingTime())
 				{
 					origin -= TimeSpan.FromHours(1).Ticks;
 				}
