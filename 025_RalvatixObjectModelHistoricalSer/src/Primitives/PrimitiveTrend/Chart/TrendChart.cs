@@ -979,7 +979,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		/// <returns>required height in pixels</returns>
 		private float DetermineHeightOfValueAxisLabel( ) 
 		{
-			return ( m_trendStyle.TimeAxisLabelFont.Height );
+			return ( m_trendStyle.ValueAxisLabelFont.Height );
 		}
 		
 		/// <summary>
