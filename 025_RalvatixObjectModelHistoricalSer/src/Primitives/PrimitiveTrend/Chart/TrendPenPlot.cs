@@ -175,12 +175,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
             // segment; with none the path stays empty.
             if (plotPoints.Count > 1)
             {
+                linePath.Dispose();
                 linePath = CreateLinePath(m_style.LineDrawingMode, map, plotPoints, plotWindow.Y - plotWindow.Height, plotWindow.Y);
             }
             else
             {
                 if (plotPoints.Count == 1)
                 {
+                    linePath.Dispose();
                     linePath = CreateStraightLinePath(m_style.LineDrawingMode, map, plotPoints[0], plotWindow.X,
                         plotWindow.Width);
                 }
@@ -204,6 +206,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
                         // UTC time with the same value.
                         points.Add(new PointT(DateTime.UtcNow.Ticks, plotPoints[0].Y));
 
+                        linePath.Dispose();
                         linePath = CreateLinePath(m_style.LineDrawingMode, map, points, plotWindow.Y - plotWindow.Height, plotWindow.Y);
                     }
                     
@@ -212,6 +215,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
             // Draw and Fill read the points and path stored here; CreateEmptyLinePath replaces
             // them with empty ones.
+            if (m_drawInfo.LinePath != null)
+            {
+                m_drawInfo.LinePath.Dispose();
+            }
             m_drawInfo = new DrawInfo(plotPoints, linePath);
 	    }
 
@@ -220,6 +227,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		/// </summary>
         public void CreateEmptyLinePath()
 		{
+            if (m_drawInfo.LinePath != null)
+            {
+                m_drawInfo.LinePath.Dispose();
+            }
             m_drawInfo = new DrawInfo(new List<PointT>(), new GraphicsPath());
 		}
 
@@ -803,9 +814,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 					yLevel1 = yBottom + ((yTop - yBottom) / 3) * 2;
 				}
 
-                // Index i is both the position in points and the quality index in pen data, so
-                // this holds only when points start at pen-data index 0. After interpolation the
-                // positions no longer match pen-data indices.
+                // Quality is read at the pen-data index found by the point's time; an averaged
+                // point takes the quality of the last raw point at or before its time.
                 for (int i = 0; i < points.Count; i++)
                 {
                     PointT p = points[i];
@@ -821,11 +831,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
                         // Определяем кисть в зависимости от качества значения в данной точке
                         Brush colorOfPenPoint;
-                        if (m_penData.IsGoodQualityAt(i))
+                        int qualityIndex;
+                        int unusedIndex;
+                        FindPointRange(p.X, p.X, out qualityIndex, out unusedIndex);
+                        if (m_penData.IsGoodQualityAt(qualityIndex))
                         {
                             colorOfPenPoint = goodBrush;
                         }
-                        else if (m_penData.IsUncertainQualityAt(i))
+                        else if (m_penData.IsUncertainQualityAt(qualityIndex))
                         {
                             colorOfPenPoint = uncertainBrush;
                         }
@@ -860,8 +873,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 		}
 
 		/// <summary>
-		/// A read-only view of a slice of pen data. The indexer scales Y by the pen coefficient,
-		/// but CopyTo and the enumerator return raw, unscaled points.
+		/// A read-only view of a slice of pen data. The indexer, CopyTo and the enumerator scale Y
+		/// by the pen coefficient.
 		/// </summary>
 		private sealed class PenPointWrapperList : IList<PointT>
 		{
@@ -953,7 +966,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 				}
 				for (int i = 0; i < m_count; i++)
 				{
-					array[arrayIndex + i] = m_penData.GetPointAt(m_startIndex + i);
+					array[arrayIndex + i] = this[i];
 				}
 			}
 
@@ -964,9 +977,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Chart
 
 			IEnumerator<PointT> IEnumerable<PointT>.GetEnumerator()
 			{
-				for (int i = m_startIndex; i < m_startIndex + m_count; i++)
+				for (int i = 0; i < m_count; i++)
 				{
-					yield return m_penData.GetPointAt(i);
+					yield return this[i];
 				}
 			}
 
