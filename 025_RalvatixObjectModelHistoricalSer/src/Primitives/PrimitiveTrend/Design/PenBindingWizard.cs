@@ -93,9 +93,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend.Desig
 				return true;
 			}
 
-			// This returns true even when the wizard was cancelled, so callers cannot use the
-			// result to tell whether anything changed.
-			return true;
+			// The wizard was cancelled, so nothing changed.
+			return false;
 		}
 		#endregion Public methods
 	}
