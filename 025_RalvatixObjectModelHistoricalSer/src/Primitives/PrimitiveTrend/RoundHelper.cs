@@ -68,7 +68,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 					newMax = newMax - half;
 
 				// если прибавление не выходит за половину индента и относительно диаграммы все еще 5%
-				if (Math.Abs(newMin - minValue) > half && Math.Abs(newMin - (minValue + half)) >= diff * MinLimitIndent)
+				if (Math.Abs(newMin - minValue) > half && Math.Abs(minValue - (newMin + half)) >= diff * MinLimitIndent)
 					newMin = newMin + half;
 			}
 		}
