@@ -1244,7 +1244,6 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
 			foreach (var pen in m_pens)
 				trend.m_pens.Add((TrendPenInfo)pen.Clone());
 
-			trend.InternalItems = new List<Primitive>(0);
 			trend.Draw = null;
 			trend.m_verbs = new TrendVerbs(trend);
 			return trend;
