@@ -532,6 +532,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
             // The cloned data source still points back to its previous owner unless its
             // TrendPenInfo is set.
             copy.m_dataSource = (TrendPenDataSource)m_dataSource.Clone();
+            copy.m_dataSource.TrendPenInfo = copy;
             copy.progressHost = null;
             copy.progressManager = null;
 
