@@ -682,7 +682,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
     {
       // Handlers are detached and children removed inside try, so base.Dispose always runs and the
       // fields are nulled even if a step throws. The null checks guard a second call, since the
-      // finally block nulls both fields.
+      // finally block nulls these fields.
       try
       {
         // The data source outlives this object, so the handler is removed first; otherwise the
@@ -698,6 +698,14 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
           // The child is removed from Items and the removal announced before it is disposed, so
           // listeners never see a disposed child still in the collection.
           m_penBinding.Dispose();
+        }
+
+        if (m_coefficientBinding != null)
+        {
+          m_coefficientBinding.PrimitiveChanged -= OnEmbeddedPrimitiveChanged;
+          m_coefficientBinding.PropertyChanging -= OnCoefficientBindingPropertyChanging;
+          m_coefficientBinding.PropertyChanged -= OnCoefficientBindingPropertyChanged;
+          m_coefficientBinding.Dispose();
         }
 
         if (m_limitBindings != null)
@@ -719,6 +727,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTrend
         base.Dispose();
         m_penBinding = null;
         m_limitBindings = null;
+        m_coefficientBinding = null;
       }
     }
 
