@@ -81,9 +81,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.Resources
 		public static Stream GetResourceStream(string folder, string name)
 		{
 
-			// A null folder gives a name with two dots in a row, not the root name the remarks
-			// describe.
-			return typeof(LR).Assembly.GetManifestResourceStream(typeof(LR).Namespace + '.' + folder + '.' + name);
+			// A null folder gives the root name the remarks describe.
+			return typeof(LR).Assembly.GetManifestResourceStream(typeof(LR).Namespace + '.' + (folder == null ? string.Empty : folder + '.') + name);
 		}
 
 		#endregion
