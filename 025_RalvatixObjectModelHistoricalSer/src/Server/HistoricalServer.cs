@@ -169,8 +169,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Server
             /// </summary>
             public void Release()
             {
-                Interlocked.Decrement(ref m_referenceCounter);
-                if (m_referenceCounter == 0)
+                if (Interlocked.Decrement(ref m_referenceCounter) == 0)
                 {
                     Dispose();
                 }
