@@ -70,6 +70,8 @@ namespace Ralvatix.ObjectModel.SortingFiltering
 						{
 							var r = new Regex(Pattern, RegexOptions.Singleline);
 							match = r.Match(text);
+							while (match.Success && match.Length == 0)
+								match = match.NextMatch();
 						}
 						catch (ArgumentException)
 						{
