@@ -90,6 +90,8 @@ namespace Ralvatix.ObjectModel.AlarmService.AlarmLog
                         // filter.
                         var regEx = new Regex(Pattern, RegexOptions.Singleline);
                         tMatch = regEx.Match(text);
+                        while (tMatch.Success && tMatch.Length == 0)
+                            tMatch = tMatch.NextMatch();
                     }
                     catch (ArgumentException)
                     {
