@@ -88,7 +88,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
             List<TagRebindingTemplate> templates;
             try
             {
-                fs = new FileStream(pathToTemplatesFile, FileMode.Open);
+                fs = new FileStream(pathToTemplatesFile, FileMode.Open, FileAccess.Read);
                 BinaryFormatter bf = new BinaryFormatter();
                 templates = (List<TagRebindingTemplate>)bf.Deserialize(fs);
                 templates.ForEach(template => template.VisibleOnlyProject = visibleOnlyProject);
@@ -123,14 +123,14 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
         {
             if (!File.Exists(path))
             {
-               return null;
+               return new List<TagRebindingTemplate>();
             }
             List<TagRebindingTemplate> templates;
             FileStream fs = null;
             try
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                fs = new FileStream(path, FileMode.Open);
+                fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                 templates = (List<TagRebindingTemplate>)bf.Deserialize(fs);
             }
             catch (ArgumentNullException exc)
