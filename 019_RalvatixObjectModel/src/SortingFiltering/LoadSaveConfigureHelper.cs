@@ -252,7 +252,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             BinaryFormatter bf = new BinaryFormatter();
             try
             {
-                fs = new FileStream(pathToFile, FileMode.Open);
+                fs = new FileStream(pathToFile, FileMode.Open, FileAccess.Read);
                 settings = (List<SortFilterSettings>)bf.Deserialize(fs);
             }
             catch (Exception ex)
@@ -296,7 +296,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering
             {
                 return false;
             }
-            FileStream fs = new FileStream(pathToFile, FileMode.Open);
+            FileStream fs = new FileStream(pathToFile, FileMode.Open, FileAccess.Read);
             BinaryFormatter bfLoader = new BinaryFormatter();
             List<SortFilterConfigure> savers = new List<SortFilterConfigure>();
             try
