@@ -116,7 +116,7 @@ namespace Ralvatix.ObjectModel.NameTemplates
 
       try
       {
-        templatesFile = new FileStream(pathToTemplatesFile, FileMode.Open);
+        templatesFile = new FileStream(pathToTemplatesFile, FileMode.Open, FileAccess.Read);
         var binaryFormatter = new BinaryFormatter();
 
         loadedTemplates = (List<Template>)binaryFormatter.Deserialize(templatesFile);
