@@ -43,6 +43,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void RegexFiltersLookPastAnEmptyMatchAtTheStart()
+        {
+            // "a*" first matches the empty text before "b"; the "a" after it counts.
+            Assert.True(new ObjectLibrarianPathFilter { Enable = true, Pattern = "a*" }.Match("Lib.ba"));
+            Assert.True(new TextFilterAction("a*", PatternMode.Regex, true).Match("ba"));
+            Assert.False(new TextFilterAction("a*", PatternMode.Regex, true).Match("bc"));
+        }
+
+        [Fact]
         public void SubConditionTextsTypedInTheEditorKeepTheirPlaceholdersAndNames()
         {
             TypeConverter messages = TypeDescriptor.GetConverter(typeof(SubConditionEventMessage));

@@ -150,6 +150,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void TagKeepsATypeFromOutsideTheLibrary_SortersTieTagsOfOneGroupBothWays()
+        {
+            IDictionary<string, string> facts = Run("OwnTypeAndTies");
+
+            Assert.Equal("True:Value", facts["ownType"]);
+            Assert.Equal("0,0", facts["libraryTies"]);
+        }
+
+        [Fact]
         public void FindByNameReturnsTheMatchingObjectsAndTags()
         {
             IDictionary<string, string> facts = Run("Find");
@@ -542,6 +551,18 @@ namespace Ralvatix.Tests.ObjectModel
             int x = column.HeaderCell.Size.Width - (16 * n + 2) + 8;
             typeof(DataGridViewCell).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(column.HeaderCell, new object[] { new DataGridViewCellMouseEventArgs(column.Index, -1, x, 8, new MouseEventArgs(MouseButtons.Left, 1, x, 8, 0)) });
+        }
+
+        private void OwnTypeAndTies(string file)
+        {
+            Project.Create(file);
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", AttributeValue.TypeCode.Double));
+            // A type in no library is stored in its tag, which owns it.
+            TagDescriptor a = new TagDescriptor("A", type), b = new TagDescriptor("B", new TagDescriptorType());
+            Fact("ownType", (a.TagDescriptorType == type) + ":" + string.Join(",", a.TagDescriptorType.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
+            var library = new Ralvatix.ObjectModel.SortingFiltering.LibrarySortingAction { Enable = true, IsLibrarian = true };
+            Fact("libraryTies", library.Compare(a, b) + "," + library.Compare(b, a));
         }
 
         /// <summary>Job 11: tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>
