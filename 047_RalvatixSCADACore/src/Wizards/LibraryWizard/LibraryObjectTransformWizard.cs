@@ -673,10 +673,16 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                 using (new LongProcessUI(m_TagBindingControlPage.Group.Rebinders.Count))
                 {
                     // The handler is attached only for this run, so the progress steps fire only
-                    // inside the LongProcessUI scope.
+                    // inside the LongProcessUI scope, and it is detached even if the run throws.
                     m_TagBindingControlPage.Group.ObjectRebinded += GroupOnObjectRebinded;
-                    m_TagBindingControlPage.Group.RebindObjects();
-                    m_TagBindingControlPage.Group.ObjectRebinded -= GroupOnObjectRebinded;
+                    try
+                    {
+                        m_TagBindingControlPage.Group.RebindObjects();
+                    }
+                    finally
+                    {
+                        m_TagBindingControlPage.Group.ObjectRebinded -= GroupOnObjectRebinded;
+                    }
                 }
             }
             catch (Exception excpt)
