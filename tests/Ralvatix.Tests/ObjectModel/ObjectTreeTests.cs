@@ -11,6 +11,7 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.AttributeManaging.Design;
 using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
@@ -156,6 +157,15 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("True:Value", facts["ownType"]);
             Assert.Equal("0,0", facts["libraryTies"]);
+        }
+
+        [Fact]
+        public void ScriptTypesMadeByANameTemplateSkipTheNamesTheLibraryFolderHolds()
+        {
+            IDictionary<string, string> facts = Run("ScriptTypes");
+
+            Assert.Equal("none", facts["made"]);
+            Assert.Equal("Calc0,Calc1,Calc2", facts["names"]);
         }
 
         [Fact]
@@ -370,6 +380,18 @@ namespace Ralvatix.Tests.ObjectModel
             typeRoot.Nodes.Add(typeFolder);
             Drop(typeFolder, typeNode, DragDropEffects.Move);
             Fact("movedToFolder", typeNode.FullName);
+        }
+
+        /// <summary>Job 10: script types made by a name template in a library folder that already holds one of its names.</summary>
+        private void ScriptTypes(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            ObjectTreeNode scripts = Root(library, ScriptDescriptorTypeTree.TreeId);
+            var wizard = new NewScriptDescriptorTypeWizard();
+            wizard.AddItem("Calc1", scripts);
+            Throws("made", () => wizard.Activate("Calc", scripts, 2, new Template { TemplateString = "Calc{1}" }));
+            Fact("names", string.Join(",", scripts.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
         }
 
         /// <summary>Job 36: the find window's search: its helper walks from the start object for the chosen types, then the name mask filters.</summary>
