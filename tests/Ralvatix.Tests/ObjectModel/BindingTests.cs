@@ -19,6 +19,7 @@ using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.Tools.VerificationServices;
 using Ralvatix.Tools.ViewControllers.Trees;
 using Xunit;
 
@@ -55,6 +56,14 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("True", facts["binderReloaded"]);
             Assert.Equal("42", facts["boundValue"]);
+        }
+
+        [Fact]
+        public void VerificationReportsABindingWhoseAttributeTheSharedTypeNoLongerHas()
+        {
+            IDictionary<string, string> facts = Run("BindingVerified");
+
+            Assert.Equal("TagBinderTrouble", facts["troubles"]);
         }
 
         // Issue 149: Mono's PropertyGrid hands back the owner of the first property in place of the wrapper the dialog gave it.
@@ -198,6 +207,23 @@ namespace Ralvatix.Tests.ObjectModel
                 value = target.DataAccess.GetValue("In", "Value");
             Fact("boundValue", value.AsDouble);
             Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>Job 14's binding verified after the attribute it links was removed from the type both tags have.</summary>
+        private void BindingVerified(string file)
+        {
+            LocalProjectItem library, item;
+            ObjectTreeNode root = Prepare(file, out library, out item);
+            TagDescriptorType type = Type(library, "Analog", false);
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Hi", AttributeValue.TypeCode.Double));
+            ITaggedObjectTreeNode source = AddObject(root, "Source", type, "Out");
+            TagDescriptor tag = AddObject(root, "Target", type, "In").StoredObject.TagDescriptors["In"];
+            tag.BindTags(source.StoredObject.TagDescriptors["Out"]);
+            type.AttributeDescriptors.Remove(type.AttributeDescriptors["Hi"]);
+            // What the scripting assembly's initializer sets in the IDE.
+            VerificationManager.Instance.ScriptsVerificator = Ralvatix.Tools.Scripting.VerificationServices.ScriptVerifyManager.Instance;
+            VerificationManager.Instance.Verify(new object[] { tag });
+            Fact("troubles", string.Join(",", VerificationManager.Instance.TroubleGroups.Cast<TroubleGroup>().SelectMany(group => group.Troubles.Cast<Trouble>()).Select(trouble => trouble.GetType().Name)));
         }
 
         /// <summary>T's binding cell edited as the tag list does it (TagBindingEditAction): U chosen in the dialog's project tree, OK.</summary>
