@@ -446,9 +446,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			StringFormat drawFormat = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
 			drawFormat.Alignment = StringAlignment.Far;
 			SizeF remSpace = freeSpaceArea.Size;
-			// Height is measured with the title font but the number is drawn with the plain font,
-			// so the reserved strip is taller than the drawn text.
-			float pageNumberHeight = gr.MeasureString(pageNumberString, _documentHeaderFont, remSpace, drawFormat).Height;
+			float pageNumberHeight = gr.MeasureString(pageNumberString, _plainTextFont, remSpace, drawFormat).Height;
 			if(pageNumberHeight < remSpace.Height)
 			{
 				RectangleF numberBounds = new RectangleF(freeSpaceArea.Left,
