@@ -118,6 +118,8 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("1", facts["pooledAfterUse"]);
             Assert.Equal("0:False", facts["pooledWhenIdle"]);
             Assert.Equal("Again;Open project: P;Remote hello", facts["registeredAfterRelease"]);
+            Assert.Equal("0:False", facts["readerAfterRead"]);
+            Assert.Equal("0:False", facts["readerWhenIdle"]);
         }
 
         [Fact]
@@ -148,6 +150,22 @@ namespace Ralvatix.Tests.AlarmService
             Assert.True(new ComplexFilterCondition(new IFilterCondition[0], false).Filter(pumpOnValve));
             Assert.True(new MessageFilterCondition().Filter(pumpOnValve));
             Assert.False(new MessageFilterCondition { Mask = "Valve*" }.Filter(pumpOnValve));
+        }
+
+        /// <summary>A group condition whose group has since left the groups dictionary still opens its editor.</summary>
+        [Fact]
+        public void GroupConditionOfAGroupGoneFromTheDictionaryStillGivesItsEditor()
+        {
+            var manager = new AlarmManager();
+            manager.GroupsDictionary.Add(1, "A", 1);
+            var condition = new EventGroupFilterCondition();
+            condition.EventGroups.Add(2, new DictionaryEventGroup("Gone", 1));
+
+            UiThread.Run(delegate
+            {
+                using (System.Windows.Forms.Control editor = condition.GetFilterConditionControl(manager, 300, null))
+                    Assert.NotNull(editor);
+            });
         }
 
         [Fact]
@@ -389,6 +407,20 @@ namespace Ralvatix.Tests.AlarmService
                 proxy.RegisterEvent(item.Id, new EventNotificationStub { TimeStamp = DateTime.UtcNow, Time = DateTime.UtcNow, Message = "Again", SourceID = "Client" });
                 manager.Flush();
                 Fact("registeredAfterRelease", Messages(AlarmServiceHelper.ReadEvents(item, start, DateTime.UtcNow.AddSeconds(1))));
+
+                // The pooled event reader that a latest-time poll leaves (polls within 3 s reuse its time): released by a read
+                // that takes it, and by an idle tick.
+                var readers = (System.Collections.IDictionary)typeof(AlarmServer).GetField("_syncReaderEntries", Private).GetValue(server);
+                proxy.GetLatestEventTimeStampAsync(item.Id);
+                object reader = readers[item.Id];
+                proxy.ReadEvents(item.Id, start, DateTime.UtcNow.AddSeconds(1), 10, true, null);
+                Fact("readerAfterRead", readers.Count + ":" + reader.GetType().GetProperty("IsActive").GetValue(reader));
+                ((System.Collections.IDictionary)typeof(AlarmServer).GetField("m_lastEventTimeStampFoProjItem", Private).GetValue(server)).Clear();
+                proxy.GetLatestEventTimeStampAsync(item.Id);
+                reader = readers[item.Id];
+                reader.GetType().BaseType.GetField("m_lastAccessTime", Private).SetValue(reader, DateTime.UtcNow.AddSeconds(-31));
+                tick.Invoke(server, new object[] { null, EventArgs.Empty });
+                Fact("readerWhenIdle", readers.Count + ":" + reader.GetType().GetProperty("IsActive").GetValue(reader));
             }
             finally
             {

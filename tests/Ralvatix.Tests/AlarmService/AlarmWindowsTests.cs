@@ -122,7 +122,8 @@ namespace Ralvatix.Tests.AlarmService
 
         /// <summary>
         /// The dialog's file export page: Add opens the settings form, and the set named there ("Daily", a folder, XML) reaches
-        /// the manager on OK; the helper's export by that name writes the item's events into that folder in that format.
+        /// the manager on OK, and Edit opens it again ready for OK; the helper's export by that name writes the item's events into
+        /// that folder in that format.
         /// </summary>
         [Fact]
         public void ExportSettingsAddedOnTheFileExportPageAreKeptAndExportByTheirName()
@@ -130,6 +131,7 @@ namespace Ralvatix.Tests.AlarmService
             IDictionary<string, string> facts = HostRunner.InDomain<AlarmWindowsRunner>(runner => runner.Run(folder, "ExportSettings"));
 
             Assert.Equal("Daily:" + Path.Combine(folder, "exports") + ":Xml", facts["settings"]);
+            Assert.Equal("True", facts["editable"]);
             Assert.Equal("True:1", facts["exported"]);
         }
     }
@@ -288,6 +290,16 @@ namespace Ralvatix.Tests.AlarmService
                         ComboBox formats = ModalDriver.Field<ComboBox>(form, "m_cbOutputFormat");
                         formats.SelectedItem = formats.Items.Cast<object>().Single(format => format.ToString() == "XML file");
                         ModalDriver.Click(ModalDriver.Field<Button>(form, "ok_button"));
+                    }),
+                    ModalDriver.OnTop("PropertySheetsDialog", dialog =>
+                    {
+                        Control editor = ModalDriver.Find(dialog, "FileExportSettingsEditor");
+                        editor.BeginInvoke(new Action(ModalDriver.Field<ToolStripButton>(editor, "toolStripButtonEdit").PerformClick));
+                    }),
+                    ModalDriver.On<Ralvatix.ObjectModel.AlarmService.FileExport.Design.FileExportSettingsForm>(form =>
+                    {
+                        Fact("editable", ModalDriver.Field<Button>(form, "ok_button").Enabled);
+                        form.BeginInvoke((MethodInvoker)(() => form.DialogResult = DialogResult.Cancel));
                     }),
                     ModalDriver.OnTop("PropertySheetsDialog", dialog => dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.OK))),
                     ModalDriver.Answer(DialogResult.Yes));

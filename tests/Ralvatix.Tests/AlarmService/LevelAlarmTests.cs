@@ -81,8 +81,8 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("T1,T2", facts["filterOff"]);
         }
 
-        /// <summary>The active-alarms and alarms-log report data sources (job 12) give the raised alarm as a row; a period that
-        /// ends before the alarm gives none.</summary>
+        /// <summary>The active-alarms and alarms-log report data sources (job 12) give the raised alarm as a row, an alarms log of
+        /// one column too; a period that ends before the alarm gives none.</summary>
         [Fact]
         public void AlarmDataSourcesGiveTheRaisedAlarmAsARow()
         {
@@ -95,6 +95,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("1", facts["logRows"]);
             Assert.Equal(facts["activeRow"], facts["logRow"]);
             Assert.Equal("0", facts["earlierRows"]);
+            Assert.Equal("1", facts["oneColumnRows"]);
         }
 
         [Fact]
@@ -230,6 +231,11 @@ namespace Ralvatix.Tests.AlarmService
             Fact("logRow", logTable.Rows.Count > 0 ? row(logTable) : "");
             log.EndDateTime = DateTime.UtcNow.AddMinutes(-30);
             Fact("earlierRows", log.CreateDataSource(null).QueryTable(none).Rows.Count);
+            var oneColumn = new Ralvatix.ObjectModel.AlarmService.DataSources.AlarmsLog.AlarmsLogDataSourceDescriptor("Log1", item);
+            oneColumn.NameOfColumns.Add(columns[0]);
+            oneColumn.StartDateTime = DateTime.UtcNow.AddHours(-1);
+            oneColumn.EndDateTime = DateTime.UtcNow.AddHours(1);
+            Fact("oneColumnRows", oneColumn.CreateDataSource(null).QueryTable(none).Rows.Count);
             Project.Instance.IsDesignMode = true;
         }
 
