@@ -92,6 +92,33 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Empty(manager.EventsDictionary.Events);
         }
 
+        /// <summary>Merging all after a replacing merge deletes no events, so Apply saves without asking to delete them.</summary>
+        [Fact]
+        public void MergingAllAfterAReplacingMergeSavesWithoutAskingToDeleteEvents()
+        {
+            var manager = new AlarmManager();
+            manager.GroupsDictionary.Add(2, "B", 1);
+            manager.EventsDictionary.Add(10, "Valve stuck", 1, 2, 2);
+            var exporter = new AlarmManager();
+            exporter.GroupsDictionary.Add(2, "B2", 2);
+            object imported = ExportAndRead(exporter);
+            int asked = -1;
+            bool saved = false;
+            UiThread.Run(delegate
+            {
+                Type stateType = Service.GetType("Ralvatix.ObjectModel.AlarmService.Design.GroupsDictionaryImportState");
+                object state = Activator.CreateInstance(stateType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
+                    null, new[] { CreateDictionaries(manager), imported }, null);
+                stateType.GetMethod("MergeWithReplace").Invoke(state, null);
+                stateType.GetMethod("MergeAll").Invoke(state, null);
+                asked = Ralvatix.Tests.Programs.ModalDriver.Run(() => saved = (bool)stateType.GetMethod("SaveChanges").Invoke(state, null),
+                    Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.No));
+            });
+
+            Assert.Equal(0, asked);
+            Assert.True(saved);
+        }
+
         [Fact]
         public void EachModeJoinsTheImportedGroupsItsOwnWay()
         {
