@@ -54,16 +54,16 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			set
 			{
-				// Setters check only the cap, not the order of the bounds; if the minimum ends up
-				// above the maximum, Filter matches nothing.
-				if (value <= LIMIT_SEVERITY)
-				{
-					m_maxSeverity = value;
-				}
-				else
+				// Setters check the cap and, as the constructor does, the order of the bounds.
+				if (value > LIMIT_SEVERITY)
 				{
 					throw new ArgumentOutOfRangeException ("MaximumSeverity", "Maximum severity cannot be more 1000");
 				}
+				if (value < m_minSeverity)
+				{
+					throw new ArgumentOutOfRangeException ("MaximumSeverity", "Minimum severity cannot be more maximum severity");
+				}
+				m_maxSeverity = value;
 			}
 		}
 
@@ -80,14 +80,15 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			set
 			{
-				if (value <= LIMIT_SEVERITY)
-				{
-					m_minSeverity = value;
-				}
-				else
+				if (value > LIMIT_SEVERITY)
 				{
 					throw new ArgumentOutOfRangeException ("MinimumSeverity", "Minimum severity cannot be more 1000");
 				}
+				if (value > m_maxSeverity)
+				{
+					throw new ArgumentOutOfRangeException ("MinimumSeverity", "Minimum severity cannot be more maximum severity");
+				}
+				m_minSeverity = value;
 			}
 		}
 
