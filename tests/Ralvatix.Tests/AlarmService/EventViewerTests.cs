@@ -41,6 +41,34 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("Pump 2 failed;Pump 1 failed;", facts["rows"]);
         }
 
+        /// <summary>A matching event that follows a refresh in which nothing passed the filter is still read and shown.</summary>
+        [Fact]
+        public void EventViewerShowsAMatchingEventThatFollowsARefreshWithNone()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<EventViewerRunner>(runner => runner.Run(folder, "NoneThenOne"));
+
+            Assert.Equal("Pump 1 failed;;", facts["rows"]);
+        }
+
+        /// <summary>The web protocol's page cache: once loading has ended, a page that starts past the last row is empty.</summary>
+        [Fact]
+        public void ProtocolCachePageAfterTheLastRowIsEmpty()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<EventViewerRunner>(runner => runner.Run(folder, "ProtocolPage"));
+
+            Assert.Equal("2", facts["count"]);
+            Assert.Equal("0", facts["pastEnd"]);
+        }
+
+        /// <summary>A viewer copied and pasted in the mimic editor keeps its filters' parameter bindings.</summary>
+        [Fact]
+        public void PastedViewerKeepsItsFilterParameters()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<EventViewerRunner>(runner => runner.Run(folder, "CopyPaste"));
+
+            Assert.Equal("1", facts["parameters"]);
+        }
+
         /// <summary>The IDE's verification of a mimic (the rule the service registers for Mnemoscheme) reports an EventViewer whose
         /// filter condition is bound to a presentation parameter that is gone.</summary>
         [Fact]
@@ -103,6 +131,74 @@ namespace Ralvatix.Tests.AlarmService
             Fact("bound", Troubles(scheme.Mnemoscheme));
             scheme.ParameterDescriptors.Remove(parameter);
             Fact("removed", Troubles(scheme.Mnemoscheme));
+        }
+
+        private void NoneThenOne(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            var pumps = new EventsProtocolFilterOptions { Name = "Pumps" };
+            pumps.Conditions.Add(new MessageFilterCondition { Mask = "Pump*" });
+            manager.FilterSettings = (IFilterSettingsDictionary)Activator.CreateInstance(
+                typeof(AlarmManager).Assembly.GetType("Ralvatix.ObjectModel.AlarmService.FilterSettingsDictionary"),
+                new Dictionary<string, IEventsProtocolFilterOptions> { { "Pumps", pumps } });
+            var viewer = new EventViewer { RowsCount = 3, RefreshRate = 0 };
+            var mimic = new Mnemoscheme { Name = "Screen", OwnerObject = item };
+            mimic.Items.Add(viewer);
+            viewer.Filters.First(filter => filter.Name == "Pumps").Enabled = true;
+
+            Project.Instance.IsDesignMode = false;
+            mimic.DesignMode = false;
+            AlarmServiceHelper.SendSimpleEvent(item, "V1", 1, 500, "Valve stuck");
+            manager.Flush();
+            mimic.Phase = 1;
+            AlarmServiceHelper.SendSimpleEvent(item, "P1", 1, 500, "Pump 1 failed");
+            manager.Flush();
+            mimic.Phase = 2;
+            mimic.Phase = 3;
+            int message = Enumerable.Range(0, viewer.Columns.Count).First(i => viewer.Columns[i] is EventPrimitiveColumnMessage);
+            Fact("rows", string.Join(";", viewer.Rows.Cast<TableRow>().Select(row => row.Cells[message].Text)));
+            mimic.DesignMode = true;
+            Project.Instance.IsDesignMode = true;
+        }
+
+        private void CopyPaste(string folder, string file)
+        {
+            var viewer = new EventViewer();
+            viewer.GetFilterParameters().Add(new FilterParametersInfo { FilterId = Guid.NewGuid(), ConditionParameters = new List<ConditionParameter>() });
+            // As the mimic editor's Copy and Paste carry primitives (Hosts.Selection_Copy, Selection_Paste).
+            using (var stream = new MemoryStream())
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new[] { (Primitive)viewer.Clone() });
+                stream.Position = 0;
+                var pasted = (EventViewer)((Primitive[])new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(stream))[0];
+                pasted.OnDeserialization(null);
+                Fact("parameters", pasted.GetFilterParameters() == null ? "none" : pasted.GetFilterParameters().Count.ToString());
+            }
+        }
+
+        private void ProtocolPage(string folder, string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            var manager = (AlarmManager)item.GetService(typeof(IAlarmManager));
+            manager.EventsHistorySettings.FilePath = Path.Combine(folder, "events");
+            Project.Instance.IsDesignMode = false;
+            AlarmServiceHelper.SendSimpleEvent(item, "P1", 1, 500, "Pump 1 failed");
+            manager.Flush();
+            using (IEventSyncReader reader = manager.GetEventSyncReader())
+            {
+                // As the web control's EventProtocolCache makes it: no time limits, capacity 0.
+                var cache = new Ralvatix.ObjectModel.AlarmService.GraphicalElement.EventCache.TimeStampEventSourceCache(
+                    reader, 200, DateTime.MaxValue, DateTime.MinValue, new IEventNotificationFilter[0], 0);
+                var loaded = new System.Threading.ManualResetEvent(false);
+                cache.UpdateComplete += (sender, e) => loaded.Set();
+                cache.StartUpdate();
+                loaded.WaitOne(20000);
+                Fact("count", cache.Count.ToString());
+                Fact("pastEnd", cache.GetInterval(cache.Count, 10).Count.ToString());
+            }
+            Project.Instance.IsDesignMode = true;
         }
 
         private void Viewer(string folder, string file)
