@@ -82,7 +82,7 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020
             }
             set
             {
-                if (_isDirty == value)
+                if (_isDirty == value && value)
                     return;
 
                 _isDirty = value;                
