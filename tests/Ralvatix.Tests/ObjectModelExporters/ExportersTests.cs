@@ -58,6 +58,14 @@ namespace Ralvatix.Tests.ObjectModelExporters
         }
 
         [Fact]
+        public void SavingAnEditedConsumerAndChannelLeavesTheExporterClean()
+        {
+            IDictionary<string, string> facts = Run("SaveEdits");
+
+            Assert.Equal("True/False", facts["dirty"]);
+        }
+
+        [Fact]
         public void MakeWritesOneMessageWithTheChannelsPenPerInterval()
         {
             IDictionary<string, string> facts = Run("Make");
@@ -204,6 +212,20 @@ namespace Ralvatix.Tests.ObjectModelExporters
             MeasuringChannel channel = point.MeasuringChannels.Single();
             Fact("loaded", string.Join("/", consumer.Name, consumer.INN, point.Name, point.Code, channel.Code, channel.Description,
                 channel.HistoryGroupName, channel.Locator.TagDescriptorName + "." + channel.Locator.AttributeDescriptorName));
+        }
+
+        /// <summary>After a first save, the consumer's name and the channel's code are changed and the project saved again.</summary>
+        private void SaveEdits(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            Project.Instance.Save();
+            Consumer consumer = exporter.ExporterModel.Consumers[0];
+            consumer.Name = "C2";
+            consumer.MeasuringPoints[0].MeasuringChannels[0].Code = "02";
+            bool edited = exporter.IsDirty;
+            Project.Instance.Save();
+            Fact("dirty", edited + "/" + exporter.IsDirty);
         }
 
         /// <summary>The exporter over a pen of group G holding 5 at 00:30 and 7 at 01:30 of yesterday, at runtime; sets Make
