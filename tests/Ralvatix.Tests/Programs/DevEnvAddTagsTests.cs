@@ -41,11 +41,52 @@ namespace Ralvatix.Tests.Programs
 
             Assert.Equal("okEnabled=True tabs=Obj1:T", DevEnvTests.Describe(facts, "okEnabled", "tabs"));
         }
+
+        /// <summary>Issue 157: an attribute ticked first, then the object's tag, enables Ok; Uncheck all disables it, Check all
+        /// enables it again.</summary>
+        [Fact]
+        public void TagTickedAfterAnAttributeEnablesOk()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvAddTagsRunner>(runner => runner.TickAttributeThenTag(folder)));
+
+            Assert.Equal("afterAttribute=False afterTag=True afterUncheckAll=False afterCheckAll=True",
+                DevEnvTests.Describe(facts, "afterAttribute", "afterTag", "afterUncheckAll", "afterCheckAll"));
+        }
     }
 
     public class DevEnvAddTagsRunner : DevEnvHostRunner
     {
         public string[] PickObjectInTree(string folder)
+        {
+            return PickObjectInTree(folder, form =>
+            {
+                Fact("tabs", string.Join(",", ModalDriver.Field<TabControl>(form, "m_tabControl").TabPages.Cast<TabPage>()
+                    .Select(page => page.Text + ":" + string.Join("+", AllControls(page).OfType<DataGridView>().SelectMany(grid => grid.Rows.Cast<DataGridViewRow>())
+                        .Select(row => row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value as string).FirstOrDefault(text => !string.IsNullOrEmpty(text)))))));
+            });
+        }
+
+        public string[] TickAttributeThenTag(string folder)
+        {
+            return PickObjectInTree(folder, form =>
+            {
+                Action<DataGridView> tick = grid => grid.Rows[0].Cells[grid.Columns.OfType<DataGridViewCheckBoxColumn>().First().Index].Value = true;
+                var ok = ModalDriver.Field<Button>(form, "m_OKButton");
+                tick(ModalDriver.Field<DataGridView>(form, "m_attributesGrid"));
+                Fact("afterAttribute", ok.Enabled);
+                tick(AllControls(ModalDriver.Field<TabControl>(form, "m_tabControl").TabPages[0]).OfType<DataGridView>().Single());
+                Fact("afterTag", ok.Enabled);
+                Action<string> command = button => form.GetType().GetMethod("OnListCommandsToolBar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, new ToolStripItemClickedEventArgs(ModalDriver.Field<ToolStripButton>(form, button)) });
+                command("m_uncheckAllButton");
+                Fact("afterUncheckAll", ok.Enabled);
+                command("m_checkAllButton");
+                Fact("afterCheckAll", ok.Enabled);
+            });
+        }
+
+        private string[] PickObjectInTree(string folder, Action<Form> onPicked)
         {
             return RunInMainFrame(folder, file =>
             {
@@ -82,9 +123,7 @@ namespace Ralvatix.Tests.Programs
                         }),
                         ModalDriver.OnTop(dialogType.Name, form =>
                         {
-                            Fact("tabs", string.Join(",", ModalDriver.Field<TabControl>(form, "m_tabControl").TabPages.Cast<TabPage>()
-                                .Select(page => page.Text + ":" + string.Join("+", AllControls(page).OfType<DataGridView>().SelectMany(grid => grid.Rows.Cast<DataGridViewRow>())
-                                    .Select(row => row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value as string).FirstOrDefault(text => !string.IsNullOrEmpty(text)))))));
+                            onPicked(form);
                             form.DialogResult = DialogResult.Cancel;
                         }));
                 }
