@@ -114,6 +114,14 @@ namespace Ralvatix.Tests.ObjectModelExporters
         }
 
         [Fact]
+        public void CutOfAChannelSelectedInTheEditorsGridRemovesItFromItsPoint()
+        {
+            IDictionary<string, string> facts = Run("CutChannel");
+
+            Assert.Equal("P1=0", facts["left"]);
+        }
+
+        [Fact]
         public void TrialAdmitsTheExporter_ARegistrationWithoutItRefusesAProjectWithOne()
         {
             IDictionary<string, string> trial = Run("Licence");
@@ -402,6 +410,42 @@ namespace Ralvatix.Tests.ObjectModelExporters
             });
             Fact("saved", string.Join("|", exporter.ExporterModel.Consumers.Select(consumer => consumer.Name + ":" + string.Join(";",
                 consumer.MeasuringPoints.Select(point => point.Name + "=" + string.Join(",", point.MeasuringChannels.Select(c => string.IsNullOrEmpty(c.Code) ? c.BindingName : c.Code)))))));
+        }
+
+        /// <summary>The editor opened by its verb (under Xvfb), the point P1 selected in its tree, P1's channel selected in the
+        /// channels grid, then the view controller's Cut.</summary>
+        private void CutChannel(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Exporters test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(exporter.Owner);
+                    controller.DoVerb(new Guid("{781638D1-22E0-49d4-9A13-20364A190358}"));
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(exporter);
+                    window.Activate();
+                    System.Windows.Forms.Application.DoEvents();
+                    var editor = (Ralvatix.ObjectModel.Exporters.Exporter80020.Design.Exporter80020Editor)window.Editor;
+                    var tree = (System.Windows.Forms.TreeView)editor.GetType().GetField("_tree", Private).GetValue(editor);
+                    var grid = (System.Windows.Forms.DataGridView)editor.GetType().GetField("_dataGridChannels", Private).GetValue(editor);
+                    System.Windows.Forms.TreeNode consumerNode = editor.RootNode.Nodes[0];
+                    tree.SelectedNode = consumerNode.Nodes[0];
+                    System.Windows.Forms.Application.DoEvents();
+                    grid.Focus();
+                    grid.Rows[0].Selected = true;
+                    System.Windows.Forms.Application.DoEvents();
+                    controller.GetType().GetMethod("Cut", Private).Invoke(controller, null);
+                    Fact("left", string.Join(",", consumerNode.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text))
+                        + "=" + ((MeasuringPoint)consumerNode.Nodes[0].Tag).MeasuringChannels.Count);
+                    window.Close(true);
+                    controller.Dispose();
+                }
+            });
         }
 
         private static IList<Ralvatix.Tools.VerificationServices.Trouble> Verify(object target)
