@@ -119,14 +119,20 @@ namespace DataBase.Tools.Resources
                 {
                     // The entry is reused and only its target is replaced, so the dictionary keeps
                     // one entry per name.
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (System.IO.Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     icoWr.Target = icon;
                 }
             }
             else
             {
                 // A missing resource gives a null stream, and the Icon constructor then throws.
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (System.IO.Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 icoWr = new WeakReference(icon);
                 IconCache[name] = icoWr;
             }
