@@ -85,7 +85,10 @@ namespace Ralvatix.Clients.OPCClient.Resources
         if (icon == null)
         {
           // create and renew cache
-          icon = new Icon(GetResourceStream("Icons", name));
+          using (Stream stream = GetResourceStream("Icons", name))
+          {
+              icon = new Icon(stream);
+          }
           // The existing WeakReference is reused, so the dictionary entry for a name is created
           // only once.
           cache.Target = icon;
@@ -94,7 +97,10 @@ namespace Ralvatix.Clients.OPCClient.Resources
 		  else
 			{
         // create, cache and keep info
-        icon = new Icon(GetResourceStream("Icons", name));
+        using (Stream stream = GetResourceStream("Icons", name))
+        {
+            icon = new Icon(stream);
+        }
         cache = new WeakReference(icon);
         IconCache[name] = cache;
 			}
