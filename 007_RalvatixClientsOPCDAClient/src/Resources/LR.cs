@@ -51,14 +51,19 @@ namespace Ralvatix.Clients.OPCDAClient.Resources
                 icon = weakReference.Target as Icon;
                 if (icon == null)
                 {
-                    // The stream passed to the constructor is not disposed here.
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     weakReference.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 weakReference = new WeakReference(icon);
                 IconCache[name] = weakReference;
             }
