@@ -83,13 +83,19 @@ namespace Ralvatix.Connectors.SQLConnector.Resources
                 // instead of a new one.
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream ("Icons", name));
+                    using (Stream stream = GetResourceStream ("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     weakIconRef.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream ("Icons", name));
+                using (Stream stream = GetResourceStream ("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 weakIconRef = new WeakReference (icon);
                 s_iconCache [name] = weakIconRef;
             }
