@@ -57,13 +57,19 @@ namespace Ralvatix.GraphicEngine.Primitives.Resources
 				{
 					// The entry was collected; a new icon is loaded and the existing reference is
 					// pointed at it.
-					oIcon = new Icon(GetResourceStream("Icons", name));
+					using (System.IO.Stream stream = GetResourceStream("Icons", name))
+					{
+						oIcon = new Icon(stream);
+					}
 					oReference.Target = oIcon;
 				}
 			}
 			else
 			{
-				oIcon = new Icon(GetResourceStream("Icons", name));
+				using (System.IO.Stream stream = GetResourceStream("Icons", name))
+				{
+					oIcon = new Icon(stream);
+				}
 				oReference = new WeakReference(oIcon);
 				IconCache[name] = oReference;
 			}
