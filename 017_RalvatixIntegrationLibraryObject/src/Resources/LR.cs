@@ -54,13 +54,19 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources
                 icon = iconWR.Target as Icon;
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream(@"Icons", name));
+                    using (Stream stream = GetResourceStream(@"Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     iconWR.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream(@"Icons", name));
+                using (Stream stream = GetResourceStream(@"Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 iconWR = new WeakReference(icon);
                 IconCache[name] = iconWR;
             }
