@@ -66,13 +66,19 @@ namespace Ralvatix.InterfaceProvider.Resources
 				if (icon == null)
 				{
 					// A wrong name gives a null stream, which the Icon constructor rejects.
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					reference.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				reference = new WeakReference(icon);
 				IconCache[name] = reference;
 			}
