@@ -103,13 +103,19 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces.Resources
                 {
                     // If the stream is null the Icon constructor throws, and nothing is cached for
                     // that name.
-                    result = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        result = new Icon(stream);
+                    }
                     reference.Target = result;
                 }
             }
             else
             {
-                result = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    result = new Icon(stream);
+                }
                 reference = new WeakReference(result);
                 IconCache[name] = reference;
             }
