@@ -57,11 +57,17 @@ namespace Ralvatix.ObjectModel.ConnectorBase.Resources
 				{
 					return icon;
 				}
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				reference.Target = icon;
 				return icon;
 			}
-			icon = new Icon(GetResourceStream("Icons", name));
+			using (Stream stream = GetResourceStream("Icons", name))
+			{
+				icon = new Icon(stream);
+			}
 			reference = new WeakReference(icon);
 			IconCache[name] = reference;
 			return icon;
