@@ -69,7 +69,10 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources
             // guarded here.
             if (!LR.IconCache.TryGetValue(name, out weakReference))
             {
-                target = new System.Drawing.Icon(LR.GetResourceStream("Icons", name));
+                using (Stream stream = LR.GetResourceStream("Icons", name))
+                {
+                    target = new System.Drawing.Icon(stream);
+                }
                 weakReference = new System.WeakReference(target);
                 LR.IconCache[name] = weakReference;
             }
@@ -80,7 +83,10 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources
                 {
                     // The target was collected, so the icon is rebuilt and stored back in the same
                     // weak reference, which keeps a single entry per name.
-                    target = new System.Drawing.Icon(LR.GetResourceStream("Icons", name));
+                    using (Stream stream = LR.GetResourceStream("Icons", name))
+                    {
+                        target = new System.Drawing.Icon(stream);
+                    }
                     weakReference.Target = target;
                 }
             }
