@@ -89,7 +89,10 @@ namespace Ralvatix.ObjectModel.NotificationService.Resources
 				icon = wr.Target as Icon;
 				if (icon == null)
 				{
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					// Reuses the existing dictionary entry instead of adding a new one after the
 					// old target was collected.
 					wr.Target = icon;
@@ -97,7 +100,10 @@ namespace Ralvatix.ObjectModel.NotificationService.Resources
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				wr = new WeakReference(icon);
 				IconCache[name] = wr;
 			}
