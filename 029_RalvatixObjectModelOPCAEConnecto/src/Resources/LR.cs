@@ -68,13 +68,19 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Resources
                 // reference is reused.
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     iconRef.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 iconRef = new WeakReference(icon);
                 IconCache[name] = iconRef;
             }
