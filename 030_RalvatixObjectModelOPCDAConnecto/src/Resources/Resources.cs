@@ -59,13 +59,19 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Resources
                 icon = wr.Target as Icon;
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     wr.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 wr = new WeakReference(icon);
                 IconCache[name] = wr;
             }
