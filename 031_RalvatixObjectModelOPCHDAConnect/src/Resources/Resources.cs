@@ -54,13 +54,19 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Resources
 				// icon.
 				if (icon == null)
 				{
-					icon = new System.Drawing.Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new System.Drawing.Icon(stream);
+					}
 					weakRef.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new System.Drawing.Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new System.Drawing.Icon(stream);
+				}
 				weakRef = new WeakReference(icon);
 				IconCache[name] = weakRef;
 			}
