@@ -52,13 +52,19 @@ namespace Ralvatix.ObjectModel.Reports.Resources
                 result = resultRef.Target as Icon;
                 if (result == null)
                 {
-                    result = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        result = new Icon(stream);
+                    }
                     resultRef.Target = result;
                 }
             }
             else
             {
-                result = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    result = new Icon(stream);
+                }
                 resultRef = new WeakReference(result);
                 IconCache[name] = resultRef;
             }
