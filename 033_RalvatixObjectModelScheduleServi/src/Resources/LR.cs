@@ -56,11 +56,17 @@ namespace Ralvatix.ObjectModel.ScheduleService.Resources {
 			if (IconCache.TryGetValue(name, out res)) {
 				icon = res.Target as Icon;
 				if (icon == null) {
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					res.Target = icon;
 				}
 			} else {
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				res = new WeakReference(icon);
 				IconCache[name] = res;
 			}
