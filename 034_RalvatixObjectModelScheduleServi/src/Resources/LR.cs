@@ -82,13 +82,19 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Resources
                 icon = reference.Target as Icon;
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     reference.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 // Every caller receives the same shared instance, so a caller must not dispose or
                 // change it.
                 reference = new WeakReference(icon);
