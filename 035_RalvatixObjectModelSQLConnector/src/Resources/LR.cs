@@ -62,13 +62,19 @@ namespace Ralvatix.ObjectModel.SQLConnector.Resources
 				icon = iconWeakRef.Target as Icon;
 				if (icon == null)
 				{
-					icon = new Icon(LR.GetResourceStream("Icons", name));
+					using (Stream stream = LR.GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					iconWeakRef.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new Icon(LR.GetResourceStream("Icons", name));
+				using (Stream stream = LR.GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				iconWeakRef = new WeakReference(icon);
 				IconCache[name] = iconWeakRef;
 			}
