@@ -86,13 +86,19 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Resources
 				{
 					// The target was collected, so the icon is reloaded and the same reference
 					// object is reused.
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					reference.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				reference = new WeakReference(icon);
 				IconCache[name] = reference;
 			}
