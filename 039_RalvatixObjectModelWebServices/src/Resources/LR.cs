@@ -27,13 +27,19 @@ namespace Ralvatix.ObjectModel.WebServices.Resources
         result = reference.Target as Icon;
         if (result == null)
         {
-          result = new Icon(GetResourceStream("Icons", name));
+          using (Stream stream = GetResourceStream("Icons", name))
+          {
+              result = new Icon(stream);
+          }
           reference.Target = result;
         }
       }
       else
       {
-        result = new Icon(GetResourceStream("Icons", name));
+        using (Stream stream = GetResourceStream("Icons", name))
+        {
+            result = new Icon(stream);
+        }
         IconCache[name] = new WeakReference(result);
       }
       return result;
