@@ -74,13 +74,19 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Resources
         result = reference.Target as Icon;
         if (result == null)
         {
-          result = new Icon(GetResourceStream("Icons", name));
+          using (Stream stream = GetResourceStream("Icons", name))
+          {
+              result = new Icon(stream);
+          }
           reference.Target = result;
         }
       }
       else
       {
-        result = new Icon(GetResourceStream("Icons", name));
+        using (Stream stream = GetResourceStream("Icons", name))
+        {
+            result = new Icon(stream);
+        }
         reference = new WeakReference(result);
         IconCache[name] = reference;
       }
