@@ -123,7 +123,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources
 
 				if (icon == null)
 				{
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 
 					// The existing entry is reused rather than replaced, so each name keeps one
 					// WeakReference object.
@@ -132,7 +135,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 
 				weakRef = new WeakReference(icon);
 
