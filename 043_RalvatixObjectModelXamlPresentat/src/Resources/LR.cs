@@ -61,14 +61,21 @@ namespace Ralvatix.ObjectModel.XamlPresentation.Resources
 				Icon result = weakReferenceToIcon.Target as Icon;
 				if (result == null)
 				{
-					result = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						result = new Icon(stream);
+					}
 					weakReferenceToIcon.Target = result;
 				}
 				return result;
 			}
 			else
 			{
-				Icon result = new Icon(GetResourceStream("Icons", name));
+				Icon result;
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					result = new Icon(stream);
+				}
 				weakReferenceToIcon = new WeakReference(result);
 				IconCache[name] = weakReferenceToIcon;
 				return result;
