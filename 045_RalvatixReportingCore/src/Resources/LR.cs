@@ -96,13 +96,19 @@ namespace Ralvatix.Reporting.Core.Resources
 				{
 					// The cache key exists but its target was collected, so the icon is loaded
 					// again.
-					result = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						result = new Icon(stream);
+					}
 					keeper.Target = result;
 				}
 			}
 			else
 			{
-				result = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					result = new Icon(stream);
+				}
 				keeper = new WeakReference(result);
 				IconCache[name] = keeper;
 			}
