@@ -41,13 +41,19 @@ namespace Ralvatix.Reporting.Designer.Resources
 				result = keeper.Target as Icon;
 				if (result == null)
 				{
-					result = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						result = new Icon(stream);
+					}
 					keeper.Target = result;
 				}
 			}
 			else
 			{
-				result = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					result = new Icon(stream);
+				}
 				IconCache[name] = new WeakReference(result);
 			}
 
