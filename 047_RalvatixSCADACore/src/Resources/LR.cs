@@ -84,13 +84,19 @@ namespace Ralvatix.SCADA.Core.Resources
                 // pointed at the new instance.
                 if (retval == null)
                 {
-                    retval = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        retval = new Icon(stream);
+                    }
                     weakicon.Target = retval;
                 }
             }
             else
             {
-                retval = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    retval = new Icon(stream);
+                }
                 weakicon = new WeakReference(retval);
                 // The cache is a plain Dictionary with no locking, so lookups are expected to come
                 // from a single thread.
