@@ -103,13 +103,19 @@ namespace Ralvatix.SCADA.Devenv.Resources
 				if (icon == null)
 				{
 					// Throws if no resource has this name, because the stream is null.
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					weakRef.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				weakRef = new WeakReference(icon);
 				IconCache[name] = weakRef;
 			}
