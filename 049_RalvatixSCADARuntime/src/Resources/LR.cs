@@ -66,13 +66,19 @@ namespace Ralvatix.SCADA.Runtime.Resources
                 icon = weakRef.Target as Icon;
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     weakRef.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 weakRef = new WeakReference(icon);
                 IconCache[name] = weakRef;
             }
