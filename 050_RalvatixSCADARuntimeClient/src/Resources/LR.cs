@@ -38,13 +38,19 @@ namespace Ralvatix.SCADA.RuntimeClient.Resources
                 icon = reference.Target as Icon;
                 if (icon == null)
                 {
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     reference.Target = icon;
                 }
             }
             else
             {
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 reference = new WeakReference(icon);
                 IconCache[name] = reference;
             }
