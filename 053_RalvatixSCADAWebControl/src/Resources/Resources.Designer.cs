@@ -39,13 +39,19 @@ namespace Ralvatix.SCADA.WebControl.Resources
                 resIcon = iconReference.Target as System.Drawing.Icon;
                 if (resIcon == null)
                 {
-                    resIcon = new System.Drawing.Icon(GetResourceStream("Icons", name));
+                    using (System.IO.Stream stream = GetResourceStream("Icons", name))
+                    {
+                        resIcon = new System.Drawing.Icon(stream);
+                    }
                     iconReference.Target = resIcon;
                 }
             }
             else
             {
-                resIcon = new System.Drawing.Icon(GetResourceStream("Icons", name));
+                using (System.IO.Stream stream = GetResourceStream("Icons", name))
+                {
+                    resIcon = new System.Drawing.Icon(stream);
+                }
                 iconReference = new System.WeakReference(resIcon);
                 IconCache[name] = iconReference;
             }
