@@ -80,12 +80,18 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 				icon = reference.Target as Icon;
 
 				if (icon == null) {
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					reference.Target = icon;
 				}
 			}
 			else {
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				reference = new WeakReference(icon);
 				IconCache[name] = reference;
 			}
