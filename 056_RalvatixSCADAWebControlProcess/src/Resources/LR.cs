@@ -92,13 +92,19 @@ namespace Ralvatix.SCADA.WebControl.Process.Resources
 				ret = ic.Target as Icon;
 				if (ret == null)
 				{
-					ret = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						ret = new Icon(stream);
+					}
 					ic.Target = ret;
 				}
 			}
 			else
 			{
-				ret = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					ret = new Icon(stream);
+				}
 				ic = new WeakReference(ret);
 				IconCache[name] = ic;
 			}
