@@ -74,13 +74,19 @@ namespace Ralvatix.TDS.Tools.Resources
         result = iconReference.Target as Icon;
         if (result == null)
         {
-          result = new Icon(GetResourceStream("Icons", name));
+          using (Stream stream = GetResourceStream("Icons", name))
+          {
+              result = new Icon(stream);
+          }
           iconReference.Target = result;
         }
       }
       else
       {
-        result = new Icon(GetResourceStream("Icons", name));
+        using (Stream stream = GetResourceStream("Icons", name))
+        {
+            result = new Icon(stream);
+        }
         iconReference = new WeakReference(result);
         IconCache[name] = iconReference;
       }
