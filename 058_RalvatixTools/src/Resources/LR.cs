@@ -55,13 +55,19 @@ namespace Ralvatix.Tools.Resources
 				// reference is reused.
 				if (res == null)
 				{
-					res = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						res = new Icon(stream);
+					}
 					wrIcon.Target = res;
 				}
 			}
 			else
 			{
-				res = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					res = new Icon(stream);
+				}
 				wrIcon = new WeakReference(res);
 				IconCache[name] = wrIcon;
 			}
