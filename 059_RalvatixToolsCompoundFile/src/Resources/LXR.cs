@@ -82,7 +82,10 @@ internal static class LR
             icon = reference.Target as Icon;
             if (icon == null)
             {
-                icon = new Icon(GetResourceStream("Icons", name)!);
+                using (Stream stream = GetResourceStream("Icons", name)!)
+                {
+                    icon = new Icon(stream);
+                }
 
                 // Reuses the existing WeakReference so the dictionary entry is never replaced.
                 reference.Target = icon;
@@ -90,7 +93,10 @@ internal static class LR
         }
         else
         {
-            icon = new Icon(GetResourceStream("Icons", name)!);
+            using (Stream stream = GetResourceStream("Icons", name)!)
+            {
+                icon = new Icon(stream);
+            }
             reference = new WeakReference(icon);
             IconCache[name] = reference;
         }
