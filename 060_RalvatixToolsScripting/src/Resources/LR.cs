@@ -101,14 +101,20 @@ namespace Ralvatix.Tools.Scripting.Resources
                 {
                     // The entry exists but its icon was collected; reloading and retargeting the
                     // same weak reference keeps one cache entry per name.
-                    icon = new Icon(GetResourceStream("Icons", name));
+                    using (Stream stream = GetResourceStream("Icons", name))
+                    {
+                        icon = new Icon(stream);
+                    }
                     weakRef.Target = icon;
                 }
             }
             else
             {
                 // Create a new one
-                icon = new Icon(GetResourceStream("Icons", name));
+                using (Stream stream = GetResourceStream("Icons", name))
+                {
+                    icon = new Icon(stream);
+                }
                 // Callers share the returned instance, so disposing it affects every other holder
                 // of the same icon.
                 weakRef = new WeakReference(icon);
