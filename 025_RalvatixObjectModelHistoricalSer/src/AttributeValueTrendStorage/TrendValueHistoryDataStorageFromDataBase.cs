@@ -746,7 +746,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 				if (storage != null)
 				{
 					int length = storage.GetStorageLength();
-					int maxKb = FileSize * 1024 * 1024;
+					long maxKb = (long)FileSize * 1024 * 1024;
 
 					return length > maxKb;
 				}
