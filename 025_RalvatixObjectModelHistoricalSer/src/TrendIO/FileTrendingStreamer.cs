@@ -88,8 +88,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 				if (m_settingsGroup.ConstrainTrendFileSize)
 				{
 					// Setting is in megabytes, e.g. 5 gives 5 * 1024 * 1024 = 5242880 bytes. The
-					// product is computed in the setting's type before assignment.
-					m_maxFileSize = m_settingsGroup.TrendFileSize * 1024 * 1024;
+					// product is computed in long, so 2048 megabytes and more do not overflow.
+					m_maxFileSize = (long)m_settingsGroup.TrendFileSize * 1024 * 1024;
 				}
 			}
 			else
