@@ -56,6 +56,15 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("True", facts["storageFile"]);
         }
 
+        /// <summary>A file size limit of 2048 MB is far above what three points take, so the group's storage keeps them all.</summary>
+        [Fact]
+        public void AGroupWithAFileSizeLimitOf2048MegabytesStoresEveryPoint()
+        {
+            IDictionary<string, string> facts = Run("RecordSizeLimited");
+
+            Assert.Equal("1.5;2.5;3.5", facts["stored"]);
+        }
+
         [Fact]
         public void AGroupWithAReserveStorageFlushesEachPointIntoItsReserveFileToo()
         {
@@ -1149,6 +1158,24 @@ namespace Ralvatix.Tests.HistoricalService
             Project.Instance.Save();
             Fact("read", Record(node, manager, "G"));
             Fact("storageFile", Directory.GetFiles(Path.GetDirectoryName(file), "*.history", SearchOption.AllDirectories).Any());
+        }
+
+        private void RecordSizeLimited(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G")
+                { FlushPeriod = TimeSpan.FromMilliseconds(200), ConstrainTrendFileSize = true, TrendFileSize = 2048 }.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
+            manager.HistorySources.Add(source);
+            Project.Instance.Save();
+            Record(node, manager, "G");
+            // Back at design time the pen is read from the storage itself.
+            AttributeValue[] stored;
+            manager.GetDataFromHistorySources(source, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(1), 0, false, out stored);
+            Fact("stored", Values(stored));
         }
 
         /// <summary>Group G with the reserve storage its factory offers ("Reserve\\G.history" beside the item): the flush timer
