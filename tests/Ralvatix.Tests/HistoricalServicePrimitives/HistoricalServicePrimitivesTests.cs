@@ -29,6 +29,8 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.CustomSerialize;
 using Ralvatix.Tools.DataSources;
+using Ralvatix.Tools.DateTimeTools;
+using Ralvatix.Tools.Parameters;
 using Xunit;
 
 namespace Ralvatix.Tests.HistoricalServicePrimitives
@@ -102,6 +104,16 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             Assert.Equal("4", facts["columns"]);
             Assert.Equal("10;11;12", facts["values"]);
             Assert.Equal("192", facts["quality"]);
+        }
+
+        /// <summary>A report's step parameter applies to its own query only: the group data source keeps the step it was given.</summary>
+        [Fact]
+        public void HistoryGroupDataSourceQueriedWithAStepParameterKeepsItsOwnStep()
+        {
+            IDictionary<string, string> facts = Run("ReportHistoryGroupDataSource");
+
+            Assert.Equal("12", facts["rows"]);
+            Assert.Equal("10", facts["step"]);
         }
 
         [Fact]
@@ -252,6 +264,36 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
                 Fact("columns", table.Columns.Count);
                 Fact("values", string.Join(";", table.Rows.Cast<DataRow>().Select(row => Convert.ToString(row[1], System.Globalization.CultureInfo.InvariantCulture))));
                 Fact("quality", table.Rows.Count > 0 ? table.Rows[0][3] : "none");
+                dataSource.Dispose();
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
+        private void ReportHistoryGroupDataSource(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            NewPresentationWizard wizard = WizardBase.GetWizards(NewPresentationWizard.WizardCategory).OfType<NewPresentationWizard>()
+                .First(w => w.GetType().Name == "NewReportPresentationWizard");
+            var report = (ReportPresentation)wizard.AddItem("Rep1", ((ITaggedObjectTreeNode)node).StoredObject);
+
+            // The last hour in steps of 10 minutes; the report parameter "Step" may give another step in minutes.
+            Type descriptorType = typeof(HistoricalManager).Assembly.GetType("Ralvatix.ObjectModel.HistoricalService.DataSources.HistoryGroupDataSource2Descriptor", true);
+            var descriptor = (DataSourceDescriptor)Activator.CreateInstance(descriptorType, "Group1", report);
+            PropertyInfo interval = descriptorType.GetProperty("Interval");
+            interval.SetValue(descriptor, new DateTimeInterval(1, DateTimeUnit.Hour, DateTimeRounding.None, 10, DateTimeUnit.Minute), null);
+            descriptorType.GetProperty("GranulationParameter").SetValue(descriptor, "Step", null);
+
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                DataSource dataSource = descriptor.CreateDataSource(report.Report);
+                DataTable table = dataSource.QueryTable(new ParameterValuesCollection(new[] { new ParameterValue(Guid.NewGuid(), "Step", 5) }));
+                Fact("rows", table.Rows.Count);
+                Fact("step", ((DateTimeInterval)interval.GetValue(descriptor, null)).Granulation);
                 dataSource.Dispose();
             }
             finally
