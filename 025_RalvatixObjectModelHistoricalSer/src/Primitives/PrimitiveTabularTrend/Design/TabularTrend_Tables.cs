@@ -169,7 +169,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
         }
 
         /// <summary>
-        /// Unlike the data source path, this always returns true, whatever the dialog outcome.
+        /// Returns false when the dialog was cancelled, so nothing changed.
         /// </summary>
         public static bool ChangeCoefficientBinding(PenColumn penProps)
         {
@@ -201,7 +201,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Primitives.PrimitiveTabularTren
 
                 penProps.CoefficientBinding.Binding = binding;
             }
-            return true;
+            return succeeded;
         }
 
         #endregion public static methods
