@@ -326,7 +326,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 				m_treeView.SelectNode(removeNode, false);
 			}
 
-			if (m_treeView.SelectedNode.Tag is TagLocationInfo)
+			if (m_treeView.SelectedNode != null && m_treeView.SelectedNode.Tag is TagLocationInfo)
 			{
 				m_treeView.SelectedNode = null;
 			}
