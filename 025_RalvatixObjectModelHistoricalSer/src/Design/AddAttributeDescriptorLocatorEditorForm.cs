@@ -285,9 +285,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
         if (m_historySources.Count == 1)
         {
           m_hintPath.Text = string.Format(CultureInfo.InvariantCulture,
-            Resources.Strings.PenFound + " - " +
-            ((Locator)m_historySources[0].Node).SavedHintPath + "." +
-            m_historySources[0].Tag + "." +
+            Resources.Strings.PenFound + " - {0}.{1}.{2}",
+            ((Locator)m_historySources[0].Node).SavedHintPath,
+            m_historySources[0].Tag,
             m_historySources[0].Attribute);
         }
         else
