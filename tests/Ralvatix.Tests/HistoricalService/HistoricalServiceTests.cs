@@ -142,6 +142,15 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void PastedGroupsPensAreAppliedAlsoWhenAnEmptyGroupIsDeletedAfterThePaste()
+        {
+            IDictionary<string, string> facts = Run("PasteThenDeleteEmptyGroup");
+
+            Assert.DoesNotContain("E", facts["groups"].Split(','));
+            Assert.Equal("2", facts["sources"]);
+        }
+
+        [Fact]
         public void PenListInTheProjectBrowserSortsByNameAndFiltersByGroup()
         {
             IDictionary<string, string> facts = Run("PenList");
@@ -574,6 +583,40 @@ namespace Ralvatix.Tests.HistoricalService
                     Fact("groups", string.Join(",", Field<System.Windows.Forms.ListView>(groups, "m_listView").Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
                 }
             });
+        }
+
+        /// <summary>Trend manager > Edit settings groups...: G (one pen) copied and pasted, the empty group E deleted, then applied.</summary>
+        private void PasteThenDeleteEmptyGroup(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G").CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySettingsGroups.Add(new HistorySettingsGroupBuilder("E").CreateSettingsGroup());
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (var groups = (System.Windows.Forms.Control)Activator.CreateInstance(typeof(HistoricalManager).Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Design.HistorySettingsGroupsControl", true), flags | System.Reflection.BindingFlags.Public, null, new object[] { manager }, null))
+                {
+                    groups.CreateControl();
+                    var list = Field<System.Windows.Forms.ListView>(groups, "m_listView");
+                    Action<string> press = name => groups.GetType().GetMethod("OnToolBarButton", flags).Invoke(groups,
+                        new object[] { null, new System.Windows.Forms.ToolBarButtonClickEventArgs(Field<System.Windows.Forms.ToolBarButton>(groups, name)) });
+                    Action<string> select = name => list.Items.Cast<System.Windows.Forms.ListViewItem>().ToList().ForEach(i => i.Selected = i.Text == name);
+                    select("G");
+                    press("m_copyItemButton");
+                    press("m_pasteItemButton");
+                    select("E");
+                    Programs.ModalDriver.Run(() => press("m_deleteItemButton"),
+                        Programs.ModalDriver.On("MessageBoxForm", box => box.DialogResult = System.Windows.Forms.DialogResult.Yes));
+                    Fact("groups", string.Join(",", list.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
+                    Programs.ModalDriver.Run(() => groups.GetType().GetMethod("ApplyChanges").Invoke(groups, null));
+                }
+            });
+            Fact("sources", manager.HistorySources.Count);
         }
 
         /// <summary>Job 15 (pen sort/filter): the pens of the "Historical manager" node in the project browser's list pane (019's
