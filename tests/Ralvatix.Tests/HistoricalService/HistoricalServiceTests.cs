@@ -151,6 +151,14 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void AttributeSettingsOfTwoTagsOpenAlsoWhenOneTagsGroupListsAnAttributeItNoLongerHas()
+        {
+            IDictionary<string, string> facts = Run("EditTagsWithAGoneAttribute");
+
+            Assert.Equal("Value:Checked;Other:False", facts["grid"]);
+        }
+
+        [Fact]
         public void PenListInTheProjectBrowserSortsByNameAndFiltersByGroup()
         {
             IDictionary<string, string> facts = Run("PenList");
@@ -617,6 +625,37 @@ namespace Ralvatix.Tests.HistoricalService
                 }
             });
             Fact("sources", manager.HistorySources.Count);
+        }
+
+        /// <summary>The attribute settings of Obj1.T and Obj2.T opened together (the tags' "history settings" verb): both record
+        /// "Value" in G, but Obj2.T's type has no "Value" (its attribute was removed).</summary>
+        private void EditTagsWithAGoneAttribute(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            var otherType = new TagDescriptorType();
+            otherType.AttributeDescriptors.Add(new AttributeDescriptor("Other", "Other", AttributeValue.TypeCode.Double, 0.0));
+            TaggedObject second = TaggedObject.Create();
+            second.TagDescriptors.Add(new TagDescriptor("T", otherType));
+            ObjectTreeNode secondNode = node.Parent.AddTaggedObject("Obj2", second);
+            var builders = new[] { node, secondNode }.Select((owner, i) => new KeyValuePair<int, Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder>(i, new Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder(
+                (ITaggedObjectTreeNode)owner, "T", new[] { new KeyValuePair<Guid, string[]>(group.Id, new[] { "Value" }) }))).ToList();
+            UiThread.Run(delegate
+            {
+                using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(HistoricalManager).Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Design.EditHistorySourcesForTagDialog", true), new object[] { builders }))
+                {
+                    Programs.ModalDriver.Run(() => dialog.ShowDialog(), Programs.ModalDriver.On("EditHistorySourcesForTagDialog", form =>
+                    {
+                        var grid = Field<System.Windows.Forms.DataGridView>(form, "m_dataGridView");
+                        Fact("grid", string.Join(";", grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>()
+                            .Select(row => row.Cells[0].Value + ":" + row.Cells[grid.Columns.Count - 1].Value)));
+                        form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    }));
+                }
+            });
         }
 
         /// <summary>Job 15 (pen sort/filter): the pens of the "Historical manager" node in the project browser's list pane (019's
