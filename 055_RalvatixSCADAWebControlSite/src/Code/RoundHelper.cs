@@ -79,7 +79,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 					newMax = newMax - half;
 				}
 
-				if (Math.Abs(newMin - minValue) > half && Math.Abs(newMin - (minValue + half)) >= range * MinLimitIndent)
+				if (Math.Abs(newMin - minValue) > half && Math.Abs(minValue - (newMin + half)) >= range * MinLimitIndent)
 				{
 					newMin = newMin + half;
 				}
