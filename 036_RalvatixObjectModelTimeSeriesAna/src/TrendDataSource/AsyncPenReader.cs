@@ -297,11 +297,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 															m_values = new AttributeValue[0];
 														}
 													});
-					m_resulte = action.BeginInvoke(EndInvoke, null);
+					m_resulte = action.BeginInvoke(EndInvoke, action);
 				}
 
 				private void EndInvoke(IAsyncResult ar)
 				{
+					((SimpleAction)ar.AsyncState).EndInvoke(ar);
 					if (m_callBack != null)
 					{
 						m_callBack(this);
