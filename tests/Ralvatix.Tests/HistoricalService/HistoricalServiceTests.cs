@@ -159,6 +159,14 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void GroupTrendTagDialogTicksAGroupForTheAttributeEverySelectedTagRecordsInIt()
+        {
+            IDictionary<string, string> facts = Run("GroupTrendTwoTags");
+
+            Assert.Equal("Value:G=True;Other:", facts["ticks"]);
+        }
+
+        [Fact]
         public void PenListInTheProjectBrowserSortsByNameAndFiltersByGroup()
         {
             IDictionary<string, string> facts = Run("PenList");
@@ -654,6 +662,39 @@ namespace Ralvatix.Tests.HistoricalService
                             .Select(row => row.Cells[0].Value + ":" + row.Cells[grid.Columns.Count - 1].Value)));
                         form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     }));
+                }
+            });
+        }
+
+        /// <summary>A group trend data source's tag dialog with two tags selected whose type has Value and Other, both recording
+        /// Value (only) in G.</summary>
+        private void GroupTrendTwoTags(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            AddGroup((HistoricalManager)item.GetService(typeof(IHistoricalManager)), "G", Guid.Empty);
+            List<TagDescriptor> tags = new[] { "A", "B" }.Select(name =>
+            {
+                var type = new TagDescriptorType();
+                type.AttributeDescriptors.Add(new AttributeDescriptor("Value", "Value", AttributeValue.TypeCode.Double, 0.0));
+                type.AttributeDescriptors.Add(new AttributeDescriptor("Other", "Other", AttributeValue.TypeCode.Double, 0.0));
+                TaggedObject taggedObject = TaggedObject.Create();
+                taggedObject.TagDescriptors.Add(new TagDescriptor("T", type));
+                node.Parent.AddTaggedObject(name, taggedObject);
+                return taggedObject.TagDescriptors["T"];
+            }).ToList();
+            var builders = tags.Select(tag => new Ralvatix.ObjectModel.HistoricalService.DataSources.HistoryItemSettingsBuilder
+                { Context = item, HistoryGroup = "G", Locator = AttributeDescriptorLocator.Load(tag, "Value", node, PathType.Absolute) }).ToList();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            Type formType = typeof(HistoricalManager).Assembly.GetType("Ralvatix.ObjectModel.HistoricalService.Design.GroupTrendTagsDataSourceSelectTagForm", true);
+            UiThread.Run(delegate
+            {
+                using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(formType, builders, item, false))
+                {
+                    formType.GetField("m_SelectedObjects", flags).SetValue(form, tags.Cast<object>().ToList());
+                    var infos = ((System.Collections.IEnumerable)formType.GetMethod("MakeTagsSelectedData", flags).Invoke(form, null)).Cast<object>();
+                    Fact("ticks", string.Join(";", infos.Select(info => ((AttributeDescriptor)info.GetType().GetField("AttrDescriptor", flags).GetValue(info)).Name + ":" +
+                        string.Join(",", ((IDictionary<string, bool>)info.GetType().GetField("SettingsGroupNames", flags).GetValue(info)).Select(pair => pair.Key + "=" + pair.Value)))));
                 }
             });
         }
