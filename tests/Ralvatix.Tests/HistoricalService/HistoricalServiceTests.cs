@@ -278,6 +278,15 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void CsvExporterQuotesAHeadlineHoldingTheSeparator_AFileNameHeaderKeepsItsExtensionLast()
+        {
+            IDictionary<string, string> facts = Run("CsvExportWithHeadlineAndFileNameHeader");
+
+            Assert.Equal(",\"Flow, m3/h\",", facts["headline"]);
+            Assert.Matches(@"^Exp1_daily_[0-9_]+\.csv$", facts["fileName"]);
+        }
+
+        [Fact]
         public void XmlExporterWritesThePensPointsAndReferencesItsStylesheet()
         {
             IDictionary<string, string> facts = Run("XmlExport");
@@ -993,6 +1002,27 @@ namespace Ralvatix.Tests.HistoricalService
                 Fact("values", string.Join(";", File.ReadAllLines(output).Select(line => line.Split(',')).Where(cells => cells[0].Length > 0).Select(cells => cells[1])));
         }
 
+        /// <summary>As CsvExport, with a static headline holding a comma (the separator) above the pen's column and the
+        /// file name header "daily.csv".</summary>
+        private void CsvExportWithHeadlineAndFileNameHeader(string folder, string file)
+        {
+            string output = Export(folder, file, "CsvExporterWizard", exporter =>
+            {
+                var headers = (System.Collections.IList)exporter.GetType().GetProperty("Headers").GetValue(exporter, null);
+                object headline = Activator.CreateInstance(headers.GetType().Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Export.CsvExport.CsvHeadline", true), headers);
+                Set(headline, "Row", 1);
+                Set(headline, "Column", 2);
+                Set(headline, "Value", "Flow, m3/h");
+                headers.Add(headline);
+                Set(exporter, "FileNameHeader", "daily.csv");
+            });
+            if (output == null)
+                return;
+            Fact("headline", File.ReadLines(output).First());
+            Fact("fileName", Path.GetFileName(output));
+        }
+
         private void XmlExport(string folder, string file)
         {
             // The programs' install step: bin/Templates goes to <global settings>/Templates.
@@ -1016,7 +1046,7 @@ namespace Ralvatix.Tests.HistoricalService
 
         /// <summary>An exporter made by the named wizard over the pen T.Value/G (interval technique, 1-minute step, 3 rows);
         /// 4, 5, 6 appended half a minute apart before now, then SourceSetup.Make set at runtime. Returns the file it wrote.</summary>
-        private string Export(string folder, string file, string wizardName)
+        private string Export(string folder, string file, string wizardName, Action<Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase> setUp = null)
         {
             ObjectTreeNode node;
             LocalProjectItem item = CreateProject(file, out node);
@@ -1046,6 +1076,8 @@ namespace Ralvatix.Tests.HistoricalService
                         AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", exporterNode, PathType.Absolute), "G"))
             };
             exporter.Pens.Add(pen);
+            if (setUp != null)
+                setUp(exporter);
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             try
