@@ -287,6 +287,15 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         [Fact]
+        public void UndoRestoresAnExportersNoDataValueAndXmlFooters()
+        {
+            IDictionary<string, string> facts = Run("ExporterUndo");
+
+            Assert.Equal("NoDataString", facts["noDataValue"]);
+            Assert.Equal("True", facts["footers"]);
+        }
+
+        [Fact]
         public void XmlExporterWritesThePensPointsAndReferencesItsStylesheet()
         {
             IDictionary<string, string> facts = Run("XmlExport");
@@ -532,6 +541,43 @@ namespace Ralvatix.Tests.HistoricalService
                 .GetMethod("Create", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
             item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Csv1", (TaggedObject)exporter);
             Fact("withExporter", CheckLicence("Ralvatix.ObjectModel.HistoricalService.ExporterTagsLicense"));
+        }
+
+        private class EditorUndo : Ralvatix.Tools.UndoServices.IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor)
+            {
+                UndoPolicy = new Ralvatix.Tools.UndoServices.UndoPolicyNormal(editor);
+            }
+
+            public Ralvatix.Tools.UndoServices.UndoPolicy UndoPolicy { get; private set; }
+        }
+
+        /// <summary>A CSV exporter's NoDataValue and an XML exporter's footer list changed in an editor, each change then undone.</summary>
+        private void ExporterUndo(string file)
+        {
+            ObjectTreeNode node;
+            ObjectTreeNode root = CreateProject(file, out node).GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            Func<string, Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase> create = name =>
+            {
+                var exporter = (Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase)typeof(HistoricalManager).Assembly
+                    .GetType("Ralvatix.ObjectModel.HistoricalService.Export." + name, true)
+                    .GetMethod("Create", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+                root.AddTaggedObject(name.Split('.')[1], exporter);
+                return exporter;
+            };
+            var csv = create("CsvExport.CsvExporter");
+            var xml = create("XmlExport.XmlExporter");
+            Guid editor = Guid.NewGuid();
+            Ralvatix.Tools.UndoServices.UndoPolicy.Provider = new EditorUndo(editor);
+            csv.NoDataValue = Ralvatix.ObjectModel.HistoricalService.Export.ExporterNoDataValue.EmptyString;
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Fact("noDataValue", csv.NoDataValue);
+            System.Reflection.PropertyInfo footers = xml.GetType().GetProperty("Footers");
+            object before = footers.GetValue(xml, null);
+            footers.SetValue(xml, Activator.CreateInstance(before.GetType(), xml), null);
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Fact("footers", ReferenceEquals(before, footers.GetValue(xml, null)));
         }
 
         private static T Field<T>(object owner, string name)
