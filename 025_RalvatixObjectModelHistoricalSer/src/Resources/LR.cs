@@ -106,13 +106,19 @@ namespace Ralvatix.ObjectModel.HistoricalService.Resources
 				if (icon == null)
 				{
 					// The resource stream is reopened for every reload.
-					icon = new Icon(GetResourceStream("Icons", name));
+					using (Stream stream = GetResourceStream("Icons", name))
+					{
+						icon = new Icon(stream);
+					}
 					weak.Target = icon;
 				}
 			}
 			else
 			{
-				icon = new Icon(GetResourceStream("Icons", name));
+				using (Stream stream = GetResourceStream("Icons", name))
+				{
+					icon = new Icon(stream);
+				}
 				weak = new System.WeakReference(icon);
 				IconCache[name] = weak;
 			}
