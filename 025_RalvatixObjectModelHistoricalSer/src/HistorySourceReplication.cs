@@ -20,12 +20,12 @@ namespace Ralvatix.ObjectModel.HistoricalService
 		/// Holds one builder per source being edited; the caller adds and removes entries through
 		/// Builders, and Synchronize compares them by Id against m_initialHistorySourceIds.
 		/// </summary>
-		List<HistorySourceBuilder> m_builders;
+		List<HistorySourceBuilder> m_builders = new List<HistorySourceBuilder>();
 		/// <summary>
 		/// Ids of the sources present when editing began, used to tell added builders from removed
 		/// or changed ones.
 		/// </summary>
-		List<Guid> m_initialHistorySourceIds;
+		List<Guid> m_initialHistorySourceIds = new List<Guid>();
 
 		#endregion
 
@@ -45,8 +45,6 @@ namespace Ralvatix.ObjectModel.HistoricalService
 		{
 			Constraints.CheckNotNull(historySourcesToEdit, "historySourcesToEdit");
 
-			// With an empty collection both lists stay null, so Builders returns null and
-			// Synchronize fails on m_builders.
 			if(historySourcesToEdit.Count > 0)
 			{
 				m_builders = new List<HistorySourceBuilder>(historySourcesToEdit.Count);
