@@ -56,6 +56,15 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("True", facts["storageFile"]);
         }
 
+        /// <summary>A file size limit of 2048 MB is far above what three points take, so the group's storage keeps them all.</summary>
+        [Fact]
+        public void AGroupWithAFileSizeLimitOf2048MegabytesStoresEveryPoint()
+        {
+            IDictionary<string, string> facts = Run("RecordSizeLimited");
+
+            Assert.Equal("1.5;2.5;3.5", facts["stored"]);
+        }
+
         [Fact]
         public void AGroupWithAReserveStorageFlushesEachPointIntoItsReserveFileToo()
         {
@@ -130,6 +139,31 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("The settings group name is empty.", facts["nameError"]);
             Assert.Equal("True", facts["stillOpen"]);
             Assert.Equal("Default", facts["groups"]);
+        }
+
+        [Fact]
+        public void PastedGroupsPensAreAppliedAlsoWhenAnEmptyGroupIsDeletedAfterThePaste()
+        {
+            IDictionary<string, string> facts = Run("PasteThenDeleteEmptyGroup");
+
+            Assert.DoesNotContain("E", facts["groups"].Split(','));
+            Assert.Equal("2", facts["sources"]);
+        }
+
+        [Fact]
+        public void AttributeSettingsOfTwoTagsOpenAlsoWhenOneTagsGroupListsAnAttributeItNoLongerHas()
+        {
+            IDictionary<string, string> facts = Run("EditTagsWithAGoneAttribute");
+
+            Assert.Equal("Value:Checked;Other:False", facts["grid"]);
+        }
+
+        [Fact]
+        public void GroupTrendTagDialogTicksAGroupForTheAttributeEverySelectedTagRecordsInIt()
+        {
+            IDictionary<string, string> facts = Run("GroupTrendTwoTags");
+
+            Assert.Equal("Value:G=True;Other:", facts["ticks"]);
         }
 
         [Fact]
@@ -241,6 +275,24 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("False", facts["makeAfter"]);
             // One row per fetch step, newest first (ToPast), each with the value in force at that time.
             Assert.Equal("6;5;4", facts["values"]);
+        }
+
+        [Fact]
+        public void CsvExporterQuotesAHeadlineHoldingTheSeparator_AFileNameHeaderKeepsItsExtensionLast()
+        {
+            IDictionary<string, string> facts = Run("CsvExportWithHeadlineAndFileNameHeader");
+
+            Assert.Equal(",\"Flow, m3/h\",", facts["headline"]);
+            Assert.Matches(@"^Exp1_daily_[0-9_]+\.csv$", facts["fileName"]);
+        }
+
+        [Fact]
+        public void UndoRestoresAnExportersNoDataValueAndXmlFooters()
+        {
+            IDictionary<string, string> facts = Run("ExporterUndo");
+
+            Assert.Equal("NoDataString", facts["noDataValue"]);
+            Assert.Equal("True", facts["footers"]);
         }
 
         [Fact]
@@ -491,6 +543,43 @@ namespace Ralvatix.Tests.HistoricalService
             Fact("withExporter", CheckLicence("Ralvatix.ObjectModel.HistoricalService.ExporterTagsLicense"));
         }
 
+        private class EditorUndo : Ralvatix.Tools.UndoServices.IUndoPolicyProvider
+        {
+            public EditorUndo(Guid editor)
+            {
+                UndoPolicy = new Ralvatix.Tools.UndoServices.UndoPolicyNormal(editor);
+            }
+
+            public Ralvatix.Tools.UndoServices.UndoPolicy UndoPolicy { get; private set; }
+        }
+
+        /// <summary>A CSV exporter's NoDataValue and an XML exporter's footer list changed in an editor, each change then undone.</summary>
+        private void ExporterUndo(string file)
+        {
+            ObjectTreeNode node;
+            ObjectTreeNode root = CreateProject(file, out node).GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            Func<string, Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase> create = name =>
+            {
+                var exporter = (Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase)typeof(HistoricalManager).Assembly
+                    .GetType("Ralvatix.ObjectModel.HistoricalService.Export." + name, true)
+                    .GetMethod("Create", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+                root.AddTaggedObject(name.Split('.')[1], exporter);
+                return exporter;
+            };
+            var csv = create("CsvExport.CsvExporter");
+            var xml = create("XmlExport.XmlExporter");
+            Guid editor = Guid.NewGuid();
+            Ralvatix.Tools.UndoServices.UndoPolicy.Provider = new EditorUndo(editor);
+            csv.NoDataValue = Ralvatix.ObjectModel.HistoricalService.Export.ExporterNoDataValue.EmptyString;
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Fact("noDataValue", csv.NoDataValue);
+            System.Reflection.PropertyInfo footers = xml.GetType().GetProperty("Footers");
+            object before = footers.GetValue(xml, null);
+            footers.SetValue(xml, Activator.CreateInstance(before.GetType(), xml), null);
+            Ralvatix.Tools.UndoServices.UndoManager.Instance.Undo(editor);
+            Fact("footers", ReferenceEquals(before, footers.GetValue(xml, null)));
+        }
+
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
@@ -563,6 +652,104 @@ namespace Ralvatix.Tests.HistoricalService
                             dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel;
                         }));
                     Fact("groups", string.Join(",", Field<System.Windows.Forms.ListView>(groups, "m_listView").Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
+                }
+            });
+        }
+
+        /// <summary>Trend manager > Edit settings groups...: G (one pen) copied and pasted, the empty group E deleted, then applied.</summary>
+        private void PasteThenDeleteEmptyGroup(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G").CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            manager.HistorySettingsGroups.Add(new HistorySettingsGroupBuilder("E").CreateSettingsGroup());
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (var groups = (System.Windows.Forms.Control)Activator.CreateInstance(typeof(HistoricalManager).Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Design.HistorySettingsGroupsControl", true), flags | System.Reflection.BindingFlags.Public, null, new object[] { manager }, null))
+                {
+                    groups.CreateControl();
+                    var list = Field<System.Windows.Forms.ListView>(groups, "m_listView");
+                    Action<string> press = name => groups.GetType().GetMethod("OnToolBarButton", flags).Invoke(groups,
+                        new object[] { null, new System.Windows.Forms.ToolBarButtonClickEventArgs(Field<System.Windows.Forms.ToolBarButton>(groups, name)) });
+                    Action<string> select = name => list.Items.Cast<System.Windows.Forms.ListViewItem>().ToList().ForEach(i => i.Selected = i.Text == name);
+                    select("G");
+                    press("m_copyItemButton");
+                    press("m_pasteItemButton");
+                    select("E");
+                    Programs.ModalDriver.Run(() => press("m_deleteItemButton"),
+                        Programs.ModalDriver.On("MessageBoxForm", box => box.DialogResult = System.Windows.Forms.DialogResult.Yes));
+                    Fact("groups", string.Join(",", list.Items.Cast<System.Windows.Forms.ListViewItem>().Select(i => i.Text)));
+                    Programs.ModalDriver.Run(() => groups.GetType().GetMethod("ApplyChanges").Invoke(groups, null));
+                }
+            });
+            Fact("sources", manager.HistorySources.Count);
+        }
+
+        /// <summary>The attribute settings of Obj1.T and Obj2.T opened together (the tags' "history settings" verb): both record
+        /// "Value" in G, but Obj2.T's type has no "Value" (its attribute was removed).</summary>
+        private void EditTagsWithAGoneAttribute(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            var otherType = new TagDescriptorType();
+            otherType.AttributeDescriptors.Add(new AttributeDescriptor("Other", "Other", AttributeValue.TypeCode.Double, 0.0));
+            TaggedObject second = TaggedObject.Create();
+            second.TagDescriptors.Add(new TagDescriptor("T", otherType));
+            ObjectTreeNode secondNode = node.Parent.AddTaggedObject("Obj2", second);
+            var builders = new[] { node, secondNode }.Select((owner, i) => new KeyValuePair<int, Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder>(i, new Ralvatix.ObjectModel.HistoricalService.Design.TagHistorySourceBuilder(
+                (ITaggedObjectTreeNode)owner, "T", new[] { new KeyValuePair<Guid, string[]>(group.Id, new[] { "Value" }) }))).ToList();
+            UiThread.Run(delegate
+            {
+                using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(typeof(HistoricalManager).Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Design.EditHistorySourcesForTagDialog", true), new object[] { builders }))
+                {
+                    Programs.ModalDriver.Run(() => dialog.ShowDialog(), Programs.ModalDriver.On("EditHistorySourcesForTagDialog", form =>
+                    {
+                        var grid = Field<System.Windows.Forms.DataGridView>(form, "m_dataGridView");
+                        Fact("grid", string.Join(";", grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>()
+                            .Select(row => row.Cells[0].Value + ":" + row.Cells[grid.Columns.Count - 1].Value)));
+                        form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    }));
+                }
+            });
+        }
+
+        /// <summary>A group trend data source's tag dialog with two tags selected whose type has Value and Other, both recording
+        /// Value (only) in G.</summary>
+        private void GroupTrendTwoTags(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            AddGroup((HistoricalManager)item.GetService(typeof(IHistoricalManager)), "G", Guid.Empty);
+            List<TagDescriptor> tags = new[] { "A", "B" }.Select(name =>
+            {
+                var type = new TagDescriptorType();
+                type.AttributeDescriptors.Add(new AttributeDescriptor("Value", "Value", AttributeValue.TypeCode.Double, 0.0));
+                type.AttributeDescriptors.Add(new AttributeDescriptor("Other", "Other", AttributeValue.TypeCode.Double, 0.0));
+                TaggedObject taggedObject = TaggedObject.Create();
+                taggedObject.TagDescriptors.Add(new TagDescriptor("T", type));
+                node.Parent.AddTaggedObject(name, taggedObject);
+                return taggedObject.TagDescriptors["T"];
+            }).ToList();
+            var builders = tags.Select(tag => new Ralvatix.ObjectModel.HistoricalService.DataSources.HistoryItemSettingsBuilder
+                { Context = item, HistoryGroup = "G", Locator = AttributeDescriptorLocator.Load(tag, "Value", node, PathType.Absolute) }).ToList();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            Type formType = typeof(HistoricalManager).Assembly.GetType("Ralvatix.ObjectModel.HistoricalService.Design.GroupTrendTagsDataSourceSelectTagForm", true);
+            UiThread.Run(delegate
+            {
+                using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(formType, builders, item, false))
+                {
+                    formType.GetField("m_SelectedObjects", flags).SetValue(form, tags.Cast<object>().ToList());
+                    var infos = ((System.Collections.IEnumerable)formType.GetMethod("MakeTagsSelectedData", flags).Invoke(form, null)).Cast<object>();
+                    Fact("ticks", string.Join(";", infos.Select(info => ((AttributeDescriptor)info.GetType().GetField("AttrDescriptor", flags).GetValue(info)).Name + ":" +
+                        string.Join(",", ((IDictionary<string, bool>)info.GetType().GetField("SettingsGroupNames", flags).GetValue(info)).Select(pair => pair.Key + "=" + pair.Value)))));
                 }
             });
         }
@@ -861,6 +1048,27 @@ namespace Ralvatix.Tests.HistoricalService
                 Fact("values", string.Join(";", File.ReadAllLines(output).Select(line => line.Split(',')).Where(cells => cells[0].Length > 0).Select(cells => cells[1])));
         }
 
+        /// <summary>As CsvExport, with a static headline holding a comma (the separator) above the pen's column and the
+        /// file name header "daily.csv".</summary>
+        private void CsvExportWithHeadlineAndFileNameHeader(string folder, string file)
+        {
+            string output = Export(folder, file, "CsvExporterWizard", exporter =>
+            {
+                var headers = (System.Collections.IList)exporter.GetType().GetProperty("Headers").GetValue(exporter, null);
+                object headline = Activator.CreateInstance(headers.GetType().Assembly.GetType(
+                    "Ralvatix.ObjectModel.HistoricalService.Export.CsvExport.CsvHeadline", true), headers);
+                Set(headline, "Row", 1);
+                Set(headline, "Column", 2);
+                Set(headline, "Value", "Flow, m3/h");
+                headers.Add(headline);
+                Set(exporter, "FileNameHeader", "daily.csv");
+            });
+            if (output == null)
+                return;
+            Fact("headline", File.ReadLines(output).First());
+            Fact("fileName", Path.GetFileName(output));
+        }
+
         private void XmlExport(string folder, string file)
         {
             // The programs' install step: bin/Templates goes to <global settings>/Templates.
@@ -884,7 +1092,7 @@ namespace Ralvatix.Tests.HistoricalService
 
         /// <summary>An exporter made by the named wizard over the pen T.Value/G (interval technique, 1-minute step, 3 rows);
         /// 4, 5, 6 appended half a minute apart before now, then SourceSetup.Make set at runtime. Returns the file it wrote.</summary>
-        private string Export(string folder, string file, string wizardName)
+        private string Export(string folder, string file, string wizardName, Action<Ralvatix.ObjectModel.HistoricalService.Export.ExporterBase> setUp = null)
         {
             ObjectTreeNode node;
             LocalProjectItem item = CreateProject(file, out node);
@@ -914,6 +1122,8 @@ namespace Ralvatix.Tests.HistoricalService
                         AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", exporterNode, PathType.Absolute), "G"))
             };
             exporter.Pens.Add(pen);
+            if (setUp != null)
+                setUp(exporter);
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             try
@@ -1149,6 +1359,24 @@ namespace Ralvatix.Tests.HistoricalService
             Project.Instance.Save();
             Fact("read", Record(node, manager, "G"));
             Fact("storageFile", Directory.GetFiles(Path.GetDirectoryName(file), "*.history", SearchOption.AllDirectories).Any());
+        }
+
+        private void RecordSizeLimited(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = new HistorySettingsGroupBuilder("G")
+                { FlushPeriod = TimeSpan.FromMilliseconds(200), ConstrainTrendFileSize = true, TrendFileSize = 2048 }.CreateSettingsGroup();
+            manager.HistorySettingsGroups.Add(group);
+            var source = new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id);
+            manager.HistorySources.Add(source);
+            Project.Instance.Save();
+            Record(node, manager, "G");
+            // Back at design time the pen is read from the storage itself.
+            AttributeValue[] stored;
+            manager.GetDataFromHistorySources(source, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(1), 0, false, out stored);
+            Fact("stored", Values(stored));
         }
 
         /// <summary>Group G with the reserve storage its factory offers ("Reserve\\G.history" beside the item): the flush timer

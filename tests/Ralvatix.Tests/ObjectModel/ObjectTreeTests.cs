@@ -11,6 +11,7 @@ using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.TagManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.ObjectModel.ViewControllers;
+using Ralvatix.ObjectModel.Wizards;
 using Ralvatix.ObjectModel.AttributeManaging.Design;
 using Ralvatix.Tests.Programs;
 using Ralvatix.Tools;
@@ -147,6 +148,24 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("ArgumentException", facts["duplicateAttribute"]);
             Assert.Equal("Value", facts["attributesUndone"]);
             Assert.Equal("Folder.Analog", facts["movedToFolder"]);
+        }
+
+        [Fact]
+        public void TagKeepsATypeFromOutsideTheLibrary_SortersTieTagsOfOneGroupBothWays()
+        {
+            IDictionary<string, string> facts = Run("OwnTypeAndTies");
+
+            Assert.Equal("True:Value", facts["ownType"]);
+            Assert.Equal("0,0", facts["libraryTies"]);
+        }
+
+        [Fact]
+        public void ScriptTypesMadeByANameTemplateSkipTheNamesTheLibraryFolderHolds()
+        {
+            IDictionary<string, string> facts = Run("ScriptTypes");
+
+            Assert.Equal("none", facts["made"]);
+            Assert.Equal("Calc0,Calc1,Calc2", facts["names"]);
         }
 
         [Fact]
@@ -363,6 +382,18 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("movedToFolder", typeNode.FullName);
         }
 
+        /// <summary>Job 10: script types made by a name template in a library folder that already holds one of its names.</summary>
+        private void ScriptTypes(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            ObjectTreeNode scripts = Root(library, ScriptDescriptorTypeTree.TreeId);
+            var wizard = new NewScriptDescriptorTypeWizard();
+            wizard.AddItem("Calc1", scripts);
+            Throws("made", () => wizard.Activate("Calc", scripts, 2, new Template { TemplateString = "Calc{1}" }));
+            Fact("names", string.Join(",", scripts.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
+        }
+
         /// <summary>Job 36: the find window's search: its helper walks from the start object for the chosen types, then the name mask filters.</summary>
         private void Find(string file)
         {
@@ -542,6 +573,18 @@ namespace Ralvatix.Tests.ObjectModel
             int x = column.HeaderCell.Size.Width - (16 * n + 2) + 8;
             typeof(DataGridViewCell).GetMethod("OnMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(column.HeaderCell, new object[] { new DataGridViewCellMouseEventArgs(column.Index, -1, x, 8, new MouseEventArgs(MouseButtons.Left, 1, x, 8, 0)) });
+        }
+
+        private void OwnTypeAndTies(string file)
+        {
+            Project.Create(file);
+            var type = new TagDescriptorType();
+            type.AttributeDescriptors.Add(new AttributeDescriptor("Value", AttributeValue.TypeCode.Double));
+            // A type in no library is stored in its tag, which owns it.
+            TagDescriptor a = new TagDescriptor("A", type), b = new TagDescriptor("B", new TagDescriptorType());
+            Fact("ownType", (a.TagDescriptorType == type) + ":" + string.Join(",", a.TagDescriptorType.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
+            var library = new Ralvatix.ObjectModel.SortingFiltering.LibrarySortingAction { Enable = true, IsLibrarian = true };
+            Fact("libraryTies", library.Compare(a, b) + "," + library.Compare(b, a));
         }
 
         /// <summary>Job 11: tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>

@@ -58,6 +58,14 @@ namespace Ralvatix.Tests.ObjectModelExporters
         }
 
         [Fact]
+        public void SavingAnEditedConsumerAndChannelLeavesTheExporterClean()
+        {
+            IDictionary<string, string> facts = Run("SaveEdits");
+
+            Assert.Equal("True/False", facts["dirty"]);
+        }
+
+        [Fact]
         public void MakeWritesOneMessageWithTheChannelsPenPerInterval()
         {
             IDictionary<string, string> facts = Run("Make");
@@ -103,6 +111,14 @@ namespace Ralvatix.Tests.ObjectModelExporters
             Assert.Equal("C1", facts["afterDelete"]);
             Assert.Equal("True", facts["asked"]);
             Assert.Equal("C1:P1=01,Item1.Obj2[T.Value];Measuring point=Item1.Obj2[T.Value];Measuring point1=", facts["saved"]);
+        }
+
+        [Fact]
+        public void CutOfAChannelSelectedInTheEditorsGridRemovesItFromItsPoint()
+        {
+            IDictionary<string, string> facts = Run("CutChannel");
+
+            Assert.Equal("P1=0", facts["left"]);
         }
 
         [Fact]
@@ -204,6 +220,20 @@ namespace Ralvatix.Tests.ObjectModelExporters
             MeasuringChannel channel = point.MeasuringChannels.Single();
             Fact("loaded", string.Join("/", consumer.Name, consumer.INN, point.Name, point.Code, channel.Code, channel.Description,
                 channel.HistoryGroupName, channel.Locator.TagDescriptorName + "." + channel.Locator.AttributeDescriptorName));
+        }
+
+        /// <summary>After a first save, the consumer's name and the channel's code are changed and the project saved again.</summary>
+        private void SaveEdits(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            Project.Instance.Save();
+            Consumer consumer = exporter.ExporterModel.Consumers[0];
+            consumer.Name = "C2";
+            consumer.MeasuringPoints[0].MeasuringChannels[0].Code = "02";
+            bool edited = exporter.IsDirty;
+            Project.Instance.Save();
+            Fact("dirty", edited + "/" + exporter.IsDirty);
         }
 
         /// <summary>The exporter over a pen of group G holding 5 at 00:30 and 7 at 01:30 of yesterday, at runtime; sets Make
@@ -380,6 +410,42 @@ namespace Ralvatix.Tests.ObjectModelExporters
             });
             Fact("saved", string.Join("|", exporter.ExporterModel.Consumers.Select(consumer => consumer.Name + ":" + string.Join(";",
                 consumer.MeasuringPoints.Select(point => point.Name + "=" + string.Join(",", point.MeasuringChannels.Select(c => string.IsNullOrEmpty(c.Code) ? c.BindingName : c.Code)))))));
+        }
+
+        /// <summary>The editor opened by its verb (under Xvfb), the point P1 selected in its tree, P1's channel selected in the
+        /// channels grid, then the view controller's Cut.</summary>
+        private void CutChannel(string file)
+        {
+            ObjectTreeNode objectNode;
+            Exporter80020Object exporter = CreateExporterOverAPen(file, out objectNode);
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            UiThread.Run(delegate
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Exporters test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(exporter.Owner);
+                    controller.DoVerb(new Guid("{781638D1-22E0-49d4-9A13-20364A190358}"));
+                    Ralvatix.InterfaceProvider.Interfaces.IWnd window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(exporter);
+                    window.Activate();
+                    System.Windows.Forms.Application.DoEvents();
+                    var editor = (Ralvatix.ObjectModel.Exporters.Exporter80020.Design.Exporter80020Editor)window.Editor;
+                    var tree = (System.Windows.Forms.TreeView)editor.GetType().GetField("_tree", Private).GetValue(editor);
+                    var grid = (System.Windows.Forms.DataGridView)editor.GetType().GetField("_dataGridChannels", Private).GetValue(editor);
+                    System.Windows.Forms.TreeNode consumerNode = editor.RootNode.Nodes[0];
+                    tree.SelectedNode = consumerNode.Nodes[0];
+                    System.Windows.Forms.Application.DoEvents();
+                    grid.Focus();
+                    grid.Rows[0].Selected = true;
+                    System.Windows.Forms.Application.DoEvents();
+                    controller.GetType().GetMethod("Cut", Private).Invoke(controller, null);
+                    Fact("left", string.Join(",", consumerNode.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text))
+                        + "=" + ((MeasuringPoint)consumerNode.Nodes[0].Tag).MeasuringChannels.Count);
+                    window.Close(true);
+                    controller.Dispose();
+                }
+            });
         }
 
         private static IList<Ralvatix.Tools.VerificationServices.Trouble> Verify(object target)
