@@ -175,17 +175,24 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             {
                 if(entry != null)
                 {
-                    // This releases the reference taken for this call. The id is then removed under
-                    // the lock, with the dictionary's own reference, only if it still maps to this
-                    // entry; callers that still hold it release it when they finish.
-                    lock (this)
-                    {
-                        entry.Release();
-                        EventsSyncReaderEntry current;
-                        if (_syncReaderEntries.TryGetValue(projectItemId, out current) && current == entry && _syncReaderEntries.Remove(projectItemId))
-                            entry.Release();
-                    }
+                    ReleaseSyncReaderEntry(projectItemId, entry);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Releases the reference taken for one call. The id is then removed under the lock, with the
+        /// dictionary's own reference, only if it still maps to this entry; callers that still hold it
+        /// release it when they finish.
+        /// </summary>
+        void ReleaseSyncReaderEntry(Guid projectItemId, EventsSyncReaderEntry entry)
+        {
+            lock (this)
+            {
+                entry.Release();
+                EventsSyncReaderEntry current;
+                if (_syncReaderEntries.TryGetValue(projectItemId, out current) && current == entry && _syncReaderEntries.Remove(projectItemId))
+                    entry.Release();
             }
         }
 
@@ -212,13 +219,7 @@ namespace Ralvatix.ObjectModel.AlarmService.RemotingWork
             {
                 if (entry != null)
                 {
-                    lock (this)
-                    {
-                        entry.Release();
-                        EventsSyncReaderEntry current;
-                        if (_syncReaderEntries.TryGetValue(projectItemId, out current) && current == entry && _syncReaderEntries.Remove(projectItemId))
-                            entry.Release();
-                    }
+                    ReleaseSyncReaderEntry(projectItemId, entry);
                 }
             }
         }
