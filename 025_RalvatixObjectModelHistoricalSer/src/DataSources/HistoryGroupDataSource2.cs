@@ -139,23 +139,18 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources
                 // HistoryOperationException is followed by a wait of AttemptTimeout (5000 ms)
                 // before the next try. A successful query stores its result and ends the loop.
                 values[setting] = new AttributeValue[0];
-                Int32 queryCounter = 0;
                 for (int i = 0; i < MaxOperationAttempts; i++)
                 {
-                    queryCounter++;
-                    if (queryCounter <= MaxOperationAttempts)
+                    try
                     {
-                        try
-                        {
-                            var res = new AttributeValue[0];
-                            res = QueryHistoryInternal(manager, setting, node, startTime, endTime);
-                            values[setting] = res;
-                            break;
-                        }
-                        catch (HistoryOperationException)
-                        {
-                            Thread.Sleep(AttemptTimeout);
-                        }
+                        var res = new AttributeValue[0];
+                        res = QueryHistoryInternal(manager, setting, node, startTime, endTime);
+                        values[setting] = res;
+                        break;
+                    }
+                    catch (HistoryOperationException)
+                    {
+                        Thread.Sleep(AttemptTimeout);
                     }
                 }
             }
