@@ -343,15 +343,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
     private void TagAttributeEditorSelectionChanging(object sender, EventArgs e)
     {
       var sorceBuilders = m_historySourcesForTagEditor.GetBuilders();
-      if (sorceBuilders != null && sorceBuilders.Count > 0)
+      // The builders are replaced with the editor's result. An empty or null result
+      // leaves an empty list.
+      m_tagHistorySourceBuilders = new List<TagHistorySourceBuilder>();
+      if (sorceBuilders != null)
       {
-        // The builders are replaced with the editor's result. An empty or null result
-        // leaves an empty list.
-        m_tagHistorySourceBuilders = new List<TagHistorySourceBuilder>();
         m_tagHistorySourceBuilders.AddRange(sorceBuilders);
       }
-      else
-        m_tagHistorySourceBuilders = new List<TagHistorySourceBuilder>();
 
       UpdateUI();
     }
