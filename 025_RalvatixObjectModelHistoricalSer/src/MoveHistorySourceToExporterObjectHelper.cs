@@ -55,9 +55,6 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             object transaction = null;
 
-            // A transaction is opened only when undo is possible and the dialog was accepted,
-            // and it is then committed.
-
             bool visionCheck = false;
             bool titleCheck = false;
             bool nameCheck = false;
@@ -74,6 +71,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
             if (visionCheck)
             {
+                // A transaction is opened only when undo is possible and the dialog was accepted,
+                // and it is then committed.
                 if (undoPolicy.CanUndo())
                     transaction = undoPolicy.BeginTransactionSequence(this.OperationName);
 
