@@ -304,52 +304,74 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 
 			// Locks are taken by hand because which locks are held, and for how long, depends on
 			// whether the range falls in the store, the buffer or both.
-			Monitor.Enter(m_buffer);
-			int bufferStartIndex = m_storePointCount - (m_buffer.Count - m_nonSavedPointCount);
-			if (index < bufferStartIndex)
+			bool bufferLocked = false;
+			bool storeLocked = false;
+			try
 			{
-				// Taken while the buffer lock is still held, which keeps the lock order buffer
-				// then SyncRoot, the same as AttributeTypeChanged and Dispose.
-				Monitor.Enter(SyncRoot);
-				storeIndex = index;
-				if (index + count < bufferStartIndex)
+				Monitor.Enter(m_buffer);
+				bufferLocked = true;
+				int bufferStartIndex = m_storePointCount - (m_buffer.Count - m_nonSavedPointCount);
+				if (index < bufferStartIndex)
 				{
-					storeCount = count;
-					Monitor.Exit(m_buffer);
+					// Taken while the buffer lock is still held, which keeps the lock order buffer
+					// then SyncRoot, the same as AttributeTypeChanged and Dispose.
+					Monitor.Enter(SyncRoot);
+					storeLocked = true;
+					storeIndex = index;
+					if (index + count < bufferStartIndex)
+					{
+						storeCount = count;
+						Monitor.Exit(m_buffer);
+						bufferLocked = false;
+					}
+					else
+					{
+						// A range that straddles the boundary is split: the stored part comes first,
+						// then the rest is read from the buffer starting at its slot 0.
+						storeCount = bufferStartIndex - storeIndex;
+						bufferIndex = bufferStartIndex;
+						bufferCount = count - storeCount;
+					}
 				}
 				else
 				{
-					// A range that straddles the boundary is split: the stored part comes first,
-					// then the rest is read from the buffer starting at its slot 0.
-					storeCount = bufferStartIndex - storeIndex;
-					bufferIndex = bufferStartIndex;
-					bufferCount = count - storeCount;
+					bufferIndex = index;
+					bufferCount = count;
+				}
+
+				AttributeValue[] result = new AttributeValue[count];
+				int copiedCount = 0;
+
+				if (storeIndex != -1)
+				{
+					AttributeValue[] storedValues = m_trendStream.ReadRange(storeIndex, storeCount);
+					Array.Copy(storedValues, result, storedValues.Length);
+					copiedCount = storedValues.Length;
+					Monitor.Exit(SyncRoot);
+					storeLocked = false;
+				}
+
+				if (bufferIndex != -1)
+				{
+					m_buffer.CopyTo(copiedCount, result, bufferIndex - bufferStartIndex, bufferCount);
+					Monitor.Exit(m_buffer);
+					bufferLocked = false;
+				}
+
+				return result;
+			}
+			finally
+			{
+				if (storeLocked)
+				{
+					Monitor.Exit(SyncRoot);
+				}
+
+				if (bufferLocked)
+				{
+					Monitor.Exit(m_buffer);
 				}
 			}
-			else
-			{
-				bufferIndex = index;
-				bufferCount = count;
-			}
-
-			AttributeValue[] result = new AttributeValue[count];
-			int copiedCount = 0;
-
-			if (storeIndex != -1)
-			{
-				AttributeValue[] storedValues = m_trendStream.ReadRange(storeIndex, storeCount);
-				Array.Copy(storedValues, result, storedValues.Length);
-				copiedCount = storedValues.Length;
-				Monitor.Exit(SyncRoot);
-			}
-
-			if (bufferIndex != -1)
-			{
-				m_buffer.CopyTo(copiedCount, result, bufferIndex - bufferStartIndex, bufferCount);
-				Monitor.Exit(m_buffer);
-			}
-
-			return result;
 		}
 
 		public override int FindAtTime(DateTime timestamp)
@@ -456,10 +478,11 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 				// outside it while appends go on.
 				rawData = (byte[])m_cachedBufferTrendStream.GetBuffer().Clone();
 				pointCount = m_nonSavedPointCount;
-				// Type and timestamps come from buffer slot 0 and the last slot, which are saved
-				// points as well once the buffer holds some.
-				attributeType = m_buffer[0].ValueType;
-				firstTimestamp = m_buffer[0].LastChangingTime;
+				// Type and first timestamp come from the first unsaved point, which the cached
+				// stream holds even when the ring has overwritten it; the last timestamp from the
+				// last slot.
+				attributeType = m_cachedBufferTrendStream.Read(0).ValueType;
+				firstTimestamp = m_cachedBufferTrendStream.Read(0).LastChangingTime;
 				lastTimestamp = m_buffer[m_buffer.Count - 1].LastChangingTime;
 			}
 
