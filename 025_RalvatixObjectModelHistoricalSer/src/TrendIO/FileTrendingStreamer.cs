@@ -232,13 +232,23 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 		{
 			// Checked under the flush lock because the stream may be closed between the request
 			// and this call.
-			lock (m_flushSyncRoot) if (!m_trendStream.IsClosed)
-					{
-						m_trendStream.Flush();
-					}
-			// Released even when the stream is closed, so later flush requests are not blocked for
-			// good.
-			m_processingFlushEvent.Set();
+			try
+			{
+				lock (m_flushSyncRoot) if (!m_trendStream.IsClosed)
+						{
+							m_trendStream.Flush();
+						}
+			}
+			finally
+			{
+				// Released even when the stream is closed, so later flush requests are not blocked for
+				// good.
+				AutoResetEvent processingFlushEvent = m_processingFlushEvent;
+				if (processingFlushEvent != null)
+				{
+					processingFlushEvent.Set();
+				}
+			}
 		}
 
 		TrendStream m_trendStream;
