@@ -140,7 +140,7 @@ internal class OnlineTrendStream : TrendStream
             m_lastAccessTimes.Add(now);
 
         if (m_attributeType == AttributeValue.TypeCode.None)
-            m_attributeType = values[values.Count - 1].ValueType;
+            m_attributeType = values[0].ValueType;
 
         CheckObsoletePoints();
     }
