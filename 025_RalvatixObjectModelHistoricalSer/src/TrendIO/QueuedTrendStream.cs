@@ -101,8 +101,8 @@ internal class QueuedTrendStream : PlainTrendStream
         CheckSizeConstraint(1);
         base.Append(value);
 
-        if (m_headTimestamp == 0)
-            m_headTimestamp = value.LastChangingTime;
+        if (m_headTimestamp == 0 && this.PointCount > 0)
+            m_headTimestamp = base.Read(m_head).LastChangingTime;
 
         CheckDepthConstraint();
     }
@@ -118,8 +118,8 @@ internal class QueuedTrendStream : PlainTrendStream
         CheckSizeConstraint(values.Count);
         base.AppendRange(values);
 
-        if (m_headTimestamp == 0)
-            m_headTimestamp = values[0].LastChangingTime;
+        if (m_headTimestamp == 0 && this.PointCount > 0)
+            m_headTimestamp = base.Read(m_head).LastChangingTime;
 
         CheckDepthConstraint();
     }
@@ -135,8 +135,8 @@ internal class QueuedTrendStream : PlainTrendStream
         CheckSizeConstraint(pointCount);
         base.AppendRawData(buffer, pointCount, attributeType, firstTimestamp, lastTimestamp);
 
-        if (m_headTimestamp == 0)
-            m_headTimestamp = firstTimestamp;
+        if (m_headTimestamp == 0 && this.PointCount > 0)
+            m_headTimestamp = base.Read(m_head).LastChangingTime;
 
         CheckDepthConstraint();
     }
@@ -166,7 +166,10 @@ internal class QueuedTrendStream : PlainTrendStream
         // Only the head moves. Physical removal happens in TrimToPointCount and may be skipped by
         // the time throttle.
         if (maxPointCount < this.PointCount)
+        {
             m_head += this.PointCount - maxPointCount;
+            m_headTimestamp = this.PointCount > 0 ? base.Read(m_head).LastChangingTime : 0;
+        }
 
         TrimToPointCount();
     }
@@ -230,6 +233,7 @@ internal class QueuedTrendStream : PlainTrendStream
             // When the size limit fires, the head advances by as many points as are being added,
             // so the queue's logical length stays the same.
             m_head += newPointCount;
+            m_headTimestamp = 0;
         }
     }
 
