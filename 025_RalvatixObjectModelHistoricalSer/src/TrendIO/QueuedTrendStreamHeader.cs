@@ -31,11 +31,10 @@ internal class QueuedTrendStreamHeader : PlainTrendStreamHeader
 
     internal void WriteHead(long originIndex)
     {
-        // The head is written as an int64 but read back as an int32. On little-endian storage the
-        // low 4 bytes carry the value, and the high 4 bytes fall where the timestamp is then
-        // written, at +4.
+        // The head is written and read back as an int32, so it occupies only the 4 bytes
+        // before the timestamp at +4.
         Writer.BaseStream.Position = base.Size;
-        Writer.Write(originIndex);
+        Writer.Write((int)originIndex);
     }
 
     internal long ReadHeadTimestamp()
