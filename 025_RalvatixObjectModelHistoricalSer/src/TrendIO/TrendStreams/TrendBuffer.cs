@@ -132,15 +132,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO.TrendStreams
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            CopyTo(0, array, arrayIndex, array.Length);
+            CopyTo(arrayIndex, array, 0, Count);
         } 
 
         public void CopyTo(int index, T[] array, int arrayIndex, int count)
         {
             // The logical start comes from arrayIndex and the position in the array from index,
-            // the reverse of List.CopyTo; the loop fills the array from index to its end.
+            // the reverse of List.CopyTo; the loop fills at most count items of the array from index.
             List<T> source = GetRange(arrayIndex, count);
-            for (int i = index; i < array.Length; i++)
+            for (int i = index; i < index + count && i < array.Length; i++)
             {
                 array[i] = source[i - index];
             }
