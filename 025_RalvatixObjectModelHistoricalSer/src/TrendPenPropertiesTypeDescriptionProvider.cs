@@ -26,7 +26,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
         {
             if (!(instance is TrendPenProperties))
             {
-                return base.GetTypeDescriptor(objectType, instance);
+                return _provider.GetTypeDescriptor(objectType, instance);
             }
 
             ICustomTypeDescriptor descriptor = new TrendPenPropertiesCustomTypeDescriptor(instance as TrendPenProperties, _provider.GetTypeDescriptor(objectType, instance));
