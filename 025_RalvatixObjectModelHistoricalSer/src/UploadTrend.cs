@@ -88,6 +88,11 @@ namespace Ralvatix.ObjectModel.HistoricalService
             }
             else
             {
+                if ( m_lastTimeReadFailed )
+                {
+                    LoadLastTime = DateTime.UtcNow;
+                    return UploadStatus.Fail;
+                }
                 lasTime = depth != TimeSpan.Zero ? curTime - depth : FirstLoadStartTime;
             }
 
@@ -167,6 +172,8 @@ namespace Ralvatix.ObjectModel.HistoricalService
         #region Properties
 
          readonly List<AttributeValue> m_badPoints;
+
+         bool m_lastTimeReadFailed;
 
          #endregion
 
@@ -248,6 +255,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
 
         private bool TryReadLastTimeStamp( object context, out DateTime timeStamp )
         {
+            m_lastTimeReadFailed = false;
             try
             {
                 // Reads backwards from now toward 1900 with a limit of 0. The first value returned
@@ -263,6 +271,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
             catch (Exception e)
             {
                 Trace.WriteLine(String.Format("Ошибка чтения данных для атрибута  \" {0}\"  : {1}", TrendInfo, e));
+                m_lastTimeReadFailed = true;
             };
 
             timeStamp = DateTime.MinValue;
