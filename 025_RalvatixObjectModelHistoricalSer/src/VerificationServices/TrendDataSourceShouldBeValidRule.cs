@@ -34,7 +34,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.VerificationServices
 			
 			// Checks proceed from coarse to fine: tagged object, tag, attribute, history service,
 			// trending; the first failure adds one trouble and stops.
-			ITaggedObjectTreeNode node = item.TagLocator.BaseLocator.Find(provider) as ITaggedObjectTreeNode;
+			ITaggedObjectTreeNode node = item.TagLocator != null ?
+				item.TagLocator.BaseLocator.Find(provider) as ITaggedObjectTreeNode : null;
 			if (node == null)
 			{
 				string details = StringUtilities.Format(
@@ -46,7 +47,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.VerificationServices
 					Trouble.Factory.Create(
 					"DataSourceTrouble",
 					string.Format(ObjectModel.HistoricalService.Resources.Strings.TaggedObjectNotFound,
-						item.TagLocator.TagDescriptorName),
+						item.TagLocator != null ? item.TagLocator.TagDescriptorName :
+							Resources.Strings.DataSourceTroubleDetailsNullReference),
 					string.Format(Resources.Strings.TaggedObjectNotFoundDescription, item.Name),
 					details, services, item));
 				return;
