@@ -245,7 +245,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
           {
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-              using (var sequence = TransactionSequence.Create(UndoPolicy.Current, Strings.RemoveTagPensDescription))
+              using (var sequence = TransactionSequence.Create(UndoPolicy.Current, Strings.RemoveTagPensUndoDescription))
               {
                 try
                 {
