@@ -323,6 +323,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
             }
             catch (Exception exc)
             {
+                m_values1 = null;
                 HistoricalServiceLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, exc);
             }
         }
@@ -392,6 +393,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
             }
             catch (Exception exc)
             {
+                m_values2 = null;
                 HistoricalServiceLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, exc);
             }
         }
