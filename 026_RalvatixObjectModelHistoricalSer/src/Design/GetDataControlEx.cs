@@ -223,9 +223,12 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 
         private void GridСontextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-		    // The menu is attached to both grids, but whether Copy is enabled depends only on the
-		    // first grid's list and current row.
-		    if (m_pointsList1.Count > 0 && m_pointsGrid1.CurrentRow!=null)
+		    // The menu is attached to both grids, so whether Copy is enabled depends on the list
+		    // and current row of the grid the menu was opened on.
+		    bool second = GridСontextMenuStrip.SourceControl == m_pointsGrid2;
+		    DataGridView grid = second ? m_pointsGrid2 : m_pointsGrid1;
+		    List<AttributeValue> list = second ? m_pointsList2 : m_pointsList1;
+		    if (list.Count > 0 && grid.CurrentRow!=null)
 		        CopyToolStripMenuItem.Enabled = true;
 		    else
 		        CopyToolStripMenuItem.Enabled = false;
@@ -233,7 +236,10 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 
 		private void CopyToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			AttributeValue value = m_pointsList1[m_pointsGrid1.CurrentRow.Index];
+			bool second = GridСontextMenuStrip.SourceControl == m_pointsGrid2;
+			DataGridView grid = second ? m_pointsGrid2 : m_pointsGrid1;
+			List<AttributeValue> list = second ? m_pointsList2 : m_pointsList1;
+			AttributeValue value = list[grid.CurrentRow.Index];
 			// Produces "value;timestamp;quality", for example "12,5;05.03.2024 14:07:09;Good"
 			// under a locale that uses a comma decimal separator.
 			String stringToClipboard = String.Format("{0};{1};{2}", value.AsStringCurrentLocale, value.TimeStampLocal.ToString(), OPCQualityUtilities.GetQualityVisibleName(value.Quality));
