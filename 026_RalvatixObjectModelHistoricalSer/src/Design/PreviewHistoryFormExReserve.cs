@@ -228,9 +228,9 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 				if (m_values != null && m_values.Length > 0)
 				{
 					// Points are compared pairwise by index, and only on LastChangingTime, so both
-					// sets must come back in the same order. The label is written only when both
-					// sets are non-empty. A message is set only for a full match or for different
-					// lengths.
+					// sets must come back in the same order. The label is always written, and it stays
+					// empty unless both sets are non-empty. A message is set for a full match or for
+					// any difference.
 					if (m_values.Length == m_valuesReserve.Length)
 					{
 						int counter = 0;
@@ -238,12 +238,14 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 							if (m_values[i].LastChangingTime.Equals(m_valuesReserve[i].LastChangingTime)) counter++;
 						if (counter == m_values.Length)
 							m_lastResultMessage = "Данные основного и резервного хранилищ идентичны";
+						else
+							m_lastResultMessage = "Данные основного и резервного хранилищ различны";
 					} else
 					{
 						m_lastResultMessage = "Данные основного и резервного хранилищ различны";
 					}
-					m_resultMessageLabel.Text = m_lastResultMessage;
 				}
+			m_resultMessageLabel.Text = m_lastResultMessage;
 		}
 
 		/// <summary>
@@ -388,6 +390,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			}
 			catch (Exception ex)
 			{
+				m_values = null;
 				HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
 			}
 		}
@@ -492,6 +495,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 			}
 			catch (Exception ex)
 			{
+				m_valuesReserve = null;
 				HistoricalServiceLog.Trace.TraceData(TraceEventType.Error, 0, ex);
 			}
 		}
