@@ -64,6 +64,16 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
                 throw new ArgumentException(Resources.Strings.WrongAsyncResultArg);
             }
 
+            if (!resulte.IsCompleted)
+            {
+                resulte.AsyncWaitHandle.WaitOne();
+            }
+
+            if (resulte.Error != null)
+            {
+                throw resulte.Error;
+            }
+
             return resulte.InterpolatedValues;
         }
 
@@ -144,7 +154,9 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
                     // slice it falls in.
                     while (currentIntervalEndTime <= val.LastChangingDateTime)
                     {
-                        currentIntervalEndTime = currentIntervalEndTime.AddTicks(intervalLength);
+                        currentIntervalEndTime = intervalLength > 0
+                            ? currentIntervalEndTime.AddTicks(intervalLength)
+                            : val.LastChangingDateTime.AddTicks(1);
                     }
 
                     curMaxValue = val;
@@ -203,7 +215,9 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
 
                     while (currentIntervalEndTime <= val.LastChangingDateTime)
                     {
-                        currentIntervalEndTime = currentIntervalEndTime.AddTicks(intervalLength);
+                        currentIntervalEndTime = intervalLength > 0
+                            ? currentIntervalEndTime.AddTicks(intervalLength)
+                            : val.LastChangingDateTime.AddTicks(1);
                     }
 
                     curMaxValue = val;
@@ -275,6 +289,8 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
 
             public IList<AttributeValue> InterpolatedValues { get; private set; }
 
+            public Exception Error { get; private set; }
+
             public AsyncCallback UserCallback
             {
                 private get;
@@ -296,9 +312,16 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces
 
             private void EndReadFromStorage(IAsyncResult ar)
             {
-                var values = asyncReader.EndReadRaw(ar);
+                try
+                {
+                    var values = asyncReader.EndReadRaw(ar);
 
-                InterpolatedValues = Interpolate(values, start, end, intervalsCount, splitMode);
+                    InterpolatedValues = Interpolate(values, start, end, intervalsCount, splitMode);
+                }
+                catch (Exception ex)
+                {
+                    Error = ex;
+                }
 
                 // Taking the lock with the AsyncWaitHandle getter ensures a waiter either sees the
                 // flag or gets the event set.
