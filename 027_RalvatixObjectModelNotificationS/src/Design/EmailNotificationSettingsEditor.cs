@@ -197,11 +197,13 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
                 UndoPolicy.Current.DisableUndo();
             }
 
-            var selectedIndex = _comboBox_smtp.SelectedIndex;
-            _comboBox_smtp.DataSource = new BindingList<SMTPServerSettings>(GetSMTPServers().ToArray());
-            // The list is rebuilt after editing, so the choice is kept by position, not by name.
-            // If the list got shorter, fall back to index 0, the "not selected" entry.
-            _comboBox_smtp.SelectedIndex = selectedIndex < _comboBox_smtp.Items.Count ? selectedIndex : 0;
+            var selectedName = _comboBox_smtp.SelectedValue as string;
+            var servers = GetSMTPServers().ToArray();
+            _comboBox_smtp.DataSource = new BindingList<SMTPServerSettings>(servers);
+            // The list is rebuilt after editing, so the choice is kept by name, not by position.
+            // If the name is gone, fall back to index 0, the "not selected" entry.
+            var selectedIndex = Array.FindIndex(servers, server => server.Name == selectedName);
+            _comboBox_smtp.SelectedIndex = selectedIndex >= 0 ? selectedIndex : 0;
 
             // Only add dirtiness here. A clean server list must not clear changes already made in
             // this panel.
