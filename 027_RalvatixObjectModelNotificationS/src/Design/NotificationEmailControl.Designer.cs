@@ -38,6 +38,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
         private System.Windows.Forms.ErrorProvider _errorProvider;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private System.ComponentModel.CancelEventHandler _contextMenuOpening;
 
         public NotificationEmailControl()
         {
@@ -198,7 +199,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
             var argumentsValuesMenu = (System.Windows.Forms.ToolStripMenuItem)_contextMenu.Items.Add(Strings.NotificationArgumentsValues);
 
-            _contextMenu.Opening += (o, args) =>
+            _contextMenu.Opening -= _contextMenuOpening;
+            _contextMenuOpening = (o, args) =>
             {
                 argumentsValuesMenu.DropDownItems.Clear();
 
@@ -209,6 +211,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
                 argumentsValuesMenu.Enabled = argumentsValuesMenu.DropDownItems.Count > 0;
             };
+            _contextMenu.Opening += _contextMenuOpening;
 
             _contextMenu.Show(_buttonTemplates,0,_buttonTemplates.Height);
         }
@@ -224,7 +227,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
             var argumentsValuesMenu = (System.Windows.Forms.ToolStripMenuItem)_contextMenu.Items.Add(Strings.NotificationArgumentsValues);
 
-            _contextMenu.Opening += (o, args) =>
+            _contextMenu.Opening -= _contextMenuOpening;
+            _contextMenuOpening = (o, args) =>
             {
                 argumentsValuesMenu.DropDownItems.Clear();
 
@@ -235,6 +239,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
                 argumentsValuesMenu.Enabled = argumentsValuesMenu.DropDownItems.Count > 0;
             };
+            _contextMenu.Opening += _contextMenuOpening;
 
             _contextMenu.Show(_buttonSubjectTemplate, 0, _buttonSubjectTemplate.Height);
         }
@@ -250,7 +255,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
             var argumentsValuesMenu = (System.Windows.Forms.ToolStripMenuItem)_contextMenu.Items.Add(Strings.NotificationArgumentsValues);
 
-            _contextMenu.Opening += (o, args) =>
+            _contextMenu.Opening -= _contextMenuOpening;
+            _contextMenuOpening = (o, args) =>
             {
                 argumentsValuesMenu.DropDownItems.Clear();
 
@@ -261,6 +267,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 
                 argumentsValuesMenu.Enabled = argumentsValuesMenu.DropDownItems.Count > 0;
             };
+            _contextMenu.Opening += _contextMenuOpening;
 
             _contextMenu.Show(_buttonNameTemplate, 0, _buttonNameTemplate.Height);
         }
@@ -310,6 +317,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
                 if (Owner != null)
                 {
                     Owner.IsReadOnlyChanged -= OnNotification_IsReadOnlyChanged;    
+                    Owner.EmailSettingsChanged -= OnOwner_EmailSettingsChanged;
                 }
 
                 components.Dispose();
