@@ -197,8 +197,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
     private void OnButton_selectBodyTemplate_Click(object sender, EventArgs e)
     {
       // The menu is rebuilt on every click, so template parts stay current. Each click also
-      // attaches one more Opening handler; each handler clears the submenu before filling it, so
-      // the submenu comes out the same.
+      // replaces the Opening handler attached by the previous click, so only the current submenu
+      // is filled.
       _contextMenuStrip_bodyTemplates.Items.Clear();
       foreach (string part in NotificationUtilities.BodyTemplateParts)
       {
@@ -209,7 +209,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
         });
       }
       ToolStripMenuItem argumentsValuesMenu = (ToolStripMenuItem)_contextMenuStrip_bodyTemplates.Items.Add(Resources.Strings.NotificationArgumentsValues);
-      _contextMenuStrip_bodyTemplates.Opening += (o, args) =>
+      if (_bodyTemplatesOpening != null) _contextMenuStrip_bodyTemplates.Opening -= _bodyTemplatesOpening;
+      _bodyTemplatesOpening = (o, args) =>
       {
         argumentsValuesMenu.DropDownItems.Clear();
         // Argument templates depend on the notification's current state, so they are read when the
@@ -224,6 +225,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
         // Disabled with no arguments so an empty submenu cannot be opened.
         argumentsValuesMenu.Enabled = (argumentsValuesMenu.DropDownItems.Count > 0);
       };
+      _contextMenuStrip_bodyTemplates.Opening += _bodyTemplatesOpening;
       _contextMenuStrip_bodyTemplates.Show(_button_selectBodyTemplate, 0, _button_selectBodyTemplate.Height);
     }
 
@@ -260,6 +262,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
     #endregion
 
     #region Private Members
+
+    private CancelEventHandler _bodyTemplatesOpening;
 
     private void FillSMSsettingsGrid()
     {
