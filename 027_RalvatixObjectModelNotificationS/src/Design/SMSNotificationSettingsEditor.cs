@@ -409,6 +409,10 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			}
 
 			IEmailNotificationService emailService = (IEmailNotificationService)NotificationManager.GetService(typeof(IEmailNotificationService));
+			if (emailService == null)
+			{
+				return;
+			}
 
 			try
 			{
