@@ -65,14 +65,26 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			// meanwhile, returns without sending.
 			_isDisposing = true;
 
-			foreach (var item in _sendWorkers)
+			List<WorkerThread> workers;
+			List<SmtpClient> clients;
+			lock (_sendWorkers)
 			{
-				item.Value.Clear();
-				item.Value.Dispose();
+				workers = _sendWorkers.Values.ToList();
+				clients = _smtpClients.Values.ToList();
+				_sendWorkers.Clear();
+				_smtpClients.Clear();
 			}
 
-			_sendWorkers.Clear();
-			_smtpClients.Clear();
+			foreach (var item in workers)
+			{
+				item.Clear();
+				item.Dispose();
+			}
+
+			foreach (var client in clients)
+			{
+				client.Dispose();
+			}
 		}
 
 		public void AddEmailMessage(string smtpServerName, bool addEvent, string to, IEnumerable<string> cc, 
@@ -125,18 +137,22 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			// A server passed in directly may not have been known when this runtime was built. Its
 			// Name is then replaced by "host:port", for example "smtp.example.org:587", and a
 			// client and worker are made and kept under that key.
-			if(!_sendWorkers.TryGetValue(smtpServer.Name, out WorkerThread worker))
-            {
-				// This writes to the caller's settings object, so its Name stays changed after the
-				// call.
-				smtpServer.Name = $"{smtpServer.SmtpServerName}:{smtpServer.SmtpServerPort}";
-				if (!_sendWorkers.TryGetValue(smtpServer.Name, out worker))
+			WorkerThread worker;
+			lock (_sendWorkers)
+			{
+				if(!_sendWorkers.TryGetValue(smtpServer.Name, out worker))
 				{
-					var client = CreateSmtpClient(smtpServer);
-					worker = new WorkerThread(smtpServer.Name);
+					// This writes to the caller's settings object, so its Name stays changed after the
+					// call.
+					smtpServer.Name = $"{smtpServer.SmtpServerName}:{smtpServer.SmtpServerPort}";
+					if (!_sendWorkers.TryGetValue(smtpServer.Name, out worker))
+					{
+						var client = CreateSmtpClient(smtpServer);
+						worker = new WorkerThread(smtpServer.Name);
 
-					_smtpClients.Add(smtpServer.Name, client);
-					_sendWorkers.Add(smtpServer.Name, worker);
+						_smtpClients.Add(smtpServer.Name, client);
+						_sendWorkers.Add(smtpServer.Name, worker);
+					}
 				}
 			}
 
@@ -173,7 +189,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 
 			// This check runs first so that a settings entry naming a server missing from this
 			// runtime fails here, before the message is built.
-			if (!_sendWorkers.TryGetValue(emailNotificationSettings.SMTPServerName, out WorkerThread worker))
+			if (!TryGetWorker(emailNotificationSettings.SMTPServerName, out WorkerThread worker))
 			{
 				throw new NotificationException(string.Format(Strings.SMTPServerSettingsNotFound,
 					emailNotificationSettings.SMTPServerName));
@@ -224,7 +240,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			// Рабочий поток, в очередь которого будет помещена задача по отправке письма
 			// В конце концов при помощи этого рабочего потока письмо будет отправлено
 			//
-			if (!_sendWorkers.TryGetValue(settings.SMTPServerName, out WorkerThread worker))
+			if (!TryGetWorker(settings.SMTPServerName, out WorkerThread worker))
 			{
 				throw new NotificationException(string.Format(Strings.SMTPServerSettingsNotFound,
 					settings.SMTPServerName));
@@ -239,9 +255,12 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 
 		public void ClearEmailMessages()
 		{
-			foreach (WorkerThread worker in _sendWorkers.Values)
+			lock (_sendWorkers)
 			{
-				worker.Clear();
+				foreach (WorkerThread worker in _sendWorkers.Values)
+				{
+					worker.Clear();
+				}
 			}
 		}
 		#endregion
@@ -260,9 +279,16 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			Constraints.ParameterNotNull(settings, nameof(settings));
 			Constraints.ParameterNotNull(mailMessage, nameof(mailMessage));
 
+			var sent = false;
+			var requeued = false;
 			try
 			{
-				if (!_smtpClients.TryGetValue(settings.Name, out SmtpClient smtpClient))
+				SmtpClient smtpClient;
+				lock (_sendWorkers)
+				{
+					_smtpClients.TryGetValue(settings.Name, out smtpClient);
+				}
+				if (smtpClient == null)
 				{
 					throw new NotificationException(string.Format(Strings.SMTPServerSettingsNotFound, settings.Name));
 				}
@@ -274,12 +300,13 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 				// Send blocks this worker thread, so the other messages queued for the same server
 				// wait until it returns.
 				smtpClient.Send(mailMessage);
+				sent = true;
 
 				if (addEvent)
 				{
 					// addEvent needs the service to be project-bound; if it is not, the check
-					// throws, goes to the general catch, and may retry a mail that was already
-					// sent.
+					// throws and goes to the general catch, which does not retry a mail that was
+					// already sent.
 					var projectItemBoundObject = _emailNotificationService as IProjectItemBoundObject;
 					Constraints.CheckNotNull(projectItemBoundObject, nameof(projectItemBoundObject));
 					AlarmServiceHelper.SendSimpleEventEx(projectItemBoundObject.Owner.ProjectItem, settings.FullName,
@@ -294,10 +321,12 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 			catch (SmtpFailedRecipientsException recipientsException)
 			{
 				NotificationServiceLog.Trace.TraceData(TraceEventType.Error, 0, recipientsException);
+				callback?.Invoke(recipientsException);
 			}
 			catch (SmtpFailedRecipientException recipientException)
 			{
 				NotificationServiceLog.Trace.TraceData(TraceEventType.Error, 0, recipientException);
+				callback?.Invoke(recipientException);
 			}
 			catch (SmtpException smtpException)
 			{
@@ -311,10 +340,11 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 					Thread.Sleep(delay);
 					// If the worker is gone (after disposal), the retry is dropped without calling
 					// the callback.
-					if (_sendWorkers.TryGetValue(settings.Name, out var worker))
+					if (TryGetWorker(settings.Name, out var worker))
 					{
 						worker.BeginInvoke(new SendMailMessage(SendEmailMessageInternal), settings, mailMessage, addEvent, tryCount - 1,
 							delay, callback);
+						requeued = true;
 					}
 				}
 				else
@@ -330,13 +360,14 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 				NotificationServiceLog.Trace.TraceData(TraceEventType.Error, 0, e);
 				// The test here is tryCount > 1, not > 0 as above, so a general failure gets one
 				// retry fewer: with 2, only two sends in all.
-				if (tryCount > 1)
+				if (tryCount > 1 && !sent)
 				{
 					Thread.Sleep(delay);
-					if (_sendWorkers.TryGetValue(settings.Name, out var worker))
+					if (TryGetWorker(settings.Name, out var worker))
 					{
 						worker.BeginInvoke(new SendMailMessage(SendEmailMessageInternal), settings, mailMessage,
 							addEvent, tryCount - 1, delay, callback);
+						requeued = true;
 					}
 				}
 				else
@@ -346,6 +377,21 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
 						callback(e);
 					}
 				}
+			}
+			finally
+			{
+				if (!requeued)
+				{
+					mailMessage.Dispose();
+				}
+			}
+		}
+
+		private bool TryGetWorker(string name, out WorkerThread worker)
+		{
+			lock (_sendWorkers)
+			{
+				return _sendWorkers.TryGetValue(name, out worker);
 			}
 		}
 
