@@ -76,7 +76,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
                 // The transaction is created before assignment so it records the old name for
                 // undo. CreateTransaction may return null, hence the null-conditional Commit.
                 using var transaction = PropertyCommand<string>.CreateTransaction(UndoPolicy.Current,
-                     string.Format(Strings.UndoCommand_PropertyChanged, Strings.SMSNotificationSettingsName), this, nameof(Name), _name);
+                     string.Format(Strings.UndoCommand_PropertyChanged, Strings.EmailNotificationSettingsName), this, nameof(Name), _name);
                 _name = value;
 				transaction?.Commit();
 
