@@ -180,9 +180,8 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
 		/// <param name="message">SMS message.</param>
 		public void SendMessage(string settingsName, string message)
 		{
-			// This overload passes addEvent true, unlike the other overloads that omit it, which
-			// pass false.
-			SendMessage(settingsName, message, false, true, 1);
+			// Like the other overloads that omit it, this overload passes addEvent false.
+			SendMessage(settingsName, message, false, false, 1);
 		}
 
 		/// <summary>
@@ -423,8 +422,9 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
             }
             catch(Exception exc)
             {
-                // The exception is not rethrown on the worker. Without a callback it is reported
-                // only by the error event, and only when addEvent is true.
+                // The exception is not rethrown on the worker. It is traced, and also reported by
+                // the error event when addEvent is true and by the callback when one is given.
+                NotificationServiceLog.Trace.TraceData(TraceEventType.Error, 0, exc);
                 if (addEvent)
                     AlarmServiceHelper.SendSimpleEvent(((ProjectManaging.IProjectItemBoundObject)_smsNotificationService).Owner.ProjectItem, settings.FullName, 0, 0,
                         string.Format(Strings.SMSNotificationSentByGSMError, settings.GsmDeviceName));
