@@ -208,7 +208,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Sms
         {
             get
             {
-                return ((INamed)this.SmsNotificationService).FullName + '.' + this.Name;
+                return this.SmsNotificationService == null ? this.Name : ((INamed)this.SmsNotificationService).FullName + '.' + this.Name;
             }
         }
 
