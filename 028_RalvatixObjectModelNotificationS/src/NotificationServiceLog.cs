@@ -33,7 +33,8 @@ namespace Ralvatix.ObjectModel.NotificationServiceInterfaces
             {
                 lock (_sync)
                 {
-                    _trace = Log.CreateTrace("NotificationService", SourceLevels.Error);
+                    if (_trace == null)
+                        _trace = Log.CreateTrace("NotificationService", SourceLevels.Error);
                 }
             }
         }
