@@ -108,6 +108,10 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Design
             // The error is kept, or cleared on success, so CopyToClipboard appends only the error
             // from the latest query.
             m_lastError = e.Error;
+            if (m_statePictureBox.Image != null)
+            {
+                m_statePictureBox.Image.Dispose();
+            }
             if (e.Error != null)
             {
                 m_statePictureBox.Image = LR.GetIcon("critical.ico").ToBitmap();
