@@ -536,6 +536,12 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
             transaction.Commit();
           }
         }
+
+        if (!UndoManager.Instance.IsInOperation)
+        {
+          // Update all tags
+          CheckAllTags(this);
+        }
       }
     }
 
