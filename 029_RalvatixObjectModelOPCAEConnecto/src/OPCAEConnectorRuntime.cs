@@ -88,6 +88,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 						// The timer is started before the first connection attempt, so a failed
 						// Start here is retried on the next tick.
 						m_startUpException = Start();
+						if (m_startUpException != null) SetErrorMessage(m_startUpException);
 					}
 					break;
 			}
