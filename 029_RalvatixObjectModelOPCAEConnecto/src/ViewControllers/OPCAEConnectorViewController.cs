@@ -118,6 +118,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.ViewControllers
 			catch (Exception e)
 			{
 				Log.TraceWarning(OPCAEClientLog.Trace, e, null);
+				MessageBox.Show(e.Message, HostConfiguration.Instance.Name, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(null));
 			}
 		}
 	}
