@@ -88,7 +88,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                {
                   return new KeyValuePair<string, string>[] { };
                }
-               newItems[i] = new KeyValuePair<string, string>(m_tagNamesChangeSettingsGrid.Rows[i].Cells[1].Value.ToString(), m_tagNamesChangeSettingsGrid.Rows[i].Cells[2].Value.ToString());
+               newItems[i] = new KeyValuePair<string, string>(m_tagNamesChangeSettingsGrid.Rows[i].Cells[1].Value.ToString(), Convert.ToString(m_tagNamesChangeSettingsGrid.Rows[i].Cells[2].Value));
             }
 
             return newItems;
