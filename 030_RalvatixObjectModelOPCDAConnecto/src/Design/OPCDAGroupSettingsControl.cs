@@ -147,6 +147,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
             m_asyncReadCheck.CheckedChanged += OnDataChanged;
             m_deleteNotActiveGroup.CheckedChanged += OnDataChanged;
             m_isWriteWithoutSaveCheckBox.CheckedChanged += OnDataChanged;
+            m_isDirty = false;
         }
 
         #region public properties
