@@ -41,6 +41,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 			// rules.
 			foreach( var tagNameSettings in m_connector.TagNamesChangeSettings )
 				m_changeTagNameSettingsGrid.Rows.Add( new[] { tagNameSettings.Key, tagNameSettings.Value } );
+			m_isDirty = false;
 
 			if( m_connector.IsReadOnly )
 			{
