@@ -17,8 +17,8 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
     {
         public readonly static Guid Id = new Guid("{8A32FD85-A28D-4102-9100-221CB3CB98FE}");
         /// <summary>
-        /// Static, so every manager instance shares one list and each constructor empties it; the
-        /// data reflects only the most recent constructor or edit start.
+        /// Static, so every manager instance shares one list, created by the first constructor; the
+        /// data reflects only the most recent edit start.
         /// </summary>
         static private List<OPCDAConnectorTagRenameInfo> m_tagNamesInfo;
 
@@ -28,7 +28,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
         public OPCDAConnectorManager()
             : base(true)
         {
-            m_tagNamesInfo = new List<OPCDAConnectorTagRenameInfo>();
+            m_tagNamesInfo = m_tagNamesInfo ?? new List<OPCDAConnectorTagRenameInfo>();
         }
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 	        : base(info, context)
 		{
             Constraints.CheckNotNull(info, nameof(info));
-            m_tagNamesInfo = new List<OPCDAConnectorTagRenameInfo>();
+            m_tagNamesInfo = m_tagNamesInfo ?? new List<OPCDAConnectorTagRenameInfo>();
         }
 
         /// <summary>
@@ -123,8 +123,9 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
                     m_tagNamesInfo.Add(info);
                 }
                 ChangeTagNamesDialog.GetTagNamePartToChange(m_tagNamesInfo);
-                // A new handler is attached each time editing starts and never removed here, so
-                // repeated edit sessions add more subscriptions.
+                // The handler is detached before being attached, so repeated edit sessions keep a
+                // single subscription.
+                ProjectItem.ProjectItemStateChanging -= new EventHandler<ProjectItemStateChangedEventArgs>(ProjectItem_ProjectItemStateChanging);
                 ProjectItem.ProjectItemStateChanging += new EventHandler<ProjectItemStateChangedEventArgs>(ProjectItem_ProjectItemStateChanging);
             }
         }
