@@ -78,7 +78,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Settings
 			}
 		}
 
-		[ConfigurationProperty("startConnector")]
+		[ConfigurationProperty("startConnector", DefaultValue=true)]
 		public bool IsStartConnector
 		{
 			get
