@@ -245,6 +245,10 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Design
 					{
 						previewText.Append(row.Cells[1].Value);
 					}
+					else
+					{
+						previewText.Append(".");
+					}
 				}
 			}
 			if (previewText.Length != 0)
