@@ -508,6 +508,9 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
             if (SerializationUtilities.IsValueExists(AttemptsToReinitializeServerProperty, info))
                 m_attemptsToReinitializeServer = info.GetInt32(AttemptsToReinitializeServerProperty);
 
+            if (SerializationUtilities.IsValueExists(ValidateTagsPeriodProperty, info))
+                m_validateTagsPeriod = info.GetInt32(ValidateTagsPeriodProperty);
+
             if (SerializationUtilities.IsValueExists(IsOpenTagNamesChangeDialogProperty, info))
                 m_isOpenTagNamesChangeDialog = info.GetBoolean(IsOpenTagNamesChangeDialogProperty);
 
@@ -1115,6 +1118,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
             info.AddValue(IsRefreshEnabledProperty, m_isRefreshEnabled);
             info.AddValue(CheckServerPeriodProperty, m_checkServerPeriod);
             info.AddValue(AttemptsToReinitializeServerProperty, m_attemptsToReinitializeServer);
+            info.AddValue(ValidateTagsPeriodProperty, m_validateTagsPeriod);
             info.AddValue(IsOpenTagNamesChangeDialogProperty, m_isOpenTagNamesChangeDialog);
             info.AddValue(TagNamesChangeSettingsProperty, m_tagNamesChangeSettings);
         }
@@ -1263,9 +1267,9 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
         private void OnCheckValidateTagsPeriodChanged()
         {
             IsDirty = true;
-            if (PropertyChangedEventHandlerMap.CanInvoke(PropertyChangedEventHandlerMap, CheckServerPeriodProperty))
+            if (PropertyChangedEventHandlerMap.CanInvoke(PropertyChangedEventHandlerMap, ValidateTagsPeriodProperty))
             {
-                PropertyChangedEventHandlerMap.InvokeHandler(PropertyChangedEventHandlerMap, CheckServerPeriodProperty, this, new PropertyChangedEventArgs(CheckServerPeriodProperty));
+                PropertyChangedEventHandlerMap.InvokeHandler(PropertyChangedEventHandlerMap, ValidateTagsPeriodProperty, this, new PropertyChangedEventArgs(ValidateTagsPeriodProperty));
             }
         }
         private void OnCheckServerPeriodChanged()
