@@ -182,7 +182,10 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
             
             // The transaction is registered before the request is sent, so an OnDataReceived that
             // comes back quickly can still find it.
-            transactions[transactionId] = transaction;
+            lock (this)
+            {
+                transactions[transactionId] = transaction;
+            }
             try
             {
                 if (reader.AsyncReadRaw(transactionId, startTime, endTime,
@@ -191,7 +194,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
                     // If no tag reports error code 0 the server will send no answer, so the
                     // transaction would never be completed; throwing sends control to the catch,
                     // which removes it.
-                    Boolean hasSuccess = phrErrors.Any(error => error == 0);
+                    Boolean hasSuccess = phrErrors != null && phrErrors.Any(error => error == 0);
 
                     if (phrErrors != null && !hasSuccess)
                     {
@@ -386,15 +389,18 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 
             Transaction transaction = null;
 
-            // The map is changed here without the lock, and the loop stops right after Remove, so
+            // The map is changed here under the lock, and the loop stops right after Remove, so
             // the enumerator is never advanced after the change.
-            foreach (KeyValuePair<int, Transaction> keyValuePair in transactions)
+            lock (this)
             {
-                if (keyValuePair.Value.CancelId == cancelId)
+                foreach (KeyValuePair<int, Transaction> keyValuePair in transactions)
                 {
-                    transaction = keyValuePair.Value;
-                    transactions.Remove(keyValuePair.Key);
-                    break;
+                    if (keyValuePair.Value.CancelId == cancelId)
+                    {
+                        transaction = keyValuePair.Value;
+                        transactions.Remove(keyValuePair.Key);
+                        break;
+                    }
                 }
             }
 
