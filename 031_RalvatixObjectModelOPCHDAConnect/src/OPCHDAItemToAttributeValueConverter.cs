@@ -228,8 +228,8 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
                     }
                 }
 
-                // Written at Error level, though it is only built when Verbose tracing is enabled.
-                OPCHDAClientLog.Trace.TraceData(TraceEventType.Error, 0, info);
+                // Written at Verbose level, and only built when Verbose tracing is enabled.
+                OPCHDAClientLog.Trace.TraceData(TraceEventType.Verbose, 0, info);
             }
         }
     }
