@@ -185,7 +185,10 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
             cancelId = 0;
             // The transaction is stored before the request is sent, so data that arrives before
             // AsyncReadRaw returns can still find it; its cancel id is zero until filled below.
-            transactionIdToTransaction[transactionId] = transaction;
+            lock (this)
+            {
+                transactionIdToTransaction[transactionId] = transaction;
+            }
 
             try
             {
@@ -327,9 +330,12 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
                 return;
             }
 
-            // When data is null or empty the entry has already been removed yet the caller's
-            // callback is not invoked.
-            if ((data != null) && (data.Count > 0))
+            // When data is null or empty the caller's callback receives an empty array.
+            if ((data == null) || (data.Count == 0))
+            {
+                transaction.Callback.OnReadComplete(transaction.Cookie, 0, new AttributeValue[0]);
+            }
+            else
             {
                 AttributeValueComparer avc = new AttributeValueComparer();
                 avc.Order = SortOrder.Ascending;
@@ -366,13 +372,16 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.ReserveSharedClient
             Transaction transaction = null;
             // Entries are keyed by transaction id, so matching by cancel id needs a linear scan;
             // the loop breaks right after Remove, which keeps the enumeration valid.
-            foreach (var item2 in transactionIdToTransaction)
+            lock (this)
             {
-                if (item2.Value.CancelId == cancelId)
+                foreach (var item2 in transactionIdToTransaction)
                 {
-                    transaction = item2.Value;
-                    transactionIdToTransaction.Remove(item2.Key);
-                    break;
+                    if (item2.Value.CancelId == cancelId)
+                    {
+                        transaction = item2.Value;
+                        transactionIdToTransaction.Remove(item2.Key);
+                        break;
+                    }
                 }
             }
 
