@@ -75,7 +75,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Settings
         /// <summary>
         /// Признак - запускать ли коннектор.
         /// </summary>
-        [ConfigurationProperty("startConnector")]
+        [ConfigurationProperty("startConnector", DefaultValue = true)]
         public bool IsStartConnector
         {
             // A missing attribute counts as true, so the connector starts unless this was
