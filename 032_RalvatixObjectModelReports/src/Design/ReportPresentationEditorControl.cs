@@ -33,6 +33,8 @@ namespace Ralvatix.ObjectModel.Reports.Design
         private ISelectionService m_selectionService;
         private IWnd m_window;
         private bool m_isDataSourceChanged;
+        private bool m_isParametersChanged;
+        private bool m_isSaveCancelled;
         private ICollection m_selectedObjects;
 
         public event EventHandler PresentationOpened;
@@ -62,7 +64,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
 
         public bool HasParametersChanges
         {
-            get { return m_isDataSourceChanged; }
+            get { return m_isParametersChanged; }
         }
 
         public void Initialize(IWnd window)
@@ -91,6 +93,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
             }
 
             this.InitHostControl();
+            m_tabControl.SelectedIndexChanged -= SelectedTabChanged;
             m_tabControl.SelectedIndexChanged += SelectedTabChanged;
             this.AdviseEvents();
             this.UpdateUIState();
@@ -107,6 +110,18 @@ namespace Ralvatix.ObjectModel.Reports.Design
 
         private void InitHostControl()
         {
+            if (m_selectionService != null)
+            {
+                m_selectionService.SelectionChanged -= OnSelectionChanged;
+                m_selectionService.SelectionChanging -= OnSelectionChanging;
+            }
+
+            if (m_control != null)
+            {
+                m_tpDesigner.Controls.Remove(m_control);
+                m_control.Dispose();
+            }
+
             m_control = _manager.GetHostControl(m_repPresentation.Report);
 
             m_control.Dock = DockStyle.Fill;
@@ -129,6 +144,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
 
         private void ReportParameterChanged(object sender, EventArgs e)
         {
+            m_isParametersChanged = true;
             this.UpdateXmlEditor();
         }
 
@@ -210,6 +226,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
                 {
                     xmlDoc.WriteTo(xw);
                     xw.Flush();
+                    m_rtbXmlEditor.NativeInterface.SetReadOnly(false);
                     m_rtbXmlEditor.Text = sw.ToString();
                     // Read-only is applied only after the text has been written.
                     if (m_rtbXmlEditor != null)
@@ -226,6 +243,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
             }
 
             this.InitHostControl();
+            this.UpdateUIState();
         }
 
         private void AdviseEvents()
@@ -447,9 +465,13 @@ namespace Ralvatix.ObjectModel.Reports.Design
         {
             try
             {
-                // Runs before the import. Only the snapshot prompt's answer matters to it, and the
-                // save proceeds whichever button is pressed.
+                // Runs before the import. Cancel on the snapshot prompt stops the save.
+                m_isSaveCancelled = false;
                 this.DeleteNovalidSnapshots();
+                if (m_isSaveCancelled)
+                {
+                    return;
+                }
                 m_repPresentation.Report.ImportRdl(m_control.HostSurface.ReportTemplate.GetRdlPresentation(), false, false);
                 // The dirty flag is reset only after a successful import, so on any exception
                 // HasChanges stays true.
@@ -470,8 +492,7 @@ namespace Ralvatix.ObjectModel.Reports.Design
 
         public void DeleteNovalidSnapshots()
         {
-            // Both properties return the data source flag, and ReportParameterChanged never sets
-            // it. Parameter edits alone therefore skip the prompt.
+            // Data source or parameter edits since the last save trigger the prompt.
             if (!this.HasDataSourcesChanges && !this.HasParametersChanges)
             {
                 return;
@@ -481,12 +502,19 @@ namespace Ralvatix.ObjectModel.Reports.Design
 
             if (reportManager != null && reportManager.GetDataSnaphotsCount(m_repPresentation) > 0)
             {
-                // Only Yes clears snapshots. No and Cancel both keep them, and the save continues
-                // either way.
-                if (MessageBox.Show(
+                // Only Yes clears snapshots. No keeps them and the save continues; Cancel stops
+                // the save.
+                DialogResult result = MessageBox.Show(
                     StringUtilities.Format(Strings.DeleteReportSnapshots, m_repPresentation.Name),
                     Strings.Warning, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning,
-                    MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(this)) == DialogResult.Yes)
+                    MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(this));
+                if (result == DialogResult.Cancel)
+                {
+                    m_isSaveCancelled = true;
+                    return;
+                }
+
+                if (result == DialogResult.Yes)
                 {
                     // The range from DateTime.MinValue to the current UTC time covers the whole
                     // stored history.
@@ -495,8 +523,9 @@ namespace Ralvatix.ObjectModel.Reports.Design
             }
 
             // Cleared even when there are no snapshots or the user declines, so each batch of data
-            // source changes prompts once.
+            // source or parameter changes prompts once.
             m_isDataSourceChanged = false;
+            m_isParametersChanged = false;
         }
 
         public void OnLoad()

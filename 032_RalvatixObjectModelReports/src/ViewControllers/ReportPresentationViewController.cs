@@ -325,7 +325,8 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
                 if (bus != null)
                 {
                     // Unsaved edits get a Yes/No/Cancel prompt: Yes saves, No closes without
-                    // saving, Cancel keeps the window open.
+                    // saving, Cancel keeps the window open, as does Cancel on the save's snapshot
+                    // prompt, which leaves the edits unsaved.
                     if (bus.HasChanges == true)
                     {
                         // открытый документ с внесенными изменениями требует запроса на отмену работы
@@ -335,6 +336,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
                         if (query == DialogResult.Yes)
                         {
                             bus.Save();
+                            e.Cancel = bus.HasChanges;
                         }
                         else if (query == DialogResult.Cancel)
                         {
