@@ -1410,7 +1410,7 @@ namespace Ralvatix
                         IArgumentCollection argumentsLibrary = ArgumentEngine.Arguments;
 
                         var missingInLibrary = argumentsProject.Where(projArg => argumentsLibrary.All(argument => projArg.Id != argument.Id)).ToList();
-                        missingInLibrary.ForEach(argument => argumentsLibrary.Remove(argument));
+                        missingInLibrary.ForEach(argument => argumentsLibrary.Add(argument));
 
                         var missingInProject = argumentsLibrary.Where(libArg => argumentsProject.All(projArg => libArg.Id != projArg.Id)).ToList();
                         missingInProject.ForEach(argumentsProject.Add);
