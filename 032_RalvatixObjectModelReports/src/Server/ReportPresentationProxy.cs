@@ -335,10 +335,11 @@ namespace Ralvatix.ObjectModel.Reports.Server
 			// The tree type id, node id and presentation name are the same keys ReportServer uses
 			// to locate the presentation on the server side.
 			ReportInfo reportInfo = service.GetReportInfo(ProjectItem.Id, owner.Tree.TypeId, owner.Id, this.Name);
-			_report = new Report(this);
+			Ralvatix.Reporting.Core.Model.Report report = new Report(this);
 			// The new Report is bound to this proxy, so its data sources resolve services through
 			// this presentation. The two false flags are passed through exactly as given.
-			_report.ImportRdl(reportInfo.RdlDefinition, false, false);
+			report.ImportRdl(reportInfo.RdlDefinition, false, false);
+			_report = report;
 		}
 	}
 }
