@@ -151,6 +151,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Binding.Design {
         protected override void OnLoad(EventArgs e) {
             TreeViewState.GetState(ProjectViewerControlStateKey).Update(m_projectBrowser.TreeBuilder.TreeView);
             OnBinderChanged();
+            base.OnLoad(e);
         }
 
         protected virtual void OnHintPathChanged() {
