@@ -42,10 +42,14 @@ namespace Ralvatix.ObjectModel.ScheduleService.Trees.Design
 		/// </summary>
         protected override void AddSubItems()
         {
-            // The foreach cast throws if any child is not a ScheduleTreeNode, and schedules are
-            // added here as well as folders.
+            // The foreach cast throws if any child is not a ScheduleTreeNode, and only folders
+            // are added here.
             foreach (ScheduleTreeNode item in ScheduleTreeNode.Nodes)
             {
+                if (!item.IsFolder)
+                {
+                    continue;
+                }
                 // The expand flag comes from each child's own folder count.
                 Owner.TreeViewHelper.AddObjectToTreeView(ScheduleTreeNode, item, item.FoldersCount > 0, true);                    
             }
