@@ -253,16 +253,17 @@ namespace Ralvatix.ObjectModel.ScheduleService.ViewControllers
         /// <returns>True if enabled; false otherwise.</returns>
         protected override bool IsVerbEnabledImpl(Verb verb)
         {
-            // This is non-null only when the model item is the tree itself, so create verbs are
-            // enabled only on the root controller and only in design mode.
+            // For a folder node the owning tree is used, so create verbs follow the tree's
+            // design mode on the root and on nested folders alike.
             ScheduleTree scheduleTree = ModelItem as ScheduleTree;
+            if (scheduleTree == null && ModelItem is ScheduleTreeNode)
+                scheduleTree = ((ScheduleTreeNode)ModelItem).Tree as ScheduleTree;
 
             //create schedule verb is enabled for the tree in design mode
             if (verb.Id == CreateScheduleVerbId)
                 return scheduleTree != null && scheduleTree.IsDesignMode;
 
-            // Nested folders therefore cannot create subfolders or schedules through this
-            // controller, since their model item is a node, not the tree.
+            //create folder verb is enabled for the tree in design mode
             if (verb.Id == CreateFolderVerbId)
                 return scheduleTree != null && scheduleTree.IsDesignMode;
 
@@ -311,10 +312,10 @@ namespace Ralvatix.ObjectModel.ScheduleService.ViewControllers
             ObjectTreeNodeCollection folders = ModelItemAsScheduleTreeNode.Nodes;
 
             //create enter name dialog
-            EnterNameDialog dialog = new EnterNameDialog(
+            using (EnterNameDialog dialog = new EnterNameDialog(
 				ArrayUtilities.CreateUniqueName(folders, Strings.NewFolder),
-				new EnterNameDialog.ValidateNameHandler(OnValidateName));
-
+				new EnterNameDialog.ValidateNameHandler(OnValidateName)))
+            {
             //set name collection
             dialog.Tag = folders;
 
@@ -323,6 +324,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.ViewControllers
             {
                 //add new folder to the folders collection
                 folders.Add(new ScheduleTreeNode(dialog.EnteredName));
+            }
             }
         }
 		/// <summary>
