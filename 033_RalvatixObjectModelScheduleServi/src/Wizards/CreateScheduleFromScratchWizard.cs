@@ -65,8 +65,8 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
             if (parentNode != null)
             {
                 // Null for parents that are not ScheduleTreeNode (such as a tree root), which
-                // makes ToArray throw below.
-                List<string> existedNames = GetOwnerItemsNames(parentNode);
+                // is treated as no existing names.
+                List<string> existedNames = GetOwnerItemsNames(parentNode) ?? new List<string>();
 
                 // The template checks it can make quantity names that don't clash with existing
                 // siblings; if not, nothing is created and an error is shown.
@@ -79,8 +79,8 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
                         string[] generatedNames = template.Generate(quantity, existedNames.ToArray());
 
                         using (new LongProcessUI(quantity, Strings.CreatingSchedules))
+                        using (var editor = new ScheduleParamsEditor())
                         {
-                            var editor = new ScheduleParamsEditor();
                             // Cancel returns before Commit, so nothing is added.
                             if (editor.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                                 return;
@@ -134,12 +134,14 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
             var parentNode = parentObject as ScheduleTreeNode;
             if (parentNode != null)
             {
-                var editor = new ScheduleParamsEditor();
-                if (editor.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                using (var editor = new ScheduleParamsEditor())
                 {
-                    var newScheduleDescriptor = new ScheduleDescriptor(editor.ScheduleBuilder.GetSchedule());
-                    parentNode.Nodes.Add(new ScheduleTreeNode(name, newScheduleDescriptor));
-                    return newScheduleDescriptor;
+                    if (editor.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    {
+                        var newScheduleDescriptor = new ScheduleDescriptor(editor.ScheduleBuilder.GetSchedule());
+                        parentNode.Nodes.Add(new ScheduleTreeNode(name, newScheduleDescriptor));
+                        return newScheduleDescriptor;
+                    }
                 }
             }
             return null;
