@@ -31,7 +31,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataAccess
                 new Dictionary<string, DataProviderBase>();
 
         /// <summary>
-        /// Display list kept apart from the dictionary, so a repeated Name appears twice here while
+        /// Display list kept apart from the dictionary; a repeated Name is listed once here while
         /// the dictionary holds only the last provider.
         /// </summary>
         private static List<string> s_dataProviderNameList = new List<string>();
@@ -206,7 +206,8 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataAccess
             // Indexer assignment rather than Add, so re-registering a Name overwrites instead of
             // throwing.
             s_dataProviders[dataProvider.Name] = dataProvider;
-            s_dataProviderNameList.Add(dataProvider.Name);
+            if (!s_dataProviderNameList.Contains(dataProvider.Name))
+                s_dataProviderNameList.Add(dataProvider.Name);
         }
 
         /// <summary>
@@ -839,7 +840,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataAccess
             }
             // Only new connection strings are given an Application Name; PromptEdit leaves edited
             // strings alone.
-            if (!str.Contains("Application Name"))
+            if (str.Length > 0 && !str.Contains("Application Name"))
                 str += ";Application Name=DataRate";
 
             return str;
