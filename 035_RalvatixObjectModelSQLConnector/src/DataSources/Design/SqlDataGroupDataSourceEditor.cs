@@ -107,7 +107,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources.Design
                     try
                     {
                         // If Create throws, the descriptor keeps its previous locator. The panel
-                        // is still reset to an empty path with the warning icon.
+                        // then shows that previous locator again.
                         ObjectTreeNodeLocator locator = ObjectTreeNodeLocator.Create(selectedNode, onwerNode, prefferedType);
                         this.DataSourceDescriptor.DataGroupLocator = locator;
                         this.InitMnemoschemeLocatorControls(this.DataSourceDescriptor.DataGroupLocator);
@@ -117,7 +117,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources.Design
                         using (SimpleMessageDialog f = new SimpleMessageDialog(ex))
                         {
                             f.ShowDialog();
-                            this.InitMnemoschemeLocatorControls(null);
+                            this.InitMnemoschemeLocatorControls(this.DataSourceDescriptor.DataGroupLocator);
                         }
                     }
                 }
