@@ -189,6 +189,8 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 		{
 			DataTable table = QuerySchema();
 			StringBuilder info = new StringBuilder();
+			if (table == null)
+				return info.ToString();
 			info.Append( table.TableName );
 			info.Append( Environment.NewLine );
 			for (int i = 0; i < table.Columns.Count; i++)
@@ -379,7 +381,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 			set
 			{
 				Constraints.CheckNotIsReadOnly( IsReadOnly, "SelectCommandParameters" );
-				if (Equals( m_selectCommandParameters, value ))
+				if (m_selectCommandParameters != null && value != null && Equals( m_selectCommandParameters, value ))
 					return;
 				using (Transaction transaction = PropertyCommand<List<IDataParameter>>.CreateTransaction(UndoPolicy, StringUtilities.Format(Strings.SqlDataSourceSelectCommandParametersChanged, Name),
 					this, "SelectCommandParameters", m_selectCommandParameters))
@@ -406,7 +408,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 			set
 			{
 				Constraints.CheckNotIsReadOnly( IsReadOnly, "UpdateCommandParameters" );
-				if (Equals( m_updateCommandParameters, value ))
+				if (m_updateCommandParameters != null && value != null && Equals( m_updateCommandParameters, value ))
 					return;
 				using (Transaction transaction = PropertyCommand<List<IDataParameter>>.CreateTransaction(UndoPolicy, StringUtilities.Format(Strings.SqlDataSourceUpdateCommandParametersChanged, Name),
 					this, "UpdateCommandParameters", m_updateCommandParameters))
