@@ -105,6 +105,8 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 		public override string GetInfoExportToExcel()
 		{
 			DataTable dataTable = QuerySchema();
+			if (dataTable == null)
+				return String.Empty;
 			var fields = new StringBuilder();
 			fields.Append(dataTable.TableName);
 			fields.Append(Environment.NewLine);
@@ -157,8 +159,11 @@ namespace Ralvatix.ObjectModel.SQLConnector.DataSources
 				// Each name is made unique against the names already assigned in this table.
 				string uniqueColumnName = StringUtilities.MakeUniqueCLSCompliantName(column.ColumnName, uniqueColumnNames);
 				uniqueColumnNames.Add(uniqueColumnName);
-				column.ColumnName = uniqueColumnName;
 			}
+			foreach (DataColumn column in copyOfDataGroupTable.Columns)
+				column.ColumnName = Guid.NewGuid().ToString("N");
+			for (int i = 0; i < uniqueColumnNames.Count; i++)
+				copyOfDataGroupTable.Columns[i].ColumnName = uniqueColumnNames[i];
 			return copyOfDataGroupTable;
 		}
 
