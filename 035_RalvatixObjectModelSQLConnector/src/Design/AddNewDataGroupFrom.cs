@@ -446,7 +446,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 
 			// HasErrors also re-runs validation, so every UpdateUI call refreshes the error icons
 			// as well as the OK button.
-			m_OKbutton.Enabled  = ! HasErrors;
+			m_OKbutton.Enabled  = ! HasErrors && ! m_dataGroup.IsReadOnly;
 		}
 		private void UnAdvise()
 		{
@@ -555,6 +555,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 						catch	( Exception e )
 						{
 							Log.TraceWarning( SQLConnector.Trace, e, this );
+						}
+						finally
+						{
+							command.Connection.Close();
 						}
 
 					}
@@ -1195,7 +1199,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			
 			try
 			{
-				// Only the success path closes the connection.
+				// The connection is closed whether or not the command succeeds.
 				if	( updateCommand.Connection.State	!=	ConnectionState.Open )
 				{
 					updateCommand.Connection.Open();
@@ -1210,6 +1214,12 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			catch	( Exception exception )
 			{
 				Log.TraceWarning( SQLConnector.Trace, exception, this );
+
+				MessageBox.Show(Strings.QueryExecutedFailed, Strings.Attention);
+			}
+			finally
+			{
+				updateCommand.Connection.Close();
 			}
 
 			UpdateUI();
@@ -1224,7 +1234,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
 			{
 				m_iDataParameterEditorControl.Parameters	=	m_dataAdapter.SelectCommand.Parameters;
 
-				m_poolingPeriodControl.Enabled	=	true;
+				m_poolingPeriodControl.Enabled	=	! m_dataGroup.IsReadOnly;
 			}
 
 			if ( m_queryTabControl.SelectedTab == m_UpdateCommnadTabPage )
