@@ -107,7 +107,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design {
 					m_commandParametersMap[indexOfEditedParameter] = binding;
 
 				foreach (System.Windows.Forms.ListViewItem item in m_listView.Items) {
-					if (item.Text == e.OldValue.ToString()) {
+					if (item.Tag == ((Tools.PropertyGridCustomize.CustomTypeDescriptorWrapper)m_propertyGrid.SelectedObject).Unwrap) {
 						item.Text = e.ChangedItem.Value.ToString();
 						break;
 					}
