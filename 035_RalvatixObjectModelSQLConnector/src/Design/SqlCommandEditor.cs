@@ -501,12 +501,14 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             switch (command.CommandType)
             {
                 case CommandType.StoredProcedure:
+                    bool openedHere = false;
                     try
                     {
                         // Deriving parameters needs an open connection. Failures are only logged,
                         // so the editor then shows whatever parameters the command still has.
                         if (command.Connection.State != ConnectionState.Open)
                         {
+                            openedHere = true;
                             command.Connection.Open();
                         }
                         m_sqlCommand.Connector.DataProvider.DeriveParameters(command);
@@ -514,6 +516,13 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
                     catch (Exception ex)
                     {
                         Log.TraceWarning(SQLConnector.Trace, ex, this);
+                    }
+                    finally
+                    {
+                        if (openedHere && command.Connection.State != ConnectionState.Closed)
+                        {
+                            command.Connection.Close();
+                        }
                     }
                     break;
                 case CommandType.Text:
@@ -758,10 +767,11 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
         private DataTable GetSchemeData(string connectionString, string collectionName)
         {
             var result = new DataTable();
+            IDbConnection sqlCon = null;
             try
             {
                 DataProviderBase dataProvider = m_sqlCommand.Connector.DataProvider;
-                IDbConnection sqlCon = dataProvider.CreateConnection();
+                sqlCon = dataProvider.CreateConnection();
                 sqlCon.ConnectionString = connectionString;
 
                 sqlCon.Open();
@@ -779,6 +789,13 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             {
                 // The connection string is logged with its password removed.
                 Log.Warnings.TraceInformation(string.Format(Strings.SQLConnectorGetSchemeData, collectionName, HidePassword(connectionString), ex.Message));
+            }
+            finally
+            {
+                if (sqlCon != null)
+                {
+                    sqlCon.Dispose();
+                }
             }
 
             return result;
