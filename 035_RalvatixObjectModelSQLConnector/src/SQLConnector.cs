@@ -224,6 +224,11 @@ namespace Ralvatix.ObjectModel.SQLConnector
 
             set
             {
+                if (this.IsReadOnly)
+                {
+                    throw new InvalidOperationException(Strings.NotSupported_ReadOnly);
+                }
+
                 if (value == this.m_dbAuthorization)
                 {
                     return;
