@@ -69,6 +69,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             {
                 Chart = (Model.AnalyticChart)info.GetValue("AnalyticChart", typeof(Model.AnalyticChart));
             }
+
+            if (SerializationUtilities.IsValueExists("BindingsCollectionId", info))
+            {
+                _bindingsCollectionId = (Guid)info.GetValue("BindingsCollectionId", typeof(Guid));
+            }
         }
 
         /// <summary>
@@ -173,7 +178,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                     RemoveCustomObjectStream(_id);
                 }
 
-                if(_bindingGroups != null && !IsLibrary)
+                if(!IsLibrary && BindingGroups != null)
                 {
                     RemoveCustomObjectStream(_bindingsCollectionId);
                 }
@@ -207,7 +212,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             presentation._bindingsCollectionId = Guid.NewGuid();
             presentation.PropertyChanged = null;
 
-            presentation._chart = (Model.AnalyticChart)Chart.Clone();
+            presentation.Chart = (Model.AnalyticChart)Chart.Clone();
             presentation._chart.Owner = presentation;
             presentation._chart.ResetBingingGroupsChanges();
 
@@ -278,6 +283,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             {
                 info.AddValue("AnalyticChart", Chart);
             }
+            info.AddValue("BindingsCollectionId", _bindingsCollectionId);
         }
 
         public override void Serialize(ICustomSerializer serializer)
@@ -319,7 +325,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             }
             else if(serviceType == typeof(IBindingSourceValidationService))
             {
-                return _validationService ?? (_validationService = new BindingSourceValidationService(_chart));
+                return _validationService ?? (_validationService = new BindingSourceValidationService(Chart));
             }
             else
             {
@@ -449,7 +455,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             try
             {
                 List<BindingGroup> bindingsGroups = (List<BindingGroup>)LoadCustomObject(_bindingsCollectionId) ?? new List<BindingGroup>();
-                bindingsGroups.ForEach(bindingGroup => bindingGroup.Owner = _chart);
+                bindingsGroups.ForEach(bindingGroup => bindingGroup.Owner = Chart);
                 return bindingsGroups;
             }
             catch(Exception)
