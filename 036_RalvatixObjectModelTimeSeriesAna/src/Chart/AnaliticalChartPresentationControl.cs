@@ -323,7 +323,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             #region Found all controls
 
             // Trends are collected before going deeper, and their rectangles use the parent's
-            // offset. Nested offsets are relative to the direct parent only, not summed.
+            // offset. Nested offsets are summed over all outer containers.
             foreach (Control control in cntrl.Controls)
             {
                 if (control is ITrendPresentation)
@@ -341,7 +341,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             {
                 if (!(control is ITrendPresentation))
                 {
-                    RecursiveGetAnaliticalTrendUnitControls(control, new Point(control.Location.X, control.Location.Y));
+                    RecursiveGetAnaliticalTrendUnitControls(control, new Point(startPoint.X + control.Location.X, startPoint.Y + control.Location.Y));
                 }
             }
 
@@ -355,7 +355,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         /// <returns>True, если презентация действительна, иначе false.</returns>
         public bool IsValidPresentation(IPresentation checkingPresentation)
         {
-            return checkingPresentation is ITrendPresentation;
+            return checkingPresentation is IChartPresentation;
         }
 
         #region Workaround для открытия графика при навигации из автосводки.
@@ -395,6 +395,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 IChartPresentation chartPresentation = (IChartPresentation)_openedPresentation;
                 chartPresentation.ProjectItem.ProjectItemStateChanged -= OnDesignModePhaseChanged;
                 chartPresentation.NameChanged -= OnNameChanged;
+                chartPresentation.Chart.ChangedSize -= OnChangedSize;
                 ((ObjectTreeNode)_openedPresentation.Owner.Owner).NameChanged -= OnNameChanged;
                 UnAdvise(chartPresentation);
                 if (SelectedItemChanged != null)
@@ -1094,6 +1095,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                         chartPresentation.NameChanged -= OnNameChanged;
                         ((ObjectTreeNode)_openedPresentation.Owner.Owner).NameChanged -= OnNameChanged;
                         chartPresentation.Chart.ChangedSize -= OnChangedSize;
+                        chartPresentation.Chart.SettingsGroups.CollectionChanged -= OnSettingsGroupsCollectionChanged;
                         chartPresentation.Chart.ChangingSelectedSettingsGroup -= OnChangingSelectedActiveGroup;
                         chartPresentation.Chart.ChangedSelectedSettingsGroup -= OnChangedSelectedActiveGroup;
                         chartPresentation.Chart.ActiveSettingsGroup.Trends.CollectionChanged -= OnTrendsCollectionChanged;
