@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DataGridView
 		{
 			// Formats through the value's own TypeConverter, so a wrapper uses
 			// LimitBindingPropertiesWrapperConverter.
-			return TypeDescriptor.GetConverter(value).ConvertToString(value);
+			return value == null ? string.Empty : TypeDescriptor.GetConverter(value).ConvertToString(value);
 		}
 
 		protected override bool SetValue(int rowIndex, object value)
