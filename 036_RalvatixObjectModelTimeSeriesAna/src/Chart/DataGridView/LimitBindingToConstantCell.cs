@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DataGridView
 			ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, 
 			TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
 		{
-			return TypeDescriptor.GetConverter(value).ConvertToString(value);
+			return value == null ? string.Empty : TypeDescriptor.GetConverter(value).ConvertToString(value);
 		}
 	}
 }
