@@ -287,7 +287,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
       foreach (BindingForPen binding in invalidPens)
       {
         TreeNode node = _penBindingsTreeView.GetNode(binding);
-        _penBindingsTreeView.CheckNode(node, false);
+
+        if (node != null)
+          _penBindingsTreeView.CheckNode(node, false);
       }
     }
 
