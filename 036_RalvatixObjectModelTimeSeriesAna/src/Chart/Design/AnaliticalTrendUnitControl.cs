@@ -1387,6 +1387,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             // after this fill.
             graphics.FillRectangle(Brushes.White, 0, 0, workingRect.Width, workingRect.Height);
             graphics.DrawString(message, font, Brushes.Black, rc, format);
+            font.Dispose();
+            format.Dispose();
             // The caller places the chart 10 units below the header text.
             return rc.Bottom + 10;
         }
@@ -1480,6 +1482,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                     // The header is drawn inside workingRect, which has the chart's height, so the
                     // rescaled chart still starts below the header text.
                     btm.Save(sd.FileName, format);
+                    graphics.Dispose();
+                    btm.Dispose();
                 }
             }
         }
@@ -1543,11 +1547,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                                                Alignment = StringAlignment.Near
                                            };
                 graphics.DrawString(name, font, Brushes.Black, txtRect, format1);
+                format1.Dispose();
 
                 // Entries are laid out in fixed 100-unit columns on a single row, so long names or
                 // many pens run past the strip width rather than wrapping.
                 offsetX += 100;
             }
+            backBrush.Dispose();
+            font.Dispose();
         }
 
         /// <summary>
@@ -1759,6 +1766,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 {
                     // отписываемся от события изменения свойств тренда
                     Trend.PropertyChanged -= OnTrendPropertyChanged;
+                    // отписываемся от событий аналитических графиков проекта
+                    AnalyticChart analyticChart = Trend.Owner.Owner;
+                    analyticChart.SettingsGroups.CollectionChanged -= OnSettingsGroupsChanged;
+                    analyticChart.ChangedSelectedSettingsGroup -= OnSelectedSettingsGroupChanged;
                     // если перья тренда не пусты
                     if (Trend.Pens != null)
                     {
@@ -1771,14 +1782,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 {
                     // аргумент тренда
                     Ralvatix.Tools.Scripting.Arguments.Argument argument = Trend.GetArgument();
-                    // если аргумент тренда отсутствует, то выходим
-                    if (argument == null) return;
                     // отписываемся от события изменения аргумента
                     _boundValue.Unadvise( this );
                     // сервис привязки атрибутов
                     IProjectItemBoundObject projetService = ( IProjectItemBoundObject ) _provider.GetService( typeof( IProjectItemBoundObject ) );
                     // если сервис проекта отсутствует, то выходим
-                    if (projetService != null) argument.ObjectBinder.DisconnectFromBindManager( projetService );
+                    if (projetService != null && argument != null) argument.ObjectBinder.DisconnectFromBindManager( projetService );
                     // уничтожаем привязку тренда к аргументу
                     _boundValue = null;
                 }
@@ -1788,6 +1797,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 {
                     _progressTimer.Dispose();
                 }
+                // менеджер графика отписывается от событий менеджера тренда
+                if (ChartManager != null) ChartManager.Dispose();
                 components.Dispose();
             }
             base.Dispose( disposing );
