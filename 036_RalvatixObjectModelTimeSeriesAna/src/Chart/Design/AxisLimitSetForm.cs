@@ -59,7 +59,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
         private void OnAutoBoundsChanged()
         {
             bool b = CheckIfAllAutoBoundsSet();
-            AutoBoundsChanged(new AutoBoundsChangedEventArgs(b));
+            AutoBoundsChangedHandler handler = AutoBoundsChanged;
+            if (handler != null)
+            {
+                handler(new AutoBoundsChangedEventArgs(b));
+            }
         }
 
         private void AddRowForPen(PenTrend pen)
@@ -133,7 +137,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                 }
             }
 
-            return b;
+            double parsed;
+            return b && double.TryParse(str, out parsed);
         }
 
         private bool CheckValue(object value)
@@ -247,8 +252,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                     if (!row.Cells[2].ReadOnly)
                     {
                         double loLimit;
-                        // This runs after validation has passed. If parsing still fails, TryParse
-                        // leaves 0.
+                        // This runs after validation has passed, and validation only accepts text
+                        // that parses.
                         Double.TryParse(row.Cells[2].Value.ToString(), out loLimit);
                         try
                         {
