@@ -309,7 +309,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design {
 			this.m_libraryViewerControl.HideList = false;
 			this.m_libraryViewerControl.MultiSelect = true;
 			this.m_libraryViewerControl.Name = "m_libraryViewerControl";
-			this.m_libraryViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Primary;
+			this.m_libraryViewerControl.ProjectBrowserType = Ralvatix.ObjectModel.Trees.Design.ProjectBrowserType.Library;
 			this.m_libraryViewerControl.ProjectItemType = Ralvatix.ObjectModel.ProjectManaging.ProjectItemType.Undefined;
 			this.m_libraryViewerControl.SelectedNode = null;
 			this.helpProvider1.SetShowHelp(this.m_libraryViewerControl, ((bool)(resources.GetObject("m_libraryViewerControl.ShowHelp"))));
