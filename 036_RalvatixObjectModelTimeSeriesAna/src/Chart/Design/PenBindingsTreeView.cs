@@ -116,16 +116,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
                     return;
                 }
                 _filterPattern = value;
-                // When the filter is off, only the pattern text is stored and the regex is not
-                // rebuilt. Enabling the filter later uses whatever regex was last compiled, so it
-                // may not match this pattern.
+                // A null pattern falls back to "*".
+                string regEmpression = RegexUtilities.WildcardToRegex(_filterPattern ?? FILTER_PATTERN_DEFAULT);
+                _filterRegex = new Regex(regEmpression);
+                // When the filter is off, the regex is compiled but the tree is not rebuilt.
                 if (!_filterEnabled)
                 {
                     return;
                 }
-                // A null pattern falls back to "*".
-                string regEmpression = RegexUtilities.WildcardToRegex(_filterPattern ?? FILTER_PATTERN_DEFAULT);
-                _filterRegex = new Regex(regEmpression);
                 Rebuild();
             }
         }
@@ -222,10 +220,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             {
                 case CollectionChangeAction.Add:
                     AddNode(group, RootNode);
-                    // A single group added later also gets change handlers here, but its existing
-                    // pens are not subscribed until the next Advise.
+                    // A single group added later also gets change handlers here, together with its
+                    // existing pens.
                     group.PropertyChanged += bindingGroup_PropertyChanged;
                     group.BindingForPens.CollectionChanged += BindingForPens_CollectionChanged;
+                    foreach (BindingForPen groupPen in group.BindingForPens)
+                    {
+                        groupPen.PropertyChanged += bindingForPen_PropertyChanged;
+                    }
                     return;
 
                 case CollectionChangeAction.Remove:
@@ -247,8 +249,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             {
                 case CollectionChangeAction.Add:
                     // A pen is placed under the node tagged with its owner group. If the group
-                    // node was removed by the filter, GetNode returns null.
-                    AddNode(pen, GetNode(pen.Owner));
+                    // node was removed by the filter, GetNode returns null and the tree is rebuilt.
+                    TreeNode groupNode = GetNode(pen.Owner);
+                    if (groupNode == null)
+                    {
+                        Rebuild();
+                        return;
+                    }
+                    AddNode(pen, groupNode);
                     pen.PropertyChanged += bindingForPen_PropertyChanged;
                     return;
 
@@ -418,21 +426,22 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
             try
             {
                 _backgroundWorker_refresh.ReportProgress(0);
-                if (_analyticChart == null)
+                AnalyticChart chart = _analyticChart;
+                if (chart == null)
                 {
                     return;
                 }
-                if (_analyticChart.BindingGroups.Count == 0)
+                if (chart.BindingGroups.Count == 0)
                 {
                     return;
                 }
                 // Integer division, so with 3 groups the step is 33 and the last in-loop report is
                 // 99. The report of 100 in the finally block closes the gap. With more than 100
                 // groups the step is 0 and every in-loop report is 0.
-                int step = 100 / _analyticChart.BindingGroups.Count;
-                for (int i = 0; i < _analyticChart.BindingGroups.Count; i++)
+                int step = 100 / chart.BindingGroups.Count;
+                for (int i = 0; i < chart.BindingGroups.Count; i++)
                 {
-                    BindingGroup grp = _analyticChart.BindingGroups[i];
+                    BindingGroup grp = chart.BindingGroups[i];
                     TreeNode node = AddNode(grp, root);
                     // With the filter on, a group whose pens all fail the pattern is dropped. With
                     // the filter off, groups with no pens are still shown.
