@@ -64,14 +64,16 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 		private static Image GetImage4Button(string name)
 		{
 			// trim one pixel from the left, right and bottom edges
-			var bitmap = Resources.LR.GetIcon(name).ToBitmap();
-			var w = bitmap.Width - 2;
-			var h = bitmap.Height - 1;
-			return bitmap.Clone(new Rectangle(1, 0, w, h), bitmap.PixelFormat);
+			using (var bitmap = Resources.LR.GetIcon(name).ToBitmap())
+			{
+				var w = bitmap.Width - 2;
+				var h = bitmap.Height - 1;
+				return bitmap.Clone(new Rectangle(1, 0, w, h), bitmap.PixelFormat);
+			}
 		}
 
 		/// <summary>
-		/// The scroll extent covers every pen. For example, 5 pens at PenLegendLength 150 in a row
+		/// The scroll extent covers every loadable pen. For example, 5 pens at PenLegendLength 150 in a row
 		/// give 750x51. Exceptions are traced, not rethrown, because this runs from the
 		/// constructor, dock changes and collection events.
 		/// </summary>
@@ -85,10 +87,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 				}
 
 				var horizontal = IsHorizontal();
+				var loadableCount = _trend.GetLoadablePens().Count();
 
 				AutoScrollMinSize = horizontal
-					? new Size(_trend.Pens.Count * _trend.PenLegendLength, DEFAULT_HEIGHT)
-					: new Size(_trend.PenLegendLength, _trend.Pens.Count * DEFAULT_HEIGHT);
+					? new Size(loadableCount * _trend.PenLegendLength, DEFAULT_HEIGHT)
+					: new Size(_trend.PenLegendLength, loadableCount * DEFAULT_HEIGHT);
 
 				SetupSize();
 			}
@@ -284,6 +287,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 					foreach (Pen item in _trend.Pens)
 					{
 						item.PropertyChanged -= OnPenPropertyChanged;
+						item.PropertyChanged += OnPenPropertyChanged;
 					}
 					break;
 			}
@@ -356,8 +360,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 
 			if (count == 0)
 			{
-				var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-				graphics.DrawString(Strings.NoPens, Font, SystemBrushes.WindowText, new RectangleF(0, 0, Width, Height), format);
+				using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+				{
+					graphics.DrawString(Strings.NoPens, Font, SystemBrushes.WindowText, new RectangleF(0, 0, Width, Height), format);
+				}
 				return;
 			}
 
@@ -561,13 +567,20 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 		/// <filterpriority>2</filterpriority>
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && (components != null))
+			if (disposing)
 			{
 				if (_trend != null)
 				{
 					_trend.Pens.CollectionChanged -= PenCollectionChanged;
+					foreach (Pen pen in _trend.Pens)
+					{
+						pen.PropertyChanged -= OnPenPropertyChanged;
+					}
 				}
-				components.Dispose();
+				if (components != null)
+				{
+					components.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}
