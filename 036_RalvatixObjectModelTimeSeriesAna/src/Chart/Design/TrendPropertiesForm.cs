@@ -696,9 +696,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 				.OfType<Pen>()
 				.Select(pent => pent.Owner.Pens.IndexOf(pent));
 
-			// Seeding with int.MaxValue keeps Min defined for an empty sequence. For selected
-			// indexes 2 and 4 this gives 2; with no pens it gives int.MaxValue.
-			int max = indexes.Concat(new[] { int.MaxValue }).Min();
+			// Seeding with 0 keeps Max defined for an empty sequence. For selected indexes 2 and 4
+			// this gives 4.
+			int max = indexes.Concat(new[] { 0 }).Max();
 
 			Pen pen = this._treeView.SelectedNodes[0].Tag as Pen;
 
@@ -726,9 +726,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 				.OfType<Pen>()
 				.Select(pent => pent.Owner.Pens.IndexOf(pent));
 
-			// Seeding with 0 keeps Max defined for an empty sequence. For selected indexes 2 and 4
-			// this gives 4.
-			int min = indexes.Concat(new[] { 0 }).Max();
+			// Seeding with int.MaxValue keeps Min defined for an empty sequence. For selected
+			// indexes 2 and 4 this gives 2; with no pens it gives int.MaxValue.
+			int min = indexes.Concat(new[] { int.MaxValue }).Min();
 
 			Pen pen = this._treeView.SelectedNodes[0].Tag as Pen;
 			if (pen == null || pen.Owner == null) // трогать пока нельзя....
@@ -1317,7 +1317,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 				MessageBoxButtons.YesNo,
 				MessageBoxIcon.Question) == DialogResult.No)
 			{
-				this._chart.Restore(this._backup);
+				this._chart.Restore((AnalyticChart)this._backup.Clone());
 			}
 			this._chart.ActiveSettingsGroup = group;
 			
