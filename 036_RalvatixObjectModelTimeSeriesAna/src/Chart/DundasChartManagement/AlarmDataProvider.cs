@@ -187,8 +187,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		}
 		/// <summary>
 		/// Returns only events matching a condition named in the saved hint path: sub-condition
-		/// events by name and category, plus normal-category events without a sub-condition name
-		/// and every event whose new state is Normal.
+		/// events by name and category, plus events without a sub-condition name whose category
+		/// is the normal category or whose new state is Normal.
 		/// </summary>
 		private IEventNotification[] ReadPenData(PenAlarm pen, DateTime time, DateTime endTime)
 		{
@@ -221,10 +221,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 								}
 							}
 
-							// && binds tighter than ||, so any event with NewState.Normal is taken
-							// whatever its sub-condition or category.
+							// Only events without a sub-condition name are taken here, when in the
+							// normal category or with NewState.Normal.
 							var eventNotification = result.Where(e => e.SubConditionName == string.Empty &&
-							                                          e.EventCategory == conditionType.NormalCategory.DictionaryId || e.NewState == NewState.Normal);
+							                                          (e.EventCategory == conditionType.NormalCategory.DictionaryId || e.NewState == NewState.Normal));
 							var iEventNotifications = eventNotification as IEventNotification[] ?? eventNotification.ToArray();
 							if (iEventNotifications.Any())
 							{
