@@ -461,12 +461,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             int MaxPixelYAxisPos = (int)chartArea.AxisY.ValueToPixelPosition(MaxPixelYAxisValue);
             int MinPixelYAxisPos = (int)chartArea.AxisY.ValueToPixelPosition(MinPixelYAxisValue);
 
-            // Pixel Y grows downward, so this is negative for a normal axis and the interval ends
-            // up negative. If the two pixels are equal the interval is infinite.
-            int PixelHeight = MaxPixelYAxisPos - MinPixelYAxisPos;
-            // This uses the full axis range, not the view range used for the pixels, so after a
-            // zoom one step is no longer one pixel.
-            double AxisHeight = chartArea.AxisY.Maximum - chartArea.AxisY.Minimum;
+            // Pixel Y grows downward, so the absolute pixel difference is used. If the two pixels
+            // are equal the interval is infinite.
+            int PixelHeight = Math.Abs(MaxPixelYAxisPos - MinPixelYAxisPos);
+            // This uses the same view range as the pixels, so one step stays one pixel after a
+            // zoom.
+            double AxisHeight = MaxPixelYAxisValue - MinPixelYAxisValue;
 
             chartArea.CursorY.Interval = AxisHeight / PixelHeight;
         }
