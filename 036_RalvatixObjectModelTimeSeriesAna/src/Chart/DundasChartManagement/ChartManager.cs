@@ -373,11 +373,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 					}
 				}
 
-				// This returns from the whole method, so the secondary axes after the first one
-				// without a matching series get no settings.
+				// A secondary axis without a matching series gets no settings; the axes after it
+				// are still processed.
 				if (series.Count <= 0)
 				{
-					return;
+					continue;
 				}
 
 				subAxis.Minimum = series[0].PenDataRangeInfo.StartTime.ToOADate();
@@ -691,6 +691,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			ptEnd = chartGraphics.GetAbsolutePoint(ptEnd);
 
 			chartGraphics.DrawLine(p, ptStart, ptEnd);
+			p.Dispose();
 		}
 
 		/// <summary>
@@ -813,7 +814,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 
 		/// <summary>
 		/// Counts series of distinct pen name that sit on the primary axis with no sub-axis. The Y
-		/// branches test the X axis type, not the Y axis type.
+		/// branches test the Y axis type.
 		/// </summary>
 		private int GetSriesOnPrimaryAxis(Dundas.Charting.WinControl.Axis axis)
 		{
@@ -831,11 +832,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 				{
 					value++;
 				}
-				else if (axis.Type == AxisName.Y && seriesInfo.Series.XAxisType == AxisType.Primary && seriesInfo.Series.YSubAxisName == string.Empty)
+				else if (axis.Type == AxisName.Y && seriesInfo.Series.YAxisType == AxisType.Primary && seriesInfo.Series.YSubAxisName == string.Empty)
 				{
 					value++;
 				}
-				else if (axis.Type == AxisName.Y2 && seriesInfo.Series.XAxisType == AxisType.Primary && seriesInfo.Series.YSubAxisName == string.Empty)
+				else if (axis.Type == AxisName.Y2 && seriesInfo.Series.YAxisType == AxisType.Primary && seriesInfo.Series.YSubAxisName == string.Empty)
 				{
 					value++;
 				}
@@ -1214,9 +1215,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 					{
 						if (subAxis.Maximum == info.PenDataRangeInfo.EndTime.ToOADate() && subAxis.Enabled == AxisEnabled.True)
 						{
-							// The copy check here uses the main axis name rather than the sub-axis
-							// name.
-							return CheckCopyX(mainAxis.Name, info);
+							// The copy check here uses the sub-axis name.
+							return CheckCopyX(subAxis.Name, info);
 						}
 					}
 					return false;
@@ -1786,6 +1786,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 							try
 							{
 								invoker.EndInvoke(ar);
+								_firstTime = firstTime;
 								action(firstTime);
 							}
 							catch (Exception e)
@@ -1795,10 +1796,6 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 							finally
 							{
 								_boundsReading = false;
-								// The finally block stores firstTime even when the query threw, in
-								// which case it stays DateTime.MinValue and every later call uses
-								// that value without querying again.
-								_firstTime = firstTime;
 							}
 						}, null);
 			}
