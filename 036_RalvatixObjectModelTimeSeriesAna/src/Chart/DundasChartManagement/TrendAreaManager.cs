@@ -203,7 +203,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             float h2 = (float)chartGraphics.GetPositionFromAxis(ChartArea.Name, AxisName.X, ChartArea.AxisX.View.GetViewMaximum());
 
             LineStyle lineStyle = GetLimitLineStyle(pen, limitType);
-            // The GDI+ pen is created on every paint and not disposed here.
+            // The GDI+ pen is created on every paint and disposed after drawing.
             System.Drawing.Pen p = new System.Drawing.Pen(lineStyle.Color) { DashStyle = lineStyle.DashStyle, Width = lineStyle.Width } ;
 
             var endPoints = new[]
@@ -216,6 +216,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             endPoints[1] = chartGraphics.GetAbsolutePoint(endPoints[1]);
 
             chartGraphics.DrawLine(p, endPoints[0], endPoints[1]);
+            p.Dispose();
         }
 
         private static LineStyle GetLimitLineStyle(PenTrend pen, LimitType type)
@@ -817,9 +818,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             {
                 if(axis.Minimum == info.StartTime.ToOADate())
                 {
-                    // This passes the main axis name, not the sub-axis name, to CheckCopyX, as
-                    // written.
-                    if(axis.Maximum == info.EndTime.ToOADate() && axis.Enabled == AxisEnabled.True && CheckCopyX(mainAxis.Name, info))
+                    // The sub-axis name is passed to CheckCopyX.
+                    if(axis.Maximum == info.EndTime.ToOADate() && axis.Enabled == AxisEnabled.True && CheckCopyX(axis.Name, info))
                     {
                         return axis;
                     }   
@@ -848,12 +848,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 
         private void BuildSubAxisY(Axis mainAxis, SeriesInfo info)
         {
-            // Series left on a primary or secondary axis have no Y sub-axis to format.
-            if (info.Series.YAxisType == AxisType.Primary || info.Series.YAxisType == AxisType.Secondary)
+            // Series with no Y sub-axis on this main axis have nothing to format.
+            var subAxis = mainAxis.SubAxes.Cast<SubAxis>().FirstOrDefault(a => a.Name == info.Series.YSubAxisName);
+            if (subAxis == null)
             {
                 return;
             }
-            var subAxis = mainAxis.SubAxes[info.Series.YSubAxisName];
             SetAxisYCommonProperties(subAxis);
         }
 
@@ -998,8 +998,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 
         /// <summary>
         /// Returns the Minimum of the X sub-axis whose start is closest below the current local
-        /// time, or defaultValue when there are no X sub-axes. A sub-axis starting in the future
-        /// gives a negative difference and is therefore always preferred.
+        /// time, or defaultValue when there is none. A sub-axis starting in the future
+        /// gives a negative difference and is skipped.
         /// </summary>
         private DateTime DateTimeNearestToNow(DateTime defaultValue)
         {
@@ -1011,7 +1011,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             foreach (Axis subAxis in ChartArea.AxisX.SubAxes)
             {
                 var diff = currentTimeUtc - DateTime.FromOADate(subAxis.Minimum);
-                if (diff < t)
+                if (diff >= TimeSpan.Zero && diff < t)
                 {
                     t = diff;
                     axis = subAxis;
@@ -1024,7 +1024,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
         {
             List<Pen> primaryPens = new List<Pen>();
             List<Pen> premierPens = SeriesManager.Series.FindAll(
-                seriesInfo => seriesInfo.Series.Name == ChartArea.AxisX.Name).ConvertAll(
+                seriesInfo => seriesInfo.Series.XSubAxisName == String.Empty).ConvertAll(
                 seriesInfo => seriesInfo.Pen);
 
             foreach (Pen sourcePen in pens)
@@ -1134,10 +1134,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
         {
             MistimingHolder h = SynchroManager.Instance().GetMistiming(Trend);
             if (h == null) return currentTimePoint;
-            // The saved time is returned only when both lists are non-empty, so after only one of
-            // the two switches the caller keeps currentTimePoint even though properties are still
+            // The saved time is returned only when pen start times were switched; after a limit
+            // switch alone the caller keeps currentTimePoint even though properties are still
             // restored.
-            bool flag = h.PenBounds.Count > 0 && h.PenTimes.Count > 0;
+            bool flag = h.PenTimes.Count > 0;
             foreach (PenTrend pen in h.PenBounds)
             {
                 string name = pen.Name;
