@@ -77,6 +77,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 		public void Dispose()
 		{
 			DeInitialize();
+			Trend.Pens.CollectionChanged -= OnPensCollectionChanged;
 		}
 
 		public void Initialize()
@@ -92,6 +93,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			{
 				if (pair.Value.IsDataSourceOpen)
 					pair.Value.CloseDataSource();
+				pair.Key.PropertyChanged -= OnPenPropertyChanged;
 			}
 		}
 		
@@ -139,6 +141,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			{
 				var penInfo = CreateTrendPenInfo(pen);
 				_penInfos.Add(pen, penInfo);
+				pen.PropertyChanged -= OnPenPropertyChanged;
 				pen.PropertyChanged += OnPenPropertyChanged;
 			}
 		}
@@ -305,10 +308,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			TrendPens = Trend.GetLoadablePens().OfType<PenTrend>().ToList();
 			pensToRemove.AddRange(_penInfos.Where(info => !TrendPens.Contains(info.Key)).Select(info => info.Key));
 
-			// Removed pens are dropped without closing their data sources and without
-			// unsubscribing from PropertyChanged.
+			// Removed pens have their data sources closed and are unsubscribed from
+			// PropertyChanged before they are dropped.
 			foreach (PenTrend pen in pensToRemove)
+			{
+				if (_penInfos[pen].IsDataSourceOpen)
+					_penInfos[pen].CloseDataSource();
+				pen.PropertyChanged -= OnPenPropertyChanged;
 				_penInfos.Remove(pen);
+			}
 
 			var manager = ServiceProvider.GetService(typeof(IProjectItemBoundObject)) as IProjectItemBoundObject;
 			var openSource = manager != null && !manager.IsDesignMode;
@@ -324,6 +332,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 				// available.
 				var penInfo = new TrendPenInfo(penTrend, 200, _startTime, _endTime, Trend.LoLimitValue, Trend.HiLimitValue);
 				_penInfos.Add(penTrend, penInfo);
+				penTrend.PropertyChanged += OnPenPropertyChanged;
 
 				if (openSource)
 					OpenDataSource(penInfo);
