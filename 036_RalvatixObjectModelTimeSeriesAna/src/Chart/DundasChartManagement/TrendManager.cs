@@ -66,12 +66,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
         }
 
         /// <summary>
-        /// Only the trend event is detached; the pen collection handler attached in the constructor
-        /// stays subscribed.
+        /// Detaches the trend event and the pen collection handler attached in the constructor.
         /// </summary>
         public void Dispose()
         {
             m_trend.PropertyChanged -= Trend_PropertyChanged;
+            m_trend.Pens.PenAsyncPropertyChanged -= OnPenAsyncPropertyChanged;
             m_trendDataProvider.Dispose();
         }
 
