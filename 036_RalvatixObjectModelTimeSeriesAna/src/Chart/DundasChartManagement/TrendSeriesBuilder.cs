@@ -86,6 +86,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             {
                 BuildDataPoint(_seriesInfo.PenDataRange.Values[i], GetDataPoint(i));
             }
+            int countExcessPoints = _seriesInfo.Series.Points.Count - countValues;
+            if (countExcessPoints > 0)
+            {
+                _seriesInfo.Series.Points.RemoveRange(countValues, countExcessPoints);
+            }
         }
 
         private void BuildFillingForSeries()
@@ -217,7 +222,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             switch (Pen.PenStyle)
             {
                 case PenStyle.Histogram:
-                    _series.Type = SeriesChartType.Bar;
+                    _series.Type = SeriesChartType.Column;
                     break;
                 case PenStyle.Line:
                     if (Pen.ShowFilling)
