@@ -58,7 +58,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             // the types drawn on the previous update.
             foreach (Series ser in Chart.Series)
             {
-                if (ser.Type == SeriesChartType.Area || ser.Type == SeriesChartType.SplineArea || ser.Type == SeriesChartType.Spline)
+                if (ser.Type == SeriesChartType.Area || ser.Type == SeriesChartType.SplineArea)
                 {
                     isAreaSeriesUsing = true;
                     break;
