@@ -208,6 +208,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             // Detach from command routing before disposing, so the shell no longer calls a
             // disposed sink.
             iWnd.CommandSender.UnAdvise(iWnd.Editor as ICommandSink);
+            if (_presentation != null)
+            {
+                ((ProjectItemBoundObject)_presentation).Unregistered -= OnChartPresentation_Unregistered;
+                _presentation.NameChanged -= OnChartPresentation_NameChanged;
+                _presentation.IsDesignModeChanged -= OnChartPresentation_IsDesignModeChanged;
+            }
             if (iWnd.Editor as IDisposable != null)
             {
                 (iWnd.Editor as IDisposable).Dispose();
@@ -752,10 +758,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                 {
                     foreach (BindingForPen bindingForPen in list)
                     {
-                        // The source's Owner is pointed at the selected group before cloning, so
-                        // the clone is taken from an item already re-owned to the target group.
-                        bindingForPen.Owner = selectedBindingGroup;
+                        // The clone's Owner is pointed at the selected group, and the source
+                        // keeps its own group.
                         BindingForPen bindingForPen2 = bindingForPen.Clone() as BindingForPen;
+                        bindingForPen2.Owner = selectedBindingGroup;
                         selectedBindingGroup.BindingForPens.Add(bindingForPen2);
                         // Each pasted item is selected in turn, so the last one pasted ends up
                         // selected.
@@ -844,10 +850,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                             Template nameTemplate = pluralPasteForm.GetNameTemplate();
                             foreach (BindingForPen bindingForPen in list)
                             {
-                                // The source's Owner is pointed at the target group before the
-                                // clone is taken, so every copy comes from an item that already
-                                // belongs to the target group.
-                                bindingForPen.Owner = selectedBindingGroup;
+                                // Each clone's Owner is pointed at the target group, and the
+                                // source keeps its own group.
                                 IList<string> list3 = selectedBindingGroup.BindingForPens.GetBindingForPenNames();
                                 // The name list is re-read for each source binding, so names
                                 // generated for earlier sources are also avoided. With 2 copied
@@ -856,6 +860,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                                 foreach (string name in nameTemplate.Generate(quantityOfElements, list3.ToArray<string>()))
                                 {
                                     BindingForPen bindingForPen2 = bindingForPen.Clone() as BindingForPen;
+                                    bindingForPen2.Owner = selectedBindingGroup;
                                     bindingForPen2.Name = name;
                                     selectedBindingGroup.BindingForPens.Add(bindingForPen2);
                                 }
