@@ -143,7 +143,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 				UndoHelper.SetUndoProperty("IsRuntimeChanged", Strings.RuntimeChangedFlag, this, _isRuntimeChanged, value,
 				newValue =>
 				{
-					_isRuntimeChanged = value;
+					_isRuntimeChanged = newValue;
 				}
 				);
 				IsDirty = true;
@@ -239,8 +239,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 					value,
 					newValue =>
 					{
-						// The lambda assigns the captured value rather than its argument.
-						_width = value;
+						// The lambda assigns its argument, so undo restores the old width.
+						_width = newValue;
 					});
 
 				IsDirty = true;
@@ -273,7 +273,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 					value,
 					newValue =>
 					{
-						_height = value;
+						_height = newValue;
 					});
 
 				IsDirty = true;
