@@ -98,7 +98,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                     return;
                 }
 
+                _timeInterval.PropertyChanged -= NotifyPropertyChanged;
                 _timeInterval = value;
+                _timeInterval.PropertyChanged += NotifyPropertyChanged;
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("TimeInterval"));
             }
