@@ -141,14 +141,26 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             var resultObject = (AxisValue)MemberwiseClone();
 
             resultObject.PropertyChanged = null;
-            resultObject._hiLimitScale = (LimitScale) _hiLimitScale.Clone();
-            resultObject._hiLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
+            if (_hiLimitScale != null)
+            {
+                resultObject._hiLimitScale = (LimitScale) _hiLimitScale.Clone();
+                resultObject._hiLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
+            }
 
-            resultObject._loLimitScale = (LimitScale)_loLimitScale.Clone();
-            resultObject._loLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
+            if (_loLimitScale != null)
+            {
+                resultObject._loLimitScale = (LimitScale)_loLimitScale.Clone();
+                resultObject._loLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
+            }
 
-            resultObject._loLimitScale.IsValidationDelegate = resultObject.IsValidLoLimitValue;
-            resultObject._hiLimitScale.IsValidationDelegate = resultObject.IsValidHiLimitValue;
+            if (resultObject._loLimitScale != null)
+            {
+                resultObject._loLimitScale.IsValidationDelegate = resultObject.IsValidLoLimitValue;
+            }
+            if (resultObject._hiLimitScale != null)
+            {
+                resultObject._hiLimitScale.IsValidationDelegate = resultObject.IsValidHiLimitValue;
+            }
 
             // Separate font, so disposing one axis's font does not affect the other's.
             resultObject._labelsFont = (Font)_labelsFont.Clone();
@@ -164,8 +176,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// </summary>
         public  void Dispose()
         {
-            _hiLimitScale.PropertyChanged -= NotifyPropertyChanged;
-            _loLimitScale.PropertyChanged -= NotifyPropertyChanged;
+            if (_hiLimitScale != null)
+            {
+                _hiLimitScale.PropertyChanged -= NotifyPropertyChanged;
+            }
+            if (_loLimitScale != null)
+            {
+                _loLimitScale.PropertyChanged -= NotifyPropertyChanged;
+            }
         }
         #endregion
 
@@ -175,8 +193,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             // Clears the axis flag and both scale flags. The IsDirty setter alone would leave the
             // scales dirty.
             _isDirty = false;
-            _hiLimitScale.IsDirty = false;
-            _loLimitScale.IsDirty = false;
+            if (_hiLimitScale != null)
+            {
+                _hiLimitScale.IsDirty = false;
+            }
+            if (_loLimitScale != null)
+            {
+                _loLimitScale.IsDirty = false;
+            }
         }
         #endregion
 
@@ -197,6 +221,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 if (_hiLimitScale != null)
                 {
                     _hiLimitScale.PropertyChanged -= NotifyPropertyChanged;
+                    _hiLimitScale.IsValidationDelegate = null;
                 }
 
                 _hiLimitScale = value;
@@ -204,6 +229,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 if (_hiLimitScale != null)
                 {
                     _hiLimitScale.PropertyChanged += NotifyPropertyChanged;
+                    _hiLimitScale.IsValidationDelegate = IsValidHiLimitValue;
                 }
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("HiLimitScale"));
@@ -223,6 +249,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 if (_loLimitScale != null)
                 {
                     _loLimitScale.PropertyChanged -= NotifyPropertyChanged;
+                    _loLimitScale.IsValidationDelegate = null;
                 }
 
                 _loLimitScale = value;
@@ -230,6 +257,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 if (_loLimitScale != null)
                 {
                     _loLimitScale.PropertyChanged += NotifyPropertyChanged;
+                    _loLimitScale.IsValidationDelegate = IsValidLoLimitValue;
                 }
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("LoLimitScale"));
@@ -335,7 +363,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 		[Browsable(false)]
 		public bool IsDirty
 		{
-			get { return _isDirty || _hiLimitScale.IsDirty || _loLimitScale.IsDirty; }
+			get { return _isDirty || (_hiLimitScale != null && _hiLimitScale.IsDirty) || (_loLimitScale != null && _loLimitScale.IsDirty); }
 			set { _isDirty = value; }
 		}
 
