@@ -108,6 +108,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             var clone = (BindingGroup)MemberwiseClone();
 
             clone._id = Guid.NewGuid();
+            clone.PropertyChanged = null;
+            clone.IsReadOnlyChanged = null;
             clone.IsDirty = true;
             clone._bindings = new BindingForPenCollection(clone, new List<BindingForPen>());
 
