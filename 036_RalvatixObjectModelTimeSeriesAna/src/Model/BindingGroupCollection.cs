@@ -87,6 +87,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 			// Each item goes in at the same index, so inserting in reverse keeps the original
 			// order. For example, inserting A, B, C at 2 puts C at 2, then B at 2, then A at 2,
 			// giving A, B, C.
+			if (index == -1)
+			{
+				index = Count;
+			}
 			hold.Reverse();
 			foreach (BindingGroup item in hold)
 			{
