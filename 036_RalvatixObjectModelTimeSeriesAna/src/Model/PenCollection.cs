@@ -242,9 +242,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
         /// </summary>
         private void OnPenAsyncPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
-            if (PenAsyncPropertyChanged != null)
+            var handler = PenAsyncPropertyChanged;
+            if (handler != null)
             {
-                PenAsyncPropertyChanged.Invoke(sender as Pen, propertyChangedEventArgs);
+                handler.Invoke(sender as Pen, propertyChangedEventArgs);
             }
         }
 
