@@ -67,7 +67,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 {
                     return;
                 }
+                if (_lineStyle != null)
+                {
+                    _lineStyle.PropertyChanged -= NotifyPropertyChanged;
+                }
                 _lineStyle = value;
+                if (_lineStyle != null)
+                {
+                    _lineStyle.PropertyChanged += NotifyPropertyChanged;
+                }
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("LineStyle"));
             }
         }
