@@ -391,6 +391,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             // setter enforces, so the progress manager never receives a negative or oversized
             // delay.
             if (m_progressDelay < 0 || m_progressDelay > 100000) { m_progressDelay = 3; }
+            // Data saved before the event source id existed has an empty id, so each such pen
+            // gets its own id here; a pen whose update script is stored keeps the event source
+            // name that the trend's stored script module uses.
+            if (m_eventSourceId == Guid.Empty && m_updateScript == null) { m_eventSourceId = Guid.NewGuid(); }
             if (m_updateScript != null)
             {
                 // The script's client and event name are not kept in the stream, so they are
@@ -471,8 +475,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             clonePenTrend._hiLimitScale = (LimitScale)_hiLimitScale.Clone();
             clonePenTrend._hiLimitScale.PropertyChanged += new PropertyChangedEventHandler(clonePenTrend.OnPropertyChanged);
             clonePenTrend._penLimits = (LimitDataSetEx<PenLimit>)_penLimits.Clone();
-            // The collection is built with this (the source) as its owner, not the clone.
-            clonePenTrend._penLimitBindings = new PenLimitBindingsCollection(clonePenTrend._penLimits, this);
+            // The collection is built with the clone as its owner.
+            clonePenTrend._penLimitBindings = new PenLimitBindingsCollection(clonePenTrend._penLimits, clonePenTrend);
             foreach (PenLimit penLimit in clonePenTrend._penLimits)
             {
                 penLimit.LineStyle.Owner = clonePenTrend;
@@ -1052,12 +1056,17 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                         value,
                         (newValue) =>
                         {
-                            // The pen takes ownership of a newly assigned point style, but the
-                            // PropertyChanged subscription is not moved from the old instance to
+                            // The pen takes ownership of a newly assigned point style, and the
+                            // PropertyChanged subscription is moved from the old instance to
                             // the new one.
+                            if (_pointStyle != null)
+                            {
+                                _pointStyle.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+                            }
                             if (newValue != null)
                             {
                                 newValue.Owner = this;
+                                newValue.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
                             }
 
                             _pointStyle = newValue;
@@ -1216,9 +1225,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                     value,
                     (newValue) =>
                     {
-                        // The lambda stores the captured setter argument, not newValue, so undo
-                        // and redo store the same value each time.
-                        _limitModeCustomization = value;
+                        // The lambda stores newValue, so undo and redo each restore their own
+                        // value.
+                        _limitModeCustomization = newValue;
                     });
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("LimitModeCustomization"));
@@ -1484,17 +1493,15 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 Constraints.CheckNotIsReadOnly(IsReadOnly);
 
                 UndoHelper.SetUndoProperty(
-                    "LoLimitBinder",
+                    "LoLimitBinderToAttribute",
                     Strings.LimitCustomizationKind_Name_LoLimitBinder,
                     this,
                     _loLimitBinderToAttribute,
                     value,
                     (newValue) =>
                     {
-                        // The captured value is stored for the same reason as in
-                        // LimitModeCustomization; the notification name "LoLimitBinder" does not
-                        // match the property name.
-                        _loLimitBinderToAttribute = value;
+                        // The notification name "LoLimitBinder" does not match the property name.
+                        _loLimitBinderToAttribute = newValue;
                     });
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("LoLimitBinder"));
@@ -1524,14 +1531,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                 Constraints.CheckNotIsReadOnly(IsReadOnly);
 
                 UndoHelper.SetUndoProperty(
-                    "HiLimitBinder",
+                    "HiLimitBinderToAttribute",
                     Strings.LimitCustomizationKind_Name_HiLimitBinder,
                     this,
                     _hiLimitBinderToAttribute,
                     value,
                     (newValue) =>
                     {
-                        _hiLimitBinderToAttribute = value;
+                        _hiLimitBinderToAttribute = newValue;
                     });
 
                 NotifyPropertyChanged(this, new PropertyChangedEventArgs("HiLimitBinder"));
@@ -1567,6 +1574,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                         value,
                         (newValue) =>
                         {
+                            if (_hiLimitScale != null)
+                            {
+                                _hiLimitScale.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+                            }
+                            if (newValue != null)
+                            {
+                                newValue.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
+                            }
                             _hiLimitScale = newValue;
                         });
 
@@ -1604,6 +1619,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
                         value,
                         (newValue) =>
                         {
+                            if (_loLimitScale != null)
+                            {
+                                _loLimitScale.PropertyChanged -= new PropertyChangedEventHandler(OnPropertyChanged);
+                            }
+                            if (newValue != null)
+                            {
+                                newValue.PropertyChanged += new PropertyChangedEventHandler(OnPropertyChanged);
+                            }
                             _loLimitScale = newValue;
                         });
 
@@ -2148,7 +2171,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             m_data = new List<AttributeValue>(0);
 
             // The id is created once here and then kept through serialization; only Copy replaces
-            // it.
+            // it, and loading data without an id assigns one.
             m_eventSourceId = Guid.NewGuid();
         }
 
