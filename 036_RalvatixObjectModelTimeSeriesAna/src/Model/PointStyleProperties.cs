@@ -121,7 +121,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 		[LCategory("Category_Basic")]
 		[LDisplayName("Limit_Name_Radius")]
         [LDescription("Limit_Desc_Radius")]
-        [DefaultValue(2)]
+        [DefaultValue(7)]
         [SortIndex(2)]
 		public Int32 Radius
         {
