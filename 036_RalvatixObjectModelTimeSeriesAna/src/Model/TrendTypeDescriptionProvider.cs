@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
 			// Anything other than a Trend instance, including a null instance, gets the default
 			// descriptor.
 			if (!(instance is Trend)) {
-				return base.GetTypeDescriptor(objectType, instance);
+				return _provider.GetTypeDescriptor(objectType, instance);
 			}
 
 			// Wraps the descriptor of the captured provider so only the property list is filtered.
