@@ -52,22 +52,22 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
         /// </summary>
         private void PrepareMultipleChart(Rectangle workingRect, Graphics graphics)
         {
-            double scaleWidth = 1.0;
-            if (ViewSize.Width>workingRect.Width)
-            {
-                scaleWidth = (float)workingRect.Width/(float)ViewSize.Width;
-            }
-            double scaleHeight = 1.0;
-            if (ViewSize.Height>workingRect.Height)
-            {
-                scaleHeight = (float) workingRect.Height/(float) ViewSize.Height;
-            }
             // Chart positions are offset from below the header when one is printed, otherwise from
             // the top margin.
             var Y = workingRect.Y;
             if (IsPrintFooter)
             {
                 Y = PrintFooter(workingRect, graphics);
+            }
+            double scaleWidth = 1.0;
+            if (ViewSize.Width>workingRect.Width)
+            {
+                scaleWidth = (float)workingRect.Width/(float)ViewSize.Width;
+            }
+            double scaleHeight = 1.0;
+            if (ViewSize.Height>workingRect.Bottom - Y)
+            {
+                scaleHeight = (float) (workingRect.Bottom - Y)/(float) ViewSize.Height;
             }
 
             foreach (var item in ChartControls)
@@ -105,12 +105,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
 			// Inset 10 from the margin; only the measured text height is used, so the text is not
 			// clipped vertically.
 			var footerRect = new Rectangle(workingRect.X + 10, workingRect.Y, workingRect.Width, workingRect.Height);
-			var font = new Font(FontFamilyName, FontSize);
-			SizeF footerSize = graphics.MeasureString(footerText, font);
-			footerRect.Height = (int)footerSize.Height;
-            var fmt = new StringFormat();
-            fmt.Alignment = StringAlignment.Near;
-            graphics.DrawString(footerText, font, Brushes.Black, footerRect, fmt);
+			using (var font = new Font(FontFamilyName, FontSize))
+			using (var fmt = new StringFormat())
+			{
+				SizeF footerSize = graphics.MeasureString(footerText, font);
+				footerRect.Height = (int)footerSize.Height;
+				fmt.Alignment = StringAlignment.Near;
+				graphics.DrawString(footerText, font, Brushes.Black, footerRect, fmt);
+			}
 			
             return footerRect.Bottom+10;
         }
@@ -122,12 +124,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
         private int PrintTrendFooter(Rectangle workingRect, Graphics graphics, string chartTitle)
         {
 			var footerRect = new Rectangle(workingRect.X + 10, workingRect.Y, workingRect.Width, workingRect.Height);
-			var font = new Font(FontFamilyName, FontSize);
-			SizeF footerSize = graphics.MeasureString(chartTitle, font);
-			footerRect.Height = (int)footerSize.Height;
-			var fmt = new StringFormat();
-			fmt.Alignment = StringAlignment.Near;
-			graphics.DrawString(chartTitle, font, Brushes.Black, footerRect, fmt);
+			using (var font = new Font(FontFamilyName, FontSize))
+			using (var fmt = new StringFormat())
+			{
+				SizeF footerSize = graphics.MeasureString(chartTitle, font);
+				footerRect.Height = (int)footerSize.Height;
+				fmt.Alignment = StringAlignment.Near;
+				graphics.DrawString(chartTitle, font, Brushes.Black, footerRect, fmt);
+			}
 			
 			
             return footerRect.Bottom + 10;
@@ -151,9 +155,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
             Rectangle rect= new Rectangle(workingRect.X,Y,chartSize.Width,chartSize.Height);
 
             float scaleWidth = (float)workingRect.Width/(float)rect.Width;
-            // The height ratio uses the full margin height, ignoring space taken by the header, so
-            // a tall chart can run past the bottom margin.
-            float scaleHeight = (float) workingRect.Height/(float) rect.Height;
+            // The height ratio uses the margin height left below the header.
+            float scaleHeight = (float) (workingRect.Bottom - Y)/(float) rect.Height;
 
             rect.Width = (int) (rect.Width*Math.Min(scaleWidth,scaleHeight));
             rect.Height = (int) (rect.Height*Math.Min(scaleWidth,scaleHeight));
@@ -167,7 +170,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
         /// </summary>
         private void PaintLegend(Graphics graphics,Size size,Rectangle chartPosition,AnaliticalTrendUnitControl chart)
         {
-            var traceColorList = new Dictionary<string, Color>();
+            var traceColorList = new List<KeyValuePair<string, Color>>();
             foreach (TrendPenInfo penInfo in chart.GetPenInfoList())
             {
                 var pen = penInfo.Pen;
@@ -178,8 +181,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
                 {
                     legend += ", " + pen.UnitValue;
                 }
-                // Dictionary.Add throws ArgumentException when two pens produce the same label.
-                traceColorList.Add(legend, penInfo.Pen.LineColor);
+                // Pens that produce the same label each keep their own entry.
+                traceColorList.Add(new KeyValuePair<string, Color>(legend, penInfo.Pen.LineColor));
             }
             Rectangle legendClientRect = new Rectangle(chartPosition.X,
                 chartPosition.Height + chartPosition.Y,
@@ -187,6 +190,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
             var backgroundBrush = new SolidBrush(Color.White);
             var font = new Font(FontFamilyName, 8);
             graphics.FillRectangle(backgroundBrush, legendClientRect);
+            backgroundBrush.Dispose();
             int x = chartPosition.X;
             int y = legendClientRect.Y;
             foreach (var keyValuePair in traceColorList)
@@ -205,8 +209,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
                 var fmt = new StringFormat();
                 fmt.Alignment = StringAlignment.Near;
                 graphics.DrawString(keyValuePair.Key, font, Brushes.Black, textRectangle, fmt);
+                fmt.Dispose();
                 x += 100;
             }
+            font.Dispose();
         }
 
         protected override void Dispose(bool disposing)
