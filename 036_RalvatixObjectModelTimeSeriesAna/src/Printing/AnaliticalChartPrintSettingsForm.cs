@@ -103,9 +103,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
             // A new PrinterSettings reports the system default printer, which is shown read-only.
             m_printerTextBox.Text = new PrinterSettings().PrinterName;
             m_printDocument = new AnaliticalChartPrintDocument();
-            // Landscape is set on the document's own printer settings, so later printer and page
-            // setup dialogs start from it.
-            m_printDocument.PrinterSettings.DefaultPageSettings.Landscape = true;
+            // Landscape is set on the document's own default page settings, so later printer and
+            // page setup dialogs start from it.
+            m_printDocument.DefaultPageSettings.Landscape = true;
         }
 
         /// <summary>
@@ -251,6 +251,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
                 // branches.
                 m_chartsComboBox.SelectedIndex = -1;
             }
+            else if (m_chartsComboBox.SelectedIndex < 0 && m_chartsComboBox.Items.Count > 0)
+                m_chartsComboBox.SelectedIndex = 0;
         }
 
         #region Initialization of Controls
