@@ -37,6 +37,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 			if (penTrend == null)
 				return value;
 
+			if (m_editorWindow != null)
+				m_editorWindow.Close(true);
+			if (m_editorWindow != null)
+				return value;
+
 			m_penTrend = penTrend;
 
 			EditScript();
@@ -46,6 +51,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 
 		public void EditValue(PenTrend penTrend)
 		{
+			if (m_editorWindow != null)
+				m_editorWindow.Close(true);
+			if (m_editorWindow != null)
+				return;
+
 			m_penTrend = penTrend;
 			EditScript();
 		}
@@ -91,10 +101,20 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 
 					if (analyticChart != null)
 					{
-                        // Outside design mode this returns before any window is created, while the
-                        // handlers above stay attached with no window to detach them.
+                        // Outside design mode this returns before any window is created, so the
+                        // handlers above are detached here first.
                         if (!analyticChart.DesignMode)
+                        {
+                            m_penTrend.PropertyChanged -= OnPropertyChanged;
+                            m_penTrend.IsReadOnlyChanged -= OnReadOnlyChanged;
+                            trend.Pens.CollectionChanged -= OnPensCollectionChanged;
+                            trend.Deleted -= OnOwnerDeleted;
+                            trend.PropertyChanged -= OnPropertyChanged;
+                            trend.IsReadOnlyChanged -= OnReadOnlyChanged;
+                            settingsGroup.Deleted -= OnOwnerDeleted;
+                            settingsGroup.IsReadOnlyChanged -= OnReadOnlyChanged;
                             return;
+                        }
 
 						var chartPresentation = analyticChart.Owner;
 
