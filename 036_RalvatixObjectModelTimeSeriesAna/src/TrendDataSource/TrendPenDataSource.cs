@@ -239,14 +239,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
         {
             _trendCache.Clear();
             // The span is split into 24 steps, giving 25 points including both ends; a one-hour
-            // span gives 150-second steps. A zero-length span gives a zero step and the loop would
-            // not end.
+            // span gives 150-second steps. An empty window, or one under 24 ticks, gives a zero
+            // step and no points, as in the history service's data source.
             long stepCount = (endTime - startTime).Ticks / 24;
             Random valueRandom = new Random();
 
             List<AttributeValue> trends = new List<AttributeValue>(25);
             long currentTime = startTime.Ticks;
-            while (currentTime <= endTime.Ticks)
+            while (stepCount > 0 && currentTime <= endTime.Ticks)
             {
                 double value = lowerValue + GetNextRandomValue(valueRandom) * (upperValue - lowerValue);
                 AttributeValue atValue = new AttributeValue(value);
