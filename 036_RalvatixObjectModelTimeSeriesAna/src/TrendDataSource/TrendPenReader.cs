@@ -117,7 +117,21 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.TrendDataSource
 
         private void EndReadRaw(IAsyncResult ar)
         {
-            _asyncReader.EndReadRaw(ar);
+            IHistoryAsyncReader1 asyncReader = _asyncReader;
+            if (asyncReader == null)
+            {
+                return;
+            }
+
+            try
+            {
+                asyncReader.EndReadRaw(ar);
+            }
+            catch (Exception exception)
+            {
+                HistoricalServiceLog.Trace.TraceData(TraceEventType.Warning, 0,
+                    "Возникла ошибка чтения трендов для пера примитива Тренд.", exception);
+            }
         }
 
         /// <summary>
