@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
             {
                 // если это не объект типа Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.PenAlarm , 
                 // то возвращаем объект по умолчанию
-                return base.GetTypeDescriptor(objectType, instance);
+                return _provider.GetTypeDescriptor(objectType, instance);
             }
 
             // Wraps the captured provider's descriptor so that property filtering is layered on
