@@ -14,7 +14,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
 		/// <summary>
         /// Default constructor.
         /// </summary>
-        public PenTrendTypeDescriptionProvider() 
+        public PenTrendTypeDescriptionProvider() : base(TypeDescriptor.GetProvider(typeof(PenTrend)))
         {
             // The provider already registered for PenTrend is captured before this one is added,
             // so the default descriptor can be wrapped.
