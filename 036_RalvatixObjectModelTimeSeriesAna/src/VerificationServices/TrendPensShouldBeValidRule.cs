@@ -61,9 +61,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.VerificationServices
                                 || !penTrend.LoLimitBinderToAttribute.Locator.CheckValid(trend.Owner.Owner))
                             {
                                 // A pen that fails both the source check and the limit check is
-                                // added twice. Fix still sees a count of 2 and opens the trend
-                                // dialog.
-                                errorPens.Add(pen);
+                                // listed only once.
+                                if (!errorPens.Contains(pen))
+                                    errorPens.Add(pen);
                             }
                         }
                     }
