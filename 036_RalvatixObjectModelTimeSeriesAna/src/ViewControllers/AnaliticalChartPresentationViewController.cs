@@ -124,8 +124,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.ViewControllers
                             break;
 
                         case DialogResult.Cancel:
-                            // Cancel keeps the window open. A failed save or reset is logged, and
-                            // the window still closes.
+                            // Cancel keeps the window open. A failed save or reset is logged and
+                            // reported, and the window stays open.
                             e.Cancel = true;
                             break;
                     }
@@ -133,6 +133,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.ViewControllers
                 catch (Exception exception)
                 {
                     Log.TraceError(TimeSeriesAnalysisLog.Trace, exception, null);
+                    e.Cancel = true;
+                    MessageBox.Show(exception.Message, Strings.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(this));
                 }
             }
         }
