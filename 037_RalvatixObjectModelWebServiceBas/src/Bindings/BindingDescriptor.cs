@@ -576,7 +576,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings
 
 		public override IWebSvcBindingDescriptor FullClone(IModelItemOwner owner)
 		{
+			var sourceOwner = m_DefaultBinding.Owner;
 			var r = (DefaultBindingDescriptor) base.FullClone(owner);
+			// The copy still shares this wrapped binding while its owner is set, so the wrapped
+			// binding's own owner is put back here.
+			m_DefaultBinding.Owner = sourceOwner;
 
 			// The wrapped binding is given the same new owner as the copy.
 			r.m_DefaultBinding = (BindingDescriptor) m_DefaultBinding.FullClone(owner);
