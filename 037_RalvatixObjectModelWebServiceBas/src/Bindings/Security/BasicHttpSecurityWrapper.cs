@@ -116,7 +116,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         /// </summary>
         public BasicHttpSecurityWrapper(ICustomDeserializer deserializer) : base(deserializer)
         {
+            m_Message = new BasicHttpMessageSecurityWrapper(this);
+            m_Transport = new HttpTransportSecurityWrapper(this);
+
             DeserializeImpl(deserializer);
+            DoAfterCreate();
         }
 
         /// <summary>
