@@ -586,8 +586,12 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         }
 
         public NetTcpSecurityWrapper(ICustomDeserializer deserializer)
+            : base(deserializer)
         {
+            m_Message = new MessageSecurityOverTcpWrapper(this);
+            m_Transport = new TcpTransportSecurityWrapper(this);
             DeserializeImpl(deserializer);
+            DoAfterCreate();
         }
 
         #endregion
