@@ -111,6 +111,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Contracts
         {
             base.Deserialize(deserializer);
             DeserializeImpl(deserializer);
+            DoAfterCreate();
         }
 
         /// <summary>
