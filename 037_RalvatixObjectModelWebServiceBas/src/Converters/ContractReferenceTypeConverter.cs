@@ -43,20 +43,20 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Converters {
             var l_litleServiceDescriptor = GetServiceDescriptor(context);
 
 
-            // The contracts are indexed by the stored string here, in the same way ConvertFrom
-            // looks them up by the typed name.
+            // The stored string is a native name, so the contracts are searched by native name
+            // here, while ConvertFrom looks them up by the typed name.
             if (destinationType == typeof(string) && l_litleServiceDescriptor != null) {
 
-                var l_littleContractDescriptor = l_litleServiceDescriptor.Contracts[l_nme];
+                var l_littleContractDescriptor = l_litleServiceDescriptor.Contracts.FirstOrDefault(item => item.NativeName == l_nme);
 
                 if (l_littleContractDescriptor != null)
                     return l_littleContractDescriptor.Name;
             }
 
-            // When there is no match, the first contract's native name is returned instead of a
-            // display name; with no contracts the result is empty.
+            // When there is no match, the stored value is returned as it is; with no contracts
+            // the result is empty.
             if (l_litleServiceDescriptor != null && l_litleServiceDescriptor.Contracts.Count > 0)
-                return l_litleServiceDescriptor.Contracts[0].NativeName;
+                return l_nme ?? string.Empty;
 
             return string.Empty;
         }
