@@ -434,9 +434,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 					}
 				case ModelCollectionChangeAction.MoveUp:
 				case ModelCollectionChangeAction.MoveDown:
+				case ModelCollectionChangeAction.Set:
 					{	// Reorder behaviors
 						IWebSvcBehaviorDescriptor oldBehavior = (IWebSvcBehaviorDescriptor)e.OldElement.Value;
 						IWebSvcBehaviorDescriptor newBehavior = (IWebSvcBehaviorDescriptor)e.NewElement.Value;
+						if (e.Action == ModelCollectionChangeAction.Set)
+						{	// Move behavior.PropertyChanged from the old behavior to the new one
+							oldBehavior.PropertyChanged -= Behavior_PropertyChanged;
+							newBehavior.PropertyChanged += Behavior_PropertyChanged;
+						}
 						//
 						// Select the new TreeNode
 						m_TreeView.BeginUpdate();
@@ -447,10 +453,6 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.BehaviorsEditor
 						m_TreeView.EndUpdate();
 						//
 						NotifyAfterSelectBehavior(true, m_TreeView.SelectedNode);
-						break;
-					}
-				case ModelCollectionChangeAction.Set:
-					{
 						break;
 					}
 				default:
