@@ -306,10 +306,19 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 					break;
 				case Ralvatix.Tools.Base.ModelCollectionChangeAction.MoveUp:
 				case Ralvatix.Tools.Base.ModelCollectionChangeAction.MoveDown:
+				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Set:
 					IWebSvcParameterDescriptor wsOldMoveParameter =
 						(IWebSvcParameterDescriptor)((KeyValuePair<int, object>)e.OldElement).Value;
 					IWebSvcParameterDescriptor wsNewMoveParameter = 
 						(IWebSvcParameterDescriptor)((KeyValuePair<int, object>)e.NewElement).Value;
+					if (e.Action == Ralvatix.Tools.Base.ModelCollectionChangeAction.Set)
+					{
+						// The replaced parameter leaves the tree, so its handler moves to the new one.
+						wsOldMoveParameter.PropertyChanged -=
+							new PropertyChangedEventHandler(this.Parameter_PropertyChanged);
+						wsNewMoveParameter.PropertyChanged +=
+							new PropertyChangedEventHandler(this.Parameter_PropertyChanged);
+					}
 					this.m_TreeView.BeginUpdate();
 					// Move and Replace share one path: the node at the new index is replaced by a
 					// node for the new parameter at the old index.
@@ -319,10 +328,6 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 							((KeyValuePair<int, object>)e.NewElement).Key, wsNewMoveParameter);
 					this.m_TreeView.EndUpdate();
 					this.NotifyAfterSelectOperationParameter(true, this.m_TreeView.SelectedNode);
-					break;
-				case Ralvatix.Tools.Base.ModelCollectionChangeAction.Set:
-					// Nothing is done before a clean; the tree is cleared only through
-					// RemoveParameters.
 					break;
 			}
 		}
