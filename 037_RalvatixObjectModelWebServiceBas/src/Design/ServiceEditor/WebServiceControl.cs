@@ -101,10 +101,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ServiceEditor {
         private ObjectPropertySheetTabControl m_TabPropertySheetControl;
 
         /// <summary>
-        /// Static, so setting HelpTopic on one instance changes the topic for every
-        /// WebServiceControl created afterwards.
+        /// Per instance, so setting HelpTopic changes the topic of this control only.
         /// </summary>
-        private static string _helpTopicId = "EditWebService";
+        private string _helpTopicId = "EditWebService";
 
         #endregion Privates
 
