@@ -182,7 +182,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
             m_WebBehaviorsControl.SheetBehaviorElementsControl.BehaviorElements = m_CurrentBehavior != null ? m_CurrentBehavior.ElementsCollection : null;
             m_WebBehaviorsControl.SheetObjectTabControl.EditingObject = m_CurrentBehavior;
             // With no behavior, the tabs are cleared as well as the editing object being reset.
-            if (id == Guid.Empty)
+            if (m_CurrentBehavior == null)
                 m_WebBehaviorsControl.SheetObjectTabControl.ClearTabs();
         }
 
