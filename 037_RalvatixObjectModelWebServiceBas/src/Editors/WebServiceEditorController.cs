@@ -237,6 +237,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
             {
                 // Any failure counts as a cancel, so the undo transaction is rolled back below.
                 dlgResult = DialogResult.Cancel;
+                m_Dialog = null;
                 m_IsDirty = false; // Guard exception during Dialog.Dispose()
                 Log.TraceError(TraceSource, ex, owner ?? Shell.Instance.MainFrame);
             }
