@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 using Ralvatix.Tools;
 using Ralvatix.Tools.Utilities;
@@ -28,6 +29,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
 
         private ServiceDescriptor    m_Service;
         private WebServiceControl m_WebServiceControl;
+        private System.Drawing.Icon m_Icon;
+        private int m_IconIndex = -1;
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         #endregion
 
@@ -91,9 +97,28 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
                 ViewController vc = ViewController.GetViewController(m_Service);
                 if (vc != null)
                 {
-                    // A new icon handle is created on every read.
-                    return System.Drawing.Icon.FromHandle(
-                        ((Bitmap)ViewController.SmallImageList.Images[vc.SmallIconIndex]).GetHicon());
+                    // The icon is built once per icon index and reused on later reads.
+                    if (m_Icon == null || m_IconIndex != vc.SmallIconIndex)
+                    {
+                        using (Bitmap bmp = (Bitmap)ViewController.SmallImageList.Images[vc.SmallIconIndex])
+                        {
+                            IntPtr hIcon = bmp.GetHicon();
+                            try
+                            {
+                                using (System.Drawing.Icon tmp = System.Drawing.Icon.FromHandle(hIcon))
+                                    m_Icon = (System.Drawing.Icon)tmp.Clone();
+                            }
+                            finally
+                            {
+                                // The copy owns its own handle. Under Mono the handle is no user32
+                                // icon, and user32 has no DestroyIcon there.
+                                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                    DestroyIcon(hIcon);
+                            }
+                        }
+                        m_IconIndex = vc.SmallIconIndex;
+                    }
+                    return m_Icon;
                 }
                 else
                 {
