@@ -170,8 +170,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Endpoints
             source.Host     = address.Host;
             source.Port     = address.Port;
             source.Path     = address.Path;
-            source.Query    = address.Query;
-            source.Fragment = address.Fragment;
+            source.Query    = address.Query.Length > 0 ? address.Query.Substring(1) : address.Query;
+            source.Fragment = address.Fragment.Length > 0 ? address.Fragment.Substring(1) : address.Fragment;
             source.UserName = address.UserName;
             source.Password = address.Password;
             return true;
