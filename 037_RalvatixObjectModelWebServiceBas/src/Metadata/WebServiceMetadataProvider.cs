@@ -441,13 +441,14 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
             {
                 // Any failure throws away the half-filled clone, clears the import log section and
                 // the proxy text, so the caller never sees a partly imported service.
+                m_CurrentService.StopScripts();
                 ResetDestinationData();
                 throw;
             }
             finally
             {
                 // Runs on success and failure, so scripts started by the compile step are always
-                // stopped; on failure this acts on the fresh clone made by the reset above.
+                // stopped; on failure the catch has already stopped those of the discarded clone.
                 m_CurrentService.StopScripts();
                 ResetSourseData();
             }
@@ -520,9 +521,6 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     {
                         Logger.AddSuccessMessage();
                     }
-                    // This writes a second success message for the same caption, whichever branch
-                    // ran above.
-                    Logger.AddSuccessMessage();
                     #endregion
                     #endregion
 
@@ -668,6 +666,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
             }
             catch
             {
+                m_CurrentService.StopScripts();
                 ResetDestinationData();
                 throw;
             }
