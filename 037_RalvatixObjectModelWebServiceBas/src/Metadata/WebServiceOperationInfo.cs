@@ -31,9 +31,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 
             #region ===== Build =====
 
-            // SyncMethod is assumed present; an operation described only by Begin/End methods
-            // would fail here.
-            NativeName = m_OperationDescription.SyncMethod.Name;
+            // An operation described only by Begin/End methods has no SyncMethod, so the operation
+            // name is used instead.
+            NativeName = m_OperationDescription.SyncMethod != null ? m_OperationDescription.SyncMethod.Name : m_OperationDescription.Name;
             IsOneWay = m_OperationDescription.IsOneWay;
 
             // Empty string, not null, marks a missing async method so callers can test with
@@ -96,8 +96,14 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 
             // Return parameter gets Position -1, so it sorts ahead of all real parameters in
             // Params.
-            m_Params.Add(new WebServiceReturnParameterInfo(NativeName, m_OperationDescription.SyncMethod.ReturnParameter));
-            foreach (var info in m_OperationDescription.SyncMethod.GetParameters())
+            var syncMethod = m_OperationDescription.SyncMethod;
+            var resultMethod = syncMethod ?? m_OperationDescription.EndMethod;
+            m_Params.Add(new WebServiceReturnParameterInfo(NativeName, resultMethod.ReturnParameter));
+            var inputs = (syncMethod ?? m_OperationDescription.BeginMethod).GetParameters();
+            // A Begin method ends with the AsyncCallback and state parameters, which are not operation parameters.
+            if (syncMethod == null)
+                inputs = inputs.Take(inputs.Length - 2).ToArray();
+            foreach (var info in inputs)
                 m_Params.Add(new WebServiceParameterInfo(info));
         }
         #endregion
