@@ -78,24 +78,27 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                 m_СliBehavior.ClientElements.OfType<IEndpointClientBehaviorElement>().FirstOrDefault(e => e.NativeType == typeof(ClientCredentials));
             if (_crede != null)
             {
-                // The credentials element is unwrapped with no endpoint; the first non-null source
+                // The credentials element is unwrapped with no endpoint; the first source with a user name
                 // wins, in order digest, Windows, then user name, so only one set is ever applied.
                 var cred = (ClientCredentials)_crede.UnWrap(null);
-                if (cred.HttpDigest.ClientCredential != null)
+                if (!string.IsNullOrEmpty(cred.HttpDigest.ClientCredential.UserName))
                 {
-                    // HttpCredentials is set on the client rather than on req, so it takes effect
-                    // for requests made after this one and persists across later calls.
+                    // HttpCredentials is set on the client as well as on req, so it takes effect
+                    // for this request and persists across later calls.
                     HttpCredentials = cred.HttpDigest.ClientCredential;
+                    req.Credentials = HttpCredentials;
                     return req;
                 }
-                if (cred.Windows.ClientCredential != null)
+                if (!string.IsNullOrEmpty(cred.Windows.ClientCredential.UserName))
                 {
                     HttpCredentials = cred.Windows.ClientCredential;
+                    req.Credentials = HttpCredentials;
                     return req;
                 }
                 if (!string.IsNullOrEmpty(cred.UserName.UserName))
                 {
                     HttpCredentials = new NetworkCredential(cred.UserName.UserName, cred.UserName.Password);
+                    req.Credentials = HttpCredentials;
                 }
             }
             return req;
