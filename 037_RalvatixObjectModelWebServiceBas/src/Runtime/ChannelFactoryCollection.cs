@@ -81,6 +81,18 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime {
             m_RuntimeEndpointMap[item.Id] = new RuntimeEndpointCollection(this);
         }
 
+        protected override void SetItem(int index, IWebSvcClientChannelFactory item) {
+
+            // The replaced factory is read before base.SetItem, because its Id is needed to remove
+            // its map entry.
+            var factory = InnerList[index];
+
+            base.SetItem(index, item);
+
+            m_RuntimeEndpointMap.Remove(factory.Id);
+            m_RuntimeEndpointMap[item.Id] = new RuntimeEndpointCollection(this);
+        }
+
         protected override void RemoveItem(int index) {
 
             // The factory is read before base.RemoveItem, because its Id is needed to remove its
