@@ -65,10 +65,25 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 			// throws InvalidCastException here.
 			IClientChannel channel = (IClientChannel)m_Factory.CreateChannel();
 			WebSvcClientChannel client = new WebSvcClientChannel(m_Factory, channel);
-			client.Open();
+			try
+			{
+				client.Open();
+			}
+			catch
+			{
+				((IWebSvcClientChannel)client).Abort();
+				((IWebSvcClientChannel)client).Dispose();
+				throw;
+			}
 			// Published only after Open succeeds, so a failed open leaves the previous channel
 			// value in place.
+			var previous = m_ClientChannel;
 			m_ClientChannel = client;
+			if (previous != null)
+			{
+				previous.Abort();
+				previous.Dispose();
+			}
 		}
 
 		#endregion
@@ -188,16 +203,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 		/// </summary>
 		protected void ReleaseChannel()
 		{
-			// Closed and Faulted both mean nothing is left to abort: either disposal is under way
-			// or the field is already null.
-			var state = State;
-			if (state == WebSvcChannelState.Closed || state == WebSvcChannelState.Faulted)
+			// Nothing is left to abort when disposal is under way or the field is already null.
+			var channel = m_ClientChannel;
+			if (m_IsDisposing || channel == null)
 			{
 				return;
 			}
 
-			m_ClientChannel.Abort();
-			m_ClientChannel.Dispose();
+			channel.Abort();
+			channel.Dispose();
 			m_ClientChannel = null;
 		}
 
@@ -213,8 +227,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 						Strings.EndpointDisposed,
 						FullName,
 						Address.MessageAddress,
-						Contract.Name,
-						Contract.NativeName));
+						Contract != null ? Contract.Name : string.Empty,
+						Contract != null ? Contract.NativeName : string.Empty));
 			}
 			if (state == WebSvcChannelState.Opened)
 			{
