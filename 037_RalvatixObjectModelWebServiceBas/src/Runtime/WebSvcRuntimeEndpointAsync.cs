@@ -318,12 +318,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 			}
 			if (m_SynchronizeInvoke != null)
 			{
-				// When a synchronizing object is given and InvokeRequired is false, no callback is
-				// raised at all.
+				// When a synchronizing object is given and InvokeRequired is false, the callback is
+				// raised directly on the current thread.
 				if (m_SynchronizeInvoke.InvokeRequired)
 				{
 					m_SynchronizeInvoke.Invoke(
 						new SimpleAction(() => GenerateCompletedCallback(transaction)), null);
+				}
+				else
+				{
+					GenerateCompletedCallback(transaction);
 				}
 			}
 			else
