@@ -205,8 +205,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
             // creating Endpoint proxy
             IWebSvcRuntimeEndpoint rtEndpoint = constructorEndpoint( channelFactory );
             ( (WebSvcRuntimeEndpoint)rtEndpoint ).Initialize();
-            // Registered without MainSyncRoot, unlike RemoveEndpoint, which takes it.
-            m_Factories.GetEndpoints( channelFactory ).Add( rtEndpoint );
+            // Registered under MainSyncRoot, as RemoveEndpoint and Dispose take it.
+            lock( m_Factories.MainSyncRoot )
+            {
+                m_Factories.GetEndpoints( channelFactory ).Add( rtEndpoint );
+            }
             return rtEndpoint;
         }
 
@@ -249,7 +252,10 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
             // creating Endpoint proxy
             var rtEndpoint = new WebSvcRuntimeEndpointAsyncEvents( this, endpoint, clientFactory, callback, synchronize );
             rtEndpoint.Initialize();
-            m_Factories.GetEndpoints( clientFactory ).Add( rtEndpoint );
+            lock( m_Factories.MainSyncRoot )
+            {
+                m_Factories.GetEndpoints( clientFactory ).Add( rtEndpoint );
+            }
             return rtEndpoint;
         }
 
