@@ -139,8 +139,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.ViewControllers
 			// Services never offer copy to buffer.
 			if (verb.Id == ViewController.CopyToBufferVerbId)
 				return false;
-			// Edit and metadata refresh depend only on whether the item is read-only.
-			if(verb.Id == this.EditVerbId || verb.Id == UpdateMetadataVerbId)
+			// Edit depends only on whether the item is read-only.
+			if(verb.Id == this.EditVerbId)
 			{
 				return !IsModelItemReadOnly;
 			}
