@@ -30,6 +30,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Design
 
             this._checkBox_asyncRun.Checked = group.RunAsynchronously;
             this._checkBox_enabled.Checked  = group.Enabled;
+            this._checkBox_asyncRun.Enabled = this._checkBox_enabled.Checked;
             // A read-only group disables the whole sheet, so neither flag can be edited.
             this.Enabled = !group.IsReadOnly;
             this.IsHelpAvailable = true;
