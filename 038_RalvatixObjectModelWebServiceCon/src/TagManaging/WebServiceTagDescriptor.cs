@@ -321,10 +321,10 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.TagManaging
 				return true;
 			}
 
-			// Parameters are matched by NativeName against attribute Name. Since counts are
+			// Parameters are matched by Name against attribute Name. Since counts are
 			// already equal, any parameter name missing from the attributes means the signature
 			// changed. Attributes with extra names are not detected if the count matches.
-			var paramNames = from param in operation.Parameters select param.NativeName;
+			var paramNames = from param in operation.Parameters select param.Name;
 			var attrNames = from attr in this.AttributeDescriptors select attr.Name;
 
 			return paramNames.Except(attrNames).Count() > 0;
