@@ -23,8 +23,8 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		#region Internal Methods
 
 		/// <summary>
-		/// The field is checked only outside the lock, so two threads that both see null will each
-		/// create a trace and the last one kept wins. The trace logs errors only.
+		/// The field is checked outside the lock and again inside it, so only one trace is ever
+		/// created. The trace logs errors only.
 		/// </summary>
 		internal static void EnsureCreated()
 		{
@@ -32,7 +32,10 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 			{
 				lock (_sync)
 				{
-					_trace = Ralvatix.Tools.Logging.Log.CreateTrace("WebServiceConnector", System.Diagnostics.SourceLevels.Error);
+					if (_trace == null)
+					{
+						_trace = Ralvatix.Tools.Logging.Log.CreateTrace("WebServiceConnector", System.Diagnostics.SourceLevels.Error);
+					}
 				}
 			}
 		}
@@ -42,7 +45,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		#region Private Fields
 
 		private static readonly object _sync = new object();
-		private static System.Diagnostics.TraceSource _trace;
+		private static volatile System.Diagnostics.TraceSource _trace;
 
 		#endregion Private Fields
 	}
