@@ -126,7 +126,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		{
 			get
 			{
-				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.GetEndPoint();
+				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.FindEndPoint();
 
 				return endPoint != null ? endPoint.Name : string.Empty;
 			}
@@ -165,11 +165,11 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		{
 			get
 			{
-				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.GetEndPoint();
+				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.FindEndPoint();
 
-				// Dereferences endPoint.Contract without a check. GetEndPoint throws when a
-				// service is set but the endpoint id is unknown, so this property, like
-				// EndPointName and Address, can throw instead of returning empty.
+				// Dereferences endPoint.Contract without a check. An unknown endpoint id yields
+				// null here, so this property, like EndPointName and Address, returns empty
+				// rather than throwing.
 				return endPoint != null ? endPoint.Contract.Name : string.Empty;
 			}
 		}
@@ -182,7 +182,7 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 		{
 			get
 			{
-				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.GetEndPoint();
+				Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint endPoint = this.FindEndPoint();
 
 				return endPoint != null ? endPoint.Address.MessageAddress : string.Empty;
 			}
@@ -281,6 +281,13 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 			}
 
 			return endpoint;
+		}
+
+		private Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcEndpoint FindEndPoint()
+		{
+			Ralvatix.ObjectModel.WebServicesInterfaces.IWebSvcService service = this.GetWebService();
+
+			return service != null ? service.Endpoints[_endPointId] : null;
 		}
 
 		#endregion Public Methods
