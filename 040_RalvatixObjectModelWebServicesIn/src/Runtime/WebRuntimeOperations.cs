@@ -70,7 +70,8 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Runtime
       }
       // The return value is read from the dedicated Return slot after the named parameters, not
       // looked up by name.
-      ReturnValue = sysOper.Parameters.Return.Value;
+      var ret = sysOper.Parameters.Return;
+      ReturnValue = ret != null ? ret.Value : null;
     }
 
     internal void ToUserParams(IDictionary<string, object> userParams)
