@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.ServiceModel;
 using System.Text;
+using System.Threading;
 
 using Ralvatix.Clients.WebServiceClient;
 using Ralvatix.ObjectModel.HistoricalServiceInterfaces;
@@ -347,7 +348,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime.Shared
 				return;
 			}
 			// Cleared before the callback, so a Cancel after completion does nothing.
-			m_AsyncResult = null;
+			Interlocked.CompareExchange (ref m_AsyncResult, null, asyncResult);
 			// The layout {callback, cookie} is set by ReadRaw when it starts the request.
 			var state = (Object[]) asyncResult.AsyncState;
 			var callback = state[0] as IHistoryAsyncReaderCallback;
@@ -419,6 +420,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime.Shared
 				// Only the latest request is kept. Starting a new read replaces the reference
 				// Cancel uses.
 				m_AsyncResult = asyncResult;
+				if (asyncResult.IsCompleted)
+					Interlocked.CompareExchange (ref m_AsyncResult, null, asyncResult);
 			}
 			catch
 			{
@@ -443,11 +446,12 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime.Shared
 					Tag.Id.ToString ("B"), AttributeName));
 			// Cancels the request stored in m_AsyncResult. Nothing happens if no request is
 			// pending.
-			if (m_AsyncResult == null)
+			var pendingResult = m_AsyncResult;
+			if (pendingResult == null)
 				return;
 			var endpoint = HistoricalInterface;
 			if (endpoint != null)
-				endpoint.CancelAsync (m_AsyncResult);
+				endpoint.CancelAsync (pendingResult);
 		}
 
 		/// <summary>
