@@ -88,8 +88,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
                                 foreach (var attr in attributes)
                                 {
                                     // errorCode is reused here, so after the loop it holds the
-                                    // last attribute's code, and that code selects the event type
-                                    // at trace time.
+                                    // last attribute's code; the event type at trace time comes
+                                    // from the tag's own code.
                                     errorCode = attr.ErrorCode;
                                     if (errorCode != 0)
                                     {
@@ -115,7 +115,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime
                             // gets the complete document rather than a partial one.
                             sw.Flush();
                             ms.Flush();
-                            WebServiceClientLog.Trace.TraceData(errors.GetTraceEventType(errorCode), 0, ms.ToString());
+                            WebServiceClientLog.Trace.TraceData(errors.GetTraceEventType(tag.ErrorCode), 0, ms.ToString());
                         }
                     }
                 }
