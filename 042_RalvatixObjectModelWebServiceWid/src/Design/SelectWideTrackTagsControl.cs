@@ -48,6 +48,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
 	    private ListViewItem[] _wtlistViewItemsCache;
         private Int32 _firstItemInCache;
         private readonly List<WtTagItemVerificationResult> _wrongTags = new List<WtTagItemVerificationResult>();
+        private String _verificationError;
 		#endregion
 
 		#region Constructors and Destructors
@@ -175,7 +176,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             if (_wtlistViewItemsCache == null) return;
 
 	        foreach (var item in _wtlistViewItemsCache
-	                                 .Where(item => item.Checked != itemsCheck))
+	                                 .Where(item => item.Checked != itemsCheck && item.Tag != null))
 	        {
 	            CheckWtListItems(itemsCheck, item);
 	        }
@@ -708,6 +709,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             Int32 checkedTagsCount = _checkedItems.Count;
             var wrongTagsList = new List<WtTagItemVerificationResult>();
             _wrongTags.Clear();
+            _verificationError = null;
 
             using (new LongProcessUI(2 * checkedTagsCount/10000))
                 using (new AutoWaitCursor())
@@ -779,6 +781,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
                 {
                     Log.TraceException(LogTrace, TraceEventType.Error, ex, this);
                     _wrongTags.AddRange(wrongTagsList);
+                    _verificationError = ex.Message ?? String.Empty;
                     return;
                 }
             Int32 wrongTagsCount = wrongTagsList.Count;
@@ -910,7 +913,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
 
 		/// <summary>
 		/// Runs a full server verification without the success message. It fails while any wrong
-		/// tags remain, that is, when the user kept them in the dialog.
+		/// tags remain, that is, when the user kept them in the dialog, and when the verification
+		/// itself failed, so unverified tags are not taken.
 		/// </summary>
 		public Boolean Validate(out String message)
 		{
@@ -919,6 +923,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             if (_wrongTags.Count > 0)
             {
                 message = String.Format("{0}: {1}", Resources.Strings.WideTrackTagsValidationErrors, _wrongTags.Count);
+            }
+            else if (_verificationError != null)
+            {
+                message = String.Format("{0}: {1}", Resources.Strings.WideTrackTagsValidationErrors, _verificationError);
             }
 		    return String.IsNullOrEmpty(message);
 		}
