@@ -43,6 +43,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             _numericUpDown_readInterval.Value = group.ReadInterval;
 
             _checkBox_enabled.Checked = group.Enabled;
+            _panel_settings.Enabled = _checkBox_enabled.Checked;
             _checkBox_asyncRun.Checked = group.RunAsynchronously;
 	        _checkBox_writeDataToDB.Checked = group.WriteDataRequired;
             _numericUpDown_WTHoldTime.Minimum = 0;
