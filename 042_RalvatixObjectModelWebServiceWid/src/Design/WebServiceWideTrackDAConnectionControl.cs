@@ -151,7 +151,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
 
             // fill in currently selected service configuration
             if (SelectedWebSvcConfiguration != null)
+            {
                 SelectedWebSvcConfiguration.Dispose();
+                SelectedWebSvcConfiguration = null;
+            }
 
             if (svc != null)
             {
