@@ -20,6 +20,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
 
             _connector = connector;
             _checkBox_enabled.Checked = _connector.Enabled;
+            _panel.Enabled = _checkBox_enabled.Checked;
             // The range is set before Value because NumericUpDown throws when Value lies outside
             // Minimum..Maximum. Maximum is TimeSpan.MaxValue in seconds, so any non-negative hold
             // time fits.
