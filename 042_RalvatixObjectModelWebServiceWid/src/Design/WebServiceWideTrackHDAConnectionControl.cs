@@ -114,6 +114,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             if (this.SelectedWebSvcConfiguration != null)
             {
                 this.SelectedWebSvcConfiguration.Dispose();
+                this.SelectedWebSvcConfiguration = null;
             }
             if (l_selectedService != null)
             {
@@ -258,6 +259,11 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
+            }
+            if (disposing && (this.SelectedWebSvcConfiguration != null))
+            {
+                this.SelectedWebSvcConfiguration.Dispose();
+                this.SelectedWebSvcConfiguration = null;
             }
             base.Dispose(disposing);
         }
