@@ -217,11 +217,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
                     return;
                 }
 
-                this._wideTrackTagName = value;
-
-                // The transaction records the full name property rather than the tag name
-                // property.
-                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(this.UndoPolicy, Strings.WebServiceOperationAsyncChanged, this, WIDETRACKTAGFULLNAME_PROPERTY_NAME, this._wideTrackTagName))
+                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(this.UndoPolicy, Strings.WebServiceOperationAsyncChanged, this, WIDETRACKTAGNAME_PROPERTY_NAME, this._wideTrackTagName))
                 {
                     // Execute command.
                     this._wideTrackTagName = value;
