@@ -214,11 +214,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
                     return;
                 }
 
-                this._wideTrackTagName = value;
-
-                // The transaction records the full name property rather than the tag name
-                // property.
-                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(this.UndoPolicy, Strings.WebServiceOperationAsyncChanged, this, WIDETRACKTAGFULLNAME_PROPERTY_NAME, this._wideTrackTagName))
+                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(this.UndoPolicy, Strings.WebServiceOperationAsyncChanged, this, WIDETRACKTAGNAME_PROPERTY_NAME, this._wideTrackTagName))
                 {
                     // Execute command.
                     this._wideTrackTagName = value;
@@ -301,7 +297,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
 
             // Matching is against the display names used in Create; an attribute renamed locally
             // by CreateUniqueName still matches its remote name.
-            return attributes.Any(wtAttr => this.AttributeDescriptors.All(attr => attr.Name != wtAttr.Name || attr.ValueType != wtAttr.TypeCode));
+            return attributes.Any(wtAttr => this.AttributeDescriptors.All(attr => attr.UserName != wtAttr.Name || attr.ValueType != wtAttr.TypeCode));
         }
 
         #endregion
