@@ -261,9 +261,9 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.ViewControllers
 					.OfType<ITaggedObjectTreeNode>().Select( taggedNode => taggedNode.StoredObject ).OfType<WebServiceWideTrackDAGroup>() ).ToArray();
 
 				// Step count for the progress UI: each group needs ceil(count / MAX_TAG_COUNT)
-				// calls, for example 25000 tags make 3. The sum is then multiplied by the number
-				// of groups.
-				int groupTagLen = groups.Length * groups.Sum( group => group.TagDescriptors.Count / MAX_TAG_COUNT + ( group.TagDescriptors.Count % MAX_TAG_COUNT == 0 ? 0 : 1 ) );
+				// calls, for example 25000 tags make 3. The sum over all groups is the total
+				// number of steps.
+				int groupTagLen = groups.Sum( group => group.TagDescriptors.Count / MAX_TAG_COUNT + ( group.TagDescriptors.Count % MAX_TAG_COUNT == 0 ? 0 : 1 ) );
 
 				using ( new AutoWaitCursor() )
 				using ( new LongProcessUI( groupTagLen ) )
