@@ -239,9 +239,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 
 				if (m_attributeType == AttributeValue.TypeCode.Empty)
 				{
-					// The type is taken from the last value of the batch, while the first
-					// timestamp is taken from its first value.
-					m_attributeType = values[values.Count - 1].ValueType;
+					// The type is taken from the first value of the batch, as in Append and as
+					// the cached stream encodes it.
+					m_attributeType = values[0].ValueType;
 				}
 
 				if (m_firstTimestamp == 0L)
