@@ -54,6 +54,12 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
 
             Assert.Same(values, values.Interpolate(Start, end, 0, IntervalSplitMode.OnePointMax));
             Assert.Same(values, values.Interpolate(Start, end, 8, IntervalSplitMode.TwoPoints));
+
+            // A range shorter than its intervals in ticks gives slices of no length: each value is a slice of its own.
+            var shortRange = System.Threading.Tasks.Task.Run(() => new[] { IntervalSplitMode.OnePointMax, IntervalSplitMode.TwoPoints }
+                .Select(mode => values.Interpolate(Start, Start.AddTicks(1), 2, mode).Count).ToList());
+            Assert.True(shortRange.Wait(10000), "the interpolation of a range shorter than its intervals never ends");
+            Assert.Equal(new[] { 8, 8 }, shortRange.Result);
         }
 
         [Fact]

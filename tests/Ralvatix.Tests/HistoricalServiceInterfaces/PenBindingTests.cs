@@ -68,6 +68,8 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
 
             Assert.Equal("The history data are identical.", facts["same"]);
             Assert.Equal("The history data differ.", facts["different"]);
+            // With no points in the first grid, Copy on a row of the second stays enabled.
+            Assert.Equal("True", facts["copyFromSecond"]);
         }
 
         [Fact]
@@ -228,6 +230,8 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
             m_manager.HistorySettingsGroups.Add(group2);
             var second = new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Value", group2.Id);
             m_manager.HistorySources.Add(second);
+            var empty = new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Other", group2.Id);
+            m_manager.HistorySources.Add(empty);
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             DateTime start = DateTime.UtcNow.AddMinutes(-10);
@@ -241,6 +245,7 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                 Project.Instance.IsDesignMode = true;
             }
             const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            bool copyFromSecond = false;
             Func<HistorySource, HistorySource, string> compare = (pen1, pen2) =>
             {
                 string message = null;
@@ -255,12 +260,23 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                         watchdog.Start();
                         form.GetType().GetMethod("GetHistoryBtn_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
                         message = (string)form.GetType().GetField("m_lastResultMessage", Private).GetValue(form);
+                        // The user's right click on the second grid's first row opens the grids' shared menu there.
+                        object control = form.GetType().GetField("m_getDataControl", Private).GetValue(form);
+                        var grid = (System.Windows.Forms.DataGridView)control.GetType().GetField("m_pointsGrid2", Private).GetValue(control);
+                        grid.CurrentCell = grid[0, 0];
+                        var menu = (System.Windows.Forms.ContextMenuStrip)control.GetType().GetField("GridСontextMenuStrip", Private).GetValue(control);
+                        typeof(System.Windows.Forms.Control).GetMethod("WndProc", Private).Invoke(grid, new object[] {
+                            System.Windows.Forms.Message.Create(grid.Handle, 0x7B /* WM_CONTEXTMENU */, grid.Handle, new IntPtr(-1)) });
+                        copyFromSecond = ((System.Windows.Forms.ToolStripMenuItem)control.GetType().GetField("CopyToolStripMenuItem", Private).GetValue(control)).Enabled;
+                        menu.Close();
                     }
                 });
                 return message;
             };
             Fact("same", compare(first, first));
             Fact("different", compare(first, second));
+            compare(empty, second);
+            Fact("copyFromSecond", copyFromSecond);
         }
 
         private static AttributeValue Point(double value, DateTime time)
