@@ -59,6 +59,7 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
 
             Assert.Equal("2", facts["loaded"]);
             Assert.Equal("1:8", facts["afterDelete"]);
+            Assert.Equal("Данные основного и резервного хранилищ различны", facts["reserveVerdict"]);
         }
 
         [Fact]
@@ -187,12 +188,16 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
         {
             CreateProject(file);
             var source = (HistorySource)m_manager.HistorySources[0];
+            IHistorySettingsGroup group2 = new HistorySettingsGroupBuilder("G2") { FlushPeriod = TimeSpan.FromMilliseconds(200) }.CreateSettingsGroup();
+            m_manager.HistorySettingsGroups.Add(group2);
+            m_manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Value", group2.Id));
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             DateTime start = DateTime.UtcNow.AddMinutes(-10);
             try
             {
                 HistoricalServiceHelper.AppendRange(m_node, "T", "Value", "G", new[] { Point(7.0, start.AddMinutes(1)), Point(8.0, start.AddMinutes(2)) });
+                HistoricalServiceHelper.AppendRange(m_node, "T", "Value", "G2", new[] { Point(9.0, start.AddMinutes(3)) });
             }
             finally
             {
@@ -215,6 +220,13 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                     // The user's Yes to the question, then the delete and the reload it makes.
                     form.GetType().GetMethod("DeletePointFromTrendStorage", Private).Invoke(form, new object[] { points[0] });
                     Fact("afterDelete", points.Count + ":" + string.Join(";", points.Select(v => v.AsString)));
+                    // The user shows the pen of G2 as the reserve and loads again: one point in each, at other times.
+                    object control = form.GetType().GetField("m_getDataControl", Private).GetValue(form);
+                    ((System.Windows.Forms.CheckBox)control.GetType().GetField("m_showReserveCheck", Private).GetValue(control)).Checked = true;
+                    ((System.Windows.Forms.ComboBox)control.GetType().GetField("m_reserveTypeCombo", Private).GetValue(control)).SelectedItem =
+                        Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design.UseReserveStorage.AnotherGroup;
+                    form.GetType().GetMethod("GetHistoryBtn_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                    Fact("reserveVerdict", ((System.Windows.Forms.ToolStripStatusLabel)form.GetType().GetField("m_resultMessageLabel", Private).GetValue(form)).Text);
                 }
             });
         }
