@@ -426,11 +426,12 @@ namespace Ralvatix.ObjectModel.NotificationService.Design
 			}
 
 
-			int position = _comboBox_smtp.SelectedIndex;
-			_comboBox_smtp.DataSource = new BindingList<SMTPServerSettings>(GetSMTPServers().ToArray());
-			// The index is restored the same way as for devices: an index past the new item count
-			// falls back to 0.
-			_comboBox_smtp.SelectedIndex = position < _comboBox_smtp.Items.Count ? position : 0;
+			string selectedName = _comboBox_smtp.SelectedValue as string;
+			SMTPServerSettings[] servers = GetSMTPServers().ToArray();
+			_comboBox_smtp.DataSource = new BindingList<SMTPServerSettings>(servers);
+			// The choice is kept by name, not by position. If the name is gone, it falls back to 0.
+			int position = Array.FindIndex(servers, server => server.Name == selectedName);
+			_comboBox_smtp.SelectedIndex = position >= 0 ? position : 0;
 
 			IsDirty |= emailService.SMTPServers.IsDirty || emailService.SMTPServers.Any(s => s.IsDirty);
 		}
