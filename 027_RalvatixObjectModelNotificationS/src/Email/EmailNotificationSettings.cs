@@ -89,7 +89,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Email
         public string FullName
         {
             // For example, service "Alerts" and name "Ops" give "Alerts.Ops".
-            get { return NotificationService.FullName + "." + Name; }
+            get { return NotificationService == null ? Name : NotificationService.FullName + "." + Name; }
         }
 
 		[Browsable(false)]
