@@ -102,6 +102,14 @@ namespace Ralvatix.Tests.NotificationService
         }
 
         [Fact]
+        public void EmailSettingsEditorKeepsTheChosenServerWhenTheServerEditorRemovesOneAboveIt()
+        {
+            IDictionary<string, string> facts = Run("ServerListEdit");
+
+            Assert.Equal("Srv2", facts["server"]);
+        }
+
+        [Fact]
         public void AlarmNotificationsPickTheirSettingsSetsAndOpenTheirEditorsInTheShell_LosingTheSetsIsReported()
         {
             IDictionary<string, string> facts = Run("NotificationVerbs");
@@ -351,6 +359,33 @@ namespace Ralvatix.Tests.NotificationService
             });
             Fact("server", settings.SMTPServerName);
             Fact("recipients", string.Join(",", settings.Recipients.Select(r => r.eMail)));
+        }
+
+        /// <summary>The settings editor's button opens the server list, where the server above the chosen one is removed.</summary>
+        private void ServerListEdit(string file)
+        {
+            LocalProjectItem item = CreateItem(file);
+            var email = (IEmailNotificationService)item.GetService(typeof(IEmailNotificationService));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv1"));
+            email.SMTPServers.Add(new SMTPServerSettings("Srv2"));
+            var settings = new EmailNotificationSettings("Ops");
+            email.Settings.Add(settings);
+
+            UiThread.Run(() => ModalDriver.Run(() => ViewController.GetViewController(settings).DoVerb(new Guid("A7F2829D-E9E2-4a2b-87FC-C0DB82EA8583")),
+                ModalDriver.On<PropertySheetSimpleDialog>(dialog =>
+                {
+                    Control editor = ModalDriver.Find(dialog, "EmailNotificationSettingsEditor");
+                    ModalDriver.Field<ComboBox>(editor, "_comboBox_smtp").SelectedIndex = 2;
+                    ModalDriver.Click(ModalDriver.Field<Button>(editor, "_button_edit"));
+                }),
+                ModalDriver.OnTop("PropertySheetSimpleDialog", dialog =>
+                {
+                    ModalDriver.Field<BindingSource>(ModalDriver.Find(dialog, "SmtpServersEditor"), "_bindingSource").RemoveAt(0);
+                    dialog.DialogResult = DialogResult.OK;
+                }, dialog => ModalDriver.Find(dialog, "SmtpServersEditor") != null),
+                ModalDriver.OnTop("PropertySheetSimpleDialog", dialog => dialog.DialogResult = DialogResult.OK,
+                    dialog => ModalDriver.Find(dialog, "EmailNotificationSettingsEditor") != null)));
+            Fact("server", settings.SMTPServerName);
         }
     }
 }
