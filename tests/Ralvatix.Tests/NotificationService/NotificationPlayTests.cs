@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Ralvatix.ObjectModel;
+using Ralvatix.ObjectModel.AlarmServiceInterfaces;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationEmail;
 using Ralvatix.ObjectModel.NotificationManaging.NotificationSms;
 using Ralvatix.ObjectModel.NotificationService.Sms;
@@ -73,6 +76,15 @@ namespace Ralvatix.Tests.NotificationService
             Assert.Equal("True", facts["active"]);
             Assert.Equal("True", facts["delivered"]);
             Assert.StartsWith("Active=1 (", facts["activeLine"]);
+        }
+
+        /// <summary>The server refuses the recipient: the notification logs that its mail could not be sent.</summary>
+        [Fact]
+        public void ObjectsEmailNotificationLogsTheFailureWhenTheServerRefusesItsRecipient()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<ObjectNotificationRunner>(runner => runner.Run(folder, "ObjectNotificationRefused", "Ralvatix.ObjectModel.NotificationService"));
+
+            Assert.Equal("True", facts["failedEvent"]);
         }
 
         /// <summary>An object's SMS notification made by its wizard is saved, reopened, and in Play its condition texts the set's recipient through the GSM device (a scripted modem on a pseudo-terminal).</summary>
@@ -253,6 +265,50 @@ namespace Ralvatix.Tests.NotificationService
                 Fact("activeLine", body.Split('\n').FirstOrDefault(line => line.StartsWith("Active=")));
                 Project.Instance.IsDesignMode = true;
             }
+        }
+
+        /// <summary>An SMTP server on this machine that refuses every recipient (550).</summary>
+        private static TcpListener RefuseRecipients()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(delegate()
+            {
+                try
+                {
+                    while (true)
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        using (var reader = new StreamReader(client.GetStream(), Encoding.ASCII))
+                        using (var writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+                        {
+                            writer.WriteLine("220 localhost ready");
+                            for (string line; (line = reader.ReadLine()) != null && !line.StartsWith("QUIT", StringComparison.OrdinalIgnoreCase);)
+                                writer.WriteLine(line.StartsWith("RCPT", StringComparison.OrdinalIgnoreCase) ? "550 no such user" : "250 ok");
+                        }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        private void ObjectNotificationRefused(string file)
+        {
+            TcpListener server = RefuseRecipients();
+            TaggedObjectHolderTreeNode tank = AddTankMailingOps(file, ((IPEndPoint)server.LocalEndpoint).Port);
+            tank.StoredObject.Notifications.OfType<NotificationEmail>().First().AddMessageToEventLog = true;
+            DateTime start = DateTime.UtcNow.AddMinutes(-1);
+            Project.Instance.IsDesignMode = false;
+            tank.DataAccess.SetValue("T1", "H", new AttributeValue(80f));
+            tank.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+            bool failed = false;
+            for (var watch = Stopwatch.StartNew(); !failed && watch.Elapsed < TimeSpan.FromSeconds(15); Thread.Sleep(100))
+                failed = AlarmServiceHelper.ReadEvents(tank.ProjectItem, start, DateTime.UtcNow.AddMinutes(1))
+                    .Any(e => e.Message != null && e.Message.Contains("Mail1 could not be sent"));
+            Fact("failedEvent", failed);
+            Project.Instance.IsDesignMode = true;
+            server.Stop();
         }
     }
 }
