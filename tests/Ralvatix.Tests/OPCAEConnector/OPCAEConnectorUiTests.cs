@@ -90,6 +90,15 @@ namespace Ralvatix.Tests.OPCAEConnector
         }
 
         [Fact]
+        public void ComputerChangeChecksTheSourcesToo()
+        {
+            IDictionary<string, string> facts = Run("CheckTagsOnComputer");
+
+            Assert.Equal("QuestionToDeleteInvalidTagsDialog", facts["dialogs"]);
+            Assert.Equal("Tank", facts["listed"]);
+        }
+
+        [Fact]
         public void RefreshVerbOfASubscriptionInImitationBringsTheActiveConditions()
         {
             IDictionary<string, string> facts = Run("Refresh");
@@ -321,6 +330,28 @@ namespace Ralvatix.Tests.OPCAEConnector
             UndoManager.Instance.Undo(editor);
             Fact("undone", Tags(connector));
             UndoPolicy.Provider = null;
+        }
+
+        // The computer changes (outside undo/redo): the server there does not know one source, which is listed.
+        private void CheckTagsOnComputer(string file)
+        {
+            ObjectTreeNode node = AddConnector(NewProject(file), Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "Tank");
+            var connector = (TaggedObject)((ITaggedObjectTreeNode)node).PeekObject();
+            string plant = Path.Combine(Path.GetDirectoryName(file), "plant2");
+            File.WriteAllLines(plant, OPCAEClient.OPCAEClientTests.Plant.Where(line => !line.StartsWith("Tank")));
+            Environment.SetEnvironmentVariable("OPCAE_SOURCES", plant);
+            try
+            {
+                WithDialogs(() => connector.GetType().GetProperty("Computer").SetValue(connector, "plant-ae"), ModalDriver.On("QuestionToDeleteInvalidTagsDialog", form =>
+                {
+                    Fact("listed", ModalDriver.Field<ListView>(form, "m_listView").Items[0].Text);
+                    form.DialogResult = DialogResult.Cancel;
+                }));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OPCAE_SOURCES", m_sources);
+            }
         }
 
         // Job 7: in imitation, the Refresh verb of a subscription under the connector refreshes its server subscription:
