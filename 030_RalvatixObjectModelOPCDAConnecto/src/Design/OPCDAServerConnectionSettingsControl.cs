@@ -229,8 +229,9 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 
 		/// <summary>
 		/// Builds a sample split from the grid. For example, rows ("Area", "/") and ("Unit", empty)
-		/// give "&lt;Area&gt;/&lt;Unit&gt;&lt;" + LastTagNamePart + "&gt;". The placeholder row has
-		/// no name and is skipped. With no named rows the preview is empty.
+		/// give "&lt;Area&gt;/&lt;Unit&gt;.&lt;" + LastTagNamePart + "&gt;", an empty separator showing
+		/// as the "." that ApplyChanges stores. The placeholder row has no name and is skipped. With
+		/// no named rows the preview is empty.
 		/// </summary>
 		private void UpdateTagNamesPreview()
 		{
@@ -245,6 +246,8 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 
 				if( row.Cells[1].Value != null && row.Cells[1].Value.ToString().Length != 0 )
 					tagNamePreview.Append( row.Cells[1].Value );
+				else
+					tagNamePreview.Append( "." );
 			}
 
 			if( tagNamePreview.Length != 0 )
