@@ -55,11 +55,13 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Design
 			m_descriptionTextBox.Text = m_connector.ServerDescription;
 			m_computerTextBox.Text = m_connector.Computer;
 			m_promptForChangeTagNamesCheckBox.Checked = m_connector.IsOpenTagNamesChangeDialog;
-			// Each added row raises RowsAdded, which sets the dirty flag and rebuilds the preview.
+			// Each added row raises RowsAdded, which rebuilds the preview; loading is no edit, so the
+			// dirty flag it sets is cleared.
 			foreach (KeyValuePair<string, string> setting in m_connector.TagNamesChangeSettings)
 			{
 				m_changeTagNameSettingsGrid.Rows.Add(setting.Key, setting.Value);
 			}
+			m_isDirty = false;
 			if (connector.IsReadOnly)
 			{
 				m_changeServerButton.Enabled = false;
