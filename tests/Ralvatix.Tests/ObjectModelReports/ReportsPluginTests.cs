@@ -219,6 +219,16 @@ namespace Ralvatix.Tests.ObjectModelReports
             Assert.Equal("1", facts["savedTextBoxes"]);
         }
 
+        /// <summary>With the data sources changed too, that save asks to drop the snapshots: Cancel there saves nothing, drops none and keeps the designer open.</summary>
+        [Fact]
+        public void CancelOnTheSnapshotQuestionOfTheSaveOnCloseKeepsTheDesignerOpenAndUnsaved()
+        {
+            IDictionary<string, string> facts = Run("SaveCancelled");
+
+            Assert.Equal("2/False/1", facts["questions"] + "/" + facts["closed"] + "/" + facts["snapshots"]);
+            Assert.Equal("0", facts["savedTextBoxes"]);
+        }
+
         /// <summary>The IDE's Edit commands reach the open report designer's surface: copy and paste make a second text box, cut and delete remove them.</summary>
         [Fact]
         public void ShellEditCommandsReachTheReportDesignSurface()
@@ -590,6 +600,39 @@ namespace Ralvatix.Tests.ObjectModelReports
                     Fact("changes", editor.GetType().GetProperty("HasChanges").GetValue(editor));
                     Fact("questions", Ralvatix.Tests.Programs.ModalDriver.Run(() => window.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes)));
                     Fact("closed", Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode()) == null);
+                }
+            });
+            Fact("savedTextBoxes", System.Xml.Linq.XDocument.Parse(report.Report.ExportRdl()).Descendants().Count(e => e.Name.LocalName == "Textbox"));
+        }
+
+        private void SaveCancelled(string file)
+        {
+            LocalProjectItem item;
+            ReportPresentation report = CreateReport(file, out item);
+            var manager = (IReportManager)item.GetService(typeof(IReportManager));
+            manager.SaveDataSnapshoot(report);
+            UiThread.Run(() =>
+            {
+                using (System.Windows.Forms.Form frame = Ralvatix.InterfaceProvider.Shell.Instance.CreateMainFrame("Reports test"))
+                {
+                    frame.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Guid edit = Ralvatix.ObjectModel.ViewControllers.PresentationViewController.EditVerbId;
+                    using (var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(report))
+                        controller.DoVerb(edit);
+                    var window = Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode());
+                    var host = FindAll<Ralvatix.Reporting.Designer.Designer.HostControl>((System.Windows.Forms.Control)window.Editor).First().DesignerHost;
+                    var textBox = (System.Windows.Forms.Control)host.CreateComponent(typeof(Ralvatix.Reporting.Designer.AssemblyInitializer).Assembly
+                        .GetType("Ralvatix.Reporting.Designer.Controls.ReportTextBoxControl"));
+                    ((System.Windows.Forms.Control)host.RootComponent).Controls.Cast<System.Windows.Forms.Control>().Single(c => c.Name == "Body").Controls.Add(textBox);
+                    // The data sources handed over again, as the data-source editor's Save does.
+                    typeof(Presentation).GetProperty("DataSourceDescriptors").SetValue(report, report.DataSourceDescriptors);
+                    Fact("questions", Ralvatix.Tests.Programs.ModalDriver.Run(() => window.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Yes),
+                        Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.Cancel)));
+                    Fact("closed", Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode()) == null);
+                    Fact("snapshots", manager.GetDataSnaphotsCount(report));
+                    if (Ralvatix.InterfaceProvider.Shell.Instance.GetWnd(edit.ToString() + report.GetHashCode()) != null)
+                        Ralvatix.Tests.Programs.ModalDriver.Run(() => window.Close(), Ralvatix.Tests.Programs.ModalDriver.Answer(System.Windows.Forms.DialogResult.No));
                 }
             });
             Fact("savedTextBoxes", System.Xml.Linq.XDocument.Parse(report.Report.ExportRdl()).Descendants().Count(e => e.Name.LocalName == "Textbox"));
