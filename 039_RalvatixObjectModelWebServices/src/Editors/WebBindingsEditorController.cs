@@ -237,6 +237,7 @@ namespace Ralvatix.ObjectModel.WebServices.Editors
                 // committed.
                 retval = DialogResult.Cancel;
                 m_IsDirty = false;
+                m_Dialog = null;
                 Log.TraceError(TraceSource, ex, owner ?? Shell.Instance.MainFrame);
             }
 
