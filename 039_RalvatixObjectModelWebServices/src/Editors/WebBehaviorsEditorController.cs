@@ -26,7 +26,7 @@ namespace Ralvatix.ObjectModel.WebServices.Editors
         private ObjectSheetSimpleDialog m_Dialog = null;
 
         /// <summary>
-        /// Set by any sheet change and cleared when changes are discarded; it drives the discard
+        /// Set by any sheet change and cleared when changes are discarded or an edit starts; it drives the discard
         /// prompt in DoCancelVerb.
         /// </summary>
         private bool m_IsDirty = false;
@@ -209,6 +209,7 @@ namespace Ralvatix.ObjectModel.WebServices.Editors
             }
 
             // Prepare for edit
+            m_IsDirty = false;
             BeginEdit();
 
             bool endwithcommit;
