@@ -981,6 +981,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             catch (Exception ex)
             {
                 Log.TraceWarning(SQLConnector.Trace, ex, this);
+                MessageBox.Show(Strings.QueryExecutedFailed, Strings.Attention);
             }
 
             // The connection is closed here, after the catch block, so it is also closed when
