@@ -58,6 +58,16 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
 
             Assert.Equal("run=Rows: 1 reopened=1 read=1", DevEnvTests.Describe(facts, "run", "reopened", "read"));
         }
+
+        // The connection string's editor on an MS SQL connector with no string yet: Cancel gives no string.
+        [Fact]
+        public void NewMsSqlConnectionStringCancelledLeavesTheConnectorWithoutOne()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<AddGroupDialogRunner>(runner => runner.Run(folder, "CancelNewMsSqlString", "", true)));
+
+            Assert.Equal("", facts["cancelled"]);
+        }
     }
 
     public class AddGroupDialogRunner : SQLConnectorHostRunner
@@ -143,6 +153,16 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)reopened).DataAccess;
             Fact("read", runtime.GetValue("Tag# 0", "a").AsString);
             Project.Instance.IsDesignMode = true;
+        }
+
+        private void CancelNewMsSqlString(string file)
+        {
+            var connector = (SQLConnector)((ITreeNode)CreateConnector(file)).StoredObject;
+            connector.DataProviderName = "MS SQL";
+            // What the property grid does with the string the connector's ConnectionStringEditor gives back.
+            ModalDriver.Run(() => connector.ConnectionString = connector.DataProvider.EditConnectionString(connector.ConnectionString),
+                ModalDriver.On("SQLConnectionStringDialog", form => form.DialogResult = DialogResult.Cancel));
+            Fact("cancelled", connector.ConnectionString);
         }
 
         private void AddGroup(string file)

@@ -106,6 +106,8 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
 
             Assert.Equal("Src:id,val:10,20", facts["table"]);
             Assert.Equal("True", facts["validPasses"]);
+            // "a b" made fit as a column name is "a_b", the name of the next column, which then takes "a_b1".
+            Assert.Equal("Clash,a_b,a_b1,", facts["clash"]);
             Assert.Equal("SqlDataGroupTrouble", facts["brokenGroup"]);
             Assert.Equal("DataSourceDescriptorTrouble", facts["missingConnector"]);
         }
@@ -304,6 +306,11 @@ namespace Ralvatix.Tests.ObjectModelSQLConnector
             var source = new Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor("Src", group);
             source.DataGroupLocator = Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(groupNode);
             Fact("validPasses", Troubles(source, "SqlDataGroupTrouble") == 0);
+            ObjectTreeNode clashNode;
+            DataGroup clash = AddOdbcGroup(connectorNode, "Group3", "SELECT id AS \"a b\", val AS a_b FROM sqlconnector_source", out clashNode);
+            var clashSource = new Ralvatix.ObjectModel.SQLConnector.DataSources.SqlDataGroupDataSourceDescriptor("Clash", clash);
+            clashSource.DataGroupLocator = Ralvatix.ObjectModel.Binding.ObjectTreeNodeLocator.Create(clashNode);
+            Fact("clash", clashSource.GetInfoExportToExcel().Replace(Environment.NewLine, ","));
 
             Project.Instance.IsDesignMode = false;
             // The runtime's first poll fills the table; a loaded machine takes longer than a moment.

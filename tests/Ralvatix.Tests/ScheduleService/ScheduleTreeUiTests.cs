@@ -72,6 +72,8 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("True", facts["typeController"]);
             // Schedules and schedule types offer no project check.
             Assert.Equal("False,False,False,False", facts["verify"]);
+            // A nested folder offers Create folder and Create schedule in design mode, as the root does.
+            Assert.Equal("True:True", facts["folderCreates"]);
         }
 
         [Fact]
@@ -400,6 +402,9 @@ namespace Ralvatix.Tests.ScheduleService
             var verify = new Verb(ViewController.VerifyVerbId, "", "");
             Fact("verify", string.Join(",", new[] { rootController, ViewController.GetViewController(folderNode), ViewController.GetViewController(daily), typeController }
                 .Select(controller => controller.IsVerbEnabled(verify))));
+            ViewController folderController = ViewController.GetViewController(folderNode);
+            Fact("folderCreates", folderController.IsVerbEnabled(new Verb(ScheduleTreeNodeViewController.CreateFolderVerbId, "", ""))
+                + ":" + folderController.IsVerbEnabled(new Verb(ScheduleTreeNodeViewController.CreateScheduleVerbId, "", "")));
         }
     }
 }
