@@ -1363,7 +1363,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			foreach (Axis axis in m_trendChartArea.AxisX.SubAxes)
 			{
 				var newAccuracy = dt - DateTime.FromOADate(axis.Minimum);
-				if (newAccuracy >= accuracy)
+				// A sub-axis starting in the future is skipped.
+				if (newAccuracy < TimeSpan.Zero || newAccuracy >= accuracy)
 				{
 					continue;
 				}
