@@ -445,9 +445,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
                 return currentTimePoint;
             }
 
-            // A saved time is returned only when both bounds and times were recorded; if only one
-            // kind of pen was switched to automatic, the caller keeps its current time point.
-            bool existModification = mistimingHolder.PenBounds.Count > 0 && mistimingHolder.PenTimes.Count > 0;
+            // A saved time is returned only when pen times were recorded; after a limit switch
+            // alone the caller keeps its current time point.
+            bool existModification = mistimingHolder.PenTimes.Count > 0;
 
             foreach (PenTrend penTrend in mistimingHolder.PenBounds)
             {
