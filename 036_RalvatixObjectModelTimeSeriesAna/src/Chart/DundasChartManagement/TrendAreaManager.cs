@@ -391,11 +391,11 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 
                     int pixelY_Max = (int)ChartArea.AxisY.ValueToPixelPosition(y_max);
                     int pixelY_Min = (int)ChartArea.AxisY.ValueToPixelPosition(y_min);
-                    // Screen Y grows downward, so the maximum's pixel is smaller and pixelY is
-                    // negative or zero; a zero height gives an infinite or NaN interval.
-                    int pixelY = pixelY_Max - pixelY_Min;
-                    double axisY = ChartArea.AxisY.Maximum - ChartArea.AxisY.Minimum;
-                    // Step mode makes the Y cursor move about one pixel per step, using the full
+                    // Screen Y grows downward, so the absolute pixel difference is used; a zero
+                    // height gives an infinite or NaN interval.
+                    int pixelY = Math.Abs(pixelY_Max - pixelY_Min);
+                    double axisY = y_max - y_min;
+                    // Step mode makes the Y cursor move one pixel per step, using the visible
                     // axis range over the visible pixel height.
                     ChartArea.CursorY.Interval = axisY/pixelY;
 
