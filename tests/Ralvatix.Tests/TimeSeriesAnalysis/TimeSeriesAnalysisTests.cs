@@ -110,6 +110,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Assert.Equal("2", facts["afterRemoveUndo"]);
         }
 
+        [Fact]
+        public void ALimitBinderSetOnAPenIsUndone()
+        {
+            IDictionary<string, string> facts = Run("BinderUndo");
+
+            Assert.Equal("True", facts["bound"]);
+            Assert.Equal("True", facts["undone"]);
+        }
+
 
         [Fact]
         public void ChartSettingsGroupsTrendsAndPensRoundTripThroughTheSavedProject()
@@ -228,6 +237,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             IDictionary<string, string> facts = Run("Print");
 
             Assert.Equal("1", facts["pages"]);
+            Assert.Equal("True", facts["landscape"]);
         }
     }
 
@@ -287,12 +297,12 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             return (IChartPresentation)wizard.AddItem("C1", owner);
         }
 
-        private static PenTrend AddPen(IChartPresentation chart, ObjectTreeNode node)
+        private static PenTrend AddPen(IChartPresentation chart, ObjectTreeNode node, string name = "P1")
         {
             Trend trend = chart.Chart.ActiveSettingsGroup.Trends[0];
             ITaggedObject taggedObject = ((ITaggedObjectTreeNode)node).StoredObject;
             var locator = AttributeDescriptorLocator.Load(taggedObject.TagDescriptors[taggedObject.TagDescriptors.IndexByName("T")], "Value", node, PathType.Absolute);
-            var pen = new PenTrend(trend, "P1", new PenSourceInfo(new BindingToAttribute(locator, "G")));
+            var pen = new PenTrend(trend, name, new PenSourceInfo(new BindingToAttribute(locator, "G")));
             trend.Pens.Add(pen);
             return pen;
         }
@@ -500,6 +510,21 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Fact("afterRemoveUndo", group.Trends.Count);
         }
 
+
+        /// <summary>The pen's high limit bound to its tag's attribute as the chart's toolbar binds it, then Undo.</summary>
+        private void BinderUndo(string file)
+        {
+            LocalProjectItem item;
+            ObjectTreeNode node = CreateProject(file, out item);
+            PenTrend pen = AddPen(AddChart(node), node);
+            Guid editor = Guid.NewGuid();
+            UndoPolicy.Provider = new EditorUndo(editor);
+            var locator = (AttributeDescriptorLocator)((BindingToAttribute)pen.PenBind.Binding).AttributeLocator.Clone();
+            pen.HiLimitBinderToAttribute = new AttributeBinder(locator, new ExchangeStrategy());
+            Fact("bound", pen.HiLimitBinderToAttribute != null);
+            UndoManager.Instance.Undo(editor);
+            Fact("undone", pen.HiLimitBinderToAttribute == null);
+        }
 
         private void SaveLoad(string file)
         {
@@ -861,9 +886,17 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         private void Print(string file)
         {
             LocalProjectItem item;
-            IChartPresentation chart = AddChart(CreateProject(file, out item));
+            ObjectTreeNode node = CreateProject(file, out item);
+            IChartPresentation chart = AddChart(node);
             SettingsGroup group = chart.Chart.ActiveSettingsGroup;
             group.CreateTrend(group.Trends[0].Id, true, 0.5f);
+            // Two pens shown in the legend under one name.
+            foreach (string name in new[] { "P1", "P2" })
+            {
+                PenTrend pen = AddPen(chart, node, name);
+                pen.UseVisibleName = true;
+                pen.VisibleNameConst = "Flow";
+            }
             UiThread.Run(delegate
             {
                 using (var control = (AnaliticalChartPresentationControl)chart.CreateControl(null))
@@ -881,6 +914,8 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                         document.PrintController = controller;
                         document.Print();
                         Fact("pages", controller.GetPreviewPageInfo().Length);
+                        // The page settings the document prints with (Mono's preview image keeps the paper's portrait size).
+                        Fact("landscape", document.DefaultPageSettings.Landscape);
                     }
                 }
             });
