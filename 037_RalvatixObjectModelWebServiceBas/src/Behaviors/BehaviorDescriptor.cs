@@ -313,7 +313,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Behaviors
 
 		public override IWebSvcBehaviorDescriptor FullClone(IModelItemOwner owner)
 		{
+			var sourceOwner = m_DefaultBehavior.Owner;
 			var r = (DefaultBehaviorDescriptor)base.FullClone(owner);
+			// The copy still shares this wrapped behavior while its owner is set, so the wrapped
+			// behavior's own owner is put back here.
+			m_DefaultBehavior.Owner = sourceOwner;
 			r.m_DefaultBehavior = (BehaviorDescriptor)m_DefaultBehavior.FullClone(owner);
 			return r;
 		}
