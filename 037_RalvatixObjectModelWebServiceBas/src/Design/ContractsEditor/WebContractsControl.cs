@@ -151,9 +151,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 
 			// The help topic is set on this control and on each direct child; controls nested
 			// deeper are not covered by this loop.
-			HelpUtilities.InitHelpProvider(ref this.m_HelpProvider, this, WebContractsControl._helpTopicId);
+			HelpUtilities.InitHelpProvider(ref this.m_HelpProvider, this, this._helpTopicId);
 			foreach(Control control in this.Controls)
-				HelpUtilities.InitHelpProvider(ref this.m_HelpProvider, control, WebContractsControl._helpTopicId);
+				HelpUtilities.InitHelpProvider(ref this.m_HelpProvider, control, this._helpTopicId);
 		}
 
 		private void FinalizeControls()
@@ -196,10 +196,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 		[Browsable(false)]
 		public string HelpTopic 
 		{
-			get { return WebContractsControl._helpTopicId; }
-			// The topic is static, so setting it on one page changes it for every
-			// WebContractsControl.
-			set { WebContractsControl._helpTopicId = value; }
+			get { return this._helpTopicId; }
+			set { this._helpTopicId = value; }
 		}
 		#endregion
 
@@ -275,7 +273,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 
 		#region Members
 
-		private static string _helpTopicId = "EditWebService";
+		private string _helpTopicId = "EditWebService";
 		protected ContractDescriptorCollection m_Contracts;
 		protected IWebContractsSheetController m_Controller;
 			
