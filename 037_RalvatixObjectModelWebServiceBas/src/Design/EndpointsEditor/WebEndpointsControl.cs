@@ -17,7 +17,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.EndpointsEditor
         protected EndpointsControl m_EndpointsControl = null;
         protected ObjectPropertySheetTabControl m_TabPropertySheetControl = null;
 
-        static string _helpTopicId = "EditWebService";
+        string _helpTopicId = "EditWebService";
 
         /// <summary>
         /// The endpoints and controller are shared by reference with the child EndpointsControl and
@@ -148,8 +148,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.EndpointsEditor
         }
 
         /// <summary>
-        /// The setter writes a static field, so changing the topic affects every instance and any
-        /// control initialised afterwards.
+        /// The setter changes the topic of this control only.
         /// </summary>
         [Browsable(false)]
         public string HelpTopic
