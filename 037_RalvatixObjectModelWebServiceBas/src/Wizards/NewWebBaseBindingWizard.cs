@@ -84,9 +84,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
             }
 
             var names = GetOwnerItemsNames(parentNode);
-            // Only the failure path does anything. A template that can generate the names still
-            // creates no bindings here.
-            if (!template.CanGenerate(quantity, names.ToArray()))
+            // A template that can generate the names creates the bindings; otherwise the error is shown.
+            if (template.CanGenerate(quantity, names.ToArray()))
+            {
+                var generatedNames = template.Generate(quantity, names.ToArray());
+                foreach (var generatedName in generatedNames)
+                {
+                    AddItem(generatedName, parentNode);
+                }
+            }
+            else
             {
                 using (var dialog =
                     new SimpleMessageDialog(
