@@ -10,6 +10,7 @@ using Ralvatix.ObjectModel.WebServiceBase.Behaviors;
 using Ralvatix.ObjectModel.WebServiceBase.Contracts;
 using Ralvatix.ObjectModel.WebServiceBase.Endpoints;
 using Ralvatix.ObjectModel.WebServiceBase.Factory;
+using Ralvatix.ObjectModel.WebServiceBase.Metadata;
 using Ralvatix.ObjectModel.WebServiceBase.Services;
 using Ralvatix.ObjectModel.WebServices;
 using Ralvatix.ObjectModel.WebServicesInterfaces;
@@ -62,6 +63,27 @@ namespace Ralvatix.Tests.WebServiceBase
             Assert.Equal(expected, facts["clone"]);
             Assert.Equal("Calc2", facts["renamed"]);
             Assert.Equal("Calc", facts["undone"]);
+        }
+
+        [ServiceContract]
+        public interface IAsyncCalculator
+        {
+            [OperationContract(AsyncPattern = true)]
+            IAsyncResult BeginAdd(int a, int b, AsyncCallback callback, object state);
+
+            int EndAdd(IAsyncResult result);
+        }
+
+        [Fact]
+        public void ContractDeclaredOnlyByBeginAndEndMethodsBuildsItsOperation()
+        {
+            var contract = new WebServiceContractInfo(typeof(IAsyncCalculator));
+
+            Assert.True(contract.Build());
+            WebServiceOperationInfo operation = contract.Operations.Single();
+            Assert.Equal("Add:BeginAdd/EndAdd:_Add_Result=System.Int32,a=System.Int32,b=System.Int32",
+                operation.NativeName + ":" + operation.NativeBeginMethodName + "/" + operation.NativeEndMethodName + ":"
+                + string.Join(",", operation.Params.Select(p => p.NativeName + "=" + p.FullParamType)));
         }
 
         [Fact]
