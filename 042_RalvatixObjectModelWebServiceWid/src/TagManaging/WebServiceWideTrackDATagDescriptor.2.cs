@@ -298,7 +298,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.TagManaging
                 return true;
             }
 
-            return attributes.Any(wtAttr => this.AttributeDescriptors.All(attr => attr.Name != wtAttr.Name || attr.ValueType != wtAttr.TypeCode));
+            return attributes.Any(wtAttr => this.AttributeDescriptors.All(attr => attr.UserName != wtAttr.Name || attr.ValueType != wtAttr.TypeCode));
         }
 
         #endregion
