@@ -10,7 +10,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
     internal static class WebServiceWideTrackHDAConnectorLog
     {
         static private readonly object _sync = new object();
-        static private TraceSource _trace;
+        static private volatile TraceSource _trace;
 
         static internal TraceSource Trace
         {
@@ -22,7 +22,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
         }
 
         /// <summary>
-        /// Two threads can both see null and each create a trace source; the later assignment wins.
+        /// The field is checked outside the lock and again inside it, so only one trace source is
+        /// ever created.
         /// </summary>
         static internal void EnsureCreated()
         {
@@ -30,7 +31,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
             {
                 lock (_sync)
                 {
-                    _trace = Log.CreateTrace("WebServiceWideTrackHDAConnector", SourceLevels.Error);
+                    if (_trace == null)
+                        _trace = Log.CreateTrace("WebServiceWideTrackHDAConnector", SourceLevels.Error);
                 }
             }
         }
