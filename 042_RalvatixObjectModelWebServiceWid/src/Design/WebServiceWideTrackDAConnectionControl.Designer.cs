@@ -17,6 +17,11 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Design
             {
                 components.Dispose();
             }
+            if (disposing && (SelectedWebSvcConfiguration != null))
+            {
+                SelectedWebSvcConfiguration.Dispose();
+                SelectedWebSvcConfiguration = null;
+            }
             base.Dispose(disposing);
         }
 
