@@ -137,13 +137,15 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Resources
                 icon = weakRef.Target as Icon;
                 if ( icon == null )
                 {
-                    icon = new Icon( LR.GetResourceStream( "Icons", name ) );
+                    using ( Stream stream = LR.GetResourceStream( "Icons", name ) )
+                        icon = new Icon( stream );
                     weakRef.Target = icon;
                 }
             } 
             else
             {
-                icon = new Icon( LR.GetResourceStream( "Icons", name ) );
+                using ( Stream stream = LR.GetResourceStream( "Icons", name ) )
+                    icon = new Icon( stream );
                 weakRef = new WeakReference( icon );
                 IconCache[ name ] = weakRef;
             }
