@@ -111,6 +111,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             Assert.Equal("Add:True,Sub:True", facts["shown"]);
             Assert.Equal("Add,Sub:1", facts["tags"]);
             Assert.Equal("True", facts["subOperation"]);
+            // The unchanged operation's tag, whose parameter was renamed, is kept rather than removed and made anew.
+            Assert.Equal("True", facts["addKept"]);
         }
 
         [Fact]
@@ -316,6 +318,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             ServiceDescriptor service = CreateProjectWithService(file, out item, out gone);
             var contract = (ContractDescriptor)service.Contracts[0];
             var add = (OperationDescriptor)contract.Operations[0];
+            // A parameter renamed in the service editor: the tag's attribute takes the new name, not the native one.
+            add.ParametersCollection.Add(new ParameterDescriptor(add, "a", typeof(int).FullName, WebParameterDirection.In, 0) { Name = "First" });
             var sub = new OperationDescriptor(contract, "Sub");
             contract.OperationsCollection.Add(sub);
             ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
@@ -328,7 +332,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             WebServiceGroup group = WebServiceGroup.Create();
             ObjectTreeNode groupNode = tree.CreateNode("G1", group);
             connectorNode.Nodes.Add(groupNode);
-            group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Add", false, add));
+            WebServiceTagDescriptor addTag = WebServiceTagDescriptor.Create(group, "Add", false, add);
+            group.TagDescriptors.Add(addTag);
 
             Guid editor = Guid.NewGuid();
             UndoPolicy.Provider = new EditorUndo(editor);
@@ -353,6 +358,7 @@ namespace Ralvatix.Tests.WebServiceConnector
             });
             Fact("tags", Tags(group) + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
             Fact("subOperation", group.TagDescriptors.OfType<WebServiceTagDescriptor>().FirstOrDefault(t => t.Name == "Sub")?.WebSvcOperationId == sub.Id);
+            Fact("addKept", group.TagDescriptors.Contains(addTag));
         }
 
         private static string Tags(WebServiceGroup group) => string.Join(",", group.TagDescriptors.OfType<WebServiceTagDescriptor>().Select(t => t.Name));
