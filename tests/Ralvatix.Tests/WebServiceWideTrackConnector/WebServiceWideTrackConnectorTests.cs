@@ -63,6 +63,15 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
         }
 
         [Fact]
+        public void EditTags_ATagWhoseRemoteAttributeGotAUniqueLocalNameIsNotReportedChanged()
+        {
+            IDictionary<string, string> facts = Run("ChangedTags", "", true);
+
+            // The remote "ErrorMessage" is named "ErrorMessage1" in the tag, beside the tag's own "ErrorMessage".
+            Assert.Equal("False|False", facts["changed"]);
+        }
+
+        [Fact]
         public void TrialIsLicensed_ARegistrationWithoutWebServiceClientRefusesAProjectWithAConnector()
         {
             IDictionary<string, string> trial = Run("Licence", "", true);
@@ -163,6 +172,30 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
             Fact("group", Get(reopenedGroup, "ReadInterval") + "|" + Get(reopenedGroup, "Enabled"));
             Fact("tag", Get(reopenedTag, "WideTrackTagId") + "|" + Get(reopenedTag, "WideTrackTagFullName"));
             Fact("hda", Get(((ITaggedObjectTreeNode)reopenedTree.NodeMap[historyId]).PeekObject(), "HistoricalEndPointId"));
+        }
+
+        /// <summary>The DA and HDA tags of a remote tag with the attributes "Value" and "ErrorMessage", checked against the same attributes as tag editing does.</summary>
+        private void ChangedTags(string file)
+        {
+            LocalProjectItem item = CreateProject(file);
+            ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
+            var tree = (TaggedObjectTree)root.Tree;
+            object connector = Create("WebServiceWideTrackDAConnectorObject");
+            root.Nodes.Add(tree.CreateNode("Conn1", (ProjectItemBoundObject)connector));
+            object history = Create("WebServiceWideTrackHDAConnectorObject");
+            root.Nodes.Add(tree.CreateNode("Hist1", (ProjectItemBoundObject)history));
+            Assembly wideTrack = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.WebServiceWideTrack");
+            object tagItem = Activator.CreateInstance(wideTrack.GetType("Ralvatix.ObjectModel.WebServiceWideTrack.Configuration.WtTagItem"), TagId, new[] { "Area", "T1" });
+            Type attributeType = wideTrack.GetType("Ralvatix.ObjectModel.WebServiceWideTrack.Configuration.WtTagAttributeItem");
+            Array attributes = Array.CreateInstance(attributeType, 2);
+            attributes.SetValue(Activator.CreateInstance(attributeType, "Value", 3, false), 0);
+            attributes.SetValue(Activator.CreateInstance(attributeType, "ErrorMessage", 3, false), 1);
+            Fact("changed", string.Join("|", new[] { Tuple.Create("WebServiceWideTrackDATagDescriptor", connector), Tuple.Create("WebServiceWideTrackHDATagDescriptor", history) }.Select(t =>
+            {
+                Type tagType = assembly.GetType(Namespace + "TagManaging." + t.Item1);
+                object tag = tagType.GetMethods(Any).First(m => m.Name == "Create" && m.GetParameters().Length == 3).Invoke(null, new[] { t.Item2, tagItem, attributes });
+                return tagType.GetMethod("IsWideTrackTagChanged", Any).Invoke(tag, new object[] { attributes });
+            })));
         }
 
         private void Checks(string file)
