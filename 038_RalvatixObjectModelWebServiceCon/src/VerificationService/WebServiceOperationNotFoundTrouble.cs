@@ -56,9 +56,9 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.VerificationService
 		/// </summary>
 		public override void Fix()
 		{
-			// Fix is bound to TroubleOwner.Owner, so the tag editor opens on the object that owns
-			// the tag rather than on the tag itself. The view controller is disposed once the verb
-			// has run.
+			// The rule makes the tag's group the trouble owner, so TroubleOwner.Owner is the group's
+			// tree node, whose controller opens the tag editor. The view controller is disposed once
+			// the verb has run.
 			var viewController = ViewController.GetViewController(TroubleOwner.Owner);
 			using (viewController)
 			{

@@ -70,12 +70,12 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.VerificationService
 				return;
 			}
 
-			// Only this case, a set id missing from the endpoint's contract, produces a trouble
-			// owned by the tag itself.
+			// A set id missing from the endpoint's contract is owned by the tag's group as well, whose
+			// tree node the fix opens the tag editor on.
 			if (endpoint.Contract.Operations[webSvcTag.WebSvcOperationId] == null)
 			{
 				group.Troubles.Add(new WebServiceOperationNotFoundTrouble(string.Format(Strings.Trouble_WebServiceOperationNotFound, webSvcTag.Name, webSvcConnector.WebServiceName),
-					Strings.Trouble_WebServiceOperationNotFound_Desc, webSvcTag));
+					Strings.Trouble_WebServiceOperationNotFound_Desc, webGroup));
 			}
 		}
 		#endregion
