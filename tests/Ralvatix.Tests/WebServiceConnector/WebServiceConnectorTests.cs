@@ -97,6 +97,8 @@ namespace Ralvatix.Tests.WebServiceConnector
 
             Assert.Equal("Gone,Gone", facts["listed"]);
             Assert.Equal("Add/", facts["left"]);
+            // The verification trouble of the group's tag whose operation is gone: its fix opens the group's tag editor.
+            Assert.Equal("PropertySheetSimpleDialog", facts["fix"]);
         }
 
         [Fact]
@@ -295,6 +297,18 @@ namespace Ralvatix.Tests.WebServiceConnector
             connector.TagDescriptors.Add(WebServiceTagDescriptor.Create(connector, "Gone", false, gone));
             group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Gone", false, gone));
 
+            var rule = (Ralvatix.Tools.VerificationServices.Rule)Activator.CreateInstance(assembly.GetType(Namespace + "VerificationService.WebServiceTagRule"), true);
+            var troubles = new Troubles();
+            rule.GetType().GetMethod("Check", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rule, new object[] { group.TagDescriptors.OfType<WebServiceTagDescriptor>().Single(), troubles });
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(((Ralvatix.Tools.VerificationServices.Trouble)troubles.Troubles[0]).Fix, ModalDriver.OnTop("PropertySheetSimpleDialog", dialog =>
+                {
+                    Fact("fix", dialog.GetType().Name);
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.Cancel));
+                }));
+            });
+
             var verify = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceConnectorViewController").GetField("VERIFY_TAGS_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             UiThread.Run(delegate
             {
@@ -362,6 +376,13 @@ namespace Ralvatix.Tests.WebServiceConnector
         }
 
         private static string Tags(WebServiceGroup group) => string.Join(",", group.TagDescriptors.OfType<WebServiceTagDescriptor>().Select(t => t.Name));
+
+        private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup
+        {
+            public Troubles() : base(Guid.NewGuid()) { }
+
+            public override string Name => "G1";
+        }
 
         private sealed class EditorUndo : IUndoPolicyProvider
         {
