@@ -1316,12 +1316,12 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			TimeSpan oldTimeSpan = TimeSpan.MaxValue;
 			Axis axisX = null;
 			// Picks the X sub-axis whose start is closest to, and not later than, now. Sub-axes
-			// that start in the future give a negative span and so win over all others. With no
-			// sub-axes, defaultValue is returned.
+			// that start in the future give a negative span and are skipped. With no such
+			// sub-axis, defaultValue is returned.
 			foreach (Axis axis in m_trendChartArea.AxisX.SubAxes)
 			{
 				TimeSpan timeSpan = nowDateTime - DateTime.FromOADate(axis.Minimum);
-				if (timeSpan >= oldTimeSpan)
+				if (timeSpan < TimeSpan.Zero || timeSpan >= oldTimeSpan)
 				{
 					continue;
 				}
