@@ -370,10 +370,9 @@ namespace Ralvatix.SCADA.WebControl.Process
       MistimingHolder mistiming = SynchroManager.Instance.GetMistiming(TrendInfo.Id);
       if (mistiming == null)
         return currentTimePoint;
-      // This is read before the holder is reset. The stored time is returned only when both bound
-      // and time lists are non-empty. If only one kind of change was saved, the caller keeps
-      // currentTimePoint.
-      bool itemCountGreaterThanZero = mistiming.PenBounds.Count > 0 && mistiming.PenTimes.Count > 0;
+      // This is read before the holder is reset. The stored time is returned only when pen times
+      // were saved; after a limit switch alone the caller keeps currentTimePoint.
+      bool itemCountGreaterThanZero = mistiming.PenTimes.Count > 0;
       foreach (PenTrend bound in mistiming.PenBounds)
       {
         string name = bound.Name;
