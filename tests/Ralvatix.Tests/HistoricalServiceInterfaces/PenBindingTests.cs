@@ -59,6 +59,7 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
 
             Assert.Equal("2", facts["loaded"]);
             Assert.Equal("1:8", facts["afterDelete"]);
+            Assert.Equal("Данные основного и резервного хранилищ различны", facts["reserveVerdict"]);
         }
 
         [Fact]
@@ -68,6 +69,8 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
 
             Assert.Equal("The history data are identical.", facts["same"]);
             Assert.Equal("The history data differ.", facts["different"]);
+            // With no points in the first grid, Copy on a row of the second stays enabled.
+            Assert.Equal("True", facts["copyFromSecond"]);
         }
 
         [Fact]
@@ -185,12 +188,16 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
         {
             CreateProject(file);
             var source = (HistorySource)m_manager.HistorySources[0];
+            IHistorySettingsGroup group2 = new HistorySettingsGroupBuilder("G2") { FlushPeriod = TimeSpan.FromMilliseconds(200) }.CreateSettingsGroup();
+            m_manager.HistorySettingsGroups.Add(group2);
+            m_manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Value", group2.Id));
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             DateTime start = DateTime.UtcNow.AddMinutes(-10);
             try
             {
                 HistoricalServiceHelper.AppendRange(m_node, "T", "Value", "G", new[] { Point(7.0, start.AddMinutes(1)), Point(8.0, start.AddMinutes(2)) });
+                HistoricalServiceHelper.AppendRange(m_node, "T", "Value", "G2", new[] { Point(9.0, start.AddMinutes(3)) });
             }
             finally
             {
@@ -213,6 +220,13 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                     // The user's Yes to the question, then the delete and the reload it makes.
                     form.GetType().GetMethod("DeletePointFromTrendStorage", Private).Invoke(form, new object[] { points[0] });
                     Fact("afterDelete", points.Count + ":" + string.Join(";", points.Select(v => v.AsString)));
+                    // The user shows the pen of G2 as the reserve and loads again: one point in each, at other times.
+                    object control = form.GetType().GetField("m_getDataControl", Private).GetValue(form);
+                    ((System.Windows.Forms.CheckBox)control.GetType().GetField("m_showReserveCheck", Private).GetValue(control)).Checked = true;
+                    ((System.Windows.Forms.ComboBox)control.GetType().GetField("m_reserveTypeCombo", Private).GetValue(control)).SelectedItem =
+                        Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design.UseReserveStorage.AnotherGroup;
+                    form.GetType().GetMethod("GetHistoryBtn_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                    Fact("reserveVerdict", ((System.Windows.Forms.ToolStripStatusLabel)form.GetType().GetField("m_resultMessageLabel", Private).GetValue(form)).Text);
                 }
             });
         }
@@ -228,6 +242,8 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
             m_manager.HistorySettingsGroups.Add(group2);
             var second = new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Value", group2.Id);
             m_manager.HistorySources.Add(second);
+            var empty = new HistorySource(ObjectTreeNodeLocator.Create(m_node), "T", "Other", group2.Id);
+            m_manager.HistorySources.Add(empty);
             Project.Instance.Save();
             Project.Instance.IsDesignMode = false;
             DateTime start = DateTime.UtcNow.AddMinutes(-10);
@@ -241,6 +257,7 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                 Project.Instance.IsDesignMode = true;
             }
             const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            bool copyFromSecond = false;
             Func<HistorySource, HistorySource, string> compare = (pen1, pen2) =>
             {
                 string message = null;
@@ -255,12 +272,23 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
                         watchdog.Start();
                         form.GetType().GetMethod("GetHistoryBtn_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
                         message = (string)form.GetType().GetField("m_lastResultMessage", Private).GetValue(form);
+                        // The user's right click on the second grid's first row opens the grids' shared menu there.
+                        object control = form.GetType().GetField("m_getDataControl", Private).GetValue(form);
+                        var grid = (System.Windows.Forms.DataGridView)control.GetType().GetField("m_pointsGrid2", Private).GetValue(control);
+                        grid.CurrentCell = grid[0, 0];
+                        var menu = (System.Windows.Forms.ContextMenuStrip)control.GetType().GetField("GridСontextMenuStrip", Private).GetValue(control);
+                        typeof(System.Windows.Forms.Control).GetMethod("WndProc", Private).Invoke(grid, new object[] {
+                            System.Windows.Forms.Message.Create(grid.Handle, 0x7B /* WM_CONTEXTMENU */, grid.Handle, new IntPtr(-1)) });
+                        copyFromSecond = ((System.Windows.Forms.ToolStripMenuItem)control.GetType().GetField("CopyToolStripMenuItem", Private).GetValue(control)).Enabled;
+                        menu.Close();
                     }
                 });
                 return message;
             };
             Fact("same", compare(first, first));
             Fact("different", compare(first, second));
+            compare(empty, second);
+            Fact("copyFromSecond", copyFromSecond);
         }
 
         private static AttributeValue Point(double value, DateTime time)

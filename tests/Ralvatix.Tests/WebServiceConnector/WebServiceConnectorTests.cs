@@ -97,6 +97,8 @@ namespace Ralvatix.Tests.WebServiceConnector
 
             Assert.Equal("Gone,Gone", facts["listed"]);
             Assert.Equal("Add/", facts["left"]);
+            // The verification trouble of the group's tag whose operation is gone: its fix opens the group's tag editor.
+            Assert.Equal("PropertySheetSimpleDialog", facts["fix"]);
         }
 
         [Fact]
@@ -111,6 +113,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             Assert.Equal("Add:True,Sub:True", facts["shown"]);
             Assert.Equal("Add,Sub:1", facts["tags"]);
             Assert.Equal("True", facts["subOperation"]);
+            // The unchanged operation's tag, whose parameter was renamed, is kept rather than removed and made anew.
+            Assert.Equal("True", facts["addKept"]);
         }
 
         [Fact]
@@ -293,6 +297,18 @@ namespace Ralvatix.Tests.WebServiceConnector
             connector.TagDescriptors.Add(WebServiceTagDescriptor.Create(connector, "Gone", false, gone));
             group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Gone", false, gone));
 
+            var rule = (Ralvatix.Tools.VerificationServices.Rule)Activator.CreateInstance(assembly.GetType(Namespace + "VerificationService.WebServiceTagRule"), true);
+            var troubles = new Troubles();
+            rule.GetType().GetMethod("Check", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rule, new object[] { group.TagDescriptors.OfType<WebServiceTagDescriptor>().Single(), troubles });
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(((Ralvatix.Tools.VerificationServices.Trouble)troubles.Troubles[0]).Fix, ModalDriver.OnTop("PropertySheetSimpleDialog", dialog =>
+                {
+                    Fact("fix", dialog.GetType().Name);
+                    dialog.BeginInvoke((MethodInvoker)(() => dialog.DialogResult = DialogResult.Cancel));
+                }));
+            });
+
             var verify = (Guid)assembly.GetType(Namespace + "ViewControllers.WebServiceConnectorViewController").GetField("VERIFY_TAGS_VERB_ID", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             UiThread.Run(delegate
             {
@@ -316,6 +332,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             ServiceDescriptor service = CreateProjectWithService(file, out item, out gone);
             var contract = (ContractDescriptor)service.Contracts[0];
             var add = (OperationDescriptor)contract.Operations[0];
+            // A parameter renamed in the service editor: the tag's attribute takes the new name, not the native one.
+            add.ParametersCollection.Add(new ParameterDescriptor(add, "a", typeof(int).FullName, WebParameterDirection.In, 0) { Name = "First" });
             var sub = new OperationDescriptor(contract, "Sub");
             contract.OperationsCollection.Add(sub);
             ObjectTreeNode root = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
@@ -328,7 +346,8 @@ namespace Ralvatix.Tests.WebServiceConnector
             WebServiceGroup group = WebServiceGroup.Create();
             ObjectTreeNode groupNode = tree.CreateNode("G1", group);
             connectorNode.Nodes.Add(groupNode);
-            group.TagDescriptors.Add(WebServiceTagDescriptor.Create(group, "Add", false, add));
+            WebServiceTagDescriptor addTag = WebServiceTagDescriptor.Create(group, "Add", false, add);
+            group.TagDescriptors.Add(addTag);
 
             Guid editor = Guid.NewGuid();
             UndoPolicy.Provider = new EditorUndo(editor);
@@ -353,9 +372,17 @@ namespace Ralvatix.Tests.WebServiceConnector
             });
             Fact("tags", Tags(group) + ":" + UndoManager.Instance.GetUndoNames(editor).Length);
             Fact("subOperation", group.TagDescriptors.OfType<WebServiceTagDescriptor>().FirstOrDefault(t => t.Name == "Sub")?.WebSvcOperationId == sub.Id);
+            Fact("addKept", group.TagDescriptors.Contains(addTag));
         }
 
         private static string Tags(WebServiceGroup group) => string.Join(",", group.TagDescriptors.OfType<WebServiceTagDescriptor>().Select(t => t.Name));
+
+        private sealed class Troubles : Ralvatix.Tools.VerificationServices.TroubleGroup
+        {
+            public Troubles() : base(Guid.NewGuid()) { }
+
+            public override string Name => "G1";
+        }
 
         private sealed class EditorUndo : IUndoPolicyProvider
         {
