@@ -37,14 +37,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 			if (penTrend == null)
 				return value;
 
-			if (m_editorWindow != null)
-				m_editorWindow.Close(true);
-			if (m_editorWindow != null)
-				return value;
-
-			m_penTrend = penTrend;
-
-			EditScript();
+			EditValue(penTrend);
 			
 			return value;
 		}
@@ -69,6 +62,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 
 		private void EditScript()
 		{
+			// Outside design mode no window is created, so nothing is subscribed.
+			Trend owner = m_penTrend.Owner;
+			AnalyticChart chart = owner != null && owner.Owner != null ? owner.Owner.Owner : null;
+			if (chart != null && !chart.DesignMode)
+				return;
+
 			// Subscribe to close appropriate notifications thunder script 
 			IReadOnlyState editScriptAvailabilityState = m_penTrend;
 
@@ -101,21 +100,6 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Scripts.Design
 
 					if (analyticChart != null)
 					{
-                        // Outside design mode this returns before any window is created, so the
-                        // handlers above are detached here first.
-                        if (!analyticChart.DesignMode)
-                        {
-                            m_penTrend.PropertyChanged -= OnPropertyChanged;
-                            m_penTrend.IsReadOnlyChanged -= OnReadOnlyChanged;
-                            trend.Pens.CollectionChanged -= OnPensCollectionChanged;
-                            trend.Deleted -= OnOwnerDeleted;
-                            trend.PropertyChanged -= OnPropertyChanged;
-                            trend.IsReadOnlyChanged -= OnReadOnlyChanged;
-                            settingsGroup.Deleted -= OnOwnerDeleted;
-                            settingsGroup.IsReadOnlyChanged -= OnReadOnlyChanged;
-                            return;
-                        }
-
 						var chartPresentation = analyticChart.Owner;
 
 						if (chartPresentation != null)
