@@ -145,21 +145,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Model
             {
                 resultObject._hiLimitScale = (LimitScale) _hiLimitScale.Clone();
                 resultObject._hiLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
+                resultObject._hiLimitScale.IsValidationDelegate = resultObject.IsValidHiLimitValue;
             }
 
             if (_loLimitScale != null)
             {
                 resultObject._loLimitScale = (LimitScale)_loLimitScale.Clone();
                 resultObject._loLimitScale.PropertyChanged += resultObject.NotifyPropertyChanged;
-            }
-
-            if (resultObject._loLimitScale != null)
-            {
                 resultObject._loLimitScale.IsValidationDelegate = resultObject.IsValidLoLimitValue;
-            }
-            if (resultObject._hiLimitScale != null)
-            {
-                resultObject._hiLimitScale.IsValidationDelegate = resultObject.IsValidHiLimitValue;
             }
 
             // Separate font, so disposing one axis's font does not affect the other's.
