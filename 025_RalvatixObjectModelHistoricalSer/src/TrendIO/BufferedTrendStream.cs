@@ -481,8 +481,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.TrendIO
 				// Type and first timestamp come from the first unsaved point, which the cached
 				// stream holds even when the ring has overwritten it; the last timestamp from the
 				// last slot.
-				attributeType = m_cachedBufferTrendStream.Read(0).ValueType;
-				firstTimestamp = m_cachedBufferTrendStream.Read(0).LastChangingTime;
+				AttributeValue firstUnsaved = m_cachedBufferTrendStream.Read(0);
+				attributeType = firstUnsaved.ValueType;
+				firstTimestamp = firstUnsaved.LastChangingTime;
 				lastTimestamp = m_buffer[m_buffer.Count - 1].LastChangingTime;
 			}
 
