@@ -60,15 +60,24 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 		{
 			Constraints.ParameterNotNull(webSvcManager, "webSvcManager");
 			// Lazily filters the services down to those exposing IWtWebServiceConfiguration. Each
-			// enumeration calls GetService again, and the configuration objects obtained are not
-			// disposed here.
+			// enumeration calls GetService again, and each configuration object obtained is
+			// disposed once it has been checked.
 			return webSvcManager.Services
 					  .Select(webSvcService => new
 					  {
 						  webSvcService,
 						  wtWebServiceConfiguration = (IWtWebServiceConfiguration)webSvcService.GetService(typeof(IWtWebServiceConfiguration))
 					  })
-					  .Where(e => e.wtWebServiceConfiguration != null)
+					  .Where(e =>
+					  {
+						  if (e.wtWebServiceConfiguration == null)
+						  {
+							  return false;
+						  }
+
+						  e.wtWebServiceConfiguration.Dispose();
+						  return true;
+					  })
 					  .Select(e => e.webSvcService);
 		}
 	}
