@@ -76,32 +76,33 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
 		public void Start()
 		{
-			// Connection failures are only logged, so the timer is left unstarted and the group
-			// stays idle.
+			// Connection failures are logged and reported on the System tag; the timer still
+			// starts so that later ticks retry the connection.
 			try
 			{
 				SetupWTConnection();
-
-				_dataExchangeTimer.DueTime = _group.ReadInterval;
-				_dataExchangeTimer.Period = _group.ReadInterval;
-				_dataExchangeTimer.Start();
 			}
 			catch (Exception x)
 			{
+				SetErrorMessage(x);
 				WebServiceWideTrackDAConnectorLog.Trace.TraceData(TraceEventType.Error, 0, x);
 			}
+
+			_dataExchangeTimer.DueTime = _group.ReadInterval;
+			_dataExchangeTimer.Period = _group.ReadInterval;
+			_dataExchangeTimer.Start();
 		}
 
 		public void Stop()
 		{
-			// In asynchronous mode only a pending read is cancelled, and the endpoint itself is
-			// not disposed.
+			// In asynchronous mode a pending read is cancelled before the endpoint is disposed.
 			if (_wtWebSvcRuntimeEndpointOperative != null)
 			{
 				if (_runAnync)
 				{
 					if (_asyncResult != null)
 						_wtWebSvcRuntimeEndpointOperative.CancelAsync(_asyncResult);
+					_wtWebSvcRuntimeEndpointOperative.Dispose();
 				}
 				else
 				{
@@ -295,6 +296,12 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector
 
 			try
 			{
+				if (_wtWebServiceConfiguration == null)
+				{
+					SetupWTConnection();
+					SetErrorMessage(null);
+				}
+
 				if (_runAnync)
 				{
 					// The lock keeps at most one asynchronous read outstanding; a tick that
