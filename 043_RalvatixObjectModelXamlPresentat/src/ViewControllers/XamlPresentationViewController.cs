@@ -130,9 +130,9 @@ namespace Ralvatix.ObjectModel.XamlPresentation.ViewControllers
         protected override void DoEditVerb()
         {
             // Если окна НЕ существует, то создаются редактор и окно.
-            IWnd window = Shell.Instance.GetWnd(ModelItem);
-            // The markup editor window is looked up by the model item and created with an id made
-            // from the verb and the hash code.
+            IWnd window = Shell.Instance.GetWnd(string.Concat(EditVerbId, XamlPresentation.GetHashCode()));
+            // The markup editor window is looked up and created with the same id made from the
+            // verb and the hash code.
             if (window == null)
             {
                 var editor = new XamlPresentationEditorControl() { Dock = DockStyle.Fill };
