@@ -336,6 +336,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation
       // Start the timer when changing something in the editor
       m_updateXamlViewTimer.Stop();
       m_updateXamlViewTimer.Start();
+      UpdateRedoUndoButtonState();
     }
     
     private void OnNameChanged(object sender, PropertyChangedEventArgs e)
@@ -484,8 +485,8 @@ namespace Ralvatix.ObjectModel.XamlPresentation
     
     private void UpdateRedoUndoButtonState()
     {
-      // Toolbar buttons follow Scintilla's undo stack; only the toolbar undo and redo actions
-      // refresh them.
+      // Toolbar buttons follow Scintilla's undo stack; the toolbar undo and redo actions and
+      // editor text changes refresh them.
       m_undoButton.Enabled = m_xamlEditor.UndoRedo.CanUndo;
       m_redoButton.Enabled = m_xamlEditor.UndoRedo.CanRedo;
     }
@@ -615,16 +616,19 @@ namespace Ralvatix.ObjectModel.XamlPresentation
         {
           try
           {
-            // The existing file is removed before writing; OverwritePrompt has already asked the
-            // user to confirm replacing it.
+            // The content is written to a temporary file first, then the existing file is removed;
+            // OverwritePrompt has already asked the user to confirm replacing it.
+            string tempFileName = Path.GetTempFileName();
+            File.WriteAllText(tempFileName, m_xamlEditor.Text);
             if (File.Exists(dialog.FileName))
               File.Delete(dialog.FileName);
 
-            File.WriteAllText(dialog.FileName, m_xamlEditor.Text);
+            File.Move(tempFileName, dialog.FileName);
           }
           catch (Exception ex)
           {
             Log.TraceError(ObjectModelLog.Trace, ex, this);
+            MessageBox.Show(ex.Message, m_window != null && m_window.Control != null ? m_window.Control.Text : HostConfiguration.Instance.Name, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, UIUtilities.CreateMessageBoxOptions(null));
           }
         }
       }
