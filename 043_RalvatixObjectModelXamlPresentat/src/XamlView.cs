@@ -208,6 +208,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation
             // The clone starts without an owner; a new one must be set before paths, read-only
             // state or code generation can use it.
             clone.m_owner = null;
+            clone.m_activeScript = null;
             // The cloned module is added to the cloned assembly next, so the clone does not share
             // script objects with the original.
             clone.m_scriptAssembly = (XamlScriptAssembly)m_scriptAssembly.Clone();
