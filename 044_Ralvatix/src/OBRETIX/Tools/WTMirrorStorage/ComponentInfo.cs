@@ -92,8 +92,10 @@ namespace OBRETIX.Tools.WTMirrorStorage
 				using (Storage algoritmLog = algorithms.OpenStorage(LogNumberName(), 
 					Storage.OpenMode.OpenAndCreateIfNotExist, Storage.AccessMode.ReadWrite))
 				{
-					// CreateIfNotExists writes from the start without truncating, so shorter data
-					// leaves the old tail behind.
+					// CreateIfNotExists writes from the start without truncating, so an existing
+					// stream is deleted first.
+					if (algoritmLog.IsExist(Converter.GuidToString(algorithmName)))
+						algoritmLog.Delete(Converter.GuidToString(algorithmName));
 					using (Stream algorithm = algoritmLog.OpenStream(	Converter.GuidToString(algorithmName),
 																		Storage.OpenMode.OpenAndCreateIfNotExist,
 																		Storage.AccessMode.Write))
@@ -242,6 +244,7 @@ namespace OBRETIX.Tools.WTMirrorStorage
 							if (bFreesed && LogNumberName() != "Cash")
 							{
 								//перенос значений. cash -> log последний.
+								long nLogLength = binaryWriter.BaseStream.Length;
 								try
 								{
 									using (System.IO.FileStream cashStream = new System.IO.FileStream(_sProjectName + "\\" +
@@ -273,10 +276,10 @@ namespace OBRETIX.Tools.WTMirrorStorage
 								}
 								catch
 								{
-									// If moving the cache fails, the log file is truncated to
-									// empty, so the new points start a fresh file.
+									// If moving the cache fails, the log file is cut back to its
+									// length before the move, so the stored points are kept.
 									binaryWriter.Seek(0, System.IO.SeekOrigin.End);
-									binaryWriter.BaseStream.SetLength(0);
+									binaryWriter.BaseStream.SetLength(nLogLength);
 								}
 							}
 
@@ -293,8 +296,10 @@ namespace OBRETIX.Tools.WTMirrorStorage
 				}
 				catch (System.IO.DirectoryNotFoundException)
 				{
-					// Only the Cash folder is created here, and the loop has no attempt limit, so
-					// a missing log folder makes this retry forever.
+					// The log folder and the Cash folder are created here, then the write is
+					// retried.
+					System.IO.Directory.CreateDirectory(_sProjectName + "\\" +
+						LogNumberName());
 					System.IO.Directory.CreateDirectory(_sProjectName + "\\" +
 						"Cash");
 					bContinue = true;
@@ -445,11 +450,11 @@ namespace OBRETIX.Tools.WTMirrorStorage
 						"Cash\\" + vTagID + ".tag";
 				try
 				{
-					// The copy overwrites any existing cache file. Copy failures are swallowed,
-					// and the count returned is for the log file, not the cache.
+					// The copy overwrites any existing cache file. A failed copy returns 0,
+					// otherwise the count returned is for the log file.
 					System.IO.File.Copy(FileName, CashFileName, true);
 				}
-				catch { }
+				catch { return 0; }
 				return GetPointNumber(vTagID);
 			}
 			return 0;
