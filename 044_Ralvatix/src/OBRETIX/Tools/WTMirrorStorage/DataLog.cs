@@ -21,9 +21,9 @@ namespace OBRETIX.Tools.WTMirrorStorage
 		internal DataLog(int logNumber, Storage logStorage, string logPath)
 		{
 			_LogPath = logPath;
-			// This checks the field before it is assigned, while it is still 0, so a negative
-			// logNumber is not rejected.
-			if (_logNumber < 0) throw new Exception("Wrong log number");
+			// This checks the argument before it is assigned, so a negative
+			// logNumber is rejected.
+			if (logNumber < 0) throw new Exception("Wrong log number");
 			if (logStorage == null) throw new NullReferenceException("Log storage");
 			_logNumber = logNumber;
 			_logStorage = logStorage;
