@@ -1245,9 +1245,11 @@ namespace Ralvatix.PPD.Components
 						{
 							if (oAlgo.Name == "Algorithm")
 							{
-								// Whatever XMLCreateAlgorithm returns is added, including null
-								// when the prototype was not found.
-								this.m_pAlgoritms.Add(XMLCreateAlgorithm(oAlgo, pPrototype));
+								// Null, returned when the prototype was not found, is not
+								// added.
+								IAlgorithm pNewAlgo = XMLCreateAlgorithm(oAlgo, pPrototype);
+								if (pNewAlgo != null)
+									this.m_pAlgoritms.Add(pNewAlgo);
 							}
 						}
 					}
@@ -1749,7 +1751,8 @@ namespace Ralvatix.PPD.Components
 								break;
 							case "Update":
 								pAlgo = this.m_pAlgoritms.Find(updFinder);
-								this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
+								if (pAlgo != null)
+									this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
 								break;
 						}
 					}
@@ -2064,8 +2067,9 @@ namespace Ralvatix.PPD.Components
 						sTagForAlgo = oChild.Attributes["sAlgoName"].Value;
 					else
 					{
-						Tag pTag = pComponentTags[vTag];
-						sTagForAlgo = pTag.Name;
+						Tag pTag;
+						pComponentTags.TryGetValue(vTag, out pTag);
+						sTagForAlgo = (pTag != null) ? pTag.Name : null;
 					}
 					if (pComponentTags.ContainsKey(vTag) == true)
 					{
@@ -2105,8 +2109,9 @@ namespace Ralvatix.PPD.Components
 						oChild.GetAttribute((ushort)DBNames.aAlgoName, out sTagForAlgo);
 					else
 					{
-						Tag pTag = pComponentTags[vTag];
-						sTagForAlgo = pTag.Name;
+						Tag pTag;
+						pComponentTags.TryGetValue(vTag, out pTag);
+						sTagForAlgo = (pTag != null) ? pTag.Name : null;
 					}
 					if (pComponentTags.ContainsKey(vTag) == true)
 					{
