@@ -35,6 +35,7 @@ namespace Ralvatix.PPD.PointManager
             {
                 nPoolPos = -1;
                 nLoc = -1;
+                lock (this)
                 for (int j = 0; j < m_pPools.Count; j++)
                 {
                     if (this.m_pPools[j].GetFree(ref nLoc))
