@@ -513,8 +513,7 @@ namespace Ralvatix.PPD
                         m_asInt64 = (Int64)Math.Floor((double)value);
                         break;
                     case ETypeCode.Decimal:
-                        // The Decimal target is floored too, so 2.7 is stored as 2, not 2.7.
-                        m_asDecimal = (decimal)(double)Math.Floor((double)value);
+                        m_asDecimal = (decimal)value;
                         break;
                     case ETypeCode.Single:
                         m_asSingle = value;
@@ -586,7 +585,7 @@ namespace Ralvatix.PPD
                         m_asInt64 = (Int64)Math.Floor(value);
                         break;
                     case ETypeCode.Decimal:
-                        m_asDecimal = (decimal)(double)Math.Floor(value);
+                        m_asDecimal = (decimal)value;
                         break;
                     case ETypeCode.Single:
                         m_asSingle = (Single)value;
@@ -824,9 +823,9 @@ namespace Ralvatix.PPD
                         m_asDouble = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                         break;
                     case ETypeCode.Boolean:
-                        // For a Boolean target, any non-empty text gives true, including "False"
-                        // and "0". Only the empty string gives false.
-                        m_asBoolean = value != String.Empty;
+                        // For a Boolean target, any non-empty text other than "False" gives true,
+                        // including "0". The empty string and "False" give false.
+                        m_asBoolean = value != String.Empty && !String.Equals(value, Boolean.FalseString, StringComparison.OrdinalIgnoreCase);
                         break;
                     case ETypeCode.DateTime:
                         m_asDateTime = Convert.ToDateTime(value, CultureInfo.InvariantCulture); break;
@@ -889,13 +888,13 @@ namespace Ralvatix.PPD
                         // A Variant writes its elements as nested "Value" elements. It follows
                         // m_nNextPoint from this value until an element whose link is -1.
                         SimpleTypeUnion stTemp = this;
-                        do
+                        while (stTemp.m_nNextPoint != -1)
                         {
                             // GetValue hands back a copy of the stored element. It is used only
                             // for reading, so the copy does not need to be written back.
                             stTemp = PointManager.CVariantRegistrator.Instance.GetValue(stTemp.m_nNextPoint);
                             stTemp.Save(xwriter);
-                        } while (stTemp.m_nNextPoint != -1);
+                        }
                         break;
                     case ETypeCode.String:
                         xwriter.WriteAttributeString("Value", AsString);
@@ -948,6 +947,7 @@ namespace Ralvatix.PPD
                         }
                         break;
                     case ETypeCode.String:
+                        m_asString = oNode.Attributes["Value"].Value;
                         break;
                     default:
                         break;
@@ -1001,11 +1001,11 @@ namespace Ralvatix.PPD
                         // record, then a 0x00 byte to end the list.
                         memoryStream.Write(m_vType);
                         SimpleTypeUnion stTemp = this;
-                        do
+                        while (stTemp.m_nNextPoint != -1)
                         {
                             stTemp = PointManager.CVariantRegistrator.Instance.GetValue(stTemp.m_nNextPoint);
                             stTemp.WriteValue(memoryStream);
-                        } while (stTemp.m_nNextPoint != -1);
+                        }
                         memoryStream.Write((byte)0x00);
                         break;
                     default:
@@ -1057,7 +1057,9 @@ namespace Ralvatix.PPD
                         // The text is placed in the string registry, and this value keeps only its
                         // position and pool number.
                         PointManager.CStringRegistrator.Instance.AllocString(ref m_nStrPos, ref m_nPullNumber);
-                        PointManager.CStringRegistrator.Instance.SetString(m_nStrPos, m_nPullNumber, memoryStream.ReadString());
+                        string sText = memoryStream.ReadString();
+                        PointManager.CStringRegistrator.Instance.SetString(m_nStrPos, m_nPullNumber, sText);
+                        m_asString = sText;
                         break;
                     case ETypeCode.Object:
                         m_vType = memoryStream.ReadGuid();
