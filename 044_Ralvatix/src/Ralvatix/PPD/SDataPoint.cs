@@ -1093,9 +1093,9 @@ namespace Ralvatix.PPD
             SDataPoint sPtResult = (SDataPoint)MemberwiseClone();
             if (pData.TypeCode == ETypeCode.String)
             {
-                // A string point is rebuilt through MakeSympleType so that it gets a fresh string
-                // slot. Only the text is then carried over from this point.
-                sPtResult = PointManager.CComplexType.MakeSympleType(ETypeCode.String);
+                // A string value is rebuilt through MakeSympleType so that it gets a fresh string
+                // slot. The other fields stay as copied, and the text is then carried over.
+                sPtResult.pData = PointManager.CComplexType.MakeSympleType(ETypeCode.String).pData;
                 // Assigning AsString here stores the text in the newly allocated string slot, not
                 // in the original's slot.
                 sPtResult.pData.AsString = pData.AsString;
