@@ -153,6 +153,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ActionDescriptorEditor
                 {
                     this.HyperlinkTextBox.Text = "http://";
                 }
+                else if (!string.IsNullOrEmpty(this.HyperlinkTextBox.Text))
+                {
+                    this.m_Action = new ActionDescriptor(ActionType.Hyperlink, this.HyperlinkTextBox.Text);
+                }
             }
         }
 
