@@ -115,6 +115,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
             try
             {
                 base.SetItem(index, item);
+                oldValue.Owner = null;
+                item.Owner = Owner;
                 if (Owner != null)
                     Owner.OnChartSeriesChanged(index, item);
                 if (command != null)
