@@ -1784,7 +1784,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
 
 				StaticMember newStaticMember = new StaticMember();
 
-				if (ChartData.Count > 0)
+				if (chartSerie.DataPoints.Count > 0 && chartSerie.DataPoints[0].Values.Count > 0)
 
 					newStaticMember.Label = ExpressionUtils.GetFieldName(chartSerie.DataPoints[0].Values[0].Value);
 
