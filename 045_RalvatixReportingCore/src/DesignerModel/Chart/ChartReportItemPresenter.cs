@@ -626,7 +626,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
             view.ModelNotificationNeeded = false;
             try
             {
-                view.AddCategoriesGrouping(e.OrderIdx, e.Grouping);
+                view.AddCategoriesGrouping(e.OrderIdx, (CategoryGrouping)e.Grouping.Clone());
             }
             finally
             {
@@ -663,7 +663,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
 
             try
             {
-                view.ReplaceCategoriesGrouping(e.OrderIdx, e.Grouping);
+                view.ReplaceCategoriesGrouping(e.OrderIdx, (CategoryGrouping)e.Grouping.Clone());
             }
             finally
             {
