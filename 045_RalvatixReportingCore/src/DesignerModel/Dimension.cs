@@ -178,12 +178,12 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 
         public static bool operator >=(Dimension left, Dimension right)
         {
-            return (left > right || left == right);
+            return !(left < right);
         }
 
         public static bool operator <=(Dimension left, Dimension right)
         {
-            return (left < right || left == right);
+            return !(left > right);
         }
 
         public static bool operator ==(Dimension left, Dimension right)
@@ -233,7 +233,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         }
 
         public override int GetHashCode() {
-            return this.ToString().GetHashCode();
+            return Math.Abs(_value) < double.Epsilon ? 0 : this.ToString().GetHashCode();
         }
         #endregion
 
@@ -312,8 +312,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         }
 
         /// <summary>
-        /// Only these six suffixes are accepted; any other, including em, ex and %, throws
-        /// ArgumentException.
+        /// Only these nine suffixes are accepted; any other throws ArgumentException.
         /// </summary>
         private static DimensionUnit GetTypeFromString(string s) {
             if (string.IsNullOrEmpty(s)) {
@@ -336,6 +335,15 @@ namespace Ralvatix.Reporting.Core.DesignerModel
             }
             if (s.Equals("px")) {
                 return DimensionUnit.Pixel;
+            }
+            if (s.Equals("em")) {
+                return DimensionUnit.Em;
+            }
+            if (s.Equals("ex")) {
+                return DimensionUnit.Ex;
+            }
+            if (s.Equals("%")) {
+                return DimensionUnit.Percentage;
             }
             throw new ArgumentException(string.Format(Strings.InvalidUnitType, s));
         }
