@@ -159,6 +159,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ExpressionEditor.Design
 			{
 				this.components.Dispose();
 			}
+			if (disposing && this._contextMenu != null)
+			{
+				this._contextMenu.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
