@@ -761,6 +761,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ExpressionEditor.Design
         private void OnListBoxSelectedIndexChanged(object sender, EventArgs e)
         {
             var index = _listValuesLbx.SelectedIndex;
+            if (index == -1)
+            {
+                UpdateUI();
+                return;
+            }
             var parts = _listValuesLbx.Tag as ExpressionPart[];
             // The branch follows the mode set by the last node selection: ExpressionPart[] for
             // fixed groups, a data source collection for datasets, or the Constants marker.
@@ -941,10 +946,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ExpressionEditor.Design
             }
 
             System.Data.DataTable schema = source.QuerySchema();
+            _datasourceFiledsLbx.Items.Clear();
             if (schema == null)
                 return;
-
-            _datasourceFiledsLbx.Items.Clear();
 
             foreach (System.Data.DataColumn c in schema.Columns)
             {
