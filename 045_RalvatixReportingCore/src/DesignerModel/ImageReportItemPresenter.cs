@@ -52,6 +52,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 
 			view.SourceChanged -= OnSourceInViewChanged;
 			reportItem.SourceChanged -= OnSourceInModelChanged;
+
+			reportItem.ValueChanged -= OnModelValueChanged;
+			reportItem.SourceChanged -= OnModelValueChanged;
 		}
 
 		private void OnSizingInViewChanged(object sender, PropertyChangedEventArgs args)
@@ -204,6 +207,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 			IImageReportItemView view = GetView<IImageReportItemView>();
 
 			reportItem.ValueChanged += OnModelValueChanged;
+			reportItem.SourceChanged += OnModelValueChanged;
 
 			SetViewImage(view, reportItem);
 		}
