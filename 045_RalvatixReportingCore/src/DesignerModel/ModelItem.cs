@@ -84,8 +84,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 			newItem._xmlSerializableMembers = new Dictionary<string, IXmlSerializableMemberDescriptor>(_xmlSerializableMembers.Count);
 
 
-			// Cloning raises the dirty flag of the source object.
-			_isDirty = true;
+			// Cloning raises the dirty flag of the new object.
+			newItem._isDirty = true;
 
 			return newItem;
 		}
