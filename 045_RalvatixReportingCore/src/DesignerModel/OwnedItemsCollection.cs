@@ -183,9 +183,13 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 
 		protected override void SetItem(int index, ItemType item)
 		{
-			// Unlike InsertItem, this neither checks ownership nor sets the new item's owner or
-			// clears the old one's.
+			// Unlike InsertItem, this does not check ownership; it clears the old item's owner
+			// and sets the new item's owner.
+			ItemType oldItem = InnerList[index];
+
 			base.SetItem(index, item);
+			oldItem.Owner = null;
+			item.Owner = _owner;
 			IsDirty = true;
 		}
 		#endregion
