@@ -200,7 +200,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         private void OnColumnsSpacingChanged()
         {
             if (ColumnSpacingChanged != null)
-                ColumnSpacingChanged(this, new PropertyChangedEventArgs("ColimnSpacing"));
+                ColumnSpacingChanged(this, new PropertyChangedEventArgs("ColumnSpacing"));
         }
 
         #endregion
