@@ -194,10 +194,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel {
 				if (Equals(_Width, value))
 					return;
 
-				// Lines may be zero wide; other items must be at least SectionHeightMin wide. The
-				// message shows the section height and width limits together, not the minimum
-				// applied here.
-				Dimension sectionWidthMin = this is LineReportItem ? ReportLayoutConstants.ZeroDimension : ReportLayoutConstants.SectionHeightMin;
+				// Lines may be zero wide; other items must be at least SectionWidthMin wide. The
+				// message shows the section height and width limits together.
+				Dimension sectionWidthMin = this is LineReportItem ? ReportLayoutConstants.ZeroDimension : ReportLayoutConstants.SectionWidthMin;
 				if ((value.Pixels > ReportLayoutConstants.SectionWidthMax.Pixels || value.Pixels < sectionWidthMin.Pixels)) {
 					throw new ArgumentOutOfRangeException(
 						string.Format(
@@ -318,9 +317,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel {
 			set {
 				Constraints.CheckNotNullOrEmpty(value, "value");
 
-				// Uniqueness and CLS checks run before the null-name and equality shortcuts, so
-				// setting a name equal to the current one can still throw if the name service
-				// reports it as existing.
+				// Setting a name equal to the current one is a no-op; uniqueness and CLS checks
+				// run after that shortcut and before the null-name shortcut.
+				if (Equals(_Name, value))
+					return;
+
 				CheckNameIsUniqueAndClsCompliant(value);
 
 				// A null name means the item was never named or was reset by ResetIdentification;
@@ -330,9 +331,6 @@ namespace Ralvatix.Reporting.Core.DesignerModel {
 					ReplaceNullName(value);
 					return;
 				}
-
-				if (Equals(_Name, value))
-					return;
 
 				using (Transaction tx = CreatePropertyChangeUndoTransaction(Strings.NameSet, "Name", _Name)) {
 					_Name = value;
