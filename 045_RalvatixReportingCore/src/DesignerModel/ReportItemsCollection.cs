@@ -149,7 +149,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
             Constraints.CheckNotIsReadOnly(IsReadOnly);
 
             // An out-of-range index is ignored rather than rejected.
-            if (index < 0 || index > Count)
+            if (index < 0 || index >= Count)
                 return;
 
             ReportItem itemToRemove = InnerList[index];
