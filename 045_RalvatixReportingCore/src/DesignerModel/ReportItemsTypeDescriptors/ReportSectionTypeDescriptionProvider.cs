@@ -22,7 +22,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 			if (typeof(ReportSection).IsAssignableFrom(objectType))
 			{
 				// The instance may be null when only the type is described; the descriptor then
-				// returns no properties.
+				// returns the base properties.
 				return new ReportSectionCustomTypeDescriptor(m_baseProvider.GetTypeDescriptor(objectType, instance),(ReportSection)instance);
 			}
 			return base.GetTypeDescriptor(objectType, instance);
