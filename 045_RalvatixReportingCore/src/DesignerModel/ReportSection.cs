@@ -209,7 +209,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
         public override T GetService<T>()
         {
             if (_owner != null)
-            { _owner.GetService<T>(); }
+            { return _owner.GetService<T>(); }
 
             return base.GetService<T>();
         }
