@@ -1148,11 +1148,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel
             // serializing members of component
             base.WriteXml(writer);
 
-            // ExternalServices is dereferenced here without a null check. A template built with
-            // null services, or given null through SetExternalServices, cannot be serialized.
-            // GetService, by contrast, does check for null.
+            // The provider is looked up through GetService, which returns null when no external
+            // services are set.
             IDataSourcesAndParametersDescriptorsProvider parameters =
-                (IDataSourcesAndParametersDescriptorsProvider)this.ExternalServices.GetService(
+                (IDataSourcesAndParametersDescriptorsProvider)this.GetService(
                     typeof(IDataSourcesAndParametersDescriptorsProvider));
 
             if (parameters != null)
