@@ -1,6 +1,7 @@
 namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 {
     using System;
+    using System.Collections.Generic;
     using System.ComponentModel;
     using System.ComponentModel.Design.Serialization;
     using System.Drawing;
@@ -317,7 +318,16 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// 
         public override Int32 GetHashCode()
         {
-            return m_segments.GetHashCode();
+            unchecked
+            {
+                Int32 hash = 17;
+                for (Int32 i = 0; i < 5; i++)
+                {
+                    hash = (hash * 31) + EqualityComparer<ReportColor>.Default.GetHashCode(m_segments[i]);
+                }
+
+                return hash;
+            }
         }
 
         /// <summary>
