@@ -165,7 +165,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
 		public override Int32 GetHashCode()
 		{
-			return m_segments.GetHashCode();
+			int hash = 17;
+			for (int i = 0; i < 5; i++)
+				hash = unchecked(hash * 31 + m_segments[i].GetHashCode());
+			return hash;
 		}
 
 		public override String ToString()
