@@ -112,8 +112,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             int segmentIndex = (int)segment;
             // A fixed segment is written only when it differs from the default border width. An
             // expression segment (no fixed value) is written whenever it is not empty. A segment
-            // equal to the default width is therefore left out of the XML.
-            return m_segments[segmentIndex].Value.HasValue && m_segments[segmentIndex].Value.Value != ReportLayoutConstants.DefaultBorderWidth ||
+            // equal to the default width is therefore left out of the XML unless Default differs from it.
+            return m_segments[segmentIndex].Value.HasValue && (m_segments[segmentIndex].Value.Value != ReportLayoutConstants.DefaultBorderWidth || Default.Value != ReportLayoutConstants.DefaultBorderWidth) ||
                    !m_segments[segmentIndex].Value.HasValue && !m_segments[segmentIndex].IsEmpty;
         }
 
@@ -498,14 +498,14 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             if (destinationType == typeof(InstanceDescriptor) && value is BorderWidth)
             {
                 BorderWidth b = (BorderWidth)value;
-                // Looks for a constructor taking five Dimension arguments; when none exists the
+                // Looks for a constructor taking five ParametrizeableValue<Dimension> arguments; when none exists the
                 // descriptor is skipped and the base conversion is used.
                 ConstructorInfo constructorInfo = typeof(BorderWidth).GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] {
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension)
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>)
                 }, null);
 
                 if (constructorInfo != null)
