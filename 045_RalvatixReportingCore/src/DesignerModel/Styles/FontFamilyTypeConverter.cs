@@ -143,15 +143,17 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
         public static String[] GetInstalledFonts()
         {
-            var fonts = new InstalledFontCollection();
-            FontFamily[] families = fonts.Families;
-            var strFonts = new String[families.Length];
-            for (Int32 i = 0; i < families.Length; i++)
+            using (var fonts = new InstalledFontCollection())
             {
-                strFonts[i] = families[i].Name;
-            }
+                FontFamily[] families = fonts.Families;
+                var strFonts = new String[families.Length];
+                for (Int32 i = 0; i < families.Length; i++)
+                {
+                    strFonts[i] = families[i].Name;
+                }
 
-            return strFonts;
+                return strFonts;
+            }
         }
     }
 }
