@@ -46,6 +46,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                        {
                            ImageRepeat = this.ImageRepeat,
                            Source = this.Source,
+                           MIMEType = this.MIMEType,
                            Value = this.Value,
                            Owner = null
                        };
