@@ -172,7 +172,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 		{
 			if (IsColorRgb)
 				return m_colorRgb.GetHashCode();
-			if (m_colorExpression != null)
+			if (!string.IsNullOrEmpty(m_colorExpression))
 				return m_colorExpression.GetHashCode();
 			return 0;
 		}
@@ -308,7 +308,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 			}
 
 			if (!isValidRgbValue)
-				throw(new ReportingException(Strings.StyleInvalidColor + rptColorString));
+				throw(new ReportingException(string.Format(Strings.StyleInvalidColor, rptColorString)));
 			
 
 			// Each pair of hex digits gives one channel. For example, "#ff8000" gives red 255,
@@ -352,7 +352,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 			// Any alpha below 255 is rejected. Expressions return early above because they have no
 			// value to check.
 			if (value.ColorRgb.A < 0xff)
-				throw new ReportingException(Strings.StyleInvalidColor + value.ColorRgb.Name);
+				throw new ReportingException(string.Format(Strings.StyleInvalidColor, value.ColorRgb.Name));
 		}
 		#endregion
 
