@@ -73,7 +73,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
             // The empty colour is shown as an empty string, which ConvertFrom turns back into
             // ReportColor.Empty.
-            if (color.Equals(ReportColor.Empty))
+            if (color.Equals(ReportColor.Empty) || color.ColorRgb.IsEmpty)
             {
                 return string.Empty;
             }
