@@ -439,10 +439,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                 // Any other count throws, and the message includes the rejected text.
                 if (items.Length == 4)
                 {
-                    // Assumes context.Instance is a CustomTypeDescriptorWrapper; a null context or
-                    // a different instance type makes this line throw. The new font is owned by
-                    // the widget's style, so later edits refresh that style.
-                    ReportWidget parentWidget = ((CustomTypeDescriptorWrapper)context.Instance).Unwrap as ReportWidget;
+                    // When context.Instance is a CustomTypeDescriptorWrapper around a widget, the
+                    // new font is owned by the widget's style, so later edits refresh that style.
+                    CustomTypeDescriptorWrapper wrapper = context != null ? context.Instance as CustomTypeDescriptorWrapper : null;
+                    ReportWidget parentWidget = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
                     StyleDescriptor parentStyle = null;
                     if (parentWidget != null)
                         parentStyle = parentWidget.ReportStyle;
