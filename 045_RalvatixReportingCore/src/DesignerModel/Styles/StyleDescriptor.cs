@@ -135,6 +135,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 				// per-side test as serialization, and Format counts when it is neither null nor
 				// empty.
 				return m_backgroundColor != ReportLayoutConstants.DefaultBackgroundColor ||
+						m_textColor != ReportLayoutConstants.DefaultTextColor ||
+						m_backgrGradientEndColor != ReportLayoutConstants.DefaultBackgroundGradientEndColor ||
 						m_borderColor.IsOverridden ||
 						m_borderStyle.IsOverridden ||
 						m_borderWidth.IsOverridden ||
@@ -213,6 +215,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 				using (Transaction transaction = PropertyCommand<ReportColor>.CreateTransaction(UndoPolicy, Strings.StyleTextColorValueSet, this, this.GetPropertyName(c => c.TextColor), m_textColor))
 				{
 					m_textColor = value;
+
+					IsDirty = true;
 
 					if (transaction != null)
 					{
