@@ -113,7 +113,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Utils
 
 		public override int GetHashCode()
 		{
-			return ToString().GetHashCode();
+			return (ToString() ?? string.Empty).GetHashCode();
 		}
 
 		/// <summary>
