@@ -595,8 +595,7 @@ namespace Ralvatix.Reporting.Core.Model
 				RemoveNodes(rdl.SelectNodes("/rpt:Report/rpt:ReportParameters", reportNamespaceManager));
 
 				// The previous template text is kept so that a failing change handler puts it
-				// back; the exception is swallowed after that, so the import looks successful to
-				// the caller.
+				// back; the exception is then passed on to the caller.
 				string currentRdl = m_rdlcReportTemplatePresentation;
 				m_rdlcReportTemplatePresentation = rdl.OuterXml;
 				try
@@ -613,6 +612,7 @@ namespace Ralvatix.Reporting.Core.Model
 				catch
 				{
 					m_rdlcReportTemplatePresentation = currentRdl;
+					throw;
 				}
 			}
 			catch (Exception e)
@@ -973,7 +973,11 @@ namespace Ralvatix.Reporting.Core.Model
 		/// <returns></returns>
 		private static XmlDocument LoadRdlDocument(string rdlPresentation)
 		{
-			XmlSchema schema = XmlSchema.Read(LR.GetResourceStream("RdlSchema", "ReportDefinition.xsd"), null);
+			XmlSchema schema;
+			using (var schemaStream = LR.GetResourceStream("RdlSchema", "ReportDefinition.xsd"))
+			{
+				schema = XmlSchema.Read(schemaStream, null);
+			}
 			var validatingSettings = new XmlReaderSettings();
 			validatingSettings.Schemas.Add(schema);
 			validatingSettings.ValidationType = ValidationType.Schema;
