@@ -112,6 +112,7 @@ namespace Ralvatix.Reporting.Core.Model
 
 		protected override void RemoveItem( int index )
 		{
+			base.RemoveItem( index );
 		}
 
 		[SuppressMessage( "Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors" )]
