@@ -115,19 +115,21 @@ namespace Ralvatix.Reporting.Core.Publishing
         /// </summary>
         public string GetFtpUri(bool isMaskPassword)
         {
-            string authentication = m_ftpLogin + ":";
+            string authentication = Uri.EscapeDataString(m_ftpLogin ?? string.Empty) + ":";
             if (isMaskPassword)
                 authentication += Strings.Password;
             else
-                authentication += m_ftpPassword;
+                authentication += Uri.EscapeDataString(m_ftpPassword ?? string.Empty);
 
-            // The login, password and folder are put in as they are, with no escaping; with login
+            // The login and password are escaped and the folder is put in as it is; with login
             // "u", password "p", server "host" and folder "out" the body is "u:p@host/out", and
             // the prefix from Strings.FtpUriStarting is then added unless the result already
             // starts with it.
-            var result = authentication + "@" + m_ftpServer + "/" + m_ftpFolder;
-            // Because the check looks at the whole string, the prefix is added whenever anything
-            // comes before the server, even when the server value itself already holds the prefix.
+            var server = m_ftpServer.StartsWith(Strings.FtpUriStarting)
+                ? m_ftpServer.Substring(Strings.FtpUriStarting.Length)
+                : m_ftpServer;
+            var result = authentication + "@" + server + "/" + m_ftpFolder;
+            // A prefix already held by the server value is removed above, so it appears only once.
             if (!result.StartsWith(Strings.FtpUriStarting))
                 result = Strings.FtpUriStarting + result;
             return result;
