@@ -352,8 +352,11 @@ namespace Ralvatix.Reporting.Core.Publishing
 		public void Edit(IServiceProvider services)
 		{
 			// The dialog is modal and edits this instance directly through its property setters.
-			new FtpPublishOptionsDialog(this) { Services = services
-				}.ShowDialog();
+			using (FtpPublishOptionsDialog dialog = new FtpPublishOptionsDialog(this) { Services = services
+				})
+			{
+				dialog.ShowDialog();
+			}
 		}
 
 		/// <summary>
