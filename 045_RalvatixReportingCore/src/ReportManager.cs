@@ -1015,6 +1015,7 @@ namespace Ralvatix.Reporting.Core
 								ev.Graphics.FillRectangle(brush, adjustedRect);
 							}
 							ev.Graphics.DrawImage(metafile, adjustedRect);
+							metafile.Dispose();
 
 							// Printing ends either when the stop flag is raised or after the last
 							// page stream, e.g. with 3 streams the third call sets pageIndex to 3
@@ -1034,11 +1035,14 @@ namespace Ralvatix.Reporting.Core
 							pageIndex = 0;
 						};
 						printDocument.Print();
-						printDocument.Dispose();
 					}
 					catch (Exception exception)
 					{
 						ReportingLog.Trace.TraceData(TraceEventType.Error, 0, exception);
+					}
+					finally
+					{
+						printDocument.Dispose();
 					}
 				}
 			}
@@ -1067,7 +1071,7 @@ namespace Ralvatix.Reporting.Core
 				string smtpDomain = string.Empty;
 				bool smtpUseSSL = false;
 
-				IEmailOptions emailOptions = (IEmailOptions)ExternalServices.GetService(typeof(IEmailOptions));
+				IEmailOptions emailOptions = (IEmailOptions)GetService(typeof(IEmailOptions));
 				if (emailOptions != null)
 				{
 					smtpServerName = emailOptions.SmtpServerName;
@@ -1251,7 +1255,7 @@ namespace Ralvatix.Reporting.Core
 
 						if (!Path.IsPathRooted(folder))
 						{
-							IPathProvider pathProvider = (IPathProvider)ExternalServices.GetService(typeof(IPathProvider));
+							IPathProvider pathProvider = (IPathProvider)GetService(typeof(IPathProvider));
 							if (pathProvider != null)
 							{
 								string currentDirectory = Path.GetDirectoryName(PathMacroses.ProcessPathMacroses(pathProvider.FullFileName));
@@ -1278,10 +1282,12 @@ namespace Ralvatix.Reporting.Core
 						{
 							//произошло событие NotEnoughFreeSpace
 							//отправим об этом сообщение
+							string mes = string.Format(Strings.FreeSpaceLimit, uniqueFilePath);
+							ReportingLog.Trace.TraceData(TraceEventType.Warning, 0, mes);
 							if (NotEnoughFreeSpaceEvent != null)
 							{
 								NotEnoughFreeSpaceEvent.Invoke(((IReportManager)this), new NotEnoughFreeSpaceEventArgs(
-									string.Format(Strings.FreeSpaceLimit, uniqueFilePath), data.ReportName, targetFolder.FullName));
+									mes, data.ReportName, targetFolder.FullName));
 							}
 						}
 					}
@@ -1365,10 +1371,10 @@ namespace Ralvatix.Reporting.Core
 							//если не смогли подключиться к ftp-серверу
 							if (!string.IsNullOrEmpty(status))
 							{
+								string mes = string.Format(Strings.FtpNotConnected, ftpServerUrl + " " + status);
+								ReportingLog.Trace.TraceData(TraceEventType.Warning, 0, mes);
 								if (FtpNotConnectedEvent != null)
 								{
-									string mes = string.Format(Strings.FtpNotConnected, ftpServerUrl + " " + status);
-									ReportingLog.Trace.TraceData(TraceEventType.Warning, 0, mes);
 									FtpNotConnectedEvent.Invoke(this, new FtpNotConnectedEventArgs(mes, data.ReportName, targetFtp.FullName));
 								}
 							}
