@@ -180,8 +180,8 @@ namespace Ralvatix.Reporting.Core
                         //Если нет параметров отчета (мы только что его создали) то
                         //берем по типу параметров из провайдера параметров (передался в метод в методе services)
                         IDataSourcesAndParametersDescriptorsProvider provider =
-                            (IDataSourcesAndParametersDescriptorsProvider)services.GetService(
-                                typeof(IDataSourcesAndParametersDescriptorsProvider));
+                            (IDataSourcesAndParametersDescriptorsProvider)(services != null ? services.GetService(
+                                typeof(IDataSourcesAndParametersDescriptorsProvider)) : null);
                         if (provider != null)
                         {
                             //теперь подставляем параметры
@@ -342,8 +342,8 @@ namespace Ralvatix.Reporting.Core
                         //Если нет параметров отчета (мы только что его создали) то
                         //берем по типу параметров из провайдера параметров (передался в метод в методе services)
                         IDataSourcesAndParametersDescriptorsProvider provider =
-                            (IDataSourcesAndParametersDescriptorsProvider)services.GetService(
-                                typeof(IDataSourcesAndParametersDescriptorsProvider));
+                            (IDataSourcesAndParametersDescriptorsProvider)(services != null ? services.GetService(
+                                typeof(IDataSourcesAndParametersDescriptorsProvider)) : null);
                         if (provider != null)
                         {
                             //теперь подставляем параметры
@@ -379,7 +379,7 @@ namespace Ralvatix.Reporting.Core
             pos = parsedParametersName.IndexOf(parameterNamePrefix, pos);
             string parameterName = string.Empty;
             int pos1 = parsedParametersName.IndexOf('}', pos + 1);
-            if ((pos1 > pos) && (pos1 != 0))
+            if ((pos1 > pos) && (pos1 != 0) && (pos != -1))
             {
                 parameterName = parsedParametersName.Substring(
                     pos, (pos1 - pos));
