@@ -163,18 +163,23 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 			        }
 
 			        // Create to right editor control and initialize it
+			        IServiceProvider services = m_editedSnapshotAccess.ExternalServices;
 			        m_editor = ReportSnapshotAccessManager.FindFactory(m_editedSnapshotAccess.Id).CreateControl(
-			            (ReportManager)ExternalServices.GetService(typeof (ReportManager))
+			            services != null ? (ReportManager)services.GetService(typeof (ReportManager)) : null
 			            );
 			        // The panel holds at most one editor, so the previous one is removed before
 			        // the new one is added.
 			        if (m_panel.Controls.Count > 0)
 			        {
-			            m_panel.Controls.Clear();
+			            while (m_panel.Controls.Count > 0)
+			            {
+			                m_panel.Controls[0].Dispose();
+			            }
 			        }
 			        Control c = (Control)m_editor;
 			        m_panel.Controls.Add(c);
 			        c.Dock = DockStyle.Fill;
+			        c.Enabled = !_isReadOnly;
 			    }
 			    finally
 			    {
@@ -301,6 +306,7 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 			{
 				// Create the new snapshot filter
 				SnapshotAccess = ((IReportSnapshotAccessFactory)m_snapshotAccessTypesCombobox.SelectedItem).CreateInstance();
+				m_IsDirty = true;
 			}
 		}
 		#endregion
