@@ -88,6 +88,10 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 						m_saveFolder = @"Reports";
 					}
                     IsDirty = true;
+					lock (m_sync)
+					{
+						m_cache.Clear();
+					}
 					if (transaction != null)
 						transaction.Commit();
 				}
@@ -345,7 +349,10 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 
 			if (!string.IsNullOrEmpty(reportId))
 			{
-				count = GetSnapshotDates(reportId).Count;
+				lock (m_sync)
+				{
+					count = GetSnapshotDates(reportId).Count;
+				}
 			}
 
 			return count;
@@ -416,7 +423,6 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 			if (!m_cache.TryGetValue(reportId, out dateTimes))
 			{
 				dateTimes = new List<DateTime>(10);
-				m_cache[reportId] = dateTimes;
 			}
 			else
 			{
@@ -452,6 +458,7 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 				});
 			}
 
+			m_cache[reportId] = dateTimes;
 			return dateTimes;
 		}
 
