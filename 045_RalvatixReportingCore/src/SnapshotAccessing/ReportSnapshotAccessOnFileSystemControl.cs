@@ -105,15 +105,17 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 
         private void SelectButton(object sender, EventArgs e)
         {
-            FolderBrowserDialog folderDialog = new FolderBrowserDialog();
-            folderDialog.Description = Ralvatix.Reporting.Core.Resources.Strings.OpenReportSnapshotAccessOnFileSystemFolder;
-            folderDialog.ShowNewFolderButton = true;
-            // The dialog opens at the resolved absolute path, not the possibly relative text.
-            folderDialog.SelectedPath = m_fileSelectControl.FileNameAbsolute;
-
-            if (folderDialog.ShowDialog(this) == DialogResult.OK)
+            using (FolderBrowserDialog folderDialog = new FolderBrowserDialog())
             {
-                m_fileSelectControl.FileName = folderDialog.SelectedPath;
+                folderDialog.Description = Ralvatix.Reporting.Core.Resources.Strings.OpenReportSnapshotAccessOnFileSystemFolder;
+                folderDialog.ShowNewFolderButton = true;
+                // The dialog opens at the resolved absolute path, not the possibly relative text.
+                folderDialog.SelectedPath = m_fileSelectControl.FileNameAbsolute;
+
+                if (folderDialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    m_fileSelectControl.FileName = folderDialog.SelectedPath;
+                }
             }
         }
         #endregion
