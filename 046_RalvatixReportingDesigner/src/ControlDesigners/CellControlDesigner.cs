@@ -185,12 +185,10 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                 {
                     if (tool != null && tool.TypeName != typeof(ReportLine).FullName)
                     {
-                        // The new component replaces this cell in the parent table, and the base
-                        // creation still runs afterwards; null is returned either way.
+                        // The new component replaces this cell in the parent table; null is
+                        // returned either way.
                         Control control = (Control)tool.CreateComponents(idh)[0];
                         ((ReportTable)Control.Parent).ReplaceControl(Control, control);
-
-                        base.CreateToolCore(tool, x, y, width, height, hasLocation, hasSize);
 
                         var selectionService = (ISelectionService)GetService(typeof(ISelectionService));
                         if (selectionService != null)
@@ -207,8 +205,8 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
 
         protected override void OnDragDrop(DragEventArgs de)
         {
-            // The whole drop is one undo transaction; it is committed only when the method reaches
-            // the end, so the early return after a base drop never commits it.
+            // The whole drop is one undo transaction; it is committed before the early return after
+            // a base drop and when the method reaches the end.
             using (var transaction = TransactionSequence.Create(UndoPolicy,
                 DesignStrings.DragDropOperation))
             {
@@ -224,6 +222,8 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                             if (Control is ScrollableControl)
                             {
                                 base.OnDragDrop(de);
+                                if (transaction != null)
+                                    transaction.Commit();
                                 return;
                             }
                             else
