@@ -54,8 +54,8 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 			grouping.DynamicMembers.Grouping.GroupExpressions.Add( new GroupExpression( ExpressionUtils.CreateFieldValueExpression( data ) ) );
 			grouping.DynamicMembers.Label = ExpressionUtils.CreateFieldValueExpression( data );
 
-			// The new grouping is always appended after the last category.
-			m_chart.AddCategoriesGrouping( m_chart.Categories.Count, grouping );
+			// The new grouping is inserted at the given index, or appended after the last category when the index is negative.
+			m_chart.AddCategoriesGrouping( index < 0 ? m_chart.Categories.Count : index, grouping );
 		}
 
 		public void RemoveValue( Int32 index )
