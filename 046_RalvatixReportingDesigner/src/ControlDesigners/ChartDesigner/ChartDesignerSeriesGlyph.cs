@@ -59,16 +59,15 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 			FieldButton fieldButton = new FieldButton(this, data.Field);
 			if (areaHasButton)
 			{
-				// The new button gets the next key, while the old button in that area stays in
-				// Buttons.
-				Buttons.Add(Buttons.Count, fieldButton);
+				// The new button takes the area's key, replacing the old button in that area.
+				Buttons[areaIndex] = fieldButton;
 			}
 			else
 			{
 				int dataIndex = GetDataIndex(m_buttonIndexMap[areaIndex]);
 				if (dataIndex == -1)
 				{
-					Buttons.Add(Buttons.Count, fieldButton);
+					Buttons[areaIndex] = fieldButton;
 				}
 				else
 				{
@@ -135,9 +134,9 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
             // Shrinks 2 more pixels so buttons and captions are clipped inside the 4-pixel border.
             rc.Inflate(-2, -2);
             gr.IntersectClip(rc);
-			for (int j = 0; j < Buttons.Count; j++)
+			foreach (FieldButton button in Buttons.Values)
 			{
-                Buttons[j].Paint(gr, GlyphManager.Chart.Font);
+                button.Paint(gr, GlyphManager.Chart.Font);
 			}
 			for (int k = 0; k < m_textRectangles.Length; k++)
 			{
@@ -160,6 +159,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 				    // zero or negative.
 				    if (m_textRectangles[k].Width > 0 && m_textRectangles[k].Height > 0)
 				        gr.DrawString(m_text[k], GlyphManager.Chart.Font, brush, m_textRectangles[k], format);
+				    format.Dispose();
 				}
 			}
 			gr.Clip = oldRgn;
@@ -283,7 +283,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 				if (item != null)
 				{
 					FieldButton button = new FieldButton(this, item);
-					buttons.Add(buttons.Count, button);
+					buttons.Add(areaIndex, button);
 					m_buttonIndexMap[areaIndex] = button;
 				}
 				areaIndex++;
