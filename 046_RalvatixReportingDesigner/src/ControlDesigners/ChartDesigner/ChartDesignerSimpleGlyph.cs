@@ -49,9 +49,13 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 
         public override void RemoveDataAt(int index)
         {
-            // Removes the key without renumbering; the gap it leaves breaks Paint's Buttons[j]
-            // lookup for j in 0..Count-1.
+            // Removes the key and renumbers the rest so Paint's Buttons[j] lookup for j in
+            // 0..Count-1 stays valid.
             Buttons.Remove(index);
+            Dictionary<int, FieldButton> buttons = new Dictionary<int, FieldButton>();
+            foreach (FieldButton b in Buttons.Values)
+                buttons.Add(buttons.Count, b);
+            Buttons = buttons;
             RecalcLayout();
             ChartData.RemoveValue(index);
 			GlyphManager.BehaviorService.Invalidate(Bounds);
@@ -112,10 +116,12 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
                     
                     if (m_textRectangle.Width > 0 && m_textRectangle.Height > 0)
                         gr.DrawString(m_text, GlyphManager.Chart.Font, brush, m_textRectangle, format);
+                    format.Dispose();
                 }
             }
 
             gr.Clip = oldRgn;
+            oldRgn.Dispose();
         }
 
         #region Implementation
