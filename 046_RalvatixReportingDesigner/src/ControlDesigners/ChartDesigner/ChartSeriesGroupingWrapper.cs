@@ -57,7 +57,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 
         public void RemoveValue(int index)
         {
-            m_chart.RemoveSeriesGrouping(index);
+            m_chart.RemoveSeriesGrouping(GetGroupingIndex(index));
         }
 
         public void EditValue(int index, IServiceProvider provider)
@@ -70,6 +70,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
                 collection = descriptorsProvider.DataSourceDescriptors;
             }
 
+            index = GetGroupingIndex(index);
             SeriesGrouping grouping = m_chart.Groupings[index];
             // The dialog edits the live grouping, not a copy, and the replace on OK is outside any
             // undo transaction.
@@ -83,6 +84,20 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
             }
         }
         #endregion
+
+        private int GetGroupingIndex(int index)
+        {
+            for (int i = 0; i < m_chart.Groupings.Count; i++)
+            {
+                if (m_chart.Groupings[i].StaticMembers.Count == 0)
+                {
+                    if (index == 0)
+                        return i;
+                    index--;
+                }
+            }
+            return -1;
+        }
 
     }
 }
