@@ -425,9 +425,8 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 		/// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
 		private void m_btnLabelStyle_Click(object sender, EventArgs e)
 		{
-			// The label font dialog receives the same data point Style object as the series style
-			// dialog.
-			using (FontPropertyDialog fpDlg = new FontPropertyDialog(ChartSeries.DataPoints[0].Style, m_reportData))
+			// The label font dialog receives the data label Style object of the first data point.
+			using (FontPropertyDialog fpDlg = new FontPropertyDialog(ChartSeries.DataPoints[0].DataLabel.Style, m_reportData))
 			{
 				fpDlg.ShowDialog(this);
 			}
