@@ -136,17 +136,17 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 		/// <summary>
 		/// If validation fails, Filters keeps its previous list and the errors are dropped. Callers
 		/// that need the messages call Validate themselves. CommitEdit pushes an in-progress cell
-		/// edit into the cell before GetFilters reads it.
+		/// edit into the cell before Validate and GetFilters read it.
 		/// </summary>
 		public void ApplyChanges()
 		{
+			m_filtersList.ExpressionsList.CommitEdit(DataGridViewDataErrorContexts.Commit);
 			string[] errs;
 			if (!Validate(out errs)) 
 			{
 				return;
 			}
 
-			m_filtersList.ExpressionsList.CommitEdit(DataGridViewDataErrorContexts.Commit);
 			m_filters = GetFilters();
 		}
 
@@ -171,7 +171,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
 				FilterDescriptor descriptor = new FilterDescriptor();
 				descriptor.FilterExpression = new Expression((string)row.Cells[ExpressionColumn].Value);
 				descriptor.Operator = (Operator)Utilites.GetEnumValue<Operator>((string)row.Cells[OperatorColumn].Value);
-				descriptor.FilterValues.Add(new FilterValue((string)row.Cells[ValueColumn].Value));
+				descriptor.FilterValues.Add(new FilterValue((string)row.Cells[ValueColumn].Value == Strings.Blank ? string.Empty : (string)row.Cells[ValueColumn].Value));
 				filters.Add(descriptor);
 			}
 
