@@ -94,7 +94,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.Design
                     string strExpr = (string) row.Cells[ExpressionColumn].Value;
                     // Empty expressions are shown as the Strings.Blank placeholder, not as an
                     // empty string, so this compares against that placeholder.
-                    if (strExpr == Strings.Blank)
+                    if (strExpr == null || strExpr == Strings.Blank)
                     {
                         errorsList.Add(string.Format(Strings.FilterExpressionValueEmpty, row.Index,
                             dataGridView.Columns[ExpressionColumn].HeaderText));
