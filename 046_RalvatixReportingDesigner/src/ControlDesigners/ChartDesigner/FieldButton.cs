@@ -38,8 +38,8 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
                     m_selected = value;
                     Rectangle r = Bounds;
                     // The highlight pen is 3 pixels wide and drawn on bounds inflated by 1,
-                    // reaching about 2 pixels outside. So the repaint area grows by 2 to clear it.
-                    r.Inflate(2, 2);
+                    // reaching up to 3 pixels outside on the right and bottom. So the repaint area grows by 3 to clear it.
+                    r.Inflate(3, 3);
                     m_owner.GlyphManager.BehaviorService.Invalidate(r);
                 }
             }
@@ -81,10 +81,12 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
             bounds.Inflate(-2, -2);
             bounds.Offset(1, 1);
 
-            StringFormat format = new StringFormat();
-            // NoWrap keeps the label on one line. Text longer than the bounds is clipped.
-            format.FormatFlags |= StringFormatFlags.NoWrap;
-            gr.DrawString(m_label, font, SystemBrushes.WindowText, bounds, format);
+            using (StringFormat format = new StringFormat())
+            {
+                // NoWrap keeps the label on one line. Text longer than the bounds is clipped.
+                format.FormatFlags |= StringFormatFlags.NoWrap;
+                gr.DrawString(m_label, font, SystemBrushes.WindowText, bounds, format);
+            }
         }
     }
 }
