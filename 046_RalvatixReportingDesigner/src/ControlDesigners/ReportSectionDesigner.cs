@@ -322,7 +322,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                 return;
             }
 
-            base.OnDragEnter(de);
+            base.OnDragOver(de);
         }
 
         /// <summary>
