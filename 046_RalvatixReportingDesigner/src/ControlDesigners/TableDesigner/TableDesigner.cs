@@ -387,7 +387,26 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.TableDesigner
             };
             Renderer.SetContextMenuStripRenderer(menu);
             menu.Items.AddRange(items.ToArray());
+            // Released after the pending item click has been handled.
+            menu.Closed += (s, e) => this.Control.BeginInvoke(new Action(() => DisposeMenu(menu)));
             menu.Show(this.Control, this.Control.PointToClient(location));
+        }
+
+        private static void DisposeMenu(ContextMenuStrip menu)
+        {
+            var images = new List<Image>();
+            foreach (ToolStripItem item in menu.Items)
+            {
+                if (item.Image != null)
+                {
+                    images.Add(item.Image);
+                }
+            }
+            menu.Dispose();
+            foreach (var image in images)
+            {
+                image.Dispose();
+            }
         }
 
         private void OnComponentChanged(object sender, ComponentChangedEventArgs e)
