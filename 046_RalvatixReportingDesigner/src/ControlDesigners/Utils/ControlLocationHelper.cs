@@ -154,13 +154,13 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.Utils
 
 		public void Dispose()
 		{
-			// Only the service handler is removed; the container's SizeChanged handler stays
-			// attached.
+			// The service handler and the container's SizeChanged handler are both removed.
 			if (m_service != null)
 			{
 				m_service.ComponentChanged -= OnComponentChanged;
 				m_service = null;
 			}
+			m_containerControl.SizeChanged -= OnContainerSizeChanged;
 		}
 
 		#endregion
