@@ -510,8 +510,8 @@ namespace Ralvatix.Reporting.Designer.Controls
                 // shown as a whole percentage. Example: "0.8" reads as 80. It is read from the
                 // first series only, and 100 is returned when the attribute is unset or does not
                 // parse.
-                if (double.TryParse(m_chart.Series[0]["PointWidth"], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
-                    return (int)(val * 100);
+                if (m_chart.Series.Count > 0 && double.TryParse(m_chart.Series[0]["PointWidth"], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
+                    return (int)Math.Round(val * 100);
                 return 100;
             }
             set
@@ -631,7 +631,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         public void SetLegendInsidePlotArea(bool insidePlotArea)
         {
             // An empty area name keeps the legend outside the plot area.
-            m_chart.Legend.InsideChartArea = insidePlotArea ? "Default" : "";
+            m_chart.Legend.InsideChartArea = insidePlotArea ? "Area1" : "";
         }
         #endregion
         #region IDataRegionView Members
