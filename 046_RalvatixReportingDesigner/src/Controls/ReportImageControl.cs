@@ -143,9 +143,13 @@ namespace Ralvatix.Reporting.Designer.Controls
                 if (!m_isEmpty)
                 {
                     SizeMode = GetImageSizing(value);
-                    // SizeMode is reported to the designer, but no model event is raised for
-                    // Sizing here.
+                    // SizeMode is reported to the designer.
                     m_notifyHelper.NotifyDesigner("SizeMode", SizeMode, SizeMode);
+                }
+                // The model is told of the new Sizing, with or without the placeholder.
+                if (ModelNotificationNeeded)
+                {
+                    m_notifyHelper.SendEvent(SizingChanged, "Sizing");
                 }
             }
         }
