@@ -90,6 +90,13 @@ namespace Ralvatix.Reporting.Designer.Controls
                 m_changeService.ComponentChanged += OnComponentChanged;
         }
 
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            if (m_changeService != null)
+                m_changeService.ComponentChanged -= OnComponentChanged;
+            base.OnHandleDestroyed(e);
+        }
+
         protected override ControlCollection CreateControlsInstance()
         {
             return new TableControlCollection(this);
@@ -102,12 +109,12 @@ namespace Ralvatix.Reporting.Designer.Controls
         private void ChangeRowsCount(int value, int currentValue, TableSectionType sectionType)
         {
             int dif = value - currentValue;
-            // Each insertion passes an index within the section. InsertRow treats it as an
-            // absolute row index, and as given this is correct only for the header section.
+            // Each insertion converts the index within the section to the absolute row index
+            // that InsertRow expects.
             if (dif > 0) // Увеличиваем количество строк
             {
                 for (int i = 0; i < dif; i++)
-                    InsertRow(sectionType, currentValue + i);
+                    InsertRow(sectionType, GetTableRowIndex(currentValue + i, sectionType));
             }
             else if (dif < 0) // Уменьшаем количество строк
             {
@@ -265,7 +272,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         }
 
         /// <summary>
-        /// The model is told span 1, not newColSpanValue.
+        /// The model is told newColSpanValue and adds the cells for the freed columns itself.
         /// </summary>
         public void DecrementCellColSpan(int columnIndex, int rowIndex, int newColSpanValue)
         {
@@ -276,7 +283,7 @@ namespace Ralvatix.Reporting.Designer.Controls
 
             int modelRowIndex = GetModelRowIndex(rowIndex);
             SendEvent(GetHandlerForCells(rowIndex),
-                new TableCellColSpanEventArgs(modelRowIndex, GetModelColumnIndex(columnIndex, rowIndex), 1));
+                new TableCellColSpanEventArgs(modelRowIndex, GetModelColumnIndex(columnIndex, rowIndex), newColSpanValue));
         }
 
         private EventHandler<TableCellColSpanEventArgs> GetHandlerForCells(int rowIndex)
@@ -681,6 +688,8 @@ namespace Ralvatix.Reporting.Designer.Controls
                         int colSpan = GetColumnSpan(control);
                         SetCellPosition(control, new System.Windows.Forms.TableLayoutPanelCellPosition(col, row - 1));
                         SetColumnSpan(control, colSpan);
+                        if (colSpan > 1)
+                            col += (colSpan - 1);
                     }
                 }
             }
@@ -909,7 +918,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         /// </summary>
         private void OnComponentChanged(object sender, System.ComponentModel.Design.ComponentChangedEventArgs e)
         {
-            if (this == e.Component)
+            if (this == e.Component && e.Member != null)
             {
                 // Что-то поменялось в стиля строк таблицы - публикуем изменения высот строк
                 if (e.Member.Name == "RowStyles")
@@ -977,8 +986,8 @@ namespace Ralvatix.Reporting.Designer.Controls
         {
             System.Windows.Forms.Control control = GetControlFromPosition(col, row);
 
-            // Iterations run from 1 to newColSpanValue - oldColSpanValue - 1.
-            for (int i = 1; i < newColSpanValue - oldColSpanValue; i++)
+            // Iterations run from oldColSpanValue to newColSpanValue - 1.
+            for (int i = oldColSpanValue; i < newColSpanValue; i++)
             {
                 // Get the other controls in the span
                 System.Windows.Forms.Control spannedControl = GetControlFromPosition(col + i, row);
@@ -1224,8 +1233,8 @@ namespace Ralvatix.Reporting.Designer.Controls
         public void AddFooterRow(int rowOrdNum, Dimension dimension)
         {
             InsertRow(TableSectionType.Footer, rowOrdNum + HeaderRowsCount + DetailsRowsCount);
-            // The percentage here is taken against Width, not Height.
-            RowStyles[ rowOrdNum + HeaderRowsCount + DetailsRowsCount].Height = (100f * dimension.Pixels / Width);
+            // The percentage here is taken against Height.
+            RowStyles[ rowOrdNum + HeaderRowsCount + DetailsRowsCount].Height = (100f * dimension.Pixels / Height);
         }
 
         public void RemoveDetailsRow(int rowOrdNum)
@@ -1236,9 +1245,9 @@ namespace Ralvatix.Reporting.Designer.Controls
         public void AddDetailsRow(int rowOrdNum, Dimension dimension)
         {
             InsertRow(TableSectionType.Details, rowOrdNum + HeaderRowsCount);
-            // The pixel value is assigned straight to the percent style, and it goes to rowOrdNum
-            // instead of the absolute row index.
-            RowStyles[rowOrdNum].Height = dimension.Pixels;
+            // The pixel value is stored as a percentage of the table height at the absolute row
+            // index.
+            RowStyles[rowOrdNum + HeaderRowsCount].Height = (100f * dimension.Pixels / Height);
         }
 
         public void RemoveHeaderRow(int rowOrdNum)
@@ -1249,7 +1258,7 @@ namespace Ralvatix.Reporting.Designer.Controls
         public void AddHeaderRow(int rowOrdNum, Dimension height)
         {
             InsertRow(TableSectionType.Header, rowOrdNum);
-            RowStyles[rowOrdNum].Height = height.Pixels;
+            RowStyles[rowOrdNum].Height = (100f * height.Pixels / Height);
         }
 
         public event EventHandler<TableRowColDimensionEventArgs> HeaderRowHeightChanged;
