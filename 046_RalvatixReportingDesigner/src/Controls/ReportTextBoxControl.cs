@@ -44,13 +44,22 @@ namespace Ralvatix.Reporting.Designer.Controls
             get { return Text; }
             set
             {
-                Text = value;
+                bool notify = m_modelNotificationNeeded;
+                m_modelNotificationNeeded = false;
+                try
+                {
+                    Text = value;
+                }
+                finally
+                {
+                    m_modelNotificationNeeded = notify;
+                }
                 // The designer is told about "Text" with the same value as old and new, since Text
                 // has already been assigned at this point.
                 m_notifyHelper.NotifyDesigner("Text", Text, Text);
 
-                // Setting Value also raises TextChanged, so with notification on, ValueChanged can
-                // be sent twice for one assignment.
+                // Model notification is held off while Text is assigned, so ValueChanged is sent
+                // once here for one assignment.
                 if (m_modelNotificationNeeded)
                 {
                     m_notifyHelper.SendEvent(ValueChanged, "Value");
