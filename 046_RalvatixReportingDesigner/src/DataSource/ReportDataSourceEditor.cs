@@ -47,9 +47,9 @@ namespace Ralvatix.Reporting.Designer.DataSource
 			// come after it.
 			InitToolBar();
 			InitImageList();
-			// Set directly without calling UpdateUI, so the button states are not recalculated
-			// here.
+			// Recalculate the button states, so they stay disabled until a provider is set.
 			m_isReadOnly = true;
+			UpdateUI();
 		}
 
         /// <summary>
@@ -288,7 +288,14 @@ namespace Ralvatix.Reporting.Designer.DataSource
 		    m_dataSourcesTree.Nodes.Clear();
 		    foreach (DataSourceDescriptor dataSourceDescriptor in m_dataSourcesProvider.DataSourceDescriptors)
 		    {
-		        dataSourceDescriptor.QuerySchema(true);
+		        try
+		        {
+		            dataSourceDescriptor.QuerySchema(true);
+		        }
+		        catch (ReportingException)
+		        {
+		            // The source node is still added below, with the error icon.
+		        }
 		        AddDataSourceInTree(dataSourceDescriptor);
 		    }
 		    // After a rebuild the whole tree is expanded and the first source is selected, if
@@ -351,6 +358,7 @@ namespace Ralvatix.Reporting.Designer.DataSource
 		{
 			if ( disposing )
 			{
+				UnAdviseProviderEvents();
 				if( components != null )
 					components.Dispose();
 			}
