@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Ralvatix.Reporting.Core;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.DesignerModel.Services;
@@ -24,6 +25,8 @@ namespace Ralvatix.Reporting.Designer.Designer {
 
     private readonly IServiceProvider m_serviceProvider;
     private List<ReportItem> m_reportItemsList;
+    private readonly ConditionalWeakTable<SerializationStore, List<ReportItem>> m_storeItemsLists =
+      new ConditionalWeakTable<SerializationStore, List<ReportItem>>();
 
     public ReportComponentSerializationService()
       : this(null) {
@@ -34,12 +37,14 @@ namespace Ralvatix.Reporting.Designer.Designer {
     }
 
     /// <summary>
-    /// Each new store resets the item list that single-object Serialize calls add to. Deserialize
-    /// later reads this list instead of the store.
+    /// Each new store gets its own item list that single-object Serialize calls add to. Deserialize
+    /// later reads that store's list instead of the store.
     /// </summary>
     public override SerializationStore CreateStore() {
       m_reportItemsList = new List<ReportItem>();
-      return new ReportSerializationStore();
+      ReportSerializationStore newStore = new ReportSerializationStore();
+      m_storeItemsLists.Add(newStore, m_reportItemsList);
+      return newStore;
     }
 
     public override SerializationStore LoadStore(Stream stream) {
@@ -60,7 +65,11 @@ namespace Ralvatix.Reporting.Designer.Designer {
 
       ReportItem reportItem = GetReportItem(viewPresenterMapService, value);
       if (reportItem != null) {
-        m_reportItemsList.Add(reportItem);
+        List<ReportItem> storeItems;
+        if (!m_storeItemsLists.TryGetValue(store, out storeItems)) {
+          storeItems = m_reportItemsList;
+        }
+        storeItems.Add(reportItem);
         return;
       }
 
@@ -130,11 +139,12 @@ namespace Ralvatix.Reporting.Designer.Designer {
       OnDeserializationBegin();
 
       // The in-memory list from single-object Serialize calls takes priority; the store's XML is
-      // read only when that list is null or empty.
-      List<ReportItem> reportItems = m_reportItemsList;
-      reportItems = reportItems == null || m_reportItemsList.Count == 0
+      // read only when the store has no such list of its own or it is empty.
+      List<ReportItem> reportItems;
+      m_storeItemsLists.TryGetValue(store, out reportItems);
+      reportItems = reportItems == null || reportItems.Count == 0
         ? store.ReadReportItems()
-        : RemoveChaildItems(m_reportItemsList);
+        : RemoveChaildItems(reportItems);
 
       ArrayList resultItems = new ArrayList();
       if (reportItems != null && reportItems.Count > 0) {
