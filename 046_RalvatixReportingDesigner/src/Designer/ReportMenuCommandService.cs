@@ -262,6 +262,30 @@ namespace Ralvatix.Reporting.Designer.Designer
             // The surface view is assumed to be a Control; screen coordinates are converted to its
             // client area.
             Control h = (Control)m_hostSurface.View;
+            // The verbs' own menu items are reused, so they are taken out before the menu is
+            // disposed; a command may change the selection, and with it Verbs, before then.
+            List<ToolStripItem> verbItems = new List<ToolStripItem>();
+            foreach (DesignerVerb verb in Verbs)
+            {
+                ExtendedDesignerVerb extVerb = verb as ExtendedDesignerVerb;
+                if (extVerb != null && items.Contains(extVerb.ExtendedMenuItem))
+                    verbItems.Add(extVerb.ExtendedMenuItem);
+            }
+            context.Closed += delegate
+            {
+                h.BeginInvoke((MethodInvoker)delegate
+                {
+                    foreach (ToolStripItem verbItem in verbItems)
+                        context.Items.Remove(verbItem);
+                    List<Image> images = new List<Image>();
+                    foreach (ToolStripItem item in context.Items)
+                        if (item.Image != null)
+                            images.Add(item.Image);
+                    context.Dispose();
+                    foreach (Image image in images)
+                        image.Dispose();
+                });
+            };
             context.Show(h, h.PointToClient(new Point(x, y)));
         }
 
