@@ -232,18 +232,20 @@ namespace Ralvatix.Reporting.Designer.Designer
 
         public override void Dispose()
         {
-            // ComponentAdding is not unsubscribed here, and host is null if the load never ran.
-            IComponentChangeService service = host.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+            // host is null if the load never ran.
+            IComponentChangeService service = host != null ? host.GetService(typeof(IComponentChangeService)) as IComponentChangeService : null;
             if (service != null)
             {
                 service.ComponentAdded -= OnComponentAdded;
                 service.ComponentRemoved -= OnComponentRemoved;
+                service.ComponentAdding -= OnComponentAdding;
             }
             if (m_serializationService != null)
             {
                 m_serializationService.DeserializationBegin -= OnDeserializationBegin;
                 m_serializationService.DeserializationEnd -= OnDeserializationEnd;
             }
+            base.Dispose();
         }
 
         void OnComponentRemoved(object sender, ComponentEventArgs e)
