@@ -179,6 +179,8 @@ namespace Ralvatix.Reporting.Designer.Designer
 			rectText.Y= v_y - Font.Height/2f;
 			DrawVRuler (gr, v_y_zero, v_y, m_delta, rectText, rect2, format, vclip.X + 5);
 			gr.Clip= saveClipRegion;
+			saveClipRegion.Dispose();
+			format.Dispose();
 		}
 
 		private void DrawHRuler(Graphics gr, float x, float delta, RectangleF textRect, Rectangle clipRect, StringFormat format, int tickStart)
@@ -287,6 +289,13 @@ namespace Ralvatix.Reporting.Designer.Designer
 				ICollection selection= new object[1] { m_report };
 				m_selectionService.SetSelectedComponents(selection, SelectionTypes.Replace);
 			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && m_selectionService != null)
+				m_selectionService.SelectionChanged -= this.OnSelectionChanged;
+			base.Dispose(disposing);
 		}
 	}
 }
