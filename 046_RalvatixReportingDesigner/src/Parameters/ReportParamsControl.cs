@@ -58,7 +58,7 @@ namespace Ralvatix.Reporting.Designer.Parameters
                     {
                         if (String.Equals(parameter.Name, p.Name))
                         {
-                            p.Value = parameter.Value;
+                            p.Value = ReportParametersHelper.ConvertValueToUI(parameter.Value);
                             break;
                         }
                     }
