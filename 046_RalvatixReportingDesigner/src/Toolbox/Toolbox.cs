@@ -48,10 +48,10 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			m_toolboxTabs = ToolboxManager.GetToolbox();
 			SuspendLayout();
 			Controls.Clear();
-			// CreateToolsList reads this array's length to place and size the list, so the array
-			// must exist before that call. With zero buttons the list starts at the top and fills
+			// CreateToolsList reads the button array's length to place and size the list, so the
+			// buttons must exist before that call. With zero buttons the list starts at the top and fills
 			// the whole height.
-			m_tabPageButtons = new Button[0];
+			CreateButtons();
 			CreateToolsList();
 			// Opens the last registered tab. With no tabs this passes -1, which UpdateToolboxItems
 			// tolerates because it returns after clearing the list.
