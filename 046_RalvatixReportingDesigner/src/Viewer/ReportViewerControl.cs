@@ -268,7 +268,7 @@ namespace Ralvatix.Reporting.Designer.Viewer
         {
             this.reportViewerParamsSplitContainer.Panel1Collapsed = e.booleanValue;
 
-            if (this.reportViewerParamsSplitContainer.Visible)
+            if (!this.reportViewerParamsSplitContainer.Panel1Collapsed)
             {
                 // Restores the height saved when the pane was hidden. It starts at
                 // InitialParamsPanelHeigth (100).
@@ -487,7 +487,7 @@ namespace Ralvatix.Reporting.Designer.Viewer
         private void ShowLeftPanel()
         {
             this.reportViewerSplitContainer.Panel1Collapsed = false;
-            this.reportViewerSplitContainer.SplitterDistance = this._restorePanelWidth;
+            this.reportViewerSplitContainer.SplitterDistance = Math.Max(this._restorePanelWidth, ReportViewerControl.InitialLeftPanelWidth);
             this._leftPanelVisibility = PanelVisibility.Visible;
         }
         #endregion
