@@ -417,6 +417,7 @@ namespace Ralvatix.Reporting.Designer.Viewer
                 ((ToolbarItemBase)btn).Enabled = status;
             }
             stopRenderingBtn.Enabled = !status;
+            findNextBtn.Enabled = false;
         }
 
 
