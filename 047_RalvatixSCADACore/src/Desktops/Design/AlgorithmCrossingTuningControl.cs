@@ -50,14 +50,14 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 			// Minimum..Maximum, and the designer leaves these at 0..10000. A stored negative
 			// location or a size above 10000 would then throw at the assignments below, so the
 			// limits must be widened before any Value is set.
-			m_locationXUpDown.Minimum = decimal.MinValue;
-			m_locationXUpDown.Maximum = decimal.MaxValue;
-			m_locationYUpDown.Minimum = decimal.MinValue;
-			m_locationYUpDown.Maximum = decimal.MaxValue;
-			m_widthUpDown.Minimum = decimal.MinValue;
-			m_widthUpDown.Maximum = decimal.MaxValue;
-			m_heightUpDown.Minimum = decimal.MinValue;
-			m_heightUpDown.Maximum = decimal.MaxValue;
+			m_locationXUpDown.Minimum = int.MinValue;
+			m_locationXUpDown.Maximum = int.MaxValue;
+			m_locationYUpDown.Minimum = int.MinValue;
+			m_locationYUpDown.Maximum = int.MaxValue;
+			m_widthUpDown.Minimum = int.MinValue;
+			m_widthUpDown.Maximum = int.MaxValue;
+			m_heightUpDown.Minimum = int.MinValue;
+			m_heightUpDown.Maximum = int.MaxValue;
 
 			// m_isInInit is readonly, so it is true only while this constructor runs. Loading the
 			// model fires the property setters and the CheckedChanged and ValueChanged handlers.
@@ -398,8 +398,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 		{
 			if (m_isInInit)
 				return;
-			// The decimal-to-int cast drops any fraction, and it throws OverflowException for
-			// values outside the int range.
+			// The decimal-to-int cast drops any fraction.
 			m_algorithm.WindowLocation = new Point((int)m_locationXUpDown.Value,
 				(int)m_locationYUpDown.Value);
 		}
