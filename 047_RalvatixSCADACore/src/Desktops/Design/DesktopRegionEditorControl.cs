@@ -221,6 +221,7 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 				controlToSave.Parent.Controls.Remove(controlToSave);
 				transform.Controls.Remove(oldTransform);
 				transform.Controls.Add(controlToSave);
+				oldTransform.Dispose();
 			}
 			finally
 			{
@@ -362,6 +363,8 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 
 		private void OnDragDrop(object sender, DragEventArgs e)
 		{
+			if (m_desktopControl.Desktop == null || m_desktopControl.Desktop.IsReadOnly)
+				return;
 			System.Collections.IList items = ClipboardBoundObjectFactory.Unpack(e.Data);
 			if (items == null || items.Count == 0)
 				return;
@@ -383,6 +386,11 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
 		{
 			if (disposing && (components != null))
 				components.Dispose();
+			if (disposing && m_contextMenu != null)
+			{
+				Shell.Instance.BarManager.RemoveContextMenu(this, m_contextMenu);
+				m_contextMenu.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
