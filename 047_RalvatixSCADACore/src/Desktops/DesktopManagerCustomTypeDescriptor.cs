@@ -57,7 +57,8 @@ namespace Ralvatix.SCADA.Core.Desktops
                 return base.GetProperties(attributes);
             }
 
-            return TypeDescriptor.GetProperties(_instance);
+            return new PropertyDescriptorCollection(TypeDescriptor.GetProperties(_instance).Cast<PropertyDescriptor>()
+                .Where(p => attributes == null || attributes.All(a => p.Attributes.Contains(a))).ToArray());
         }
     }
 }
