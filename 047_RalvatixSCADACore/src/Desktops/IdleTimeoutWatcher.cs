@@ -43,7 +43,7 @@ namespace Ralvatix.SCADA.Core.Desktops
         readonly ManualResetEvent m_stopEvent = new ManualResetEvent(false);
         Thread m_watcherTrhead;
         static IdleTimeoutWatcher m_inst;
-        IdleTimeWatcherState m_internalState;
+        volatile IdleTimeWatcherState m_internalState;
 
         /// <summary>
         /// In whole minutes, compared with the result of Last. Zero disables Start and Stop.
@@ -112,8 +112,8 @@ namespace Ralvatix.SCADA.Core.Desktops
                         OnUserActivityAfterIdleTimeoutEvent(ref onUserActivityAfterIdleTimeoutEventArgs);
                         if (onUserActivityAfterIdleTimeoutEventArgs.PasswordCheckOk)
                             m_internalState = IdleTimeWatcherState.WaitForUserIdleTimeout;
-                        completedEvent.Set();
                     }
+                    completedEvent.Set();
                 };
                 onUserActivity.RunWorkerAsync();
 
@@ -125,6 +125,7 @@ namespace Ralvatix.SCADA.Core.Desktops
         {
             if (Last() >= IdleTimeout)
             {
+                var idleCompletedEvent = new ManualResetEvent(false);
                 var onIdleTimeoutElapsed = new BackgroundWorker();
                 onIdleTimeoutElapsed.RunWorkerCompleted += (o, e) =>
                 {
@@ -137,8 +138,11 @@ namespace Ralvatix.SCADA.Core.Desktops
                         // is retried and a warning is logged every poll.
                         m_internalState = IdleTimeWatcherState.WaitForUserActivity;
                     }
+                    idleCompletedEvent.Set();
                 };
                 onIdleTimeoutElapsed.RunWorkerAsync();
+
+                idleCompletedEvent.WaitOne();
             }
             else
             {
