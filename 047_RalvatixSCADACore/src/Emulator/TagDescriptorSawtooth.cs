@@ -317,7 +317,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                         {
                             /*
                              * Основная формула
-                             * y = 2A/pi * arctg(tan((pi * x - b)/2 * a)) * A + c
+                             * y = 2A/pi * arctg(tan((pi * x - b)/2 * a)) + c
                              * a - коэффициент периодичности
                              * b - фазовый сдвиг
                              * A - амплитуда
@@ -326,10 +326,10 @@ namespace Ralvatix.SCADA.Core.Emulator
                             var a = 1;
                             var b = 0;
                             // With a = 1, b = 0 the inner angle is degree*pi/360; e.g. degree 90,
-                            // A = 1, c = 0 gives 2/pi * pi/4 = 0.5. Amplitude enters twice, so the
-                            // peak scales with A squared.
+                            // A = 1, c = 0 gives 2/pi * pi/4 = 0.5. The peak scales linearly with
+                            // A.
                             var value = 2d * amplitude / Math.PI *
-                                Math.Atan(Math.Tan((Math.PI * m_degree / 180 - b) / 2 * a)) * amplitude + offset;
+                                Math.Atan(Math.Tan((Math.PI * m_degree / 180 - b) / 2 * a)) + offset;
                             var attrValue = new AttributeValue(value);
 
                             var attrTime = lastTime.AddMilliseconds(frequency);
