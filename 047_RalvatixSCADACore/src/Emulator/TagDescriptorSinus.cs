@@ -149,7 +149,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 			private readonly IEmulatorManager m_manager;
 						
 			/// <summary>
-			/// Current angle in degrees, kept in the range 0 to 360. It always starts at 0 on each
+			/// Current angle in degrees, kept in the range 0 to 359. It always starts at 0 on each
 			/// run, unlike the increment tag, which resumes from the stored Value.
 			/// </summary>
 			private int m_degree;
@@ -264,10 +264,9 @@ namespace Ralvatix.SCADA.Core.Emulator
 
 							m_degree ++;
 
-							// The angle wraps only after reaching 361. Both 360 and 0 are
-							// therefore emitted, making one cycle 361 steps; at 250 ms that is
-							// about 90 s.
-							if(m_degree > 360)
+							// The angle wraps on reaching 360, so 360 and 0 are not both
+							// emitted and one cycle is 360 steps; at 250 ms that is 90 s.
+							if(m_degree >= 360)
 							{
 								m_degree = 0;
 							}
