@@ -206,7 +206,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 							// positive sine, so it yields 1, not 0. A large offset can hold the
 							// output at one sign.
 							int val = Math.Sign(Math.Sin(Math.PI * m_degree / 180) * amplidue + offset);
-							var value = new AttributeValue(val);
+							var value = new AttributeValue((double)val);
 							DateTime valueTime = lastTime.AddMilliseconds(frequency);
 							if (valueTime < now)
 							{
