@@ -28,8 +28,11 @@ namespace Ralvatix.SCADA.Core.LegacyCode
             if (version == 1)
             {
                 var isNotNull = deserializer.ReadBoolean();
-                var rollingDataStorage = new RollingDataStorage();
-                CustomSerializerHelper.ReadObject(deserializer, rollingDataStorage);
+                if (isNotNull)
+                {
+                    var rollingDataStorage = new RollingDataStorage();
+                    CustomSerializerHelper.ReadObject(deserializer, rollingDataStorage);
+                }
             }
         }
 
