@@ -45,6 +45,7 @@ namespace Ralvatix.SCADA.Core.Macros
         private State m_currentState;
         private MacroScriptModule m_scriptModule;
         private MacroScript m_script;
+        private readonly Object m_scriptLock = new Object();
 
         #region IDesignObserverReadOnly members
 
@@ -234,22 +235,28 @@ namespace Ralvatix.SCADA.Core.Macros
                 }
                 // Cleared before the Stopped state is raised, so PendStop after that point finds
                 // no script and does nothing.
-                m_script = null;
+                lock (m_scriptLock)
+                {
+                    m_script = null;
+                }
                 CurrentState = State.Stopped;
             }
         }
 
         /// <summary>
-        /// Copies the field first, because Start may clear it at the same moment.
+        /// Holds the lock under which Start clears the script, so Stopping never follows Stopped.
         /// </summary>
         public void PendStop()
         {
-            MacroScript script = m_script;
-            if (script != null)
+            lock (m_scriptLock)
             {
-                script.PendStop();
-                // Stopping is only shown while a script is running; Start later sets Stopped.
-                CurrentState = State.Stopping;
+                MacroScript script = m_script;
+                if (script != null)
+                {
+                    script.PendStop();
+                    // Stopping is only shown while a script is running; Start later sets Stopped.
+                    CurrentState = State.Stopping;
+                }
             }
         }
 
