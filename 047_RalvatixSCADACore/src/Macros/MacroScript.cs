@@ -32,8 +32,8 @@ namespace Ralvatix.SCADA.Core.Macros
 
             public RunScript(ScriptAssemblySharedData data, ScriptModule module, IProjectItem element)
             {
-                // Failures here are only traced, so a runner may keep a null instance, and Run or
-                // PendStop on it would then throw.
+                // Failures here are only traced, so a runner may keep a null instance, which Run
+                // and PendStop then skip.
                 try
                 {
                     m_arguments = module.ArgumentEngine;
@@ -61,6 +61,10 @@ namespace Ralvatix.SCADA.Core.Macros
 
             public void Run()
             {
+                if (m_instance == null)
+                {
+                    return;
+                }
                 var ms = (IMacroScript) m_instance;
                 // Starts the script body by calling the attribute-change handler with null.
                 ms.OnAttributeChanged(null);
@@ -68,6 +72,10 @@ namespace Ralvatix.SCADA.Core.Macros
 
             public void PendStop()
             {
+                if (m_instance == null)
+                {
+                    return;
+                }
                 var ms = (IMacroScript) m_instance;
                 ms.PendStop();
             }
