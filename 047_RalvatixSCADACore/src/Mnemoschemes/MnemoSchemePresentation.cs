@@ -674,6 +674,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 					        // reloaded from the stream later; unsaved edits must be written by
 					        // Save before that.
 					        m_mnemoSchemeReference.Target = m;
+					        m_isNotInitialized = false;
 					        m.OnOpen();
 					    }
 					}
@@ -943,7 +944,10 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
                     {
                         g.FillRectangle(b, bounds);
                     }
-                    m.DrawWithoutBackGround(g, new System.Drawing.Region(bounds));
+                    using (var region = new System.Drawing.Region(bounds))
+                    {
+                        m.DrawWithoutBackGround(g, region);
+                    }
                     // The clone is detached from this presentation once drawn so it does not stay
                     // linked as a second diagram of the same owner.
                     m.OwnerObject = null;
