@@ -104,9 +104,9 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 			m_control.SelectedItemChanged += new EventHandler(SelectedItemChanged);
 
 			MnemoSchemePresentation inner = null;
-			if (m_owner.DataSource != null)
+			if (m_owner.DataSource != null && m_owner.DataSource.MnemoschemeLocator != null)
 			{
-				// An existing data source is assumed to carry a locator; if Find returns nothing,
+				// An existing data source may carry no locator; if it has none or Find returns nothing,
 				// no element is preselected.
 				inner = (MnemoSchemePresentation)m_owner.DataSource.MnemoschemeLocator.Find(m_report.GetService(typeof(IObjectProvider)));
 			}
@@ -168,7 +168,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 		{
 			object context = m_report.GetService(typeof(IObjectProvider));
 
-			return PresentationLocator.Create(tag, context, TagDescriptorLocator.GetPreferredPathType(tag, context));
+			return PresentationLocator.Create(tag, context, PresentationLocator.GetPreferredPathType(tag, context));
 		}
 	}
 }
