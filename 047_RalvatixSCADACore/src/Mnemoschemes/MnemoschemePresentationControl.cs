@@ -339,6 +339,11 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
             {
                 // Ctrl alone must be held; Ctrl combined with Shift or Alt falls through to normal
                 // scrolling.
+                if (m_mnemoscheme == null || m_mnemoscheme.Host == null)
+                {
+                    return;
+                }
+
                 float zoom = Mnemoscheme.Host.Zoom;
                 zoom = e.Delta > 0 ? Manager.ZoomIn(zoom) : Manager.ZoomOut(zoom);
 
