@@ -28,6 +28,11 @@ namespace Ralvatix.SCADA.Core.Primitives
                 r = (Presentation)m_scene.EmbeddedMnemoschemeLocator.Find(m_scene.BaseOwnerObject.Owner.Owner);
             }
 
+            if (m_scene.BaseOwnerObject == null)
+            {
+                return value;
+            }
+
             using (var dlg = new ObjectModel.Trees.Design.PeekProjectElementForm())
             {
                 var srvNode = (ObjectModel.Trees.ObjectTreeNode)m_scene.BaseOwnerObject.Owner.Owner;
