@@ -17,7 +17,7 @@ namespace Ralvatix.SCADA.Core.Printing
         private bool m_isPrintFooter;
         private bool m_isBackGroundDraw;
         private const float FontSize = 10f;
-        private const string FontFamilyName = "Vernada";
+        private const string FontFamilyName = "Verdana";
 
         public MnemoschemePrintDocument(Mnemoscheme mnemoscheme, string fullPath)
         {
@@ -107,15 +107,19 @@ namespace Ralvatix.SCADA.Core.Printing
 
             if (m_isBackGroundDraw)
             {
-                m_mnemoscheme.DrawWithBackground(gr,
-                                                 new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
-                                                                           m_mnemoscheme.Height)), gWidth, gHeight);
+                using (var region = new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
+                                                              m_mnemoscheme.Height)))
+                {
+                    m_mnemoscheme.DrawWithBackground(gr, region, gWidth, gHeight);
+                }
             }
             else
             {
-                m_mnemoscheme.DrawWithoutBackGround(gr,
-                                                    new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
-                                                                              m_mnemoscheme.Height)));
+                using (var region = new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
+                                                              m_mnemoscheme.Height)))
+                {
+                    m_mnemoscheme.DrawWithoutBackGround(gr, region);
+                }
             }
 
             // Undoes the scale first, then the translation, so the footer is drawn in page
