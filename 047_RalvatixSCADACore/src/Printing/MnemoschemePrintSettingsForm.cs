@@ -22,7 +22,7 @@ namespace Ralvatix.SCADA.Core.Printing
 			HelpUtilities.InitHelpProvider(ref this.m_helpProvider, this, "MnemoschemePrintSettings");
 			IProjectItemBoundObject projectItemBoundObject = mnemoscheme.OwnerObject as IProjectItemBoundObject;
 			// When the owner is not project-bound, no print document is created, and the print,
-			// preview, setup and dispose paths all use m_printDocument without a null check.
+			// preview, setup and dispose paths skip m_printDocument when it is null.
 			if (projectItemBoundObject != null)
 			{
 				string text = string.Empty;
@@ -52,8 +52,10 @@ namespace Ralvatix.SCADA.Core.Printing
 			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
-				// Only reached when components is non-null, so the print document is disposed only
-				// in that case.
+			}
+			// The print document is disposed whether or not components is set.
+			if (disposing && this.m_printDocument != null)
+			{
 				this.m_printDocument.Dispose();
 			}
 			base.Dispose(disposing);
@@ -64,12 +66,20 @@ namespace Ralvatix.SCADA.Core.Printing
 		/// </summary>
 		private void PreviewButton_Click(object sender, EventArgs e)
 		{
+			if (this.m_printDocument == null)
+			{
+				return;
+			}
 			this.m_printDocument.IsBackGroundDraw = this.m_useBackGroundCheckBox.Checked;
 			this.m_printDocument.IsPrintFooter = this.m_printFooterCheckBox.Checked;
 			PrintHelper.ShowPrintPreviewDialog(this.m_printDocument);
 		}
 		private void PrintButton_Click(object sender, EventArgs e)
 		{
+			if (this.m_printDocument == null)
+			{
+				return;
+			}
 			try
 			{
 				this.m_printDocument.IsBackGroundDraw = this.m_useBackGroundCheckBox.Checked;
@@ -85,10 +95,18 @@ namespace Ralvatix.SCADA.Core.Printing
 		}
 		private void SetPrinterButton_Click(object sender, EventArgs e)
 		{
+			if (this.m_printDocument == null)
+			{
+				return;
+			}
 			PrintHelper.ShowPrinterSettingsDialog(this.m_printDocument);
 		}
 		private void SetPageButton_Click(object sender, EventArgs e)
 		{
+			if (this.m_printDocument == null)
+			{
+				return;
+			}
 			PrintHelper.ShowPageSetupDialog(this.m_printDocument);
 		}
 		private void HelpButton_Click(object sender, EventArgs e)
