@@ -152,10 +152,12 @@ namespace Ralvatix.SCADA.Core.Server
 
 			MnemoSchemePresentation p = GetMnemoschemePresentation(projectItemId, treeId, nodeId, name);
 
-			// The diagrams are walked depth-first with an explicit stack. No diagram is marked as
-			// visited, so a diagram embedded twice is listed twice, and embeddings that form a
-			// cycle never end the loop.
+			// The diagrams are walked depth-first with an explicit stack. Each diagram is marked as
+			// visited, so a diagram embedded twice is listed once, and embeddings that form a
+			// cycle are not walked again.
 			Stack<Mnemoscheme> mnemoschemesToProcess = new Stack<Mnemoscheme>();
+			HashSet<MnemoSchemePresentation> visited = new HashSet<MnemoSchemePresentation>();
+			visited.Add(p);
 
 			mnemoschemesToProcess.Push(p.Mnemoscheme);
 			// The root's entry is added first, and clients rely on index 0 being the requested
@@ -175,7 +177,7 @@ namespace Ralvatix.SCADA.Core.Server
 					MnemoSchemePresentation mp =
 						locator.Find(((ObjectModel.ProjectManaging.IProjectItemBoundObject)current.OwnerObject).Owner.Owner) as MnemoSchemePresentation;
 
-					if (mp == null)
+					if (mp == null || !visited.Add(mp))
 					{
 						continue;
 					}
