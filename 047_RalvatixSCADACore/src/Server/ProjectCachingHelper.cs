@@ -324,10 +324,10 @@ namespace Ralvatix.SCADA.Core.Server
 		/// <returns>Путь к кеш-файлу.</returns>
         public string GetMnemoschemePresentationFileName(Guid projectItemId, Guid treeId, Guid nodeId, string name, DateTime timeStamp)
 		{
-            // The three ids use the 32-digit "N" format with no separators. Only the time of day
-            // goes into the name, so the same scheme cached at 10:15:30 on two different days maps
-            // to the same "_10_15_30" file.
-            string fileName = projectItemId.ToString("N") + treeId.ToString("N") + nodeId.ToString("N") + name + timeStamp.ToString("_HH_mm_ss") + CacheFileExt;
+            // The three ids use the 32-digit "N" format with no separators. The date and the time
+            // of day go into the name, so the same scheme cached at 10:15:30 on two different days
+            // maps to two different files.
+            string fileName = projectItemId.ToString("N") + treeId.ToString("N") + nodeId.ToString("N") + name + timeStamp.ToString("_yyyy_MM_dd_HH_mm_ss") + CacheFileExt;
 			string fullFileName = Path.Combine(GetDepositoryDirectory(), fileName);
 			return fullFileName;
 		}
