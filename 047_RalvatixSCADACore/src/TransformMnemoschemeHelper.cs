@@ -113,7 +113,7 @@ namespace Ralvatix.SCADA.Core
                 var tmplist = new List<MnemoSchemePresentation>(transformSourceRelation.CountBands);
                 foreach (MnemoschemePresentationCollection sceneset in transformSourceRelation)
                 {
-                    tmplist.AddRange(GetTransformMnemoschemesByGroup(transformSourceNode, destnode, sceneset));
+                    tmplist.AddRange(GetTransformMnemoschemesByGroup(destnode, transformSourceNode, sceneset));
                 }
                 if (tmplist.Count > 0)
                 {
