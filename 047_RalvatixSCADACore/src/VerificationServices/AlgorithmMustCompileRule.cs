@@ -112,7 +112,7 @@ namespace Ralvatix.SCADA.Core.VerificationServices
                     // can repeat across compiles.
                     if (!group.Troubles.Any(item => item.Details == details))
                     {
-                        if (presentation != null && primitive != null)
+                        if (presentation is Mnemoschemes.MnemoSchemePresentation && primitive != null)
                         {
                             group.Troubles.Add(new PrimitiveTrouble(
                                                 error.IsWarning ? Resources.Strings.CSExprWarning : Resources.Strings.CSExpErr,
