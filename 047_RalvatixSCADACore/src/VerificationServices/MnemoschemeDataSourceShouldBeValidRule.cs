@@ -35,16 +35,15 @@ namespace Ralvatix.SCADA.Core.VerificationServices
 			// The owning object is checked first through the base locator; a missing schematic is
 			// reported only when its owner is found, so each data source yields at most one
 			// trouble.
-			if ((dataSource.MnemoschemeLocator.BaseLocator.Find(context) as ITaggedObjectTreeNode) == null)
+			if (dataSource.MnemoschemeLocator == null || (dataSource.MnemoschemeLocator.BaseLocator.Find(context) as ITaggedObjectTreeNode) == null)
 			{
-				// The null check on the locator comes after it has already been dereferenced
-				// above, so the fallback text is never used on this path.
+				// A data source without a locator is reported here, using the fallback text.
 				string message = StringUtilities.Format(Strings.DataSourceTroubleDetails, dataSourceName.ToString(),
 					dataSource.MnemoschemeLocator != null ? dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath : Strings.DataSourceTroubleDetailsNullReference);
 
 				group.Troubles.Add(Trouble.Factory.Create(
 					"DataSourceTrouble",
-					StringUtilities.Format(Strings.TaggedObjectNotFound, dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath),
+					StringUtilities.Format(Strings.TaggedObjectNotFound, dataSource.MnemoschemeLocator != null ? dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath : Strings.DataSourceTroubleDetailsNullReference),
 					StringUtilities.Format(Strings.TaggedObjectNotFoundDescription, dataSource.Name),
 					message,
 					locatorOwner,
