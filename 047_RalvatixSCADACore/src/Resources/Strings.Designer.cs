@@ -582,6 +582,18 @@ namespace Ralvatix.SCADA.Core.Resources {
             }
         }
 
+        internal static string Lock_by_password {
+            get {
+                return ResourceManager.GetString("Lock_by_password", resourceCulture);
+            }
+        }
+
+        internal static string Lock_by_password_desc {
+            get {
+                return ResourceManager.GetString("Lock_by_password_desc", resourceCulture);
+            }
+        }
+
         internal static string MacroCommandUndo {
             get {
                 return ResourceManager.GetString("MacroCommandUndo", resourceCulture);

@@ -239,6 +239,11 @@ namespace Ralvatix.SCADA.Core.ViewControllers
             OriginalTasksCommandVerbs.Add(new Verb(AddSharedLibraryItemVerbId, Strings.Add_SharedLibraryItem, Strings.Add_SharedLibraryItem_desc));
 
             OriginalTasksCommandVerbs.Add(new Verb(
+                LockVerbId,
+                Strings.Lock_by_password,
+                Strings.Lock_by_password_desc));
+
+            OriginalTasksCommandVerbs.Add(new Verb(
                 ChangePasswordVerbId,
                 Strings.Change_password,
                 Strings.Change_password_desc));
