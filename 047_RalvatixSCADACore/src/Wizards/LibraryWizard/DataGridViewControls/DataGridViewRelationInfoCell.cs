@@ -189,7 +189,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard.DataGridViewControls
             {
                 // Ensure that the cell used for the template is a DataGridViewRelationInfoCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(DataGridViewRelationInfoCell)))
+                    !typeof(DataGridViewRelationInfoCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Cell must be a DataGridViewRelationInfoCell");
                 }
