@@ -475,7 +475,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                                     switch (options.AlignH)
                                     {
                                         case HorizontalAlign.Center:
-                                            shift1.Width = 0;
+                                            shift1.Width = (sizes.Width - dim11.Width) / 2;
                                             dim11.Width = sizes.Width;
                                             step1.Width = deltas.Width;
                                             area2.Width = area1.Width;
@@ -497,7 +497,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                                     switch (options.AlignV)
                                     {
                                         case VerticalAlign.Middle:
-                                            shift1.Height = 0;
+                                            shift1.Height = (sizes.Height - dim11.Height) / 2;
                                             dim11.Height = sizes.Height;
                                             step1.Height = deltas.Height;
                                             area2.Height = area1.Height;
