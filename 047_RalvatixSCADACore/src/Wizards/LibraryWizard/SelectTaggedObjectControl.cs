@@ -429,7 +429,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard
                 return;
 
             // An empty error string clears the error icon.
-            errorProvider1.SetError(m_objectNameTextBox, m_callback.IsNameValid(m_objectNameTextBox.Text)
+            errorProvider1.SetError(m_objectNameTextBox, IsTemplateMode || m_callback.IsNameValid(m_objectNameTextBox.Text)
                                   ? String.Empty
                                   : Strings.NameHasInvalidSymbols);
 
