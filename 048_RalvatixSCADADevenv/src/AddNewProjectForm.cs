@@ -108,6 +108,7 @@ namespace Ralvatix.SCADA.Devenv
                     m_locationText.Text = System.IO.Path.Combine(folderBrowserDialog.SelectedPath, m_projectNameText.Text);
                 }
             }
+            folderBrowserDialog.Dispose();
             UpdateUI();
         }
 
@@ -135,9 +136,8 @@ namespace Ralvatix.SCADA.Devenv
             }
             else
             {
-                // An empty saved name is replaced by the new-object name. A null saved name is
-                // left as it is.
-                if (m_previousProjectName != null && m_previousProjectName.Length < 1)
+                // An empty or null saved name is replaced by the new-object name.
+                if (m_previousProjectName == null || m_previousProjectName.Length < 1)
                 {
                     m_previousProjectName = m_newObjectControl.NewObjectName;
                 }
@@ -183,10 +183,10 @@ namespace Ralvatix.SCADA.Devenv
                     m_locationText.Text = m_rootDirectory;
                 }
             }
-            // Here the element folder is appended whenever its box is checked, whatever the
-            // wizard. Project file "C:\Work\Line1\Line1.krproj", name "Line1", object "Valve" and
+            // Here the element folder is appended for an item wizard whenever its box is checked.
+            // Project file "C:\Work\Line1\Line1.krproj", name "Line1", object "Valve" and
             // both boxes checked give "C:\Work\Line1\Line1\Valve".
-            if (m_createElementFolder.Checked)
+            if (Wizard != null && !Wizard.IsProject && m_createElementFolder.Checked)
             {
                 m_locationText.Text = System.IO.Path.Combine(m_locationText.Text, m_newObjectControl.NewObjectName);
             }
@@ -516,8 +516,9 @@ namespace Ralvatix.SCADA.Devenv
 			}
 			catch(Exception ex)
 			{
-				// An exception is only logged. DialogResult is not changed here.
+				// An exception is logged and keeps the dialog open.
 				Log.TraceWarning(ObjectModelLog.Trace, ex, this);
+				DialogResult = DialogResult.None;
 			}
         }
 
