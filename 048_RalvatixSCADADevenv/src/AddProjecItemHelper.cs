@@ -159,7 +159,7 @@ namespace Ralvatix.SCADA.Devenv
 			clearPath.Append(uri.Host);
 			foreach (string segment in uri.Segments)
 			{
-				string clearSegment = segment.Trim(new char[] { '/' });
+				string clearSegment = Uri.UnescapeDataString(segment).Trim(new char[] { '/' });
 				if (string.IsNullOrEmpty(clearSegment) == false)
 				{
 					clearPath.Append(Path.DirectorySeparatorChar);
@@ -187,7 +187,7 @@ namespace Ralvatix.SCADA.Devenv
 			Constraints.CheckNotNull(path, nameof(path));
 			errors = new string[] { };
 			Regex volumePathRegex = new Regex(@"^[a-zA-Z]:\\");
-			Match volumePathRegexMatch = volumePathRegex.Match(Path.GetPathRoot(path));
+			Match volumePathRegexMatch = volumePathRegex.Match(path);
 			if (volumePathRegexMatch.Success)
 			{
 				string pathWithourVolumePath = path.Remove(0, volumePathRegexMatch.Value.Length);
@@ -207,7 +207,7 @@ namespace Ralvatix.SCADA.Devenv
 		private static bool IsLocalPath(string path)
 		{
 			Regex volumePathRegex = new Regex(@"^[a-zA-Z]:\\");
-			Match volumePathRegexMatch = volumePathRegex.Match(Path.GetPathRoot(path));
+			Match volumePathRegexMatch = volumePathRegex.Match(path);
 			if (volumePathRegexMatch.Success)
 			{
 				return true;
