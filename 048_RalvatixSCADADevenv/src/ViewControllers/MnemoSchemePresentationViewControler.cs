@@ -124,10 +124,11 @@ namespace Ralvatix.SCADA.Devenv.ViewControllers
 								}
 								catch (Exception exception)
 								{
-									// A failed save or reset is only logged, so the window still
-									// closes.
+									// A failed save or reset is logged; after a failed save
+									// the window stays open.
 									Tools.Logging.Log.TraceError(
 										ObjectModelLog.Trace, exception, null);
+									e.Cancel = dr == W32.DialogResult.Yes;
 								}
 							}
 		}
