@@ -535,7 +535,7 @@ namespace Ralvatix.SCADA.Devenv.Views
          if (null != m_argumentHolder && null != m_argumentHolder.ArgumentEngine &&
              null != m_argumentHolder.ArgumentEngine.Arguments && m_argumentHolder.ArgumentEngine.Arguments.Count > 0)
          {
-            if (0 != m_dataGridView.SelectedRows.Count)
+            if (0 != m_dataGridView.SelectedRows.Count && (null != argumentHolder3 || !isHolderReadOnly))
             {
                // Up is enabled unless the first row is selected, Down unless the last row is
                // selected; only the first selected row counts.
@@ -602,6 +602,10 @@ namespace Ralvatix.SCADA.Devenv.Views
 
             if (null != components)
                components.Dispose();
+
+            m_noneImage.Dispose();
+            m_invalidImage.Dispose();
+            m_validImage.Dispose();
          }
          base.Dispose(disposing);
       }
