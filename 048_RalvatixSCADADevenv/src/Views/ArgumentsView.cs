@@ -83,6 +83,7 @@ namespace Ralvatix.SCADA.Devenv.Views
 			if (null == curEditor)
 			{
 				m_argumentsControl.ArgumentHolder = null;
+				SetWindowText();
 				return;
 			}
 
@@ -141,11 +142,13 @@ namespace Ralvatix.SCADA.Devenv.Views
 			if (null == curDrawing)
 			{
 				m_argumentsControl.ArgumentHolder = null;
+				SetWindowText();
 				return;
 			}
 
 			// Paired with the unhook in OnEditorChanging; closing an editor also lands here, so
-			// the hook is added once per activation.
+			// any earlier hook is removed first to keep a single hook per drawing.
+			curDrawing.SelectedItemChanged -= OnAfterSelected;
 			curDrawing.SelectedItemChanged += OnAfterSelected;
 			m_argumentsControl.ArgumentHolder = curDrawing.GetSelectedItem(this) as IArgumentHolder;
 			SetWindowText();
