@@ -38,7 +38,9 @@ namespace Ralvatix.SCADA.Devenv.Views
                  };
 
             m_windowInfo.Control = _control;
-            m_windowInfo.DoNotDisposeControl = true;
+            // The shell disposes the control of a window it registers, that is one with a cookie.
+            m_windowInfo.Cookie = _control;
+            m_windowInfo.DoNotDisposeControl = false;
             m_windowInfo.DockState = DockState.Document;
             m_windowInfo.WindowType = WindowType.Document;
             m_windowInfo.Text = Strings.ImageLibrary;
