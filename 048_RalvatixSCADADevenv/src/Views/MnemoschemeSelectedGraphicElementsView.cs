@@ -137,21 +137,17 @@ namespace Ralvatix.SCADA.Devenv.Views
 		{
 			if (m_mnemoschemeControl != null)
 			{
-				if (m_mnemoschemeControl.Mnemoscheme != null)
-				{
-					// Mirrors the subscription in SetupFromEditor, which is only made while the
-					// control's Mnemoscheme is still null.
-					m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
-				}
+				// Mirrors the subscription in SetupFromEditor, which is only made while the
+				// control's Mnemoscheme is still null.
+				m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 				if (m_mnemoschemeControl.Owner != null)
 				{
 					m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 				}
 
-				m_mnemoschemeControl = null;
-				// UnAdvise reads m_mnemoschemeControl and returns at once when it is null, so
-				// clearing the field first leaves the read-only handler subscribed.
+				// UnAdvise reads m_mnemoschemeControl, so it runs before the field is cleared.
 				UnAdvise();
+				m_mnemoschemeControl = null;
 			}
 
 			Shell.Instance.UnAdvise(this);
@@ -187,17 +183,14 @@ namespace Ralvatix.SCADA.Devenv.Views
 			{
 				if (m_mnemoschemeControl != null)
 				{
-					if (m_mnemoschemeControl.Mnemoscheme != null)
-					{
-						m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
-					}
+					m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 					if (m_mnemoschemeControl.Owner != null)
 					{
 						m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 					}
 
-					m_mnemoschemeControl = null;
 					UnAdvise();
+					m_mnemoschemeControl = null;
 				}
 				Shell.Instance.EditorManager.DocumentEditorChanged -= OnDocumentEditorChanged;
 				Shell.Instance.EditorManager.EditorClosed -= OnEditorClosed;
@@ -303,21 +296,18 @@ namespace Ralvatix.SCADA.Devenv.Views
 			// Only mnemoscheme editors have state here; other closures just refresh the UI.
 			if (e.OldEditor.Editor is MnemoschemePresentationControl)
 			{
-				if (m_mnemoschemeControl != null)
+				if (m_mnemoschemeControl != null && e.OldEditor.Editor == m_mnemoschemeControl)
 				{
-					if (m_mnemoschemeControl.Mnemoscheme != null)
-					{
-						m_mnemoschemeControl.PresentationOpened -=
-							OnOpenedPresentation;
-					}
+					m_mnemoschemeControl.PresentationOpened -=
+						OnOpenedPresentation;
 					if (m_mnemoschemeControl.Owner != null)
 					{
 						m_mnemoschemeControl.Owner.NameChanged -=
 							Presentation_NameChanged;
 					}
 
-					m_mnemoschemeControl = null;
 					UnAdvise();
+					m_mnemoschemeControl = null;
 				}
 				// Clears the tree when the closing editor is the one currently shown.
 				if (m_window != null &&
@@ -360,19 +350,16 @@ namespace Ralvatix.SCADA.Devenv.Views
 
 				if (m_mnemoschemeControl != null)
 				{
-					if (m_mnemoschemeControl.Mnemoscheme != null)
-					{
-						m_mnemoschemeControl.PresentationOpened -=
-							OnOpenedPresentation;
-					}
+					m_mnemoschemeControl.PresentationOpened -=
+						OnOpenedPresentation;
 					if (m_mnemoschemeControl.Owner != null)
 					{
 						m_mnemoschemeControl.Owner.NameChanged -=
 							Presentation_NameChanged;
 					}
 
-					m_mnemoschemeControl = null;
 					UnAdvise();
+					m_mnemoschemeControl = null;
 				}
 
 				m_mnemoschemeControl = mnemoschemeEditor;
@@ -390,14 +377,16 @@ namespace Ralvatix.SCADA.Devenv.Views
 			{
 				if (m_mnemoschemeControl != null)
 				{
+					m_mnemoschemeControl.PresentationOpened -=
+						OnOpenedPresentation;
 					if (m_mnemoschemeControl.Owner != null)
 					{
 						m_mnemoschemeControl.Owner.NameChanged -=
 							Presentation_NameChanged;
 					}
 
-					m_mnemoschemeControl = null;
 					UnAdvise();
+					m_mnemoschemeControl = null;
 				}
 
 				_currentStateSelected = null;
