@@ -77,15 +77,14 @@ namespace Ralvatix.SCADA.Devenv.Views
             {
                 // The PresentationOpened handler was only added while Mnemoscheme was null.
                 // Removing it from an unsubscribed event does nothing.
-                if (m_mnemoschemeControl.Mnemoscheme != null)
-                    m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
+                m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 
                 if (m_mnemoschemeControl.Owner != null)
                     m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 
-                m_mnemoschemeControl = null;
-
                 UnAdvise();
+
+                m_mnemoschemeControl = null;
             }
 
             Shell.Instance.UnAdvise(this);
@@ -120,15 +119,14 @@ namespace Ralvatix.SCADA.Devenv.Views
             {
                 if (m_mnemoschemeControl != null)
                 {
-                    if (m_mnemoschemeControl.Mnemoscheme != null)
-                        m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
+                    m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 
                     if (m_mnemoschemeControl.Owner != null)
                         m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 
-                    m_mnemoschemeControl = null;
-
                     UnAdvise();
+
+                    m_mnemoschemeControl = null;
                 }
 
                 Shell.Instance.EditorManager.DocumentEditorChanged -= OnDocumentEditorChanged;
@@ -227,17 +225,16 @@ namespace Ralvatix.SCADA.Devenv.Views
             // Only diagram editors have stored tree states. Other editors only refresh the title.
             if (e.OldEditor.Editor is MnemoschemePresentationControl)
             {
-                if (m_mnemoschemeControl != null)
+                if (m_mnemoschemeControl != null && e.OldEditor.Editor == m_mnemoschemeControl)
                 {
-                    if (m_mnemoschemeControl.Mnemoscheme != null)
-                        m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
+                    m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 
                     if (m_mnemoschemeControl.Owner != null)
                         m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 
-                    m_mnemoschemeControl = null;
-
                     UnAdvise();
+
+                    m_mnemoschemeControl = null;
                 }
 
                 // Clears the tree only if the closed editor is the one being shown.
@@ -285,21 +282,20 @@ namespace Ralvatix.SCADA.Devenv.Views
 
                 if (m_mnemoschemeControl != null)
                 {
-                    if (m_mnemoschemeControl.Mnemoscheme != null)
-                        m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
+                    m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
 
                     if (m_mnemoschemeControl.Owner != null)
                         m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 
-                    m_mnemoschemeControl = null;
-
                     // UnAdvise reads m_mnemoschemeControl, so it must run before the field is
-                    // cleared below. Here it is called after clearing, which makes it return at
-                    // once.
+                    // cleared below.
                     UnAdvise();
+
+                    m_mnemoschemeControl = null;
                 }
 
                 m_mnemoschemeControl = mnemoschemeControl;
+                m_currentState = null;
 
                 // The diagram may not be loaded yet. In that case setup waits for
                 // PresentationOpened, and ActivateMnemoscheme runs then.
@@ -312,12 +308,14 @@ namespace Ralvatix.SCADA.Devenv.Views
             {
                 if (m_mnemoschemeControl != null)
                 {
+                    m_mnemoschemeControl.PresentationOpened -= OnOpenedPresentation;
+
                     if (m_mnemoschemeControl.Owner != null)
                         m_mnemoschemeControl.Owner.NameChanged -= Presentation_NameChanged;
 
-                    m_mnemoschemeControl = null;
-
                     UnAdvise();
+
+                    m_mnemoschemeControl = null;
                 }
 
                 m_currentState = null;
