@@ -55,7 +55,7 @@ namespace Ralvatix.SCADA.Runtime
 
         public void OnCreateLibraryEditorShowAbout(Ralvatix.InterfaceProvider.Command command)
 		{
-            new SCADA.Core.AboutForm().ShowDialog();
+            using (SCADA.Core.AboutForm aboutForm = new SCADA.Core.AboutForm()) aboutForm.ShowDialog();
 		}
 
 		public void OnEditUsers(Ralvatix.InterfaceProvider.Command command)
@@ -125,14 +125,14 @@ namespace Ralvatix.SCADA.Runtime
                         else if (dialogResult == DialogResult.Cancel)
                         {
                             // On cancel with unsaved changes, the operator is asked; a Yes answer
-                            // saves even when the user list is empty.
+                            // saves only when at least one user remains.
                             if (editor.IsDirty)
                             {
                                 DialogResult result = MessageBox.Show(
                                     Resources.Strings.SaveChangesInUsersSettingsQuestion,
                                     Resources.Strings.EditUsersRuntime_tooltip,
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                                if (result == DialogResult.Yes)
+                                if (result == DialogResult.Yes && editor.SecuritySettings.Users.Count > 0)
                                 {
                                     SecuritySettingsHelper.SaveSettingsToFile(editor.SecuritySettings, projName);
                                     project.UpdateSecuritySettingsRuntime(editor.SecuritySettings);
