@@ -106,7 +106,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             }
             {
                 int countAttempts = m_connectionSettings.CountAttempts;
-                m_countAttemptsUpDown.Value = (countAttempts < 10) ? 10 : countAttempts;
+                m_countAttemptsUpDown.Value = (countAttempts < 1) ? 10 : countAttempts;
             }
             m_reservedComputerTextBox.Text = m_connectionSettings.ReservedAddress;
             m_reservedPortUpDown.Value = m_connectionSettings.ReservedPort;
@@ -192,7 +192,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             {
                 m_errorProvider.SetError(m_reservedComputerTextBox, string.Empty);
             }
-            UpdateUI();
+            OnComputerTextBoxTextChanged(this, EventArgs.Empty);
         }
 		/// <summary>
 		/// This event procedure is executed while OKay button is pressed.
@@ -223,7 +223,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             string remoteMachineName = new NetComputerSelectorDialog(this).ShowDialog();
             if (!string.IsNullOrEmpty(remoteMachineName))
             {
-                ((TextBox)sender).Text = remoteMachineName;
+                ((sender == m_selectComputer) ? m_computerTextBox : m_reservedComputerTextBox).Text = remoteMachineName;
             }
 		}
 		#endregion Internal UI events
