@@ -97,7 +97,7 @@ namespace Ralvatix.SCADA.RuntimeClient
     void OnWaitFoCloseTimer(object sender, EventArgs e)
     {
       // Checked on each timer tick, so the form closes some time after the quiet limit has passed.
-      if (Math.Abs((DateTime.UtcNow - m_lastErrorTime).Seconds) > CloseFormAfterSeconds)
+      if (Math.Abs((DateTime.UtcNow - m_lastErrorTime).TotalSeconds) > CloseFormAfterSeconds)
       {
         Close();
       }
