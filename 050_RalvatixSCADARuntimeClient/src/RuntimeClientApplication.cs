@@ -607,14 +607,14 @@ namespace Ralvatix.SCADA.RuntimeClient
             public void AsyncProcessResponse(IClientResponseChannelSinkStack sinkStack, object state, ITransportHeaders headers, Stream responseStream)
             {
                 // The copy is handed on instead of the original stream, because CopyTo leaves the
-                // original stream read to its end. The size is counted from responseStream after
-                // the copy, and the message is passed as null, so ProcessMessage skips it and
+                // original stream read to its end. The size is counted from the copy, and the
+                // message is passed as null, so ProcessMessage skips it and
                 // async responses are never added to the input tables.
                 var copy = new MemoryStream();
                 CopyTo(responseStream, copy);
                 copy.Position = 0;
 
-                m_owner.AddInputTraffic(responseStream.Length, null);
+                m_owner.AddInputTraffic(copy.Length, null);
                 if (NextChannelSink != null)
                 {
                     NextChannelSink.AsyncProcessResponse(sinkStack, state, headers, copy);
