@@ -431,6 +431,10 @@ namespace Ralvatix.SCADA.RuntimeClient
 						HostConfiguration.Instance.Name,
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Warning);
+
+					m_activeServerNumber = ChangeServerNumber();
+					SubscribeOnLossServerChanged();
+					return;
 				}
 
 				//// Все операции успешны, обновляем статус в главной форме
@@ -482,8 +486,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 					ReservationClientLog.Trace.TraceData(
 						TraceEventType.Information,
 						0,
-						StringUtilities.Format(Strings.ServerNotAvailable),
-						m_settings.ReservedAddress);
+						StringUtilities.Format(Strings.ServerNotAvailable, m_settings.ReservedAddress));
 
 					return false;
 				}
@@ -493,8 +496,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 				ReservationClientLog.Trace.TraceData(
 					TraceEventType.Information,
 					0,
-					StringUtilities.Format(Strings.ServerNotAvailable),
-					m_settings.Address);
+					StringUtilities.Format(Strings.ServerNotAvailable, m_settings.Address));
 
 				return false;
 			}
@@ -643,7 +645,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 			}
 			//// Нужно проверить, чтобы текущий сервер был доступен
 			else if (m_activeServerNumber == FirstServer && MasterServerIsAvailable() == false ||
-				m_activeServerNumber == SecondServer && SlaveServerIsActive() == false)
+				m_activeServerNumber == SecondServer && SlaveServerIsAvailable() == false)
 			{
 				m_activeServerNotAvailable = true;
 				PrepareToReConnectProcess();
