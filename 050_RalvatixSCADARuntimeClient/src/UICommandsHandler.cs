@@ -85,7 +85,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 		/// <param name="command"></param>
 		public void OnCreateLibraryEditorShowAbout(Command command)
 		{
-			new AboutForm().ShowDialog();
+			using (var aboutForm = new AboutForm()) aboutForm.ShowDialog();
 		}
 
 
@@ -306,7 +306,7 @@ namespace Ralvatix.SCADA.RuntimeClient
 				}
 				ILoginUser loginUser = (ILoginUser) loadedPoject.GetService(typeof (ILoginUser));
 				//// Проверяем, что пользователь залогинен
-				if (loginUser.LoginUsers.Length == 0)
+				if (loginUser == null || loginUser.LoginUsers.Length == 0)
 				{
 					return false;
 				}
