@@ -35,7 +35,7 @@ namespace Ralvatix.SCADA.RuntimeClient
                 else
                 {
                     cfg = HostConfiguration.Instance.OpenAssemblyConfiguration(
-                        "Ralvatix.SCADA.RuntimeClientHost.exe",
+                        assemblyName,
                         ConfigurationUserLevel.PerUserRoaming);
                 }
             }
@@ -78,7 +78,8 @@ namespace Ralvatix.SCADA.RuntimeClient
                 {
                     if (param.Name.Equals(name))
                     {
-                        settings = new ConnectionSettings(param.Name, param.Machine, param.Port, param.Timeout, param.DataQueryPeriod);
+                        settings = new ConnectionSettings(param.Name, param.Machine, param.Port, param.Timeout, param.DataQueryPeriod,
+                            param.UseReservation, param.CheckServersTimeout, param.CountAttempts, param.ReservedMachine, param.ReservedPort, param.ReservedTimeout, param.ReservedDataQueryPeriod);
                         return true;
                     }
                 }
