@@ -21,15 +21,15 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring.Configuration
 #endregion
 
 		/// <summary>
-		/// Overwrites the defaults with App.config values; a missing key leaves the property null.
+		/// Overwrites the defaults with App.config values; a missing key keeps the default.
 		/// </summary>
 		private static void ReadAppConfiguration()
 		{
 			try
 			{
-				_configurationFileName = ConfigurationManager.AppSettings["ConfigurationFileName"];
-				ServiceName = ConfigurationManager.AppSettings["ServiceName"];
-				InitialLanguage = ConfigurationManager.AppSettings["InitialLanguage"];
+				_configurationFileName = ConfigurationManager.AppSettings["ConfigurationFileName"] ?? _configurationFileName;
+				ServiceName = ConfigurationManager.AppSettings["ServiceName"] ?? ServiceName;
+				InitialLanguage = ConfigurationManager.AppSettings["InitialLanguage"] ?? InitialLanguage;
 				// An exception here, including a null or unknown culture name, is only logged, and
 				// values already read stay assigned.
 				ApplyLanguageToThread();
