@@ -206,8 +206,9 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring.Design
 				return;
 			}
 
-			cbRuntimeHost.Checked = m_applicationSettings.RuntimeHostAppSettings.Enable;
-			RuntimeHostChangeState(m_applicationSettings.RuntimeHostAppSettings.Enable);
+			var runtimeHostEnable = cbRuntimeHost.Enabled && m_applicationSettings.RuntimeHostAppSettings.Enable;
+			cbRuntimeHost.Checked = runtimeHostEnable;
+			RuntimeHostChangeState(runtimeHostEnable);
 			tbRuntimeHostProjectName.Text = m_applicationSettings.RuntimeHostAppSettings.ProjectName;
 			// Stored values must lie within each control's Minimum and Maximum, or setting Value
 			// throws ArgumentOutOfRangeException.
@@ -271,11 +272,19 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring.Design
 					cbRuntimeClientHostProjectName.Items.Add(connectionSettings.ProjectName);
 				}
 
-				// Auto-select only when there is exactly one project; otherwise the operator must
-				// pick one before saving.
+				// Auto-select when there is exactly one project; otherwise the saved project is
+				// reselected if listed, else the operator must pick one before saving.
 				if (preferedProjectsCollection.Count == 1)
 				{
 					cbRuntimeClientHostProjectName.SelectedIndex = 0;
+				}
+				else if (m_applicationSettings?.RuntimeClientHostAppSettings != null)
+				{
+					var savedIndex = cbRuntimeClientHostProjectName.Items.IndexOf(m_applicationSettings.RuntimeClientHostAppSettings.RemoteProjectName);
+					if (savedIndex >= 0)
+					{
+						cbRuntimeClientHostProjectName.SelectedIndex = savedIndex;
+					}
 				}
 			}
 		}
