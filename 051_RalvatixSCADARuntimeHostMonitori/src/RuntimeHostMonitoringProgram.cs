@@ -58,8 +58,8 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring
                 // Таймер для таблицы данных, сдержащей последнее сообщение монитора
                 m_refreshTimer = new TimerThread(RefreshTimeout, RefreshTimeout, "RuntimeHostMonitoringProgram.RefreshTimer");
                 m_refreshTimer.Tick += ReadNewTimeStamps;
-                // The map is opened only here, so if it cannot be opened now every tick does
-                // nothing for the life of the process.
+                // The map is first opened here; if it cannot be opened now, each tick tries
+                // to open it again.
                 m_isSharedMemoryOpen = m_sharedMemory.OpenOnRead();
                 m_refreshTimer.Start();
                 m_lastMessageId = 0;
@@ -81,14 +81,16 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring
         {
             try
             {
+                if (!m_isSharedMemoryOpen)
+                    m_isSharedMemoryOpen = m_sharedMemory.OpenOnRead();
                 if (m_isSharedMemoryOpen)
                 {
                     var logMessage = string.Empty;
                     m_sharedMemory.ReadString(out logMessage);
                     if (!string.IsNullOrEmpty(logMessage))
                     {
-                        var svcMessage = logMessage.Split('*');
-                        if (!string.IsNullOrEmpty(svcMessage[0]))
+                        var svcMessage = logMessage.Split(new[] { '*' }, 2);
+                        if (svcMessage.Length > 1 && !string.IsNullOrEmpty(svcMessage[0]))
                         {
                             var messageId = Int64.Parse(svcMessage[0]);
                             if (messageId > m_lastMessageId)
