@@ -18,9 +18,9 @@ namespace Ralvatix.SCADA.RuntimeHostWdtService.Applications
 
         public string GetArguments()
         {
-            // For example, project "Plant1" gives "/RemoteProjectName:Plant1", with no quoting, so
-            // a name containing spaces reaches the program unquoted.
-            return "/RemoteProjectName:" + RemoteProjectName;
+            // For example, project "Plant1" gives "/RemoteProjectName:\"Plant1\"", quoted so that
+            // a name containing spaces reaches the program as one argument.
+            return "/RemoteProjectName:\"" + RemoteProjectName + "\"";
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Ralvatix.Tests.Programs
         {
             string[] arguments = InServiceDomain(null, runner => runner.Arguments());
             Assert.Equal("/proj:/srv/plant.krproj", arguments[0]);
-            Assert.Equal("/RemoteProjectName:Plant One", arguments[1]);
+            Assert.Equal("/RemoteProjectName:\"Plant One\"", arguments[1]);
             Assert.Equal("False|True", arguments[2]);
             Assert.StartsWith(" /ProcessURI=\"DataRateWebControlProcess.rem\" /ProcessPort=\"49152\" /ServerURL=\"", arguments[3]);
             Assert.Contains(" /DataExchangePeriod=\"1000\" /UserSessionLeasingTime=\"", arguments[3]);
