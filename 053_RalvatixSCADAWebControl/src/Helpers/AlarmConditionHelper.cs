@@ -50,7 +50,7 @@ namespace Ralvatix.SCADA.WebControl.Helpers
                 if (alarm != null)
                 {
                     // A failure on one alarm does not stop the others. Errors are gathered and
-                    // written once as a single trace entry at Information level; nothing is thrown
+                    // written once as a single trace entry at Error level; nothing is thrown
                     // to the caller.
                     if (!AckCondition(alarm, _userName, comment, out error) && error != null)
                         errors.Add(error);
@@ -59,7 +59,7 @@ namespace Ralvatix.SCADA.WebControl.Helpers
 
             if (errors.Count > 0)
             {
-                WebControlLog.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0,
+                WebControlLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0,
                                                        new CompoundException(errors));
             }
         }
