@@ -96,11 +96,16 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
 				viewParameter = null;
 				return false;
 			}
-			// A line without a tab makes str[1] throw IndexOutOfRangeException, and a non-Guid id
-			// makes the Guid constructor throw FormatException. Only null or empty input returns
-			// false.
+			// A line without a tab or with a non-Guid id returns false, as does null or empty
+			// input.
 			string[] str = parameter.Split(new[] { '\t' });
-			viewParameter = new CrossingViewParam(str[0], new Guid(str[1]));
+			Guid paramId;
+			if (str.Length < 2 || !Guid.TryParse(str[1], out paramId))
+			{
+				viewParameter = null;
+				return false;
+			}
+			viewParameter = new CrossingViewParam(str[0], paramId);
 			return true;
 		}
 	}
