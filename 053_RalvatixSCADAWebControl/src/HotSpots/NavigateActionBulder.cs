@@ -262,14 +262,14 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
 			Constraints.ParameterNotNull(primitive, "primitive");
 			Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
-			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
+			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive) ?? new NavigateAction(primitive.Name);
 			navigateAction.Parameters["ReplaceRegionId"] = algorithmCrossing.RegionId.ToString();
 
 			NavigateAction desktopAction = CreateDesktopNavigateAction(algorithmCrossing);
 			desktopAction.Target1 = NavigateTarget.OtherRegion;
 			// The region action is a desktop action with the presentation parameters merged in.
-			// CreateBaseCrossingAction can return null, and in that case the
-			// navigateAction.Parameters access above throws NullReferenceException.
+			// CreateBaseCrossingAction can return null, and in that case an action without
+			// presentation parameters is used.
 			desktopAction.Parameters.Add(navigateAction.Parameters);
 			return desktopAction;
 		}
@@ -280,7 +280,7 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
 			Constraints.ParameterNotNull(primitive, "primitive");
 			Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
-			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
+			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive) ?? new NavigateAction(primitive.Name);
 			navigateAction.Target1 = NavigateTarget.NewWindow;
 			return navigateAction;
 		}
@@ -291,7 +291,7 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
 			Constraints.ParameterNotNull(primitive, "primitive");
 			Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
-			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
+			NavigateAction navigateAction = CreateBaseCrossingAction(algorithmCrossing, primitive) ?? new NavigateAction(primitive.Name);
 			navigateAction.Target1 = NavigateTarget.CurrentRegion;
 			return navigateAction;
 		}
@@ -301,11 +301,11 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
 		{
 			Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
-			// Unlike the newer path, this dereferences the desktop directly, so a desktop that
-			// cannot be found throws NullReferenceException.
+			// Like the newer path, a desktop that cannot be found gives an empty name and
+			// Guid.Empty as its id.
 			Desktop desktop = GetDesktop(algorithmCrossing);
-			var navigateAction = new NavigateAction(desktop.Name, NavigateTarget.Desktop);
-			navigateAction.Parameters["DesktopId"] = desktop.Id.ToString();
+			var navigateAction = new NavigateAction(desktop?.Name ?? string.Empty, NavigateTarget.Desktop);
+			navigateAction.Parameters["DesktopId"] = (desktop?.Id ?? Guid.Empty).ToString();
 			return navigateAction;
 		}
 
