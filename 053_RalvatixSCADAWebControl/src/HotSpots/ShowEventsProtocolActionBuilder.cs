@@ -62,9 +62,8 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
             action.Parameters["ProjectName"] = requestParams.ProjectName;
             action.Parameters["Name"] = Project.Instance.Name;
 
-            // This passes the active alarms presentation code, while Create passes the events
-            // protocol code.
-            action.Parameters["PresentationTypeCode"] = ActiveAlarmsPresentationHandler.SPresentationTypeCode;
+            // This passes the events protocol presentation code, as Create does.
+            action.Parameters["PresentationTypeCode"] = EventsProtocolPresentationHandler.SPresentationTypeCode;
             action.Parameters["ProjectItemId"] = id;
             return action;
         }
@@ -83,7 +82,7 @@ namespace Ralvatix.SCADA.WebControl.HotSpots
             var treeNode = Locator.AdjustContext(typeof(ObjectTreeNode), primitive.Mnemoscheme) as ObjectTreeNode;
             var id = treeNode.ProjectItem.Id;
 
-            // Unlike BuildAction, this uses the events protocol presentation code together with
+            // Like BuildAction, this uses the events protocol presentation code together with
             // the project item id.
             ShowEventsProtocolAction action = new ShowEventsProtocolAction(Project.Instance.FullName, 
                 Project.Instance.Name, 
