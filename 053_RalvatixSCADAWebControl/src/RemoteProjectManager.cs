@@ -97,6 +97,12 @@ namespace Ralvatix.SCADA.WebControl
 
         public void Dispose()
         {
+            // The timer is stopped first, so no new tick fires against an unloaded domain;
+            // CheckLastAccess catches nothing outside its own domain.
+            if (m_checkLastAccessTimer != null)
+            {
+                m_checkLastAccessTimer.Dispose();
+            }
             if (m_project != null)
             {
                 // Disposes the project before unloading its domain, because the proxy is unusable
@@ -107,12 +113,6 @@ namespace Ralvatix.SCADA.WebControl
             {
                 AppDomain.Unload(m_domain);
             }
-            // The timer is stopped last, so a tick may fire against an unloaded domain;
-            // CheckLastAccess catches nothing outside its own domain.
-            if (m_checkLastAccessTimer != null)
-            {
-                m_checkLastAccessTimer.Dispose();
-            }
         }
 
         private void InitializeTimer()
@@ -121,7 +121,13 @@ namespace Ralvatix.SCADA.WebControl
                 new System.Threading.Timer(
                 delegate(Object data)
                 {
-                    m_project.CheckLastAccess(m_userSessionLeasingTime);
+                    try
+                    {
+                        m_project.CheckLastAccess(m_userSessionLeasingTime);
+                    }
+                    catch (AppDomainUnloadedException)
+                    {
+                    }
                 });
 
 
