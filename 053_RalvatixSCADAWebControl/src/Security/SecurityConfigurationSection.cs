@@ -157,9 +157,18 @@ namespace Ralvatix.SCADA.WebControl.Security
             {
                 // The old entry is removed before the new one is added, so keeping the same name
                 // works. If the new name belongs to another user, Add throws and the old entry is
-                // already gone.
+                // put back.
+                var oldUser = _nameToUserDictionary[oldName];
                 _nameToUserDictionary.Remove(oldName);
-                Add(user);
+                try
+                {
+                    Add(user);
+                }
+                catch
+                {
+                    _nameToUserDictionary.Add(oldName, oldUser);
+                    throw;
+                }
             }
         }
 
