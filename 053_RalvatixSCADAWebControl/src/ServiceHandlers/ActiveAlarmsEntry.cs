@@ -46,6 +46,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         {
             ProjectName = projectName;
             this._owner = owner;
+            _lastAccess = DateTime.UtcNow;
             _alarmSource = new AlarmsSource();
             _alarmHelper = new AlarmConditionHelper(_alarmSource, _owner.UserName);
             _builder = new AlarmsWebTreeBuilder(_alarmSource);
