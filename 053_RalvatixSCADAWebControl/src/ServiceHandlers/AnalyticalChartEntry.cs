@@ -197,13 +197,16 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         public ITrendManager GetTrendManager(Guid trendId)
         {
             TrendManager result;
-            if (!m_trendManagersMap.TryGetValue(trendId, out result))
+            lock (m_trendManagersMap)
             {
-                // Trend lookup uses the settings group active at first request; a manager created
-                // before a group switch keeps its old trend.
-                result = new TrendManager(m_chart.ActiveSettingsGroup.GetTrend(trendId), this);
-                result.Initialize();
-                m_trendManagersMap[trendId] = result;
+                if (!m_trendManagersMap.TryGetValue(trendId, out result))
+                {
+                    // Trend lookup uses the settings group active at first request; a manager created
+                    // before a group switch keeps its old trend.
+                    result = new TrendManager(m_chart.ActiveSettingsGroup.GetTrend(trendId), this);
+                    result.Initialize();
+                    m_trendManagersMap[trendId] = result;
+                }
             }
             return result;
         }
