@@ -138,11 +138,11 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
                         // The descriptor's conditions are matched to the filter's conditions by
                         // position, so both lists must keep the same order and length.
                         var filterConditionDescriptor = (EventFilterConditionDescriptorFromToTime)filterDescriptor.Conditions[filterOptions.Conditions.IndexOf(condition)];
-                        // The descriptor's To goes into the low bound and its From into the upper
-                        // bound, the reverse of CreateEventFilterConditionDescriptor, so a From/To
+                        // The descriptor's From goes into the low bound and its To into the upper
+                        // bound, matching CreateEventFilterConditionDescriptor, so a From/To
                         // pair survives a round trip through the client.
-                        activeTimeFilterCondition.ActiveTimeLowBound = filterConditionDescriptor.To.ToUniversalTime();
-                        activeTimeFilterCondition.ActiveTimeUpperBound = filterConditionDescriptor.From.ToUniversalTime();
+                        activeTimeFilterCondition.ActiveTimeLowBound = filterConditionDescriptor.From.ToUniversalTime();
+                        activeTimeFilterCondition.ActiveTimeUpperBound = filterConditionDescriptor.To.ToUniversalTime();
                     }
                 }
             }
@@ -323,14 +323,17 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         {
             var hash = CalcFiltersHashCode(filterNames, filter);
             // The key is only a hash, so two different filter sets with colliding hashes would
-            // share one cache. The dictionary has no lock, so concurrent calls on one entry could
+            // share one cache. The dictionary is locked so concurrent calls on one entry do not
             // race here.
-            var info = !_cachDict.ContainsKey(hash) ? CreateStartNewCache(projectItem, filter, filterNames, hash) : _cachDict[hash];
-            var result = info.Cache;
-            // Expired caches are pruned after the requested one is fetched, and fetching resets
-            // its access time, so the cache being returned is never removed by this sweep.
-            ClearTimeoutExpiredCaches();
-            return result;
+            lock (_cachDict)
+            {
+                var info = !_cachDict.ContainsKey(hash) ? CreateStartNewCache(projectItem, filter, filterNames, hash) : _cachDict[hash];
+                var result = info.Cache;
+                // Expired caches are pruned after the requested one is fetched, and fetching resets
+                // its access time, so the cache being returned is never removed by this sweep.
+                ClearTimeoutExpiredCaches();
+                return result;
+            }
         }
 
         void ClearTimeoutExpiredCaches()
