@@ -41,16 +41,13 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
                         return protocolEntry;
                     }
                 }
-            }
 
-            // The entry is built outside the lock and added without checking again, so two
-            // concurrent first calls can add duplicates for the same project and user.
-            var newEntry = new EventsProtocolEntry(Owner, projectName);
-            lock (_protocolEntry)
-            {
+                // The entry is built and added under the same lock, so concurrent first calls
+                // share one entry for the same project and user.
+                var newEntry = new EventsProtocolEntry(Owner, projectName);
                 _protocolEntry.Add(newEntry);
+                return newEntry;
             }
-            return newEntry;
         }
 
         public override IEnumerable<OpenedViewInfo> OpenedViews
@@ -58,11 +55,14 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             get
             {
                 var list = new List<OpenedViewInfo>();
-                // The list is read without the lock that GetAlarmsEntry takes, so a concurrent add
-                // can invalidate the enumeration.
-                foreach (var protocolEntry in _protocolEntry)
+                // The list is read under the lock that GetAlarmsEntry takes, so a concurrent add
+                // cannot invalidate the enumeration.
+                lock (_protocolEntry)
                 {
-                    list.Add(new OpenedViewInfo(protocolEntry.UserName, protocolEntry.LastAccess));
+                    foreach (var protocolEntry in _protocolEntry)
+                    {
+                        list.Add(new OpenedViewInfo(protocolEntry.UserName, protocolEntry.LastAccess));
+                    }
                 }
                 return list;
             }
