@@ -109,7 +109,8 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
                                                                          using (var renderTarget = new Bitmap((int)mnemoscheme.Width, (int)mnemoscheme.Height))
                                                                          using (var renderContext = Graphics.FromImage(renderTarget))
                                                                          {
-                                                                             mnemoscheme.Draw(renderContext, new Region(new Rectangle(0, 0, (int)mnemoscheme.Width, (int)mnemoscheme.Height)));
+                                                                             using (var clipRegion = new Region(new Rectangle(0, 0, (int)mnemoscheme.Width, (int)mnemoscheme.Height)))
+                                                                                 mnemoscheme.Draw(renderContext, clipRegion);
                                                                              renderTarget.Save(res, ImageFormat.Png);
                                                                          }
                                                                      }), null);
@@ -146,15 +147,21 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         public HotSpotBase[] GetHotSpots(RequestParams requestParams)
         {
             ConstraintUtilities.NotNull(requestParams, "requestParams");
-            var mnemoscheme = m_host.Mnemoscheme;
-            if (mnemoscheme == null)
+            List<HotSpotBase> hotSpots = null;
+            m_owner.m_owner.m_workerThread.Invoke(new Method(() =>
+            {
+                var mnemoscheme = m_host.Mnemoscheme;
+                if (mnemoscheme == null)
+                    return;
+
+                hotSpots = new List<HotSpotBase>(mnemoscheme.Items.Count);
+
+                // The hot spots come out topmost first, because each container's children are walked
+                // in reverse order.
+                GetHotSpotsFromPrimitive(mnemoscheme, hotSpots);
+            }), null);
+            if (hotSpots == null)
                 return new HotSpotBase[0];
-
-            var hotSpots = new List<HotSpotBase>(mnemoscheme.Items.Count);
-
-            // The hot spots come out topmost first, because each container's children are walked
-            // in reverse order.
-            GetHotSpotsFromPrimitive(mnemoscheme, hotSpots);
             // The loop iterates over a copy because hot spots that have no usable action are
             // removed from the live list during the loop.
             foreach (var item in hotSpots.ToArray())
@@ -637,9 +644,14 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             if (string.IsNullOrEmpty(valueParameters))
                 return;
 
-            Mnemoscheme mnemoscheme = m_host.Mnemoscheme;
-            PresentationValueParametersHelper.SetValueParameters(mnemoscheme.OwnerObject as IPresentation, mnemoscheme,
-                                                                 valueParameters);
+            m_owner.m_owner.m_workerThread.Invoke(new Method(() =>
+            {
+                Mnemoscheme mnemoscheme = m_host.Mnemoscheme;
+                if (mnemoscheme == null)
+                    return;
+                PresentationValueParametersHelper.SetValueParameters(mnemoscheme.OwnerObject as IPresentation, mnemoscheme,
+                                                                     valueParameters);
+            }), null);
             // Raises a one-shot flag that the next GetParameters call reads and clears, telling
             // the client to reload its parameters.
             Interlocked.Exchange(ref m_needUpdateParameters, 1);
@@ -803,9 +815,9 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
 
                         foreach (var param in paramsViews)
                         {
-                            // The formatted text is used as a format string itself, so braces
-                            // inside a value are read as format items.
-                            sb.AppendFormat(param.FormatToString());
+                            // The formatted text is appended as is, so braces inside a value
+                            // are kept literally.
+                            sb.Append(param.FormatToString());
                         }
 
                         valuesParameters = sb.ToString();
