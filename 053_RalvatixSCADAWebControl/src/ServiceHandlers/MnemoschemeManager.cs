@@ -28,9 +28,12 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             {
                 List<OpenedViewInfo> openedViewsInfo = new List<OpenedViewInfo>();
 
-                foreach (MnemoschemeEntry entry in m_mnemoschems)
+                lock (m_mnemoschems)
                 {
-                    openedViewsInfo.Add(new OpenedViewInfo(entry.m_name, entry.LastAccess));
+                    foreach (MnemoschemeEntry entry in m_mnemoschems)
+                    {
+                        openedViewsInfo.Add(new OpenedViewInfo(entry.m_name, entry.LastAccess));
+                    }
                 }
 
                 return openedViewsInfo;
@@ -113,10 +116,35 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             // если такой ресурс в коллекции ресурсов уже существует то вернуть его, если нет то создать новый.
             MnemoschemeEntry newEntry = new MnemoschemeEntry(Owner, projectItemId, treeId, nodeId, name);
 
-            // The new entry is built outside the lock and added under a second lock.
+            // The new entry is built outside the lock and added under a second lock, which checks
+            // again for disposal and for an equal entry added in the meantime.
+            MnemoschemeEntry existing = null;
+            bool disposed;
             lock (m_mnemoschems)
             {
-                m_mnemoschems.Add(newEntry);
+                disposed = m_disposed;
+                if (!disposed)
+                {
+                    existing = m_mnemoschems.Find(e => e.m_projectItemId == projectItemId && e.m_treeId == treeId && e.m_nodeId == nodeId && e.m_name.Equals(name));
+                    if (existing == null)
+                    {
+                        m_mnemoschems.Add(newEntry);
+                    }
+                    else
+                    {
+                        existing.UpdateLastAccess();
+                    }
+                }
+            }
+
+            if (disposed || existing != null)
+            {
+                newEntry.Dispose();
+                if (disposed)
+                {
+                    throw new ObjectDisposedException("Session");
+                }
+                return existing;
             }
 
             return newEntry;
