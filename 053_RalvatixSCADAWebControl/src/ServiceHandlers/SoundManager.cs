@@ -35,13 +35,11 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         }
 
         /// <summary>
-        /// Hides, rather than overrides, the base Dispose; unsubscribing runs only when called
-        /// through a SoundManager reference.
+        /// Overrides the base Dispose(bool), so unsubscribing runs through any reference.
         /// </summary>
-        public new void Dispose()
+        protected override void Dispose(bool disposing)
         {
             SubscribeForSoundEvents(true);
-            base.Dispose();
         }
         #endregion
 
