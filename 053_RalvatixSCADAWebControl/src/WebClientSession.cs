@@ -113,16 +113,23 @@ namespace Ralvatix.SCADA.WebControl
 				catch(WaitHandleCannotBeOpenedException)
 				{
 					if(timer.Elapsed > timeout)
+					{
+						base.Dispose();
 						throw new WebControlException(Strings.InitializationTimeout);
+					}
 				}
 				catch(UnauthorizedAccessException)
 				{
 					// The mutex exists but cannot be opened here, which still shows that the child
 					// has created it, so the wait stops.
+					_webControlProcess.Exited += OnWebControlProcess_Exited;
 					break;
 				}
 			}
 			while(mutex == null);
+
+			if (mutex != null)
+				mutex.Dispose();
 
 			Debug.WriteLine(this.GetType().FullName + " ProcessMutex.Waited");
 		}
@@ -151,7 +158,10 @@ namespace Ralvatix.SCADA.WebControl
 				catch (RemotingException)
 				{
 					if (timer.Elapsed > timeout)
+					{
+						base.Dispose();
 						throw;
+					}
 					Thread.Sleep(1000);
 					continue;
 				}
@@ -187,6 +197,7 @@ namespace Ralvatix.SCADA.WebControl
                     {
                         // Exit code -3 makes another attempt on a freshly picked port.
                         case -3:
+                            this._webControlProcess.Dispose();
                             this.ProcessPort = WebControlApplication.Instance.GetNotUsedPort();
                             continue;
                         // Exit code -2 is fatal and is reported as an expired session.
