@@ -72,12 +72,12 @@ namespace Ralvatix.SCADA.WebControl
 	    /// <summary>
 	    /// Время таймаута клиента. Если в течении этого времени клиент не подает признаков жизни, то он удаляется из списка клиентов
 	    /// </summary>
-	    private TimeSpan m_projectLeasingTime = DeafaultUserLeasingTime;
+	    private TimeSpan m_projectLeasingTime = DeafaultProjectLeasing;
 
 	    /// <summary>
 	    /// Время таймаута клиента. Если в течении этого времени клиент не подает признаков жизни, то он удаляется из списка клиентов
 	    /// </summary>
-	    private TimeSpan m_userSessionLeasingTime = DeafaultProjectLeasing;
+	    private TimeSpan m_userSessionLeasingTime = DeafaultUserLeasingTime;
 
 
 	    /// <summary>
@@ -227,7 +227,7 @@ namespace Ralvatix.SCADA.WebControl
 				activeTcpConnections = ipGlobalProperties.GetActiveTcpConnections();
 
 				// Look for the port in the active ones.
-                for (int port = first; port < last; port++)
+                for (int port = first; port <= last; port++)
 				{
 					// Find port in Connections and listeners.
 					if (
@@ -241,6 +241,8 @@ namespace Ralvatix.SCADA.WebControl
 						var curDate = DateTime.Now;
 						// A port that is free on the system but was handed out recently is
 						// skipped, even though nothing is listening on it yet.
+						lock (m_usedPorts)
+						{
 						if (!m_usedPorts.ContainsKey(port))
 						{
 							m_usedPorts.Add(port, curDate);
@@ -258,6 +260,7 @@ namespace Ralvatix.SCADA.WebControl
 								m_usedPorts.Add(port, curDate);
 								return port;
 							}
+						}
 						}
 					}
 				}
@@ -443,7 +446,10 @@ namespace Ralvatix.SCADA.WebControl
 			var key = dataSource + sessionId;
 
 			WebClientSession session;
-            if (!m_webSessions.TryGetValue(key, out session))
+			bool found;
+			lock (m_webSessions)
+				found = m_webSessions.TryGetValue(key, out session);
+            if (!found)
             {
                 if (InternalDataSources.ContainsDataSourceName(dataSource))
                 {
@@ -454,7 +460,8 @@ namespace Ralvatix.SCADA.WebControl
                         m_licenseManager.Check(1);
                         session = new WebClientSession(dataSource, InternalDataSources.GetDataSourceUrl(dataSource),
                                                        sessionId);
-                        m_webSessions[key] = session;
+                        lock (m_webSessions)
+                            m_webSessions[key] = session;
                     }
                     catch (Exception e)
                     {
@@ -652,8 +659,9 @@ namespace Ralvatix.SCADA.WebControl
                     // racing threads from both constructing the instance.
                     if (s_instance == null)
                     {
-                        s_instance = new WebControlApplication();
-                        s_instance.Initialize();
+                        var instance = new WebControlApplication();
+                        instance.Initialize();
+                        s_instance = instance;
                     }
                 }
             }
