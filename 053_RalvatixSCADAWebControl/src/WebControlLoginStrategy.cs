@@ -34,7 +34,10 @@ namespace Ralvatix.SCADA.WebControl
 			{
 				loginService.LoginUser(false, ipAddress, clientId, name, hashPassword);
 				this.m_lastUser = loginService.LastUser;
-				m_projectUsersList.Add(this.m_lastUser);
+				if (this.m_lastUser != null)
+				{
+					m_projectUsersList.Add(this.m_lastUser);
+				}
 			}
 			catch (ProjectSecurityException)
 			{
