@@ -267,10 +267,13 @@ namespace Ralvatix.SCADA.WebControl.Lib.Alarms
 		// Удаляет строку из таблицы выделенных аварий.
 		private static void RemoveMarkedColumn(DataTable selectedAlarmTable, DataRow selectedRow)
 		{
-			// This is reached only when unmarking, and the pair is expected to be present in the
-			// selected table.
+			// This is reached only when unmarking. A pair missing from the selected table is
+			// left alone.
 			DataRow rowToRemove = FindRow(selectedAlarmTable, selectedRow);
-			selectedAlarmTable.Rows.Remove(rowToRemove);
+			if (rowToRemove != null)
+			{
+				selectedAlarmTable.Rows.Remove(rowToRemove);
+			}
 			// AcceptChanges after each edit leaves every row Unchanged, so the table never carries
 			// pending changes.
 			selectedAlarmTable.AcceptChanges();
