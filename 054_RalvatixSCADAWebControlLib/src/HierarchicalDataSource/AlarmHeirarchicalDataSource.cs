@@ -29,11 +29,11 @@ namespace Ralvatix.SCADA.WebControl.Lib.HierarchicalDataSource
                 throw new ArgumentNullException("viewPath");
             }
 
-            // A path without a dot is at root level, so the first node its view selects is
-            // returned.
+            // A path without a dot is at root level, so it is searched among the nodes the root
+            // view selects.
             if (viewPath.LastIndexOf('.') < 0)
             {
-                HierarchicalDataSourceView hierarchicalView = GetHierarchicalView(viewPath);
+                HierarchicalDataSourceView hierarchicalView = GetHierarchicalView(string.Empty);
                 if (hierarchicalView == null)
                 {
                     return null;
@@ -48,7 +48,7 @@ namespace Ralvatix.SCADA.WebControl.Lib.HierarchicalDataSource
                 {
                     return null;
                 }
-                return list[0];
+                return list.Find(tempData => tempData.Path == viewPath);
             }
 
             // Strips the last ".segment": "a.b.c" yields "a.b", whose view lists the children to
