@@ -99,10 +99,15 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                 viewParameter = null;
                 return false;
             }
-            // Assumes at least two tab-separated fields with a valid Guid in the second. Otherwise
-            // it throws IndexOutOfRangeException or FormatException instead of returning false.
+            // A line without a tab or with a non-Guid id returns false, as does null or empty input.
             var splitArray = parameter.Split('\t');
-            viewParameter = new CrossingViewParam { Value = splitArray[0], ParamId = new Guid(splitArray[1])};
+            Guid paramId;
+            if (splitArray.Length < 2 || !Guid.TryParse(splitArray[1], out paramId))
+            {
+                viewParameter = null;
+                return false;
+            }
+            viewParameter = new CrossingViewParam { Value = splitArray[0], ParamId = paramId };
             return true;
         }
     }
