@@ -39,15 +39,14 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             var node = Locator.AdjustContext(typeof(ObjectTreeNode), primitive.Mnemoscheme) as ObjectTreeNode;
             var id = ((ProjectItemBoundObject)node).ProjectItem.Id;
 
-            // PresentationTypeCode here is the active-alarms handler's code, while Create uses the
-            // events-protocol handler's code.
+            // PresentationTypeCode here is the events-protocol handler's code, as in Create.
             return new ClickActionShowEvents
                        {
                            Parameters =
                            {
                                ["ProjectName"] = requestParams.ProjectName,
                                ["Name"] = Project.Instance.Name,
-                               ["PresentationTypeCode"] = ActiveAlarmsPresentationHandler.SPresentationTypeCode,
+                               ["PresentationTypeCode"] = EventsProtocolPresentationHandler.SPresentationTypeCode,
                                ["ProjectItemId"] = id
                            }
                        };
