@@ -119,7 +119,8 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                     g.InterpolationMode = InterpolationMode.High;
                     g.SmoothingMode = SmoothingMode.HighQuality;
                     g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;  
-                    mnemoscheme.Draw(g, new Region(new System.Drawing.Rectangle(0, 0, (int) mnemoscheme.Width, (int) mnemoscheme.Height)));
+                    using (var clipRegion = new Region(new System.Drawing.Rectangle(0, 0, (int) mnemoscheme.Width, (int) mnemoscheme.Height)))
+                        mnemoscheme.Draw(g, clipRegion);
                     tempBitmap.Save(stream, ImageFormat.Png);
                 }  
 
@@ -816,7 +817,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                 }
                 foreach (var viewParameters in crossingViewParamList)
                 {
-                    valueStringBuilder.AppendFormat(viewParameters.FormatToString());
+                    valueStringBuilder.Append(viewParameters.FormatToString());
                 }
 
                 stringValuesParameters = valueStringBuilder.ToString();
