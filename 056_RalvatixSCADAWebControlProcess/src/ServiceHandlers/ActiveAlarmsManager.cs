@@ -58,8 +58,8 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         /// </summary>
          public override IEnumerable<OpenedViewInfo> OpenedViews
          {
-             // A snapshot is copied with ToList.
-             get {  return _alarms.Select(entry => new OpenedViewInfo(entry.UserName, entry.LastAccess)).ToList(); }
+             // A snapshot is copied with ToList, under the list's lock.
+             get { lock (_alarms) return _alarms.Select(entry => new OpenedViewInfo(entry.UserName, entry.LastAccess)).ToList(); }
          }
         #endregion
 
@@ -80,15 +80,12 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
                     entry.UpdateLastAccess();
                     return entry;
                 }
-            }
-            // The entry is created outside the lock; two calls made at once for the same pair can
-            // both miss and add duplicates.
-            var result = new ActiveAlarmsEntry(Owner,projectName);
-            lock (_alarms)
-            {
+                // The entry is created and added under the same lock, so calls made at once for
+                // the same pair share one entry.
+                var result = new ActiveAlarmsEntry(Owner,projectName);
                 _alarms.Add(result);
+                return result;
             }
-            return result;
         }
 
         #endregion

@@ -52,22 +52,18 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 						return entry;
 					}
 				}
-			}
 
-			var result = new EventsProtocolEntry(Owner, projectName);
-
-			lock (_protocolEntry)
-			{
+				var result = new EventsProtocolEntry(Owner, projectName);
 				_protocolEntry.Add(result);
+				return result;
 			}
-			return result;
 		}
 
 		public override IEnumerable<OpenedViewInfo> OpenedViews
 		{
-			// The list is copied so callers see a snapshot of the entries, with their user names
-			// and last access times.
-			get { return _protocolEntry.Select(entry => new OpenedViewInfo(entry.UserName, entry.LastAccess)).ToList(); }
+			// The list is copied under its lock so callers see a snapshot of the entries, with their
+			// user names and last access times.
+			get { lock (_protocolEntry) return _protocolEntry.Select(entry => new OpenedViewInfo(entry.UserName, entry.LastAccess)).ToList(); }
 		}
 	}
 }

@@ -74,14 +74,12 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers {
 					entry.UpdateLastAccess();
 					return entry;
 				}
-			}
-			// The entry is built outside the lock, so two concurrent calls for the same report may
-			// both add an entry.
-			ReportEntry newEntry = new ReportEntry(Owner, projectItemId, treeId, nodeId, name);
-			lock (m_reports) {
+				// The entry is built and added under the same lock, so concurrent calls for the
+				// same report share one entry.
+				ReportEntry newEntry = new ReportEntry(Owner, projectItemId, treeId, nodeId, name);
 				m_reports.Add(newEntry);
+				return newEntry;
 			}
-			return newEntry;
 		}
 	}
 }
