@@ -82,6 +82,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             ProjectName = projectName;
 
             _owner = owner;
+            _lastAccess = DateTime.UtcNow;
 
             _alarmSource = new AlarmsSource();
             _alarmHelper = new AlarmConditionHelper(_alarmSource, _owner.UserName);

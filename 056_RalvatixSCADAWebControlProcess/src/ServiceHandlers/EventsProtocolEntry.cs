@@ -36,6 +36,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 		{
 			ProjectName = projectName;
 			_owner = owner;
+			_lastAccess = DateTime.UtcNow;
 		}
 
 		private sealed class CacheInfo

@@ -40,6 +40,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers {
 			_treeId = treeId;
 			_nodeId = nodeId;
 			_name = name;
+			_lastAccess = DateTime.UtcNow;
 		}
 
 		#region IReportEntry Members
