@@ -27,11 +27,11 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             SubscribeForSoundEvents(false);
         }
 
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
-            // Removes the handler from the items present at disposal, before the base is disposed.
+            // Removes the handler from the items present at disposal; overriding Dispose(bool), it
+            // runs through any reference.
             SubscribeForSoundEvents(true);
-            base.Dispose();
         }
 
         /// <summary>
