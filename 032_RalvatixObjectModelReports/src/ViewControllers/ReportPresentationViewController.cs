@@ -178,9 +178,9 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
 
         private void DoViewVerb()
         {
-            // An existing window for this model item is reused, so the viewer tab is created only
-            // once.
-            IWnd window = Shell.Instance.GetWnd(this.ModelItem);
+            // An existing window is looked up by the id it is created with, so the viewer tab is
+            // created only once.
+            IWnd window = Shell.Instance.GetWnd(ViewVerbId.ToString() + this.ReportPresentation.GetHashCode());
             if (window is null)
             {
                 // Создаем вкладку
@@ -208,7 +208,7 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
 
         protected override void DoEditVerb()
         {
-            IWnd window = Shell.Instance.GetWnd(this.ModelItem);
+            IWnd window = Shell.Instance.GetWnd(PresentationViewController.EditVerbId.ToString() + this.ReportPresentation.GetHashCode());
             if (window is null)
             {
                 // Создаем вкладку
@@ -217,8 +217,8 @@ namespace Ralvatix.ObjectModel.Reports.ViewControllers
                     Dock = DockStyle.Fill
                 };
 
-                // Same reuse as the viewer: a window already open for this model item is just
-                // shown again.
+                // Same reuse as the viewer: a window already open under this id is just shown
+                // again.
                 window = this.CreateWindow(PresentationViewController.EditVerbId.ToString() + this.ReportPresentation.GetHashCode(),
                     textEditor, textEditor);
                 
