@@ -1284,9 +1284,11 @@ namespace Ralvatix.PPD.Components
 						{
 							if (oAlgo.Name == (ushort)DBNames.nAlgorithmName)
 							{
-								// Whatever XMLCreateAlgorithm returns is added, including null
-								// when the prototype was not found.
-								this.m_pAlgoritms.Add(XMLCreateAlgorithm(oAlgo, pPrototype));
+								// Null, returned when the prototype was not found, is not
+								// added.
+								IAlgorithm pNewAlgo = XMLCreateAlgorithm(oAlgo, pPrototype);
+								if (pNewAlgo != null)
+									this.m_pAlgoritms.Add(pNewAlgo);
 							}
 						}
 					}
@@ -1741,7 +1743,9 @@ namespace Ralvatix.PPD.Components
 						switch (oChild.Attributes["nEdit"].Value)
 						{
 							case "Create":
-								this.m_pAlgoritms.Add(this.XMLCreateAlgorithm(oChild, cAlgoType));
+								pAlgo = this.XMLCreateAlgorithm(oChild, cAlgoType);
+								if (pAlgo != null)
+									this.m_pAlgoritms.Add(pAlgo);
 								break;
 							case "Delete":
 								// If the ID is not found, Find returns null and Remove(null) just
@@ -1785,7 +1789,9 @@ namespace Ralvatix.PPD.Components
 					switch ((EEditState)nEdit)
 					{
 						case EEditState.Create:
-							this.m_pAlgoritms.Add(this.XMLCreateAlgorithm(oChild, cAlgoType));
+							pAlgo = this.XMLCreateAlgorithm(oChild, cAlgoType);
+							if (pAlgo != null)
+								this.m_pAlgoritms.Add(pAlgo);
 							break;
 						case EEditState.Delete:
 							// If the ID is not found, Find returns null and Remove(null) just
@@ -1795,7 +1801,8 @@ namespace Ralvatix.PPD.Components
 							break;
 						case EEditState.Update:
 							pAlgo = this.m_pAlgoritms.Find(pFinder);
-							this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
+							if (pAlgo != null)
+								this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
 							break;
 					}
 				}
