@@ -77,6 +77,7 @@ namespace Ralvatix.PPD.PointManager
         public void AllocVariant(ref int nPos)
         {
             int nCluster;
+            lock (this)
             for (int i = 0; i < m_pPools.Count; i++)
             {
                 if (m_pPools[i].GetFree(ref nPos))
