@@ -253,8 +253,9 @@ namespace Ralvatix.SCADA.RuntimeHostMonitoring.Design
 				return;
 			}
 
-			cbRuntimeClientHost.Checked = m_applicationSettings.RuntimeClientHostAppSettings.Enable;
-			RuntimeClientHostChangeState(m_applicationSettings.RuntimeClientHostAppSettings.Enable);
+			var runtimeClientHostEnable = cbRuntimeClientHost.Enabled && m_applicationSettings.RuntimeClientHostAppSettings.Enable;
+			cbRuntimeClientHost.Checked = runtimeClientHostEnable;
+			RuntimeClientHostChangeState(runtimeClientHostEnable);
 		}
 
 		private void RuntimeClientHostChangeState(bool state)
