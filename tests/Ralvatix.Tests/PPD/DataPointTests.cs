@@ -56,6 +56,34 @@ namespace Ralvatix.Tests.PPD
         }
 
         [Fact]
+        public void DecimalKeepsItsFraction_BooleanReadsBackItsText_TextAndStampsSurviveLoadAndClone()
+        {
+            SDataPoint money = CComplexType.MakeSympleType(ETypeCode.Decimal);
+            money.SetValue(2.7);
+            decimal m = 0;
+            money.GetValue(ref m);
+            Assert.Equal(2.7m, m);
+
+            SDataPoint flag = CComplexType.MakeSympleType(ETypeCode.Boolean);
+            flag.SetValue(false);
+            string s = null;
+            flag.GetValue(ref s);
+            flag.SetValue(s);
+            bool b = true;
+            flag.GetValue(ref b);
+            Assert.False(b);
+
+            SDataPoint text = CComplexType.MakeSympleType(ETypeCode.String);
+            text.SetValue("pump 7");
+            text.ftTime = new DateTime(2020, 1, 2);
+            s = null;
+            XmlRoundTrip(text).GetValue(ref s);
+            Assert.Equal("pump 7", s);
+            Assert.Equal(text.ftTime, text.Clone().ftTime);
+            text.Kill();
+        }
+
+        [Fact]
         public void ComplexPointKeepsAttributes()
         {
             SCompoundTypeInfo info = new SCompoundTypeInfo();

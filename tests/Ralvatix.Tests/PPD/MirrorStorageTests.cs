@@ -59,6 +59,19 @@ namespace Ralvatix.Tests.PPD
         }
 
         [Fact]
+        public void ShorterAlgorithmDataReplacesTheLongerOne()
+        {
+            Guid algorithm = Guid.NewGuid();
+            using (MirrorStorage storage = new MirrorStorage(folder, "mirror"))
+            using (ComponentInfo info = storage.CreateNewLog().GetComponentInfo(Guid.NewGuid(), folder))
+            {
+                info.SetAlgorithm(algorithm, new byte[] { 6, 6, 6 });
+                info.SetAlgorithm(algorithm, new byte[] { 7 });
+                Assert.Equal(new byte[] { 7 }, info.GetAlgorithm(algorithm));
+            }
+        }
+
+        [Fact]
         public void OtherFormatIsRefused()
         {
             using (MirrorStorage storage = new MirrorStorage(folder, "good"))
