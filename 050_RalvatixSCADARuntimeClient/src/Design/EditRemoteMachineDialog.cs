@@ -380,7 +380,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             resources.ApplyResources(this.m_computerTextBox, "m_computerTextBox");
             this.m_computerTextBox.Name = "m_computerTextBox";
             this.helpProvider1.SetShowHelp(this.m_computerTextBox, ((bool)(resources.GetObject("m_computerTextBox.ShowHelp"))));
-            this.m_computerTextBox.TextChanged += new System.EventHandler(this.OnComputerTextBoxTextChanged);
+            this.m_computerTextBox.TextChanged += new System.EventHandler(this.OnReservedComputerTextBoxTextChanged);
             // 
             // m_errorProvider
             // 
