@@ -46,7 +46,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 					}
 				}
 			}
-			return collection;
+			return collection ?? base.GetProperties();
 		}
 
 		/// <summary>
@@ -62,7 +62,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 				baseProperties.CopyTo(baseCollection, 0);
 				collection = new PropertyDescriptorCollection(baseCollection, false);
 			}
-			return collection;
+			return collection ?? base.GetProperties(attributes);
 		}
 	}
 }
