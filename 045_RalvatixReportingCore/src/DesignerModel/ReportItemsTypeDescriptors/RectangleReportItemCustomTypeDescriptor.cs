@@ -44,7 +44,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 					}
 				}
 			}
-			return collection;
+			return collection ?? base.GetProperties();
 		}
 
 		/// <summary>
@@ -60,7 +60,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 				baseProperties.CopyTo(baseCollection, 0);
 				collection = new PropertyDescriptorCollection(baseCollection, false);
 			}
-			return collection;
+			return collection ?? base.GetProperties(attributes);
 		}
 
 	}
