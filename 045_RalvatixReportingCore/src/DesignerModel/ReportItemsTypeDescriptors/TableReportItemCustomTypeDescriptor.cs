@@ -47,7 +47,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 					}
 				}
 			}
-			return collection;
+			return collection ?? base.GetProperties();
 		}
 
 		public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
@@ -61,7 +61,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 				baseProperties.CopyTo(baseCollection, 0);
 				collection = new PropertyDescriptorCollection(baseCollection, false);
 			}
-			return collection;
+			return collection ?? base.GetProperties(attributes);
 		}
 
 		/// <summary>
