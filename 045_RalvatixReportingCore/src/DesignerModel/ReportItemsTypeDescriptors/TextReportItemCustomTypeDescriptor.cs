@@ -58,8 +58,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 				}
 			}
 
-			// Stays null when the instance is null.
-			return collection;
+			return collection ?? base.GetProperties();
 		}
 		public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
 		{
@@ -74,7 +73,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ReportItemsTypeDescriptors
 				collection = new PropertyDescriptorCollection(properties, false);
 			}
 
-			return collection;
+			return collection ?? base.GetProperties(attributes);
 		}
 		#endregion
 
