@@ -46,7 +46,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 		public override PropertyDescriptorCollection GetProperties()
 		{
 			// Computed once per descriptor and cached, so a later orientation change is not
-			// reflected. With no instance, null is returned.
+			// reflected. With no instance, the base properties are returned.
 			if (instance != null && collection == null)
 			{
 				PropertyDescriptorCollection orgProps = base.GetProperties();
@@ -55,7 +55,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 				// create a new collection
 				collection = new PropertyDescriptorCollection(headingProps, false);
 			}
-			return collection;
+			return collection ?? base.GetProperties();
 		}
 
 		public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
@@ -70,7 +70,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 
 				collection = new PropertyDescriptorCollection(properties, false);
 			}
-			return collection;
+			return collection ?? base.GetProperties(attributes);
 		}
 
 		private PropertyDescriptor[] GetFilteredPropertiesDescriptorsArray(PropertyDescriptorCollection properties)
