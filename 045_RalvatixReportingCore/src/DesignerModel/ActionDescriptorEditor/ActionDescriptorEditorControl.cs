@@ -123,8 +123,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ActionDescriptorEditor
 
         /// <summary>
         /// Both the button losing the check and the one gaining it raise this event, so it reads
-        /// the current state rather than the sender. Choosing Bookmark keeps m_Action until the
-        /// combo box text or selection changes.
+        /// the current state rather than the sender. Choosing Bookmark with an empty combo box
+        /// keeps m_Action until its text or selection changes.
         /// </summary>
         private void ActionRadioBtns_CheckedChanged(object sender, EventArgs e)
         {
@@ -142,6 +142,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.ActionDescriptorEditor
                 this.BookmarkExpressionBtn.Enabled = true;
                 this.HyperlinkTextBox.Enabled = false;
                 this.HyperlinkExpressionBtn.Enabled = false;
+                if (!string.IsNullOrEmpty(this.BookmarkComboBox.Text))
+                {
+                    this.m_Action = new ActionDescriptor(ActionType.BookmarkLink, this.BookmarkComboBox.Text);
+                }
             }
             else if (this.HyperlinkActionRadioBtn.Checked)
             {
