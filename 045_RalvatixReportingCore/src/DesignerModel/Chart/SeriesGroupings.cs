@@ -123,13 +123,17 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Chart
 
             // Replacing an item with an equal one records no undo step.
             if (Equals(oldValue, item)) return;
+            if (item.Owner != null)
+                throw new ArgumentReusingException("item", Strings.ChartSeriesReusing);
 
             Transaction command = CollectionCommand<SeriesGrouping>.CreateTransaction(UndoPolicy, Strings.SeriesGroupingChanged, this, index, oldValue, CollectionChangeAction.Remove);
             try
             {
-                // Unlike insert and remove, the replaced item's Owner is left unchanged and the
-                // new item's Owner is not set here.
+                // As with insert and remove, the replaced item's Owner is cleared and the
+                // new item's Owner is set here.
                 base.SetItem(index, item);
+                oldValue.Owner = null;
+                item.Owner = Owner;
                 if (Owner != null)
                     Owner.OnSeriesGroupingChanged(index, item);
                 if (command != null)
