@@ -65,6 +65,34 @@ namespace Ralvatix.Tests.ReportingCore
         }
 
         [Fact]
+        public void ItemTakesItsOwnNameAgain()
+        {
+            var template = new ReportTemplate(services);
+            services.AddService(typeof(IReportItemNameCreationService), template);
+            var item = new TextReportItem();
+            item.AcquireNewName(services);
+            template.Body.ReportItems.Add(item);
+            string name = item.Name;
+            // As the view hands back the name the model gave it.
+            item.Name = name;
+            Assert.Equal(name, item.Name);
+        }
+
+        [Fact]
+        public void ReplacedChartGroupingIsFreeForAnotherChart()
+        {
+            var chart = new ChartReportItem();
+            var replaced = new CategoryGrouping();
+            chart.CategoryGroupings.Add(replaced);
+            var grouping = new CategoryGrouping();
+            chart.CategoryGroupings[0] = grouping;
+            Assert.Same(chart, grouping.Owner);
+            var other = new ChartReportItem();
+            other.CategoryGroupings.Add(replaced);
+            Assert.Same(other, replaced.Owner);
+        }
+
+        [Fact]
         public void ChangeOfTheTemplateIsUndone()
         {
             var template = new ReportTemplate(services);
