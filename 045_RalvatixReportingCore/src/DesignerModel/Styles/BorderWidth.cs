@@ -441,10 +441,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             if (strarray.Length == 0 || strarray.Length > (int)BorderSegmentEnum.NumSegments)
                 throw new ArgumentException(Strings.StyleTextParseFailedFormat + text);
 
-            // The cast assumes the grid passes a CustomTypeDescriptorWrapper as the instance; when
-            // the unwrapped object is not a ReportWidget the new value gets no owner, and its
-            // changes raise no refresh.
-            ReportWidget rw = ((CustomTypeDescriptorWrapper)context.Instance).Unwrap as ReportWidget;
+            // When the grid passes a CustomTypeDescriptorWrapper around a ReportWidget, the new
+            // value is owned by the widget's style; otherwise it gets no owner, and its changes
+            // raise no refresh.
+            CustomTypeDescriptorWrapper wrapper = context != null ? context.Instance as CustomTypeDescriptorWrapper : null;
+            ReportWidget rw = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
             StyleDescriptor sd = null; 
             if (rw != null)
             {
