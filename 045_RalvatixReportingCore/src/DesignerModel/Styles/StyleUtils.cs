@@ -418,7 +418,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
                 // The new padding is attached to the style of the edited widget, if there is one,
                 // so later edits refresh it and record undo.
-                var report = ((Tools.PropertyGridCustomize.CustomTypeDescriptorWrapper) context.Instance).Unwrap as ReportWidget;
+                var wrapper = context != null ? context.Instance as Tools.PropertyGridCustomize.CustomTypeDescriptorWrapper : null;
+                var report = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
                 StyleDescriptor styles = null;
                 if (report != null)
                 {
