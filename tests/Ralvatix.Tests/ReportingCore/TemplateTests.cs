@@ -1,11 +1,13 @@
 using System;
 using System.ComponentModel.Design;
 using System.IO;
+using System.Drawing;
 using System.Linq;
 using System.Xml;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Core.DesignerModel.Chart;
 using Ralvatix.Reporting.Core.DesignerModel.Services;
+using Ralvatix.Reporting.Core.DesignerModel.Styles;
 using Ralvatix.Reporting.Core.DesignerModel.Table;
 using Ralvatix.Reporting.Core.Serialization;
 using Ralvatix.Tools.UndoServices;
@@ -90,6 +92,35 @@ namespace Ralvatix.Tests.ReportingCore
             var other = new ChartReportItem();
             other.CategoryGroupings.Add(replaced);
             Assert.Same(other, replaced.Owner);
+        }
+
+        [Fact]
+        public void StylesOfItemsAreWrittenAsRdlAndReadBack()
+        {
+            var template = new ReportTemplate(services);
+            services.AddService(typeof(IReportItemNameCreationService), template);
+            var coloured = new RectangleReportItem();
+            var bordered = new RectangleReportItem();
+            foreach (RectangleReportItem item in new[] { coloured, bordered })
+            {
+                item.AcquireNewName(services);
+                template.Body.ReportItems.Add(item);
+            }
+            // Only the text colour differs from the defaults; the left side keeps the stock width beside a wider default.
+            coloured.ReportStyle.TextColor = new ReportColor(Color.Red);
+            bordered.ReportStyle.BorderWidth.Default = new Dimension(3, DimensionUnit.Point);
+            bordered.ReportStyle.BorderWidth.Left = new Dimension(1, DimensionUnit.Point);
+
+            var copyServices = new ServiceContainer(services);
+            var copy = new ReportTemplate(copyServices);
+            copyServices.AddService(typeof(IReportItemNameCreationService), copy);
+            using (XmlReader reader = XmlReader.Create(new StringReader(template.GetRdlPresentation()), new XmlReaderSettings { IgnoreWhitespace = true }))
+            {
+                copy.ReadXml(reader);
+            }
+            RectangleReportItem[] items = copy.Body.ReportItems.OfType<RectangleReportItem>().ToArray();
+            Assert.Equal(new ReportColor(Color.Red), items.Single(i => i.Name == coloured.Name).ReportStyle.TextColor);
+            Assert.Equal(new Dimension(1, DimensionUnit.Point), items.Single(i => i.Name == bordered.Name).ReportStyle.BorderWidth.Left.Value);
         }
 
         [Fact]
