@@ -159,8 +159,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             BorderWidth bw = obj as BorderWidth;
             if (bw == null)
                 return false;
-            // Segments are compared one by one by value; GetHashCode hashes the array reference,
-            // so two equal instances can yield different hash codes.
+            // Segments are compared one by one by value, and GetHashCode combines them the same way.
             for (int i=0; i<(int)BorderSegmentEnum.NumSegments; i++)
             {
                 if (!Object.Equals(bw.m_segments[i], m_segments[i]))
@@ -171,7 +170,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
         public override int GetHashCode()
         {
-            return m_segments.GetHashCode();
+            int hash = 17;
+            for (int i = 0; i < (int)BorderSegmentEnum.NumSegments; i++)
+                hash = unchecked(hash * 31 + m_segments[i].GetHashCode());
+            return hash;
         }
 
         /// <summary>
