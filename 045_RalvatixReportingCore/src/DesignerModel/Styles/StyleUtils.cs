@@ -107,7 +107,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
         public override int GetHashCode()
         {
-            return m_segments.GetHashCode();
+            int hash = 17;
+            for (int i = 0; i < 4; i++)
+                hash = unchecked(hash * 31 + m_segments[i].GetHashCode());
+            return hash;
         }
 
         /// <summary>
