@@ -233,7 +233,10 @@ namespace Ralvatix.Reporting.Core.Publishing
 		public void Edit(IServiceProvider services)
 		{
 			// The dialog is modal and edits this instance directly through its property setters.
-			new PublishOptionsDialog(this) { Services = services }.ShowDialog();
+			using (PublishOptionsDialog dialog = new PublishOptionsDialog(this) { Services = services })
+			{
+				dialog.ShowDialog();
+			}
 		}
 
 		public object Clone()
