@@ -162,7 +162,7 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 			DateTime dateTime = DateTime.UtcNow;
 			string fileName = GetFileName(reportId, dateTime);
 
-			ReportManager reportManager = (ReportManager)report.ExternalServices.GetService(typeof(ReportManager));
+			ReportManager reportManager = (ReportManager)report.GetService(typeof(ReportManager));
 			if (reportManager != null)
 			{
 				// The free-space check gets the report's own folder, not the drive root.
