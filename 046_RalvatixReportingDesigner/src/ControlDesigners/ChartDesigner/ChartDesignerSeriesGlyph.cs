@@ -163,6 +163,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 				}
 			}
 			gr.Clip = oldRgn;
+			oldRgn.Dispose();
 		}
 
 		#region Implementation
