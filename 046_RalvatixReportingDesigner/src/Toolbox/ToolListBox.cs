@@ -68,6 +68,7 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 			//Draw image and show it's text name
 			e.Graphics.DrawImage(bitmap, itemImageBounds);
 			e.Graphics.DrawString(toolItem.DisplayName, FontHelper.CreateFont("Tahoma", 11f, FontStyle.Regular, GraphicsUnit.World), brush, itemTextBounds, stringFormat);
+			stringFormat.Dispose();
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
