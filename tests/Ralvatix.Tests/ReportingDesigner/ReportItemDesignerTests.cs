@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
@@ -34,6 +35,34 @@ namespace Ralvatix.Tests.ReportingDesigner
             ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
             Assert.Equal(ChartType.Bar, item.ChartType);
             Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
+        }
+
+        [Fact]
+        public void SeriesGroupingFieldRemovedFromTheChartDesignerLeavesTheSeries()
+        {
+            DesignerServices.Run(SeriesGroupingFieldRemovedFromTheChartDesignerLeavesTheSeriesTest);
+        }
+
+        private static void SeriesGroupingFieldRemovedFromTheChartDesignerLeavesTheSeriesTest(DesignerServices designer)
+        {
+            IDesignerHost host = designer.Host.DesignerHost;
+            var chart = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportChart"));
+            designer.Section("Body").Controls.Add(chart);
+            ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
+
+            // The chart designer's drop zones: a value field adds a series (and the static series grouping),
+            // a field dropped on the series zone adds a dynamic grouping after it.
+            Assembly designerAssembly = chart.GetType().Assembly;
+            object field = Activator.CreateInstance(designerAssembly.GetType("Ralvatix.Reporting.Designer.DataSource.DropingDataSource"), "Production", "Tons", typeof(double));
+            object values = Activator.CreateInstance(designerAssembly.GetType("Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.ChartSeriesDataWrapper"), chart);
+            object groupings = Activator.CreateInstance(designerAssembly.GetType("Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner.ChartSeriesGroupingWrapper"), chart);
+            values.GetType().GetMethods().Single(m => m.Name == "AddValue" && m.GetParameters().Length == 1).Invoke(values, new[] { field });
+            groupings.GetType().GetMethods().Single(m => m.Name == "AddValue" && m.GetParameters().Length == 1).Invoke(groupings, new[] { field });
+            Assert.Equal(2, item.SeriesGroupings.Count);
+
+            // The zone's first (and only) field is the dynamic grouping; the static one stays.
+            groupings.GetType().GetMethod("RemoveValue").Invoke(groupings, new object[] { 0 });
+            Assert.NotEmpty(item.SeriesGroupings.Single().StaticMembers);
         }
 
         [Fact]
