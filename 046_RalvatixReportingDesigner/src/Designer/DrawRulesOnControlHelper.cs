@@ -164,6 +164,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 			rectText.Y= v_y - m_font.Height/2f + 1;
 			DrawVRuler (gr, v_y_zero, v_y, m_delta, rectText, rect2, format, vclip.X + 5);
 			gr.Clip= saveClipRegion;
+			saveClipRegion.Dispose();
 			format.Dispose();
 		}
 
