@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
@@ -35,6 +36,27 @@ namespace Ralvatix.Tests.ReportingDesigner
             ChartReportItem item = designer.Template.Body.ReportItems.OfType<ChartReportItem>().Single();
             Assert.Equal(ChartType.Bar, item.ChartType);
             Assert.Equal(ChartSubType.Stacked, item.ChartSubtype);
+
+            // The width is kept on the series as the fraction "0.29" and read back as a whole percentage.
+            TypeDescriptor.GetProperties(chart)["PointWidth"].SetValue(chart, 29);
+            Assert.Equal(29, item.PointWidth);
+        }
+
+        [Fact]
+        public void ImageSizingChosenInThePropertyGridLandsInTheModel()
+        {
+            DesignerServices.Run(ImageSizingChosenInThePropertyGridLandsInTheModelTest);
+        }
+
+        private static void ImageSizingChosenInThePropertyGridLandsInTheModelTest(DesignerServices designer)
+        {
+            var image = (Control)designer.Host.DesignerHost.CreateComponent(DesignSurfaceTests.ViewType("ReportImageControl"));
+            designer.Section("Body").Controls.Add(image);
+            ImageReportItem item = designer.Template.Body.ReportItems.OfType<ImageReportItem>().Single();
+
+            // The placeholder is still shown; the chosen sizing waits for the image but reaches the model at once.
+            TypeDescriptor.GetProperties(image)["Sizing"].SetValue(image, ImageSizingMode.FitProportional);
+            Assert.Equal(ImageSizingMode.FitProportional, item.Sizing);
         }
 
         [Fact]
