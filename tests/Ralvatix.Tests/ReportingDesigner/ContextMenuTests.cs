@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -52,8 +53,14 @@ namespace Ralvatix.Tests.ReportingDesigner
             // Copy and paste go through the report's serialization service: the copy is a new item with a name of its own.
             selection.SetSelectedComponents(new object[] { second });
             Click(ShowMenu(host), "Copy");
+            // A line dragged as a copy in between is serialized into a store of its own; the paste still brings the text box.
+            var line = (Control)host.CreateComponent(DesignSurfaceTests.ViewType("ReportLine"));
+            body.Controls.Add(line);
+            var serializer = (ComponentSerializationService)host.GetService(typeof(ComponentSerializationService));
+            serializer.Serialize(serializer.CreateStore(), line);
             Click(ShowMenu(host), "Paste");
             Assert.Equal(2, designer.Template.Body.ReportItems.OfType<TextReportItem>().Select(i => i.Name).Distinct().Count());
+            Assert.Single(designer.Template.Body.ReportItems.OfType<LineReportItem>());
 
             selection.SetSelectedComponents(new object[] { body });
             menu = ShowMenu(host);
