@@ -200,8 +200,8 @@ namespace Ralvatix.SCADA.Core.Emulator
             private readonly IEmulatorManager m_manager;
 
             /// <summary>
-            /// Phase of the wave in degrees, advanced by one per generated sample and wrapped after
-            /// 360.
+            /// Phase of the wave in degrees, advanced by one per generated sample and wrapped on
+            /// reaching 360.
             /// </summary>
             private int m_degree;
 
@@ -343,7 +343,7 @@ namespace Ralvatix.SCADA.Core.Emulator
                             }
 
                             m_degree++;
-                            if (m_degree > 360)
+                            if (m_degree >= 360)
                             {
                                 m_degree = 0;
                             }
