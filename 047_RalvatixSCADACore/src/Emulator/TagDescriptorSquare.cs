@@ -215,7 +215,7 @@ namespace Ralvatix.SCADA.Core.Emulator
 								lastTime = lastTime.AddMilliseconds(frequency);
 							}
 							++m_degree;
-							if (m_degree > 360)
+							if (m_degree >= 360)
 							{
 								m_degree = 0;
 							}
