@@ -130,6 +130,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("0", facts["valueInDesign"]);
             Assert.Equal("True", facts["valueMovesAtRuntime"]);
             Assert.Equal("True", facts["withinAmplitude"]);
+            Assert.Equal("0.0167", facts["stepAtAmplitude3"]);
         }
 
         [Fact]
@@ -449,6 +450,17 @@ namespace Ralvatix.Tests.SCADACore
             double later = access.GetValue("T1", "Value").AsDouble;
             Fact("valueMovesAtRuntime", later != first);
             Fact("withinAmplitude", Math.Abs(later) <= 1.0);
+            // Amplitude 3: the saw reaches it after 180 samples, so it rises by 3/180 a sample.
+            access.SetValue("T1", "Amplitude", new Ralvatix.Tools.AttributeValue(3.0));
+            var seen = new List<double> { access.GetValue("T1", "Value").AsDouble };
+            for (int i = 0; i < 100; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                double value = access.GetValue("T1", "Value").AsDouble;
+                if (value != seen[seen.Count - 1])
+                    seen.Add(value);
+            }
+            Fact("stepAtAmplitude3", Math.Round(seen.Skip(2).Zip(seen.Skip(3), (a, b) => b - a).Min(), 4));
             Project.Instance.IsDesignMode = true;
         }
 
