@@ -88,7 +88,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DevEnvHostRunner>(runner => runner.LockAndUnlock(folder)));
 
-            Assert.Equal("locked=True unlockEnabled=True afterWrong=False afterRight=True", Describe(facts, "locked", "unlockEnabled", "afterWrong", "afterRight"));
+            Assert.Equal("lockOffered=True locked=True unlockEnabled=True afterWrong=False afterRight=True", Describe(facts, "lockOffered", "locked", "unlockEnabled", "afterWrong", "afterRight"));
         }
 
         [Fact]
@@ -391,6 +391,8 @@ namespace Ralvatix.Tests.Programs
                 var controller = Ralvatix.Tools.ViewControllers.ViewController.GetViewController(Project.Instance);
                 var service = (Ralvatix.Tools.IProtectionService)Project.Instance.GetService(typeof(Ralvatix.Tools.IProtectionService));
                 Action<Form, string, string> type = (form, box, text) => ModalDriver.Field<TextBox>(form, box).Text = text;
+                // The lock verb is offered on the tasks menu of an unprotected project.
+                Fact("lockOffered", controller.GetTasksCommandVerbs().Any(verb => verb.Id == Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.LockVerbId && controller.IsVerbEnabled(verb)));
                 ModalDriver.Run(() => controller.DoVerb(Ralvatix.SCADA.Core.ViewControllers.ProjectViewController.LockVerbId),
                     ModalDriver.On<Ralvatix.Tools.UIBlocks.InputNewPasswordDialog>(dialog =>
                     {

@@ -180,6 +180,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("C1.S", facts["offered"]);
             Assert.Equal("3", facts["steps"]);
             Assert.Equal("S", facts["scenes"]);
+            Assert.Equal("Obj2.C1.S", facts["grouped"]);
         }
 
         [Fact]
@@ -622,6 +623,13 @@ namespace Ralvatix.Tests.SCADACore
             Fact("steps", steps);
             Fact("scenes", string.Join(",", host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>()
                 .Select(s => ((IPresentation)s.EmbeddedMnemoschemeLocator.Find(host.Mnemoscheme.Context)).Name)));
+            // Grouped, a host child gets one band of the source's schemes that stand under it by the same relative names.
+            ObjectTreeNode other = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj2", TaggedObject.Create());
+            AddScheme(((TaggedObjectHolderTreeNode)other.AddTaggedObject("C1", TaggedObject.Create())).StoredObject, "S");
+            var grouped = new MnemoschemeScenesRelation(host, new CreatePrimitivesOptions { GroupBy = true });
+            grouped.AddBand(new MnemoschemePresentationCollection(new List<MnemoSchemePresentation> { scene }));
+            Fact("grouped", string.Join(",", Ralvatix.SCADA.Core.TransformMnemoschemeHelper.MakeTransformHostChildRelations((TaggedObjectHolderTreeNode)node,
+                new[] { grouped }, new[] { (TaggedObjectHolderTreeNode)other }).SelectMany(relation => relation).SelectMany(band => band).Select(p => p.FullName)));
         }
 
         private void Toolbars(string folder, string file)
