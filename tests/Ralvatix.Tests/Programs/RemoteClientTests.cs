@@ -43,7 +43,7 @@ namespace Ralvatix.Tests.Programs
                 Assert.Equal("Item1|False", facts["project"]);
                 Assert.Equal("True|True", facts["getServiceCounted"]);
                 Assert.Equal("Obj1|640x480", facts["scheme"]);
-                Assert.Equal("True", facts["cached"]);
+                Assert.Equal("True|False", facts["cached"]);
             }
         }
     }
@@ -87,7 +87,9 @@ namespace Ralvatix.Tests.Programs
             var proxy = (MnemoschemePresentationProxy)node.StoredObject.Presentations["S1"];
             Fact("scheme", node.Name + "|" + proxy.Mnemoscheme.Width + "x" + proxy.Mnemoscheme.Height);
             DateTime stamp = ((MnemoschemeProvider)item.Server.GetService(typeof(MnemoschemeProvider))).GetMnemoschemePresentationTimeStamp(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1");
-            Fact("cached", ProjectCachingHelper.Instance.IsExistMnemoschemeInfo(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1", stamp));
+            // The same time of day on another day is another stamp, with nothing cached under it.
+            Fact("cached", ProjectCachingHelper.Instance.IsExistMnemoschemeInfo(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1", stamp) + "|"
+                + ProjectCachingHelper.Instance.IsExistMnemoschemeInfo(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "S1", stamp.AddDays(1)));
         }
     }
 }
