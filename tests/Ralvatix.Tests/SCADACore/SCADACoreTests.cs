@@ -181,6 +181,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("3", facts["steps"]);
             Assert.Equal("S", facts["scenes"]);
             Assert.Equal("Obj2.C1.S", facts["grouped"]);
+            Assert.Equal("H,S", facts["stamps"]);
         }
 
         [Fact]
@@ -623,6 +624,9 @@ namespace Ralvatix.Tests.SCADACore
             Fact("steps", steps);
             Fact("scenes", string.Join(",", host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>()
                 .Select(s => ((IPresentation)s.EmbeddedMnemoschemeLocator.Find(host.Mnemoscheme.Context)).Name)));
+            // Embedded twice, the scene's scheme is listed once after the host's own.
+            host.Mnemoscheme.Items.Add(new Ralvatix.SCADA.Core.Primitives.Scene2 { EmbeddedMnemoschemeLocator = host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>().First().EmbeddedMnemoschemeLocator });
+            Fact("stamps", string.Join(",", new MnemoschemeProvider().GetMnemoschemeAndScenesTimeStamps(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "H").Select(info => info.Name)));
             // Grouped, a host child gets one band of the source's schemes that stand under it by the same relative names.
             ObjectTreeNode other = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj2", TaggedObject.Create());
             AddScheme(((TaggedObjectHolderTreeNode)other.AddTaggedObject("C1", TaggedObject.Create())).StoredObject, "S");
