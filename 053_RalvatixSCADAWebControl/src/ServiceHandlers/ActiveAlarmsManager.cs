@@ -31,16 +31,19 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         }
 
         /// <summary>
-        /// Enumerates the list without taking its lock, unlike the lookup below.
+        /// Enumerates the list under its lock, like the lookup below.
         /// </summary>
         public override IEnumerable<OpenedViewInfo> OpenedViews
         {
             get
             {
                 List<OpenedViewInfo> result = new List<OpenedViewInfo>();
-                foreach (var item in _alarms)
+                lock (_alarms)
                 {
-                    result.Add(new OpenedViewInfo(item.UserName, item.LastAccess));
+                    foreach (var item in _alarms)
+                    {
+                        result.Add(new OpenedViewInfo(item.UserName, item.LastAccess));
+                    }
                 }
                 return result;
             }
@@ -69,18 +72,13 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
                         return item;
                     }
                 }
-            }
 
-            // Built outside the lock; two concurrent first calls for the same pair can both miss
-            // the search and each add an entry.
-            ActiveAlarmsEntry alarmsEntry = new ActiveAlarmsEntry(Owner, projectName);
-
-            lock (_alarms)
-            {
+                // Built and added under the same lock, so concurrent first calls for the same pair
+                // share one entry.
+                ActiveAlarmsEntry alarmsEntry = new ActiveAlarmsEntry(Owner, projectName);
                 _alarms.Add(alarmsEntry);
+                return alarmsEntry;
             }
-
-            return alarmsEntry;
         }
     }
 }
