@@ -54,16 +54,19 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         }
 
         /// <summary>
-        /// Enumerates the list without taking its lock.
+        /// Enumerates the list under its lock, like the lookup below.
         /// </summary>
         public override IEnumerable<OpenedViewInfo> OpenedViews
         {
             get
             {
                 List<OpenedViewInfo> result = new List<OpenedViewInfo>();
-                foreach (ReportEntry reportEntry in m_reports)
+                lock (m_reports)
                 {
-                    result.Add(new OpenedViewInfo(reportEntry.Name, reportEntry.LastAccess));
+                    foreach (ReportEntry reportEntry in m_reports)
+                    {
+                        result.Add(new OpenedViewInfo(reportEntry.Name, reportEntry.LastAccess));
+                    }
                 }
                 return result;
             }
@@ -122,18 +125,13 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
                         return reportEntry;
                     }
                 }
-            }
 
-            // Created outside the lock, so two concurrent calls with the same key can both add an
-            // entry, and duplicates may result.
-            ReportEntry entry = new ReportEntry(Owner, projectItemId, treeId, nodeId, name);
-
-            lock (m_reports)
-            {
+                // Created and added under the same lock, so two concurrent calls with the same key
+                // share one entry.
+                ReportEntry entry = new ReportEntry(Owner, projectItemId, treeId, nodeId, name);
                 m_reports.Add(entry);
+                return entry;
             }
-
-            return entry;
         }
     }
 }
