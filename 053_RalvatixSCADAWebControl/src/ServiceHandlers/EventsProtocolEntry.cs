@@ -31,6 +31,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             ProjectName = projectName;
 
             _owner = owner;
+            _lastAccess = DateTime.UtcNow;
         }
 
         public string ProjectName { get; private set; }
