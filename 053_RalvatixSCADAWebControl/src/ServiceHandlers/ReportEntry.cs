@@ -61,6 +61,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             _treeId = treeId;
             _nodeId = nodeId;
             _name = name;
+            _lastAccess = DateTime.UtcNow;
         }
         public Guid ProjectItemId
         {
