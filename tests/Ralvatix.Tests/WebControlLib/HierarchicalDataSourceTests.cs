@@ -39,6 +39,7 @@ namespace Ralvatix.Tests.WebControlLib
             Assert.Same(high, Assert.Single(Select(source, "Project.Boiler")).Item);
             Assert.Empty(Select(source, "Project.Valve"));
 
+            Assert.Same(root, source.GetHierarchyData("Project").Item);
             Assert.Same(high, source.GetHierarchyData("Project.Boiler.High").Item);
             Assert.Equal("Project.Boiler", source.GetHierarchyData("Project.Boiler.High").GetParent().Path);
             Assert.Null(source.GetHierarchyData("Project.Valve"));
