@@ -77,9 +77,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                         throw new ReportingException(Strings.StyleTextParseFailedFormat + colorString);
                     }
 
-                    // This cast expects the grid to hand over a CustomTypeDescriptorWrapper; when
-                    // the unwrapped object is not a ReportWidget, the new value gets no owner.
-                    var unwrapped = (((CustomTypeDescriptorWrapper)context.Instance).Unwrap) as ReportWidget;
+                    // When the grid hands over a CustomTypeDescriptorWrapper around a ReportWidget,
+                    // the new value is owned by the widget's style; otherwise it gets no owner.
+                    var wrapper = context != null ? context.Instance as CustomTypeDescriptorWrapper : null;
+                    var unwrapped = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
                     StyleDescriptor d = null;
                     if (unwrapped != null)
                     {
