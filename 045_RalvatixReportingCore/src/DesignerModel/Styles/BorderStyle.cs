@@ -138,8 +138,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 		{
 			int index = (int)segment;
 
+			// A side equal to the stock style is still written when Default differs from it.
 			if (m_segments[index].Value.HasValue &&
-			    m_segments[index].Value.Value != ReportLayoutConstants.DefaultBorderStyle)
+			    (m_segments[index].Value.Value != ReportLayoutConstants.DefaultBorderStyle || Default.Value != ReportLayoutConstants.DefaultBorderStyle))
 				return true;
 
 			return (!m_segments[index].Value.HasValue) && (!m_segments[index].IsEmpty);
