@@ -15,7 +15,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Printing
     internal class AnaliticalChartPrintDocument:PrintDocument
     {
         private const float FontSize = 10;
-        private const string FontFamilyName = "Vernada";
+        private const string FontFamilyName = "Verdana";
         public AnaliticalChartPrintDocument()
         {
             DocumentName = string.Empty;

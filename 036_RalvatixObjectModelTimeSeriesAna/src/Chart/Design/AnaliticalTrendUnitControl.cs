@@ -49,7 +49,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.Design
 
         private Timer _progressTimer;
         private const float FontSize = 10f;                                                                                                             // размер шрифта
-        private const string FontFamilyName = "Vernada";                                                                                                // семейство шрифтов
+        private const string FontFamilyName = "Verdana";                                                                                                // семейство шрифтов
 
         private readonly IServiceProvider _provider;                                                                                                    // Провайдер сервиса
         private DateTime _lastRefreshTime, _lastRedrawTime;                                                                                             // Время последнего обновления
