@@ -106,7 +106,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             }
             {
                 int countAttempts = m_connectionSettings.CountAttempts;
-                m_countAttemptsUpDown.Value = (countAttempts < 10) ? 10 : countAttempts;
+                m_countAttemptsUpDown.Value = (countAttempts < 1) ? 10 : countAttempts;
             }
             m_reservedComputerTextBox.Text = m_connectionSettings.ReservedAddress;
             m_reservedPortUpDown.Value = m_connectionSettings.ReservedPort;
@@ -192,7 +192,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             {
                 m_errorProvider.SetError(m_reservedComputerTextBox, string.Empty);
             }
-            UpdateUI();
+            OnComputerTextBoxTextChanged(this, EventArgs.Empty);
         }
 		/// <summary>
 		/// This event procedure is executed while OKay button is pressed.
@@ -223,7 +223,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             string remoteMachineName = new NetComputerSelectorDialog(this).ShowDialog();
             if (!string.IsNullOrEmpty(remoteMachineName))
             {
-                ((TextBox)sender).Text = remoteMachineName;
+                ((sender == m_selectComputer) ? m_computerTextBox : m_reservedComputerTextBox).Text = remoteMachineName;
             }
 		}
 		#endregion Internal UI events
@@ -380,7 +380,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Design
             resources.ApplyResources(this.m_computerTextBox, "m_computerTextBox");
             this.m_computerTextBox.Name = "m_computerTextBox";
             this.helpProvider1.SetShowHelp(this.m_computerTextBox, ((bool)(resources.GetObject("m_computerTextBox.ShowHelp"))));
-            this.m_computerTextBox.TextChanged += new System.EventHandler(this.OnComputerTextBoxTextChanged);
+            this.m_computerTextBox.TextChanged += new System.EventHandler(this.OnReservedComputerTextBoxTextChanged);
             // 
             // m_errorProvider
             // 

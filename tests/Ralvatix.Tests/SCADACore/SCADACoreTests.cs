@@ -130,6 +130,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("0", facts["valueInDesign"]);
             Assert.Equal("True", facts["valueMovesAtRuntime"]);
             Assert.Equal("True", facts["withinAmplitude"]);
+            Assert.Equal("0.0167", facts["stepAtAmplitude3"]);
         }
 
         [Fact]
@@ -179,6 +180,8 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("C1.S", facts["offered"]);
             Assert.Equal("3", facts["steps"]);
             Assert.Equal("S", facts["scenes"]);
+            Assert.Equal("Obj2.C1.S", facts["grouped"]);
+            Assert.Equal("H,S", facts["stamps"]);
         }
 
         [Fact]
@@ -449,6 +452,17 @@ namespace Ralvatix.Tests.SCADACore
             double later = access.GetValue("T1", "Value").AsDouble;
             Fact("valueMovesAtRuntime", later != first);
             Fact("withinAmplitude", Math.Abs(later) <= 1.0);
+            // Amplitude 3: the saw reaches it after 180 samples, so it rises by 3/180 a sample.
+            access.SetValue("T1", "Amplitude", new Ralvatix.Tools.AttributeValue(3.0));
+            var seen = new List<double> { access.GetValue("T1", "Value").AsDouble };
+            for (int i = 0; i < 100; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                double value = access.GetValue("T1", "Value").AsDouble;
+                if (value != seen[seen.Count - 1])
+                    seen.Add(value);
+            }
+            Fact("stepAtAmplitude3", Math.Round(seen.Skip(2).Zip(seen.Skip(3), (a, b) => b - a).Min(), 4));
             Project.Instance.IsDesignMode = true;
         }
 
@@ -610,6 +624,16 @@ namespace Ralvatix.Tests.SCADACore
             Fact("steps", steps);
             Fact("scenes", string.Join(",", host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>()
                 .Select(s => ((IPresentation)s.EmbeddedMnemoschemeLocator.Find(host.Mnemoscheme.Context)).Name)));
+            // Embedded twice, the scene's scheme is listed once after the host's own.
+            host.Mnemoscheme.Items.Add(new Ralvatix.SCADA.Core.Primitives.Scene2 { EmbeddedMnemoschemeLocator = host.Mnemoscheme.Items.OfType<Ralvatix.SCADA.Core.Primitives.Scene2>().First().EmbeddedMnemoschemeLocator });
+            Fact("stamps", string.Join(",", new MnemoschemeProvider().GetMnemoschemeAndScenesTimeStamps(item.Id, TaggedObjectPrimaryTree.TreeId, node.Id, "H").Select(info => info.Name)));
+            // Grouped, a host child gets one band of the source's schemes that stand under it by the same relative names.
+            ObjectTreeNode other = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Obj2", TaggedObject.Create());
+            AddScheme(((TaggedObjectHolderTreeNode)other.AddTaggedObject("C1", TaggedObject.Create())).StoredObject, "S");
+            var grouped = new MnemoschemeScenesRelation(host, new CreatePrimitivesOptions { GroupBy = true });
+            grouped.AddBand(new MnemoschemePresentationCollection(new List<MnemoSchemePresentation> { scene }));
+            Fact("grouped", string.Join(",", Ralvatix.SCADA.Core.TransformMnemoschemeHelper.MakeTransformHostChildRelations((TaggedObjectHolderTreeNode)node,
+                new[] { grouped }, new[] { (TaggedObjectHolderTreeNode)other }).SelectMany(relation => relation).SelectMany(band => band).Select(p => p.FullName)));
         }
 
         private void Toolbars(string folder, string file)

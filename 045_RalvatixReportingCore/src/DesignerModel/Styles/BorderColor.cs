@@ -1,6 +1,7 @@
 namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 {
     using System;
+    using System.Collections.Generic;
     using System.ComponentModel;
     using System.ComponentModel.Design.Serialization;
     using System.Drawing;
@@ -76,9 +77,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                         throw new ReportingException(Strings.StyleTextParseFailedFormat + colorString);
                     }
 
-                    // This cast expects the grid to hand over a CustomTypeDescriptorWrapper; when
-                    // the unwrapped object is not a ReportWidget, the new value gets no owner.
-                    var unwrapped = (((CustomTypeDescriptorWrapper)context.Instance).Unwrap) as ReportWidget;
+                    // When the grid hands over a CustomTypeDescriptorWrapper around a ReportWidget,
+                    // the new value is owned by the widget's style; otherwise it gets no owner.
+                    var wrapper = context != null ? context.Instance as CustomTypeDescriptorWrapper : null;
+                    var unwrapped = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
                     StyleDescriptor d = null;
                     if (unwrapped != null)
                     {
@@ -317,7 +319,16 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// 
         public override Int32 GetHashCode()
         {
-            return m_segments.GetHashCode();
+            unchecked
+            {
+                Int32 hash = 17;
+                for (Int32 i = 0; i < 5; i++)
+                {
+                    hash = (hash * 31) + EqualityComparer<ReportColor>.Default.GetHashCode(m_segments[i]);
+                }
+
+                return hash;
+            }
         }
 
         /// <summary>

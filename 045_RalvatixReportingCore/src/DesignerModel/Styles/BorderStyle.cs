@@ -138,8 +138,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 		{
 			int index = (int)segment;
 
+			// A side equal to the stock style is still written when Default differs from it.
 			if (m_segments[index].Value.HasValue &&
-			    m_segments[index].Value.Value != ReportLayoutConstants.DefaultBorderStyle)
+			    (m_segments[index].Value.Value != ReportLayoutConstants.DefaultBorderStyle || Default.Value != ReportLayoutConstants.DefaultBorderStyle))
 				return true;
 
 			return (!m_segments[index].Value.HasValue) && (!m_segments[index].IsEmpty);
@@ -165,7 +166,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
 		public override Int32 GetHashCode()
 		{
-			return m_segments.GetHashCode();
+			int hash = 17;
+			for (int i = 0; i < 5; i++)
+				hash = unchecked(hash * 31 + m_segments[i].GetHashCode());
+			return hash;
 		}
 
 		public override String ToString()

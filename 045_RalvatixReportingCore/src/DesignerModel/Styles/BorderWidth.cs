@@ -112,8 +112,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             int segmentIndex = (int)segment;
             // A fixed segment is written only when it differs from the default border width. An
             // expression segment (no fixed value) is written whenever it is not empty. A segment
-            // equal to the default width is therefore left out of the XML.
-            return m_segments[segmentIndex].Value.HasValue && m_segments[segmentIndex].Value.Value != ReportLayoutConstants.DefaultBorderWidth ||
+            // equal to the default width is therefore left out of the XML unless Default differs from it.
+            return m_segments[segmentIndex].Value.HasValue && (m_segments[segmentIndex].Value.Value != ReportLayoutConstants.DefaultBorderWidth || Default.Value != ReportLayoutConstants.DefaultBorderWidth) ||
                    !m_segments[segmentIndex].Value.HasValue && !m_segments[segmentIndex].IsEmpty;
         }
 
@@ -159,8 +159,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             BorderWidth bw = obj as BorderWidth;
             if (bw == null)
                 return false;
-            // Segments are compared one by one by value; GetHashCode hashes the array reference,
-            // so two equal instances can yield different hash codes.
+            // Segments are compared one by one by value, and GetHashCode combines them the same way.
             for (int i=0; i<(int)BorderSegmentEnum.NumSegments; i++)
             {
                 if (!Object.Equals(bw.m_segments[i], m_segments[i]))
@@ -171,7 +170,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
         public override int GetHashCode()
         {
-            return m_segments.GetHashCode();
+            int hash = 17;
+            for (int i = 0; i < (int)BorderSegmentEnum.NumSegments; i++)
+                hash = unchecked(hash * 31 + m_segments[i].GetHashCode());
+            return hash;
         }
 
         /// <summary>
@@ -441,10 +443,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             if (strarray.Length == 0 || strarray.Length > (int)BorderSegmentEnum.NumSegments)
                 throw new ArgumentException(Strings.StyleTextParseFailedFormat + text);
 
-            // The cast assumes the grid passes a CustomTypeDescriptorWrapper as the instance; when
-            // the unwrapped object is not a ReportWidget the new value gets no owner, and its
-            // changes raise no refresh.
-            ReportWidget rw = ((CustomTypeDescriptorWrapper)context.Instance).Unwrap as ReportWidget;
+            // When the grid passes a CustomTypeDescriptorWrapper around a ReportWidget, the new
+            // value is owned by the widget's style; otherwise it gets no owner, and its changes
+            // raise no refresh.
+            CustomTypeDescriptorWrapper wrapper = context != null ? context.Instance as CustomTypeDescriptorWrapper : null;
+            ReportWidget rw = wrapper != null ? wrapper.Unwrap as ReportWidget : null;
             StyleDescriptor sd = null; 
             if (rw != null)
             {
@@ -498,14 +501,14 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             if (destinationType == typeof(InstanceDescriptor) && value is BorderWidth)
             {
                 BorderWidth b = (BorderWidth)value;
-                // Looks for a constructor taking five Dimension arguments; when none exists the
+                // Looks for a constructor taking five ParametrizeableValue<Dimension> arguments; when none exists the
                 // descriptor is skipped and the base conversion is used.
                 ConstructorInfo constructorInfo = typeof(BorderWidth).GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] {
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension),
-                    typeof (Dimension)
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>),
+                    typeof (ParametrizeableValue<Dimension>)
                 }, null);
 
                 if (constructorInfo != null)

@@ -1245,9 +1245,11 @@ namespace Ralvatix.PPD.Components
 						{
 							if (oAlgo.Name == "Algorithm")
 							{
-								// Whatever XMLCreateAlgorithm returns is added, including null
-								// when the prototype was not found.
-								this.m_pAlgoritms.Add(XMLCreateAlgorithm(oAlgo, pPrototype));
+								// Null, returned when the prototype was not found, is not
+								// added.
+								IAlgorithm pNewAlgo = XMLCreateAlgorithm(oAlgo, pPrototype);
+								if (pNewAlgo != null)
+									this.m_pAlgoritms.Add(pNewAlgo);
 							}
 						}
 					}
@@ -1282,9 +1284,11 @@ namespace Ralvatix.PPD.Components
 						{
 							if (oAlgo.Name == (ushort)DBNames.nAlgorithmName)
 							{
-								// Whatever XMLCreateAlgorithm returns is added, including null
-								// when the prototype was not found.
-								this.m_pAlgoritms.Add(XMLCreateAlgorithm(oAlgo, pPrototype));
+								// Null, returned when the prototype was not found, is not
+								// added.
+								IAlgorithm pNewAlgo = XMLCreateAlgorithm(oAlgo, pPrototype);
+								if (pNewAlgo != null)
+									this.m_pAlgoritms.Add(pNewAlgo);
 							}
 						}
 					}
@@ -1739,7 +1743,9 @@ namespace Ralvatix.PPD.Components
 						switch (oChild.Attributes["nEdit"].Value)
 						{
 							case "Create":
-								this.m_pAlgoritms.Add(this.XMLCreateAlgorithm(oChild, cAlgoType));
+								pAlgo = this.XMLCreateAlgorithm(oChild, cAlgoType);
+								if (pAlgo != null)
+									this.m_pAlgoritms.Add(pAlgo);
 								break;
 							case "Delete":
 								// If the ID is not found, Find returns null and Remove(null) just
@@ -1749,7 +1755,8 @@ namespace Ralvatix.PPD.Components
 								break;
 							case "Update":
 								pAlgo = this.m_pAlgoritms.Find(updFinder);
-								this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
+								if (pAlgo != null)
+									this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
 								break;
 						}
 					}
@@ -1782,7 +1789,9 @@ namespace Ralvatix.PPD.Components
 					switch ((EEditState)nEdit)
 					{
 						case EEditState.Create:
-							this.m_pAlgoritms.Add(this.XMLCreateAlgorithm(oChild, cAlgoType));
+							pAlgo = this.XMLCreateAlgorithm(oChild, cAlgoType);
+							if (pAlgo != null)
+								this.m_pAlgoritms.Add(pAlgo);
 							break;
 						case EEditState.Delete:
 							// If the ID is not found, Find returns null and Remove(null) just
@@ -1792,7 +1801,8 @@ namespace Ralvatix.PPD.Components
 							break;
 						case EEditState.Update:
 							pAlgo = this.m_pAlgoritms.Find(pFinder);
-							this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
+							if (pAlgo != null)
+								this.XMLUpdateAlgorithm(oChild, pAlgo, cAlgoType);
 							break;
 					}
 				}
@@ -2064,8 +2074,9 @@ namespace Ralvatix.PPD.Components
 						sTagForAlgo = oChild.Attributes["sAlgoName"].Value;
 					else
 					{
-						Tag pTag = pComponentTags[vTag];
-						sTagForAlgo = pTag.Name;
+						Tag pTag;
+						pComponentTags.TryGetValue(vTag, out pTag);
+						sTagForAlgo = (pTag != null) ? pTag.Name : null;
 					}
 					if (pComponentTags.ContainsKey(vTag) == true)
 					{
@@ -2105,8 +2116,9 @@ namespace Ralvatix.PPD.Components
 						oChild.GetAttribute((ushort)DBNames.aAlgoName, out sTagForAlgo);
 					else
 					{
-						Tag pTag = pComponentTags[vTag];
-						sTagForAlgo = pTag.Name;
+						Tag pTag;
+						pComponentTags.TryGetValue(vTag, out pTag);
+						sTagForAlgo = (pTag != null) ? pTag.Name : null;
 					}
 					if (pComponentTags.ContainsKey(vTag) == true)
 					{

@@ -35,6 +35,7 @@ namespace Ralvatix.PPD.PointManager
             {
                 nPoolPos = -1;
                 nLoc = -1;
+                lock (this)
                 for (int j = 0; j < m_pPools.Count; j++)
                 {
                     if (this.m_pPools[j].GetFree(ref nLoc))
@@ -76,6 +77,7 @@ namespace Ralvatix.PPD.PointManager
         public void AllocVariant(ref int nPos)
         {
             int nCluster;
+            lock (this)
             for (int i = 0; i < m_pPools.Count; i++)
             {
                 if (m_pPools[i].GetFree(ref nPos))
