@@ -169,12 +169,9 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
 			            );
 			        // The panel holds at most one editor, so the previous one is removed before
 			        // the new one is added.
-			        if (m_panel.Controls.Count > 0)
+			        while (m_panel.Controls.Count > 0)
 			        {
-			            while (m_panel.Controls.Count > 0)
-			            {
-			                m_panel.Controls[0].Dispose();
-			            }
+			            m_panel.Controls[0].Dispose();
 			        }
 			        Control c = (Control)m_editor;
 			        m_panel.Controls.Add(c);

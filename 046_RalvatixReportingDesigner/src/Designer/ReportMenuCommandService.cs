@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Ralvatix.Reporting.Core.DesignerModel;
 using Ralvatix.Reporting.Designer.ControlDesigners;
+using Ralvatix.Reporting.Designer.ControlDesigners.TableDesigner;
 using Ralvatix.Reporting.Designer.Controls;
 using Ralvatix.Reporting.Designer.Resources;
 using Ralvatix.Tools;
@@ -277,13 +278,7 @@ namespace Ralvatix.Reporting.Designer.Designer
                 {
                     foreach (ToolStripItem verbItem in verbItems)
                         context.Items.Remove(verbItem);
-                    List<Image> images = new List<Image>();
-                    foreach (ToolStripItem item in context.Items)
-                        if (item.Image != null)
-                            images.Add(item.Image);
-                    context.Dispose();
-                    foreach (Image image in images)
-                        image.Dispose();
+                    TableDesigner.DisposeMenu(context);
                 });
             };
             context.Show(h, h.PointToClient(new Point(x, y)));

@@ -20,17 +20,17 @@ namespace Ralvatix.SCADA.Core.Primitives
                 return null;
             }
 
-            Presentation r = null;
-            // Resolves the currently embedded presentation so the dialog opens with it
-            // preselected; stays null when no locator or owner exists.
-            if (m_scene.EmbeddedMnemoschemeLocator != null && m_scene.BaseOwnerObject != null)
-            {
-                r = (Presentation)m_scene.EmbeddedMnemoschemeLocator.Find(m_scene.BaseOwnerObject.Owner.Owner);
-            }
-
             if (m_scene.BaseOwnerObject == null)
             {
                 return value;
+            }
+
+            Presentation r = null;
+            // Resolves the currently embedded presentation so the dialog opens with it
+            // preselected; stays null when no locator exists.
+            if (m_scene.EmbeddedMnemoschemeLocator != null)
+            {
+                r = (Presentation)m_scene.EmbeddedMnemoschemeLocator.Find(m_scene.BaseOwnerObject.Owner.Owner);
             }
 
             using (var dlg = new ObjectModel.Trees.Design.PeekProjectElementForm())

@@ -105,18 +105,14 @@ namespace Ralvatix.SCADA.Core.Printing
             gr.TranslateTransform(xPos, yPos);
             gr.ScaleTransform(gWidth, gHeight);
 
-            if (m_isBackGroundDraw)
+            using (var region = new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
+                                                          m_mnemoscheme.Height)))
             {
-                using (var region = new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
-                                                              m_mnemoscheme.Height)))
+                if (m_isBackGroundDraw)
                 {
                     m_mnemoscheme.DrawWithBackground(gr, region, gWidth, gHeight);
                 }
-            }
-            else
-            {
-                using (var region = new Region(new RectangleF(0f, 0f, m_mnemoscheme.Width,
-                                                              m_mnemoscheme.Height)))
+                else
                 {
                     m_mnemoscheme.DrawWithoutBackGround(gr, region);
                 }

@@ -38,12 +38,12 @@ namespace Ralvatix.SCADA.Core.VerificationServices
 			if (dataSource.MnemoschemeLocator == null || (dataSource.MnemoschemeLocator.BaseLocator.Find(context) as ITaggedObjectTreeNode) == null)
 			{
 				// A data source without a locator is reported here, using the fallback text.
-				string message = StringUtilities.Format(Strings.DataSourceTroubleDetails, dataSourceName.ToString(),
-					dataSource.MnemoschemeLocator != null ? dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath : Strings.DataSourceTroubleDetailsNullReference);
+				string hintPath = dataSource.MnemoschemeLocator != null ? dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath : Strings.DataSourceTroubleDetailsNullReference;
+				string message = StringUtilities.Format(Strings.DataSourceTroubleDetails, dataSourceName.ToString(), hintPath);
 
 				group.Troubles.Add(Trouble.Factory.Create(
 					"DataSourceTrouble",
-					StringUtilities.Format(Strings.TaggedObjectNotFound, dataSource.MnemoschemeLocator != null ? dataSource.MnemoschemeLocator.BaseLocator.SavedHintPath : Strings.DataSourceTroubleDetailsNullReference),
+					StringUtilities.Format(Strings.TaggedObjectNotFound, hintPath),
 					StringUtilities.Format(Strings.TaggedObjectNotFoundDescription, dataSource.Name),
 					message,
 					locatorOwner,

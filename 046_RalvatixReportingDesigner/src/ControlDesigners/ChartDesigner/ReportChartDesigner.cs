@@ -140,18 +140,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.ChartDesigner
 			// The menu, its items and their images are released once the menu has closed and any click has run.
 			contextMenu.Closed += delegate
 			{
-				contextMenu.BeginInvoke( new MethodInvoker( delegate
-				{
-					var images = new List<Image>();
-					foreach ( var item in items )
-					{
-						if ( item.Image != null )
-							images.Add( item.Image );
-					}
-					contextMenu.Dispose();
-					foreach ( var image in images )
-						image.Dispose();
-				} ) );
+				contextMenu.BeginInvoke( new MethodInvoker( delegate { TableDesigner.TableDesigner.DisposeMenu( contextMenu ); } ) );
 			};
 			contextMenu.Show( Control, Control.PointToClient( location ) );
 			// Select and Focus run after Show so the menu takes keyboard focus.

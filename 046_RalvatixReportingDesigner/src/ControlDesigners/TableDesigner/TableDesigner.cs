@@ -392,7 +392,10 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners.TableDesigner
             menu.Show(this.Control, this.Control.PointToClient(location));
         }
 
-        private static void DisposeMenu(ContextMenuStrip menu)
+        /// <summary>
+        /// Disposes a context menu built for one showing, and the images of the items left in it.
+        /// </summary>
+        internal static void DisposeMenu(ContextMenuStrip menu)
         {
             var images = new List<Image>();
             foreach (ToolStripItem item in menu.Items)
