@@ -84,9 +84,9 @@ namespace Ralvatix.SCADA.WebControl.Lib.HierarchicalDataSource
 				return this;
 			}
 			
-			// A path that nowhere contains this node's name cannot lead through it, so the whole
-			// subtree is skipped.
-			if (dataPath.IndexOf(Name, 0) == -1)
+			// A path that does not begin with this node's name and a separator cannot lead through
+			// it, so the whole subtree is skipped.
+			if (!dataPath.StartsWith(Name + "/", StringComparison.Ordinal))
 			{
 				return null;
 			}
