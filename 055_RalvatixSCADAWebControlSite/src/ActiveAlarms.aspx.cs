@@ -221,9 +221,9 @@ namespace Ralvatix.SCADA.WebControl.Site
             GridViewRow gridViewRow = (GridViewRow)checkBox.NamingContainer;
             lock (_sync)
             {
-                // The row index is the index within the current grid page. It is passed together
-                // with the full table to update the selection table.
-                AlarmTableHelper.UpdateMark(GetAlarmTable(), GetSelectedAlarmTable(), gridViewRow.RowIndex, checkBox.Checked);
+                // The row index within the current grid page is offset by the page start, so it
+                // indexes the full table used to update the selection table.
+                AlarmTableHelper.UpdateMark(GetAlarmTable(), GetSelectedAlarmTable(), AlarmGridView.PageIndex * AlarmGridView.PageSize + gridViewRow.RowIndex, checkBox.Checked);
             }
         }
 
