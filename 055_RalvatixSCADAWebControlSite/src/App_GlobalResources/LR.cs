@@ -61,7 +61,7 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 
 		/// <summary>
 		/// Cache entries hold weak references, so unused icons can be collected and are reloaded on
-		/// demand. The dictionary has no lock, so concurrent first calls are not synchronized.
+		/// demand. Access to the dictionary is synchronized by locking on it.
 		/// </summary>
 		private static readonly Dictionary<string, WeakReference> IconCache = new Dictionary<string, WeakReference>();
 
@@ -76,24 +76,26 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 
 			// A collected target is recreated and stored back into the same reference, keeping one
 			// entry per name.
-			if (IconCache.TryGetValue(name, out reference)) {
-				icon = reference.Target as Icon;
+			lock (IconCache) {
+				if (IconCache.TryGetValue(name, out reference)) {
+					icon = reference.Target as Icon;
 
-				if (icon == null) {
+					if (icon == null) {
+						using (Stream stream = GetResourceStream("Icons", name))
+						{
+							icon = new Icon(stream);
+						}
+						reference.Target = icon;
+					}
+				}
+				else {
 					using (Stream stream = GetResourceStream("Icons", name))
 					{
 						icon = new Icon(stream);
 					}
-					reference.Target = icon;
+					reference = new WeakReference(icon);
+					IconCache[name] = reference;
 				}
-			}
-			else {
-				using (Stream stream = GetResourceStream("Icons", name))
-				{
-					icon = new Icon(stream);
-				}
-				reference = new WeakReference(icon);
-				IconCache[name] = reference;
 			}
 
 			return icon;
@@ -113,18 +115,20 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 			Bitmap bitmap;
 			WeakReference reference;
 
-			if (BitmapCache.TryGetValue(name, out reference)) {
-				bitmap = reference.Target as Bitmap;
+			lock (BitmapCache) {
+				if (BitmapCache.TryGetValue(name, out reference)) {
+					bitmap = reference.Target as Bitmap;
 
-				if (bitmap == null) {
-					bitmap = new Bitmap(GetResourceStream("Bitmaps", name));
-					reference.Target = bitmap;
+					if (bitmap == null) {
+						bitmap = new Bitmap(GetResourceStream("Bitmaps", name));
+						reference.Target = bitmap;
+					}
 				}
-			}
-			else {
-				bitmap = new Bitmap(GetResourceStream("Bitmaps", name));
-				reference = new WeakReference(bitmap);
-				BitmapCache[name] = reference;
+				else {
+					bitmap = new Bitmap(GetResourceStream("Bitmaps", name));
+					reference = new WeakReference(bitmap);
+					BitmapCache[name] = reference;
+				}
 			}
 
 			return bitmap;
