@@ -39,8 +39,8 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 		public override string Description {
 			get {
 				if (!m_localized) {
-					// A key that is not found turns the description into null.
-					DescriptionValue = LR.GetString(DescriptionValue);
+					// A key that is not found keeps the given text.
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 
@@ -63,12 +63,12 @@ namespace Ralvatix.SCADA.WebControl.Site.App_GlobalResources {
 
 		/// <summary>
 		/// Same one-time replacement of the key by its localized display name. A key that is not
-		/// found yields null.
+		/// found keeps the given text.
 		/// </summary>
 		public override string DisplayName {
 			get {
 				if (!m_localized) {
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 
