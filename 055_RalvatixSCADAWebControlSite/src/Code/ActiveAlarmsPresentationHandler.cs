@@ -47,11 +47,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             navigateUrl.Append("?Force=true");
 
             navigateUrl.Append("&ProjectName=");
-            navigateUrl.Append(ProjectName);
+            navigateUrl.Append(HttpUtility.UrlEncode(ProjectName));
 
-            // EscapeUriString leaves & and = in place, so a project name that contains them
-            // changes the query string's structure.
-            return Uri.EscapeUriString(navigateUrl.ToString());
+            // The project name is encoded as a single query value, so & = and # in it stay part
+            // of the value.
+            return navigateUrl.ToString();
         }
 
         /// <summary>
