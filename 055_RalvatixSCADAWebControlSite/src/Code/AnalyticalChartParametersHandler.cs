@@ -85,9 +85,23 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 (request["ProjectName"] != null) &&
                 (request["ProjectItemId"] != null) &&
                 (request["TreeId"] != null) &&
-                (Object.Equals(
-                new Guid(Convert.ToString(request["Type"])),
-                SPresentationTypeCodeId));
+                IsPresentationType(Convert.ToString(request["Type"]));
+        }
+
+        private static bool IsPresentationType(string value)
+        {
+            try
+            {
+                return Object.Equals(new Guid(value), SPresentationTypeCodeId);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
+            {
+                return false;
+            }
         }
 
         public IEnumerable<IWebParameter> GetParameters(string userName, string sessionId)
