@@ -224,11 +224,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
         private void WriteSettingsGroupFrame(HtmlTextWriter writer)
         {
-            // The values are inserted without URL encoding, so a name containing '&' or '#' would
-            // change the query string.
+            // The text values are URL encoded, so a name containing '&' or '#' keeps the query
+            // string intact.
             string url = string.Format("AnalyticalChartSettingsGroups.aspx?ProjectName={0}&Name={1}&Type={2}&ProjectItemId={3}&TreeId={4}&ObjectId={5}&DesktopId={6}&ValueParameters={7}",
-                ProjectName, PresentationName, AnalyticalChartHandler.SPresentationTypeCodeId, ProjectItemId,
-                TreeId, ObjectId, DesktopId, ValueParameters);
+                HttpUtility.UrlEncode(ProjectName), HttpUtility.UrlEncode(PresentationName), AnalyticalChartHandler.SPresentationTypeCodeId, ProjectItemId,
+                TreeId, ObjectId, DesktopId, HttpUtility.UrlEncode(ValueParameters));
 
             writer.AddAttribute(HtmlTextWriterAttribute.Name, "settingsGroups");
             writer.AddAttribute(HtmlTextWriterAttribute.Id, "settingsGroups");
