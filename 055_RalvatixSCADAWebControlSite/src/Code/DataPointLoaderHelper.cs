@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 
 using Dundas.Charting.WebControl;
 using Ralvatix.SCADA.WebControl.Lib;
@@ -49,13 +50,13 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 		/// <param name="dataPointInfo">Источник данных для заполнения информации.</param>
 		public static void FillDataPoint(DataPoint dataPoint, DataPointInfo dataPointInfo)
 		{
-			// Only the first Y value is compared, so a same-length array that differs only after
-			// index 0 is not copied.
+			// All Y values are compared, so an array that differs in length or in any value is
+			// copied.
 			if (dataPoint.XValue != dataPointInfo.XValue)
 				dataPoint.XValue = dataPointInfo.XValue;
 
 			if (dataPoint.YValues.Length != dataPointInfo.YValues.Length
-				|| dataPoint.YValues[0] != dataPointInfo.YValues[0])
+				|| !dataPoint.YValues.SequenceEqual(dataPointInfo.YValues))
 				dataPoint.YValues = dataPointInfo.YValues;
 
 			// Null fields in the record mean "keep the point's current value"; Label is the
