@@ -70,13 +70,13 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             urlBuilder.Append(SPresentationPageName);
 
             urlBuilder.Append("?ProjectName=");
-            urlBuilder.Append(context.Request[ProjectNameKey]);
+            urlBuilder.Append(Uri.EscapeDataString(context.Request[ProjectNameKey]));
             urlBuilder.Append("&ProjectItemId=");
-            urlBuilder.Append(context.Request[ProjectItemIdKey]);
+            urlBuilder.Append(Uri.EscapeDataString(context.Request[ProjectItemIdKey]));
 
-            // EscapeUriString leaves reserved characters such as & and = untouched, so a name
-            // containing them changes the query it produces.
-            return Uri.EscapeUriString(urlBuilder.ToString());
+            // Each value is escaped on its own, so reserved characters such as & and = stay
+            // inside the value and do not change the query it produces.
+            return urlBuilder.ToString();
         }
 
         /// <summary>
