@@ -251,9 +251,9 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			
 			if (clickAckConditionAction != null)
 			{
-				// Parameter values are placed between single quotes unescaped, so a value holding
-				// a quote would end the string early.
-				return "ShowConditionCommentPanel('m_conditionComment', true , '" + clickAckConditionAction.Parameters["ReactionId"] + "', '" + clickAckConditionAction.Parameters["PrimitiveFullName"] + "');";
+				// Parameter values are placed between single quotes with quotes and backslashes
+				// escaped for JavaScript.
+				return "ShowConditionCommentPanel('m_conditionComment', true , '" + EscapeScriptString(clickAckConditionAction.Parameters["ReactionId"]) + "', '" + EscapeScriptString(clickAckConditionAction.Parameters["PrimitiveFullName"]) + "');";
 			}
 			return string.Empty;
 		}
@@ -275,10 +275,15 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				writer.Flush();
 				// Here the XML goes into the script without URI escaping, unlike
 				// GetActionCallbackScript.
-				return ownerPage.ClientScript.GetCallbackEventReference(ownerPage, "'" + writer + "'", "ShowInputValuePanelEx", "'m_inputValueEdit'") + ";";
+				return ownerPage.ClientScript.GetCallbackEventReference(ownerPage, "'" + EscapeScriptString(writer.ToString()) + "'", "ShowInputValuePanelEx", "'m_inputValueEdit'") + ";";
 			}
 
 			return string.Empty;
+		}
+
+		private static string EscapeScriptString(object value)
+		{
+			return Convert.ToString(value).Replace("\\", "\\\\").Replace("'", "\\'");
 		}
 
 		private static void BuildEmptyNavigateUrlOfHotSpot(HotSpotClicked hotSpot)
