@@ -155,7 +155,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 						}
 						else if (parameter.DataType == typeof(bool))
 						{
-							writer.WriteElementString(name, (bool)parameter.Value ? @"0" : @"1");
+							writer.WriteElementString(name, (bool)parameter.Value ? @"1" : @"0");
 						}
 						else
 						{
