@@ -156,10 +156,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
         public static bool IfRequestValid(HttpRequest request)
         {
+            Guid typeId;
             return request["Type"] != null && request["ObjectId"] != null && request["Name"] != null &&
                    request["ProjectName"] != null && request["ProjectItemId"] != null && request["TreeId"] != null &&
                    request["DesktopId"] != null && request["ValueParameters"] != null &&
-                   new Guid(Convert.ToString(request["Type"])) == SPresentationTypeCodeId;
+                   Guid.TryParse(Convert.ToString(request["Type"]), out typeId) && typeId == SPresentationTypeCodeId;
         }
 
         public string CreateHandlerUrl()
