@@ -41,7 +41,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 return;
 
             // Each path is split at the first separator: "A/B/C" gives node name "A" and rest
-            // "B/C". Names are compared with the node Text.
+            // "B/C". Names are compared with the node Value.
             foreach (string nodePath in _stateStrings)
             {
                 int Pos = nodePath.IndexOf(treeViewToUpdate.PathSeparator, 0);
@@ -59,11 +59,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                     ChildNodePath = nodePath.Substring(Pos + 1);
                 }
 
-                // At the root, every node whose text matches is expanded. Below the root,
+                // At the root, every node whose value matches is expanded. Below the root,
                 // UpdateNode stops at the first match.
                 foreach (TreeNode Node in treeViewToUpdate.Nodes)
                 {
-                    if (NodeName.Equals(Node.Text))
+                    if (NodeName.Equals(Node.Value))
                     {
                         if (!Node.Expanded.HasValue ||
                             !Node.Expanded.Value)
@@ -114,13 +114,16 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
         /// </summary>
         public static TreeViewState GetState(string key)
         {
-            if (States.Contains(key))
-                return (TreeViewState)(States[key]);
+            lock (States)
+            {
+                if (States.Contains(key))
+                    return (TreeViewState)(States[key]);
 
-            TreeViewState result = new TreeViewState();
-            States[key] = result;
+                TreeViewState result = new TreeViewState();
+                States[key] = result;
 
-            return result;
+                return result;
+            }
         }
         /// <summary>
         /// Метод добавления на дерево определенного узла.
@@ -174,7 +177,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
             foreach (TreeNode Node in parentNode.ChildNodes)
             {
-                if (NodeName.Equals(Node.Text))
+                if (NodeName.Equals(Node.Value))
                 {
                     if (!Node.Expanded.HasValue ||
                         !Node.Expanded.Value)
