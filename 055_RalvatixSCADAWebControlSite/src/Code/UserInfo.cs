@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 using System.Web;
 
 namespace Ralvatix.SCADA.WebControl.Site.Code
@@ -83,8 +84,15 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
 			m_hostAddress = request.UserHostAddress;
 			// Reading HostInfo here performs a reverse DNS lookup of the client address during
-			// construction. A failed lookup is therefore thrown from the constructor.
-			m_hostName = this.HostInfo.HostName;
+			// construction. If the lookup fails, the IP address is used as the host name.
+			try
+			{
+				m_hostName = this.HostInfo.HostName;
+			}
+			catch (SocketException)
+			{
+				m_hostName = m_hostAddress;
+			}
 			m_logonUser = request.ServerVariables[@"LOGON_USER"];
 		}
 		#endregion
