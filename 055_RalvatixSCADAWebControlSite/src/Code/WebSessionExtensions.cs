@@ -39,7 +39,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                         for (int i = 0; i < MaxOperationAttempts; i++)
                         {
                             currentOperationAttempt += 1;
-                            if (currentOperationAttempt < 5)
+                            if (currentOperationAttempt <= MaxOperationAttempts)
                             {
                                 try
                                 {
@@ -51,7 +51,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                                 {
                                     Thread.Sleep(AttemptTimeout);
                                     session.ResetServerProcess(projectName);
-                                    Trace.TraceError(ex.Message, ex);
+                                    Trace.TraceError("{0}", ex.Message);
+                                    process = session.GetServerProcess(projectName);
                                 }
                             }
                         }
