@@ -26,12 +26,11 @@ namespace Ralvatix.SCADA.WebControl.Site
 
 		protected void Page_Load(object sender, EventArgs e)
 		{
+			// Registered on every request; the ShowHideButton client handler below
+			// depends on this script.
+			Page.ClientScript.RegisterClientScriptInclude("ScriptsLibrary", "Scripts/Scripts.js");
 			if (!IsPostBack)
 			{
-				// Registered only on the first request; the ShowHideButton client handler below
-				// depends on this script.
-				Page.ClientScript.RegisterClientScriptInclude("ScriptsLibrary", "Scripts/Scripts.js");
-
 				// Returning the script's result lets the client cancel the postback, so toggling
 				// the tree need not reach the server.
 				ShowHideButton.OnClientClick = "return ShowHideProjectTree();";
@@ -59,8 +58,15 @@ namespace Ralvatix.SCADA.WebControl.Site
 						&& Context.User.Identity != null)
 				{
 					string userName = Context.User.Identity.Name;
-					WebControlApplication.ApplicationServer.EndUserSession(dataSourceName, userName,
-							Context.Session.SessionID);
+					try
+					{
+						WebControlApplication.ApplicationServer.EndUserSession(dataSourceName, userName,
+								Context.Session.SessionID);
+					}
+					catch (Exception ex)
+					{
+						System.Diagnostics.Trace.TraceError(ex.ToString());
+					}
 				}
 
 				LoginPage.Logout();
