@@ -20,10 +20,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
             }
             set
             {
-                // The value is converted to local time before being shown, so a UTC input is
+                // A UTC value is converted to local time before being shown, so a UTC input is
                 // displayed in server-local time.
-                m_calendar.SelectedDate = value.ToLocalTime();
-                m_time.Text = value.ToLocalTime().ToLongTimeString();
+                DateTime local = value.Kind == DateTimeKind.Utc ? value.ToLocalTime() : value;
+                m_calendar.SelectedDate = local;
+                m_time.Text = local.ToLongTimeString();
             }
         }
 
