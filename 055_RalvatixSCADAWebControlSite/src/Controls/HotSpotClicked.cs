@@ -38,6 +38,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
                 throw new NotSupportedException("Неподдерживаемый тип горячей области!");
             }
             HotSpot = hotSpot;
+            base.PostBackValue = hotSpot.PostBackValue;
         }
 
         /// <summary>
@@ -90,7 +91,11 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
         public string PostBackValue
         {
             get { return HotSpot.PostBackValue; }
-            set { HotSpot.PostBackValue = value; }
+            set
+            {
+                HotSpot.PostBackValue = value;
+                base.PostBackValue = value;
+            }
         }
 
         public override string AccessKey
