@@ -66,6 +66,14 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
                         writer.AddAttribute("nohref", "true");
                         break;
                     case HotSpotMode.NotSet:
+                        if (HotSpotMode == HotSpotMode.PostBack)
+                        {
+                            AddPostBackAreaAttribute(writer, index);
+                        }
+                        else if (HotSpotMode == HotSpotMode.Navigate)
+                        {
+                            AddNavigateAreaAttribute(writer, hotSpot, defaultTarget);
+                        }
                         break;
                 }
 
@@ -135,7 +143,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
             writer.AddAttribute(HtmlTextWriterAttribute.Usemap, "#ImageMap" + ClientID, false);
             // RenderBeginTag picks up the attributes queued above, including usemap, so they must
             // be added before it runs.
-            imageMap.RenderBeginTag(writer);
+            writer.RenderBeginTag(imageMap.TagKey);
             imageMap.RenderEndTag(writer);
         }
 
