@@ -52,7 +52,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Controls
                 }
                 else if (t == typeof(Int64))
                 {
-                    return Int64.Parse(textValue);
+                    return Convert.ToInt64(Decimal.Parse(textValue));
                 }
                 else if (t == typeof(Single))
                 {
