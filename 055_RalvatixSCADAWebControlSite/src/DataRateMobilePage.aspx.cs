@@ -68,18 +68,21 @@ namespace Ralvatix.SCADA.WebControl.Site
 
 		protected void SelectProject_Click(object sender, EventArgs e)
 		{
-			// The error checks below only set label text and do not return, so execution always
-			// continues to build the list.
-			var dataSourceName = ProjectSelectionList.Selection.Text;
+			// The error checks below set the label of the list form and return, so the list is
+			// built only when all of them pass.
+			ActiveForm = MnemoshemeListForm;
+			var dataSourceName = ProjectSelectionList.Selection != null ? ProjectSelectionList.Selection.Text : null;
 			if (string.IsNullOrEmpty(dataSourceName))
 			{
 				MnemoshemeListFormErrorLabel.Text = "Некорректный формат записи о источнике данных - сервере DataRate.";
+				return;
 			}
 
 			if (Context.Session == null
 					|| string.IsNullOrEmpty(Context.Session.SessionID))
 			{
 				MnemoshemeListFormErrorLabel.Text = "Нет сведений о сессии пользователя! Проверьте конфигурацию сайта.";
+				return;
 			}
 			
 			if (Context.User == null
@@ -87,6 +90,7 @@ namespace Ralvatix.SCADA.WebControl.Site
 					|| string.IsNullOrEmpty(Context.User.Identity.Name))
 			{
 				MnemoshemeListFormErrorLabel.Text = "Нет сведений об авторизации пользователя!";
+				return;
 			}
 
 			string projectName = Context.Session.SessionID;
@@ -97,22 +101,19 @@ namespace Ralvatix.SCADA.WebControl.Site
 			MnemoshemeList.DataSource = dataSource;
 			MnemoshemeList.DataBind();
 
-			// The list goes into the application-wide cache rather than session, so it is shared
-			// by every user of the site.
-			Cache["MnemoshemeList"] = dataSource;
-
-			ActiveForm = MnemoshemeListForm;
+			// The list goes into the user's session, so each user keeps their own list.
+			Context.Session["MnemoshemeList"] = dataSource;
 		}
 
 		/// <summary>
-		/// Looks up the clicked row by index in the cached list; the index only matches while the
-		/// cache holds the same list that was bound.
+		/// Looks up the clicked row by index in the session list; the index only matches while the
+		/// session holds the same list that was bound.
 		/// </summary>
 		protected void MnemoshemeList_OnItemCommand(object sender, ObjectListCommandEventArgs e)
 		{
 			if (e.CommandName == "Open")
 			{
-				var dataSource = Cache["MnemoshemeList"] as IList<PresentationHandler>;
+				var dataSource = Context.Session != null ? Context.Session["MnemoshemeList"] as IList<PresentationHandler> : null;
 				if (dataSource != null)
 				{
 					// Kept in a field so the transferred page can read it through
