@@ -59,10 +59,11 @@ namespace Ralvatix.SCADA.WebControl.Site
 
                 Page.ClientScript.RegisterClientScriptInclude("ScriptsLibrary", "Scripts/Scripts.js");
                 // Format slots: 0 is the address, 1 the subject text, 3 the version after it, and
-                // 2 the body. None of them are URL-encoded.
+                // 2 the body. The subject, version and body are URL-encoded.
                 SendErrorHyperLink.NavigateUrl =
-                    string.Format("mailto:{0}?subject={1} {3}&body={2}", SupportMailAdress,
-                        Strings.ErrorInWebControl, shortErrorMessage, WebControlApplication.GetVersion());
+                    string.Format("mailto:{0}?subject={1}%20{3}&body={2}", SupportMailAdress,
+                        Uri.EscapeDataString(Strings.ErrorInWebControl), Uri.EscapeDataString(shortErrorMessage),
+                        Uri.EscapeDataString(WebControlApplication.GetVersion()));
                 SendErrorHyperLink.Text = Strings.SendToSupport;
                 SendErrorHyperLink.ToolTip = Strings.SendToSupportToolTip + SupportMailAdress;
                 SendErrorHyperLink.Visible = true;
