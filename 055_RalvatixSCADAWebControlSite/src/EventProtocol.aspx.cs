@@ -192,25 +192,26 @@ namespace Ralvatix.SCADA.WebControl.Site
         }
 
         /// <summary>
-        /// Every filter's Enable flag is reset and then set for checked nodes, so the descriptors
+        /// Every filter's Enable flag is reset and then set for applied nodes, so the descriptors
         /// stored in ViewState hold the current selection.
         /// </summary>
         public IEnumerable<EventFilterDescriptor> GetSelectedFilters()
         {
             var allFilters = ViewState[Filters] as IEnumerable<EventFilterDescriptor>;
             var selectedFiters = new List<EventFilterDescriptor>();
+            var appliedNames = ViewState[SelectedFilters] as List<string> ?? new List<string>();
             
             new List<EventFilterDescriptor>(allFilters).ForEach(set => set.Enable = false);
 
             foreach (TreeNode node in FiltersCheckList.Nodes)
             {
-                if (node.Checked == false)
+                if (appliedNames.Contains(node.Text) == false)
                 {
                     continue;
                 }
 
                 var actualSettings = allFilters.FindDescriptor(node.Text);
-                // A checked node whose text matches no descriptor throws here.
+                // An applied node whose text matches no descriptor throws here.
                 ConstraintUtilities.NotNull(actualSettings, "descriptor");
                 actualSettings.Enable = true;
                 selectedFiters.Add(actualSettings);
