@@ -80,7 +80,7 @@ namespace Ralvatix.SCADA.WebControl.Site
             }
             catch (AccessDeniedException ex)
             {
-                cs.RegisterStartupScript(GetType(), "onload", string.Format("window.alert('{0}');", ex.Message), true);
+                cs.RegisterStartupScript(GetType(), "onload", string.Format("window.alert('{0}');", HttpUtility.JavaScriptStringEncode(ex.Message)), true);
             }
             catch (WebControlSessionExpiredException ex)
             {
@@ -363,7 +363,7 @@ namespace Ralvatix.SCADA.WebControl.Site
 
         private PresentationHandler GetPresentationHandler(ClientSideServiceHandler currentPresentationhandler, string navigateUrl)
         {
-            var navigateParameters = HttpUtility.ParseQueryString(navigateUrl);
+            var navigateParameters = HttpUtility.ParseQueryString(navigateUrl.Substring(navigateUrl.IndexOf('?') + 1));
             var presentationHandler = PresentationHandler.Create(Context.User.Identity.Name, Context.Session.SessionID,
                                                                  new Guid(navigateParameters["Type"]),
                                                                  Convert.ToString(navigateParameters["Name"]),
