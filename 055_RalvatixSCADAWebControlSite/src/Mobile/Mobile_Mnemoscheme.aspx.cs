@@ -31,9 +31,9 @@ namespace Ralvatix.SCADA.WebControl.Site.Mobile
 					{
 						var page = (DataRateMobilePage)PreviousPage;
 						var info = page.PresentationHandler;
-						// Stored in the shared cache so the diagram is still known on postbacks,
+						// Stored in the user's session so the diagram is still known on postbacks,
 						// when PreviousPage is null.
-						Cache["Mobile_Mnemoscheme"] = info;
+						Session["Mobile_Mnemoscheme"] = info;
 					}
 				}
 			}
@@ -43,8 +43,8 @@ namespace Ralvatix.SCADA.WebControl.Site.Mobile
 		{
 			base.CreateChildControls();
 
-			// Reads the cache rather than PreviousPage because this also runs on postbacks.
-			var info = Cache["Mobile_Mnemoscheme"] as PresentationHandler;
+			// Reads the session rather than PreviousPage because this also runs on postbacks.
+			var info = Session["Mobile_Mnemoscheme"] as PresentationHandler;
 			if (info != null)
 			{
 				MnemoschemeForm.Title = MnemoschemeForm.Title + ": " + info.PresentationName;
