@@ -61,7 +61,7 @@ namespace Ralvatix.SCADA.WebControl.Site
 
 		#endregion
 		/// <summary>
-		/// Each failed check transfers or redirects; both end the current request, so later lines
+		/// Each failed check transfers, or redirects and returns; so later lines
 		/// run only when every check has passed.
 		/// </summary>
 		private void Connect(string projectName)
@@ -83,6 +83,7 @@ namespace Ralvatix.SCADA.WebControl.Site
 			if (Context.User == null || Context.User.Identity == null)
 			{
 				FormsAuthentication.RedirectToLoginPage();
+				return;
 			}
 
 			string sessionId = Context.Session.SessionID;
