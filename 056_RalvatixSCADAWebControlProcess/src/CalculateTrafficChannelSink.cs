@@ -27,6 +27,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                 MemoryStream tempStream = new MemoryStream();
                 CopyTo(responseStream, tempStream);
                 tempStream.Position = 0;
+                responseStream.Close();
                 responseStream = tempStream;
                 this.m_owner.AddInputTraffic(responseStream.Length, msg);
             }
@@ -43,6 +44,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             this.m_owner.AddOutputTraffic(stream.Length, msg);
             if (NextChannelSink != null)
             {
+                sinkStack.Push(this, msg);
                 NextChannelSink.AsyncProcessRequest(sinkStack, msg, headers, stream);
             }
         }
@@ -55,7 +57,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             this.m_owner.AddInputTraffic(tempStream.Length, null);
             if (NextChannelSink != null)
             {
-                NextChannelSink.AsyncProcessResponse(sinkStack, state, headers, tempStream);
+                sinkStack.AsyncProcessResponse(headers, tempStream);
             }
         }
 
