@@ -68,17 +68,17 @@ namespace Ralvatix.SCADA.WebControl.Process
         inputMessages = new Dictionary<string, long>(m_inputMessages);
       lock (m_outputMessages)
         outputMessages = new Dictionary<string, long>(m_outputMessages);
-      // The per-minute dictionary is replaced with a new empty one, so the next minute counts from
+      // The per-minute dictionary is emptied in place, so the next minute counts from
       // zero. The running totals are never reset.
       lock (m_inputMessagesOnTime)
       {
         inputMsgOT = new Dictionary<string, long>(m_inputMessagesOnTime);
-        m_inputMessagesOnTime = new Dictionary<string, long>();
+        m_inputMessagesOnTime.Clear();
       }
       lock (m_outputMessagesOnTime)
       {
         outputMsgOT = new Dictionary<string, long>(m_outputMessagesOnTime);
-        m_outputMessagesOnTime = new Dictionary<string, long>();
+        m_outputMessagesOnTime.Clear();
       }
 
       // The snapshot and reset above happen even when tracing is off, so those minutes are dropped
