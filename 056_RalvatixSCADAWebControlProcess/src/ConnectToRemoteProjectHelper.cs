@@ -68,6 +68,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                 {
                     ConnectToRemoteProject();
                     CompleteConnectToRemoteProject();
+                    _lastError = null;
                 }
                 catch (Exception ex)
                 {
@@ -127,8 +128,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                 return;
             }
 
-            // LastError is cleared only after a fully successful connect, and only on the
-            // background path.
+            // LastError is cleared only after a fully successful connect.
             _lastError = null;
         }
 
