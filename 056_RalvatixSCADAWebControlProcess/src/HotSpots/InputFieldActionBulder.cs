@@ -114,7 +114,7 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
                     }
                 case Tools.AttributeValue.TypeCode.Double:
                     {
-                        return ValidationDataType.Date;
+                        return ValidationDataType.Double;
                     }
                 case Tools.AttributeValue.TypeCode.DateTime:
                     {
