@@ -285,8 +285,8 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
             Constraints.ParameterNotNull(primitive, "primitive");
             Constraints.ParameterNotNull(algorithmCrossing, "algorithmCrossing");
 
-            // CreateBaseCrossingAction returns null when the presentation cannot be resolved, and
-            // the next line then dereferences it.
+            // CreateBaseCrossingAction leaves out the presentation parameters when the presentation
+            // cannot be resolved.
             NavigateAction openPresentationAction = CreateBaseCrossingAction(algorithmCrossing, primitive);
             openPresentationAction.Parameters["ReplaceRegionId"] = algorithmCrossing.RegionId.ToString();
 
@@ -325,10 +325,9 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
 
             Desktop desktop = GetDesktop(algorithmCrossing);
 
-            // Unlike the current path, this one dereferences the desktop without checking whether
-            // it was found.
-            var navigateAction = new NavigateAction(desktop.Name, NavigateTarget.Return);
-            navigateAction.Parameters["DesktopId"] = desktop.Id.ToString();
+            // Like the current path, a desktop that is not found gives Guid.Empty as its id.
+            var navigateAction = new NavigateAction(desktop != null ? desktop.Name : string.Empty, NavigateTarget.Return);
+            navigateAction.Parameters["DesktopId"] = (desktop != null ? desktop.Id : Guid.Empty).ToString();
             return navigateAction;
         }
 
@@ -338,13 +337,13 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
         }
 
         /// <summary>
-        /// Returns null unless the locator, the presentation and the project are all present. All
+        /// Fills the presentation parameters only when the locator, the presentation and the project are all present. All
         /// values are written as strings, and PrimitiveFullName takes primitive.Name here.
         /// </summary>
         [Obsolete]
         private static NavigateAction CreateBaseCrossingAction(AlgorithmCrossing algorithmCrossing, IPrimitiveProperty primitive)
         {
-            NavigateAction navigateAction = null;
+            NavigateAction navigateAction = new NavigateAction(primitive.Name);
 
             PresentationLocator locator = algorithmCrossing.PresentationLocator;
             if (locator != null)
