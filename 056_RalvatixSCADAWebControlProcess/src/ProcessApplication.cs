@@ -405,7 +405,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             {
                 Next = compressionSinkProvider
             };
-            TcpClientChannel channel = new TcpClientChannel(new Hashtable { { "timeout", timeout * 1000 } }, formatterSinkProvider);
+            TcpClientChannel channel = new TcpClientChannel(new Hashtable { { "timeout", timeout } }, formatterSinkProvider);
 
             if (!ChannelServices.RegisteredChannels.Any(ch => ch.ChannelName == channel.ChannelName))
             {
@@ -465,7 +465,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             {
                 if (lastAccess - StartupTime > sessionLeasingTime)
                 {
-                    WebControlProcessLog.Trace.TraceInformation(string.Format(Resources.Strings.UserSessionClosedMessage,User.Name));
+                    WebControlProcessLog.Trace.TraceInformation(string.Format(Resources.Strings.UserSessionClosedMessage, User != null ? User.Name : string.Empty));
                     this.Exit();
                 }
             }
@@ -501,10 +501,12 @@ namespace Ralvatix.SCADA.WebControl.Process
                 try
                 {
                     IPEndPoint ep = new IPEndPoint(IPAddress.Any, port);
-                    Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                    s.Bind(ep);
-                    s.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-                    s.Close();
+                    using (Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                    {
+                        s.Bind(ep);
+                        s.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
+                        s.Close();
+                    }
                 }
                 catch (Exception ex)
                 {
