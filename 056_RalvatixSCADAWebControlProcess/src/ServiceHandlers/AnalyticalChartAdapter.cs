@@ -180,14 +180,17 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         public ITrendManager GetTrendManager(Guid trendId)
         {
             TrendManager manager;
-            // The map is read and written without a lock.
-            if (!m_trendManagersMap.TryGetValue(trendId, out manager))
+            // The map is read and written under a lock on the map itself.
+            lock (m_trendManagersMap)
             {
-                // A new manager is built from whatever settings group is active right now. A
-                // cached manager is not rebuilt after a group switch.
-                manager = new TrendManager(m_chart.ActiveSettingsGroup.GetTrend(trendId), this);
-                manager.Initialize();
-                m_trendManagersMap[trendId] = manager;
+                if (!m_trendManagersMap.TryGetValue(trendId, out manager))
+                {
+                    // A new manager is built from whatever settings group is active right now. A
+                    // cached manager is not rebuilt after a group switch.
+                    manager = new TrendManager(m_chart.ActiveSettingsGroup.GetTrend(trendId), this);
+                    manager.Initialize();
+                    m_trendManagersMap[trendId] = manager;
+                }
             }
             return manager;
         }
