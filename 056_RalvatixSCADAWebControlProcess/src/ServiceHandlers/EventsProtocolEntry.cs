@@ -390,9 +390,12 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 			// The entry is fetched, and .Cache is read to refresh its access time, before expired
 			// entries are swept. This way the sweep never removes the cache that is about to be
 			// returned.
-			var cacheInfo = (_cachDict.ContainsKey(hash) ? _cachDict[hash] : CreateStartNewCache(projectItem, filter, filterNames, hash)).Cache;
-			ClearTimeoutExpiredCaches();
-			return cacheInfo;
+			lock (_cachDict)
+			{
+				var cacheInfo = (_cachDict.ContainsKey(hash) ? _cachDict[hash] : CreateStartNewCache(projectItem, filter, filterNames, hash)).Cache;
+				ClearTimeoutExpiredCaches();
+				return cacheInfo;
+			}
 		}
 
 		private void ClearTimeoutExpiredCaches()
