@@ -107,11 +107,34 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 			}
 			// Если в справочнике не найдена мнемосхема - создаем ее
 			var entry = new MnemoschemeEntry(Owner, projectItemId, treeId, nodeId, name);
+			MnemoschemeEntry existing = null;
+			bool disposed;
 			lock (m_mnemoschems)
 			{
-				// The disposed flag is not checked again here. An entry created while the manager
-				// is being disposed is added after the list was cleared.
-				m_mnemoschems.Add(entry);
+				// The disposed flag and the key are checked again here, so an entry created while the
+				// manager is being disposed, or after another lookup added the same key, is not added.
+				disposed = m_disposed;
+				if (!disposed)
+				{
+					existing = m_mnemoschems.FirstOrDefault(e => (e.m_projectItemId == projectItemId) && (e.m_treeId == treeId) && (e.m_nodeId == nodeId) && e.m_name.Equals(name));
+					if (existing == null)
+					{
+						m_mnemoschems.Add(entry);
+					}
+					else
+					{
+						existing.UpdateLastAccess();
+					}
+				}
+			}
+			if (disposed || existing != null)
+			{
+				entry.Dispose();
+				if (disposed)
+				{
+					throw new ObjectDisposedException("Session");
+				}
+				return existing;
 			}
 			return entry;
 		}
