@@ -145,7 +145,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers {
 						  paramValueList[i] = new ParameterValue(paramsList[i].ParamId, paramsList[i].ToString(), paramsList[i].Value);
 					  }
 
-						var parameterValueList = new ParameterValue[0];
+						var parameterValueList = paramValueList;
                         // DateTime.MinValue asks for a fresh snapshot; any other date loads the
                         // stored snapshot of that moment.
                         ReportDataSnapshot reportDataSnapshot = snapshotDate == DateTime.MinValue
