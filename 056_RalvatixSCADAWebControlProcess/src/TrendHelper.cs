@@ -95,8 +95,8 @@ namespace Ralvatix.SCADA.WebControl.Process
 
         /// <summary>
         /// Writes the web-side values back onto an existing trend. Id is not touched, so the trend
-        /// keeps its identity. The two time formats, AxisTimeFormatOne and AxisTimeFormatTwo, and
-        /// PenLegendDock are sent out by Create but never written back here.
+        /// keeps its identity. The two time formats, AxisTimeFormatOne and AxisTimeFormatTwo, go out as
+        /// date and time patterns that TrendTimeFormatConverter cannot turn back, so they are not written back.
         /// </summary>
         public static void SetTrendInfo(Trend trend, TrendInfo trendInfo)
         {
@@ -148,6 +148,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             trend.ScrollbarShowResetButton = trendInfo.ScrollbarShowResetButton;
             trend.ScrollbarShowSmallScrollButton = trendInfo.ScrollbarShowSmallScrollButton;
             trend.ScrollbarPositionInside = trendInfo.ScrollbarPositionInside;
+            trend.PenLegendDock = (Ralvatix.ObjectModel.TimeSeriesAnalysis.Model.PenLegendDockStyle)trendInfo.PenLegendDock;
             trend.TrendTitleMode = (TrendTitleMode)trendInfo.TrendTitleMode;
             trend.TrendTitleFont = Ralvatix.Tools.FontHelper.CreateFont(trendInfo.TrendTitleFont.Name, trendInfo.TrendTitleFont.Size, trendInfo.TrendTitleFont.Style);
             trend.TrendTitleColor = trendInfo.TrendTitleColor;
