@@ -123,7 +123,7 @@ namespace Ralvatix.SCADA.WebControl.Process
 
                 // Only the first user entry with that name is removed, one per logoff, to match
                 // the decreasing count.
-                var user = m_projectUsersList.Find(item => item.Name == name);
+                var user = m_projectUsersList.Find(item => item != null && item.Name == name);
                 if (user != null)
                 {
 					m_projectUsersList.Remove(user);
@@ -148,7 +148,7 @@ namespace Ralvatix.SCADA.WebControl.Process
         public override IProjectUser GetUser(string userName)
 		{
 			return this.m_projectUsersList.Count != 0
-				? this.m_projectUsersList.Find(item => item.Name == userName)
+				? this.m_projectUsersList.Find(item => item != null && item.Name == userName)
 				: null;
         }
 
