@@ -7,8 +7,8 @@ using System.Threading;
 namespace Ralvatix.TDS.Tools.Collections
 {
     /// <summary>
-    /// Collection that can be changed while enumerated: while any enumerator is open, changes are
-    /// queued and applied after the last one is disposed.
+    /// Collection that can be changed while enumerated: while any enumerator is open, inserts, appends
+    /// and removals are queued and applied after the last one is disposed.
     /// </summary>
     public class TdsCollection<T> : Collection<T>
     {
@@ -110,13 +110,13 @@ namespace Ralvatix.TDS.Tools.Collections
         private Dictionary<int, T> _pendingInsertItems = new Dictionary<int, T>();
         private Collection<T> _pendingRemoveItems = new Collection<T>();
         /// <summary>
-        /// Keyed by the old item, so setting two slots that hold the same item, or setting one item
-        /// twice before the changes are applied, throws ArgumentException.
+        /// Keyed by the old item.
         /// </summary>
         private Dictionary<T, T> _pendingSetItems = new Dictionary<T, T>();
 
         private int _enumerator_counter;
         private bool _isDoingPendingChanges;
+        private readonly object _pendingChangesLock = new object();
         #endregion //Fields
         #region Modifiers
         /// <summary>
@@ -126,13 +126,16 @@ namespace Ralvatix.TDS.Tools.Collections
         /// <param name="item">The new value of the item.</param>
         protected override void SetItem(int index, T item)
         {
-            // Spin-wait on a plain bool flag; the check and the set are separate steps, so two
-            // threads can both pass before either sets it.
-            while (_isDoingPendingChanges)
+            // Spin-wait on a plain bool flag; the check and the set are made under one lock,
+            // so only one thread passes at a time.
+            lock (_pendingChangesLock)
             {
-                Thread.Sleep(1);
+                while (_isDoingPendingChanges)
+                {
+                    Thread.Sleep(1);
+                }
+                _isDoingPendingChanges = true;
             }
-            _isDoingPendingChanges = true;
             try
             {
                 // Cannot do a SetItem on a non-existing item.
@@ -141,14 +144,8 @@ namespace Ralvatix.TDS.Tools.Collections
                     return;
                 }
 
-                // Save the SetItem for later if the collection is enumerating.
-                _pendingSetItems.Add(base[index], item);
-
-                // Do these changes now if possible.
-                if (_enumerator_counter == 0)
-                {
-                    SetPendingItems();
-                }
+                // A SetItem moves no item and the enumerator reads by index, so it is done now.
+                base.SetItem(index, item);
             }
             finally
             {
@@ -165,11 +162,14 @@ namespace Ralvatix.TDS.Tools.Collections
         /// <param name="item">The item to add.</param>
         protected override void InsertItem(int index, T item)
         {
-            while (_isDoingPendingChanges)
+            lock (_pendingChangesLock)
             {
-                Thread.Sleep(1);
+                while (_isDoingPendingChanges)
+                {
+                    Thread.Sleep(1);
+                }
+                _isDoingPendingChanges = true;
             }
-            _isDoingPendingChanges = true;
             try
             {
                 // If the index is at the end of the list it is really an add.
@@ -185,8 +185,9 @@ namespace Ralvatix.TDS.Tools.Collections
                 }
                 else if (index < Count)
                 {
-                    // Keyed by index: a second pending insert at the same index throws; an index
-                    // past Count is silently ignored.
+                    // Keyed by final index: pending inserts at or after this index move up by one;
+                    // an index past Count is silently ignored.
+                    ShiftPendingInserts(index);
                     _pendingInsertItems.Add(index, item);
                     if (_enumerator_counter == 0)
                     {
@@ -208,11 +209,14 @@ namespace Ralvatix.TDS.Tools.Collections
         /// <param name="index">The index at which to remove.</param>
         protected override void RemoveItem(int index)
         {
-            while (_isDoingPendingChanges)
+            lock (_pendingChangesLock)
             {
-                Thread.Sleep(1);
+                while (_isDoingPendingChanges)
+                {
+                    Thread.Sleep(1);
+                }
+                _isDoingPendingChanges = true;
             }
-            _isDoingPendingChanges = true;
             try
             {
                 // Can't remove what ain't there.
@@ -221,13 +225,15 @@ namespace Ralvatix.TDS.Tools.Collections
                     return;
                 }
 
-                // Save the changes to the collection for later.
-                _pendingRemoveItems.Add(this[index]);
-
                 // Do these changes now if possible.
                 if (_enumerator_counter == 0)
                 {
-                    RemovePendingItems();
+                    base.RemoveItem(index);
+                }
+                else
+                {
+                    // Save the changes to the collection for later.
+                    _pendingRemoveItems.Add(this[index]);
                 }
             }
             finally
@@ -271,18 +277,30 @@ namespace Ralvatix.TDS.Tools.Collections
         }
 
         /// <summary>
-        /// Inserts run in dictionary order at their original indexes; earlier inserts shift later
-        /// positions, so the final order can differ from the order of the calls.
+        /// Inserts run in ascending index order; the indexes already account for earlier pending
+        /// inserts, so the final order follows the order of the calls.
         /// </summary>
         private void InsertPendingItems()
         {
-            foreach (KeyValuePair<int, T> item in _pendingInsertItems)
+            List<int> indexes = new List<int>(_pendingInsertItems.Keys);
+            indexes.Sort();
+            foreach (int index in indexes)
             {
-                base.InsertItem(item.Key, item.Value);
+                base.InsertItem(index, _pendingInsertItems[index]);
             }
             _pendingInsertItems.Clear();
 
 
+        }
+
+        private void ShiftPendingInserts(int index)
+        {
+            Dictionary<int, T> shifted = new Dictionary<int, T>();
+            foreach (KeyValuePair<int, T> pending in _pendingInsertItems)
+            {
+                shifted.Add(pending.Key >= index ? pending.Key + 1 : pending.Key, pending.Value);
+            }
+            _pendingInsertItems = shifted;
         }
 
         private void AddPendingItems()
@@ -332,11 +350,14 @@ namespace Ralvatix.TDS.Tools.Collections
             {
                 return;
             }
-            while (_isDoingPendingChanges)
+            lock (_pendingChangesLock)
             {
-                Thread.Sleep(1);
+                while (_isDoingPendingChanges)
+                {
+                    Thread.Sleep(1);
+                }
+                _isDoingPendingChanges = true;
             }
-            _isDoingPendingChanges = true;
             try
             {
                 if (_pendingInsertItems.Count > 0)
