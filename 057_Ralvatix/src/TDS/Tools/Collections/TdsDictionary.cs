@@ -16,15 +16,14 @@ namespace Ralvatix.TDS.Tools.Collections {
         int _enumerator_counter = 0;
         bool _isDoingPendingChanges = false;
         bool _pendingClear = false;
+        readonly object _sync = new object();
 
         /// <summary>
-        /// The busy flag is a plain bool polled with Sleep, not a lock; the check and the set are
-        /// separate steps.
+        /// Changes are serialised by a monitor on _sync; the busy flag is set while it is held.
         /// </summary>
         public void Add(TKey key, TValue value)
         {
-            while (_isDoingPendingChanges)
-                Thread.Sleep(1);
+            Monitor.Enter(_sync);
             _isDoingPendingChanges = true;
             try
             {
@@ -37,25 +36,31 @@ namespace Ralvatix.TDS.Tools.Collections {
             finally
             {
                 _isDoingPendingChanges = false;
+                Monitor.Exit(_sync);
             }
         }
 
         private void AddPendingItems()
         {
-            foreach (KeyValuePair<TKey, TValue> item in _pendingAddItems)
-                base.Add(item.Key, item.Value);
-
-            _pendingAddItems.Clear();
+            try
+            {
+                foreach (KeyValuePair<TKey, TValue> item in _pendingAddItems)
+                    base.Add(item.Key, item.Value);
+            }
+            finally
+            {
+                _pendingAddItems.Clear();
+            }
         }
 
         public bool Remove(TKey key)
         {
-            while (_isDoingPendingChanges)
-                Thread.Sleep(1);
+            Monitor.Enter(_sync);
 
             _isDoingPendingChanges = true;
             try
             {
+                _pendingAddItems.Remove(key);
                 _pendingRemoveItems.Add(key);
                 if (_enumerator_counter == 0)
                     RemovePendingItems();
@@ -65,6 +70,7 @@ namespace Ralvatix.TDS.Tools.Collections {
             finally
             {
                 _isDoingPendingChanges = false;
+                Monitor.Exit(_sync);
             }
         }
 
@@ -78,11 +84,11 @@ namespace Ralvatix.TDS.Tools.Collections {
 
         public void Clear()
         {
-            while (_isDoingPendingChanges)
-                Thread.Sleep(1);
+            Monitor.Enter(_sync);
             _isDoingPendingChanges = true;
             try
             {
+                _pendingAddItems.Clear();
                 _pendingClear = true;
                 if (_enumerator_counter == 0)
                     PendingClear();
@@ -90,6 +96,7 @@ namespace Ralvatix.TDS.Tools.Collections {
             finally
             {
                 _isDoingPendingChanges = false;
+                Monitor.Exit(_sync);
             }
         }
 
@@ -102,29 +109,29 @@ namespace Ralvatix.TDS.Tools.Collections {
         }
 
         /// <summary>
-        /// Queued changes are applied in the order adds, removes, clear, not in call order. For
-        /// example, Clear then Add during enumeration ends with an empty dictionary.
+        /// Queued changes are applied in the order clear, removes, adds; a queued Clear or Remove
+        /// drops the adds queued before it.
         /// </summary>
         private void DoPendingChanges()
         {
             if (_enumerator_counter > 0)
                 return;
 
-            while (_isDoingPendingChanges)
-                Thread.Sleep(1);
+            Monitor.Enter(_sync);
 
             _isDoingPendingChanges = true;
             try
             {
-                if (_pendingAddItems.Count > 0)
-                    AddPendingItems();
+                PendingClear();
                 if (_pendingRemoveItems.Count > 0)
                     RemovePendingItems();
-                PendingClear();
+                if (_pendingAddItems.Count > 0)
+                    AddPendingItems();
             }
             finally
             {
                 _isDoingPendingChanges = false;
+                Monitor.Exit(_sync);
             }
         }
 
@@ -189,7 +196,7 @@ namespace Ralvatix.TDS.Tools.Collections {
 
             public void Reset()
             {
-                ((IEnumerator)_enumerator).Reset();
+                _enumerator = ((Dictionary<TKey, TValue>)_dictionary).GetEnumerator();
             }
 
             #endregion
