@@ -15,7 +15,7 @@ namespace Ralvatix.TDS.Tools.Collections
         /// Child list that runs the fill callback once, before the first read or write through any
         /// of its members shown here.
         /// </summary>
-        private class ChildConteiner: List<Tree<T>>
+        private class ChildConteiner: List<Tree<T>>, IList<Tree<T>>
         {
             private bool _bInit;
             private Tree<T> _Owner;
@@ -52,6 +52,7 @@ namespace Ralvatix.TDS.Tools.Collections
             public new void Insert(int index, Tree<T> item)
             {
                 Init();
+                if (item != null) item._Parent = _Owner;
 	            base.Insert(index, item);
             }
 
@@ -62,8 +63,8 @@ namespace Ralvatix.TDS.Tools.Collections
             }
 
             /// <summary>
-            /// These members hide the List&lt;T&gt; ones rather than override them, so lazy filling
-            /// happens only when called on this type.
+            /// These members hide the List&lt;T&gt; ones rather than override them; the class
+            /// re-implements IList&lt;Tree&lt;T&gt;&gt; so interface calls reach them too.
             /// </summary>
             public new Tree<T> this[int index]
             {
@@ -75,6 +76,7 @@ namespace Ralvatix.TDS.Tools.Collections
 	            set 
 	            { 
 		            Init();
+                    if (value != null) value._Parent = _Owner;
                     base[index] = value;
 	            }
             }
@@ -85,6 +87,7 @@ namespace Ralvatix.TDS.Tools.Collections
             public new void Add(Tree<T> item)
             {
                 Init();
+                if (item != null) item._Parent = _Owner;
 	            base.Add(item);
             }
 
@@ -154,8 +157,8 @@ namespace Ralvatix.TDS.Tools.Collections
 
         #region Property
         /// <summary>
-        /// Returned as IList&lt;Tree&lt;T&gt;&gt;, so calls through the interface reach the base
-        /// List&lt;T&gt; members and skip the lazy fill.
+        /// Returned as IList&lt;Tree&lt;T&gt;&gt;; calls through the interface reach the hiding
+        /// members and run the lazy fill.
         /// </summary>
         public IList<Tree<T>> Child
         {
