@@ -76,42 +76,48 @@ namespace Ralvatix.TDS.Tools
             FileStream oFileStream = File.Open(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite);
             try
             {
-                oDoc.Load(oFileStream);
-            }
-            catch (XmlException ex)
-            {
-                Log.System.TraceData(TraceEventType.Error, 0, ex);
-            }
-
-            // Если не содержит таких элементов добавить элемент
-            XmlElement oDocumentElement = oDoc.DocumentElement;
-            if (oDocumentElement == null)
-            {
-                oDocumentElement = oDoc.CreateElement("Settings");
-                oDoc.AppendChild(oDocumentElement);
-            }
-
-            XmlNodeList oList = oDoc.GetElementsByTagName(sKey);
-            if (oList.Count > 0)
-            {
-                foreach (XmlNode oNode in oList)
+                try
                 {
-                    if (!func(oDoc, oNode))
+                    oDoc.Load(oFileStream);
+                }
+                catch (XmlException ex)
+                {
+                    Log.System.TraceData(TraceEventType.Error, 0, ex);
+                }
+
+                // Если не содержит таких элементов добавить элемент
+                XmlElement oDocumentElement = oDoc.DocumentElement;
+                if (oDocumentElement == null)
+                {
+                    oDocumentElement = oDoc.CreateElement("Settings");
+                    oDoc.AppendChild(oDocumentElement);
+                }
+
+                XmlNodeList oList = oDoc.GetElementsByTagName(sKey);
+                if (oList.Count > 0)
+                {
+                    foreach (XmlNode oNode in oList)
                     {
-                        break;
+                        if (!func(oDoc, oNode))
+                        {
+                            break;
+                        }
                     }
                 }
-            }
-            else
-            {
-                XmlElement oNode = oDoc.CreateElement(sKey);
-                func(oDoc, oNode);
-                oDocumentElement.AppendChild(oNode);
-            }
+                else
+                {
+                    XmlElement oNode = oDoc.CreateElement(sKey);
+                    func(oDoc, oNode);
+                    oDocumentElement.AppendChild(oNode);
+                }
 
-            oFileStream.SetLength(0);
-            oDoc.Save(oFileStream);
-            oFileStream.Close();
+                oFileStream.SetLength(0);
+                oDoc.Save(oFileStream);
+            }
+            finally
+            {
+                oFileStream.Close();
+            }
         }
 
         public static String GetSettingsConfigFile(string fileName)
