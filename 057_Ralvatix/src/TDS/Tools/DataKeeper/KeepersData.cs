@@ -216,8 +216,8 @@ namespace Ralvatix.TDS.Tools.DataKeeper
 				}
 				return _nameTags[name];
 			}
-			// An existing key replaces the entry, but the old InputName mapping is not removed if
-			// the input name changed. New entries are indexed by value.Name, not by the indexer
+			// An existing key replaces the entry, and the old InputName mapping of the replaced tag
+			// is removed. New entries are indexed by value.Name, not by the indexer
 			// key, and a duplicate InputName makes Add throw.
 			set
 			{
@@ -225,6 +225,10 @@ namespace Ralvatix.TDS.Tools.DataKeeper
 				Constraints.CheckNotNull(value, "value");
 				if (_nameTags.ContainsKey(name))
 				{
+					KeeperTag oldTag = _nameTags[name];
+					KeeperTag mappedTag;
+					if (_inputNameTags.TryGetValue(oldTag.InputName, out mappedTag) && mappedTag == oldTag)
+						_inputNameTags.Remove(oldTag.InputName);
 					_nameTags[name] = value;
 					_inputNameTags[value.InputName] = value;
 				}
