@@ -154,31 +154,35 @@ namespace Ralvatix.TDS.Tools.LogSupport
             }
             catch (FileNotFoundException)
             {
-                // Reinitialising replaces the pending list and the index before this message is
-                // queued.
-                InitializeStorage(_fileName, true);
+                // Reinitialising replaces the index before this message is queued. Pending
+                // messages are kept.
+                var pending = _logMessage;
+                InitializeStorage(_fileName, _autoCreateNewLog);
+                _logMessage = pending;
             }
             _logMessage.Add(messageData);
             FileStream logStream = null;
             try
             {
                 logStream = new FileStream(_fileName, FileMode.Append, FileAccess.Write);
-                for (int i = 0; i < _logMessage.Count; i++)
+                while (_logMessage.Count > 0)
                 {
                     // The index entry is taken before the record is written, so it points at the
                     // length prefix.
-                    _messageLocation.Add(logStream.Position);
+                    var position = logStream.Position;
                     var fastStream = new FastMemoryStream();
-                    _logMessage[i].Dump(fastStream);
+                    _logMessage[0].Dump(fastStream);
 
                     var b = fastStream.ToArray();
                     // Record size example: a 120-byte payload occupies 4 + 120 + 1 = 125 bytes.
                     logStream.Write(BitConverter.GetBytes(b.Length), 0, 4);
                     logStream.Write(b, 0, b.Length);
                     logStream.WriteByte(0);
+                    _messageLocation.Add(position);
+                    _logMessage.RemoveAt(0);
                 }
-                // The queue is cleared only after every record is written. After an IOException
-                // the messages stay queued for the next write or for Dispose.
+                // Each message leaves the queue once its record is written. After an IOException
+                // the remaining messages stay queued for the next write or for Dispose.
                 _logMessage.Clear();
             }
             catch (IOException)
@@ -291,7 +295,7 @@ namespace Ralvatix.TDS.Tools.LogSupport
                 deleteFi.Delete();
             }
             
-            for (int i = 1; i < _maxLogNumber; i++)
+            for (int i = _maxLogNumber - 1; i >= 1; i--)
             {
                 var copyFileFi = new FileInfo(string.Format("{0}\\{1}_{2}{3}", fi.DirectoryName, fi.Name.Remove(fi.Name.IndexOf('.')), i, fi.Extension));
                 if (copyFileFi.Exists)
