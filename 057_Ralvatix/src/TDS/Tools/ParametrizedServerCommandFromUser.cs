@@ -37,9 +37,9 @@ namespace Ralvatix.TDS.Tools
 		/// </summary>
 		public void DoCommand()
 		{
-			// Arguments are passed as project id then user id, the reverse of the delegate's
+			// Arguments are passed as user id then project id, matching the delegate's
 			// declared parameter order.
-			_pFunc(_vProjectID, _vUserID);
+			_pFunc(_vUserID, _vProjectID);
 		}
 	}
 }
