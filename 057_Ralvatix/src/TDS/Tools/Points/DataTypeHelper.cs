@@ -44,7 +44,7 @@ namespace Ralvatix.TDS.Tools.Points
         case VarEnum.VT_UI4:
           {
             if (value is System.UInt32)
-              return Convert.ToInt32((UInt32)value);
+              return (UInt32)value <= Int32.MaxValue ? (object)Convert.ToInt32((UInt32)value) : Convert.ToInt64((UInt32)value);
             else
               return FormatUnknownType(value);
           }
@@ -65,7 +65,7 @@ namespace Ralvatix.TDS.Tools.Points
       else if (value is System.UInt16)
         return Convert.ToInt32((UInt16)value);
       else if (value is System.UInt32)
-        return Convert.ToInt32((UInt32)value);
+        return (UInt32)value <= Int32.MaxValue ? (object)Convert.ToInt32((UInt32)value) : Convert.ToInt64((UInt32)value);
       else
         return value;
     }
