@@ -91,6 +91,7 @@ namespace Ralvatix.TDS.Tools.Points
       catch ( Exception ex )
       {
         Log.System.TraceData( TraceEventType.Error, 0, ex );
+        throw;
       }
     }
 
