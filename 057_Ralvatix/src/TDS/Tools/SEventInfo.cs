@@ -65,9 +65,13 @@ namespace Ralvatix.TDS.Tools {
             return CompareTo((SEventInfo) obj) == 0;
         }
 
+        public override int GetHashCode() {
+            return DateTime.GetHashCode();
+        }
+
         /// <summary>
         /// Returns 0 only when all seven compared fields match; otherwise the result orders by
-        /// DateTime. When the times are equal but another field differs, the result is -1.
+        /// DateTime. When the times are equal but another field differs, the other fields decide the order.
         /// </summary>
         public int CompareTo(SEventInfo eventInfo) {
             bool bFlag = true;
@@ -82,7 +86,16 @@ namespace Ralvatix.TDS.Tools {
             if(bFlag) {
                 return 0;
             }
-            return (DateTime > eventInfo.DateTime) ? 1 : -1;
+            if(DateTime != eventInfo.DateTime) {
+                return (DateTime > eventInfo.DateTime) ? 1 : -1;
+            }
+            int r = string.CompareOrdinal(AppName, eventInfo.AppName);
+            if(r == 0) r = string.CompareOrdinal(CompName, eventInfo.CompName);
+            if(r == 0) r = string.CompareOrdinal(CompStructUnitName, eventInfo.CompStructUnitName);
+            if(r == 0) r = ((int)Serious).CompareTo((int)eventInfo.Serious);
+            if(r == 0) r = SessionID.CompareTo(eventInfo.SessionID);
+            if(r == 0) r = string.CompareOrdinal(Text, eventInfo.Text);
+            return r;
         }
         #region ISaveLoad members
 
