@@ -56,6 +56,7 @@ namespace Ralvatix.TDS.Tools.WebValue
             }
             private set
             {
+                if (m_tags == null) m_tags = new List<WTWebTagDescriptor>();
                 m_tags.AddRange(value);
             }
         }
@@ -67,10 +68,11 @@ namespace Ralvatix.TDS.Tools.WebValue
             {
                 return m_children.ToArray();
             }
-            // The private setters append rather than replace, so deserialization adds onto the
-            // empty lists set up by the field initializers.
+            // The private setters append rather than replace; deserialization skips the field
+            // initializers, so the setters create the lists first when they are missing.
             private set
             {
+                if (m_children == null) m_children = new List<WTWebNodeDescriptor>();
                 m_children.AddRange(value);
             }
         }
