@@ -61,6 +61,10 @@ namespace Ralvatix.TDS.Tools.WebValue
             }
             private set
             {
+                if (m_values == null)
+                {
+                    m_values = new List<WTWebValue>();
+                }
                 m_values.AddRange(value);
             }
         }
@@ -121,6 +125,6 @@ namespace Ralvatix.TDS.Tools.WebValue
 
         private int m_errorCode;
 
-        private readonly List<WTWebValue> m_values = new List<WTWebValue>();
+        private List<WTWebValue> m_values = new List<WTWebValue>();
     }
 }
