@@ -19,7 +19,7 @@ namespace Ralvatix.TDS.Tools.WebValue
 
         private bool m_isReadOnly;
 
-        private readonly List<WTWebTagAttributeDescriptor> m_attributes = new List<WTWebTagAttributeDescriptor>();
+        private List<WTWebTagAttributeDescriptor> m_attributes = new List<WTWebTagAttributeDescriptor>();
 
         public WTWebTagDescriptor(
             string name,
@@ -74,7 +74,7 @@ namespace Ralvatix.TDS.Tools.WebValue
             }
             private set
             {
-                m_attributes.AddRange(value);
+                m_attributes = new List<WTWebTagAttributeDescriptor>(value);
             }
         }
 
