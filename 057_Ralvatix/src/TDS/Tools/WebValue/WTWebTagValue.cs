@@ -46,6 +46,10 @@ namespace Ralvatix.TDS.Tools.WebValue
             }
             private set
             {
+                if (m_attributes == null)
+                {
+                    m_attributes = new List<WTWebTagAttributeValue>();
+                }
                 m_attributes.AddRange(value);
             }
         }
