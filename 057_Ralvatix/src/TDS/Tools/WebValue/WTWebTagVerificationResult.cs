@@ -59,7 +59,7 @@ namespace Ralvatix.TDS.Tools.WebValue
                 return m_nodes.ToArray();
             }
             // The private setter appends to the existing list, so deserialization adds onto the
-            // empty list created by the field initializer.
+            // empty list created by the field initializer or, when deserializing, by OnDeserializing.
             private set
             {
                 m_nodes.AddRange(value);
@@ -73,7 +73,13 @@ namespace Ralvatix.TDS.Tools.WebValue
 
         private int m_errorCode;
 
-        private readonly List<string> m_nodes = new List<string>();
+        private List<string> m_nodes = new List<string>();
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            m_nodes = new List<string>();
+        }
 
         #endregion
     }
