@@ -9,11 +9,11 @@ namespace Ralvatix.TDS.Tools.WebValue
     [DataContract]
     public enum WebValueEnum
     {
-        [DataMember]
+        [EnumMember]
         Bad = 0,
-        [DataMember]
+        [EnumMember]
         Uncertain = 0x40,
-        [DataMember]
+        [EnumMember]
         Good = 0xC0
     }
 }
