@@ -601,7 +601,7 @@ namespace Ralvatix.WT.Tools.XMLDataLoadAndSave
                             string sObjectName = oNode.Attributes["__object__"].Value;
                             try
                             {
-                                Assembly oAssembly = Assembly.LoadFrom(sAssembly);
+                                Assembly oAssembly = Assembly.Load(Path.GetFileNameWithoutExtension(sAssembly));
                                 Type oType = oAssembly.GetType(sObjectName);
                                 WTTagNamespace oNs = (WTTagNamespace)oType.InvokeMember("Instance", BindingFlags.GetField, null, null, null);
                                 _xTags.Add(new XMLTag(oNode, oNs));
