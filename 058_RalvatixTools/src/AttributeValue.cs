@@ -1780,22 +1780,22 @@ namespace Ralvatix.Tools
                         if (m_simpleTypes.m_asByte > 0) return true;
                         return false;
                     case TypeCode.Int16:
-                        if (m_simpleTypes.m_asInt16 > 0) return true;
+                        if (m_simpleTypes.m_asInt16 != 0) return true;
                         return false;
                     case TypeCode.Int32:
-                        if (m_simpleTypes.m_asInt32 > 0) return true;
+                        if (m_simpleTypes.m_asInt32 != 0) return true;
                         return false;
                     case TypeCode.Int64:
-                        if (m_simpleTypes.m_asInt64 > 0) return true;
+                        if (m_simpleTypes.m_asInt64 != 0) return true;
                         return false;
                     case TypeCode.Single:
-                        if (m_simpleTypes.m_asSingle > 0) return true;
+                        if (m_simpleTypes.m_asSingle != 0) return true;
                         return false;
                     case TypeCode.Double:
-                        if (m_simpleTypes.m_asDouble > 0) return true;
+                        if (m_simpleTypes.m_asDouble != 0) return true;
                         return false;
                     case TypeCode.Decimal:
-                        if (m_simpleTypes.m_asDecimal > 0) return true;
+                        if (m_simpleTypes.m_asDecimal != 0) return true;
                         return false;
                     case TypeCode.Boolean:
                         if (m_simpleTypes.m_asBoolean) return true;
@@ -1890,6 +1890,7 @@ namespace Ralvatix.Tools
                         if (Log.System.Switch.ShouldTrace(TraceEventType.Information))
                             Log.System.TraceData(TraceEventType.Information, 0,
                                                  "Невозможно преобразовать Boolean в DateTime");
+                        m_quality = 0;
                         return;
                     case TypeCode.String:
                         m_asString = value.ToString(CultureInfo.InvariantCulture);
@@ -2073,6 +2074,7 @@ namespace Ralvatix.Tools
                         if (Log.System.Switch.ShouldTrace(TraceEventType.Information))
                             Log.System.TraceData(TraceEventType.Information, 0,
                                                  "Невозможно преобразовать DateTime в Boolean");
+                        m_quality = 0;
                         return;
                     case TypeCode.String:
                         m_asString = value.ToString(CultureInfo.InvariantCulture);
@@ -2309,26 +2311,26 @@ namespace Ralvatix.Tools
                 switch (m_type)
                 {
                     case TypeCode.Byte:
-                        return m_simpleTypes.m_asByte.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asByte.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Int16:
-                        return m_simpleTypes.m_asInt16.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asInt16.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Int32:
-                        return m_simpleTypes.m_asInt32.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asInt32.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Int64:
-                        return m_simpleTypes.m_asInt64.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asInt64.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Single:
-                        return m_simpleTypes.m_asSingle.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asSingle.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Double:
-                        return m_simpleTypes.m_asDouble.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asDouble.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Decimal:
-                        return m_simpleTypes.m_asDecimal.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asDecimal.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Boolean:
-                        return m_simpleTypes.m_asBoolean.ToString(CultureInfo.CurrentUICulture);
+                        return m_simpleTypes.m_asBoolean.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.DateTime:
                         var dateTime = m_simpleTypes.m_asDateTime;
                         if (dateTime.Kind != DateTimeKind.Local)
                             dateTime = dateTime.ToLocalTime();
-                        return dateTime.ToString(CultureInfo.CurrentUICulture);
+                        return dateTime.ToString(CultureInfo.CurrentCulture);
                     case TypeCode.Object:
                         if (m_asObject == null)
                             return string.Empty;
@@ -2337,7 +2339,7 @@ namespace Ralvatix.Tools
                         {
                             if (convertible == null)
                                 return (m_asObject.ToString());
-                            return (convertible.ToString(CultureInfo.CurrentUICulture));
+                            return (convertible.ToString(CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2371,7 +2373,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Byte:
                         try
                         {
-                            m_simpleTypes.m_asByte = (byte.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asByte = (byte.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2386,7 +2388,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Int16:
                         try
                         {
-                            m_simpleTypes.m_asInt16 = (short.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asInt16 = (short.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2401,7 +2403,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Int32:
                         try
                         {
-                            m_simpleTypes.m_asInt32 = (int.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asInt32 = (int.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2416,7 +2418,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Int64:
                         try
                         {
-                            m_simpleTypes.m_asInt64 = (long.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asInt64 = (long.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2431,7 +2433,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Single:
                         try
                         {
-                            m_simpleTypes.m_asSingle = (float.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asSingle = (float.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2446,7 +2448,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Double:
                         try
                         {
-                            m_simpleTypes.m_asDouble = (double.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asDouble = (double.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2461,7 +2463,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Decimal:
                         try
                         {
-                            m_simpleTypes.m_asDecimal = (decimal.Parse(value, CultureInfo.CurrentUICulture));
+                            m_simpleTypes.m_asDecimal = (decimal.Parse(value, CultureInfo.CurrentCulture));
                         }
                         catch (Exception issue)
                         {
@@ -2483,7 +2485,7 @@ namespace Ralvatix.Tools
                         }
                         return;
                     case TypeCode.DateTime:
-                        if (!DateTime.TryParse(value, CultureInfo.CurrentUICulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeLocal, out m_simpleTypes.m_asDateTime))
+                        if (!DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeLocal, out m_simpleTypes.m_asDateTime))
                         {
                             m_quality = 0;
                             if (Log.System.Switch.ShouldTrace(TraceEventType.Information))
@@ -2627,7 +2629,7 @@ namespace Ralvatix.Tools
                 case TypeCode.DateTime:
                     return (m_simpleTypes.m_asDateTime.GetHashCode());
                 case TypeCode.String:
-                    return (m_asString.GetHashCode());
+                    return (m_asString != null ? m_asString.GetHashCode() : 0);
                 case TypeCode.Object:
                     if (m_asObject != null) return m_asObject.GetHashCode();
                     return 0;
@@ -2651,6 +2653,7 @@ namespace Ralvatix.Tools
         {
             if (left.m_quality != right.m_quality) return false;
             if (left.m_aggregate != right.m_aggregate) return false;
+            if (left.m_type != right.m_type) return false;
             switch (left.m_type)
             {
                 case TypeCode.Byte:
@@ -2672,7 +2675,7 @@ namespace Ralvatix.Tools
                 case TypeCode.DateTime:
                     return (left.m_simpleTypes.m_asDateTime == right.AsDateTime);
                 case TypeCode.String:
-                    return (left.m_asString.Equals(right.AsString));
+                    return (string.Equals(left.m_asString, right.AsString));
                 case TypeCode.Object:
                     if (left.m_asObject == null && right.AsObject == null) return true;
                     if (left.m_asObject == null) return false;
@@ -3159,7 +3162,7 @@ namespace Ralvatix.Tools
                         var v = value.AsSingle;
                         if (float.IsNaN(m_simpleTypes.m_asSingle) && float.IsNaN(v))
                             return isEqual;
-                        if (float.IsInfinity(m_simpleTypes.m_asSingle) && float.IsInfinity(v))
+                        if (float.IsInfinity(m_simpleTypes.m_asSingle) && m_simpleTypes.m_asSingle == v)
                             return isEqual;
                         if (m_simpleTypes.m_asSingle != v)
                         {
@@ -3173,7 +3176,7 @@ namespace Ralvatix.Tools
                         var v = value.AsDouble;
                         if (double.IsNaN(m_simpleTypes.m_asDouble) && double.IsNaN(v))
                             return isEqual;
-                        if (double.IsInfinity(m_simpleTypes.m_asDouble) && double.IsInfinity(v))
+                        if (double.IsInfinity(m_simpleTypes.m_asDouble) && m_simpleTypes.m_asDouble == v)
                             return isEqual;
                         if (m_simpleTypes.m_asDouble != v)
                         {
@@ -3215,7 +3218,7 @@ namespace Ralvatix.Tools
                 case TypeCode.String:
                     {
                         var v = value.AsString;
-                        if (!string.IsNullOrEmpty(v) && !m_asString.Equals(v))
+                        if (!string.Equals(m_asString, v))
                         {
                             m_asString = v;
                             return true;
@@ -3225,7 +3228,7 @@ namespace Ralvatix.Tools
                 case TypeCode.Object:
                     {
                         var v = value.AsObject;
-                        if (v != null && !v.Equals(m_asObject))
+                        if (!object.Equals(v, m_asObject))
                         {
                             m_asObject = v;
                             return true;
@@ -3639,7 +3642,7 @@ namespace Ralvatix.Tools
         public DateTime TimeStamp
         {
             get { return LastChangingDateTime; }
-            set { LastChangingTime = value.Ticks; }
+            set { LastChangingTime = GetUtcTime(value).Ticks; }
         }
 
         /// <summary>
