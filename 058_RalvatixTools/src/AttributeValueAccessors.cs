@@ -12,9 +12,9 @@ namespace Ralvatix.Tools
         /// </summary>
         public static AttributeValueAccessor<T> GetValueAccessor<T>()
         {
-            // Enums report the TypeCode of their underlying integer, so they get that integer's
-            // accessor; the casts then fail because the generic types differ.
-            switch (Type.GetTypeCode(typeof(T)))
+            // Enums report the TypeCode of their underlying integer, so they are sent to the
+            // default case; the integer accessor's generic type would differ from T.
+            switch (typeof(T).IsEnum ? TypeCode.Object : Type.GetTypeCode(typeof(T)))
             {
                 case TypeCode.Byte:
                     // The double cast through object is needed because the compiler cannot convert
