@@ -41,6 +41,7 @@ namespace Ralvatix.Tools
 				case AttributeValue.TypeCode.Double:
 					return fromType == AttributeValue.TypeCode.Double ||
 						   fromType == AttributeValue.TypeCode.Single ||
+						   fromType == AttributeValue.TypeCode.Int32 ||
 						   fromType == AttributeValue.TypeCode.Int16 ||
 						   fromType == AttributeValue.TypeCode.Byte;
 				// Boolean takes only Boolean, and no numeric type converts to it or from it.
