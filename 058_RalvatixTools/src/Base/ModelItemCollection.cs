@@ -170,6 +170,7 @@ namespace Ralvatix.Tools.Base
                     {
                         // The lock is released before listeners run, so handlers can call back
                         // into this collection from other threads without deadlocking.
+                        m_IsMoved = false;
                         _sync.Dispose();
                         NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                         // Reports the item that moved from index to index - 1 and the item it
@@ -200,6 +201,7 @@ namespace Ralvatix.Tools.Base
                     },
                     (changedItem, newItem) =>
                     {
+                        m_IsMoved = false;
                         _sync.Dispose();
                         NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                         // Reports the item that moved from index to index + 1 and the item it
@@ -279,6 +281,8 @@ namespace Ralvatix.Tools.Base
                         NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                         NotifyModelCollectionChanged(ModelCollectionChangeAction.Set, index, oldItem, index, newItem);
                         NotifyOwnerCollectionChanged(oldItem, CollectionChangeAction.Refresh);
+                        ((INotifyPropertyChanged)(object)oldItem).PropertyChanged -= OnChildPropertiesChanged;
+                        ((INotifyPropertyChanged)(object)newItem).PropertyChanged += OnChildPropertiesChanged;
                     }
                 );
             }
