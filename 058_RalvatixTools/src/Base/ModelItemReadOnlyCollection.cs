@@ -114,7 +114,10 @@ namespace Ralvatix.Tools.Base
         /// </summary>
         public virtual bool ContainsName(string name)
         {
-            return new List<TUserItem>(InnerList).Exists(item => item.Name.Equals(name));
+            using (new Lock(Synchronizer))
+            {
+                return new List<TUserItem>(InnerList).Exists(item => item.Name.Equals(name));
+            }
         }
         #endregion INamedItemCollection Members
     }
