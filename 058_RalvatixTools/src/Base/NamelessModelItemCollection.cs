@@ -280,6 +280,9 @@ namespace Ralvatix.Tools.Base
                                 NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                                 NotifyModelCollectionChanged(ModelCollectionChangeAction.Set, index, oldItem, index, newItem);
                                 NotifyOwnerCollectionChanged(oldItem, CollectionChangeAction.Refresh);
+
+                                ((INotifyPropertyChanged)oldItem).PropertyChanged -= OnChildPropertiesChanged;
+                                ((INotifyPropertyChanged)newItem).PropertyChanged += OnChildPropertiesChanged;
                             });
                     }
                     catch
