@@ -116,9 +116,9 @@ namespace Ralvatix.Tools.Binding
             Type builderType = GetBuilderType(binderType);
             if (builderType == null)
             {
-                // The arguments are in the wrong positions for ArgumentException, so the message
-                // becomes the parameter name.
-                throw new ArgumentException("binderType", Strings.Builder_not_found);
+                // The arguments follow the order ArgumentException expects: the message first,
+                // then the parameter name.
+                throw new ArgumentException(Strings.Builder_not_found, "binderType");
             }
             return (ObjectBinderBuilder) Activator.CreateInstance(builderType);
         }
