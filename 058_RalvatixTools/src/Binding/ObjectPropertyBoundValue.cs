@@ -49,7 +49,7 @@ namespace Ralvatix.Tools.Binding
 
 			// When the member lives on a type other than the runtime type, properties are read
 			// from that type; otherwise from the instance so per-instance descriptors are seen.
-			PropertyDescriptorCollection col = TypeDescriptor.GetProperties( m_targetType != target.GetType() ? m_targetType : target );
+			PropertyDescriptorCollection col = m_targetType != target.GetType() ? TypeDescriptor.GetProperties( m_targetType ) : TypeDescriptor.GetProperties( target );
 
 			foreach( PropertyDescriptor prop in col )
 			{
@@ -195,9 +195,8 @@ namespace Ralvatix.Tools.Binding
 					if ( ( eds.EventType == typeof(PropertyChangedEventHandler) && eds.Name.StartsWith(m_propertyName) ) ||
 						 ( eds.EventType == typeof(EventHandler) && eds.Name.StartsWith(m_propertyName + "Changed") ) )
 					{
-						// An EventHandler delegate is passed even for the
-						// PropertyChangedEventHandler case.
-						eds.AddEventHandler( m_target, new EventHandler(OnPropertyChangedHandler) );
+						// The delegate passed matches the event's own handler type.
+						eds.AddEventHandler( m_target, CreateChangedHandler( eds.EventType ) );
 						m_propertyEventInfo		= eds;
 						break;
 					}
@@ -211,7 +210,7 @@ namespace Ralvatix.Tools.Binding
 		protected internal override void UnadviseFromDataSource()
 		{
 			if( m_propertyEventInfo != null )
-				m_propertyEventInfo.RemoveEventHandler( m_target, new EventHandler( OnPropertyChangedHandler ) );
+				m_propertyEventInfo.RemoveEventHandler( m_target, CreateChangedHandler( m_propertyEventInfo.EventType ) );
 		}
 	
 		private readonly object m_target;
@@ -223,6 +222,13 @@ namespace Ralvatix.Tools.Binding
 		private void OnPropertyChangedHandler( object sender, EventArgs e )
 		{
 			OnValueChanged( sender );
+		}
+
+		private Delegate CreateChangedHandler( Type eventType )
+		{
+			if( eventType == typeof( PropertyChangedEventHandler ) )
+				return new PropertyChangedEventHandler( OnPropertyChangedHandler );
+			return new EventHandler( OnPropertyChangedHandler );
 		}
 	}
 }
