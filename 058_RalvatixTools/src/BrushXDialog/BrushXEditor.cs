@@ -179,7 +179,7 @@ namespace Ralvatix.Tools.BrushXDialog
             resources.ApplyResources(this.tabControl, "tabControl");
             this.tabControl.Name = "tabControl";
             this.tabControl.SelectedIndex = 0;
-            this.tabControl.Click += new System.EventHandler(this.tabControl_TabIndexChanged);
+            this.tabControl.SelectedIndexChanged += new System.EventHandler(this.tabControl_TabIndexChanged);
             // 
             // tabSolid
             // 
@@ -438,7 +438,7 @@ namespace Ralvatix.Tools.BrushXDialog
     }
 
     /// <summary>
-    /// Wired to the tab strip's Click. The selection follows the visible tab, and OK is enabled
+    /// Wired to the tab strip's SelectedIndexChanged. The selection follows the visible tab, and OK is enabled
     /// only if that tab holds a brush.
     /// </summary>
     private void tabControl_TabIndexChanged(object sender, System.EventArgs e)
