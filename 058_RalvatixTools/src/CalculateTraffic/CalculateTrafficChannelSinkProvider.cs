@@ -78,19 +78,19 @@ namespace Ralvatix.Tools.CalculateTraffic
             }
 
             Dictionary<string, long> inputMessagesOnTime;
-            // The per-minute dictionary is copied and replaced inside the lock so writers never
+            // The per-minute dictionary is copied and cleared inside the lock so writers never
             // add to a snapshot being published.
             lock (m_inputMessagesOnTime)
             {
                 inputMessagesOnTime = new Dictionary<string, long>(m_inputMessagesOnTime);
-                m_inputMessagesOnTime = new Dictionary<string, long>();
+                m_inputMessagesOnTime.Clear();
             }
 
             Dictionary<string, long> outputMessagesOnTime;
             lock (m_outputMessagesOnTime)
             {
                 outputMessagesOnTime = new Dictionary<string, long>(m_outputMessagesOnTime);
-                m_outputMessagesOnTime = new Dictionary<string, long>();
+                m_outputMessagesOnTime.Clear();
             }
 
             // Snapshots and resets happen even when tracing is off, so per-minute counts are still
