@@ -90,8 +90,8 @@ namespace Ralvatix.Tools.CancelableOperations
 				m_cancel.Enabled= false;
 			}
 			// Steps of 0 keep the indeterminate marquee. The first nonzero Steps switches the bar
-			// to continuous with that maximum, and this happens only once.
-			if (m_operationProgress.Steps != 0 && m_progressBar.Style == ProgressBarStyle.Marquee) {
+			// to continuous, and the maximum follows Steps whenever it changes afterwards.
+			if (m_operationProgress.Steps != 0) {
 				m_progressBar.Maximum= m_operationProgress.Steps;
 				m_progressBar.Style= ProgressBarStyle.Continuous;
 			}
