@@ -25,8 +25,8 @@ namespace Ralvatix.Tools.Collections
       if (index < 0 || index >= collection.Count)
         throw new ArgumentOutOfRangeException("index", string.Format(Strings.ArgumentOutOfRange, index, 0, collection.Count));
       if (Equals(item, null)) throw new ArgumentNullException("item", Strings.ArgumentNull);
-      // The test is greater than zero, so the item found at index zero is let through.
-      if (collection.IndexOf(item) > 0) throw new ArgumentException(Strings.ArgumentReusing, "item");
+      // The item may be set at its own position; found at any other index it is rejected.
+      if (collection.IndexOf(item) >= 0 && collection.IndexOf(item) != index) throw new ArgumentException(Strings.ArgumentReusing, "item");
     }
 
     public static void ValidateSetPosition<ItemType>(
