@@ -39,8 +39,8 @@ namespace Ralvatix.Tools.Collections
         if (Equals(m_owner, null))
           return true;
 
-        // With an owner, the read-only flag follows the fixed-size value of the base class.
-        return base.IsFixedSize;
+        // With an owner, the read-only flag follows the read-only value of the base class.
+        return base.IsReadOnly;
       }
     }
 
