@@ -26,6 +26,7 @@ namespace Ralvatix.Tools.Colors
 		/// Background thread that polls the cursor and refreshes the preview; started once by Init.
 		/// </summary>
 		private Thread _colorDropperDialogThread;
+		private Cursor _dropperCursor;
 		
 		[DllImport("Gdi32.dll", EntryPoint = "BitBlt")]
 		private static extern Int32 BitBlt(IntPtr hdcDest, Int32 nXDest, Int32 nYDest, Int32 nWidth, Int32 nHeight, IntPtr hdcSrc, Int32 nXSrc, Int32 nYSrc, Int32 dwRop);
@@ -66,7 +67,11 @@ namespace Ralvatix.Tools.Colors
 			string path = typeof(Ralvatix.Tools.Resources.LR).Namespace + "." + "Cursors" + "." + "Dropper.cur";
 			// The cursor resource name is built from the namespace of LR plus
 			// "Cursors.Dropper.cur"; moving or renaming the file breaks this lookup.
-			this.Cursor = new Cursor(typeof(Ralvatix.Tools.Resources.LR).Assembly.GetManifestResourceStream(path));
+			using (System.IO.Stream cursorStream = typeof(Ralvatix.Tools.Resources.LR).Assembly.GetManifestResourceStream(path))
+			{
+				this._dropperCursor = new Cursor(cursorStream);
+			}
+			this.Cursor = this._dropperCursor;
 
 			// The form is sized to the preview rectangle, 72 by 56 pixels, and has no border.
 			this.Size = this.colorPreviewRect.Size;
@@ -270,6 +275,12 @@ namespace Ralvatix.Tools.Colors
 				if (components != null)
 				{
 					components.Dispose();
+				}
+
+				if (_dropperCursor != null)
+				{
+					_dropperCursor.Dispose();
+					_dropperCursor = null;
 				}
 			}
 			base.Dispose(disposing);
