@@ -64,13 +64,19 @@ namespace Ralvatix.Tools.Colors
 		/// </summary>
 		public void Draw(Graphics graphics)
 		{
-			graphics.FillRectangle(new SolidBrush(_parent.BackColor), Rectangle);
+			using (SolidBrush backBrush = new SolidBrush(_parent.BackColor))
+			{
+				graphics.FillRectangle(backBrush, Rectangle);
+			}
 			
 			// main rect
 			Rectangle rect = Rectangle;
 			Rectangle rect1 = new Rectangle(rect.Left + 2, rect.Top + 2, rect.Width - 3, rect.Height - 3);
 			Rectangle rect2 = new Rectangle(rect.Left + 1, rect.Top + 1, rect.Width - 2, rect.Height - 2);
-			graphics.FillRectangle(new SolidBrush(_color), rect1);
+			using (SolidBrush colorBrush = new SolidBrush(_color))
+			{
+				graphics.FillRectangle(colorBrush, rect1);
+			}
 			ControlPaint.DrawBorder3D(graphics, rect1, Border3DStyle.Sunken);
 			
 			// focus rectangle if this color is selected
