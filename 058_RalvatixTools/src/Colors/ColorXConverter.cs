@@ -35,7 +35,12 @@ namespace Ralvatix.Tools.Colors
 				return localizedColorName;
 			}
 			
-			// Unknown colors, and any target type other than string, fall back to the standard
+			if (destinationType == typeof(Color))
+			{
+				return color;
+			}
+
+			// Unknown colors, and any target type other than string or Color, fall back to the standard
 			// Color converter.
 			return TypeDescriptor.GetConverter(typeof(Color)).ConvertTo(context, culture, color, destinationType);
 		}
