@@ -54,12 +54,13 @@ namespace Ralvatix.Tools.Colors
 			this.UpdateStyles();
 
 			// A fixed 300x300 tiled pattern; larger controls show no pattern beyond that area.
-			BackBitmap = new Bitmap(300, 300, CreateGraphics());
-			Graphics gbmp = Graphics.FromImage(BackBitmap);
+			using (Graphics g = CreateGraphics())
+				BackBitmap = new Bitmap(300, 300, g);
+			using (Graphics gbmp = Graphics.FromImage(BackBitmap))
 			
 			// create back image
-			Brush backBrush = new TextureBrush(LR.GetBitmap("Back5.bmp"));
-			gbmp.FillRectangle(backBrush, 0, 0, 300, 300);
+			using (Brush backBrush = new TextureBrush(LR.GetBitmap("Back5.bmp")))
+				gbmp.FillRectangle(backBrush, 0, 0, 300, 300);
 		}
 
 		#endregion
@@ -76,6 +77,11 @@ namespace Ralvatix.Tools.Colors
 				if (this.components != null)
 				{
 					this.components.Dispose();
+				}
+				if (BackBitmap != null)
+				{
+					BackBitmap.Dispose();
+					BackBitmap = null;
 				}
 			}
 			base.Dispose(disposing);
@@ -106,7 +112,8 @@ namespace Ralvatix.Tools.Colors
 			pe.Graphics.DrawImage(BackBitmap, pe.ClipRectangle.Left, pe.ClipRectangle.Top, pe.ClipRectangle, gu);
 
 			// fill rectangle with brush
-			pe.Graphics.FillRectangle(new SolidBrush(this._color), 0, 0, this.Width, this.Height);
+			using (SolidBrush colorBrush = new SolidBrush(this._color))
+				pe.Graphics.FillRectangle(colorBrush, 0, 0, this.Width, this.Height);
 		}
 
 		#endregion Drawing
