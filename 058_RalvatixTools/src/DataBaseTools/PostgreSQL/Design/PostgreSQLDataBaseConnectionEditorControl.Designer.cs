@@ -172,7 +172,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             // m_portUpDown
             // 
             resources.ApplyResources(this.m_portUpDown, "m_portUpDown");
-            this.m_portUpDown.Maximum = new decimal(new int[] { 9999, 0, 0, 0 });
+            this.m_portUpDown.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
             this.m_portUpDown.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
             this.m_portUpDown.Name = "m_portUpDown";
             this.m_portUpDown.Value = new decimal(new int[] { 5432, 0, 0, 0 });

@@ -131,7 +131,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
 
         public int Port
         {
-            // Must stay within the up-down's range, 1 to 9999; NumericUpDown throws on values
+            // Must stay within the up-down's range, 1 to 65535; NumericUpDown throws on values
             // outside it.
             get { return (int)this.m_portUpDown.Value; }
             set { this.m_portUpDown.Value = value; }
