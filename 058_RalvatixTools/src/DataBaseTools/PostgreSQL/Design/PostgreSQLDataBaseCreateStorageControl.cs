@@ -117,7 +117,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 // the superuser reverts to "postgres".
                 ComputerName = m_stringBuilder.Host;
                 IsUseWindowsAuth = false;
-                // The port box accepts 1 to 9999, so a port outside that range makes NumericUpDown
+                // The port box accepts 1 to 65535, so a port outside that range makes NumericUpDown
                 // throw ArgumentOutOfRangeException.
                 Port = m_stringBuilder.Port;
                 SuperUserName = "postgres";
@@ -181,7 +181,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
         }
 
         /// <summary>
-        /// The box is limited to 1 to 9999, so the cast to int cannot overflow. Setting a value
+        /// The box is limited to 1 to 65535, so the cast to int cannot overflow. Setting a value
         /// outside that range throws.
         /// </summary>
         public int Port
@@ -220,6 +220,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
 
         private void OnTextChanged(object sender, EventArgs e)
         {
+            m_errorProvider.SetError(m_authPasswordEdit, String.Empty);
             m_isDirty = true;
         }
 
@@ -530,7 +531,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_errorProvider.SetError(m_userPassword, message);
                 isOK = false;
             }
-            if (StorageUserPassword.Equals(StorageUserName))
+            if (StorageUserName.Length > 0 && StorageUserPassword.Equals(StorageUserName))
             {
                 message = message + Strings.StorageUserPasswordIsEquals;
                 m_errorProvider.SetError(m_userPassword, message);
@@ -881,7 +882,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             this.m_errorProvider.SetIconAlignment(this.m_portUpDown, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_portUpDown.IconAlignment"))));
             this.m_errorProvider.SetIconPadding(this.m_portUpDown, ((int)(resources.GetObject("m_portUpDown.IconPadding"))));
             this.m_portUpDown.Maximum = new decimal(new int[] {
-            9999,
+            65535,
             0,
             0,
             0});
