@@ -379,9 +379,11 @@ namespace Ralvatix.Tools.DataSources.Design
 				_cbUpdatePeriodParam.SelectedIndex = GetSelectedParameterIndex(Sheet.DataSourceDescriptor.RefreshPeriodParameter);
 			}
 
-			// This re-enables the spinner without checking read-only or auto-refresh state, so it
-			// relies on the combo being disabled in those cases.
-			_nudUpdatePeriod.Enabled = _cbUpdatePeriodParam.SelectedIndex < 1;
+			// The spinner is enabled only when no parameter is chosen, the sheet is writable and
+			// auto refresh is allowed.
+			_nudUpdatePeriod.Enabled = !Sheet.IsReadOnly
+				&& _cbUpdatePeriodParam.SelectedIndex < 1
+				&& _allowAutoRefresh;
 		}
 
 		private void OnTimeUnitsComboBoxSelectedIndexChanged(object sender, EventArgs e)
