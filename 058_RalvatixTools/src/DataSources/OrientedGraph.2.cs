@@ -128,6 +128,7 @@ namespace Ralvatix.Tools.DataSources
                     existingVertexes.AddRange(vertexesToRemove);
                 }
             }
+            m_isCyclic = ContainsCycles();
         }
         /// <summary>
         /// Проверка на нулевую строку
