@@ -228,10 +228,10 @@ namespace Ralvatix.Tools.DateTimeTools {
                                              end.Day,
                                              0, 0, 0, intervalEnd.Kind);
                         // Moves back from the end's weekday to the culture's first weekday.
-                        // Example with Sunday first and the end on a Wednesday: -3 + 0 moves back
-                        // 3 days to Sunday, and interval 2 then moves back a further 7.
+                        // Example with Sunday first and the end on a Wednesday: (3 - 0 + 7) % 7 moves
+                        // back 3 days to Sunday, and interval 2 then moves back a further 7.
                         start =
-                           start.AddDays(-(int) endDayOfWeek + (int) firstDayOfWeek);
+                           start.AddDays(-(((int) endDayOfWeek - (int) firstDayOfWeek + 7) % 7));
                         start = start.AddDays(-interval * 7 + 7);
                     }
                     else if (m_intervalRouding == DateTimeRounding.FromEnd) {
@@ -247,8 +247,8 @@ namespace Ralvatix.Tools.DateTimeTools {
                         // Applies the same weekday rounding to the end itself. The start is then a
                         // whole number of weeks before it.
                         end =
-                           end.AddDays(-(int) intervalEndDayOfWeek +
-                                       (int) firstDayOfWeek);
+                           end.AddDays(-(((int) intervalEndDayOfWeek -
+                                        (int) firstDayOfWeek + 7) % 7));
                         start = end;
                         start = start.AddDays(-interval * 7);
                     }
