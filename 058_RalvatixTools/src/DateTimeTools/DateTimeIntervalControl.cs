@@ -94,11 +94,11 @@ namespace Ralvatix.Tools.DateTimeTools
                     return;
                 }
 
-                // Requires DataSource to be an object[]. Items are matched by hash code alone, and
+                // Requires DataSource to be an object[]. Items are matched by hash code and equality, and
                 // the first match wins. With no match, the selection stays unchanged.
                 foreach (var item in (object[])m_granulation.DataSource)
                 {
-                    if (item.GetHashCode() == value.GetHashCode())
+                    if (item.GetHashCode() == value.GetHashCode() && item.Equals(value))
                     {
                         m_granulation.SelectedItem = item;
                         return;
