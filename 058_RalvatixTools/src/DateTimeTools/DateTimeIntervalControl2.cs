@@ -61,6 +61,8 @@ namespace Ralvatix.Tools.DateTimeTools {
             // until a unit is accepted.
             m_intervalUpDown.Minimum = 1;
             m_granulationUpDown.Minimum = 1;
+            _lastIntervalUpDownValue = (int) m_intervalUpDown.Value;
+            _lastGranulationUpDownValue = (int) m_granulationUpDown.Value;
             m_intervalUnitCombo.DataSource =
                EnumBinder.GetCollection(typeof(DateTimeUnit));
             m_intervalUnitCombo.ValueMember = "Value";
@@ -110,9 +112,9 @@ namespace Ralvatix.Tools.DateTimeTools {
                 DateTimeUnit granulationUnit =
                    (DateTimeUnit) m_granulationUnitCombo.SelectedIndex;
                 DateTimeIntervalBuilder builder;
-                // Index 0 of m_granulation takes the step count from m_granulationUpDown. Any
-                // other entry uses a step of 1, the same as ValidateData.
-                if (m_granulation.SelectedIndex == 0) {
+                // Index 0 of m_granulation, or no selection, takes the step count from
+                // m_granulationUpDown. Any other entry uses a step of 1, the same as ValidateData.
+                if (m_granulation.SelectedIndex < 1) {
                     builder =
                        new DateTimeIntervalBuilder((int) m_intervalUpDown.Value,
                                                    intervalUnit,
@@ -147,10 +149,11 @@ namespace Ralvatix.Tools.DateTimeTools {
                 m_granulationUpDown.ValueChanged -= m_granulationUpDown_ValueChanged;
                 // Units are set before the counts. NumericUpDown throws
                 // ArgumentOutOfRangeException for a value outside its current Minimum and Maximum,
-                // and this setter does not change those.
+                // so the interval maximum is refreshed for the new unit before the count is set.
                 m_intervalUnitCombo.SelectedIndex = (int) value.IntervalUnit;
                 m_roundingTypeCombo.SelectedIndex = (int) value.IntervalRouding;
                 m_granulationUnitCombo.SelectedIndex = (int) value.GranulationUnit;
+                SetIntervalUpDownMaximum();
                 m_intervalUpDown.Value = value.Interval;
                 m_granulationUpDown.Value = value.Granulation;
                 // Record the assigned values as the new rollback targets. Without this, the next
@@ -380,9 +383,9 @@ namespace Ralvatix.Tools.DateTimeTools {
             if (granulationUnit == null)
                 return;
 
-            // Mirrors the Interval getter: a non-zero m_granulation selection is validated with a
+            // Mirrors the Interval getter: an m_granulation selection above 0 is validated with a
             // step of 1.
-            if (m_granulation.SelectedIndex == 0) {
+            if (m_granulation.SelectedIndex < 1) {
                 DateTimeIntervalBuilder.Validate((int) m_intervalUpDown.Value,
                                                  (DateTimeUnit) intervalUnit,
                                                  (int) m_granulationUpDown.Value,
