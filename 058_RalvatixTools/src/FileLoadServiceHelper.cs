@@ -122,7 +122,7 @@ namespace Ralvatix.Tools
         public static String GetAbsolutePath(String fileName)
         {
             // Корневой каталог.
-            string basePath = Path.GetDirectoryName(PathMacroses.ProcessPathMacroses(fileName));
+            string basePath = Directory.GetCurrentDirectory();
 
             if (PathMacroses.IsMustProcessPathMacroses(fileName))
             {
