@@ -30,6 +30,11 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		private TrendBuffer<T> m_buffer;
 
 		/// <summary>
+		/// The object that guards the buffer, which may be replaced when it is reloaded
+		/// </summary>
+		private readonly Object m_syncRoot = new Object();
+
+		/// <summary>
 		/// The storage gateway
 		/// </summary>
 		private IHistoryDataStorageGateway<T> m_storageGateway;
@@ -85,7 +90,8 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 			}
 
 			//try fill buffer
-			lock (m_buffer)
+			var asyncOperation = new ReadRawAsyncResult(storage) { UserCallback = callback, AsyncState = state };
+			lock (m_syncRoot)
 			{
 				// An empty buffer is reloaded from storage so that reads can be served from memory
 				// again, for example after a write operation cleared it.
@@ -93,12 +99,11 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 				{
 					FillBuffer();
 				}
-			}
 
-			var asyncOperation = new ReadRawAsyncResult(storage) { UserCallback = callback, AsyncState = state };
-			// The buffer is locked inside ReadRawInvoke, so FillBuffer may replace m_buffer
-			// between the lock above and this call.
-			asyncOperation.ReadRawInvoke(m_buffer, startTime, endTime, count, includeBounds);
+				// The buffer is read while the trend lock is held, so it is neither replaced nor
+				// changed during this call.
+				asyncOperation.ReadRawInvoke(m_buffer, startTime, endTime, count, includeBounds);
+			}
 			return asyncOperation;
 		}
 
@@ -130,7 +135,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="points">An array of points that contains the new values</param>
 		public void InsertRange(IList<T> points)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				// Pending points are flushed before the storage is changed. Because the gateway
 				// queues jobs in order, the buffered points are written before the new data. The
@@ -149,7 +154,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="points">An array of points that contains the new values</param>
 		public void ReplaceRange(IList<T> points)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Flush();
 				m_buffer.Clear();
@@ -163,7 +168,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="points">An array of points that contains the new values</param>
 		public void InsertReplaceRange(IList<T> points)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Flush();
 				m_buffer.Clear();
@@ -178,7 +183,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="endTime">The end time</param>
 		public void RemoveRange(DateTime startTime, DateTime endTime)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Flush();
 				m_buffer.Clear();
@@ -207,7 +212,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 
 			//try read from buffer
 			Boolean isBufferIntervalOut = true;
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				if (m_buffer.Count < 1)
 				{
@@ -281,7 +286,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="point">The point.</param>
 		public void Append(T point)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Append(point);
 			}
@@ -294,7 +299,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="onlyOperative">if set to <c>true</c> [only operative].</param>
 		public void Append(T point, Boolean onlyOperative)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Append(point, onlyOperative);
 			}
@@ -306,7 +311,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// <param name="points">The points.</param>
 		public void AppendRange(IList<T> points)
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.AppendRange(points);
 			}
@@ -317,7 +322,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// </summary>
 		public void Clear()
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Clear();
 			}
@@ -329,7 +334,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 		/// </summary>
 		public void Flush()
 		{
-			lock (m_buffer)
+			lock (m_syncRoot)
 			{
 				m_buffer.Flush();
 			}
