@@ -34,7 +34,15 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 
         public List<DateTime> NextStartPointTimestamp
         {
-            get { return m_nextStartPointTimestamp; }
+            get
+            {
+                // A storage error is kept and rethrown here, so it reaches the caller who reads the result.
+                if (m_error != null)
+                {
+                    throw m_error;
+                }
+                return m_nextStartPointTimestamp;
+            }
         }
 
         protected override void ExecuteInternal()
