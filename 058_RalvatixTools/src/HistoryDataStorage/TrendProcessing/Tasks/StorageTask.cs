@@ -91,7 +91,8 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing.Tasks
             {
                 // The callback runs on a thread-pool thread, so completion does not block the
                 // executor. Each merged callback runs in turn on that one call.
-                CallbackMethod.BeginInvoke(this, null, null);
+                AsyncCallback callback = CallbackMethod;
+                ThreadPool.QueueUserWorkItem(state => callback(this));
             }
         }
 
