@@ -69,7 +69,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing.Tasks
             return false;
         }
         // Both point lists must be non-empty, or indexing throws.
-        if (t.m_points[0].TimeStamp < m_points[m_points.Count - 1].TimeStamp)
+        if (m_points.Count > 0 && t.m_points.Count > 0 && t.m_points[0].TimeStamp < m_points[m_points.Count - 1].TimeStamp)
         {
             return false;
         }
