@@ -205,9 +205,11 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendProcessing
 			{
 				var historyData = new List<T>(points);
 				// Otherwise only the newest capacity points are kept in memory, and the whole
-				// input range is sent to storage directly. The counter is reset, so previously
-				// unflushed points are no longer tracked.
-				m_innerList.AddRange(historyData.GetRange(historyData.Count - m_capacity, m_capacity));
+				// input range is sent to storage directly. Previously unflushed points are
+				// written first, then the counter is reset.
+				Flush();
+				var keepCount = Math.Min(historyData.Count, m_capacity);
+				m_innerList.AddRange(historyData.GetRange(historyData.Count - keepCount, keepCount));
 				m_newPointCount = 0;
 				m_storageGateway.AppendRange(points);
 			}
