@@ -90,7 +90,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                     // TTL 4 with DontFragment set: a host more than four hops away fails the ping
                     // and the database is never opened.
                     var options = new PingOptions(4, true);
-                    var reply = ping.Send(js.Host, timeout, buffer, options);
+                    var reply = SendPing(ping, js.Host, timeout, buffer, options);
                     if (reply?.Status == IPStatus.Success)
                     {
                         NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder(connectionString)
@@ -195,7 +195,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 byte[] buffer = Encoding.ASCII.GetBytes(data);
                 int timeout = 500;
                 var options = new PingOptions(4, true);
-                var reply = ping.Send(js.Host, timeout, buffer, options);
+                var reply = SendPing(ping, js.Host, timeout, buffer, options);
                 if (reply?.Status == IPStatus.Success)
                 {
                     try
@@ -329,7 +329,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 byte[] buffer = Encoding.ASCII.GetBytes(data);
                 int timeout = 500;
                 var options = new PingOptions(4, true);
-                var reply = ping.Send(js.Host, timeout, buffer, options);
+                var reply = SendPing(ping, js.Host, timeout, buffer, options);
                 if (reply?.Status == IPStatus.Success)
                 {
                     try
@@ -635,7 +635,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                     byte[] buffer = Encoding.ASCII.GetBytes(data);
                     int timeout = 500;
                     var options = new PingOptions(4, true);
-                    var reply = ping.Send(js.Host, timeout, buffer, options);
+                    var reply = SendPing(ping, js.Host, timeout, buffer, options);
                     if (reply?.Status == IPStatus.Success)
                     {
                         // This connection is not disposed here; on success ownership passes to the
@@ -903,35 +903,37 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 builder.MaxPoolSize = 100;
 
                 // Создать подключение к БД PostgreSQL
-                NpgsqlConnection connection = new NpgsqlConnection(builder.ConnectionString);
-                connection.Open();
-
-                // Storage objects are created in the database named in the connection string, so
-                // CreateStorageDataBaseWithUser has to run first.
-                if (CheckConnection(connection))
+                using (NpgsqlConnection connection = new NpgsqlConnection(builder.ConnectionString))
                 {
-                    // Создать таблицы, типы, процедуры, функции ...
-                    using (NpgsqlCommand cmd = new NpgsqlCommand(PostgreSQLTrendStorageQueres.CreateObjects, connection))
+                    connection.Open();
+
+                    // Storage objects are created in the database named in the connection string, so
+                    // CreateStorageDataBaseWithUser has to run first.
+                    if (CheckConnection(connection))
                     {
-                        // Objects, the ProjectItemId row and the StorageFormat row are written as
-                        // separate statements with no transaction; a failure partway leaves a
-                        // partly built storage that CheckStorage will reject.
-                        cmd.ExecuteNonQuery();
+                        // Создать таблицы, типы, процедуры, функции ...
+                        using (NpgsqlCommand cmd = new NpgsqlCommand(PostgreSQLTrendStorageQueres.CreateObjects, connection))
+                        {
+                            // Objects, the ProjectItemId row and the StorageFormat row are written as
+                            // separate statements with no transaction; a failure partway leaves a
+                            // partly built storage that CheckStorage will reject.
+                            cmd.ExecuteNonQuery();
+                        }
+
+                        // настоящие Id элемента проекта
+                        var idQuery = string.Format(PostgreSQLTrendStorageQueres.InsertSettings, "ProjectItemId", StringUtilities.GuidToName(projectItemId));
+
+                        using (NpgsqlCommand cmd = new NpgsqlCommand(idQuery, connection))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+
+                        // настоящий формат хранения
+                        WriteStorageFormat(connection, StorageFormat);
+
+                        // Closing the connection
+                        connection.Close();
                     }
-
-                    // настоящие Id элемента проекта
-                    var idQuery = string.Format(PostgreSQLTrendStorageQueres.InsertSettings, "ProjectItemId", StringUtilities.GuidToName(projectItemId));
-
-                    using (NpgsqlCommand cmd = new NpgsqlCommand(idQuery, connection))
-                    {
-                        cmd.ExecuteNonQuery();
-                    }
-
-                    // настоящий формат хранения
-                    WriteStorageFormat(connection, StorageFormat);
-
-                    // Closing the connection
-                    connection.Close();
                 }
 
                 // Returns true even when the connection was not fully open and nothing was
@@ -991,6 +993,18 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         private static string EscapeLiteral(string value)
         {
             return value?.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Отправить эхо-запрос и освободить объект Ping
+        /// </summary>
+        /// <returns><see cref="PingReply"/></returns>
+        private static PingReply SendPing(Ping ping, string host, int timeout, byte[] buffer, PingOptions options)
+        {
+            using (ping)
+            {
+                return ping.Send(host, timeout, buffer, options);
+            }
         }
         #endregion
     }
