@@ -25,7 +25,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         public string Value { get; set; }
 
         public string ToStringValue() {
-            return Value.ToString();
+            return Value ?? string.Empty;
         }
 
         public string ToStringTimeStamp() {
