@@ -48,9 +48,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.MemoryStorage
             set
             {
                 m_capacity = value;
-                // The inner list exists only after Open; before that this setter touches a null
-                // list.
-                m_innerList.Capacity = m_capacity;
+                // The inner list exists only after Open; before that the value is kept for Open.
+                if (m_innerList != null)
+                    m_innerList.Capacity = m_capacity;
             }
         }
 
