@@ -164,8 +164,8 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.RDBMSStorage
             m_connection.Open();
             // The count query is run only to fail early if the table named by ID cannot be reached
             // on the opened connection.
-            SqlCommand command = new SqlCommand("select count(*) from " + QuotedTableName, (SqlConnection)m_connection);
-            command.ExecuteScalar();
+            using (SqlCommand command = new SqlCommand("select count(*) from " + QuotedTableName, (SqlConnection)m_connection))
+                command.ExecuteScalar();
         }
 
         #endregion
@@ -178,8 +178,8 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.RDBMSStorage
         public void Clear()
         {
             // Truncate removes every row of the table named by ID.
-            SqlCommand command = new SqlCommand("truncate table " + QuotedTableName, (SqlConnection)m_connection);
-            command.ExecuteNonQuery();
+            using (SqlCommand command = new SqlCommand("truncate table " + QuotedTableName, (SqlConnection)m_connection))
+                command.ExecuteNonQuery();
         }
 
         #endregion
