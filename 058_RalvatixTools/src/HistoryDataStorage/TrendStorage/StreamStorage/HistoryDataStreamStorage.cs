@@ -243,11 +243,15 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                 IList<T> pointsOnInterval;
                 trendStream.Read(endRemovePos - startRemovePos + 1, out pointsOnInterval);
 
-                // A single point with the same timestamp as the single stored point is left
-                // unwritten, and errors are not published on this path.
+                // A single point with the same timestamp as the single stored point overwrites it
+                // in place, and errors are not published on this path.
                 if (points.Count == 1 && pointsOnInterval.Count == 1)
                     if (points[0].TimeStamp == pointsOnInterval[0].TimeStamp)
+                    {
+                        trendStream.Position = startRemovePos;
+                        trendStream.Write(points);
                         return;
+                    }
 
                 // Passing false makes new points take precedence: stored points with equal
                 // timestamps are dropped in the merge.
@@ -594,6 +598,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                     ClearStream(trendStream);
 
                 AddOrReplacePointsInStream(trendStream, points, 0);
+                m_lastPointTimeStamp = null; //Сбрасываем кеширование
                 return;
             }
 
