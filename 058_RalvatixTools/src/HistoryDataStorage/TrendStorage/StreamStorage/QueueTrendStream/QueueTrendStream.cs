@@ -287,15 +287,24 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage.QueueTren
             InnerStream = GetService<IStreamService>(m_serviceProvider).OpenStream(Id);
             if (InnerStream == null)
                 throw new Exception("Ошибка при создании потока");
-            m_reader = new BinaryReader(InnerStream, BinaryFormatter.Encoding);
-            m_writer = new BinaryWriter(InnerStream, BinaryFormatter.Encoding);
-            Header.Read(m_reader);
-            m_state = GetService<ITrendStreamConstraintsFactory<T>>(m_serviceProvider).Create(this);
-            // A file holding only a header is new or empty, so the repair checks are skipped.
-            if (InnerStream.Length > Header.Size)
+            try
             {
-                m_state.CheckInitialState();
-                Header.Write(m_writer);
+                m_reader = new BinaryReader(InnerStream, BinaryFormatter.Encoding);
+                m_writer = new BinaryWriter(InnerStream, BinaryFormatter.Encoding);
+                Header.Read(m_reader);
+                m_state = GetService<ITrendStreamConstraintsFactory<T>>(m_serviceProvider).Create(this);
+                // A file holding only a header is new or empty, so the repair checks are skipped.
+                if (InnerStream.Length > Header.Size)
+                {
+                    m_state.CheckInitialState();
+                    Header.Write(m_writer);
+                }
+            }
+            catch
+            {
+                InnerStream.Dispose();
+                InnerStream = null;
+                throw;
             }
         }
 
@@ -328,15 +337,17 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage.QueueTren
                     CopyToInternal(buffer => _tempStream.Write(buffer, 0, buffer.Length), tailLength);
                 }
             }
-            finally
+            catch
             {
-                // The swap runs even when the copy fails, so the original file is replaced by
-                // whatever was copied so far.
-                InnerStream.Dispose();
+                // When the copy fails, the temporary file is discarded and the original is kept.
                 _tempStream.Dispose();
-                service.DeleteStream(Id);
-                service.RenameStream(tempStreamId, Id);
+                service.DeleteStream(tempStreamId);
+                throw;
             }
+            InnerStream.Dispose();
+            _tempStream.Dispose();
+            service.DeleteStream(Id);
+            service.RenameStream(tempStreamId, Id);
             InnerStream = service.OpenStream(Id);
             m_reader = new BinaryReader(InnerStream, BinaryFormatter.Encoding);
             m_writer = new BinaryWriter(InnerStream, BinaryFormatter.Encoding);
