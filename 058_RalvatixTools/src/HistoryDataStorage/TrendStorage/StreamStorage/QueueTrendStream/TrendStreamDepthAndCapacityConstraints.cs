@@ -263,7 +263,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage.QueueTren
                         m_trendCapacity = MaxCapacity;
                     return;
                 }
-                m_tailTimeStamp = TrendStream.Read(nearestIndex).TimeStamp;
+                DateTime keptTailTimeStamp = TrendStream.Read(nearestIndex).TimeStamp;
                 // Moves the tail past the expired points, then aligns the queue so that only the
                 // remaining points are kept from offset zero.
                 TailOffset += nearestIndex * TrendStream.BinaryFormatter.EntrySize;
@@ -273,9 +273,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage.QueueTren
                 AlignQueue();
                 TailOffset = 0;
                 HeadOffset = GetStreamPosition(TrendStream.Position);
-                // The reference time is reset to null, so the next write takes its first point as
-                // the new reference.
-                m_tailTimeStamp = null;
+                // The reference time is set to the oldest kept point, so the depth keeps being
+                // counted from it.
+                m_tailTimeStamp = keptTailTimeStamp;
                 TraceData(String.Format("В потоке трендов {0} {1} точек", TrendStream.Id, TrendStream.Length));
             }
         }
