@@ -89,10 +89,14 @@ namespace Ralvatix.Tools.HostFramework
 
         public static void ShowDialog()
         {
-            // Snapshot of the keys, taken without the lock. Each GetItem call below locks on its
+            // Snapshot of the keys, taken under the lock. Each GetItem call below locks on its
             // own.
-            Type[] itemTypes = new Type[s_items.Count];
-            s_items.Keys.CopyTo(itemTypes, 0);
+            Type[] itemTypes;
+            lock (s_sync)
+            {
+                itemTypes = new Type[s_items.Count];
+                s_items.Keys.CopyTo(itemTypes, 0);
+            }
 
             ImageList imageList = new ImageList();
             imageList.ColorDepth = ColorDepth.Depth24Bit;
@@ -146,12 +150,16 @@ namespace Ralvatix.Tools.HostFramework
                     }
                 }
             }
+            imageList.Dispose();
         }
 
         public static void RegisterItem(Type itemType, CreateAction<IConfigurationItem> action)
         {
             // Registering again replaces the factory and drops any cached item.
-            s_items[itemType] = new Entry(null, action);
+            lock (s_sync)
+            {
+                s_items[itemType] = new Entry(null, action);
+            }
         }
 
         public static void RegisterGroupMarker(string marker)
