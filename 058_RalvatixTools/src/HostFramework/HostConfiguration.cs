@@ -603,6 +603,7 @@ namespace Ralvatix.Tools.HostFramework
 				string sourceFullFileName = GetAllUsersConfigFullFileName(fileName, isUseLanguage);
 				if (!File.Exists(bodyFullFileName) && File.Exists(sourceFullFileName))
 				{
+					Directory.CreateDirectory(Path.GetDirectoryName(bodyFullFileName));
 					File.Copy(sourceFullFileName, bodyFullFileName);
 				}
 			}
