@@ -106,7 +106,7 @@ namespace Ralvatix.Tools
         {
             if (obj == null)
             {
-                throw new ArgumentNullException();
+                return false;
             }
             
             if ((obj == null) || (GetType() != obj.GetType())) 
