@@ -103,7 +103,7 @@ namespace Ralvatix.Tools
 
             if (e.KeyCode == Keys.Back)
             {
-                if (!(HotKeys.Alt && HotKeys.Alt && HotKeys.Alt))
+                if (!(HotKeys.Alt || HotKeys.Control || HotKeys.Shift))
                 {
                     HotKeys.KeyCode = Keys.None;
                 }
