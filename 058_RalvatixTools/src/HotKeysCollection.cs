@@ -21,11 +21,11 @@ namespace Ralvatix.Tools
 
         public object Clone()
         {
-            var collection = (HotKeysCollection)MemberwiseClone();
+            var collection = new HotKeysCollection();
             var count = Count;
             for(var i = 0; i < count; ++i)
             {
-                collection.List[i] = this[i].Clone();
+                collection.List.Add(this[i].Clone());
             }
             return collection;
         }
