@@ -196,6 +196,7 @@ namespace Ralvatix.Tools.IO {
             if (stream.Length - position < Length) {
                 stream.SetLength(Length + position);
             }
+            stream.Position = position;
 
             Chunk chunk = m_startChunk;
             long pos = 0;
@@ -227,10 +228,12 @@ namespace Ralvatix.Tools.IO {
             while (pos < streamLength) {
                 int amount = Convert.ToInt32(Math.Min(chunkLength, streamLength - pos));
                 byte[] buffer = new byte[amount];
-                stream.Read(buffer, 0, buffer.Length);
-                this.Write(buffer, 0, buffer.Length);
+                int read = stream.Read(buffer, 0, buffer.Length);
+                if (read <= 0)
+                    break;
+                this.Write(buffer, 0, read);
 
-                pos += amount;
+                pos += read;
             }
 
             Position = 0;
@@ -359,9 +362,9 @@ namespace Ralvatix.Tools.IO {
         /// </summary>
         public override bool CanRead {
             get {
-                // This compares against the last index, Buffer.Length - 1, rather than the chunk
-                // length, and it does not look at m_length.
-                return m_currentChunkPosition != m_currentChunk.Buffer.Length - 1 || m_currentChunk.Next != null;
+                // This compares against the chunk length, Buffer.Length, and it does not look at
+                // m_length.
+                return m_currentChunkPosition != m_currentChunk.Buffer.Length || m_currentChunk.Next != null;
             }
         }
 
