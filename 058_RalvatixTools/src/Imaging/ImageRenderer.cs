@@ -275,7 +275,7 @@ namespace Ralvatix.Tools.Imaging
                 {
                     // EmfPlusDual holds both EMF+ and plain EMF records, so the result can be
                     // played by GDI as well as GDI+.
-                    return new Metafile(hdc, EmfType.EmfPlusDual);
+                    return new Metafile(hdc, new Rectangle(Point.Empty, size), MetafileFrameUnit.Pixel, EmfType.EmfPlusDual);
                 }
                 finally
                 {
