@@ -78,8 +78,11 @@ namespace Ralvatix.Tools.Imaging
         {
             MemoryStream memoryStream = new MemoryStream();
             // Saves in the image's own RawFormat, so an image loaded from PNG comes back as PNG
-            // bytes.
-            image.Save(memoryStream, image.RawFormat);
+            // bytes. An in-memory bitmap has no encoder for its RawFormat and is saved as PNG.
+            ImageFormat format = image.RawFormat.Guid == ImageFormat.MemoryBmp.Guid
+                ? ImageFormat.Png
+                : image.RawFormat;
+            image.Save(memoryStream, format);
             return memoryStream.ToArray();
         }
 
@@ -103,14 +106,15 @@ namespace Ralvatix.Tools.Imaging
                 {
                     // The metafile is recorded straight into memoryStream as plain EMF, with its
                     // frame given in pixels.
-                    Metafile metafile = new Metafile(memoryStream, hdc, metafileBounds,
-                        MetafileFrameUnit.Pixel, EmfType.EmfOnly);
-
-                    // Recording ends when newGraphics is disposed, which is why the bytes are read
-                    // only after this block.
-                    using (Graphics newGraphics = Graphics.FromImage(metafile))
+                    using (Metafile metafile = new Metafile(memoryStream, hdc, metafileBounds,
+                        MetafileFrameUnit.Pixel, EmfType.EmfOnly))
                     {
-                        newGraphics.DrawImage(image, metafileBounds, imageFrameRect, gunit);
+                        // Recording ends when newGraphics is disposed, which is why the bytes are read
+                        // only after this block.
+                        using (Graphics newGraphics = Graphics.FromImage(metafile))
+                        {
+                            newGraphics.DrawImage(image, metafileBounds, imageFrameRect, gunit);
+                        }
                     }
                 }
                 finally
