@@ -69,10 +69,13 @@ namespace Ralvatix.Tools.Imaging
             pictureWindow.Resize(imageSize.Width, imageSize.Height);
 
             // Отрисовка
-            renderer.GraphicsWrapper = GdiGraphicsWrapper.FromImage(image, true);
-            // Drawing happens only after GraphicsWrapper is bound to the image, so the document is
-            // drawn onto the returned picture.
-            renderer.Render(pictureWindow.Document);
+            using (GdiGraphicsWrapper graphicsWrapper = GdiGraphicsWrapper.FromImage(image, true))
+            {
+                renderer.GraphicsWrapper = graphicsWrapper;
+                // Drawing happens only after GraphicsWrapper is bound to the image, so the document is
+                // drawn onto the returned picture.
+                renderer.Render(pictureWindow.Document);
+            }
 
             return image;
         }
