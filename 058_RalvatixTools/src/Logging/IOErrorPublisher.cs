@@ -43,9 +43,8 @@ namespace Ralvatix.Tools.Logging
             // through that listener.
             if (!(sender is TraceListener))
             {
-                // sender is dereferenced here, so a null sender throws unless the trace line is
-                // skipped.
-                Trace.TraceData(TraceEventType.Warning, 0, sender.GetType() + ": " + exception);
+                // A null sender has no type, so "null" is written in its place.
+                Trace.TraceData(TraceEventType.Warning, 0, (sender != null ? sender.GetType().ToString() : "null") + ": " + exception);
             }
             // Copying the delegate first avoids a race where the last handler unsubscribes between
             // the check and the call.
