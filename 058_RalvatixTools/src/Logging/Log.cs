@@ -158,18 +158,23 @@ namespace Ralvatix.Tools.Logging
 		{
 			if (traceSourceName != AllSource)
 				s_all.TraceData(eventType, eventId, data);
-			// Enumerated without taking s_sync, so a CreateTrace or GetTraceSources running on
-			// another thread at the same time can make this loop throw.
-			foreach( var traceItem in s_sources)
+			// Enumerated under s_sync, so a CreateTrace or GetTraceSources running on another
+			// thread cannot change the list during this loop; the trace itself is written after
+			// the lock is released.
+			TraceSource target = null;
+			lock (s_sync)
 			{
-				TraceSource aa = (TraceSource)traceItem.Target;
-				if(aa != null && aa.Name.Equals(traceSourceName))
+				foreach( var traceItem in s_sources)
 				{
-					aa.TraceData(eventType, eventId, data);
-					return;
+					TraceSource aa = (TraceSource)traceItem.Target;
+					if(aa != null && aa.Name.Equals(traceSourceName))
+					{
+						target = aa;
+						break;
+					}
 				}
-			}			
-			System.TraceData(eventType, eventId, data);
+			}
+			(target ?? System).TraceData(eventType, eventId, data);
 		}
 
 		/// <summary>
