@@ -158,7 +158,7 @@ namespace Ralvatix.Tools.Logging
 
         private void OnSelectFolder(object sender, EventArgs e)
         {
-            var dlg = new FolderBrowserDialog
+            using var dlg = new FolderBrowserDialog
                           {
                               Description = Strings.LogGlobalConfigurationFolderLocation,
                               SelectedPath = LogFileFolder
