@@ -22,7 +22,7 @@ namespace Ralvatix.Tools.Logging
 		/// agree. Elements are keyed by trace source name, so a second entry with the same name
 		/// replaces the first instead of adding a duplicate.
 		/// </summary>
-		[ConfigurationCollection( typeof( AssemblyConfigurationElement ), CollectionType = ConfigurationElementCollectionType.AddRemoveClearMap )]
+		[ConfigurationCollection( typeof( TraceSourceConfigurationElement ), CollectionType = ConfigurationElementCollectionType.AddRemoveClearMap )]
 		public class TraceSourceElementCollection : TypedConfigurationElementCollection<TraceSourceConfigurationElement>
 		{
 			public override ConfigurationElementCollectionType CollectionType
