@@ -33,6 +33,11 @@ namespace Ralvatix.Tools.Logging
         private readonly IDictionary<string, StringBuilder> m_Sections = new Dictionary<string, StringBuilder>();
 
         /// <summary>
+        /// Section keys in the order the sections were added.
+        /// </summary>
+        private readonly List<string> m_SectionOrder = new List<string>();
+
+        /// <summary>
         /// Инициализация нового экземпляра класса <see cref="MessageLog"/> с установкой начальной секции.
         /// </summary>
         /// <param name="defaultsection">Наименование секции.</param>
@@ -119,9 +124,11 @@ namespace Ralvatix.Tools.Logging
                 var result = new StringBuilder();
 
                 // Dictionary enumeration order is not guaranteed to match insertion order, so
-                // sections may not come out in the order they were added.
-                foreach (var section in m_Sections.Values)
+                // sections are written in the order kept by m_SectionOrder.
+                foreach (var key in m_SectionOrder)
                 {
+                    var section = m_Sections[key];
+
                     // Empty sections are skipped so they add no blank lines.
                     if (section.Length > 0)
                     {
@@ -139,6 +146,7 @@ namespace Ralvatix.Tools.Logging
         public void Clear()
         {
             m_Sections.Clear();
+            m_SectionOrder.Clear();
             CreateEmpty();
         }
 
@@ -181,6 +189,7 @@ namespace Ralvatix.Tools.Logging
             }
 
             m_Sections.Remove(name);
+            m_SectionOrder.Remove(name);
 
             // Without a new section, m_Log would keep pointing at the removed builder and later
             // writes would be lost from Log; an empty dictionary also gets a fresh target.
@@ -199,7 +208,9 @@ namespace Ralvatix.Tools.Logging
         private void CreateEmpty()
         {
             m_Log = new StringBuilder();
-            m_Sections[Guid.NewGuid().ToString("N")] = m_Log;
+            var key = Guid.NewGuid().ToString("N");
+            m_Sections[key] = m_Log;
+            m_SectionOrder.Add(key);
         }
 
         private void RemoveAllEmpty()
@@ -211,6 +222,7 @@ namespace Ralvatix.Tools.Logging
             foreach (var key in keys)
             {
                 m_Sections.Remove(key);
+                m_SectionOrder.Remove(key);
             }
         }
 
@@ -235,6 +247,7 @@ namespace Ralvatix.Tools.Logging
                     targetSection = new StringBuilder();
                     targetSection.AppendLine(StringUtilities.FormatString(m_DefaultNamedSectionTemplate, name));
                     m_Sections[name] = targetSection;
+                    m_SectionOrder.Add(name);
                 }
 
                 m_Log = targetSection;
@@ -245,7 +258,9 @@ namespace Ralvatix.Tools.Logging
                 // an unnamed one already exists.
                 m_Log = new StringBuilder();
                 m_Log.AppendLine(m_DefaultEmptySectionTemplate);
-                m_Sections[Guid.NewGuid().ToString("N")] = m_Log;
+                var key = Guid.NewGuid().ToString("N");
+                m_Sections[key] = m_Log;
+                m_SectionOrder.Add(key);
             }
         }
 
