@@ -379,6 +379,7 @@ namespace Ralvatix.Tools.Logging
 					// for display.
 					m_messages.Insert( 0, new MessageInfo( m_currentString.ToString(), m_currentTraceEventType ) );
 					m_currentString = new StringBuilder();
+					m_currentTraceEventType = TraceEventType.Verbose;
 					// At most one message is added per call, so removing the single oldest entry
 					// is enough to keep the count at or below m_maximumMessages.
 					if (m_messages.Count > m_maximumMessages)
