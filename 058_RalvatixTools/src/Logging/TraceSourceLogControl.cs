@@ -88,8 +88,11 @@ namespace Ralvatix.Tools.Logging
         {
             // The listener may raise this event from any thread. BeginInvoke queues UpdateUI on
             // the UI thread without blocking the tracing caller. It needs the control's handle to
-            // exist, so the listener must not fire before the control is created.
-            BeginInvoke(new SimpleAction(UpdateUI));
+            // exist, so the event is skipped while there is no handle or the control is disposing.
+            if (IsHandleCreated && !IsDisposed && !Disposing)
+            {
+                BeginInvoke(new SimpleAction(UpdateUI));
+            }
         }
 
         /// <summary>
@@ -195,6 +198,7 @@ namespace Ralvatix.Tools.Logging
             // count changes.
             m_textBox.Text = (m_dataGridView.SelectedRows.Count > 0) ?
                 m_listener.GetMessage(m_dataGridView.SelectedRows[0].Index) : string.Empty;
+            m_copyButton.Enabled = (m_listener != null) && (m_dataGridView.SelectedRows.Count > 0);
         }
 
         /// <summary>
