@@ -4,8 +4,8 @@ namespace Ralvatix.Tools.NameTemplates
 {
     public class CharHelper
     {
-        private const string _cyrillic = "АБВГДЕЁЖЗИКЛМНОПРСТУФХЦЧШЩЭЮЯЬЪ" +
-                                         "абвгдеёжзиклмнопрстуфхцчшщэюяьъ";
+        private const string _cyrillic = "АБВГДЕЁЖЗИЙКЛМНОПРСТУФХЦЧШЩЫЭЮЯЬЪ" +
+                                         "абвгдеёжзийклмнопрстуфхцчшщыэюяьъ";
         private const string _latin = "ABCDEFGHIJKLMNOPQRSTUVWXYZ" +
                                       "abcdefghijklmnopqrstuvwxyz";
 
