@@ -21,6 +21,10 @@ namespace Ralvatix.Tools.NameTemplates
         /// not start its conflict and save flow.
         /// </summary>
         bool UIOperation;
+        /// <summary>
+        /// Menu shown by the last click on the new-replacement button; released on the next click.
+        /// </summary>
+        private ContextMenu _replacementMenu;
         public NameTemplateControl()
         {
             InitializeComponent();
@@ -54,7 +58,12 @@ namespace Ralvatix.Tools.NameTemplates
         private void CreateNewReplacement_Click(object sender, EventArgs e)
         {
 
+            if (_replacementMenu != null)
+            {
+                _replacementMenu.Dispose();
+            }
             ContextMenu menu = new ContextMenu();
+            _replacementMenu = menu;
             // Each menu item carries a fresh replacement in Tag. It joins the template only if its
             // dialog returns OK.
             Replacement replacement = new NumberReplacement();
