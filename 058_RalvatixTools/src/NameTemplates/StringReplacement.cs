@@ -39,9 +39,8 @@ namespace Ralvatix.Tools.NameTemplates
             {
                 return false;
             }
-            // List equality here is by reference, so two replacements with equal but separate
-            // lists do not compare equal.
-            if (temp.Strings.Equals(Strings))
+            // Lists are compared element by element, in order.
+            if (ListsEqual(temp.Strings, Strings))
             {
                 return true;
             }
@@ -113,6 +112,26 @@ namespace Ralvatix.Tools.NameTemplates
         private void ResetCounter()
         {
             _counter = 0;
+        }
+
+        private static bool ListsEqual(List<string> first, List<string> second)
+        {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+            if (null == first || null == second || first.Count != second.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (!string.Equals(first[i], second[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private void IncrementCounter()
