@@ -74,8 +74,8 @@ namespace Ralvatix.Tools.Parameters.Binding
         /// </summary>
         protected internal override void AdviseToDataSource()
         {
-            // Every named parameter must exist; a missing one throws before the rest are
-            // subscribed, though earlier ones stay subscribed.
+            // Every named parameter must exist; a missing one throws before any is
+            // subscribed.
             SequenceParameterBinder binder = (SequenceParameterBinder) Binder;            
             IRuntimeParametersCollection parameters = m_dataRuntimeProvider.GetRuntimeParameters();
             
@@ -87,10 +87,11 @@ namespace Ralvatix.Tools.Parameters.Binding
                 if(param == null)
                     throw new Exception(string.Format(Strings.RuntimeParameterNotFound, name));
 
-                param.DataChanged += new EventHandler<EventArgs>(OnDataChanged);
-
                 targetParams.Add(param);
             }
+
+            foreach(IRuntimeParameter param in targetParams)
+                param.DataChanged += new EventHandler<EventArgs>(OnDataChanged);
 
             // Keeps exactly the subscribed parameters, so unadvising detaches the same set and
             // GetValue looks names up only here.
