@@ -193,6 +193,10 @@ namespace Ralvatix.Tools.Parameters
                 {
                     components.Dispose();
                 }
+                if(m_infoTooltip != null)
+                {
+                    m_infoTooltip.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
