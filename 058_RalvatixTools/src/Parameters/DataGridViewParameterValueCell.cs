@@ -80,17 +80,16 @@ namespace Ralvatix.Tools.Parameters
 							if (listedRuntimeValue != null)
 							{
 								DataTable table = listedRuntimeValue.ListTable;
-								// Rows whose Label is not a string throw on the cast; an exception
-								// is shown in a dialog and the editor keeps whatever was loaded
-								// before the failure.
+								// Rows with a database null Value are skipped, and a null Label
+								// gives an entry without a label.
 								if(table.Rows.Count > 0)
 								{
 									foreach (DataRow row in table.Rows)
 									{
-										if(row["Value"] != null)
+										if(row["Value"] != DBNull.Value)
 										{
 											object value = row["Value"];
-											ParameterValueElement item = new ParameterValueElement(value, (string)row["Label"]);
+											ParameterValueElement item = new ParameterValueElement(value, row["Label"] as string);
 											dataGridComboBoxControl.Items.Add(item);
 										}
 									}
@@ -234,6 +233,7 @@ namespace Ralvatix.Tools.Parameters
 				{
 					dialog.ShowDialog();
 				}
+				return Value;
 			}
 			return null;
 		}
@@ -268,9 +268,9 @@ namespace Ralvatix.Tools.Parameters
 			{
 				foreach (ParameterValueElement item in control.Items)
 				{
-					// The values are compared with ==, which compares object references, so boxed
-					// values that are equal but distinct never match; the last match wins.
-					if (item.Label == parameterValue.Name && item.Value == parameterValue.Value)
+					// The values are compared with object.Equals, so equal boxed values match;
+					// the last match wins.
+					if (item.Label == parameterValue.Name && object.Equals(item.Value, parameterValue.Value))
 					{
 						control.SelectedItem = item;
 					}
