@@ -15,6 +15,8 @@ namespace Ralvatix.Tools.Parameters
 	/// </summary>
 	public partial class DateTimeParameterEditControl : UserControl, IDataGridViewEditingControl
 	{
+		private bool _settingValue;
+
 		public DateTimeParameterEditControl()
 		{
 			InitializeComponent();
@@ -34,11 +36,19 @@ namespace Ralvatix.Tools.Parameters
 
 			set
 			{
-				// Each assignment raises ValueChanged when the value differs, which marks the grid
-				// cell dirty, so EditingControlDataGridView must be set before Value is assigned.
+				// Each assignment raises ValueChanged when the value differs; while _settingValue
+				// is set, that does not mark the grid cell dirty.
 				// DateTimePicker rejects values outside its MinDate and MaxDate.
-				_Time.Value = value;
-				_Date.Value = value.Date;
+				_settingValue = true;
+				try
+				{
+					_Time.Value = value;
+					_Date.Value = value.Date;
+				}
+				finally
+				{
+					_settingValue = false;
+				}
 			}
 		}
 
@@ -156,8 +166,10 @@ namespace Ralvatix.Tools.Parameters
 		// Notify the DataGridView that the contents of the cell have changed
 		private void OnDate_ValueChanged(object sender, EventArgs e)
 		{
+			if (_settingValue)
+				return;
 			this.EditingControlValueChanged = true;
-			// Runs for both pickers, and also when Value is set from code.
+			// Runs for both pickers; changes made by setting Value from code are ignored above.
 			this.EditingControlDataGridView.NotifyCurrentCellDirty(true);
 		}
 
