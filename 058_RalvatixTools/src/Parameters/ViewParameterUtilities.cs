@@ -141,12 +141,12 @@ namespace Ralvatix.Tools.Parameters
 
             var converter = TypeDescriptor.GetConverter(type);
 
-            // The culture parameter is not passed to the converter, so parsing from a string uses
-            // the converter's own culture handling. A value with no converter path falls back to
+            // The culture parameter is passed to the converter, so parsing from a string uses
+            // the given culture. A value with no converter path falls back to
             // the default, not to an exception; a failing ConvertFrom still throws.
             if ((converter != null) && converter.CanConvertFrom(value.GetType()))
             {
-                return converter.ConvertFrom(value);
+                return converter.ConvertFrom(null, culture, value);
             }
 
             return ViewParameter.CreateNewDefaultValue(type);
@@ -182,7 +182,7 @@ namespace Ralvatix.Tools.Parameters
             var converter = TypeDescriptor.GetConverter(type);
 
             return ((converter != null) && converter.CanConvertFrom(typeof(string)))
-                ? converter.ConvertFromString(value)
+                ? converter.ConvertFromString(null, culture, value)
                 : null;
         }
 
@@ -374,7 +374,7 @@ namespace Ralvatix.Tools.Parameters
             var converter = TypeDescriptor.GetConverter(type);
 
             return ((converter != null) && converter.CanConvertTo(typeof(string)))
-                ? converter.ConvertToString(value)
+                ? converter.ConvertToString(null, culture, value)
                 : string.Empty;
         }
     }
