@@ -129,7 +129,9 @@ namespace Ralvatix.Tools
                 // This is the reverse mapping and matches on the stored directory value. Path
                 // "C:\Data\x.bin" becomes "%DATA%\x.bin"; the backslash is kept, and
                 // ProcessPathMacroses strips it again.
-                if (path.StartsWith(pair.Value))
+                if (path.StartsWith(pair.Value) && (path.Length == pair.Value.Length ||
+                    path[pair.Value.Length] == '\\' || path[pair.Value.Length] == Path.DirectorySeparatorChar ||
+                    pair.Value.EndsWith(@"\") || pair.Value.EndsWith(Path.DirectorySeparatorChar.ToString())))
                 {
                     String str = path.Remove(0, pair.Value.Length);
                     path = pair.Key + str;
