@@ -24,12 +24,6 @@ namespace Ralvatix.Tools.PropertyGridCustomize
 
         public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
-            // The context must be non-null even though only the value is used afterwards.
-            if (context == null)
-            {
-                throw new ArgumentNullException("context");
-            }
-
             // Child properties come from a CustomTypeDescriptorWrapper over the value rather than
             // from the value's own type.
             ICustomTypeDescriptor descriptor = new CustomTypeDescriptorWrapper(value);
