@@ -38,8 +38,8 @@ namespace Ralvatix.Tools.PropertyGridCustomize
 
         public override bool IsReadOnly
         {
-            // Any ReadOnlyAttribute counts, so even ReadOnly(false) makes the property read-only.
-            get { return Array.Exists(AttributeArray, attr => attr is ReadOnlyAttribute); }
+            // Only a ReadOnlyAttribute whose flag is set makes the property read-only.
+            get { return Array.Exists(AttributeArray, attr => attr is ReadOnlyAttribute && ((ReadOnlyAttribute) attr).IsReadOnly); }
         }
 
         public override Type PropertyType
