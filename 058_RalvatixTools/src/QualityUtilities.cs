@@ -90,8 +90,8 @@ namespace Ralvatix.Tools
 					return String.Format(formatStringLimitOK,
 						qualityMaster.ToString().ToUpper(
 						CultureInfo.CurrentUICulture),
-						qualityDetailed,
-						qualityLimit);
+						(short)(quality & 0xFC),
+						qualityDetailed);
 				}
 				else
 				{
