@@ -126,7 +126,8 @@ namespace Ralvatix.Tools.ScheduleManaging
         {
             // Seconds and milliseconds are zeroed, so the default one-time moment is the current
             // local minute. For example, 14:37:52.410 becomes 14:37:00.000.
-            _oneTimeJobDateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, 0, 0, DateTimeKind.Local);
+            DateTime now = DateTime.Now;
+            _oneTimeJobDateTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0, 0, DateTimeKind.Local);
             _onceADayExecutionTime = new TimeSpan(0, 0, 0);
 
             // These defaults cover the whole day for a repeated daily job, from 00:00:00 to
@@ -680,8 +681,9 @@ namespace Ralvatix.Tools.ScheduleManaging
 
         #region Inherited from IEquatable<Schedule>
         /// <summary>
-        /// Equality compares every stored field, including those that the current type or subtype
-        /// hides behind the getters. A null argument gives false. The check stops at the first
+        /// Equality compares every stored field, including most of those that the current type or subtype
+        /// hides behind the getters; the one-time moment is compared only for non-recurring schedules and
+        /// the period dates only for recurring ones. A null argument gives false. The check stops at the first
         /// field that differs.
         /// </summary>
         public bool Equals(Schedule other)
@@ -696,7 +698,7 @@ namespace Ralvatix.Tools.ScheduleManaging
             }
             // A one-time moment is compared by ticks only. DateTime equality ignores Kind, so a
             // local value and a UTC value with the same ticks count as equal.
-            if (_oneTimeJobDateTime != other._oneTimeJobDateTime)
+            if (_scheduleType != ScheduleType.Recurring && _oneTimeJobDateTime != other._oneTimeJobDateTime)
             {
                 return false;
             }
@@ -800,12 +802,12 @@ namespace Ralvatix.Tools.ScheduleManaging
             {
                 return false;
             }
-            if (_periodStartDate != other._periodStartDate)
+            if (_scheduleType == ScheduleType.Recurring && _periodStartDate != other._periodStartDate)
             {
                 return false;
             }
             // Nullable comparison treats two nulls as equal, and a null and any date as unequal.
-            if (_periodEndDate != other._periodEndDate)
+            if (_scheduleType == ScheduleType.Recurring && _periodEndDate != other._periodEndDate)
             {
                 return false;
             }
