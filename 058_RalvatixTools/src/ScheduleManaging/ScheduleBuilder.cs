@@ -69,9 +69,9 @@ namespace Ralvatix.Tools.ScheduleManaging
         public ScheduleBuilder()
         {
             // Seconds and milliseconds are zeroed so the default launch time falls on a whole
-            // minute. Each DateTime.Now call is read separately, so a call made exactly across a
-            // minute or midnight boundary can mix parts of two readings.
-            _oneTimeJobDateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, 0, 0, DateTimeKind.Local);
+            // minute. DateTime.Now is read once, so all parts come from the same reading.
+            DateTime now = DateTime.Now;
+            _oneTimeJobDateTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0, 0, DateTimeKind.Local);
             _onceADayExecutionTime = new TimeSpan(0, 0, 0);
             _startTimeForRepeatedDailyJob = new TimeSpan(0, 0, 0);
             _endTimeForRepeatedDailyJob = new TimeSpan(23, 59, 59);
