@@ -318,7 +318,8 @@ namespace Ralvatix.Tools.ScheduleManaging
 
                                 // Only a failure to start the call lands here. An exception thrown
                                 // by the handler itself comes out of EndInvoke in the callback.
-                                // The slot taken just above is not released on this path.
+                                // The slot taken just above is released on this path.
+                                s_handlersSemaphore.Release();
                                 _callbackDelegate -= del;
                             }
                         }
@@ -462,6 +463,10 @@ namespace Ralvatix.Tools.ScheduleManaging
                         while (launchTime == null)
                         {
                             result = GetNextLaunchDay(result.Value);
+                            if (result == null)
+                            {
+                                return null;
+                            }
                             launchTime = GetFirstLaunchTime(result.Value);
                         }
 
@@ -556,6 +561,7 @@ namespace Ralvatix.Tools.ScheduleManaging
                 }
 
                 bool first_done = true;
+                bool accept = true;
 
                 do
                 {
@@ -567,10 +573,15 @@ namespace Ralvatix.Tools.ScheduleManaging
                     switch (_schedule.YearlyRecurringSubtype)
                     {
                         case MonthlyRecurringSubtype.DayOfMonthBasis: // "2-го января каждого года"
-                            // Throws when the day does not exist in that year's month, for example
-                            // 29 February in a non-leap year.
-                            resultDt = new DateTime(
-                                resultDt.Year, _schedule.YearlyRecurringMonthOrdNum, _schedule.YearlyRecurringDayOfMonth);
+                            // A year whose month lacks the day, for example 29 February in a
+                            // non-leap year, is skipped.
+                            accept = _schedule.YearlyRecurringDayOfMonth <= DateTime.DaysInMonth(
+                                resultDt.Year, _schedule.YearlyRecurringMonthOrdNum);
+                            if (accept)
+                            {
+                                resultDt = new DateTime(
+                                    resultDt.Year, _schedule.YearlyRecurringMonthOrdNum, _schedule.YearlyRecurringDayOfMonth);
+                            }
                             break;
                         case MonthlyRecurringSubtype.WeekdayBasis:    // "Первый понедельник июня каждого года"
                             resultDt = GetDayOfWeekInMonthByOrdinal(
@@ -582,7 +593,7 @@ namespace Ralvatix.Tools.ScheduleManaging
 
                     first_done = false;
                 }
-                while (resultDt < DateTime.Today);
+                while (!accept || resultDt < DateTime.Today);
 
                 return resultDt;
             }
@@ -770,7 +781,12 @@ namespace Ralvatix.Tools.ScheduleManaging
                 }
 
                 DateTime? next = GetFirstInThisWeek(resultDt);
-                if (next != null) { resultDt = next.Value; }
+                if (next == null)
+                {
+                    next = GetFirstInThisWeek(GetNextMonday(resultDt).AddDays((k - 1) * 7));
+                    if (next == null) { return DateTime.MinValue; }
+                }
+                resultDt = next.Value;
 
                 while (resultDt < DateTime.Today)
                 {
@@ -1120,9 +1136,9 @@ namespace Ralvatix.Tools.ScheduleManaging
                     case DailyFrequencyType.Repeatedly:
                         resultTs = GetNextInstanceWithinDay(resultTs);
 
-                        // date is a UTC date-time, and compares equal only at midnight. The
-                        // catch-up to the current time applies only in that case.
-                        if (date == DateTime.UtcNow.Date)
+                        // date is a UTC date-time, and only its day is compared. The
+                        // catch-up to the current time applies to runs of the current UTC day.
+                        if (date.Date == DateTime.UtcNow.Date)
                         {
                             // event of today
                             while (resultTs < DateTime.UtcNow.TimeOfDay)
