@@ -31,7 +31,9 @@ namespace Ralvatix.Tools.Security
 		public static byte[] Decrypt(byte[] data, string password)
 		{
 			BinaryReader binReader = new BinaryReader(InternalDecrypt(data, password));
-			return binReader.ReadBytes((int)binReader.BaseStream.Length);
+			MemoryStream result = new MemoryStream();
+			binReader.BaseStream.CopyTo(result);
+			return result.ToArray();
 		}
 
 		public static string Decrypt(string data, string password)
