@@ -71,9 +71,10 @@ namespace Ralvatix.Tools.Security.Design
                     }
                     catch (Exception exception)
                     {
-                        // Serialization errors are only traced; the user gets no message. The
+                        // Serialization errors are traced and shown to the user. The
                         // finally block still closes the file.
                         Log.TraceException(Log.System, TraceEventType.Information, exception, this.FindForm());
+                        MessageBox.Show(exception.Message, Strings.ImportExportSecurityCollection, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     finally
                     {
@@ -94,9 +95,10 @@ namespace Ralvatix.Tools.Security.Design
 
             if (OpenDictionaryStream(Strings.SecuritySettings_Filters, out stream, out filterIndex))
             {
-                // Stays false if deserialization throws, so the code after the try clears the
-                // dirty flag.
+                // Stays false if deserialization throws, so the code after the try restores the
+                // previous dirty flag.
                 bool merged = false;
+                bool wasDirty = m_isDirty;
                 try
                 {
                     //load xml file
@@ -151,7 +153,7 @@ namespace Ralvatix.Tools.Security.Design
                     stream.Dispose();
                 }
 
-                // A load that changed nothing clears the dirty flag, even if it was set before.
+                // A load that changed nothing keeps the dirty flag it had before.
                 if (merged)
                 {
                     MessageBox.Show(Strings.ImportSecuritySettingsComplited);
@@ -164,7 +166,7 @@ namespace Ralvatix.Tools.Security.Design
                 }
                 else
                 {
-                    m_isDirty = false;
+                    m_isDirty = wasDirty;
                 }
             }
         }
