@@ -118,16 +118,18 @@ namespace Ralvatix.Tools.Security.Design.State
             // When list changes are not allowed, null is returned and no dialog is shown.
             if (m_isChangeListRoles)
             {
-                RolePropertyEditor editor = new RolePropertyEditor(ProjectRole.Create(), m_settings, true);
-                if (editor.ShowDialog(owner) == DialogResult.OK)
+                using (RolePropertyEditor editor = new RolePropertyEditor(ProjectRole.Create(), m_settings, true))
                 {
-                    ProjectRole role = editor.Role;
-                    ListViewItem item = new ListViewItem(new string[] {role.Name, role.Description});
-                    item.Tag = role.Id;
-                    // The role is stored only when the dialog returns OK; a cancelled new role is
-                    // dropped.
-                    m_settings.Roles.Add(role);
-                    return item;
+                    if (editor.ShowDialog(owner) == DialogResult.OK)
+                    {
+                        ProjectRole role = editor.Role;
+                        ListViewItem item = new ListViewItem(new string[] {role.Name, role.Description});
+                        item.Tag = role.Id;
+                        // The role is stored only when the dialog returns OK; a cancelled new role is
+                        // dropped.
+                        m_settings.Roles.Add(role);
+                        return item;
+                    }
                 }
             }
 
@@ -144,10 +146,12 @@ namespace Ralvatix.Tools.Security.Design.State
         {
             Guid selectedRoleId = (Guid) selectedItem.Tag;
             ProjectRole role = m_settings.GetRole(selectedRoleId);
-            RolePropertyEditor editor = new RolePropertyEditor(role, m_settings, false, m_isChangeListRoles);
-            // The dialog result is ignored; the role is returned either way, and the dialog
-            // receives the role object itself.
-            editor.ShowDialog(owner);
+            using (RolePropertyEditor editor = new RolePropertyEditor(role, m_settings, false, m_isChangeListRoles))
+            {
+                // The dialog result is ignored; the role is returned either way, and the dialog
+                // receives the role object itself.
+                editor.ShowDialog(owner);
+            }
             return role;
         }
 
