@@ -96,14 +96,16 @@ namespace Ralvatix.Tools.Security.Design.State
         public override ListViewItem AddItem(IWin32Window owner)
         {
             // Adding groups is not limited by any flag, unlike roles.
-            RolesGroupPropertyEditor editor = new RolesGroupPropertyEditor(ProjectRolesGroup.Create(), m_settings, true);
-            if (editor.ShowDialog(owner) == DialogResult.OK)
+            using (RolesGroupPropertyEditor editor = new RolesGroupPropertyEditor(ProjectRolesGroup.Create(), m_settings, true))
             {
-                ProjectRolesGroup group = editor.Group;
-                ListViewItem item = new ListViewItem(new string[] { group.Name, group.Description });
-                item.Tag = group.Id;
-                m_settings.RolesGroups.Add(group);
-                return item;
+                if (editor.ShowDialog(owner) == DialogResult.OK)
+                {
+                    ProjectRolesGroup group = editor.Group;
+                    ListViewItem item = new ListViewItem(new string[] { group.Name, group.Description });
+                    item.Tag = group.Id;
+                    m_settings.RolesGroups.Add(group);
+                    return item;
+                }
             }
 
             return null;
@@ -119,8 +121,10 @@ namespace Ralvatix.Tools.Security.Design.State
         {
             Guid selectedGroupId = (Guid)selectedItem.Tag;
             ProjectRolesGroup group = m_settings.GetRolesGroup(selectedGroupId);
-            RolesGroupPropertyEditor editor = new RolesGroupPropertyEditor(group, m_settings, false);
-            editor.ShowDialog(owner);
+            using (RolesGroupPropertyEditor editor = new RolesGroupPropertyEditor(group, m_settings, false))
+            {
+                editor.ShowDialog(owner);
+            }
             return group;
         }
 
