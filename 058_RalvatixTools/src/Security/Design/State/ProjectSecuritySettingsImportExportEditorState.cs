@@ -166,9 +166,12 @@ namespace Ralvatix.Tools.Security.Design.State
                         if (!findRole)
                         {
                             // Adds the role from the imported settings when the merged list lacks
-                            // that id; if the imported list lacks it too, null is added.
+                            // that id; if the imported list lacks it too, nothing is added.
                             ProjectRole impoortRole = GetRoleById(resultSettings.Roles, roleId);
-                            resultRoles.Add(impoortRole);
+                            if (impoortRole != null)
+                            {
+                                resultRoles.Add(impoortRole);
+                            }
                         }
                     }
 
@@ -179,7 +182,10 @@ namespace Ralvatix.Tools.Security.Design.State
                         if (!findRolesGroup)
                         {
                             ProjectRolesGroup impoortRolesGroup = GetRolesGroupById(resultSettings.RolesGroups, rolesGroupId);
-                            resultRolesGroups.Add(impoortRolesGroup);
+                            if (impoortRolesGroup != null)
+                            {
+                                resultRolesGroups.Add(impoortRolesGroup);
+                            }
                         }
                     }
 
@@ -367,7 +373,7 @@ namespace Ralvatix.Tools.Security.Design.State
 
         /// <summary>
         /// Returns name with "_N" appended when some entry starts with name. N is one more than the
-        /// last run of digits in the last such entry that has digits. For "Admin" with entries
+        /// highest last run of digits among such entries that have digits. For "Admin" with entries
         /// "Admin" and "Admin_2" the result is "Admin_3". If no entry starts with name, name is
         /// returned unchanged.
         /// </summary>
@@ -387,13 +393,12 @@ namespace Ralvatix.Tools.Security.Design.State
 
                     isFind = true;
 
-                    // The regex takes the last run of digits in the remainder. resInd is
-                    // overwritten each time and not maximised, so the order of names decides which
-                    // number is used.
+                    // The regex takes the last run of digits in the remainder. resInd keeps the
+                    // highest number found, so the order of names does not matter.
                     Match m = Regex.Match(val, @"(\d+)(?!.*\d)");
                     if (!string.IsNullOrEmpty(m.Value))
                     {
-                        resInd = Convert.ToInt32(m.Value);
+                        resInd = Math.Max(resInd, Convert.ToInt32(m.Value));
                     }
                 }
             }
