@@ -172,14 +172,16 @@ namespace Ralvatix.Tools.Security.Design.State
         /// <returns>Элемент списка, который необходимо добавить</returns>
         public override ListViewItem AddItem(IWin32Window owner)
         {
-            UserPropertyEditor editor = new UserPropertyEditor(ProjectUser.Create(), m_settings, true);
-            if (editor.ShowDialog(owner) == DialogResult.OK)
+            using (UserPropertyEditor editor = new UserPropertyEditor(ProjectUser.Create(), m_settings, true))
             {
-                ProjectUser user = editor.User;
-                ListViewItem item = new ListViewItem(new string[] {user.Name, user.Description});
-                item.Tag = user.Id;
-                m_settings.Users.Add(user);
-                return item;
+                if (editor.ShowDialog(owner) == DialogResult.OK)
+                {
+                    ProjectUser user = editor.User;
+                    ListViewItem item = new ListViewItem(new string[] {user.Name, user.Description});
+                    item.Tag = user.Id;
+                    m_settings.Users.Add(user);
+                    return item;
+                }
             }
 
             return null;
@@ -195,8 +197,10 @@ namespace Ralvatix.Tools.Security.Design.State
         {
             Guid selectedUserId = (Guid)selectedItem.Tag;
             ProjectUser user = m_settings.GetUser(selectedUserId);
-            UserPropertyEditor editor = new UserPropertyEditor(user, m_settings, false);
-            editor.ShowDialog(owner);
+            using (UserPropertyEditor editor = new UserPropertyEditor(user, m_settings, false))
+            {
+                editor.ShowDialog(owner);
+            }
             return user;
         }
 
