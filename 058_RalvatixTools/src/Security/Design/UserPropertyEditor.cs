@@ -354,9 +354,9 @@ namespace Ralvatix.Tools.Security.Design
                     var domaindName = m_domainsComboBox.SelectedItem.ToString();
                     if (!string.IsNullOrEmpty(domaindName))
                     {
-                        var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, domaindName));
                         List<SearchResult> results;
-                        var entry = domain.GetDirectoryEntry();
+                        using (var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, domaindName)))
+                        using (var entry = domain.GetDirectoryEntry())
                         using (var searcher = new DirectorySearcher(entry))
                         {
                             searcher.PropertiesToLoad.Add("name");
