@@ -42,6 +42,7 @@ namespace Ralvatix.Tools.Security
 		/// </summary>
 		public ProjectRolesGroup()
 		{
+			m_rolesId = new List<Guid>();
 		}
 
 		/// <summary>
