@@ -139,8 +139,13 @@ namespace Ralvatix.Tools.Security
 
         private IEnumerable<Type> GetChildrenTypesRec(Type type)
         {
+            return GetChildrenTypesRec(type, new HashSet<Type>());
+        }
+
+        private IEnumerable<Type> GetChildrenTypesRec(Type type, HashSet<Type> visited)
+        {
             List<Type> childTypes;
-            if (m_childTypesMap.TryGetValue(type, out childTypes))
+            if (visited.Add(type) && m_childTypesMap.TryGetValue(type, out childTypes))
             {
                 foreach (var chaildType in childTypes)
                 {
@@ -148,7 +153,7 @@ namespace Ralvatix.Tools.Security
                     var types = GetAssignableTypes(chaildType, m_childTypesMap.Keys);
                     foreach (var assignableType in types)
                     {
-                        var subTypes = GetChildrenTypesRec(assignableType);
+                        var subTypes = GetChildrenTypesRec(assignableType, visited);
                         foreach (var subType in subTypes)
                         {
                             yield return subType;
