@@ -33,8 +33,9 @@ namespace Ralvatix.Tools.Security
                         filterIndex = saveDialog.FilterIndex;
                         return true;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(ex.Message);
                         stream = null;
                         filterIndex = -1;
                         return false;
@@ -77,8 +78,8 @@ namespace Ralvatix.Tools.Security
             int filterIndex;
             if (SaveDictionaryStream(Strings.SecuritySettings_Filters, out stream, out filterIndex))
             {
-                // The stream is disposed even when serialization fails; errors are swallowed, so a
-                // partial file may be left.
+                // The stream is disposed even when serialization fails; errors are shown to the user,
+                // and a partial file may be left.
                 using (stream)
                 {
                     try
@@ -87,8 +88,9 @@ namespace Ralvatix.Tools.Security
                         XmlSerializer ser = new XmlSerializer(typeof(ProjectSecuritySavingSettings));
                         ser.Serialize(stream, savingSettings);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(ex.Message);
                     }
                 }
             }
@@ -115,6 +117,7 @@ namespace Ralvatix.Tools.Security
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
