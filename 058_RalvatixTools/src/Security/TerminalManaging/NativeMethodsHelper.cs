@@ -77,11 +77,11 @@ namespace Ralvatix.Tools.Security.TerminalManaging
             // means failure.
             if (NativeMethods.WTSEnumerateSessions(server.Handle, 0, 1, out ppSessionInfo, out count) == 0)
             {
-                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error GetSessionInfos = {0}", Marshal.GetLastWin32Error())));
+                int error = Marshal.GetLastWin32Error();
+                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error GetSessionInfos = {0}", error)));
 
-                // Win32Exception with no arguments picks up the last Win32 error, so nothing may
-                // run in between that resets it.
-                throw new Win32Exception();
+                // The last Win32 error is read before logging, since logging may reset it.
+                throw new Win32Exception(error);
             }
 
             try
