@@ -117,7 +117,22 @@ namespace Ralvatix.Tools.Sound
 
 		private void OnElapsed( object sender, ElapsedEventArgs e )
 		{
-			Stop( true );
+			bool completed = false;
+			lock( m_sync )
+			{
+				// Only the timer of the current sound may end it.
+				if( m_played && sender == m_timer )
+				{
+					StopTimer();
+					m_soundPlayer.Stop();
+					m_played = false;
+					completed = true;
+				}
+			}
+			if( completed )
+			{
+				OnPlayCompleted();
+			}
 		}
 
 		private void OnPlayCompleted()
