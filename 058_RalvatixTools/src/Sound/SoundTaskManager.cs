@@ -72,6 +72,7 @@ namespace Ralvatix.Tools.Sound
 		{
 			lock( m_sync )
 			{
+				StopTimer();
 				m_tasks = null;
 			}
 			m_soundPlayer.Dispose();
@@ -165,7 +166,7 @@ namespace Ralvatix.Tools.Sound
 				{
 					StopTimer();
 				}
-				else
+				else if( m_currentTask == null )
 				{
 					StartNewPriorityTask();
 				}
