@@ -330,7 +330,7 @@ namespace Ralvatix.Tools.UIBlocks
 					};
 					if(currentNode == null)
 					{
-						throw new ArgumentException("path", Strings.ArgumentInvalidType);
+						throw new ArgumentException(Strings.ArgumentInvalidType, "path");
 					}
 					((ArrayList)currentNode.Tag).Add(item);
 				}
@@ -444,7 +444,7 @@ namespace Ralvatix.Tools.UIBlocks
 				{
 					if(currentNode == null)
 					{
-						throw new ArgumentException("path", Strings.ArgumentInvalidType);
+						throw new ArgumentException(Strings.ArgumentInvalidType, "path");
 					}
 					if(treeView.SelectedNode != currentNode)
 					{
