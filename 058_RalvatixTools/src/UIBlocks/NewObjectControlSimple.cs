@@ -69,7 +69,7 @@ namespace Ralvatix.Tools.UIBlocks
 					ListViewItem item = new ListViewItem(segmentArray[i], this.listImageList.Images.Count - 1);
 					item.Tag = new AbstractNodeInfo(path, description, icon, tag, isDefault, helpTopic);
 					if (selectedParentNode == null)
-						throw new ArgumentException("path", Strings.ArgumentInvalidType);
+						throw new ArgumentException(Strings.ArgumentInvalidType, "path");
 
 					((System.Collections.ArrayList)selectedParentNode.Tag).Add(item);
 				}
@@ -197,7 +197,7 @@ namespace Ralvatix.Tools.UIBlocks
                 {
                     // достигнут конечный узел - выделяем его
                     if (selectedParentNode == null)
-                        throw new ArgumentException("path", Strings.ArgumentInvalidType);
+                        throw new ArgumentException(Strings.ArgumentInvalidType, "path");
                     // Selecting the node raises AfterSelect, which refills the list with this
                     // folder's items before one of them is marked selected below.
                     if (treeView.SelectedNode != selectedParentNode)
