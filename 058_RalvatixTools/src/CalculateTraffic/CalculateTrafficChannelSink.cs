@@ -42,6 +42,7 @@ namespace Ralvatix.Tools.CalculateTraffic
 		    var responseMemoryStream = new MemoryStream();
             CopyTo(responseStream, responseMemoryStream);
 		    responseMemoryStream.Position = 0;
+            responseStream.Close();
             responseStream = responseMemoryStream;
 
 			m_owner.AddInputTraffic(responseStream.Length, msg);
@@ -55,6 +56,7 @@ namespace Ralvatix.Tools.CalculateTraffic
 
             if (NextChannelSink != null)
             {
+                sinkStack.Push(this, msg);
                 NextChannelSink.AsyncProcessRequest(sinkStack, msg, headers, stream);
             }
 		}
@@ -73,7 +75,7 @@ namespace Ralvatix.Tools.CalculateTraffic
 
             if (NextChannelSink != null)
             {
-                NextChannelSink.AsyncProcessResponse(sinkStack, state, headers, responseMemoryStream);
+                sinkStack.AsyncProcessResponse(headers, responseMemoryStream);
             }
 		}
 		
