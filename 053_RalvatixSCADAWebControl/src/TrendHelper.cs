@@ -87,8 +87,8 @@ namespace Ralvatix.SCADA.WebControl
 		}
 
 		/// <summary>
-		/// Writes client settings onto an existing trend; Id, the time formats and PenLegendDock
-		/// are left unchanged.
+		/// Writes client settings onto an existing trend; Id and the time formats are left
+		/// unchanged.
 		/// </summary>
 		public static void SetTrendInfo(Trend trend, TrendInfo trendInfo)
 		{
@@ -144,6 +144,7 @@ namespace Ralvatix.SCADA.WebControl
 			trend.ScrollbarShowResetButton = trendInfo.ScrollbarShowResetButton;
 			trend.ScrollbarShowSmallScrollButton = trendInfo.ScrollbarShowSmallScrollButton;
 			trend.ScrollbarPositionInside = trendInfo.ScrollbarPositionInside;
+			trend.PenLegendDock = trendInfo.PenLegendDock;
             trend.TrendTitleMode = (TrendTitleMode)trendInfo.TrendTitleMode;
 			trend.TrendTitleFont = Tools.FontHelper.CreateFont(
 				trendInfo.TrendTitleFont.Name,
