@@ -319,10 +319,10 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 						}
 					}
 				}
-				// Returning here stops processing of all later axes as well, not just this one.
+				// Skipping here leaves only this axis unprocessed; later axes are still handled.
 				if (seriesForAxisInfo.Count <= 0)
 				{
-					return;
+					continue;
 				}
 				subAxis.Minimum = seriesForAxisInfo[0].PenDataRangeInfo.StartTime.ToOADate();
 				subAxis.Maximum = seriesForAxisInfo[0].PenDataRangeInfo.EndTime.ToOADate();
@@ -624,6 +624,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			// Positions are first computed relative to the area and then converted to absolute
 			// pixels before drawing across the visible X range.
 			chartGraphics.DrawLine(limitPen, right, left);
+			limitPen.Dispose();
 		}
 
 		private PenInfo GetVisibleSinglePen()
@@ -1160,7 +1161,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				if (axis.Minimum == info.PenDataRangeInfo.StartTime.ToOADate() &&
 					axis.Maximum == info.PenDataRangeInfo.EndTime.ToOADate() &&
 					axis.Enabled == AxisEnabled.True &&
-					CheckCopyX(mainAxis.Name, info))
+					CheckCopyX(axis.Name, info))
 				{
 					return axis;
 				}
@@ -1189,8 +1190,9 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 
 		private void BuildSubAxisY(Axis mainAxis, SeriesInfo info)
 		{
-			// Sub-axis properties are applied only to series that sit on a named Y sub-axis.
-			if ((info.Series.YAxisType == AxisType.Primary) || (info.Series.YAxisType == AxisType.Secondary))
+			// Sub-axis properties are applied only to series that sit on a named Y sub-axis of this
+			// main axis.
+			if (string.IsNullOrEmpty(info.Series.YSubAxisName) || mainAxis.SubAxes.GetIndex(info.Series.YSubAxisName) < 0)
 			{
 				return;
 			}
@@ -1247,8 +1249,9 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				if (trendSeriesInfoTemp[i].PenDataRangeInfo.PenInfo.Name ==
 					m_defaultTrendSeries.PenDataRangeInfo.PenInfo.Name)
 				{
-					// RemoveAt without stepping i back skips the element that moves into slot i.
+					// Stepping i back after RemoveAt keeps the element that moves into slot i in the check.
 					trendSeriesInfoTemp.RemoveAt(i);
+					i--;
 				}
 			}
 			return trendSeriesInfoTemp.ToArray();
