@@ -118,14 +118,21 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
             return Process.Start(info);
         }
 
-        /// <summary>Runs the requests of a session signed in on its worker; the query of the served object's views is handed in.</summary>
-        private void SignedIn(Action<SiteRunner, string, string> requests)
+        /// <summary>The deployed site with the session page of the test, which anyone may open.</summary>
+        private string DeploySessionSite()
         {
             string root = DeploySite();
             File.WriteAllText(Path.Combine(root, "TestSession.aspx"), SessionPage);
             string config = Path.Combine(root, "web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("</configuration>",
                 "<location path=\"TestSession.aspx\"><system.web><authorization><allow users=\"*\" /></authorization></system.web></location></configuration>"));
+            return root;
+        }
+
+        /// <summary>Runs the requests of a session signed in on its worker; the query of the served object's views is handed in.</summary>
+        private void SignedIn(Action<SiteRunner, string, string> requests)
+        {
+            string root = DeploySessionSite();
             using (var served = new SiteProject(folder))
             {
                 var site = (SiteRunner)ApplicationHost.CreateApplicationHost(typeof(SiteRunner), "/", root);
@@ -208,6 +215,28 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
         }
 
         [Fact]
+        public void LogoutSignsTheUserOutWhenTheApplicationServerCannotEndItsSession()
+        {
+            string root = DeploySessionSite();
+            var site = (SiteRunner)ApplicationHost.CreateApplicationHost(typeof(SiteRunner), "/", root);
+            try
+            {
+                site.Get("TestSession.aspx", "User=operator");
+                string commands = site.Get("CommandsPage.aspx", "DataSource=Plant");
+                Assert.Contains("<span id=\"LoginName\">operator</span>", commands);
+                // No application server listens, so ending the user's server session fails; the sign-out goes on.
+                site.Post("CommandsPage.aspx", "DataSource=Plant", commands, "LogoutButton.x=1&LogoutButton.y=1");
+                Assert.StartsWith("302 ", site.Status);
+                site.Get("CommandsPage.aspx", "DataSource=Plant");
+                Assert.StartsWith("302 ", site.Status);
+            }
+            finally
+            {
+                AppDomain.Unload(site.Stop());
+            }
+        }
+
+        [Fact]
         public void SignedInSessionShowsTheActiveAlarmsTheEventJournalAndSoundsOfItsWorker()
         {
             SignedIn((site, sessionId, view) =>
@@ -246,6 +275,24 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
             return request.Body.Length > 0 ? request.ContentType + " " + request.Body.Length + " " + Convert.ToBase64String(request.Body.ToArray()) : writer.ToString();
         }
 
+        /// <summary>
+        /// Posts the form of a page got before back to it, with the fields of the control that posts. The request runs on a
+        /// thread of its own: a redirect ends it by aborting its thread, and Mono ties that abort to this domain, so a later
+        /// abort on the same thread in the next test's site fails.
+        /// </summary>
+        public string Post(string page, string query, string form, string fields)
+        {
+            foreach (System.Text.RegularExpressions.Match field in System.Text.RegularExpressions.Regex.Matches(form, "<input type=\"hidden\" name=\"([^\"]*)\"[^>]* value=\"([^\"]*)\""))
+                fields += "&" + field.Groups[1].Value + "=" + HttpUtility.UrlEncode(HttpUtility.HtmlDecode(field.Groups[2].Value));
+            var writer = new StringWriter();
+            var request = new BrowserRequest(page, query, writer, m_cookies) { Form = System.Text.Encoding.ASCII.GetBytes(fields) };
+            var thread = new System.Threading.Thread(() => HttpRuntime.ProcessRequest(request));
+            thread.Start();
+            thread.Join();
+            Status = request.Status + " " + request.ContentType;
+            return writer.ToString();
+        }
+
         /// <summary>Status code and content type of the last answer.</summary>
         public string Status { get; private set; }
 
@@ -270,8 +317,30 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
 
             public string ContentType;
 
+            /// <summary>The body of a post, url-encoded; null for a get.</summary>
+            public byte[] Form;
+
+            public override string GetHttpVerbName()
+            {
+                return Form != null ? "POST" : base.GetHttpVerbName();
+            }
+
+            public override byte[] GetPreloadedEntityBody()
+            {
+                return Form;
+            }
+
+            public override bool IsEntireEntityBodyIsPreloaded()
+            {
+                return Form != null;
+            }
+
             public override string GetKnownRequestHeader(int index)
             {
+                if (Form != null && index == HeaderContentType)
+                    return "application/x-www-form-urlencoded";
+                if (Form != null && index == HeaderContentLength)
+                    return Form.Length.ToString();
                 return index == HeaderCookie ? string.Join("; ", m_cookies.Select(cookie => cookie.Key + "=" + cookie.Value)) : base.GetKnownRequestHeader(index);
             }
 
