@@ -552,7 +552,7 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
 
         try
         {
-          var pAssembly = System.Reflection.Assembly.LoadFrom(Path.Combine(System.Windows.Forms.Application.StartupPath, fTemp));
+          var pAssembly = System.Reflection.Assembly.Load(Path.GetFileNameWithoutExtension(fTemp));
           var pType = pAssembly.GetType(fTemp2);
           _tagNamespace = (WTTagNamespace)pType.InvokeMember("Instance", System.Reflection.BindingFlags.GetField, null, null, null);
         }
