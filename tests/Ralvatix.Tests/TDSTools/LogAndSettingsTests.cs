@@ -98,6 +98,27 @@ namespace Ralvatix.Tests.TDSTools
         }
 
         [Fact]
+        public void BackupsMoveUpOneNumberAndStopAtMaxLogNumber()
+        {
+            string file = Path.Combine(folder, "Kept.log");
+            var storage = new BinaryLogStorage();
+            storage.InitializeStorage(file, true);
+            storage.MaxLogNumber = 3;
+            storage.MaxMessages = 1;
+            storage.WriteMessages(new SysLogMessage_WideTrack());
+            storage.WriteMessages(new SysLogMessage_WideTrack());
+            byte[] older = File.ReadAllBytes(Path.Combine(folder, "Kept_1.log"));
+            storage.MaxMessages = 2;
+            storage.WriteMessages(new SysLogMessage_WideTrack());
+            storage.WriteMessages(new SysLogMessage_WideTrack());
+            storage.WriteMessages(new SysLogMessage_WideTrack());
+
+            Assert.Equal(older, File.ReadAllBytes(Path.Combine(folder, "Kept_2.log")));
+            Assert.Equal(older.Length * 3 / 2, new FileInfo(Path.Combine(folder, "Kept_1.log")).Length);
+            Assert.False(File.Exists(Path.Combine(folder, "Kept_3.log")));
+        }
+
+        [Fact]
         public void CorruptLogFileIsTruncatedOnOpen()
         {
             string file = Path.Combine(folder, "Corrupt.log");
