@@ -391,6 +391,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
 
         private void m_userLoginTextBox_TextChanged(object sender, EventArgs e)
         {
+            m_errorProvider.SetError(m_userPassword, String.Empty);
             if (!String.IsNullOrEmpty(m_errorProvider.GetError(m_userLoginTextBox)))
             {
                 m_errorProvider.Clear();
@@ -487,9 +488,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_errorProvider.SetError(m_authPasswordEdit, message);
                 isOK = false;
             }
-            // An empty name and an empty password compare equal, so this also fails when both
-            // fields are empty, even under Windows authentication.
-            if (SuperUserPassword.Equals(SuperUserName))
+            if (SuperUserName.Length > 0 && SuperUserPassword.Equals(SuperUserName))
             {
                 message = message + Strings.SuperUserPasswordIsEquals;
                 m_errorProvider.SetError(m_authPasswordEdit, message);
@@ -580,7 +579,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             error = null;
             if (StorageUserPassword.Length > 128)
                 error = new KeyValuePair<Control, string>(m_userPassword, Strings.UserPasswordIsTooLong);
-            else if (StorageUserPassword.Equals(StorageUserName))
+            else if (StorageUserName.Length > 0 && StorageUserPassword.Equals(StorageUserName))
                 error = new KeyValuePair<Control, string>(m_userPassword, Strings.StorageUserPasswordIsEquals);
             return error == null;
         }
