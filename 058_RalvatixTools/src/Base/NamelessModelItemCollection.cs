@@ -162,6 +162,7 @@ namespace Ralvatix.Tools.Base
                         {
                             // The lock is released before notifications so handlers that read or
                             // change this collection do not run while it is held.
+                            m_IsMoved = false;
                             _sync.Dispose();
                             NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                             NotifyModelCollectionChanged(ModelCollectionChangeAction.MoveUp, index, changedItem, index - 1, newItem);
@@ -195,6 +196,7 @@ namespace Ralvatix.Tools.Base
                     },
                         (changedItem, newItem) =>
                         {
+                            m_IsMoved = false;
                             _sync.Dispose();
                             NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                             NotifyModelCollectionChanged(ModelCollectionChangeAction.MoveDown, index, changedItem, index + 1, newItem);
