@@ -188,11 +188,11 @@ namespace Ralvatix.Tools.DateTimeTools {
                     m_granulation.SelectedIndex = 0;
                     return;
                 }
-                // DataSource must be an object array here. Items are matched by GetHashCode, not
+                // DataSource must be an object array here. Items are matched by GetHashCode and
                 // Equals. When nothing matches, the selection is left as it was.
                 object[] items = (object[]) m_granulation.DataSource;
                 foreach (object item in items)
-                    if (item.GetHashCode() == value.GetHashCode()) {
+                    if (item.GetHashCode() == value.GetHashCode() && item.Equals(value)) {
                         m_granulation.SelectedItem = item;
                         return;
                     }
