@@ -60,5 +60,21 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal(value, copy);
             Assert.Equal(value, (AttributeValue)value.Clone());
         }
+
+        [Fact]
+        public void CopyTakesEmptyStringsAndSignChanges_NegativeNumbersAreTrue()
+        {
+            // AssignFrom is how a tag's stored value takes a new one: every value is copied.
+            var text = new AttributeValue("abc");
+            text.AssignFrom(new AttributeValue(string.Empty));
+            Assert.Equal(string.Empty, text.AsString);
+            var number = new AttributeValue(double.PositiveInfinity);
+            number.AssignFrom(new AttributeValue(double.NegativeInfinity));
+            Assert.Equal(double.NegativeInfinity, number.AsDouble);
+
+            // Any non-zero number reads as true, as the Boolean setter and conversions treat it.
+            Assert.True(new AttributeValue(-5).AsBoolean);
+            Assert.True(new AttributeValue(-0.5).AsBoolean);
+        }
     }
 }
