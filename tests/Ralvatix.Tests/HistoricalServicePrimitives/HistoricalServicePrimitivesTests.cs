@@ -116,6 +116,29 @@ namespace Ralvatix.Tests.HistoricalServicePrimitives
             Assert.Equal("10", facts["step"]);
         }
 
+        /// <summary>The week a history group data source reads (GetIntervalBounds) starts on the culture's first weekday before its end.</summary>
+        [Fact]
+        public void WeekIntervalEndingOnASundayStartsOnTheMondayBeforeWhereWeeksStartOnMonday()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                var sunday = new DateTime(2024, 5, 5, 15, 0, 0, DateTimeKind.Local);
+                DateTime start, end;
+                new DateTimeInterval(1, DateTimeUnit.Week, DateTimeRounding.FromBegin, 1, DateTimeUnit.Day)
+                    .GetIntervalBounds(sunday, -1, out start, out end, TimeZone.CurrentTimeZone);
+                Assert.Equal(new DateTime(2024, 4, 29), start);
+                new DateTimeInterval(1, DateTimeUnit.Week, DateTimeRounding.FromEnd, 1, DateTimeUnit.Day)
+                    .GetIntervalBounds(sunday, -1, out start, out end, TimeZone.CurrentTimeZone);
+                Assert.Equal(new[] { new DateTime(2024, 4, 22), new DateTime(2024, 4, 29) }, new[] { start, end });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void TabularTrendOnASchemeShowsInPlayTheRecordedValuesWithItsColumnsDecimalCountAndItsNullValueBeforeThemAndNothingAfterStop()
         {
