@@ -256,14 +256,6 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                 // Passing false makes new points take precedence: stored points with equal
                 // timestamps are dropped in the merge.
                 List<T> newPoints = MergePointLists(points, pointsOnInterval, false);
-                // When the merged list starts with the stored point that precedes the insert
-                // position, that point stays where it is and the insert begins one index later.
-                if(pointsOnInterval != null && pointsOnInterval.Count > 0)
-                    if (newPoints[0].TimeStamp == pointsOnInterval[0].TimeStamp)
-                    {
-                        newPoints.RemoveAt(0);
-                        indexBeforeFirstPoint++;
-                    }
 
                 InsertInTrendStream(trendStream, indexBeforeFirstPoint, indexAfterLastPoint, newPoints);
             }
