@@ -125,7 +125,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                         PingOptions options = new PingOptions { Ttl = 16, DontFragment = true };
                         // A 500 ms timeout with Ttl 16. DontFragment requires the payload to pass
                         // without fragmentation.
-                        PingReply reply = pingSender.Send(builder.Host, timeout, buffer, options);
+                        PingReply reply;
+                        using (pingSender)
+                            reply = pingSender.Send(builder.Host, timeout, buffer, options);
                         if (reply != null && reply.Status == IPStatus.Success)
                         {
                             // CheckConnection itself replaces a null or Broken connection before
@@ -2340,7 +2342,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                     // counts as unreachable here only. A failed ping returns false without
                     // touching the connection.
                     PingOptions options = new PingOptions { Ttl = 4, DontFragment = true };
-                    PingReply reply = pingSender.Send(builder.Host, timeout, buffer, options);
+                    PingReply reply;
+                    using (pingSender)
+                        reply = pingSender.Send(builder.Host, timeout, buffer, options);
                     if (reply != null && reply.Status == IPStatus.Success)
                     {
                         // CheckConnection may open or replace the shared connection as a side
