@@ -54,6 +54,28 @@ namespace Ralvatix.Tests.Tools
             }
         }
 
+        [Fact]
+        public void AppendRangeBeyondTheBufferedRoomStoresTheUnflushedPointsToo()
+        {
+            var storage = new HistoryDataMemoryStorage<AttributeValue>("pen", 100);
+            storage.Open();
+            using (var queue = new TrendStorageTasksQueue(new TraceSource("trend-test"), "trend-test"))
+            using (var gateway = new TrendStorageQueueGateway<AttributeValue>(storage, queue))
+            using (var trend = new HistoryDataTrend<AttributeValue>(gateway, 3))
+            {
+                // One point waits in the buffer, then a range as long as the buffer goes past its room.
+                trend.Append(Point(0, 0));
+                trend.AppendRange(new[] { Point(1, 10), Point(2, 20), Point(3, 30) });
+                // Two points wait, then a range shorter than the buffer goes past its room.
+                trend.Append(Point(4, 40));
+                trend.Append(Point(5, 50));
+                trend.AppendRange(new[] { Point(6, 60), Point(7, 70) });
+                trend.Flush();
+
+                Assert.Equal(new[] { 0, 10, 20, 30, 40, 50, 60, 70 }, Values(gateway.ReadRaw(T0, T0.AddMinutes(7), 0, false)));
+            }
+        }
+
         // A storage that supports updates (the memory storage refuses them) and records the order they arrive in.
         private sealed class RecordingStorage : IHistoryDataStorage<AttributeValue>
         {
