@@ -110,6 +110,16 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("0", facts["afterClear"]);
         }
 
+        /// <summary>Loading history over stored points (as UploadTrend does) replaces the values of equal time stamps.</summary>
+        [Fact]
+        public void InsertReplaceRangeReplacesTheStoredValuesOfEqualTimeStamps()
+        {
+            IDictionary<string, string> facts = Run("InsertReplace");
+
+            Assert.Equal("10;21;12;13", facts["onePoint"]);
+            Assert.Equal("10;21;32;33;14", facts["severalPoints"]);
+        }
+
         [Fact]
         public void HistoricalServerServesPackedHistoryOverLoopbackTcp()
         {
@@ -1211,6 +1221,33 @@ namespace Ralvatix.Tests.HistoricalService
             manager.ClearDataHistorySources(new List<IHistorySource> { source });
             manager.GetDataFromHistorySources(source, start, start.AddMinutes(5), 0, false, out stored);
             Fact("afterClear", stored == null ? 0 : stored.Length);
+        }
+
+        private void InsertReplace(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Project.Instance.Save();
+            Project.Instance.IsDesignMode = false;
+            DateTime start = DateTime.UtcNow.AddMinutes(-10);
+            try
+            {
+                var locator = ObjectTreeNodeLocator.Create(node, node, PathType.Absolute);
+                IHistorySyncWriter writer = manager.QueryHistorySyncWriter(locator, node, "T", "Value", "G");
+                writer.AppendRange(new[] { Point(10.0, start.AddMinutes(1)), Point(11.0, start.AddMinutes(2)), Point(12.0, start.AddMinutes(3)), Point(13.0, start.AddMinutes(4)) });
+                var update = (IHistorySyncUpdate)writer;
+                update.InsertReplaceRange(new[] { Point(21.0, start.AddMinutes(2)) });
+                Fact("onePoint", Values(HistoricalServiceHelper.ReadRaw(node, "T", "Value", "G", start, start.AddMinutes(5), false)));
+                update.InsertReplaceRange(new[] { Point(32.0, start.AddMinutes(3)), Point(33.0, start.AddMinutes(4)), Point(14.0, start.AddMinutes(5)) });
+                Fact("severalPoints", Values(HistoricalServiceHelper.ReadRaw(node, "T", "Value", "G", start, start.AddMinutes(6), false)));
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
         }
 
         private void Remoting(string folder, string file)
