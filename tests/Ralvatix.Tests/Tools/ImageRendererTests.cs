@@ -56,5 +56,14 @@ namespace Ralvatix.Tests.Tools
             Assert.False(ImageRenderer.HasSupportExtension(".bmp"));
             Assert.Throws<ArgumentException>(() => ImageRenderer.RenderToBitmap(".bmp", new MemoryStream(png.ToArray())));
         }
+
+        // A mimic's Image primitive loads an SVG as a metafile: it takes the picture's size, not the drawn content's.
+        [Fact]
+        public void SvgRenderedToAMetafileHasThePicturesSize()
+        {
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(Svg)))
+            using (Image metafile = ImageRenderer.RenderToMetafile(".svg", stream))
+                Assert.Equal(new Size(40, 20), metafile.Size);
+        }
     }
 }
