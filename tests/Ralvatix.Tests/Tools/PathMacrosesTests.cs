@@ -23,6 +23,8 @@ namespace Ralvatix.Tests.Tools
 
                 string other = Path.Combine(Path.GetTempPath(), "elsewhere.png");
                 Assert.False(PathMacroses.TryMakeWithMacros(ref other));
+                string sibling = Path.Combine(library + "Old", "pump.png");
+                Assert.False(PathMacroses.TryMakeWithMacros(ref sibling));
                 Assert.Equal("%Unknown%/x.png", PathMacroses.ProcessPathMacroses("%Unknown%/x.png"));
             }
             finally
