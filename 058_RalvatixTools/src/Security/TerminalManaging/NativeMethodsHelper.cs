@@ -124,9 +124,10 @@ namespace Ralvatix.Tools.Security.TerminalManaging
             }
             else
             {
-                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error QuerySessionInformation<{0}> = {1}", typeof(T), Marshal.GetLastWin32Error())));
+                int error = Marshal.GetLastWin32Error();
+                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error QuerySessionInformation<{0}> = {1}", typeof(T), error)));
 
-                throw new Win32Exception();
+                throw new Win32Exception(error);
             }
         } 
         #endregion
@@ -143,9 +144,10 @@ namespace Ralvatix.Tools.Security.TerminalManaging
             // platform is sent as 20.
             if (NativeMethods.WTSSendMessage(server.Handle, sessionId, title, title.Length * Marshal.SystemDefaultCharSize, message, message.Length * Marshal.SystemDefaultCharSize, style, timeout, out result, wait) == 0)
             {
-                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error SendMessage = {0}, sessionId = {1}, message = {2}", Marshal.GetLastWin32Error(), sessionId, message)));
+                int error = Marshal.GetLastWin32Error();
+                Log.System.TraceData(TraceEventType.Error, 0, new Exception(string.Format("Error SendMessage = {0}, sessionId = {1}, message = {2}", error, sessionId, message)));
 
-                throw new Win32Exception();
+                throw new Win32Exception(error);
             }
 
             return result;
