@@ -21,6 +21,8 @@ namespace Ralvatix.Tools.Security
 
         public ProjectUser()
         {
+            m_rolesId = new List<Guid>();
+            m_rolesGroupsId = new List<Guid>();
         }
 
         public ProjectUser(Guid id, string name, byte[] hashPassword, AuthenticationType authenticationType, string description,
