@@ -45,5 +45,41 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal(1, onceFired);
             Assert.InRange(repeatedFired, 2, 6);
         }
+
+        [Fact]
+        public void ScheduleWithNoRunLeftIsDropped_LeapDayScheduleWaitsForLeapYear()
+        {
+            // A daily 00:00 run whose period ends today has no run left today or later; a yearly run on
+            // 29 February counted from 2025, a non-leap year, waits for the next leap year.
+            Guid endsToday = Guid.NewGuid(), leapDay = Guid.NewGuid();
+            var lastDay = new Schedule(RecurringJobType.Daily, 1, 1, Weekdays.Monday,
+                MonthlyRecurringSubtype.DayOfMonthBasis, 1, 1, OrdinalNumber.First, DayOfWeek.Monday, 1,
+                1, MonthlyRecurringSubtype.DayOfMonthBasis, 1, OrdinalNumber.First, DayOfWeek.Monday, 1,
+                DailyFrequencyType.Once, TimeSpan.Zero,
+                1, TimeUnits.Second, TimeSpan.Zero, new TimeSpan(23, 59, 59), TimeSpan.Zero, false,
+                true, DateTime.Today.AddDays(-3), DateTime.Today);
+            var everyLeapDay = new Schedule(RecurringJobType.Yearly, 1, 1, Weekdays.Monday,
+                MonthlyRecurringSubtype.DayOfMonthBasis, 1, 1, OrdinalNumber.First, DayOfWeek.Monday, 1,
+                1, MonthlyRecurringSubtype.DayOfMonthBasis, 29, OrdinalNumber.First, DayOfWeek.Monday, 2,
+                DailyFrequencyType.Once, TimeSpan.Zero,
+                1, TimeUnits.Second, TimeSpan.Zero, new TimeSpan(23, 59, 59), TimeSpan.Zero, false,
+                true, new DateTime(2025, 3, 1), null);
+
+            using (var processor = new ScheduleProcessor())
+            {
+                processor.Initialize(new List<KeyValuePair<Guid, Schedule>>
+                {
+                    new KeyValuePair<Guid, Schedule>(endsToday, lastDay),
+                    new KeyValuePair<Guid, Schedule>(leapDay, everyLeapDay),
+                });
+                processor.Start();
+                Thread.Sleep(500);
+                processor.Stop();
+
+                Assert.False(processor.Advise(endsToday, (sender, e) => { }));
+                Assert.True(processor.Advise(leapDay, (sender, e) => { }));
+                processor.Clear();
+            }
+        }
     }
 }
