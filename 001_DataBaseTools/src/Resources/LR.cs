@@ -228,9 +228,8 @@ namespace DataBase.Tools.Resources
                 // localized text the first time it is read.
                 if (m_localized == false)
                 {
-                    // If the key is missing, GetString returns null and the description becomes
-                    // null permanently, because the flag is still set.
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    // If the key is missing, the given text is kept.
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -266,9 +265,9 @@ namespace DataBase.Tools.Resources
             {
                 if (m_localized == false)
                 {
-                    // Same one-time substitution as LDescriptionAttribute; a missing key leaves
-                    // the display name null.
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    // Same one-time substitution as LDescriptionAttribute; a missing key keeps
+                    // the given text.
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
