@@ -215,7 +215,7 @@ namespace Ralvatix.Clients.OPCClient.Resources
 				{
 					// DescriptionValue starts as a resource key and is replaced by the localized
 					// string it names.
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -257,7 +257,7 @@ namespace Ralvatix.Clients.OPCClient.Resources
 				{
 					// Replaces the resource key with its localized text on first read; later reads
 					// return the stored value.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
