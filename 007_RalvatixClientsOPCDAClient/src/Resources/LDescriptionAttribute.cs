@@ -33,12 +33,12 @@ namespace Ralvatix.Clients.OPCDAClient.Resources
         {
             get
             {
-                // The stored key is replaced by the looked-up text, so a missing resource leaves
-                // the description null.
+                // The stored key is replaced by the looked-up text, so a missing resource keeps
+                // the given text.
                 if (!m_localized)
                 {
                     // Not synchronized; two threads reading at the same time may both look it up.
-                    this.DescriptionValue = LR.GetString(this.DescriptionValue);
+                    this.DescriptionValue = LR.GetString(this.DescriptionValue) ?? this.DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
