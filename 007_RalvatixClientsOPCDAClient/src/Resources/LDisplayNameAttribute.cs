@@ -37,9 +37,9 @@ namespace Ralvatix.Clients.OPCDAClient.Resources
             {
                 if (!m_localized)
                 {
-                    // The key is replaced by the resource text; a missing resource leaves the
-                    // display name null.
-                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue);
+                    // The key is replaced by the resource text; a missing resource keeps the
+                    // given text.
+                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue) ?? this.DisplayNameValue;
                     m_localized = true;
                 }
                 return this.DisplayNameValue;
