@@ -39,8 +39,8 @@ namespace Ralvatix.Clients.OPCHDAClient.Resources
 				// translated text would be looked up as a key.
 				if (!this.m_localized)
 				{
-					// A missing key turns the description into null.
-					base.DescriptionValue = LR.GetString(base.DescriptionValue);
+					// A missing key keeps the given text.
+					base.DescriptionValue = LR.GetString(base.DescriptionValue) ?? base.DescriptionValue;
 					this.m_localized = true;
 				}
 
