@@ -39,7 +39,7 @@ namespace Ralvatix.Clients.OPCHDAClient.Resources
 				// up a second time.
 				if (!this.m_localized)
 				{
-					base.DisplayNameValue = LR.GetString(base.DisplayNameValue);
+					base.DisplayNameValue = LR.GetString(base.DisplayNameValue) ?? base.DisplayNameValue;
 					this.m_localized = true;
 				}
 
