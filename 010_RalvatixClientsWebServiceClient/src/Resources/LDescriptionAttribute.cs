@@ -39,8 +39,8 @@ namespace Ralvatix.Clients.WebServiceClient.Resources
 				// translated text would be looked up as a key.
 				if (!this.m_localized)
 				{
-					// A missing key turns the description into null.
-					base.DescriptionValue = Strings.ResourceManager.GetString(base.DescriptionValue, Strings.Culture);
+					// A missing key keeps the given text.
+					base.DescriptionValue = Strings.ResourceManager.GetString(base.DescriptionValue, Strings.Culture) ?? base.DescriptionValue;
 					this.m_localized = true;
 				}
 
