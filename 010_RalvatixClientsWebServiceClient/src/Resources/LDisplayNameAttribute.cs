@@ -39,7 +39,7 @@ namespace Ralvatix.Clients.WebServiceClient.Resources
 				// up a second time.
 				if (!this.m_localized)
 				{
-					base.DisplayNameValue = Strings.ResourceManager.GetString(base.DisplayNameValue, Strings.Culture);
+					base.DisplayNameValue = Strings.ResourceManager.GetString(base.DisplayNameValue, Strings.Culture) ?? base.DisplayNameValue;
 					this.m_localized = true;
 				}
 
