@@ -28,7 +28,7 @@ namespace Ralvatix.GraphicEngine.Manager.Resources
                 // translation from being looked up again as if it were a key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
 
