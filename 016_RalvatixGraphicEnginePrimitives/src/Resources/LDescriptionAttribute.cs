@@ -17,7 +17,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Resources
 				// localized text.
 				if (!m_localized)
 				{
-					base.DescriptionValue = LR.GetString(base.DescriptionValue);
+					base.DescriptionValue = LR.GetString(base.DescriptionValue) ?? base.DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
