@@ -17,7 +17,7 @@ namespace Ralvatix.GraphicEngine.Primitives.Resources
 				// only once.
 				if (!m_localized)
 				{
-					base.DisplayNameValue = LR.GetString(base.DisplayNameValue);
+					base.DisplayNameValue = LR.GetString(base.DisplayNameValue) ?? base.DisplayNameValue;
 					m_localized = true;
 				}
 				return base.DisplayNameValue;
