@@ -153,7 +153,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources
                 // looked up again as a key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -191,7 +191,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Resources
                 // first read.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
