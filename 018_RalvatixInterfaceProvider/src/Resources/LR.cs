@@ -138,7 +138,7 @@ namespace Ralvatix.InterfaceProvider.Resources
             get {
                 // Looks the key up once and then stores the localized text in place of the key.
                 if (!m_localized) {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -159,7 +159,7 @@ namespace Ralvatix.InterfaceProvider.Resources
                 // Same one-time lookup as LDescriptionAttribute; after it DisplayNameValue holds
                 // the text, not the key.
                 if (!m_localized) {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
