@@ -219,7 +219,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces.Resources
                     // Translates on first read only, because DescriptionValue is overwritten and a
                     // second lookup would use the translated text as a key. Without locking, two
                     // threads may both translate.
-                    this.DescriptionValue = LR.GetString(this.DescriptionValue);
+                    this.DescriptionValue = LR.GetString(this.DescriptionValue) ?? this.DescriptionValue;
                     m_localized = true;
                 }
 
@@ -260,9 +260,9 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces.Resources
             {
                 if (!m_localized)
                 {
-                    // Same first-read-only rule as the description; a missing key sets the name to
-                    // null.
-                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue);
+                    // Same first-read-only rule as the description; a missing key keeps the given
+                    // text.
+                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue) ?? this.DisplayNameValue;
                     m_localized = true;
                 }
 
