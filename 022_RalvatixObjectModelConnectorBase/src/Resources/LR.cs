@@ -125,7 +125,7 @@ namespace Ralvatix.ObjectModel.ConnectorBase.Resources
 			{
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -145,7 +145,7 @@ namespace Ralvatix.ObjectModel.ConnectorBase.Resources
 			{
 				if (!m_localized)
 				{
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
