@@ -143,10 +143,10 @@ namespace Ralvatix.ObjectModel.Exporters.Resources
             get
             {
                 // The lookup runs only once. After that DescriptionValue holds the looked-up text,
-                // so it is not looked up again as a key. A missing key gives null.
+                // so it is not looked up again as a key. A missing key keeps the given text.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
 
@@ -173,7 +173,7 @@ namespace Ralvatix.ObjectModel.Exporters.Resources
                 // looked-up text on first read.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
 
