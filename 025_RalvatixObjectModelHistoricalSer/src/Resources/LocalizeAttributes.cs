@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Resources
 				{
 					// The first read replaces the key with the localized text; the flag stops a
 					// second lookup on the already translated text.
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -65,7 +65,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Resources
 				if (!m_localized)
 				{
 					// Same one-time key-to-text replacement as LDescriptionAttribute.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
