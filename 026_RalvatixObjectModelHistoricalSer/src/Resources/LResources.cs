@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources
             {
                 if (!this.m_localized)
                 {
-                    base.DescriptionValue = LR.GetString(base.DescriptionValue);
+                    base.DescriptionValue = LR.GetString(base.DescriptionValue) ?? base.DescriptionValue;
                     this.m_localized = true;
                 }
                 return base.Description;
@@ -66,7 +66,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Resources
             {
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
