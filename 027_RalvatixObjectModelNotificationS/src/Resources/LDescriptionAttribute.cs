@@ -37,7 +37,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Resources
 					// The stored value is a resource key until the first read replaces it with the
 					// localized text; the flag stops a second lookup treating translated text as a
 					// key.
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
