@@ -36,7 +36,7 @@ namespace Ralvatix.ObjectModel.NotificationService.Resources
 				{
 					// Same one-time swap of key for localized text as for descriptions; the flag
 					// keeps later reads from looking up the translation as a key.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
