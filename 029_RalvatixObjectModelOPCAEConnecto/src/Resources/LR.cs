@@ -153,7 +153,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Resources
             {
                 if (!m_localized)
                 {
-                    this.DescriptionValue = LR.GetString(this.DescriptionValue);
+                    this.DescriptionValue = LR.GetString(this.DescriptionValue) ?? this.DescriptionValue;
                     m_localized = true;
                 }
 
@@ -179,7 +179,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Resources
             {
                 if (!m_localized)
                 {
-                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue);
+                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue) ?? this.DisplayNameValue;
                     m_localized = true;
                 }
 
