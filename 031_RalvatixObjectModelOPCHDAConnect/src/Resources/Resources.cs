@@ -136,7 +136,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Resources
 				// lost after the first read.
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -163,7 +163,7 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector.Resources
 				{
 					// Translated once per attribute instance; afterwards DisplayNameValue holds
 					// the text, not the key.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
