@@ -173,7 +173,7 @@ namespace Ralvatix.ObjectModel.Reports.Resources
                 {
                     // Replaces the stored key with its localized text on first read. Later reads
                     // return that text even if the UI culture changes afterwards.
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
 
@@ -210,10 +210,9 @@ namespace Ralvatix.ObjectModel.Reports.Resources
             {
                 if (!m_localized)
                 {
-                    // Like LDescriptionAttribute, this localizes once per instance. It does not
-                    // fall back to the key on its own: what a missing entry gives is whatever
-                    // ResourceManager.GetString returns.
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    // Like LDescriptionAttribute, this localizes once per instance. A missing
+                    // entry keeps the given text.
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
