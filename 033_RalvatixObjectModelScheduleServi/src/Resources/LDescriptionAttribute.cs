@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Resources {
 		public override string Description {
 			get {
 				if (!m_localized) {
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
