@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Resources {
 		public override string DisplayName {
 			get {
 				if (!m_localized) {
-					base.DisplayNameValue = LR.GetString(base.DisplayNameValue);
+					base.DisplayNameValue = LR.GetString(base.DisplayNameValue) ?? base.DisplayNameValue;
 					m_localized = true;
 				}
 				return base.DisplayNameValue;
