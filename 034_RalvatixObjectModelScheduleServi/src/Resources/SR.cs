@@ -52,9 +52,8 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Resources
                 // text as a key.
                 if (!m_localized)
                 {
-                    // A key that is not in the resources becomes null here and stays null, because
-                    // the flag stops any retry.
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    // A key that is not in the resources keeps the given text.
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -85,7 +84,7 @@ namespace Ralvatix.ObjectModel.ScheduleServiceInterfaces.Resources
                 // overwritten by its translation.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
