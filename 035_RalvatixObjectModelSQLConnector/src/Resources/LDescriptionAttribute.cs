@@ -18,7 +18,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Resources
 				// text instead of using it as a key again.
 				if ( !m_localized ) 
 				{
-					DescriptionValue = LR.GetString( DescriptionValue );
+					DescriptionValue = LR.GetString( DescriptionValue ) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
