@@ -21,7 +21,7 @@ namespace Ralvatix.ObjectModel.SQLConnector.Resources
 				// not the resource key.
 				if (!m_localized)
 				{
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
