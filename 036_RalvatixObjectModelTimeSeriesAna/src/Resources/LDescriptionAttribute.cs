@@ -24,7 +24,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources
                 // would be looked up again as a key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
