@@ -23,7 +23,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Resources
                 // it as a key.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
