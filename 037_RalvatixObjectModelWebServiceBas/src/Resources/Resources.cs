@@ -181,7 +181,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Resources
 				// text instead of the key.
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -213,7 +213,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Resources
 				{
 					// Same lazy single translation as in LDescriptionAttribute: the key is
 					// replaced by its localized text.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
