@@ -18,8 +18,8 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Resources
 				if (!m_localized)
 				{
 					// The key is swapped for the localized text on the first read and cached. If
-					// the key is missing, the description becomes null.
-					DescriptionValue = LR.GetString(DescriptionValue);
+					// the key is missing, the given text is kept.
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
