@@ -17,9 +17,9 @@ namespace Ralvatix.ObjectModel.WebServiceConnector.Resources
 			{
 				if (!m_localized)
 				{
-					// The key is replaced once by its localized text. A missing key leaves the
-					// display name null afterwards.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					// The key is replaced once by its localized text. A missing key keeps the
+					// given text.
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
