@@ -135,7 +135,7 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Resources
         // first read, and that text is kept afterwards.
         if (!m_localized)
         {
-          DescriptionValue = LR.GetString(DescriptionValue);
+          DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
           m_localized = true;
         }
         return base.Description;
@@ -170,7 +170,7 @@ namespace Ralvatix.ObjectModel.WebServicesInterfaces.Resources
         // directly after that.
         if (!m_localized)
         {
-          DisplayNameValue = LR.GetString(DisplayNameValue);
+          DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
           m_localized = true;
         }
         return DisplayNameValue;
