@@ -223,7 +223,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Resources
                 // looked up again.
                 if ( !this.m_localized )
                 {
-                    DescriptionValue = LR.GetString( DescriptionValue );
+                    DescriptionValue = LR.GetString( DescriptionValue ) ?? DescriptionValue;
                     this.m_localized = true;
                 }
                 return base.Description;
@@ -245,8 +245,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Resources
             {
                 if ( !this.m_localized )
                 {
-                    // The key is replaced by its localized text; a missing key yields null.
-                    DisplayNameValue = LR.GetString( DisplayNameValue );
+                    // The key is replaced by its localized text; a missing key keeps the given text.
+                    DisplayNameValue = LR.GetString( DisplayNameValue ) ?? DisplayNameValue;
                     this.m_localized = true;
                 }
                 return DisplayNameValue;
