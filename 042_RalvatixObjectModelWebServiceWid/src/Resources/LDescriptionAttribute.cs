@@ -47,8 +47,8 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources
 				if (!this.m_localized)
 				{
 					// DescriptionValue holds the key before this line and the translated text
-					// after it; a missing resource leaves it null.
-					this.DescriptionValue = LR.GetString(this.DescriptionValue);
+					// after it; a missing resource keeps the given text.
+					this.DescriptionValue = LR.GetString(this.DescriptionValue) ?? this.DescriptionValue;
 					this.m_localized = true;
 				}
 
