@@ -45,7 +45,7 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.Resources
 				// name is never looked up again.
 				if (!this.m_localized)
 				{
-					this.DisplayNameValue = LR.GetString(this.DisplayNameValue);
+					this.DisplayNameValue = LR.GetString(this.DisplayNameValue) ?? this.DisplayNameValue;
 					this.m_localized = true;
 				}
 
