@@ -136,7 +136,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation.Resources
 			{
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -159,7 +159,7 @@ namespace Ralvatix.ObjectModel.XamlPresentation.Resources
 			{
 				if (!m_localized)
 				{
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
