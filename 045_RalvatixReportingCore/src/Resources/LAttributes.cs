@@ -32,7 +32,7 @@ namespace Ralvatix.Reporting.Core.Resources
                 // from passing the already-converted text back to LR.GetString as a key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -55,7 +55,7 @@ namespace Ralvatix.Reporting.Core.Resources
                 // return the stored result without another lookup.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
 
