@@ -28,7 +28,7 @@ namespace Ralvatix.SCADA.Core.Resources
                 // translation from being looked up again as if it were a key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
 
