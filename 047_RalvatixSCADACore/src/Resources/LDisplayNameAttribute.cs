@@ -28,7 +28,7 @@ namespace Ralvatix.SCADA.Core.Resources
                 // only once. Later reads return the stored text.
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
 
