@@ -28,7 +28,7 @@ namespace Ralvatix.SCADA.Devenv.Resources
 				// text and never look it up again, even if the UI culture changes.
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 
