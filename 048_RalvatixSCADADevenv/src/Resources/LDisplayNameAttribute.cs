@@ -28,7 +28,7 @@ namespace Ralvatix.SCADA.Devenv.Resources
 				{
 					// Resolved only once, like the description attribute: the resource key is
 					// replaced by the text for the culture current at first read.
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 
