@@ -43,7 +43,7 @@ namespace Ralvatix.SCADA.Runtime.Resources
                 {
                     // The stored value switches from resource key to localized text here; looking
                     // it up a second time would treat that text as a key.
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
 
@@ -75,7 +75,7 @@ namespace Ralvatix.SCADA.Runtime.Resources
                 {
                     // Replaces the key with its localized text on first read, in the same way as
                     // LDescriptionAttribute.
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
 
