@@ -41,7 +41,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Resources
                 // text, and a second pass would use that text as a key.
                 if (!m_localized)
                 {
-                    this.DescriptionValue = LR.GetString(this.DescriptionValue);
+                    this.DescriptionValue = LR.GetString(this.DescriptionValue) ?? this.DescriptionValue;
                     m_localized = true;
                 }
 
@@ -68,7 +68,7 @@ namespace Ralvatix.SCADA.RuntimeClient.Resources
                 // Translated once, for the same reason as Description.
                 if (!m_localized)
                 {
-                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue);
+                    this.DisplayNameValue = LR.GetString(this.DisplayNameValue) ?? this.DisplayNameValue;
                     m_localized = true;
                 }
 
