@@ -111,7 +111,7 @@ namespace Ralvatix.SCADA.WebControl.Resources
             {
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -133,7 +133,7 @@ namespace Ralvatix.SCADA.WebControl.Resources
             {
                 if (!m_localized)
                 {
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
