@@ -21,7 +21,7 @@ namespace Ralvatix.SCADA.WebControl.Lib.Resources
             {
                 if (!m_localized)
                 {
-                    DisplayNameValue = Strings.ResourceManager.GetString(DisplayNameValue, Strings.Culture);
+                    DisplayNameValue = Strings.ResourceManager.GetString(DisplayNameValue, Strings.Culture) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
