@@ -198,10 +198,10 @@ namespace Ralvatix.SCADA.WebControl.Process.Resources
 			{
 				// The key is replaced by its text on first read. The flag keeps that text from
 				// being looked up as a key again. The culture of the first read stays fixed, and a
-				// missing key leaves null.
+				// missing key keeps the given text.
 				if (!m_localized)
 				{
-					DescriptionValue = LR.GetString(DescriptionValue);
+					DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 					m_localized = true;
 				}
 				return base.Description;
@@ -237,7 +237,7 @@ namespace Ralvatix.SCADA.WebControl.Process.Resources
 				// Same one-time replacement as Description.
 				if (!m_localized)
 				{
-					DisplayNameValue = LR.GetString(DisplayNameValue);
+					DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 					m_localized = true;
 				}
 				return DisplayNameValue;
