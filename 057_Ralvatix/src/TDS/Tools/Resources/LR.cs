@@ -149,7 +149,7 @@ namespace Ralvatix.TDS.Tools.Resources
       {
         if (!m_localized)
         {
-          DescriptionValue = LR.GetString(DescriptionValue);
+          DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
           m_localized = true;
         }
 
@@ -175,7 +175,7 @@ namespace Ralvatix.TDS.Tools.Resources
       {
         if (!m_localized)
         {
-          DisplayNameValue = LR.GetString(DisplayNameValue);
+          DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
           m_localized = true;
         }
 
