@@ -53,7 +53,7 @@ namespace Ralvatix.Tools.Resources
                 // DescriptionValue holds the localized text, not the key.
                 if (!m_localized)
                 {
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 return base.Description;
@@ -85,7 +85,7 @@ namespace Ralvatix.Tools.Resources
                 if (!m_localized)
                 {
                     // Resolved lazily once, the same way as the description attribute.
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
                 return DisplayNameValue;
