@@ -167,8 +167,8 @@ internal sealed class LDescriptionAttribute : DescriptionAttribute
     }
 
     /// <summary>
-    /// The description is looked up once on first read and then cached; a missing key makes the
-    /// stored value null.
+    /// The description is looked up once on first read and then cached; a missing key keeps the
+    /// given text.
     /// </summary>
     public override string Description
     {
@@ -178,7 +178,7 @@ internal sealed class LDescriptionAttribute : DescriptionAttribute
             {
                 // DescriptionValue holds the resource key until this point and the localized text
                 // after it.
-                DescriptionValue = LR.GetString(DescriptionValue);
+                DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
 
                 m_localized = true;
             }
@@ -208,7 +208,7 @@ internal sealed class LDisplayNameAttribute : System.ComponentModel.DisplayNameA
         {
             if (!m_localized)
             {
-                DisplayNameValue = LR.GetString(DisplayNameValue)!;
+                DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
 
                 m_localized = true;
             }
