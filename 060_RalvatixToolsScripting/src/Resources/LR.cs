@@ -234,9 +234,8 @@ namespace Ralvatix.Tools.Scripting.Resources
                 // text.
                 if (!m_localized)
                 {
-                    // If the key is missing, GetString returns null and the description becomes
-                    // null from then on.
-                    DescriptionValue = LR.GetString(DescriptionValue);
+                    // If the key is missing, the given text is kept.
+                    DescriptionValue = LR.GetString(DescriptionValue) ?? DescriptionValue;
                     m_localized = true;
                 }
                 // Reads the base property, which returns the now-localized value.
@@ -290,9 +289,8 @@ namespace Ralvatix.Tools.Scripting.Resources
                 // then cached in place.
                 if (!m_localized)
                 {
-                    // A missing key turns the display name into null, and the flag stops any
-                    // retry.
-                    DisplayNameValue = LR.GetString(DisplayNameValue);
+                    // A missing key keeps the given text.
+                    DisplayNameValue = LR.GetString(DisplayNameValue) ?? DisplayNameValue;
                     m_localized = true;
                 }
 
