@@ -162,6 +162,7 @@ namespace Ralvatix.Tools.Base
                         {
                             // The lock is released before notifications so handlers that read or
                             // change this collection do not run while it is held.
+                            m_IsMoved = false;
                             _sync.Dispose();
                             NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                             NotifyModelCollectionChanged(ModelCollectionChangeAction.MoveUp, index, changedItem, index - 1, newItem);
@@ -195,6 +196,7 @@ namespace Ralvatix.Tools.Base
                     },
                         (changedItem, newItem) =>
                         {
+                            m_IsMoved = false;
                             _sync.Dispose();
                             NotifyCollectionChanged(CollectionChangeAction.Refresh, changedItem);
                             NotifyModelCollectionChanged(ModelCollectionChangeAction.MoveDown, index, changedItem, index + 1, newItem);
@@ -280,6 +282,9 @@ namespace Ralvatix.Tools.Base
                                 NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                                 NotifyModelCollectionChanged(ModelCollectionChangeAction.Set, index, oldItem, index, newItem);
                                 NotifyOwnerCollectionChanged(oldItem, CollectionChangeAction.Refresh);
+
+                                ((INotifyPropertyChanged)oldItem).PropertyChanged -= OnChildPropertiesChanged;
+                                ((INotifyPropertyChanged)newItem).PropertyChanged += OnChildPropertiesChanged;
                             });
                     }
                     catch

@@ -117,7 +117,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 // the superuser reverts to "postgres".
                 ComputerName = m_stringBuilder.Host;
                 IsUseWindowsAuth = false;
-                // The port box accepts 1 to 9999, so a port outside that range makes NumericUpDown
+                // The port box accepts 1 to 65535, so a port outside that range makes NumericUpDown
                 // throw ArgumentOutOfRangeException.
                 Port = m_stringBuilder.Port;
                 SuperUserName = "postgres";
@@ -181,7 +181,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
         }
 
         /// <summary>
-        /// The box is limited to 1 to 9999, so the cast to int cannot overflow. Setting a value
+        /// The box is limited to 1 to 65535, so the cast to int cannot overflow. Setting a value
         /// outside that range throws.
         /// </summary>
         public int Port
@@ -220,6 +220,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
 
         private void OnTextChanged(object sender, EventArgs e)
         {
+            m_errorProvider.SetError(m_authPasswordEdit, String.Empty);
             m_isDirty = true;
         }
 
@@ -390,6 +391,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
 
         private void m_userLoginTextBox_TextChanged(object sender, EventArgs e)
         {
+            m_errorProvider.SetError(m_userPassword, String.Empty);
             if (!String.IsNullOrEmpty(m_errorProvider.GetError(m_userLoginTextBox)))
             {
                 m_errorProvider.Clear();
@@ -486,9 +488,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_errorProvider.SetError(m_authPasswordEdit, message);
                 isOK = false;
             }
-            // An empty name and an empty password compare equal, so this also fails when both
-            // fields are empty, even under Windows authentication.
-            if (SuperUserPassword.Equals(SuperUserName))
+            if (SuperUserName.Length > 0 && SuperUserPassword.Equals(SuperUserName))
             {
                 message = message + Strings.SuperUserPasswordIsEquals;
                 m_errorProvider.SetError(m_authPasswordEdit, message);
@@ -530,7 +530,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_errorProvider.SetError(m_userPassword, message);
                 isOK = false;
             }
-            if (StorageUserPassword.Equals(StorageUserName))
+            if (StorageUserName.Length > 0 && StorageUserPassword.Equals(StorageUserName))
             {
                 message = message + Strings.StorageUserPasswordIsEquals;
                 m_errorProvider.SetError(m_userPassword, message);
@@ -579,7 +579,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             error = null;
             if (StorageUserPassword.Length > 128)
                 error = new KeyValuePair<Control, string>(m_userPassword, Strings.UserPasswordIsTooLong);
-            else if (StorageUserPassword.Equals(StorageUserName))
+            else if (StorageUserName.Length > 0 && StorageUserPassword.Equals(StorageUserName))
                 error = new KeyValuePair<Control, string>(m_userPassword, Strings.StorageUserPasswordIsEquals);
             return error == null;
         }
@@ -881,7 +881,7 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
             this.m_errorProvider.SetIconAlignment(this.m_portUpDown, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("m_portUpDown.IconAlignment"))));
             this.m_errorProvider.SetIconPadding(this.m_portUpDown, ((int)(resources.GetObject("m_portUpDown.IconPadding"))));
             this.m_portUpDown.Maximum = new decimal(new int[] {
-            9999,
+            65535,
             0,
             0,
             0});

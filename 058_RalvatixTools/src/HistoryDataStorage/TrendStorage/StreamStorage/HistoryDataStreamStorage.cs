@@ -243,23 +243,19 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                 IList<T> pointsOnInterval;
                 trendStream.Read(endRemovePos - startRemovePos + 1, out pointsOnInterval);
 
-                // A single point with the same timestamp as the single stored point is left
-                // unwritten, and errors are not published on this path.
+                // A single point with the same timestamp as the single stored point overwrites it
+                // in place, and errors are not published on this path.
                 if (points.Count == 1 && pointsOnInterval.Count == 1)
                     if (points[0].TimeStamp == pointsOnInterval[0].TimeStamp)
+                    {
+                        trendStream.Position = startRemovePos;
+                        trendStream.Write(points);
                         return;
+                    }
 
                 // Passing false makes new points take precedence: stored points with equal
                 // timestamps are dropped in the merge.
                 List<T> newPoints = MergePointLists(points, pointsOnInterval, false);
-                // When the merged list starts with the stored point that precedes the insert
-                // position, that point stays where it is and the insert begins one index later.
-                if(pointsOnInterval != null && pointsOnInterval.Count > 0)
-                    if (newPoints[0].TimeStamp == pointsOnInterval[0].TimeStamp)
-                    {
-                        newPoints.RemoveAt(0);
-                        indexBeforeFirstPoint++;
-                    }
 
                 InsertInTrendStream(trendStream, indexBeforeFirstPoint, indexAfterLastPoint, newPoints);
             }
@@ -594,6 +590,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.StreamStorage
                     ClearStream(trendStream);
 
                 AddOrReplacePointsInStream(trendStream, points, 0);
+                m_lastPointTimeStamp = null; //Сбрасываем кеширование
                 return;
             }
 
