@@ -104,11 +104,6 @@ namespace Ralvatix.Tools
 
         public override bool Equals(object obj)
         {
-            if (obj == null)
-            {
-                return false;
-            }
-            
             if ((obj == null) || (GetType() != obj.GetType())) 
             {
                 return false;

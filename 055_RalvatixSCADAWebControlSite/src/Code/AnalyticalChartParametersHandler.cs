@@ -78,6 +78,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
         /// </summary>
         public static bool IfRequestValid(HttpRequest request)
         {
+            Guid typeId;
             return
                 (request["Type"] != null) &&
                 (request["ObjectId"] != null) &&
@@ -85,23 +86,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 (request["ProjectName"] != null) &&
                 (request["ProjectItemId"] != null) &&
                 (request["TreeId"] != null) &&
-                IsPresentationType(Convert.ToString(request["Type"]));
-        }
-
-        private static bool IsPresentationType(string value)
-        {
-            try
-            {
-                return Object.Equals(new Guid(value), SPresentationTypeCodeId);
-            }
-            catch (FormatException)
-            {
-                return false;
-            }
-            catch (OverflowException)
-            {
-                return false;
-            }
+                Guid.TryParse(Convert.ToString(request["Type"]), out typeId) && typeId == SPresentationTypeCodeId;
         }
 
         public IEnumerable<IWebParameter> GetParameters(string userName, string sessionId)

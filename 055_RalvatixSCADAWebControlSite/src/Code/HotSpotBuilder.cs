@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Web;
 using System.Web.UI;
 using Ralvatix.SCADA.WebControl.Lib;
 using Ralvatix.SCADA.WebControl.Lib.HotSpots;
@@ -253,7 +254,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			{
 				// Parameter values are placed between single quotes with quotes and backslashes
 				// escaped for JavaScript.
-				return "ShowConditionCommentPanel('m_conditionComment', true , '" + EscapeScriptString(clickAckConditionAction.Parameters["ReactionId"]) + "', '" + EscapeScriptString(clickAckConditionAction.Parameters["PrimitiveFullName"]) + "');";
+				return "ShowConditionCommentPanel('m_conditionComment', true , '" + HttpUtility.JavaScriptStringEncode(Convert.ToString(clickAckConditionAction.Parameters["ReactionId"])) + "', '" + HttpUtility.JavaScriptStringEncode(Convert.ToString(clickAckConditionAction.Parameters["PrimitiveFullName"])) + "');";
 			}
 			return string.Empty;
 		}
@@ -275,15 +276,10 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 				writer.Flush();
 				// Here the XML goes into the script without URI escaping, unlike
 				// GetActionCallbackScript.
-				return ownerPage.ClientScript.GetCallbackEventReference(ownerPage, "'" + EscapeScriptString(writer.ToString()) + "'", "ShowInputValuePanelEx", "'m_inputValueEdit'") + ";";
+				return ownerPage.ClientScript.GetCallbackEventReference(ownerPage, "'" + HttpUtility.JavaScriptStringEncode(writer.ToString()) + "'", "ShowInputValuePanelEx", "'m_inputValueEdit'") + ";";
 			}
 
 			return string.Empty;
-		}
-
-		private static string EscapeScriptString(object value)
-		{
-			return Convert.ToString(value).Replace("\\", "\\\\").Replace("'", "\\'");
 		}
 
 		private static void BuildEmptyNavigateUrlOfHotSpot(HotSpotClicked hotSpot)

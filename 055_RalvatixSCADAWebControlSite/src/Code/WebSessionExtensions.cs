@@ -35,25 +35,20 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 {
                     try
                     {
-                        int currentOperationAttempt = 0;
                         for (int i = 0; i < MaxOperationAttempts; i++)
                         {
-                            currentOperationAttempt += 1;
-                            if (currentOperationAttempt <= MaxOperationAttempts)
+                            try
                             {
-                                try
-                                {
-                                    result = process.GetServiceHandler(serviceTypeId);
-                                    if (result != null)
-                                        break;
-                                }
-                                catch (Exception ex)
-                                {
-                                    Thread.Sleep(AttemptTimeout);
-                                    session.ResetServerProcess(projectName);
-                                    Trace.TraceError("{0}", ex.Message);
-                                    process = session.GetServerProcess(projectName);
-                                }
+                                result = process.GetServiceHandler(serviceTypeId);
+                                if (result != null)
+                                    break;
+                            }
+                            catch (Exception ex)
+                            {
+                                Thread.Sleep(AttemptTimeout);
+                                session.ResetServerProcess(projectName);
+                                Trace.TraceError("{0}", ex.Message);
+                                process = session.GetServerProcess(projectName);
                             }
                         }
                     }

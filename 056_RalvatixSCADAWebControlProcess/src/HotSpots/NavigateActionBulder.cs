@@ -366,7 +366,6 @@ namespace Ralvatix.SCADA.WebControl.Process.HotSpots
 
                     Guid objectId = ((ObjectTreeNode)presentationProxy.Owner.Owner).Id;
 
-                    navigateAction = new NavigateAction(primitive.Name);
                     navigateAction.Parameters["Name"] = name;
                     navigateAction.Parameters["Type"] = presentationTypeCode.ToString();
                     navigateAction.Parameters["ProjectItemId"] = projectItemId.ToString();

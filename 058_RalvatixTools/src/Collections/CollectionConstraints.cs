@@ -26,7 +26,8 @@ namespace Ralvatix.Tools.Collections
         throw new ArgumentOutOfRangeException("index", string.Format(Strings.ArgumentOutOfRange, index, 0, collection.Count));
       if (Equals(item, null)) throw new ArgumentNullException("item", Strings.ArgumentNull);
       // The item may be set at its own position; found at any other index it is rejected.
-      if (collection.IndexOf(item) >= 0 && collection.IndexOf(item) != index) throw new ArgumentException(Strings.ArgumentReusing, "item");
+      int itemIndex = collection.IndexOf(item);
+      if (itemIndex >= 0 && itemIndex != index) throw new ArgumentException(Strings.ArgumentReusing, "item");
     }
 
     public static void ValidateSetPosition<ItemType>(

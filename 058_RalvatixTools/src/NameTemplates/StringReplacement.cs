@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Ralvatix.Tools.NameTemplates
@@ -40,7 +41,7 @@ namespace Ralvatix.Tools.NameTemplates
                 return false;
             }
             // Lists are compared element by element, in order.
-            if (ListsEqual(temp.Strings, Strings))
+            if (temp.Strings.SequenceEqual(Strings))
             {
                 return true;
             }
@@ -112,26 +113,6 @@ namespace Ralvatix.Tools.NameTemplates
         private void ResetCounter()
         {
             _counter = 0;
-        }
-
-        private static bool ListsEqual(List<string> first, List<string> second)
-        {
-            if (ReferenceEquals(first, second))
-            {
-                return true;
-            }
-            if (null == first || null == second || first.Count != second.Count)
-            {
-                return false;
-            }
-            for (int i = 0; i < first.Count; i++)
-            {
-                if (!string.Equals(first[i], second[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         private void IncrementCounter()

@@ -109,16 +109,9 @@ namespace Ralvatix.Tools.Security
             {
                 using (stream)
                 {
-                    try
-                    {
-                        ProjectSecuritySavingSettings savingSettings = new ProjectSecuritySavingSettings(settings);
-                        XmlSerializer ser = new XmlSerializer(typeof(ProjectSecuritySavingSettings));
-                        ser.Serialize(stream, savingSettings);
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
+                    ProjectSecuritySavingSettings savingSettings = new ProjectSecuritySavingSettings(settings);
+                    XmlSerializer ser = new XmlSerializer(typeof(ProjectSecuritySavingSettings));
+                    ser.Serialize(stream, savingSettings);
                 }
             }
 

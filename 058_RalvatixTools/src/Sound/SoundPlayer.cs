@@ -117,22 +117,8 @@ namespace Ralvatix.Tools.Sound
 
 		private void OnElapsed( object sender, ElapsedEventArgs e )
 		{
-			bool completed = false;
-			lock( m_sync )
-			{
-				// Only the timer of the current sound may end it.
-				if( m_played && sender == m_timer )
-				{
-					StopTimer();
-					m_soundPlayer.Stop();
-					m_played = false;
-					completed = true;
-				}
-			}
-			if( completed )
-			{
-				OnPlayCompleted();
-			}
+			// Only the timer of the current sound may end it.
+			Stop( true, sender );
 		}
 
 		private void OnPlayCompleted()
@@ -144,11 +130,11 @@ namespace Ralvatix.Tools.Sound
 			}
 		}
 
-		private void Stop( bool completed )
+		private void Stop( bool completed, object elapsedTimer = null )
 		{
 			lock( m_sync )
 			{
-				if( !m_played )
+				if( !m_played || ( elapsedTimer != null && elapsedTimer != m_timer ) )
 				{
 					return;
 				}

@@ -165,6 +165,8 @@ namespace Ralvatix.TDS.Tools.LogSupport
             try
             {
                 logStream = new FileStream(_fileName, FileMode.Append, FileAccess.Write);
+                // Each message leaves the queue once its record is written. After an IOException
+                // the remaining messages stay queued for the next write or for Dispose.
                 while (_logMessage.Count > 0)
                 {
                     // The index entry is taken before the record is written, so it points at the
@@ -181,9 +183,6 @@ namespace Ralvatix.TDS.Tools.LogSupport
                     _messageLocation.Add(position);
                     _logMessage.RemoveAt(0);
                 }
-                // Each message leaves the queue once its record is written. After an IOException
-                // the remaining messages stay queued for the next write or for Dispose.
-                _logMessage.Clear();
             }
             catch (IOException)
             {
