@@ -39,6 +39,7 @@ namespace Ralvatix.Tools.Synchronization
                 // ReleaseMutex must run on the thread that constructed the lock. As a struct, a
                 // copy made before Dispose would release a second time.
                 m_mutex.ReleaseMutex();
+                m_mutex.Close();
                 m_mutex = null;
             }
         }
