@@ -149,7 +149,7 @@ namespace Ralvatix.Tools.Synchronization
             // loop; Join then blocks until Stopped has run.
             IsStop = true;
             m_workTimeout.Set();
-            m_workerThread?.Join();
+            if (m_workerThread != null && m_workerThread != Thread.CurrentThread) m_workerThread.Join();
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace Ralvatix.Tools.Synchronization
                 {
                     // Each period is measured from the end of the last tick, so slow handlers push
                     // later ticks back.
-                    m_workTimeout.WaitOne(m_period, false);
+                    if (m_workTimeout.WaitOne(m_period, false)) continue;
                     if (!IsStop) OnTick();
                 }
             }

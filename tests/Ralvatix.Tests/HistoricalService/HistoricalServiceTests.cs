@@ -986,7 +986,7 @@ namespace Ralvatix.Tests.HistoricalService
         }
 
         /// <summary>One healthy group. The manager's status timer (a TimerThread whose handler recomputes once 30 s have passed
-        /// since start, a constant) is woken after its start time is set back 30 s, so its real tick runs at once: the manager
+        /// since start, a constant) gets a 100 ms period after its start time is set back 30 s, so its real tick runs: the manager
         /// turns Operability and the project item's reservation manager, subscribed at start, hears of it.</summary>
         private void HealthyTick(string folder, string file)
         {
@@ -1004,7 +1004,7 @@ namespace Ralvatix.Tests.HistoricalService
                 Fact("statusAtStart", manager.GetCurrentStatus().Value);
                 typeof(HistoricalManager).GetField("m_lastStatusTime", flags).SetValue(manager, DateTime.UtcNow.AddSeconds(-31));
                 var timer = (Ralvatix.Tools.Synchronization.TimerThread)typeof(HistoricalManager).GetField("m_workingStatusTimerThread", flags).GetValue(manager);
-                timer.Period = timer.Period;
+                timer.Period = 100;
                 // The reservation manager's map of the statuses it subscribed to at start.
                 var statuses = (IDictionary<string, Ralvatix.ObjectModel.ReservationManaging.WorkingStatus>)reservation.GetType().GetField("m_workingStatusMap", flags).GetValue(reservation);
                 Func<string> reserved = () => statuses[manager.StatusAccessName].Value.ToString();
