@@ -32,8 +32,8 @@ namespace Ralvatix.Tools.TypeConverters
         public override bool CanConvertTo(ITypeDescriptorContext context, 
             Type destinationType)
         {
-            //we can convert to a PointF
-            if (destinationType == typeof(PointF)) 
+            //we can convert to a string
+            if (destinationType == typeof(string)) 
             {
                 return true;
             }
@@ -81,7 +81,7 @@ namespace Ralvatix.Tools.TypeConverters
                 // converts back.
                 return string.Format("{0}" + System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator[0].ToString() + "{1}", ((PointF) value).X, ((PointF) value).Y);
             }
-            // Only PointF to string is supported here, even though CanConvertTo reports PointF.
+            // Only PointF to string is supported here.
             throw new Exception("Invalid type to convert to!");
         }
     }
