@@ -22,6 +22,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 				return value.ToString();
 			}
 
+			if (destinationType == typeof(int) && value is int)
+			{
+				return value;
+			}
+
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
 
