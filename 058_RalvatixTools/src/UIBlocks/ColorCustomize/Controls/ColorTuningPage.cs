@@ -129,9 +129,9 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             // it again.
             this.btnChangePaletteColor.Visible = true;
             this.btnChangePaletteColor.Focus();
-            // This sets the placeholder on btnAddToPalette, but the message below is shown on
-            // btnChangePaletteColor.
-            this.tooltipPalette.SetToolTip(this.btnAddToPalette, " ");
+            // This sets the placeholder on btnChangePaletteColor, where the message below is
+            // shown.
+            this.tooltipPalette.SetToolTip(this.btnChangePaletteColor, " ");
             this.tooltipPalette.Show(
                 Strings.PickColorAndChangePaletteColor,
                 this.btnChangePaletteColor,
@@ -229,10 +229,13 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         private void OnUserPickedAlpha(object sender, EventArgs e)
         {
             this._pickedColor.Alpha = this.ctrlAlphaSlider.MarkedAlpha;
-            // This flag is set without the value check used for RGB. If updwnAlpha already shows
-            // this alpha, no event clears the flag, and the user's next typed alpha is ignored.
-            this._isAlphaNumericUpDownChangingProgrammatically = true;
-            this.updwnAlpha.Value = this._pickedColor.Alpha;
+            // This flag is set only when the value differs, as for RGB, so a ValueChanged will
+            // clear it.
+            if (this.updwnAlpha.Value != this._pickedColor.Alpha)
+            {
+                this._isAlphaNumericUpDownChangingProgrammatically = true;
+                this.updwnAlpha.Value = this._pickedColor.Alpha;
+            }
             this.ctrlColorRefBoxPicked.NewColor = (Color)this._pickedColor;
         }
 
@@ -245,9 +248,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         {
             // Each programmatic write to updwnAlpha sets this flag so the ValueChanged raised by
             // that write is swallowed here instead of being treated as user input. The flag is
-            // cleared on the first event it absorbs. If a write leaves Value unchanged,
-            // NumericUpDown raises no ValueChanged, so the flag stays set and the next real edit
-            // is ignored.
+            // cleared on the first event it absorbs. NumericUpDown raises no ValueChanged for a
+            // write that leaves Value unchanged, so the flag is set only when the value differs.
             if (this._isAlphaNumericUpDownChangingProgrammatically)
             {
                 this._isAlphaNumericUpDownChangingProgrammatically = false;
@@ -309,9 +311,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             this.ctrlColorSBField.Hue = this._pickedColor.Hue;
             this.ctrlColorSBField.MarkedSaturation = this._pickedColor.Saturation;
             this.ctrlColorSBField.MarkedBrightness = this._pickedColor.Brigtness;
-            // These updates set their flags without comparing to the current value. If the
-            // recomputed hue, saturation or brightness matches what is shown, no event consumes
-            // the flag, and the next user change to that box is dropped.
+            // These updates set their flags only when the value differs from what is shown, so
+            // each flag is consumed by the ValueChanged that follows.
             this.UpdateHueNumericUpDown(this._pickedColor.Hue);
             this.UpdateSaturationNumericUpDown(this._pickedColor.Saturation);
             this.UpdateBrightnessNumericUpDown(this._pickedColor.Brigtness);
@@ -336,6 +337,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             // and the hue slider.
             this._pickedColor.Hue = (int)this.updwnHue.Value;
             this.ctrlHueSlider.MarkedHue = this._pickedColor.Hue;
+            this.UpdateRGBNumericUpDowns(this._pickedColor.Red, this._pickedColor.Green, this._pickedColor.Blue);
             this.ctrlColorSBField.Hue = this._pickedColor.Hue;
             this.ctrlAlphaSlider.BaseColor = (Color)this._pickedColor;
             this.ctrlColorRefBoxPicked.NewColor = (Color)this._pickedColor;
@@ -385,8 +387,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         /// <param name="alpha">New alpha</param>
         private void UpdateAlphaNumericUpDown(byte alpha)
         {
-            this._isAlphaNumericUpDownChangingProgrammatically = true;
-            this.updwnAlpha.Value = alpha;
+            if (this.updwnAlpha.Value != alpha)
+            {
+                this._isAlphaNumericUpDownChangingProgrammatically = true;
+                this.updwnAlpha.Value = alpha;
+            }
         }
 
         /// <summary>
@@ -425,8 +430,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         /// <param name="hue">New hue.</param>
         private void UpdateHueNumericUpDown(int hue)
         {
-            this._isHueNumericUpDownChangingProgrammatically = true;
-            this.updwnHue.Value = hue;
+            if (this.updwnHue.Value != hue)
+            {
+                this._isHueNumericUpDownChangingProgrammatically = true;
+                this.updwnHue.Value = hue;
+            }
         }
 
         /// <summary>
@@ -435,8 +443,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         /// <param name="saturation">New saturation.</param>
         private void UpdateSaturationNumericUpDown(int saturation)
         {
-            this._isSaturationNumericUpDownChangingProgrammatically = true;
-            this.updwnSaturation.Value = saturation;
+            if (this.updwnSaturation.Value != saturation)
+            {
+                this._isSaturationNumericUpDownChangingProgrammatically = true;
+                this.updwnSaturation.Value = saturation;
+            }
         }
 
         /// <summary>
@@ -445,8 +456,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         /// <param name="brightness">New brightness.</param>
         private void UpdateBrightnessNumericUpDown(int brightness)
         {
-            this._isBrightnessNumericUpDownChangingProgrammatically = true;
-            this.updwnBrightness.Value = brightness;
+            if (this.updwnBrightness.Value != brightness)
+            {
+                this._isBrightnessNumericUpDownChangingProgrammatically = true;
+                this.updwnBrightness.Value = brightness;
+            }
         }
 
         /// <summary>
