@@ -156,6 +156,9 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 					// raise AfterSelectPalette.
 					fPrgmSelecting = true;
 					SelectedNode = tnode;
+					// With a handle, AfterSelect has run by now or will not run (same node, or
+					// cancelled); without one, the selection waits for the handle and the flag too.
+					if (IsHandleCreated) fPrgmSelecting = false;
 					return;
 				}
 			}
@@ -274,21 +277,23 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 		private void AddNewUserPaletteFileNode(string relativePath)
 		{
 			// Each segment is matched against the existing folder nodes, and missing folders are
-			// created. The segment ending in the palette extension is treated as the file, and the
+			// created. The last segment is treated as the file, and the
 			// walk stops there.
 			string[] nodes = relativePath.Split(Path.DirectorySeparatorChar);
 
 			string curPath = userPalettesPath;
+			if (tnodeUserPalettes == null || tnodeUserPalettes.TreeView != this)
+				AddUserPalettesNodes(userPalettesPath);
 			TreeNode parent = tnodeUserPalettes;
 
 			foreach (string s in nodes)
 			{
-				curPath += Path.DirectorySeparatorChar + s;
+				curPath = Path.Combine(curPath, s);
 
 				string nodeFilename = Path.GetFileName(curPath);
 
 
-				if (s.EndsWith(paletteFileExt)) // If file
+				if (curPath == Path.Combine(userPalettesPath, relativePath)) // If file
 				{
 					parent.Expand();
 					// Reuses an existing node for the same path, so adding the same file twice
@@ -300,6 +305,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 					}
 					fPrgmSelecting = true;
 					SelectedNode = tnodeExisting; // Auto call PaletteBrowser_AfterSelect
+					if (IsHandleCreated) fPrgmSelecting = false;
 					break;
 				}
 
@@ -330,6 +336,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
 					fPrgmSelecting = true;
 					SelectedNode = us_tnode; // Auto call PaletteBrowser_AfterSelect
+					if (IsHandleCreated) fPrgmSelecting = false;
 					
 					break;
 				}
@@ -342,6 +349,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
 				fPrgmSelecting = true;
 				SelectedNode = tnodeNewPalette; // Auto call PaletteBrowser_AfterSelect
+				if (IsHandleCreated) fPrgmSelecting = false;
 			}
 		}
 
