@@ -52,6 +52,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             {
                 palette = value;
                 markedColorNum = 0;
+                topVisibleLine = 0;
                 // The map stays hidden whenever the whole palette fits in LinesPerPage ×
                 // ColorsPerLine cells.
                 hidden = !PaletteNeedMap(palette);
@@ -142,8 +143,15 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             {
                 // A newly added color moves the marker to the end, snapped to a level.
                 markedColorNum = palette.ColorCount - 1;
-                LevelColorNum(ref markedColorNum, out topVisibleLine);
                 hidden = !PaletteNeedMap(palette);
+                if (hidden == false)
+                {
+                    LevelColorNum(ref markedColorNum, out topVisibleLine);
+                }
+                else
+                {
+                    topVisibleLine = 0;
+                }
                 this.Redraw();
             }
         }
@@ -403,12 +411,12 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             switch (dir)
             {
                 case MarkerShiftDir.LineUp:
-                    // One line step is the number of colors per level, truncated to a whole
+                    // One line step is the number of colors per level, rounded up to a whole
                     // number.
-                    num -= (int)GetColorNumberPerLevel();
+                    num -= (int)Math.Ceiling(GetColorNumberPerLevel());
                     break;
                 case MarkerShiftDir.LineDown:
-                    num += (int)GetColorNumberPerLevel();
+                    num += (int)Math.Ceiling(GetColorNumberPerLevel());
                     break;
                 case MarkerShiftDir.PageUp:
                     num -= (int)GetNumberCountToScrollPage();
