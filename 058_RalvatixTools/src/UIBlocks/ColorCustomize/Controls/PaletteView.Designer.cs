@@ -98,13 +98,13 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         public int PaletteGridRows
         {
             get { return paletteGridRows; }
-            set { if (value > 0) paletteGridRows = value; }
+            set { if (value > 0) { paletteGridRows = value; InitializeTransformForPaletteGrid(transformedGrfx); Redraw(); } }
         }
 
         public int PaletteGridCols
         {
             get { return paletteGridCols; }
-            set { if (value > 0) paletteGridCols = value; }
+            set { if (value > 0) { paletteGridCols = value; InitializeTransformForPaletteGrid(transformedGrfx); Redraw(); } }
         }
 
         public int TopVisibleRow
@@ -180,6 +180,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
                 FitTopVisibleRowToVisibleRegion(ref topVisibleRow);
             }
 
+            popupCellNum = -1;
+            HideColorNameToolTip();
             Redraw();
         }
 
@@ -461,7 +463,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             MapPointToCellPos(point, out row, out col);
 
             int cellNum = CellPosToNum(row, col);
-            if (cellNum < palette.ColorCount)
+            if ((col < PaletteGridCols) && (row < topVisibleRow + PaletteGridRows) && (cellNum < palette.ColorCount))
             {
                 selectedCellNum = cellNum;
                 RedrawForeground();
@@ -477,7 +479,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             MapPointToCellPos(point, out row, out col);
 
             int cellNum;
-            if ((row < topVisibleRow) || (row >= TotalRows) || (col < 0) || (col >= PaletteGridCols))
+            if ((row < topVisibleRow) || (row >= TotalRows) || (row >= topVisibleRow + PaletteGridRows) || (col < 0) || (col >= PaletteGridCols))
             {
                 cellNum = -1;
             }
