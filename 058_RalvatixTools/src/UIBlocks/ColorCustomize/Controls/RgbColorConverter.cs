@@ -16,7 +16,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
     {
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            if(destinationType == typeof(RgbColor))
+            if(destinationType == typeof(string))
             {
                 return true;
             }
@@ -50,7 +50,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         {
             // A read-only MultiColorProperty refuses text input, so the grid shows the value as
             // not editable.
-            if (sourceType == typeof(string) && context.Instance is MultiColorProperty &&
+            if (sourceType == typeof(string) && context != null && context.Instance is MultiColorProperty &&
                 ((MultiColorProperty)context.Instance).IsChangeable == false)
             {
                 return false;
