@@ -183,10 +183,11 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Palettes
             for (int i = 0; i < nearestColors.Count; i++)
             {
                 PaletteColor pc = (PaletteColor)nearestColors[i];
-                // The hue difference is a plain absolute value with no wrap-around, so hues 5 and
-                // 355 count as 350 apart.
+                // The hue difference wraps around the hue circle, so hues 5 and 355 count as 10
+                // apart.
                 double dif = Math.Abs(
                     ColorConvert.RGBtoHSB((RgbColor)pc.Color).H - srcHsbColor.H);
+                dif = Math.Min(dif, 360 - dif);
                 if (dif < minDif)
                 {
                     minDif = dif;
@@ -225,7 +226,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Palettes
         public bool HasColor(Color color)
         {
             foreach (PaletteColor pc in paletteColors)
-                if (pc.Color == color)
+                if (pc.Color.ToArgb() == color.ToArgb())
                     return true;
             return false;
         }
