@@ -103,8 +103,8 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Palettes
         /// </summary>
         public override int GetHashCode()
         {
-            // Throws NullReferenceException when name is null, which is the case for Empty.
-            return name.GetHashCode() ^ color.GetHashCode();
+            // A null name, as in Empty, contributes zero to the hash.
+            return (name == null ? 0 : name.GetHashCode()) ^ color.GetHashCode();
         }
 
         /// <summary>
@@ -115,8 +115,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Palettes
             PaletteColor palCol = obj as PaletteColor;
             if (palCol == null)
                 return false;
-            // The name comparison tolerates nulls, so Equals works on Empty even though
-            // GetHashCode does not.
+            // The name comparison tolerates nulls, so Equals works on Empty.
             return (name == palCol.name) && (color == palCol.color);
         }
 
