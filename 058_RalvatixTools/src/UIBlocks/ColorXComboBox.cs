@@ -46,7 +46,10 @@ namespace Ralvatix.Tools.UIBlocks
         protected override void OnPaintValue(Graphics g, Rectangle boundingBox)
         {
             // Color.Empty has zero alpha, so it paints as transparent.
-            g.FillRectangle(new SolidBrush(this._currentColorX.Color), boundingBox);
+            using (SolidBrush brush = new SolidBrush(this._currentColorX.Color))
+            {
+                g.FillRectangle(brush, boundingBox);
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -62,10 +65,6 @@ namespace Ralvatix.Tools.UIBlocks
         private void StandartColors_SelectedChanged(object sender, EventArgs e)
         {
             CloseDropDown();
-            if (ColorXChanged != null)
-            {
-                ColorXChanged(this, EventArgs.Empty);
-            }
         }
 
         private void ColorChanged(object sender, EventArgs e)
