@@ -42,7 +42,10 @@ namespace Ralvatix.Tools.UIBlocks
         {
             var color = _colorControl.ColorX.Color;
             color = Color.FromArgb(255, color.R, color.G, color.B);
-            g.FillRectangle(new SolidBrush(color), boundingBox);
+            using (var brush = new SolidBrush(color))
+            {
+                g.FillRectangle(brush, boundingBox);
+            }
         }
 
         protected override void Dispose(bool disposing)
