@@ -41,6 +41,7 @@ namespace Ralvatix.Tools.UIBlocks
                     // Only repaints when the colour really changes, so setting the same value
                     // again costs nothing.
                     this.Invalidate(false);
+                    this.UpdateStyles();
                 }
             }
         }
@@ -90,7 +91,10 @@ namespace Ralvatix.Tools.UIBlocks
                 {
                     // Width and height minus one keep the one-pixel outline inside the window; for
                     // a 100x20 window the last drawn pixel is at 99,19.
-                    graphics.DrawRectangle(new Pen(_borderColor), 0, 0, rectangle.Width - 1, rectangle.Height - 1);
+                    using (Pen pen = new Pen(_borderColor))
+                    {
+                        graphics.DrawRectangle(pen, 0, 0, rectangle.Width - 1, rectangle.Height - 1);
+                    }
                 }
             }
             finally
