@@ -26,7 +26,7 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             {
                 // Ensure that the cell used for the template is a DataGridComboBoxCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(DataGridComboBoxCell)))
+                    !typeof(DataGridComboBoxCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new System.InvalidCastException("Must be a DataGridViewComboCell");
                 }
