@@ -62,7 +62,10 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             }
             else
             {
-                ControlPaint.DrawImageDisabled(graphics, _icon.ToBitmap(), rectangle.Location.X, rectangle.Location.Y, SystemColors.Control);
+                using (Bitmap bitmap = _icon.ToBitmap())
+                {
+                    ControlPaint.DrawImageDisabled(graphics, bitmap, rectangle.Location.X, rectangle.Location.Y, SystemColors.Control);
+                }
             }
         }
 
