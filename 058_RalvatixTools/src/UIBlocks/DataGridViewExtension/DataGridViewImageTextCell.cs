@@ -16,8 +16,9 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
 
             ImageTextControl textBoxWithImage = DataGridView.EditingControl as ImageTextControl;
 
-            textBoxWithImage.Text = ((DataGridViewTextImageCellInfo)Value).Text;
-            textBoxWithImage.Image = ((DataGridViewTextImageCellInfo)Value).Image; 
+            DataGridViewTextImageCellInfo info = Value as DataGridViewTextImageCellInfo;
+            textBoxWithImage.Text = info != null ? info.Text : string.Empty;
+            textBoxWithImage.Image = info != null ? info.Image : null; 
         }
 
         public override Type EditType
@@ -81,7 +82,6 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
 
                 bool selected = (cellState & DataGridViewElementStates.Selected) != 0;
                 Color color = selected ? cellStyle.SelectionForeColor : cellStyle.ForeColor;
-                Brush brush2 = new SolidBrush(color);
 
                 TextFormatFlags flags =
                     TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine;
