@@ -24,7 +24,7 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewIntegerTextB
             {
                 // Ensure that the cell used for the template is a DataGridViewIntegerTextBoxCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(DataGridViewIntegerTextBoxCell)))
+                    !typeof(DataGridViewIntegerTextBoxCell).IsAssignableFrom(value.GetType()))
                 {
                     // Any other cell type throws. Null is passed on to the base unchanged.
                     throw new InvalidCastException("Cell must be a DataGridViewIntegerTextBoxCell");
@@ -180,19 +180,22 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewIntegerTextB
                                                                                      newPasteText +
                                                                                      textAfterSelection);
             }
+
+            base.OnKeyDown(e);
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             // Inside a character class \b is backspace. These control characters pass with no
             // Int32 check, and any other non-digit is swallowed.
-            Regex regex = new Regex("[\\b\\u002E\\cX\\cC\\cV\\cZ\\cY\\cA]|[\\d]");
+            Regex regex = new Regex("[\\b\\cX\\cC\\cV\\cZ\\cY\\cA]|[\\d]");
 
             bool isValid = regex.IsMatch(e.KeyChar.ToString());
 
             if (!isValid)
             {
                 e.Handled = true;
+                base.OnKeyPress(e);
                 return;
             }
 
@@ -203,6 +206,8 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewIntegerTextB
 
                 e.Handled = !IsValidatedText(textBeforeSelection + e.KeyChar + textAfterSelection);
             }
+
+            base.OnKeyPress(e);
         }
 
         #endregion
