@@ -52,8 +52,9 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
         {
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             ImageTextControl textBoxWithImage = DataGridView.EditingControl as ImageTextControl;
-            textBoxWithImage.Text = ((DataGridViewTextImageCellInfo)Value).Text;
-            textBoxWithImage.Image = ((DataGridViewTextImageCellInfo)Value).Image;
+            DataGridViewTextImageCellInfo cellInfo = Value as DataGridViewTextImageCellInfo;
+            textBoxWithImage.Text = cellInfo != null ? cellInfo.Text : Convert.ToString(initialFormattedValue);
+            textBoxWithImage.Image = cellInfo != null ? cellInfo.Image : null;
         }
 
         public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
@@ -100,7 +101,6 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
 
                     bool selected = (cellState & DataGridViewElementStates.Selected) != 0;
                     Color color = selected ? cellStyle.SelectionForeColor : cellStyle.ForeColor;
-                    Brush brush2 = new SolidBrush(color);
                     TextFormatFlags flag = TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix | TextFormatFlags.PreserveGraphicsClipping;
                     TextRenderer.DrawText(graphics, ((DataGridViewTextImageCellInfo)value).Text, cellStyle.Font, txtBounds, color, flag);
                 
