@@ -63,7 +63,7 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             }
             set
             {
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(DataGridViewMaskedTextBoxCell)))
+                if (value != null && !typeof(DataGridViewMaskedTextBoxCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Must be a DataGridViewMaskedTextBoxCell");
                 }
