@@ -52,5 +52,13 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
 
         int m_maximum = 1000;
         public int Maximum { set { m_maximum = value; } }
+
+        public override object Clone()
+        {
+            DataGridViewNumericUpDownCell cell = (DataGridViewNumericUpDownCell)base.Clone();
+            cell.m_minimum = m_minimum;
+            cell.m_maximum = m_maximum;
+            return cell;
+        }
     }
 }
