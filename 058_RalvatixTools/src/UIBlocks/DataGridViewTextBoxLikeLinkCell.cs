@@ -32,7 +32,7 @@ namespace Ralvatix.Tools.UIBlocks
                     DataGridView.Cursor = Cursors.Hand;
                 }
             }
-            else
+            else if (m_dataGridViewCursor != null)
             {
                 DataGridView.Cursor = m_dataGridViewCursor;
             }
