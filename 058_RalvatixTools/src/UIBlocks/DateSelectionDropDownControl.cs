@@ -82,7 +82,16 @@ namespace Ralvatix.Tools.UIBlocks
 				if( _isInitialized )
 				{
 					_value.SelectionSubtype = CustomDatePickerValueSubtype.CustomDate;
+					_value.CustomDate = this.monthCalendar1.SelectionStart;
 				}
+			}
+		}
+
+		private void monthCalendar1_DateChanged( object sender, DateRangeEventArgs e )
+		{
+			if( _isInitialized && this.selectFromCalendarRadioButton.Checked )
+			{
+				_value.CustomDate = e.Start;
 			}
 		}
 
@@ -153,6 +162,7 @@ namespace Ralvatix.Tools.UIBlocks
 			this.monthCalendar1.MaxSelectionCount = 1;
 			this.monthCalendar1.Name = "monthCalendar1";
 			this.monthCalendar1.TabIndex = 2;
+			this.monthCalendar1.DateChanged += new System.Windows.Forms.DateRangeEventHandler(this.monthCalendar1_DateChanged);
 			// 
 			// DateSelectionDropDownControl
 			// 
