@@ -45,11 +45,26 @@ namespace Ralvatix.Tools.UIBlocks
       set
       {
         // Both parts receive the full value so that the date and time halves stay in step.
-        _timePicker.Value = value;
-        _monthPicker.SelectionStart = value;
-        _monthPicker.SetDate(value);
+        DateTime previous = DateTime;
+        _settingValue = true;
+        try
+        {
+          _timePicker.Value = value;
+          _monthPicker.SelectionStart = value;
+          _monthPicker.SetDate(value);
+        }
+        finally
+        {
+          _settingValue = false;
+        }
+        if (DateTime != previous && DateTimeValueChanged != null)
+        {
+          DateTimeValueChanged(this, new DateTimeEventArgs() { Value = DateTime });
+        }
       }
     }
+
+    private bool _settingValue;
 
     public event EventHandler<DateTimeEventArgs> DateTimeValueChanged;
 
@@ -59,7 +74,7 @@ namespace Ralvatix.Tools.UIBlocks
     /// </summary>
     private void _timePicker_ValueChanged(object sender, EventArgs e)
     {
-      if (DateTimeValueChanged != null)
+      if (!_settingValue && DateTimeValueChanged != null)
       {
         DateTimeValueChanged(this, new DateTimeEventArgs() { Value = DateTime });
       }
@@ -67,7 +82,7 @@ namespace Ralvatix.Tools.UIBlocks
 
     private void _monthPicker_DateChanged(object sender, DateRangeEventArgs e)
     {
-      if (DateTimeValueChanged != null)
+      if (!_settingValue && DateTimeValueChanged != null)
       {
         DateTimeValueChanged(this, new DateTimeEventArgs() { Value = DateTime });
       }
