@@ -124,9 +124,8 @@ namespace Ralvatix.Tools.UIBlocks
         protected override void OnDragEnter(DragEventArgs e)
         {
             base.OnDragEnter(e);
-            // Without both a dragged node and a current target, the effect is None and the scroll
-            // timer is not started.
-            if (dragNode == null || dropNode == null)
+            // Without a dragged node, the effect is None and the scroll timer is not started.
+            if (dragNode == null)
             {
                 e.Effect = DragDropEffects.None;
                 return;
