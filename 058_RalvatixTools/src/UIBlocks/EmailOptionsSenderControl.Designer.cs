@@ -392,7 +392,7 @@ namespace Ralvatix.Tools.UIBlocks
             // 
             resources.ApplyResources(this.m_replayLabel, "m_replayLabel");
             this.m_replayLabel.Name = "m_replayLabel";
-            this.m_replayLabel.TextChanged += new System.EventHandler(this.OnTextChanged);
+            this.m_replyEdit.TextChanged += new System.EventHandler(this.OnTextChanged);
             // 
             // EmailOptionsSenderControl
             // 
