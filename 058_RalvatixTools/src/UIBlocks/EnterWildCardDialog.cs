@@ -32,6 +32,8 @@ namespace Ralvatix.Tools.UIBlocks
 			{
 				m_nameRadioButton.Visible = false;
 				m_fullNameRadioButton.Visible = false;
+				m_nameRadioButton.Checked = false;
+				m_fullNameRadioButton.Checked = true;
 			}
 		}
 		#endregion
