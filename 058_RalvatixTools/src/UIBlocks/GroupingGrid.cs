@@ -177,7 +177,7 @@ namespace Ralvatix.Tools.UIBlocks
 				// the user reordering columns.
 				if (col.DisplayIndex == stretchColIndex)
 					stretchCol = col;
-				else
+				else if (col.Visible)
 					totalColumnsWidth += col.Width;
 			}
 
@@ -508,7 +508,7 @@ namespace Ralvatix.Tools.UIBlocks
 				Visible = true;
 
 				if (!DataGridView.Rows.Contains(row))
-					DataGridView.Rows.Add(row);
+					DataGridView.Rows.Insert(Index + ChildrenCount, row);
 			}
 
 			/// <summary>Collapse the current group</summary>
@@ -565,7 +565,8 @@ namespace Ralvatix.Tools.UIBlocks
 				// This line draws a bottom on the group row
 				var p1 = new Point(rowBounds.Left, rowBounds.Bottom - 2);
 				var p2 = new Point(rowBounds.Left + rowBounds.Width, rowBounds.Bottom - 2);
-				graphics.DrawLine(new Pen(SystemColors.ControlDark), p1, p2);
+				using (var pen = new Pen(SystemColors.ControlDark))
+					graphics.DrawLine(pen, p1, p2);
 
 				string title = Owner.FormatGroupTitle(this);
 
@@ -579,11 +580,15 @@ namespace Ralvatix.Tools.UIBlocks
 				Color titleColor = Owner.GetGroupTitleColor(this);
 
 				// Draw the group title text
-				graphics.DrawString(title, font, new SolidBrush(titleColor), rowBounds.Left + LeftMargin * 2 + icon.Width, rowBounds.Top + TopMargin);
+				using (var brush = new SolidBrush(titleColor))
+					graphics.DrawString(title, font, brush, rowBounds.Left + LeftMargin * 2 + icon.Width, rowBounds.Top + TopMargin);
 
 				// Draw the icon
 				int iconMarginTop = TopMargin + (font.Height - icon.Height)/2;
 				graphics.DrawImage(icon, rowBounds.Left + LeftMargin, rowBounds.Top + iconMarginTop);
+
+				if (IsGropDirty && font != FontHelper.DefaultFont)
+					font.Dispose();
 			}
 
 			/// <summary>
