@@ -108,9 +108,15 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 				// The grid is detached from the tabs before the pages are cleared, so it is not
 				// disposed along with a page.
 				RemoveElements();
+				var pages = m_TabControl.TabPages.Cast<TabPage>().ToArray();
 				m_TabControl.TabPages.Clear();
+				foreach (var page in pages)
+				{
+					page.Dispose();
+				}
 
 				FinalizeControls();
+				m_PropertyGrid.Dispose();
 
 				if (components != null)
 				{
@@ -425,14 +431,18 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 			if (m_TabControl.TabPages.Count > 0)
 			{
 				// Setting SelectedTab does not raise Selected when the page is already selected,
-				// so the handler is called directly to bind the grid.
+				// so the handler is called directly to bind the grid when the selection did not change.
+				var previousTab = m_TabControl.SelectedTab;
 				m_TabControl.SelectedTab = m_TabControl.TabPages[0];
-				TabControl_SelectedChanged(
-					m_TabControl,
-					new TabControlEventArgs(
-						m_TabControl.SelectedTab,
-						m_TabControl.SelectedTab.TabIndex,
-						TabControlAction.Selected));
+				if (m_TabControl.SelectedTab == previousTab)
+				{
+					TabControl_SelectedChanged(
+						m_TabControl,
+						new TabControlEventArgs(
+							m_TabControl.SelectedTab,
+							m_TabControl.SelectedTab.TabIndex,
+							TabControlAction.Selected));
+				}
 			}
 		}
 
