@@ -229,6 +229,9 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets {
             // changes.
             ISheet propertySheet = m_propertySheets[index];
             m_propertySheets.RemoveAt(index);
+            if (m_ActiveSheet == propertySheet) {
+                m_ActiveSheet = null;
+            }
             m_propertySheetToNameMap.Remove(propertySheet);
             //PropertySheet修改
             m_split.SuspendLayout();
@@ -334,8 +337,9 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets {
         /// <param name="e">E.</param>
         private void m_SheetTree_AfterSelect(Object sender, TreeViewEventArgs e) {
             //根节点
-            if (e.Node == null) {
-                // With no node selected, the blank page is shown and there is no active sheet.
+            if (e.Node == null || e.Node.Tag == null) {
+                // With no node, or a path node without a sheet, selected, the blank page is shown
+                // and there is no active sheet.
                 m_blankPropertySheet.Visible = true;
                 if (ActiveSheet != null) {
                     ActiveSheet.SheetControl.Visible = false;
