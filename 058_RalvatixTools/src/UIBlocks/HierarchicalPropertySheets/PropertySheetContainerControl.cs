@@ -304,14 +304,22 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
             Control propertySheet = m_propertySheets[index];
             m_propertySheets.RemoveAt(index);
             m_propertySheetToNameMap.Remove(propertySheet);
+            if ( propertySheet == m_activePropertySheet )
+            {
+                m_activePropertySheet = null;
+            }
             propertySheet.Dispose();
             // Suppresses both selection handlers while the node is removed. A selection change
-            // caused by the removal then neither runs the save check nor switches sheets.
+            // caused by the removal skips the save check; the resulting selection is shown afterwards.
             m_bUpdateAfterSelect = false;
             m_propertySheetTree.BeforeSelect -= OnPropertySheetTreeBeforeSelect;
             PropertySheetTree.Nodes.RemoveAt( index );
             m_propertySheetTree.BeforeSelect += OnPropertySheetTreeBeforeSelect;
             m_bUpdateAfterSelect = true;
+            if ( PropertySheetTree.SelectedNode != null )
+            {
+                OnPropertySheetTreeAfterSelect( m_propertySheetTree, new TreeViewEventArgs( PropertySheetTree.SelectedNode ) );
+            }
         }
 
         internal void RemovePropertySheet( Int32 index )
@@ -328,6 +336,10 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
             finally
             {
                 m_split.ResumeLayout();
+            }
+            if ( propertySheet == m_activePropertySheet )
+            {
+                m_activePropertySheet = null;
             }
             propertySheet.Dispose();
 
