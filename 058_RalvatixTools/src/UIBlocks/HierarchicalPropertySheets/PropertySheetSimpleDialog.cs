@@ -132,7 +132,7 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 		private void OnPropertySheetSimpleDialog_FormClosing(object sender, FormClosingEventArgs e )
 		{
 			// Only an OK close with pending changes applies them. Every other close re-enables
-			// undo in the else branch.
+			// undo.
 			if( Sheet.IsDirty && DialogResult == DialogResult.OK )
 			{
                 DialogResult result = Verbose ?
@@ -186,6 +186,13 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
                         if (UndoPolicy != null)
                         {
                             UndoPolicy.CommitTransactionSequence(undoTransaction);
+                        }
+                    }
+                    else if (result == DialogResult.No)
+                    {
+                        if (m_undoPolicy != null)
+                        {
+                            m_undoPolicy.EnableUndo();
                         }
                     }
                     else if (result == DialogResult.Cancel)
