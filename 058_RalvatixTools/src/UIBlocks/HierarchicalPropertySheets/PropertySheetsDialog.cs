@@ -196,6 +196,10 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
                         // Keeps the dialog open with the changes still pending.
                         e.Cancel = true;
                     }
+                    else if (m_undoPolicy != null)
+                    {
+                        m_undoPolicy.EnableUndo();
+                    }
                 }
                 catch (Exception exception)
                 {
