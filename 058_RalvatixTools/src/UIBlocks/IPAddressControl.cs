@@ -88,15 +88,16 @@ namespace Ralvatix.Tools.UIBlocks
 		{
 			if(cmbIPAddress.Items.Count == 0)
 			{
-				DirectoryEntry root = new DirectoryEntry("WinNT:");
-				
+				using(DirectoryEntry root = new DirectoryEntry("WinNT:"))
 				foreach(System.DirectoryServices.DirectoryEntry rootChild in root.Children)
+				using(rootChild)
+				using(DirectoryEntry rootDomain = new System.DirectoryServices.DirectoryEntry(rootChild.Path))
 				{
-					DirectoryEntry rootDomain = new System.DirectoryServices.DirectoryEntry(rootChild.Path);
 					DirectoryEntries rootDomainChildren = rootDomain.Children;
 					rootDomainChildren.SchemaFilter.Add("computer");
 				    
 					foreach(DirectoryEntry rootDomainChild in rootDomainChildren)
+					using(rootDomainChild)
 					{
 						cmbIPAddress.Items.Add(rootDomainChild.Name);
 					}
