@@ -47,9 +47,9 @@ namespace Ralvatix.Tools.UIBlocks
                 {
                     var listView = CreateImageListView(dir);
 
-                    // Strips the root and one separator, so with root "R" and folder "R\a\b" the
+                    // Strips the root and any separator after it, so with root "R" and folder "R\a\b" the
                     // header is "a\b".
-                    var headerText = dir.Substring(path.Length + 1);
+                    var headerText = dir.Substring(path.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
                     var currentExpander = _dirs.IndexOf(dir);
 
@@ -85,9 +85,11 @@ namespace Ralvatix.Tools.UIBlocks
             {
                 var extension = Path.GetExtension(file);
                 if (extension == null) continue;
-                var image = ImageRenderer.HasSupportExtension(Path.GetExtension(file)) ? ImageRenderer.RenderToBitmap(file) : new Bitmap(file);
-                // The full path is the key, and selection and drag read it back through ImageKey.
-                imageList.Images.Add(file, image);
+                using (var image = ImageRenderer.HasSupportExtension(Path.GetExtension(file)) ? ImageRenderer.RenderToBitmap(file) : new Bitmap(file))
+                {
+                    // The full path is the key, and selection and drag read it back through ImageKey.
+                    imageList.Images.Add(file, new Bitmap(image));
+                }
             }
 
             var listView = FillImagesListView(imageList);
@@ -184,10 +186,13 @@ namespace Ralvatix.Tools.UIBlocks
             // Loads the full-size file instead of reusing the 32x32 list icon.
             var image = ImageRenderer.HasSupportExtension(Path.GetExtension(tag)) ? ImageRenderer.RenderToBitmap(tag) : new Bitmap(tag);
 
+            var previousImage = _lastSelectedImage;
             _lastSelectedImage = image;
             _lastSelectedImagePath = tag;
 
             UpdatePictureBoxImage(image, tag);
+            if (previousImage != null)
+                previousImage.Dispose();
         }
 
         private void UpdatePictureBoxImage(Image image, string path)
@@ -202,12 +207,15 @@ namespace Ralvatix.Tools.UIBlocks
                 // gives 0.5 and 0.75, so k is 0.5 and the result is 200x100.
                 k = _pictureBox.Width / (double)image.Width < _pictureBox.Height / (double)image.Height ? _pictureBox.Width / (double)image.Width : _pictureBox.Height / (double)image.Height;
             }
+            var previousThumbnail = _pictureBox.Image;
             _pictureBox.Image = image.GetThumbnailImage(
                 (int)(image.Width * k),
                 (int)(image.Height * k),
                 () => false,
                 IntPtr.Zero);
             _pictureBox.Image.Tag = path;
+            if (previousThumbnail != null)
+                previousThumbnail.Dispose();
         }
 
         private void OnListViewItemDrag(object sender, ItemDragEventArgs e)
