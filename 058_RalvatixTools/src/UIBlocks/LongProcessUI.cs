@@ -22,6 +22,7 @@ namespace Ralvatix.Tools.UIBlocks
 
 		private LongProcessForm m_form;
 	    private bool m_showalways;
+	    private readonly LongProcessUI m_previousInstance;
 
 	    public LongProcessUI() : this(-1, string.Empty)
 		{
@@ -42,8 +43,9 @@ namespace Ralvatix.Tools.UIBlocks
 
         public LongProcessUI(int steps, string operationName, bool showform)
 		{
-		    // Only the most recently constructed instance receives the static DoStep calls;
-		    // constructing a nested one replaces it.
+		    // Only the innermost live instance receives the static DoStep calls;
+		    // constructing a nested one replaces it until that one is disposed.
+		    m_previousInstance = s_instance;
 		    s_instance = this;
 			// Without UI, steps and name keep their defaults, so no form is ever created and the
 			// step methods only count.
@@ -196,7 +198,8 @@ namespace Ralvatix.Tools.UIBlocks
 				if (LongProcessCompleted != null)
 					LongProcessCompleted(s_instance, EventArgs.Empty);
 
-				s_instance = null;
+				if (s_instance == this)
+					s_instance = m_previousInstance;
 			}
 		}
 
