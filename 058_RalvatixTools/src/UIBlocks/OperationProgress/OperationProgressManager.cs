@@ -246,8 +246,9 @@ namespace Ralvatix.Tools.UIBlocks.OperationProgress
 
 			if (inOperation && autoRedrawPeriod > 0)
 			{
-				// This starts a new timer on every Begin. A Begin that arrives while another
-				// operation is running creates a timer without stopping the previous one.
+				// This starts a new timer on every Begin. Any previous timer is released first,
+				// so only one timer ticks at a time.
+				StopTimer();
 				StartTimer();
 			}
 			else
