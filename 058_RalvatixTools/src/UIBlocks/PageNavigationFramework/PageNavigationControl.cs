@@ -121,7 +121,9 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework {
           VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
           renderer.DrawBackground(e.Graphics, this.ClientRectangle);
         } else {
-          e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(255, 122, 161, 230)), this.ClientRectangle);
+          using (SolidBrush brush = new SolidBrush(Color.FromArgb(255, 122, 161, 230))) {
+            e.Graphics.FillRectangle(brush, this.ClientRectangle);
+          }
         }
       }
     }
