@@ -44,7 +44,8 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework {
       // Closing the figure joins the last point back to the first so the path fills as one shape.
       path.CloseFigure();
 
-      g.FillPath(new SolidBrush(color), path);
+      using (SolidBrush brush = new SolidBrush(color)) g.FillPath(brush, path);
+      path.Dispose();
     }
 
     public static void PaintTopLeftRoundedRectange(Graphics g, Rectangle rectangle, Color color) {
@@ -53,13 +54,13 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework {
       path.StartFigure();
 
       // Top Line
-      path.AddLine(rectangle.Left - radius, rectangle.Top, rectangle.Right, rectangle.Top);
+      path.AddLine(rectangle.Left + radius, rectangle.Top, rectangle.Right, rectangle.Top);
       // My Right Line
       path.AddLine(rectangle.Right, rectangle.Top, rectangle.Right, rectangle.Bottom);
       // Bottom Line
       path.AddLine(rectangle.Right, rectangle.Bottom, rectangle.Left, rectangle.Bottom);
       // My Left Line
-      path.AddLine(rectangle.Left, rectangle.Bottom, rectangle.Left, rectangle.Top - radius);
+      path.AddLine(rectangle.Left, rectangle.Bottom, rectangle.Left, rectangle.Top + radius);
 
       // Top Left Corner
       Rectangle corner = new Rectangle(rectangle.Left, rectangle.Top,
@@ -70,7 +71,8 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework {
 
       path.CloseFigure();
 
-      g.FillPath(new SolidBrush(color), path);
+      using (SolidBrush brush = new SolidBrush(color)) g.FillPath(brush, path);
+      path.Dispose();
     }
   }
 }
