@@ -334,13 +334,19 @@ namespace Ralvatix.Tools.UIBlocks.TaskPanel
 				if (_expanded)
 				{
 					path = Paths.RoundedRect(generalRectangleF, 5, 1, Corners.All);
-					e.Graphics.FillPath(new SolidBrush(ThemeFormat.BodyColor), path);
+					using (var bodyBrush = new SolidBrush(ThemeFormat.BodyColor))
+					{
+						e.Graphics.FillPath(bodyBrush, path);
+					}
+
+					path.Dispose();
 				}
 
 				path = _expanded ? Paths.RoundedRect(headerRectangleF, 5, 1, Corners.TopLeft | Corners.TopRight) : Paths.RoundedRect(headerRectangleF, 5, 1, Corners.All);
 				e.Graphics.FillPath(headerLGB, path);
 				if (_expanded)
 				{
+					path.Dispose();
 					path = Paths.RoundedRect(generalRectangleF, 5, 1, Corners.All);
 				}
 
@@ -353,7 +359,10 @@ namespace Ralvatix.Tools.UIBlocks.TaskPanel
 					var iconSize = new Size(32, 32);
 					var iconRectangle = new Rectangle(4, 8, 32, 32);
 					iconRectangle.Offset(nullPoint);
-					e.Graphics.DrawIcon(new Icon(_icon, iconSize), iconRectangle);
+					using (var sizedIcon = new Icon(_icon, iconSize))
+					{
+						e.Graphics.DrawIcon(sizedIcon, iconRectangle);
+					}
 					// With an icon the text starts right of the 32-pixel icon, at x 40, and leaves
 					// 24 pixels on the right for the chevron.
 					rectHeaderF = DrawingHelper.CheckedRectangleF(40, _settings.TaskBoxPaddingTop, Width - 64, _settings.HeightHiderF);
@@ -373,8 +382,11 @@ namespace Ralvatix.Tools.UIBlocks.TaskPanel
 			Rectangle rectCarotBoundary = DrawingHelper.CheckedRectangle(Width - _settings.HeightHiderI, _settings.TaskBoxPaddingTop + 3, _settings.HeightHiderI - 3, _settings.HeightHiderI - 3);
 			rectCarotBoundary.Offset(nullPoint);
 			e.Graphics.DrawImage(_expanded ? _highlighted ? ThemeFormat.ChevronUpHighlight : ThemeFormat.ChevronUp : _highlighted ? ThemeFormat.ChevronDownHighlight : ThemeFormat.ChevronDown, rectCarotBoundary);
-			e.Graphics.DrawString(_headerText, ThemeFormat.HeaderFont, _highlighted ? new SolidBrush(ThemeFormat.HeaderTextHighlightColor) : new SolidBrush(ThemeFormat.HeaderTextColor), rectHeaderF,
-				format);
+			using (var headerTextBrush = new SolidBrush(_highlighted ? ThemeFormat.HeaderTextHighlightColor : ThemeFormat.HeaderTextColor))
+			{
+				e.Graphics.DrawString(_headerText, ThemeFormat.HeaderFont, headerTextBrush, rectHeaderF,
+					format);
+			}
 
 			path.Dispose();
 			headerLGB.Dispose();
