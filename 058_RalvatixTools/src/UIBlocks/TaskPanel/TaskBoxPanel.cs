@@ -70,10 +70,10 @@ namespace Ralvatix.Tools.UIBlocks.TaskPanel
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && components != null)
+			if (disposing)
 			{
 				RemoveAllTasks();
-				components.Dispose();
+				components?.Dispose();
 			}
 
 			base.Dispose(disposing);
