@@ -81,7 +81,7 @@ namespace Ralvatix.Tools.UIBlocks
 			crl_RichTextBox.MouseUp += crl_RichTextBox_MouseUp;
 			crl_RichTextBox.KeyUp += crl_RichTextBox_KeyUp;
 			// A selection change refreshes command enablement only. The status bar is refreshed
-			// from KeyUp, MouseUp and SetText.
+			// from KeyUp, MouseUp, SetText and the edit commands that move the caret.
 			crl_RichTextBox.SelectionChanged += TextEditorControl_UpdateGUI;
 
 			//Init with empty body
@@ -353,6 +353,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private void UndoMenuItem_Click(object sender, EventArgs e)
 		{
 			crl_RichTextBox.Undo();
+			UpdateStatusStrip();
 		}
 
 		/// <summary>
@@ -362,6 +363,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private void RedoMenuItem_Click(object sender, EventArgs e)
 		{
 			crl_RichTextBox.Redo();
+			UpdateStatusStrip();
 		}
 
 		/// <summary>
@@ -371,6 +373,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private void CutMenuItem_Click(object sender, EventArgs e)
 		{
 			crl_RichTextBox.Cut();
+			UpdateStatusStrip();
 		}
 
 		/// <summary>
@@ -389,6 +392,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private void PasteMenuItem_Click(object sender, EventArgs e)
 		{
 			crl_RichTextBox.Paste();
+			UpdateStatusStrip();
 		}
 
 		/// <summary>
@@ -398,6 +402,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private void SelectAllMenuItem_Click(object sender, EventArgs e)
 		{
 			crl_RichTextBox.SelectAll();
+			UpdateStatusStrip();
 		}
 
 		/// <summary>
