@@ -16,6 +16,7 @@ namespace Ralvatix.Tools.UIBlocks
         private TreeNode m_temporaryNode;    
         private bool m_isExpandAction;
         private bool m_leftBtnDown;
+        private bool m_ctrlSelectedOnDown;
 
         private bool m_notUseMultisel;
 
@@ -140,7 +141,7 @@ namespace Ralvatix.Tools.UIBlocks
                     {
                         ClearSelectedNodes();
                         SelectedNode = loc_node;
-
+                        this.m_ctrlSelectedOnDown = true;
                     }
                 }
             }
@@ -169,6 +170,7 @@ namespace Ralvatix.Tools.UIBlocks
             if(SelectedNodes.Count > 1)
             {
                 base.OnMouseUp(e);
+                this.m_isExpandAction = false;
                 return;
             }
             this.BeginUpdate();
@@ -188,7 +190,7 @@ namespace Ralvatix.Tools.UIBlocks
 
                 // A Ctrl-click on the focused node toggles it in or out of the selection.
                 if (ModifierKeys == Keys.Control
-                    && node == SelectedNode)
+                    && node == SelectedNode && !this.m_ctrlSelectedOnDown)
                 {
                     if (this.m_selectedNodesList.Contains(node))
                     {
@@ -206,6 +208,7 @@ namespace Ralvatix.Tools.UIBlocks
             {
                 base.OnMouseUp(e);
                 this.m_isExpandAction = false;
+                this.m_ctrlSelectedOnDown = false;
                 this.EndUpdate();
                 Refresh();
             }
@@ -336,7 +339,7 @@ namespace Ralvatix.Tools.UIBlocks
 
         /// <summary>
         /// Selects the visible range between m_baseNode and nodeToSelect, and clears every visible
-        /// node on the far side of the anchor. Clicking the anchor itself clears the selection, and
+        /// node outside it. Clicking the anchor itself clears the selection, and
         /// clicking the last Shift target again does nothing.
         /// </summary>
         private void OnShiftSelect(TreeNode nodeToSelect)
@@ -376,6 +379,8 @@ namespace Ralvatix.Tools.UIBlocks
                         }
                         if (lnode != null)
                             this.SelectNode(lnode, true);
+                        while ((lnode != null) && ((lnode = lnode.PrevVisibleNode) != null))
+                            this.SelectNode(lnode, false);
                         lnode = this.m_baseNode;
                         while (true)
                         {
@@ -399,6 +404,8 @@ namespace Ralvatix.Tools.UIBlocks
                         }
                         if (lnode != null)
                             this.SelectNode(lnode, true);
+                        while ((lnode != null) && ((lnode = lnode.NextVisibleNode) != null))
+                            this.SelectNode(lnode, false);
                         lnode = this.m_baseNode;
                         while (true)
                         {
