@@ -89,6 +89,7 @@ namespace Ralvatix.Tools.UIBlocks
                 if (lastNode != null) 
                 {
                     lastNode.EnsureVisible() ;
+                    treeViewToUpdate.TopNode = lastNode ;
                 }
             }
         }
