@@ -65,6 +65,14 @@ namespace Ralvatix.Tools.UIBlocks
             ClearSelectedNodes();
             SelectedNode = null;
             base.OnBeforeLabelEdit(e);
+            if (e.CancelEdit && _labelEditingTreeNodes != null)
+            {
+                foreach (TreeNode tn in _labelEditingTreeNodes)
+                {
+                    SelectNode(tn, true);
+                }
+                _labelEditingTreeNodes = null;
+            }
         }
 
         protected override void OnAfterLabelEdit(NodeLabelEditEventArgs e)
@@ -90,9 +98,11 @@ namespace Ralvatix.Tools.UIBlocks
             // The image is 16x16 with the box drawn at 2,2. The 16-pixel hit area in
             // OnNodeMouseClick matches this width.
             Bitmap bitmap = new Bitmap(16, 16);
-            Graphics graphics = Graphics.FromImage(bitmap);
-            CheckBoxRenderer.DrawCheckBox(graphics, new Point(2, 2), checkBoxState);
-            graphics.Save();
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                CheckBoxRenderer.DrawCheckBox(graphics, new Point(2, 2), checkBoxState);
+                graphics.Save();
+            }
             return bitmap;
         }
         #endregion
@@ -172,23 +182,29 @@ namespace Ralvatix.Tools.UIBlocks
         }
 
         /// <summary>
-        /// Iterative depth-first walk. Each parent is updated before its children are visited, so
-        /// it reads their keys as they stood before this pass.
+        /// Iterative depth-first walk. Nodes are updated in reverse visiting order, so each parent
+        /// reads its children's keys as updated by this pass.
         /// </summary>
         protected void UpdateNodeStates(TreeNode parent)
         {
             Stack<TreeNode> nodes = new Stack<TreeNode>();
+            List<TreeNode> ordered = new List<TreeNode>();
             nodes.Push(parent);
 
             while (nodes.Count > 0)
             {
                 TreeNode treeNode = nodes.Pop();
-                UpdateNodeState(treeNode);
+                ordered.Add(treeNode);
 
                 foreach (TreeNode childNode in treeNode.Nodes.Cast<TreeNode>())
                 {
                     nodes.Push(childNode);
                 }
+            }
+
+            for (int i = ordered.Count - 1; i >= 0; i--)
+            {
+                UpdateNodeState(ordered[i]);
             }
         }
 
