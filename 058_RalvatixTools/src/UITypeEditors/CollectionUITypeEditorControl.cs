@@ -166,6 +166,7 @@ namespace Ralvatix.Tools.UITypeEditors
 
 			        if (m_itemsList.Items.Count > 0)
 			        {
+			            m_itemsList.ClearSelected();
 			            m_itemsList.SelectedIndex = m_itemsList.Items.Count - 1;
 			        }
 
@@ -185,37 +186,31 @@ namespace Ralvatix.Tools.UITypeEditors
 
                 if (m_itemsList.SelectedItems.Count > 1 && m_itemsList.SelectionMode == SelectionMode.MultiExtended)
                 {
-                    // The selected entries are copied first because each removal below changes
-                    // SelectedItems while the loop is still using it.
+                    // The selected positions are copied first because each removal below changes
+                    // SelectedIndices while the loop is still using it.
                     IList valuesToDelete = new List<object>();
 
-                    for (int i = 0; i < m_itemsList.SelectedItems.Count; i++)
+                    for (int i = 0; i < m_itemsList.SelectedIndices.Count; i++)
                     {
-                        valuesToDelete.Add(m_itemsList.SelectedItems[i]);
+                        valuesToDelete.Add(m_itemsList.SelectedIndices[i]);
                     }
 
+                    int removedCount = 0;
                     foreach (object itemObjName in valuesToDelete)
                     {
-                        CollectionElementDeletingEventArgs e = new CollectionElementDeletingEventArgs(this, itemObjName.ToString());
+                        int itemsIndex = (int)itemObjName - removedCount;
+                        CollectionElementDeletingEventArgs e = new CollectionElementDeletingEventArgs(this, m_itemsList.Items[itemsIndex].ToString());
                         NotifyElementDeleting(e);
                         // Cancelling stops the whole batch. Entries already removed in this loop
                         // stay removed.
                         if (e.Cancel) return;
 
-                        // Each entry is found again by its display text, and the first match wins.
-                        // Removing earlier entries shifts the indexes, so the old positions cannot
-                        // be reused.
-                        int itemsIndex = -1;
-                        foreach (object item in m_itemsList.Items)
-                        {
-                            if (item.ToString().Equals(itemObjName))
-                            {
-                                itemsIndex = m_itemsList.Items.IndexOf(item); break;
-                            }
-                        }
+                        // Removing earlier entries shifts the indexes, so each saved position is
+                        // lowered by the number of entries already removed.
                             
                         list.RemoveAt(itemsIndex);
                         m_itemsList.Items.RemoveAt(itemsIndex);
+                        removedCount++;
 
                         UpdateControl();
                         RaiseValueChangedEvent();
@@ -286,6 +281,7 @@ namespace Ralvatix.Tools.UITypeEditors
 				m_itemsList.Items[index - 1] = m_itemsList.Items[index];
 				m_itemsList.Items[index] = name;
 						
+				m_itemsList.ClearSelected();
 				m_itemsList.SelectedIndex = index - 1;
 						
 				UpdateControl();
@@ -318,6 +314,7 @@ namespace Ralvatix.Tools.UITypeEditors
                 m_itemsList.Items[index + 1] = m_itemsList.Items[index];
                 m_itemsList.Items[index] = name;
 						
+                m_itemsList.ClearSelected();
                 m_itemsList.SelectedIndex = index + 1;
 
 				UpdateControl();
@@ -403,6 +400,7 @@ namespace Ralvatix.Tools.UITypeEditors
 			// before it and restored after it.
 			ControlLoad(s, e);
 
+			m_itemsList.ClearSelected();
 			m_itemsList.SelectedIndex = index;
 
 			RaiseValueChangedEvent();
