@@ -28,7 +28,7 @@ namespace Ralvatix.Tools.UITypeEditors
             var editorService = (IWindowsFormsEditorService) provider.GetService(typeof(IWindowsFormsEditorService));
             if (editorService != null)
             {
-                str = string.Join(Environment.NewLine, content.ToArray());
+                str = string.Join(Environment.NewLine, (content ?? new string[0]).ToArray());
                 var textBox = new TextBox
                 {
                     Text = str,
@@ -45,6 +45,7 @@ namespace Ralvatix.Tools.UITypeEditors
                     return;
                 };
                 editorService.DropDownControl(textBox);
+                textBox.Dispose();
             }
             // Splitting on both CR and LF yields empty pieces between them; these and blank lines
             // are dropped, so "a\r\n\r\nb" gives [a, b].
