@@ -332,19 +332,21 @@ namespace Ralvatix.Tools.UITypeEditors
             IList list = this._value as IList;
             if (list != null && list.Count > 0)
             {
-                // Items whose type matches no ItemType get no list box row.
+                // Items whose type matches no ItemType are shown by their type name, so every
+                // list entry has a list box row at the same index.
                 foreach (object item in list)
                 {
                     Type itemType = item.GetType();
+                    string name = itemType.ToString();
                     foreach (ListUITypeEditor.ItemType type in this._itemTypes)
                     {
                         if (itemType == type.Type)
                         {
-                            string name = type.GetName(item);
-                            this._lbxItems.Items.Add(name);
+                            name = type.GetName(item);
                             break;
                         }
                     }
+                    this._lbxItems.Items.Add(name);
                 }
 
                 // The first row is selected so the property grid opens on an item.
@@ -467,6 +469,10 @@ namespace Ralvatix.Tools.UITypeEditors
                         this._clipboardFormat.Type.ToString());
                 }
                 catch (Exception) { }
+                if (item == null)
+                {
+                    return;
+                }
 
                 // The name comes from the clipboard item before any rename. A taken name gets a
                 // number appended to the whole name, so "Item1" becomes "Item11" when that is
