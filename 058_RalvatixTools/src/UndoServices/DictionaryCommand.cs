@@ -62,10 +62,10 @@ namespace Ralvatix.Tools.UndoServices
 
 		public override void Dispose()
 		{
-			// For Remove and Refresh both the key and the value are disposed; an Add keeps them.
+			// For Remove both the key and the value are disposed, for Refresh only the value; an Add keeps them.
 			if ((_action == CollectionChangeAction.Remove)||(_action == CollectionChangeAction.Refresh))
 			{
-				IDisposable disposableItem = _key  as IDisposable; 
+				IDisposable disposableItem = (_action == CollectionChangeAction.Remove) ? _key as IDisposable : null;
 				if (disposableItem != null)
 				{
 					disposableItem.Dispose();
