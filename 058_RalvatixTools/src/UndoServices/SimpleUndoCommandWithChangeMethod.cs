@@ -54,8 +54,8 @@ namespace Ralvatix.Tools.UndoServices
 		protected internal override UndoCommand CreateReversed()
 		{
             Type ownerType = TypeUtilities.GetTypeWithMember(Target.GetType(), m_valueName);
-            // The property is read through the target's own type and must have a getter.
-            object value = Target.GetType().InvokeMember(m_valueName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty, null, Target, null, CultureInfo.InvariantCulture);
+            // The property is read through the type that declares it and must have a getter.
+            object value = ownerType.InvokeMember(m_valueName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetProperty, null, Target, null, CultureInfo.InvariantCulture);
 			SimpleUndoCommandWithChangeMethod cmd = new SimpleUndoCommandWithChangeMethod( Name, Target, m_valueName,  value);
 			return cmd;
 		}
