@@ -517,11 +517,11 @@ namespace Ralvatix.Tools.UndoServices
 			protected internal override void DoUndo()
 			{
 				BeforeUndo();
+				// A fresh reversed transaction is built on every undo, holding the commands
+				// that redo it.
+				m_reversedTransaction = new Transaction(EditorId, Name);
 				if (m_commandsList.Count > 0)
 				{
-					// A fresh reversed transaction is built on every undo, holding the commands
-					// that redo it.
-					m_reversedTransaction = new Transaction(EditorId, Name);
 					for (int i = m_commandsList.Count - 1; i >= 0; --i)
 					{
 						UndoCommand command = m_commandsList[i];
@@ -690,19 +690,17 @@ namespace Ralvatix.Tools.UndoServices
 				}
 				catch (Reflection.TargetInvocationException exc)
 				{
-					// If undo fails with an invalid operation, the top redo entry is turned back
-					// into an undo entry before rethrowing; this assumes a redo entry exists.
+					// If undo fails with an invalid operation, the failing entry is put back
+					// on the undo stack before rethrowing.
 					if (exc.InnerException is InvalidOperationException)
 					{
-						cmd = m_redoStack.Pop();
-						m_undoStack.Push((TransactionBase)cmd.CreateReversed());
+						m_undoStack.Push(cmd);
 					}
 					throw;
 				}
 				catch (InvalidOperationException)
 				{
-					cmd = m_redoStack.Pop();
-					m_undoStack.Push((TransactionBase)cmd.CreateReversed());
+					m_undoStack.Push(cmd);
 					throw;
 				}
 				finally
@@ -728,15 +726,13 @@ namespace Ralvatix.Tools.UndoServices
 				{
 					if (exc.InnerException is InvalidOperationException)
 					{
-						cmd = m_undoStack.Pop();
-						m_redoStack.Push((TransactionBase)cmd.CreateReversed());
+						m_redoStack.Push(cmd);
 					}
 					throw;
 				}
 				catch (InvalidOperationException)
 				{
-					cmd = m_undoStack.Pop();
-					m_redoStack.Push((TransactionBase)cmd.CreateReversed());
+					m_redoStack.Push(cmd);
 					throw;
 				}
 				finally
