@@ -26,8 +26,8 @@ namespace Ralvatix.Tools.UndoServices
 		/// <returns>Transaction ID</returns>
 		public override object BeginTransaction(UndoCommand command)
 		{
-			// Each call rechecks CanUndo, so a transaction begun while enabled can skip its commit
-			// if undo is disabled before commit.
+			// Commit and rollback rely on the returned ID, so a transaction begun while enabled is
+			// closed even if undo is disabled before.
 			if (CanUndo())
 				return UndoManager.Instance.BeginTransaction(EditorId, command);
 			return null;
@@ -39,7 +39,7 @@ namespace Ralvatix.Tools.UndoServices
 		/// <param name="id">The id.</param>
 		public override void CommitTransaction(object id)
 		{
-			if (CanUndo())
+			if (id != null)
 				UndoManager.Instance.CommitTransaction(id);
 		}
 
@@ -50,7 +50,7 @@ namespace Ralvatix.Tools.UndoServices
 		/// <param name="id">The id.</param>
 		public override void RollbackTransaction(object id)
 		{
-			if (CanUndo())
+			if (id != null)
 				UndoManager.Instance.RollbackTransaction(id);
 		}
 
@@ -72,7 +72,7 @@ namespace Ralvatix.Tools.UndoServices
 		/// <param name="id">The id.</param>
 		public override void CommitTransactionSequence(object id)
 		{
-			if (CanUndo())
+			if (id != null)
 				UndoManager.Instance.CommitTransactionSequence(id);
 		}
 
@@ -82,7 +82,7 @@ namespace Ralvatix.Tools.UndoServices
 		/// <param name="id">The id.</param>
 		public override void RollbackTransactionSequence(object id)
 		{
-			if (CanUndo())
+			if (id != null)
 				UndoManager.Instance.RollbackTransactionSequence(id);
 		}
 
