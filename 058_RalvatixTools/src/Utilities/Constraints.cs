@@ -522,8 +522,8 @@ namespace Ralvatix.Tools.Utilities
         /// <param name="argumentName">Argument name.</param>
         public static void CheckFilePath(string filePath, string argumentName)
         {
-            // Failures here name filePath and argumentName rather than the caller's argument.
-            CheckNotNullOrEmpty(filePath, nameof(filePath));
+            // A failure on the path names the caller's argument.
+            CheckNotNullOrEmpty(filePath, argumentName);
             CheckNotNullOrEmpty(argumentName, nameof(argumentName));
 
             LocalPathValidator validator = new LocalPathValidator(filePath);
@@ -531,9 +531,8 @@ namespace Ralvatix.Tools.Utilities
 
             if (validator.IsErrors)
             {
-                // The exception carries no parameter name even though argumentName is checked
-                // above.
-                throw new ArgumentException(string.Format(Strings.InvalidPath, filePath));
+                // The exception carries the argument name checked above.
+                throw new ArgumentException(string.Format(Strings.InvalidPath, filePath), argumentName);
             }
         }
         #endregion
