@@ -210,7 +210,7 @@ namespace Ralvatix.Tools.Utilities
         {
             // The walk stops before System.Object, so members declared only on object are never
             // found and null is returned.
-            for (Type checkType = type; checkType != typeof(object); checkType = checkType.BaseType)
+            for (Type checkType = type; checkType != null && checkType != typeof(object); checkType = checkType.BaseType)
             {
                 MemberInfo[] memberInfos = checkType.GetMember(methodName,
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -252,7 +252,7 @@ namespace Ralvatix.Tools.Utilities
                     return inlistIx;
                 }
                 checkType = checkType.BaseType;
-            } while (checkType != typeof(object));
+            } while (checkType != null && checkType != typeof(object));
             return -1;
         }
 
@@ -287,7 +287,7 @@ namespace Ralvatix.Tools.Utilities
                     foundIndexes.Add(inlistIx);
                 }
                 checkType = checkType.BaseType;
-            } while (checkType != typeof(object));
+            } while (checkType != null && checkType != typeof(object));
             return foundIndexes;
         }
 
@@ -327,7 +327,7 @@ namespace Ralvatix.Tools.Utilities
 					return new DictionaryEntry(checkType, item);
 				}
 				checkType = checkType.BaseType;
-			} while (checkType != typeof(object));
+			} while (checkType != null && checkType != typeof(object));
 			// When nothing matches, the key is the requested type itself and the value is null.
 			return new DictionaryEntry(typeToFind, null);            
         }
@@ -353,9 +353,9 @@ namespace Ralvatix.Tools.Utilities
 					Type[] interfaces = checkType.FindInterfaces(new TypeFilter(CheckInterfaceInMap), map);
 					foreach (Type interfaceType in interfaces)
 					{
-						// Hashtable.Add throws if an interface was already added at a more derived
-						// level, since FindInterfaces also returns inherited interfaces.
-						returnValues.Add(interfaceType, map[interfaceType]);
+						// The indexer keeps a single entry if an interface was already added at a more
+						// derived level, since FindInterfaces also returns inherited interfaces.
+						returnValues[interfaceType] = map[interfaceType];
 					}
 				}
 				else
@@ -363,7 +363,7 @@ namespace Ralvatix.Tools.Utilities
 					returnValues.Add(checkType, item);
 				}
 				checkType = checkType.BaseType;
-			} while (checkType != typeof(object));
+			} while (checkType != null && checkType != typeof(object));
 
 			return returnValues;
 		}
@@ -396,9 +396,9 @@ namespace Ralvatix.Tools.Utilities
 					Type[] interfaces = checkType.FindInterfaces(new TypeFilter(CheckInterfaceInMap), map);
 					foreach (Type interfaceType in interfaces)
 					{
-						// As in the non-generic version, Add throws when an interface already
-						// collected for a derived type is found again on a base type.
-						returnValues.Add(interfaceType, map[interfaceType]);
+						// As in the non-generic version, the indexer keeps one entry when an interface
+						// already collected for a derived type is found again on a base type.
+						returnValues[interfaceType] = map[interfaceType];
 					}
 				}
 				else
@@ -406,7 +406,7 @@ namespace Ralvatix.Tools.Utilities
 					returnValues.Add(checkType, item);
 				}
 				checkType = checkType.BaseType;
-			} while (checkType != typeof(object));
+			} while (checkType != null && checkType != typeof(object));
 
 			return returnValues;
 		}
