@@ -116,18 +116,18 @@ namespace Ralvatix.Tools.Utilities
         {
             Constraints.CheckNotNull(form, "form");
             Point startAddress;
-		    startAddress = new Point();
-            // An axis where the form is as big as the working area or bigger stays at 0, so the
-            // form's top-left corner lands on that edge.
+		    startAddress = Screen.PrimaryScreen.WorkingArea.Location;
+            // An axis where the form is as big as the working area or bigger stays at the working
+            // area's edge, so the form's top-left corner lands on that edge.
             if (form.Size.Width < Screen.PrimaryScreen.WorkingArea.Size.Width)
             {
-                // For a 1920-wide area and an 800-wide form, X becomes 960 - 400 = 560; the
-                // working area's own offset is not added.
-                startAddress.X = (Screen.PrimaryScreen.WorkingArea.Size.Width / 2) - (form.Size.Width / 2);
+                // For a 1920-wide area and an 800-wide form, X moves 960 - 400 = 560 from the
+                // working area's left edge.
+                startAddress.X += (Screen.PrimaryScreen.WorkingArea.Size.Width / 2) - (form.Size.Width / 2);
             }
             if (form.Size.Height < Screen.PrimaryScreen.WorkingArea.Size.Height)
             {
-                startAddress.Y = (Screen.PrimaryScreen.WorkingArea.Size.Height / 2) - (form.Size.Height / 2);
+                startAddress.Y += (Screen.PrimaryScreen.WorkingArea.Size.Height / 2) - (form.Size.Height / 2);
             }
             form.Location = startAddress;
         }
