@@ -142,12 +142,13 @@ namespace Ralvatix.Tools.VerificationServices
 			// Set before Clear so that collection-change handlers reacting to the clear see a
 			// session already in progress.
 			this.m_isVerificationInProgress = true;
-			// A full verification discards all earlier groups; removal disposes each group and
-			// raises a Remove notification per group.
-			this.m_troubleGroups.Clear();
 
 			try
 			{
+				// A full verification discards all earlier groups; removal disposes each group and
+				// raises a Remove notification per group.
+				this.m_troubleGroups.Clear();
+
 				if (this.VerificationStarted != null)
 					this.VerificationStarted(this, EventArgs.Empty);
 
@@ -205,7 +206,7 @@ namespace Ralvatix.Tools.VerificationServices
 					this.VerificationStarted(this, EventArgs.Empty);
 
 				//Start Verification.
-				Verify(target, null);
+				Verify(target, group);
 
 
 				if (this.VerificationCompleted != null)
