@@ -94,15 +94,17 @@ namespace Ralvatix.Tools.VerificationServices
 		} // OnTroubleGroupsChanged
 
 		/// <summary>
-		/// Any change inside the selected group drops the group selection and rebuilds the group
-		/// list, which in turn empties the trouble grid.
+		/// Any change inside the selected group keeps the group selection, recounts the trouble
+		/// rows and repaints the group list.
 		/// </summary>
 		void OnTroublesChanged(object sender, CollectionChangeEventArgs e)
 		{
-			SelectedTroubleGroup = null;
-			m_troubleGroupGrid.ClearSelection();
-			m_troubleGroupGrid.RowCount = VerificationManager.Instance.TroubleGroups.Count;
-			m_troubleGroupGrid.Invalidate();
+			UIUtilities.InvokeIfRequed(this,
+				(SimpleAction)delegate()
+				{
+					UpdateTroubleGridRowCount();
+					m_troubleGroupGrid.Invalidate();
+				});
 		} // OnTroublesChanged
 
 		private void OnTroubleGroupGridCellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
