@@ -28,6 +28,7 @@ namespace Ralvatix.Tools.VerificationServices
 		private bool m_isVerificationInProgress;
 		private int m_countVerificableObjects;
 		private bool m_reVerify;
+		private List<TroubleGroup> m_reVerifiedGroups;
 		private IScriptVerifyManager m_scriptVerifyManager;
 		private ICompressionManager m_ProjectItemsPacker;
 
@@ -327,9 +328,10 @@ namespace Ralvatix.Tools.VerificationServices
 			foreach (VerificableObject verificableObject in m_verificableObjects)
 			{
 				TroubleGroup troubleGroup = this.GetTroubleGroup(verificableObject.Target);
-				if (troubleGroup != null)
+				if (troubleGroup != null && (m_reVerifiedGroups == null || !m_reVerifiedGroups.Contains(troubleGroup)))
 				{
 					troubleGroup.Troubles.Clear();
+					m_reVerifiedGroups?.Add(troubleGroup);
 				}
 			}
 		}
@@ -398,6 +400,12 @@ namespace Ralvatix.Tools.VerificationServices
 		{
 			try
 			{
+				// During a re-verification the old troubles of the objects in this batch are
+				// cleared before their rules run again, each group once per run.
+				if(m_reVerifiedGroups != null)
+				{
+					ClearTroubleGroups();
+				}
 				foreach(VerificableObject obj in m_verificableObjects)
 				{
 					LongProcessUI.DoStep(GetFullName(obj.Target));
@@ -487,6 +495,7 @@ namespace Ralvatix.Tools.VerificationServices
 				// troubles of leftover objects. It is reset straight after so that later batch
 				// clears keep existing troubles.
 				m_reVerify = reVerify;
+				m_reVerifiedGroups = reVerify ? new List<TroubleGroup>() : null;
 				int valLmit = 100000;
 				OnVerificationStarted();
 				// A fresh verification discards all groups. ReVerify keeps the groups and only
@@ -522,6 +531,7 @@ namespace Ralvatix.Tools.VerificationServices
 			finally
 			{
 				m_reVerify = false;
+				m_reVerifiedGroups = null;
 				m_ProjectItemsPacker.Reset();
 				ClearCheckObjects();
 				GC.Collect();
