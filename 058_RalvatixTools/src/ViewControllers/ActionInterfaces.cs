@@ -191,6 +191,10 @@ namespace Ralvatix.Tools.ViewControllers
 						// Cancelling the dialog stops the whole batch, so no child is added.
 						if (collisions.Count > 0 && dlg.DialogResult != DialogResult.OK)
 						{
+							if (undo != null)
+							{
+								undoPolicy.RollbackTransactionSequence(undo);
+							}
 							return;
 						}
 
@@ -732,19 +736,16 @@ namespace Ralvatix.Tools.ViewControllers
 					{
 						for (int i = 0; i < s_actionList.Count; i++)
 						{
-							foreach (ActionEntry entry in s_actionList)
+							ActionEntry entry = (ActionEntry)s_actionList[i];
+							if (entry.First == type)
 							{
-								if (entry.First == type)
-								{
-									innerResult.Add(type);
-									break;
-								}
+								innerResult.Add(entry);
 							}
 						}
 					}
 				}
 				currentType = currentType.BaseType;
-			} while (currentType != typeof(object));
+			} while (currentType != null && currentType != typeof(object));
 
 			return innerResult;
 		}
@@ -753,7 +754,14 @@ namespace Ralvatix.Tools.ViewControllers
 		{
 			IList list = (IList)filterCriteria;
 
-			return list.IndexOf(typeToCheck) != -1;
+			foreach (ActionEntry entry in list)
+			{
+				if (entry.First == typeToCheck)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 	#endregion
