@@ -254,7 +254,7 @@ namespace Ralvatix.Tools.ViewControllers
         /// Определяет, равен ли заданный экземпляр <see cref="Filter" /> текущему <see cref="Filter" />.
         /// </summary>
         /// <param name="obj">Экземпляр <see cref="Filter" />, который требуется сравнить с текущим экземпляром <see cref="Filter" />.</param>
-        public override bool Equals(object? obj) => Equals((Filter)obj);
+        public override bool Equals(object? obj) => Equals(obj as Filter);
         /// <summary>
         /// Определяет, равен ли заданный экземпляр <see cref="Filter" /> текущему <see cref="Filter" />.
         /// </summary>
@@ -290,7 +290,7 @@ namespace Ralvatix.Tools.ViewControllers
         /// <summary>
         /// Возвращает хэш-код для <see cref="Filter" />.
         /// </summary>
-        public override int GetHashCode() => _name.GetHashCode() ^ _toolTipText.GetHashCode() ^ (Icon?.GetHashCode() ?? 0);
+        public override int GetHashCode() => _name.GetHashCode();
         /// <summary>
         /// Сравнивает фильтры.
         /// </summary>
