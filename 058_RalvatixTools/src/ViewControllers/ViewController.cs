@@ -941,10 +941,15 @@ namespace Ralvatix.Tools.ViewControllers
             }
             // The name is the full manifest resource name. When it is not found, -1 is returned
             // and nothing is added.
-            Stream stream = executingAssembly.GetManifestResourceStream(itemToRegister);
-            if (stream != null)
+            using (Stream stream = executingAssembly.GetManifestResourceStream(itemToRegister))
             {
-                return RegisterSmallIcon(new Icon(stream));
+                if (stream != null)
+                {
+                    using (Icon icon = new Icon(stream))
+                    {
+                        return RegisterSmallIcon(icon);
+                    }
+                }
             }
             return -1;
         }
