@@ -11,10 +11,10 @@ namespace Ralvatix.Tools.WinAPI
 	internal static class UnsafeNativeMethods
 	{
 		/// <summary>
-		/// Pack=1 leaves no padding between fields, so this layout must match what the receiving
-		/// tree control expects.
+		/// Default packing aligns fields as the native structure does, so this layout must match
+		/// what the receiving tree control expects.
 		/// </summary>
-		[StructLayout(LayoutKind.Sequential, Pack=1)]
+		[StructLayout(LayoutKind.Sequential)]
 		public struct TV_HITTESTINFO
 		{
 			public Point pt;
