@@ -21,6 +21,25 @@ namespace Ralvatix.Tools.Zipping
         }
 
         /// <summary>
+        /// Fills the buffer from the stream, which may hand over fewer bytes a call; the count read,
+        /// short of the buffer's length only at the end of the stream.
+        /// </summary>
+        internal static int ReadFully(Stream input, byte[] buffer)
+        {
+            int total = 0;
+            while (total < buffer.Length)
+            {
+                int n = input.Read(buffer, total, buffer.Length - total);
+                if (n <= 0)
+                {
+                    break;
+                }
+                total += n;
+            }
+            return total;
+        }
+
+        /// <summary>
         /// Date and time from their MS-DOS packed form (date in the high word, time in the low word).
         /// </summary>
         internal static DateTime Int32ToDateTime(int packedDateTime)

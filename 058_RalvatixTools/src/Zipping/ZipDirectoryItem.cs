@@ -183,7 +183,7 @@ namespace Ralvatix.Tools.Zipping
             byte[] b = new byte[42];
             // This is the fixed part of the record after the signature. A short read returns null
             // without rewinding, so the stream stays past the bytes consumed.
-            int n = input.Read(b, 0, b.Length);
+            int n = Utilities.ReadFully(input, b);
             if (n != b.Length)
             {
                 return null;
@@ -208,28 +208,37 @@ namespace Ralvatix.Tools.Zipping
 
             item.m_lastModified = Utilities.Int32ToDateTime(item.m_lastModifiedAsInt32);
 
-            // A length above 32767 becomes negative as a short, and allocating an array of that
-            // size throws OverflowException.
-            short fileNameLength = (short)(b[offset++] + b[offset++] * 256);
-            short extraFieldLength = (short)(b[offset++] + b[offset++] * 256);
+            // Lengths are unsigned 16-bit values, so they are held in an int to cover the full
+            // range up to 65535.
+            int fileNameLength = b[offset++] + b[offset++] * 256;
+            int extraFieldLength = b[offset++] + b[offset++] * 256;
             // The offset is not advanced because this is the last parsed field (index 29). Bytes
             // 30 to 41 are read but not stored.
-            short commentLength = (short)(b[offset++] + b[offset] * 256);
+            int commentLength = b[offset++] + b[offset] * 256;
 
             // fileName
             b = new byte[fileNameLength];
-            input.Read(b, 0, b.Length);
+            if (Utilities.ReadFully(input, b) != b.Length)
+            {
+                return null;
+            }
             item.m_fileName = Utilities.StringFromBuffer(b, 0, b.Length);
 
             // extra field
             item.m_buffer = new byte[extraFieldLength];
             // The extra field must be consumed even though it is not exposed, so that the stream
             // lands on the comment.
-            input.Read(item.m_buffer, 0, item.m_buffer.Length);
+            if (Utilities.ReadFully(input, item.m_buffer) != item.m_buffer.Length)
+            {
+                return null;
+            }
 
             // comment
             b = new byte[commentLength];
-            input.Read(b, 0, b.Length);
+            if (Utilities.ReadFully(input, b) != b.Length)
+            {
+                return null;
+            }
             item.m_comment = Utilities.StringFromBuffer(b, 0, b.Length);
 
             return item;
