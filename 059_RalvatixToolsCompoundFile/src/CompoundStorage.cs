@@ -158,11 +158,13 @@ namespace Ralvatix.Tools.CompoundFile
                 {
                     RootStorage.Commit();
                     RootStorage.Dispose();
+                    RootStorage = null;
                 }
                 if (m_fileStorage != null)
                 {
                     m_fileStorage.Commit();
                     m_fileStorage.Dispose();
+                    m_fileStorage = null;
                 }
             }
             catch (IOException ex)
@@ -177,6 +179,8 @@ namespace Ralvatix.Tools.CompoundFile
             {
                 // Clearing both fields in finally turns a second Close, or Dispose after Close,
                 // into a no-op.
+                RootStorage?.Dispose();
+                m_fileStorage?.Dispose();
                 m_fileStorage = null;
                 RootStorage = null;
             }

@@ -292,7 +292,8 @@ namespace Ralvatix.Tools.CompoundFile
         #endregion
 
         /// <summary>
-        ///   Takes the place of the COM release: the file root closes its file, a child frees its name.
+        ///   Takes the place of the COM release, which reports no error: the file root closes its file
+        ///   (even when its last flush fails), a child frees its name.
         /// </summary>
         public void Dispose()
         {
@@ -302,7 +303,7 @@ namespace Ralvatix.Tools.CompoundFile
             }
             else
             {
-                m_root.Dispose();
+                Call(() => m_root.Dispose());
             }
         }
 
