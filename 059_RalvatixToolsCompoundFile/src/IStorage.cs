@@ -70,12 +70,12 @@ internal interface IStorage
         [In] IStorage destinationStorage);
 
     /// <summary>
-    /// MoveElementTo takes the destination by ref; a null newName is allowed by this declaration.
+    /// MoveElementTo takes the destination interface directly; a null newName is allowed by this declaration.
     /// </summary>
     [MethodImpl(MethodImplOptions.PreserveSig)]
     uint MoveElementTo(
         [MarshalAs(UnmanagedType.LPWStr)] string name,
-        [In] ref IStorage destinationStorage,
+        [In] IStorage destinationStorage,
         [MarshalAs(UnmanagedType.LPWStr)] string? newName,
         NativeConstants.STGMOVE flags);
 

@@ -171,7 +171,7 @@ namespace Ralvatix.Tools.CompoundFile
             return Call(() => CopyElements(CurrentStorage, ((ManagedStorage)destinationStorage).CurrentStorage));
         }
 
-        public uint MoveElementTo(string name, ref IStorage destinationStorage, string newName, NativeConstants.STGMOVE flags)
+        public uint MoveElementTo(string name, IStorage destinationStorage, string newName, NativeConstants.STGMOVE flags)
         {
             return NativeConstants.STG_E_INVALIDFUNCTION;
         }
