@@ -46,7 +46,7 @@ internal interface IStream
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     uint CopyTo(
-        [In] ref IStream destinationStream,
+        [In] IStream destinationStream,
         long count,
         ref long read,
         ref long written);

@@ -556,7 +556,7 @@ namespace Ralvatix.Tools.CompoundFile
             return ManagedStorage.Call(() => m_stream.SetLength(newSize));
         }
 
-        public uint CopyTo(ref IStream destinationStream, long count, ref long read, ref long written)
+        public uint CopyTo(IStream destinationStream, long count, ref long read, ref long written)
         {
             return NativeConstants.STG_E_INVALIDFUNCTION;
         }
