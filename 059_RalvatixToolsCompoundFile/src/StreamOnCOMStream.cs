@@ -65,8 +65,16 @@ namespace Ralvatix.Tools.CompoundFile
                     throw new ObjectDisposedException("Stream", Resources.Strings.Object_disposed);
                 }
 
-                // Reported as true even for a stream opened write-only.
-                return true;
+                STATSTG statstg = new STATSTG();
+                uint result = m_COMStream.Stat(ref statstg, NativeConstants.STATFLAG.NONAME);
+
+                if (result != (uint)NativeConstants.HR.S_OK)
+                {
+                    Utilities.ThrowExceptionForError(result);
+                }
+
+                // A stream opened write-only cannot be read.
+                return (statstg.grfMode & (int)NativeConstants.STGM.WRITE) == 0;
             }
         }
 
