@@ -258,9 +258,9 @@ namespace Ralvatix.Tools.Scripting.Arguments
                 // non-empty input.
                 if (m_arguments.Count > 0)
                 {
-                    // The new collection wraps the caller's list, not m_arguments, so from now on
-                    // the two can diverge if either one is changed.
-                    m_argumentsCollection = new ArgumentCollection(this, arguments);
+                    // The new collection wraps m_arguments, so the list and the collection share
+                    // storage.
+                    m_argumentsCollection = new ArgumentCollection(this, m_arguments);
                 }
             }
         }
@@ -455,6 +455,7 @@ namespace Ralvatix.Tools.Scripting.Arguments
 
             object context = m_scriptModule.Client != null ?
                 ScriptModule.Client.Context : null;
+            bool isConnected = false;
 
             try
             {
@@ -464,6 +465,7 @@ namespace Ralvatix.Tools.Scripting.Arguments
                     // result is kept as the argument's BoundValue even after the disconnect
                     // further down.
                     item.BoundValue = item.ObjectBinder.ConnectToBindManager(context);
+                    isConnected = true;
 
                     if (item.BoundValue != null)
                     {
@@ -498,8 +500,9 @@ namespace Ralvatix.Tools.Scripting.Arguments
                         }
                     }
 
-                    // This runs only on success. If an exception is thrown after the connect, this
-                    // disconnect is skipped.
+                    // This runs only on success. If an exception is thrown after the connect, the
+                    // catch block disconnects instead.
+                    isConnected = false;
                     item.ObjectBinder.DisconnectFromBindManager(context);
                 }
             }
@@ -509,6 +512,11 @@ namespace Ralvatix.Tools.Scripting.Arguments
                 // never fails because of them.
                 ScriptingLog.Trace.TraceData(
                     TraceEventType.Warning, 0, error);
+
+                if (isConnected)
+                {
+                    item.ObjectBinder.DisconnectFromBindManager(context);
+                }
             }
         }
 
