@@ -129,6 +129,7 @@ using (Lock lockObject = new Lock(Synchronizer))
 				catch (ArgumentException argumentException)
 				{
 					Log.TraceWarning(Log.System, argumentException);
+					throw;
 				}
 			}
 		}
