@@ -13,8 +13,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         /// </summary>
         public static Dictionary<string, ProcessInfo> GetProcesses()
         {
-            // Keyed by process name, so a second client process with the same name makes Add
-            // throw; the catch then returns the processes gathered so far.
+            // Keyed by process name; a further client process with the same name is keyed
+            // by its name followed by its process id.
             var processes = new Dictionary<string, ProcessInfo>();
 
             CorPublish pub = null;
@@ -39,6 +39,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                         if (process.ProcessName.Contains("Ralvatix.SCADA"))
                         {
                             string name = process.ProcessName;
+                            if (processes.ContainsKey(name))
+                                name = name + " (" + process.Id + ")";
                             var info = new ProcessInfo(process.Id, process.ProcessName);
                             processes.Add(name, info);
                             procCount++;
@@ -54,11 +56,14 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             } // try
             catch (Exception ex)
             {
-                // Errors are logged only when CorPublish could not be created; later failures are
-                // swallowed silently.
+                // Errors are logged whether or not CorPublish could be created.
                 if (pub == null)
                 {
                     ScriptDebuggerLog.Trace.TraceData(TraceEventType.Information, 0, ex);
+                }
+                else
+                {
+                    ScriptDebuggerLog.Trace.TraceData(TraceEventType.Error, 0, ex);
                 }
             } // catch
 
