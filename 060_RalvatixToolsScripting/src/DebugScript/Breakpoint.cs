@@ -126,8 +126,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
         public override bool Equals(object obj)
         {
-            // A direct cast, so a non-Breakpoint argument throws rather than returning false.
-            Breakpoint breakpoint = (Breakpoint)obj; 
+            // An 'as' cast, so a non-Breakpoint argument gives null and the result is false.
+            Breakpoint breakpoint = obj as Breakpoint; 
 
             return breakpoint != null &&
                    breakpoint.LineNumber == LineNumber &&
@@ -141,12 +141,12 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         public override int GetHashCode()
         {
             // AlgorithmId is compared in Equals but left out of the hash, which is allowed; a null
-            // AlgorithmName throws here.
+            // AlgorithmName contributes zero here.
             return CodePart.GetHashCode() ^ 
                    LineNumber.GetHashCode() ^ 
                    ScriptModuleId.GetHashCode() ^
                    State.GetHashCode()^
-                   AlgorithmName.GetHashCode();
+                   (AlgorithmName != null ? AlgorithmName.GetHashCode() : 0);
         }
 
         public object Clone()
@@ -157,7 +157,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
         public override string ToString()
         {
-            string[] tok = AlgorithmName.Split('.');
+            string[] tok = AlgorithmName != null ? AlgorithmName.Split('.') : new string[0];
             string algorName = string.Empty;
             if (tok.Length > 0)
             {
