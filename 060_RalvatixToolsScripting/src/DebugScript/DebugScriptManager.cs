@@ -247,6 +247,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 			catch (Exception ex)
 			{
 				ScriptDebuggerLog.Trace.TraceData(TraceEventType.Information, 0, ex);
+				DeleteTemporaryFiles();
+				throw;
 			}
 		}
 
