@@ -596,7 +596,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
             if (m_oldPosition != null)
             {
                 Scintilla textBox = GetTextBox(m_oldPosition.CodePart);
-                if (m_oldPosition.LineNo >= 0)
+                if (m_oldPosition.LineNo > 0)
                 {
                     var line = textBox.Lines[m_oldPosition.LineNo - 1];
                     Range range = textBox.GetRange(line.StartPosition, line.EndPosition);
