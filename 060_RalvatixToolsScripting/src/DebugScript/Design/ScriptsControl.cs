@@ -125,7 +125,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
                 {
                     AlgoritmInfo name = (AlgoritmInfo)td.Tag;
 
-                    if ((fullName != string.Empty) && (fullName == name.FullName))
+                    if (name != null && (fullName != string.Empty) && (fullName == name.FullName))
                     {
                         return td;
                     }
