@@ -154,15 +154,14 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
         }
 
         /// <summary>
-        /// Compares Name with case-sensitive string equality, whereas the key lookups used while
-        /// building the tree are case-insensitive.
+        /// Compares Name ignoring case, matching the key lookups used while building the tree.
         /// </summary>
         static TreeNode FindNode(TreeNodeCollection nodeCollection, string name)
         {
             TreeNode tn = null;
             foreach (TreeNode node in nodeCollection)
             {
-                if (node.Name == name)
+                if (string.Compare(node.Name, name, true) == 0)
                 {
                     tn = node;
                     break;
