@@ -35,8 +35,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
             // Splits on punctuation and spaces and keeps the first token that is not all digits.
             // "obj.count + 1" gives "obj"; "3 + x" gives "x"; "my_var" gives "my" because '_' is a
             // separator. Returns an empty string when no token qualifies. Tabs and newlines are
-            // not separators.
-            string[] nameArr = name.Split("!@#$%^&*()_-+=[{]};:>|./? ".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+            // also separators.
+            string[] nameArr = name.Split("!@#$%^&*()_-+=[{]};:>|./? \t\r\n".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string n in nameArr)
             {
@@ -199,7 +199,14 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
             {
                 // The removal raises RowsRemoved, which sends the request, so returning here
                 // avoids asking twice.
-                DelItem_Click(sender, e);
+                // The edited row is removed once the edit has ended; the selection may have
+                // moved on by then. The grid's new row cannot be removed.
+                DataGridViewRow emptyRow = selectedRows[0];
+                this.BeginInvoke(new MethodInvoker(delegate
+                {
+                    if (emptyRow.DataGridView != null && !emptyRow.IsNewRow)
+                        this.m_watchGridView.Rows.Remove(emptyRow);
+                }));
                 return;
             }
 
@@ -301,7 +308,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
             {
                 foreach (DebugVariable v in vars)
                 {
-                    // Matching uses the raw debugger name, but the row shows the cleaned name.
+                    // Matching uses the cleaned name, the same one the row shows.
                     bool find = false;
 
                     foreach (DataGridViewRow row in this.m_watchGridView.Rows)
@@ -309,7 +316,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
                         if (row.Cells == null || row.Cells[0].Value == null)
                             continue;
 
-                        if (v.Name != row.Cells[0].Value.ToString())
+                        if (GetVariableName(v.Name) != row.Cells[0].Value.ToString())
                             continue;
 
                         find = true;
@@ -352,14 +359,15 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
                     if (row.Cells == null || row.Cells[0].Value == null)
                         continue;
 
-                    // An exact name match updates every row with that name, not only the first.
-                    if (vari.Name == row.Cells[0].Value.ToString())
+                    // A match of the cleaned name, the one the row shows, updates every row with
+                    // that name, not only the first.
+                    if (GetVariableName(vari.Name) == row.Cells[0].Value.ToString())
                     {
                         row.Cells[1].Value = vari.Value;
                         row.Cells[2].Value = vari.TypeName;
-                    }
 
-                    row.Tag = vari;
+                        row.Tag = vari;
+                    }
                 }
             }
         }
