@@ -246,6 +246,10 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                                 m_processing = false;
                                 m_debugState.OperationResult = -1;
                             }
+                            else
+                            {
+                                m_debugState.IsDebugging = false;
+                            }
                         }
                         else if (command.WaitEvent == null)
                         {
@@ -357,8 +361,8 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                         updateStateType = 1;
                     }
 
-                    if (command.Command == ComandsEnum.StartDebug || command.Command == ComandsEnum.StepOver
-                        || command.Command == ComandsEnum.StepInto || command.Command == ComandsEnum.StepOut)
+                    if (correct && (command.Command == ComandsEnum.StartDebug || command.Command == ComandsEnum.StepOver
+                        || command.Command == ComandsEnum.StepInto || command.Command == ComandsEnum.StepOut))
                     {
                         needingExecution = true;
                     }
@@ -416,7 +420,10 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 #endregion GetVariables
             }
 
-            m_processing = false;
+            if (command.Command != ComandsEnum.StartDebug)
+            {
+                m_processing = false;
+            }
 
             if (command.WaitEvent != null)
             {
@@ -597,7 +604,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                     }
                 }
             }
-            return true;
+            return m_loadScripts.Count > 0;
         }
 
         /// <summary>
@@ -607,6 +614,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
         private bool StartDebug()
         {
             bool result = IsExistActiveDebugger(false);
+            m_debugState.IsDebugging = result;
             if (result)
             {
                 try
@@ -616,8 +624,10 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                     
                     try
                     {
-                        EventWaitHandle startDebuggerEvent = EventWaitHandle.OpenExisting(EventStartDebugGuid);
-                        startDebuggerEvent.Set();
+                        using (EventWaitHandle startDebuggerEvent = EventWaitHandle.OpenExisting(EventStartDebugGuid))
+                        {
+                            startDebuggerEvent.Set();
+                        }
                     }
                     catch(Exception ex)
                     {
@@ -630,6 +640,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 catch(Exception ex)
                 {
                     result = false;
+                    m_debugState.IsDebugging = false;
                     ScriptDebuggerLog.Trace.TraceData(TraceEventType.Information, 0, ex);
                 }
                 
@@ -1020,9 +1031,9 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 {
                     if (f.IsInfoOnly)
                     {
-                        f = f.NextUp;
                         string str = string.Format("    {0}", f);
                         result.Add(str);
+                        f = f.NextUp;
                         continue;
                     }
                     string sf = f.ToString(verboseOutput ? "v" : null);
@@ -1175,6 +1186,13 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                                     dbgVar.CodeFilePath = codePosition.CodeFilePath;
                                     dbgVar.State = true;
                                     foundVars.Add(dbgVar);
+                                }
+                                else
+                                {
+                                    dbgVar.Value = Strings.DebuggerVariableNotFound;
+                                    dbgVar.Name = var.Name;
+                                    dbgVar.TypeName = string.Empty;
+                                    notFoundVars.Add(dbgVar);
                                 }
                             }
                             catch
@@ -1631,7 +1649,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
             foreach (ScriptInfo info in scriptInfos)
             {
-                if (sourceCode.ContainsKey(info.SourceFilePath))
+                if (info.SourceFilePath != null && sourceCode.ContainsKey(info.SourceFilePath))
                 {
                     selectedCode.Add(info, sourceCode[info.SourceFilePath]);
                 }
@@ -1855,15 +1873,16 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                     }
                 }
                 //ищем публичное название функции в скрипте.
+                int matchLength = 0;
                 foreach (var algInfo in algoritmInfos)
                 {
                     if (algInfo.NameInScript != string.Empty)
                     {
                         int index = publicFunctionLine.IndexOf(algInfo.NameInScript);
-                        if (index >= 0)
+                        if (index >= 0 && algInfo.NameInScript.Length > matchLength)
                         {
                             algorithmName = algInfo.FullName;
-                            break;
+                            matchLength = algInfo.NameInScript.Length;
                         }
                     }
                 }
