@@ -692,11 +692,11 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 InvokeInCorrectThread(delegate { m_scripts.DisposePosition(); });
                 InvokeInCorrectThread(delegate { m_debugInfo.DisposeInfos(); });
                
-                // The status text and tree state are set directly, not through
-                // InvokeInCorrectThread, even though the two calls above may be posted.
-                TextStatusBarItem.Text = Strings.DebuggerDoing;
+                // The status text and tree state are also set through InvokeInCorrectThread,
+                // after the two calls above.
+                InvokeInCorrectThread(delegate { TextStatusBarItem.Text = Strings.DebuggerDoing; });
                 // The script tree stays disabled until RefreshView reports an active debugger.
-                EnabledView(false);
+                InvokeInCorrectThread(delegate { EnabledView(false); });
             }
         }
 
@@ -789,6 +789,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
             InvokeInCorrectThread(delegate { m_scripts.RefreshView(debugState); });
 
+            InvokeInCorrectThread(delegate {
             // иначе при отладке шаг туда-обратно скрипт выделяется несколько раз в дереве
             string scriptFullName = null;
             if (debugState.IsActive)
@@ -830,6 +831,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             StepOverMenuBtn.Enabled = StepOverBtn.Enabled;
             StepIntoMenuBtn.Enabled = StepIntoBtn.Enabled;
             StepOutMenuBtn.Enabled = StepOutBtn.Enabled;
+            });
         }
         private void RefreshDebugInfos(DebugState debugState)
         {
