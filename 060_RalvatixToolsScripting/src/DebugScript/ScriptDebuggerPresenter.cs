@@ -335,10 +335,11 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 System.Collections.Generic.List<IDebugInfo> breakpoints;
                 // The view signals m when it has loaded the scripts. The wait gives up after 60 s,
                 // and StartDebug is sent in either case.
-                using (ManualResetEvent m = new ManualResetEvent(false))
+                // On timeout the event is left open, because the view may still signal it later.
+                ManualResetEvent m = new ManualResetEvent(false);
+                m_view.LoadCode(m_debugger.LoadScripts, m);
+                if (m.WaitOne(60000, false))
                 {
-                    m_view.LoadCode(m_debugger.LoadScripts, m);
-                    m.WaitOne(60000, false);
                     m.Close();
                 }
 
