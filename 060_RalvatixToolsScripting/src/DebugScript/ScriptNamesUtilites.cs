@@ -24,12 +24,12 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 return null;
             }
             // Only algorithms that have breakpoints are returned. GetChildsFullName returns null
-            // when the client is not IVisitable, and Count would then throw here.
+            // when the client is not IVisitable, and null is then returned here as well.
             List<AlgoritmInfo> namesInfo = GetChildsFullName(eventsBasedScriptModule.Client);
 
             // Null rather than an empty list when no script has breakpoints. Callers must check
             // for null.
-            if (namesInfo.Count == 0)
+            if (namesInfo == null || namesInfo.Count == 0)
             {
                 return null;
             }
