@@ -49,9 +49,11 @@ namespace Ralvatix.Tools.Scripting.KrugolSupport
             {
                 Assembly asm = Assembly.LoadFrom(m_assemblyName);
 
-                // GetType returns null when the type is missing, and the GetField call below then
-                // throws NullReferenceException.
+                // GetType returns null when the type is missing; the version and hash code then
+                // keep their defaults.
                 Type utilitesType = asm.GetType(KrugolFunctionLibrary.NamespaceName + ".Utilites");
+                if (utilitesType == null)
+                    return;
                 FieldInfo versionProperty = utilitesType.GetField("KrugolVersion");
                 // Missing fields are tolerated; the matching property keeps its default.
                 if(versionProperty != null)
