@@ -68,7 +68,7 @@ namespace Ralvatix.Tools.Scripting.KrugolSupport
 
             // Collects the names used so far, so input and output names are made unique together
             // and none of the generated parameters or locals collide.
-            var args = new List<string>(10);
+            var args = new List<string>(10) { "inputParamsAll", "exInputParamsAll", "outputParamsAll", "inputParams", "exInputParams", "outputParams", "dir", "result", "i", OptionalParameterName };
             IKLFuncArgEnum enums = functionInfo.GetArgEnum(); 
             if (enums != null)
             {
@@ -414,19 +414,25 @@ namespace Ralvatix.Tools.Scripting.KrugolSupport
             StringBuilder result = new StringBuilder();
             string tabs = new string('\t', 4);
             // Switches the working directory to the Krugol directory only for the call, then
-            // restores it. If the call throws, the directory is not restored.
+            // restores it. The directory is restored even if the call throws.
             result.AppendLine(tabs + "string dir = Environment.CurrentDirectory;");
+            result.AppendLine(tabs + "int result;");
             result.AppendLine(tabs + "Environment.CurrentDirectory = Utilites.KrugolDirectory;");
+            result.AppendLine(tabs + "try");
+            result.AppendLine(tabs + "{");
             if (haveExParams)
             {
-                result.AppendLine(string.Format("{0}int result = Utilites.CallKrugolFunction(@\"{1}\", \"{2}\", {3}, inputParamsAll, true, {4}.Length, exInputParamsAll, {5}, outputParamsAll);", tabs, LibraryName, m_executeName, m_inputArgs.Count, OptionalParameterName, m_outputArgs.Count));
+                result.AppendLine(string.Format("{0}result = Utilites.CallKrugolFunction(@\"{1}\", \"{2}\", {3}, inputParamsAll, true, {4}.Length, exInputParamsAll, {5}, outputParamsAll);", tabs, LibraryName, m_executeName, m_inputArgs.Count, OptionalParameterName, m_outputArgs.Count));
             }
             else
             {
-                result.AppendLine(tabs + "int result = Utilites.CallKrugolFunction(@\"" + LibraryName + "\", \"" + m_executeName + "\", " + m_inputArgs.Count + ", inputParamsAll, false, 0, exInputParamsAll, " + m_outputArgs.Count + ", outputParamsAll);");
+                result.AppendLine(tabs + "result = Utilites.CallKrugolFunction(@\"" + LibraryName + "\", \"" + m_executeName + "\", " + m_inputArgs.Count + ", inputParamsAll, false, 0, exInputParamsAll, " + m_outputArgs.Count + ", outputParamsAll);");
             }
-
-            result.AppendLine(tabs + "Environment.CurrentDirectory = dir;");
+            result.AppendLine(tabs + "}");
+            result.AppendLine(tabs + "finally");
+            result.AppendLine(tabs + "{");
+            result.AppendLine(tabs + "\tEnvironment.CurrentDirectory = dir;");
+            result.AppendLine(tabs + "}");
             // Any nonzero result is treated as failure, and the outputs are not read back.
             result.AppendLine(tabs + "if (result != 0) throw new Exception(Utilites.GetUnmanagedErrorString());");
 
