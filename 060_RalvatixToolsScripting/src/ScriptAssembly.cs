@@ -879,6 +879,7 @@ namespace Ralvatix.Tools.Scripting
             compilerProcess.BeginErrorReadLine();
             compilerProcess.WaitForExit();
             int nativeReturnValue = compilerProcess.ExitCode;
+            compilerProcess.Dispose();
             results.NativeCompilerReturnValue = nativeReturnValue;
             
             // Output is parsed on failure, or on success whenever warnings are enabled. With level
@@ -1155,8 +1156,10 @@ namespace Ralvatix.Tools.Scripting
             catch (Exception ex)
             {
                 ScriptingLog.Trace.TraceData(TraceEventType.Error, 0, ex);
-                // On this exit the added web modules are not removed and the temp files are not
-                // deleted.
+                // On this exit the added web modules are removed and the temp files are deleted
+                // as on the other failure exits.
+                linkedModulesForCompile.ForEach(RemoveWebModule);
+                if (deleteTempFiles) DeleteTempFiles(Id);
                 return false;
             }
 
