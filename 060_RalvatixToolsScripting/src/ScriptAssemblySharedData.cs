@@ -223,11 +223,15 @@ namespace Ralvatix.Tools.Scripting
 
 			byte[] data = LoadData(tempFileName);
 			// A missing file leaves the current data unchanged. New data clears the cached
-			// assembly, but the static cache keyed by Id still returns the old one.
+			// assembly and its entry in the static cache keyed by Id.
 			if (data != null)
 			{
 				m_assemblyData = data;
 				m_assembly = null;
+				lock (LoadedAssemblies)
+				{
+					LoadedAssemblies.Remove(Id);
+				}
 				m_isCompiled = true;
 			}
 		}
