@@ -29,9 +29,9 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Commands
             // state before the deletion.
             Scintilla textBox = TextBox;
             textBox.InsertText(_event.Position, _event.Text);
-            // The caret goes one past the start of the restored text, not to its end; for a
-            // three-character deletion at position 10 it lands at 11.
-            textBox.CurrentPos = _event.Position + 1;
+            // The caret goes to the end of the restored text; for a
+            // three-character deletion at position 10 it lands at 13.
+            textBox.CurrentPos = _event.Position + _event.Text.Length;
         }
 
 
