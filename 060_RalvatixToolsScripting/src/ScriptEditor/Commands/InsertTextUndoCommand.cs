@@ -32,9 +32,8 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Commands
             // Keeps everything before the insert and everything after it; inserting five
             // characters at position 4 drops characters 4 through 8.
             textBox.Text = text.Substring(0, _event.Position) + text.Substring(_event.Position + _event.Length);
-            // The caret lands where the inserted text ended, which after removal can point past
-            // the text now at that spot.
-            textBox.CurrentPos = _event.Position + _event.Length;
+            // The caret lands where the inserted text began.
+            textBox.CurrentPos = _event.Position;
         }
 
 
