@@ -212,7 +212,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Dialogs
                 return false;
             }
 
-            if (!IsFormatSupported(iData))
+            if (iData == null || !IsFormatSupported(iData))
                 return false;
 
             Type type = typeof(AssemblyClipbordInfo);
@@ -221,7 +221,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Dialogs
                 AssemblyClipbordInfo f = (AssemblyClipbordInfo)iData.GetData(type);
                 // Names are compared by display text, which is the file name. Two assemblies with
                 // the same file name in different folders cannot both get in through paste.
-                bool isAssembly = IsAssemblyByName(f.Name);
+                bool isAssembly = f == null || IsAssemblyByName(f.Name);
                 if (isAssembly)
                     return false;
             }
@@ -383,9 +383,11 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Dialogs
             {
                 if (btn == m_toolStripButtonAddGACAssembly)
                 {
-                    AddReferenceForm frm = new AddReferenceForm();
-                    if (frm.ShowDialog() == DialogResult.OK)
-                        AddAssembly(frm.SelectedAssembly);
+                    using (AddReferenceForm frm = new AddReferenceForm())
+                    {
+                        if (frm.ShowDialog() == DialogResult.OK)
+                            AddAssembly(frm.SelectedAssembly);
+                    }
                 }
                 if (btn == m_toolStripButtonBrowserAssembly)
                 {
@@ -419,10 +421,12 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Dialogs
 				// the known set.
 				Dictionary<Guid, string> dict = new List<Guid>(m_allWebServices.Keys.Except(existingWSs.Keys))
 					.ToDictionary(_guid => _guid, _guid => m_allWebServices[_guid]);
-				AddWebServiceForm form = new AddWebServiceForm(dict
-                                                               , WebOwnerName);
-                if (form.ShowDialog() == DialogResult.OK)
-                    AddWebServices(form.SelectedWebServices);
+				using (AddWebServiceForm form = new AddWebServiceForm(dict
+                                                               , WebOwnerName))
+                {
+                    if (form.ShowDialog() == DialogResult.OK)
+                        AddWebServices(form.SelectedWebServices);
+                }
             }
             else if (e.ClickedItem == m_toolStripButtonDeleteWeb)
                 if (m_webListView.SelectedItems.Count > 0)
