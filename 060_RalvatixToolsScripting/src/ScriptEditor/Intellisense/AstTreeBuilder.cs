@@ -172,9 +172,10 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
         /// <returns>Возвращает строку.</returns>
         private static string ToShort(string name)
         {
-            // Keeps the text after the last dot, for example "System.EventHandler" becomes
-            // "EventHandler"; a name without a dot is returned whole.
-            var index = name.LastIndexOf('.');
+            // Keeps the text after the last dot that precedes any type arguments, for example
+            // "System.EventHandler" becomes "EventHandler"; a name without a dot is returned whole.
+            var end = name.IndexOf('[');
+            var index = end == -1 ? name.LastIndexOf('.') : name.LastIndexOf('.', end);
             if (index == -1) {
                 index = 0;
             }
