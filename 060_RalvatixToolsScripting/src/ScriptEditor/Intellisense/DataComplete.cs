@@ -52,6 +52,16 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense {
         private readonly IDictionary<string, Type> m_arguments;
 
         /// <summary>
+        /// Объект синхронизации загрузки типов.
+        /// </summary>
+        private readonly object m_loadLock = new object();
+
+        /// <summary>
+        /// Номер текущей загрузки типов.
+        /// </summary>
+        private int m_loadVersion;
+
+        /// <summary>
         /// Конструктор класса <see cref="DataComplete" />.
         /// </summary>
         /// <param name="referencesList">Массив библиотек по умолчанию.</param>
@@ -77,16 +87,19 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense {
             // "System" and "mscorlib" are always appended, so they are present even when the lists
             // given are empty; a duplicate entry can result.
             var referencesCol = new List<string>(referencesList) {"System"};
-            this.m_references = referencesCol.ToArray();
-
             var assemblesCol = new List<string>(assembles) {"mscorlib"};
-            this.m_assembles = assemblesCol.ToArray();
+            var assemblesBytesCol = new List<byte[]>(binAssembles);
 
-            this.m_assemblesBytes = new List<byte[]>(binAssembles);
+            lock(this.m_loadLock) {
+                this.m_references = referencesCol.ToArray();
+                this.m_assembles = assemblesCol.ToArray();
+                this.m_assemblesBytes = assemblesBytesCol;
+                this.m_loadVersion++;
 
-            // The flag is cleared before the thread starts, so lookups return the "Loading"
-            // placeholder until the new tree is ready.
-            this.m_isListLoad = false;
+                // The flag is cleared before the thread starts, so lookups return the "Loading"
+                // placeholder until the new tree is ready.
+                this.m_isListLoad = false;
+            }
 
             // The background thread does not keep the process alive. Each call starts a new
             // thread, and the fields it writes are also read by the UI thread.
@@ -307,14 +320,28 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense {
             Ralvatix.Tools.HostFramework.HostConfiguration.Instance
                 .ApplyLanguageToThread();
 
+            int version;
+            string[] assembles;
+            string[] references;
+            IList<byte[]> assemblesBytes;
+            lock(this.m_loadLock) {
+                version = this.m_loadVersion;
+                assembles = this.m_assembles;
+                references = this.m_references;
+                assemblesBytes = this.m_assemblesBytes;
+            }
+
+            Node tree = null;
+            Node namespaces = null;
+
             var assemblyList = new List<Assembly>();
 
-            if(this.m_assembles.Length != 0 || m_assemblesBytes.Count > 0) {
+            if(assembles.Length != 0 || assemblesBytes.Count > 0) {
 
-                for(int i = 0; i < this.m_assembles.Length; i++) {
+                for(int i = 0; i < assembles.Length; i++) {
                     Assembly assembly = null;
                     try {
-                        assembly = Assembly.Load(this.m_assembles[i]);
+                        assembly = Assembly.Load(assembles[i]);
                     }
                     catch(Exception e) {
                         ScriptingLog.Trace.TraceData(System.Diagnostics.TraceEventType.Warning, 0, e);
@@ -327,7 +354,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense {
                     }
                 }
 
-                foreach(byte[] asm in m_assemblesBytes) {
+                foreach(byte[] asm in assemblesBytes) {
                     Assembly assembly = null;
                     try {
                         assembly = Assembly.Load(asm);
@@ -347,17 +374,31 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense {
                 // When no assembly loads, the tree from the constructor is kept; the namespace
                 // list is still rebuilt, but it comes out empty.
                 if(assemblies.Length != 0) {
-                    this.m_AST_Tree = AstTreeBuilder.GetTree(assemblies, this.m_references, this.m_arguments);
+                    tree = AstTreeBuilder.GetTree(assemblies, references, this.m_arguments);
                 }
 
-                this.m_namespaces = AstTreeBuilder.GetNamespaces(assemblies);
+                namespaces = AstTreeBuilder.GetNamespaces(assemblies);
             }
 
-            this.GetAllTypes();
+            lock(this.m_loadLock) {
+                if(version != this.m_loadVersion) {
+                    return;
+                }
 
-            // Set last, after the tree and the type list are assigned, so lookups wait until the
-            // load has finished.
-            this.m_isListLoad = true;
+                if(tree != null) {
+                    this.m_AST_Tree = tree;
+                }
+
+                if(namespaces != null) {
+                    this.m_namespaces = namespaces;
+                }
+
+                this.GetAllTypes();
+
+                // Set last, after the tree and the type list are assigned, so lookups wait until the
+                // load has finished.
+                this.m_isListLoad = true;
+            }
         }
     }
 }
