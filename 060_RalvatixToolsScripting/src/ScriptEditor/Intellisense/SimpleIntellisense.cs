@@ -125,7 +125,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
             // unsubscribe.
             if (m_owner != null)
             {
-                m_toolTip.Hide(m_owner.Parent);
+                m_toolTip.Hide(m_owner);
                 // A new delegate instance still removes the earlier one, because delegates compare
                 // equal by target and method.
                 m_owner.KeyDown -= new KeyEventHandler(owner_KeyDown);
@@ -226,8 +226,8 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
                         }
                         else
                         {
-                            Complete(m_owner, CodePart.All, true);
                             HideDropDown();
+                            Complete(m_owner, CodePart.All, true);
                         }
                     }
 
@@ -426,7 +426,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
                         break;
                     }
                 }
-                m_canInsert = true;
+                m_canInsert = !(nodeArray.Length == 1 && nodeArray[0].Text == "Loading");
             }
             // set the size of the drop down to maximum width of all items but no more than 10 items are shown 
             SetDropDownSize();
@@ -447,11 +447,14 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
         private void SetDropDownSize()
         {
             int width = 0;
-            for (int i = 0; i < m_dropDownList.Items.Count; i++)
+            using (Graphics graphics = m_dropDownList.CreateGraphics())
             {
-                int width1 = m_dropDownList.CreateGraphics().MeasureString(m_dropDownList.Items[i].Text, m_dropDownList.Font).ToSize().Width;
-                if (width < width1)
-                    width = width1;
+                for (int i = 0; i < m_dropDownList.Items.Count; i++)
+                {
+                    int width1 = graphics.MeasureString(m_dropDownList.Items[i].Text, m_dropDownList.Font).ToSize().Width;
+                    if (width < width1)
+                        width = width1;
+                }
             }
             int height;
             // 10 items are + scroll bar
