@@ -113,6 +113,8 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
 		private void Parse(string text, int currentIndex)
 		{
 			m_text = text;
+			m_expressionCurrentIndex = 0;
+			m_tokenType = Types.UNKNOWN;
 			m_lastTokens = new List<string>();
 			m_lastTokensTypes = new List<Types>();
 
