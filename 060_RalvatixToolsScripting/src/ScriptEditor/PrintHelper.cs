@@ -90,22 +90,31 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
 		private void Document_PrintPage(object sender, PrintPageEventArgs ev)
 		{
 			Font printFont = FontHelper.CreateFont("Arial", 10);
+			StringFormat format = new StringFormat();
 			float leftMargin = ev.MarginBounds.Left;
 			float topMargin = ev.MarginBounds.Top;
 			// Whole lines only: a 700-unit margin height with a 16-unit line gives 43 lines, and a
 			// partial line at the bottom is dropped.
 			int linesPerPage = (int)(ev.MarginBounds.Height / printFont.GetHeight(ev.Graphics));
 			int linesToPrint;
-
+			int lastLine = m_printText.Length;
+			// A page range chosen in the dialog starts at the first line of its first page and
+			// ends with its last page.
+			PrinterSettings settings = ((PrintDocument)sender).PrinterSettings;
+			if (settings.PrintRange == PrintRange.SomePages) {
+				if (m_printingLinesCount == 0)
+					m_printingLinesCount = Math.Min(lastLine, Math.Max(settings.FromPage - 1, 0) * linesPerPage);
+				lastLine = Math.Min(lastLine, settings.ToPage * linesPerPage);
+			}
 
 			// Exactly linesPerPage lines left ends the job on this page rather than asking for an
 			// empty extra page.
-			if ((m_printText.Length - m_printingLinesCount) > linesPerPage) {
+			if ((lastLine - m_printingLinesCount) > linesPerPage) {
 				linesToPrint = linesPerPage;
 				ev.HasMorePages = true;
 			}
 			else {
-				linesToPrint = m_printText.Length - m_printingLinesCount;
+				linesToPrint = lastLine - m_printingLinesCount;
 				ev.HasMorePages = false;
 			}
 
@@ -115,11 +124,13 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
 				// Tabs become four spaces before drawing, and the result is written back into the
 				// caller's array, so the caller sees the expanded lines afterwards.
 				m_printText[m_printingLinesCount + i] = m_printText[m_printingLinesCount + i].Replace("\t", "    ");
-				ev.Graphics.DrawString(m_printText[m_printingLinesCount + i], printFont, Brushes.Black, leftMargin, height, new StringFormat());
+				ev.Graphics.DrawString(m_printText[m_printingLinesCount + i], printFont, Brushes.Black, leftMargin, height, format);
 			}
 			// The cursor persists between PrintPage calls, so each page continues where the
 			// previous one stopped.
 			m_printingLinesCount += linesToPrint;
+			format.Dispose();
+			printFont.Dispose();
 
 		}
 
