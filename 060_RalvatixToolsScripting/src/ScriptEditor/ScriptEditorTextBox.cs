@@ -148,7 +148,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
                     {
                         SetFontInRange(firstChar, i+2, SyntaxColoring.DarkGreen, FontStyle.Italic);
                         cookie = 0;
-                        ++i;
+                        i += 2;
                         break;
                     }
                 }
@@ -177,9 +177,9 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
                         //  Check if this is the end of the comment
                         if (currentChar == '*' && i + 1 < lineLength && text[firstChar + i + 1] == '/')
                         {
-                            // Length runs to the '*'; the closing '/' is left out of the coloured
+                            // Length runs to the closing '/', which is included in the coloured
                             // range.
-                            SetFontInRange(startCommentInd, firstChar + i - startCommentInd + 1, SyntaxColoring.DarkGreen, FontStyle.Italic);
+                            SetFontInRange(startCommentInd, firstChar + i - startCommentInd + 2, SyntaxColoring.DarkGreen, FontStyle.Italic);
                             // Skips the '/' so the outer loop resumes after the comment.
                             ++i;
                             cookie = 0;
@@ -189,7 +189,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor
 
                     // If the end of the comment is not on this line
                     if (cookie == multiLineComment)
-                        SetFontInRange(startCommentInd, firstChar + lineLength - startCommentInd, SyntaxColoring.Green, FontStyle.Italic);
+                        SetFontInRange(startCommentInd, firstChar + lineLength - startCommentInd, SyntaxColoring.DarkGreen, FontStyle.Italic);
 
                     // Stop processing this comment
                     continue;
