@@ -237,7 +237,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditorSettings
                 var tmpSortedList = new System.Collections.Generic.SortedList<string, UserExpressionsTemplate>();
                 foreach (UserExpressionsTemplate template in globalItem.UserTemplates)
                 {
-                    tmpSortedList.Add(template.Group + template.Name, template);
+                    tmpSortedList[template.Group + template.Name] = template;
                 }
                 foreach (UserExpressionsTemplate template in retItem.UserTemplates)
                 {
@@ -248,6 +248,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditorSettings
                 var tmpArray = new System.Collections.Generic.List<UserExpressionsTemplate>(tmpSortedList.Values);
                 retItem.UserTemplates = tmpArray.ToArray();
                 retItem.IsDirty = false;
+                globalItem.Dispose();
             }
             return retItem;
         }
@@ -324,6 +325,7 @@ namespace Ralvatix.Tools.Scripting.ScriptEditorSettings
                 }
                 var tmpArray = new System.Collections.Generic.List<UserExpressionsTemplate>(tmpSortedList.Values);
                 UserTemplates = tmpArray.ToArray();
+                globalItem.Dispose();
             }
             using (FileSync lockObject = new FileSync("{FA63EFAF-288C-43e5-BE29-C0125CAC2982}"))
                 SerializationUtilities.SavePrivateSettingsLocal(this, Path.Combine("Settings", "Ralvatix.Tools.Scripting.dll.config"));
