@@ -66,7 +66,7 @@ namespace Ralvatix.Tools.Scripting
 		/// <summary>
 		/// The list of references to system assemblies.
 		/// </summary>
-		private readonly StringCollection m_systemReferences = new StringCollection();
+		private StringCollection m_systemReferences = new StringCollection();
 
 		/// <summary>
 		/// The list of user references to Ralvatix0 assemblies.
@@ -198,6 +198,10 @@ namespace Ralvatix.Tools.Scripting
             m_localCodeUser = info.GetString("_localCodeUser");
             m_imports = (ArrayList)info.GetValue("_imports", typeof(ArrayList));
             m_sharedData = new ScriptModuleSharedData((Guid)info.GetValue("_id", typeof(Guid)));
+            if (SerializationUtilities.IsValueExists("_compiled", info))
+            {
+                m_sharedData.Compiled = info.GetBoolean("_compiled");
+            }
             if (SerializationUtilities.IsValueExists("_userReferencesN", info))
             {
                 m_userReferencesN = (string[])info.GetValue("_userReferencesN", typeof(String[]));
@@ -290,7 +294,7 @@ namespace Ralvatix.Tools.Scripting
 
                 m_breakpoints = new List<Breakpoint>();
 
-                // Versions below 3 had no unique Id or breakpoints; the Id then stays empty and
+                // Versions below 3 had no unique Id or breakpoints; a new Id is then issued and
                 // the breakpoint list stays empty.
                 if (version >= 3)
                 {
@@ -301,6 +305,10 @@ namespace Ralvatix.Tools.Scripting
                     }
 
                     CustomSerializerHelper.ReadCollection(deserializer, m_breakpoints, false);
+                }
+                else
+                {
+                    m_uniqueScriptId = Guid.NewGuid();
                 }
 
                 // Versions below 4 had no web service references, so the empty dictionary from the
@@ -825,6 +833,11 @@ namespace Ralvatix.Tools.Scripting
 			// its own copy.
 			var scriptModule = (ScriptModule)MemberwiseClone();
 			scriptModule.m_imports = new ArrayList(ArrayList.Adapter(m_imports));
+			scriptModule.m_systemReferences = new StringCollection();
+			foreach (var reference in m_systemReferences)
+			{
+				scriptModule.m_systemReferences.Add(reference);
+			}
 			// The copy is detached from the owner and compiled assembly; it is not read-only until
 			// a new client is set.
 			scriptModule.m_client = null;
