@@ -218,11 +218,18 @@ namespace Ralvatix.Tools.Scripting
 			{
 				try
 				{
-					if (m_instance != null)
+					try
 					{
-						// Stop the script before releasing its arguments, the reverse of the start
-						// order.
-						m_instance._Stop();
+						if (m_instance != null)
+						{
+							// Stop the script before releasing its arguments, the reverse of the start
+							// order.
+							m_instance._Stop();
+						}
+					}
+					catch (Exception stopExc)
+					{
+						ScriptingLog.Trace.TraceData(TraceEventType.Warning, 0, stopExc);
 					}
 					// If the constructor failed before m_arguments was set, this throws
 					// NullReferenceException, which the catch below logs.
