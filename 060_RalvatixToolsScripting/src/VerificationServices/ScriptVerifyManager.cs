@@ -379,7 +379,7 @@ namespace Ralvatix.Tools.Scripting.VerificationServices
 
 		internal static bool TryGetModuleId(CompilerError error, IList<string> sourceCodeStringArray, out Guid id)
 		{
-			for (int i = error.Line; i >= 0; i--)
+			for (int i = Math.Min(error.Line, sourceCodeStringArray.Count - 1); i >= 0; i--)
 			{
 				if (sourceCodeStringArray[i].StartsWith("/*Script Module, GUID={"))
 				{
