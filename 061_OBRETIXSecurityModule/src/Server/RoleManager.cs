@@ -358,9 +358,10 @@ namespace OBRETIX.SecurityModule.Server
             }
             catch (Exception ex)
             {
-                // A save failure stops the loop, but entries already added stay, and OK is still
-                // returned; nCountAdd shows how many went in.
+                // A save failure stops the loop, but entries already added stay, and DataBaseError
+                // is returned; nCountAdd shows how many went in.
                 SystemLog.Message(_owner, 12, LogGravity.Error, ex);
+                return SecurityErrors.DataBaseError;
             }
             return SecurityErrors.OK;
         }
@@ -417,9 +418,10 @@ namespace OBRETIX.SecurityModule.Server
             }
             catch (Exception ex)
             {
-                // A failure is logged only; the method still returns OK, with earlier removals
+                // A failure is logged and DataBaseError is returned, with earlier removals
                 // kept.
                 SystemLog.Message(_owner, 13, LogGravity.Error, ex);
+                return SecurityErrors.DataBaseError;
             }
             return SecurityErrors.OK;
         }
@@ -447,6 +449,7 @@ namespace OBRETIX.SecurityModule.Server
             catch (Exception ex)
             {
                 SystemLog.Message(_owner, 13, LogGravity.Error, ex);
+                return SecurityErrors.DataBaseError;
             }
             return SecurityErrors.OK;
         }
