@@ -616,12 +616,24 @@ namespace OBRETIX.SecurityModule.Properties {
             }
         }
         
+        internal static string UserNotFound {
+            get {
+                return ResourceManager.GetString("UserNotFound", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Неверное имя пользователя или пароль.
         /// </summary>
         internal static string UserPasswordInvalid {
             get {
                 return ResourceManager.GetString("UserPasswordInvalid", resourceCulture);
+            }
+        }
+        
+        internal static string UserAlreadyExsist {
+            get {
+                return ResourceManager.GetString("UserAlreadyExsist", resourceCulture);
             }
         }
         
@@ -670,6 +682,12 @@ namespace OBRETIX.SecurityModule.Properties {
         internal static string ActionNotFound {
             get {
                 return ResourceManager.GetString("ActionNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string DataBaseError {
+            get {
+                return ResourceManager.GetString("DataBaseError", resourceCulture);
             }
         }
         

@@ -8,16 +8,16 @@ namespace OBRETIX.SecurityModule.Server
         /// <returns>Строка с описанием ошибки.</returns>
         public static string GetText(SecurityErrors nError)
         {
-            // Several user errors, and DataBaseError, share the same invalid user name text.
+            // InvalidUserID shares the invalid user name text.
             switch (nError)
             {
                 case SecurityErrors.OK: return "OK";
                 case SecurityErrors.AccessDenie: return Properties.Resources.AccessDenie;
                 case SecurityErrors.InvalidUserName: return Properties.Resources.InvalidUserName;
-                case SecurityErrors.UserAlreadyExsist: return Properties.Resources.InvalidUserName;
+                case SecurityErrors.UserAlreadyExsist: return Properties.Resources.UserAlreadyExsist;
                 case SecurityErrors.InvalidUserID: return Properties.Resources.InvalidUserName;
-                case SecurityErrors.DataBaseError: return Properties.Resources.InvalidUserName;
-                case SecurityErrors.UserNotFound: return Properties.Resources.InvalidUserName;
+                case SecurityErrors.DataBaseError: return Properties.Resources.DataBaseError;
+                case SecurityErrors.UserNotFound: return Properties.Resources.UserNotFound;
 
                 case SecurityErrors.InvalidRoleID: return Properties.Resources.InvalidRoleID;
                 case SecurityErrors.InvalidRoleName: return Properties.Resources.InvalidRoleName;
