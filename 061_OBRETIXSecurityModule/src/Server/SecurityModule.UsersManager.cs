@@ -77,6 +77,7 @@ namespace OBRETIX.SecurityModule.Server
             }
             catch (System.Exception e)
             {
+                _Users.Remove(userInfo.ID);
                 Ralvatix.TDS.Tools.LogSupport.SystemLog.Message(_owner, (int)SysMessages.SysMessage.AddUser, Ralvatix.TDS.Tools.LogSupport.LogGravity.Error, e);
                 return SecurityErrors.DataBaseError;
             }
@@ -85,10 +86,10 @@ namespace OBRETIX.SecurityModule.Server
         {
             if (!_Users.ContainsKey(userID))
                 return SecurityErrors.UserNotFound;
-            _Users.Remove(userID);
             try
             {
                 DBDeleteUser(userID);
+                _Users.Remove(userID);
                 return SecurityErrors.OK;
             }
             catch (System.Exception e)
@@ -108,6 +109,7 @@ namespace OBRETIX.SecurityModule.Server
                     userInfo.Login = _Users[userInfo.ID].userInfo.Login;
                     return SecurityErrors.UserAlreadyExsist;
                 }
+            UserInfo oldInfo = _Users[userInfo.ID].userInfo;
             try
             {
                 userInfo.Password = _Users[userInfo.ID].userInfo.Password;
@@ -118,6 +120,7 @@ namespace OBRETIX.SecurityModule.Server
             }
             catch (System.Exception e)
             {
+                _Users[userInfo.ID].SetUserInfo(oldInfo);
                 Ralvatix.TDS.Tools.LogSupport.SystemLog.Message(_owner, (int)SysMessages.SysMessage.SetUserInfo, Ralvatix.TDS.Tools.LogSupport.LogGravity.Error, e);
                 return SecurityErrors.DataBaseError;
             }
@@ -193,6 +196,7 @@ namespace OBRETIX.SecurityModule.Server
                 }
                 catch(System.Exception e)
                 {
+                    usr.roles.Remove(roleID);
                     Ralvatix.TDS.Tools.LogSupport.SystemLog.Message(_owner, (int)SysMessages.SysMessage.AssignUserRole, Ralvatix.TDS.Tools.LogSupport.LogGravity.Error, e);
                     return SecurityErrors.DataBaseError;
                 }
