@@ -43,8 +43,8 @@ namespace OBRETIX.SecurityModule.Server
                     veError = CreateNewSession(userInfo.ID, sPCID, out sessionInfo);
                     if (veError == SecurityErrors.OK)
                     {
-                        // If closing the old session fails, the new one is taken out of memory
-                        // again, though it may already be saved.
+                        // If closing the old session fails, the old one is reopened in memory and
+                        // the new one is closed again.
                         Guid vID = sessionInfo.ID;
                         try
                         {
@@ -54,7 +54,16 @@ namespace OBRETIX.SecurityModule.Server
                         }
                         catch (Exception ex)
                         {
-                            _sessions.Remove(vID);
+                            si.IsClosed = false;
+                            si.EndDateTime = DateTime.MinValue;
+                            try
+                            {
+                                CloseAndSaveSession(vID);
+                            }
+                            catch (Exception)
+                            {
+                                _sessions.Remove(vID);
+                            }
                             SystemLog.Message(_owner, 14, LogGravity.Error, ex);
                             return SecurityErrors.DataBaseError;
                         }
@@ -67,7 +76,10 @@ namespace OBRETIX.SecurityModule.Server
                         return veError;
                     }
                     else
+                    {
                         bFindSession = true;
+                        break;
+                    }
                 }
             // Runs when no open session was found; if creating a replacement failed, no second
             // attempt is made.
@@ -113,12 +125,13 @@ namespace OBRETIX.SecurityModule.Server
             try
             {
                 // Added to memory before saving since DBSaveSession reads it from _sessions; on
-                // failure it stays in memory.
+                // failure it is removed again.
                 _sessions.Add(session.ID, session);
                 DBSaveSession(session.ID);
             }
             catch (Exception ex)
             {
+                _sessions.Remove(session.ID);
                 SystemLog.Message(_owner, 15, LogGravity.Error, ex);
                 return SecurityErrors.DataBaseError;
             }
@@ -137,7 +150,7 @@ namespace OBRETIX.SecurityModule.Server
             }
             catch (Exception ex)
             {
-                SystemLog.Message(_owner, 15, LogGravity.Error, ex);
+                SystemLog.Message(_owner, 14, LogGravity.Error, ex);
                 return SecurityErrors.DataBaseError;
             }
 
