@@ -117,10 +117,13 @@ namespace OBRETIX.SecurityModule.WinClinet.RolesManagement
             if (_stateCode==_securityConfigurator.StateCode)
                 return;
 
-            _stateCode = _securityConfigurator.StateCode;
+            Guid stateCode = _securityConfigurator.StateCode;
 
             RoleInfo[] roles;
-            _securityConfigurator.GetRolesList(out roles);
+            if (!_securityConfigurator.GetRolesList(out roles) || roles == null)
+                return;
+
+            _stateCode = stateCode;
 
             Dictionary<Guid, RoleInfo> rolesDictionary = new Dictionary<Guid, RoleInfo>();
             // Add throws if the configurator ever returns two roles with the same ID.
@@ -269,10 +272,11 @@ namespace OBRETIX.SecurityModule.WinClinet.RolesManagement
                     {
                         _securityConfigurator.SetRoleInfo(newRoleInfo);
                     }
-                    catch 
+                    catch (Exception ex)
                     {
-                        // A failed save is ignored; the row keeps its old name because only the
+                        // A failed save is reported; the row keeps its old name because only the
                         // event updates it.
+                        MessageBox.Show(this, ex.Message, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
                 }
