@@ -11,7 +11,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 	{
 		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
 		{
-			if (destinationType == typeof(HsbColor))
+			if (destinationType == typeof(string))
 				return true;
 
 			return base.CanConvertTo(context, destinationType);
@@ -33,7 +33,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
-			if (sourceType == typeof(string) && context.Instance is MultiColorProperty && !((MultiColorProperty)context.Instance).IsChangeable)
+			if (sourceType == typeof(string) && context != null && context.Instance is MultiColorProperty && !((MultiColorProperty)context.Instance).IsChangeable)
 				return false;
 
 
