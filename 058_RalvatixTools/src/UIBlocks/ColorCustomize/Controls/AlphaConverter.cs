@@ -34,7 +34,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 		{
 			// Here context.Instance is the MultiColorProperty itself, because alpha is a
 			// sub-property of it.
-			if (sourceType == typeof(string) && context.Instance is MultiColorProperty && !((MultiColorProperty)context.Instance).IsChangeable)
+			if (sourceType == typeof(string) && context != null && context.Instance is MultiColorProperty && !((MultiColorProperty)context.Instance).IsChangeable)
 				return false;
 
 
