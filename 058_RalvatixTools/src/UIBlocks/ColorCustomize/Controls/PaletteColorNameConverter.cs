@@ -42,7 +42,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         {
             // A read-only PaletteColorProperties instance refuses text input, so the name is shown
             // as not editable.
-            if (sourceType == typeof(string) && context.Instance is PaletteColorProperties &&
+            if (sourceType == typeof(string) && context != null && context.Instance is PaletteColorProperties &&
                 ((PaletteColorProperties)context.Instance).IsChangeable == false)
             {
                 return false;
