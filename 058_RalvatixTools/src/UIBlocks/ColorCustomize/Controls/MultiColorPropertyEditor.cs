@@ -76,7 +76,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 	{
 		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
 		{
-			if (destinationType == typeof(MultiColorProperty))
+			if (destinationType == typeof(string))
 				return true;
 
 			return base.CanConvertTo(context, destinationType);
@@ -98,7 +98,7 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
-			object prop = context.PropertyDescriptor.GetValue(context.Instance);
+			object prop = context == null ? null : context.PropertyDescriptor.GetValue(context.Instance);
 			// Returning false for a non-changeable colour stops the grid from accepting typed text
 			// for it.
 			if (sourceType == typeof(string) && prop is MultiColorProperty && !((MultiColorProperty)prop).IsChangeable)
