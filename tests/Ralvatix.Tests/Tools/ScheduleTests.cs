@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.ScheduleManaging;
+using Ralvatix.Tools.Synchronization;
 using Xunit;
 
 namespace Ralvatix.Tests.Tools
@@ -80,6 +82,35 @@ namespace Ralvatix.Tests.Tools
                 Assert.True(processor.Advise(leapDay, (sender, e) => { }));
                 processor.Clear();
             }
+        }
+
+        // The periodic worker timer (TimerThread, as the connectors' read timers run it): a new period is waited in
+        // full, and a Tick handler may stop its own timer.
+        [Fact]
+        public void TimerThreadWaitsAFullPeriodAfterAChange_AndStopsFromItsOwnTick()
+        {
+            // The timer traces through Log.System, which a program creates at start.
+            if (Log.System == null)
+                Log.Create();
+            int ticks = 0;
+            var firstTick = new ManualResetEvent(false);
+            using (var timer = new TimerThread(0, 60000, "PeriodChange"))
+            {
+                timer.Tick += (s, e) => { Interlocked.Increment(ref ticks); firstTick.Set(); };
+                timer.Start();
+                Assert.True(firstTick.WaitOne(5000));
+                timer.Period = 60000;
+                Thread.Sleep(500);
+                Assert.Equal(1, ticks);
+            }
+
+            var stopped = new ManualResetEvent(false);
+            var selfStopping = new TimerThread(0, 10, "StopFromTick");
+            selfStopping.Tick += (s, e) => selfStopping.Stop();
+            selfStopping.Stopped += (s, e) => stopped.Set();
+            selfStopping.Start();
+            Assert.True(stopped.WaitOne(5000));
+            selfStopping.Dispose();
         }
     }
 }
