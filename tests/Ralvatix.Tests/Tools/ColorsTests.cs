@@ -340,6 +340,27 @@ namespace Ralvatix.Tests.Tools
             }
         }
 
+        // A hue typed after an RGB edit that left the hue as shown (grey to reddish: 0 both) takes effect, and the RGB
+        // boxes follow it.
+        [Fact]
+        public void HueTypedInTheColourDialogAfterAnRgbEditTakesEffectAndShowsInTheRgbBoxes()
+        {
+            using (var dialog = new ColorCustomizeDialog())
+            {
+                dialog.ColorX = new ColorX(Color.FromArgb(255, 100, 100, 100));
+                dialog.Show();
+                Application.DoEvents();
+
+                Find<NumericUpDown>(dialog, "updwnRed").Value = 150;
+                Find<NumericUpDown>(dialog, "updwnHue").Value = 120;
+                Color tuned = dialog.ColorX.Color;
+                Assert.True(tuned.G > tuned.R, tuned.ToString());
+                Assert.Equal(tuned.R, Find<NumericUpDown>(dialog, "updwnRed").Value);
+                Assert.Equal(tuned.G, Find<NumericUpDown>(dialog, "updwnGreen").Value);
+                dialog.Close();
+            }
+        }
+
         [Fact]
         public void NearestPaletteColourIsFoundRoundTheHueCircle()
         {
@@ -351,6 +372,30 @@ namespace Ralvatix.Tests.Tools
             palette.Add("Green", Color.Green);
 
             Assert.Equal("Rose", palette.GetNearestPaletteColor(Color.FromArgb(255, 30, 0)).Name);
+        }
+
+        // The palettes tree: a palette clicked after the default palette was selected again (while selected) loads.
+        [Fact]
+        public void PaletteClickedAfterTheDefaultPaletteWasSelectedAgainLoads()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Mine.palette"), "");
+            using (var form = new Form())
+            {
+                var browser = new PaletteBrowser { UserPalettesPath = folder };
+                form.Controls.Add(browser);
+                form.Show();
+                browser.LoadPaletteList();
+                browser.SelectDefaultPalette();
+                browser.SelectDefaultPalette();
+                string loaded = null;
+                browser.AfterSelectPalette += (s, e) => loaded = e.FileName;
+
+                browser.SelectedNode = Flatten(browser.Nodes).Single(n => n.Text == "Mine");
+                Assert.Equal(Path.Combine(folder, "Mine.palette"), loaded);
+            }
+            Directory.Delete(folder, true);
         }
 
         private static TreeNode[] Flatten(TreeNodeCollection nodes)
