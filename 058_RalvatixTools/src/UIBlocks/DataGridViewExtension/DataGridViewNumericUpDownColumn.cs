@@ -22,7 +22,7 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
             }
             set
             {
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(DataGridViewNumericUpDownCell)))
+                if (value != null && !typeof(DataGridViewNumericUpDownCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Must be a DataGridViewNumericUpDownCell");
                 }
