@@ -27,7 +27,7 @@ namespace Ralvatix.Tools.UIBlocks.DataGridViewExtension
                             = System.Windows.Forms.Cursors.Hand;
                     }
                 }
-                else
+                else if (_dataGridViewCursor != null)
                 {
                     DataGridView.Cursor = _dataGridViewCursor;
                 }
