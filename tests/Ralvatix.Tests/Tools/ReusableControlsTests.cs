@@ -54,9 +54,13 @@ namespace Ralvatix.Tests.Tools
                     slice.Controls.OfType<TextBox>().Single().Text = "x";
                     Assert.Equal(TimeSpan.FromSeconds(90), slice.Time);
 
+                    // 019's parameter default takes each change: a value set on another day is told once, whole.
                     var moment = new DateTime(2024, 3, 5, 14, 30, 15);
+                    var told = new List<DateTime>();
+                    dateTime.DateTimeValueChanged += (sender, e) => told.Add(e.Value);
                     dateTime.DateTime = moment;
                     Assert.Equal(moment, dateTime.DateTime);
+                    Assert.Equal(new[] { moment }, told);
 
                     ComboBox ipBox = ip.Controls.OfType<ComboBox>().Single();
                     Assert.Equal("10.0.0.1", ipBox.Text);
@@ -78,6 +82,35 @@ namespace Ralvatix.Tests.Tools
             IPAddress address;
             Assert.True(local.Length == 0 || IPAddress.TryParse(local, out address) && address.AddressFamily == AddressFamily.InterNetwork);
             Assert.True(local.Length == 0 || Dns.GetHostEntry(Dns.GetHostName()).AddressList.Any(a => a.ToString() == local));
+        }
+
+        // 030's tag-names dialog groups its rows: a row added to an earlier group joins that group's rows, so
+        // collapsing the group hides its rows and no other; the hidden group column leaves the stretched column room.
+        [Fact]
+        public void GroupingGridKeepsEachRowInItsGroup()
+        {
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                {
+                    var grid = new GroupingGrid { Dock = DockStyle.Fill };
+                    grid.Columns.Add("Name", "Name");
+                    grid.Columns.Add("Value", "Value");
+                    form.Controls.Add(grid);
+                    form.Show();
+
+                    GroupingGrid.GridRow a1 = grid.AddRowBasedOnValues("A", null, "a1");
+                    GroupingGrid.GridRow b1 = grid.AddRowBasedOnValues("B", null, "b1");
+                    GroupingGrid.GridRow a2 = grid.AddRowBasedOnValues("A", null, "a2");
+                    grid.Groups["a"].Collapse();
+                    Assert.False(a1.Visible || a2.Visible);
+                    Assert.True(grid.Groups["b"].Visible && b1.Visible);
+
+                    grid.StretchColumnsToFitWidth(2);
+                    Assert.Equal(grid.Width - grid.Columns[1].Width - 4, grid.Columns[2].Width);
+                    form.Close();
+                }
+            });
         }
 
         // Runs the viewer's Find button with the dialog answered "Find" for the word; true when the
