@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using System.Reflection;
 using Ralvatix.Tools.Resources;
@@ -52,8 +53,8 @@ namespace Ralvatix.Tools.UIBlocks
 		{
 			if(disposing)
 			{
-				// Clear empties the tree, list and image lists before the components container
-				// disposes them.
+				// Clear empties the tree, the list and its image list before the components
+				// container disposes the image lists.
 				Clear();
 				if(components != null)
 				{
@@ -228,8 +229,15 @@ namespace Ralvatix.Tools.UIBlocks
 			// Icon order fixes the tree image indices: index 0 is the closed folder (ImageIndex)
 			// and index 1 the open one (SelectedImageIndex) that every new category node uses, so
 			// these two must be added first and in this order.
-			treeImageList.Images.Add(new Icon(assembly.GetManifestResourceStream("Ralvatix.Tools.Resources.Icons.Folder.ico")));
-			treeImageList.Images.Add(new Icon(assembly.GetManifestResourceStream("Ralvatix.Tools.Resources.Icons.OpenFolder.ico")));
+			// The image list keeps copies, so the icons and their streams are released here.
+			using(Stream folder = assembly.GetManifestResourceStream("Ralvatix.Tools.Resources.Icons.Folder.ico"))
+			using(Stream openFolder = assembly.GetManifestResourceStream("Ralvatix.Tools.Resources.Icons.OpenFolder.ico"))
+			using(Icon folderIcon = new Icon(folder))
+			using(Icon openFolderIcon = new Icon(openFolder))
+			{
+				treeImageList.Images.Add(folderIcon);
+				treeImageList.Images.Add(openFolderIcon);
+			}
 			// Setting the width to a different value and then back forces the tree to relayout
 			// after the images are added; assigning the same width alone would not raise a change.
 			int width = treeView.Width;
@@ -312,8 +320,8 @@ namespace Ralvatix.Tools.UIBlocks
 				if(i == parts.Length - 1)
 				{
 					// The item refers to its icon by position, so the image index is the count
-					// just after this add; Clear empties both image lists together with the items
-					// to keep those positions aligned.
+					// just after this add; Clear empties the list's image list together with the
+					// items to keep those positions aligned.
 					listImageList.Images.Add(icon);
 					AbstractNodeInfo nodeInfo = new AbstractNodeInfo(path, description, icon, tag,
 						isDefault, helpTopic);
@@ -391,7 +399,7 @@ namespace Ralvatix.Tools.UIBlocks
 			nameTextBox.Text = String.Empty;
 			treeView.Nodes.Clear();
 			_smartSelectionListView.Items.Clear();
-			treeImageList.Images.Clear();
+			// The tree's image list keeps the two folder icons that every category node uses.
 			listImageList.Images.Clear();
 		}
 		/// <summary>
