@@ -1,4 +1,7 @@
 using System;
+using System.Windows.Forms;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
 using Xunit;
 
@@ -58,6 +61,34 @@ namespace Ralvatix.Tests.Tools
                 UndoManager.Instance.RemoveEditorStack(editor);
                 UndoManager.Instance.RemoveEditorStack(other);
             }
+        }
+
+        private sealed class Sheet : UserControl, IPropertySheet
+        {
+            public bool IsDirty { get; set; } = true;
+            public bool IsHelpAvailable => false;
+            public void ShowHelp() { }
+            public bool Validate(out string message) { message = null; return true; }
+            public void ApplyChanges() { }
+        }
+
+        // The property sheets dialog turns its editor's undo off while open; OK on changed sheets, answered No
+        // (apply nothing), must turn it on again.
+        [Fact]
+        public void SheetsDialogClosedWithOkAndNoLeavesUndoOn()
+        {
+            var policy = new UndoPolicyNormal(Guid.NewGuid());
+            UiThread.Run(delegate
+            {
+                using (var dialog = new PropertySheetsDialog { UndoPolicy = policy })
+                {
+                    dialog.PropertySheetContainerControl.PropertySheets.Add(new Sheet(), "General", 0);
+                    ModalDriver.Run(() => dialog.ShowDialog(),
+                        ModalDriver.On<PropertySheetsDialog>(form => form.BeginInvoke((MethodInvoker)(() => form.DialogResult = DialogResult.OK))),
+                        ModalDriver.Answer(DialogResult.No));
+                }
+            });
+            Assert.True(policy.CanUndo());
         }
     }
 }
