@@ -37,6 +37,15 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal("3", facts["stepsDone"]);
             Assert.Equal("True:False:True", facts["after"]);
         }
+
+        // A nested progress (a check inside an import) hands the static steps back to the outer one when it ends.
+        [Fact]
+        public void OuterProgressKeepsItsStepsAfterANestedOne()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<LongProcessRunner>(runner => runner.RunNested(folder));
+
+            Assert.Equal("Item1:2/4:True", facts["outer"]);
+        }
     }
 
     public class LongProcessRunner : HostRunner
@@ -70,6 +79,26 @@ namespace Ralvatix.Tests.Tools
                 }
                 Fact("stepsDone", done);
                 Fact("after", form.IsDisposed + ":" + LongProcessUIStateRegistrator.IsCancelled + ":" + completed);
+            });
+            return Facts;
+        }
+
+        public string[] RunNested(string folder)
+        {
+            StartHost(folder, "LongProcess", "Ralvatix.Tools");
+            HostConfiguration.Instance.IsUIEnabled = true;
+            UiThread.Run(delegate
+            {
+                using (new LongProcessUI(4, "Import", false))
+                {
+                    LongProcessUI.DoStep("Item0", true);
+                    using (new LongProcessUI(1, "Check", false))
+                        LongProcessUI.DoStep("Rule", false);
+                    LongProcessUI.DoStep("Item1", true);
+                    LongProcessForm form = Application.OpenForms.OfType<LongProcessForm>().Single();
+                    var bar = ModalDriver.Field<ProgressBar>(form, "m_progressBar");
+                    Fact("outer", ModalDriver.Field<Label>(form, "m_operationLabel").Text + ":" + bar.Value + "/" + bar.Maximum + ":" + LongProcessUI.IsRunAndVisible);
+                }
             });
             return Facts;
         }
