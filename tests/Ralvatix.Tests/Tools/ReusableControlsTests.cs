@@ -161,5 +161,25 @@ namespace Ralvatix.Tests.Tools
                 }
             });
         }
+
+        // 036's pen bindings tree: with triple state on, a partly checked branch shows mixed on every ancestor.
+        [Fact]
+        public void TripleStateTreeShowsMixedOnEveryAncestor()
+        {
+            UiThread.Run(delegate
+            {
+                using (var tree = new TripleStateTreeView { CheckBoxes = true })
+                {
+                    TreeNode plant = tree.Nodes.Add("Plant");
+                    TreeNode pumps = plant.Nodes.Add("Pumps");
+                    TreeNode p1 = pumps.Nodes.Add("P1");
+                    pumps.Nodes.Add("P2");
+                    tree.CheckNode(p1, true);
+                    tree.TripleState = true;
+                    Assert.Equal("MixedNormal", pumps.StateImageKey);
+                    Assert.Equal("MixedNormal", plant.StateImageKey);
+                }
+            });
+        }
     }
 }
