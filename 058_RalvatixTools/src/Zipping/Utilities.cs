@@ -15,7 +15,7 @@ namespace Ralvatix.Tools.Zipping
         internal static int ReadSignature(Stream input)
         {
             var b = new byte[4];
-            if (input.Read(b, 0, 4) != 4)
+            if (ReadFully(input, b) != 4)
                 return -1;
             return b[0] | (b[1] << 8) | (b[2] << 16) | (b[3] << 24);
         }
