@@ -15,7 +15,9 @@ namespace Ralvatix.Tests.Tools
         {
             private readonly UndoPolicy m_policy;
             public Model(UndoPolicy policy) { m_policy = policy; }
-            public string Name { get; set; } = "first";
+            private string m_name = "first";
+            public bool Locked;
+            public string Name { get => m_name; set => m_name = Locked ? throw new InvalidOperationException("locked") : value; }
 
             public void Rename(string name, bool commit)
             {
@@ -89,6 +91,36 @@ namespace Ralvatix.Tests.Tools
                 }
             });
             Assert.True(policy.CanUndo());
+        }
+
+        [Fact]
+        public void UndoThatFailsStaysInTheHistory_CommitWhileUndoIsDisabledStillRecords()
+        {
+            Guid editor = Guid.NewGuid();
+            var policy = new UndoPolicyNormal(editor);
+            var model = new Model(policy);
+            try
+            {
+                model.Rename("second", true);
+                model.Locked = true;
+                Assert.ThrowsAny<Exception>(() => UndoManager.Instance.Undo(editor));
+                model.Locked = false;
+                Assert.Equal(new[] { "Rename second" }, UndoManager.Instance.GetUndoNames(editor));
+
+                // Undo disabled between the edit and its commit: the transaction is still closed and recorded.
+                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(policy, "Rename third", model, "Name", model.Name))
+                {
+                    model.Name = "third";
+                    policy.DisableUndo();
+                    transaction.Commit();
+                    policy.EnableUndo();
+                }
+                Assert.Equal(new[] { "Rename third", "Rename second" }, UndoManager.Instance.GetUndoNames(editor));
+            }
+            finally
+            {
+                UndoManager.Instance.RemoveEditorStack(editor);
+            }
         }
     }
 }
