@@ -88,6 +88,10 @@ namespace Ralvatix.Tests.Tools
                 manager.Verify(plant);
                 Assert.Null(manager.TroubleGroups[bad.Id]);
                 Assert.Single(manager.TroubleGroups[alsoBad.Id].Troubles);
+
+                // Re-verified alone (the group's refresh): its old trouble gives way to the new one.
+                manager.ReVerify(alsoBad);
+                Assert.Single(manager.TroubleGroups[alsoBad.Id].Troubles);
             }
             finally
             {
