@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -10,6 +12,8 @@ using System.Windows.Forms;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.Tools.UITypeEditors;
+using Ralvatix.Tests.Programs;
 using Xunit;
 
 namespace Ralvatix.Tests.Tools
@@ -180,6 +184,40 @@ namespace Ralvatix.Tests.Tools
                     Assert.Equal("MixedNormal", plant.StateImageKey);
                 }
             });
+        }
+
+        private sealed class PlainCollectionEditor : CollectionUITypeEditor
+        {
+            protected override bool Init(ITypeDescriptorContext context, IServiceProvider provider, object value)
+            {
+                base.Init(context, provider, value);
+                ReadOnly = false;
+                return true;
+            }
+        }
+
+        [Fact]
+        public void CollectionEditorDeletesTheSelectedItemsAmongEqualNames()
+        {
+            object edited = null;
+            UiThread.Run(delegate
+            {
+                // No item type registered: every row shows the same name.
+                ModalDriver.Run(() => edited = new PlainCollectionEditor().EditValue(null, null, new ArrayList { "a", "b", "c", "d" }),
+                    ModalDriver.On("FormUITypeEditorForm", form =>
+                    {
+                        Control control = ModalDriver.Find(form, "CollectionUITypeEditorControl");
+                        var items = ModalDriver.Field<ListBox>(control, "m_itemsList");
+                        items.ClearSelected();
+                        items.SetSelected(1, true);
+                        items.SetSelected(3, true);
+                        var click = new ToolBarButtonClickEventArgs(ModalDriver.Field<ToolBarButton>(control, "m_deleteButton"));
+                        control.GetType().GetMethod("ToolBarButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(control, new object[] { null, click });
+                        form.DialogResult = DialogResult.OK;
+                    }));
+            });
+            Assert.Equal(new[] { "a", "c" }, ((IList)edited).Cast<string>());
         }
     }
 }
