@@ -504,13 +504,15 @@ namespace OBRETIX.SecurityModule.WinClinet.UsersManagement
             if (this._stateCode == this._securityConfigurator.StateCode)
                 return;
 
-            this._stateCode = this._securityConfigurator.StateCode;
+            Guid stateCode = this._securityConfigurator.StateCode;
 
             //Get user info list
             UserInfo[] userInfos;
-            // The return value is not checked; a null array throws in the loop below, and a
-            // repeated ID throws in Dictionary.Add.
-            this._securityConfigurator.GetUsersList(out userInfos);
+            // A failed fetch leaves the state unprocessed; a repeated ID throws in Dictionary.Add.
+            if (!this._securityConfigurator.GetUsersList(out userInfos) || userInfos == null)
+                return;
+
+            this._stateCode = stateCode;
             Dictionary<Guid, UserInfo> userInfoDictionary = new Dictionary<Guid, UserInfo>();
             foreach (UserInfo info in userInfos)
                 userInfoDictionary.Add(info.ID, info);
