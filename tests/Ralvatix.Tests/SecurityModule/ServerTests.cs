@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using OBRETIX.SecurityModule.Common;
 using Ralvatix.ControlService.Interfaces;
 using Ralvatix.TDS.Tools.ClientServer;
@@ -96,6 +97,34 @@ namespace Ralvatix.Tests.SecurityModule
                 logins.Add(info.Login);
             }
             return logins;
+        }
+
+        /// <summary>The module's records store on a database that goes away: while Fail is set every save throws.</summary>
+        private sealed class FailingStore : ISavingModule
+        {
+            public bool Fail;
+            public Guid ID { get { return new Guid("88888888-0000-0000-0000-D1E372486062"); } }
+            public string StorageName { get { return "Security"; } }
+
+            public void Apply(TransactionElement element)
+            {
+                if (Fail)
+                    throw new IOException("The database is gone.");
+            }
+        }
+
+        /// <summary>A sessions store that is not the module's own, so no session can be saved.</summary>
+        private sealed class ForeignSessionStore : IOBDSavingModule
+        {
+            public Guid ID { get { return OBRETIX.SecurityModule.Server.SecurityOBDSavingModule._id; } }
+            public string Name { get { return "SecurityOBD"; } }
+        }
+
+        private static int Error(IDataLoadTag answer)
+        {
+            int error = 0;
+            answer.GetAttribute((int)DataTags.ERR_CODE, out error);
+            return error;
         }
 
         [Fact] // job 1
@@ -212,6 +241,42 @@ namespace Ralvatix.Tests.SecurityModule
             }
             roles.Sort();
             Assert.Equal(new[] { "Administrators", "Operators" }, roles.ToArray());
+        }
+
+        [Fact] // job 1 on a failing database: 5 is DataBaseError
+        public void ChangesTheDatabaseRefusesAreReportedAndNotKept()
+        {
+            FailingStore store = new FailingStore();
+            FileDataBaseLoadAccess db = new FileDataBaseLoadAccess();
+            db.AddSavingModule(store);
+            Module module = new Module(new SystemEnviroment(db));
+            module.Initialise();
+            Guid admin = AdminSession(module);
+            Assert.True(module.RegisterSecurityActions(PPDProjectManagerPermissionInfo.Instance));
+            RoleInfo role = new RoleInfo { ID = Guid.NewGuid(), Name = "Operators", Description = "" };
+            Request(module, admin, RequestInterfaces.SECURITY_ADD_ROLE, s => role.Save(s));
+
+            store.Fail = true;
+            Assert.Equal(5, Error(Request(module, admin, RequestInterfaces.SECURITY_ADD_USER, s => NewUser("operator", "pw").Save(s, true))));
+            Assert.Equal(new[] { "Administrator" }, Logins(Request(module, admin, RequestInterfaces.SECURITY_GET_USERS_LIST, null)).ToArray());
+            Assert.Equal(5, Error(Request(module, admin, RequestInterfaces.SECURITY_ASSIGN_ROLE_PERMISSIONS,
+                s => new ActionPermissionInfo(role.ID, PPDProjectManagerPermissionInfo.idPPDProjectManager, PPDProjectManagerPermissionInfo.ProjectStart).Save(s))));
+        }
+
+        [Fact] // job 2 on a database that cannot keep sessions: 5 is DataBaseError
+        public void LoginWhoseSessionCannotBeSavedFailsAgainAndAgain()
+        {
+            FileDataBaseLoadAccess db = new FileDataBaseLoadAccess();
+            db.AddOBDSavingModule(new ForeignSessionStore());
+            Module module = new Module(new SystemEnviroment(db));
+            module.Initialise();
+            for (int i = 0; i < 2; i++)
+            {
+                int error; string text;
+                Assert.Equal(Guid.Empty, Login(module, "Administrator", "", out error, out text));
+                Assert.Equal(5, error);
+                Assert.Contains("A database error occurred.", text);
+            }
         }
     }
 }
