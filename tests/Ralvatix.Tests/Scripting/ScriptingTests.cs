@@ -308,6 +308,22 @@ namespace Ralvatix.Tests.Scripting
                 Assert.Equal("/opt/host.exe", form.ApplicationForDebug);
             }
         }
+
+        // A variable named with punctuation shows as its cleaned name; loading the watches again keeps one row
+        // for it and shows its new value.
+        [Fact]
+        public void WatchesLoadedAgainKeepOneRowPerVariableWithItsNewValue()
+        {
+            using (var watch = new Ralvatix.Tools.Scripting.DebugScript.Design.WatchControl())
+            {
+                watch.LoadWatches(new List<DebugVariable> { new DebugVariable { Name = "total.Count", Value = "1" } });
+                watch.LoadWatches(new List<DebugVariable> { new DebugVariable { Name = "total.Count", Value = "2" } });
+                Assert.Equal(new[] { "total" }, watch.GetActualVarNames());
+                var grid = (System.Windows.Forms.DataGridView)typeof(Ralvatix.Tools.Scripting.DebugScript.Design.WatchControl)
+                    .GetField("m_watchGridView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(watch);
+                Assert.Equal("2", grid[1, 0].Value);
+            }
+        }
     }
 
     /// <summary>
