@@ -149,6 +149,17 @@ namespace Ralvatix.Tests.Scripting
 
             Assert.Equal(1, AppDomain.CurrentDomain.GetData("ScriptingTests.Throw"));
         }
+
+        [Fact]
+        public void AClonedModuleKeepsItsOwnSystemReferences()
+        {
+            TestHost.Start();
+            var module = NewModule(new TestScriptClient(), "int a = 1;");
+            var clone = (ScriptModule)module.Clone();
+            clone.SystemReferences.Add("System.Xml");
+
+            Assert.DoesNotContain("System.Xml", module.SystemReferences.Cast<string>());
+        }
     }
 
     internal class UndoProvider : IUndoPolicyProvider
@@ -224,6 +235,21 @@ namespace Ralvatix.Tests.Scripting
             Assert.Equal("CS0103", error.ErrorNumber);
             manager.RemoveScriptModules();
         }
+
+        [Fact]
+        public void ABraceLeftOpenIsAnErrorOfItsModule()
+        {
+            TestHost.Start();
+            var manager = ScriptVerifyManager.Instance;
+            manager.RemoveScriptModules();
+            var broken = ScriptAssemblyTests.NewModule(new TestScriptClient(), "if (true) {");
+            ScriptAssemblyTests.NewAssembly().AddModule(broken);
+            manager.AddScriptModule(broken.Id, broken);
+
+            Assert.False(manager.CompileScriptModules());
+            Assert.NotNull(manager.GetErrorsByModuleId(broken.Id));
+            manager.RemoveScriptModules();
+        }
     }
 
     [Collection("Scripting")]
@@ -281,6 +307,29 @@ namespace Ralvatix.Tests.Scripting
 
                 Environment.SetEnvironmentVariable("KRUGOL_CATALOGUE", null);
                 Assert.Throws<KrugolSupportException>(() => new KrugolSupportManager().InitializeKrugolAssembly());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("KRUGOL_CATALOGUE", old);
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ArgumentsNamedLikeTheWrappersLocalsAreRenamedAndTheAssemblyBuilds()
+        {
+            TestHost.Start();
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, Catalogue.Replace("\"a\"", "\"result\"").Replace("\"sum\"", "\"dir\""));
+            string old = Environment.GetEnvironmentVariable("KRUGOL_CATALOGUE");
+            try
+            {
+                Environment.SetEnvironmentVariable("KRUGOL_CATALOGUE", file);
+                System.IO.File.Delete(KrugolSupportManager.KrugolAssemblyPath);
+                new KrugolSupportManager().InitializeKrugolAssembly();
+                var built = System.Reflection.Assembly.Load(System.IO.File.ReadAllBytes(KrugolSupportManager.KrugolAssemblyPath));
+                var add = built.GetTypes().SelectMany(t => t.GetMethods()).Single(m => m.Name == "Add");
+                Assert.Equal(new[] { "result1", "b" }, add.GetParameters().Select(p => p.Name));
             }
             finally
             {
