@@ -548,13 +548,15 @@ namespace Ralvatix.ObjectModel.Reports.Design
         
         protected override void Dispose(bool disposing)
         {
-            // Handlers are detached only when the designer container exists.
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                components?.Dispose();
 
-                m_selectionService.SelectionChanged -= OnSelectionChanged;
-                m_selectionService.SelectionChanging -= OnSelectionChanging;
+                if (m_selectionService != null)
+                {
+                    m_selectionService.SelectionChanged -= OnSelectionChanged;
+                    m_selectionService.SelectionChanging -= OnSelectionChanging;
+                }
                 
                 if (m_repPresentation != null)
                 {
