@@ -306,6 +306,7 @@ namespace Ralvatix.GraphicEngine.Algorithms.AlgorithmInputField.Interfaces
 			list.Click += delegate { service.CloseDropDown(); };
 			service.DropDownControl(list);
 			Argument selected = list.SelectedItem as Argument;
+			list.Dispose();
 			return selected == null ? value : selected.Id;
 		}
 
