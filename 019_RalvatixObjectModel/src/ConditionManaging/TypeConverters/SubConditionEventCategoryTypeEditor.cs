@@ -32,6 +32,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.TypeConverters
                     // string and not as a category object.
                     editorService.DropDownControl(textBox);
                     value = textBox.Text;
+                    textBox.Dispose();
                 }
             }
 
