@@ -63,6 +63,7 @@ namespace Ralvatix.ObjectModel.Reports.Design {
 					// after the user has finished.
 					wfes.DropDownControl(ctrl);
 					value = ctrl.GroupsSettings;
+					ctrl.Dispose();
 				}
 			}
 			// UITypeEditor.EditValue hands back the value it is given, so this returns whatever
