@@ -54,9 +54,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.UITypeEditors
 
 			// Blocks until the drop-down closes. With no selection, the original value is kept.
 			_editorService.DropDownControl(_listBox);
-			if (_listBox.SelectedIndex == -1)
-				return value;
-			return (int) _listBox.SelectedItem;
+			object result = _listBox.SelectedIndex == -1 ? value : (int) _listBox.SelectedItem;
+			_listBox.Dispose();
+			return result;
 		}
 
 		/// <summary>
