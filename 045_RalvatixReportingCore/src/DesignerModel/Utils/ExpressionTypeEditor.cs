@@ -43,12 +43,14 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Utils
 					}
 					list.Click += delegate { editorService.CloseDropDown(); };
 					editorService.DropDownControl(list);
+					var selectedName = (string)list.SelectedItem;
+					list.Dispose();
 					EditValueDelegate editor;
-					if (list.SelectedItem == null)
+					if (selectedName == null)
 					{
 						return value;
 					}
-					if (editors.TryGetValue((string)list.SelectedItem, out editor))
+					if (editors.TryGetValue(selectedName, out editor))
 					{
 						return editor(value, context, converter);
 					}
