@@ -436,7 +436,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                 catch (OverflowException exc)
                 {
                     Log.TraceError(ObjectModelLog.Trace, exc, null, false);
-                    new MessageDialog(string.Format(Strings.CannotCastValue, newValue, type)).ShowDialog(this);
+                    using (var dialog = new MessageDialog(string.Format(Strings.CannotCastValue, newValue, type))) dialog.ShowDialog(this);
                 }
             }
         }
