@@ -305,7 +305,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 								}
 								catch (Exception ex)
 								{
-									new MessageDialog(ex).ShowDialog();
+									using (var dialog = new MessageDialog(ex)) dialog.ShowDialog();
 									// A value that fails to parse is reported, and the cell
 									// reverts to the last accepted binding.
 									m_dataGridView.Rows[e.RowIndex].Cells[ColumnBinding.Index].Value = parameter.Binding;
