@@ -129,6 +129,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 
 			saveProject.RunWorkerAsync();
 			progress.ShowDialog();
+			progress.Dispose();
 		}
 
 		/// <summary>
