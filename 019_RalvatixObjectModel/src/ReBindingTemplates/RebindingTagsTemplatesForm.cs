@@ -572,6 +572,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
                 AddTemplate(pairs);
                 AfterAdd();
             }
+            dlg.Dispose();
         }
 
         /// <summary>
