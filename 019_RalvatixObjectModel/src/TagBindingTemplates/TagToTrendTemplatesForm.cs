@@ -747,6 +747,7 @@ namespace Ralvatix.ObjectModel.TagBindingTemplates
 
 				AfterAdd();
 			}
+			form.Dispose();
 		}
 
 		/// <summary>
