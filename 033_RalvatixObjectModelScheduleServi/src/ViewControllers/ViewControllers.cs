@@ -629,6 +629,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.ViewControllers
 				// nodes can be edited safely.
 				ModelItemAsScheduleTreeNode.StoredScheduleDescriptor.Schedule = scheduleBuilder.GetSchedule();
 			}
+			scheduleParamsEditor.Dispose();
 		}
 
         #region IChildItemsProvider members
