@@ -32,6 +32,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
 
             if (peekWindow.ShowDialog() != DialogResult.OK)
             {
+                peekWindow.Dispose();
                 return;
             }
 
@@ -51,6 +52,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Wizards
             {
                 newScheduleWizard.Activate(peekWindow.NewObjectName, parentNode);
             }
+            peekWindow.Dispose();
         }
 
         #region IAddNewItemDialogCallback Members
