@@ -62,6 +62,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
                     bindingWizard.Activate(dialog.NewObjectName, parentNode);
                 }
             }
+            dialog.Dispose();
         }
 
         #endregion
