@@ -62,6 +62,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Wizards
                     webSvcServiceWizard.Activate(dialog.NewObjectName, parentNode);
                 }
             }
+            dialog.Dispose();
         }
         #endregion
 
