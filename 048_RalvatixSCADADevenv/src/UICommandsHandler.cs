@@ -373,7 +373,7 @@ namespace Ralvatix.SCADA.Devenv
 
 		public void OnCreateLibraryEditorShowAbout(Command command)
 		{
-			new SCADA.Core.AboutForm().ShowDialog();
+			using (var aboutForm = new SCADA.Core.AboutForm()) aboutForm.ShowDialog();
 		}
 
 		#endregion
