@@ -229,7 +229,7 @@ namespace Ralvatix.SCADA.WebControl.Design
 
 		private void OnAboutClick(object sender, EventArgs e)
 		{
-			new AboutForm().ShowDialog();
+			using (var aboutForm = new AboutForm()) aboutForm.ShowDialog();
 		}
 
         private void OnHelpContentsClick(object sender, EventArgs e)
