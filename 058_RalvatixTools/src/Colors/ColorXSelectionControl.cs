@@ -77,6 +77,7 @@ namespace Ralvatix.Tools.Colors
                 _colorX.Color = dlg.ColorX.Color;
                 OnColorSelectedChanged();
             }
+            dlg.Dispose();
         }
         private void ctrlStandardColor_SelectedChanged(object sender, EventArgs e)
         {
