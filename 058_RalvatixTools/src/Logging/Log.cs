@@ -215,7 +215,7 @@ namespace Ralvatix.Tools.Logging
 			// unattended runs never block on a modal window.
 			if (HostConfiguration.Instance.IsUIEnabled && IsShowUI)
 			{
-				new MessageDialog(exception).ShowDialog(parentWindow);
+				using (var dialog = new MessageDialog(exception)) dialog.ShowDialog(parentWindow);
 			}
 		}
 
@@ -259,7 +259,7 @@ namespace Ralvatix.Tools.Logging
             {
                 // Returns true when the user cancels the critical error dialog, and also returns
                 // true when no dialog is shown.
-                return new CriticalErrorDialog(exception).ShowDialog() == DialogResult.Cancel;
+                using (var dialog = new CriticalErrorDialog(exception)) return dialog.ShowDialog() == DialogResult.Cancel;
 			}
 			return true;
 		}
