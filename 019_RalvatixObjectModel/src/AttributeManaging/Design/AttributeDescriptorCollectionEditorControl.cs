@@ -1118,6 +1118,7 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                     }
                 }
             }
+            fileDialog.Dispose();
         }
 
         /// <summary>
