@@ -236,7 +236,7 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 		/// <param name="e"></param>  
 		private void OnExportToExcel_Activate(object sender, EventArgs e)
 		{
-			FileDialog dlg = new SaveFileDialog();
+			using FileDialog dlg = new SaveFileDialog();
 			dlg.Filter = Ralvatix.ObjectModel.Resources.Strings.CsvFileNameEditor_Filter;
 			// Nothing is built or written unless the user confirms a file name.
 			if (dlg.ShowDialog(EditorControl) == DialogResult.OK)
