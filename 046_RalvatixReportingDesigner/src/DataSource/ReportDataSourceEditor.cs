@@ -311,7 +311,7 @@ namespace Ralvatix.Reporting.Designer.DataSource
             if (m_dataSourcesProvider == null || m_dataSourcesProvider.DataSourceDescriptors.Count == 0)
                 return;
 
-            FileDialog fd = new SaveFileDialog();
+            using FileDialog fd = new SaveFileDialog();
             fd.Filter = Strings.CsvFileNameEditor_Filter;
             if (DialogResult.OK != fd.ShowDialog(this))
                 return;
