@@ -285,7 +285,7 @@ namespace Ralvatix.SCADA.Core.ViewControllers
 
         private void AddExistingItem()
         {
-            OpenFileDialog openDialog = new OpenFileDialog();
+            using OpenFileDialog openDialog = new OpenFileDialog();
             openDialog.Filter = Strings.ProjectItems_filter;
             openDialog.FilterIndex = 1;
             openDialog.RestoreDirectory = true;
