@@ -359,7 +359,7 @@ namespace Ralvatix.SCADA.Runtime
                 if (project == null)
                 {
                     // Выбрать файл проекта
-                    OpenFileDialog dialog = new OpenFileDialog();
+                    using OpenFileDialog dialog = new OpenFileDialog();
                     dialog.Filter = Resources.Strings.Project_filter;
                     dialog.FilterIndex = 1;
                     dialog.RestoreDirectory = true;
