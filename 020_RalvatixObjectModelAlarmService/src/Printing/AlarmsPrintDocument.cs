@@ -429,6 +429,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			{
 				gr.DrawString(docHeader, _documentHeaderFont, Brushes.Black, marginBoundsInInches, drawFormat);
 			}
+			drawFormat.Dispose();
 			return docHeaderHeight;
 		}
 
@@ -455,6 +456,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 					pageNumberHeight);
 				gr.DrawString(pageNumberString, _plainTextFont, Brushes.Black, numberBounds, drawFormat);
 			}
+			drawFormat.Dispose();
 			return pageNumberHeight;
 		}
 
@@ -502,6 +504,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 				}
 			}
 
+			drawFormat.Dispose();
 			return maxHeight;
 		}
 
@@ -542,6 +545,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 				i++;
 			}
 
+			drawFormat.Dispose();
 			return maxHeight;
 		}
 
