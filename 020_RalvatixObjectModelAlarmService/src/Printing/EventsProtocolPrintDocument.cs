@@ -408,7 +408,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 		{
 			Graphics g = e.Graphics;
 			string s = DocumentName;
-			StringFormat format = new StringFormat( StringFormatFlags.NoClip | StringFormatFlags.NoWrap )
+			using StringFormat format = new StringFormat( StringFormatFlags.NoClip | StringFormatFlags.NoWrap )
 				{
 					Alignment = StringAlignment.Center,
 					Trimming = StringTrimming.None
@@ -433,7 +433,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 		{
 			Graphics g = e.Graphics;
 			string footerText = StringUtilities.Format( "{0}", _currentPageNumber );
-			StringFormat format = new StringFormat( StringFormatFlags.NoClip | StringFormatFlags.NoWrap )
+			using StringFormat format = new StringFormat( StringFormatFlags.NoClip | StringFormatFlags.NoWrap )
 				{Alignment = StringAlignment.Far};
 			//Измеряем размер строки вывода после форматирования.
 			SizeF footerTextSize = g.MeasureString( footerText, _plainTextFont, freeSpaceArea.Size, format );
@@ -461,7 +461,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			Graphics g = e.Graphics;
 			//Вычисляем размер строки наибольшего по высоте заголовка таблицы.
 			float desiredHeight = 0;
-			StringFormat format2 = new StringFormat( StringFormatFlags.NoClip )
+			using StringFormat format2 = new StringFormat( StringFormatFlags.NoClip )
 				{Alignment = StringAlignment.Center};
 
 			for ( int i = 0; i < _eventsProtocolPrintOptions.ColumnsSettings.Length; ++i )
@@ -503,7 +503,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			Graphics g = e.Graphics;
 			//Рассчитываем максимально необходимое значение высоты.
 			float desiredHeight = 0;
-			StringFormat format = new StringFormat( StringFormatFlags.NoClip );
+			using StringFormat format = new StringFormat( StringFormatFlags.NoClip );
 
 			ITypesDictionary typeDict = _alarmManager.TypesDictionary;
 			ISeverityDictionary severityDict = _alarmManager.SeverityDictionary;
