@@ -484,13 +484,13 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
         {
             Point newPoint = location;
 
-            int leftOffset = location.X + m_parentForm.Width - Screen.PrimaryScreen.WorkingArea.Width;
+            int leftOffset = location.X + m_parentForm.Width - Screen.PrimaryScreen.WorkingArea.Right;
             if (leftOffset > 0)
             {
                 newPoint.Offset(-leftOffset, 0);
             }
 
-            int topOffset = location.Y + m_parentForm.Height - Screen.PrimaryScreen.WorkingArea.Height;
+            int topOffset = location.Y + m_parentForm.Height - Screen.PrimaryScreen.WorkingArea.Bottom;
             if (topOffset > 0)
             {
                 newPoint.Offset(0, -m_parentForm.Height - m_owner.Font.Height);
