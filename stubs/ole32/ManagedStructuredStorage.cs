@@ -171,7 +171,7 @@ namespace Ralvatix.Tools.CompoundFile
             return Call(() => CopyElements(CurrentStorage, ((ManagedStorage)destinationStorage).CurrentStorage));
         }
 
-        public uint MoveElementTo(string name, ref IStorage destinationStorage, string newName, NativeConstants.STGMOVE flags)
+        public uint MoveElementTo(string name, IStorage destinationStorage, string newName, NativeConstants.STGMOVE flags)
         {
             return NativeConstants.STG_E_INVALIDFUNCTION;
         }
@@ -292,7 +292,8 @@ namespace Ralvatix.Tools.CompoundFile
         #endregion
 
         /// <summary>
-        ///   Takes the place of the COM release: the file root closes its file, a child frees its name.
+        ///   Takes the place of the COM release, which reports no error: the file root closes its file
+        ///   (even when its last flush fails), a child frees its name.
         /// </summary>
         public void Dispose()
         {
@@ -302,7 +303,7 @@ namespace Ralvatix.Tools.CompoundFile
             }
             else
             {
-                m_root.Dispose();
+                Call(() => m_root.Dispose());
             }
         }
 
@@ -555,7 +556,7 @@ namespace Ralvatix.Tools.CompoundFile
             return ManagedStorage.Call(() => m_stream.SetLength(newSize));
         }
 
-        public uint CopyTo(ref IStream destinationStream, long count, ref long read, ref long written)
+        public uint CopyTo(IStream destinationStream, long count, ref long read, ref long written)
         {
             return NativeConstants.STG_E_INVALIDFUNCTION;
         }

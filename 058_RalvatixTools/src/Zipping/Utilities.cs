@@ -15,9 +15,28 @@ namespace Ralvatix.Tools.Zipping
         internal static int ReadSignature(Stream input)
         {
             var b = new byte[4];
-            if (input.Read(b, 0, 4) != 4)
+            if (ReadFully(input, b) != 4)
                 return -1;
             return b[0] | (b[1] << 8) | (b[2] << 16) | (b[3] << 24);
+        }
+
+        /// <summary>
+        /// Fills the buffer from the stream, which may hand over fewer bytes a call; the count read,
+        /// short of the buffer's length only at the end of the stream.
+        /// </summary>
+        internal static int ReadFully(Stream input, byte[] buffer)
+        {
+            int total = 0;
+            while (total < buffer.Length)
+            {
+                int n = input.Read(buffer, total, buffer.Length - total);
+                if (n <= 0)
+                {
+                    break;
+                }
+                total += n;
+            }
+            return total;
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -10,6 +12,8 @@ using System.Windows.Forms;
 using Ralvatix.Tools;
 using Ralvatix.Tools.Logging;
 using Ralvatix.Tools.UIBlocks;
+using Ralvatix.Tools.UITypeEditors;
+using Ralvatix.Tests.Programs;
 using Xunit;
 
 namespace Ralvatix.Tests.Tools
@@ -54,9 +58,13 @@ namespace Ralvatix.Tests.Tools
                     slice.Controls.OfType<TextBox>().Single().Text = "x";
                     Assert.Equal(TimeSpan.FromSeconds(90), slice.Time);
 
+                    // 019's parameter default takes each change: a value set on another day is told once, whole.
                     var moment = new DateTime(2024, 3, 5, 14, 30, 15);
+                    var told = new List<DateTime>();
+                    dateTime.DateTimeValueChanged += (sender, e) => told.Add(e.Value);
                     dateTime.DateTime = moment;
                     Assert.Equal(moment, dateTime.DateTime);
+                    Assert.Equal(new[] { moment }, told);
 
                     ComboBox ipBox = ip.Controls.OfType<ComboBox>().Single();
                     Assert.Equal("10.0.0.1", ipBox.Text);
@@ -78,6 +86,35 @@ namespace Ralvatix.Tests.Tools
             IPAddress address;
             Assert.True(local.Length == 0 || IPAddress.TryParse(local, out address) && address.AddressFamily == AddressFamily.InterNetwork);
             Assert.True(local.Length == 0 || Dns.GetHostEntry(Dns.GetHostName()).AddressList.Any(a => a.ToString() == local));
+        }
+
+        // 030's tag-names dialog groups its rows: a row added to an earlier group joins that group's rows, so
+        // collapsing the group hides its rows and no other; the hidden group column leaves the stretched column room.
+        [Fact]
+        public void GroupingGridKeepsEachRowInItsGroup()
+        {
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                {
+                    var grid = new GroupingGrid { Dock = DockStyle.Fill };
+                    grid.Columns.Add("Name", "Name");
+                    grid.Columns.Add("Value", "Value");
+                    form.Controls.Add(grid);
+                    form.Show();
+
+                    GroupingGrid.GridRow a1 = grid.AddRowBasedOnValues("A", null, "a1");
+                    GroupingGrid.GridRow b1 = grid.AddRowBasedOnValues("B", null, "b1");
+                    GroupingGrid.GridRow a2 = grid.AddRowBasedOnValues("A", null, "a2");
+                    grid.Groups["a"].Collapse();
+                    Assert.False(a1.Visible || a2.Visible);
+                    Assert.True(grid.Groups["b"].Visible && b1.Visible);
+
+                    grid.StretchColumnsToFitWidth(2);
+                    Assert.Equal(grid.Width - grid.Columns[1].Width - 4, grid.Columns[2].Width);
+                    form.Close();
+                }
+            });
         }
 
         // Runs the viewer's Find button with the dialog answered "Find" for the word; true when the
@@ -127,6 +164,60 @@ namespace Ralvatix.Tests.Tools
                     form.Close();
                 }
             });
+        }
+
+        // 036's pen bindings tree: with triple state on, a partly checked branch shows mixed on every ancestor.
+        [Fact]
+        public void TripleStateTreeShowsMixedOnEveryAncestor()
+        {
+            UiThread.Run(delegate
+            {
+                using (var tree = new TripleStateTreeView { CheckBoxes = true })
+                {
+                    TreeNode plant = tree.Nodes.Add("Plant");
+                    TreeNode pumps = plant.Nodes.Add("Pumps");
+                    TreeNode p1 = pumps.Nodes.Add("P1");
+                    pumps.Nodes.Add("P2");
+                    tree.CheckNode(p1, true);
+                    tree.TripleState = true;
+                    Assert.Equal("MixedNormal", pumps.StateImageKey);
+                    Assert.Equal("MixedNormal", plant.StateImageKey);
+                }
+            });
+        }
+
+        private sealed class PlainCollectionEditor : CollectionUITypeEditor
+        {
+            protected override bool Init(ITypeDescriptorContext context, IServiceProvider provider, object value)
+            {
+                base.Init(context, provider, value);
+                ReadOnly = false;
+                return true;
+            }
+        }
+
+        [Fact]
+        public void CollectionEditorDeletesTheSelectedItemsAmongEqualNames()
+        {
+            object edited = null;
+            UiThread.Run(delegate
+            {
+                // No item type registered: every row shows the same name.
+                ModalDriver.Run(() => edited = new PlainCollectionEditor().EditValue(null, null, new ArrayList { "a", "b", "c", "d" }),
+                    ModalDriver.On("FormUITypeEditorForm", form =>
+                    {
+                        Control control = ModalDriver.Find(form, "CollectionUITypeEditorControl");
+                        var items = ModalDriver.Field<ListBox>(control, "m_itemsList");
+                        items.ClearSelected();
+                        items.SetSelected(1, true);
+                        items.SetSelected(3, true);
+                        var click = new ToolBarButtonClickEventArgs(ModalDriver.Field<ToolBarButton>(control, "m_deleteButton"));
+                        control.GetType().GetMethod("ToolBarButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(control, new object[] { null, click });
+                        form.DialogResult = DialogResult.OK;
+                    }));
+            });
+            Assert.Equal(new[] { "a", "c" }, ((IList)edited).Cast<string>());
         }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Windows.Forms;
+using Ralvatix.Tests.Programs;
+using Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets;
 using Ralvatix.Tools.UndoServices;
 using Xunit;
 
@@ -12,7 +15,9 @@ namespace Ralvatix.Tests.Tools
         {
             private readonly UndoPolicy m_policy;
             public Model(UndoPolicy policy) { m_policy = policy; }
-            public string Name { get; set; } = "first";
+            private string m_name = "first";
+            public bool Locked;
+            public string Name { get => m_name; set => m_name = Locked ? throw new InvalidOperationException("locked") : value; }
 
             public void Rename(string name, bool commit)
             {
@@ -57,6 +62,64 @@ namespace Ralvatix.Tests.Tools
             {
                 UndoManager.Instance.RemoveEditorStack(editor);
                 UndoManager.Instance.RemoveEditorStack(other);
+            }
+        }
+
+        private sealed class Sheet : UserControl, IPropertySheet
+        {
+            public bool IsDirty { get; set; } = true;
+            public bool IsHelpAvailable => false;
+            public void ShowHelp() { }
+            public bool Validate(out string message) { message = null; return true; }
+            public void ApplyChanges() { }
+        }
+
+        // The property sheets dialog turns its editor's undo off while open; OK on changed sheets, answered No
+        // (apply nothing), must turn it on again.
+        [Fact]
+        public void SheetsDialogClosedWithOkAndNoLeavesUndoOn()
+        {
+            var policy = new UndoPolicyNormal(Guid.NewGuid());
+            UiThread.Run(delegate
+            {
+                using (var dialog = new PropertySheetsDialog { UndoPolicy = policy })
+                {
+                    dialog.PropertySheetContainerControl.PropertySheets.Add(new Sheet(), "General", 0);
+                    ModalDriver.Run(() => dialog.ShowDialog(),
+                        ModalDriver.On<PropertySheetsDialog>(form => form.BeginInvoke((MethodInvoker)(() => form.DialogResult = DialogResult.OK))),
+                        ModalDriver.Answer(DialogResult.No));
+                }
+            });
+            Assert.True(policy.CanUndo());
+        }
+
+        [Fact]
+        public void UndoThatFailsStaysInTheHistory_CommitWhileUndoIsDisabledStillRecords()
+        {
+            Guid editor = Guid.NewGuid();
+            var policy = new UndoPolicyNormal(editor);
+            var model = new Model(policy);
+            try
+            {
+                model.Rename("second", true);
+                model.Locked = true;
+                Assert.ThrowsAny<Exception>(() => UndoManager.Instance.Undo(editor));
+                model.Locked = false;
+                Assert.Equal(new[] { "Rename second" }, UndoManager.Instance.GetUndoNames(editor));
+
+                // Undo disabled between the edit and its commit: the transaction is still closed and recorded.
+                using (Transaction transaction = PropertyCommand<string>.CreateTransaction(policy, "Rename third", model, "Name", model.Name))
+                {
+                    model.Name = "third";
+                    policy.DisableUndo();
+                    transaction.Commit();
+                    policy.EnableUndo();
+                }
+                Assert.Equal(new[] { "Rename third", "Rename second" }, UndoManager.Instance.GetUndoNames(editor));
+            }
+            finally
+            {
+                UndoManager.Instance.RemoveEditorStack(editor);
             }
         }
     }
