@@ -19,7 +19,7 @@ namespace Ralvatix.Tests.WebControlSite
     public class SiteTests : IDisposable
     {
         private static readonly string Bin = Path.GetDirectoryName(typeof(SiteTests).Assembly.Location);
-        private static readonly string Source = Path.GetFullPath(Path.Combine(Bin, "..", "055_RalvatixSCADAWebControlSite", "src"));
+        private static readonly string Source = Path.GetFullPath(Path.Combine(Bin, "..", "Ralvatix.SCADA.WebControl.Site", "src"));
         private readonly string folder = Path.Combine(Path.GetTempPath(), "website-" + Guid.NewGuid().ToString("N"));
 
         public SiteTests()
