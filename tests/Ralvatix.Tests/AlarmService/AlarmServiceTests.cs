@@ -95,7 +95,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("Hello 1/500;Hello 2/700;Open project: P/500", facts["report"]);
         }
 
-        /// <summary>Job 4's free-space rule: on a root drive of 500 MB free or less the store's flush is refused, and an event says so.</summary>
+        /// <summary>The free-space rule: on a root drive of 500 MB free or less the store's flush is refused, and an event says so.</summary>
         [Fact]
         public void AStoreOnADriveWithoutFreeSpaceRefusesItsFlush_AWarningEventNamesTheDrive()
         {

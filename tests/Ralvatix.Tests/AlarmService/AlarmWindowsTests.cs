@@ -93,7 +93,7 @@ namespace Ralvatix.Tests.AlarmService
         }
 
         /// <summary>
-        /// Job 2: the Fix of an events-dictionary trouble runs the manager's default verb, whose dialog holds the groups and file export pages; a group
+        /// The Fix of an events-dictionary trouble runs the manager's default verb, whose dialog holds the groups and file export pages; a group
         /// added there reaches the manager on OK (not on Cancel) as one undo step of the editor.
         /// </summary>
         [Fact]

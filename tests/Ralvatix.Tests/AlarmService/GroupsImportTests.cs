@@ -10,7 +10,7 @@ using Xunit;
 namespace Ralvatix.Tests.AlarmService
 {
     /// <summary>
-    /// Export and import of a groups dictionary file (job 3): the editor's writer and reader and the four ways of joining the imported
+    /// Export and import of a groups dictionary file: the editor's writer and reader and the four ways of joining the imported
     /// groups with the manager's, reached by reflection (the editor's types are internal).
     /// </summary>
     public class GroupsImportTests

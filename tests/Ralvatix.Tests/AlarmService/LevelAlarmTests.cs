@@ -81,7 +81,7 @@ namespace Ralvatix.Tests.AlarmService
             Assert.Equal("T1,T2", facts["filterOff"]);
         }
 
-        /// <summary>The active-alarms and alarms-log report data sources (job 12) give the raised alarm as a row, an alarms log of
+        /// <summary>The active-alarms and alarms-log report data sources give the raised alarm as a row, an alarms log of
         /// one column too; a period that ends before the alarm gives none.</summary>
         [Fact]
         public void AlarmDataSourcesGiveTheRaisedAlarmAsARow()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.AlarmServiceInterfaces
 {
-    // Job 5: event data and filters come back unchanged from their stored forms.
+    // Event data and filters come back unchanged from their stored forms.
     public class EventDataRoundTripTests
     {
         private static T RoundTrip<T>(T value) where T : ICustomSerializable

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.AlarmServiceInterfaces
 {
-    // Job 4: the screen reactions that open the events protocol or the alarm log, before 020 installs its helper.
+    // The screen reactions that open the events protocol or the alarm log, before 020 installs its helper.
     public class ScreenReactionTests
     {
         // The script module client of a screen item: its owner serves the alarm manager (none here) and the

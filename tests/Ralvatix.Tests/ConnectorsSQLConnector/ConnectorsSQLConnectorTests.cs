@@ -171,7 +171,7 @@ namespace Ralvatix.Tests.ConnectorsSQLConnector
             Assert.Equal("Data Source=old", cancelled);
         }
 
-        // interop.adodb's job (issue 5): the Data Links stand-in hands back an object implementing _Connection.
+        // interop.adodb's job: the Data Links stand-in hands back an object implementing _Connection.
         [Fact]
         public void OleDbPromptNewReturnsTheDataLinkConnectionString_CancelGivesEmpty()
         {

@@ -50,7 +50,7 @@ namespace Ralvatix.Tests.ControlService
             get { return Path.Combine(WTSettingsPath.ControlServicePath, "WT.Settings.config"); }
         }
 
-        // Job 1: the file is written before the service manager is reached (absent under Mono), and reads back equal.
+        // The file is written before the service manager is reached (absent under Mono), and reads back equal.
         [Fact]
         public void SettingsFileRoundTrip()
         {
@@ -67,7 +67,7 @@ namespace Ralvatix.Tests.ControlService
             Assert.False(new ControlServiceOptions("Main").Equals(options));
         }
 
-        // Job 2: service mode first removes the logon Run value, then stops where the service manager is needed.
+        // Service mode first removes the logon Run value, then stops where the service manager is needed.
         [Fact]
         public void ServiceModeRemovesAutoRunValue()
         {
@@ -84,7 +84,7 @@ namespace Ralvatix.Tests.ControlService
             Assert.Throws<DllNotFoundException>(() => MakeOptions(false).WriteSettings());
         }
 
-        // Job 3: the permission catalogues the security module registers.
+        // The permission catalogues the security module registers.
         [Fact]
         public void PermissionCatalogues()
         {
@@ -104,7 +104,7 @@ namespace Ralvatix.Tests.ControlService
                 schedule.Actions.Single(a => a.ID == ScheduleManagerPermissionInfo.ScheduleDeleteFromScheduler).Name);
         }
 
-        // Job 4: protocol settings through the WT saver and loader.
+        // Protocol settings through the WT saver and loader.
         [Fact]
         public void ProtocolInfoSaveLoad()
         {
@@ -126,7 +126,7 @@ namespace Ralvatix.Tests.ControlService
             Assert.False(read.IsSystemUse);
         }
 
-        // Job 5: the language list.
+        // The language list.
         [Fact]
         public void LanguageList()
         {

@@ -250,7 +250,7 @@ namespace Ralvatix.Tests.DataBase
             return stream.ToArray();
         }
 
-        // Job 4: a store saved from this one (the RTDB file) merged back for one object, as the project's RTDB import
+        // A store saved from this one (the RTDB file) merged back for one object, as the project's RTDB import
         // calls DataStore.ImportTagData: a tag's missing row is added, an existing one overwritten only when forced,
         // a tag renamed in the source is left alone.
         [Fact]

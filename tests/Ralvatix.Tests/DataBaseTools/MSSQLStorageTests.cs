@@ -49,7 +49,7 @@ namespace Ralvatix.Tests.DataBaseTools
     }
 
     /// <summary>A WideTrack storage of version 12 on the stand-in with two tags, the first with two points, made through
-    /// the storage's own calls (as job 6's test checks them); shared by the historian-reading tests of 001 and 017.</summary>
+    /// the storage's own calls; shared by the historian-reading tests of 001 and 017.</summary>
     public static class WT12Historian
     {
         private static string s_connection;

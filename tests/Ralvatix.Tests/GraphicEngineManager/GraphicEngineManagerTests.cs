@@ -39,7 +39,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             return manager;
         }
 
-        // Jobs 2 and 6: the manager refuses a null control, runs a design host the mimic is attached to,
+        // The manager refuses a null control, runs a design host the mimic is attached to,
         // leaves design mode for imitation and comes back, and closing the surface detaches the mimic.
         [Fact]
         public void ManagerRunsTheDesignWindowImitatesAndDetachesOnClose()
@@ -85,7 +85,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Jobs 1 and 3: the editor's commands reach the shell; zoom steps, copy needs a selection.
+        // The editor's commands reach the shell; zoom steps, copy needs a selection.
         [Fact]
         public void EditorCommandsZoomAndFollowTheSelection()
         {
@@ -116,7 +116,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Job 4: the creation tool places a primitive of its type at the press point and sizes it by the drag.
+        // The creation tool places a primitive of its type at the press point and sizes it by the drag.
         [Fact]
         public void CreationToolPlacesAndSizesThePrimitive()
         {
@@ -140,7 +140,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Issue 103: a text primitive's string set through its property (as the property window sets it) is what the
+        // A text primitive's string set through its property (as the property window sets it) is what the
         // scheme's window draws, not the old "Text": past where "Text" ends, the screen gains the new string's ink.
         [Fact]
         public void TextSetThroughItsPropertyIsWhatTheSchemeDraws()
@@ -181,7 +181,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Job 5: at run time a press over a primitive raises its button reaction, and a drag of a primitive
+        // At run time a press over a primitive raises its button reaction, and a drag of a primitive
         // whose reactions follow the drag reaches it on the handler's timer.
         [Fact]
         public void RuntimeHandlerRaisesButtonAndDragEventsOfThePrimitiveUnderTheMouse()
@@ -247,7 +247,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             return Shell.Instance.GetCommand(id);
         }
 
-        // Jobs 3 (014 job 9): "copy reactions" copies the focused primitive's reactions, animations and arguments
+        // 014's "copy reactions" copies the focused primitive's reactions, animations and arguments
         // to the other selected one; "clean" shows the wizard, which removes what its pages tick; the context menu
         // offers the Order and Group submenus over a primitive and the mimic's verbs, which run through OnCommand.
         [Fact]
@@ -339,9 +339,9 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Job 3: the action commands follow the selection (align two items, equal spacing three, rotate only rotable
+        // The action commands follow the selection (align two items, equal spacing three, rotate only rotable
         // ones), phases set and show the mimic's VisibleMask, and a read-only scheme disables and ignores the actions.
-        // Job 6: a runtime manager's imitation only flips its mode flags.
+        // A runtime manager's imitation only flips its mode flags.
         [Fact]
         public void ActionCommandsFollowTheSelectionPhasesAndAReadOnlyScheme()
         {
@@ -410,7 +410,7 @@ namespace Ralvatix.Tests.GraphicEngineManager
             });
         }
 
-        // Job 4: a click selects the primitive under it, an arrow key moves the selection, a drag on empty space
+        // A click selects the primitive under it, an arrow key moves the selection, a drag on empty space
         // selects by a band, and Delete removes the selection.
         [Fact]
         public void ClickArrowsBandAndDeleteEditTheSelection()

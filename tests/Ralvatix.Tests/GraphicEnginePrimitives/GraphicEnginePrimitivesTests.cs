@@ -49,7 +49,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             });
         }
 
-        // Job 1: the initializer registers the toolbox descriptors with their shell commands, the image library
+        // The initializer registers the toolbox descriptors with their shell commands, the image library
         // macro and the custom-serializer keys of the shapes.
         [Fact]
         public void PlugInRegistersToolboxCommandsMacroAndShapeKeys()
@@ -77,7 +77,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(40f, copy.Width);
         }
 
-        // Job 2: a shape created as the designer creates it keeps its own properties, draws its outline and fill,
+        // A shape created as the designer creates it keeps its own properties, draws its outline and fill,
         // and survives Clone and BinaryFormatter.
         [Fact]
         public void RoundRectKeepsItsRadiiAndDrawsItsRoundedFill()
@@ -122,7 +122,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(0f, arc.ArcWidthY);
         }
     
-        // Job 3: in the designer's form edit mode a polyline offers "add vertex" on its stroke and "delete vertex"
+        // In the designer's form edit mode a polyline offers "add vertex" on its stroke and "delete vertex"
         // on a vertex only while more than two remain; the verbs insert at the hit segment and remove the vertex.
         [Fact]
         public void PolylineVerbsAddAndDeleteVerticesInFormEditMode()
@@ -173,7 +173,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             host.Dispose();
         }
 
-        // Job 7: the slider's script calls FunctionExpression; a drag moves the element along its path line,
+        // The slider's script calls FunctionExpression; a drag moves the element along its path line,
         // clamped to the ends, and writes MinValue + L*(Max-Min)/length (mirrored for InverseScale) to the bound value.
         [Fact]
         public void SliderMovesAlongItsPathLineAndWritesTheScaledValue()
@@ -231,7 +231,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             return null;
         }
 
-        // Job 8 (and 014's job 5): the show-script helper finds the reaction by "<owner>.<category>.<name>" and opens
+        // The show-script helper finds the reaction by "<owner>.<category>.<name>" and opens
         // its user script in a document window of the shell, titled with the client's script path.
         [Fact]
         public void ShowScriptOpensTheReactionsUserScriptInTheShell()
@@ -292,7 +292,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             public object GetService(Type serviceType) => null;
         }
 
-        // Job 4: the picture loads through the owner's file service, its path is kept relative to the owner's file
+        // The picture loads through the owner's file service, its path is kept relative to the owner's file
         // (or refused as relative where there is none), %ImageLibrary% stays in the stored path, "size to image" takes
         // the picture's size, and BinaryBuffer carries the bytes through the custom serializer.
         [Fact]
@@ -364,7 +364,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.NotEqual(dataSource.Category, dataSource.DisplayName);
         }
 
-        // Job 5: the interval factor is offered on the grid only for the Factor interval type, and the text wraps at
+        // The interval factor is offered on the grid only for the Factor interval type, and the text wraps at
         // the primitive's width.
         [Fact]
         public void RichTextOffersItsFactorOnlyForFactorIntervalsAndWrapsAtItsWidth()
@@ -421,7 +421,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             }
         }
 
-        // Job 6: leaving design mode binds the table's DataSource argument and reads its DataTable on a worker;
+        // Leaving design mode binds the table's DataSource argument and reads its DataTable on a worker;
         // a column is mapped by its ColumnName, rows are shifted by DataSourceRecordIndex, an unspecified time comes
         // back as local time and a header row gives the column's name; design mode unbinds.
         [Fact]
@@ -500,7 +500,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             Assert.Equal(1, cell.RowIndex);
         }
 
-        // Jobs 2 and 3: in the designer a shape's property change is one undo step, and the shell's Undo command
+        // In the designer a shape's property change is one undo step, and the shell's Undo command
         // restores it; an inserted vertex is undone the same way.
         [Fact]
         public void ShapeChangesAndVertexInsertsAreUndoneByTheShell()
@@ -538,7 +538,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
                 wnd.Close();
             });
         }
-            // Issue 91: a text string fills its glyphs, not its box: drawn on an empty bitmap, part of its box holds ink and
+            // A text string fills its glyphs, not its box: drawn on an empty bitmap, part of its box holds ink and
         // part stays clear.
         [Fact]
         public void TextStringDrawsItsTextNotASolidBox()
@@ -575,7 +575,7 @@ namespace Ralvatix.Tests.GraphicEnginePrimitives
             }
         }
 
-        // Issue 91: the Brush dialog of a rectangle's fill (its property's editor), its solid colour's palette dropped down and
+        // The Brush dialog of a rectangle's fill (its property's editor), its solid colour's palette dropped down and
         // a colour clicked: the palette takes the click (Mono's modal loop had disabled the palette's form, made visible before
         // the dialog) and the colour is the rectangle's fill.
         [Fact]

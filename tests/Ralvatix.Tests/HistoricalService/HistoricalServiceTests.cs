@@ -93,7 +93,7 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
             Assert.Equal("3", facts["rows"]);
             Assert.Equal("ended", facts["checkThread"]);
-            // Each flush's free-space check reads the storage's location, the system drive's root (issue 109).
+            // Each flush's free-space check reads the storage's location, the system drive's root.
             Assert.Equal("", facts["exceptions"]);
         }
 
@@ -235,7 +235,7 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
         }
 
-        /// <summary>Job 7's free-space rule: on a root drive of 500 MB free or less a group's flush is refused and a warning event
+        /// <summary>The free-space rule: on a root drive of 500 MB free or less a group's flush is refused and a warning event
         /// reaches the item's alarm service through 021's AlarmServiceHelper.</summary>
         [Fact]
         public void AGroupOnADriveWithoutFreeSpaceRefusesItsFlushAndSendsAWarningEvent()
@@ -764,7 +764,7 @@ namespace Ralvatix.Tests.HistoricalService
             });
         }
 
-        /// <summary>Job 15 (pen sort/filter): the pens of the "Historical manager" node in the project browser's list pane (019's
+        /// <summary>Pen sort/filter: the pens of the "Historical manager" node in the project browser's list pane (019's
         /// collection view); a left click on the Name column's sort button orders them by the pen sorter, one on the group column's
         /// filter button keeps the pens whose group matches the mask its filter holds.</summary>
         private void PenList(string folder, string file)

@@ -210,7 +210,7 @@ namespace Ralvatix.Tests.OPCAEClient
                 new object[] { stateCopy.Name, stateCopy.Active, stateCopy.BufferTime, stateCopy.MaxSize, stateCopy.KeepAlive });
         }
 
-        // Job 4: the picker, on a form under Xvfb, browses the areas on load (behind its wait dialog); a source of an
+        // The picker, on a form under Xvfb, browses the areas on load (behind its wait dialog); a source of an
         // area is checked and comes back with its area path, an area preselected comes back as an area.
         [Fact]
         public void PickerBrowsesAreasAndHandsBackTheCheckedSource()

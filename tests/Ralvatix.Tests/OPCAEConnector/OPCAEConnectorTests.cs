@@ -44,7 +44,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal("7:3Area", facts["attributes"]);
         }
 
-        // Job 11: the trial's demo value 1 enables the connector; a registration that does not name it refuses, through
+        // The trial's demo value 1 enables the connector; a registration that does not name it refuses, through
         // the host's licence check, a project that holds one.
         [Theory]
         [InlineData("", true, "yes/Used/ok")]
@@ -57,7 +57,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             Assert.Equal(expected, facts["withConnector"]);
         }
 
-        // Jobs 4-6: a picked source with a dotted name (as the picker hands it: area, then the qualified source name)
+        // A picked source with a dotted name (as the picker hands it: area, then the qualified source name)
         // becomes a tag; the server's events set its condition, time and quality; the project's acknowledgement and
         // disable reach the server.
         [Fact]

@@ -213,7 +213,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             ModalDriver.Click(ModalDriver.Field<Button>(form, button));
         }, form => ModalDriver.Field<ListView>(form, "m_serversList").Items.Count != 0);
 
-        // Job 2: the wizard's server dialog and its Check button (job 9: the status dialog, copied and refreshed), then
+        // The wizard's server dialog and its Check button (the status dialog, copied and refreshed), then
         // the subscription dialog, then the tag editor of the new connector.
         private void Create(string file)
         {
@@ -249,7 +249,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             Fact("connector", Get(connector, "ServerId") + "/" + Get(connector, "ServerName") + "/" + ((Ralvatix.Clients.OPCAEClient.AEAPI.SubscriptionFilter)Get(connector, "Filter")).EventTypes);
         }
 
-        // Job 2's name check: the wizard's subscription dialog under a name already taken ("Conn1"). Mono closes a modal
+        // The name check: the wizard's subscription dialog under a name already taken ("Conn1"). Mono closes a modal
         // form as soon as a button with a DialogResult is clicked, before the Click handler can refuse (README), so the
         // OK button's DialogResult is kept None while the refusals are shown and given back for the accepted name.
         private void Refusal(string file)
@@ -279,7 +279,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             Fact("nodes", string.Join(",", root.Nodes.Cast<ObjectTreeNode>().Select(n => n.Name)));
         }
 
-        // Job 3: the connector's Edit verb; a change on the reinitialization sheet, OK, Yes to save, then undo.
+        // The connector's Edit verb; a change on the reinitialization sheet, OK, Yes to save, then undo.
         private void Settings(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
@@ -301,7 +301,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             UndoPolicy.Provider = null;
         }
 
-        // Job 8: the server id changes (outside undo/redo); the source the new server does not know is listed and removed.
+        // The server id changes (outside undo/redo); the source the new server does not know is listed and removed.
         private void CheckTags(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file), Path.Combine("Plant.Boiler", "Plant.Boiler.Level"), "Tank");
@@ -354,7 +354,7 @@ namespace Ralvatix.Tests.OPCAEConnector
             }
         }
 
-        // Job 7: in imitation, the Refresh verb of a subscription under the connector refreshes its server subscription:
+        // In imitation, the Refresh verb of a subscription under the connector refreshes its server subscription:
         // the condition that was already active when the run began reaches the subscription's tag.
         private void Refresh(string file)
         {
@@ -384,7 +384,7 @@ namespace Ralvatix.Tests.OPCAEConnector
                 Project.Instance.IsImitation = false;
             }
         }
-        // Job 1 with the attributes of the wizard's subscription dialog (one entry for each category of the server, none checked):
+        // The connector made with the attributes of the wizard's subscription dialog (one entry for each category of the server, none checked):
         // in runtime a change of the source's sub-condition raises the tag's condition, is stored once, and the acknowledgement
         // reaches the server.
         // A connector made by the wizard with a source picked, then Save all: no project item stays changed.

@@ -179,8 +179,8 @@ namespace Ralvatix.Tests.OPCDAConnector
                 System.Threading.Thread.Sleep(50);
         }
 
-        // Job 4: picked items become tags typed from the server; job 5: the runtime feeds them and writes
-        // through; job 6: what the partner asks.
+        // Picked items become tags typed from the server; the runtime feeds them and writes
+        // through; then what the partner asks.
         private void Runtime(string file)
         {
             Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "Ralvatix.ObjectModel.OPCDAConnector");

@@ -170,7 +170,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             ModalDriver.Click(ModalDriver.Field<Button>(form, button));
         }, form => ModalDriver.Field<ListView>(form, "m_serversList").Items.Count != 0);
 
-        // Job 2: the wizard's server dialog and its Check button, then the tag editor of the new connector; the
+        // The wizard's server dialog and its Check button, then the tag editor of the new connector; the
         // template path makes two connectors without editors.
         private void Create(string file)
         {
@@ -188,7 +188,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Fact("connector", Get(connector, "ServerId") + "/" + Get(connector, "ServerName"));
         }
 
-        // Job 4: the connector's "Create group" verb: the group dialog names it, then its tag editor (007's picker) adds Plant.Pump.
+        // The connector's "Create group" verb: the group dialog names it, then its tag editor (007's picker) adds Plant.Pump.
         private void CreateGroup(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
@@ -217,7 +217,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Ok(form);
         });
 
-        // Job 4's licence question: the registration allows no tag, so OK asks; No keeps the editor open and adds
+        // The licence question: the registration allows no tag, so OK asks; No keeps the editor open and adds
         // nothing, OK again and Yes adds the item past the licence.
         private void UnlicensedTags(string file)
         {
@@ -233,7 +233,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Fact("tags", Tags(connector));
         }
 
-        // Job 3: the connector's Edit verb; one change on each of its three sheets, OK, Yes to save.
+        // The connector's Edit verb; one change on each of its three sheets, OK, Yes to save.
         private void Settings(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
@@ -259,7 +259,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             UndoPolicy.Provider = null;
         }
 
-        // Job 8: the server id changes (outside undo/redo); the item the new server lacks is listed, copied and removed.
+        // The server id changes (outside undo/redo); the item the new server lacks is listed, copied and removed.
         private void CheckTags(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));

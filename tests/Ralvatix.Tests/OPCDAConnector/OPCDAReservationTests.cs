@@ -12,7 +12,7 @@ using Xunit;
 namespace Ralvatix.Tests.OPCDAConnector
 {
     /// <summary>
-    /// Redundancy (job 6): a master/standby pair with a DA connector, both reading the one DA server (the stand-in
+    /// Redundancy: a master/standby pair with a DA connector, both reading the one DA server (the stand-in
     /// of stubs/OPCServer). The standby's connector runs its groups as a slave; when it takes over (the project's
     /// ChangeServerStatus to Master) the connector restarts its groups, which checks the server first: with the
     /// server stopped meanwhile, the connector and the new master's project turn non-operable at once

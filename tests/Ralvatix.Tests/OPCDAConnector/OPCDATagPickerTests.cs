@@ -71,7 +71,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Cursor.Position = pointer;
         }
 
-        // Job 4 with the mouse: in the Plant.Boiler branch the first item's check image is clicked and the second item
+        // Picking with the mouse: in the Plant.Boiler branch the first item's check image is clicked and the second item
         // double-clicked; OK asks the licence question for the two (Mono's grid, created on its new-entry row, had
         // counted an empty entry too).
         private void Pick(string file)

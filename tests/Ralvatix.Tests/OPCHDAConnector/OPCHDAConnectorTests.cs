@@ -45,7 +45,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             Assert.Equal("00:00=20.5/262336 01:00=21.5/262336 02:00=22.5/262208", facts["history"]);
             Assert.Equal("first: 01:00=21.5 02:00=22.5", facts["asyncHistory"]);
             Assert.Equal("1", facts["wizards"]);
-            // Issue 120, item 7: Edit / Find offers the types its registrator lists.
+            // Edit / Find offers the types its registrator lists.
             Assert.Equal("Objects", facts["findType"]);
             Assert.Equal("Ralvatix.Opc.HdaSim", facts["serverName"]);
             Assert.Equal("5000", facts["checkPeriod"]);

@@ -217,7 +217,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
 
         private static void Ok(Form form) => ModalDriver.Click(ModalDriver.Field<Button>(form, "m_OKButton"));
 
-        // Job 2: the wizard's server dialog and its Check button, then the tag editor of the new connector.
+        // The wizard's server dialog and its Check button, then the tag editor of the new connector.
         private void Create(string file)
         {
             ObjectTreeNode root = NewProject(file);
@@ -235,7 +235,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             Fact("connector", connector.ServerId + "/" + connector.ServerName + "/" + connector.ServerDescription + connector.Computer);
         }
 
-        // Job 3: the Edit verb; one change on each sheet, OK, Yes to save; one undo takes them back.
+        // The Edit verb; one change on each sheet, OK, Yes to save; one undo takes them back.
         private void Settings(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
@@ -258,7 +258,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             UndoPolicy.Provider = null;
         }
 
-        // Job 4: "Edit tags" over 008's picker: one item checked, OK; its type is read from the server.
+        // "Edit tags" over 008's picker: one item checked, OK; its type is read from the server.
         private void PickTags(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file));
@@ -284,7 +284,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 .Select(t => t.Name + ":" + t.TagDescriptorType.AttributeDescriptors["Value"].ValueType)));
         }
 
-        // Job 5: the server id changes (outside undo/redo); the item the server lacks is offered for deletion.
+        // The server id changes (outside undo/redo); the item the server lacks is offered for deletion.
         private void CheckTags(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file), "Plant.Boiler.Temperature", "Plant.Old");
@@ -303,7 +303,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             UndoPolicy.Provider = null;
         }
 
-        // Job 7: the "Load history" verb opens the preview (without reserve storages) over a runtime of the connector;
+        // The "Load history" verb opens the preview (without reserve storages) over a runtime of the connector;
         // Load reads the tag's points (sync, the form's default); the same helper reads async too.
         private void Preview(string file)
         {
@@ -327,7 +327,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
             Fact("attributes", string.Join(",", helper.GetTagAttributesList()));
         }
 
-        // Issue 133: with the server down (its history file gone) Load shows no points; once the window is closed, the
+        // With the server down (its history file gone) Load shows no points; once the window is closed, the
         // shared client's worker and timer threads, which kept DevEnv from ending, are gone.
         private void PreviewFails(string folder, string file)
         {
@@ -350,7 +350,7 @@ namespace Ralvatix.Tests.OPCHDAConnector
                 ModalDriver.Field<List<OPCHDAClientReader>>(client, "m_clientReaders").ToList().ForEach(reader => reader.Dispose());
         }
 
-        // Job 9: starting the runtime asks for the tag-name parts; "Site" for "Plant" makes the tag read Site.Boiler.Temperature.
+        // Starting the runtime asks for the tag-name parts; "Site" for "Plant" makes the tag read Site.Boiler.Temperature.
         private void Rename(string file)
         {
             ObjectTreeNode node = AddConnector(NewProject(file), "Plant.Boiler.Temperature");

@@ -15,7 +15,7 @@ using Xunit;
 namespace Ralvatix.Tests.OPCHDAConnector
 {
     /// <summary>
-    /// History from the partner (job 8): on the slave of a master/standby pair the connector's history source hands
+    /// History from the partner: on the slave of a master/standby pair the connector's history source hands
     /// out the reserve readers, which ask the master through 019's reservation services; the master reads its OPC
     /// HDA server (the stand-in of stubs/OPCServer, one per process as one server both computers reach).
     /// </summary>

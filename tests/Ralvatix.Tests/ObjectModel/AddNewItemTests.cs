@@ -15,7 +15,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Job 37 of the object model: the "New object" verb's dialog callback and the wizards registered for its
+    /// The "New object" verb's dialog callback and the wizards registered for its
     /// category, in a host of their own as in ProjectLifecycleTests.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
@@ -51,7 +51,7 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         /// <summary>
-        /// Job 18: a level condition type made by its wizard on a library tag type is saved with the type and
+        /// A level condition type made by its wizard on a library tag type is saved with the type and
         /// reads back with its four sub-conditions, their severities and categories.
         /// </summary>
         [Fact]

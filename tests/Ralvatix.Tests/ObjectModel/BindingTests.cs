@@ -26,7 +26,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Jobs 14-16 of the object model: tag binding, binding of presentation values and rebinding, in the real
+    /// Tag binding, binding of presentation values and rebinding, in the real
     /// host of a test's own AppDomain.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
@@ -66,7 +66,7 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("TagBinderTrouble", facts["troubles"]);
         }
 
-        // Issue 149: Mono's PropertyGrid hands back the owner of the first property in place of the wrapper the dialog gave it.
+        // Mono's PropertyGrid hands back the owner of the first property in place of the wrapper the dialog gave it.
         [Fact]
         public void TagBindingDialogsOkBindsTheTagToTheChosenTarget()
         {
@@ -182,7 +182,7 @@ namespace Ralvatix.Tests.ObjectModel
             return item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
         }
 
-        /// <summary>Job 14: a tag bound to another (ObjectModelBuilder.BindTags) takes its value at runtime after a reload.</summary>
+        /// <summary>A tag bound to another (ObjectModelBuilder.BindTags) takes its value at runtime after a reload.</summary>
         private void TagBinding(string file)
         {
             LocalProjectItem library, item;
@@ -209,7 +209,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 14's binding verified after the attribute it links was removed from the type both tags have.</summary>
+        /// <summary>A tag binding verified after the attribute it links was removed from the type both tags have.</summary>
         private void BindingVerified(string file)
         {
             LocalProjectItem library, item;
@@ -242,7 +242,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("binding", Bindings(node).Split(',')[0]);
         }
 
-        /// <summary>Job 15: a tag dropped on a presentation value: the registered factory builds an attribute binder that follows the tag at runtime.</summary>
+        /// <summary>A tag dropped on a presentation value: the registered factory builds an attribute binder that follows the tag at runtime.</summary>
         private void ValueBinding(string file)
         {
             LocalProjectItem library, item;
@@ -294,7 +294,7 @@ namespace Ralvatix.Tests.ObjectModel
                 (tag.TagBinder == null ? "-" : ((TagDescriptor)tag.TagBinder.Locator.Find(tag)).Name + ":" + tag.TagBinder.Direction)));
         }
 
-        /// <summary>Job 16: the rebinding wizard's group binds each tag to the source tag its mask maps to; a template saves, loads back and applies.</summary>
+        /// <summary>The rebinding wizard's group binds each tag to the source tag its mask maps to; a template saves, loads back and applies.</summary>
         private void Rebinding(string folder, string file)
         {
             LocalProjectItem library, item;
@@ -376,7 +376,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("saved", saved.ApplyToAttributes + ":" + string.Join("|", saved.SourceDestinyPairs.Select(pair => pair.First + ">" + pair.Second)));
         }
 
-        /// <summary>Job 17: pen binding templates kept in project scope and in IDE scope load back with their attribute-to-pen pairs.</summary>
+        /// <summary>Pen binding templates kept in project scope and in IDE scope load back with their attribute-to-pen pairs.</summary>
         private void PenTemplates(string file)
         {
             Project.Create(file);

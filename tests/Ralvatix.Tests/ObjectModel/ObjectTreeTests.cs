@@ -25,7 +25,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Jobs 6-11 of the object model (cache in connection strings, the object tree, the scripting builder and
+    /// The object model's cache in connection strings, the object tree, the scripting builder and
     /// browser, libraries, tag types, tags), each in the real host of its own AppDomain as in ProjectLifecycleTests.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
@@ -251,7 +251,7 @@ namespace Ralvatix.Tests.ObjectModel
             action.DoAction(target, new ArrayList { dragged }, UndoPolicy.Current);
         }
 
-        /// <summary>Job 6: what 017's and 035's connectors do with a connection string before they open it.</summary>
+        /// <summary>What 017's and 035's connectors do with a connection string before they open it.</summary>
         private void Cache(string file)
         {
             Project.Create(file);
@@ -262,7 +262,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("connection", ProjectCacheHelper.FormatConnection(Project.Instance.Cache, "Server=db1;User ID=;Password=x"));
         }
 
-        /// <summary>Job 7: the edits the tree's verbs and drag and drop make, each undone as one step.</summary>
+        /// <summary>The edits the tree's verbs and drag and drop make, each undone as one step.</summary>
         private void TreeEditing(string file)
         {
             Project.Create(file);
@@ -296,7 +296,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("deleteUndone", root.Nodes.Cast<ObjectTreeNode>().Any(node => node.Name == "Tank"));
         }
 
-        /// <summary>Job 8: a script builds objects with ObjectModelBuilder and finds them with ObjectModelBrowser.</summary>
+        /// <summary>A script builds objects with ObjectModelBuilder and finds them with ObjectModelBrowser.</summary>
         private void BuildAndBrowse(string file)
         {
             Project.Create(file);
@@ -320,7 +320,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("consistency", ObjectModelConsistency.Check(area, (ObjectTreeNode)area.Nodes[0]));
         }
 
-        /// <summary>Job 9: "Make library" copies an object into the library; objects linked to it follow it, copies do not.</summary>
+        /// <summary>"Make library" copies an object into the library; objects linked to it follow it, copies do not.</summary>
         private void Library(string file)
         {
             Project.Create(file);
@@ -355,7 +355,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("linkFoundAfterPartDeleted", browser.GoToLibraryPart());
         }
 
-        /// <summary>Job 10: a tag type in the library, its attributes edited with undo, moved to a library folder.</summary>
+        /// <summary>A tag type in the library, its attributes edited with undo, moved to a library folder.</summary>
         private void TagTypes(string file)
         {
             Project.Create(file);
@@ -382,7 +382,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("movedToFolder", typeNode.FullName);
         }
 
-        /// <summary>Job 10: script types made by a name template in a library folder that already holds one of its names.</summary>
+        /// <summary>Script types made by a name template in a library folder that already holds one of its names.</summary>
         private void ScriptTypes(string file)
         {
             Project.Create(file);
@@ -394,7 +394,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("names", string.Join(",", scripts.Nodes.Cast<ObjectTreeNode>().Select(node => node.Name).OrderBy(name => name)));
         }
 
-        /// <summary>Job 36: the find window's search: its helper walks from the start object for the chosen types, then the name mask filters.</summary>
+        /// <summary>The find window's search: its helper walks from the start object for the chosen types, then the name mask filters.</summary>
         private void Find(string file)
         {
             Project.Create(file);
@@ -410,7 +410,7 @@ namespace Ralvatix.Tests.ObjectModel
                 .Select(named => named.GetType().Name + ":" + named.Name).OrderBy(name => name)));
         }
 
-        /// <summary>Job 5: the close and open prompts under Xvfb; each message box shown is counted and closed (= Cancel).</summary>
+        /// <summary>The close and open prompts under Xvfb; each message box shown is counted and closed (= Cancel).</summary>
         private void Prompts(string file)
         {
             UiThread.Run(delegate
@@ -453,7 +453,7 @@ namespace Ralvatix.Tests.ObjectModel
             });
         }
 
-        /// <summary>Job 12: the group commands the collection views register for objects and tags, on their selected view controllers.</summary>
+        /// <summary>The group commands the collection views register for objects and tags, on their selected view controllers.</summary>
         private void GroupCommands(string file)
         {
             Project.Create(file);
@@ -587,7 +587,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("libraryTies", library.Compare(a, b) + "," + library.Compare(b, a));
         }
 
-        /// <summary>Job 11: tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>
+        /// <summary>Tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>
         private void Tags(string file)
         {
             Project.Create(file);

@@ -21,7 +21,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Jobs 26 and 27: a presentation's parameters and data sources (on the report presentation of 032, made by its
+    /// A presentation's parameters and data sources (on the report presentation of 032, made by its
     /// wizard) save and load back, and the tag group source over an object's tags returns their values as a row.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]

@@ -24,7 +24,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Jobs 1, 2, 3, 4 and 29 of the object model: each test runs the real ApplicationHost (trial registration)
+    /// The project's life cycle: each test runs the real ApplicationHost (trial registration)
     /// in an AppDomain of its own, with the initializers of Ralvatix.Tools, Ralvatix.DataBase,
     /// Ralvatix.ObjectModel and the alarm service (the items' IAlarmManager, which the mode switch reports to),
     /// and then works through Project.

@@ -20,7 +20,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// The slave's exchange with the master (job 34): two runtimes with their UI (the exchange services run only
+    /// The slave's exchange with the master: two runtimes with their UI (the exchange services run only
     /// then); the slave's services poll the master over the reservation channel at their fixed periods (inputs
     /// 5 s, acks and data-source parameters 15 s, alarm log 30 s; the first poll one period after the slave's
     /// start) and apply what the master queued to the slave's own objects.

@@ -11,7 +11,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Hot-standby redundancy (job 34): two runtimes of one project, each in an AppDomain of its own (as on two
+    /// Hot-standby redundancy: two runtimes of one project, each in an AppDomain of its own (as on two
     /// servers), settle master and slave over the loopback reservation channel, and the slave takes over when the
     /// master's pings fail.
     /// </summary>

@@ -145,7 +145,7 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("stopped", facts["backInDesign"]);
         }
 
-        // Issue 138: a script writing an argument whose "Starts script" is unticked ran itself again, without end.
+        // A script writing an argument whose "Starts script" is unticked ran itself again, without end.
         [Fact]
         public void ObjectScriptRunsOnEachChangeOfItsStartingArgumentAndNotOnItsOwnWriteOfAnUntickedOne()
         {
@@ -282,7 +282,7 @@ namespace Ralvatix.Tests.ObjectModel
             node.DataAccess.SetValue("T1", "LL", new AttributeValue(5f));
         }
 
-        /// <summary>Job 19: a level alarm made by its wizard; in runtime a value past the high limit makes it active and unacked.</summary>
+        /// <summary>A level alarm made by its wizard; in runtime a value past the high limit makes it active and unacked.</summary>
         private void Alarm(string file)
         {
             LocalProjectItem item;
@@ -316,7 +316,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 25 (sound half): a sound notification on the level alarm, bound by its argument as the editors bind it.</summary>
+        /// <summary>A sound notification on the level alarm, bound by its argument as the editors bind it.</summary>
         private void Sound(string file)
         {
             LocalProjectItem item;
@@ -357,7 +357,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 24: an alarm that clears unacked is logged in the item's runtime store, and the log survives a save and load.</summary>
+        /// <summary>An alarm that clears unacked is logged in the item's runtime store, and the log survives a save and load.</summary>
         private void AlarmLog(string file)
         {
             LocalProjectItem item;
@@ -385,7 +385,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 13: what the objects' "Export/Import RTDB" verbs do: tag values go to the item's .rtdb file and come back.</summary>
+        /// <summary>What the objects' "Export/Import RTDB" verbs do: tag values go to the item's .rtdb file and come back.</summary>
         private void Rtdb(string file)
         {
             LocalProjectItem item;
@@ -398,7 +398,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("imported", node.DataAccess.GetValue("T1", "Value").AsSingle);
         }
 
-        /// <summary>Job 32: with remote access on, runtime publishes the project server on the project's port; a client in another AppDomain reaches it.</summary>
+        /// <summary>With remote access on, runtime publishes the project server on the project's port; a client in another AppDomain reaches it.</summary>
         private void Server(string file)
         {
             LocalProjectItem item;
@@ -412,7 +412,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 31: the tag-count gate that 022's connectors call before adding tags, in a trial install.</summary>
+        /// <summary>The tag-count gate that 022's connectors call before adding tags, in a trial install.</summary>
         private void Licence(string file)
         {
             Project.Create(file);
@@ -420,7 +420,7 @@ namespace Ralvatix.Tests.ObjectModel
             Throws("pastLimit", () => new TagsSourcesLicense().Check(10001));
         }
 
-        /// <summary>Job 28: what the Verify verb finds in an item with a tag whose type is gone, a broken binding and a broken condition script; then CompactStorage.</summary>
+        /// <summary>What the Verify verb finds in an item with a tag whose type is gone, a broken binding and a broken condition script; then CompactStorage.</summary>
         private void Verification(string file)
         {
             LocalProjectItem item;
@@ -456,7 +456,7 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("compactedOpens", reopened.StoredObject.TagDescriptors["T1"] != null);
         }
 
-        /// <summary>Job 28 (notification rules): the trouble texts of an e-mail notification made by its wizard, with no addresses and its subject emptied, in an item with no SMTP server.</summary>
+        /// <summary>Notification rules: the trouble texts of an e-mail notification made by its wizard, with no addresses and its subject emptied, in an item with no SMTP server.</summary>
         private void EmailTroubles(string file)
         {
             LocalProjectItem item;
@@ -471,7 +471,7 @@ namespace Ralvatix.Tests.ObjectModel
                 .SelectMany(group => group.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>()).Select(trouble => trouble.Name).OrderBy(name => name)));
         }
 
-        /// <summary>Job 21: a tag handler (as its collection editor adds one) compiles through the scripting assembly and runs when its start attribute changes; a broken one is reported by Verify.</summary>
+        /// <summary>A tag handler (as its collection editor adds one) compiles through the scripting assembly and runs when its start attribute changes; a broken one is reported by Verify.</summary>
         private void TagHandler(string file)
         {
             Project.Create(file);
@@ -516,7 +516,7 @@ namespace Ralvatix.Tests.ObjectModel
             return type;
         }
 
-        /// <summary>Job 22: an object's script, made by the "New script" wizard, compiles and runs when runtime starts and stops with it.</summary>
+        /// <summary>An object's script, made by the "New script" wizard, compiles and runs when runtime starts and stops with it.</summary>
         private void ObjectScript(string file)
         {
             LocalProjectItem item;
@@ -574,7 +574,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 35: the registered PostgreSQL storage factory (the "DataBase connections" editor's Create and Check) against the local server.</summary>
+        /// <summary>The registered PostgreSQL storage factory (the "DataBase connections" editor's Create and Check) against the local server.</summary>
         private void Storage(string file)
         {
             Project.Create(file);
@@ -607,7 +607,7 @@ namespace Ralvatix.Tests.ObjectModel
             }
         }
 
-        /// <summary>Job 33: a remote client (built as 050's ConnectToRemoteProjectHelper builds it) in another AppDomain sees the tree, reads a value and acks an alarm.</summary>
+        /// <summary>A remote client (built as 050's ConnectToRemoteProjectHelper builds it) in another AppDomain sees the tree, reads a value and acks an alarm.</summary>
         private void Remote(string folder, string file)
         {
             LocalProjectItem item;
@@ -625,7 +625,7 @@ namespace Ralvatix.Tests.ObjectModel
             Project.Instance.IsDesignMode = true;
         }
 
-        /// <summary>Job 33's value exchange as a remote client polls it, naming first a node the server does not have.</summary>
+        /// <summary>The value exchange as a remote client polls it, naming first a node the server does not have.</summary>
         private void Exchange(string file)
         {
             LocalProjectItem item;
@@ -682,7 +682,7 @@ namespace Ralvatix.Tests.ObjectModel
             }
         }
 
-        /// <summary>Job 20: the item's active alarms manager, the source the active alarms window lists, follows an alarm until it is acked and clears.</summary>
+        /// <summary>The item's active alarms manager, the source the active alarms window lists, follows an alarm until it is acked and clears.</summary>
         private void ActiveAlarms(string file)
         {
             LocalProjectItem item;
@@ -735,7 +735,7 @@ namespace Ralvatix.Tests.ObjectModel
             }
         }
 
-        /// <summary>Job 30: runtime login with a password hash, a second login from the same client, and the lock after five wrong hashes.</summary>
+        /// <summary>Runtime login with a password hash, a second login from the same client, and the lock after five wrong hashes.</summary>
         private void Users(string file)
         {
             Project.Create(file);

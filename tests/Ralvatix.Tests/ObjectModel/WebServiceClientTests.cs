@@ -24,7 +24,7 @@ using Xunit;
 namespace Ralvatix.Tests.ObjectModel
 {
     /// <summary>
-    /// Web-service clients for scripts (job 23): in the endpoints editor of a project item's web service, the search
+    /// Web-service clients for scripts: in the endpoints editor of a project item's web service, the search
     /// given the MEX address of a local test service lists its endpoint, and the generated proxy goes into the
     /// service's script module, which compiles.
     /// </summary>

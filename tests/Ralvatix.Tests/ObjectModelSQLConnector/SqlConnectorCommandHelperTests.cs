@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ObjectModelSQLConnector
 {
-    // Job 6: the SQL query data source puts each presentation parameter's value in place of its #name# and gathers
+    // The SQL query data source puts each presentation parameter's value in place of its #name# and gathers
     // an error for each name the presentation does not hand in.
     public class SqlConnectorCommandHelperTests
     {

@@ -55,7 +55,7 @@ namespace Ralvatix.Tests.PPD
         public override void LoadIntermediateData(XmlNode oXML) { Executed = int.Parse(oXML.Attributes["n"].Value); }
     }
 
-    // Job 2: the component model.
+    // The component model.
     public class ComponentTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ppdcomp-" + Guid.NewGuid().ToString("N"));
@@ -184,7 +184,7 @@ namespace Ralvatix.Tests.PPD
             Assert.False(component.ApplyEdit(Guid.NewGuid(), Guid.NewGuid(), EEditionOptions.TotalComponent, text.ToString(), out deny));
         }
 
-        // Job 3: the component swap of algorithm data and of tag queues.
+        // The component swap of algorithm data and of tag queues.
         [Fact]
         public void SwapKeepsAlgorithmDataAndQueues()
         {

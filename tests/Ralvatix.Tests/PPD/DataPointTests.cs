@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.PPD
 {
-    // Job 1 (data points) and job 7 (system-message texts).
+    // Data points and system-message texts.
     public class DataPointTests
     {
         private static SDataPoint XmlRoundTrip(SDataPoint point)

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.PPD
 {
-    // Job 5: the client of the server's data-type manager, against the server stand-in with a
+    // The client of the server's data-type manager, against the server stand-in with a
     // data-type module that keeps registered types in a dictionary.
     public class DataTypeManagerClientTests
     {

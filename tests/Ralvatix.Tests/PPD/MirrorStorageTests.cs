@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.PPD
 {
-    // Job 4: the mirror storage compound file with its numbered logs.
+    // The mirror storage compound file with its numbered logs.
     public class MirrorStorageTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "mirror-" + Guid.NewGuid().ToString("N"));

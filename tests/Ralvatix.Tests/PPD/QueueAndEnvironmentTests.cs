@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.PPD
 {
-    // Job 3 (tag queues spilled to the cache files) and job 6 (environment facade).
+    // Tag queues spilled to the cache files, and the environment facade.
     public class QueueAndEnvironmentTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ppdcash-" + Guid.NewGuid().ToString("N"));

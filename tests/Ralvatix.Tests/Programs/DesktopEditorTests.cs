@@ -39,7 +39,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("regionsBefore=1 regionsAfter=2 outline=Desktop(Splitter(Region,Region)) boxes=1 saved=2", DevEnvTests.Describe(facts, "regionsBefore", "regionsAfter", "outline", "boxes", "saved"));
         }
 
-        /// <summary>Issue 90: the region's link, the scheme picked in the chooser (its object in the tree, the scheme in the list), Ok; Yes on closing; a new start finds it.</summary>
+        /// <summary>The region's link, the scheme picked in the chooser (its object in the tree, the scheme in the list), Ok; Yes on closing; a new start finds it.</summary>
         [Fact]
         public void SchemeChosenForARegionIsKeptSavedAndFoundOnReopening()
         {

@@ -30,7 +30,7 @@ namespace Ralvatix.Tests.Programs
         }
 
         /// <summary>
-        /// Issue 94, item 3: the object picked in the chooser's tree, Ok pressed, gives the object's tab with its tags (the chooser's
+        /// The object picked in the chooser's tree, Ok pressed, gives the object's tab with its tags (the chooser's
         /// picks are read after it closed, when under Mono its tree has no window and its SelectedNode reads null).
         /// </summary>
         [Fact]
@@ -42,7 +42,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("okEnabled=True tabs=Obj1:T", DevEnvTests.Describe(facts, "okEnabled", "tabs"));
         }
 
-        /// <summary>Issue 157: an attribute ticked first, then the object's tag, enables Ok; Uncheck all disables it, Check all
+        /// <summary>An attribute ticked first, then the object's tag, enables Ok; Uncheck all disables it, Check all
         /// enables it again.</summary>
         [Fact]
         public void TagTickedAfterAnAttributeEnablesOk()

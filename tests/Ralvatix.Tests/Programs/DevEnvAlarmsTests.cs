@@ -68,7 +68,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("editPens=True pensEditor=1 axisMoves=True", DevEnvTests.Describe(facts, "editPens", "pensEditor", "axisMoves"));
         }
 
-        // Issue 120, item 6: the sine and increment emulator tags had no wizard (and the sine no loader), and their runtime started on a
+        // The sine and increment emulator tags had no wizard (and the sine no loader), and their runtime started on a
         // state the item never passes.
         [Fact]
         public void TagDialogOffersSineAndIncrement_ASineTagChangesInPlayAndIsReadBackAfterSaveAll()

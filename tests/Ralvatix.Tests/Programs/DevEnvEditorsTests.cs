@@ -37,7 +37,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("shown=True fits=True", DevEnvTests.Describe(facts, "shown", "fits"));
         }
 
-        // Issue 127: closing the editor after its Handlers page set the grid's RowCount again while Mono removed its rows; Mono adds the
+        // Closing the editor after its Handlers page set the grid's RowCount again while Mono removed its rows; Mono adds the
         // condition grids' bound rows without RowsAdded, so their Number and Edit cells stayed empty and opened nothing. Mono raises
         // UserAddedRow as a grid's current cell enters its new-entry row, so showing the Attributes or Handlers page added an attribute
         // or a handler, and the name typed there was lost; the first save compiled the handlers' script assemblies after clearing their

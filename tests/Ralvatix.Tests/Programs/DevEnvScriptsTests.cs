@@ -54,7 +54,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("scripts=S1 code=x = 1;", DevEnvTests.Describe(facts, "scripts", "code"));
         }
 
-        // Issue 103: the arguments window, opened with the script's editor already open, follows the script; its "Add an argument
+        // The arguments window, opened with the script's editor already open, follows the script; its "Add an argument
         // bound to a tag attribute" dialog has the Attribute tab, where the object's tag and its Value are picked; in Play the
         // script's start code reads and writes the tag through the argument; the script's editor, open before, checks its text reading it.
         [Fact]
@@ -67,7 +67,7 @@ namespace Ralvatix.Tests.Programs
                 DevEnvTests.Describe(facts, "title", "tab", "binding", "check", "errors", "value", "box", "error"));
         }
 
-        // Issue 120, item 5: 047's binder factory of "scheme is open" was registered with no factory list, so the window refused the scheme.
+        // 047's binder factory of "scheme is open" was registered with no factory list, so the window refused the scheme.
         [Fact]
         public void SchemeDroppedOnTheArgumentsWindowBecomesItsSchemeIsOpenArgument()
         {
@@ -77,7 +77,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("effect=Copy argument=Panel:Boolean:OpenedPresentationBinder", DevEnvTests.Describe(facts, "effect", "argument"));
         }
 
-        // Issue 120: the notification filler was not registered, so the binding dialog's Attribute tab never listed a notification.
+        // The notification filler was not registered, so the binding dialog's Attribute tab never listed a notification.
         [Fact]
         public void ArgumentsBindingDialogListsTheObjectsNotificationAndBindsItsProperty()
         {
@@ -87,7 +87,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("properties=Notification enabled,Notify on return to normal binding=NotificationPropertyBinder", DevEnvTests.Describe(facts, "properties", "binding"));
         }
 
-        // Issue 111: the editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
+        // The editor's Check compiled only the Script tab's text; a line naming nothing in the Constructor tab gave no error.
         [Fact]
         public void CheckInTheScriptEditorListsAnErrorOfItsConstructorTab()
         {
@@ -97,7 +97,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("errors=CS0103 The name `Missing_Arg' does not exist in the current context", DevEnvTests.Describe(facts, "errors"));
         }
 
-        // Issue 126: the editor took only the font of View > Settings... > Script editor; Show line numbers changed nothing.
+        // The editor took only the font of View > Settings... > Script editor; Show line numbers changed nothing.
         // A click in its breakpoint margin was not reported to the editor (the margin was not clickable), so it set no breakpoint.
         [Fact]
         public void ShowLineNumbersOfTheScriptEditorSettingsGivesTheObjectsScriptEditorItsNumbersMargin_AClickInItsBreakpointMarginSetsABreakpoint()

@@ -50,7 +50,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("clipboard=null owner=True canPaste=False", DevEnvTests.Describe(facts, "clipboard", "owner", "canPaste"));
         }
 
-        // Issue 150: a scheme's tab opened (the document has the focus), then a row of an object's Views list clicked and Edit /
+        // A scheme's tab opened (the document has the focus), then a row of an object's Views list clicked and Edit /
         // Copy: the copy takes the row, and the tree's Paste on another object inserts it.
         [Fact]
         public void AViewsRowCopiedAfterADocumentHadTheFocusIsPastedByTheTree()
@@ -117,7 +117,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("tags=Tag found=Sawtooth:Sawtooth selected=Sawtooth", DevEnvTests.Describe(facts, "tags", "found", "selected"));
         }
 
-        // Issue 120: the script show helpers of 019 were registered by nothing, so a double-click on a found script did nothing.
+        // The script show helpers of 019 were registered by nothing, so a double-click on a found script did nothing.
         [Fact]
         public void FindObjectsFindsAWebServicesScriptAndADoubleClickOpensItsEditor()
         {
@@ -127,7 +127,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("found=Svc1:Script editor=WebSvcScriptTextEditorView:True tabs=Local code:int y = 2;,Constructor,Destructor", DevEnvTests.Describe(facts, "found", "editor", "tabs"));
         }
 
-        // Issue 120: a trend pen's script in an analytical chart named no Script row (no algorithm type registered, the trend no INamed), so its helper was never reached;
+        // A trend pen's script in an analytical chart named no Script row (no algorithm type registered, the trend no INamed), so its helper was never reached;
         // its row's path began with the type name of the trend's script module.
         [Fact]
         public void FindObjectsFindsATrendPensScriptAndADoubleClickOpensItsEditor()
@@ -139,7 +139,7 @@ namespace Ralvatix.Tests.Programs
                 DevEnvTests.Describe(facts, "found", "paths", "editor", "tabs"));
         }
 
-        // Issue 120: an object's script gave no Script row (its module named no script of its own), so it could not be found and opened. In design mode
+        // An object's script gave no Script row (its module named no script of its own), so it could not be found and opened. In design mode
         // a reaction's script on the object's scheme gave none either (no event sources in its primitive's module); one on a group whose items have scripts
         // broke the search (a primitive was no INamed).
         [Fact]
@@ -162,7 +162,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("editor=AlgorithmUserScriptViewController:True saved=int z = 3; int w = 7;", DevEnvTests.Describe(facts, "editor", "saved"));
         }
 
-        // Issue 120: a tag type's handler script opens through the tag type's controller, which works on the type's tree node.
+        // A tag type's handler script opens through the tag type's controller, which works on the type's tree node.
         [Fact]
         public void FindObjectsFindsATagTypesHandlerScriptAndADoubleClickOpensItsEditor()
         {
@@ -172,7 +172,7 @@ namespace Ralvatix.Tests.Programs
             Assert.Equal("found=Handler:Script editor=ScriptTextEditorView:True", DevEnvTests.Describe(facts, "found", "editor"));
         }
 
-        // Issue 120: an alarm condition's script handler, found by Edit > Find, opens in its editor; so does the Verification window's Fix of its compile error.
+        // An alarm condition's script handler, found by Edit > Find, opens in its editor; so does the Verification window's Fix of its compile error.
         [Fact]
         public void FindObjectsFindsAnAlarmConditionsHandlerAndADoubleClickOrTheVerificationFixOpensItsEditor()
         {

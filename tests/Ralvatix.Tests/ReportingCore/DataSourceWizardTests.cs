@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 11: the data-source wizard runs the pages of the wizard registered for a kind of data source, as a
+    // The data-source wizard runs the pages of the wizard registered for a kind of data source, as a
     // connector registers one (011's SqlDataSourceWizard) and 032's verification service opens it (under Xvfb).
     [Collection("Ralvatix.Tools.Log")]
     public class DataSourceWizardTests : IDisposable

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 9: the expression editor (run under Xvfb) takes an expression, lets it be edited in its code window and
+    // The expression editor (run under Xvfb) takes an expression, lets it be edited in its code window and
     // gives it back; the report's data sources and parameters come from the services it is handed.
     [Collection("Ralvatix.Tools.Log")]
     public class ExpressionEditorTests : IDisposable

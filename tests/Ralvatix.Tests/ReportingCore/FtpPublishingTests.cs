@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 5: FTP publishing through Ralvatix.Tools.Ftp.FtpClient into the folder of the report's FTP set.
+    // FTP publishing through Ralvatix.Tools.Ftp.FtpClient into the folder of the report's FTP set.
     // Needs the local FTP server that .ci/run starts (vsftpd on 127.0.0.1:2121, user ralvatixftp).
     [Collection("Ralvatix.Tools.Log")]
     public class FtpPublishingTests : IDisposable

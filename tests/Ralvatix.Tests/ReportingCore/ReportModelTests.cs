@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 7: the report model takes RDL 2005 and gives it back with the provider's data sources and parameters;
-    // Job 10: a settings page of the report manager writes its edits back to the manager's collection.
+    // The report model takes RDL 2005 and gives it back with the provider's data sources and parameters;
+    // A settings page of the report manager writes its edits back to the manager's collection.
     [Collection("Ralvatix.Tools.Log")]
     public class ReportModelTests : IDisposable
     {

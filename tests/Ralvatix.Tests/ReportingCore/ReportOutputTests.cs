@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Jobs 1 and 4: a saved snapshot runs the report's follow-ups on the report queue; folder publishing renders
+    // A saved snapshot runs the report's follow-ups on the report queue; folder publishing renders
     // the report (in a fresh AppDomain through LocalReport) and writes the file named by the template.
     [Collection("Ralvatix.Tools.Log")]
     public class ReportOutputTests : IDisposable
@@ -99,7 +99,7 @@ namespace Ralvatix.Tests.ReportingCore
             public bool SmtpUseSSL { get { return false; } }
         }
 
-        // Job 3: the report is mailed to the addresses of the report's e-mailing set through the host's SMTP settings.
+        // The report is mailed to the addresses of the report's e-mailing set through the host's SMTP settings.
         [Fact]
         public void EmailedReportReachesTheSmtpServer()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 2: the report is rendered as EMF pages and printed on every printer set the report names, else on the
+    // The report is rendered as EMF pages and printed on every printer set the report names, else on the
     // system default printer. Needs CUPS with the queues ReportPrinterA (default destination) and ReportPrinterB
     // (.ci/run adds them); the jobs are counted in the queues' history.
     [Collection("Ralvatix.Tools.Log")]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 6: the snapshot history on disk, registered by the initializer and used through the report manager.
+    // The snapshot history on disk, registered by the initializer and used through the report manager.
     [Collection("Ralvatix.Tools.Log")]
     public class SnapshotHistoryTests : IDisposable
     {

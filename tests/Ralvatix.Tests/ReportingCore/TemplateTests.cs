@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingCore
 {
-    // Job 8: the report-template object model the designer edits, written as RDL 2005 and read back; changes undo.
+    // The report-template object model the designer edits, written as RDL 2005 and read back; changes undo.
     [Collection("Ralvatix.Tools.Log")]
     public class TemplateTests : IDisposable
     {

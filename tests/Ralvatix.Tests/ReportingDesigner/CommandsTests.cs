@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 7: designer commands run their registered handler; the initializer registers what the loader and toolbox use.
+    // Designer commands run their registered handler; the initializer registers what the loader and toolbox use.
     [Collection("Ralvatix.Tools.Log")]
     public class CommandsTests
     {

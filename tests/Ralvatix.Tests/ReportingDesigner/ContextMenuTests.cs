@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 1: the surface's context menu (ReportMenuCommandService), as a right click on the selection shows it.
+    // The surface's context menu (ReportMenuCommandService), as a right click on the selection shows it.
     [Collection("Ralvatix.Tools.Log")]
     public class ContextMenuTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 4: the data-source tree lists the provider's sources with their fields and follows its changes.
+    // The data-source tree lists the provider's sources with their fields and follows its changes.
     [Collection("Ralvatix.Tools.Log")]
     public class DataSourceTreeTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 1: a report template on the design surface; an item added there lands in the template.
+    // A report template on the design surface; an item added there lands in the template.
     [Collection("Ralvatix.Tools.Log")]
     public class DesignSurfaceTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 6: parameter values entered for a report, as a host hands the report's parameters to ReportParamsControl.
+    // Parameter values entered for a report, as a host hands the report's parameters to ReportParamsControl.
     [Collection("Ralvatix.Tools.Log")]
     public class ParametersTests
     {

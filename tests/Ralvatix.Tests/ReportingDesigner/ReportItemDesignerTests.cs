@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 2: a report item's designer changes the item on the surface, and the change lands in the model.
+    // A report item's designer changes the item on the surface, and the change lands in the model.
     [Collection("Ralvatix.Tools.Log")]
     public class ReportItemDesignerTests
     {

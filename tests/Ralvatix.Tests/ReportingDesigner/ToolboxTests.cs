@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 3: the toolbox shows the report items tab; a picked item is created on the surface.
+    // The toolbox shows the report items tab; a picked item is created on the surface.
     [Collection("Ralvatix.Tools.Log")]
     public class ToolboxTests
     {

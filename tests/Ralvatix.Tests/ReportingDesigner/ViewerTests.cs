@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.ReportingDesigner
 {
-    // Job 5: the report viewer as 032's ReportPresentationViewerControl uses it.
+    // The report viewer as 032's ReportPresentationViewerControl uses it.
     [Collection("Ralvatix.Tools.Log")]
     public class ViewerTests
     {

@@ -184,7 +184,7 @@ namespace Ralvatix.Tests.ScheduleService
             row.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() }).Invoke(row, new object[] { text, null });
         }
 
-        // Job 6: a "Once" schedule and a daily one (every second) made in the editor through its grid, then run.
+        // A "Once" schedule and a daily one (every second) made in the editor through its grid, then run.
         private void EditorKinds(string file)
         {
             ScheduleManager manager;

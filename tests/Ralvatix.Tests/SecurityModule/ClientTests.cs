@@ -87,7 +87,7 @@ namespace Ralvatix.Tests.SecurityModule
             return new UserInfo { ID = Guid.NewGuid(), Login = login, Password = "pw", FullName = login, Description = "", Enable = true };
         }
 
-        [Fact] // job 5
+        [Fact]
         public void RequestsGoToTheControlService_ErrorsAndLostConnectionAreReported()
         {
             string message;
@@ -110,7 +110,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.Equal("engineer", added.Login);
         }
 
-        [Fact] // job 6
+        [Fact]
         public void ScreensListAndFollowTheConfigurator()
         {
             _users.Add(User("operator"));
@@ -136,7 +136,7 @@ namespace Ralvatix.Tests.SecurityModule
             }
         }
 
-        [Fact] // job 7
+        [Fact]
         public void InitializerRegistersControllers_SecurityLoadsUsersThenGroups()
         {
             new AssemblyInitializer().Initialize();

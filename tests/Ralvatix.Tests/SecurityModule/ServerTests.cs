@@ -127,7 +127,7 @@ namespace Ralvatix.Tests.SecurityModule
             return error;
         }
 
-        [Fact] // job 1
+        [Fact]
         public void AdministratorAddsAndListsUsers_AnonymousIsRefused()
         {
             Guid admin = AdminSession(_module);
@@ -144,7 +144,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.Empty(Logins(refused));
         }
 
-        [Fact] // job 1: roles and role assignment
+        [Fact] // Roles and role assignment
         public void RoleIsAddedAndAssignedToUser()
         {
             Guid admin = AdminSession(_module);
@@ -169,7 +169,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.Equal(new[] { role.ID }, roles.ToArray());
         }
 
-        [Fact] // job 2
+        [Fact]
         public void LoginChecksPassword_SecondLoginReplacesSession_DisconnectCloses()
         {
             AddUser(_module, AdminSession(_module), NewUser("operator", "pw"));
@@ -193,7 +193,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.False(_module.SecurityCheckUserAction(Guid.Empty, Guid.Empty, second, false));
         }
 
-        [Fact] // job 3
+        [Fact]
         public void PermissionPassesOnlyThroughRole()
         {
             Guid admin = AdminSession(_module);
@@ -220,7 +220,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.False(_module.SecurityCheckUserAction(project, PPDProjectManagerPermissionInfo.ProjectStart, Guid.NewGuid(), false));
         }
 
-        [Fact] // job 4
+        [Fact]
         public void LoadRebuildsUsersRolesAndSessionsFromTheDatabase()
         {
             Guid admin = AdminSession(_module);
@@ -243,7 +243,7 @@ namespace Ralvatix.Tests.SecurityModule
             Assert.Equal(new[] { "Administrators", "Operators" }, roles.ToArray());
         }
 
-        [Fact] // job 1 on a failing database: 5 is DataBaseError
+        [Fact] // on a failing database: 5 is DataBaseError
         public void ChangesTheDatabaseRefusesAreReportedAndNotKept()
         {
             FailingStore store = new FailingStore();
@@ -263,7 +263,7 @@ namespace Ralvatix.Tests.SecurityModule
                 s => new ActionPermissionInfo(role.ID, PPDProjectManagerPermissionInfo.idPPDProjectManager, PPDProjectManagerPermissionInfo.ProjectStart).Save(s))));
         }
 
-        [Fact] // job 2 on a database that cannot keep sessions: 5 is DataBaseError
+        [Fact] // on a database that cannot keep sessions: 5 is DataBaseError
         public void LoginWhoseSessionCannotBeSavedFailsAgainAndAgain()
         {
             FileDataBaseLoadAccess db = new FileDataBaseLoadAccess();

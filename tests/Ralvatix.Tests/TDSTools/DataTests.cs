@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.TDSTools
 {
-    // Job 9 (change polling) and job 10 (data-keeper settings), through WTXml as the server answers.
+    // Change polling and data-keeper settings, through WTXml as the server answers.
     public class DataTests
     {
         private static IDataLoadTag Query(EWTProjectAttributeNames command, out IDataLoader loader)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.TDSTools
 {
-    // Job 5 (system event log) and job 6 (settings files), on files in a temporary folder.
+    // The system event log and settings files, on files in a temporary folder.
     public class LogAndSettingsTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "tdstools-" + Guid.NewGuid().ToString("N"));

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.TDSTools
 {
-    // Jobs 2, 3, 4, 7 and 8: the parts of Ralvatix.TDS.Tools that run between the clients and the
+    // The parts of Ralvatix.TDS.Tools that run between the clients and the
     // WideTrack server, against the server stand-in of stubs/WideTrackServer.
     public class ServerTests
     {

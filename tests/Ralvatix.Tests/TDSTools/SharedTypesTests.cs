@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.TDSTools
 {
-    // Job 11 (small WinForms UI, under Xvfb) and job 12 (shared types that carry data).
+    // Small WinForms UI (under Xvfb) and the shared types that carry data.
     public class SharedTypesTests
     {
         [Fact]

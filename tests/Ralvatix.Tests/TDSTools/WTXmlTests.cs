@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.TDSTools
 {
-    // Job 1: the WTXml exchange format through WTDataExchange, in both encodings and across Convert.
+    // The WTXml exchange format through WTDataExchange, in both encodings and across Convert.
     public class WTXmlTests
     {
         private static readonly Guid Id = new Guid("11111111-2222-3333-4444-555555555555");

@@ -20,7 +20,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         {
             IDictionary<string, string> facts = Run("LegendHover");
 
-            // Under X11 a new editor under the pointer brings the pager another move at the same point (issue 141).
+            // Under X11 a new editor under the pointer brings the pager another move at the same point.
             Assert.Equal("True:P1", facts["kept"]);
             Assert.Equal("P2", facts["other"]);
         }

@@ -863,7 +863,7 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
             Fact("source", module.ContainsEventSource(script.PropertyName));
             Fact("handler", module.ContainsEventHandler(script.PropertyName, "DataReceived", "On" + script.PropertyName));
             Fact("instance", ((PenTrend)pen.Owner.GetEventSourceInstance(script.PropertyName)).Name);
-            // Saved with its script, whose handler's parameters the formatter refused (issue 124), and opened again; then
+            // Saved with its script, whose handler's parameters the formatter refused, and opened again; then
             // typed as the script's editor writes it (a change of the trend's script module alone), saved and read back.
             Func<PenTrend> reopen = () =>
             {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 18: AttributeValue, the typed value with quality and timestamp that tags, bindings and trends carry.
+    // AttributeValue, the typed value with quality and timestamp that tags, bindings and trends carry.
     public class AttributeValueTests
     {
         [Fact]

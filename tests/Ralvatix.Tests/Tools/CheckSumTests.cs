@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 4: CheckSumUtilities hashes the files its embedded manifest lists, in the folder of the running program
+    // CheckSumUtilities hashes the files its embedded manifest lists, in the folder of the running program
     // (Application.StartupPath), so the check runs in a small program placed in a copy of the code folder.
     public class CheckSumTests
     {

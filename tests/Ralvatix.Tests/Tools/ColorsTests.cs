@@ -25,7 +25,7 @@ using Xunit;
 namespace Ralvatix.Tests.Tools
 {
     /// <summary>
-    /// Job 29: colour and brush editing (needs a display: run under xvfb-run).
+    /// Colour and brush editing (needs a display: run under xvfb-run).
     /// </summary>
     public class ColorsTests
     {
@@ -207,7 +207,7 @@ namespace Ralvatix.Tests.Tools
             }
         }
 
-        // Issue 125: a colour row's drop-down in the property grids shows the palette, a colour picked there is the
+        // A colour row's drop-down in the property grids shows the palette, a colour picked there is the
         // edited value, and a drop-down closed without a pick gives back the old colour.
         [Fact]
         public void ColourRowsDropDownShowsThePaletteReturnsThePickedColourAndTheOldOneWhenClosed()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 8 (unhandled exceptions): an exception a window's handler lets through reaches the host, which logs it as
+    // Unhandled exceptions: an exception a window's handler lets through reaches the host, which logs it as
     // critical and shows the critical error dialog; closing that dialog with Cancel makes the program exit. Own
     // process, as OptionsDialogTests (the host's handlers are process-wide).
     public class CriticalErrorTests

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 24: EmailManager hands queued mail to the SMTP server given by name and port. The server here is a small
+    // EmailManager hands queued mail to the SMTP server given by name and port. The server here is a small
     // SMTP sink on loopback (test fixture) that records each delivered message and can refuse the first DATA.
     [Collection("Ralvatix.Tools.Log")]
     public class EmailTests

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 12: a trend (buffer in front of a storage behind the write queue) as 025/026 use it.
+    // A trend (buffer in front of a storage behind the write queue) as 025/026 use it.
     public class HistoryDataTrendTests
     {
         private static readonly DateTime T0 = new DateTime(2024, 1, 1, 10, 0, 0, DateTimeKind.Utc);

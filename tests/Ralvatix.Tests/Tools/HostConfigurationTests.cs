@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 5: HostConfiguration reads hostConfiguration from the program's config file, the user's language from
+    // HostConfiguration reads hostConfiguration from the program's config file, the user's language from
     // <settings>/Settings/Language.config and hostConfigurationLocalized from <exe folder>/<language>/<config name>;
     // a missing section leaves the defaults. Each configuration is read in an AppDomain of its own (one instance
     // per domain).

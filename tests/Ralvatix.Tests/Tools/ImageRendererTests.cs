@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 28: small SVG, SVGZ and PNG files each render to a bitmap; an unknown extension is refused.
+    // Small SVG, SVGZ and PNG files each render to a bitmap; an unknown extension is refused.
     public class ImageRendererTests
     {
         private const string Svg =

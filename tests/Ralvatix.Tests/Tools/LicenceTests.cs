@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 2: the registration string given to ApplicationHost is parsed by Init(); a licence's Check(n) refuses more
+    // The registration string given to ApplicationHost is parsed by Init(); a licence's Check(n) refuses more
     // than the registered (in trial, the demo) limit. One host per AppDomain, as in a program. Needs a display (Xvfb):
     // parsing reads the keyboard modifiers.
     [Collection("Ralvatix.Tools.Host")]

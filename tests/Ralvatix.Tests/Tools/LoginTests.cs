@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 11: LoginHelper and the login dialog against the client the programs hand in, the open project, whose
+    // LoginHelper and the login dialog against the client the programs hand in, the open project, whose
     // ILoginUser service checks the hashed password against the project's users.
     [Collection("Ralvatix.Tools.Host")]
     public class LoginTests : IDisposable

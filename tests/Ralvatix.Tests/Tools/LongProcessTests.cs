@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 30 (progress part): LongProcessUI as its callers (011, 019, 025, 035, 037) use it: the progress window
+    // Progress: LongProcessUI as its callers (011, 019, 025, 035, 037) use it: the progress window
     // shows the steps, and its Cancel button stops a loop that checks LongProcessUIStateRegistrator.IsCancelled.
     [Collection("Ralvatix.Tools.Host")]
     public class LongProcessTests : IDisposable

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 30 (progress part): an operation run behind the progress dialog ends with true, its error comes back to
+    // Progress: an operation run behind the progress dialog ends with true, its error comes back to
     // the caller, and Cancel (confirmed) stops it and gives false.
     public class OperationProgressTests
     {

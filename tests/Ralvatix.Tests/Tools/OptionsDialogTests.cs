@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 6: the options dialog with the log page that Ralvatix.Tools' initializer registers. It runs in a process of
+    // The options dialog with the log page that Ralvatix.Tools' initializer registers. It runs in a process of
     // its own: Mono fails to unload an AppDomain that has shown these dialogs.
     public class OptionsDialogTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 30 (page navigation and task panel): a caller of the library hands in its pages; a sub-page link in the task
+    // Page navigation and task panel: a caller of the library hands in its pages; a sub-page link in the task
     // panel shows that page (the old one is hidden, the header shows the new title), and Back returns to the first page.
     // A task box (the library's callers derive their own) collapses and expands on a click of its header.
     public class PageNavigationTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 11 (password dialog of the users editor): a confirmation that differs is refused with a warning and the
+    // The password dialog of the users editor: a confirmation that differs is refused with a warning and the
     // dialog stays; the same password twice closes it with OK and gives the password back.
     public class PasswordDialogTests
     {

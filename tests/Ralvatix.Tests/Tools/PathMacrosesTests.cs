@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 30 (PathMacroses): a file under a registered library folder is stored with the macro (as 016's Image
+    // PathMacroses: a file under a registered library folder is stored with the macro (as 016's Image
     // stores its file) and comes back as the same full path; other paths and unknown macros stay as they are.
     public class PathMacrosesTests
     {

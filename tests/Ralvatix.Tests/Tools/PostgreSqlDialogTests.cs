@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 15: the PostgreSQL connection dialogs open (their designer default carries Integrated Security=True,
+    // The PostgreSQL connection dialogs open (their designer default carries Integrated Security=True,
     // which Npgsql refuses under Mono) and give back the connection string that was typed in. Needs a display (Xvfb).
     public class PostgreSqlDialogTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Ralvatix.Tests.Tools
 {
     /// <summary>
-    /// PostgreSQL trend storage (jobs 13 and 14) against the local server: the storage is created through
+    /// PostgreSQL trend storage against the local server: the storage is created through
     /// PostgreSQLStorageUtilities with a superuser login (env RALVATIX_PG_SUPERUSER), used through
     /// PostgreSqlDataBaseStorage as the storage user, and dropped afterwards.
     /// </summary>

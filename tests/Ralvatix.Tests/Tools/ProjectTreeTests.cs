@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 22: the project explorer's tree (058 TreeBuilderBase, as 019's ProjectTreeBuilder fills it from the
+    // The project explorer's tree (058 TreeBuilderBase, as 019's ProjectTreeBuilder fills it from the
     // project): a model object is found and selected in the tree, copied through the clipboard and pasted into a
     // folder.
     [Collection("Ralvatix.Tools.Host")]
@@ -44,7 +44,7 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal("Pump1", facts["pasted"]);
         }
 
-        // Issue 145: pasted onto its own parent, the item's name is taken, so CustomActionBase.DoAction asks for a new
+        // Pasted onto its own parent, the item's name is taken, so CustomActionBase.DoAction asks for a new
         // one in CollisionNamesDialog: its row shows the name and a proposed one, and the name typed there names the copy.
         [Fact]
         public void PasteOntoItsOwnParentTakesTheNameTypedInTheCollisionDialog()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 21: the property grid reads a wrapped object through CustomTypeDescriptorWrapper: localized display
+    // The property grid reads a wrapped object through CustomTypeDescriptorWrapper: localized display
     // names, text values converted on the way in, and each edit handed to the shell's transaction manager (which
     // opens the undo transaction); a value the object refuses is shown as a warning, cancels that transaction and is
     // not thrown at the grid.

@@ -86,7 +86,7 @@ namespace Ralvatix.Tests.Tools
 
                 Assert.Equal("short!", proxy.Echo("short"));
                 Assert.Equal(large + "!", proxy.Echo(large));
-                // Job 11: the server chain hands the caller's address on to the called service (019 SecurityServer).
+                // The server chain hands the caller's address on to the called service (019 SecurityServer).
                 Assert.Equal("127.0.0.1", proxy.ClientIP());
 
                 var small = (object[])recorder.Requests[0];

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 30 (controls part): the hot-key box (018's shell settings, 014's key reactions), the interval and
+    // Controls: the hot-key box (018's shell settings, 014's key reactions), the interval and
     // date/time pickers, the IP box, the strings list and LocalIpAddress give back what was entered; the trace viewer's Find
     // dialog selects the text searched for.
     public class ReusableControlsTests

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 25: a one-time or recurring schedule fires its callback at its next time (ScheduleProcessor as the
+    // A one-time or recurring schedule fires its callback at its next time (ScheduleProcessor as the
     // schedule service and alarm notifications run it).
     public class ScheduleTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 10: project users, roles and groups saved to XML load back equal; passwords are SHA-256 of UTF-8.
+    // Project users, roles and groups saved to XML load back equal; passwords are SHA-256 of UTF-8.
     public class SecuritySettingsTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using SharedMemoryMailbox = Ralvatix.Tools.SharedMemory.SharedMemory;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 27: the named text mailbox (051 reads what the service writes) and the cache's expiry.
+    // The named text mailbox (051 reads what the service writes) and the cache's expiry.
     public class SharedMemoryAndCacheTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 9: "send to support" zips the message and the version information into LocalSettingsPath and hands them to
+    // "send to support" zips the message and the version information into LocalSettingsPath and hands them to
     // the mail hand-off; the stand-in hand-off fails (no mail client here), so the dialog offering the files appears;
     // the temporary files are gone afterwards. Needs a display (Xvfb). Runs in an AppDomain with its own settings path.
     [Collection("Ralvatix.Tools.Host")]

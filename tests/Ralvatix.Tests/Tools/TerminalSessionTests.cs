@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 3: the RDP session count used by the runtime's licence check; here (no terminal services) the WTS
+    // The RDP session count used by the runtime's licence check; here (no terminal services) the WTS
     // queries fail, are logged, and the count is 0. IsProcessRenamed compares the running process with the name.
     [Collection("Ralvatix.Tools.Log")]
     public class TerminalSessionTests

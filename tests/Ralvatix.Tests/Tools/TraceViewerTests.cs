@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 8: the debug view lists a source's traces live once the source is picked, and an error traced with UI
+    // The debug view lists a source's traces live once the source is picked, and an error traced with UI
     // opens the message dialog with the exception's text.
     [Collection("Ralvatix.Tools.Log")]
     public class TraceViewerTests

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 22 (state part): a tree's expanded branches saved under a key come back after the tree was refilled
+    // Tree state: a tree's expanded branches saved under a key come back after the tree was refilled
     // and opened otherwise (as 006's tag browser and 014's binder editor keep theirs).
     public class TreeViewStateTests
     {

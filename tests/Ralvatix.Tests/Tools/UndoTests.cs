@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 16: a model edit as the object model makes it — PropertyCommand.CreateTransaction around the change, then
+    // A model edit as the object model makes it — PropertyCommand.CreateTransaction around the change, then
     // Commit — undoes and redoes per editor; a transaction left without Commit is rolled back and leaves no entry.
     public class UndoTests
     {

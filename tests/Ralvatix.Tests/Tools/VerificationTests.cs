@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.Tools
 {
-    // Job 17: "Verify" walks the objects, runs the rules registered for their type and lists each trouble found,
+    // "Verify" walks the objects, runs the rules registered for their type and lists each trouble found,
     // grouped per object. Needs a display (Xvfb): the walk pumps window messages.
     [Collection("Ralvatix.Tools.Host")]
     public class VerificationTests

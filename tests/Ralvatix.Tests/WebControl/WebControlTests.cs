@@ -128,7 +128,7 @@ namespace Ralvatix.Tests.WebControl
 
         /// <summary>
         /// The user signs in to the server's own view of the project (RemoteProjectManager's domain) as Authenticate does
-        /// before it starts the worker; the worker's part (job 3) waits for a named mutex Mono does not share.
+        /// before it starts the worker; the worker's part waits for a named mutex Mono does not share.
         /// </summary>
         public string[] Listings(string folder, string serverUrl)
         {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Ralvatix.Tests.WebControlLib
 {
     /// <summary>
-    /// Job 5: the chain's remoting contracts across loopback TCP. The session worker (056, its own process) serves the
+    /// The chain's remoting contracts across loopback TCP. The session worker (056, its own process) serves the
     /// chart of a served project; the client asks it as the site does: the chart's regions, then the trend manager of a
     /// region's trend, its TrendInfo and pens, a pen hidden and read back.
     /// </summary>

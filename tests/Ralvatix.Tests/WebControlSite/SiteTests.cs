@@ -172,11 +172,11 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
         {
             SignedIn((site, sessionId, view) =>
             {
-                // Job 4: the worker's live image of S1, as the page's image map loads it.
+                // The worker's live image of S1, as the page's image map loads it.
                 string image = site.Get("Mnemoscheme.ashx", view + "&Type=631377FA-CC97-40e4-9FE9-281785311CF2&Name=S1");
                 Assert.Equal("200 image/png", site.Status);
                 Assert.Equal("640x480", PngSize(image.Split(' ')[2]));
-                // Job 8: the chart's frameset names its chart page, which draws C1's trend through the worker's trend manager.
+                // The chart's frameset names its chart page, which draws C1's trend through the worker's trend manager.
                 string frameset = site.Get("AnalyticalChartPresentation.ashx", view + "&Type=6BCB5F8F-FE12-40fe-9981-530C41CE01AD&Name=C1");
                 string chartUrl = System.Text.RegularExpressions.Regex.Match(frameset, "src=\"(AnalyticalChart\\.aspx\\?[^\"]*)\"").Groups[1].Value;
                 Assert.Contains("Name=C1", HttpUtility.UrlDecode(chartUrl));
@@ -192,7 +192,7 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
         {
             SignedIn((site, sessionId, view) =>
             {
-                // Job 7: the report page loads Rep1's definition through the worker, lists its one snapshot date and shows the
+                // The report page loads Rep1's definition through the worker, lists its one snapshot date and shows the
                 // viewer with the report's name.
                 string report = site.Get("Report.aspx", view + "&Type=CA22175B-C019-47C5-97A9-7C78F1F7BD9B&Name=Rep1");
                 Assert.Matches("<title>\\s*Rep1 - Report\\s*</title>", report);
@@ -200,7 +200,7 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
                 Assert.DoesNotContain("m_historyTreeView_0_1_txt", report);
                 Assert.Matches("<h3>\\s*Obj1.Rep1\\s*</h3>", report);
                 Assert.Contains("<th>FullName</th><td>Obj1.Rep1</td>", report);
-                // Job 10: the commands frame shows the data source the session keeps (WebControl.aspx) and the signed-in user.
+                // The commands frame shows the data source the session keeps (WebControl.aspx) and the signed-in user.
                 site.Get("WebControl.aspx", "DataSource=Plant");
                 string commands = site.Get("CommandsPage.aspx", "");
                 Assert.Contains("<span id=\"DataSource\">Plant</span>", commands);
@@ -241,17 +241,17 @@ private static bool Started(Ralvatix.SCADA.WebControl.Lib.IApplicationServerProc
         {
             SignedIn((site, sessionId, view) =>
             {
-                // Job 5: the source tree (root node selected) and the worker's alarm columns to choose from; the grid is built
+                // The source tree (root node selected) and the worker's alarm columns to choose from; the grid is built
                 // from the selection with the default columns (it threw when the grid came before the column lists).
                 string alarms = site.Get("ActiveAlarms.aspx", view);
                 Assert.Contains("Active alarms\r\n</title>", alarms.Replace("\r\n", "\n").Replace("\n", "\r\n"));
                 Assert.Contains("id=\"AlarmTreeView_0_txt\"", alarms);
                 Assert.Contains("<option value=\"Acknowledged\">", alarms);
-                // Job 6: the event journal with the worker's event columns.
+                // The event journal with the worker's event columns.
                 string events = site.Get("EventProtocol.aspx", view);
                 Assert.Contains("Event journal\r\n</title>", events.Replace("\r\n", "\n").Replace("\n", "\r\n"));
                 Assert.Contains("<option value=\"Event type\">", events);
-                // Job 9: the alarm sound of the session (no alarm: an empty wav); a session the worker does not serve: 503.
+                // The alarm sound of the session (no alarm: an empty wav); a session the worker does not serve: 503.
                 site.Get("Sound.ashx", view + "&UserName=operator&SessionId=" + sessionId);
                 Assert.Equal("200 audio/wav", site.Status);
                 site.Get("Sound.ashx", view + "&UserName=operator&SessionId=other");

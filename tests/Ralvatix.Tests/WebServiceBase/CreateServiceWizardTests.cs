@@ -22,7 +22,7 @@ using Xunit;
 namespace Ralvatix.Tests.WebServiceBase
 {
     /// <summary>
-    /// The create-service wizard (job 4) as a user runs it from the manager's "Create web service" verb: the new item's
+    /// The create-service wizard as a user runs it from the manager's "Create web service" verb: the new item's
     /// name, the proxy-file source, the import, the contracts, bindings, behaviours and endpoints pages, and the summary.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]

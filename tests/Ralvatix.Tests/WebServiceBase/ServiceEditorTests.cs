@@ -16,7 +16,7 @@ using Xunit;
 namespace Ralvatix.Tests.WebServiceBase
 {
     /// <summary>
-    /// The service editor (job 6) as the designer opens it: the service's "Edit" verb shows the editor's sheets,
+    /// The service editor as the designer opens it: the service's "Edit" verb shows the editor's sheets,
     /// an edit saved with OK is in the descriptor as one undo step, and undo takes it back.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]

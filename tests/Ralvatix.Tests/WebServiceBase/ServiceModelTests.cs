@@ -28,8 +28,8 @@ namespace Ralvatix.Tests.WebServiceBase
     /// <summary>
     /// The consumed-service model (037) with the factories the Web Services plug-in registers: a service
     /// with a contract, operation, parameters, binding and endpoint survives the custom serialization and
-    /// FullClone and its edits undo (job 1); its configuration refuses an unknown endpoint (job 10); the
-    /// "WebService.Client" licence (job 11).
+    /// FullClone and its edits undo; its configuration refuses an unknown endpoint; the
+    /// "WebService.Client" licence.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class ServiceModelTests : IDisposable

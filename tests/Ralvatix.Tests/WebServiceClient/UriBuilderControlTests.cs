@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.WebServiceClient
 {
-    // Job 4: the address sheet remembers each address that generated metadata in the per-user configuration,
+    // The address sheet remembers each address that generated metadata in the per-user configuration,
     // and the next sheet offers it.
     public class UriBuilderControlTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.WebServiceClient
 {
-    // Job 5: the severity of a status code comes from its top two bits, through 041's WtWebSvcErrors as
+    // The severity of a status code comes from its top two bits, through 041's WtWebSvcErrors as
     // the WideTrack web service reports its codes.
     public class WebSvcErrorsTests
     {

@@ -32,8 +32,8 @@ namespace Ralvatix.Tests.WebServiceConnector
 {
     /// <summary>
     /// The web service connector (038) as the host loads it: its initializer registers the wizard and the
-    /// connector as a licensed tag source (job 1), and a connector with a child group keeps its service,
-    /// endpoint and contract ids and the group's call settings through the project's save and reopen (job 7).
+    /// connector as a licensed tag source, and a connector with a child group keeps its service,
+    /// endpoint and contract ids and the group's call settings through the project's save and reopen.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServiceConnectorTests : IDisposable

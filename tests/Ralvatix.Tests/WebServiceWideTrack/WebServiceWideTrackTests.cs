@@ -16,10 +16,10 @@ using Xunit;
 namespace Ralvatix.Tests.WebServiceWideTrack
 {
     /// <summary>
-    /// The WideTrack web service plug-in (041) as the host loads it: its registrations (job 1), the service
-    /// descriptor and its configuration (jobs 2, 4), the WSDL filter of the metadata import (job 3), the holding-time
-    /// header (job 6), the error texts (job 7), the wrappers that read the service's data objects (job 8) and the
-    /// tag-error dialog (job 10).
+    /// The WideTrack web service plug-in (041) as the host loads it: its registrations, the service
+    /// descriptor and its configuration, the WSDL filter of the metadata import, the holding-time
+    /// header, the error texts, the wrappers that read the service's data objects and the
+    /// tag-error dialog.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServiceWideTrackTests : IDisposable

@@ -54,7 +54,7 @@ namespace Ralvatix.Tests.WebServiceWideTrack
 
     /// <summary>
     /// A WideTrack service of the project's Web Services manager against the WideTrack web-service stand-in on loopback
-    /// (stubs/WideTrackWebService): imported from the stand-in's client proxy (job 3) and browsed (job 4).
+    /// (stubs/WideTrackWebService): imported from the stand-in's client proxy and browsed.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WideTrackServiceTests : WideTrackStandInTests
@@ -75,7 +75,7 @@ namespace Ralvatix.Tests.WebServiceWideTrack
             Assert.Equal("IConfigureService,IReadService,IRefreshService,IWriteService,IWTWebServiceBrowse,IWTWebServiceRuntime", facts["contracts"]);
             Assert.Equal("WideTrack browse: 3 tags", facts["browseCheck"]);
             Assert.Equal("WideTrack runtime|Plant", facts["runtimeCheck"]);
-            // Job 4: the tree, a node's tags with their attributes, attributes by tag, verification; failures.
+            // The tree, a node's tags with their attributes, attributes by tag, verification; failures.
             Assert.Equal("0:Plant[Area1(2)]", facts["root"]);
             Assert.Equal("0:Area1[Line1(1)]{Flow,Level}", facts["node"]);
             Assert.Equal("0:Level(Value:Double:rw,Description:String:ro)", facts["nodeTags"]);
@@ -93,13 +93,13 @@ namespace Ralvatix.Tests.WebServiceWideTrack
 
             IDictionary<string, string> facts = HostRunner.InDomain<WideTrackHostRunner>(runner => runner.Run(folder, "Runtime"));
 
-            // Job 5: the operative and historical endpoints, Begin/End with its callback, the history sync reader.
+            // The operative and historical endpoints, Begin/End with its callback, the history sync reader.
             Assert.Equal("0:2.5", facts["read"]);
             Assert.Equal("0|0:7.25", facts["write"]);
             Assert.Equal("0:7.25|True", facts["asyncRead"]);
             Assert.Equal("0:1.5,2.5", facts["interval"]);
             Assert.Equal("1.5", facts["syncReader"]);
-            // Jobs 6 and 9: each request on the operative/historical endpoints, and the script API's, carries the holding time.
+            // Each request on the operative/historical endpoints, and the script API's, carries the holding time.
             Assert.Equal("WideTrack runtime|Plant", facts["script"]);
             Assert.Equal(new[] { "900000000", "300000000" }, service.HoldingTimes.Distinct());
         }
@@ -245,7 +245,7 @@ namespace Ralvatix.Tests.WebServiceWideTrack
                 }
             }
 
-            // Job 9: a user script's call of the WideTrack script API while the project runs.
+            // A user script's call of the WideTrack script API while the project runs.
             Project.Instance.IsDesignMode = false;
             try
             {

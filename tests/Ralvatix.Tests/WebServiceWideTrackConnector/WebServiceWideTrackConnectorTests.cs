@@ -14,8 +14,8 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
 {
     /// <summary>
     /// The WideTrack web service connectors (042) as the host loads them: the initializer's registrations and the
-    /// connectors, group and tag kept through the project's save and reopen (job 1), the connection check's first
-    /// missing choice (job 2), the rule that reports a connector without its service (job 6) and the licences (job 7).
+    /// connectors, group and tag kept through the project's save and reopen, the connection check's first
+    /// missing choice, the rule that reports a connector without its service and the licences.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServiceWideTrackConnectorTests : IDisposable

@@ -23,9 +23,9 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
 {
     /// <summary>
     /// The WideTrack connectors on a WideTrack service of the project's manager, against the web-service stand-in on
-    /// loopback: the connection check passes (job 2), a DA group polls the stand-in's value into its tag and writes a
-    /// tag's value back (job 4, sync and async groups), and the HDA connector's reader and the load-history helper
-    /// return the stand-in's points (job 5).
+    /// loopback: the connection check passes, a DA group polls the stand-in's value into its tag and writes a
+    /// tag's value back (sync and async groups), and the HDA connector's reader and the load-history helper
+    /// return the stand-in's points.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WideTrackConnectorServiceTests : WideTrackStandInTests
@@ -59,7 +59,7 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
 
     /// <summary>
     /// The tag picker of a DA group's "Edit tags" verb browses the stand-in's tree and makes a tag of each picked one
-    /// (job 3); the connector's "Verify tags" verb lists a tag the stand-in does not know and "Delete" removes it (job 6).
+    ///; the connector's "Verify tags" verb lists a tag the stand-in does not know and "Delete" removes it.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WideTrackTagPickerTests : WideTrackStandInTests
@@ -181,7 +181,7 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
             Fact("tags", string.Join(",", ((TaggedObject)group).TagDescriptors.Cast<TagDescriptor>().Where(t => t.Name != "System").OrderBy(t => t.Name)
                 .Select(t => t.Name + "=" + t.GetType().GetProperty("WideTrackTagId").GetValue(t) + "=" + string.Join(".", (string[])t.GetType().GetProperty("FullPath").GetValue(t)))));
 
-            // Job 6: a tag of the group that the service does not know.
+            // A tag of the group that the service does not know.
             var gone = new WtTagItem(Guid.NewGuid(), new[] { "Plant", "Area1", "Gone" });
             CreateTag("WebServiceWideTrackDATagDescriptor", group, gone);
             UiThread.Run(delegate
@@ -211,7 +211,7 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
             IWebSvcEndpoint browse = webService.Endpoints.First(e => e.Contract.NativeName == "IWTWebServiceBrowse");
             IWebSvcEndpoint runtimeEndpoint = webService.Endpoints.First(e => e.Contract.NativeName == "IWTWebServiceRuntime");
 
-            // Job 2: "check connection" of the connection pages; it ends with a message box.
+            // "check connection" of the connection pages; it ends with a message box.
             UiThread.Run(() =>
             {
                 string text = null;
@@ -264,7 +264,7 @@ namespace Ralvatix.Tests.WebServiceWideTrackConnector
             Set(history, "HistoricalEndPointId", runtimeEndpoint.Id);
             TagDescriptor historyTag = CreateTag("WebServiceWideTrackHDATagDescriptor", history, level);
 
-            // Job 5: "Load history" on the HDA tag, as its view controller hands the helper to the preview form.
+            // "Load history" on the HDA tag, as its view controller hands the helper to the preview form.
             using (var configuration = (IWtWebServiceConfiguration)webService.GetService(typeof(IWtWebServiceConfiguration)))
             {
                 object helper = Activator.CreateInstance(assembly.GetType(Namespace + "ViewControllers.WebServiceWideTrackHDATagLoadHistoryHelper"),

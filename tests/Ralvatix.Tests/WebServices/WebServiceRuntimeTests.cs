@@ -30,8 +30,8 @@ namespace Ralvatix.Tests.WebServices
 {
     /// <summary>
     /// A consumed service end to end against a SOAP service on loopback: imported from a proxy file into the project's
-    /// Web Services manager (037 job 3), checked in design mode (037 jobs 7, 10), then called from the script API once
-    /// the project runs (039 job 6, 037 jobs 8, 9, 040 job 1), and by the tags of a web-service connector bound to it (038 job 4).
+    /// Web Services manager (037), checked in design mode (037), then called from the script API once
+    /// the project runs (039, 037, 040), and by the tags of a web-service connector bound to it (038).
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServiceRuntimeTests : IDisposable
@@ -79,7 +79,7 @@ namespace Ralvatix.Tests.WebServices
         }
     }
 
-    /// <summary>The WideTrack stand-in (WSHttp) imported from its proxy file as a plain web service, called by a connector's tag (038 job 4).</summary>
+    /// <summary>The WideTrack stand-in (WSHttp) imported from its proxy file as a plain web service, called by a connector's tag (038).</summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServiceConnectorWideTrackTests : WideTrackStandInTests
     {

@@ -26,8 +26,8 @@ namespace Ralvatix.Tests.WebServices
 {
     /// <summary>
     /// The Web Services manager plug-in (039) as the host loads it: its initializer's registrations
-    /// (job 1), and the manager of a project item with its services, common bindings and behaviors
-    /// through the project's save and reopen (jobs 2 and 5).
+    ///, and the manager of a project item with its services, common bindings and behaviors
+    /// through the project's save and reopen.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServicesPluginTests : IDisposable
@@ -80,8 +80,8 @@ namespace Ralvatix.Tests.WebServices
     }
 
     /// <summary>
-    /// The manager's tree verbs as the designer offers them (job 3), its common-bindings editor through
-    /// that verb (job 4) and the find-context strategy the initializer registers (job 8).
+    /// The manager's tree verbs as the designer offers them, its common-bindings editor through
+    /// that verb and the find-context strategy the initializer registers.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]
     public class WebServicesVerbsTests : IDisposable

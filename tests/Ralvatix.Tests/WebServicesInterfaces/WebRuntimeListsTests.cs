@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.WebServicesInterfaces
 {
-    // Job 3: the operation and parameter lists that scripts hand to WebServiceRuntimeHelper.
+    // The operation and parameter lists that scripts hand to WebServiceRuntimeHelper.
     public class WebRuntimeListsTests
     {
         [Fact]

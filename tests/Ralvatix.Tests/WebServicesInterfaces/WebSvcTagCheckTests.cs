@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Ralvatix.Tests.WebServicesInterfaces
 {
-    // Jobs 4 and 5: tag-check results and their error list, the shared I/O error event and the trace.
+    // Tag-check results and their error list, the shared I/O error event and the trace.
     public class WebSvcTagCheckTests
     {
         static WebSvcTagCheckTests()

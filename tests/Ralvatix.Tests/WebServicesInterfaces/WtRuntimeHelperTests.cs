@@ -15,7 +15,7 @@ using Xunit;
 namespace Ralvatix.Tests.WebServicesInterfaces
 {
     /// <summary>
-    /// The WideTrack script API (job 2) as a user script calls it while the project runs, against the WideTrack
+    /// The WideTrack script API as a user script calls it while the project runs, against the WideTrack
     /// web-service stand-in on loopback: a sequence and a prepared operation list, each request with the holding time.
     /// </summary>
     [Collection("Ralvatix.Tools.Host")]

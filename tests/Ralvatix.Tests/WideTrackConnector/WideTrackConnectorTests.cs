@@ -137,7 +137,7 @@ namespace Ralvatix.Tests.WideTrackConnector
             return facts.ToArray();
         }
 
-        /// <summary>Jobs 3-6 on a version 12 storage of the SQL Server stand-in: the Edit tags dialog checks all tags of the
+        /// <summary>On a version 12 storage of the SQL Server stand-in: the Edit tags dialog checks all tags of the
         /// storage and OK applies them; the Verification verb's dialog finds no errors; in Run the connector polls the last
         /// points; its history reader reads the points of the pump's value.</summary>
         public string[] RunHistorian(string folder, string connectionString, DateTime time)
@@ -159,7 +159,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 Set(connector, "ConnectionString", connectionString);
                 Set(connector, "RefreshInterval", 200);
 
-                // Edit tags (job 3): once the dialog shows, its tag picker checks all tags of all branches, then OK.
+                // Edit tags: once the dialog shows, its tag picker checks all tags of all branches, then OK.
                 Type dialogType = assembly.GetType(Namespace + "Design.AddWideTrackTagsDialog");
                 BindingFlags hidden = BindingFlags.Instance | BindingFlags.NonPublic;
                 UiThread.Run(() =>
@@ -185,7 +185,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 Fact("tags", string.Join(",", names));
                 string pump = names.FirstOrDefault(n => n.Contains("Pump")) ?? "Pump";
 
-                // Verification (job 4) builds the same dialog unshown, over the stored tags. While the valve's stored name
+                // Verification builds the same dialog unshown, over the stored tags. While the valve's stored name
                 // differs from the storage's, the errors dialog lists it: OK keeps only the good tags, Ignore keeps all.
                 var tags = (System.Collections.IList)connector.GetType().GetMethod("GetWideTrackTags").Invoke(connector, null);
                 object valve = tags.Cast<object>().First(t => ((string)Get(t, "WideTrackName")).StartsWith("Valve"));
@@ -209,7 +209,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
                     Fact("verifyErrors", dialogType.GetProperty("HasErrors").GetValue(dialog));
 
-                // Run (job 5): the runtime polls the last point of each tag.
+                // Run: the runtime polls the last point of each tag.
                 Project.Instance.IsDesignMode = false;
                 var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)connectorNode).DataAccess;
                 for (int i = 0; i < 100 && runtime.GetValue(pump, "Value").Quality == 0; i++)
@@ -228,7 +228,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                     System.Threading.Thread.Sleep(100);
                 Fact("polledAfterDesign", runtime.GetValue(pump, "Value").AsString);
 
-                // History (job 6): the trend reader of the pump's value.
+                // History: the trend reader of the pump's value.
                 var source = (Ralvatix.ObjectModel.HistoricalServiceInterfaces.ICustomHistorySource)runtime;
                 Ralvatix.Tools.AttributeValue[] values;
                 source.QueryHistorySyncReader(pump, "Value").ReadRaw(time.AddMinutes(-1), time.AddMinutes(5), false, out values);
