@@ -559,15 +559,15 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 				Exception x = new Exception($"{Strings.UnableToConnectToDb}.", ex);
 				Log.TraceError(WideTrackClientLog.Trace, x);
 			}
-			catch (ApplicationException ex2)
+			catch (ApplicationException ex)
 			{
-				Exception x2 = new Exception($"{Strings.UnableToConnectToDb}.", ex2);
-				Log.TraceError(WideTrackClientLog.Trace, x2);
+				Exception x = new Exception($"{Strings.UnableToConnectToDb}.", ex);
+				Log.TraceError(WideTrackClientLog.Trace, x);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
-				Exception x3 = new Exception($"{Strings.UnableToConnectToDb}.", ex3);
-				Log.TraceError(WideTrackClientLog.Trace, x3);
+				Exception x = new Exception($"{Strings.UnableToConnectToDb}.", ex);
+				Log.TraceError(WideTrackClientLog.Trace, x);
 			}
 			finally
 			{
@@ -704,30 +704,30 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 
 		private void UpdateTagsListViewButtonsState()
 		{
-			bool flag = this._branchesTreeView.SelectedNode != null;
-			this._showSubBranchesChildItemsToolStripButton.Enabled = flag;
-			this._selectAllTagsToolStripButton.Enabled = flag;
-			this._selectByMaskToolStripButton.Enabled = flag;
-			this._refreshTagsToolStripButton.Enabled = flag;
-			this._checkSelectedTagsToolStripButton.Enabled = flag;
-			this._uncheckSelectedTagsToolStripButton.Enabled = flag;
-			this._checkAllTagsToolStripButton.Enabled = flag;
-			this._uncheckAllTagsToolStripButton.Enabled = flag;
+			bool branchSelected = this._branchesTreeView.SelectedNode != null;
+			this._showSubBranchesChildItemsToolStripButton.Enabled = branchSelected;
+			this._selectAllTagsToolStripButton.Enabled = branchSelected;
+			this._selectByMaskToolStripButton.Enabled = branchSelected;
+			this._refreshTagsToolStripButton.Enabled = branchSelected;
+			this._checkSelectedTagsToolStripButton.Enabled = branchSelected;
+			this._uncheckSelectedTagsToolStripButton.Enabled = branchSelected;
+			this._checkAllTagsToolStripButton.Enabled = branchSelected;
+			this._uncheckAllTagsToolStripButton.Enabled = branchSelected;
 		}
 
 		private void UpdateCheckedTagsDataGridViewButtonsState()
 		{
-			bool flag = this._branchesTreeView.SelectedNode != null;
-			int count = this._checkedTagsDataGridView.SelectedRows.Count;
-			int count2 = this._checkedTagsDataGridView.Rows.Count;
+			bool branchSelected = this._branchesTreeView.SelectedNode != null;
+			int selectedRowCount = this._checkedTagsDataGridView.SelectedRows.Count;
+			int rowCount = this._checkedTagsDataGridView.Rows.Count;
 			// Most commands on checked tags also need a selected branch. Select-all needs only
 			// rows.
-			this._checkedTagsMaskTextBox.Enabled = (count2 > 0 && this._selectByMaskCheckedTagsButton.Checked);
-			this._selectByMaskCheckedTagsButton.Enabled = (flag && count2 > 0);
-			this._selectAllCheckedTagsButton.Enabled = (count2 > 0);
-			this._removeSelectedCheckedTagsButton.Enabled = (flag && count > 0);
-			this._removeAllCheckedTagsButton.Enabled = (flag && count2 > 0);
-			this._verifyCheckedTagsButton.Enabled = (flag && count2 > 0);
+			this._checkedTagsMaskTextBox.Enabled = (rowCount > 0 && this._selectByMaskCheckedTagsButton.Checked);
+			this._selectByMaskCheckedTagsButton.Enabled = (branchSelected && rowCount > 0);
+			this._selectAllCheckedTagsButton.Enabled = (rowCount > 0);
+			this._removeSelectedCheckedTagsButton.Enabled = (branchSelected && selectedRowCount > 0);
+			this._removeAllCheckedTagsButton.Enabled = (branchSelected && rowCount > 0);
+			this._verifyCheckedTagsButton.Enabled = (branchSelected && rowCount > 0);
 		}
 
 		private void OnLoad(object sender, EventArgs e)
