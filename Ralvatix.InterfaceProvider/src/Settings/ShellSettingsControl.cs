@@ -943,16 +943,16 @@ namespace Ralvatix.InterfaceProvider.Settings
     }
 
     /// <summary>
-    /// Returns true when node1 is a proper ancestor of node2, walking up from node2 until the root.
+    /// Returns true when ancestor is a proper ancestor of node, walking up from node until the root.
     /// </summary>
-    static bool ContainsNode(TreeNode node1, TreeNode node2)
+    static bool ContainsNode(TreeNode ancestor, TreeNode node)
     {
-      if (node2.Parent == null)
+      if (node.Parent == null)
         return false;
-      if (node2.Parent.Equals(node1))
+      if (node.Parent.Equals(ancestor))
         return true;
 
-      return ContainsNode(node1, node2.Parent);
+      return ContainsNode(ancestor, node.Parent);
     }
     #endregion
 
@@ -1423,7 +1423,7 @@ namespace Ralvatix.InterfaceProvider.Settings
       // A copy is taken so that resetting the hotkey box afterwards does not change the stored
       // key.
       HotKeys hotkey = (HotKeys) this.oHotKeyBox.HotKeys.Clone();
-      bool flag     = true;
+      bool allAccepted = true;
       List<KeyValuePair<Command, HotKeys>> pendingRemovals = new List<KeyValuePair<Command, HotKeys>>();
 
       // Every command is scanned for the same key, including the selected one. For each clash the
@@ -1452,12 +1452,12 @@ namespace Ralvatix.InterfaceProvider.Settings
             }
             else
             {
-              flag = false;
+              allAccepted = false;
             }
           }
         }
       }
-      if (flag)
+      if (allAccepted)
       {
         foreach (KeyValuePair<Command, HotKeys> pending in pendingRemovals)
           pending.Key.HotKeys.Remove(pending.Value);
