@@ -237,12 +237,12 @@ namespace Ralvatix.ObjectModel.DataSources.Design
             return null;
         }
 
-        void EnableControls(bool flag)
+        void EnableControls(bool enable)
         {
-            m_maskEdit.Enabled = flag;
-            m_selectByMaskButton.Checked = flag;
-            m_checkByMaskButton.Enabled = flag;
-            m_uncheckByMaskButton.Enabled = flag;
+            m_maskEdit.Enabled = enable;
+            m_selectByMaskButton.Checked = enable;
+            m_checkByMaskButton.Enabled = enable;
+            m_uncheckByMaskButton.Enabled = enable;
         }
 
         void SetImageInButtons()
