@@ -306,10 +306,10 @@ namespace Ralvatix.ObjectModel.AlarmService.Design
                 var savedData = (object[,])formatter.Deserialize(fs);
                 for (int i = 0, count = savedData.Length / 3; i < count; i++)
                 {
-                    var num = (int)savedData[i, 0];
+                    var id = (int)savedData[i, 0];
                     var name = (string)savedData[i, 1];
                     var ev = (int)savedData[i, 2];
-                    dict.Add(num, name, ev);
+                    dict.Add(id, name, ev);
                 }
 
                 return true;

@@ -52,15 +52,15 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 			// deadlocking.
 			private set
 			{
-				int num;
+				int newCount;
 				lock (m_sync)
 				{
 					if (m_count == value) return;
 					m_count = value;
-					num = m_count;
+					newCount = m_count;
 				}
 
-				OnEventsCountChanged(num);
+				OnEventsCountChanged(newCount);
 			}
 		}
 		public IEventNotificationFilter[] Filters { get { lock(m_filters) return m_filters.ToArray(); } }
@@ -494,15 +494,15 @@ namespace Ralvatix.ObjectModel.AlarmService.GraphicalElement.Window
 
 		private void AddCount(int delta)
 		{
-			int num;
+			int newCount;
 			lock (m_sync)
 			{
 				if (delta == 0) return;
 				m_count += delta;
-				num = m_count;
+				newCount = m_count;
 			}
 
-			OnEventsCountChanged(num);
+			OnEventsCountChanged(newCount);
 		}
 
 		private void OnEventsCountChanged(int count)
