@@ -3619,7 +3619,7 @@ namespace Ralvatix.GraphicEngine.Primitives.PrimitiveTable
             // policy for the same condition.
             if ( UndoEnabled && CanUndo() )
             {
-                transaction = UndoPolicy.BeginTransaction( new SimplePrimitiveUndoCommand( string.Format( CultureInfo.InvariantCulture, Strings.UndoCommand_Primitive_Property, (object) name ), 
+                transaction = UndoPolicy.BeginTransaction( new SimplePrimitiveUndoCommand( string.Format( CultureInfo.InvariantCulture, Strings.UndoCommand_Primitive_Property, name ), 
                     this, 
                     valueName, value ) );
             }
