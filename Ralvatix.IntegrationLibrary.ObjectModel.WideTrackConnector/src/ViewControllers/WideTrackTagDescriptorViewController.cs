@@ -60,7 +60,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.ViewControl
 		{
 			// An owner of another type throws InvalidCastException here, so only null reaches the
 			// check below.
-			TaggedObjectPrimaryTreeNode		owner				= (TaggedObjectPrimaryTreeNode)(object)ModelItemOwner;
+			TaggedObjectPrimaryTreeNode		owner				= (TaggedObjectPrimaryTreeNode)ModelItemOwner;
 			if (owner == null)
 				throw new InvalidOperationException(Strings.WideTrackConnectorCannotGetData);
 			WideTrackConnectorObject			stored				= owner.StoredObject as WideTrackConnectorObject;
