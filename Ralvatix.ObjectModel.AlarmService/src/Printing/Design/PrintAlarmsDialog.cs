@@ -61,8 +61,8 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing.Design
       string projectItemFullName,
       IEventNotificationFilter[] filters)
     {
-      Constraints.CheckNotNull((object) manager, nameof (manager));
-      Constraints.CheckNotNull((object) eventSource, nameof (eventSource));
+      Constraints.CheckNotNull(manager, nameof (manager));
+      Constraints.CheckNotNull(eventSource, nameof (eventSource));
       Constraints.CheckNotNullOrEmpty(projectItemFullName, nameof (projectItemFullName));
 
       m_manager = manager;
@@ -339,9 +339,9 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing.Design
                                       bool cutOffBounds)
     {
       // These checks are on value types, so only the m_manager check can fail.
-      Constraints.CheckNotNull((object) startTime, "startTime");
-      Constraints.CheckNotNull((object) endTime, "endTime");
-      Constraints.CheckNotNull((object) m_manager, "m_manager");
+      Constraints.CheckNotNull(startTime, "startTime");
+      Constraints.CheckNotNull(endTime, "endTime");
+      Constraints.CheckNotNull(m_manager, "m_manager");
 
       return GetAlarmsHelper.ReadAlarms(m_eventsSource, m_manager, startTime, endTime, count, includeBounds, cutOffBounds)
                             .OfType<IAlarmLogItem>()
