@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.DataSources.Design
         {
             get
             {
-                return (ComplexDataSource2Descriptor)(object) m_sheet.DataSourceDescriptor;
+                return (ComplexDataSource2Descriptor)m_sheet.DataSourceDescriptor;
             }
         }
 
