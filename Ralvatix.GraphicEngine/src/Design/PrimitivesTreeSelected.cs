@@ -1306,24 +1306,24 @@ namespace Ralvatix.GraphicEngine.Design
 
       node.Tag = new TreeNodeTag(node, primitive);
 
-      var index1 = 0;
+      var imageIndex = 0;
       // Icons are cached per primitive type, so each type adds one image to the list.
       if (_iconIndexToPrimitiveTypeMap.Contains(primitive.GetType()))
       {
-        index1 = (Int32)_iconIndexToPrimitiveTypeMap[primitive.GetType()];
+        imageIndex = (Int32)_iconIndexToPrimitiveTypeMap[primitive.GetType()];
       }
 
-      if (index1 == 0 && primitive.Icon != null)
+      if (imageIndex == 0 && primitive.Icon != null)
       {
         _primitivesTreeView.ImageList.Images.Add(primitive.Icon);
-        index1 = _primitivesTreeView.ImageList.Images.Count - 1;
-        _iconIndexToPrimitiveTypeMap[primitive.GetType()] = index1;
+        imageIndex = _primitivesTreeView.ImageList.Images.Count - 1;
+        _iconIndexToPrimitiveTypeMap[primitive.GetType()] = imageIndex;
       }
 
       if (parentNode == null)
       {
-        node.ImageIndex = index1;
-        node.SelectedImageIndex = index1;
+        node.ImageIndex = imageIndex;
+        node.SelectedImageIndex = imageIndex;
       }
 
       if (parentNode != null)
