@@ -311,7 +311,7 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 			}
 
 			//Выводим строки таблицы
-			int i2 = 0;
+			int printedCount = 0;
 			while ( _currentEventIdx < _events.Count )
 			{
 				float entryHeight = MeasureEntryHeight( _events[_currentEventIdx], columnWidths, e );
@@ -327,12 +327,12 @@ namespace Ralvatix.ObjectModel.AlarmService.Printing
 					entryHeight, e );
 				currentPos += entryHeight;
 				++(_currentEventIdx);
-				++i2;
+				++printedCount;
 			}
 			// Nothing was printed on this page while events remain, so the current row is taller
 			// than a whole empty page. Asking for another page would never end, so the job is
 			// cancelled. An empty event list prints the headers alone, with no warning.
-			if ( i2 == 0 && _events.Count > 0 )
+			if ( printedCount == 0 && _events.Count > 0 )
 			{
 				//Прервано из-за отсутствия места
 				if ( AlarmServiceLog.Trace.Switch.ShouldTrace( TraceEventType.Warning ) )
