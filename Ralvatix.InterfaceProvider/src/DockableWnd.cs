@@ -296,7 +296,7 @@ namespace Ralvatix.InterfaceProvider {
         [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
         protected override void WndProc(ref Message msg) {
             switch (msg.Msg) {
-                case 0x212: // WM_EXITMENULOOP
+                case WinAPI.NativeMethods.WM_EXITMENULOOP:
                     // When a menu loop ends, the prompt panel is reset to the text buffered by
                     // WndImp, undoing menu hint text.
                     Shared.ShellStatusBar.PanelPrompt.Text = _wndImp.PanelTextBuffer;

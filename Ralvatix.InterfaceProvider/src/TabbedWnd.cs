@@ -201,7 +201,7 @@ namespace Ralvatix.InterfaceProvider
             {
                 // When this message arrives, the status-bar prompt is restored from the buffered
                 // text before normal processing.
-                case 530:
+                case WinAPI.NativeMethods.WM_EXITMENULOOP:
                     Shared.ShellStatusBar.PanelPrompt.Text = _wndImp.PanelTextBuffer;
                     break;
             }
