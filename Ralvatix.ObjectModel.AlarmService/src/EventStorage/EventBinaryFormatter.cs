@@ -66,7 +66,6 @@ namespace Ralvatix.ObjectModel.AlarmService.EventStorage
             historyEvent.Message = ReadStringAttributeValue(reader, 232);
             historyEvent.EventCategoryName = ReadStringAttributeValue(reader, EventCategoryNameSize);
 
-            //TFS 13724
             //Ѕыло InteropException ArgumentOutOfRangeException (actual time duration - 1094213500 min)
             //“аккой читаемой времени быть не может, подстараховались, чутка подправив значение времени на Min или Max.
             var activeTime = reader.ReadInt64();
