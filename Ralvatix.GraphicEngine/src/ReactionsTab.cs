@@ -23,13 +23,13 @@ namespace Ralvatix.GraphicEngine
 		{
 			// Unwraps the grid's selection object; for anything other than a DynamicPrimitive the
 			// tab returns null instead of an empty collection.
-			object obj = ObjectWrapperHelpers.GetUnwrappedObject(component,typeof(DynamicPrimitive));
-			if(obj is DynamicPrimitive==false)
+			object unwrapped = ObjectWrapperHelpers.GetUnwrappedObject(component,typeof(DynamicPrimitive));
+			if(unwrapped is DynamicPrimitive==false)
 			{
 				return null;
 			}
 
-			EventDescriptorCollection edc = TypeDescriptor.GetEvents(obj, attributes);
+			EventDescriptorCollection edc = TypeDescriptor.GetEvents(unwrapped, attributes);
 			// Sized for every event, then trimmed to the number of reaction events found, so no
 			// null entries reach the collection.
 			PropertyDescriptor[] bindingProperties = new PropertyDescriptor[edc.Count];
@@ -50,7 +50,7 @@ namespace Ralvatix.GraphicEngine
 				{
 					continue;
 				}
-				bindingProperties[propertyIndex++] = new EventPropertyDescriptor(edc[i],obj as DynamicPrimitive);
+				bindingProperties[propertyIndex++] = new EventPropertyDescriptor(edc[i],unwrapped as DynamicPrimitive);
 			}
 			PropertyDescriptor[] returnPD = new  PropertyDescriptor[propertyIndex];
 			for(int i=0;i<propertyIndex;i++) 
