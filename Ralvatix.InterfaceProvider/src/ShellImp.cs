@@ -138,11 +138,11 @@ namespace Ralvatix.InterfaceProvider
 				if ( this.ActiveEditor.Editor == null )
 					return null;
 
-				object obj = this.ActiveEditor.Editor.GetSelectedItem( null );
-				if ( obj == null )
+				object selectedItem = this.ActiveEditor.Editor.GetSelectedItem( null );
+				if ( selectedItem == null )
 					return null;
 
-				return ViewController.GetViewController( obj );
+				return ViewController.GetViewController( selectedItem );
 			}
 			set { }
 
