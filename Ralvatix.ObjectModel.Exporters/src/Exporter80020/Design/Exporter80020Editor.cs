@@ -374,14 +374,14 @@ namespace Ralvatix.ObjectModel.Exporters.Exporter80020.Design
         return;
       }
 
-      object obj = e.Node.Tag;
-      if (obj is Consumer)
+      object tag = e.Node.Tag;
+      if (tag is Consumer)
       {
-        (obj as Consumer).Name = e.Label;
+        (tag as Consumer).Name = e.Label;
       }
-      else if (obj is MeasuringPoint)
+      else if (tag is MeasuringPoint)
       {
-        (obj as MeasuringPoint).Name = e.Label;
+        (tag as MeasuringPoint).Name = e.Label;
       }
     }
 
