@@ -80,7 +80,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			// rethrown unchanged. The missing-module warning above goes to "ObjectModel" instead.
 			try
 			{
-				((IAlarmServiceHelper)m_helper).SendEvent(sender, tagName, attributeName, messageIdInDictionary, data);
+				m_helper.SendEvent(sender, tagName, attributeName, messageIdInDictionary, data);
 			}
 			catch (Exception ex)
 			{
@@ -129,7 +129,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			try
 			{
-				((IAlarmServiceHelper)m_helper).SendUserEvent(sender, tagName, attributeName, typeId, severity, message, data);
+				m_helper.SendUserEvent(sender, tagName, attributeName, typeId, severity, message, data);
 			}
 			catch (Exception ex)
 			{
