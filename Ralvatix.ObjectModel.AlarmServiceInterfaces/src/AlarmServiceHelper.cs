@@ -573,7 +573,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			try
 			{
-				((IAlarmServiceHelper)m_helper).PrintLastEvents(client, count, printSettingsName);
+				m_helper.PrintLastEvents(client, count, printSettingsName);
 			}
 			catch (Exception ex)
 			{
@@ -598,7 +598,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			try
 			{
-				((IAlarmServiceHelper)m_helper).PrintLastEvents(client, count, filters, printSettingsName);
+				m_helper.PrintLastEvents(client, count, filters, printSettingsName);
 			}
 			catch (Exception ex)
 			{
@@ -621,7 +621,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			try
 			{
-				((IAlarmServiceHelper)m_helper).PrintAllEvents(client, printSettingsName);
+				m_helper.PrintAllEvents(client, printSettingsName);
 			}
 			catch (Exception ex)
 			{
@@ -645,7 +645,7 @@ namespace Ralvatix.ObjectModel.AlarmServiceInterfaces
 			}
 			try
 			{
-				((IAlarmServiceHelper)m_helper).PrintAllEvents(client, filters, printSettingsName);
+				m_helper.PrintAllEvents(client, filters, printSettingsName);
 			}
 			catch (Exception ex)
 			{
