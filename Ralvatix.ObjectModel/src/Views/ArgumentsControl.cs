@@ -649,12 +649,12 @@ namespace Ralvatix.ObjectModel.Views
 		private void ContextMenuStrip_Opening(object sender, CancelEventArgs e)
 		{
 			Renderer.SetContextMenuStripRenderer(contextMenuStrip1);
-            bool flag = true;
+            bool isReadOnly = true;
 			if (this.m_argumentHolder != null && this.m_argumentHolder.ArgumentEngine != null)
 			{
 				// The context menu reads the same "ScriptModule" read-only state as UpdateUI.
 				// IArgumentHolder3 holders use their own flag instead.
-				flag = m_argumentHolder.GetPropertyReadOnlyState("ScriptModule");
+				isReadOnly = m_argumentHolder.GetPropertyReadOnlyState("ScriptModule");
 			}
 			IArgumentHolder3 argumentHolder = m_argumentHolder as IArgumentHolder3;
 			if (argumentHolder != null)
@@ -673,11 +673,11 @@ namespace Ralvatix.ObjectModel.Views
 					toolStripMenuItem_MoveDown.Enabled = CanMoveDown();
 				return;
 			}
-			toolStripMenuItem_Create.Enabled = !flag;
-			toolStripMenuItem_Copy.Enabled = !flag;
-			toolStripMenuItem_Paste.Enabled = !flag;
-			toolStripMenuItem_Delete.Enabled = !flag;
-			if (flag)
+			toolStripMenuItem_Create.Enabled = !isReadOnly;
+			toolStripMenuItem_Copy.Enabled = !isReadOnly;
+			toolStripMenuItem_Paste.Enabled = !isReadOnly;
+			toolStripMenuItem_Delete.Enabled = !isReadOnly;
+			if (isReadOnly)
 			{
 				toolStripMenuItem_MoveUp.Enabled = false;
 				toolStripMenuItem_MoveDown.Enabled = false;
@@ -1112,14 +1112,14 @@ namespace Ralvatix.ObjectModel.Views
 
 		private void UpdateUI()
 		{
-		    bool flag = true;
+		    bool isReadOnly = true;
 			if (this.m_argumentHolder != null && this.m_argumentHolder.ArgumentEngine != null)
 			{
-				flag = m_argumentHolder.GetPropertyReadOnlyState("ScriptModule");
+				isReadOnly = m_argumentHolder.GetPropertyReadOnlyState("ScriptModule");
 			}
 
-			SetColumnState(flag);
-			SetToolBarState(flag);
+			SetColumnState(isReadOnly);
+			SetToolBarState(isReadOnly);
 
 			this.m_dataGridView.Invalidate();
 		}
