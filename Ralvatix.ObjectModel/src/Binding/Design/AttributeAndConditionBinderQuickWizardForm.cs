@@ -315,12 +315,12 @@ namespace Ralvatix.ObjectModel.Binding.Design
             return resultList;
         }
         
-        void EnableMaskControls(bool flag)
+        void EnableMaskControls(bool enable)
         {
-            m_maskEdit.Enabled = flag;
-            m_selectByMaskButton.Checked = flag;
-            m_checkByMaskButton.Enabled = flag;
-            m_uncheckByMaskButton.Enabled = flag;
+            m_maskEdit.Enabled = enable;
+            m_selectByMaskButton.Checked = enable;
+            m_checkByMaskButton.Enabled = enable;
+            m_uncheckByMaskButton.Enabled = enable;
         }
 
         /// <summary>
