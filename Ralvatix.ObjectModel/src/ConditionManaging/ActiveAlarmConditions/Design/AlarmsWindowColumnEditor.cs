@@ -149,14 +149,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
             }
             // Display indices start at 1 to match Initialize, which leaves index 0 to the grid's
             // non-alarm column. Three shown columns get 1, 2 and 3.
-            int num = 1;
+            int displayIndex = 1;
             foreach (ColumnInfo info in this.m_listSelectedColumns.Items)
             {
                 this.m_gridView.Columns.Add(new DataGridViewColumn(new DataGridViewTextBoxCell()) { 
                     Name = info.AlarmColumnType.ToString(),
                     HeaderText = info.ColumnHeaderText,
                     Width = info.ColumnWidth,
-                    DisplayIndex = num++,
+                    DisplayIndex = displayIndex++,
                     ReadOnly = true
                 });
             }
@@ -199,11 +199,11 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.Design
 
         private void ChangeColumnOrder(ColumnInfo column, bool isDerectionUp)
         {
-            int num = isDerectionUp ? -1 : 1;
+            int step = isDerectionUp ? -1 : 1;
             this.m_gridView.Update();
             // The target index is taken before RemoveAt changes the selection. Moving down from 2
             // removes the item and inserts it at 3 in the now shorter list.
-            int selectedIndex = this.m_listSelectedColumns.SelectedIndex + num;
+            int selectedIndex = this.m_listSelectedColumns.SelectedIndex + step;
             this.m_listSelectedColumns.Items.RemoveAt(this.m_listSelectedColumns.SelectedIndex);
             this.m_listSelectedColumns.Items.Insert(selectedIndex, column);
             // Reselecting the moved item keeps repeated clicks moving the same item, and the
