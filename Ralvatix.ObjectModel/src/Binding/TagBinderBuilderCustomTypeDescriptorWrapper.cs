@@ -158,16 +158,16 @@ namespace Ralvatix.ObjectModel.Binding
                         {
                             // If the typed name matches no target attribute, the pair is still
                             // added, with an empty Second.
-                            string item2 = string.Empty;
+                            string targetName = string.Empty;
                             foreach (AttributeDescriptor attributeDescriptor in m_bindTargetTag.AttributeDescriptors)
                             {
                                 if (attributeDescriptor.Name.Equals(propertyAttributeType.Value))
                                 {
-                                    item2 = attributeDescriptor.Name;
+                                    targetName = attributeDescriptor.Name;
                                     break;
                                 }
                             }
-                            list.Add(new StringPair(m_bindingTag.AttributeDescriptors[i].Name, item2));
+                            list.Add(new StringPair(m_bindingTag.AttributeDescriptors[i].Name, targetName));
                         }
                         // i advances for empty values too, so the position stays aligned with the
                         // attribute list.
