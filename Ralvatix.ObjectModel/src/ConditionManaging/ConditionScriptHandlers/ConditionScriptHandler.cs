@@ -513,14 +513,14 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ConditionScriptHandlers
                 // argument names.
                 if (arguments.IndexByName(newItem.Name) >= 0)
                 {
-                    IList<string> list = new List<string>(dictionary.Keys);
+                    IList<string> names = new List<string>(dictionary.Keys);
 
-                    string name = ArrayUtilities.CreateUniqueName(list, newItem.Name);
+                    string name = ArrayUtilities.CreateUniqueName(names, newItem.Name);
 
-                    IList<string> list2 = new List<string>(dictionary.Values);
+                    IList<string> aliases = new List<string>(dictionary.Values);
 
                     // The alias is made unique against the existing argument aliases.
-                    string nameAlias = ArrayUtilities.CreateUniqueName(list2, newItem.UserName);
+                    string nameAlias = ArrayUtilities.CreateUniqueName(aliases, newItem.UserName);
 
                     arguments.Add(new Argument(name, nameAlias, newItem.ValueType, false));
                 }
