@@ -271,7 +271,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			// The cookie is the presentation's FullName plus EditorId, so there is at most one
 			// window per presentation. When that window already exists it is only shown, and
 			// initState is not applied.
-			var window = (IWnd)Shell.Instance.GetWnd(GetCookie(controller));
+			var window = Shell.Instance.GetWnd(GetCookie(controller));
 
 			if(window != null)
 			{
