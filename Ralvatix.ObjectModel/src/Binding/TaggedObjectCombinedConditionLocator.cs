@@ -77,15 +77,14 @@ namespace Ralvatix.ObjectModel.Binding
 
         public static object Load(ICustomDeserializer deserializer)
         {
-            var temp = new TaggedObjectCombinedConditionLocator(deserializer);
-            return temp;
+            return new TaggedObjectCombinedConditionLocator(deserializer);
         }
 
         internal static TaggedObjectCombinedConditionLocator Load(Ralvatix.Tools.Binding.Locator ownerLocator, PathType pathType)
         {
-            var temp = new TaggedObjectCombinedConditionLocator(ownerLocator, pathType);
-            temp.Initialize(ownerLocator, null, pathType);
-            return temp;
+            var locator = new TaggedObjectCombinedConditionLocator(ownerLocator, pathType);
+            locator.Initialize(ownerLocator, null, pathType);
+            return locator;
         }
 
         internal static TaggedObjectCombinedConditionLocator Load(Ralvatix.Tools.Binding.Locator ownerLocator)
