@@ -50,18 +50,18 @@ namespace Ralvatix.ObjectModel.SortingFiltering
         {
             // The first non-zero result wins. A later sorter only breaks ties left by an earlier
             // one, and a disabled sorter returns 0, so it adds nothing.
-            int temp = _libraryLinkSortingAction.Compare(x, y);
-            if (temp != 0)
+            int result = _libraryLinkSortingAction.Compare(x, y);
+            if (result != 0)
             {
-                return temp;
+                return result;
             }
-            temp = _librarianSortingAction.Compare(x, y);
-            if (temp != 0)
+            result = _librarianSortingAction.Compare(x, y);
+            if (result != 0)
             {
-                return temp;
+                return result;
             }
-            temp =_libraryLinkValiditySortingAction.Compare(x, y);
-            return temp;
+            result =_libraryLinkValiditySortingAction.Compare(x, y);
+            return result;
         }
 
         public override object Clone()
