@@ -108,15 +108,15 @@ namespace Ralvatix.ObjectModel.Binding
             if( PropertyName == "ActiveSubCondition" )
             {
                 // When no sub-condition is active, the result is an empty name.
-                var tmp = conditionCopy.ActiveSubCondition;
-                return new AttributeValue( tmp != null ? tmp.Name : string.Empty );
+                var subCondition = conditionCopy.ActiveSubCondition;
+                return new AttributeValue( subCondition != null ? subCondition.Name : string.Empty );
             }
             if( PropertyName == "ActiveSubCondSeverity" )
             {
-                var tmp = conditionCopy.ActiveSubCondition;
+                var subCondition = conditionCopy.ActiveSubCondition;
                 // When no sub-condition is active, the severity is -1, so it cannot be mistaken
                 // for a real severity.
-                return new AttributeValue( tmp != null ? tmp.Severity : -1 );
+                return new AttributeValue( subCondition != null ? subCondition.Severity : -1 );
             }
 
             // Every other property is read by reflection, boxed, and wrapped as it is.
