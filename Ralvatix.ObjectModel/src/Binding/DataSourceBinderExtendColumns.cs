@@ -95,8 +95,8 @@ namespace Ralvatix.ObjectModel.Binding
         {
             Guid dataSourceDescriptorId = ((DataSourceDescriptorLocator)Locator).DataSourceDescriptorId;
             // Поиск провайдера
-            Object temp = Locator.AdjustContext(typeof(IDataSourcesAndParametersRuntimeProvider), context);
-            IDataSourcesAndParametersRuntimeProvider provider = temp as IDataSourcesAndParametersRuntimeProvider;
+            Object adjustedContext = Locator.AdjustContext(typeof(IDataSourcesAndParametersRuntimeProvider), context);
+            IDataSourcesAndParametersRuntimeProvider provider = adjustedContext as IDataSourcesAndParametersRuntimeProvider;
             
             // A runtime provider with at least one data source takes precedence; otherwise the
             // descriptor provider is used at design time.
@@ -112,9 +112,9 @@ namespace Ralvatix.ObjectModel.Binding
                 }
             }
             // Поиск провайдера
-            temp = Locator.AdjustContext(typeof(IDataSourcesAndParametersDescriptorsProvider), context);
+            adjustedContext = Locator.AdjustContext(typeof(IDataSourcesAndParametersDescriptorsProvider), context);
             IDataSourcesAndParametersDescriptorsProvider descriptorProvider =
-                temp as IDataSourcesAndParametersDescriptorsProvider;
+                adjustedContext as IDataSourcesAndParametersDescriptorsProvider;
 
             // Создание привязанного значения
             if (descriptorProvider != null)
