@@ -454,7 +454,7 @@ namespace Ralvatix.ObjectModel.NotificationManaging.NotificationSound
             {
                 // Any failure is only traced, so one bad alarm does not stop notifications for
                 // others.
-                ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, (object)ex);
+                ObjectModelLog.Trace.TraceData(TraceEventType.Error, 0, ex);
             }
         }
         public override void CloneData(INotification notification)
