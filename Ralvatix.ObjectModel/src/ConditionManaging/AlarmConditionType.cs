@@ -165,7 +165,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging
 			{
 				Constraints.CheckNotIsReadOnly(IsReadOnly);
 
-				Constraints.CheckNotNull((object)value, "value");
+				Constraints.CheckNotNull(value, "value");
 				// An unchanged name returns here, before the uniqueness check, so setting the
 				// current name never conflicts with itself. Renaming needs an Owner that is a
 				// TagDescriptorType, because uniqueness is checked against its
