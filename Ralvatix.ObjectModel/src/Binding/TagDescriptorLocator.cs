@@ -225,7 +225,7 @@ namespace Ralvatix.ObjectModel.Binding
             var objectLocator = (TagDescriptorLocator)obj;
             // This throws if either the name or the node locator is null.
             return m_tagDescriptorName.Equals(objectLocator.m_tagDescriptorName) &&
-                   ((object)m_objectLocator).Equals(objectLocator.m_objectLocator);
+                   m_objectLocator.Equals(objectLocator.m_objectLocator);
         }
 
         public override int GetHashCode()
@@ -233,7 +233,7 @@ namespace Ralvatix.ObjectModel.Binding
             int hashCode = base.GetHashCode();
             return (hashCode ^
                    m_tagDescriptorName.GetHashCode () ^
-                   ((object)m_objectLocator).GetHashCode());
+                   m_objectLocator.GetHashCode());
         }
 
         public override Type GetObjectType(object context)
