@@ -325,9 +325,9 @@ namespace Ralvatix.ObjectModel.ScriptManaging
 
             public static ProxyOwner Create(ScriptDescriptorType owner)
             {
-                ProxyOwner _temp =  new ProxyOwner(owner);
-                _temp.AfterCreate();
-                return _temp;
+                ProxyOwner proxy =  new ProxyOwner(owner);
+                proxy.AfterCreate();
+                return proxy;
             }
 
             public override bool IsReadOnly
