@@ -235,15 +235,15 @@ namespace Ralvatix.ObjectModel.Trees
 		{
 			// A copy must not notify subscribers of the source tree, so handlers copied by the
 			// base clone are dropped.
-			TaggedObjectTree obj = (TaggedObjectTree) base.Clone();
+			TaggedObjectTree clone = (TaggedObjectTree) base.Clone();
 
-			obj.TaggedObjectReloading = null;
-			obj.TaggedObjectReloaded = null;
-			obj.Reloading = null;
-			obj.Reloaded = null;
-			obj.ReloadFailed = null;
+			clone.TaggedObjectReloading = null;
+			clone.TaggedObjectReloaded = null;
+			clone.Reloading = null;
+			clone.Reloaded = null;
+			clone.ReloadFailed = null;
 
-			return obj;
+			return clone;
 		}
 
 		/// <seealso cref="ObjectTree.OnNodesChanging"/>
