@@ -55,9 +55,9 @@ namespace Ralvatix.ObjectModel.Server
 
         private static object GetServiceInternal(Type serviceType)
         {
-            object obj;
-            s_services.TryGetValue(serviceType, out obj);
-            return obj;
+            object service;
+            s_services.TryGetValue(serviceType, out service);
+            return service;
         }
     }
 
