@@ -200,8 +200,8 @@ namespace Ralvatix.ObjectModel.Binding
 
         public override bool Equals(object obj)
         {
-            var tempol = obj as AlarmConditionLocator;
-            return tempol != null && Equals(tempol);
+            var other = obj as AlarmConditionLocator;
+            return other != null && Equals(other);
         }
 
         public override int GetHashCode()
