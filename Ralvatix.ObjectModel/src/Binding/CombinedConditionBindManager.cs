@@ -120,13 +120,13 @@ namespace Ralvatix.ObjectModel.Binding
             }
 
             // Получение ссылки на контекст, в котором осуществляется выполнение локатора
-            ObjectTreeNode context2 = (ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), context);
+            ObjectTreeNode contextNode = (ObjectTreeNode)Locator.AdjustContext(typeof(ObjectTreeNode), context);
 
-            IList<AlarmConditionLocator> conditionLocators = service.GetConditionLocators(context2, combinedLocator);
+            IList<AlarmConditionLocator> conditionLocators = service.GetConditionLocators(contextNode, combinedLocator);
 
             // создание нового экземпляра класса для работы с привязками
             CombinedConditionBoundValue value = new CombinedConditionBoundValue(binder,
-                ownerNode as ObjectModel.Trees.ITaggedObjectTreeNode, context2 as ObjectModel.Trees.ITaggedObjectTreeNode, conditionLocators);
+                ownerNode as ObjectModel.Trees.ITaggedObjectTreeNode, contextNode as ObjectModel.Trees.ITaggedObjectTreeNode, conditionLocators);
 
             lock (SyncRoot)
             {
