@@ -1222,10 +1222,10 @@ namespace Ralvatix.ObjectModel
         /// </summary>
         private Dictionary<string, AttributeValue> GetCollectionAttributeValue(TagRuntimeBindingInfo binderInfo, string tagName)
         {
-            var temp = binderInfo.AttributeBindingDictionary;
+            var bindings = binderInfo.AttributeBindingDictionary;
             // ToDictionary throws if two source attributes are bound to the same subscriber
             // attribute.
-            Dictionary<string, AttributeValue> attributeValues = temp.ToDictionary(kvp => kvp.Value, kvp => GetValue(tagName, kvp.Key));
+            Dictionary<string, AttributeValue> attributeValues = bindings.ToDictionary(kvp => kvp.Value, kvp => GetValue(tagName, kvp.Key));
             return attributeValues;
         }
 
