@@ -107,9 +107,9 @@ namespace Ralvatix.ObjectModel
 			// exception, so callers must check quality.
 			if ( !this.ObtainTagRowIdAndTagTable( tag, out tagRowId, out tagValueTable ) )
 			{
-				AttributeValue tmp = new AttributeValue( AttributeValue.TypeCode.Undefined );
-				tmp.Quality = (int)QualityDetailed.Bad;
-				return tmp;
+				AttributeValue badValue = new AttributeValue( AttributeValue.TypeCode.Undefined );
+				badValue.Quality = (int)QualityDetailed.Bad;
+				return badValue;
 			}
 
 			return tagValueTable.GetAttributeValuePlain( tagRowId, attribute );
