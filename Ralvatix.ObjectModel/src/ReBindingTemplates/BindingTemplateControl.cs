@@ -124,8 +124,8 @@ namespace Ralvatix.ObjectModel.ReBindingTemplates
 				return;
 			}
 			_rebindAttributesCheckBox.Checked = _template.ApplyToAttributes;
-			object temp = _template.DataExchangeProperties.Clone();
-			_propertyGrid.SelectedObject = _properties = new CustomTypeDescriptorWrapper(temp);
+			object exchangeProperties = _template.DataExchangeProperties.Clone();
+			_propertyGrid.SelectedObject = _properties = new CustomTypeDescriptorWrapper(exchangeProperties);
 			_bindingList = new BindingList<StringPairEx>();
 			_template.SourceDestinyPairs.ForEach(_bindingList.Add);
 			_bindingList.AllowNew = true;
