@@ -226,12 +226,12 @@ namespace Ralvatix.ObjectModel.NotificationManaging.Server
                     // The smallest level that is at least the requested severity wins; levels of
                     // 2000 and above are never chosen. E.g. levels 100, 500, 900 and severity 300
                     // give the sound for 500.
-                    int temp = 2000;
+                    int chosenLevel = 2000;
                     foreach (KeyValuePair<int, IEventSeverity> pair in alarmManager.SeverityDictionary.Severites)
                     {
-                        if (pair.Value.SeverityLevel >= severity && pair.Value.SeverityLevel < temp)
+                        if (pair.Value.SeverityLevel >= severity && pair.Value.SeverityLevel < chosenLevel)
                         {
-                            temp = pair.Value.SeverityLevel;
+                            chosenLevel = pair.Value.SeverityLevel;
                             sound = pair.Value.Sound;
                         }
                     }
