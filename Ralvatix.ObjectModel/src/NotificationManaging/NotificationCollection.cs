@@ -266,8 +266,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 						String.Format(CultureInfo.InvariantCulture, Resources.Strings.Notification_up,
 							notification.Name), this, index - 1, true))
 				{
-					INotification tmp = InnerList[index - 1];
-					InnerList[index] = tmp;
+					INotification previous = InnerList[index - 1];
+					InnerList[index] = previous;
 					InnerList[index - 1] = notification;
 
 					// The lock is released before the change event is raised, so handlers do not
@@ -305,8 +305,8 @@ namespace Ralvatix.ObjectModel.NotificationManaging
 						String.Format(CultureInfo.InvariantCulture, Resources.Strings.Notification_down,
 							notification.Name), this, index + 1, false))
 				{
-					INotification tmp = InnerList[index + 1];
-					InnerList[index] = tmp;
+					INotification next = InnerList[index + 1];
+					InnerList[index] = next;
 					InnerList[index + 1] = notification;
 
 					// The lock is released before the change event is raised, so handlers do not
