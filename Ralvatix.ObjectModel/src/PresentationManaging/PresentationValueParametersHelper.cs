@@ -301,8 +301,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging
                 if (m != null)
                 {
                     ProjectItemBoundObject owner = ((IProjectItemBoundObject)m.OwnerObject).Owner.Owner;
-                    IPresentation temp = (locator.Find(owner as ProjectItemBoundObject)) as IPresentation;
-                    presentation = temp;
+                    presentation = (locator.Find(owner as ProjectItemBoundObject)) as IPresentation;
                 }
             }
             return presentation as IPresentation;
