@@ -291,12 +291,12 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         /// </summary>
         public ComplexObject[] GetSelectedItems(object context)
         {
-            List<ComplexObject> list = new List<ComplexObject>();
-            list.Add(new ComplexObject(new object[]
+            List<ComplexObject> items = new List<ComplexObject>();
+            items.Add(new ComplexObject(new object[]
             {
                 _penBindingsTreeView.Selected
             }));
-            return list.ToArray();
+            return items.ToArray();
         }
 
         /// <summary>
@@ -331,14 +331,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         {
             bool isReadOnly = IsReadOnly;
             object selected = _penBindingsTreeView.Selected;
-            bool flag = selected as BindingGroup != null && !isReadOnly;
-            bool flag2 = selected as BindingForPen != null && !isReadOnly;
+            bool canEditGroup = selected as BindingGroup != null && !isReadOnly;
+            bool canEditPenBinding = selected as BindingForPen != null && !isReadOnly;
             _toolStripButton_addGroup.Enabled = !isReadOnly;
-            _toolStripButton_removeGroup.Enabled = (flag || flag2);
-            _toolStripButton_addBind.Enabled = (flag || flag2);
-            _toolStripButton_removeBind.Enabled = flag2;
-            _toolStripButton_moveUp.Enabled = (flag || flag2);
-            _toolStripButton_moveDown.Enabled = (flag || flag2);
+            _toolStripButton_removeGroup.Enabled = (canEditGroup || canEditPenBinding);
+            _toolStripButton_addBind.Enabled = (canEditGroup || canEditPenBinding);
+            _toolStripButton_removeBind.Enabled = canEditPenBinding;
+            _toolStripButton_moveUp.Enabled = (canEditGroup || canEditPenBinding);
+            _toolStripButton_moveDown.Enabled = (canEditGroup || canEditPenBinding);
         }
 
         private void OnToolStripButton_addGroup_ButtonClick(object sender, EventArgs e)
@@ -353,8 +353,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         private void OnToolStripButton_removeGroup_Click(object sender, EventArgs e)
         {
             // The list is taken from the selection before the selection is cleared.
-            List<BindingGroup> list = _penBindingsTreeView.GetSelectedObjects().OfType<BindingGroup>().ToList();
-            if (list.Count == 0)
+            List<BindingGroup> selectedGroups = _penBindingsTreeView.GetSelectedObjects().OfType<BindingGroup>().ToList();
+            if (selectedGroups.Count == 0)
             {
                 return;
             }
@@ -362,7 +362,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             // When Create returns no sequence, the removals still apply, only without a commit.
             using (TransactionSequence transactionSequence = TransactionSequence.Create(UndoPolicy.Current, Strings.BindingGroup_Remove))
             {
-                list.ForEach(delegate (BindingGroup group)
+                selectedGroups.ForEach(delegate (BindingGroup group)
                 {
                     Chart.BindingGroups.Remove(group);
                 });
@@ -386,23 +386,23 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             if (PenBindingWizardHelper.ChangeBinding(Chart.Owner, Chart.Owner, ref trendSourceBinding))
             {
                 penSourceInfo.Binding = trendSourceBinding;
-                BindingForPen bindingForPen2 = new BindingForPen(bindingGroup, penSourceInfo);
-                bindingGroup.BindingForPens.Add(bindingForPen2);
-                _penBindingsTreeView.Selected = bindingForPen2;
+                BindingForPen newBindingForPen = new BindingForPen(bindingGroup, penSourceInfo);
+                bindingGroup.BindingForPens.Add(newBindingForPen);
+                _penBindingsTreeView.Selected = newBindingForPen;
             }
         }
 
         private void OnToolStripButton_removeBind_Click(object sender, EventArgs e)
         {
-            List<BindingForPen> list = _penBindingsTreeView.GetSelectedObjects().OfType<BindingForPen>().ToList();
-            if (list.Count == 0)
+            List<BindingForPen> selectedBindings = _penBindingsTreeView.GetSelectedObjects().OfType<BindingForPen>().ToList();
+            if (selectedBindings.Count == 0)
             {
                 return;
             }
             _penBindingsTreeView.ClearSelectedNodes();
             using (TransactionSequence transactionSequence = TransactionSequence.Create(UndoPolicy.Current, Strings.BindingForPen_Remove))
             {
-                list.ForEach(delegate (BindingForPen bind4pen)
+                selectedBindings.ForEach(delegate (BindingForPen bind4pen)
                 {
                     bind4pen.Owner.BindingForPens.Remove(bind4pen);
                 });
@@ -474,10 +474,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         /// </summary>
         private void OnToolStripButton_applyFilter_Click(object sender, EventArgs e)
         {
-            bool flag2 = !_toolStripButton_applyFilter.Checked;
-            _toolStripButton_applyFilter.Checked = flag2;
-            _toolStripTextBox_filterPattern.Enabled = flag2;
-            _penBindingsTreeView.FilterEnabled = flag2;
+            bool filterEnabled = !_toolStripButton_applyFilter.Checked;
+            _toolStripButton_applyFilter.Checked = filterEnabled;
+            _toolStripTextBox_filterPattern.Enabled = filterEnabled;
+            _penBindingsTreeView.FilterEnabled = filterEnabled;
             _penBindingsTreeView.FilterPattern = _toolStripTextBox_filterPattern.Text;
         }
 
@@ -658,9 +658,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
             {
                 // The edit goes into a clone and a new PenSourceInfo is assigned, so the Binding
                 // setter runs instead of the existing object being changed in place.
-                PenSourceInfo penSourceInfo2 = (PenSourceInfo)penSourceInfo.Clone();
-                penSourceInfo2.Binding = trendSourceBinding;
-                bindingForPen.Binding = penSourceInfo2;
+                PenSourceInfo editedPenSourceInfo = (PenSourceInfo)penSourceInfo.Clone();
+                editedPenSourceInfo.Binding = trendSourceBinding;
+                bindingForPen.Binding = editedPenSourceInfo;
             }
         }
 
@@ -744,40 +744,40 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
         private void Paste()
         {
-            TreeNode[] array = (TreeNode[])Clipboard.GetData(typeof(TreeNode).ToString());
-            List<BindingForPen> list = (from node in array
+            TreeNode[] copiedNodes = (TreeNode[])Clipboard.GetData(typeof(TreeNode).ToString());
+            List<BindingForPen> copiedBindings = (from node in copiedNodes
                                         where node.Tag is BindingForPen
                                         select node.Tag as BindingForPen).ToList();
-            List<BindingGroup> list2 = (from node in array
+            List<BindingGroup> copiedGroups = (from node in copiedNodes
                                         where node.Tag is BindingGroup
                                         select node.Tag as BindingGroup).ToList();
             BindingGroup selectedBindingGroup = SelectedBindingGroup;
             using (TransactionSequence transactionSequence = TransactionSequence.Create(UndoPolicy.Current, string.Format(Strings.Paste, new object[0])))
             {
-                if (selectedBindingGroup != null && list.Count > 0)
+                if (selectedBindingGroup != null && copiedBindings.Count > 0)
                 {
-                    foreach (BindingForPen bindingForPen in list)
+                    foreach (BindingForPen bindingForPen in copiedBindings)
                     {
                         // The clone's Owner is pointed at the selected group, and the source
                         // keeps its own group.
-                        BindingForPen bindingForPen2 = bindingForPen.Clone() as BindingForPen;
-                        bindingForPen2.Owner = selectedBindingGroup;
-                        selectedBindingGroup.BindingForPens.Add(bindingForPen2);
+                        BindingForPen pastedBinding = bindingForPen.Clone() as BindingForPen;
+                        pastedBinding.Owner = selectedBindingGroup;
+                        selectedBindingGroup.BindingForPens.Add(pastedBinding);
                         // Each pasted item is selected in turn, so the last one pasted ends up
                         // selected.
-                        _penBindingsTreeView.Selected = bindingForPen2;
+                        _penBindingsTreeView.Selected = pastedBinding;
                     }
                 }
                 // Groups are pasted into the chart whether or not anything is selected, while pen
                 // bindings need a selected group or a selected binding's group.
-                if (list2.Count > 0)
+                if (copiedGroups.Count > 0)
                 {
-                    foreach (BindingGroup bindingGroup in list2)
+                    foreach (BindingGroup bindingGroup in copiedGroups)
                     {
                         bindingGroup.Owner = Chart;
-                        BindingGroup bindingGroup2 = bindingGroup.Clone() as BindingGroup;
-                        Chart.BindingGroups.Add(bindingGroup2);
-                        _penBindingsTreeView.Selected = bindingGroup2;
+                        BindingGroup pastedGroup = bindingGroup.Clone() as BindingGroup;
+                        Chart.BindingGroups.Add(pastedGroup);
+                        _penBindingsTreeView.Selected = pastedGroup;
                     }
                 }
                 if (transactionSequence != null)
@@ -800,7 +800,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
         {
             using (TransactionSequence transactionSequence = TransactionSequence.Create(UndoPolicy.Current, Strings.DeleteAllSelected))
             {
-                List<BindingGroup> list = (from node in _penBindingsTreeView.SelectedNodes
+                List<BindingGroup> selectedGroups = (from node in _penBindingsTreeView.SelectedNodes
                                            where node.Tag is BindingGroup
                                            select node.Tag as BindingGroup).ToList();
                 (from node in _penBindingsTreeView.SelectedNodes
@@ -809,7 +809,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                  {
                      bind4pen.Owner.BindingForPens.Remove(bind4pen);
                  });
-                list.ForEach(delegate (BindingGroup bindgroup)
+                selectedGroups.ForEach(delegate (BindingGroup bindgroup)
                 {
                     Chart.BindingGroups.Remove(bindgroup);
                 });
@@ -827,17 +827,17 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
 
         private void MultiPaste()
         {
-            TreeNode[] array = (TreeNode[])Clipboard.GetData(typeof(TreeNode).ToString());
-            List<BindingForPen> list = (from node in array
+            TreeNode[] copiedNodes = (TreeNode[])Clipboard.GetData(typeof(TreeNode).ToString());
+            List<BindingForPen> copiedBindings = (from node in copiedNodes
                                         where node.Tag is BindingForPen
                                         select node.Tag as BindingForPen).ToList<BindingForPen>();
-            List<BindingGroup> list2 = (from node in array
+            List<BindingGroup> copiedGroups = (from node in copiedNodes
                                         where node.Tag is BindingGroup
                                         select node.Tag as BindingGroup).ToList<BindingGroup>();
             BindingGroup selectedBindingGroup = SelectedBindingGroup;
             using (TransactionSequence transactionSequence = TransactionSequence.Create(UndoPolicy.Current, Strings.PluralPaste))
             {
-                if (selectedBindingGroup != null && list.Count > 0)
+                if (selectedBindingGroup != null && copiedBindings.Count > 0)
                 {
                     // Bindings and groups each get their own dialog. Cancelling one skips only
                     // that kind of item.
@@ -848,44 +848,44 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart
                         {
                             int quantityOfElements = pluralPasteForm.GetQuantityOfElements();
                             Template nameTemplate = pluralPasteForm.GetNameTemplate();
-                            foreach (BindingForPen bindingForPen in list)
+                            foreach (BindingForPen bindingForPen in copiedBindings)
                             {
                                 // Each clone's Owner is pointed at the target group, and the
                                 // source keeps its own group.
-                                IList<string> list3 = selectedBindingGroup.BindingForPens.GetBindingForPenNames();
+                                IList<string> bindingNames = selectedBindingGroup.BindingForPens.GetBindingForPenNames();
                                 // The name list is re-read for each source binding, so names
                                 // generated for earlier sources are also avoided. With 2 copied
                                 // bindings and a quantity of 3, the group gains 6 bindings, 3
                                 // named from each template run.
-                                foreach (string name in nameTemplate.Generate(quantityOfElements, list3.ToArray<string>()))
+                                foreach (string name in nameTemplate.Generate(quantityOfElements, bindingNames.ToArray<string>()))
                                 {
-                                    BindingForPen bindingForPen2 = bindingForPen.Clone() as BindingForPen;
-                                    bindingForPen2.Owner = selectedBindingGroup;
-                                    bindingForPen2.Name = name;
-                                    selectedBindingGroup.BindingForPens.Add(bindingForPen2);
+                                    BindingForPen pastedBinding = bindingForPen.Clone() as BindingForPen;
+                                    pastedBinding.Owner = selectedBindingGroup;
+                                    pastedBinding.Name = name;
+                                    selectedBindingGroup.BindingForPens.Add(pastedBinding);
                                 }
                             }
                         }
                     }
                 }
-                if (list2.Count > 0)
+                if (copiedGroups.Count > 0)
                 {
-                    using (PluralPasteForm pluralPasteForm2 = new PluralPasteForm())
+                    using (PluralPasteForm groupsPasteForm = new PluralPasteForm())
                     {
-                        pluralPasteForm2.Text = Strings.PasteBindingsGroupPlural;
-                        if (pluralPasteForm2.ShowDialog() == DialogResult.OK)
+                        groupsPasteForm.Text = Strings.PasteBindingsGroupPlural;
+                        if (groupsPasteForm.ShowDialog() == DialogResult.OK)
                         {
-                            int quantityOfElements2 = pluralPasteForm2.GetQuantityOfElements();
-                            Template nameTemplate2 = pluralPasteForm2.GetNameTemplate();
-                            foreach (BindingGroup bindingGroup in list2)
+                            int quantityOfGroups = groupsPasteForm.GetQuantityOfElements();
+                            Template groupNameTemplate = groupsPasteForm.GetNameTemplate();
+                            foreach (BindingGroup bindingGroup in copiedGroups)
                             {
                                 bindingGroup.Owner = Chart;
-                                IList<string> list4 = Chart.BindingGroups.GetBindingGroupNames();
-                                foreach (string name2 in nameTemplate2.Generate(quantityOfElements2, list4.ToArray<string>()))
+                                IList<string> groupNames = Chart.BindingGroups.GetBindingGroupNames();
+                                foreach (string groupName in groupNameTemplate.Generate(quantityOfGroups, groupNames.ToArray<string>()))
                                 {
-                                    BindingGroup bindingGroup2 = bindingGroup.Clone() as BindingGroup;
-                                    bindingGroup2.Name = name2;
-                                    Chart.BindingGroups.Add(bindingGroup2);
+                                    BindingGroup pastedGroup = bindingGroup.Clone() as BindingGroup;
+                                    pastedGroup.Name = groupName;
+                                    Chart.BindingGroups.Add(pastedGroup);
                                 }
                             }
                         }
