@@ -1137,7 +1137,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             // The saved time is returned only when pen start times were switched; after a limit
             // switch alone the caller keeps currentTimePoint even though properties are still
             // restored.
-            bool flag = h.PenTimes.Count > 0;
+            bool penTimesSwitched = h.PenTimes.Count > 0;
             foreach (PenTrend pen in h.PenBounds)
             {
                 string name = pen.Name;
@@ -1157,7 +1157,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
             // The holder is reset after restoring, so a second call returns currentTimePoint and
             // changes nothing.
             SynchroManager.Instance().ResetMistiming(Trend);
-            if (!flag) return currentTimePoint;
+            if (!penTimesSwitched) return currentTimePoint;
             return h.Time;
         }
 
