@@ -30,8 +30,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Factory
         {
             if(obj == null || GetType() != obj.GetType())
                 return false;
-            var obj1 = (MetadataBuilderDescriptor) obj;
-            return Equals(obj1);
+            var other = (MetadataBuilderDescriptor) obj;
+            return Equals(other);
         }
 
         public override int GetHashCode()
