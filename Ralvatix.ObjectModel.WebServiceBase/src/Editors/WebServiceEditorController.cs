@@ -107,7 +107,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
                 {
                     availableBindings.Remove(item);
                 }
-                providedBindings = new BindingDescriptorCollection((object)m_Service.OwnerManager as IModelItemOwner, availableBindings, bindingFactory);
+                providedBindings = new BindingDescriptorCollection(m_Service.OwnerManager as IModelItemOwner, availableBindings, bindingFactory);
             }
             // The contractsController variable is reused for each later page. The earlier instance
             // is already stored in m_InnerControllers, so reassigning it loses nothing.
@@ -135,7 +135,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Editors
                 {
                     availableBehaviors.Remove(item);
                 }
-                providedBehaviors = new BehaviorDescriptorCollection((object)m_Service.OwnerManager as IModelItemOwner, availableBehaviors, behaviorFactory);
+                providedBehaviors = new BehaviorDescriptorCollection(m_Service.OwnerManager as IModelItemOwner, availableBehaviors, behaviorFactory);
             }
             contractsController = new WebBehaviorsServiceSheetController(
                 providedBehaviors, m_Service.BehaviorsCollection, m_Service.IsReadOnly);
