@@ -379,40 +379,40 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Runtime
 
 		protected internal virtual void ProcessFaultException(FaultException ex, string operationName)
 		{
-			var ex2 = new WebSvcException(
+			var wrappedException = new WebSvcException(
 				StringUtilities.FormatString(Strings.RtErrorFaultException, operationName, FullName, ex.Code, ex.Message), ex);
-			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, ex2);
+			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, wrappedException);
 			// Every handler drops the current channel so the next call reopens one, then rethrows
 			// the wrapped exception.
 			ReleaseChannel();
-			throw ex2;
+			throw wrappedException;
 		}
 
 		protected internal void ProcessCommunicationException(CommunicationException ex, string operationName)
 		{
-			var ex2 = new WebSvcException(
+			var wrappedException = new WebSvcException(
 				StringUtilities.FormatString(Strings.RtErrorCommunicationException, operationName, FullName, ex.Message), ex);
-			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, ex2);
+			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, wrappedException);
 			ReleaseChannel();
-			throw ex2;
+			throw wrappedException;
 		}
 
 		protected internal void ProcessTimeoutException(TimeoutException ex, string operationName)
 		{
-			var ex2 = new WebSvcException(
+			var wrappedException = new WebSvcException(
 				StringUtilities.FormatString(Strings.RtErrorTimeoutException, operationName, FullName, ex.Message), ex);
-			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, ex2);
+			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, wrappedException);
 			ReleaseChannel();
-			throw ex2;
+			throw wrappedException;
 		}
 
 		protected internal void ProcessCommonException(Exception ex, string operationName)
 		{
-			var ex2 = new WebSvcException(
+			var wrappedException = new WebSvcException(
 				StringUtilities.FormatString(Strings.RtErrorCommonException, operationName, FullName, ex.Message), ex);
-			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, ex2);
+			WebServiceClientLog.Trace.TraceData(TraceEventType.Error, 0, wrappedException);
 			ReleaseChannel();
-			throw ex2;
+			throw wrappedException;
 		}
 
 		#endregion
