@@ -275,16 +275,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                         contractGenerator.GenerateServiceContractType(contractDescription);
                     }
 
-                    var ex1 = new CompoundException(StringUtilities.FormatString(Strings.ErrorsValidateContracts, NameSpaceProxyCode));
+                    var contractValidationErrors = new CompoundException(StringUtilities.FormatString(Strings.ErrorsValidateContracts, NameSpaceProxyCode));
                     // A false result means at least one generator error could not be accepted, so
                     // the import stops; errors that could be accepted are only logged below.
-                    if (!CodeGenerationUtility.CheckConversion(ex1, contractGenerator.Errors))
+                    if (!CodeGenerationUtility.CheckConversion(contractValidationErrors, contractGenerator.Errors))
                     {
-                        throw ex1;
+                        throw contractValidationErrors;
                     }
-                    if (ex1.Count > 0)
+                    if (contractValidationErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex1);
+                        Logger.AddCompoundException(contractValidationErrors);
                     }
                     else
                     {
@@ -308,22 +308,22 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     }
 
                     #region Check proxy code and all extensions
-                    var compoundException2 = new CompoundException(Strings.MetaCheckProxyCode);
+                    var proxyCodeErrors = new CompoundException(Strings.MetaCheckProxyCode);
                     // The validator may rewrite the proxy code through the ref argument, and may
                     // add entries to the lists it is given, so the merge below runs after this
                     // check.
-                    if ((m_Options.Validator != null) && (!m_Options.Validator.CheckProxyCode(ref m_ProxyCode, assemblies, imports, warnings, errors, compoundException2)))
+                    if ((m_Options.Validator != null) && (!m_Options.Validator.CheckProxyCode(ref m_ProxyCode, assemblies, imports, warnings, errors, proxyCodeErrors)))
                     {
-                        throw compoundException2;
+                        throw proxyCodeErrors;
                     }
 
                     // Except keeps only entries not already held, so repeated references are
                     // stored once, in first-seen order.
                     m_AllAssemblies.AddRange(assemblies.Except(m_AllAssemblies));
                     m_AllImports.AddRange(imports.Except(m_AllImports));
-                    if (compoundException2.Count > 0)
+                    if (proxyCodeErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(compoundException2);
+                        Logger.AddCompoundException(proxyCodeErrors);
                     }
                     else
                     {
@@ -358,18 +358,18 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     Logger.AddCaption(Strings.GenerateContracts);
                     LongProcessUI.DoStep(Strings.GenerateContracts);
 
-                    var ex4 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateContracts(m_CurrentService, NameSpaceProxyCode, ex4, contracts, out IList<IWebSvcContract> webSvcContracts))
+                    var contractErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateContracts(m_CurrentService, NameSpaceProxyCode, contractErrors, contracts, out IList<IWebSvcContract> webSvcContracts))
                     {
-                        throw ex4;
+                        throw contractErrors;
                     }
                     // Contracts are replaced as a whole, while bindings and endpoints below are
                     // appended after the existing items of the cloned service.
                     m_CurrentService.ContractsCollection.Clear();
                     m_CurrentService.ContractsCollection.InsertRangeItems(-1, webSvcContracts);
-                    if (ex4.Count > 0)
+                    if (contractErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex4);
+                        Logger.AddCompoundException(contractErrors);
                     }
                     else
                     {
@@ -381,15 +381,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     Logger.AddCaption(Strings.MetaBindingUpdate);
                     LongProcessUI.DoStep(Strings.MetaBindingUpdate);
 
-                    var ex5 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateBindings(m_CurrentService, ex5, wsdlBindingCollection, out IList<IWebSvcBinding> webSvcBindings))
+                    var bindingErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateBindings(m_CurrentService, bindingErrors, wsdlBindingCollection, out IList<IWebSvcBinding> webSvcBindings))
                     {
-                        throw ex5;
+                        throw bindingErrors;
                     }
                     m_CurrentService.BindingsCollection.InsertRangeItems(m_CurrentService.BindingsCollection.Count, webSvcBindings);
-                    if (ex5.Count > 0)
+                    if (bindingErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex5);
+                        Logger.AddCompoundException(bindingErrors);
                     }
                     else
                     {
@@ -403,32 +403,32 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     LongProcessUI.DoStep(Strings.MetaEndpointsUpdate);
 
                     // Update current endpoints contract list to reflect real contracts after change by user
-                    var ex6 = new CompoundException(string.Empty);
+                    var endpointErrors = new CompoundException(string.Empty);
                     // Endpoints already on the service are checked against the new contract list
                     // before imported endpoints are added, so only the earlier ones are checked.
-                    if (!CodeGenerationUtility.VerifyEndpoints(m_CurrentService, ex6))
+                    if (!CodeGenerationUtility.VerifyEndpoints(m_CurrentService, endpointErrors))
                     {
-                        throw ex6;
+                        throw endpointErrors;
                     }
                     // This partial result has no success message; the single success or failure
                     // message for the endpoint caption is written after the endpoints are
                     // generated.
-                    if (ex6.Count > 0)
+                    if (endpointErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex6);
+                        Logger.AddCompoundException(endpointErrors);
                     }
 
                     // Restore Endpoints
-                    ex6 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateEndpoints(m_CurrentService, ex6, wsdlEndpointCollection, out IList<IWebSvcEndpoint> webSvcEndpoints))
+                    endpointErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateEndpoints(m_CurrentService, endpointErrors, wsdlEndpointCollection, out IList<IWebSvcEndpoint> webSvcEndpoints))
                     {
-                        throw ex6;
+                        throw endpointErrors;
                     }
                     m_CurrentService.EndpointsCollection.InsertRangeItems(m_CurrentService.EndpointsCollection.Count, webSvcEndpoints);
 
-                    if (ex6.Count > 0)
+                    if (endpointErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex6);
+                        Logger.AddCompoundException(endpointErrors);
                     }
                     else
                     {
@@ -505,17 +505,17 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     }
 
                     #region Check proxy code and all extensions
-                    var compoundException2 = new CompoundException(Strings.MetaCheckProxyCode);
-                    if ((m_Options.Validator != null) && (!m_Options.Validator.CheckProxyCode(ref m_ProxyCode, assemblies, imports, warnings, errors, compoundException2)))
+                    var proxyCodeErrors = new CompoundException(Strings.MetaCheckProxyCode);
+                    if ((m_Options.Validator != null) && (!m_Options.Validator.CheckProxyCode(ref m_ProxyCode, assemblies, imports, warnings, errors, proxyCodeErrors)))
                     {
-                        throw compoundException2;
+                        throw proxyCodeErrors;
                     }
 
                     m_AllAssemblies.AddRange(assemblies.Except(m_AllAssemblies));
                     m_AllImports.AddRange(imports.Except(m_AllImports));
-                    if (compoundException2.Count > 0)
+                    if (proxyCodeErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(compoundException2);
+                        Logger.AddCompoundException(proxyCodeErrors);
                     }
                     else
                     {
@@ -554,10 +554,10 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     IList<string> _excludedContractNames = (m_Options.Validator == null) ? new List<string>() : m_Options.Validator.ExcludedContracts;
 
                     // Get contracts from script instance
-                    var ex6 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateContractsFromProxyCode(m_CurrentService, NameSpaceProxyCode, ex6, out IList<IWebSvcContract> webSvcContracts))
+                    var contractErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateContractsFromProxyCode(m_CurrentService, NameSpaceProxyCode, contractErrors, out IList<IWebSvcContract> webSvcContracts))
                     {
-                        throw ex6;
+                        throw contractErrors;
                     }
                     // Contracts are filtered only after they are read from the running script,
                     // because in this mode their names are known only from the compiled proxy.
@@ -569,9 +569,9 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 
                     m_CurrentService.ContractsCollection.Clear();
                     m_CurrentService.ContractsCollection.InsertRangeItems(-1, webSvcContracts);
-                    if (ex6.Count > 0)
+                    if (contractErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex6);
+                        Logger.AddCompoundException(contractErrors);
                     }
                     else
                     {
@@ -592,15 +592,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                         Logger.AddCaption(Strings.MetaConfigurationRead);
                         LongProcessUI.DoStep(Strings.MetaConfigurationRead);
 
-                        var ex5 = new CompoundException(Strings.ErrorsOnConfigurationRead);
-                        if (!CodeGenerationUtility.ImportFromConfiguration(configfileName, _excludedContractNames, out bindings, out endpointBehaviors, out endpoints, ex5))
+                        var configurationErrors = new CompoundException(Strings.ErrorsOnConfigurationRead);
+                        if (!CodeGenerationUtility.ImportFromConfiguration(configfileName, _excludedContractNames, out bindings, out endpointBehaviors, out endpoints, configurationErrors))
                         {
-                            throw ex5;
+                            throw configurationErrors;
                         }
 
-                        if (ex5.Count > 0)
+                        if (configurationErrors.Count > 0)
                         {
-                            Logger.AddCompoundException(ex5);
+                            Logger.AddCompoundException(configurationErrors);
                         }
                         else
                         {
@@ -611,15 +611,15 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     Logger.AddCaption(Strings.MetaBindingUpdate);
                     LongProcessUI.DoStep(Strings.MetaBindingUpdate);
 
-                    var ex7 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateBindings(m_CurrentService, ex7, bindings, out IList<IWebSvcBinding> webSvcBindings))
+                    var bindingErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateBindings(m_CurrentService, bindingErrors, bindings, out IList<IWebSvcBinding> webSvcBindings))
                     {
-                        throw ex7;
+                        throw bindingErrors;
                     }
                     m_CurrentService.BindingsCollection.InsertRangeItems(m_CurrentService.BindingsCollection.Count, webSvcBindings);
-                    if (ex7.Count > 0)
+                    if (bindingErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex7);
+                        Logger.AddCompoundException(bindingErrors);
                     }
                     else
                     {
@@ -633,29 +633,29 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                     LongProcessUI.DoStep(Strings.MetaEndpointsUpdate);
 
                     // Update current endpoints contract list to reflect real contracts after change by user
-                    var ex8 = new CompoundException(string.Empty);
+                    var endpointErrors = new CompoundException(string.Empty);
                     // Endpoints already on the service are checked first so that their contract
                     // references match the contracts loaded above.
-                    if (!CodeGenerationUtility.VerifyEndpoints(m_CurrentService, ex8))
+                    if (!CodeGenerationUtility.VerifyEndpoints(m_CurrentService, endpointErrors))
                     {
-                        throw ex8;
+                        throw endpointErrors;
                     }
-                    if (ex8.Count > 0)
+                    if (endpointErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex8);
+                        Logger.AddCompoundException(endpointErrors);
                     }
 
                     // Import endpoints
-                    ex8 = new CompoundException(string.Empty);
-                    if (!CodeGenerationUtility.GenerateEndpoints(m_CurrentService, ex8, endpoints, out IList<IWebSvcEndpoint> webSvcEndpoints))
+                    endpointErrors = new CompoundException(string.Empty);
+                    if (!CodeGenerationUtility.GenerateEndpoints(m_CurrentService, endpointErrors, endpoints, out IList<IWebSvcEndpoint> webSvcEndpoints))
                     {
-                        throw ex8;
+                        throw endpointErrors;
                     }
                     m_CurrentService.EndpointsCollection.InsertRangeItems(m_CurrentService.EndpointsCollection.Count, webSvcEndpoints);
 
-                    if (ex8.Count > 0)
+                    if (endpointErrors.Count > 0)
                     {
-                        Logger.AddCompoundException(ex8);
+                        Logger.AddCompoundException(endpointErrors);
                     }
                     else
                     {
