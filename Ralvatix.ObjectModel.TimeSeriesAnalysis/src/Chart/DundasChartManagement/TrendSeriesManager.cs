@@ -64,7 +64,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
                     break;
                 }
             }
-            var serieses2 = new List<TrendSeriesInfo>();
+            var pseudoSeries = new List<TrendSeriesInfo>();
             foreach (var penDataRange in TrendDataProvider.PenValues)
             {
                 if (penDataRange.Pen.Visible)
@@ -78,17 +78,17 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
                     // with the same values and times, so its outline is drawn as well.
                     if (isAreaSeriesUsing)
                     {
-                        var penDataRange2 = new PenDataRange((Pen)penDataRange.Pen.Clone(), penDataRange.Values, penDataRange.StartTime, penDataRange.EndTime);
-                        var trendPseudoSeriesInfo = new TrendSeriesInfo(_trendSeriesBuilder.CopySeries(series, penDataRange2.Pen.Id.ToString()),
-                                                        penDataRange2);
-                        serieses2.Add(trendPseudoSeriesInfo);
+                        var pseudoPenDataRange = new PenDataRange((Pen)penDataRange.Pen.Clone(), penDataRange.Values, penDataRange.StartTime, penDataRange.EndTime);
+                        var trendPseudoSeriesInfo = new TrendSeriesInfo(_trendSeriesBuilder.CopySeries(series, pseudoPenDataRange.Pen.Id.ToString()),
+                                                        pseudoPenDataRange);
+                        pseudoSeries.Add(trendPseudoSeriesInfo);
                     }                                        
                 }
             }
 
             // Copies go after all main series so that re-adding in list order draws them above the
             // filled areas.
-            foreach (var trendPseudoseriesInfo in serieses2)
+            foreach (var trendPseudoseriesInfo in pseudoSeries)
             {
                 Series.Add(trendPseudoseriesInfo);
             }
