@@ -1483,9 +1483,8 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 			var seriesList = new List<Series>();
 			foreach (var series in createdSeries)
 			{
-				var series1 = series;
 				if (!m_trendSeries.Exists(seriesInfo =>
-					seriesInfo.PenDataRangeInfo.PenInfo.Id.ToString() == series1.Name))
+					seriesInfo.PenDataRangeInfo.PenInfo.Id.ToString() == series.Name))
 				{
 					seriesList.Add(series);
 				}
