@@ -287,10 +287,9 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrackConnector.ViewControllers
 
                     foreach (var item in checkedItems)
                     {
-                        var currentItem1 = item;
                         WebServiceWideTrackHDATagDescriptor tagDescr =
                             connector.TagDescriptors.OfType<WebServiceWideTrackHDATagDescriptor>().FirstOrDefault(
-                                tag => tag.WideTrackTagId == currentItem1.Id);
+                                tag => tag.WideTrackTagId == item.Id);
                         // An unchanged tag keeps its descriptor and only has its path refreshed. A
                         // missing or changed tag gets a new descriptor built from the item's
                         // attributes.
