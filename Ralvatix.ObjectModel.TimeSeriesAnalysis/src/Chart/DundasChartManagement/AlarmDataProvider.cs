@@ -208,15 +208,14 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis.Chart.DundasChartManagement
 						{
 							foreach (var item in conditionType.SubConditions)
 							{
-								var o = item;
-								var subCondition = o as AlarmSubConditionType;
+								var subCondition = item as AlarmSubConditionType;
 								if (subCondition != null)
 								{
-									var test = result.Where(e => e.SubConditionName == subCondition.Name && e.EventCategory == subCondition.EventCategory.DictionaryId);
-									var eventNotifications1 = test as IEventNotification[] ?? test.ToArray();
-									if (eventNotifications1.Any())
+									var matching = result.Where(e => e.SubConditionName == subCondition.Name && e.EventCategory == subCondition.EventCategory.DictionaryId);
+									var matchingEvents = matching as IEventNotification[] ?? matching.ToArray();
+									if (matchingEvents.Any())
 									{
-										eventNotifications.AddRange(eventNotifications1);
+										eventNotifications.AddRange(matchingEvents);
 									}
 								}
 							}
