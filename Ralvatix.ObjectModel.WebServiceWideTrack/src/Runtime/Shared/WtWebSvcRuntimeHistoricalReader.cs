@@ -369,10 +369,10 @@ namespace Ralvatix.ObjectModel.WebServiceWideTrack.Runtime.Shared
 				if (tagValue != null)
 				{
 					var avalue = tagValue.AttributeValues;
-					var values1 = avalue.Values;
+					var readValues = avalue.Values;
 					errorCode = avalue.ErrorCode;
-					if (values1 != null)
-						values = values1.ToArray ();
+					if (readValues != null)
+						values = readValues.ToArray ();
 					else
 						throw new WebSvcException (
 							StringUtilities.Format (
