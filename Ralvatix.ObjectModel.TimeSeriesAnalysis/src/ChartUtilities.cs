@@ -44,10 +44,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			{
 				dateTimeRounding = DateTimeRounding.FromBegin;
 			}
-			DateTime time;
-			DateTime time2;
-			AnaliticalTrendUnitControl.GetTimeWindow(trend, DateTime.UtcNow, dateTimeRounding, out time, out time2);
-			TimeSpan ts = time2 - time;
+			DateTime startTime;
+			DateTime endTime;
+			AnaliticalTrendUnitControl.GetTimeWindow(trend, DateTime.UtcNow, dateTimeRounding, out startTime, out endTime);
+			TimeSpan ts = endTime - startTime;
 			// Integer tick division truncates any remainder, so the steps can total slightly less
 			// than the window.
 			TimeSpan timeSpan = new TimeSpan(ts.Ticks / trend.AxisTimeLabelsCount);
@@ -66,10 +66,10 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			{
 				dateTimeRounding = DateTimeRounding.FromBegin;
 			}
-			DateTime time;
-			DateTime time2;
-			AnaliticalTrendUnitControl.GetTimeWindow(trend, DateTime.UtcNow, dateTimeRounding, out time, out time2);
-			TimeSpan ts = time2 - time;
+			DateTime startTime;
+			DateTime endTime;
+			AnaliticalTrendUnitControl.GetTimeWindow(trend, DateTime.UtcNow, dateTimeRounding, out startTime, out endTime);
+			TimeSpan ts = endTime - startTime;
 			TimeSpan timeSpan = new TimeSpan(ts.Ticks / trend.AxisTimeLabelsCount);
 			interval = timeSpan.TotalMilliseconds;
 			intrevalType = DateTimeIntervalType.Milliseconds;
