@@ -1860,15 +1860,15 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             if (algoritmInfos != null && algoritmInfos.Count > 0)
             {
                 string publicFunctionLine = string.Empty;
-                bool flag = false;
+                bool functionLineFound = false;
                 for (int j = start; j > start - 10; j--)
                 {
                     if (array[j].Contains("private") || array[j].Contains("public") || array[j].Contains("protected"))
                     {
-                        if (!flag)
+                        if (!functionLineFound)
                         {
                             publicFunctionLine = array[j];
-                            flag = true;
+                            functionLineFound = true;
                         }
                     }
                 }
