@@ -508,9 +508,9 @@ namespace Ralvatix.Tools.Scripting.VerificationServices
 				if (lineString == @"/*{C1169AF4-F8A9-40a3-9317-7C749F1B3715}*/")
 				{
 					lineString = sourceCodeStringArray[i + 1];
-					var num = lineString.IndexOf(@"namespace ", StringComparison.InvariantCultureIgnoreCase);
-					if (num > -1)
-						return lineString.Substring(num + "namespace ".Length).Trim();
+					var namespaceIndex = lineString.IndexOf(@"namespace ", StringComparison.InvariantCultureIgnoreCase);
+					if (namespaceIndex > -1)
+						return lineString.Substring(namespaceIndex + "namespace ".Length).Trim();
 					break;
 				}
 			}
