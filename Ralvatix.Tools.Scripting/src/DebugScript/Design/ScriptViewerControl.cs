@@ -326,29 +326,29 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
             if (position < textBox.Text.Length)
             {
                 // Letters, digits and '_' form a word. Example: in "a foo_1 b", pointing at index
-                // 3 scans back to the space at 1, giving s = 2, and forward to the space at 7,
+                // 3 scans back to the space at 1, giving wordStart = 2, and forward to the space at 7,
                 // giving the substring "foo_1".
                 if (Char.IsLetterOrDigit(textBox.Text[position]) || (textBox.Text[position] == '_'))
                 {
-                    int s = position;
-                    for (; (s >= 0) && (s < textBox.Text.Length); s--)
+                    int wordStart = position;
+                    for (; (wordStart >= 0) && (wordStart < textBox.Text.Length); wordStart--)
                     {
-                        if ((!Char.IsLetterOrDigit(textBox.Text[s])) && (textBox.Text[s] != '_'))
+                        if ((!Char.IsLetterOrDigit(textBox.Text[wordStart])) && (textBox.Text[wordStart] != '_'))
                             break;
                     }
-                    // The backward loop stops on the first non-word character, or at -1, so s++
+                    // The backward loop stops on the first non-word character, or at -1, so wordStart++
                     // moves back to the first word character.
-                    s++;
+                    wordStart++;
 
-                    int s1 = position;
-                    for (; s1 < textBox.Text.Length; s1++)
+                    int wordEnd = position;
+                    for (; wordEnd < textBox.Text.Length; wordEnd++)
                     {
-                        if ((!Char.IsLetterOrDigit(textBox.Text[s1])) && (textBox.Text[s1] != '_'))
+                        if ((!Char.IsLetterOrDigit(textBox.Text[wordEnd])) && (textBox.Text[wordEnd] != '_'))
                             break;
 
                     }
 
-                    temp = textBox.Text.Substring(s, s1 - s);
+                    temp = textBox.Text.Substring(wordStart, wordEnd - wordStart);
                 }
             }
 

@@ -400,8 +400,8 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
 
             m_dropDownList.Items.Clear();
             // Members (elements) come first, then namespaces and types, each group alphabetical.
-            List<ListViewItem> list1 = new List<ListViewItem>(elements.Values);
-            m_dropDownList.Items.AddRange(list1.ToArray());
+            List<ListViewItem> elementList = new List<ListViewItem>(elements.Values);
+            m_dropDownList.Items.AddRange(elementList.ToArray());
             List<ListViewItem> list = new List<ListViewItem>(nameSpaces.Values);
             m_dropDownList.Items.AddRange(list.ToArray());
             int itemIndex = 0;
