@@ -319,10 +319,10 @@ namespace Ralvatix.SCADA.WebControl.Helpers
         {
             foreach (string c in columns)
             {
-                object obj = TypeUtilities.GetEnumValueByDisplayName(c, typeof(ActiveAlarmColumnType));
+                object columnValue = TypeUtilities.GetEnumValueByDisplayName(c, typeof(ActiveAlarmColumnType));
                 // Display names that do not match fall back to None, so several unknown names
                 // produce duplicate column names and Add throws.
-                ActiveAlarmColumnType type = obj is ActiveAlarmColumnType ? (ActiveAlarmColumnType)obj : ActiveAlarmColumnType.None;
+                ActiveAlarmColumnType type = columnValue is ActiveAlarmColumnType ? (ActiveAlarmColumnType)columnValue : ActiveAlarmColumnType.None;
 
                 table.Columns.Add(
                     new DataColumn(type.ToString(), typeof(string))

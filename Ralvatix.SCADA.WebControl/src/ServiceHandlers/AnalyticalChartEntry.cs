@@ -230,12 +230,12 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             if (node == null)
                 throw new WebControlException(String.Format(Strings.ObjectTreeNodeNotFound, m_nodeId));
 
-            var obj = node.StoredObject;
+            var storedObject = node.StoredObject;
 
-            if (obj == null)
+            if (storedObject == null)
                 throw new WebControlException(String.Format(Strings.StoredObjectNotLoaded, ((ObjectTreeNode)node).FullName));
 
-            var result = (ChartPresentationProxy)obj.Presentations[m_name];
+            var result = (ChartPresentationProxy)storedObject.Presentations[m_name];
 
             if (result == null)
                 throw new WebControlException(String.Format(Strings.PresentationNotFound, m_name, ((ObjectTreeNode)node).FullName));
