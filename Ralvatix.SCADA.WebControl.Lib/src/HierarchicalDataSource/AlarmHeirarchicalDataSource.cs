@@ -63,9 +63,9 @@ namespace Ralvatix.SCADA.WebControl.Lib.HierarchicalDataSource
             }
 
             List<IHierarchyData> tempList = new List<IHierarchyData>();
-            foreach (object obj in previousParentView.Select())
+            foreach (object item in previousParentView.Select())
             {
-                tempList.Add((IHierarchyData)obj);
+                tempList.Add((IHierarchyData)item);
             }
 
             // Find returns null if no child has exactly this path.

@@ -504,13 +504,13 @@ namespace Ralvatix.WT.Tools.BinaryLoadAndSave
             string str;
             // Every attribute is copied as a string, because the loader hands them out only in
             // that form.
-            foreach (int num in iTag.Attributes)
+            foreach (int attrName in iTag.Attributes)
             {
                 // An attribute name whose lookup returns false is skipped and not written as
                 // empty.
-                if (iTag.GetAttribute(num, out str))
+                if (iTag.GetAttribute(attrName, out str))
                 {
-                    this.WriteAttribute(num, str);
+                    this.WriteAttribute(attrName, str);
                 }
             }
             // The return value is ignored. A missing value and an empty value are both treated as
