@@ -368,7 +368,7 @@ namespace Ralvatix.TDS.Tools.DataKeeper
 				KeeperTag tag = new KeeperTag();
 				if (!loadTag.GetAttribute((int) Attribute.ID, out temp))
 					throw new NotFoundException("Tag ID");
-				tag.ID = (int) temp;
+				tag.ID = temp;
 
 				if (!loadTag.GetAttribute((int) Attribute.Name, out str))
 					throw new NotFoundException("Tag name");
@@ -401,7 +401,7 @@ namespace Ralvatix.TDS.Tools.DataKeeper
 
 					if (!innerLoadTag.GetAttribute((int) Attribute.ID, out temp))
 						throw new NotFoundException("Attribute id");
-					attribute.ID = (int) temp;
+					attribute.ID = temp;
 
 					if (!innerLoadTag.GetAttribute((int) Attribute.Name, out str))
 						throw new NotFoundException("Attribute name");
@@ -413,7 +413,7 @@ namespace Ralvatix.TDS.Tools.DataKeeper
 
 					if (!innerLoadTag.GetAttribute((int) Attribute.OrderNumber, out temp))
 						throw new NotFoundException("Attribute OrderNumber");
-					attribute.OrderNumber = (int) temp;
+					attribute.OrderNumber = temp;
 
 					if (!innerLoadTag.GetAttribute((int) Attribute.IsSave, out boolean))
 						throw new NotFoundException("Attribute is save");
