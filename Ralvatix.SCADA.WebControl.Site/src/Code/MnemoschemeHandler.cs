@@ -176,7 +176,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
 			// ToDictionary throw ArgumentException.
 			System.Collections.Generic.Dictionary<object, object> availableValue = parameter.AvailableValue.Rows.Cast<System.Data.DataRow>().
 				ToDictionary(row => row.ItemArray[0], row => row.ItemArray[1]);
-			System.Collections.Generic.Dictionary<object, object> value = ((System.Data.DataTable)(object)parameter.Value).Rows.Cast<System.Data.DataRow>().
+			System.Collections.Generic.Dictionary<object, object> value = ((System.Data.DataTable)parameter.Value).Rows.Cast<System.Data.DataRow>().
 				ToDictionary(row => row.ItemArray[0], row => row.ItemArray[1]);
 			
 			// A pair counts only if both key and value match. The matching keys are joined with ";

@@ -710,7 +710,7 @@ namespace Ralvatix.Tools.Scripting.Algorithms
 			}
 			set
 			{
-				Constraints.CheckNotNull((object)value,"Expression");
+				Constraints.CheckNotNull(value,"Expression");
 				m_expression=value;
 			}
 		}
@@ -820,7 +820,7 @@ namespace Ralvatix.Tools.Scripting.Algorithms
 		[SecurityPermission(SecurityAction.Demand,SerializationFormatter=true)]
 		public virtual void GetObjectData(SerializationInfo info,StreamingContext context)
 		{
-			Constraints.CheckNotNull((object)info,"info");
+			Constraints.CheckNotNull(info,"info");
 			info.AddValue("Algorithm+_guid",m_id);
 			info.AddValue("Algorithm+_expression",m_expression);
 			info.AddValue("Algorithm+_propertyName",m_propertyName);
