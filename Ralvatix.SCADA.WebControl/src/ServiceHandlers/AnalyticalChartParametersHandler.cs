@@ -125,9 +125,9 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         {
             TargetInvocationException tie = ex as TargetInvocationException;
             Exception exToLog = tie != null && tie.InnerException != null ? tie.InnerException : ex;
-            Exception ex1 = new WebControlException(message, exToLog);
-            Log.TraceError(WebControlLog.Trace, ex1);
-            throw ex1;
+            Exception wrappedException = new WebControlException(message, exToLog);
+            Log.TraceError(WebControlLog.Trace, wrappedException);
+            throw wrappedException;
         }
 
         #endregion

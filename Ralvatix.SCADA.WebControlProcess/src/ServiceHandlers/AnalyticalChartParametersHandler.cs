@@ -132,9 +132,9 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         /// <param name="message">Message for the wapper.</param>
         private static void LogException(Exception ex, string message)
         {
-            TargetInvocationException ex1 = ex as TargetInvocationException;
-            var innerException = ex1 != null && ex1.InnerException != null
-                                          ? ex1.InnerException
+            TargetInvocationException invocationException = ex as TargetInvocationException;
+            var innerException = invocationException != null && invocationException.InnerException != null
+                                          ? invocationException.InnerException
                                           : ex;
 
             var extWebEx = new WebControlException(message, innerException);

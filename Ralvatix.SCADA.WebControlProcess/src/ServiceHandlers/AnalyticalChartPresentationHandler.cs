@@ -99,9 +99,9 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             }
             catch (Exception ex)
             {
-                TargetInvocationException ex1 = ex as TargetInvocationException;
-                var innerException = ex1 != null && ex1.InnerException != null
-                                              ? ex1.InnerException
+                TargetInvocationException invocationException = ex as TargetInvocationException;
+                var innerException = invocationException != null && invocationException.InnerException != null
+                                              ? invocationException.InnerException
                                               : ex;
 
                 var extWebEx = new WebControlException(Strings.ErrorWhenConnectToRemoteProject, innerException);
