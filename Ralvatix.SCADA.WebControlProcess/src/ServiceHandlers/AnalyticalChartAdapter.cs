@@ -315,10 +315,9 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
           
                 foreach (var runtimeParameter in parametersCollection)
                 {
-                    var runtimeParameter1 = runtimeParameter;
                     // Matches parameters by Id. Runtime parameters without a match keep their
                     // value, and extra web parameters are ignored.
-                    IWebParameter param = list.Find(par => par.Id == runtimeParameter1.ParameterID);
+                    IWebParameter param = list.Find(par => par.Id == runtimeParameter.ParameterID);
 
                     if(param != null)
                     {

@@ -841,8 +841,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
 
                 foreach (var par in parametersCollection)
                 {
-                    var par1 = par;
-                    IWebParameter parameter = paramList.Find(par2 => par2.Id == par1.ParameterID);
+                    IWebParameter parameter = paramList.Find(webParameter => webParameter.Id == par.ParameterID);
                    if (parameter != null)
                     {
                         par.SetValue(parameter.Value);
