@@ -63,12 +63,12 @@ namespace Ralvatix.Tools.CompoundFile
                 // The native type codes are 1 for a storage and 2 for a stream, while
                 // ElementTypeCode uses 0 and 1. The values must therefore be mapped, not cast. Any
                 // other native type, such as a lock-bytes or property element, throws.
-                if (m_COMInformation.type == 1)
+                if (m_COMInformation.type == (int)NativeConstants.STGTY.STORAGE)
                 {
                     return ElementTypeCode.Storage;
                 }
 
-                if (m_COMInformation.type == 2)
+                if (m_COMInformation.type == (int)NativeConstants.STGTY.STREAM)
                 {
                     return ElementTypeCode.Stream;
                 }
