@@ -149,11 +149,11 @@ namespace Ralvatix.SCADA.WebControl.Site
             }
         }
 
-        private string BuildHotSpots(bool flag)
+        private string BuildHotSpots(bool renderMarkup)
         {
             var sb = new System.Text.StringBuilder();
             BuildHotSpots();
-            if (flag)
+            if (renderMarkup)
             {
                 using (StringWriter sw = new StringWriter(sb))
                 {
