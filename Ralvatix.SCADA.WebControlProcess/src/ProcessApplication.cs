@@ -354,7 +354,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             catch (SocketException ex)
             {
                 Log.TraceCritical(WebControlProcessLog.Trace, ex, false);
-                Environment.Exit(-3);
+                Environment.Exit((int)WebProcessExitCodes.InvalidPort);
             }
             catch (Exception ex)
             {
@@ -383,7 +383,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             this.m_isWork = false;
             WebControlProcessLog.Trace.TraceInformation(Resources.Strings.StopApplication);
             Dispose();
-            Environment.Exit(0);
+            Environment.Exit((int)WebProcessExitCodes.OK);
         }
 
         public void SendMessage(string message)
@@ -548,7 +548,7 @@ namespace Ralvatix.SCADA.WebControl.Process
             catch (Exception)
             {
                 Dispose();
-                Environment.Exit(-2);
+                Environment.Exit((int)WebProcessExitCodes.SessionExist);
             }
         }
 
