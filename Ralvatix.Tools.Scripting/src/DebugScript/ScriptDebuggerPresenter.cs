@@ -112,32 +112,31 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             DebugState currentState = new DebugState();
             try
             {
-                DebugState state1 = m_debugger.DebugState;
+                DebugState debuggerState = m_debugger.DebugState;
 
-                if (state1.Variables != null)
+                if (debuggerState.Variables != null)
                 {
-                    // Despite its name, the flag is true when the variables differ. A different
-                    // count already counts as a change.
-                    bool isSameVariables = (state1.Variables.Count != m_debugState.Variables.Count);
-                    if (!isSameVariables && state1.Variables != null && state1.Variables.Count > 0)
+                    // A different count already counts as a change.
+                    bool variablesChanged = (debuggerState.Variables.Count != m_debugState.Variables.Count);
+                    if (!variablesChanged && debuggerState.Variables != null && debuggerState.Variables.Count > 0)
                     {
                         // Compared by index, with name and value, so reordering counts as a
                         // change. Counts are equal here, so m_debugState.Variables[i] exists.
-                        for (int i = 0; i < state1.Variables.Count; i++)
+                        for (int i = 0; i < debuggerState.Variables.Count; i++)
                         {
-                            DebugVariable var1 = state1.Variables[i];
-                            DebugVariable var2 = m_debugState.Variables[i];
-                            if (var1.Name != var2.Name || var1.Value != var2.Value)
+                            DebugVariable newVariable = debuggerState.Variables[i];
+                            DebugVariable oldVariable = m_debugState.Variables[i];
+                            if (newVariable.Name != oldVariable.Name || newVariable.Value != oldVariable.Value)
                             {
-                                isSameVariables = true;
+                                variablesChanged = true;
                                 break;
                             }
                         }
                     }
-                    if (isSameVariables)
+                    if (variablesChanged)
                     {
                         m_debugState.Variables.Clear();
-                        m_debugState.Variables.AddRange(state1.Variables);
+                        m_debugState.Variables.AddRange(debuggerState.Variables);
                         if (m_debugState.Variables.Count >= 0)
                         {
                             currentState.Variables = new System.Collections.Generic.List<DebugVariable>();
@@ -149,22 +148,22 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 // Arguments, call stack and breakpoints use Contains, which goes by the element's
                 // Equals. Reordering alone is not seen as a change, but a different count or a
                 // missing element is.
-                if (state1.Arguments != null)
+                if (debuggerState.Arguments != null)
                 {
-                    bool isSameArguments = false;
-                    foreach (var arg in state1.Arguments)
+                    bool argumentsChanged = false;
+                    foreach (var arg in debuggerState.Arguments)
                     {
                         if (!m_debugState.Arguments.Contains(arg))
                         {
-                            isSameArguments = true;
+                            argumentsChanged = true;
                             break;
                         }
                     }
 
-                    if (isSameArguments || state1.Arguments.Count != m_debugState.Arguments.Count)
+                    if (argumentsChanged || debuggerState.Arguments.Count != m_debugState.Arguments.Count)
                     {
                         m_debugState.Arguments.Clear();
-                        m_debugState.Arguments.AddRange(state1.Arguments);
+                        m_debugState.Arguments.AddRange(debuggerState.Arguments);
                         if (m_debugState.Arguments.Count >= 0)
                         {
                             currentState.Arguments = new System.Collections.Generic.List<DebugArgument>();
@@ -173,22 +172,22 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                     }
                 }
 
-                if (state1.CallStack != null)
+                if (debuggerState.CallStack != null)
                 {
-                    bool isSameCallStack = false;
-                    foreach (var c in state1.CallStack)
+                    bool callStackChanged = false;
+                    foreach (var c in debuggerState.CallStack)
                     {
                         if (!m_debugState.CallStack.Contains(c))
                         {
-                            isSameCallStack = true;
+                            callStackChanged = true;
                             break;
                         }
                     }
 
-                    if (isSameCallStack || state1.CallStack.Count != m_debugState.CallStack.Count)
+                    if (callStackChanged || debuggerState.CallStack.Count != m_debugState.CallStack.Count)
                     {
                         m_debugState.CallStack.Clear();
-                        m_debugState.CallStack.AddRange(state1.CallStack);
+                        m_debugState.CallStack.AddRange(debuggerState.CallStack);
                         if (m_debugState.CallStack.Count >= 0)
                         {
                             currentState.CallStack = new System.Collections.Generic.List<string>();
@@ -197,22 +196,22 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                     }
                 }
 
-                if (state1.Breakpoints != null)
+                if (debuggerState.Breakpoints != null)
                 {
-                    bool isSameBreakpoints = false;
-                    foreach (var breakpoint in state1.Breakpoints)
+                    bool breakpointsChanged = false;
+                    foreach (var breakpoint in debuggerState.Breakpoints)
                     {
                         if (!m_debugState.Breakpoints.Contains(breakpoint))
                         {
-                            isSameBreakpoints = true;
+                            breakpointsChanged = true;
                             break;
                         }
                     }
 
-                    if (isSameBreakpoints || state1.Breakpoints.Count != m_debugState.Breakpoints.Count)
+                    if (breakpointsChanged || debuggerState.Breakpoints.Count != m_debugState.Breakpoints.Count)
                     {
                         m_debugState.Breakpoints.Clear();
-                        m_debugState.Breakpoints.AddRange(state1.Breakpoints);
+                        m_debugState.Breakpoints.AddRange(debuggerState.Breakpoints);
                         if (m_debugState.Breakpoints.Count >= 0)
                         {
                             currentState.Breakpoints = new System.Collections.Generic.List<DebugBreakpoint>();
@@ -223,9 +222,9 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
                 // Position is only copied when it differs. A non-null currentState.Position is
                 // what tells the view to move the current-line marker.
-                if (m_debugState.Position != state1.Position)
+                if (m_debugState.Position != debuggerState.Position)
                 {
-                    m_debugState.Position = state1.Position;
+                    m_debugState.Position = debuggerState.Position;
                     currentState.Position = m_debugState.Position;
                 }
 
@@ -234,39 +233,39 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 bool needRefreshView = false;
 
                 // Обновление состояния и позиции кода
-                if (m_debugState.CodePositionState != state1.CodePositionState)
+                if (m_debugState.CodePositionState != debuggerState.CodePositionState)
                 {
-                    m_debugState.CodePositionState = state1.CodePositionState;
+                    m_debugState.CodePositionState = debuggerState.CodePositionState;
                     currentState.CodePositionState = m_debugState.CodePositionState;
                     needRefreshView = true;
                 }
 
-                if (m_debugState.IsActive != state1.IsActive)
+                if (m_debugState.IsActive != debuggerState.IsActive)
                 {
                     needRefreshView = true;
                 }
                 // The flags are always copied into currentState, changed or not, because their
                 // bool defaults cannot mean "unchanged".
-                currentState.IsActive = m_debugState.IsActive = state1.IsActive;
+                currentState.IsActive = m_debugState.IsActive = debuggerState.IsActive;
 
-                if (m_debugState.IsAttached != state1.IsAttached)
+                if (m_debugState.IsAttached != debuggerState.IsAttached)
                 {
                     needRefreshView = true;
                 }
-                currentState.IsAttached = m_debugState.IsAttached = state1.IsAttached;
+                currentState.IsAttached = m_debugState.IsAttached = debuggerState.IsAttached;
 
 
-                if (m_debugState.IsLoadedCode != state1.IsLoadedCode)
+                if (m_debugState.IsLoadedCode != debuggerState.IsLoadedCode)
                 {
                     needRefreshView = true;
                 }
-                currentState.IsLoadedCode = m_debugState.IsLoadedCode = state1.IsLoadedCode;
+                currentState.IsLoadedCode = m_debugState.IsLoadedCode = debuggerState.IsLoadedCode;
 
-                if (m_debugState.IsDebugging != state1.IsDebugging)
+                if (m_debugState.IsDebugging != debuggerState.IsDebugging)
                 {
                     needRefreshView = true;
                 }
-                currentState.IsDebugging = m_debugState.IsDebugging = state1.IsDebugging;
+                currentState.IsDebugging = m_debugState.IsDebugging = debuggerState.IsDebugging;
 
                 // True when any list or the position was filled in above.
                 bool positionChanged = ((currentState.Variables != null) ||
@@ -289,7 +288,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 }
 
                 // Attached but no longer active means the debugged process went away.
-                if (state1.IsAttached && !state1.IsActive)
+                if (debuggerState.IsAttached && !debuggerState.IsActive)
                 {
                     // Обработка закрытия процесса.
                     m_view.DebugProcessLost();
@@ -297,10 +296,10 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
                 // A finished LoadCode (result 0) is handled once. Setting the result to -1 on the
                 // shared snapshot stops the next tick from handling it again.
-                if (state1.LastCommand.Command == ComandsEnum.LoadCode &&
-                    state1.OperationResult == 0)
+                if (debuggerState.LastCommand.Command == ComandsEnum.LoadCode &&
+                    debuggerState.OperationResult == 0)
                 {
-                    state1.OperationResult = -1;
+                    debuggerState.OperationResult = -1;
                     OnLoadCodeCompleted();
                 }
             }
