@@ -1762,14 +1762,14 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             }
         }
 
-        private static int FindEndScriptModuleCode(string[] array, int index)
+        private static int FindEndScriptModuleCode(string[] sourceCodeStringArray, int index)
         {
             int endIndex = 0;
-            if (array != null)
+            if (sourceCodeStringArray != null)
             {
-                for (int i = index; i < array.Length; i++)
+                for (int i = index; i < sourceCodeStringArray.Length; i++)
                 {
-                    if (array[i] == ModuleCodeEnd)
+                    if (sourceCodeStringArray[i] == ModuleCodeEnd)
                     {
                         endIndex = i;
                         break;
@@ -1848,13 +1848,13 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             return endSectionIndex + 2;
         }
 
-        private static bool ExtractCodeFromPosition(string[] array, int start, int end, ICollection<AlgoritmInfo> algoritmInfos, out ScriptSection scriptCode)
+        private static bool ExtractCodeFromPosition(string[] sourceCodeStringArray, int start, int end, ICollection<AlgoritmInfo> algoritmInfos, out ScriptSection scriptCode)
         {
-            string tmp = string.Empty;
+            string code = string.Empty;
             string algorithmName = string.Empty;
             for (int i = start - 1; i < end; i++)
             {
-                tmp = tmp + array[i] + Environment.NewLine;
+                code = code + sourceCodeStringArray[i] + Environment.NewLine;
             }
 
             if (algoritmInfos != null && algoritmInfos.Count > 0)
@@ -1863,11 +1863,11 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 bool functionLineFound = false;
                 for (int j = start; j > start - 10; j--)
                 {
-                    if (array[j].Contains("private") || array[j].Contains("public") || array[j].Contains("protected"))
+                    if (sourceCodeStringArray[j].Contains("private") || sourceCodeStringArray[j].Contains("public") || sourceCodeStringArray[j].Contains("protected"))
                     {
                         if (!functionLineFound)
                         {
-                            publicFunctionLine = array[j];
+                            publicFunctionLine = sourceCodeStringArray[j];
                             functionLineFound = true;
                         }
                     }
@@ -1897,7 +1897,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
                 scriptCode = new ScriptSection()
                 {
                     StartPos = start,
-                    Code = tmp,
+                    Code = code,
                     EndPos = end,
                     PublishName = algorithmName
                 };
@@ -1907,7 +1907,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript
             scriptCode = new ScriptSection()
             {
                 StartPos = start,
-                Code = tmp,
+                Code = code,
                 EndPos = end,
                 PublishName = algorithmName
             };
