@@ -54,9 +54,9 @@ namespace Ralvatix.TDS.Tools
         {
             // Attribute 38 value 2 marks this single-item form; attribute 12 holds the item's ID,
             // which Load reads back.
-            iSaver.WriteAttribute(38, 2);
+            iSaver.WriteAttribute(EDefault.nType, 2);
             iSaver.WriteStartElement(nTag);
-            iSaver.WriteAttribute(12, m_pItem.ID);
+            iSaver.WriteAttribute(EDefault.vID, m_pItem.ID);
             iSaver.WriteEndElement();
         }
 
@@ -69,7 +69,7 @@ namespace Ralvatix.TDS.Tools
             {
                 // The return value of GetAttribute is ignored, so the ID passed to getT may be
                 // whatever the loader leaves in vID.
-                node.GetAttribute(12, out vID);
+                node.GetAttribute(EDefault.vID, out vID);
                 m_pItem = getT(vID);
             }
         }

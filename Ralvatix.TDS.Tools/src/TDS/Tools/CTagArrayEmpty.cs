@@ -38,7 +38,7 @@ namespace Ralvatix.TDS.Tools
         {
             // Tagged-format counterpart of the XML type marker: attribute 38 carries value 4 here,
             // where COneTagArray writes 2.
-            iSaver.WriteAttribute(38, 4);
+            iSaver.WriteAttribute(EDefault.nType, 4);
         }
 
         public void Load(IDataLoadTag iLoader, int nTag, Func<Guid, T> getT)

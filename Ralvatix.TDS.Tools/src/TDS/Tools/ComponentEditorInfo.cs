@@ -39,14 +39,14 @@ namespace Ralvatix.TDS.Tools
         /// </summary>
         public void Save(IDataSaver iSaver)
         {
-            iSaver.WriteStartElement(144);
-            iSaver.WriteAttribute(74, AssemblyName);
-            iSaver.WriteAttribute(14, Name);
-            iSaver.WriteAttribute(145, Platform);
-            iSaver.WriteAttribute(73, TypeName);
-            iSaver.WriteAttribute(16, ComponentId);
+            iSaver.WriteStartElement(EDefault.Editor);
+            iSaver.WriteAttribute(EDefault.sDllName, AssemblyName);
+            iSaver.WriteAttribute(EDefault.sName, Name);
+            iSaver.WriteAttribute(EDefault.sPlatform, Platform);
+            iSaver.WriteAttribute(EDefault.sClassifer, TypeName);
+            iSaver.WriteAttribute(EDefault.vType, ComponentId);
             // Attribute 12 is also used for IDs in COneTagArray.
-            iSaver.WriteAttribute(12, EditorId);
+            iSaver.WriteAttribute(EDefault.vID, EditorId);
             iSaver.WriteEndElement();
         }
     }

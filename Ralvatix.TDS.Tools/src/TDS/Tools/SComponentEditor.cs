@@ -69,13 +69,13 @@ namespace Ralvatix.TDS.Tools
 		public void Save(IDataSaver iSaver)
 		{
 			// Writes attribute codes only; nConfiguratorType is not saved.
-			iSaver.WriteStartElement(144);
-			iSaver.WriteAttribute(74, this.sDllModule);
-			iSaver.WriteAttribute(14, this.sName);
-			iSaver.WriteAttribute(145, this.sPlatform);
-			iSaver.WriteAttribute(73, this.sTypeModule);
-			iSaver.WriteAttribute(16, this.vComponentTypeID);
-			iSaver.WriteAttribute(12, this.vEditorID);
+			iSaver.WriteStartElement(EDefault.Editor);
+			iSaver.WriteAttribute(EDefault.sDllName, this.sDllModule);
+			iSaver.WriteAttribute(EDefault.sName, this.sName);
+			iSaver.WriteAttribute(EDefault.sPlatform, this.sPlatform);
+			iSaver.WriteAttribute(EDefault.sClassifer, this.sTypeModule);
+			iSaver.WriteAttribute(EDefault.vType, this.vComponentTypeID);
+			iSaver.WriteAttribute(EDefault.vID, this.vEditorID);
 			iSaver.WriteEndElement();
 		}
 

@@ -60,13 +60,13 @@ namespace Ralvatix.TDS.Tools
 		{
 			// Numeric codes name the element and attributes; the constructor from IDataLoadTag
 			// reads the same attribute codes, so both sides must change together.
-			iSaver.WriteStartElement(71);
-			iSaver.WriteAttribute(72, this.bIsComponentPacked);
-			iSaver.WriteAttribute(73, this.sClassifer);
-			iSaver.WriteAttribute(74, this.sDllName);
-			iSaver.WriteAttribute(14, this.sName);
-			iSaver.WriteAttribute(75, this.vClassName);
-			iSaver.WriteAttribute(12, this.vID);
+			iSaver.WriteStartElement(EDefault.SComponentTypeInfo);
+			iSaver.WriteAttribute(EDefault.bIsComponentPacked, this.bIsComponentPacked);
+			iSaver.WriteAttribute(EDefault.sClassifer, this.sClassifer);
+			iSaver.WriteAttribute(EDefault.sDllName, this.sDllName);
+			iSaver.WriteAttribute(EDefault.sName, this.sName);
+			iSaver.WriteAttribute(EDefault.vClassName, this.vClassName);
+			iSaver.WriteAttribute(EDefault.vID, this.vID);
 			iSaver.WriteEndElement();
 		}
 		/// <summary>
@@ -77,12 +77,12 @@ namespace Ralvatix.TDS.Tools
 		{
 			// Attributes are fetched by code, so their read order need not match the write order
 			// in ToXML.
-			iLoader.GetAttribute(72, out this.bIsComponentPacked);
-			iLoader.GetAttribute(73, out this.sClassifer);
-			iLoader.GetAttribute(74, out this.sDllName);
-			iLoader.GetAttribute(14, out this.sName);
-			iLoader.GetAttribute(75, out this.vClassName);
-			iLoader.GetAttribute(12, out this.vID);
+			iLoader.GetAttribute(EDefault.bIsComponentPacked, out this.bIsComponentPacked);
+			iLoader.GetAttribute(EDefault.sClassifer, out this.sClassifer);
+			iLoader.GetAttribute(EDefault.sDllName, out this.sDllName);
+			iLoader.GetAttribute(EDefault.sName, out this.sName);
+			iLoader.GetAttribute(EDefault.vClassName, out this.vClassName);
+			iLoader.GetAttribute(EDefault.vID, out this.vID);
 		}
 
 		/// <summary>

@@ -196,18 +196,18 @@ namespace Ralvatix.TDS.Tools
             switch (nState)
             {
                 case EEditState.Create:
-                    iSaver.WriteAttribute(32, (int)nState);
+                    iSaver.WriteAttribute(EDefault.nEdit, (int)nState);
                     break;
                 case EEditState.Delete:
-                    iSaver.WriteAttribute(32, (int)nState);
-                    if (sOldName != string.Empty) iSaver.WriteAttribute(47, sOldName);
+                    iSaver.WriteAttribute(EDefault.nEdit, (int)nState);
+                    if (sOldName != string.Empty) iSaver.WriteAttribute(EDefault.sOldName, sOldName);
                     break;
                 case EEditState.Update:
-                    iSaver.WriteAttribute(32, (int)nState);
+                    iSaver.WriteAttribute(EDefault.nEdit, (int)nState);
                     break;
                 case EEditState.Rename:
-                    iSaver.WriteAttribute(32, (int)nState);
-                    iSaver.WriteAttribute(47, sOldName);
+                    iSaver.WriteAttribute(EDefault.nEdit, (int)nState);
+                    iSaver.WriteAttribute(EDefault.sOldName, sOldName);
                     break;
 
             }

@@ -12,10 +12,10 @@ namespace OBRETIX.Tools.DataExchange
             ISavedData pIData;
             using (IDataSaver oSaver = pServer.CreateDataSaver(out pIData))
             {
-                oSaver.WriteStartElement(7);
-                oSaver.WriteAttribute(104, nModule);
-                oSaver.WriteAttribute(105, nSubID);
-                oSaver.WriteAttribute(70, nCommand);
+                oSaver.WriteStartElement(EDefault.Query);
+                oSaver.WriteAttribute(EDefault.Module, nModule);
+                oSaver.WriteAttribute(EDefault.nQuery, nSubID);
+                oSaver.WriteAttribute(EDefault.Command, nCommand);
 
                 if (pFunc != null)
                 {
@@ -33,9 +33,9 @@ namespace OBRETIX.Tools.DataExchange
             ISavedData pIData;
             using (IDataSaver oSaver = pServer.CreateDataSaver(out pIData))
             {
-                oSaver.WriteStartElement(7);
-                oSaver.WriteAttribute(104, nModule);
-                oSaver.WriteAttribute(105, nSubID);
+                oSaver.WriteStartElement(EDefault.Query);
+                oSaver.WriteAttribute(EDefault.Module, nModule);
+                oSaver.WriteAttribute(EDefault.nQuery, nSubID);
 
                 if (pFunc != null)
                 {
@@ -58,7 +58,7 @@ namespace OBRETIX.Tools.DataExchange
                         if (oTag.Name == 7)
                         {
                             int nSubID;
-                            oTag.GetAttribute(105, out nSubID);
+                            oTag.GetAttribute(EDefault.nQuery, out nSubID);
                             if (pFunc != null)
                             {
                                 pFunc(oTag);
@@ -80,7 +80,7 @@ namespace OBRETIX.Tools.DataExchange
                         if (oTag.Name == 7)
                         {
                             int nSubID;
-                            oTag.GetAttribute(105, out nSubID);
+                            oTag.GetAttribute(EDefault.nQuery, out nSubID);
                             if (pFunc != null)
                             {
                                 pFunc(oTag);

@@ -71,12 +71,12 @@ namespace Ralvatix.TDS.Tools.DataTypes
     /// <param name="iSaver">Saver xml document.</param>
     public void Save(IDataSaver iSaver)
     {
-      iSaver.WriteStartElement(229);
+      iSaver.WriteStartElement(EDefault.Function);
 
-      iSaver.WriteAttribute(13, ID);
-      iSaver.WriteAttribute(14, Name);
-      iSaver.WriteAttribute(228, IsSystem);
-      iSaver.WriteAttribute(138, Description);
+      iSaver.WriteAttribute(EDefault.nID, ID);
+      iSaver.WriteAttribute(EDefault.sName, Name);
+      iSaver.WriteAttribute(EDefault.System, IsSystem);
+      iSaver.WriteAttribute(EDefault.sDescription, Description);
 
       iSaver.WriteEndElement();
     }
@@ -88,22 +88,22 @@ namespace Ralvatix.TDS.Tools.DataTypes
     public void Load(IDataLoadTag iLoader)
     {
       int id;
-      if (!iLoader.GetAttribute(13, out id))
+      if (!iLoader.GetAttribute(EDefault.nID, out id))
         throw new ApplicationException();
       ID = id;
 
       string name;
-      if (!iLoader.GetAttribute(14, out name))
+      if (!iLoader.GetAttribute(EDefault.sName, out name))
         throw new ApplicationException();
       Name = name;
 
       bool isSystem;
-      if (!iLoader.GetAttribute(228, out isSystem))
+      if (!iLoader.GetAttribute(EDefault.System, out isSystem))
         throw new ApplicationException();
       IsSystem = isSystem;
 
       string description;
-      if (!iLoader.GetAttribute(138, out description))
+      if (!iLoader.GetAttribute(EDefault.sDescription, out description))
         throw new ApplicationException();
       Description = description;
     }

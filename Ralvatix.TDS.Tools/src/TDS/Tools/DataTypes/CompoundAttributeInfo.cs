@@ -52,15 +52,15 @@ namespace Ralvatix.TDS.Tools.DataTypes
 
     public void Save(IDataSaver iSaver)
     {
-      iSaver.WriteStartElement(76);
+      iSaver.WriteStartElement(EDefault.SAttributeInfo);
 
-      iSaver.WriteAttribute(13, ID);
-      iSaver.WriteAttribute(14, Name);
-      iSaver.WriteAttribute(508, (int)TypeCode);
+      iSaver.WriteAttribute(EDefault.nID, ID);
+      iSaver.WriteAttribute(EDefault.sName, Name);
+      iSaver.WriteAttribute(EDefault.VarEnumType, (int)TypeCode);
 
       // for compatible with old attribute type code
       if (IsDefault)
-        iSaver.WriteAttribute(79, IsDefault);
+        iSaver.WriteAttribute(EDefault.bIsDefault, IsDefault);
 
       iSaver.WriteEndElement();
     }
@@ -68,25 +68,25 @@ namespace Ralvatix.TDS.Tools.DataTypes
     public void Load(IDataLoadTag iLoader, Guid typeID)
     {
       int id;
-      if (!iLoader.GetAttribute(13, out id))
+      if (!iLoader.GetAttribute(EDefault.nID, out id))
         throw new ApplicationException();
       ID = id;
 
       string name;
-      if (!iLoader.GetAttribute(14, out name))
+      if (!iLoader.GetAttribute(EDefault.sName, out name))
         throw new ApplicationException();
       Name = name;
 
       int tempType;
       if (iLoader.ContainsAttributes(508))
       {
-        if (!iLoader.GetAttribute(508, out tempType))
+        if (!iLoader.GetAttribute(EDefault.VarEnumType, out tempType))
           throw new ApplicationException();
         TypeCode = (VarEnum)tempType;
       }
       else
       {
-        if (!iLoader.GetAttribute(38, out tempType))
+        if (!iLoader.GetAttribute(EDefault.nType, out tempType))
           throw new ApplicationException();     
         TypeCode = Ralvatix.TDS.Tools.TypeUtilities.ConvertEOldTypeCodeToVarEnum((OldTypeCode) tempType);
       }
@@ -97,7 +97,7 @@ namespace Ralvatix.TDS.Tools.DataTypes
       if (iLoader.ContainsAttributes(79))
       {
         bool isDefault;
-        iLoader.GetAttribute(79, out isDefault);
+        iLoader.GetAttribute(EDefault.bIsDefault, out isDefault);
         IsDefault = isDefault;
       }
     }

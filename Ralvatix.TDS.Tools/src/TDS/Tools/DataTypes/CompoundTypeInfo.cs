@@ -31,13 +31,13 @@ namespace Ralvatix.TDS.Tools.DataTypes
 
     public void Save(IDataSaver iSaver, List<CompoundAttributeInfo> attributes)
     {
-      iSaver.WriteStartElement(82);
+      iSaver.WriteStartElement(EDefault.STypeInfo);
       //---------------------------------------
-      iSaver.WriteAttribute(12, ID);
-      iSaver.WriteAttribute(14, Name);
-      iSaver.WriteAttribute(83, LastAccess);
-      iSaver.WriteAttribute(84, ComponentID);
-      iSaver.WriteAttribute(38, (int)CompoundType);
+      iSaver.WriteAttribute(EDefault.vID, ID);
+      iSaver.WriteAttribute(EDefault.sName, Name);
+      iSaver.WriteAttribute(EDefault.nLastAccess, LastAccess);
+      iSaver.WriteAttribute(EDefault.vComponentID, ComponentID);
+      iSaver.WriteAttribute(EDefault.nType, (int)CompoundType);
 
       foreach (CompoundAttributeInfo info in attributes)
         info.Save(iSaver);
@@ -48,27 +48,27 @@ namespace Ralvatix.TDS.Tools.DataTypes
     public void Load(IDataLoadTag iLoader, List<CompoundAttributeInfo> attributeInfos)
     {
       Guid id;
-      if (!iLoader.GetAttribute(12, out id))
+      if (!iLoader.GetAttribute(EDefault.vID, out id))
         throw new ApplicationException();
       ID = id;
 
       String name;
-      if (!iLoader.GetAttribute(14, out name))
+      if (!iLoader.GetAttribute(EDefault.sName, out name))
         throw new ApplicationException();
       Name = name;
 
       DateTime lastAccess;
-      if (!iLoader.GetAttribute(83, out lastAccess))
+      if (!iLoader.GetAttribute(EDefault.nLastAccess, out lastAccess))
         throw new ApplicationException();
       LastAccess = lastAccess;
 
       Guid componentID;
-      if (!iLoader.GetAttribute(84, out componentID))
+      if (!iLoader.GetAttribute(EDefault.vComponentID, out componentID))
         throw new ApplicationException();
       ComponentID = componentID;
 
       int compoundType;
-      if (!iLoader.GetAttribute(38, out compoundType))
+      if (!iLoader.GetAttribute(EDefault.nType, out compoundType))
         throw new ApplicationException();
       CompoundType = (ECompoundTypeType)compoundType;
 

@@ -73,7 +73,7 @@ namespace Ralvatix.TDS.Tools.WebValue
         {
             // Save and Load both use the literal element number 597 rather than a named constant,
             // so the two must be kept in step.
-            iSaver.WriteStartElement(597);
+            iSaver.WriteStartElement(EDefault.WTWebTagValue);
 
             iSaver.WriteAttribute((int)TrnNames.TagValueId, m_tagId);
             iSaver.WriteAttribute((int)TrnNames.TagValueError, m_errorCode);

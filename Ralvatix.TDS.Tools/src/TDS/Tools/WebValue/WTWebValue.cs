@@ -79,7 +79,7 @@ namespace Ralvatix.TDS.Tools.WebValue
             iSaver.WriteAttribute((int)TrnNames.TimeStamp, timestamp);
             // Quality uses the literal attribute number 454, which Load reads back, so the two
             // must be changed together.
-            iSaver.WriteAttribute(454, Quality);
+            iSaver.WriteAttribute(EDefault.Quality, Quality);
             iSaver.WriteAttribute((int)TrnNames.Value, Value);
             iSaver.WriteEndElement();
         }
@@ -99,7 +99,7 @@ namespace Ralvatix.TDS.Tools.WebValue
             {
                 m_timestamp = (DateTime)val;
             }
-            iLoader.GetAttribute(454, out m_quality);
+            iLoader.GetAttribute(EDefault.Quality, out m_quality);
             iLoader.GetAttribute((int)TrnNames.Value, out m_value);
         }
 
