@@ -112,12 +112,12 @@ namespace OBRETIX.SecurityModule.Server
                         {
                             switch (iTag.Name)
                             {
-                                case 371:
+                                case EDefault.Role:
                                     role.Load(iTag);
                                     bRoleInfo = true;
                                     break;
 
-                                case 262:
+                                case EDefault.Action:
                                     ActionPermissionInfo api = new ActionPermissionInfo();
                                     api.Load(iTag);
                                     actions.Add(api);

@@ -34,13 +34,13 @@ namespace OBRETIX.SecurityModule.Server
                                                                            {
                                                                                switch (iTag.Name)
                                                                                {
-                                                                                   case 31:
+                                                                                   case EDefault.User:
 
                                                                                        info.Load(iTag);
                                                                                        bUserInfo = true;
                                                                                        break;
-                                                                                   case 371:
-                                                                                       iTag.GetAttribute(342, out id);
+                                                                                   case EDefault.Role:
+                                                                                       iTag.GetAttribute(EDefault.ID, out id);
                                                                                        vRoleIDList.Add(id);
                                                                                        break;
                                                                                }
@@ -263,8 +263,8 @@ namespace OBRETIX.SecurityModule.Server
 					   _Users[vUserID].userInfo.Save(saver, true);
 					   foreach(System.Guid vID in _Users[vUserID].roles)
 					   {
-						   saver.WriteStartElement(371);
-						   saver.WriteAttribute(342, vID);
+						   saver.WriteStartElement(EDefault.Role);
+						   saver.WriteAttribute(EDefault.ID, vID);
 						   saver.WriteEndElement();
 					   }
 				   });
