@@ -55,7 +55,7 @@ namespace OBRETIX.Tools.DataExchange
                 {
                     foreach (IDataLoadTag oTag in pLoader.RootTag.Tags)
                     {
-                        if (oTag.Name == 7)
+                        if (oTag.Name == EDefault.Query)
                         {
                             int nSubID;
                             oTag.GetAttribute(EDefault.nQuery, out nSubID);
@@ -77,7 +77,7 @@ namespace OBRETIX.Tools.DataExchange
                 {
                     foreach (IDataLoadTag oTag in pLoader.RootTag.Tags)
                     {
-                        if (oTag.Name == 7)
+                        if (oTag.Name == EDefault.Query)
                         {
                             int nSubID;
                             oTag.GetAttribute(EDefault.nQuery, out nSubID);

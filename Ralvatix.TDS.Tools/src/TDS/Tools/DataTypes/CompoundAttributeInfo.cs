@@ -78,7 +78,7 @@ namespace Ralvatix.TDS.Tools.DataTypes
       Name = name;
 
       int tempType;
-      if (iLoader.ContainsAttributes(508))
+      if (iLoader.ContainsAttributes(EDefault.VarEnumType))
       {
         if (!iLoader.GetAttribute(EDefault.VarEnumType, out tempType))
           throw new ApplicationException();
@@ -94,7 +94,7 @@ namespace Ralvatix.TDS.Tools.DataTypes
       DataTypeID = typeID;
 
       // for compatible with old attribute type code
-      if (iLoader.ContainsAttributes(79))
+      if (iLoader.ContainsAttributes(EDefault.bIsDefault))
       {
         bool isDefault;
         iLoader.GetAttribute(EDefault.bIsDefault, out isDefault);
