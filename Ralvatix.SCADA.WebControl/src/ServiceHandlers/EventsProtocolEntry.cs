@@ -365,7 +365,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             IEnumerable<EventFilterDescriptor> filterDescriptors, int hash)
         {
             var alarmManager = GetAlarmManager(projectItem);
-            var filter2 = GetFilters(filterDescriptors, alarmManager);
+            var filters = GetFilters(filterDescriptors, alarmManager);
             var reader = GetReader(alarmManager);
             var start = GetStartTimeFromFilter(filter);
             var end = GetEndTimeFromFilter(filter);
@@ -373,7 +373,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             var capacity = GetCapacity(filter);
             // The literal 200 is passed to the cache as it stands; its meaning lies inside
             // EventProtocolCache.
-            var newInfo = new CacheInfo(new EventProtocolCache(reader, filter2, 200, start, end, keepUpdatedToNow, capacity), hash);
+            var newInfo = new CacheInfo(new EventProtocolCache(reader, filters, 200, start, end, keepUpdatedToNow, capacity), hash);
             _cachDict.Add(hash, newInfo);
             return newInfo;
         }
