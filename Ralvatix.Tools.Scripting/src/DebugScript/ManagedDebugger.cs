@@ -1040,9 +1040,9 @@ namespace Ralvatix.Tools.Scripting.DebugScript
 
                     MDbgFrame cf = thread.HaveCurrentFrame ? thread.CurrentFrame : null;
 
-                    string f2 = string.Format("{0}{1}. {2}", f.Equals(cf) ? "*" : " ", counter, sf);
+                    string frameLine = string.Format("{0}{1}. {2}", f.Equals(cf) ? "*" : " ", counter, sf);
 
-                    result.Add(f2);
+                    result.Add(frameLine);
 
                     ++counter;
                     f = f.NextUp;

@@ -451,9 +451,9 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
             {
                 for (int i = 0; i < m_dropDownList.Items.Count; i++)
                 {
-                    int width1 = graphics.MeasureString(m_dropDownList.Items[i].Text, m_dropDownList.Font).ToSize().Width;
-                    if (width < width1)
-                        width = width1;
+                    int itemWidth = graphics.MeasureString(m_dropDownList.Items[i].Text, m_dropDownList.Font).ToSize().Width;
+                    if (width < itemWidth)
+                        width = itemWidth;
                 }
             }
             int height;
