@@ -1079,17 +1079,17 @@ namespace Ralvatix.Tools.Scripting
                     // Если удалось выделить модуль асинхронной загрузки, то заменим имя
                     if (linkedModulesForCompile.Count > 0)
                     {
-                        Guid moduleId2;
+                        Guid markedModuleId;
                         string modulename = string.Empty;
                         ScriptModule asyncModule;
                         // The module is found by the GUID marker in the source first. If that
                         // fails, it falls back to the module name at the error line, compared
                         // without case.
                         if (ScriptVerifyManager.TryGetModuleId(results.Errors[i], 
-                                                               sourceLines, out moduleId2) &&
-                            linkedModulesForCompile.Exists(m => (m.Id == moduleId2)))
+                                                               sourceLines, out markedModuleId) &&
+                            linkedModulesForCompile.Exists(m => (m.Id == markedModuleId)))
                         {
-                            asyncModule = linkedModulesForCompile.Find(m => m.Id == moduleId2);
+                            asyncModule = linkedModulesForCompile.Find(m => m.Id == markedModuleId);
                             modulename = asyncModule.Name;
                         }
                         else
