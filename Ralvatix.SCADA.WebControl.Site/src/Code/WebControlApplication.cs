@@ -74,14 +74,14 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
         {
             get
             {
-                var as2 = ApplicationServer as Lib.IApplicationServerManager2;
+                var extendedServer = ApplicationServer as Lib.IApplicationServerManager2;
 
-                if (as2 == null)
+                if (extendedServer == null)
                 {
                     throw new InvalidOperationException("Сервер приложений недоступен.");
                 }
 
-                return as2;
+                return extendedServer;
             }
         }
 
