@@ -174,17 +174,16 @@ namespace Ralvatix.Tools.Scripting.ScriptEditor.Intellisense
 
         private void DropDown_KeyDown(object sender, KeyEventArgs e)
         {
-            // Holds the index of the last item, despite its name.
-            int currentIndex = m_dropDownList.Items.Count - 1;
+            int lastItemIndex = m_dropDownList.Items.Count - 1;
             bool isItemSelected = m_dropDownList.SelectedItems.Count == 1;
             int lastElementIndex = isItemSelected ? m_dropDownList.SelectedItems[0].Index : 0;
             int newElementIndex = lastElementIndex;
             // when user press up or down keys, move the selection around the list
             if (isItemSelected && e.KeyData == Keys.Up && lastElementIndex == 0)
             {
-                newElementIndex = currentIndex;
+                newElementIndex = lastItemIndex;
             }
-            else if (isItemSelected && e.KeyData == Keys.Down && lastElementIndex == currentIndex)
+            else if (isItemSelected && e.KeyData == Keys.Down && lastElementIndex == lastItemIndex)
             {
                 newElementIndex = 0;
             }
