@@ -593,7 +593,7 @@ namespace Ralvatix.WT.Tools.XMLDataLoadAndSave
                 _xTags = new List<IDataLoadTag>();
                 foreach (XmlNode oNode in _oNode)
                 {
-                    if (((Object)oNode) is XmlElement)
+                    if (oNode is XmlElement)
                     {
                         if (oNode.Attributes["__assembly__"] != null)
                         {
@@ -616,7 +616,7 @@ namespace Ralvatix.WT.Tools.XMLDataLoadAndSave
                             _xTags.Add(new XMLTag(oNode, _oNamespace));
                         }
                     }
-                    else if (((Object)oNode) is XmlText)
+                    else if (oNode is XmlText)
                     {
                         _tagValue = oNode.Value;
                     }
