@@ -230,7 +230,7 @@ using (Lock lockObject = new Lock(Synchronizer))
 		/// </summary>
 		public string NameByIndex(int index)
 		{
-			return ((Argument)base.InnerList[index]).Name;
+			return base.InnerList[index].Name;
 		}
 		
 		/// <summary>
@@ -246,7 +246,7 @@ using (Lock lockObject = new Lock(Synchronizer))
 					{
 						if (base.InnerList[i].Name.Equals(name))
 						{
-							return ((Argument)base.InnerList[i]);
+							return base.InnerList[i];
 						}
 					}
 				}
@@ -723,7 +723,7 @@ namespace Ralvatix.Tools.Scripting.Algorithms
 			}
 			set
 			{
-				Constraints.CheckNotNullOrEmpty((string)value,"PropertyName");
+				Constraints.CheckNotNullOrEmpty(value,"PropertyName");
 				m_propertyName=value;
 			}
 		}

@@ -308,7 +308,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
                     if (script != null)
                     {
                         script.RefreshView(state);
-                        m_documentContainer.ActiveDocument = (DockControl)dc;
+                        m_documentContainer.ActiveDocument = dc;
                     }
                 }
             }
@@ -330,7 +330,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
                     ScriptViewerControl script = (ScriptViewerControl)dc.Controls[0];
                     if (script != null)
                     {
-                        m_documentContainer.ActiveDocument = (DockControl)dc;
+                        m_documentContainer.ActiveDocument = dc;
                         script.GoCursorToLine(pos);
                     }
                 }
@@ -353,7 +353,7 @@ namespace Ralvatix.Tools.Scripting.DebugScript.Design
 
                 if (page != null)
                 {
-                    m_documentContainer.ActiveDocument = (DockControl)page;
+                    m_documentContainer.ActiveDocument = page;
                 }
                 else
                 {
