@@ -470,7 +470,7 @@ namespace Ralvatix.SCADA.WebControl
                 result = new List<UserSessionInfo>(m_sessions.Count);
                 foreach (KeyValuePair<string, UserSession> pair in m_sessions)
                 {
-                    result.Add(new UserSessionInfo(pair.Key, pair.Value.UserName, ((DateTime)pair.Value.LastAccess).ToLocalTime().ToString()));
+                    result.Add(new UserSessionInfo(pair.Key, pair.Value.UserName, pair.Value.LastAccess.ToLocalTime().ToString()));
                 }
             }
             return result.ToArray();

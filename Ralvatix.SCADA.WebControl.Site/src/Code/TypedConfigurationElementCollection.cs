@@ -117,7 +117,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
         /// </summary>
         protected override ConfigurationElement CreateNewElement()
         {
-            return (ConfigurationElement)new T();
+            return new T();
         }
 
         private static readonly ConfigurationPropertyCollection s_properties = new ConfigurationPropertyCollection();
