@@ -338,7 +338,7 @@ namespace Ralvatix.SCADA.WebControl.Process
                     }
                 }
                 _server.ClientId = this.ClientId;
-                ObjectModel.ProjectManaging.Project.CreateRemote((ProjectServer)_server, WebRemoteControl, new WebControlLoginStrategy());
+                ObjectModel.ProjectManaging.Project.CreateRemote(_server, WebRemoteControl, new WebControlLoginStrategy());
                 ObjectModel.ProjectManaging.Project.Instance.IsDesignMode = false;
                 ObjectModel.ProjectManaging.Project project = ObjectModel.ProjectManaging.Project.Instance;
                 if (project != null)

@@ -253,7 +253,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers {
 				if (project == null) {
 					throw new ServerException(Strings.ErrorWhenConnectToRemoteProject);
 				}
-				IServiceProvider serviceProvider = (IServiceProvider)project.ProjectItems[ProjectItemId];
+				IServiceProvider serviceProvider = project.ProjectItems[ProjectItemId];
 				if (serviceProvider == null) {
 					throw new ServerException();
 				}
