@@ -1,3 +1,0 @@
-namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
-{
-}
