@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Ralvatix.Tools.HostFramework;
+using Ralvatix.Tools.WinAPI;
 
 namespace Ralvatix.Tools.Colors
 {
@@ -216,7 +217,7 @@ namespace Ralvatix.Tools.Colors
         public bool PreFilterMessage(ref Message m)
 		{
 			// checks for mouse input from within application
-			if ((this._isClickHooked == false) && (m.Msg == 0x201)) // left mouse button down
+			if ((this._isClickHooked == false) && (m.Msg == NativeMethods.WM_LBUTTONCLICK)) // left mouse button down
 			{
 				lock (this)
 				{

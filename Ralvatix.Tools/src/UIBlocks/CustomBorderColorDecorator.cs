@@ -52,7 +52,7 @@ namespace Ralvatix.Tools.UIBlocks
             {
                 // WM_NCPAINT is handled fully here and never passed to the base, so the default
                 // border is not drawn over the custom one.
-                case 0x85:
+                case NativeMethods.WM_NCPAINT:
                     DrawBorder(m.HWnd, m.WParam);
                     m.Result = new IntPtr(0);
                     break;
