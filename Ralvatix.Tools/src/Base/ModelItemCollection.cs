@@ -43,7 +43,7 @@ namespace Ralvatix.Tools.Base
                 {
                     return true;
                 }
-                return InnerList.Any(item => ((TItem)(object)item).IsDirty);
+                return InnerList.Any(item => ((TItem)item).IsDirty);
             }
             // Setting true marks only the collection itself. Setting false clears the flag on
             // every item too, so a save resets the whole tree.
@@ -56,7 +56,7 @@ namespace Ralvatix.Tools.Base
                 }
                 foreach (var item in InnerList)
                 {
-                    ((TItem)(object)item).IsDirty = false;
+                    ((TItem)item).IsDirty = false;
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace Ralvatix.Tools.Base
                         NotifyCollectionChanged(CollectionChangeAction.Add, newItem);
                         NotifyModelCollectionChanged(ModelCollectionChangeAction.Insert, index, newItem, index, newItem);
                         NotifyOwnerCollectionChanged(newItem, CollectionChangeAction.Add);
-                        ((INotifyPropertyChanged)(object)newItem).PropertyChanged += OnChildPropertiesChanged;
+                        ((INotifyPropertyChanged)newItem).PropertyChanged += OnChildPropertiesChanged;
                     }
                 );
             }
@@ -281,8 +281,8 @@ namespace Ralvatix.Tools.Base
                         NotifyCollectionChanged(CollectionChangeAction.Refresh, oldItem);
                         NotifyModelCollectionChanged(ModelCollectionChangeAction.Set, index, oldItem, index, newItem);
                         NotifyOwnerCollectionChanged(oldItem, CollectionChangeAction.Refresh);
-                        ((INotifyPropertyChanged)(object)oldItem).PropertyChanged -= OnChildPropertiesChanged;
-                        ((INotifyPropertyChanged)(object)newItem).PropertyChanged += OnChildPropertiesChanged;
+                        ((INotifyPropertyChanged)oldItem).PropertyChanged -= OnChildPropertiesChanged;
+                        ((INotifyPropertyChanged)newItem).PropertyChanged += OnChildPropertiesChanged;
                     }
                 );
             }
@@ -315,7 +315,7 @@ namespace Ralvatix.Tools.Base
                         NotifyCollectionChanged(CollectionChangeAction.Remove, oldItem);
                         NotifyModelCollectionChanged(ModelCollectionChangeAction.Remove, index, oldItem, index, oldItem);
                         NotifyOwnerCollectionChanged(oldItem, CollectionChangeAction.Remove);
-                        ((INotifyPropertyChanged)(object)oldItem).PropertyChanged -= OnChildPropertiesChanged;
+                        ((INotifyPropertyChanged)oldItem).PropertyChanged -= OnChildPropertiesChanged;
                     }
                 );
             }
