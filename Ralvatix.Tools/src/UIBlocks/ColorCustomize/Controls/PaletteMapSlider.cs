@@ -379,24 +379,24 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
         private void MoveMarkerToYPos(int y)
         {
-            int num = MapYPosToColorNum(y);
+            int colorNum = MapYPosToColorNum(y);
 
             // Clicks above or below the map are clamped to the first or last color.
-            if (num < 0)
+            if (colorNum < 0)
             {
-                num = 0;
+                colorNum = 0;
             }
-            else if (num > palette.ColorCount - 1)
+            else if (colorNum > palette.ColorCount - 1)
             {
-                num = palette.ColorCount - 1;
+                colorNum = palette.ColorCount - 1;
             }
 
             int topVisLine;
-            LevelColorNum(ref num, out topVisLine);
+            LevelColorNum(ref colorNum, out topVisLine);
 
-            if (markedColorNum != num)
+            if (markedColorNum != colorNum)
             {
-                markedColorNum = num;
+                markedColorNum = colorNum;
                 topVisibleLine = topVisLine;
 
                 RedrawForeground();
@@ -406,47 +406,47 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
 
         private void ShiftMarker(MarkerShiftDir dir)
         {
-            int num = markedColorNum;
+            int colorNum = markedColorNum;
 
             switch (dir)
             {
                 case MarkerShiftDir.LineUp:
                     // One line step is the number of colors per level, rounded up to a whole
                     // number.
-                    num -= (int)Math.Ceiling(GetColorNumberPerLevel());
+                    colorNum -= (int)Math.Ceiling(GetColorNumberPerLevel());
                     break;
                 case MarkerShiftDir.LineDown:
-                    num += (int)Math.Ceiling(GetColorNumberPerLevel());
+                    colorNum += (int)Math.Ceiling(GetColorNumberPerLevel());
                     break;
                 case MarkerShiftDir.PageUp:
-                    num -= (int)GetNumberCountToScrollPage();
+                    colorNum -= (int)GetNumberCountToScrollPage();
                     break;
                 case MarkerShiftDir.PageDown:
-                    num += (int)GetNumberCountToScrollPage();
+                    colorNum += (int)GetNumberCountToScrollPage();
                     break;
                 case MarkerShiftDir.ToStart:
-                    num = 0;
+                    colorNum = 0;
                     break;
                 case MarkerShiftDir.ToEnd:
-                    num = palette.ColorCount - 1;
+                    colorNum = palette.ColorCount - 1;
                     break;
             }
 
-            if (num < 0)
+            if (colorNum < 0)
             {
-                num = 0;
+                colorNum = 0;
             }
-            else if (num > palette.ColorCount - 1)
+            else if (colorNum > palette.ColorCount - 1)
             {
-                num = palette.ColorCount - 1;
+                colorNum = palette.ColorCount - 1;
             }
 
             int topVisLine;
-            LevelColorNum(ref num, out topVisLine);
+            LevelColorNum(ref colorNum, out topVisLine);
 
-            if (markedColorNum != num)
+            if (markedColorNum != colorNum)
             {
-                markedColorNum = num;
+                markedColorNum = colorNum;
                 topVisibleLine = topVisLine;
 
                 RedrawForeground();
@@ -478,13 +478,13 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
             int level = topVisLine;
 
             float step = GetColorNumberPerLevel();
-            int num = (int)(level * step);
-            if (num > palette.ColorCount - 1)
+            int colorNum = (int)(level * step);
+            if (colorNum > palette.ColorCount - 1)
             {
-                num = palette.ColorCount - 1;
+                colorNum = palette.ColorCount - 1;
             }
 
-            return num;
+            return colorNum;
         }
 
         private int GetLevelAmout()
@@ -497,21 +497,21 @@ namespace Ralvatix.Tools.UIBlocks.ColorCustomize.Controls
         private float GetColorNumberPerLevel()
         {
             int levelAmount = GetLevelAmout();
-            float num;
+            float colorsPerLevel;
             // A partial last line is counted as full: in that example 104 colors over 8 steps give
             // 13 per level.
             if (palette.ColorCount % colorsPerLine == 0)
             {
                 // Requires at least two levels; with exactly one the divisor is zero.
-                num = (float)palette.ColorCount / (float)(levelAmount - 1);
+                colorsPerLevel = (float)palette.ColorCount / (float)(levelAmount - 1);
             }
             else
             {
-                num = (float)(palette.ColorCount + colorsPerLine - 
+                colorsPerLevel = (float)(palette.ColorCount + colorsPerLine - 
                     palette.ColorCount % colorsPerLine) / 
                     (float)(levelAmount - 1);
             }
-           return num;
+           return colorsPerLevel;
         }
 
         private float GetNumberCountToScrollPage()
