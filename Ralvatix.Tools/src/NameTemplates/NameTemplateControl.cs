@@ -67,18 +67,18 @@ namespace Ralvatix.Tools.NameTemplates
             // Each menu item carries a fresh replacement in Tag. It joins the template only if its
             // dialog returns OK.
             Replacement replacement = new NumberReplacement();
-            int num = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
-            MenuItem menuItem = menu.MenuItems[num];
+            int index = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
+            MenuItem menuItem = menu.MenuItems[index];
             menuItem.Click += MenuItem_Click;
 
             replacement = new StringReplacement();
-            num = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
-            menuItem = menu.MenuItems[num];
+            index = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
+            menuItem = menu.MenuItems[index];
             menuItem.Click += MenuItem_Click;
 
             replacement = new LetterReplacement();
-            num = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
-            menuItem = menu.MenuItems[num];
+            index = menu.MenuItems.Add(new MenuItem(replacement.Name) { Tag = replacement });
+            menuItem = menu.MenuItems[index];
             menuItem.Click += MenuItem_Click;
 
             menu.Show(_btnNew, new System.Drawing.Point(0, 0));
