@@ -39,8 +39,8 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                     if (generic.TryGetValue(key, out value))
                     {
                         found = true;
-                        bool flag;
-                        integratedSecurity |= bool.TryParse(Convert.ToString(value), out flag) && flag;
+                        bool enabled;
+                        integratedSecurity |= bool.TryParse(Convert.ToString(value), out enabled) && enabled;
                         generic.Remove(key);
                     }
                 }
