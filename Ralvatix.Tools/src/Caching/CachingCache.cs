@@ -63,22 +63,22 @@ namespace Ralvatix.Tools.Caching
             Constraints.ParameterNotNull(item, "item");
             Constraints.ParameterNotNull(dependencyKeys, "dependencyKeys");
 
-            CacheItem item2;
+            CacheItem cacheItem;
             // An existing entry is reused and its start time restarted, so re-adding extends
             // expiration.
-            if (!_items.TryGetValue(key, out item2))
+            if (!_items.TryGetValue(key, out cacheItem))
             {
                 // Key does not exist, so add the new value
-                item2 = new CacheItem();
-                _items.Add(key, item2);
+                cacheItem = new CacheItem();
+                _items.Add(key, cacheItem);
             }
 
             // Set the properties on the cache item
-            item2.Value             = item;
-            item2.AbsoluteExpiration = absoluteExpiration;
-            item2.SlidingExpiration = slidingExpiration;
-            item2.StartTime          = DateTime.UtcNow;
-            item2.DependencyKeys     = dependencyKeys;
+            cacheItem.Value             = item;
+            cacheItem.AbsoluteExpiration = absoluteExpiration;
+            cacheItem.SlidingExpiration = slidingExpiration;
+            cacheItem.StartTime          = DateTime.UtcNow;
+            cacheItem.DependencyKeys     = dependencyKeys;
 
             return (item);
         }
