@@ -111,19 +111,19 @@ namespace Ralvatix.Tools.Parameters
 			{
 				// The query string is built for DataTable.Select; quotes in strings and labels are
 				// corrected first so they do not break the expression.
-				string value1 = string.Format("Value= '{0}'", value.Value);
-				string value2 = value.Value as string;
-				if (!string.IsNullOrEmpty(value2))
+				string valueCondition = string.Format("Value= '{0}'", value.Value);
+				string text = value.Value as string;
+				if (!string.IsNullOrEmpty(text))
 				{
-					ParametersHelper.CorrectQuoteInQueryString(value2, out value2);
-					value1 = string.Format("Value= '{0}'", value2);
+					ParametersHelper.CorrectQuoteInQueryString(text, out text);
+					valueCondition = string.Format("Value= '{0}'", text);
 				}
 				if (value.Value is DateTime)
 				{
 					DateTime startDate = (DateTime)value.Value;
 					// A date matches anywhere within its second, for example 10:15:30.000 to
 					// 10:15:30.999.
-					value1 = string.Format("Value>= '{0}' AND Value<= '{1}'"
+					valueCondition = string.Format("Value>= '{0}' AND Value<= '{1}'"
 						, startDate.ToString("yyyy-MM-dd HH:mm:ss.000")
 						, startDate.ToString("yyyy-MM-dd HH:mm:ss.999"));
 				}
@@ -132,7 +132,7 @@ namespace Ralvatix.Tools.Parameters
 				{
 					ParametersHelper.CorrectQuoteInQueryString(label, out label);
 				}
-				string searchExpression = string.Format("{0} AND Label= '{1}'", value1, label);
+				string searchExpression = string.Format("{0} AND Label= '{1}'", valueCondition, label);
 				DataRow[] findRows = m_table.Select(searchExpression);
 				// Exactly one row must match; no row, or duplicate rows, reject the value.
 				if (findRows.Length == 1)
