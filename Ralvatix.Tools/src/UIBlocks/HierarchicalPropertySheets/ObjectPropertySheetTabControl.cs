@@ -255,9 +255,9 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 				}
 
 				// propagate the event to the outside world.
-				var data2 = new BeforeSelectObjectEventArgs<ObjectTabData>(isSelecting, item);
-				BeforeSelectTabChanged(m_PropertyGrid, data2);
-				return data2.Cancel;
+				var args = new BeforeSelectObjectEventArgs<ObjectTabData>(isSelecting, item);
+				BeforeSelectTabChanged(m_PropertyGrid, args);
+				return args.Cancel;
 			}
 
 			// The controller returns true to allow the change, while this method returns true to
@@ -279,8 +279,8 @@ namespace Ralvatix.Tools.UIBlocks.HierarchicalPropertySheets
 				if (AfterSelectTabChanged != null)
 				{
 					// propagate the event to the outside world.
-					var data2 = new AfterSelectObjectEventArgs<ObjectTabData>(isSelected, item);
-					AfterSelectTabChanged(m_PropertyGrid, data2);
+					var args = new AfterSelectObjectEventArgs<ObjectTabData>(isSelected, item);
+					AfterSelectTabChanged(m_PropertyGrid, args);
 				}
 			}
 			else
