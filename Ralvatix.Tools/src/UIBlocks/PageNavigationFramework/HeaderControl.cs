@@ -135,10 +135,10 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 			// header element. Otherwise the theme's header text colour is used.
 			m_headerLabel.ForeColor = Color.White;
 
-			bool result1 = VisualStyleRenderer.IsSupported;
-			bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+			bool stylesSupported = VisualStyleRenderer.IsSupported;
+			bool headerDefined = stylesSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
-			if (result1 && result2)
+			if (stylesSupported && headerDefined)
 			{
 				VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 				m_headerLabel.ForeColor = visualStyleRenderer.GetColor(ColorProperty.TextColor);

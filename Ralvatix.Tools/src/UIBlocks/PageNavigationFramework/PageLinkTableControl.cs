@@ -284,10 +284,10 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 			{
 				Color textColor = Color.White;
 				
-				bool result1 = VisualStyleRenderer.IsSupported;
-				bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+				bool stylesSupported = VisualStyleRenderer.IsSupported;
+				bool headerDefined = stylesSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
-				if (result1 && result2)
+				if (stylesSupported && headerDefined)
 				{
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 					textColor = visualStyleRenderer.GetColor(ColorProperty.TextColor);
@@ -299,10 +299,10 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 			{
 				Color linkColor = Color.FromArgb(0xFF, 0x45, 0x75, 0xDF);
 				
-				bool result1 = VisualStyleRenderer.IsSupported;
-				bool result2 = result1 && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
+				bool stylesSupported = VisualStyleRenderer.IsSupported;
+				bool headerDefined = stylesSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.HeaderBackground.Normal);
 
-				if (result1 && result2)
+				if (stylesSupported && headerDefined)
 				{
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal);
 					linkColor = visualStyleRenderer.GetColor(ColorProperty.TextColor);
