@@ -116,14 +116,14 @@ namespace Ralvatix.Tools.DataSources
                 Constraints.CheckNotIsReadOnly(IsReadOnly);
                 CollectionConstraints.ValidateInsert(InnerList, index, item);
 
-                int index1 = index;
-                if (index1 == -1) index1 = InnerList.Count;
+                int insertIndex = index;
+                if (insertIndex == -1) insertIndex = InnerList.Count;
 
                 // Index -1 means append, so the undo command records the real end position rather
                 // than -1.
-                using (Transaction sequence = CollectionCommand<DataSourceDescriptor>.CreateTransaction(UndoPolicy, StringUtilities.Format(Strings.DataSourceAdded, item.Name), this, index1, item, CollectionChangeAction.Add))
+                using (Transaction sequence = CollectionCommand<DataSourceDescriptor>.CreateTransaction(UndoPolicy, StringUtilities.Format(Strings.DataSourceAdded, item.Name), this, insertIndex, item, CollectionChangeAction.Add))
                 {
-                    base.InsertItem(index1, item);
+                    base.InsertItem(insertIndex, item);
                     OnChanged(CollectionChangeAction.Add, item);
                     item.OnAdded();
                     // The transaction is null when the current undo policy records nothing. Commit
