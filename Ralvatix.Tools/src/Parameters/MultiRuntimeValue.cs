@@ -145,18 +145,18 @@ namespace Ralvatix.Tools.Parameters
 				foreach (DataRow row in MultiDefaultValue.Rows)
 				{
 					object id = row["Value"];
-					string id2 = row["Value"] as string;
-					if (!string.IsNullOrEmpty(id2))
+					string idText = row["Value"] as string;
+					if (!string.IsNullOrEmpty(idText))
 					{
-						ParametersHelper.CorrectQuoteInQueryString(id2, out id2);
-						id = id2;
+						ParametersHelper.CorrectQuoteInQueryString(idText, out idText);
+						id = idText;
 					}
 					object label = row["Label"];
-					string label2 = row["Label"] as string;
-					if (!string.IsNullOrEmpty(label2))
+					string labelText = row["Label"] as string;
+					if (!string.IsNullOrEmpty(labelText))
 					{
-						ParametersHelper.CorrectQuoteInQueryString(label2, out label2);
-						label = label2;
+						ParametersHelper.CorrectQuoteInQueryString(labelText, out labelText);
+						label = labelText;
 					}
 					// Values and labels are quoted as text in the expression; quotes inside them
 					// are corrected first.
