@@ -253,13 +253,13 @@ namespace Ralvatix.Tools.UndoServices
 			{
 				try
 				{
-					var list2 = new List<T>(items);
+					var orderedItems = new List<T>(items);
 					// With a fixed start index each insert lands at the same position, so
 					// reversing keeps the original order; with minus one items append in order.
 					if (startIndex > -1)
-						list2.Reverse();
+						orderedItems.Reverse();
 
-					foreach (T item in list2)
+					foreach (T item in orderedItems)
 						handlerItemIndex(startIndex, item);
 
 					handlerAfter();
