@@ -68,12 +68,12 @@ namespace Ralvatix.Tools.UIBlocks
 
 			foreach (KeyValuePair<KeyValuePair<INamed, StringCollection>, string> pair in conflictingNamesTable)
 			{
-				KeyValuePair<INamed, StringCollection> pair1 = pair.Key;
+				KeyValuePair<INamed, StringCollection> itemAndNames = pair.Key;
 				string template = pair.Value;
 
 				StringCollection namesToExclude = new StringCollection();
 
-				foreach (string name in pair1.Value)
+				foreach (string name in itemAndNames.Value)
 				{
 					namesToExclude.Add(name);
 				}
@@ -87,14 +87,14 @@ namespace Ralvatix.Tools.UIBlocks
 
 				if (string.IsNullOrEmpty(template))
 				{
-					newName = NameGenerator.GetUniqueName(pair1.Key.Name, namesToExclude.Cast<string>().ToList<string>());
+					newName = NameGenerator.GetUniqueName(itemAndNames.Key.Name, namesToExclude.Cast<string>().ToList<string>());
 				}
 				else
 				{
-					newName = NameGenerator.GetUniqueName(pair1.Key.Name, template, namesToExclude.Cast<string>().ToList<string>());
+					newName = NameGenerator.GetUniqueName(itemAndNames.Key.Name, template, namesToExclude.Cast<string>().ToList<string>());
 				}
 
-				Entry nameAndTempToExclude = new Entry(pair1.Key, newName, pair1.Value);
+				Entry nameAndTempToExclude = new Entry(itemAndNames.Key, newName, itemAndNames.Value);
 				_names.Add(nameAndTempToExclude);
 			}
 
