@@ -282,7 +282,7 @@ namespace Ralvatix.Tools.UIBlocks
             info.pt = this.PointToClient(MousePosition);
             // TVM_HITTEST fills info.flags with where the point falls. Only clicks on the item
             // image toggle the box.
-            UnsafeNativeMethods.SendMessage(this.Handle, 0x1111, 0, ref info); // TVM_HITTEST
+            UnsafeNativeMethods.SendMessage(this.Handle, NativeMethods.TVM_HITTEST, 0, ref info);
             if ((info.flags & UnsafeNativeMethods.TreeViewHitTestCodes.OnItemIcon) == UnsafeNativeMethods.TreeViewHitTestCodes.OnItemIcon)
             {
                 TreeNode node = GetNodeAt(info.pt);
