@@ -54,7 +54,7 @@ namespace Ralvatix.Tools.UIBlocks
                 // border is not drawn over the custom one.
                 case NativeMethods.WM_NCPAINT:
                     DrawBorder(m.HWnd, m.WParam);
-                    m.Result = new IntPtr(0);
+                    m.Result = IntPtr.Zero;
                     break;
                 default:
                     base.WndProc(ref m);
@@ -79,7 +79,7 @@ namespace Ralvatix.Tools.UIBlocks
 
             // Window DC clipped to the update region passed in wParam, allowing drawing in the
             // non-client area.
-            IntPtr hdc = NativeMethods.GetDCEx(hWnd, hRgn, 0x80 | 0x10 | 0x2 | 0x1);
+            IntPtr hdc = NativeMethods.GetDCEx(hWnd, hRgn, (uint)(NativeMethods.DCX.DCX_INTERSECTRGN | NativeMethods.DCX.DCX_CLIPSIBLINGS | NativeMethods.DCX.DCX_CACHE | NativeMethods.DCX.DCX_WINDOW));
             if (hdc == IntPtr.Zero)
             {
                 return;
