@@ -40,9 +40,9 @@ namespace Ralvatix.Tools.UIBlocks
         {
             switch (msg.Msg)
             {
-                // Message 530 is handled here only to raise ExitMenuLoop; it is still passed on to
+                // WM_EXITMENULOOP is handled here only to raise ExitMenuLoop; it is still passed on to
                 // the base handler below like every other message.
-                case 530:
+                case NativeMethods.WM_EXITMENULOOP:
                     this.RaiseExitMenuLoop();
                     break;
                 case 4353: //TVM_DELETEITEM
