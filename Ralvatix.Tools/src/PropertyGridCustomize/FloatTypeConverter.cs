@@ -1,4 +1,4 @@
-// Missing from the first commit (016's shapes show their angles through it): a float converter that
+// Missing from the first commit (the graphic primitives' shapes show their angles through it): a float converter that
 // reads both the culture's and the invariant decimal separator.
 using System;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-// Missing from the first commit (016's image and rich text show their transparency through it).
+// Missing from the first commit (the graphic primitives' image and rich text show their transparency through it).
 using System;
 using System.ComponentModel;
 using System.Globalization;

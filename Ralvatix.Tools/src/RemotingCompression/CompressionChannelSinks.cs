@@ -132,7 +132,7 @@ namespace Ralvatix.Tools.RemotingCompression {
                 requestStream = CompressionHelper.Decompress(requestStream);
 
             bool clientSupportsCompression = CompressionHelper.IsMarked(requestHeaders, HeaderMarks.CompressionSupported);
-            // The project's remote services (019 SecurityServer) read the caller's address from the call context.
+            // The project's remote services (the object model's SecurityServer) read the caller's address from the call context.
             CallContext.SetData("ClientIP", requestHeaders[CommonTransportKeys.IPAddress]);
             sinkStack.Push(this, clientSupportsCompression);
             ServerProcessing processing = m_nextSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream,

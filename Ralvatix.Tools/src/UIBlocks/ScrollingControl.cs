@@ -1,4 +1,4 @@
-// Missing from the first commit: the scrollable surface a mimic (015's Manager) or a chart (036) is
+// Missing from the first commit: the scrollable surface a mimic (the graphic engine's manager) or a chart (time series analysis) is
 // drawn on, written from its callers.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Missing from the first commit (016's text-align converters derive from it).
+// Missing from the first commit (the graphic primitives' text-align converters derive from it).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
