@@ -5,7 +5,7 @@ namespace Ralvatix.Tools.Parameters
     /// <summary>
     /// Специальный ListElement для указания спец. операций со списком значений
     /// </summary>
-    internal sealed class SpeсialListElement
+    internal sealed class SpecialListElement
     {
 
         #region Overrides
