@@ -228,7 +228,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                                                 // it is evaluated before tag synchronisation so the
                                                 // integrity message reflects the state after the tag
                                                 // check.
-                                                if (PostgreSQLStorageUtilities.СheckDataBaseIntegrityOfStorageByTags(connection))
+                                                if (PostgreSQLStorageUtilities.CheckDataBaseIntegrityOfStorageByTags(connection))
                                                 {
                                                     message = string.Empty;
                                                 }
@@ -465,7 +465,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         /// </summary>
         /// <param name="connection">Открытое подключение к БД</param>
         /// <returns><see cref="bool"/></returns>
-        private static bool СheckDataBaseIntegrityOfStorageByTags(NpgsqlConnection connection)
+        private static bool CheckDataBaseIntegrityOfStorageByTags(NpgsqlConnection connection)
         {
             // Проверка соединения
             Constraints.CheckNotNull(connection, "connection");
@@ -618,12 +618,12 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         /// </summary>
         /// <param name="connectionString">Строка подключения</param>
         /// <param name="message">сообщение</param>
-        /// <param name="сonnection">готовое подключение</param>
+        /// <param name="openConnection">готовое подключение</param>
         /// <returns><see cref="bool"/></returns>
-        private static bool CheckDataBaseConnection(string connectionString, out NpgsqlConnection сonnection, out string message)
+        private static bool CheckDataBaseConnection(string connectionString, out NpgsqlConnection openConnection, out string message)
         {
             var isConnect = false;
-            сonnection = null;
+            openConnection = null;
             message = string.Empty;
             try
             {
@@ -648,7 +648,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                         if (connection.State == System.Data.ConnectionState.Open)
                         {
                             isConnect = true;
-                            сonnection = connection;
+                            openConnection = connection;
                         }
                         else
                         {
@@ -670,11 +670,11 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         /// Проверить совпадение базы проекта с элементом проекта
         /// </summary>
         /// <param name="projectItemId">Идентификатор элемента проекта</param>
-        /// <param name="сonnection">Открытое подключение к БД</param>
+        /// <param name="connection">Открытое подключение к БД</param>
         /// <returns><see cref="bool"/></returns>
-        private static bool CheckDataBaseProject(Guid projectItemId, NpgsqlConnection сonnection)
+        private static bool CheckDataBaseProject(Guid projectItemId, NpgsqlConnection connection)
         {
-            if (CheckConnection(сonnection))
+            if (CheckConnection(connection))
             {
                 // The project Guid is compared in the text form produced by GuidToName, which has
                 // to match the form written by CreateTrendStorage.
@@ -686,7 +686,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 // SQL запрос
                 string query = string.Format(PostgreSQLTrendStorageQueres.GetSettingsParameter, "ProjectItemId");
                 
-                using (NpgsqlCommand command = new NpgsqlCommand(query, сonnection))
+                using (NpgsqlCommand command = new NpgsqlCommand(query, connection))
                 {
                    // The setting name is put into the query text by string.Format, not as a
                    // parameter; only the fixed names "ProjectItemId" and "StorageFormat" are
@@ -719,24 +719,24 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         /// <summary>
         /// Проверить базу данных на соответствие версии
         /// </summary>
-        /// <param name="сonnection">Открытое подключение к БД</param>
+        /// <param name="connection">Открытое подключение к БД</param>
         /// <returns><see cref="bool"/></returns>
-        private static bool CheckDataBaseFormat(NpgsqlConnection сonnection)
+        private static bool CheckDataBaseFormat(NpgsqlConnection connection)
         {
             // A missing or duplicate format row gives -1, which never equals StorageFormat (1), so
             // the check fails rather than throwing.
-            return GetStorageFormat(сonnection).Equals(StorageFormat);
+            return GetStorageFormat(connection).Equals(StorageFormat);
         }
 
         /// <summary>
         /// Получить версию хранилища
         /// </summary>
-        /// <param name="сonnection">открытое подключение к БД</param>
+        /// <param name="connection">открытое подключение к БД</param>
         /// <returns><see cref="int"/></returns>
-        public static int GetStorageFormat(NpgsqlConnection сonnection)
+        public static int GetStorageFormat(NpgsqlConnection connection)
         {
             int result = -1;
-            if (CheckConnection(сonnection))
+            if (CheckConnection(connection))
             {
                 // Вернется не более одной строки
                 List<string> guaids = new List<string>();
@@ -744,7 +744,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 // SQL запрос
                 string query = string.Format(PostgreSQLTrendStorageQueres.GetSettingsParameter, "StorageFormat");
                 
-                using (NpgsqlCommand command = new NpgsqlCommand(query, сonnection))
+                using (NpgsqlCommand command = new NpgsqlCommand(query, connection))
                 {
                     using (NpgsqlDataReader dr = command.ExecuteReader())
                     {
@@ -770,13 +770,13 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         /// <summary>
         /// Проверить соединение на доступность
         /// </summary>
-        /// <param name="сonnection">Открытое подключение к БД</param>
+        /// <param name="connection">Открытое подключение к БД</param>
         /// <returns><see cref="bool"/></returns>
-        private static bool CheckConnection(NpgsqlConnection сonnection)
+        private static bool CheckConnection(NpgsqlConnection connection)
         {
             // FullState is stricter than State: Open combined with Executing or Fetching is not
             // reported as plain Open, so a connection busy with a reader fails this check.
-            if (сonnection != null && сonnection.FullState == System.Data.ConnectionState.Open)
+            if (connection != null && connection.FullState == System.Data.ConnectionState.Open)
             {
                 return true;
             }
