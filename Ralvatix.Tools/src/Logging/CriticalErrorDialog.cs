@@ -96,7 +96,7 @@ namespace Ralvatix.Tools.Logging
             // culture.
             Text = Text + @" - " + HostConfiguration.Instance.Name + @" (" + DateTime.Now.ToString(System.Globalization.CultureInfo.CurrentUICulture) + @")";
         }
-        private void OnСommandsToolBarButton(object sender, ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButton(object sender, ToolBarButtonClickEventArgs e)
         {
             if (e.Button == m_helpToolBarButton)
                 m_helper.ShowHelp(m_commandsToolBar, m_toolbarMenu, m_defaultMenuItem, new Point(m_helpToolBarButton.Rectangle.Left, m_helpToolBarButton.Rectangle.Bottom));
@@ -197,7 +197,7 @@ namespace Ralvatix.Tools.Logging
             this.m_commandsToolBar.Divider = false;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButton);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButton);
             // 
             // m_helpToolBarButton
             // 

@@ -97,7 +97,7 @@ namespace Ralvatix.Tools.Logging
 		{
 			Text = Text + " - " + HostConfiguration.Instance.Name;
 		}
-		private void OnСommandsToolBarButton(object sender, ToolBarButtonClickEventArgs e)
+		private void OnCommandsToolBarButton(object sender, ToolBarButtonClickEventArgs e)
 		{
 			if (e.Button == m_copyToolBarButton)
 			{
@@ -189,7 +189,7 @@ namespace Ralvatix.Tools.Logging
 			this.m_commandsToolBar.Divider = false;
 			this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
 			this.m_commandsToolBar.Name = "m_commandsToolBar";
-			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButton);
+			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButton);
 			// 
 			// m_copyToolBarButton
 			// 

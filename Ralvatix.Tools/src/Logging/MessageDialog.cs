@@ -105,7 +105,7 @@ namespace Ralvatix.Tools.Logging
         /// <summary>
         ///   Обработчик нажатия на кнопку панели инструментов
         /// </summary>
-        private void OnСommandsToolBarButton( object sender, ToolBarButtonClickEventArgs e )
+        private void OnCommandsToolBarButton( object sender, ToolBarButtonClickEventArgs e )
         {
             // Кнопка "Помощь"
             if ( e.Button == m_helpToolBarButton )
@@ -269,7 +269,7 @@ namespace Ralvatix.Tools.Logging
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButton);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButton);
             // 
             // m_helpToolBarButton
             // 
