@@ -36,7 +36,7 @@ namespace Ralvatix.Tools.UIBlocks
 		private ContextMenuStrip contextMenuStrip;
 		private ToolStripMenuItem helpToolStripMenuItem;
 		private string _helpTopic;
-		private INamedItemCollection _сollectionToProbeName;
+		private INamedItemCollection _collectionToProbeName;
 		private AbstractNodeInfo _selectedNewObject;
 		#endregion
 		#region Public methods
@@ -161,11 +161,11 @@ namespace Ralvatix.Tools.UIBlocks
 		{
 			get
 			{
-				return _сollectionToProbeName;
+				return _collectionToProbeName;
 			}
 			set
 			{
-				_сollectionToProbeName = value;
+				_collectionToProbeName = value;
 			}
 		}
 		protected SmartSelectionListView SmartSelectionListView
@@ -419,9 +419,9 @@ namespace Ralvatix.Tools.UIBlocks
 				{
 					// With a probe collection the suggested name is made unique against it,
 					// otherwise the template's default name is used as is.
-					NewObjectName = _сollectionToProbeName == null ?
+					NewObjectName = _collectionToProbeName == null ?
 					_selectedNewObject.DefaultName : ArrayUtilities.CreateUniqueName(
-					_сollectionToProbeName, _selectedNewObject.DefaultName);
+					_collectionToProbeName, _selectedNewObject.DefaultName);
 				}
 			}
 			else
