@@ -45,7 +45,7 @@ namespace Ralvatix.Tools.HostFramework
 		/// <summary>
 		/// Полное имя файла конфигурации.
 		/// </summary>
-		private readonly string _сonfigFullName;
+		private readonly string _configFullName;
 
 		/// <summary>
 		/// Имя приложения.
@@ -161,16 +161,16 @@ namespace Ralvatix.Tools.HostFramework
 		/// </summary>
 		private HostConfiguration()
 		{
-			// Initialize reads _сonfigFullName, so it stays null here and the config file is
+			// Initialize reads _configFullName, so it stays null here and the config file is
 			// derived from the running module's name.
 			Initialize();
 		}
 
-		private HostConfiguration(string сonfigFullName)
+		private HostConfiguration(string configFullName)
 		{
 			// Must be set before Initialize, because the default config name, the file map
 			// directory and the non-localized load all read it.
-			_сonfigFullName = сonfigFullName;
+			_configFullName = configFullName;
 			Initialize();
 		}
 		#endregion
@@ -211,13 +211,13 @@ namespace Ralvatix.Tools.HostFramework
 			{
 				// Without an explicit file the name comes from the main module, so "Tool.exe"
 				// gives "Tool.exe.config".
-				if (_сonfigFullName == null)
+				if (_configFullName == null)
 				{
 					return Path.GetFileName(GetModuleName()) + ".config";
 				}
 				else
 				{
-					return Path.GetFileName(_сonfigFullName);
+					return Path.GetFileName(_configFullName);
 				}
 
 			}
@@ -231,13 +231,13 @@ namespace Ralvatix.Tools.HostFramework
 		{
 			get
 			{
-				if (_сonfigFullName == null)
+				if (_configFullName == null)
 				{
 					return GetModuleName() + ".config";
 				}
 				else
 				{
-					return _сonfigFullName;
+					return _configFullName;
 				}
 
 			}
@@ -509,8 +509,8 @@ namespace Ralvatix.Tools.HostFramework
 		/// <summary>
 		/// Создает экземпляр класса <see cref="HostConfiguration"/> 
 		/// </summary>
-		/// <param name="сonfigFullName">Полное имя файла конфигурации.</param>
-		public static void Create(string сonfigFullName)
+		/// <param name="configFullName">Полное имя файла конфигурации.</param>
+		public static void Create(string configFullName)
 		{
 			// Takes effect only when no instance exists yet, so it must run before the first
 			// access to Instance.
@@ -520,7 +520,7 @@ namespace Ralvatix.Tools.HostFramework
 				{
 					if (_instance == null)
 					{
-						_instance = new HostConfiguration(сonfigFullName);
+						_instance = new HostConfiguration(configFullName);
 					}
 				}
 			}
@@ -750,7 +750,7 @@ namespace Ralvatix.Tools.HostFramework
 		private void LoadConfiguration()
 		{
 			ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-			map.ExeConfigFilename = _сonfigFullName ?? DefaultConfigFullFileName;
+			map.ExeConfigFilename = _configFullName ?? DefaultConfigFullFileName;
 			Configuration configuration =
 				ConfigurationManager.OpenMappedExeConfiguration(
 					map,
@@ -871,7 +871,7 @@ namespace Ralvatix.Tools.HostFramework
 
 			// The exe-level file sits beside the explicit config file when one was given,
 			// otherwise beside the main module.
-			string ecfd = _сonfigFullName == null ? Path.GetDirectoryName(GetModuleName()) : Path.GetDirectoryName(_сonfigFullName);
+			string ecfd = _configFullName == null ? Path.GetDirectoryName(GetModuleName()) : Path.GetDirectoryName(_configFullName);
 			if (isUseLanguage)
 			{
 				ecfd = Path.Combine(ecfd, Language);
