@@ -17,6 +17,6 @@ namespace Ralvatix.Tools.Security
         bool CheckPremissionForUsers(
             Guid clientId, String[] userNames, SecurityObjectCollection securityObjects, String actionName, Object owner);
         bool CheckPermissionsForLoggedUsers(
-            Guid сlientId, SecurityObjectCollection securityObjects, String actionName, Object owner);
+            Guid clientId, SecurityObjectCollection securityObjects, String actionName, Object owner);
     }
 }

@@ -65,7 +65,7 @@ namespace Ralvatix.Tools.Security
 		/// <summary>
 		/// Пользователь по ID
 		/// </summary>
-		public abstract IProjectUser GetUserPerClient(Guid сlientId);
+		public abstract IProjectUser GetUserPerClient(Guid clientId);
 
 		/// <summary>
 		/// Последний пользователь
