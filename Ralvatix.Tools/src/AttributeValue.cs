@@ -1551,7 +1551,7 @@ namespace Ralvatix.Tools
                         m_simpleTypes.m_asSingle = (float)(value);
                         return;
                     case TypeCode.Double:
-                        m_simpleTypes.m_asDouble = ((double)(value));
+                        m_simpleTypes.m_asDouble = value;
                         return;
                     case TypeCode.Decimal:
                         try
@@ -1871,7 +1871,7 @@ namespace Ralvatix.Tools
                         m_simpleTypes.m_asInt16 = (short)(value ? 1 : 0);
                         return;
                     case TypeCode.Int32:
-                        m_simpleTypes.m_asInt32 = (int)(value ? 1 : 0);
+                        m_simpleTypes.m_asInt32 = value ? 1 : 0;
                         return;
                     case TypeCode.Int64:
                         m_simpleTypes.m_asInt64 = (long)(value ? 1 : 0);
@@ -2578,7 +2578,7 @@ namespace Ralvatix.Tools
                     case TypeCode.Single:
                         return (m_simpleTypes.m_asSingle);
                     case TypeCode.Double:
-                        return ((double)(m_simpleTypes.m_asDouble));
+                        return m_simpleTypes.m_asDouble;
                     case TypeCode.Decimal:
                         return ((double)(m_simpleTypes.m_asDecimal));
                     case TypeCode.Boolean:
