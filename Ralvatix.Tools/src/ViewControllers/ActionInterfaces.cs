@@ -770,8 +770,8 @@ namespace Ralvatix.Tools.ViewControllers
 	{
 		public int Compare(Filter x, Filter y)
 		{
-			Filter first = (Filter)x;
-			Filter second = (Filter)y;
+			Filter first = x;
+			Filter second = y;
 			ToolBarOrderAttribute firstAttribute =
 				(ToolBarOrderAttribute)Attribute.GetCustomAttribute(first.GetType(), typeof(ToolBarOrderAttribute));
 			ToolBarOrderAttribute secondAttribute =
