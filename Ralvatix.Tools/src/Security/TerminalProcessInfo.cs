@@ -398,7 +398,7 @@ namespace Ralvatix.Tools.Security
 
 			int timeoutSeconds = (int)timeout.TotalSeconds;
 			int style = (int)buttons | (int)icon | (int)defaultButton | (int)options;
-			RemoteMessageBoxResult response = (RemoteMessageBoxResult)NativeMethodsHelper.SendMessage(terminalServerHandle, Process.GetCurrentProcess().SessionId, caption, text, style, timeoutSeconds, synchronous);
+			RemoteMessageBoxResult response = NativeMethodsHelper.SendMessage(terminalServerHandle, Process.GetCurrentProcess().SessionId, caption, text, style, timeoutSeconds, synchronous);
 			if (response != RemoteMessageBoxResult.None)
 			{
 				return response;
