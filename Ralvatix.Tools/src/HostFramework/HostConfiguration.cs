@@ -871,31 +871,31 @@ namespace Ralvatix.Tools.HostFramework
 
 			// The exe-level file sits beside the explicit config file when one was given,
 			// otherwise beside the main module.
-			string ecfd = _configFullName == null ? Path.GetDirectoryName(GetModuleName()) : Path.GetDirectoryName(_configFullName);
+			string exeConfigFileName = _configFullName == null ? Path.GetDirectoryName(GetModuleName()) : Path.GetDirectoryName(_configFullName);
 			if (isUseLanguage)
 			{
-				ecfd = Path.Combine(ecfd, Language);
+				exeConfigFileName = Path.Combine(exeConfigFileName, Language);
 			}
-			ecfd = Path.Combine(ecfd, fileName);
-			map.ExeConfigFilename = ecfd;
+			exeConfigFileName = Path.Combine(exeConfigFileName, fileName);
+			map.ExeConfigFilename = exeConfigFileName;
 
-			string rufd = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), SettingsPath);
-			rufd = Path.Combine(rufd, SettingsFolder);
+			string roamingUserConfigFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), SettingsPath);
+			roamingUserConfigFileName = Path.Combine(roamingUserConfigFileName, SettingsFolder);
 			if (isUseLanguage)
 			{
-				rufd = Path.Combine(rufd, Language);
+				roamingUserConfigFileName = Path.Combine(roamingUserConfigFileName, Language);
 			}
-			rufd = Path.Combine(rufd, fileName);
-			map.RoamingUserConfigFilename = rufd;
+			roamingUserConfigFileName = Path.Combine(roamingUserConfigFileName, fileName);
+			map.RoamingUserConfigFilename = roamingUserConfigFileName;
 
-			string lufd = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), SettingsPath);
-			lufd = Path.Combine(lufd, SettingsFolder);
+			string localUserConfigFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), SettingsPath);
+			localUserConfigFileName = Path.Combine(localUserConfigFileName, SettingsFolder);
 			if (isUseLanguage)
 			{
-				lufd = Path.Combine(lufd, Language);
+				localUserConfigFileName = Path.Combine(localUserConfigFileName, Language);
 			}
-			lufd = Path.Combine(lufd, fileName);
-			map.LocalUserConfigFilename = lufd;
+			localUserConfigFileName = Path.Combine(localUserConfigFileName, fileName);
+			map.LocalUserConfigFilename = localUserConfigFileName;
 
 			return map;
 		}
