@@ -50,10 +50,10 @@ namespace Ralvatix.Tools.Security
             int count = deserializer.ReadInt32();
             for (var i = 0; i < count; i++)
             {
-                var obj = new SecurityObject();
-                CustomSerializerHelper.ReadObject(deserializer, obj);
+                var securityObject = new SecurityObject();
+                CustomSerializerHelper.ReadObject(deserializer, securityObject);
                 string key = deserializer.ReadString();
-                m_innerDictionary.Add(key, obj);
+                m_innerDictionary.Add(key, securityObject);
             }
         }
 
