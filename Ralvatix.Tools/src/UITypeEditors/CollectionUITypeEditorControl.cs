@@ -158,11 +158,11 @@ namespace Ralvatix.Tools.UITypeEditors
 
                 // Create receives the whole collection. A null result leaves the collection and
                 // the list unchanged.
-                object obj = m_itemTypes[m_current].Create(m_value);
-			    if (obj != null)
+                object newItem = m_itemTypes[m_current].Create(m_value);
+			    if (newItem != null)
 			    {
-			        list.Add(obj);
-			        m_itemsList.Items.Add(obj is INamed ? ((INamed)obj).Name : m_itemTypes[m_current].Name);
+			        list.Add(newItem);
+			        m_itemsList.Items.Add(newItem is INamed ? ((INamed)newItem).Name : m_itemTypes[m_current].Name);
 
 			        if (m_itemsList.Items.Count > 0)
 			        {
