@@ -254,13 +254,13 @@ namespace Ralvatix.Tools.Security.Design
 
             // res and forestList are read only after Execute returns, so Execute must have run the
             // delegate to completion by then.
-            using (var obj = new LongProcessUI2(Strings.LoadDomainsForest, delegate ()
+            using (var longProcess = new LongProcessUI2(Strings.LoadDomainsForest, delegate ()
             {
                 res = GetDomainForest(forestList);
                 return;
             }))
             {
-                obj.Execute();
+                longProcess.Execute();
             }
 
             if (res)
