@@ -88,7 +88,7 @@ namespace Ralvatix.Tools.Logging
         {
             Constraints.CheckNotNull(exception, "e");
 
-            m_e = exception;
+            m_error = exception;
         }
 
         /// <summary>
@@ -98,10 +98,10 @@ namespace Ralvatix.Tools.Logging
         {
             get
             {
-                return m_e;
+                return m_error;
             }
         }
 
-        private readonly Exception m_e;
+        private readonly Exception m_error;
     }
 }
