@@ -51,7 +51,7 @@ namespace Ralvatix.Tools.DataSources
                 {
                     if (cycles[i, j] == 1)
                     {
-                        result.Add(GetVertexString(i));
+                        result.Add(GetVertex(i));
                         break;
                     }
                 }
@@ -74,7 +74,7 @@ namespace Ralvatix.Tools.DataSources
                 List<T> vertexOrder = new List<T>();
                 foreach (int index in item)
                 {
-                    vertexOrder.Add(GetVertexString(index));
+                    vertexOrder.Add(GetVertex(index));
                 }
                 result.Add(vertexOrder.ToArray());
             }
@@ -84,7 +84,7 @@ namespace Ralvatix.Tools.DataSources
         /// This is a linear search over the map, so translating n indices costs O(n²). An index
         /// with no vertex throws.
         /// </summary>
-        private T GetVertexString(int index)
+        private T GetVertex(int index)
         {
             foreach (var item in m_vertexes)
             {
