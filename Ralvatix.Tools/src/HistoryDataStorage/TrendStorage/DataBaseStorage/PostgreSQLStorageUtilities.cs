@@ -822,10 +822,10 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                         connection.Open();
                         
                         // Строитель строки подключения
-                        NpgsqlConnectionStringBuilder builder2 = new NpgsqlConnectionStringBuilder(connectionString);
+                        NpgsqlConnectionStringBuilder storageBuilder = new NpgsqlConnectionStringBuilder(connectionString);
 
                         // SQL запрос для создания роли в БД
-                        string queryCreateDataBase = string.Format(PostgreSQLTrendStorageQueres.CreateDataBaseRole, EscapeIdentifier(builder2.Username), EscapeLiteral(builder2.Password));
+                        string queryCreateRole = string.Format(PostgreSQLTrendStorageQueres.CreateDataBaseRole, EscapeIdentifier(storageBuilder.Username), EscapeLiteral(storageBuilder.Password));
                         
                         // Создать команду
                         using (NpgsqlCommand command = new NpgsqlCommand())
@@ -834,17 +834,17 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                             command.Connection = connection;
 
                             // Установить запрос
-                            command.CommandText = queryCreateDataBase;
+                            command.CommandText = queryCreateRole;
 
                             // Выполнить запрос
                             command.ExecuteNonQuery();
                         }
 
                         // SQL запрос для создания БД
-                        string queryCreateDataBase2 = string.Format(PostgreSQLTrendStorageQueres.CreateDataBase, EscapeIdentifier(builder2.Database), EscapeIdentifier(builder2.Username));
+                        string queryCreateDataBase = string.Format(PostgreSQLTrendStorageQueres.CreateDataBase, EscapeIdentifier(storageBuilder.Database), EscapeIdentifier(storageBuilder.Username));
                         
                         // Создать БД
-                        using (NpgsqlCommand cmd = new NpgsqlCommand(queryCreateDataBase2, connection))
+                        using (NpgsqlCommand cmd = new NpgsqlCommand(queryCreateDataBase, connection))
                         {
                             // Выполнить команду
                             cmd.ExecuteNonQuery();
