@@ -426,19 +426,19 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
             {
             // Нумерация константы типов во временной таблице
                 case 1: // tbyte - int16
-                    int temp1 = Convert.ToInt32(value);
-                    return new ValInt(temp1, timestamp, quality);
+                    int byteValue = Convert.ToInt32(value);
+                    return new ValInt(byteValue, timestamp, quality);
                 case 2:// tint16 - int
-                    int temp2 = Convert.ToInt32(value);
-                    return new ValInt(temp2, timestamp, quality);
+                    int int16Value = Convert.ToInt32(value);
+                    return new ValInt(int16Value, timestamp, quality);
                 case 3:// tint32 - int
-                    int temp3 = Convert.ToInt32(value);
-                    return new ValInt(temp3, timestamp, quality);
+                    int int32Value = Convert.ToInt32(value);
+                    return new ValInt(int32Value, timestamp, quality);
                 case 4: // tint64- bigint
                     return new ValBigInt((long)value, timestamp, quality);
                 case 5: // tfloat - real
-                    double temp4 = Convert.ToDouble(value);
-                    return new ValFloat(temp4, timestamp, quality);
+                    double floatValue = Convert.ToDouble(value);
+                    return new ValFloat(floatValue, timestamp, quality);
                 case 6:// tdouble - real
                     return new ValFloat((double)value, timestamp, quality);
                 case 7:// tbool - bool
@@ -990,55 +990,55 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
             {
                 // Дублирование для сокращения количества таблиц НЕ УДАЛЯТЬ!!!!
                 case 1: // tbyte - int16
-                    var temp1 = (ValInt)baseTrendValue;
-                    T tempValue1;
-                    formatter.ConvertToValue(temp1.Value, temp1.Quality, temp1.Timestamp, out tempValue1);
-                    return tempValue1;
+                    var byteValue = (ValInt)baseTrendValue;
+                    T byteResult;
+                    formatter.ConvertToValue(byteValue.Value, byteValue.Quality, byteValue.Timestamp, out byteResult);
+                    return byteResult;
                 case 2:// tint16 - int
-                    var temp2 = (ValInt)baseTrendValue;
-                    T tempValue2;
-                    formatter.ConvertToValue(temp2.Value, temp2.Quality, temp2.Timestamp, out tempValue2);
-                    return tempValue2;
+                    var int16Value = (ValInt)baseTrendValue;
+                    T int16Result;
+                    formatter.ConvertToValue(int16Value.Value, int16Value.Quality, int16Value.Timestamp, out int16Result);
+                    return int16Result;
                 case 3:// tint32 - int
-                    var temp3 = (ValInt)baseTrendValue;
-                    T tempValue3;
-                    formatter.ConvertToValue(temp3.Value, temp3.Quality, temp3.Timestamp, out tempValue3);
-                    return tempValue3;
+                    var int32Value = (ValInt)baseTrendValue;
+                    T int32Result;
+                    formatter.ConvertToValue(int32Value.Value, int32Value.Quality, int32Value.Timestamp, out int32Result);
+                    return int32Result;
                 case 4: // tint64- bigint
-                    var temp4 = (ValBigInt)baseTrendValue;
-                    T tempValue4;
-                    formatter.ConvertToValue(temp4.Value, temp4.Quality, temp4.Timestamp, out tempValue4);
-                    return tempValue4;
+                    var int64Value = (ValBigInt)baseTrendValue;
+                    T int64Result;
+                    formatter.ConvertToValue(int64Value.Value, int64Value.Quality, int64Value.Timestamp, out int64Result);
+                    return int64Result;
                 case 5: // tfloat - real
-                    var temp5 = (ValFloat)baseTrendValue;
-                    T tempValue5;
-                    formatter.ConvertToValue(temp5.Value, temp5.Quality, temp5.Timestamp, out tempValue5);
-                    return tempValue5;
+                    var floatValue = (ValFloat)baseTrendValue;
+                    T floatResult;
+                    formatter.ConvertToValue(floatValue.Value, floatValue.Quality, floatValue.Timestamp, out floatResult);
+                    return floatResult;
                 case 6:// tdouble - real
-                    var temp6 = (ValFloat)baseTrendValue;
-                    T tempValue6;
-                    formatter.ConvertToValue(temp6.Value, temp6.Quality, temp6.Timestamp, out tempValue6);
-                    return tempValue6;
+                    var doubleValue = (ValFloat)baseTrendValue;
+                    T doubleResult;
+                    formatter.ConvertToValue(doubleValue.Value, doubleValue.Quality, doubleValue.Timestamp, out doubleResult);
+                    return doubleResult;
                 case 7:// tbool - bool
-                    var temp7 = (ValBoolean)baseTrendValue;
-                    T tempValue7;
-                    formatter.ConvertToValue(temp7.Value, temp7.Quality, temp7.Timestamp, out tempValue7);
-                    return tempValue7;
+                    var boolValue = (ValBoolean)baseTrendValue;
+                    T boolResult;
+                    formatter.ConvertToValue(boolValue.Value, boolValue.Quality, boolValue.Timestamp, out boolResult);
+                    return boolResult;
                 case 8:// tdecimal - numeric
-                    var temp8 = (ValDecimal)baseTrendValue;
-                    T tempValue8;
-                    formatter.ConvertToValue(temp8.Value, temp8.Quality, temp8.Timestamp, out tempValue8);
-                    return tempValue8;
+                    var decimalValue = (ValDecimal)baseTrendValue;
+                    T decimalResult;
+                    formatter.ConvertToValue(decimalValue.Value, decimalValue.Quality, decimalValue.Timestamp, out decimalResult);
+                    return decimalResult;
                 case 9:// tdatetime - timestamp
-                    var temp9 = (ValDateTime)baseTrendValue;
-                    T tempValue9;
-                    formatter.ConvertToValue(temp9.Value, temp9.Quality, temp9.Timestamp, out tempValue9);
-                    return tempValue9;
+                    var dateTimeValue = (ValDateTime)baseTrendValue;
+                    T dateTimeResult;
+                    formatter.ConvertToValue(dateTimeValue.Value, dateTimeValue.Quality, dateTimeValue.Timestamp, out dateTimeResult);
+                    return dateTimeResult;
                 case 10:// tstring - string
-                    var temp10 = (ValString)baseTrendValue;
-                    T tempValue10;
-                    formatter.ConvertToValue(temp10.Value, temp10.Quality, temp10.Timestamp, out tempValue10);
-                    return tempValue10;
+                    var stringValue = (ValString)baseTrendValue;
+                    T stringResult;
+                    formatter.ConvertToValue(stringValue.Value, stringValue.Quality, stringValue.Timestamp, out stringResult);
+                    return stringResult;
             }
             return default(T);
         }
