@@ -91,8 +91,8 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 				{
 					m_subscription = server.CreateSubscription(m_owner.State);
 					m_dictionaryEventCategories.Clear();
-					EventCategory[] array = server.QueryEventCategories(EventType.Condition);
-					foreach (EventCategory eventCategory in array)
+					EventCategory[] categories = server.QueryEventCategories(EventType.Condition);
+					foreach (EventCategory eventCategory in categories)
 					{
 						m_dictionaryEventCategories.Add(eventCategory.ID, eventCategory.Name);
 					}
@@ -181,14 +181,14 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 			string source = GetSourceName(tag);
 			if (condition.Enabled != newAlarmCondition.Enabled)
 			{
-				string[] array = new string[1] { source };
+				string[] sources = new string[1] { source };
 				if (newAlarmCondition.Enabled)
 				{
-					m_server.EnableConditionBySource(array);
+					m_server.EnableConditionBySource(sources);
 				}
 				else
 				{
-					m_server.DisableConditionBySource(array);
+					m_server.DisableConditionBySource(sources);
 				}
 			}
 			// Only a change from unacknowledged to acknowledged triggers a server call;
@@ -197,15 +197,15 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 			{
 				return;
 			}
-			int value;
-			bool flag;
+			int cookie;
+			bool hasCookie;
 			lock (m_sourceToCookies)
 			{
-				flag = m_sourceToCookies.TryGetValue(source, out value);
+				hasCookie = m_sourceToCookies.TryGetValue(source, out cookie);
 			}
 			// Acknowledging needs the cookie from the latest active, unacknowledged event for this
 			// source; without one only an error is logged.
-			if (flag)
+			if (hasCookie)
 			{
 				m_server.AcknowledgeCondition(newAlarmCondition.AcknowledgerID, newAlarmCondition.Comment, new EventAcknowledgement[1]
 				{
@@ -213,24 +213,24 @@ namespace Ralvatix.ObjectModel.OPCAEConnector
 					{
 						ActiveTime = newAlarmCondition.SubCondLastActive,
 						ConditionName = newAlarmCondition.Name,
-						Cookie = value,
+						Cookie = cookie,
 						SourceName = source
 					}
 				});
 				return;
 			}
-			string arg = string.Format("{0}.{1}", base.ObjectTreeNode.FullName, tag);
+			string tagFullName = string.Format("{0}.{1}", base.ObjectTreeNode.FullName, tag);
 			string errorString = string.Format(Ralvatix.ObjectModel.OPCAEConnector.Resources.Strings.CookieNotFound, tag);
-			OPCAEClientLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, string.Format(Ralvatix.ObjectModel.OPCAEConnector.Resources.Strings.AlarmAckedError, arg, errorString));
+			OPCAEClientLog.Trace.TraceData(System.Diagnostics.TraceEventType.Error, 0, string.Format(Ralvatix.ObjectModel.OPCAEConnector.Resources.Strings.AlarmAckedError, tagFullName, errorString));
 		}
 
 		private void OnEvent(IEnumerable<EventNotification> notifications, bool bRefresh, bool bLastRefresh)
 		{
-			List<EventNotification> notifications2 = new List<EventNotification>(notifications);
+			List<EventNotification> sortedNotifications = new List<EventNotification>(notifications);
 			// Notifications may arrive out of order, so they are applied oldest first; otherwise
 			// an older event could overwrite a newer condition state.
-			notifications2.Sort((EventNotification data1, EventNotification data2) => data1.TimeStamp.CompareTo(data2.TimeStamp));
-			foreach (EventNotification item in notifications2)
+			sortedNotifications.Sort((EventNotification data1, EventNotification data2) => data1.TimeStamp.CompareTo(data2.TimeStamp));
+			foreach (EventNotification item in sortedNotifications)
 			{
 				if (m_dictionaryEventCategories.ContainsKey(item.EventCategory))
 				{
