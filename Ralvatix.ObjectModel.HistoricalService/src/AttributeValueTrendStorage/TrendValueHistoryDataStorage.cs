@@ -166,8 +166,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			try
 			{
 				long storageLength = base.StreamService.GetStorageLength();
-				long num = (long)this.FileSize * 1024 * 1024;
-				return storageLength > num;
+				long maxLength = (long)this.FileSize * 1024 * 1024;
+				return storageLength > maxLength;
 			}
 			catch (Exception ex)
 			{
@@ -189,15 +189,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.AttributeValueTrendStorage
 			try
 			{
 				long storageLength = base.StreamService.GetStorageLength();
-				long num = (long)this.FileSize * 1024 * 1024;
-				long num2 = (long)(entrySize * valuesCount);
-				long num3 = storageLength + num2;
-				if (num3 > num)
+				long maxLength = (long)this.FileSize * 1024 * 1024;
+				long valuesLength = (long)(entrySize * valuesCount);
+				long newLength = storageLength + valuesLength;
+				if (newLength > maxLength)
 				{
-					int num4 = valuesCount - (int)(num3 - num) / entrySize;
-					if (num4 > 0)
+					int fittingCount = valuesCount - (int)(newLength - maxLength) / entrySize;
+					if (fittingCount > 0)
 					{
-						return num4;
+						return fittingCount;
 					}
 					return -1;
 				}
