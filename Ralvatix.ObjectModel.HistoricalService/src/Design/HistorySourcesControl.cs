@@ -352,7 +352,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                 {
                     // Single selection limited to TaggedObject gives one node, which is wrapped in
                     // a list for the edit dialog.
-                    var peekObject = (ObjectTreeNode)(object)peekProjectElementForm.SelectedItem;
+                    var peekObject = (ObjectTreeNode)peekProjectElementForm.SelectedItem;
                     var peekObjects = new List<ObjectTreeNode> {peekObject};
                     using (var editForm = new EditHistorySourcesForTaggedObjectsDialog(peekObjects, false, false))
                     {
@@ -379,9 +379,9 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
                 peekProjectElementForm.SetTypesToSelect(new[] { typeof(TagDescriptor) });
                 if (peekProjectElementForm.ShowDialog() == DialogResult.OK)
                 {
-                    var tag = (TagDescriptor)(object)peekProjectElementForm.SelectedItem;
+                    var tag = (TagDescriptor)peekProjectElementForm.SelectedItem;
                     var editForm = new EditHistorySourcesForTagDialog(
-                        new TagHistorySourceBuilder(m_manager, (ITaggedObjectTreeNode)(object)((ProjectItemBoundObject)tag).Owner.Owner, tag.Name));
+                        new TagHistorySourceBuilder(m_manager, (ITaggedObjectTreeNode)((ProjectItemBoundObject)tag).Owner.Owner, tag.Name));
                     using (editForm)
                     {
                         if (editForm.ShowDialog() == DialogResult.OK)

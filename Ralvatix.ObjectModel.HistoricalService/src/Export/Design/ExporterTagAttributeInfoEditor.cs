@@ -39,7 +39,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
         {
           var wrapper = (CustomTypeDescriptorWrapper)owner;
           // ReSharper disable once SuspiciousTypeConversion.Global
-          headline = (ExporterHeadline)(object)wrapper.Unwrap;
+          headline = (ExporterHeadline)wrapper.Unwrap;
         }
 
         if (headline != null)
@@ -47,10 +47,10 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export.Design
           ExporterBase exporter = null;
           // The exporter is reached through the headline's owner chain; other headline kinds leave
           // it null and no dialog opens.
-          if ((object)headline is CsvHeadline)
-            exporter = ((CsvHeadline)(object)headline).Owner.Owner;
-          else if ((object)headline is XmlHeadline)
-            exporter = ((XmlHeadline)(object)headline).Owner.Owner;
+          if (headline is CsvHeadline)
+            exporter = ((CsvHeadline)headline).Owner.Owner;
+          else if (headline is XmlHeadline)
+            exporter = ((XmlHeadline)headline).Owner.Owner;
 
           if (exporter != null)
           {
