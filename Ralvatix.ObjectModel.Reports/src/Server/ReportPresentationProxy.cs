@@ -25,7 +25,7 @@ namespace Ralvatix.ObjectModel.Reports.Server
 		/// </summary>
 		public void CheckServer()
 		{
-			if ((object)((RemoteProjectItem)ProjectItem).Server.GetService(typeof(ReportServer)) == null)
+			if (((RemoteProjectItem)ProjectItem).Server.GetService(typeof(ReportServer)) == null)
 			{
 				throw new ObjectModelServerException(Strings.ErrorWhenLoadRemoteDataServiceNotSupported);
 			}
