@@ -98,9 +98,9 @@ namespace Ralvatix.ObjectModel.SQLConnector.TypeConverters
                             // The standard values list holds display strings, not CommandType
                             // values, so a chosen entry comes back through ConvertFrom.
                             if ( LR.GetString(item.ToString()) != null )
-                                list.Add( (object) LR.GetString(item.ToString()));
+                                list.Add( LR.GetString(item.ToString()));
                             else
-                                list.Add( (object) item.ToString());
+                                list.Add( item.ToString());
                         }
                         StandartValues = new StandardValuesCollection(list);
 			        }
