@@ -104,15 +104,15 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export {
 
       List<string> list = new List<string>();
 
-      Boolean flag = true;
+      Boolean isNameUnique = true;
       foreach(ExporterPenInfo tmp in this) {
         list.Add(tmp.Name);
         if(tmp.Name == epi.Name) {
-          flag = false;
+          isNameUnique = false;
         }
       }
 
-      if(!flag) {
+      if(!isNameUnique) {
         epi.Name = ArrayUtilities.CreateUniqueName(list, Resources.Strings.ExporterPenInfo);
       }
 
