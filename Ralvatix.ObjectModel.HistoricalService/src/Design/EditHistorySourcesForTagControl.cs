@@ -132,13 +132,13 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 					// The manager from the first tag is used for every builder.
 					IHistoricalManager historicalManager = (IHistoricalManager) ((ProjectItemBoundObject) items[0]).GetService(typeof (IHistoricalManager));
 					IList<KeyValuePair<int, TagHistorySourceBuilder>> builders = new List<KeyValuePair<int, TagHistorySourceBuilder>>(items.Count);
-					int num = 0;
+					int tagIndex = 0;
 					foreach (TagDescriptor item in items)
 					{
 						// The key is the tag's position in the list. It is also the key into
 						// m_attributes.
-						builders.Add(new KeyValuePair<int, TagHistorySourceBuilder>(num, new TagHistorySourceBuilder(historicalManager, (ITaggedObjectTreeNode) ((ProjectItemBoundObject) item).Owner.Owner, item.Name)));
-						num++;
+						builders.Add(new KeyValuePair<int, TagHistorySourceBuilder>(tagIndex, new TagHistorySourceBuilder(historicalManager, (ITaggedObjectTreeNode) ((ProjectItemBoundObject) item).Owner.Owner, item.Name)));
+						tagIndex++;
 					}
 					m_builders = builders;
 
