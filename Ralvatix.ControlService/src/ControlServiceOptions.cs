@@ -562,34 +562,34 @@ namespace Ralvatix.ControlService
                 throw new Exception();
             }
             // Holds the 20-byte failure-actions header written below: five 4-byte fields.
-            IntPtr intPtr1 = Marshal.AllocHGlobal(20);
+            IntPtr failureActions = Marshal.AllocHGlobal(20);
             // Holds the three 8-byte actions: a type and a delay in milliseconds each, 3 × 8 = 24
             // bytes.
-            IntPtr intPtr2 = Marshal.AllocHGlobal(24);
+            IntPtr actions = Marshal.AllocHGlobal(24);
             // restart after 60, 30 and 30 seconds
-            Marshal.WriteInt32(intPtr2, 0, SC_ACTION_RESTART);
+            Marshal.WriteInt32(actions, 0, SC_ACTION_RESTART);
             // 60000 ms is 60 s before the first restart. The second and third restarts come after
             // 30000 ms, or 30 s.
-            Marshal.WriteInt32(intPtr2, 4, 60000);
-            Marshal.WriteInt32(intPtr2, 8, SC_ACTION_RESTART);
-            Marshal.WriteInt32(intPtr2, 12, 30000);
-            Marshal.WriteInt32(intPtr2, 16, SC_ACTION_RESTART);
-            Marshal.WriteInt32(intPtr2, 20, 30000);
+            Marshal.WriteInt32(actions, 4, 60000);
+            Marshal.WriteInt32(actions, 8, SC_ACTION_RESTART);
+            Marshal.WriteInt32(actions, 12, 30000);
+            Marshal.WriteInt32(actions, 16, SC_ACTION_RESTART);
+            Marshal.WriteInt32(actions, 20, 30000);
             // Set the the members of the structure
-            int num = 0;
+            int offset = 0;
             // A reset period of zero.
-            Marshal.WriteInt32(intPtr1, num, 0); // dwResetPeriod
-            num += 4;
-            Marshal.WriteIntPtr(intPtr1, num, (IntPtr)0); // lpRebootMsg
-            num += 4;
-            Marshal.WriteIntPtr(intPtr1, num, (IntPtr)0); // lpCommand
-            num += 4;
-            // Must match the number of actions written into intPtr2.
-            Marshal.WriteInt32(intPtr1, num, 3);          // Number of actions
-            num += 4;
-            Marshal.WriteIntPtr(intPtr1, num, intPtr2);
-            // Neither intPtr1 nor intPtr2 is freed after this call.
-            ChangeServiceConfig2(serviceHendle, SERVICE_CONFIG_FAILURE_ACTIONS, intPtr1);       
+            Marshal.WriteInt32(failureActions, offset, 0); // dwResetPeriod
+            offset += 4;
+            Marshal.WriteIntPtr(failureActions, offset, (IntPtr)0); // lpRebootMsg
+            offset += 4;
+            Marshal.WriteIntPtr(failureActions, offset, (IntPtr)0); // lpCommand
+            offset += 4;
+            // Must match the number of actions written into actions.
+            Marshal.WriteInt32(failureActions, offset, 3);          // Number of actions
+            offset += 4;
+            Marshal.WriteIntPtr(failureActions, offset, actions);
+            // Neither failureActions nor actions is freed after this call.
+            ChangeServiceConfig2(serviceHendle, SERVICE_CONFIG_FAILURE_ACTIONS, failureActions);       
             CloseServiceHandle(serviceHendle);
             CloseServiceHandle(scHendle);            
             Marshal.FreeHGlobal(serviceName);
