@@ -71,22 +71,22 @@ namespace Ralvatix.Clients.OPCHDAClient
                 enumerator.Reset();
                 while (true)
                 {
-                    string str;
-                    uint num;
+                    string itemId;
+                    uint fetched;
                     try
                     {
-                        // Fetches one string per call; num is 0 at the end of the list.
-                        enumerator.RemoteNext(1, out str, out num); 
+                        // Fetches one string per call; fetched is 0 at the end of the list.
+                        enumerator.RemoteNext(1, out itemId, out fetched); 
                     }
                     catch (Exception e)
                     {
                         throw new OPCException(Strings.ErrorGetItemIds, e);
                     }
-                    if (num == 0)
+                    if (fetched == 0)
                     {
                         break;
                     }
-                    yield return str;
+                    yield return itemId;
                 }
             }
             finally
