@@ -795,10 +795,10 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             }
         }
 
-        private void EnableControls(bool flag)
+        private void EnableControls(bool enable)
         {
-            m_maskEdit.Enabled = flag;
-            m_selectByMaskButton.Checked = flag;
+            m_maskEdit.Enabled = enable;
+            m_selectByMaskButton.Checked = enable;
         }
 
         private void ShowItemsInBranch(Branch branch)

@@ -811,11 +811,11 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
         /// <summary>
         /// Делает доступными или нет поле ввода маски и кнопку применения
         /// </summary>
-        /// <param name="flag">Состояние поля ввода и кнопки</param>
-        private void EnableControls(bool flag)
+        /// <param name="enable">Состояние поля ввода и кнопки</param>
+        private void EnableControls(bool enable)
         {
-            m_maskEdit.Enabled = flag;
-            m_selectByMaskButton.Checked = flag;
+            m_maskEdit.Enabled = enable;
+            m_selectByMaskButton.Checked = enable;
         }
 
         /// <summary>
