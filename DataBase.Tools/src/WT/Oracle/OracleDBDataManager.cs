@@ -264,7 +264,7 @@ namespace DataBase.Tools.WT.Oracle
                     }
                     else
                     {
-                        bool flag = false;
+                        bool hasLongValue = false;
                         string column = string.Empty;
                         string val = string.Empty;
                         string insertString;
@@ -318,7 +318,7 @@ namespace DataBase.Tools.WT.Oracle
                                     }
                                     else if (line[colName, DataRowVersion.Current].ToString().Length > 4000)
                                     {
-                                        flag = true;
+                                        hasLongValue = true;
                                         fVal.AppendFormat("'{0}',", " ");
                                         fWhere.Remove(fWhere.Length - len, len);
                                         // Only one long column is remembered per row. If several
@@ -364,7 +364,7 @@ namespace DataBase.Tools.WT.Oracle
 
                                 #region Если в строке длина более 4000 символов перезаписываем на PL/SQL
 
-                                if (flag)
+                                if (hasLongValue)
                                 {
                                     // Drops the trailing "and" left by the last condition.
                                     fWhere.Remove(fWhere.Length - 3, 3);
@@ -385,7 +385,7 @@ namespace DataBase.Tools.WT.Oracle
                                         lob.Write(buffer, 0, buffer.Length);
                                         trans1.Commit();
                                     }
-                                    flag = false;
+                                    hasLongValue = false;
                                 }
 
 
@@ -444,7 +444,7 @@ namespace DataBase.Tools.WT.Oracle
             // These columns hold 0/1 flags and are written as "true"/"false". The import turns
             // them back into 1/0.
             string[] arrTrue = { "SYSTEM", "ENABLE", "ISCOMPONENTPACKED", "ISDEFAULTVALUE", "ISCLOSED", "ISAUTOEXITSUPPORT", "ISUSERTCPACCESS", "ISUSERHTTPACCESS", "STARTED", "AUTOSTART", "AUTOSTOP", "REPEAT" };
-            bool flag = false;
+            bool isBooleanColumn = false;
             try
             {
                 string str;
@@ -503,11 +503,11 @@ namespace DataBase.Tools.WT.Oracle
                                             {
                                                 if (reader.GetName(i).ToUpper() == arrTrue[j])
                                                 {
-                                                    flag = true;
+                                                    isBooleanColumn = true;
                                                     break;
                                                 }
                                             }
-                                            if (flag)
+                                            if (isBooleanColumn)
                                             {
 
                                                 // Only exactly "1" becomes true. 0, NULL and any
@@ -516,7 +516,7 @@ namespace DataBase.Tools.WT.Oracle
                                                 writer.WriteAttributeString("Value", str);
                                                 // The flag is cleared for each column so a match
                                                 // does not carry over to the next one.
-                                                flag = false;
+                                                isBooleanColumn = false;
                                             }
                                             else
                                             {
