@@ -419,7 +419,7 @@ namespace DataBase.Tools.Oracle
 
         bool ISqlQueryCallback.VerifyTable(string connectionString, string tableName)
         {
-            bool flag = false;
+            bool tableExists = false;
 
             try
             {
@@ -434,7 +434,7 @@ namespace DataBase.Tools.Oracle
 
                             if (command.ExecuteOracleScalar() != null)
                             {
-                                flag = true;
+                                tableExists = true;
                             }
                         }
                     }
@@ -454,7 +454,7 @@ namespace DataBase.Tools.Oracle
                                   connectionString, tableName), err);
             }
 
-            return flag;
+            return tableExists;
         }
 
         TableInfo ISqlQueryCallback.GetTableInfo(string connectionString, string tableName)

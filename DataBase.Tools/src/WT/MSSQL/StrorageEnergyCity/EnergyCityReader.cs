@@ -46,12 +46,12 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 
         using (var command = new SqlCommand(string.Format(EnergyCityQuery.GetTagTimeStamp, escapedName), m_sqlConnection))
         {
-          var num = command.ExecuteScalar();
+          var timeStamp = command.ExecuteScalar();
 
           // ExecuteScalar returns null only when there is no row; a DBNull value would still reach
           // the cast and land in the catch.
-          if (num != null)
-            result = (DateTime) num;
+          if (timeStamp != null)
+            result = (DateTime) timeStamp;
         }
       }
       catch (Exception exc)

@@ -275,12 +275,12 @@ namespace DataBase.Tools.WT.Oracle.Managers
             // Получаем ID проекта
             dbComp._sqlCommand.CommandText = "SELECT ID FROM Project WHERE Name = :projectName";
             SetParameter(dbComp, "projectName", sProjectName);
-            object obj1 = dbComp._sqlCommand.ExecuteScalar();
+            object projectIdValue = dbComp._sqlCommand.ExecuteScalar();
             // An unknown name ends the method here, after the link pass, which found no rows for
             // that name.
-            if (obj1 == null || obj1.Equals(DBNull.Value))
+            if (projectIdValue == null || projectIdValue.Equals(DBNull.Value))
                 return;
-            int projectID = Convert.ToInt32(obj1);
+            int projectID = Convert.ToInt32(projectIdValue);
             // Удаляем компоненты, принадлежащие проекту
             dbComp._sqlCommand.CommandText = string.Format("DELETE FROM InstanceOfComponent WHERE IDProject = '{0}'", projectID);
             // The ID is formatted into the text, so the parameter left over from the previous
