@@ -500,7 +500,7 @@ namespace DataBase.Tools.WT.MSSQL
 			sqlCommand.CommandText = "SELECT Count(name) FROM master.dbo.sysdatabases WHERE name = @dbName";
 			// A null _dbName is replaced with String.Empty so the parameter always carries a
 			// value.
-			SqlParameter dbNameParameter = sqlCommand.Parameters.AddWithValue("@dbName", (object)_dbName ?? String.Empty);
+			SqlParameter dbNameParameter = sqlCommand.Parameters.AddWithValue("@dbName", _dbName ?? String.Empty);
 			try
 			{
 				if (((Int32)sqlCommand.ExecuteScalar()) != 0 )

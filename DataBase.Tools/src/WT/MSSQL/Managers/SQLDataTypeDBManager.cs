@@ -98,7 +98,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         {
             // вынем идентификатор проекта из БД
             dbComp._sqlCommand.Parameters.Clear();
-            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", (object)dbComp.ProjectName ?? string.Empty);
+            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", dbComp.ProjectName ?? string.Empty);
             dbComp._sqlCommand.CommandText = "SELECT ID FROM Project WHERE Name = @projectName";
             int projId = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar());
             dbComp._sqlCommand.Parameters.Clear();
@@ -172,7 +172,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             dataTypeInfo = new SCompoundTypeInfo();
             // вынем идентификатор проекта из БД
             dbComp._sqlCommand.Parameters.Clear();
-            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", (object)dbComp.ProjectName ?? string.Empty);
+            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", dbComp.ProjectName ?? string.Empty);
             dbComp._sqlCommand.CommandText = "SELECT ID FROM Project WHERE Name = @projectName";
             int projId = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar());
             dbComp._sqlCommand.Parameters.Clear();
@@ -223,7 +223,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         private static void GetAllDataTypeGuid(out Guid[] dataTypeGuids, DBManager dbComp)
         {
             dbComp._sqlCommand.Parameters.Clear();
-            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", (object)dbComp.ProjectName ?? string.Empty);
+            dbComp._sqlCommand.Parameters.AddWithValue("@projectName", dbComp.ProjectName ?? string.Empty);
             dbComp._sqlCommand.CommandText = "SELECT ID FROM Project WHERE Name = @projectName";
             int projId = Convert.ToInt32(dbComp._sqlCommand.ExecuteScalar());
             dbComp._sqlCommand.Parameters.Clear();
@@ -242,8 +242,8 @@ namespace DataBase.Tools.WT.MSSQL.Managers
         private void AddFunction(ref SFunction function, DBManager dbComp)
         {
             dbComp._sqlCommand.Parameters.Clear();
-            dbComp._sqlCommand.Parameters.AddWithValue("@functionName", (object)function.Name ?? string.Empty);
-            dbComp._sqlCommand.Parameters.AddWithValue("@description", (object)function.Description ?? string.Empty);
+            dbComp._sqlCommand.Parameters.AddWithValue("@functionName", function.Name ?? string.Empty);
+            dbComp._sqlCommand.Parameters.AddWithValue("@description", function.Description ?? string.Empty);
             // The System flag is written into the SQL as the literal 1 or 0. @@IDENTITY returns
             // the last identity made on this connection, and ExecuteScalar reads it from the
             // second statement.
@@ -266,8 +266,8 @@ namespace DataBase.Tools.WT.MSSQL.Managers
             {
                 // The @functionID parameter stays bound from the count query and is reused in the
                 // UPDATE's WHERE clause.
-                dbComp._sqlCommand.Parameters.AddWithValue("@functionName", (object)function.Name ?? string.Empty);
-                dbComp._sqlCommand.Parameters.AddWithValue("@description", (object)function.Description ?? string.Empty);
+                dbComp._sqlCommand.Parameters.AddWithValue("@functionName", function.Name ?? string.Empty);
+                dbComp._sqlCommand.Parameters.AddWithValue("@description", function.Description ?? string.Empty);
                 dbComp._sqlCommand.CommandText = string.Format("UPDATE AttributeDictionary SET Name = @functionName, System = {0} , Description = @description WHERE TypeID = @functionID ", function.System?"1":"0");
                 dbComp._sqlCommand.ExecuteNonQuery();
             }

@@ -142,15 +142,15 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 			else if (this.monthsRadioButton.Checked)
 			{
 				settingsHelper.SetOptionValue("Type", "1");
-				settingsHelper.SetOptionValue("KeepingDepthValue", (object)this._numtbValueDepth.Value);
+				settingsHelper.SetOptionValue("KeepingDepthValue", this._numtbValueDepth.Value);
 				// Units are stored as list indexes, so they read back correctly only while the
 				// unit list keeps its order.
-				settingsHelper.SetOptionValue("KeepingDepthUnit", (object)this._cmbUnitDepth.SelectedIndex);
+				settingsHelper.SetOptionValue("KeepingDepthUnit", this._cmbUnitDepth.SelectedIndex);
 				settingsHelper.SetOptionValue("RepeatCleanDBValue", this._numtbValueRepeatClean.Value.ToString());
-				settingsHelper.SetOptionValue("RepeatCleanDBUnit", (object)this._cmdUnitRepeat.SelectedIndex);
+				settingsHelper.SetOptionValue("RepeatCleanDBUnit", this._cmdUnitRepeat.SelectedIndex);
 				settingsHelper.SetOptionValue("DateTimeStartCleanDB", this._dtpickNextStartDate.Value.ToString());
 			}
-			settingsHelper.SetOptionValue("ConnectionTimeout", (object)this.nudTimeout.Value);
+			settingsHelper.SetOptionValue("ConnectionTimeout", this.nudTimeout.Value);
 			return settingsHelper.GetSettingsString();
 		}
 
