@@ -512,7 +512,7 @@ namespace Ralvatix.ControlService
             
             // Every handle and string opened here is released at the end, but not if a call in
             // between throws.
-            uint scHendle = OpenSCManager((IntPtr)0, (IntPtr)0, SC_MANAGER_ALL_ACCESS);                        
+            uint scHendle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);                        
             IntPtr serviceName = Marshal.StringToHGlobalUni(ServiceName);
             IntPtr dispServiceName = Marshal.StringToHGlobalUni(ServiceDisplayName);
             
@@ -520,7 +520,7 @@ namespace Ralvatix.ControlService
             // Only the start type differs from DeleteStartService: automatic start here, demand
             // start there.
             ChangeServiceConfigW(serviceHendle,SERVICE_WIN32_OWN_PROCESS,SERVICE_AUTO_START,SERVICE_ERROR_NORMAL,
-                (IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,dispServiceName);
+                IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,dispServiceName);
             CloseServiceHandle(scHendle);
             CloseServiceHandle(serviceHendle);            
             Marshal.FreeHGlobal(serviceName);
@@ -528,13 +528,13 @@ namespace Ralvatix.ControlService
         }
         private void DeleteStartService()
         {
-            uint scHendle = OpenSCManager((IntPtr)0, (IntPtr)0, SC_MANAGER_ALL_ACCESS);                        
+            uint scHendle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);                        
             IntPtr serviceName = Marshal.StringToHGlobalUni(ServiceName);
             IntPtr dispServiceName = Marshal.StringToHGlobalUni(ServiceDisplayName);
             
             uint serviceHendle = OpenServiceW(scHendle, serviceName, SERVICE_ALL_ACCESS);
             ChangeServiceConfigW(serviceHendle,SERVICE_WIN32_OWN_PROCESS,SERVICE_DEMAND_START,SERVICE_ERROR_NORMAL,
-                (IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0,dispServiceName);
+                IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,dispServiceName);
             CloseServiceHandle(scHendle);
             CloseServiceHandle(serviceHendle);            
             Marshal.FreeHGlobal(serviceName);
@@ -548,13 +548,13 @@ namespace Ralvatix.ControlService
             {
                 return;
             }
-            uint scHendle = OpenSCManager((IntPtr)0, (IntPtr)0, SC_MANAGER_ALL_ACCESS);                        
+            uint scHendle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);                        
             IntPtr serviceName = Marshal.StringToHGlobalUni(ServiceName);
             IntPtr dispServiceName = Marshal.StringToHGlobalUni(ServiceDisplayName);
             string path = Path.Combine(System.Windows.Forms.Application.StartupPath, "ControlService.exe");
             IntPtr binPath=Marshal.StringToHGlobalUni(path);
             uint serviceHendle = CreateServiceW(scHendle,serviceName, dispServiceName,SERVICE_ALL_ACCESS,SERVICE_WIN32_OWN_PROCESS,              
-                SERVICE_DEMAND_START, SERVICE_ERROR_NORMAL,binPath, (IntPtr)0,(IntPtr)0,(IntPtr)0,(IntPtr)0, (IntPtr)0);    
+                SERVICE_DEMAND_START, SERVICE_ERROR_NORMAL,binPath, IntPtr.Zero,IntPtr.Zero,IntPtr.Zero,IntPtr.Zero, IntPtr.Zero);    
             if (serviceHendle == 0)
             {
                 // Thrown without closing scHendle or freeing the three unmanaged strings allocated
@@ -580,9 +580,9 @@ namespace Ralvatix.ControlService
             // A reset period of zero.
             Marshal.WriteInt32(failureActions, offset, 0); // dwResetPeriod
             offset += 4;
-            Marshal.WriteIntPtr(failureActions, offset, (IntPtr)0); // lpRebootMsg
+            Marshal.WriteIntPtr(failureActions, offset, IntPtr.Zero); // lpRebootMsg
             offset += 4;
-            Marshal.WriteIntPtr(failureActions, offset, (IntPtr)0); // lpCommand
+            Marshal.WriteIntPtr(failureActions, offset, IntPtr.Zero); // lpCommand
             offset += 4;
             // Must match the number of actions written into actions.
             Marshal.WriteInt32(failureActions, offset, 3);          // Number of actions
@@ -602,7 +602,7 @@ namespace Ralvatix.ControlService
             {
                 return;
             }
-            uint scHendle = OpenSCManager((IntPtr)0, (IntPtr)0, SC_MANAGER_ALL_ACCESS);                        
+            uint scHendle = OpenSCManager(IntPtr.Zero, IntPtr.Zero, SC_MANAGER_ALL_ACCESS);                        
             IntPtr serviceName = Marshal.StringToHGlobalUni(ServiceName);            
             uint serviceHendle = OpenServiceW(scHendle, serviceName, SERVICE_ALL_ACCESS);
             DeleteService(serviceHendle);          
