@@ -526,21 +526,21 @@ namespace Ralvatix.Connectors.SQLConnector
             return list;
         }
 
-        private static void CompareLists(bool write, ProviderParametersType parametersType, string text, ICollection<string> list1, ICollection<string> list2)
+        private static void CompareLists(bool write, ProviderParametersType parametersType, string text, ICollection<string> userParameters, ICollection<string> autoParameters)
         {
-            if (list1.Count != list2.Count)
+            if (userParameters.Count != autoParameters.Count)
                 throw new SQLConnectorException(
                     string.Format(Strings.QueryParametersError,
                     (write) ? Strings.Writing : Strings.Reading,
                     Strings.Count,
-                    "(" + list1.Count + " <> " + list2.Count + ")",
+                    "(" + userParameters.Count + " <> " + autoParameters.Count + ")",
                     text)
                     );
             if (parametersType == ProviderParametersType.Named)
             {
-                foreach (string s1 in list1)
+                foreach (string parameter in userParameters)
                 {
-                    if (list2.Contains(s1) == false)
+                    if (autoParameters.Contains(parameter) == false)
                         throw new SQLConnectorException(
                             string.Format(Strings.QueryParametersError,
                             (write) ? Strings.Writing : Strings.Reading,
