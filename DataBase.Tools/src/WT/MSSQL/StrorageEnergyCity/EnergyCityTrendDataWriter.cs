@@ -206,9 +206,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
             {
                 sqlTransaction.Rollback();
             }
-            catch (System.Exception ex2)
+            catch (System.Exception ex)
             {
-                OnDbException(this, new DbExceptionEventArgs(ex2));
+                OnDbException(this, new DbExceptionEventArgs(ex));
             }
         }
         //! Метод записывает текущие данные
