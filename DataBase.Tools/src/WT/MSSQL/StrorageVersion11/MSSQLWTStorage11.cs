@@ -615,8 +615,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
             // TOP does not accept a parameter written without parentheses, so the count is written
             // into the SQL text. The @Count parameter is still sent, but the text no longer refers
             // to it.
-            string str = SelectCountPointsForTagOnBeginTime.Replace(CountParameterName, count.ToString());
-            return ReadPoints(str, arrayParameters);
+            string query = SelectCountPointsForTagOnBeginTime.Replace(CountParameterName, count.ToString());
+            return ReadPoints(query, arrayParameters);
         }
 
         /// <summary>
@@ -636,8 +636,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
                                           new SqlParameterInfo(StartTimestampParameterName, SqlDbType.DateTime, beginTime),
                                           new SqlParameterInfo(EndTimestampParameterName, SqlDbType.DateTime, endTime)
                                       };
-            string str = SelectCountPointsForTagOnBegEndTime.Replace(CountParameterName, count.ToString());
-            return ReadPoints(str, arrayParameters);
+            string query = SelectCountPointsForTagOnBegEndTime.Replace(CountParameterName, count.ToString());
+            return ReadPoints(query, arrayParameters);
         }
 
         /// <summary>
@@ -662,9 +662,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
                                           new SqlParameterInfo(EndTimestampParameterName, SqlDbType.DateTime, endTime),
                                           new SqlParameterInfo(SortOrderParameterName, SqlDbType.NVarChar, sortOrder)
                                       };
-            string str = SelectCountPointsForTagOnBegEndTimeOrder.Replace(CountParameterName, count.ToString())
+            string query = SelectCountPointsForTagOnBegEndTimeOrder.Replace(CountParameterName, count.ToString())
                 .Replace(SortOrderParameterName, sortOrder);
-            return ReadPoints(str, arrayParameters);
+            return ReadPoints(query, arrayParameters);
         }
 
         /// <summary>
@@ -1365,8 +1365,8 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
             // Count and sort order are substituted into the text for the same reason as in the
             // public overloads. The results are yielded lazily, so the reader stays open while the
             // caller enumerates.
-            string str = SelectPoints.Replace(CountParameterName, count.ToString()).Replace(SortOrderParameterName, sortOrder);
-            foreach (object[] fields in m_dbHelper.ExecuteReader(str, arrayParameters))
+            string query = SelectPoints.Replace(CountParameterName, count.ToString()).Replace(SortOrderParameterName, sortOrder);
+            foreach (object[] fields in m_dbHelper.ExecuteReader(query, arrayParameters))
             {
                 var savedPoint = new StorageSavedPoint((long) fields[0])
                                      {
@@ -1474,19 +1474,19 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
             if (!helper.StorageVersion.Equals(KeeperVersion))
                 return;
 
-            string @string = helper.GetOptionsValue("StorageWorkMode");
+            string workMode = helper.GetOptionsValue("StorageWorkMode");
 
-            if (Convert.ToInt32(@string) == 1)
+            if (Convert.ToInt32(workMode) == 1)
                 m_workMode = KeeperWorkMode.OneDBMode;
             else
             {
                 m_workMode = KeeperWorkMode.TwoDBMode;
-                string str = helper.GetOptionsValue("KeepingDepthODB");
-                m_keepingDepthOdb = Convert.ToInt32(str);
+                string keepingDepthOdb = helper.GetOptionsValue("KeepingDepthODB");
+                m_keepingDepthOdb = Convert.ToInt32(keepingDepthOdb);
             }
 
-            string s = helper.GetOptionsValue("KeeperngDepth");
-            m_keepingDepth = Convert.ToInt32(s);
+            string keepingDepth = helper.GetOptionsValue("KeeperngDepth");
+            m_keepingDepth = Convert.ToInt32(keepingDepth);
 
             // Trimming is turned off only when both depths are zero or less. In one-database mode
             // m_keepingDepthOdb keeps its earlier value, which is 0 unless set before.
