@@ -49,36 +49,36 @@ namespace Ralvatix.Clients.OPCHDAClient.Design
 			using (OPCHDAServer server = new OPCHDAServer(serverId, computerName))
 			{
 				OPCHDAServerStatus status;
-				DateTime startTime;
 				DateTime currentTime;
+				DateTime startTime;
 				int majorVersion;
 				int minorVersion;
 				int buildNumber;
 				long maxReturnValues;
+				string statusString;
 				string vendorInfo;
-				string serverStatus1;
 				server.QueryStatus(
 					out status,
-					out startTime,
 					out currentTime,
+					out startTime,
 					out majorVersion,
 					out minorVersion,
 					out buildNumber,
 					out maxReturnValues,
-					out vendorInfo,
-					out serverStatus1);
+					out statusString,
+					out vendorInfo);
 				// These casts narrow the values. Outside short or int range, the default unchecked
 				// context keeps only the low bits.
 				serverStatus = new OPCHDAHistorianStatus(
 					status,
-					startTime,
 					currentTime,
+					startTime,
 					(short)majorVersion,
 					(short)minorVersion,
 					(short)buildNumber,
 					(int)maxReturnValues,
-					vendorInfo,
-					serverStatus1);
+					statusString,
+					vendorInfo);
 			}
 			return serverStatus;
 		}
