@@ -146,7 +146,7 @@ namespace Ralvatix.Clients.OPCDAClient
 			// buffer is disposed only after the last listener returns.
 			using (OPCItemStateReadBuffer dataValues = new OPCItemStateReadBuffer((int)count))
 			{
-				OPCItemState[] values2 = dataValues.GetResults(
+				OPCItemState[] states = dataValues.GetResults(
 					clientIds,
 					values,
 					qualities,
@@ -171,7 +171,7 @@ namespace Ralvatix.Clients.OPCDAClient
 						(int)transactionId,
 						masterQuality,
 						masterError,
-						values2);
+						states);
 				}
 			}
 		}
@@ -195,7 +195,7 @@ namespace Ralvatix.Clients.OPCDAClient
 
 			using (OPCItemStateReadBuffer dataValues = new OPCItemStateReadBuffer((int)count))
 			{
-				OPCItemState[] values2 = dataValues.GetResults(
+				OPCItemState[] states = dataValues.GetResults(
 					clientIds,
 					values,
 					qualities,
@@ -217,7 +217,7 @@ namespace Ralvatix.Clients.OPCDAClient
 						(int)transactionId,
 						masterQuality,
 						masterError,
-						values2);
+						states);
 				}
 			}
 		}

@@ -167,8 +167,8 @@ namespace Ralvatix.Clients.OPCHDAClient
 						}
 						// The bounds flag goes to the server as an integer, 1 or 0.
 						m_reader.ReadRaw(m_startTime, m_endTime, numberOfValues, bounds ? 1 : 0, m_serverIds.Length, m_serverIds, out var itemResults, out var itemErrors);
-						int[] itemErrors1 = errors.GetResults(itemErrors);
-						items = results.GetResults(itemResults, itemErrors1);
+						int[] itemErrorCodes = errors.GetResults(itemErrors);
+						items = results.GetResults(itemResults, itemErrorCodes);
 						if (OPCHDAClientLog.Trace.Switch.ShouldTrace(TraceEventType.Verbose) && watch != null)
 						{
 							watch.Stop();
@@ -180,7 +180,7 @@ namespace Ralvatix.Clients.OPCHDAClient
 						// array, in the same order as m_serverIds.
 						for (int i = 0; i < m_serverIds.Length; i++)
 						{
-							items[i].Error = itemErrors1[i];
+							items[i].Error = itemErrorCodes[i];
 						}
 						}
 						finally
