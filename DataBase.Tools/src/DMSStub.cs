@@ -278,16 +278,16 @@ namespace DataBase.Tools
 			// The parent callback is looked up before anything is created, so an unknown id throws
 			// before any new entry is added.
 			List<String> stids = m_csc[id];
-			var id2 = Guid.NewGuid().ToString();
+			var controlId = Guid.NewGuid().ToString();
 
 			object callback = DMSFactories.GetFactory(dmsName).CreateConnectionStringControlCalback();
 			// The new control id is recorded under its parent and in the control table; on release
 			// of the parent its m_controls entries are removed as well.
-			stids.Add(id2);
-			m_controls.Add(id2, callback);
+			stids.Add(controlId);
+			m_controls.Add(controlId, callback);
 			return XmlWrapper.MakeResponse(xmlWriter =>
 				{
-					xmlWriter.WriteAttributeString(DMSDictionary.ID, id2);
+					xmlWriter.WriteAttributeString(DMSDictionary.ID, controlId);
 				});
 		}
 

@@ -2495,11 +2495,11 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
                         if (ind != -1)
                         {
                             PointInfo point = savedData.Points[ind];
-                            foreach (KeyValuePair<string, IEnumerable<SqlParameterInfo>> command1 in UpdateAttributes(point, point.TrendAttribute))
+                            foreach (KeyValuePair<string, IEnumerable<SqlParameterInfo>> update in UpdateAttributes(point, point.TrendAttribute))
                             {
-                                command.CommandText = command1.Key;
+                                command.CommandText = update.Key;
                                 command.Parameters.Clear();
-                                foreach (SqlParameterInfo parameter in command1.Value)
+                                foreach (SqlParameterInfo parameter in update.Value)
                                 {
                                     command.Parameters.Add(parameter.Make());
                                 }
@@ -2514,11 +2514,11 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
                         // point in the list. The list must therefore hold at least one point
                         // whenever Attributes is not empty.
                         PointInfo point = savedData.Points[savedData.Points.Count - 1];
-                        foreach (KeyValuePair<string, IEnumerable<SqlParameterInfo>> command1 in UpdateAttributes(point, savedData.Attributes))
+                        foreach (KeyValuePair<string, IEnumerable<SqlParameterInfo>> update in UpdateAttributes(point, savedData.Attributes))
                         {
-                            command.CommandText = command1.Key;
+                            command.CommandText = update.Key;
                             command.Parameters.Clear();
-                            foreach (SqlParameterInfo parameter in command1.Value)
+                            foreach (SqlParameterInfo parameter in update.Value)
                             {
                                 command.Parameters.Add(parameter.Make());
                             }

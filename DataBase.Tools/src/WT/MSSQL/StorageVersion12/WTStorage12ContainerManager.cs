@@ -55,14 +55,14 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
             MsSqlDbHelper sqlHelper = new MsSqlDbHelper();
             sqlHelper.Initialize(connectionString);
 
-            var arrayObject = sqlHelper.ExecuteReader(SQLQueryText12.SelectKeepers, null);
-            foreach (var object1 in arrayObject)
+            var keeperRows = sqlHelper.ExecuteReader(SQLQueryText12.SelectKeepers, null);
+            foreach (var keeperRow in keeperRows)
             {
-                string emptySqlKeeper = object1[1].ToString();
+                string emptySqlKeeper = keeperRow[1].ToString();
                 if (!emptySqlKeeper.Equals("MSSQLWT12"))
                 {
                     WTTagsContainer container = new WTTagsContainer(
-                        Convert.ToInt32(object1[0])
+                        Convert.ToInt32(keeperRow[0])
                         , emptySqlKeeper
                         , null
                         , new WTTagsContainer[0]);
