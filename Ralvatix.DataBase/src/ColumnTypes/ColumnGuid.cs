@@ -454,8 +454,8 @@ namespace Ralvatix.DataBase.ColumnTypes
 
             for (var i = 0; i < elToWriteCount; ++i)
             {
-                var index1 = startElem + i;
-                writer.Write(m_strip[index1].ToByteArray());
+                var elementIndex = startElem + i;
+                writer.Write(m_strip[elementIndex].ToByteArray());
             }
         }
 

@@ -326,8 +326,8 @@ namespace Ralvatix.DataBase.ColumnTypes
 
 			for (int i = 0; i < bytesToWrite; ++i)
 			{
-				int index2 = rowNumber + i;
-				var str = m_values[index2];
+				int rowIndex = rowNumber + i;
+				var str = m_values[rowIndex];
 				writer.Write(str.ToCharArray());
 				for(int j = str.Length; j < DataType.Size; ++j)
 				{
