@@ -81,9 +81,9 @@ namespace Ralvatix.Debugger.ScriptDebugger
             // return null.
             if (assemlyFileName.StartsWith("Ralvatix."))
             {
-                for (int cc1 = 1; cc1 < assemblyParts.Length; ++cc1)
+                for (int i = 1; i < assemblyParts.Length; ++i)
                 {
-                    String assemblyPart = assemblyParts[cc1].Trim();
+                    String assemblyPart = assemblyParts[i].Trim();
                     if (assemblyPart.StartsWith("Culture="))
                     {
                         // Now load the language satellite assemblies from language specific folders.
