@@ -262,7 +262,7 @@ namespace DataBase.Tools.WT.Oracle
                         }
 
                         //добавляем словари в базу
-                        using (OracleCommand sqlCommand1 = new OracleCommand(string.Empty, sqlConnect))
+                        using (OracleCommand insertDictionaries = new OracleCommand(string.Empty, sqlConnect))
                         {
                             // This step runs after create and recreate, and is skipped when the
                             // operator answers No and the result is Exists. The
@@ -270,7 +270,7 @@ namespace DataBase.Tools.WT.Oracle
                             // the catch blocks below replace whatever result was already set with
                             // Error.
                             if (resultOfWork != WorkResult.Exists)
-                                AfterCreate(sqlCommand1);
+                                AfterCreate(insertDictionaries);
                         }
                         // Close is called explicitly before the using block disposes the
                         // connection. On an exception, only the dispose runs.
