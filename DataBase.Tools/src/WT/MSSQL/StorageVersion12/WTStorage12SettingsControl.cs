@@ -24,9 +24,9 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 
 		private void DataChanged()
 		{
-			if (this._isLoad && this.gr != null)
+			if (this._isLoad && this._dataChanged != null)
 			{
-				this.gr();
+				this._dataChanged();
 			}
 		}
 
@@ -158,11 +158,11 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 		{
 			add
 			{
-				this.gr = (DataChange)Delegate.Combine(this.gr, value);
+				this._dataChanged = (DataChange)Delegate.Combine(this._dataChanged, value);
 			}
 			remove
 			{
-				this.gr = (DataChange)Delegate.Remove(this.gr, value);
+				this._dataChanged = (DataChange)Delegate.Remove(this._dataChanged, value);
 			}
 		}
 
@@ -170,7 +170,7 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
 
 		private MSSQLWTStorage12 _mssqlwtStorage12;
 
-		private DataChange gr;
+		private DataChange _dataChanged;
 	}
 
 }
