@@ -1750,9 +1750,9 @@ namespace DataBase.Tools.WT.MSSQL.StorageVersion12
         {
             SqlParameterInfo[] prms = new[] { new SqlParameterInfo(NameParameterName, SqlDbType.NVarChar, tagName) };
             IEnumerable<object[]> objects = m_dbHelper.ExecuteReader(SelectTagIdByTagName, prms);
-            foreach (object[] objece in objects)
+            foreach (object[] row in objects)
             {
-                int id = Convert.ToInt32(objece[0]);
+                int id = Convert.ToInt32(row[0]);
                 return id;
             }
             return -1;
