@@ -40,12 +40,12 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
 
                 // Copying into a list runs the whole reader once, so only the first row is used
                 // even when several tags share the name.
-                List<object[]> tmp = new List<object[]>(arrayObjects);
+                List<object[]> rows = new List<object[]>(arrayObjects);
 
-                if (tmp.Count > 0)
+                if (rows.Count > 0)
                 {
-                    object[] objArray = tmp[0];
-                    returnValue = Convert.ToInt32(objArray[0]);
+                    object[] row = rows[0];
+                    returnValue = Convert.ToInt32(row[0]);
                 }
             }
             catch (Exception)
