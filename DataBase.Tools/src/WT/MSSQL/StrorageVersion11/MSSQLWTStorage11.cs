@@ -357,13 +357,13 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
         /// <param name="keeperId">ID приложения</param>
         public void RegisterDataKeeper(Guid keeperId)
         {
-            var obj = GetKeeperId(keeperId);
-            if (m_dbHelper.CheckValueNull(obj))
+            var id = GetKeeperId(keeperId);
+            if (m_dbHelper.CheckValueNull(id))
             {
-                var arr = new[] {new SqlParameterInfo(KeeperNameParameterName, SqlDbType.UniqueIdentifier, keeperId)};
-                obj = m_dbHelper.ExecuteScalar(InsertKeeper, arr);
+                var parameters = new[] {new SqlParameterInfo(KeeperNameParameterName, SqlDbType.UniqueIdentifier, keeperId)};
+                id = m_dbHelper.ExecuteScalar(InsertKeeper, parameters);
             }
-            m_keeperID = Convert.ToInt32(obj);
+            m_keeperID = Convert.ToInt32(id);
         }
 
         /// <summary>
@@ -374,10 +374,10 @@ namespace DataBase.Tools.WT.MSSQL.StrorageVersion11
         /// <exception cref="NotFoundException">Приложение приложения не найдено</exception>
         public int GetKeeper(Guid keeperId)
         {
-            object obj = GetKeeperId(keeperId);
-            if (m_dbHelper.CheckValueNull(obj))
+            object id = GetKeeperId(keeperId);
+            if (m_dbHelper.CheckValueNull(id))
                 throw new NotFoundException(String.Format("Keeper {0} not found", keeperId));
-            return Convert.ToInt32(obj);
+            return Convert.ToInt32(id);
         }
 
         /// <summary>
