@@ -174,14 +174,14 @@ namespace DataBase.Tools.WT.Oracle.Managers
             // The new ID is MAX(ID)+1, or 0 for an empty table: with IDs 0..4 present the new ID
             // is 5. Two concurrent inserts can read the same maximum.
             dbComp._sqlCommand.CommandText = "SELECT MAX(ID) FROM Project";
-            object obj = dbComp._sqlCommand.ExecuteScalar();
-            int iRowCount;
-            if (DBNull.Value.Equals(obj))
-                iRowCount = 0;
+            object maxId = dbComp._sqlCommand.ExecuteScalar();
+            int newId;
+            if (DBNull.Value.Equals(maxId))
+                newId = 0;
             else
-                iRowCount = Convert.ToInt32(obj) + 1;
+                newId = Convert.ToInt32(maxId) + 1;
             // Written back to the caller's struct so the assigned ID is visible after the call.
-            sProject.ID = iRowCount;
+            sProject.ID = newId;
             // The unfiltered select supplies the schema for FillSchema and lets the command
             // builder generate the INSERT that Update runs.
             dbComp._sqlCommand.CommandText = "SELECT * FROM Project";
@@ -192,7 +192,7 @@ namespace DataBase.Tools.WT.Oracle.Managers
             dbComp._sqlDataAdapter.FillSchema(dbComp._dataSet, SchemaType.Source);
             DataRow dataRow = dbComp._dataSet.Tables[0].NewRow();
             // заполняем поля
-            dataRow["ID"] = iRowCount;
+            dataRow["ID"] = newId;
             dataRow["Name"] = sProject.Name;
             dataRow["UserName"] = sProject.UserName;
             dataRow["Description"] = sProject.sDescription;
