@@ -386,9 +386,9 @@ namespace DataBase.Tools.WT.MSSQL.StrorageEnergyCity
                 cmd.Transaction = trans;
                 // The command's scalar result is read as an affected-row count. A null or 0 counts
                 // as failure and leads the caller to the insert.
-                object obj = cmd.ExecuteScalar();
-                if (obj != null)
-                    return (int)obj > 0;
+                object affectedRows = cmd.ExecuteScalar();
+                if (affectedRows != null)
+                    return (int)affectedRows > 0;
             }
             return false;
         }
