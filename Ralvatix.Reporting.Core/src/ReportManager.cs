@@ -1172,8 +1172,8 @@ namespace Ralvatix.Reporting.Core
 					{
 						for (int i = 0; i < streams.Count; i++)
 						{
-							int num = i + 1;
-							message.Attachments.Add(new Attachment(streams[i], attachmentName + " " + Strings.ReportPage + " " + num.ToString(CultureInfo.CurrentUICulture) + GetExtension(exportType), GetMediaType(exportType)));
+							int pageNumber = i + 1;
+							message.Attachments.Add(new Attachment(streams[i], attachmentName + " " + Strings.ReportPage + " " + pageNumber.ToString(CultureInfo.CurrentUICulture) + GetExtension(exportType), GetMediaType(exportType)));
 						}
 					}
 					// One failed send ends the whole loop through the outer catch, so later
@@ -1465,15 +1465,15 @@ namespace Ralvatix.Reporting.Core
 		/// </summary>
 		private static string GetUniqueFileName(string name, string extension)
 		{
-			int num = 1;
+			int counter = 1;
 			string testName = name;
 
 			// Existing files get a counter, e.g. "Report.pdf" taken gives "Report(1).pdf", then
 			// "Report(2).pdf"; the counter always starts from the original name.
 			while (File.Exists(testName + extension))
 			{
-				testName = name + ("(" + num.ToString(CultureInfo.InvariantCulture) + ")");
-				num++;
+				testName = name + ("(" + counter.ToString(CultureInfo.InvariantCulture) + ")");
+				counter++;
 			}
 			return testName + extension;
 		}

@@ -270,9 +270,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel
                 culture = CultureInfo.CurrentCulture;
             }
             var workingValue = value.Trim().ToLower();
-            var num = workingValue.Length;
+            var length = workingValue.Length;
             var idx = -1;
-            for (var i = 0; i < num; i++)
+            for (var i = 0; i < length; i++)
             {
                 var c = workingValue[i];
                 // The scan stops at the first character that is not a digit, '-', '.' or ','. Text
@@ -289,7 +289,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel
             // The unit is set before the number is parsed so that a failed parse can name it in
             // its message. Text after the number is trimmed, so "2.5 cm" parses the same as
             // "2.5cm".
-            _dimensionUnit = idx < num - 1 ? GetTypeFromString(workingValue.Substring(idx + 1).Trim()) : defaultType;
+            _dimensionUnit = idx < length - 1 ? GetTypeFromString(workingValue.Substring(idx + 1).Trim()) : defaultType;
             var expression = workingValue.Substring(0, idx + 1);
             try
             {

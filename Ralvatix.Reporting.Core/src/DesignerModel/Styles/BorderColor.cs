@@ -272,11 +272,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
         /// <returns>Effective color of the border.</returns>
         public ReportColor EffectiveColor(BorderSegmentEnum segment)
         {
-            Int32 num = (Int32)segment;
-            ReportColor result = m_segments[num];
+            Int32 index = (Int32)segment;
+            ReportColor result = m_segments[index];
             // An example: with m_specified = 0b00101, Left (slot 2) uses its own colour while Top
             // (slot 1) falls back to slot 0.
-            if ((m_specified & (1 << num)) == 0)
+            if ((m_specified & (1 << index)) == 0)
             {
                 result = m_segments[0];
             }
@@ -347,17 +347,17 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
             // if the value is rejected.
             ReportColor.DisallowTransparent(value);
 
-            var num = (Int32)segment;
+            var index = (Int32)segment;
             if (!value.IsEmpty)
             {
-                m_specified |= 1 << num;
+                m_specified |= 1 << index;
             }
             else
             {
-                m_specified &= ~(1 << num);
+                m_specified &= ~(1 << index);
             }
 
-            m_segments[num] = value;
+            m_segments[index] = value;
         }
 
         /// <summary>
