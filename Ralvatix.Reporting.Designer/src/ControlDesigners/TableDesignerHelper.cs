@@ -34,37 +34,37 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                 // The store must be closed before it can be deserialized.
                 SerializationStore store = service.CreateStore();
                 ICollection copySelection = GetCopySelection(objects, host);
-                foreach (object obj2 in copySelection)
+                foreach (object component in copySelection)
                 {
-                    service.Serialize(store, obj2);
+                    service.Serialize(store, component);
                 }
 
                 store.Close();
                 ICollection composedComponents = service.Deserialize(store);
-                var objects2 = new ArrayList(objects.Count);
+                var topLevelCopies = new ArrayList(objects.Count);
                 // Copies that still have a parent were children of other copied components and
                 // come along with them, so only copies without a parent are returned.
-                foreach (var obj2 in composedComponents)
+                foreach (var copy in composedComponents)
                 {
-                    if (obj2 is Control)
+                    if (copy is Control)
                     {
-                        var control = (Control)obj2;
+                        var control = (Control)copy;
                         if (control.Parent == null)
                         {
-                            objects2.Add(obj2);
+                            topLevelCopies.Add(copy);
                         }
                     }
-                    else if (obj2 is ToolStripItem)
+                    else if (copy is ToolStripItem)
                     {
-                        var item = (ToolStripItem)obj2;
+                        var item = (ToolStripItem)copy;
                         if (item.GetCurrentParent() == null)
                         {
-                            objects2.Add(obj2);
+                            topLevelCopies.Add(copy);
                         }
                     }
                 }
 
-                return objects2;
+                return topLevelCopies;
             }
             finally
             {
@@ -81,10 +81,10 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                 return null;
 
             var list = new ArrayList();
-            foreach (var obj2 in objects)
+            foreach (var component in objects)
             {
-                list.Add(obj2);
-                GetAssociatedComponents(obj2, host, list);
+                list.Add(component);
+                GetAssociatedComponents(component, host, list);
             }
 
             return list;

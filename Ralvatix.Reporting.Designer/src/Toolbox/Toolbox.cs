@@ -383,8 +383,7 @@ namespace Ralvatix.Reporting.Designer.Toolbox
 		{
 			// The DataObject is the drag payload passed to DoDragDrop and is read back by
 			// DeserializeToolboxItem.
-			DataObject obj2 = new DataObject(toolboxItem);
-			return obj2;
+			return new DataObject(toolboxItem);
 		}
 
 		public void RemoveCreator(string format, IDesignerHost host)

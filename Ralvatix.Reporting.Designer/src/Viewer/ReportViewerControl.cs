@@ -305,18 +305,18 @@ namespace Ralvatix.Reporting.Designer.Viewer
             {
                 if (cont is SplitContainer)
                 {
-                    foreach (Control obj in (cont as SplitContainer).Panel2.Controls)
+                    foreach (Control child in (cont as SplitContainer).Panel2.Controls)
                     {
-                        if (obj is SplitContainer)
+                        if (child is SplitContainer)
                         {
-                            foreach (Control obj1 in (obj as SplitContainer).Panel1.Controls)
+                            foreach (Control innerChild in (child as SplitContainer).Panel1.Controls)
                             {
-                                if (obj1 is TreeView)
+                                if (innerChild is TreeView)
                                 {
                                     // A non-empty name from LoadDocmapRootName takes precedence
                                     // over the localized default.
                                     string text = !string.IsNullOrEmpty(m_docmapRootName) ? m_docmapRootName : Resources.ReportDocMap;
-                                    TreeView treeView = obj1 as TreeView;
+                                    TreeView treeView = innerChild as TreeView;
                                     // The tree can be empty before rendering, so the root is
                                     // renamed only when a node exists.
                                     if (treeView.Nodes.Count != 0)
