@@ -410,8 +410,8 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 
             if (runtimeParameters != null && runtimeParameters.Count > 0)
             {
-                int num = _runtimeParamsEditControl.SetParameters(runtimeParameters, true);
-                if (num > 0)
+                int shownCount = _runtimeParamsEditControl.SetParameters(runtimeParameters, true);
+                if (shownCount > 0)
                 {
                     ShowParameters();
                 }
