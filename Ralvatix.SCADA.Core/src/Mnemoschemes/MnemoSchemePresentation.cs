@@ -469,7 +469,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 				if (newLocator.PathType != PathType.Absolute && newLocator is IObjectTreeNodeLocator)
 				{
 					newLocator = (Locator)newLocator.ConvertToRelativeAndCheckResult(newLocators.GetContextByPosition(i));
-					((Primitive)(object)oldLocators.GetContextByPosition(i)).ReplaceLocator(oldLocators.GetLocatorByPosition(i), newLocator);
+					((Primitive)oldLocators.GetContextByPosition(i)).ReplaceLocator(oldLocators.GetLocatorByPosition(i), newLocator);
 				}
 			}
 			// The converted diagram is written through the target project item's persistence

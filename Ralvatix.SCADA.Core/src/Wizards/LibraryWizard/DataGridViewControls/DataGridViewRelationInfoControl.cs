@@ -367,7 +367,7 @@ namespace Ralvatix.SCADA.Core.Wizards.LibraryWizard.DataGridViewControls
 
             // The viewer is cast to MnemoSchemePresentation. If no view controller is found, the
             // index stays -1 and the item shows no icon.
-            using (var viewController = ViewController.GetViewController((object)(ritem.ImageViewer as MnemoSchemePresentation)))
+            using (var viewController = ViewController.GetViewController(ritem.ImageViewer as MnemoSchemePresentation))
             {
                 if (viewController != null)
                     index = viewController.SmallIconIndex;
