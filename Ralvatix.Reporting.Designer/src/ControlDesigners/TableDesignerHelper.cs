@@ -98,14 +98,14 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
                 var designer = host.GetDesigner((IComponent)component) as ComponentDesigner;
                 if (designer != null)
                 {
-                    foreach (IComponent component2 in designer.AssociatedComponents)
+                    foreach (IComponent associated in designer.AssociatedComponents)
                     {
                         // Only sited components are included; recursion also picks up associated
                         // components of associated components, with no cycle check.
-                        if (component2.Site != null)
+                        if (associated.Site != null)
                         {
-                            list.Add(component2);
-                            GetAssociatedComponents(component2, host, list);
+                            list.Add(associated);
+                            GetAssociatedComponents(associated, host, list);
                         }
                     }
                 }

@@ -141,7 +141,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
                 if ((destinationType == typeof(InstanceDescriptor)) && (value is BorderColor))
                 {
-                    var colors2 = (BorderColor)value;
+                    var colors = (BorderColor)value;
                     // The lookup includes non-public members because the five-colour constructor
                     // is internal.
                     ConstructorInfo constructor = typeof(BorderColor).GetConstructor(
@@ -162,7 +162,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                             constructor,
                             new Object[]
                                 {
-                                    colors2.Default, colors2.Left, colors2.Right, colors2.Top, colors2.Bottom
+                                    colors.Default, colors.Left, colors.Right, colors.Top, colors.Bottom
                                 });
                     }
                 }

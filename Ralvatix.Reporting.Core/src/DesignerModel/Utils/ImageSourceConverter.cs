@@ -71,19 +71,19 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Utils
 				return new StandardValuesCollection(new string[0]);
 			}
 
-			EmbeddedImagesCollection images1 = model.ReportTemplate.EmbeddedImages;
-			if (images1 == null)
+			EmbeddedImagesCollection itemImages = model.ReportTemplate.EmbeddedImages;
+			if (itemImages == null)
 			{
 				return new StandardValuesCollection(new string[0]);
 			}
 
-			string[] names1 = new string[images1.Count];
-			for (int i = 0; i < images1.Count; i++)
+			string[] itemImageNames = new string[itemImages.Count];
+			for (int i = 0; i < itemImages.Count; i++)
 			{
-				names1[i] = images1[i].Name;
+				itemImageNames[i] = itemImages[i].Name;
 			}
-			Array.Sort(names1);
-			return new StandardValuesCollection(names1);
+			Array.Sort(itemImageNames);
+			return new StandardValuesCollection(itemImageNames);
 		}
 	}
 }
