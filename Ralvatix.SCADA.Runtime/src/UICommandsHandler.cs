@@ -153,9 +153,9 @@ namespace Ralvatix.SCADA.Runtime
             DesktopPermissionChecker permission = new DesktopPermissionChecker();
             permission.ClientId = Project.Instance.ClientId;
             Desktop desktop;
-            using (DesktopPermissionChecker permission1 = permission)
+            using (permission)
             {
-                desktop = permission1.CurrentDesktop;
+                desktop = permission.CurrentDesktop;
             }
 
             if (desktop != null)
@@ -171,9 +171,9 @@ namespace Ralvatix.SCADA.Runtime
         {
             DesktopPermissionChecker permission = new DesktopPermissionChecker();
             permission.ClientId = Project.Instance.ClientId;
-            using (DesktopPermissionChecker permission1 = permission)
+            using (permission)
             {
-                permission1.LogoffUser();
+                permission.LogoffUser();
             }
         }
 
