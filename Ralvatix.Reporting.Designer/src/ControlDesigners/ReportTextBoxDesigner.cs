@@ -259,7 +259,7 @@ namespace Ralvatix.Reporting.Designer.ControlDesigners
             {
                 // Enter without Shift ends editing and is not passed to the control, while
                 // Shift+Enter reaches it.
-                if (m.Msg == 0x0100 && ((int) m.WParam & 0xFFFF) == 13 &&
+                if (m.Msg == 0x0100 && ((int) m.WParam & 0xFFFF) == (int)Keys.Enter &&
                     (Control.ModifierKeys & Keys.Shift) == 0)
                 {
                     EndEdit();
