@@ -69,10 +69,10 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                     // The split is done by StyleUtils.ReportExpressionSplit, not String.Split, and
                     // the parts come out in the order Default, Left, Right, Top, Bottom, matching
                     // ConvertTo.
-                    String[] strArray = StyleUtils.ReportExpressionSplit(colorString, listSeparator);
+                    String[] parts = StyleUtils.ReportExpressionSplit(colorString, listSeparator);
                     // One to five parts are accepted; a missing trailing part becomes null and so
                     // leaves that segment empty.
-                    if ((strArray.Length == 0) || (strArray.Length > 5))
+                    if ((parts.Length == 0) || (parts.Length > 5))
                     {
                         throw new ReportingException(Strings.StyleTextParseFailedFormat + colorString);
                     }
@@ -88,11 +88,11 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                     }
 
                     return new BorderColor(
-                        strArray[0].Trim(),
-                        (strArray.Length > 1) ? strArray[1].Trim() : null,
-                        (strArray.Length > 2) ? strArray[2].Trim() : null,
-                        (strArray.Length > 3) ? strArray[3].Trim() : null,
-                        (strArray.Length > 4) ? strArray[4].Trim() : null) { Owner = d };
+                        parts[0].Trim(),
+                        (parts.Length > 1) ? parts[1].Trim() : null,
+                        (parts.Length > 2) ? parts[2].Trim() : null,
+                        (parts.Length > 3) ? parts[3].Trim() : null,
+                        (parts.Length > 4) ? parts[4].Trim() : null) { Owner = d };
                 }
 
                 return base.ConvertFrom(context, culture, value);
@@ -128,7 +128,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                     // default with only Left set, and the same text reads back through
                     // ConvertFrom.
                     String separator = culture.TextInfo.ListSeparator + " ";
-                    String[] strArray = new String[5]
+                    String[] parts = new String[5]
                         {
                             (String)m_colorConverter.ConvertTo(context, culture, colors.Default, destinationType),
                             (String)m_colorConverter.ConvertTo(context, culture, colors.Left, destinationType),
@@ -136,7 +136,7 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
                             (String)m_colorConverter.ConvertTo(context, culture, colors.Top, destinationType),
                             (String)m_colorConverter.ConvertTo(context, culture, colors.Bottom, destinationType),
                         };
-                    return String.Join(separator, strArray);
+                    return String.Join(separator, parts);
                 }
 
                 if ((destinationType == typeof(InstanceDescriptor)) && (value is BorderColor))

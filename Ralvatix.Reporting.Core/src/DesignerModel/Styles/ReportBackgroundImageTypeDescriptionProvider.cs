@@ -47,9 +47,9 @@ internal class ReportBackgroundImageTypeDescriptionProvider : TypeDescriptionPro
 				// This overload ignores the attribute filter and returns a writable copy of the
 				// instance's properties.
 				PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(_instance);
-				PropertyDescriptor[] array = new PropertyDescriptor[properties.Count];
-				properties.CopyTo(array, 0);
-				return new PropertyDescriptorCollection(array, readOnly: false);
+				PropertyDescriptor[] descriptors = new PropertyDescriptor[properties.Count];
+				properties.CopyTo(descriptors, 0);
+				return new PropertyDescriptorCollection(descriptors, readOnly: false);
 			}
 			return base.GetProperties(attributes);
 		}
