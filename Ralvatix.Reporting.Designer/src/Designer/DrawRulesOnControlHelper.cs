@@ -187,7 +187,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 					switch (i % 8)
 					{
 						case 0: // draw text and tick
-							gr.DrawString(((int)(i / 8)).ToString(), m_font, textBrush, textRect, format);
+							gr.DrawString((i / 8).ToString(), m_font, textBrush, textRect, format);
 							break;
 						case 4: // half-hash
 							gr.DrawLine(tickPen, x, tickStart, x, tickStart + 4);
@@ -242,7 +242,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 					{
 						case 0: // draw text and tick
 						{
-							string s= ((int)(i / 8)).ToString();
+							string s= (i / 8).ToString();
 							// Only two digits fit across the narrow column, so from 100 inches on
 							// the leading digit is dropped, e.g. 123 shows as "23".
 							if (s.Length > 2) s= s.Substring(1);

@@ -200,7 +200,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 						case 0: // draw text and tick
 							// The label is the number of whole inches, i / 8, so it reads 0, 1, 2
 							// at every eighth step.
-							gr.DrawString(((int)(i / 8)).ToString(), Font, textBrush, textRect, format);
+							gr.DrawString((i / 8).ToString(), Font, textBrush, textRect, format);
 							break;
 						case 4: // half-hash
 							gr.DrawLine(tickPen, x, tickStart, x, tickStart + 4);
@@ -255,7 +255,7 @@ namespace Ralvatix.Reporting.Designer.Designer
 					{
 						case 0: // draw text and tick
 						{
-							string s= ((int)(i / 8)).ToString();
+							string s= (i / 8).ToString();
 							// The column holds two digits, so three-digit inch numbers lose their
 							// first digit.
 							if (s.Length > 2) s= s.Substring(1);

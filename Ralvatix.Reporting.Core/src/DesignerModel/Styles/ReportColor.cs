@@ -313,9 +313,9 @@ namespace Ralvatix.Reporting.Core.DesignerModel.Styles
 
 			// Each pair of hex digits gives one channel. For example, "#ff8000" gives red 255,
 			// green 128 and blue 0.
-			red = (byte) Convert.ToByte(rptColorString.Substring(1,2), 16);
-			green = (byte) Convert.ToByte(rptColorString.Substring(3,2), 16);
-			blue = (byte) Convert.ToByte(rptColorString.Substring(5,2), 16);
+			red = Convert.ToByte(rptColorString.Substring(1,2), 16);
+			green = Convert.ToByte(rptColorString.Substring(3,2), 16);
+			blue = Convert.ToByte(rptColorString.Substring(5,2), 16);
 
 			// The result has alpha 255 and is not a named color, so ColorToRdfString writes it
 			// back in hex.
