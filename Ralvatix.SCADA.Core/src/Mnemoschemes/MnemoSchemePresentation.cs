@@ -409,7 +409,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 					(context == CloneContext.OwnerCloning && !IsLibrary))
 				{
 					newMSP.m_mnemoScheme = (Mnemoscheme)Mnemoscheme.Clone();
-					((Mnemoscheme)newMSP.m_mnemoScheme).ScriptModule.IsDirty = true;
+					newMSP.m_mnemoScheme.ScriptModule.IsDirty = true;
                     PrimitiveCollection collection = newMSP.m_mnemoScheme.Items;
                     foreach (var item in collection)
                     {
@@ -468,7 +468,7 @@ namespace Ralvatix.SCADA.Core.Mnemoschemes
 				// non-absolute paths are rebuilt relative to their new context.
 				if (newLocator.PathType != PathType.Absolute && newLocator is IObjectTreeNodeLocator)
 				{
-					newLocator = (Locator)newLocator.ConvertToRelativeAndCheckResult(newLocators.GetContextByPosition(i));
+					newLocator = newLocator.ConvertToRelativeAndCheckResult(newLocators.GetContextByPosition(i));
 					((Primitive)oldLocators.GetContextByPosition(i)).ReplaceLocator(oldLocators.GetLocatorByPosition(i), newLocator);
 				}
 			}

@@ -62,7 +62,7 @@ namespace Ralvatix.SCADA.Devenv.ViewControllers
 
 				mnemoschemeControl.Dock = W32.DockStyle.Fill;
 				window = CreateWindow(ModelItem, mnemoschemeControl, mnemoschemeControl);
-				window.Icon = (Bitmap) LR.GetIcon ("Presentation.ico").ToBitmap ();
+				window.Icon = LR.GetIcon ("Presentation.ico").ToBitmap ();
 
 				// The control is initialised with its window before the presentation is opened in
 				// it.

@@ -250,7 +250,7 @@ namespace Ralvatix.SCADA.Devenv.Views
 
 				m_windowInfo.DockState = DockState.DockLeft;
 				m_windowInfo.WindowType = WindowType.Float;
-				m_windowInfo.Icon = (Bitmap) LR.GetIcon("MnemoschemeSelectedElementsTree.ico").ToBitmap();
+				m_windowInfo.Icon = LR.GetIcon("MnemoschemeSelectedElementsTree.ico").ToBitmap();
 				m_windowInfo.Text = Strings.ShowMnemoschemeSelectedGraphicalElements;
 
 				m_window = Shell.Instance.CreateWnd(m_windowInfo);

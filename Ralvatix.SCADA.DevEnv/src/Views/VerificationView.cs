@@ -39,7 +39,7 @@ namespace Ralvatix.SCADA.Devenv.Views
 				CloseAction = CloseAction.HideOnly,
 				DockState = DockState.DockBottom,
 				WindowType = WindowType.Float,
-				Icon = (Bitmap) LR.GetIcon ("Verify.ico").ToBitmap ()
+				Icon = LR.GetIcon ("Verify.ico").ToBitmap ()
 			};
 
 			IWnd window = Shell.Instance.CreateWnd(windowInfo);
