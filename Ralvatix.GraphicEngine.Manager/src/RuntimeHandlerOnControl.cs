@@ -11,7 +11,7 @@ namespace Ralvatix.GraphicEngine
     {
         ScrollingControl m_control;
 
-        public RuntimeHandlerOnControl(HostOnControl сontrolHost, ScrollingControl oControl):base(сontrolHost)
+        public RuntimeHandlerOnControl(HostOnControl controlHost, ScrollingControl oControl):base(controlHost)
         {
             m_control   = oControl;
         }

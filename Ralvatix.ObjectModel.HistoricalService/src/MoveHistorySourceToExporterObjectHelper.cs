@@ -65,7 +65,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                 {
                     visionCheck = true;
                     titleCheck = optionForm.ColontitulCheck;
-                    nameCheck = optionForm.NameFromPenNameСheck;
+                    nameCheck = optionForm.NameFromPenNameCheck;
                 }
             }
 

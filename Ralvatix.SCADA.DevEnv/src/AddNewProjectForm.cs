@@ -522,7 +522,7 @@ namespace Ralvatix.SCADA.Devenv
 			}
         }
 
-        private void OnСancelButton(object sender, EventArgs e)
+        private void OnCancelButton(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
         }
@@ -869,7 +869,7 @@ namespace Ralvatix.SCADA.Devenv
 			this.m_cancelButton.Text = resources.GetString("m_cancelButton.Text");
 			this.m_cancelButton.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_cancelButton.TextAlign")));
 			this.m_cancelButton.Visible = ((bool)(resources.GetObject("m_cancelButton.Visible")));
-			this.m_cancelButton.Click += new System.EventHandler(this.OnСancelButton);
+			this.m_cancelButton.Click += new System.EventHandler(this.OnCancelButton);
 			// 
 			// m_OKButton
 			// 

@@ -55,7 +55,7 @@ namespace Ralvatix.SCADA.WebControl
         readonly Dictionary<string, UserSession> m_sessions = new Dictionary<string,UserSession>();
         internal readonly WorkerThread m_workerThread;
         bool m_isDisposed;
-        DateTime m_lastAcсess;
+        DateTime m_lastAccess;
         string m_lastSessionId;
         string m_name;
         ProjectServer m_server;
@@ -123,7 +123,7 @@ namespace Ralvatix.SCADA.WebControl
         /// </summary>
         public DateTime LastAccess
         {
-            get{ return m_lastAcсess; }
+            get{ return m_lastAccess; }
         }
  
         public string Name
@@ -185,7 +185,7 @@ namespace Ralvatix.SCADA.WebControl
         /// </summary>
         internal void UpdateLastAccess()
         {
-            m_lastAcсess = DateTime.UtcNow;
+            m_lastAccess = DateTime.UtcNow;
         }
 
         /// <summary>

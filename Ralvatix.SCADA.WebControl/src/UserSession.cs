@@ -20,7 +20,7 @@ namespace Ralvatix.SCADA.WebControl
 		/// Read and written only under lock (this) because remote calls may reach the object on
 		/// different threads.
 		/// </summary>
-		private DateTime m_lastAcсess;
+		private DateTime m_lastAccess;
 
 		/// <summary>
 		/// Инициализирует новый экземпляр класса <see cref="UserSession"/>.
@@ -28,7 +28,7 @@ namespace Ralvatix.SCADA.WebControl
 		public UserSession(RemoteProject owner)
 		{
 			m_owner = owner;
-			m_lastAcсess = DateTime.UtcNow;
+			m_lastAccess = DateTime.UtcNow;
 
 			// The per-session presentation handlers (mnemoschemes, reports, desktops, alarms,
 			// events, charts, sound) are served by the session's worker process
@@ -43,7 +43,7 @@ namespace Ralvatix.SCADA.WebControl
 			get
 			{
 				lock (this)
-					return m_lastAcсess;
+					return m_lastAccess;
 			}
 		}
 
@@ -108,7 +108,7 @@ namespace Ralvatix.SCADA.WebControl
 		public void UpdateLastAccess()
 		{
 			lock (this)
-				m_lastAcсess = DateTime.UtcNow;
+				m_lastAccess = DateTime.UtcNow;
 		}
 
 		/// <summary>

@@ -75,7 +75,7 @@ namespace Ralvatix.Clients.OPCClient.Design
         /// The toolbar raises a single event, so the clicked button is found by comparing
         /// references.
         /// </summary>
-        private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
             if (e.Button == m_copyToolBarButton)
             {
@@ -279,7 +279,7 @@ namespace Ralvatix.Clients.OPCClient.Design
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
             // 
             // m_copyToolBarButton
             // 

@@ -77,7 +77,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
         /// <summary>
         /// One toolbar event serves both buttons, so the clicked button is identified by reference.
         /// </summary>
-        private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
             if (e.Button == m_copyToolBarButton)
             {
@@ -288,7 +288,7 @@ namespace Ralvatix.Clients.OPCDAClient.Design
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
             // 
             // m_copyToolBarButton
             // 

@@ -379,18 +379,18 @@ namespace Ralvatix.GraphicEngine.Manager
         public event PropertyChangedEventHandler PropertyChanged;
         public event EventHandler ClipboardChanged;
 
-        private void AdviseOnHost(HostOnControl сontrolHost)
+        private void AdviseOnHost(HostOnControl controlHost)
         {
-            HostOnControlDesign host = сontrolHost as HostOnControlDesign;
+            HostOnControlDesign host = controlHost as HostOnControlDesign;
             if (host != null)
             {
                 host.SelectionChanged += OnSelectionChanged;
                 Control.MouseUp += OnMouseUp;
             }
         }
-        private void UnAdviseOnHost(HostOnControl сontrolHost)
+        private void UnAdviseOnHost(HostOnControl controlHost)
         {
-            HostOnControlDesign host = сontrolHost as HostOnControlDesign;
+            HostOnControlDesign host = controlHost as HostOnControlDesign;
             if (host != null)
             {
                 host.SelectionChanged -= OnSelectionChanged;

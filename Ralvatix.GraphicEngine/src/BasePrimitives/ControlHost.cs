@@ -311,8 +311,8 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
             if (m_control != null)
             {
 
-                m_control.SizeChanged -= new EventHandler(this.Сontrol_SizeChanged);
-                m_control.LocationChanged -= new EventHandler(this.Сontrol_LocationChanged);
+                m_control.SizeChanged -= new EventHandler(this.Control_SizeChanged);
+                m_control.LocationChanged -= new EventHandler(this.Control_LocationChanged);
                 m_control.VisibleChanged -= new EventHandler(this.Control_VisibleChanged);
             }
         }
@@ -323,8 +323,8 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
             if (m_control != null)
             {
 
-                m_control.SizeChanged += new EventHandler(this.Сontrol_SizeChanged);
-                m_control.LocationChanged += new EventHandler(this.Сontrol_LocationChanged);
+                m_control.SizeChanged += new EventHandler(this.Control_SizeChanged);
+                m_control.LocationChanged += new EventHandler(this.Control_LocationChanged);
                 m_control.VisibleChanged += new EventHandler(this.Control_VisibleChanged);
             }
         }
@@ -1125,12 +1125,12 @@ namespace Ralvatix.GraphicEngine.BasePrimitives
         #region Eventhandlers
         
         // обработчик события изменения размеров контрола
-        private void Сontrol_SizeChanged(object sender, EventArgs e)
+        private void Control_SizeChanged(object sender, EventArgs e)
         {
         }
 
         // событие отслеживания размещения контрола
-        private void Сontrol_LocationChanged(object sender, EventArgs e)
+        private void Control_LocationChanged(object sender, EventArgs e)
         {
         }
 

@@ -40,7 +40,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 
 		private string _mask = "*";
 
-		private bool _isСheckedTagsAscendingOrdered;
+		private bool _isCheckedTagsAscendingOrdered;
 
 		/// <summary>
 		/// The total number of matching tags for the selected branch and filter, taken from the
@@ -925,9 +925,9 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 			// Sorts _checkedTags in place with case-sensitive ordinal comparison. The first click
 			// sorts ascending and each later click reverses the order. GetSelectedWideTrackTags
 			// returns the tags in this order.
-			this._checkedTags.Sort((CheckableWTTag tag1, CheckableWTTag tag2) => this._isСheckedTagsAscendingOrdered ? string.CompareOrdinal(tag2.FullName, tag1.FullName) : string.CompareOrdinal(tag1.FullName, tag2.FullName));
-			this._isСheckedTagsAscendingOrdered = !this._isСheckedTagsAscendingOrdered;
-			this._checkedTagsDataGridView.Columns[0].HeaderCell.SortGlyphDirection = (this._isСheckedTagsAscendingOrdered ? System.Windows.Forms.SortOrder.Ascending : System.Windows.Forms.SortOrder.Descending);
+			this._checkedTags.Sort((CheckableWTTag tag1, CheckableWTTag tag2) => this._isCheckedTagsAscendingOrdered ? string.CompareOrdinal(tag2.FullName, tag1.FullName) : string.CompareOrdinal(tag1.FullName, tag2.FullName));
+			this._isCheckedTagsAscendingOrdered = !this._isCheckedTagsAscendingOrdered;
+			this._checkedTagsDataGridView.Columns[0].HeaderCell.SortGlyphDirection = (this._isCheckedTagsAscendingOrdered ? System.Windows.Forms.SortOrder.Ascending : System.Windows.Forms.SortOrder.Descending);
 			this._checkedTagsDataGridView.Invalidate();
 		}
 

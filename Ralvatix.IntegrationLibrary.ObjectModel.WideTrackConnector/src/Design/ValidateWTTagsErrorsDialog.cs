@@ -90,7 +90,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
         /// <summary>
         /// Вызывается при нажатии кнопки панели инструментов.
         /// </summary>
-        private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
             // Any other toolbar button does nothing.
             if (e.Button == m_copyToolBarButton)
@@ -301,7 +301,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
             // 
             // m_copyToolBarButton
             // 

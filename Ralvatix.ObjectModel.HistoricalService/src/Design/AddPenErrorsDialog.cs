@@ -48,7 +48,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			}
 		}
 
-		private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+		private void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
 		{
 			if (e.Button == m_copyToolBarButton)
 			{
@@ -207,7 +207,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 			this.m_commandsToolBar.Font = null;
 			this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
 			this.m_commandsToolBar.Name = "m_commandsToolBar";
-			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
 			// 
 			// m_copyToolBarButton
 			// 

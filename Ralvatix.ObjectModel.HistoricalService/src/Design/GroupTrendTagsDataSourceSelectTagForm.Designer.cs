@@ -100,7 +100,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
             this.helpProvider1.SetShowHelp(this.m_attributesControl, ((bool)(resources.GetObject("m_attributesControl.ShowHelp"))));
             this.m_attributesControl.SystemSetingsGroupNames = ((System.Collections.Generic.IEnumerable<string>)(resources.GetObject("m_attributesControl.SystemSetingsGroupNames")));
             this.m_attributesControl.TrendType = Ralvatix.ObjectModel.HistoricalService.DataSources.Design.TypeSelectedObjects.None;
-            this.m_attributesControl.TrendСontext = null;
+            this.m_attributesControl.TrendContext = null;
             // 
             // GroupTrendTagsDataSourceSelectTagForm
             // 

@@ -288,7 +288,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Design
 
             m_browserControl.SelectedItemChanged += m_browserControl_SelectedItemChanged;
 
-            m_attributesControl.TrendСontext = m_context;
+            m_attributesControl.TrendContext = m_context;
             m_attributesControl.IsSingleSelection = false;
 
             m_attributesControl.GTTSelectedAttributesChanged += m_attributesControl_GTTSelectedAttributesChanged;

@@ -38,7 +38,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Export
         }
 
         /// <summary>Называть перья экспортера по именам перьев.</summary>
-        public bool NameFromPenNameСheck
+        public bool NameFromPenNameCheck
         {
             get { return m_penNames.Checked; }
         }

@@ -221,7 +221,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
             }
         }
 
-        private void GridСontextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
+        private void GridContextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 		    // The menu is attached to both grids, so whether Copy is enabled depends on the list
 		    // and current row of the grid the menu was opened on.
@@ -405,7 +405,7 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
             this.GridСontextMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.CopyToolStripMenuItem});
             this.GridСontextMenuStrip.Name = "contextMenuStrip1";
-            this.GridСontextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler(this.GridСontextMenuStrip_Opening);
+            this.GridСontextMenuStrip.Opening += new System.ComponentModel.CancelEventHandler(this.GridContextMenuStrip_Opening);
             // 
             // CopyToolStripMenuItem
             // 

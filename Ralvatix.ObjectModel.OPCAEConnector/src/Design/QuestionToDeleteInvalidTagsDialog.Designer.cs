@@ -124,7 +124,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Design
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
             // 
             // m_copyToolBarButton
             // 

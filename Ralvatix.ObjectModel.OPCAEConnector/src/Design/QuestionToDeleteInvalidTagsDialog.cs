@@ -96,7 +96,7 @@ namespace Ralvatix.ObjectModel.OPCAEConnector.Design
         }
 
         // Processes notifications by a toolbar.
-        private void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
             if (e.Button == m_copyToolBarButton)
             {

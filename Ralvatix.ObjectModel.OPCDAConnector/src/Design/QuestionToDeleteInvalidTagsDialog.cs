@@ -43,7 +43,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
                 e.Item = new ListViewItem(new string[] { opcItem.ItemId, "0x" + opcItemResult.ErrorCode.ToString("X", System.Globalization.CultureInfo.CurrentUICulture), errorDesc }, 0);
             }
         }
-        void OnСommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        void OnCommandsToolBarButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
             if (e.Button == this.m_copyToolBarButton)
                 this.CopyToClipboard();
@@ -238,7 +238,7 @@ namespace Ralvatix.ObjectModel.OPCDAConnector.Design
 			this.m_commandsToolBar.Font = null;
 			this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
 			this.m_commandsToolBar.Name = "m_commandsToolBar";
-			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+			this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
 			// 
 			// m_copyToolBarButton
 			// 

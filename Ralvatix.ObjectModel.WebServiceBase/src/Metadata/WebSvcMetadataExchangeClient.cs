@@ -14,8 +14,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
 {
     public class WebSvcMetadataExchangeClient : MetadataExchangeClient
     {
-        private IClientBinding m_СliBinding;
-        private IClientBehavior m_СliBehavior;
+        private IClientBinding m_CliBinding;
+        private IClientBehavior m_CliBehavior;
 
         /// <summary>
         /// The binding is unwrapped before the null check runs, so a null binding fails inside
@@ -25,8 +25,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
             : base(cliBinding.UnWrap())
         {
             Constraints.CheckNotNull(cliBinding, "cliBinding");
-            m_СliBinding = cliBinding;
-            m_СliBehavior = cliBehavior;
+            m_CliBinding = cliBinding;
+            m_CliBehavior = cliBehavior;
         }
 
         protected override ChannelFactory<IMetadataExchange> GetChannelFactory(EndpointAddress metadataAddress, string dialect, string identifier)
@@ -35,11 +35,11 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
             // configured behaviours are layered on top of its defaults.
             var ep = base.GetChannelFactory(metadataAddress, dialect, identifier);
             // With no behaviour configured the base factory is returned unchanged.
-            if (m_СliBehavior != null)
+            if (m_CliBehavior != null)
             {
                 // клиентские элементы поведения сервиса
                 // добавляем элементы конечной точки
-                foreach (var _elem in m_СliBehavior.ClientElements.OfType<IEndpointClientBehaviorElement>())
+                foreach (var _elem in m_CliBehavior.ClientElements.OfType<IEndpointClientBehaviorElement>())
                 {
                     // An existing behaviour of the same runtime type is removed first, because the
                     // behaviour collection rejects a second instance of one type and Add would
@@ -52,7 +52,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
                 }
 
                 // и элементы операций
-                foreach (var _elem in m_СliBehavior.ClientElements.OfType<IOperationClientBehaviorElement>())
+                foreach (var _elem in m_CliBehavior.ClientElements.OfType<IOperationClientBehaviorElement>())
                 {
                     // Every operation of the contract receives its own unwrapped instance of each
                     // operation behaviour.
@@ -74,8 +74,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Metadata
         protected override HttpWebRequest GetWebRequest(Uri location, string dialect, string identifier)
         {
             var req = base.GetWebRequest(location, dialect, identifier);
-            var _crede = m_СliBehavior == null ? null :
-                m_СliBehavior.ClientElements.OfType<IEndpointClientBehaviorElement>().FirstOrDefault(e => e.NativeType == typeof(ClientCredentials));
+            var _crede = m_CliBehavior == null ? null :
+                m_CliBehavior.ClientElements.OfType<IEndpointClientBehaviorElement>().FirstOrDefault(e => e.NativeType == typeof(ClientCredentials));
             if (_crede != null)
             {
                 // The credentials element is unwrapped with no endpoint; the first source with a user name

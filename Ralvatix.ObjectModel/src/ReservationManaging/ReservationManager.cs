@@ -270,7 +270,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
 
                 // The first node that both supports data update and owns the object answers. Later
                 // nodes are not asked.
-                foreach (IReserveUpdateDataAccessTreeNode updateDataTreeNode in GetReservаtionUpdateDataObjectTreeNodeEnumerator(rootNode))
+                foreach (IReserveUpdateDataAccessTreeNode updateDataTreeNode in GetReservationUpdateDataObjectTreeNodeEnumerator(rootNode))
                 {                    
                     if (updateDataTreeNode.StoredObject != null)
                     {
@@ -303,7 +303,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
             List<ObjectItemsHashCodes> itemsHashCodes = new List<ObjectItemsHashCodes>();
             ObjectTreeNode rootNode = ProjectItem.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode;
 
-            foreach (IReserveUpdateDataAccessTreeNode updateDataTreeNode in GetReservаtionUpdateDataObjectTreeNodeEnumerator(rootNode))
+            foreach (IReserveUpdateDataAccessTreeNode updateDataTreeNode in GetReservationUpdateDataObjectTreeNodeEnumerator(rootNode))
             {                    
                 if (updateDataTreeNode.StoredObject != null)
                 {
@@ -553,7 +553,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
         /// </summary>
         /// <param name="rootNode"> Корневой узел объектного дерева.</param>
         /// <returns> Перечислитель объектов <see cref="ObjectTreeNode" /> объектного дерева.</returns>
-        private static IEnumerable<IReserveUpdateDataAccessTreeNode> GetReservаtionUpdateDataObjectTreeNodeEnumerator(ObjectTreeNode rootNode)
+        private static IEnumerable<IReserveUpdateDataAccessTreeNode> GetReservationUpdateDataObjectTreeNodeEnumerator(ObjectTreeNode rootNode)
         {
             Constraints.CheckNotNull(rootNode, "rootNode");
             
@@ -569,7 +569,7 @@ namespace Ralvatix.ObjectModel.ReservationManaging
                     }
                 }
 
-                foreach (IReserveUpdateDataAccessTreeNode childNode in GetReservаtionUpdateDataObjectTreeNodeEnumerator(node))
+                foreach (IReserveUpdateDataAccessTreeNode childNode in GetReservationUpdateDataObjectTreeNodeEnumerator(node))
                 {
                     yield return childNode;
                 }

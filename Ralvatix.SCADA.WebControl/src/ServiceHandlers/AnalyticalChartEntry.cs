@@ -45,7 +45,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         /// Read and written under m_sync because remoting calls for the same entry can arrive on
         /// different threads.
         /// </summary>
-        private DateTime m_lastAcсess;
+        private DateTime m_lastAccess;
         private readonly object m_sync = new object();
         #endregion //Fields
 
@@ -57,7 +57,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             m_treeId = treeId;
             m_nodeId = nodeId;
             m_name = name;
-            m_lastAcсess = DateTime.UtcNow;
+            m_lastAccess = DateTime.UtcNow;
             m_trendManagersMap = new Dictionary<Guid, TrendManager>();
         }
         #endregion //Public constructor
@@ -84,7 +84,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             get
             {
                 lock (m_sync)
-                    return m_lastAcсess;
+                    return m_lastAccess;
             }
         }
         #endregion //Public properties
@@ -101,7 +101,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
         public void UpdateLastAccess()
         {
             lock (m_sync)
-                m_lastAcсess = DateTime.UtcNow;
+                m_lastAccess = DateTime.UtcNow;
         }
         /// <summary>
         /// Формирует информацию для клиентской самостоятельной отрисовки

@@ -51,7 +51,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
 
         internal WindowlessHost m_host;
         private Bitmap m_standardBitmap;
-        private DateTime m_lastAcсess;
+        private DateTime m_lastAccess;
         internal int m_needUpdateParameters = 0;
 
 
@@ -62,7 +62,7 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             m_treeId = treeId;
             m_nodeId = nodeId;
             m_name = name;
-            m_lastAcсess = DateTime.UtcNow;
+            m_lastAccess = DateTime.UtcNow;
             var mnemoscheme = GetMnemoscheme();
             // This must run on the clone before CreateHostAndStartMnemoscheme starts it, so that
             // no reaction that needs the server's main window can fire in the windowless host.
@@ -77,14 +77,14 @@ namespace Ralvatix.SCADA.WebControl.ServiceHandlers
             get
             {
                 lock (this)
-                    return m_lastAcсess;
+                    return m_lastAccess;
             }
         }
 
         public void UpdateLastAccess()
         {
             lock (this)
-                m_lastAcсess = DateTime.UtcNow;
+                m_lastAccess = DateTime.UtcNow;
         }
 
         public byte[] CreateBitmap()

@@ -56,7 +56,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         /// Read and written only under m_sync, because remoting calls and the lifetime check can
         /// reach it from different threads.
         /// </summary>
-        private DateTime m_lastAcсess;
+        private DateTime m_lastAccess;
         private readonly object m_sync = new object();
 
         public AnalyticalChartEntry(ApplicationService owner, Guid projectItemId, Guid treeId, Guid nodeId, string name)
@@ -66,7 +66,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             m_treeId = treeId;
             m_nodeId = nodeId;
             m_name = name;
-            m_lastAcсess = DateTime.UtcNow;
+            m_lastAccess = DateTime.UtcNow;
             m_trendManagersMap = new Dictionary<Guid, TrendManager>(); // Словарь менеджеров графиков. Нужен для того, чтобы быстрее создавать ITrendManager - сам класс не остается сессионным
         }
 
@@ -94,7 +94,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         {
             get
             {
-                lock (m_sync) { return m_lastAcсess; }
+                lock (m_sync) { return m_lastAccess; }
             }
         }
 
@@ -113,7 +113,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         {
             lock (m_sync)
             {
-                m_lastAcсess = DateTime.UtcNow;
+                m_lastAccess = DateTime.UtcNow;
             }
         }
 

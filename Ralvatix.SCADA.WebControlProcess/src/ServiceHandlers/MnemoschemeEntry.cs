@@ -59,7 +59,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         internal WindowlessHost m_host;
         private Bitmap m_standardBitmap;
         private ISecurityPremissions m_securityPermissionService;
-        private DateTime m_lastAcсess;
+        private DateTime m_lastAccess;
         internal int m_needUpdateParameters;
         #endregion Поля
 
@@ -72,7 +72,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             m_treeId = treeId;
             m_nodeId = nodeId;
             m_name = name;
-            m_lastAcсess = DateTime.UtcNow;
+            m_lastAccess = DateTime.UtcNow;
 
             var mnemoscheme = GetMnemoscheme();
             TurnOffUiInteractiveAlgorithms(mnemoscheme);
@@ -89,7 +89,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
             {
                 lock (this)
                 {
-                    return m_lastAcсess;
+                    return m_lastAccess;
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace Ralvatix.SCADA.WebControl.Process.ServiceHandlers
         public void UpdateLastAccess()
         {
             lock (this)
-                m_lastAcсess = DateTime.UtcNow;
+                m_lastAccess = DateTime.UtcNow;
         }
 
         public byte[] CreateBitmap()

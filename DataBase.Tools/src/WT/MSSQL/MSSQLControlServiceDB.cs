@@ -15,7 +15,7 @@ namespace DataBase.Tools.WT.MSSQL
         private SQLScheduleDBManager _scheduleEventDB;
         private SQLProjectManagerDBManager _projectManagerDB;
         private SQLSecurityDBManager _securityDBManager;
-        private SQLComponentTypesDBManager _сomponentTypesBD;
+        private SQLComponentTypesDBManager _componentTypesBD;
         private SQLCSSettingsDBManager _csSettingaManagerBD;
 
         public void Init(ref SBDConnectionSets sDataConnectRule)
@@ -47,8 +47,8 @@ namespace DataBase.Tools.WT.MSSQL
             _securityDBManager.Init(ref sDataConnectRule);
 
             // Создаем контейнет для работы с Типами компонентов
-            _сomponentTypesBD = new SQLComponentTypesDBManager();
-            _сomponentTypesBD.Init(ref sDataConnectRule);
+            _componentTypesBD = new SQLComponentTypesDBManager();
+            _componentTypesBD.Init(ref sDataConnectRule);
 
             // Создаем контейнет для работы с Настройками
             _csSettingaManagerBD = new SQLCSSettingsDBManager();
@@ -76,7 +76,7 @@ namespace DataBase.Tools.WT.MSSQL
 
         public IComponentTypesDBManager GetComponentTypesBD()
         {
-            return _сomponentTypesBD;
+            return _componentTypesBD;
         }
 
         public ISecurityManagerDBManager GetSecurityManagerDB()

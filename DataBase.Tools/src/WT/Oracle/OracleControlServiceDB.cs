@@ -16,7 +16,7 @@ namespace DataBase.Tools.WT.Oracle
         private OracleScheduleDBManager _scheduleEventDB;
         private OracleProjectDBManager _projectManagerDB;
         private OracleSecurityDBManagere _securityDBManager;
-        private OracleComponentTypesDBManager _сomponentTypesBD;
+        private OracleComponentTypesDBManager _componentTypesBD;
         private OracleCSSettingsDBManager _csSettingaManagerBD;
         #endregion
         /**
@@ -45,8 +45,8 @@ namespace DataBase.Tools.WT.Oracle
             _projectManagerDB.Init(ref sDataConnectRule);
             _securityDBManager = new OracleSecurityDBManagere();
             _securityDBManager.Init(ref sDataConnectRule);
-            _сomponentTypesBD = new OracleComponentTypesDBManager();
-            _сomponentTypesBD.Init(ref sDataConnectRule);
+            _componentTypesBD = new OracleComponentTypesDBManager();
+            _componentTypesBD.Init(ref sDataConnectRule);
             _csSettingaManagerBD = new OracleCSSettingsDBManager();
             _csSettingaManagerBD.Init(ref sDataConnectRule);
         }
@@ -90,7 +90,7 @@ The method gets the IComponentTypesDBManager of bypassed internal storage.
         {
             // The field name begins with a Cyrillic letter, so text searches using a Latin "c"
             // will not find it.
-            return _сomponentTypesBD;
+            return _componentTypesBD;
         }
         /**
 \brief The method gets the security manager.

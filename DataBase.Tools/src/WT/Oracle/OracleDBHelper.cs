@@ -65,7 +65,7 @@ namespace DataBase.Tools.WT.Oracle
         /// <param name="oracleCommand">Команда</param>
         /// <param name="constraintName">Имя ограничения</param>
         /// <returns>true - существует</returns>
-        protected bool IsСonstraintsExists(OracleCommand oracleCommand, string constraintName)
+        protected bool IsConstraintsExists(OracleCommand oracleCommand, string constraintName)
         {
             Constraints.CheckNotNull(oracleCommand, "oracleCommand");
             Constraints.CheckNotNullOrEmpty(constraintName, "constraintName");

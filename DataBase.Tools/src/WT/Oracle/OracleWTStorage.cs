@@ -1133,7 +1133,7 @@ namespace DataBase.Tools.WT.Oracle
                         return false;
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, "FK_KeepersProperties_Keeper"))
+                    if (!IsConstraintsExists(oracleCommand, "FK_KeepersProperties_Keeper"))
                     {
                         keyQueryList.Add("ALTER TABLE KeepersProperties ADD CONSTRAINT FK_KeepersProperties_Keeper FOREIGN KEY (IDKeeper) REFERENCES Keeper (IDKeeper)");
                     }
@@ -1200,12 +1200,12 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}TagIndex ON {0}Tag(IDKeeper,IDTag)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}Tag_Keeper", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}Tag_Keeper", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}Tag ADD CONSTRAINT FK_{0}Tag_Keeper FOREIGN KEY (IDKeeper) REFERENCES Keeper (IDKeeper)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}Tag_{0}Point", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}Tag_{0}Point", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}Tag ADD CONSTRAINT FK_{0}Tag_{0}Point FOREIGN KEY (IDlastpoint) REFERENCES {0}Point (IDpoint)", tablePrefix));
                     }
@@ -1265,7 +1265,7 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}AttributeIndex ON {0}Attribute(IDTag , IDAttribute)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}Attribute_{0}Tag", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}Attribute_{0}Tag", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}Attribute ADD CONSTRAINT FK_{0}Attribute_{0}Tag FOREIGN KEY (IDtag) REFERENCES {0}Tag (IDtag)", tablePrefix));
                     }
@@ -1337,7 +1337,7 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}PointIndex ON {0}POINT(IDTag , IDPoint)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}Point_{0}Tag", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}Point_{0}Tag", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}Point ADD CONSTRAINT FK_{0}Point_{0}Tag FOREIGN KEY (IDtag) REFERENCES {0}Tag (IDtag)", tablePrefix));
                     }
@@ -1391,12 +1391,12 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}VIntIndex ON {0}ValueInt(IDpoint , IDAttribute)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VInt_{0}Point", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VInt_{0}Point", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueInt ADD CONSTRAINT FK_{0}VInt_{0}Point FOREIGN KEY (IDpoint) REFERENCES {0}Point (IDpoint) ON DELETE CASCADE", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VInt_{0}Attribute", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VInt_{0}Attribute", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueInt ADD CONSTRAINT FK_{0}VInt_{0}Attribute FOREIGN KEY (IDAttribute) REFERENCES {0}Attribute (IDAttribute)", tablePrefix));
                     }
@@ -1450,12 +1450,12 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}VFloatIndex ON {0}ValueFloat(IDpoint , IDAttribute)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VFloat_{0}Point", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VFloat_{0}Point", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueFloat ADD CONSTRAINT FK_{0}VFloat_{0}Point FOREIGN KEY (IDpoint) REFERENCES {0}Point (IDpoint) ON DELETE CASCADE", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VFloat_{0}Attribute", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VFloat_{0}Attribute", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueFloat ADD CONSTRAINT FK_{0}VFloat_{0}Attribute FOREIGN KEY (IDAttribute) REFERENCES {0}Attribute (IDAttribute)", tablePrefix));
                     }
@@ -1509,12 +1509,12 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}VStringIndex ON {0}ValueString(IDpoint , IDAttribute)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VString_{0}Point", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VString_{0}Point", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueString ADD CONSTRAINT FK_{0}VString_{0}Point FOREIGN KEY (IDpoint) REFERENCES {0}Point (IDpoint) ON DELETE CASCADE", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VString_{0}Attribute", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VString_{0}Attribute", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueString ADD CONSTRAINT FK_{0}VString_{0}Attribute FOREIGN KEY (IDAttribute) REFERENCES {0}Attribute (IDAttribute)", tablePrefix));
                     }
@@ -1580,12 +1580,12 @@ namespace DataBase.Tools.WT.Oracle
                         sqlQueryList.Add(String.Format("CREATE UNIQUE INDEX {0}VDateTimeIndex ON {0}ValueDateTime(IDpoint , IDAttribute)", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VDateTime_{0}Point", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VDateTime_{0}Point", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueDateTime ADD CONSTRAINT FK_{0}VDateTime_{0}Point FOREIGN KEY (IDpoint) REFERENCES {0}Point (IDpoint) ON DELETE CASCADE", tablePrefix));
                     }
 
-                    if (!IsСonstraintsExists(oracleCommand, String.Format("FK_{0}VDateTime_{0}Attribute", tablePrefix)))
+                    if (!IsConstraintsExists(oracleCommand, String.Format("FK_{0}VDateTime_{0}Attribute", tablePrefix)))
                     {
                         keyQueryList.Add(String.Format("ALTER TABLE {0}ValueDateTime ADD CONSTRAINT FK_{0}VDateTime_{0}Attribute FOREIGN KEY (IDAttribute) REFERENCES {0}Attribute (IDAttribute)", tablePrefix));
                     }
@@ -1836,7 +1836,7 @@ namespace DataBase.Tools.WT.Oracle
             return oracleCommand.ExecuteScalar().ToString().Equals("1");
         }
 
-        private bool IsСonstraintsExists(OracleCommand oracleCommand, String constraintName)
+        private bool IsConstraintsExists(OracleCommand oracleCommand, String constraintName)
         {
             oracleCommand.CommandText = String.Format("SELECT COUNT(*) FROM user_constraints WHERE constraint_name = UPPER ('{0}')", constraintName);
             return oracleCommand.ExecuteScalar().ToString().Equals("1");

@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             // This call is required by the Windows.Forms Designer.
             this.InitializeComponent();
             // Attributes context
-            this.TrendСontext = context;
+            this.TrendContext = context;
             // Flag external update the component
             this.IsPluralOperation = false;
             // Flag of multiple selection cells of the grid
@@ -124,7 +124,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
         #region Design properties
 
         [Browsable(false)]
-        public object TrendСontext
+        public object TrendContext
         { 
             get; 
             set; 

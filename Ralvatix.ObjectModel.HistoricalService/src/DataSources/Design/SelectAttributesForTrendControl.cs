@@ -76,7 +76,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
         }
 
         [Browsable(false)]
-        public object Сontext
+        public object Context
         {
             get { return m_context; }
             set { m_context = value; }

@@ -67,7 +67,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.DataSources.Design
             // The attributes panel is shown here even though the constructor collapsed it; the
             // first selection-change event collapses it again for a history source.
             m_splitContainer.Panel2Collapsed = false;
-            m_selectAttributesControl.Сontext = m_context;
+            m_selectAttributesControl.Context = m_context;
             m_selectAttributesControl.IsMultiSelect = false;
             m_selectAttributesControl.SetingsGroupName = m_settingsGroupName;
             m_selectAttributesControl.InitSettingsGroupNames();

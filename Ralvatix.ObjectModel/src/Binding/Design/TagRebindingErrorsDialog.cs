@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
         #region event handlers
 
         //---------------------------------------------------------------------------------------
-        private void OnСommandsToolBarButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+        private void OnCommandsToolBarButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
         {
             if (e.Button == m_copyToolBarButton)
                 CopyToClipboard();
@@ -353,7 +353,7 @@ namespace Ralvatix.ObjectModel.Binding.Design
             this.m_commandsToolBar.Font = null;
             this.m_commandsToolBar.ImageList = this.m_toolbarImageList;
             this.m_commandsToolBar.Name = "m_commandsToolBar";
-            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnСommandsToolBarButtonClick);
+            this.m_commandsToolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.OnCommandsToolBarButtonClick);
             // 
             // m_copyToolBarButton
             // 

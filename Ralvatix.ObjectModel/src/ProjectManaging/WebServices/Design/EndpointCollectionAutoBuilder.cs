@@ -271,12 +271,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
 
             // --------------------------------------------------
             // generate proxy code without namespaces
-            var сlrNamespaceGlobalName = new List<string>(endpGenerator.TargetCompileUnit.Namespaces.Count);
+            var clrNamespaceGlobalName = new List<string>(endpGenerator.TargetCompileUnit.Namespaces.Count);
             foreach (CodeNamespace ns in endpGenerator.TargetCompileUnit.Namespaces)
             {
                 if (!String.IsNullOrEmpty(ns.Name))
                 {
-                    сlrNamespaceGlobalName.Add(ns.Name);
+                    clrNamespaceGlobalName.Add(ns.Name);
                 }
                 // Namespaces are blanked in place, so the compile unit afterwards differs from the
                 // returned full code.
@@ -286,7 +286,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging.WebServices.Design
             cdp.GenerateCodeFromCompileUnit(endpGenerator.TargetCompileUnit, writer, cgo);
             writer.Close();
 
-            foreach (string ns in сlrNamespaceGlobalName)
+            foreach (string ns in clrNamespaceGlobalName)
             {
                 // Qualified references are stripped as text, for example Ns.Client becomes Client,
                 // because the types no longer have a namespace.
