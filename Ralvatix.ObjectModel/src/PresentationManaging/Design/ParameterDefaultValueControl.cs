@@ -150,7 +150,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                     }
                     if (m_parameterDescriptor.DataType == typeof(bool))
                     {
-                        child = new PаrameterBooleanDefValueControl(m_parameterDescriptor);
+                        child = new ParameterBooleanDefValueControl(m_parameterDescriptor);
                         return child;
                     }
                     child = new ParameterConstDefValueControl(m_parameterDescriptor);

@@ -10,13 +10,13 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 	/// <summary>
 	/// Контрол для редактирования логического типа параметра.
 	/// </summary>
-	public partial class PаrameterBooleanDefValueControl : UserControl, IParameterDefValueEditor
+	public partial class ParameterBooleanDefValueControl : UserControl, IParameterDefValueEditor
 	{
 		/// <summary>
 		/// Инициализирует контрол для редактирования логического типа параметра.
 		/// </summary>
 		/// <param name="parameterDescriptor">Параметр.</param>
-		public PаrameterBooleanDefValueControl(IParameterDescriptor parameterDescriptor)
+		public ParameterBooleanDefValueControl(IParameterDescriptor parameterDescriptor)
 		{
 			InitializeComponent();
 

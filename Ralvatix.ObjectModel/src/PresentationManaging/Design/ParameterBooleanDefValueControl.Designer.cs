@@ -1,6 +1,6 @@
 namespace Ralvatix.ObjectModel.PresentationManaging.Design
 {
-	partial class PаrameterBooleanDefValueControl
+	partial class ParameterBooleanDefValueControl
 	{
 		private System.ComponentModel.IContainer components = null;
 
@@ -29,7 +29,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			this.BoolValueComboBox.Size = new System.Drawing.Size(272, 21);
 			this.BoolValueComboBox.TabIndex = 0;
 			// 
-			// PаrameterBooleanDefValueControl
+			// ParameterBooleanDefValueControl
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
