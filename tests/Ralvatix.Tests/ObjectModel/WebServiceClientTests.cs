@@ -11,6 +11,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using Message = System.ServiceModel.Channels.Message;
@@ -211,7 +212,9 @@ namespace Ralvatix.Tests.ObjectModel
                 Type client = Assembly.Load(service.CompileScript()).GetTypes().Single(type => type.Name == "CalcClient");
                 var address = new EndpointAddress(((Ralvatix.ObjectModel.ProjectManaging.WebServices.Endpoints.WebServiceEndpoint)service.EndPoints[0]).AbsoluteAddress);
                 object proxy = Activator.CreateInstance(client, new BasicHttpBinding(), address);
-                Fact("sum", client.GetMethod("Add").Invoke(proxy, new object[] { 2, 3 }));
+                // Called on a pool thread: this thread has WinForms' synchronization context, where Mono's web request may
+                // post its reply to a message loop that the waiting call blocks (the call then times out).
+                Fact("sum", Task.Run(() => client.GetMethod("Add").Invoke(proxy, new object[] { 2, 3 })).Result);
                 ((ICommunicationObject)proxy).Close();
             }
             finally
