@@ -48,8 +48,8 @@ namespace DataBase.Tools.ODBC
         private void _txtConnectionString_Leave(object sender, EventArgs e) {
             if (_txtConnectionString.Text != ConnectionString) {
                 ConnectionString = _txtConnectionString.Text;
+                SetDirty();
             }
-            SetDirty();
         }
 
         private void SetDirty() {

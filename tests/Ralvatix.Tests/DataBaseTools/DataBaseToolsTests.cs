@@ -10,6 +10,7 @@ using SqlQueryInfo = DataBase.Tools.Data.SqlQueryInfo;
 using TableInfo = DataBase.Tools.Data.TableInfo;
 using DataBase.Tools.Forms;
 using DataBase.Tools.MySQL;
+using DataBase.Tools.ODBC;
 using DataBase.Tools.Proxy;
 using DataBase.Tools.WT;
 using DataBase.Tools.WT.Design;
@@ -119,6 +120,35 @@ namespace Ralvatix.Tests.DataBaseTools
             Assert.Equal(DialogResult.OK, wizard.Show());
             Assert.Equal("OLEDB", wizard.DMSName);
             Assert.Equal("Provider=MSDASQL;DSN=Plant", wizard.ConnectionString);
+        }
+
+        [Fact]
+        public void ODBCConnectionStringControl_MarksThePageDirty_OnlyWhenTheStringChanged()
+        {
+            UiThread.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var page = new ODBCConnectionStringControl { ConnectionString = "DSN=Plant", Dock = DockStyle.Fill };
+                    var next = new Button();
+                    form.Controls.AddRange(new Control[] { next, page });
+                    int dirty = 0;
+                    page.SetDirtyEvent += () => dirty++;
+                    form.Show();
+                    var box = page.Controls.OfType<TextBox>().Single();
+
+                    // Tabbing through the box as loaded changes nothing.
+                    box.Focus();
+                    next.Focus();
+                    Assert.Equal(0, dirty);
+
+                    box.Focus();
+                    box.Text = "DSN=Line2";
+                    next.Focus();
+                    Assert.Equal(1, dirty);
+                    Assert.Equal("DSN=Line2", page.ConnectionString);
+                }
+            });
         }
 
         // Refuses the first login, as a server does for a wrong password, and lists one database after that.
@@ -316,7 +346,8 @@ namespace Ralvatix.Tests.DataBaseTools
         {
             Assert.Null(new MSSQLWTFactory().CheckWTStorageVersion(UnreachableMSSQL));
             var error = Assert.Throws<Exception>(() => WTTagsContainersManager.GetIWTReadContainer(UnreachableMSSQL));
-            Assert.Equal("Cannot connect with connection string " + UnreachableMSSQL + ".", error.Message);
+            // The message goes to the connector's log and error text, so the password is masked.
+            Assert.Equal("Cannot connect with connection string Data Source=127.0.0.1,1;Initial Catalog=Plant;User ID=op;Password=*****;Connect Timeout=2.", error.Message);
         }
 
         [Fact]

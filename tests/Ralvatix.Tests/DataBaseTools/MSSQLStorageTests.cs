@@ -319,6 +319,14 @@ namespace Ralvatix.Tests.DataBaseTools
             db.GetEventLoggerBD().GetEventById(info.EventId, out read);
             Assert.Equal("Started", read.Text);
             Assert.Equal(1, db.GetEventLoggerBD().Count);
+            // An event added without a project name is listed with an empty one.
+            info = new Ralvatix.TDS.Tools.SEventInfo { DateTime = DateTime.Now, Text = "Login", AppName = "CS", CompName = "Security", CompStructUnitName = "" };
+            db.GetEventLoggerBD().AddEvent(ref info, true, 100);
+            Ralvatix.TDS.Tools.SEventInfo[] events;
+            db.GetEventLoggerBD().GetEvents(-1, null, 0, out events);
+            Assert.Equal(new[] { "", "Plant" }, events.Select(e => e.ProjectName).ToArray());
+            db.GetEventLoggerBD().GetEventsByRange(info.EventId - 1, 1, out events);
+            Assert.Equal("", events.Single().ProjectName);
 
             int schedule = db.GetScheduleDBManager().AddSchedule("Night");
             Assert.False(db.GetScheduleDBManager().IsUniqueName("Night"));

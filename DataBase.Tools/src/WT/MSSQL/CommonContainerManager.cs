@@ -55,9 +55,9 @@ namespace DataBase.Tools.WT.MSSQL
       }
       catch (Exception e)
       {
-        // Every failure is rewrapped with the connection string in the message; the original error
-        // stays as the inner exception.
-        throw new Exception(string.Format(Resources.Strings.IDMSTools_VerifyConnectionString_Error, connectionString), e);
+        // Every failure is rewrapped with the connection string, its password masked, in the
+        // message; the original error stays as the inner exception.
+        throw new Exception(string.Format(Resources.Strings.IDMSTools_VerifyConnectionString_Error, MSSQLDBHelper.HidePassword(connectionString)), e);
       }
     }
 

@@ -90,7 +90,7 @@ namespace DataBase.Tools.WT.MSSQL
         /// <summary>
         /// Скрывает пароль в строке соединения.
         /// </summary>
-        private static String HidePassword(String connectionString)
+        internal static String HidePassword(String connectionString)
         {
             try
             {

@@ -1150,7 +1150,7 @@ namespace DataBase.Tools.WT.MSSQL
             }
             catch (DbException ex)
             {
-                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", sqlConnection.ConnectionString, ex.Message), ex);
+                throw new DBConnectionErrorException(string.Format("{0} Error:{1}", sqlConnection.DataSource, ex.Message), ex);
             }
             return sqlConnection;
         }
@@ -2578,7 +2578,7 @@ namespace DataBase.Tools.WT.MSSQL
                     }
                     catch (DbException ex)
                     {
-                        throw new DBConnectionErrorException(string.Format("{0} Error:{1}", masterConnect.ConnectionString, ex.Message), ex);
+                        throw new DBConnectionErrorException(string.Format("{0} Error:{1}", masterConnect.DataSource, ex.Message), ex);
                     }                 
 
                     try

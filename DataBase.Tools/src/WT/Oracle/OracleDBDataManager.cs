@@ -393,14 +393,18 @@ namespace DataBase.Tools.WT.Oracle
 
                             }
 
-                            // Merges the z$ data into the live tables. The status it returns is
-                            // overwritten by the next call.
+                            // Merges the z$ data into the live tables. A status other than 0
+                            // means the merge failed, and the import stops with an error.
                             command = new OracleCommand("import_setting.import_db", connection);
                             command.CommandType = CommandType.StoredProcedure;
                             param = command.Parameters.Add("vh_isError", OracleType.Number);
                             param.Direction = ParameterDirection.Output;
                             command.ExecuteNonQuery();
                             result_operation = int.Parse(command.Parameters["vh_isError"].Value.ToString());
+                            if (result_operation != 0)
+                            {
+                                throw new DBQueryException(Strings.ErrImportDBcreate);
+                            }
 
                             // Drops the temporary tables. Only its output parameter decides
                             // result_operation.

@@ -1884,7 +1884,7 @@ namespace DataBase.Tools.WT.Oracle
 
         /// <summary>
         /// Every public operation opens its own connection through here. Open failures are rethrown
-        /// as DBConnectionErrorException with the connection string in the message.
+        /// as DBConnectionErrorException with the data source in the message.
         /// </summary>
         private OracleConnection OpenConnection()
         {
@@ -1896,7 +1896,7 @@ namespace DataBase.Tools.WT.Oracle
             }
             catch (DbException ex)
             {
-                throw new DBConnectionErrorException(String.Format("{0} Error:{1}", _connectionString, ex.Message), ex);
+                throw new DBConnectionErrorException(String.Format("{0} Error:{1}", connection.DataSource, ex.Message), ex);
             }
 
             return connection;

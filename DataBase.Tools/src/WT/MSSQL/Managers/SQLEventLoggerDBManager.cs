@@ -334,7 +334,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 info.EventId = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
                 info.DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 info.Text = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[2];
-                info.ProjectName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[3];
+                info.ProjectName = dbComp._dataSet.Tables[0].Rows[i].ItemArray[3].ToString();
                 info.AppName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[4];
                 info.CompName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[5];
                 info.CompStructUnitName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[6];
@@ -424,7 +424,7 @@ namespace DataBase.Tools.WT.MSSQL.Managers
                 info.EventId = (int)dbComp._dataSet.Tables[0].Rows[i].ItemArray[0];
                 info.DateTime = (DateTime)dbComp._dataSet.Tables[0].Rows[i].ItemArray[1];
                 info.Text = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[2];
-                info.ProjectName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[3];
+                info.ProjectName = dbComp._dataSet.Tables[0].Rows[i].ItemArray[3].ToString();
                 info.AppName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[4];
                 info.CompName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[5];
                 info.CompStructUnitName = (string)dbComp._dataSet.Tables[0].Rows[i].ItemArray[6];

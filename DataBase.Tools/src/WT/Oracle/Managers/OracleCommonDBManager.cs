@@ -76,12 +76,12 @@ namespace DataBase.Tools.WT.Oracle.Managers
                 }
                 catch (DbException e)
                 {
-                    // The full connection string is written to the log together with the provider
+                    // The data source is written to the log together with the provider
                     // message. The exception thrown to the caller carries only a fixed text and no
                     // inner exception.
                     SystemLog.Message(this, LogGravity.Error,
-                                        new DBConnectionErrorException(string.Format("{0} Connection String:{1}",
-                                                                                     e.Message, _connectionString), e));
+                                        new DBConnectionErrorException(string.Format("{0} Data Source:{1}",
+                                                                                     e.Message, sqlCommand._sqlConnection.DataSource), e));
                     throw new DBConnectionErrorException("Ошибка WideTrack Сервера: Невозможно соединиться с СУБД");
                 }
 
