@@ -259,17 +259,19 @@ namespace Ralvatix.ObjectModel.SQLConnector
         /// <example>
         /// <para>This text <c>SELECT COUNT(ProductID) AS Column1 FROM Product WHERE (ProductID LIKE #ParameterName#)</c></para>
         /// <para>is transformed to the text:</para>
-        /// <para><c>SELECT COUNT(ProductID) AS Column1 FROM Product WHERE (ProductID LIKE Value)</c>.</para>
-        /// <para>where <c>ParameterName</c> is a name of a parameter and <c>Value</c> is a string representation of a parameter value.</para>
+        /// <para><c>SELECT COUNT(ProductID) AS Column1 FROM Product WHERE (ProductID LIKE ?)</c>.</para>
+        /// <para>where <c>ParameterName</c> is a name of a parameter and <c>?</c> is the provider's marker of a command parameter
+        /// that takes the parameter value (the quotes of <c>'#ParameterName#'</c> go with the tag).</para>
         /// </example>
         /// </summary>
         /// <param name="queryText">A query text.</param>
+        /// <param name="command">The command that takes the parameter values.</param>
         /// <param name="presentationParameters">Parameters of a presentation.</param>
         /// <param name="errors">For error details.</param>
         /// <returns>
         /// A prepared query.
         /// </returns>
-        public static string GetQuery(this string queryText, ParameterValuesCollection presentationParameters, ref IList<string> errors)
+        public static string GetQuery(this string queryText, IDbCommand command, ParameterValuesCollection presentationParameters, ref IList<string> errors)
         {
             if (queryText.Length == 0)
             {
@@ -282,7 +284,10 @@ namespace Ralvatix.ObjectModel.SQLConnector
                 object value = presentationParameters.GetPresentationParameterValue(param, out error);
                 if (error.Length == 0)
                 {
-                    queryText = queryText.Replace(Separator + param + Separator, value.ToString());
+                    for (int start; (start = queryText.IndexOf(Separator + param + Separator, StringComparison.Ordinal)) >= 0; )
+                    {
+                        queryText = BindTag(command, queryText, start, param.Length + 2, value);
+                    }
                 }
                 else
                 {
@@ -331,8 +336,8 @@ namespace Ralvatix.ObjectModel.SQLConnector
         public static void CreateCommandRuntime(this IDbCommand command, List<IDataParameter> commandParameters, ParameterValuesCollection presentationParameters)
         {
             IList<string> errors = new List<string>();
-            command.CommandText = command.CommandText.GetQuery(presentationParameters, ref errors);
             command.Parameters.FillParametersValues(presentationParameters, commandParameters, ref errors);
+            command.CommandText = command.CommandText.GetQuery(command, presentationParameters, ref errors);
 
             Exception exception = errors.MakeException();
             if (exception != null)
@@ -442,6 +447,33 @@ namespace Ralvatix.ObjectModel.SQLConnector
                     yield return item.Substring(1, item.Length - 2);
                 }
             }
+        }
+
+        /// <summary>
+        /// Puts the provider's parameter marker in place of the tag at <paramref name="start"/> (and of the quotes around it)
+        /// and gives the command a parameter with the value: in the marker's place among the '?' markers of a positioned
+        /// provider, by name for a named one.
+        /// </summary>
+        private static string BindTag(IDbCommand command, string queryText, int start, int length, object value)
+        {
+            if (start > 0 && start + length < queryText.Length && queryText[start - 1] == '\'' && queryText[start + length] == '\'')
+            {
+                start--;
+                length += 2;
+            }
+
+            DataProviderBase provider = DataProviderBase.InstalledPoviders.Select(DataProviderBase.GetDataProvider).First(item => item.ConnectionType.IsInstanceOfType(command.Connection));
+            IDataParameter parameter = command.CreateParameter();
+            parameter.ParameterName = "tagged" + command.Parameters.Count;
+            parameter.Value = value;
+            if (provider.ParametersType == ProviderParametersType.Positioned)
+            {
+                command.Parameters.Insert(queryText.Substring(0, start).Count(c => c == provider.ParameterSymbol), parameter);
+                return queryText.Substring(0, start) + provider.ParameterSymbol + queryText.Substring(start + length);
+            }
+
+            command.Parameters.Add(parameter);
+            return queryText.Substring(0, start) + provider.ParameterSymbol + parameter.ParameterName + queryText.Substring(start + length);
         }
 
         private static char[] GetQuerySeparators()

@@ -613,10 +613,11 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             string oldUpdateCommandText = m_dataAdapter.UpdateCommand.CommandText;
 
             // The values are captured by position. SetParamValues restores them by the same index,
-            // so the parameter collections must not gain, lose or reorder items between this point
-            // and the finally block.
+            // once the finally block has put back the parameters that the tags' values were bound to.
             List<object> selectOldValues = GetParamValues(m_dataAdapter.SelectCommand.Parameters);
             List<object> updateOldValues = GetParamValues(m_dataAdapter.UpdateCommand.Parameters);
+            DbParameter[] selectOldParameters = m_dataAdapter.SelectCommand.Parameters.Cast<DbParameter>().ToArray();
+            DbParameter[] updateOldParameters = m_dataAdapter.UpdateCommand.Parameters.Cast<DbParameter>().ToArray();
 
             try
             {
@@ -627,10 +628,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
                 // Both the select and the update command texts are expanded, because runtime
                 // parameter names come from both commands. Every error is gathered into one list
                 // and thrown together below instead of stopping at the first.
-                m_dataAdapter.SelectCommand.CommandText = SqlConnectorCommandHelper.GetQuery(m_dataAdapter.SelectCommand.CommandText, parameterValues, ref errors);
-                m_dataAdapter.UpdateCommand.CommandText = SqlConnectorCommandHelper.GetQuery(m_dataAdapter.UpdateCommand.CommandText, parameterValues, ref errors);
                 SqlConnectorCommandHelper.FillParametersValues(m_dataAdapter.SelectCommand.Parameters, parameterValues, _selectCommandBindedParametersMap, ref errors);
                 SqlConnectorCommandHelper.FillParametersValues(m_dataAdapter.UpdateCommand.Parameters, parameterValues, _updateCommandBindedParametersMap, ref errors);
+                m_dataAdapter.SelectCommand.CommandText = SqlConnectorCommandHelper.GetQuery(m_dataAdapter.SelectCommand.CommandText, m_dataAdapter.SelectCommand, parameterValues, ref errors);
+                m_dataAdapter.UpdateCommand.CommandText = SqlConnectorCommandHelper.GetQuery(m_dataAdapter.UpdateCommand.CommandText, m_dataAdapter.UpdateCommand, parameterValues, ref errors);
                 // If the list is empty, no exception is made and the query runs. Otherwise the
                 // exception goes to the catch block, which logs it and leaves the grid empty.
                 var parametersException = SqlConnectorCommandHelper.MakeException(errors);
@@ -654,6 +655,10 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             {
                 m_dataAdapter.SelectCommand.CommandText = oldSelectCommandText;
                 m_dataAdapter.UpdateCommand.CommandText = oldUpdateCommandText;
+                m_dataAdapter.SelectCommand.Parameters.Clear();
+                m_dataAdapter.SelectCommand.Parameters.AddRange(selectOldParameters);
+                m_dataAdapter.UpdateCommand.Parameters.Clear();
+                m_dataAdapter.UpdateCommand.Parameters.AddRange(updateOldParameters);
                 SetParamValues(m_dataAdapter.SelectCommand.Parameters, selectOldValues);
                 SetParamValues(m_dataAdapter.UpdateCommand.Parameters, updateOldValues);
 
@@ -963,8 +968,9 @@ namespace Ralvatix.ObjectModel.SQLConnector.Design
             {
                 var parameters = SqlConnectorCommandHelper.GetParameters(m_dataAdapter.UpdateCommand, _updateCommandBindedParametersMap);
 
-                SqlConnectorCommandHelper.CreateCommandRuntime(m_dataAdapter.UpdateCommand, parameters, paramValues);
-                command = m_dataAdapter.UpdateCommand;
+                // A copy runs, so that the adapter keeps the command's tags and parameters for the next run and for EndEdit.
+                command = (DbCommand)((ICloneable)m_dataAdapter.UpdateCommand).Clone();
+                SqlConnectorCommandHelper.CreateCommandRuntime(command, parameters, paramValues);
 
                 if (command.Connection.State != ConnectionState.Open)
                 {
