@@ -1573,7 +1573,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                     if (monitoringPort != -1)
                     {
                         BinaryServerFormatterSinkProvider binaryProvider =
-                            new BinaryServerFormatterSinkProvider(){Next = null, TypeFilterLevel = TypeFilterLevel.Full};
+                            new BinaryServerFormatterSinkProvider(){Next = null, TypeFilterLevel = TypeFilterLevel.Low};
 
                         Hashtable settings = new Hashtable();
                         settings.Add("compressionThreshold", 1);
@@ -1886,7 +1886,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
                         BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider
                             {
                                 Next = null, 
-                                TypeFilterLevel = TypeFilterLevel.Full
+                                TypeFilterLevel = TypeFilterLevel.Low
                             };
  
                         CompressionServerChannelSinkProvider compressionProvider = new CompressionServerChannelSinkProvider(

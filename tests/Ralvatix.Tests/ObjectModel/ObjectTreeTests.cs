@@ -177,6 +177,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void AttributesEditorShowsATagGivenWhileItShowsAType_AndATypeGivenWhileItShowsATag()
+        {
+            IDictionary<string, string> facts = Run("AttributesEditor");
+
+            Assert.Equal("True:True:1", facts["tagAfterType"]);
+            Assert.Equal("True:True:1", facts["typeAfterTag"]);
+        }
+
+        [Fact]
         public void TagsAreMadeFromATypeCopiedAndMovedBetweenObjects_ATagDroppedOnATagBindsIt()
         {
             IDictionary<string, string> facts = Run("Tags");
@@ -585,6 +594,39 @@ namespace Ralvatix.Tests.ObjectModel
             Fact("ownType", (a.TagDescriptorType == type) + ":" + string.Join(",", a.TagDescriptorType.AttributeDescriptors.Cast<AttributeDescriptor>().Select(attribute => attribute.Name)));
             var library = new Ralvatix.ObjectModel.SortingFiltering.LibrarySortingAction { Enable = true, IsLibrarian = true };
             Fact("libraryTies", library.Compare(a, b) + "," + library.Compare(b, a));
+        }
+
+        /// <summary>The attributes editor given a tag while it shows a tag type, and another given the type while it shows the tag:
+        /// the source given last, no other, and the grid's row of the type's one attribute.</summary>
+        private void AttributesEditor(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ObjectTreeNode node = Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("A", TaggedObject.Create());
+            var tag = new TagDescriptor("T", type);
+            ((ITaggedObjectTreeNode)node).StoredObject.TagDescriptors.Add(tag);
+            foreach (bool tagLast in new[] { true, false })
+            {
+                using (var editor = new AttributeDescriptorCollectionEditorControl())
+                {
+                    DataGridView grid = editor.Controls.OfType<DataGridView>().First();
+                    if (tagLast)
+                    {
+                        editor.TagDescriptorType = type;
+                        editor.TagDescriptor = tag;
+                    }
+                    else
+                    {
+                        editor.TagDescriptor = tag;
+                        editor.TagDescriptorType = type;
+                    }
+                    // The source given last, the other one cleared, and the attribute rows (the new-entry row aside).
+                    Fact(tagLast ? "tagAfterType" : "typeAfterTag", (tagLast ? editor.TagDescriptor == tag : editor.TagDescriptorType == type) + ":"
+                        + (tagLast ? editor.TagDescriptorType == null : editor.TagDescriptor == null) + ":" + (grid.RowCount - (grid.AllowUserToAddRows ? 1 : 0)));
+                }
+            }
         }
 
         /// <summary>Tags made from a type, copied and moved between objects by drag and drop, and bound.</summary>

@@ -164,9 +164,12 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                     m_tagDescriptor.TagBinderChanged += new PropertyChangedEventHandler(m_tagDescriptor_TagBinderChanged);
                 }
 
-                // This clears the type source, so Collection and IsReadOnly no longer see a type
-                // that was set earlier.
-                this.TagDescriptorType = null;
+                // A descriptor set here clears the type source, so Collection and IsReadOnly no
+                // longer see a type that was set earlier.
+                if (m_tagDescriptor != null)
+                {
+                    this.TagDescriptorType = null;
+                }
 
                 // Passing true also resets row adding, row deleting and column read-only flags,
                 // because the read-only state depends on which source is set.
@@ -189,8 +192,6 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
             }
             set
             {
-                // The early return also ends the mutual clearing between this setter and
-                // TagDescriptor once a field is already null.
                 if (m_tagDescriptorType == value)
                 {
                     return;
@@ -220,9 +221,12 @@ namespace Ralvatix.ObjectModel.AttributeManaging.Design
                     }
                 }
 
-                // This clears the instance source, so Collection falls back to this type's
-                // attributes.
-                this.TagDescriptor = null;
+                // A type set here clears the instance source, so Collection falls back to this
+                // type's attributes.
+                if (m_tagDescriptorType != null)
+                {
+                    this.TagDescriptor = null;
+                }
 
                 this.UpdateUI(true);
                 this.UpdateWindowText();
