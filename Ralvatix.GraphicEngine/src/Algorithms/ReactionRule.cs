@@ -25,10 +25,9 @@ namespace Ralvatix.GraphicEngine.Algorithms
 
             if (reaction == null) return;
 
-            // Client is dereferenced here before the null check further down, so this rule
-            // requires a non-null Client. The resulting text, for example a local path followed by
-            // the Reaction label, prefixes each trouble message.
-            string path = reaction.Client.GetPath(Ralvatix.Tools.Scripting.PathType.Name);
+            // A reaction without a Client gives an empty path. The resulting text, for example a
+            // local path followed by the Reaction label, prefixes each trouble message.
+            string path = reaction.Client?.GetPath(Ralvatix.Tools.Scripting.PathType.Name);
             StringBuilder builder = new StringBuilder();
             builder.Append(path);
 
