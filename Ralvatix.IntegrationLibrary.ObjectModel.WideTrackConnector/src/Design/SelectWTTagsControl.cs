@@ -282,7 +282,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 			List<WTTag> collection = this._wtTagsContainersManager.GetWTTags(tagIdCollection, out containerPathIds);
 			// If the errors dialog was ignored or cancelled, every stored tag is kept as given.
 			// Its stored id, name and type overwrite the values read from the database, and the
-			// caller is told there were errors.
+			// caller is told there were errors. A tag no longer in the database has no attributes.
 			if (verifyTagsResult.Item2 == DialogResult.Ignore || verifyTagsResult.Item2 == DialogResult.Cancel)
 			{
 				foreach (WideTrackTagDescriptor selectedTag2 in selectedTags)
@@ -291,6 +291,7 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 					wTTag.Id = selectedTag2.WideTrackId;
 					wTTag.Name = selectedTag2.WideTrackName;
 					wTTag.Type = selectedTag2.WideTrackType;
+					wTTag.Attributes = wTTag.Attributes ?? new List<WTTagAttribute>();
 					this._checkedTags.Add(new CheckableWTTag(wTTag, selectedTag2.WideTrackFullName, @checked: true));
 				}
 				hasErrors = true;
@@ -690,11 +691,11 @@ namespace Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector.Design
 		/// </summary>
 		private bool CheckIfNeedToLoadData(int endIndex)
 		{
-			TagsCache localCache = this.GetLocalCache();
 			if (endIndex >= this._tagsCount - 1)
 			{
 				return false;
 			}
+			TagsCache localCache = this.GetLocalCache();
 			if (endIndex == localCache.Count - 1)
 			{
 				return true;

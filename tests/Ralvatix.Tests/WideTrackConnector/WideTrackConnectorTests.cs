@@ -54,8 +54,10 @@ namespace Ralvatix.Tests.WideTrackConnector
 
             // Each tag is named by its full WideTrack name: the keeper (a Guid), then the tag, dots made underscores.
             Assert.Matches("^System,[0-9a-f-]{36}_Pump1_Pressure,[0-9a-f-]{36}_Valve7_State$", facts["tags"]);
+            Assert.Equal("Cancel:none", facts["notStorage"]);
             Assert.Equal("1 row, False:Pump1.Pressure", facts["errorsOK"]);
             Assert.Equal("1 row, True:Pump1.Pressure,Valve7.Old", facts["errorsIgnore"]);
+            Assert.Equal("True:Pump1.Pressure,Valve7.State", facts["removedIgnore"]);
             Assert.Equal("False", facts["verifyErrors"]);
             Assert.Equal("2.5", facts["polledValue"]);
             Assert.Equal("192", facts["polledQuality"]);
@@ -138,8 +140,8 @@ namespace Ralvatix.Tests.WideTrackConnector
         }
 
         /// <summary>On a version 12 storage of the SQL Server stand-in: the Edit tags dialog checks all tags of the
-        /// storage and OK applies them; the Verification verb's dialog finds no errors; in Run the connector polls the last
-        /// points; its history reader reads the points of the pump's value.</summary>
+        /// storage and OK applies them, while over a database that is no storage it shows no tags; the Verification verb's
+        /// dialog finds no errors; in Run the connector polls the last points; its history reader reads the points of the pump's value.</summary>
         public string[] RunHistorian(string folder, string connectionString, DateTime time)
         {
             StartHost(folder, "WideTrack", "Ralvatix.Tools", "Ralvatix.Tools.Scripting", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.IntegrationLibrary.ObjectModel.WideTrackConnector");
@@ -185,6 +187,27 @@ namespace Ralvatix.Tests.WideTrackConnector
                 Fact("tags", string.Join(",", names));
                 string pump = names.FirstOrDefault(n => n.Contains("Pump")) ?? "Pump";
 
+                // The wizard's tag dialog over a database that is no WideTrack storage (master, in the wizard's list of databases):
+                // its tree stays empty, and the tag list paints without error until Cancel.
+                string master = Ralvatix.Tests.DataBaseTools.SqlServerStandIn.Server.ConnectionString("master");
+                string paintError = "none";
+                System.Threading.ThreadExceptionEventHandler failed = (s, e) => paintError = e.Exception.GetType().Name;
+                UiThread.Run(() =>
+                {
+                    System.Windows.Forms.Application.ThreadException += failed;
+                    Programs.ModalDriver.Run(() =>
+                    {
+                        using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, master,
+                            Activator.CreateInstance(typeof(List<>).MakeGenericType(assembly.GetType(Namespace + "TagManaging.WideTrackTagDescriptor"))), false))
+                            Fact("notStorage", dialog.ShowDialog() + ":" + paintError);
+                    }, Programs.ModalDriver.On("AddWideTrackTagsDialog", dialog =>
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        dialog.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                    }));
+                    System.Windows.Forms.Application.ThreadException -= failed;
+                });
+
                 // Verification builds the same dialog unshown, over the stored tags. While the valve's stored name
                 // differs from the storage's, the errors dialog lists it: OK keeps only the good tags, Ignore keeps all.
                 var tags = (System.Collections.IList)connector.GetType().GetMethod("GetWideTrackTags").Invoke(connector, null);
@@ -206,6 +229,17 @@ namespace Ralvatix.Tests.WideTrackConnector
                     })));
                 }
                 valveName.SetValue(valve, "Valve7.State");
+                // A stored tag removed from the storage since, answered Ignore: it is kept with its stored name.
+                FieldInfo valveId = valve.GetType().GetField("m_wideTrackId", hidden);
+                object id = valveId.GetValue(valve);
+                valveId.SetValue(valve, 999999);
+                UiThread.Run(() => Programs.ModalDriver.Run(() =>
+                {
+                    using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
+                        Fact("removedIgnore", Get(dialog, "HasErrors") + ":" + string.Join(",",
+                            ((Array)dialogType.GetMethod("GetSelectedWideTrackTags").Invoke(dialog, null)).Cast<object>().Select(t => Get(t, "Name"))));
+                }, Programs.ModalDriver.On("ValidateWTTagsErrorsDialog", errors => errors.DialogResult = System.Windows.Forms.DialogResult.Ignore)));
+                valveId.SetValue(valve, id);
                 using (var dialog = (System.Windows.Forms.Form)Activator.CreateInstance(dialogType, connectionString, tags, false))
                     Fact("verifyErrors", dialogType.GetProperty("HasErrors").GetValue(dialog));
 
