@@ -498,6 +498,8 @@ namespace Ralvatix.SCADA.WebControl.Process
             {
                 props["name"] = string.Format("tcp_{0}", port);
                 props["port"] = port;
+                // Only the web site on this machine connects (tcp://localhost:<port>): listen on loopback alone.
+                props["rejectRemoteRequests"] = true;
                 try
                 {
                     IPEndPoint ep = new IPEndPoint(IPAddress.Any, port);

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -76,6 +80,17 @@ namespace Ralvatix.Tests.WebControl
                 Assert.Equal("640x480", facts["image"]);
             }
         }
+
+        [Fact]
+        public void WorkerServiceAnswersOnLocalhost_NotOnTheMachinesOtherAddresses()
+        {
+            using (var served = new ServedProject(folder))
+            {
+                IDictionary<string, string> facts = WithWorker(folder, served.ServerUrl, (client, uri, sessionId) => client.Reached(uri));
+                Assert.Equal("True", facts["localhost"]);
+                Assert.DoesNotContain("accepted", facts["otherAddresses"]);
+            }
+        }
     }
 
     public class WorkerClient : HostRunner
@@ -105,6 +120,30 @@ namespace Ralvatix.Tests.WebControl
                 }
             }
             throw new TimeoutException("The worker did not end its start.", last);
+        }
+
+        /// <summary>Connects through localhost as the site does, then tries the worker's port on this machine's other IPv4 addresses.</summary>
+        public string[] Reached(string uri)
+        {
+            Fact("localhost", Connect(uri).IsInitializationComplete);
+            var others = NetworkInterface.GetAllNetworkInterfaces().SelectMany(i => i.GetIPProperties().UnicastAddresses).Select(a => a.Address)
+                .Where(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a)).Select(address =>
+                {
+                    using (var tcp = new TcpClient())
+                    {
+                        try
+                        {
+                            tcp.Connect(address, new Uri(uri).Port);
+                            return address + " accepted";
+                        }
+                        catch (SocketException)
+                        {
+                            return address + " refused";
+                        }
+                    }
+                });
+            Fact("otherAddresses", string.Join("|", others));
+            return Facts;
         }
 
         public string[] Initialized(string uri, string sessionId, Guid itemId, Guid objectId)
