@@ -9,12 +9,17 @@ namespace Ralvatix.Tools.Security
 	{
 		public static byte[] Encrypt(byte[] data, string password)
 		{
+			// A random salt and IV lead the ciphertext, so equal inputs encrypt differently.
 			SymmetricAlgorithm rdael = Rijndael.Create();
+			byte[] salt = new byte[16];
+			RandomNumberGenerator.Create().GetBytes(salt);
 			ICryptoTransform encryptor =
-				rdael.CreateEncryptor(new PasswordDeriveBytes(password, null).GetBytes(16),
-															new byte[16]);
+				rdael.CreateEncryptor(new Rfc2898DeriveBytes(password, salt, 10000).GetBytes(16),
+															rdael.IV);
 
 			MemoryStream memStream = new MemoryStream();
+			memStream.Write(salt, 0, salt.Length);
+			memStream.Write(rdael.IV, 0, rdael.IV.Length);
 			CryptoStream cryptoStream = new CryptoStream(memStream, encryptor, CryptoStreamMode.Write);
 
 			cryptoStream.Write(data, 0, data.Length);
@@ -46,11 +51,14 @@ namespace Ralvatix.Tools.Security
 		static CryptoStream InternalDecrypt(byte[] data, string password)
 		{
 			SymmetricAlgorithm rdael = Rijndael.Create();
+			byte[] salt = new byte[16], iv = new byte[16];
+			Array.Copy(data, 0, salt, 0, 16);
+			Array.Copy(data, 16, iv, 0, 16);
 			ICryptoTransform decryptor =
-				rdael.CreateDecryptor(new PasswordDeriveBytes(password, null).GetBytes(16),
-															new byte[16]);
+				rdael.CreateDecryptor(new Rfc2898DeriveBytes(password, salt, 10000).GetBytes(16),
+															iv);
 
-			MemoryStream memStream = new MemoryStream(data);
+			MemoryStream memStream = new MemoryStream(data, 32, data.Length - 32);
 			return new CryptoStream(memStream, decryptor, CryptoStreamMode.Read);
 		}
 	}

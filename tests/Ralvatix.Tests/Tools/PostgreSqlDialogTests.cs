@@ -38,5 +38,21 @@ namespace Ralvatix.Tests.Tools
                 Assert.Equal("localhost", new NpgsqlConnectionStringBuilder(dialog.ConnectionString).Host);
             }
         }
+
+        [Fact] // An empty storage password box would send the user name as the password, which Validate forbids.
+        public void CreateStorageControlRefusesAnEmptyStorageUserPassword()
+        {
+            using (var control = new PostgreSQLDataBaseCreateStorageControl())
+            {
+                control.SuperUserPassword = "adminpw";
+                control.DataBaseName = "trends";
+                control.StorageUserName = "trenduser";
+                string message;
+                Assert.False(control.Validate(out message));
+                Assert.NotEmpty(message);
+                control.StorageUserPassword = "secret";
+                Assert.True(control.Validate(out message));
+            }
+        }
     }
 }

@@ -20,6 +20,17 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal(expected, SecurityHelper.HashPassword("пароль1".ToCharArray()));
         }
 
+        [Fact] // CryptHelper is internal: equal texts under one password encrypt differently and decrypt back.
+        public void EncryptingTheSameTextTwiceGivesDifferentCiphertexts()
+        {
+            Type crypt = typeof(SecurityHelper).Assembly.GetType("Ralvatix.Tools.Security.CryptHelper");
+            var encrypt = crypt.GetMethod("Encrypt", new[] { typeof(string), typeof(string) });
+            var first = (string)encrypt.Invoke(null, new object[] { "setpoint 42", "pw" });
+            var second = (string)encrypt.Invoke(null, new object[] { "setpoint 42", "pw" });
+            Assert.NotEqual(first, second);
+            Assert.Equal("setpoint 42", crypt.GetMethod("Decrypt", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { second, "pw" }));
+        }
+
         [Fact]
         public void SettingsSavedToXmlLoadBackEqual()
         {

@@ -530,7 +530,8 @@ namespace Ralvatix.Tools.DataBaseTools.PostgreSQL.Design
                 m_errorProvider.SetError(m_userPassword, message);
                 isOK = false;
             }
-            if (StorageUserName.Length > 0 && StorageUserPassword.Equals(StorageUserName))
+            // An empty password box sends the user name (see ConnectionString), so it is refused too.
+            if (StorageUserName.Length > 0 && (StorageUserPassword.Length == 0 || StorageUserPassword.Equals(StorageUserName)))
             {
                 message = message + Strings.StorageUserPasswordIsEquals;
                 m_errorProvider.SetError(m_userPassword, message);
