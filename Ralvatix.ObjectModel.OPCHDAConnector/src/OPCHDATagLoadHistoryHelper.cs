@@ -22,10 +22,9 @@ namespace Ralvatix.ObjectModel.OPCHDAConnector
 
         private AsyncReaderWrapper m_asyncReaderWrapper;
         /// <summary>
-        /// Static, so the last async read result is shared by every instance of this helper;
-        /// concurrent async loads on different tags overwrite each other's handle.
+        /// Per instance, so async loads of other helpers on other tags keep their own handle.
         /// </summary>
-        private static IAsyncResult m_asyncResult;
+        private IAsyncResult m_asyncResult;
 
         private readonly OPCHDAConnectorRuntime m_connector;
         private readonly OPCHDATagDescriptor m_tagDescriptor;
