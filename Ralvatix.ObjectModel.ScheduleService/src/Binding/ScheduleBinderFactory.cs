@@ -22,7 +22,7 @@ namespace Ralvatix.ObjectModel.ScheduleService.Binding {
                 var scheduleLocator = new ScheduleLocator(node);
 				extProps.Add(new ObjectBinderExtendedProperties(
 					new ScheduleBinder(scheduleLocator, new ExchangeStrategy()),
-                    AttributeValue.TypeCode.String,
+                    AttributeValue.TypeCode.DateTime,
 					new AttributeValue(DateTime.UtcNow),
 					node.Name,
 					node.Name,

@@ -67,6 +67,8 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("True", facts["connected"]);
             Assert.NotEqual("0", facts["changes"]);
             Assert.Equal("DateTime", facts["valueType"]);
+            // A schedule dropped on a script's arguments gives an argument of the type its value has.
+            Assert.Equal("DateTime/DateTime", facts["factoryType"]);
             Assert.Equal("0", facts["changesAfterDisconnect"]);
         }
 
@@ -221,6 +223,9 @@ namespace Ralvatix.Tests.ScheduleService
             Thread.Sleep(2500);
             Fact("changes", counter.Changes);
             Fact("valueType", value.GetValue().AsObject.GetType().Name);
+            var dragged = new Ralvatix.Tools.ViewControllers.Trees.ClipboardBoundObjectCollection { node };
+            ObjectBinderExtendedProperties made = ObjectBinderFactory.GetFactories(dragged, null).Single(f => f.GetType().Name == "ScheduleBinderFactory").CreateBinders(dragged, null).Single();
+            Fact("factoryType", made.TypeCode + "/" + made.DefaultValue.ValueType);
             binder.DisconnectFromBindManager(null);
             Thread.Sleep(200);
             Interlocked.Exchange(ref counter.Changes, 0);
