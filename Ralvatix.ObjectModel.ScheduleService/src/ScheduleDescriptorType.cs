@@ -1,7 +1,10 @@
 using System;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
 using Ralvatix.ObjectModel.ScheduleService.Trees;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.Tools;
+using Ralvatix.Tools.Utilities;
 
 namespace Ralvatix.ObjectModel.ScheduleService
 {
@@ -38,6 +41,23 @@ namespace Ralvatix.ObjectModel.ScheduleService
 
         public ScheduleDescriptorType()
         {
+        }
+
+        protected ScheduleDescriptorType(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            Constraints.CheckNotNull(info, "info");
+            _name = info.GetString("Name");
+        }
+
+        [SecurityPermission(SecurityAction.Demand, SerializationFormatter=true)]
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            Constraints.CheckNotNull(info, "info");
+
+            base.GetObjectData(info, context);
+
+            info.AddValue("Name", _name);
         }
     }
 }

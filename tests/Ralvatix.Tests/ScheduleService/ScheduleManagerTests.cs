@@ -108,6 +108,7 @@ namespace Ralvatix.Tests.ScheduleService
             Assert.Equal("Daily", facts["reopenedName"]);
             Assert.Equal("True", facts["reopenedSchedule"]);
             Assert.Equal("True", facts["reopenedLibrary"]);
+            Assert.Equal("Type1", facts["typeName"]);
             Assert.Equal("True", facts["reopenedAdvise"]);
         }
     }
@@ -144,7 +145,12 @@ namespace Ralvatix.Tests.ScheduleService
             ScheduleTreeNode node = CreateProjectWithSchedule(file, out manager);
             Guid itemId = manager.ProjectItem.Id, nodeId = node.Id;
             Schedule schedule = node.StoredScheduleDescriptor.Schedule;
-            manager.LibraryTree.RootNode.Nodes.Add(new ScheduleTypeTreeNode("Type1", new ScheduleDescriptorType()));
+            var type = new ScheduleDescriptorType { Name = "Type1" };
+            manager.LibraryTree.RootNode.Nodes.Add(new ScheduleTypeTreeNode("Type1", type));
+            var typeStream = new MemoryStream();
+            new BinaryFormatter().Serialize(typeStream, type);
+            typeStream.Position = 0;
+            Fact("typeName", ((ScheduleDescriptorType)new BinaryFormatter().Deserialize(typeStream)).Name);
             Project.Instance.Save();
             Project.Instance.Dispose();
 
