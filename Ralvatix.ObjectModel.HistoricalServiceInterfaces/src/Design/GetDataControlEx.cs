@@ -248,9 +248,10 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 		}
 
 	    /// <summary>
-	    /// Returns 1 when the timestamp lies in [1 January of ten years ago, now plus five years),
-	    /// for example [2014-01-01, 2029-…) when run in 2024. Quality is looked at only for
-	    /// timestamps outside that window: bad or uncertain gives -1, otherwise 0.
+	    /// Returns 1 when the quality is neither bad nor uncertain and the timestamp lies in
+	    /// [1 January of ten years ago, now plus five years), for example [2014-01-01, 2029-…)
+	    /// when run in 2024. Otherwise bad or uncertain quality gives -1, and a timestamp outside
+	    /// that window 0.
 	    /// </summary>
 	    private int CheckCorrectTimeStampsAndQuality(AttributeValue value)
 	    {
@@ -260,15 +261,15 @@ namespace Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design
 	        farFuture = farFuture.ToUniversalTime();
 	        DateTime farPast = new DateTime(DateTime.Now.Year - 10, 1, 1, 0, 0, 0);
 	        farPast = farPast.ToUniversalTime();
+	        bool bad = QualityUtilities.IsBadQuality(value.Quality);
+	        bool uncertain = QualityUtilities.IsUncertainQuality(value.Quality);
+
 	        // Both bounds were converted to UTC, and DateTime comparison uses ticks only and
 	        // ignores Kind, so TimeStamp is compared here as a UTC value.
-	        if ((value.TimeStamp >= farPast) && (value.TimeStamp < farFuture))
+	        if ((value.TimeStamp >= farPast) && (value.TimeStamp < farFuture) && !bad && !uncertain)
 	        {
 	            return 1;
 	        }
-
-	        bool bad = QualityUtilities.IsBadQuality(value.Quality);
-	        bool uncertain = QualityUtilities.IsUncertainQuality(value.Quality);
 
 	        if (bad || uncertain)
 	        {

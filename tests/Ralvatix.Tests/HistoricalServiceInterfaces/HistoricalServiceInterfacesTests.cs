@@ -78,6 +78,34 @@ namespace Ralvatix.Tests.HistoricalServiceInterfaces
             Assert.True(wrapper.IsDisposed);
         }
 
+        /// <summary>The preview's points grid colours a point of bad quality at an ordinary time red; a good point keeps
+        /// the grid's colour.</summary>
+        [Fact]
+        public void PointsGridColoursABadQualityPointAtAnOrdinaryTimeRed()
+        {
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var colours = new List<System.Drawing.Color>();
+            UiThread.Run(delegate
+            {
+                using (var control = new Ralvatix.ObjectModel.HistoricalServiceInterfaces.Design.GetDataControlEx())
+                {
+                    control.UpdateData(new List<AttributeValue>
+                    {
+                        new AttributeValue(1.0) { TimeStamp = DateTime.UtcNow.AddMinutes(-1), Quality = 0x00 },
+                        new AttributeValue(2.0) { TimeStamp = DateTime.UtcNow.AddMinutes(-1), Quality = 0xC0 }
+                    });
+                    var grid = (System.Windows.Forms.DataGridView)control.GetType().GetField("m_pointsGrid1", Private).GetValue(control);
+                    for (int row = 0; row < 2; row++)
+                    {
+                        control.GetType().GetMethod("GridCellValueNeeded", Private).Invoke(control, new object[] { grid, new System.Windows.Forms.DataGridViewCellValueEventArgs(1, row) });
+                        colours.Add(grid.Rows[row].Cells[1].Style.BackColor);
+                    }
+                }
+            });
+
+            Assert.Equal(new[] { System.Drawing.Color.LightCoral, System.Drawing.Color.Empty }, colours);
+        }
+
         /// <summary>Test reader: the points of an array that fall in the range.</summary>
         private sealed class ArrayReader : IHistorySyncReader
         {
