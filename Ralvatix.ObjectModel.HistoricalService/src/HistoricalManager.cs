@@ -404,7 +404,7 @@ namespace Ralvatix.ObjectModel.HistoricalService
                         {
                             attributeValue = default(AttributeValue);
                         }
-                        return avValue.All(x => x.ValueType != AttributeValue.TypeCode.Undefined);
+                        return avValue.Any() && avValue.All(x => x.ValueType != AttributeValue.TypeCode.Undefined);
                     }
                 }
                 attributeValue = default(AttributeValue);

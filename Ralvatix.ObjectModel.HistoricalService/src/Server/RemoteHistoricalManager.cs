@@ -201,7 +201,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.Server
 				// error.
 				attributeValue = (attributeValues.Any()) ? attributeValues[0] : new AttributeValue();
 				// Only a value whose type is not Empty counts as a real last point.
-				return attributeValues.All(x => x.ValueType != AttributeValue.TypeCode.Undefined);
+				return attributeValues.Any() && attributeValues.All(x => x.ValueType != AttributeValue.TypeCode.Undefined);
 			}
 			catch (Exception ex)
 			{

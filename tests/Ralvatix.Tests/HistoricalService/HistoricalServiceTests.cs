@@ -110,6 +110,17 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("0", facts["afterClear"]);
         }
 
+        /// <summary>A pen that holds no point has no last point, on the server's own manager and on a client station's.</summary>
+        [Fact]
+        public void LatestPointOfAPenWithoutPointsIsReportedMissingLocallyAndRemotely()
+        {
+            IDictionary<string, string> facts = Run("LatestOfAnEmptyPen");
+
+            Assert.Equal("False", facts["local"]);
+            Assert.Equal("RemoteHistoricalManager", facts["remoteManager"]);
+            Assert.Equal("False", facts["remote"]);
+        }
+
         /// <summary>Loading history over stored points (as UploadTrend does) replaces the values of equal time stamps.</summary>
         [Fact]
         public void InsertReplaceRangeReplacesTheStoredValuesOfEqualTimeStamps()
@@ -1179,6 +1190,34 @@ namespace Ralvatix.Tests.HistoricalService
             Fact("withDataBaseGroup", CheckLicence("Ralvatix.ObjectModel.HistoricalService.HistorySettingsGroupStorage.DataBaseStorageLicense"));
         }
 
+        private void LatestOfAnEmptyPen(string folder, string file)
+        {
+            ObjectTreeNode node;
+            LocalProjectItem item = CreateProject(file, out node);
+            var manager = (HistoricalManager)item.GetService(typeof(IHistoricalManager));
+            IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
+            manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
+            Project.Instance.Save();
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Project.Instance.Port = port;
+            Project.Instance.IsRemoteAccessEnabled = true;
+            Project.Instance.IsDesignMode = false;
+            try
+            {
+                AttributeValue latest;
+                Fact("local", manager.GetLatestPointValue(ObjectTreeNodeLocator.Create(node, node, PathType.Absolute), node, "T", "Value", "G", out latest));
+                foreach (KeyValuePair<string, string> fact in InDomain<HistoryClientRunner>(client => client.Client(folder, port)))
+                    Fact(fact.Key, fact.Value);
+            }
+            finally
+            {
+                Project.Instance.IsDesignMode = true;
+            }
+        }
+
         private void Api(string folder, string file)
         {
             ObjectTreeNode node;
@@ -1448,6 +1487,40 @@ namespace Ralvatix.Tests.HistoricalService
             Project.Instance.Save();
             Fact("read", Record(node, manager, "F"));
             Fact("storageFolder", Directory.GetDirectories(Path.GetDirectoryName(file), "*", SearchOption.AllDirectories).Length > 0);
+        }
+    }
+
+    /// <summary>A client station (as 050 connects one): its remote project item's historical manager reads through the server.</summary>
+    public class HistoryClientRunner : HostRunner
+    {
+        public string[] Client(string folder, int port)
+        {
+            StartHost(folder, "HistoryClient", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.ObjectModel.AlarmService", "Ralvatix.ObjectModel.HistoricalService");
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Tcp.TcpClientChannel(), false);
+            var server = (Ralvatix.ObjectModel.Server.ProjectServer)System.Runtime.Remoting.RemotingServices.Connect(typeof(Ralvatix.ObjectModel.Server.ProjectServer),
+                "tcp://127.0.0.1:" + port + "/" + Ralvatix.ObjectModel.Server.ProjectServer.RemotingId);
+            server.ClientId = Guid.NewGuid();
+            var structure = (Ralvatix.ObjectModel.Server.ProjectStructure)server.GetService(typeof(Ralvatix.ObjectModel.Server.ProjectStructure));
+            Ralvatix.ObjectModel.Server.ProjectItemInfo info = structure.ListProjectItems().Single(i => i.ProjectItemType != ProjectItemType.Library);
+            var item = new RemoteProjectItem(server, info.Id, "127.0.0.1", 1);
+            Project.CreateRemote(server, false);
+            try
+            {
+                Project.Instance.ServerIPAddress = "127.0.0.1";
+                Project.Instance.IsDesignMode = false;
+                Project.Instance.ProjectItems.Add(item);
+                ObjectTreeNode node = item.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.Nodes[0];
+                var manager = (IHistoricalManager)item.GetService(typeof(IHistoricalManager));
+                Fact("remoteManager", manager.GetType().Name);
+                AttributeValue latest;
+                Fact("remote", manager.GetLatestPointValue(ObjectTreeNodeLocator.Create(node, node, PathType.Absolute), node, "T", "Value", "G", out latest));
+                Project.Instance.IsDesignMode = true;
+            }
+            finally
+            {
+                Project.Instance.Dispose();
+            }
+            return Facts;
         }
     }
 }
