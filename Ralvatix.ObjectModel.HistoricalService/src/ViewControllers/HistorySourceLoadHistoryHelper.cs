@@ -84,8 +84,8 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
         /// <returns>Time elapsed to load data.</returns>
         public TimeSpan LoadReserveHistory(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
         {
-            // This sends the same query as LoadHistory, against the same main storage.
-            return m_manager.GetDataFromHistorySources(m_historySource, startDateTime, endDateTime, pointsCount, includeBounds, out values);
+            // This reads the reserve storage of the source's settings group.
+            return m_manager.GetDataFromHistorySourcesFromReserveStorage(m_historySource, startDateTime, endDateTime, pointsCount, includeBounds, out values);
         }
         /// <summary>
         /// Queries reserve historical data from in project storage for a specific time period.
@@ -99,7 +99,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
         /// <returns>Time elapsed to load data.</returns>
         public TimeSpan LoadReserveHistoryFromProject(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
         {
-            // This is the only load that reads from the reserve storage configured in the project.
+            // This reads the reserve storage configured in the project, as LoadReserveHistory does.
             return m_manager.GetDataFromHistorySourcesFromReserveStorage(m_historySource, startDateTime, endDateTime, pointsCount, includeBounds, out values);
         }
 

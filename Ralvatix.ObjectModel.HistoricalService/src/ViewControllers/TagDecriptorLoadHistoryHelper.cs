@@ -87,7 +87,7 @@ namespace Ralvatix.ObjectModel.HistoricalService.ViewControllers
 
         public TimeSpan LoadReserveHistory(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)
         {
-            return m_manager.GetDataFromHistorySources(FindHistorySource(loadAttributeName), startDateTime, endDateTime, pointsCount, includeBounds, out values);
+            return m_manager.GetDataFromHistorySourcesFromReserveStorage(FindHistorySource(loadAttributeName), startDateTime, endDateTime, pointsCount, includeBounds, out values);
         }
 
         public TimeSpan LoadReserveHistoryFromProject(DateTime startDateTime, DateTime endDateTime, int pointsCount, bool includeBounds, out AttributeValue[] values, bool isSyncQuery, string loadAttributeName)

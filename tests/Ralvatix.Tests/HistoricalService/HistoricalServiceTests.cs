@@ -73,6 +73,7 @@ namespace Ralvatix.Tests.HistoricalService
             Assert.Equal("1.5;2.5;3.5", facts["read"]);
             Assert.Equal("1.5;2.5;3.5", facts["reserve"]);
             Assert.Equal("True", facts["reserveFile"]);
+            Assert.Equal("2.5;3.5/1.5;2.5;3.5", facts["helper"]);
         }
 
         [Fact]
@@ -1475,6 +1476,13 @@ namespace Ralvatix.Tests.HistoricalService
             manager.GetDataFromHistorySourcesFromReserveStorage(source, start.AddSeconds(-5), DateTime.UtcNow.AddSeconds(1), 0, false, out reserve);
             Fact("reserve", Values(reserve));
             Fact("reserveFile", Directory.GetFiles(Path.GetDirectoryName(file), "*.history", SearchOption.AllDirectories).Count() == 2);
+            // A point deleted from the main storage stays in the reserve, which the pen's load helper reads as its reserve.
+            manager.DeletePointFormTrendStorage(source, reserve[0]);
+            var helper = new Ralvatix.ObjectModel.HistoricalService.ViewControllers.HistorySourceLoadHistoryHelper(source, manager);
+            AttributeValue[] main;
+            helper.LoadHistory(start.AddSeconds(-5), DateTime.UtcNow.AddSeconds(1), 0, false, out main, true, "Value");
+            helper.LoadReserveHistory(start.AddSeconds(-5), DateTime.UtcNow.AddSeconds(1), 0, false, out reserve, true, "Value");
+            Fact("helper", Values(main) + "/" + Values(reserve));
         }
 
         private void RecordFile(string folder, string file)
