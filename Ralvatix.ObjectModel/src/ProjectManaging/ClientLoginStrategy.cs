@@ -15,10 +15,12 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 		#region Methods
 		public override void LoginUser(ILoginUser loginService, string ipAddress, Guid clientId, string name, byte[] hashPassword)
 		{
+			// A name may be logged in only once at a time; a second login with the same name
+			// throws before anything is recorded.
+			if(m_loginUsersNames.Contains(name))
+				throw new ProjectSecurityException(string.Format(Strings.UserAlreadyEnterInSystem, name));
 			try
 			{
-				// The user is added to the user list and client map before the duplicate-name
-				// check below, so a rejected duplicate login still leaves those entries behind.
 				loginService.LoginUser(false, ipAddress, clientId, name, hashPassword);
 				m_lastUser = loginService.LastUser;
 				m_projectUsersList.Add(m_lastUser);
@@ -35,16 +37,14 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			{
 				throw new ProjectSecurityException(Strings.RemoteProjectConnectionError, ex);
 			}
-			// A name may be logged in only once at a time; a second login with the same name
-			// throws.
-			if(m_loginUsersNames.Contains(name))
-				throw new ProjectSecurityException(string.Format(Strings.UserAlreadyEnterInSystem, name));
 			m_loginUsersNames.Add(name);
 			// Handlers are notified only after the name has been recorded.
 			OnLoginUserChanged(m_lastUser, UserAction.Login);
 		}
         public override void LoginUser(ILoginUser loginService, string ipAddress, Guid clientId, string name, string password)
         {
+            if (m_loginUsersNames.Contains(name))
+                throw new ProjectSecurityException(string.Format(Strings.UserAlreadyEnterInSystem, name));
             try
             {
                 loginService.LoginUser(false, ipAddress, clientId, name, password);
@@ -61,8 +61,6 @@ namespace Ralvatix.ObjectModel.ProjectManaging
             {
                 throw new ProjectSecurityException(Strings.RemoteProjectConnectionError, ex);
             }
-            if (m_loginUsersNames.Contains(name))
-                throw new ProjectSecurityException(string.Format(Strings.UserAlreadyEnterInSystem, name));
             m_loginUsersNames.Add(name);
             OnLoginUserChanged(m_lastUser, UserAction.Login);
         }

@@ -162,6 +162,39 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("Server=db;User ID=operator;Password=pw;Database=sales",
                 ProjectCacheHelper.FormatConnection(cache, "Server=db;User ID=sa;Password=sa;Database=sales"));
         }
+
+        [Fact]
+        public void ARemoteClientRefusesASecondLoginOfOneNameAndKeepsNoTraceOfIt()
+        {
+            var strategy = new ClientLoginStrategy();
+            var service = new LoginService();
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+            byte[] hash = SecurityHelper.HashPassword("pw".ToCharArray());
+            strategy.LoginUser(service, "127.0.0.1", first, "operator", hash);
+
+            Assert.Throws<ProjectSecurityException>(() => strategy.LoginUser(service, "127.0.0.1", second, "operator", hash));
+            Assert.Null(strategy.GetUserPerClient(second));
+            strategy.LogoffUser(service, "operator", first);
+            Assert.Null(strategy.LastUser);
+        }
+
+        // The runtime server's login service as a remote client reaches it: each login makes its user the last one.
+        private sealed class LoginService : ILoginUser
+        {
+            public IProjectUser LastUser { get; private set; }
+            public void LoginUser(bool isLocal, string ipAddress, Guid clientId, string name, byte[] hashPassword) { LastUser = new ProjectUser(Guid.NewGuid(), name, hashPassword); }
+            public void LoginUser(bool isLocal, string ipAddress, Guid clientId, string name, string password) { throw new NotSupportedException(); }
+            public bool CheckPassword(bool isLocal, string ipAddress, string name, byte[] hashPassword) { throw new NotSupportedException(); }
+            public void LogoffUser(bool isLocal, string name, Guid clientId) { }
+            public IProjectUser GetUser(string userName) { throw new NotSupportedException(); }
+            public IProjectUser GetCurrentUserPerClient(Guid clientId) { throw new NotSupportedException(); }
+            public string[] LoginUsers { get { throw new NotSupportedException(); } }
+            public string[] ProjectUsers { get { throw new NotSupportedException(); } }
+            public IProjectRole[] ProjectRoles { get { throw new NotSupportedException(); } }
+            public bool IsProtected { get { return false; } }
+            public Guid ClientId { get { return Guid.Empty; } }
+            public event EventHandler<UserEventArgs> LoginUserChanged { add { } remove { } }
+        }
     }
 
     public class ObjectModelHostRunner : HostRunner
