@@ -86,7 +86,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 						{
 							return false;
 						}
-						if (saveResult == DialogResult.Yes)
+						if (saveResult == DialogResult.Yes || saveResult == DialogResult.OK)
 						{
 							Shell.Instance.EditorManager.SaveEditors();
 							SaveAndShowSavingProgress(project);
@@ -158,7 +158,7 @@ namespace Ralvatix.ObjectModel.ProjectManaging
 			if (result == DialogResult.Yes)
 			{
 				DialogResult dialogResult = SaveProjectItemWarnings(item, true);
-				if (dialogResult == DialogResult.Yes)
+				if (dialogResult == DialogResult.Yes || dialogResult == DialogResult.OK)
 					persistenceService.Save(null);
 				else if (dialogResult == DialogResult.Cancel)
 					return false;

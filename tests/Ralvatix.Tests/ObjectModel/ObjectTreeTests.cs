@@ -58,6 +58,7 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("True:2:True:False:False", facts["yesSavesBehindTheProgressWindow"]);
             Assert.Equal("True", facts["oldVersion"]);
             Assert.Equal("3", facts["oldVersionWarned"]);
+            Assert.Equal("True:False", facts["oldVersionOkSaves"]);
         }
 
         [Fact]
@@ -425,7 +426,8 @@ namespace Ralvatix.Tests.ObjectModel
             UiThread.Run(delegate
             {
                 var shown = new List<string>();
-                bool saveAnswered = false, savingShown = false;
+                var answers = new Queue<DialogResult>();
+                bool savingShown = false;
                 using (var timer = new Timer { Interval = 50 })
                 {
                     timer.Tick += delegate
@@ -434,8 +436,8 @@ namespace Ralvatix.Tests.ObjectModel
                         foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToArray())
                         {
                             shown.Add(form.GetType().Name);
-                            if (saveAnswered)
-                                form.DialogResult = DialogResult.Yes;
+                            if (answers.Count > 0)
+                                form.DialogResult = answers.Dequeue();
                             else
                                 form.Close();
                         }
@@ -448,15 +450,19 @@ namespace Ralvatix.Tests.ObjectModel
                     Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("Obj", TaggedObject.Create());
                     Fact("dirtyAsksAndCancelKeepsOpen", PromptHelpers.IsCloseProject() + ":" + shown.Count);
                     // "Yes": saved behind the saving progress window (058), which closes when the save is done.
-                    saveAnswered = true;
+                    answers.Enqueue(DialogResult.Yes);
                     Fact("yesSavesBehindTheProgressWindow", PromptHelpers.IsCloseProject() + ":" + shown.Count + ":" + savingShown + ":" + Project.Instance.IsDirty
                         + ":" + Application.OpenForms.OfType<SavingProgressForm>().Any());
-                    saveAnswered = false;
                     // An item read from a file of an older version (its internal version is what the file held).
                     typeof(LocalProjectItem).GetField("m_projectItemInternalVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, "0.1");
                     Fact("oldVersion", PromptHelpers.IsProjectItemOldVersion(item));
                     PromptHelpers.LoadProjectItemWarnings(item);
                     Fact("oldVersionWarned", shown.Count);
+                    // Closing with changes and that old item: Yes to saving, then OK to the old-version warning, saves.
+                    Root(item, TaggedObjectPrimaryTree.TreeId).AddTaggedObject("Obj2", TaggedObject.Create());
+                    answers.Enqueue(DialogResult.Yes);
+                    answers.Enqueue(DialogResult.OK);
+                    Fact("oldVersionOkSaves", PromptHelpers.IsCloseProject() + ":" + Project.Instance.IsDirty);
                     timer.Stop();
                 }
             });
