@@ -86,7 +86,8 @@ namespace Ralvatix.Tests.ObjectModel
 
             Assert.Equal("C,A,B", facts["listed"]);
             Assert.Equal("A,B,C", facts["sorted"]);
-            Assert.Equal("B", facts["filtered"]);
+            Assert.Equal("A,C,D", facts["selectedRenamed"]);
+            Assert.Equal("D", facts["filtered"]);
         }
 
         [Fact]
@@ -574,7 +575,14 @@ namespace Ralvatix.Tests.ObjectModel
                     DataGridViewColumn column = grid.Columns["Name"];
                     ClickHeaderButton(grid, column, 3);
                     Fact("sorted", rows());
-                    ((Ralvatix.ObjectModel.SortingFiltering.TextFilterAction)((Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewSortFilterColumnHeaderCell)column.HeaderCell).Filter).Pattern = "B*";
+                    // The Down key selects B's row; B renamed takes its place in the order once the grid refreshes.
+                    grid.CurrentCell = grid[column.Index, 0];
+                    typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(grid, new object[] { new KeyEventArgs(Keys.Down) });
+                    area.Nodes["B"].Name = "D";
+                    ModalDriver.PumpUntil(() => rows() == "A,C,D");
+                    Fact("selectedRenamed", rows());
+                    ((Ralvatix.ObjectModel.SortingFiltering.TextFilterAction)((Ralvatix.Tools.UIBlocks.DataGridViewExtension.DataGridViewSortFilterColumnHeaderCell)column.HeaderCell).Filter).Pattern = "D*";
                     ClickHeaderButton(grid, column, 2);
                     Fact("filtered", rows());
                 }

@@ -554,18 +554,15 @@ namespace Ralvatix.ObjectModel.Trees.Design
             if (!_collection.Contains(item))
 				return;
 
-		    // As in ToSetMouseSelectionRow, the cached controller is disposed at the end of the
-		    // using block while it is still referenced.
-		    using (var selectedController = GetViewController(item))
-		    {
-		        if (selectedController == (ViewController)null)
-		            return;
-		        BeginSelectionChanged();
-		        var index = _collection.IndexOf(item);
+		    // As in ToSetMouseSelectionRow, the controller stays cached until the map is reset.
+		    var selectedController = GetViewController(item);
+		    if (selectedController == (ViewController)null)
+		        return;
+		    BeginSelectionChanged();
+		    var index = _collection.IndexOf(item);
 
-				if (!_dictSelectedItems.ContainsValue(selectedController))
-					SetMouseSelectionRow(index, selectedController);
-		    }
+			if (!_dictSelectedItems.ContainsValue(selectedController))
+				SetMouseSelectionRow(index, selectedController);
 		    EndSelectionChanged();
 		}
 
@@ -1361,21 +1358,18 @@ namespace Ralvatix.ObjectModel.Trees.Design
         private void ToSetMouseSelectionRow(string functionName, int index)
         {
             var item = GetItemByRowIndex(index);
-            // The using block disposes the controller after use even though the same instance
-            // stays cached in _viewControllers.
-            using (var controller = GetViewController(item))
+            // The controller stays cached in _viewControllers and is disposed when the map is reset.
+            var controller = GetViewController(item);
+            if (controller == (ViewController)null)
             {
-                if (controller == (ViewController)null)
-                {
-                    Log.TraceError(ObjectModelLog.Trace, new Exception(string.Format(
-                        Ralvatix.ObjectModel.Resources.Strings.ExceptionOnSetMouseSelectionRow,
-                            "\r\n", functionName, index,
-                            _collection == null ? "null" : _collection.Count.ToString(),
-                            item == null ? "null" : item.GetType().ToString())), this, false);
-                    return;
-                }            
-                SetMouseSelectionRow(index, controller);
-            }
+                Log.TraceError(ObjectModelLog.Trace, new Exception(string.Format(
+                    Ralvatix.ObjectModel.Resources.Strings.ExceptionOnSetMouseSelectionRow,
+                        "\r\n", functionName, index,
+                        _collection == null ? "null" : _collection.Count.ToString(),
+                        item == null ? "null" : item.GetType().ToString())), this, false);
+                return;
+            }            
+            SetMouseSelectionRow(index, controller);
         }
 
         /// <summary>
