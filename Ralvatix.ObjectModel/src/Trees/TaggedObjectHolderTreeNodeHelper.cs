@@ -29,13 +29,11 @@ namespace Ralvatix.ObjectModel.Trees
             var scriptsState = state.ScriptsState;
             var notificationsState = state.NotificationsState;
             var childNodesState = state.ChildNodesState;
-            // Attribute values are restored before tags are re-added, so only attributes of tags
-            // already present at this point get their saved values back.
-            LoadAttributesState(treeNode, attributesState);
-            // Binders are matched by tag name against the tags present now, so a binder for a user
-            // tag re-added below is not restored by this call.
-            LoadTagBindersState(treeNode, tagBindersState);
+            // User tags are re-added first, so that their attributes get their saved values back and
+            // binders, matched by tag name, find them too.
             LoadTagsState(treeNode, tagsState);
+            LoadAttributesState(treeNode, attributesState);
+            LoadTagBindersState(treeNode, tagBindersState);
             LoadPresentationsState(treeNode, presentationsState);
             LoadScriptsState(treeNode, scriptsState);
             LoadNotificationsState(treeNode, notificationsState);

@@ -140,6 +140,23 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void RefreshFromTheLibraryKeepsTheValueOfAUserTag()
+        {
+            IDictionary<string, string> facts = Run("Refresh");
+
+            Assert.Equal("Flow,Speed:7", facts["userTagValue"]);
+        }
+
+        [Fact]
+        public void LibraryBrowserTreeLetsGoOfTheTypeTreesOfARemovedLibrary()
+        {
+            IDictionary<string, string> facts = Run("LibraryTree");
+
+            Assert.Equal("True:True", facts["shown"]);
+            Assert.Equal("False:False", facts["afterRemove"]);
+        }
+
+        [Fact]
         public void TagTypeAttributesAreEditedWithUndo_EnsureInLibraryAddsATypeOnce()
         {
             IDictionary<string, string> facts = Run("TagTypes");
@@ -364,6 +381,50 @@ namespace Ralvatix.Tests.ObjectModel
             reopenedRoot.Nodes.Remove(reopenedRoot.Nodes["Pump"]);
             var browser = new ObjectModelBrowser((ObjectTreeNode)tree.NodeMap[linkedId]);
             Fact("linkFoundAfterPartDeleted", browser.GoToLibraryPart());
+        }
+
+        /// <summary>An object linked to a library part, with a tag of its own that holds a value, refreshed from the part (the refresh verb).</summary>
+        private void Refresh(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            LocalProjectItem item = AddItem("Item1", ProjectItemType.Normal);
+            TagDescriptorType type = AnalogType(library);
+            ObjectTreeNode part = Root(library, TaggedObjectLibraryTree.TreeId).AddTaggedObject("PumpPart", TaggedObject.Create());
+            ((ITaggedObjectTreeNode)part).StoredObject.TagDescriptors.Add(new TagDescriptor("Speed", type));
+            var linked = (TaggedObjectHolderTreeNode)Root(item, TaggedObjectPrimaryTree.TreeId).AddFromLibrary("Pump", part);
+            ((ITaggedObjectTreeNode)linked).StoredObject.TagDescriptors.Add(new TagDescriptor("Flow", type));
+            ((ITaggedObjectTreeNode)linked).DataAccess.SetValue("Flow", "Value", new AttributeValue(7.0));
+            Project.Instance.Save();
+            linked.ReloadObject(true);
+            var reloaded = (ITaggedObjectTreeNode)Root(item, TaggedObjectPrimaryTree.TreeId).Nodes["Pump"];
+            Fact("userTagValue", Tags((ObjectTreeNode)reloaded) + ":" + reloaded.DataAccess.GetValue("Flow", "Value").AsDouble);
+        }
+
+        /// <summary>The library browser's tree shows a library's tag-type and script-type trees; removing the library takes them out.</summary>
+        private void LibraryTree(string file)
+        {
+            Project.Create(file);
+            LocalProjectItem library = AddItem("Lib", ProjectItemType.Library);
+            AnalogType(library);
+            ObjectTree types = library.GetTreeByTreeId(TagDescriptorTypeTree.TreeId), scripts = library.GetTreeByTreeId(ScriptDescriptorTypeTree.TreeId);
+            UiThread.Run(delegate
+            {
+                using (var form = new Form())
+                {
+                    var view = new TreeView { Dock = DockStyle.Fill };
+                    form.Controls.Add(view);
+                    form.Show();
+                    using (var builder = new Ralvatix.ObjectModel.Trees.Design.LibraryTreeBuilder(view, Ralvatix.Tools.ViewControllers.Trees.TreeBuilderBase.TreeBuilderMode.ComparePointers))
+                    {
+                        builder.LoadProject();
+                        Func<string> held = () => (builder.TreeViewHelper.GetTagByObject(types) != null) + ":" + (builder.TreeViewHelper.GetTagByObject(scripts) != null);
+                        Fact("shown", held());
+                        Project.Instance.ProjectItems.Remove(library);
+                        Fact("afterRemove", held());
+                    }
+                }
+            });
         }
 
         /// <summary>A tag type in the library, its attributes edited with undo, moved to a library folder.</summary>

@@ -80,6 +80,19 @@ namespace Ralvatix.ObjectModel.Trees.Design
          TreeViewHelper.AddObjectToTreeView(item, scriptDescriptorTypeTree, existVisibleChildren, true);
       }
 
+      protected override void RemoveProjectItemSubItems(IProjectItem item)
+      {
+         // Removes what AddProjectItemSubItems added: the registered builders' nodes, the library tree,
+         // then the tag-type and script-type trees.
+         foreach (IProjectItemTreeControlRootNodeBuilder projectItemRootNodeControl in s_projectItemRootNodeControls)
+         {
+            projectItemRootNodeControl.RemoveNode(TreeViewHelper, item);
+         }
+         base.RemoveProjectItemSubItems(item);
+         RemovePrimaryTree(item.GetTreeByTreeId(TagDescriptorTypeTree.TreeId));
+         RemovePrimaryTree(item.GetTreeByTreeId(ScriptDescriptorTypeTree.TreeId));
+      }
+
       #endregion
 
       #region Public properties

@@ -263,11 +263,11 @@ namespace Ralvatix.ObjectModel.Trees.Design
         }
 
 		/// <summary>
-		/// Folders hold no object of their own; only their child nodes are walked.
+		/// Folders, and the types of a library's type trees, hold no object of their own; only their child nodes are walked.
 		/// </summary>
 		private void RemoveTaggedObjectTreeNodeSubItems(ObjectTreeNode node)
 		{
-			if (!node.IsFolder)
+			if (!node.IsFolder && node is ITaggedObjectTreeNode)
 			{
 				// PeekObject may give null, and then only the child nodes are removed.
 				ITaggedObject obj = ((ITaggedObjectTreeNode)node).PeekObject();
