@@ -69,5 +69,23 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("High", severities.ConvertFrom("High").ToString());
             Assert.False(severities.ConvertFrom("High").Equals(severities.ConvertFrom("Low")));
         }
+
+        [Fact]
+        public void AMaskTypedAfterLeavingABadRegexKeepsTheFilterValid()
+        {
+            UiThread.Run(delegate
+            {
+                using (var control = new Ralvatix.ObjectModel.SortingFiltering.Design.MaskExpressionSimpleFilterControl
+                {
+                    PatternInterface = new Ralvatix.ObjectModel.AlarmService.AlarmLog.TextFilterAction("(", PatternMode.Regex, true)
+                })
+                {
+                    Assert.False(control.IsValid);
+                    Ralvatix.Tests.Programs.ModalDriver.Field<System.Windows.Forms.RadioButton>(control, "_maskRadioButton").PerformClick();
+                    Ralvatix.Tests.Programs.ModalDriver.Field<System.Windows.Forms.TextBox>(control, "_maskTextBox").Text = "Pump*";
+                    Assert.True(control.IsValid);
+                }
+            });
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Ralvatix.ObjectModel.SortingFiltering.Design
             // 
             resources.ApplyResources(this._maskTextBox, "_maskTextBox");
             this._maskTextBox.Name = "_maskTextBox";
-            this._maskTextBox.TextChanged += new System.EventHandler(this.RegexTextBoxTextChanged);
+            this._maskTextBox.TextChanged += new System.EventHandler(this.MaskRadioButtonClick);
             // 
             // _maskRadioButton
             // 
