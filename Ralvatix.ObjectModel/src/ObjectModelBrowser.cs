@@ -229,7 +229,7 @@ namespace Ralvatix.ObjectModel
 
         /// <summary>
         /// Moves the cursor to each project item in turn, which clears Node; it yields nothing when
-        /// Node is null, even if the project has items.
+        /// no project is open.
         /// </summary>
         public IEnumerable<IProjectItem> EnumerateProjectItems()
         {
@@ -238,7 +238,7 @@ namespace Ralvatix.ObjectModel
 
             try
             {
-                if (this.Node != null)
+                if (Project.Instance != null)
                     foreach (IProjectItem projectItem in Project.Instance.ProjectItems)
                     {
                         this.ProjectItem = projectItem;

@@ -121,6 +121,7 @@ namespace Ralvatix.Tests.ObjectModel
             IDictionary<string, string> facts = Run("BuildAndBrowse");
 
             Assert.Equal("Area.Pump", facts["found"]);
+            Assert.Equal("Lib,Item1", facts["items"]);
             Assert.Equal("Pump", facts["children"]);
             Assert.Equal("True", facts["taggedObject"]);
             Assert.Equal("True", facts["libraryPart"]);
@@ -337,6 +338,7 @@ namespace Ralvatix.Tests.ObjectModel
 
             var browser = new ObjectModelBrowser();
             browser.GoToProjectItem("Item1");
+            Fact("items", string.Join(",", browser.EnumerateProjectItems().Select(projectItem => projectItem.Name)));
             browser.GoToPrimaryObjectTree();
             browser.GoToNode("Area");
             Fact("children", string.Join(",", browser.EnumerateChildNodes().Select(node => node.Name)));
