@@ -180,6 +180,8 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("Tank", facts["tree"]);
             Assert.Equal("85", facts["value"]);
             Assert.Equal("True", facts["activeOnClient"]);
+            Assert.NotEqual("0", facts["maxSeverityActive"]);
+            Assert.Equal("0", facts["maxSeverityInactiveUnacked"]);
             Assert.Equal("True", facts["ackedOnServer"]);
         }
 
@@ -806,6 +808,10 @@ namespace Ralvatix.Tests.ObjectModel
                 for (int i = 0; i < 50 && (condition == null || !condition.Active); i++, Thread.Sleep(100))
                     condition = tank.ConditionsAccess.GetCondition("T1", "Level");
                 Fact("activeOnClient", condition != null && condition.Active);
+                var alarms = (Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.IActiveAlarmsManager)item.GetService(
+                    typeof(Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.IActiveAlarmsManager));
+                Fact("maxSeverityActive", alarms.GetMaxSeverityActiveAlarms());
+                Fact("maxSeverityInactiveUnacked", alarms.GetMaxSeverityUnActiveUnAckedAlarms());
                 var acks = (Ralvatix.ObjectModel.ConditionManaging.IAlarmAcknowledgementService)item.GetService(typeof(Ralvatix.ObjectModel.ConditionManaging.IAlarmAcknowledgementService));
                 acks.AckCondition(tank, "T1", condition, "op", "seen from the client");
                 Project.Instance.IsDesignMode = true;

@@ -700,9 +700,7 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
             HostConfiguration.Instance.ApplyLanguageToThread();
 
             IActiveAlarmsManager activeAlarmsManager = GetActiveAlarmsManager(projectItemId);
-            // This uses the same manager call as GetMaxSeverityActiveAlarms, so it returns the
-            // maximum severity of active alarms.
-            return activeAlarmsManager.GetMaxSeverityActiveAlarms();
+            return activeAlarmsManager.GetMaxSeverityUnActiveUnAckedAlarms();
         }
 
         /// <summary>
