@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Ralvatix.ObjectModel;
 using Ralvatix.ObjectModel.AttributeManaging;
 using Ralvatix.ObjectModel.Binding;
 using Ralvatix.ObjectModel.PresentationManaging;
+using Ralvatix.ObjectModel.PresentationManaging.Design;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Reports;
 using Ralvatix.ObjectModel.TagManaging;
@@ -16,6 +18,7 @@ using Ralvatix.Tools;
 using Ralvatix.Tools.Binding;
 using Ralvatix.Tools.DataSources;
 using Ralvatix.Tools.Parameters;
+using Ralvatix.Tests.Programs;
 using Xunit;
 
 namespace Ralvatix.Tests.ObjectModel
@@ -42,7 +45,7 @@ namespace Ralvatix.Tests.ObjectModel
         [Fact]
         public void ParametersAndTagGroupSourceLoadBack_TheSourceGivesTheTagValuesAsARow()
         {
-            IDictionary<string, string> facts = HostRunner.InDomain<PresentationRunner>(runner => runner.Run(folder));
+            IDictionary<string, string> facts = HostRunner.InDomain<PresentationRunner>(runner => runner.Run(folder, "Scenario"));
 
             Assert.Equal("True", facts["init"]);
             Assert.Equal("Count:Int32", facts["parameters"]);
@@ -50,15 +53,53 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("Obj1_T_Value:Double,Obj1_T_Other:Double", facts["columns"]);
             Assert.Equal("4|6", facts["rows"]);
         }
+
+        [Fact]
+        public void ParameterEditorShowsANullDefault_AndHearsTheDefaultEditorItBuildsForANewDataType()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<PresentationRunner>(runner => runner.Run(folder, "ParameterEditor"));
+
+            Assert.Equal("Null", facts["nullDefaultShown"]);
+            Assert.Equal("Double", facts["newDataType"]);
+            Assert.Equal("True", facts["newDefaultEditorHeard"]);
+        }
     }
 
     public class PresentationRunner : HostRunner
     {
-        public string[] Run(string folder)
+        public string[] Run(string folder, string scenario)
         {
             Fact("init", StartHost(folder, "Presentation", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel",
                 "Ralvatix.ObjectModel.AlarmService", "Ralvatix.Tools.Scripting", "Ralvatix.Reporting.Core", "Ralvatix.ObjectModel.Reports"));
-            return RunScenario(folder, "Scenario");
+            return RunScenario(folder, scenario);
+        }
+
+        /// <summary>The page of a parameter in the parameters editor, made by its sheet as the editor's sheet container makes it.</summary>
+        private void ParameterEditor(string file)
+        {
+            Project.Create(file);
+            Type sheetType = typeof(ParametersEditor).Assembly.GetType("Ralvatix.ObjectModel.PresentationManaging.Design.ParameterDescriptorSheet");
+            UiThread.Run(() =>
+            {
+                var nullDefault = (IParameterDescriptorSheet)Activator.CreateInstance(sheetType, true);
+                nullDefault.ParameterDescriptor = new ViewParameter("Empty", typeof(int), 0) { DefaultValueType = ParameterValueType.Nullable };
+                using (Control page = nullDefault.CreateEditor())
+                    Fact("nullDefaultShown", ModalDriver.Field<ComboBox>(ModalDriver.Field<Control>(page, "m_defaultValueControl"), "m_defValueTypeComboBox").Text);
+
+                var sheet = (IParameterDescriptorSheet)Activator.CreateInstance(sheetType, true);
+                sheet.ParameterDescriptor = new ViewParameter("Count", typeof(int), 0);
+                using (var form = new Form())
+                {
+                    Control page = sheet.CreateEditor();
+                    form.Controls.Add(page);
+                    // The user picks another data type, which rebuilds the default value editor.
+                    ModalDriver.Field<ComboBox>(page, "m_dataTypeComboBox").SelectedItem = AttributeValue.TypeCode.Double;
+                    Fact("newDataType", sheet.ParameterDescriptor.DataType.Name);
+                    Control editor = ModalDriver.Field<Control>(page, "m_defaultValueControl");
+                    var heard = ModalDriver.Field<Delegate>(editor, "ParameterValueChanged");
+                    Fact("newDefaultEditorHeard", heard != null && heard.GetInvocationList().Any(handler => handler.Target == page));
+                }
+            });
         }
 
         private void Scenario(string file)

@@ -29,7 +29,10 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             m_context = context;
 
             List<string> typeArray = new List<string>(TypeUtilities.GetEnumDisplayNames(typeof(ParameterValueType)));
-            typeArray.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
+            // A descriptor whose default is already ViewModel keeps that entry, so LoadChildControl can
+            // select it.
+            if (parameterDescriptor.DefaultValueType != ParameterValueType.Nullable)
+                typeArray.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
             m_defValueTypeComboBox.DataSource = typeArray;
             // This is subscribed after the list is bound, so binding the list does not rebuild the
             // editor. The index that LoadChildControl sets a line later can still raise the
@@ -123,8 +126,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
             }
             else if (m_parameterDescriptor.DefaultValueType == ParameterValueType.Nullable)
             {
-                // Index 2 exists only while the list includes ViewModel. That is true after
-                // AllowNullValue(true), not after the constructor or AllowNullValue(false).
+                // Index 2 exists only while the list includes ViewModel: after AllowNullValue(true), or
+                // after the constructor for a descriptor whose default is ViewModel.
                 m_defValueTypeComboBox.SelectedIndex = 2;
                 m_defaultValuePanel.Controls.Clear();
             }

@@ -440,6 +440,9 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
 			if (selectedDataType != descriptor.DataType)
 			{
+				// The value editors may be rebuilt below, so they are unhooked here and the ones in
+				// place afterwards are hooked again.
+				UnadviseEvents();
 				using (TransactionSequence transaction = TransactionSequence.Create(UndoPolicy.Current,
 																					Strings.ParameterTypeChanged))
 				{
@@ -548,6 +551,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 					if (transaction != null)
 						transaction.Commit();
 				}
+				AdviseEvents();
 			}
 		}
 
