@@ -1199,10 +1199,7 @@ namespace Ralvatix.Tests.HistoricalService
             IHistorySettingsGroup group = AddGroup(manager, "G", Guid.Empty);
             manager.HistorySources.Add(new HistorySource(ObjectTreeNodeLocator.Create(node), "T", "Value", group.Id));
             Project.Instance.Save();
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = Ralvatix.Tests.WebControl.ServedProject.FreePort();
             Project.Instance.Port = port;
             Project.Instance.IsRemoteAccessEnabled = true;
             Project.Instance.IsDesignMode = false;
