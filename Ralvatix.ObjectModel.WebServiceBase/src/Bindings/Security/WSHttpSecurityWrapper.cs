@@ -89,12 +89,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Bindings.Security
         }
 
         /// <summary>
-        /// Reads into the parts created by field defaults... note that this constructor does not
-        /// create m_Message or m_Transport, so ReadObject receives whatever those fields hold.
+        /// Reads the base part, then this layer into the parts it creates first, and links them to
+        /// itself as the other constructors do.
         /// </summary>
-        public WSHttpSecurityWrapper(ICustomDeserializer deserializer)
+        public WSHttpSecurityWrapper(ICustomDeserializer deserializer) : base(deserializer)
         {
+            m_Message = new NonDualMessageSecurityOverHttpWrapper();
+            m_Transport = new HttpTransportSecurityWrapper();
+
             DeserializeImpl(deserializer);
+            DoAfterCreate();
         }
 
         public override void Serialize(ICustomSerializer serializer)
