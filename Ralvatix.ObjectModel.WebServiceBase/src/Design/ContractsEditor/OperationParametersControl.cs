@@ -65,15 +65,16 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Design.ContractsEditor
 		}
 
 		[Browsable(false)]
-		public Guid ActiveParameterId
+		public string ActiveParameterId
 		{
 			get
 			{
-				// Guid.Empty means no parameter is active.
+				// The node's tag holds the parameter's native name; an empty string means no
+				// parameter is active.
 				if (this.m_ActiveNode == null)
-					return Guid.Empty;
+					return string.Empty;
 				else
-					return (Guid)this.m_ActiveNode.Tag;
+					return (string)this.m_ActiveNode.Tag;
 			}
 		}
 
