@@ -124,7 +124,7 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Scripting
 				return null;
 			}
 
-			var result = new WebSvcScript(ModuleList, SharedData);
+			var result = new WebSvcScript(modules, SharedData);
 			// Marked running only after all modules are started, so an exception in WebSvcScript
 			// leaves IsRunning false.
 			IsRunning = true;
