@@ -137,8 +137,8 @@ namespace Ralvatix.ObjectModel.WebServiceBase.Endpoints
         #region Implementation of ICustomSerializable
 
         /// <summary>
-        /// Custom-format constructor; the address object made by the base type is filled in place
-        /// by DeserializeImpl.
+        /// Custom-format constructor; it makes the address object, which DeserializeImpl fills in
+        /// place.
         /// </summary>
         protected EndpointDescriptor(ICustomDeserializer deserializer)
             : base(deserializer)
