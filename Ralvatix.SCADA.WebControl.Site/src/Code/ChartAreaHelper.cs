@@ -56,7 +56,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
             int axisTimeOrientation = trendInfo.AxisTimeOrientation;
             // The orientation is a bit mask, so Top and Bottom can both be set. perenniallyEnable
             // forces both time axes on whatever the mask holds.
-            if ((axisTimeOrientation & (int)AxisXOrientation.Top) == (int)AxisXOrientation.Top || perenniallyEnable)
+            if ((axisTimeOrientation & (int)AxisXOrientation.Bottom) == (int)AxisXOrientation.Bottom || perenniallyEnable)
             {
                 chartArea.AxisX.Enabled = AxisEnabled.True;
             }
@@ -65,7 +65,7 @@ namespace Ralvatix.SCADA.WebControl.Site.Code
                 chartArea.AxisX.Enabled = AxisEnabled.False;
             }
 
-            if ((axisTimeOrientation & (int)AxisXOrientation.Bottom) == (int)AxisXOrientation.Bottom || perenniallyEnable)
+            if ((axisTimeOrientation & (int)AxisXOrientation.Top) == (int)AxisXOrientation.Top || perenniallyEnable)
             {
                 chartArea.AxisX2.Enabled = AxisEnabled.True;
             }
