@@ -29,9 +29,9 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 
 		/// <summary>
 		/// Splits the trend's current time window, computed against UtcNow, into
-		/// AxisTimeLabelsCount equal steps in milliseconds. For example, a 1-hour window with 6
-		/// labels gives 600000 ms. AxisTimeAlignment rounds the window up to a boundary, otherwise
-		/// it is rounded down. A label count of zero throws DivideByZeroException.
+		/// AxisTimeLinesCount equal steps in milliseconds. For example, a 1-hour window with 6
+		/// lines gives 600000 ms. AxisTimeAlignment rounds the window up to a boundary, otherwise
+		/// it is rounded down. A line count of zero throws DivideByZeroException.
 		/// </summary>
 		public static void CalculateGridLinesInterval(Trend trend, out double interval, out DateTimeIntervalType intrevalType)
 		{
@@ -50,7 +50,7 @@ namespace Ralvatix.ObjectModel.TimeSeriesAnalysis
 			TimeSpan ts = endTime - startTime;
 			// Integer tick division truncates any remainder, so the steps can total slightly less
 			// than the window.
-			TimeSpan timeSpan = new TimeSpan(ts.Ticks / trend.AxisTimeLabelsCount);
+			TimeSpan timeSpan = new TimeSpan(ts.Ticks / trend.AxisTimeLinesCount);
 			interval = timeSpan.TotalMilliseconds;
 			intrevalType = DateTimeIntervalType.Milliseconds;
 		}

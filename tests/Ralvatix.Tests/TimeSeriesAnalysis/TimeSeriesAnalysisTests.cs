@@ -87,6 +87,15 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
         }
 
         [Fact]
+        public void TimeGridLinesAreSpacedByTheLineCountAndLabelsByTheLabelCount()
+        {
+            IDictionary<string, string> facts = Run("TimeGrid");
+
+            // Two grid lines and four labels over one window: a line step is two label steps.
+            Assert.Equal("2", facts["labelStepsPerLineStep"]);
+        }
+
+        [Fact]
         public void AtRuntimeAnAlarmPenMarksTheEventsOfItsConditionOnTheAlarmStrip()
         {
             IDictionary<string, string> facts = HostRunner.InDomain<TimeSeriesAnalysisHostRunner>(runner => runner.RunWithConditions(folder, "AlarmPen"));
@@ -398,6 +407,19 @@ namespace Ralvatix.Tests.TimeSeriesAnalysis
                     Fact("points", dundas.Series.Cast<Dundas.Charting.WinControl.Series>().Where(series => series.Name == pen.Id.ToString()).Sum(series => series.Points.Count));
                 }
             });
+        }
+
+        private void TimeGrid(string file)
+        {
+            LocalProjectItem item;
+            Trend trend = AddChart(CreateProject(file, out item)).Chart.ActiveSettingsGroup.Trends[0];
+            trend.AxisTimeLinesCount = 2;
+            trend.AxisTimeLabelsCount = 4;
+            double lineStep, labelStep;
+            Dundas.Charting.WinControl.DateTimeIntervalType type;
+            Ralvatix.ObjectModel.TimeSeriesAnalysis.ChartUtilities.CalculateGridLinesInterval(trend, out lineStep, out type);
+            Ralvatix.ObjectModel.TimeSeriesAnalysis.ChartUtilities.CalculateGridLabelsInterval(trend, out labelStep, out type);
+            Fact("labelStepsPerLineStep", Math.Round(lineStep / labelStep, 3));
         }
 
         /// <summary>The chart as it paints itself: its time labels below the pen's plot and a time grid line across the plot
