@@ -174,11 +174,11 @@ namespace Ralvatix.SCADA.RuntimeClient
                         if (oldDepositoryDirectory != newDepositoryDirectory)
                         {
                             ProjectCachingHelper.MoveDepository(oldDepositoryDirectory, newDepositoryDirectory);
-
-                            ProjectCachingHelper.Instance.Initialize(dialog.UseDataCompress,
-                                dialog.DiskSpaceSize,
-                                newDepositoryDirectory);
                         }
+
+                        ProjectCachingHelper.Instance.Initialize(dialog.UseDataCompress,
+                            dialog.DiskSpaceSize,
+                            newDepositoryDirectory);
                     }
                 }
             }

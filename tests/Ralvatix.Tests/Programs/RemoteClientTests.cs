@@ -4,10 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Channels;
+using System.Windows.Forms;
 using Ralvatix.ObjectModel.ProjectManaging;
 using Ralvatix.ObjectModel.Trees;
 using Ralvatix.SCADA.Core.Server;
 using Ralvatix.SCADA.RuntimeClient;
+using Ralvatix.SCADA.RuntimeClient.Design;
 using Ralvatix.Tests.WebControl;
 using Xunit;
 
@@ -46,6 +48,16 @@ namespace Ralvatix.Tests.Programs
                 Assert.Equal("True|False", facts["cached"]);
             }
         }
+
+        [Fact]
+        public void HistorySettingsConfirmedInTheSelectDialogReachTheCacheAlsoWhenTheFolderIsKept()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<RemoteClientRunner>(runner => runner.RunHistory(folder)));
+
+            Assert.Equal("True|100", facts["before"]);
+            Assert.Equal("False|200", facts["after"]);
+        }
     }
 
     public class RemoteClientRunner : HostRunner
@@ -57,6 +69,35 @@ namespace Ralvatix.Tests.Programs
             m_port = port;
             StartHost(folder, "RuntimeClientConnect", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel", "Ralvatix.SCADA.Core");
             return RunScenario(folder, "Connect");
+        }
+
+        public string[] RunHistory(string folder)
+        {
+            StartHost(folder, "RuntimeClientHistory", "Ralvatix.Tools", "Ralvatix.DataBase", "Ralvatix.ObjectModel");
+            return RunScenario(folder, "History");
+        }
+
+        private static string Cache()
+        {
+            return ModalDriver.Field<bool>(ProjectCachingHelper.Instance, "m_dataCompress") + "|" + ModalDriver.Field<int>(ProjectCachingHelper.Instance, "m_diskSpaceSize");
+        }
+
+        /// <summary>The select dialog's History button: compression off and 200 MB of disk space, the folder kept, OK.</summary>
+        private void History(string file)
+        {
+            Type type = typeof(RuntimeClientApplication).Assembly.GetType("Ralvatix.SCADA.RuntimeClient.SelectRemoteMachineDialog");
+            using (var dialog = (Form)Activator.CreateInstance(type, true))
+            {
+                Fact("before", Cache());
+                ModalDriver.Run(() => type.GetMethod("OnHistoryButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty }),
+                    ModalDriver.On<ConnectionHistoryDialog>(history =>
+                    {
+                        ModalDriver.Field<CheckBox>(history, "m_useCompressCheckBox").Checked = false;
+                        ModalDriver.Field<NumericUpDown>(history, "m_diskSpaceSizeNumericUpDown").Value = 200;
+                        ModalDriver.Click(ModalDriver.Field<Button>(history, "m_OKButton"));
+                    }));
+                Fact("after", Cache());
+            }
         }
 
         private void Connect(string file)
