@@ -13,9 +13,9 @@ using Ralvatix.Tools.Collections;
 namespace Ralvatix.ObjectModel.XamlPresentation
 {
     /// <summary>
-    /// A read-only package per project item, kept in PackageStore under the item's directory, so
-    /// relative references in the XAML resolve to files loaded through the item's file load
-    /// service.
+    /// A read-only package per project item directory, kept in PackageStore under that directory
+    /// (made for the first item found in it), so relative references in the XAML resolve to files
+    /// loaded through that item's file load service.
     /// </summary>
     internal class XamlExternalResourcesResolver : Package
     {
@@ -128,9 +128,9 @@ namespace Ralvatix.ObjectModel.XamlPresentation
                 Uri packSchemeUri;
                 GetSchemeUris(item, out fileSchemeUri, out packSchemeUri);
 
-                // One resolver per item; if two items share a directory, AddPackage is called
-                // twice with the same key.
-                PackageStore.AddPackage(fileSchemeUri, new XamlExternalResourcesResolver(item));
+                // One resolver per directory: items that share it share the first item's resolver.
+                if (PackageStore.GetPackage(fileSchemeUri) == null)
+                    PackageStore.AddPackage(fileSchemeUri, new XamlExternalResourcesResolver(item));
             }
         }
 
@@ -169,7 +169,8 @@ namespace Ralvatix.ObjectModel.XamlPresentation
             switch (e.Action)
             {
                 case CollectionChangeAction.Add:
-                    PackageStore.AddPackage(fileSchemeUri, new XamlExternalResourcesResolver(item));
+                    if (PackageStore.GetPackage(fileSchemeUri) == null)
+                        PackageStore.AddPackage(fileSchemeUri, new XamlExternalResourcesResolver(item));
                     break;
 
                 case CollectionChangeAction.Remove:
