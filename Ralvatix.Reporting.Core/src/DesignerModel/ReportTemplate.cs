@@ -1036,9 +1036,8 @@ namespace Ralvatix.Reporting.Core.DesignerModel
 
             report._header = (ReportHeaderFooter)this._header.Clone();
             report._header.Owner = report;
-            // The embedded images collection is not cloned, only given a new owner. The original
-            // and the copy share the same collection, and the original's collection now reports
-            // the clone as its owner.
+            // The embedded images are copied, so the original and the copy each keep their own.
+            report._embeddedImages = this._embeddedImages.Copy();
             report._embeddedImages.Owner = report;
 
             // The registered accessors capture this. The inherited registrations would still read

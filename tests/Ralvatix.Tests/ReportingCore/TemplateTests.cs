@@ -123,6 +123,20 @@ namespace Ralvatix.Tests.ReportingCore
             Assert.Equal(new Dimension(1, DimensionUnit.Point), items.Single(i => i.Name == bordered.Name).ReportStyle.BorderWidth.Left.Value);
         }
 
+        /// <summary>The designer edits a clone of the report's template: each keeps its own embedded images.</summary>
+        [Fact]
+        public void ClonedTemplateKeepsItsOwnEmbeddedImages()
+        {
+            var template = new ReportTemplate(services);
+            template.EmbeddedImages.Add(new Ralvatix.Reporting.Core.DesignerModel.Utils.EmbeddedImageDescriptor { Name = "Logo" });
+            var copy = (ReportTemplate)template.Clone();
+            copy.EmbeddedImages.Add(new Ralvatix.Reporting.Core.DesignerModel.Utils.EmbeddedImageDescriptor { Name = "Seal" });
+
+            Assert.Equal(new[] { "Logo" }, template.EmbeddedImages.Select(image => image.Name));
+            Assert.Equal(new[] { "Logo", "Seal" }, copy.EmbeddedImages.Select(image => image.Name));
+            Assert.Same(template, template.EmbeddedImages.Owner);
+        }
+
         [Fact]
         public void ChangeOfTheTemplateIsUndone()
         {
