@@ -58,7 +58,12 @@ namespace Ralvatix.Reporting.Core.SnapshotAccessing
         {
             ReportSnapshotAccessOnFileSystemControl editor = 
                 new ReportSnapshotAccessOnFileSystemControl();
-            editor.Services = (ReportManager)provider.GetService(typeof(ReportManager));
+            // The control asks the provider for the report manager itself; without a provider it
+            // keeps no services.
+            if (provider != null)
+            {
+                editor.Services = provider;
+            }
             return editor;
         }
 

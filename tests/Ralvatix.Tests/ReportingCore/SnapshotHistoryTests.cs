@@ -58,5 +58,23 @@ namespace Ralvatix.Tests.ReportingCore
             access.ClearDataSnapshotHistory("r1", DateTime.MinValue, DateTime.MaxValue);
             Assert.Equal(0, access.GetDataSnaphotsCount("r1"));
         }
+
+        /// <summary>The saving page of a host whose services name no report manager still opens the folder editor.</summary>
+        [Fact]
+        public void SavingPageOfAHostWithoutAReportManagerOpensTheFolderEditor()
+        {
+            var host = new System.ComponentModel.Design.ServiceContainer();
+            host.AddService(typeof(Ralvatix.Tools.IPathProvider), services);
+            IReportSnapshotAccess access = ReportSnapshotAccessManager.CreateObjectByTypeId(ReportSnapshotAccessOnFileSystem.TypeId);
+            UiThread.Run(delegate
+            {
+                using (var page = new ReportSnapshotAccessControl { ExternalServices = host })
+                {
+                    page.SnapshotAccess = access;
+                    string message;
+                    Assert.True(page.Validate(out message), message);
+                }
+            });
+        }
     }
 }
