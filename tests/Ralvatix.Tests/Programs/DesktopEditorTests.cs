@@ -46,7 +46,7 @@ namespace Ralvatix.Tests.Programs
             IDictionary<string, string> facts = null;
             UiThread.Run(() => facts = HostRunner.InDomain<DesktopEditorRunner>(runner => runner.ChooseScheme(folder)));
 
-            Assert.Equal("chosen=S1 kept=S1|Relative reopened=S1", DevEnvTests.Describe(facts, "chosen", "kept", "reopened"));
+            Assert.Equal("chosen=S1 option=True kept=S1|Relative reopened=S1", DevEnvTests.Describe(facts, "chosen", "option", "kept", "reopened"));
         }
     }
 
@@ -127,6 +127,12 @@ namespace Ralvatix.Tests.Programs
                     }));
                 var chosen = (Ralvatix.ObjectModel.Binding.PresentationLocator)region.GetType().GetProperty("PresentationLocator").GetValue(region);
                 Fact("chosen", chosen?.Find(item) is Ralvatix.ObjectModel.PresentationManaging.IPresentation found ? found.Name : "none");
+                // In the property window the region's Presentation is cleared, then set again: its Show name option is offered with it.
+                object properties = region.Tag;
+                PropertyInfo locator = properties.GetType().GetProperty("PresentationLocator");
+                locator.SetValue(properties, null);
+                locator.SetValue(properties, chosen);
+                Fact("option", properties.GetType().GetProperty("IsActiveShowMnemo").GetValue(properties));
                 ModalDriver.Run(() => editor.Close(), ModalDriver.Answer(DialogResult.Yes));
                 Fact("kept", SchemeOf(desktop) + "|" + desktop.RootRegion.Locator?.PathType);
                 Project.Instance.Save();

@@ -86,10 +86,9 @@ namespace Ralvatix.SCADA.Core.Desktops.Design
                 if (((DesktopRegionEditorControl)Control).PresentationLocator == null) {
                     IsActiveShowMnemo = true;
                 }
-                // This runs before the new locator is stored, so the setter's null check sees the
-                // previous locator.
-                IsActiveShowMnemo = !(value == null);
+                // The new locator is stored first, so the flag's setter checks it.
                 ((DesktopRegionEditorControl)Control).PresentationLocator = value;
+                IsActiveShowMnemo = !(value == null);
                 DesktopControl.IsDirty = true;
             }
         }
