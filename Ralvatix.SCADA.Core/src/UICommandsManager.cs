@@ -26,7 +26,7 @@ namespace Ralvatix.SCADA.Core
             {
                 if (UICommandsRegistrator.PrintPrintCommandId.Equals(raisedCommand.GUID))
                 {
-                    m_owner.OnCommand(raisedCommand);
+                    m_owner.OnPrint(raisedCommand);
                     return true;
                 }
                 return false;
