@@ -16,8 +16,8 @@ namespace Ralvatix.SCADA.Core.VerificationServices
             Constraints.CheckNotNull(group, nameof(group));
 
             var mnemoscheme = (Mnemoscheme)target;
-            // This is a soft cast, so presentation can be null; the troubles are still added, with
-            // a null presentation.
+            // This is a soft cast, so presentation can be null; the troubles are then added as plain
+            // troubles, not tied to a primitive of a presentation.
             var presentation = mnemoscheme.OwnerObject as Mnemoschemes.MnemoSchemePresentation;
             foreach (Primitive child in mnemoscheme.Items)
             {
@@ -34,14 +34,20 @@ namespace Ralvatix.SCADA.Core.VerificationServices
                     {
                         if (!argument.ObjectBinder.Locator.CheckValid(child))
                         {
-                            group.Troubles.Add(new PrimitiveTrouble(
-                                Resources.Strings.Trouble_ArgumentReference,
-                                Resources.Strings.Trouble_ArgumentReference_desc,
-                                Resources.Strings.Trouble_ArgumentReference_details.Format(
+                            string details = Resources.Strings.Trouble_ArgumentReference_details.Format(
                                 argument.NameAlias,
-                                argument.ObjectBinder.Locator.SavedHintPath),
-                                presentation,
-                                child));
+                                argument.ObjectBinder.Locator.SavedHintPath);
+                            group.Troubles.Add(presentation != null
+                                ? new PrimitiveTrouble(
+                                    Resources.Strings.Trouble_ArgumentReference,
+                                    Resources.Strings.Trouble_ArgumentReference_desc,
+                                    details,
+                                    presentation,
+                                    child)
+                                : new Trouble(
+                                    Resources.Strings.Trouble_ArgumentReference,
+                                    Resources.Strings.Trouble_ArgumentReference_desc,
+                                    details));
                         }
                     }
                 }

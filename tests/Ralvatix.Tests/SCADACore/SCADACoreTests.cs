@@ -142,6 +142,7 @@ namespace Ralvatix.Tests.SCADACore
             Assert.Equal("True", facts["targetOpened"]);
             Assert.Equal("1", facts["troubles"]);
             Assert.Equal("1", facts["reactionWithoutAlgorithm"]);
+            Assert.Equal("Trouble", facts["argumentOfAMimicWithoutScheme"]);
         }
 
         [Fact]
@@ -515,6 +516,23 @@ namespace Ralvatix.Tests.SCADACore
             Fact("reactionWithoutAlgorithm", verification.TroubleGroups.Cast<Ralvatix.Tools.VerificationServices.TroubleGroup>()
                 .SelectMany(g => g.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>())
                 .Count(t => t.Name == (string)noAlgorithm && t.Details.StartsWith(button.GetPath(Ralvatix.Tools.Scripting.PathType.Name) + ".Reaction: ")));
+
+            // A mimic that no scheme holds, whose primitive's argument is bound to a property of a primitive taken off it.
+            var mimic = new Mnemoscheme { Name = "Copy" };
+            var gone = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "Gone" };
+            var bound = new Ralvatix.GraphicEngine.Primitives.Rectangle { Name = "B2" };
+            mimic.Items.Add(gone);
+            mimic.Items.Add(bound);
+            bound.ScriptModule.ArgumentEngine.Arguments.Add(new Ralvatix.Tools.Scripting.Arguments.ArgumentBuilder(new Ralvatix.Tools.Scripting.Arguments.Argument("Level", Ralvatix.Tools.AttributeValue.TypeCode.Single))
+            {
+                ObjectBinder = new Ralvatix.GraphicEngine.Bindings.PrimitivePropertyBinder(Ralvatix.GraphicEngine.Bindings.PrimitivePropertyLocator.Create(gone, "Width", mimic, PathType.Absolute), new ExchangeStrategy())
+            }.ToArgument());
+            mimic.Items.Remove(gone);
+            var argumentRule = Activator.CreateInstance(typeof(AlgorithmCrossing).Assembly.GetType("Ralvatix.SCADA.Core.VerificationServices.MnemoSchemeArgumentsValidRule"), true);
+            var argumentTroubles = new Troubles();
+            argumentRule.GetType().GetMethod("Check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(argumentRule, new object[] { mimic, argumentTroubles });
+            Fact("argumentOfAMimicWithoutScheme", string.Join(",", argumentTroubles.Troubles.Cast<Ralvatix.Tools.VerificationServices.Trouble>().Select(t => t.GetType().Name)));
         }
 
         private void SizeRule(string file)
