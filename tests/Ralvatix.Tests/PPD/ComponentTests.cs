@@ -216,5 +216,25 @@ namespace Ralvatix.Tests.PPD
             queued[0].GetValue(ref value);
             Assert.Equal(77, value);
         }
+
+        [Fact]
+        public void FreezeThatCannotWriteTheCacheKeepsThePointsInMemory()
+        {
+            Guid input = Guid.NewGuid();
+            TestComponent component = new TestComponent();
+            component.LoadSettings(Settings(input, Guid.NewGuid(), Guid.NewGuid()));
+            SDataPoint point = Ralvatix.PPD.PointManager.CComplexType.MakeSympleType(ETypeCode.Int32);
+            point.SetValue(5);
+            component.Input(input).PokeData(point);
+            // A folder where the cache file belongs makes the write fail.
+            Directory.CreateDirectory(Path.Combine(folder, CSystemEnviroment.ProjectID.ToString(), "Cash", input + ".tag"));
+
+            component.Input(input).Freeze();
+            Assert.False(component.Input(input).IsFreezed);
+            SDataPoint[] queued = component.Input(input).GetQueueValues(10);
+            int value = 0;
+            queued[0].GetValue(ref value);
+            Assert.Equal(5, value);
+        }
     }
 }

@@ -149,8 +149,8 @@ namespace Ralvatix.PPD.Components.InputsOutputs
         {
             try
             {
-                // A failed swap-out is logged and not passed on; by then the points have left
-                // memory, so they are lost.
+                // A failed swap-out is logged and not passed on; the points stay in memory and
+                // the queue is not marked frozen by it.
                 m_CDataQueue.Freeze(CSystemEnviroment.ObdCashFilePath, CSystemEnviroment.ProjectID, ID);
             }
             catch (Exception exc)

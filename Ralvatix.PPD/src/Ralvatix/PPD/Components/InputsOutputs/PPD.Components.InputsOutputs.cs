@@ -307,8 +307,8 @@ namespace Ralvatix.PPD.Components.InputsOutputs
             {
                 lock (this)
                 {
-                    // The points are removed from memory before the cache write, so if AddPoint
-                    // throws they are neither queued nor cached.
+                    // The points are removed from memory before the cache write; if AddPoint
+                    // throws they are put back in memory.
                     SDataPoint[] pts = SwapData(true);
                     try
                     {
@@ -323,16 +323,17 @@ namespace Ralvatix.PPD.Components.InputsOutputs
                         }
                         catch
                         {
-                            // On failure the swap count is reset to zero and the exception is
-                            // passed on.
-                            CountInSwap = 0;
+                            // On failure the points go back to memory, ahead of points queued
+                            // meanwhile, and are not killed; the exception is passed on.
+                            RestoreFromSwap(pts);
+                            pts = new SDataPoint[0];
                             throw;
                         }
                     }
                     finally
                     {
-                        // The points are killed whether or not the write succeeded, so the array
-                        // must not be used afterwards.
+                        // The points written to the cache are killed, so the array must not be
+                        // used afterwards.
                         foreach (SDataPoint o in pts)
                             o.Kill();
                     }
