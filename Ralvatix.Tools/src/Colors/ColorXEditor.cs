@@ -59,9 +59,12 @@ namespace Ralvatix.Tools.Colors
 				}
 			}
 				
-			// When the result is not OK, the incoming color is returned unchanged. Note that a
-			// Color is returned even for ColorX properties.
-			return colorXSelectionPopupDialog.Result == DialogResult.OK ? colorXSelectionPopupDialog.ColorX.Color : colorX.Color;
+			// When the result is not OK, the incoming color is returned unchanged. A ColorX property
+			// gets a ColorX back, any other a Color.
+			Color color = colorXSelectionPopupDialog.Result == DialogResult.OK ? colorXSelectionPopupDialog.ColorX.Color : colorX.Color;
+			if (value is ColorX || context?.PropertyDescriptor?.PropertyType == typeof(ColorX))
+				return colorXSelectionPopupDialog.Result == DialogResult.OK ? new ColorX(color) : value;
+			return color;
 		}
 
         /// <param name="context">An ITypeDescriptorContext that can be used to gain additional context information.</param>

@@ -238,6 +238,19 @@ namespace Ralvatix.Tests.Tools
             Assert.Equal(Color.Red, edited);
         }
 
+        // A ColorX row (a colour combo box's ColorX) takes the colour picked in its drop-down.
+        [Fact]
+        public void ColorXRowTakesTheColourPickedInItsDropDown()
+        {
+            using (var combo = new ColorXComboBox())
+            {
+                PropertyDescriptor property = TypeDescriptor.GetProperties(combo)["ColorX"];
+                var service = new DropDownService { OnDropDown = popup => Find<CtrlStandardColor>(popup, "ctrlStandardColor").SelectedColor = Color.Teal };
+                property.SetValue(combo, ((UITypeEditor)property.GetEditor(typeof(UITypeEditor))).EditValue(null, service, combo.ColorX));
+                Assert.Equal(Color.Teal, combo.ColorX.Color);
+            }
+        }
+
         // A colour row's swatch, painted as Mono's property grid paints it (with no context), is in the row's colour.
         [Fact]
         public void ColourRowsSwatchIsPaintedInItsColour()
