@@ -245,12 +245,7 @@ namespace Ralvatix.Tools.IO {
         /// フラッシュする
         /// </summary>
         public override void Flush() {
-            // This discards all data and starts over with one empty chunk; it does not push data
-            // anywhere.
-            m_startChunk = m_currentChunk = AllocateChunk(null);
-            m_position = 0;
-            m_currentChunkPosition = 0;
-            m_length = 0;
+            // The data lives only in the chunks, so there is nothing to push and nothing changes.
         }
 
         /// <summary>

@@ -1,12 +1,15 @@
 using System;
+using System.IO;
+using System.Text;
 using System.Threading;
 using Ralvatix.Tools.Caching;
+using Ralvatix.Tools.IO;
 using Xunit;
 using SharedMemoryMailbox = Ralvatix.Tools.SharedMemory.SharedMemory;
 
 namespace Ralvatix.Tests.Tools
 {
-    // The named text mailbox (051 reads what the service writes) and the cache's expiry.
+    // The named text mailbox (051 reads what the service writes), the chunked memory stream and the cache's expiry.
     public class SharedMemoryAndCacheTests
     {
         [Fact]
@@ -34,6 +37,17 @@ namespace Ralvatix.Tests.Tools
                 writer.Close();
                 System.IO.File.Delete(System.IO.Path.Combine("/dev/shm", name + ".map"));
             }
+        }
+
+        // A writer over the chunked memory stream flushes when it is closed; what it wrote stays.
+        [Fact]
+        public void TextWrittenThroughAWriterStaysInTheChunkedStream()
+        {
+            var stream = new ChunkedMemoryStream(4);
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 16, true))
+                writer.Write("pump 7 on");
+            stream.Position = 0;
+            Assert.Equal("pump 7 on", new StreamReader(stream).ReadToEnd());
         }
 
         [Fact]
