@@ -131,9 +131,8 @@ namespace Ralvatix.Tools.UITypeEditors
         {
             // default behaviour to get clone value (if any)
             var cloneValue = value as ICloneable;
-            // A value that does not implement ICloneable yields null here, so CreateForm then
-            // receives null rather than the original value.
-            return cloneValue?.Clone();
+            // A value that does not implement ICloneable is edited in place.
+            return cloneValue?.Clone() ?? value;
         }
 
         /// <summary>

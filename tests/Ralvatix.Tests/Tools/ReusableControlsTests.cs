@@ -219,5 +219,25 @@ namespace Ralvatix.Tests.Tools
             });
             Assert.Equal(new[] { "a", "c" }, ((IList)edited).Cast<string>());
         }
+
+        // A collection that cannot be cloned is edited in place: the dialog lists its items and OK gives it back.
+        [Fact]
+        public void CollectionEditorEditsAnUncloneableCollectionInPlace()
+        {
+            var pumps = new List<string> { "P1", "P2" };
+            object edited = null;
+            int listed = -1;
+            UiThread.Run(delegate
+            {
+                ModalDriver.Run(() => edited = new PlainCollectionEditor().EditValue(null, null, pumps),
+                    ModalDriver.On("FormUITypeEditorForm", form =>
+                    {
+                        listed = ModalDriver.Field<ListBox>(ModalDriver.Find(form, "CollectionUITypeEditorControl"), "m_itemsList").Items.Count;
+                        form.DialogResult = DialogResult.OK;
+                    }));
+            });
+            Assert.Equal(2, listed);
+            Assert.Same(pumps, edited);
+        }
     }
 }
