@@ -92,6 +92,8 @@ namespace Ralvatix.ObjectModel.OPCDAConnector
 
         private void StopConnector()
         {
+            Project.Instance.ChangeServerStatus -= ChangeServerStatus;
+
             // Останавливаем таймера приобретения данных и таймер проверки рабочего состояния сервера.
             DisposeWorkingStatusTimer();
 

@@ -65,6 +65,7 @@ namespace Ralvatix.Tests.OPCDAConnector
             Assert.Equal("Plant_Pump=7", facts["partnerData"]);
             Assert.Equal("2", facts["hashes"]);
             Assert.Equal("Operability", facts["status"]);
+            Assert.Equal("0", facts["statusHandlers"]);
             Assert.Equal("Plant_Pump:OPCDATagDescriptor,Plant_Boiler_State:OPCDATagDescriptor", facts["reopenedTags"]);
         }
 
@@ -235,6 +236,8 @@ namespace Ralvatix.Tests.OPCDAConnector
             {
                 Project.Instance.IsDesignMode = true;
             }
+            // The stopped connector no longer answers the reservation status changes.
+            Fact("statusHandlers", Project.Instance.ChangeServerStatus?.GetInvocationList().Count(h => h.Target?.GetType().Name == "OPCDAConnectorRuntime") ?? 0);
 
             // The picked tags are written by the project's save and read back by a new open.
             Guid nodeId = ((ObjectTreeNode)node).Id;
