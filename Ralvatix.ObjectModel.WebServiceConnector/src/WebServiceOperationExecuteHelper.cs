@@ -89,10 +89,11 @@ namespace Ralvatix.ObjectModel.WebServiceConnector
 						{ "operation", operation }
 					};
 
-					// When the asynchronous start fails, the callback will not run, so the state
-					// and error are set here; on success the callback releases the endpoint and
-					// clears the state.
+					// When the asynchronous start fails, the callback will not run, so the endpoint
+					// is released and the state and error are set here; on success the callback
+					// releases the endpoint and clears the state.
 					if (operation.ExecuteAsync(asyncState, out operationException) == false) {
+						runtimeEndpoint.Release();
 						groupRuntime.SetOperationState(tag.Name, false);
 						groupRuntime.SetErrorMessage(tag.Name, operationException);
 					}
