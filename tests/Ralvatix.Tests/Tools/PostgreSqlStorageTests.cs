@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Npgsql;
 using Ralvatix.Tools;
 using Ralvatix.Tools.HistoryDataStorage.TrendStorage;
@@ -107,6 +109,35 @@ namespace Ralvatix.Tests.Tools
                 storage.RemoveRange("T1", t0.AddSeconds(1), t0.AddSeconds(2));
                 Assert.Equal(new[] { 1.5 }, storage.ReadRaw("T1", t0, DateTime.MaxValue, 0, false, formatter).Select(p => p.Value));
                 Assert.Equal(t0, storage.GetLastPointTimeStamp("T1"));
+            }
+        }
+
+        [Fact]
+        public void OpeningFromTwoThreadsAtOnceKeepsOneConnection()
+        {
+            CreateStorage();
+            using (var storage = new PostgreSqlDataBaseStorage(m_storage, "Trends", new TraceSource("PostgreSqlStorageTests")))
+            {
+                // The other thread finds no connection and waits at the open lock while this one opens.
+                object openLock = typeof(PostgreSqlDataBaseStorage).GetField("m_openLock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(storage);
+                var other = new Thread(() => storage.OpenInternal(AccessMode.ReadWrite));
+                lock (openLock)
+                {
+                    other.Start();
+                    while ((other.ThreadState & System.Threading.ThreadState.WaitSleepJoin) == 0)
+                        Thread.Sleep(10);
+                    storage.OpenInternal(AccessMode.ReadWrite);
+                }
+                other.Join();
+                using (var connection = new NpgsqlConnection(SuperUser))
+                {
+                    connection.Open();
+                    using (var command = new NpgsqlCommand("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND application_name LIKE 'Trends%'", connection))
+                    {
+                        command.Parameters.AddWithValue("d", m_dataBase);
+                        Assert.Equal(1L, (long)command.ExecuteScalar());
+                    }
+                }
             }
         }
 

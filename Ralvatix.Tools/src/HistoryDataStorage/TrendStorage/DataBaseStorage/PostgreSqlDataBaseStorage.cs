@@ -238,6 +238,9 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
 
                 lock (m_openLock)
                 {
+                    // Another thread may have opened the connection while this one waited here.
+                    if (m_connection != null && (m_connection.FullState & ConnectionState.Open) != 0 && m_accessMode == accessMode)
+                        return;
                     var connectionStringBuilder = new NpgsqlConnectionStringBuilder(m_connectionString)
                     {
                         Pooling = true,
@@ -727,11 +730,18 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
         {
             if ((m_connection != null && m_connection.FullState == ConnectionState.Broken))
             {
-                m_connection.Close();
-                m_accessMode = AccessMode.None;
-                m_connection.Dispose();
-                m_connection = null;
-                OpenInternal(AccessMode.ReadWrite);
+                // Rechecked under the lock: another thread may have replaced it already.
+                lock (m_openLock)
+                {
+                    if (m_connection != null && m_connection.FullState == ConnectionState.Broken)
+                    {
+                        m_connection.Close();
+                        m_accessMode = AccessMode.None;
+                        m_connection.Dispose();
+                        m_connection = null;
+                        OpenInternal(AccessMode.ReadWrite);
+                    }
+                }
             }                
             
             if (m_connection == null)
