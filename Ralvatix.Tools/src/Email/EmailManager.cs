@@ -234,9 +234,8 @@ namespace Ralvatix.Tools.Email
                     }
                     catch (SmtpFailedRecipientsException ex)
                     {
-                        // When an exception is caught and no tries remain, the entry is dropped
-                        // without Dispose, so its MailMessage and attachment file handles stay
-                        // open.
+                        // When an exception is caught and no tries remain, the entry is disposed,
+                        // which releases its MailMessage and attachment file handles.
                         LogMessage(ex.Message, email.Message);
                         if (email.HasTries())
                         {
@@ -245,6 +244,8 @@ namespace Ralvatix.Tools.Email
                                 m_messages.Enqueue(email);
                             }
                         }
+                        else
+                            email.Dispose();
 
                     }
                     catch (SmtpException ex)
@@ -258,6 +259,8 @@ namespace Ralvatix.Tools.Email
                                 m_messages.Enqueue(email);
                             }
                         }
+                        else
+                            email.Dispose();
 
                     }
 
@@ -331,6 +334,8 @@ namespace Ralvatix.Tools.Email
             {
                 if (Message != null)
                 {
+                    // Mono's MailMessage.Dispose leaves its attachments, and so their files, open.
+                    Message.Attachments.Dispose();
                     Message.Dispose();
                 }
             }

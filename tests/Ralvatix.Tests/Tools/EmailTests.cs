@@ -133,5 +133,31 @@ namespace Ralvatix.Tests.Tools
                 }
             }
         }
+
+        [Fact]
+        public void FailedSingleTrySendReleasesItsAttachment()
+        {
+            Log.Create();
+            string attachment = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(attachment, "shift report");
+            using (var sink = new SmtpSink(1))
+            {
+                var manager = new EmailManager("127.0.0.1", sink.Port, null, null, null, false);
+                try
+                {
+                    manager.AddEmailMessage("scada@plant.local", "operator@plant.local", "Refused", "body", null, 2, false, new[] { attachment });
+                    manager.AddEmailMessage("scada@plant.local", "operator@plant.local", "Next", "body", null, 2, false);
+                    // The second mail goes out only after the first one's refused send was handled.
+                    Assert.True(sink.Received.WaitOne(30000));
+                    Assert.Contains("Subject: Next", sink.Delivered[0].Value);
+                    using (new FileStream(attachment, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                }
+                finally
+                {
+                    manager.Dispose();
+                }
+            }
+            File.Delete(attachment);
+        }
     }
 }
