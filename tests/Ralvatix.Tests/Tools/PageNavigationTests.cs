@@ -76,6 +76,23 @@ namespace Ralvatix.Tests.Tools
             });
         }
 
+        [Fact]
+        public void HeaderLinksAssignedAgainDisposeTheOldLabels()
+        {
+            UiThread.Run(delegate
+            {
+                using (var navigation = new PageNavigationControl())
+                {
+                    var links = new[] { new PageLink(Guid.NewGuid(), null, "One", null), new PageLink(Guid.NewGuid(), null, "Two", null), new PageLink(Guid.NewGuid(), null, "Three", null) };
+                    navigation.PageLinksOnHeader = links;
+                    List<LinkLabel> old = All(navigation).OfType<LinkLabel>().ToList();
+                    navigation.PageLinksOnHeader = links;
+                    Assert.Equal(3, old.Count);
+                    Assert.All(old, label => Assert.True(label.IsDisposed));
+                }
+            });
+        }
+
         private class Box : TaskBox
         {
             public Box(TaskBoxPanel panel, TaskBoxSettings settings) : base(panel, settings) { }

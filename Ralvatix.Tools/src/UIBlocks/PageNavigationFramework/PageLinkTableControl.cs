@@ -326,8 +326,9 @@ namespace Ralvatix.Tools.UIBlocks.PageNavigationFramework
 		private void RemoveOldControls()
 		{
 			// Old labels, icons and separators are disposed, not just removed, because every
-			// rebuild creates new ones.
-			foreach (Control control in m_flowLayoutPanel.Controls)
+			// rebuild creates new ones. A copy is walked, since each Dispose removes its control
+			// from the panel.
+			foreach (Control control in new System.Collections.ArrayList(m_flowLayoutPanel.Controls))
 			{
 				LinkLabel labelAsLinkLabel = control as LinkLabel;
 				if (labelAsLinkLabel != null)
