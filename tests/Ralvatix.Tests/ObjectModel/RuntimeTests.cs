@@ -206,6 +206,12 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void ClientsSetRequestDisablesTheConditionOnTheServer()
+        {
+            Assert.Equal("False", Run("SetConditions")["enabled"]);
+        }
+
+        [Fact]
         public void RightHashLogsIn_SameClientTwiceThrows_FifthWrongHashLocksTheAccount()
         {
             IDictionary<string, string> facts = Run("Users");
@@ -704,6 +710,34 @@ namespace Ralvatix.Tests.ObjectModel
             node.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
             WaitActive(node, false);
             Fact("afterAckAndClear", manager.GetActiveAlarmsCount());
+            Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>A set request as a remote client writes it (RemoteAlarmConditionTable's format), disabling T1's level condition.</summary>
+        private void SetConditions(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            Project.Instance.IsDesignMode = false;
+            SetLimits(node);
+            node.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
+            WaitActive(node, false);
+            using (var stream = new MemoryStream())
+            {
+                var writer = new BinaryWriter(stream, System.Text.Encoding.Unicode);
+                writer.Write(Ralvatix.ObjectModel.ConditionManaging.Server.AlarmConditionExchange.Version);
+                Ralvatix.Tools.Utilities.StreamUtilities.Write(writer, node.Id);
+                writer.Write("T1");
+                writer.Write("Level");
+                writer.Write(false);
+                writer.Write(string.Empty);
+                writer.Write(string.Empty);
+                Ralvatix.Tools.Utilities.StreamUtilities.Write(writer, Guid.Empty);
+                writer.Flush();
+                byte[] query = stream.ToArray();
+                new Ralvatix.ObjectModel.ConditionManaging.Server.AlarmConditionExchange().SetConditions(item.Id, node.Tree.TypeId, ref query);
+            }
+            Fact("enabled", node.ConditionsAccess.GetCondition("T1", "Level").Enabled);
             Project.Instance.IsDesignMode = true;
         }
 

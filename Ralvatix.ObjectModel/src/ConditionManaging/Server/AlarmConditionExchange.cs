@@ -156,12 +156,15 @@ namespace Ralvatix.ObjectModel.ConditionManaging.Server
           bool enabled = reader.ReadBoolean();
           if (accessor != null)
           {
-            // GetCondition from the table returns a clone, so setting Enabled here changes only
-            // that copy.
+            // GetCondition from the table returns a clone, so the changed copy is written back
+            // with SetCondition.
             IAlarmCondition condition = accessor.GetCondition(tagName, conditionName);
 
             if (condition != null)
+            {
               condition.Enabled = enabled;
+              accessor.SetCondition(tagName, condition);
+            }
           }
         }
       }
