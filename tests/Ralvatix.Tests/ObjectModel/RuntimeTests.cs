@@ -206,6 +206,15 @@ namespace Ralvatix.Tests.ObjectModel
         }
 
         [Fact]
+        public void UnitedAlarmsSourceCountsTheAlarmsOfEveryFileItem()
+        {
+            IDictionary<string, string> facts = Run("UnitedAlarms");
+
+            Assert.Equal("True", facts["bothItems"]);
+            Assert.Equal(facts["listed"], facts["united"]);
+        }
+
+        [Fact]
         public void ClientsSetRequestDisablesTheConditionOnTheServer()
         {
             Assert.Equal("False", Run("SetConditions")["enabled"]);
@@ -710,6 +719,35 @@ namespace Ralvatix.Tests.ObjectModel
             node.DataAccess.SetValue("T1", "Value", new AttributeValue(50f));
             WaitActive(node, false);
             Fact("afterAckAndClear", manager.GetActiveAlarmsCount());
+            Project.Instance.IsDesignMode = true;
+        }
+
+        /// <summary>Two file items each with unacked alarms, counted by the united source the alarm log opens.</summary>
+        private void UnitedAlarms(string file)
+        {
+            LocalProjectItem item;
+            TaggedObjectHolderTreeNode node = CreateLevelAlarm(file, out item);
+            LocalProjectItem second = LocalProjectItem.Create("Item2", ProjectItemType.Normal);
+            Project.Instance.ProjectItems.Add(second);
+            var other = (TaggedObjectHolderTreeNode)second.GetTreeByTreeId(TaggedObjectPrimaryTree.TreeId).RootNode.AddTaggedObject("Tank", TaggedObject.Create());
+            other.StoredObject.TagDescriptors.Add(new TagDescriptor("T1", node.StoredObject.TagDescriptors["T1"].TagDescriptorType));
+            Project.Instance.IsDesignMode = false;
+            foreach (TaggedObjectHolderTreeNode tank in new[] { node, other })
+            {
+                SetLimits(tank);
+                tank.DataAccess.SetValue("T1", "Value", new AttributeValue(85f));
+                WaitActive(tank, true);
+            }
+            using (var source = new Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions.AlarmsUnitedSource())
+            {
+                source.Open(item.Id);
+                source.Freeze();
+                source.UpdateSource();
+                var listed = source.GetActiveAlarms();
+                Fact("united", source.ActiveAlarmsCount + "/" + source.UnAckedAlarmsCount);
+                Fact("listed", listed.Count + "/" + listed.Count(alarm => !alarm.Acked));
+                Fact("bothItems", source.GetActiveAlarms(item).Count > 0 && source.GetActiveAlarms(second).Count > 0);
+            }
             Project.Instance.IsDesignMode = true;
         }
 

@@ -339,10 +339,9 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 
 					var intervalAlarms = ExcludeByInterval(sortedActiveAlarms);
 					projectItemToActiveAlarms[item] = new List<AlarmLogItem>(intervalAlarms);
-					// count and m_unAckedAlarmsCount are overwritten for each project item, not
-					// summed, so after the loop they hold the figures of the last file item only.
-					count = intervalAlarms.Count;
-					m_unAckedAlarmsCount = CountUnAckedAlarms(intervalAlarms);
+					// count and m_unAckedAlarmsCount are summed over the file items.
+					count += intervalAlarms.Count;
+					m_unAckedAlarmsCount += CountUnAckedAlarms(intervalAlarms);
 				}
 				else
 				{
@@ -359,8 +358,8 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 					// never admits an item stamped MinValue.
 					var intervalAlarms = ExcludeByInterval(activeAlarmContainer);
 					projectItemToActiveAlarms[item] = new List<AlarmLogItem>(intervalAlarms);
-					count = intervalAlarms.Count;
-					m_unAckedAlarmsCount = CountUnAckedAlarms(intervalAlarms);
+					count += intervalAlarms.Count;
+					m_unAckedAlarmsCount += CountUnAckedAlarms(intervalAlarms);
 				}
 			}
 		}
@@ -536,13 +535,13 @@ namespace Ralvatix.ObjectModel.ConditionManaging.ActiveAlarmConditions
 			{
 				return 0;
 			}
-			// Reset before the pass so a project with no file items reports zero.
-			m_unAckedAlarmsCount = 0;
 			int buffCount = 0;
 			// The map object itself is the lock shared with the readers; it must exist before this
 			// call, so Open creates it first.
 			lock (m_projectItemToActiveAlarms)
 			{
+				// Reset before the pass so a project with no file items reports zero.
+				m_unAckedAlarmsCount = 0;
 				GetActiveAlarms(m_projectItemToActiveAlarms, ref buffCount);
 			}
 			return buffCount;
