@@ -50,6 +50,15 @@ namespace Ralvatix.Tests.Programs
         }
 
         [Fact]
+        public void UpOnAParameterNamedAsADataSourceMovesTheParameterPage()
+        {
+            IDictionary<string, string> facts = null;
+            UiThread.Run(() => facts = HostRunner.InDomain<DevEnvEventsRunner>(runner => runner.MoveParameterNamedAsADataSource(folder)));
+
+            Assert.Equal("parameters=P2,P1 dataSources=P2", DevEnvTests.Describe(facts, "parameters", "dataSources"));
+        }
+
+        [Fact]
         public void TabularTrendIsPlacedOnASchemeByTheCreationTool()
         {
             IDictionary<string, string> facts = null;
@@ -128,6 +137,33 @@ namespace Ralvatix.Tests.Programs
                 Fact("closeAsked", ModalDriver.Run(() => Shell.Instance.InvokeCommand(UICommandsRegistrator.FileCloseCommandId), ModalDriver.Answer(DialogResult.Yes)));
                 DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", Path.Combine(copy, Path.GetFileName(file)) });
                 Fact("reopened", SchemeS1().ParameterDescriptors.Count);
+            });
+        }
+
+        /// <summary>
+        /// A scheme with parameters P1, P2 and a data source P2: in its "Data sources and parameters..." Up on the parameter P2's page
+        /// moves that page under Parameters, the data source's page stays.
+        /// </summary>
+        public string[] MoveParameterNamedAsADataSource(string folder)
+        {
+            return RunInMainFrame(folder, file =>
+            {
+                DevEnvApplication.Instance.ProcessCommandLine(new[] { "Ralvatix.SCADA.DevEnvHost.exe", file });
+                var scheme = AddScheme("S1");
+                scheme.ParameterDescriptors.Add(new Ralvatix.Tools.Parameters.ViewParameter("P1", typeof(int), 0));
+                scheme.ParameterDescriptors.Add(new Ralvatix.Tools.Parameters.ViewParameter("P2", typeof(int), 0));
+                WizardBase.GetWizards(Ralvatix.ObjectModel.PresentationManaging.DataSourceDescriptorWizard.WizardCategory).OfType<Ralvatix.ObjectModel.PresentationManaging.DataSourceDescriptorWizard>()
+                    .Single(w => w.GetType().Name == "TagGroupDataSource2Wizard").AddItem("P2", scheme.DataSourceDescriptors);
+                scheme.Save();
+                Project.Instance.Save();
+                var editor = OpenDataSources();
+                var tree = AllControls(editor).OfType<TreeView>().First();
+                tree.SelectedNode = tree.Nodes[1].Nodes[1];
+                ModalDriver.Field<ToolStrip>(editor, "m_toolBar").Items.OfType<ToolStripButton>().ElementAt(2).PerformClick();
+                Fact("parameters", string.Join(",", tree.Nodes[1].Nodes.Cast<TreeNode>().Select(node => node.Text)));
+                Fact("dataSources", string.Join(",", tree.Nodes[0].Nodes.Cast<TreeNode>().Select(node => node.Text)));
+                ModalDriver.Run(() => Shell.Instance.GetWnd(SchemeS1().FullName + "DataSourcesAndParametersCollectionsEditor").Close(), ModalDriver.Answer(DialogResult.No));
+                Project.Instance.Dispose();
             });
         }
 

@@ -732,12 +732,12 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 				// Example: the node is at tree index 4 and the item is at collection index 1. The
 				// offset is 3 with isUp true, so three single-step swaps bring the node to index
 				// 1.
-				MovePage(Math.Abs(indexInTree - indexInCollection), item.Name,
+				MovePage(paramsEditorsRoot, Math.Abs(indexInTree - indexInCollection), item.Name,
 				         (indexInTree > indexInCollection));
 			}
 		}
 
-		private void MovePage(int offset, string name, bool isUp)
+		private void MovePage(TreeNode root, int offset, string name, bool isUp)
 		{
 			try
 			{
@@ -745,7 +745,7 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 
 				for(int i = 0; i < offset; i++)
 				{
-					MoveNode(name, isUp);
+					MoveNode(root, name, isUp);
 				}
 			}
 			finally
@@ -754,10 +754,11 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
 			}
 		}
 
-		private void MoveNode(string key, bool isUp)
+		private void MoveNode(TreeNode root, string key, bool isUp)
 		{
-			// Find searches all tree levels by node Name and the first match is used.
-			TreeNode[] nodes = m_propertySheetContainerControl.PropertySheetTree.Nodes.Find(key, true);
+			// Find searches only the given root's pages, so a data source and a parameter of the
+			// same name are told apart.
+			TreeNode[] nodes = root.Nodes.Find(key, false);
 
 			if(nodes.Length < 1)
 			{
