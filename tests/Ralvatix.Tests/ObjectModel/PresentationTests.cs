@@ -63,6 +63,14 @@ namespace Ralvatix.Tests.ObjectModel
             Assert.Equal("Double", facts["newDataType"]);
             Assert.Equal("True", facts["newDefaultEditorHeard"]);
         }
+
+        [Fact]
+        public void DefaultValueEditorKeepsABoundDefaultWhenNullsAreDisallowed()
+        {
+            IDictionary<string, string> facts = HostRunner.InDomain<PresentationRunner>(runner => runner.Run(folder, "BoundDefault"));
+
+            Assert.Equal("Binded:True", facts["boundDefaultKept"]);
+        }
     }
 
     public class PresentationRunner : HostRunner
@@ -98,6 +106,25 @@ namespace Ralvatix.Tests.ObjectModel
                     Control editor = ModalDriver.Field<Control>(page, "m_defaultValueControl");
                     var heard = ModalDriver.Field<Delegate>(editor, "ParameterValueChanged");
                     Fact("newDefaultEditorHeard", heard != null && heard.GetInvocationList().Any(handler => handler.Target == page));
+                }
+            });
+        }
+
+        /// <summary>The default value editor of a parameter whose default is bound, told that nulls are not allowed.</summary>
+        private void BoundDefault(string file)
+        {
+            Project.Create(file);
+            Type sheetType = typeof(ParametersEditor).Assembly.GetType("Ralvatix.ObjectModel.PresentationManaging.Design.ParameterDescriptorSheet");
+            UiThread.Run(() =>
+            {
+                var sheet = (IParameterDescriptorSheet)Activator.CreateInstance(sheetType, true);
+                var binding = new ParameterBinderValue();
+                sheet.ParameterDescriptor = new ViewParameter("Bound", typeof(int), 0) { DefaultValueType = ParameterValueType.Binded, DefaultValue = binding };
+                sheetType.GetProperty("Context").SetValue(sheet, Project.Instance, null);
+                using (Control page = sheet.CreateEditor())
+                {
+                    ModalDriver.Field<ParameterDefaultValueControl>(page, "m_defaultValueControl").AllowNullValue(false);
+                    Fact("boundDefaultKept", sheet.ParameterDescriptor.DefaultValueType + ":" + (sheet.ParameterDescriptor.DefaultValue == binding));
                 }
             });
         }

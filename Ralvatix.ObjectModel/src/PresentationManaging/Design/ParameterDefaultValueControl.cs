@@ -44,6 +44,10 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
         public void AllowNullValue(bool isAllow)
         {
             ParameterValueType defaultType;
+            // The list is rebound with the handler off, as in the constructor, so the selection
+            // that rebinding makes does not change the descriptor. No selection is left, so the
+            // selection below always raises the handler.
+            m_defValueTypeComboBox.SelectedIndexChanged -= m_defValueTypeComboBox_SelectedIndexChanged;
             if (isAllow)
             {
                 var typeArray = TypeUtilities.GetEnumDisplayNames(typeof(ParameterValueType));
@@ -55,6 +59,8 @@ namespace Ralvatix.ObjectModel.PresentationManaging.Design
                 typeList.Remove(TypeUtilities.GetEnumValueDisplayName(ParameterValueType.Nullable, typeof(ParameterValueType)));
                 m_defValueTypeComboBox.DataSource = typeList;
             }
+            m_defValueTypeComboBox.SelectedIndex = -1;
+            m_defValueTypeComboBox.SelectedIndexChanged += m_defValueTypeComboBox_SelectedIndexChanged;
             defaultType = m_parameterDescriptor.DefaultValueType;
             // ViewModel is not in the list when nulls are disallowed, so Const is selected in its
             // place.
