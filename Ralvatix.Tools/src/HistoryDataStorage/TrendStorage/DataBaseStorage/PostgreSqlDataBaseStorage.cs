@@ -239,7 +239,7 @@ namespace Ralvatix.Tools.HistoryDataStorage.TrendStorage.DataBaseStorage
                 lock (m_openLock)
                 {
                     // Another thread may have opened the connection while this one waited here.
-                    if (m_connection != null && (m_connection.FullState & ConnectionState.Open) != 0 && m_accessMode == accessMode)
+                    if (CheckConnection(m_connection) && m_accessMode == accessMode)
                         return;
                     var connectionStringBuilder = new NpgsqlConnectionStringBuilder(m_connectionString)
                     {
