@@ -222,6 +222,10 @@ namespace Ralvatix.Tests.NotificationService
                 catch (SocketException)
                 {
                 }
+                catch (InvalidOperationException)
+                {
+                    // The test stopped the listener between two clients.
+                }
             }) { IsBackground = true }.Start();
             return front;
         }

@@ -72,6 +72,10 @@ namespace Ralvatix.Tests.ReportingCore
             catch (ObjectDisposedException)
             {
             }
+            catch (InvalidOperationException)
+            {
+                // Dispose stopped the listener between two clients.
+            }
         }
 
         public void Dispose()
