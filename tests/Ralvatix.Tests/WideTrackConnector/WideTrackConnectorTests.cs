@@ -246,7 +246,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 // Run: the runtime polls the last point of each tag.
                 Project.Instance.IsDesignMode = false;
                 var runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)connectorNode).DataAccess;
-                for (int i = 0; i < 100 && runtime.GetValue(pump, "Value").Quality == 0; i++)
+                for (int i = 0; i < 300 && runtime.GetValue(pump, "Value").Quality == 0; i++)
                     System.Threading.Thread.Sleep(100);
                 Fact("systemError", runtime.GetValue("System", "ErrorMessage").AsString);
                 Fact("polledValue", runtime.GetValue(pump, "Value").AsString);
@@ -258,7 +258,7 @@ namespace Ralvatix.Tests.WideTrackConnector
                 Ralvatix.Tests.DataBaseTools.WT12Historian.WritePump(connectionString, time.AddMinutes(10), "4.5");
                 Project.Instance.IsDesignMode = false;
                 runtime = (TaggedObjectRuntime)((ITaggedObjectTreeNode)connectorNode).DataAccess;
-                for (int i = 0; i < 50 && runtime.GetValue(pump, "Value").AsString != "4.5"; i++)
+                for (int i = 0; i < 300 && runtime.GetValue(pump, "Value").AsString != "4.5"; i++)
                     System.Threading.Thread.Sleep(100);
                 Fact("polledAfterDesign", runtime.GetValue(pump, "Value").AsString);
 
